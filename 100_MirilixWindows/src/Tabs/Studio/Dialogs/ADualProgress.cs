@@ -190,6 +190,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         /// </summary>
         public DialogDualProgress CreateDialog()
         {
+            CancelOperation = false;
             DialogDualProgress dialog = new DialogDualProgress();
 
             // Hook for event StartingTaskEvent
@@ -320,11 +321,14 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         /// </summary>
         private void DialogCanceled(System.ComponentModel.CancelEventArgs args)
         {
-            var dialog = new DialogQuestion();
-            dialog.SetupQuestion(this.CancelDialogTitle, this.CancelDialogQuestion, DialogQuestion.DialogQuestionEnum.YesNo);
+            System.Windows.Forms.DialogResult result;
+            using (var dialog = new DialogQuestion())
+            {
+                dialog.SetupQuestion(this.CancelDialogTitle, this.CancelDialogQuestion, DialogQuestion.DialogQuestionEnum.YesNo);
 
-            // The question is owned by the main application window.
-            var result = dialog.ShowDialog(Revu.Application);
+                // The question is owned by the main application window.
+                result = dialog.ShowDialog(Revu.Application);
+            }
             if (result == System.Windows.Forms.DialogResult.Yes)
             {
                 args.Cancel = false;
