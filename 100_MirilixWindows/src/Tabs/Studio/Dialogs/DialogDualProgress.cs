@@ -21,6 +21,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         private Action mExecuteTask;
         private Action mFinishedTask;
         private Action<CancelEventArgs> mUserCanceled;
+        private readonly object mStateLock = new object();
         #endregion
 
         #region Events
@@ -392,10 +393,13 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             if (mUserCanceled != null)
                 mUserCanceled(args);
 
-            if(!args.Cancel && State != States.Finished)
-                State = States.Canceling;
-            else if(!args.Cancel && State == States.Finished)
-                State = States.Canceled;
+            lock (mStateLock)
+            {
+                if(!args.Cancel && State != States.Finished)
+                    State = States.Canceling;
+                else if(!args.Cancel && State == States.Finished)
+                    State = States.Canceled;
+            }
         }
 
         /// <summary>
@@ -436,13 +440,16 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             if (mFinishedTask != null)
                 mFinishedTask();
 
-            if (State == States.Running)
+            lock (mStateLock)
             {
-                State = States.Finished;
-            }
-            else if (State == States.Canceling)
-            {
-                State = States.Canceled;
+                if (State == States.Running)
+                {
+                    State = States.Finished;
+                }
+                else if (State == States.Canceling)
+                {
+                    State = States.Canceled;
+                }
             }
         }
         #endregion
