@@ -289,6 +289,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
       finally 
       {
         Redline.Core.AutoCompleteManager.UnregisterTextBox(dialog.TextBox);
+        dialog.Dispose();
       }
     }
 
@@ -333,6 +334,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         finally
         {
           Redline.Core.AutoCompleteManager.UnregisterTextBox(dialog.TextBox);
+          dialog.Dispose();
         }
 
       }
@@ -374,38 +376,40 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
     void OnEmailTemplate(object sender, EventArgs e)
     {
       string providePrompt = Resources.ErrStrPleaseChooseAnEmailTemplate;
-      DialogListBox dlg = new DialogListBox(
+      using (DialogListBox dlg = new DialogListBox(
           Resources.StrEmailTemplates + Resources.StrColon,
           emailTemplateNames.ToArray(),
           providePrompt,
-          ManageEmailTemplates);
-      dlg.Text = Resources.StrEmailTemplates;
-      if (dlg.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK)
+          ManageEmailTemplates))
       {
-        string templateName = dlg.SelectedItem as string;
-        if (!string.IsNullOrEmpty(templateName))
+        dlg.Text = Resources.StrEmailTemplates;
+        if (dlg.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK)
         {
-          EmailTemplatesManager.EmailTemplate template = Revu.Application.Instance.LoadEmailTemplate(templateName);
-          List<string> recipients = new List<string>();
-
-          // To, Cc and Bcc may each be null. All of their recipients go into a single merge, so
-          // duplicates across fields collapse.
-          if (template.To != null)
+          string templateName = dlg.SelectedItem as string;
+          if (!string.IsNullOrEmpty(templateName))
           {
-            recipients.AddRange(template.To);
-          }
+            EmailTemplatesManager.EmailTemplate template = Revu.Application.Instance.LoadEmailTemplate(templateName);
+            List<string> recipients = new List<string>();
 
-          if (template.Cc != null)
-          {
-            recipients.AddRange(template.Cc);
-          }
+            // To, Cc and Bcc may each be null. All of their recipients go into a single merge, so
+            // duplicates across fields collapse.
+            if (template.To != null)
+            {
+              recipients.AddRange(template.To);
+            }
 
-          if (template.Bcc != null)
-          {
-            recipients.AddRange(template.Bcc);
-          }
+            if (template.Cc != null)
+            {
+              recipients.AddRange(template.Cc);
+            }
 
-          Add(recipients);
+            if (template.Bcc != null)
+            {
+              recipients.AddRange(template.Bcc);
+            }
+
+            Add(recipients);
+          }
         }
       }
     }
