@@ -32,7 +32,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             // Stored before the dialog is shown, because buttonOK_Click joins through this field
             // while the dialog is open.
             studioClient = pStudioClient;
-            string userNameToJoinWith = null;
+            string userNameToJoinWith = pUserName;
             DialogPendingWait progressDialog = new DialogPendingWait();
             // The finally block calls ᐂ on the wait dialog on every return path below, including
             // the early returns inside the loop.
@@ -57,92 +57,94 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     {
                         // Created once before the loop, so repeated name conflicts reuse the same
                         // dialog instance.
-                        DialogChooseName dialog = new DialogChooseName();
-                        dialog.Init(studioClient, userName);
-
-                        // 0 means joined and ends the loop. Any other code either retries,
-                        // returns, or is caught by default.
-                        while (joinResult > 0)
+                        using (DialogChooseName dialog = new DialogChooseName())
                         {
-                            switch (joinResult)
+                            dialog.Init(studioClient, userName);
+
+                            // 0 means joined and ends the loop. Any other code either retries,
+                            // returns, or is caught by default.
+                            while (joinResult > 0)
                             {
-                                // Wait for the session, then re-join
-                                case 3001:
-                                    // The wait dialog gets the raw text box value, not the
-                                    // formatted ID.
-                                    progressDialog.SessionID = textBoxSessionID.Text;
-                                    progressDialog.ShowDialog(pOwner);
-                                    DialogPendingWait.AccessCodes access = progressDialog.Access;
-                                    if (access != DialogPendingWait.AccessCodes.Success)
-                                    {
-                                        if (access == DialogPendingWait.AccessCodes.Timeout)
-                                        {
-                                            Framework.Redline.Core.DoErrorMessage(Properties.Resources.ᐂᓎ());
-                                        }
-                                        // Cancelling the wait and timing out both end the dialog.
-                                        // Only a timeout shows a message.
-                                        return;
-                                    }
-                                    break;
-
-                                // Give up and tell the user we failed
-                                case 3002:
-                                case 11005:
-                                    Framework.Redline.Core.DoErrorMessage(studioClient.LastError);
-                                    return;
-
-                                // Go to choose name dialog
-                                case 13000:
-                                    if (dialog.ShowDialog(pOwner) == DialogResult.OK)
-                                    {
-                                        // The new name is used by the rejoin below and by later
-                                        // iterations.
-                                        userName = dialog.ᐁ();
-                                    }
-                                    else
-                                    {                                        
-                                        return;
-                                    }
-                                    break;
-
-                                default:
-                                    return;
-                            }
-
-                            // We get here if we need to ReJoin
-                            string sessionID = FormatSessionID(textBoxSessionID.Text);
-
-                            // Exit the session and then re-join as the same user with the new sessionID
-                            if (!string.IsNullOrEmpty(sessionID))
-                            {
-                                studioClient.ExitSession();
-                                DialogStudioProgress.RunProgress(Properties.Resources.ᐁᕕ(), false, delegate
-                                {
-                                    joinResult = studioClient.JoinSession(sessionID, userName);
-                                });
-                                // These codes go back to the loop, 0 included, which ends it. Any
-                                // other code is reported and ends the dialog.
                                 switch (joinResult)
                                 {
-                                    case 0:
+                                    // Wait for the session, then re-join
                                     case 3001:
+                                        // The wait dialog gets the raw text box value, not the
+                                        // formatted ID.
+                                        progressDialog.SessionID = textBoxSessionID.Text;
+                                        progressDialog.ShowDialog(pOwner);
+                                        DialogPendingWait.AccessCodes access = progressDialog.Access;
+                                        if (access != DialogPendingWait.AccessCodes.Success)
+                                        {
+                                            if (access == DialogPendingWait.AccessCodes.Timeout)
+                                            {
+                                                Framework.Redline.Core.DoErrorMessage(Properties.Resources.ᐂᓎ());
+                                            }
+                                            // Cancelling the wait and timing out both end the dialog.
+                                            // Only a timeout shows a message.
+                                            return;
+                                        }
+                                        break;
+
+                                    // Give up and tell the user we failed
                                     case 3002:
                                     case 11005:
-                                    case 13000:
-                                        break;
-                                    default:
-                                        // we failed to join, notify the user
                                         Framework.Redline.Core.DoErrorMessage(studioClient.LastError);
-                                        DialogResult = DialogResult.None;
+                                        return;
+
+                                    // Go to choose name dialog
+                                    case 13000:
+                                        if (dialog.ShowDialog(pOwner) == DialogResult.OK)
+                                        {
+                                            // The new name is used by the rejoin below and by later
+                                            // iterations.
+                                            userName = dialog.ᐁ();
+                                        }
+                                        else
+                                        {                                        
+                                            return;
+                                        }
+                                        break;
+
+                                    default:
                                         return;
                                 }
 
-                            }
-                            else
-                            {
-                                // An ID with no digits formats to an empty string, so there is
-                                // nothing to rejoin and the loop stops.
-                                break;
+                                // We get here if we need to ReJoin
+                                string sessionID = FormatSessionID(textBoxSessionID.Text);
+
+                                // Exit the session and then re-join as the same user with the new sessionID
+                                if (!string.IsNullOrEmpty(sessionID))
+                                {
+                                    studioClient.ExitSession();
+                                    DialogStudioProgress.RunProgress(Properties.Resources.ᐁᕕ(), false, delegate
+                                    {
+                                        joinResult = studioClient.JoinSession(sessionID, userName);
+                                    });
+                                    // These codes go back to the loop, 0 included, which ends it. Any
+                                    // other code is reported and ends the dialog.
+                                    switch (joinResult)
+                                    {
+                                        case 0:
+                                        case 3001:
+                                        case 3002:
+                                        case 11005:
+                                        case 13000:
+                                            break;
+                                        default:
+                                            // we failed to join, notify the user
+                                            Framework.Redline.Core.DoErrorMessage(studioClient.LastError);
+                                            DialogResult = DialogResult.None;
+                                            return;
+                                    }
+
+                                }
+                                else
+                                {
+                                    // An ID with no digits formats to an empty string, so there is
+                                    // nothing to rejoin and the loop stops.
+                                    break;
+                                }
                             }
                         }
                     }
