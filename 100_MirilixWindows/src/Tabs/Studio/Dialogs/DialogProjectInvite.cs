@@ -230,9 +230,12 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                             }
                             else
                             {
-                                // The edited text is not checked against the other entries or the
-                                // owner, so a modify can create a duplicate or list the owner.
-                                selectedItem.Text = dlg.Value;
+                                // The edited text is checked against the other entries and the
+                                // owner, as adding an address is.
+                                string editedToLower = dlg.Value.ToLower();
+                                if (!EmailAlreadyGiven(editedToLower) && !this.listViewInvitees.Items.Cast<ListViewItem>()
+                                    .Any(i => i != selectedItem && i.Text.ToLower() == editedToLower))
+                                    selectedItem.Text = dlg.Value;
                             }
 
                             Redline.Core.AutoCompleteManager.Add("Email", dlg.Value);
