@@ -107,9 +107,14 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
                 }
             }).ContinueWith(task =>
             {
-                // The continuation runs whether the task faulted or not; any exception is not
-                // observed here.
-                if (InvokeRequired)
+                // The continuation runs whether the task faulted or not; a fault is shown in the
+                // status label instead of the completion text, and Cancel is re-enabled either way.
+                if (task.IsFaulted)
+                {
+                    var message = task.Exception.GetBaseException().Message;
+                    Invoke(new Action(() => currentStepStatusLabel.Text = message));
+                }
+                else if (InvokeRequired)
                 {
                     Invoke(new Action(() =>
                     {
