@@ -93,9 +93,9 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 			UpdateButtonStates(_folderPermissions);
 		}
 
-		protected override void RemoveUserGroup()
+		protected override async void RemoveUserGroup()
 		{
-			_folderPermissions.RemoveUserGroupCommand.ExecuteAsync();
+			await _folderPermissions.RemoveUserGroupCommand.ExecuteAsync();
 			UpdateButtonStates(_folderPermissions);
 		}
 
