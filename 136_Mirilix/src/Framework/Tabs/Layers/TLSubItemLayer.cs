@@ -59,7 +59,7 @@ namespace Mirilix.Framework.Tabs.Layers
     /// <summary>
     /// A null order starts unchecked; otherwise the check state starts from the group's On flag.
     /// </summary>
-    public TLSubItemLayer(OCOrder pOCOrder, Boolean pHasCheckMark, Boolean pReadOnly, int pRowHeight) : base(pOCOrder != null ? pOCOrder.OCGroup.On : false)
+    public TLSubItemLayer(OCOrder pOCOrder, Boolean pHasCheckMark, Boolean pReadOnly, int pRowHeight) : base(pOCOrder != null && pOCOrder.OCGroup != null ? pOCOrder.OCGroup.On : false)
 		{
 			m_oOCOrder = pOCOrder;
 			m_oAnnotation = null;
