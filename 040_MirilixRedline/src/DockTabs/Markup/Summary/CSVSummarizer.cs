@@ -131,12 +131,12 @@ namespace Mirilix.Redline.DockTabs.Markup.Summary
 
 		public override void End()
 		{
-			FileStream file = new FileStream(fileName,
-				FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-
-			byte[] bytes = PDFUtil.StrToByte(builder.ToString());
-			file.Write(bytes, 0, bytes.Length);
-			file.Close();
+			using (FileStream file = new FileStream(fileName,
+				FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+			{
+				byte[] bytes = PDFUtil.StrToByte(builder.ToString());
+				file.Write(bytes, 0, bytes.Length);
+			}
 
 			if (openFile)
 			{

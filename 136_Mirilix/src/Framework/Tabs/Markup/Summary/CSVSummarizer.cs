@@ -71,8 +71,8 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
             if (m_bIncludeColumnHeaders == true)
             {
                 var listColHeaders = new List<string>();
-                // ID columns are left out of the header in totals-only mode, yet ProcessTotalLine
-                // still adds two empty cells for them.
+                // ID columns are left out of the header in totals-only mode, and ProcessTotalLine
+                // leaves them out of the total rows as well.
                 if ((m_bIncludeIDColumns) && (m_eIncludeTotals != eIncludeTotals.Totals))
                 {
                     listColHeaders.Add("ID");
@@ -109,7 +109,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
             string sTotalType = FormatTotalTypeString(tlSubItem, pTLTree);
 
             List<string> subItems2 = new List<string>();
-            if (m_bIncludeIDColumns)
+            if ((m_bIncludeIDColumns) && (m_eIncludeTotals != eIncludeTotals.Totals))
             {
                 subItems2.Add(string.Empty);
                 subItems2.Add(string.Empty);
@@ -220,12 +220,13 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
             try
             {
                 // CSV files need to be UTF-8 encoded in order to support multi-lingual data.
-                FileStream fs = new FileStream(m_sFileName, FileMode.Create, System.IO.FileAccess.ReadWrite, FileShare.Read);
-                byte[] byteBOM = System.Text.Encoding.UTF8.GetPreamble();
-                byte[] byteFileData = System.Text.Encoding.UTF8.GetBytes(m_sb.ToString());
-                fs.Write(byteBOM, 0, byteBOM.Length);
-                fs.Write(byteFileData, 0, byteFileData.Length);
-                fs.Close();
+                using (FileStream fs = new FileStream(m_sFileName, FileMode.Create, System.IO.FileAccess.ReadWrite, FileShare.Read))
+                {
+                    byte[] byteBOM = System.Text.Encoding.UTF8.GetPreamble();
+                    byte[] byteFileData = System.Text.Encoding.UTF8.GetBytes(m_sb.ToString());
+                    fs.Write(byteBOM, 0, byteBOM.Length);
+                    fs.Write(byteFileData, 0, byteFileData.Length);
+                }
                 return true;
             }
             catch (Exception ex)
