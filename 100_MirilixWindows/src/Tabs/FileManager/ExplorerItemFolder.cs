@@ -347,7 +347,7 @@ namespace Mirilix.Windows.Tabs.FileManager
 
         internal bool Contians(Point pLocation)
         {
-            return pLocation.Y > m_rBounds.Y && pLocation.Y <= m_rBounds.Bottom;
+            return pLocation.Y >= m_rBounds.Y && pLocation.Y < m_rBounds.Bottom;
         }
 
         internal void Renamed(string pDest)
