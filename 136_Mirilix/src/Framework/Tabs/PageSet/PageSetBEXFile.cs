@@ -1488,8 +1488,8 @@ namespace Mirilix.Framework.Tabs.PageSet
                               y += categoryHeight - 4;
                               if( !string.IsNullOrEmpty( lastCategory ) )
                               {
-                                 CategoryItem previousItem = GetCategoryItem( pCurrent.Category, mCategoryStates );
-                                 if( item != null && !previousItem.m_bCollapsed )
+                                 CategoryItem previousItem = GetCategoryItem( lastCategory, mCategoryStates );
+                                 if( previousItem != null && !previousItem.m_bCollapsed )
                                  {
                                     y += 2;
                                  }
