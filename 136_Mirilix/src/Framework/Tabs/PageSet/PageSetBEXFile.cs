@@ -2785,8 +2785,8 @@ namespace Mirilix.Framework.Tabs.PageSet
                return success;
          }
 
-         if( mDMSDocument != null && mDMSDocument.CanCheckIn( false ) )
-            mDMSDocument.AutomatedReleaseCheckoutNotModified( -1 );
+         if( pDMSDocument != null && pDMSDocument.CanCheckIn( false ) )
+            pDMSDocument.AutomatedReleaseCheckoutNotModified( -1 );
 
          StringBuilder sb = new StringBuilder();
          sb.AppendFormat( Resources.StrErrorNotABEXFile, Path.GetFileName( pFileName ) );
