@@ -3142,7 +3142,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                // both lists having the same length and order.
                for( int i = 0; i < fileNames.Count; i++ )
                {
-                  if( fileNames[i] != resolvedFileNames[i] )
+                  if( fileNames[i] != resolvedFileNames[i] && fileNodes.ContainsKey( fileNames[i] ) )
                   {
                      fileNodes[resolvedFileNames[i]] = fileNodes[fileNames[i]];
                      fileNodes.Remove( fileNames[i] );
@@ -3270,10 +3270,10 @@ namespace Mirilix.Framework.Tabs.PageSet
             XmlNode widthNode = pageNode.SelectSingleNode( "Width" );
             XmlNode heightNode = pageNode.SelectSingleNode( "Height" );
             XmlNode indexNode = pageNode.SelectSingleNode( "Index" );
-            if( labelNode != null && widthNode != null && heightNode != null )
+            if( labelNode != null && widthNode != null && heightNode != null && indexNode != null )
             {
-               // Each saved page needs Label, Width and Height. Index is read without a null
-               // check, so those three fields decide whether a page is kept.
+               // Each saved page needs Label, Width, Height and Index; a page missing any of them
+               // is skipped.
                int categoryIndex = PageSetUtilities.GetCategoryIndex( pCategory, this );
                // Sizes are parsed with the invariant culture, matching the invariant number format
                // used when the file is written.
