@@ -201,12 +201,12 @@ namespace Mirilix.Windows.Tabs.PageSet
                 }
                 if (this.m_bAddCancelled)
                 {
-                    // CloseIfNotActivated runs on every document in the current list, including
-                    // those that were present before the add, and then the snapshot list replaces
-                    // the current one.
+                    // CloseIfNotActivated runs only on the documents added by this call, and then
+                    // the snapshot list replaces the current one.
                     foreach (PageSetDocument pageSetDocument1 in this.m_oPageSetDocumentList)
                     {
-                        pageSetDocument1.CloseIfNotActivated(true);
+                        if (!pageSetDocuments.Contains(pageSetDocument1))
+                            pageSetDocument1.CloseIfNotActivated(true);
                     }
                     this.m_oPageSetDocumentList = pageSetDocuments;
                     this.m_bIsDirty = flag;

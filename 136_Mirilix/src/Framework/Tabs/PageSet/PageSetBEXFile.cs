@@ -3506,6 +3506,10 @@ namespace Mirilix.Framework.Tabs.PageSet
             return false;
 
          FileStream stream = null;
+         string tempFileName = null;
+         bool moved = false;
+         string oldFileName = mFileName;
+         ADMSDocument oldDMSDocument = mDMSDocument;
          try
          {
             string directory = Path.GetDirectoryName( pFileName );
@@ -3515,15 +3519,13 @@ namespace Mirilix.Framework.Tabs.PageSet
             // The set is first written to a temp file and moved over the destination only after
             // every section is complete. A cancelled or failed write therefore leaves the previous
             // set file in place.
-            string tempFileName = Path.GetTempFileName();
+            tempFileName = Path.GetTempFileName();
             stream = new FileStream( tempFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read );
             XmlTextWriter writer = new XmlTextWriter( stream, Encoding.UTF8 );
 
-            string oldFileName = mFileName;
-            ADMSDocument oldDMSDocument = mDMSDocument;
             // The new name and DMS document are adopted before writing, so relative paths in
             // WriteDocumentsThread are computed against the destination folder. They are restored
-            // only when check-in fails further down.
+            // when the save ends before the file is moved, or when check-in fails further down.
             if( !mFileName.Equals( pFileName, StringComparison.OrdinalIgnoreCase ) )
             {
                mFileName = pFileName;
@@ -3577,7 +3579,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             }
 
             // A cancelled document write returns before the writer is closed. The temp file is
-            // left behind, and the existing set file is not touched.
+            // deleted below, and the existing set file is not touched.
             if( mWriteDocumentsAsXMLCancelled )
                return false;
 
@@ -3622,6 +3624,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             }
 
             File.Move( tempFileName, destinationFileName );
+            moved = true;
 
             // If check-in fails, the name and DMS document revert to what they were before SaveAs.
             // The new file has already been moved into place, and the dirty flag stays set.
@@ -3647,6 +3650,19 @@ namespace Mirilix.Framework.Tabs.PageSet
          {
             if( stream != null )
                stream.Close();
+            if( !moved )
+            {
+               mFileName = oldFileName;
+               mDMSDocument = oldDMSDocument;
+               try
+               {
+                  if( tempFileName != null && File.Exists( tempFileName ) )
+                     File.Delete( tempFileName );
+               }
+               catch
+               {
+               }
+            }
             // The CRC snapshot is retaken on every exit path, so later update checks compare
             // against what is now on disk under the current name.
             mFileCRCInfo = new FileCRCInfo( mFileName, false );
@@ -3959,7 +3975,10 @@ namespace Mirilix.Framework.Tabs.PageSet
                if( mAddFilesCancelled )
                {
                   foreach( PageSetDocument psd in mPageSetDocuments )
-                     psd.Close( true );
+                  {
+                     if( !pageSetDocumentsBackup.Contains( psd ) )
+                        psd.Close( true );
+                  }
                   mPageSetDocuments = pageSetDocumentsBackup;
                   mDirty = wasDirty;
                }
@@ -4070,7 +4089,10 @@ namespace Mirilix.Framework.Tabs.PageSet
             if( mAddFilesCancelled )
             {
                foreach( PageSetDocument psd in mPageSetDocuments )
-                  psd.Close( true );
+               {
+                  if( !pageSetDocumentsBackup.Contains( psd ) )
+                     psd.Close( true );
+               }
                mPageSetDocuments = pageSetDocumentsBackup;
                mDirty = wasDirty;
             }
