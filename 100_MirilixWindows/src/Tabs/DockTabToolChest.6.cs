@@ -336,6 +336,7 @@ namespace Mirilix.Windows.Tabs
         /// </summary>
         private BBCopyItem FlattenToolChestItem()
         {
+            DradeZa.Document pDFDocument = null;
             try
             {
                 // Passed as the page index to both the flatten and the stamp calls.
@@ -349,7 +350,7 @@ namespace Mirilix.Windows.Tabs
                 ToolChestItem toolChestItem = this.SelectedItem;
                 BBCopyItem bbCopyItem = toolChestItem.CopyItem;
 
-                DradeZa.Document pDFDocument = Redline.Core.Documents.CreateTempDocument("temp.pdf");
+                pDFDocument = Redline.Core.Documents.CreateTempDocument("temp.pdf");
                 DradeZa.Page page = pDFDocument.DocCatalog.Pages[0];
                 var createdAnnotations = new System.Collections.Generic.List<Annotation>();
                 bbCopyItem.PasteItem(page, null, BBPointF.Empty, false, false, out createdAnnotations);
@@ -379,8 +380,6 @@ namespace Mirilix.Windows.Tabs
                 // Resources are stored on the copy before the temporary document is closed below.
                 newToolChestItemRotate.StoreGlobalResources();
 
-                // Closing is skipped when an earlier step throws, because the catch only reports
-                // the error.
                 Redline.Core.Documents.Close(pDFDocument, true);
 
                 return newToolChestItemRotate;
@@ -388,6 +387,10 @@ namespace Mirilix.Windows.Tabs
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
+                if (pDFDocument != null)
+                {
+                    Redline.Core.Documents.Close(pDFDocument, true);
+                }
             }
             return null;
         }
@@ -713,7 +716,7 @@ namespace Mirilix.Windows.Tabs
 
         public void ClearRecent()
         {
-            var oDialogQuestion = new DialogQuestion();
+            using var oDialogQuestion = new DialogQuestion();
             oDialogQuestion.SetupQuestion(
                 CoreLoc.Translated.StrClearRecents,
                 CoreLoc.Translated.StrAreYouSureYouWantToClearYourRecentTools,
@@ -744,7 +747,7 @@ namespace Mirilix.Windows.Tabs
             if (!_inputManager.SetDefaultInteractionAndClearInputFlags())
                 return;
 
-            var oDialogManageToolSets = new DialogManageToolSets(_messageManager);
+            using var oDialogManageToolSets = new DialogManageToolSets(_messageManager);
             oDialogManageToolSets.ShowDialog(Redline.Core.ParentWindow);
         }
 
@@ -826,7 +829,7 @@ namespace Mirilix.Windows.Tabs
             // Replays a mouse move at the current cursor position so hover state updates without
             // real mouse input.
             var p = this.PointToClient(Cursor.Position);
-            if (this.Bounds.Contains(p))
+            if (this.ClientRectangle.Contains(p))
                 this.OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
         }
 
