@@ -1235,7 +1235,8 @@ namespace Mirilix.Windows.Tabs
                             if (existingToolSet != null)
                                 RemoveToolChestViewToolSet(existingToolSet);
 
-                            File.Delete(toolSetPath);
+                            if (!Win32Util.ComparePaths(newPath, pPath))
+                                File.Delete(newPath);
                         }
                         else
                         {
