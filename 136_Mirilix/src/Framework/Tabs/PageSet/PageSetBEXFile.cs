@@ -4849,6 +4849,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                PDFUtil.Report.Err( e );
             }
          }
+         mCheckTempFilesThread = null;
       }
 
       public List<PageRangeDocItem> GetPageRangeDocItems( bool pAllowTempDocument )
