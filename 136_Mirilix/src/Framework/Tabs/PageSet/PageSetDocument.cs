@@ -657,7 +657,7 @@ namespace Mirilix.Framework.Tabs.PageSet
         {
             try
             {
-                if (m_Document != null && !m_FileName.Equals(m_TempFileName, StringComparison.OrdinalIgnoreCase))
+                if (m_Document != null && !m_FileName.Equals(m_TempFileName, StringComparison.OrdinalIgnoreCase) && !String.IsNullOrEmpty(m_Document.FullFileName) && m_Document.FullFileName.Equals(m_TempFileName, StringComparison.OrdinalIgnoreCase))
                 {
                     RebuildTempFile();
                 }
