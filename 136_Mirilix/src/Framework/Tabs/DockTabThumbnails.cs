@@ -131,6 +131,15 @@ namespace Mirilix.Framework.Tabs
     /// <param name="disposing"><b>true</b> if manager resources should be disposed</param>
     protected override void Dispose (bool disposing)
     {
+      if (disposing && Redline.Core != null)
+      {
+        Redline.Core.OnDocumentContextSwitch -= Core_OnDocumentContextSwitch;
+        Redline.Core.OnDocumentContextPageSwitch -= Core_OnDocumentContextPageSwitch;
+        Redline.Core.OnBeforeDocumentContextClose -= Core_OnBeforeDocumentContextClose;
+        Redline.Core.Documents.OnDocSaved -= Documents_OnDocSaved;
+        Redline.Core.Documents.OnDocOpen -= Documents_OnDocOpen;
+        Redline.Core.Documents.OnDocClose -= Documents_OnDocClose;
+      }
       if (disposing && components != null)
         components.Dispose();
       base.Dispose(disposing);
@@ -372,7 +381,8 @@ namespace Mirilix.Framework.Tabs
           oViews.ReloadPages(docContext, FormsUtil.ScaleUIHiRes(m_iThumbnailSize), bShowLabel);
 
           // set the active page
-          m_oThumbnailView.SetPageActivated(docContext.ActivePageIndex);
+          if (docContext == Redline.Core.ActiveDocumentContext)
+            m_oThumbnailView.SetPageActivated(docContext.ActivePageIndex);
         }
       }
     }
