@@ -315,12 +315,11 @@ namespace Mirilix.Framework.Tabs.PageSet
 
 			try
 			{
-				if(s_RunningThreads > 0)
+				if(Interlocked.Increment(ref s_RunningThreads) > 1)
 				{
 					//Not a fatal error, but let's see this if it happens
 					PDFUtil.Report.Err("PageSets:", "Too many threads running symotaniously!");
 				}
-				s_RunningThreads++;
 
 				while (true)
 				{
@@ -397,7 +396,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 			}
 			finally
 			{
-				s_RunningThreads--;
+				Interlocked.Decrement(ref s_RunningThreads);
 			}
 		}
 
