@@ -132,7 +132,15 @@ namespace Mirilix.Framework.Tabs.PageSet
 		{
 			XmlReader reader = XmlReader.Create(pFileName, new XmlReaderSettings());
 			DataSet dataSet = new DataSet();
-			dataSet.ReadXml(reader);
+			try
+			{
+				dataSet.ReadXml(reader);
+			}
+			finally
+			{
+				// The reader is closed even when ReadXml throws.
+				reader.Close();
+			}
 
 			// An XML file with no tables yields the editable 12-row blank table, so callers can
 			// always index Tables[0].
@@ -141,8 +149,6 @@ namespace Mirilix.Framework.Tabs.PageSet
 				BuildEmptyDataSet(dataSet);
 			}
 
-			// The reader is closed only on success; an exception from ReadXml leaves it open.
-			reader.Close();
 			return dataSet;
 		}
 
@@ -169,12 +175,10 @@ namespace Mirilix.Framework.Tabs.PageSet
 				string category = (string)pDataSet.Tables[0].Rows[k].ItemArray[0];
 				string filters = (string)pDataSet.Tables[0].Rows[k].ItemArray[1];
 				filters = filters.ToUpper();
-				string[] filterList = filters.Split(';');
+				// An empty filter, such as one produced by a trailing semicolon, is skipped.
+				string[] filterList = filters.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 				foreach (string filter in filterList)
 				{
-					// An empty filter, such as one produced by a trailing semicolon, matches at
-					// index 0 of every filename, so it wins unless another filter also starts at
-					// index 0 and is longer.
 					int currentIndex = filename.IndexOf(filter);
 					if (currentIndex > -1)
 					{
