@@ -324,7 +324,8 @@ namespace Mirilix.Windows.Tabs
           if (projectLocalFolderExists)
             nNumEntries++;
 
-          bool bNeedsRefresh = (m_oSearchInItems.Count != nNumEntries);
+          bool bNeedsRefresh = (m_oSearchInItems.Count != nNumEntries)
+            || (bIsBEXInUse != comboBoxSearchIn.Items.Contains(CURRENT_SET_ITEM));
 
 
           // Captured before the rebuild so the previous choice survives it; if that entry is no
