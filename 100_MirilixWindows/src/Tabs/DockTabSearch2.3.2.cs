@@ -511,7 +511,7 @@ namespace Mirilix.Windows.Tabs {
             {
                VisualSearchDocument = m_oVisualSearchDocument,
                VisualSearchPage = m_oVisualSearchPage,
-               VisualSearchPreview = m_oVisualSearchPreview,
+               VisualSearchPreview = new Bitmap( m_oVisualSearchPreview ),
                VisualSearchRect = m_rVisualSearchRect,
             };
 
@@ -546,9 +546,9 @@ namespace Mirilix.Windows.Tabs {
 
             // Draw a nice little black border around the preview so the user knows where the edges/margins are
             Rectangle imageSize = new Rectangle( x, y, m_oVisualSearchPreview.Width, m_oVisualSearchPreview.Height );
-            // The border is clipped to the panel, one pixel narrower so the right edge stays
-            // visible.
-            Rectangle panelSize = new Rectangle( 0, 0, panelVisualPreview.Width - 1, panelVisualPreview.Height );
+            // The border is clipped to the panel, one pixel narrower and shorter so the right and
+            // bottom edges stay visible.
+            Rectangle panelSize = new Rectangle( 0, 0, panelVisualPreview.Width - 1, panelVisualPreview.Height - 1 );
             imageSize.Intersect( panelSize );
 
             using ( Pen pen = new Pen( BBTheme.Theme.UIForegroundColor ) ) {
