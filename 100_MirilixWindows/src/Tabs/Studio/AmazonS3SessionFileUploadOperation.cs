@@ -146,7 +146,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 while (sizeRead < size1)
                                 {
                                     int readSize = (int)Math.Min(size1 - sizeRead, 4096);
-                                    reader.Read(buffer, 0, readSize);
+                                    readSize = reader.Read(buffer, 0, readSize);
                                     sessionFile.Write(buffer, 0, readSize);
 
                                     sizeRead += readSize;
