@@ -270,6 +270,8 @@ namespace Mirilix.Windows.Tabs.Studio
                         throw new OperationCanceledException("Canceled by User", e);
                     }
                 }
+                if (canceled)
+                    throw new OperationCanceledException("Canceled by User");
                 // Reached only when every attempt was denied until the window ran out.
                 if(time >= totalTime)
                     throw new TimeoutException();
@@ -420,6 +422,8 @@ namespace Mirilix.Windows.Tabs.Studio
                         throw;
                     }
                 }
+                if (canceled)
+                    throw new OperationCanceledException("Canceled by User");
                 // Reached only when the retry window ran out.
                 if(timeWriting >= totalTime)
                     throw new TimeoutException();

@@ -194,6 +194,11 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                 }
 
+                if (canceled)
+                {
+                    throw new OperationCanceledException("Canceled by User");
+                }
+
                 // i stays below the budget only when the loop ended through a successful put.
                 if (i < timeinms)
                 {

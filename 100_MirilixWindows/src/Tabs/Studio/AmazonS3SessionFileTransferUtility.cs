@@ -429,6 +429,11 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                 }
 
+                if (canceled)
+                {
+                    throw new OperationCanceledException("Canceled by User");
+                }
+
                 // Leaving the loop without an exception means either break after success or the
                 // budget running out. Only the success case reaches the confirm call.
                 if (elapsedTimeInMilliseconds < totalTimeOutInMilliseconds)
