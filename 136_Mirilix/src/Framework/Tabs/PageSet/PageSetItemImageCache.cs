@@ -253,7 +253,19 @@ namespace Mirilix.Framework.Tabs.PageSet
 								if((Rendered = Page.Draw(Gfx, -1,
 									DrawScale, 1, false, false)))
 								{
+									PDFBitmapGDI OldBmp = m_PageBitmap;
 									m_PageBitmap = NewBmp;
+									if(OldBmp != null)
+									{
+										if(OldBmp == m_AnnotatedBitmap)
+										{
+											m_AnnotatedBitmap = null;
+										}
+										lock(OldBmp)
+										{
+											OldBmp.Dispose();
+										}
+									}
 									m_LastAccess = System.DateTime.Now;
 									m_CurrentScale = DrawScale;
 									DateTime EndTime = DateTime.Now;
@@ -267,6 +279,10 @@ namespace Mirilix.Framework.Tabs.PageSet
 								}
 								Gfx.Dispose();
 								Gfx = null;
+								if(!Rendered)
+								{
+									NewBmp.Dispose();
+								}
 							}
 							if(Rendered)
 							{
@@ -291,8 +307,22 @@ namespace Mirilix.Framework.Tabs.PageSet
 											if((Rendered = Page.DrawAnnotations(Gfx,
 												Page.CropBox, DrawScale, 1)))
 											{
+												PDFBitmapGDI OldAnnotated = m_AnnotatedBitmap;
 												m_AnnotatedBitmap = NewBmp;
+												if(OldAnnotated != null && OldAnnotated != m_PageBitmap)
+												{
+													lock(OldAnnotated)
+													{
+														OldAnnotated.Dispose();
+													}
+												}
 												m_LastAccess = System.DateTime.Now;
+											}
+											else
+											{
+												Gfx.Dispose();
+												Gfx = null;
+												NewBmp.Dispose();
 											}
 										}
 										catch
@@ -352,6 +382,12 @@ namespace Mirilix.Framework.Tabs.PageSet
 									m_AnnotatedBitmap = NewBmp;
 									m_LastAccess = System.DateTime.Now;
 								}
+								else
+								{
+									Gfx.Dispose();
+									Gfx = null;
+									NewBmp.Dispose();
+								}
 							}
 							else
 							{
@@ -393,10 +429,10 @@ namespace Mirilix.Framework.Tabs.PageSet
 			{
 				if(m_PageBitmap != null)
 				{
-					if(!string.IsNullOrEmpty(m_DiskFileName) && File.Exists(m_DiskFileName))
+					if(pClearMemory && !string.IsNullOrEmpty(m_DiskFileName) && File.Exists(m_DiskFileName))
 					{
-						// A file already exists for this bitmap, so only memory is released and
-						// the file is not written again.
+						// When memory is to be cleared and a file already exists for this bitmap,
+						// only memory is released and the file is not written again.
 						ClearContents(false);
 					}
 					else
@@ -498,9 +534,8 @@ namespace Mirilix.Framework.Tabs.PageSet
 							FileStream de = new FileStream(m_DiskFileName,
 								FileMode.Open, FileAccess.Read, FileShare.Read);
 							byte[] df = new byte[4];
-							// The first 4 bytes are the scale. The rest holds PNG data, but the
-							// stream is positioned at 4 below, so this buffer's first four bytes
-							// are skipped.
+							// The first 4 bytes are the scale. The rest holds the PNG data, read
+							// from the start of this buffer.
 							byte[] dg = new byte[de.Length - 4];
 							int dh = 0;
 							while(dh < 4)
@@ -525,7 +560,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 							if(m_DiskScale == m_PlannedScale)
 							{
 								m_CurrentScale = m_DiskScale;
-								di.Position = 4;
+								di.Position = 0;
 								m_PageBitmap = PDFBitmapGDI.FromStream(di);
 								m_DiskScale = -1;
 								return true;							}
