@@ -535,6 +535,11 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
                     }
                 }
             }
+            catch (OperationCanceledException)
+            {
+                pDMSDocument = null;
+                return DialogResult.Cancel;
+            }
             catch (Exception e)
             {
                 DisplayErrorMessage(e.Message);
