@@ -756,6 +756,10 @@ namespace Mirilix.Windows.Tabs
                 Annotation markupData = node.Tag as Annotation;
                 if (markupData != null && markupData.Locked == false && markupData.ReadOnly == false)
                 {
+                    // Typed combo text is committed first, while _editNode still names its cell.
+                    if (_phantomComboBox.Visible)
+                        EndComboEdit(false);
+
                     EndTextEdit(false);
                     EndNumericUpDownEdit(false);
                     EndDateTimeEdit(false);
