@@ -176,10 +176,10 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
           }
           catch (Exception ex)
           {
-            // Other failures that were not a user cancel are swallowed and the loop tries again
-            // without waiting or advancing the timer.
+            // Other failures that were not a user cancel are passed on to the outer handler.
             if (canceled)
               throw new OperationCanceledException("Canceled by User", ex);
+            throw;
           }
         }
 
