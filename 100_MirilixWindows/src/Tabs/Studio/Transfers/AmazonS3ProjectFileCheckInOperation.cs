@@ -183,6 +183,9 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
           }
         }
 
+        if (canceled)
+          throw new OperationCanceledException("Canceled by User");
+
         // Reached only when AccessDenied retries used up the whole budget.
         if (uploadRetryTimer >= maxUploadRetryTime)
           throw new TimeoutException();

@@ -175,6 +175,11 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                     }
                 }
 
+                if (canceled)
+                {
+                    throw new OperationCanceledException("Canceled by User");
+                }
+
                 // Reaching this point below the budget means the loop ended with break, so the
                 // upload succeeded.
                 if (millis < allowedMillis)
