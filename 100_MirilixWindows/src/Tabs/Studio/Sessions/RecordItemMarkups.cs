@@ -79,6 +79,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         {
           pView3D = annotationMarkup.View3D;
           pAnnotation3D = annotationMarkup.Annotation3D;
+          if ( pView3D == null )
+            return false;
         }
         else
         {
