@@ -734,7 +734,9 @@ namespace Mirilix.Redline.DockTabs
 			}
 			if (e.KeyCode == Keys.Delete)
 			{
-				this.DeleteBookmark();
+				Document oDoc = m_oRedline.ActiveDocument;
+				if (oDoc != null && oDoc.DocSecurityFlags.CanAssembleDocument)
+					this.DeleteBookmark();
 				return;
 			}
 		}
@@ -1466,7 +1468,7 @@ namespace Mirilix.Redline.DockTabs
 		/// <summary>
 		/// Returns how many rows this subtree contributes to the parent's Count. A leaf returns 1
 		/// and its own Count is left unchanged. Example: an expanded node with two leaf children
-		/// gets Count 3 and returns 3. The same node collapsed gets Count -2 and returns 0.
+		/// gets Count 3 and returns 3. The same node collapsed gets Count -2 and returns 1.
 		/// </summary>
 		int ApplyCollapseState(TLNode pNode)
 		{
@@ -1481,7 +1483,7 @@ namespace Mirilix.Redline.DockTabs
 			if (pNode.Collapsed)
 			{
 				oItem.Count = -iCount;
-				return 0;
+				return 1;
 			}
 
 			iCount++;
@@ -1879,6 +1881,7 @@ namespace Mirilix.Redline.DockTabs
 				m_bDoPreDragDrop = false;
 				m_oLastDragOver = null;
 				m_oTreeView.PostPaint = false;
+				m_oDelayedScrollTimer.Enabled = false;
 			}
 		}
 
