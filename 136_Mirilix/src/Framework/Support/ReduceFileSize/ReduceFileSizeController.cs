@@ -328,7 +328,10 @@ namespace Mirilix.Framework.Support.ReduceFileSize
 
         private void OnDocError(Document pDocument, string pString)
         {
-            this.cFLogMessage.Add(pDocument, pString);
+            if (!this.cFLogMessage.ContainsKey(pDocument))
+            {
+                this.cFLogMessage.Add(pDocument, pString);
+            }
         }
 
         private void OnProgressDoc(Document pDocument, float pFileProgress, int pProgressID)
@@ -566,7 +569,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                                     // BUT, we don't want to save "back" to the local file, and then upload the file
                                     // unnecessarily. If we're cleansing a DMS file we don't want to save back to the local file
                                     // unless it's the same as the DMS file.
-                                    bool saveBackToDMS = !this.cFOverrideDMSDocumentUsed && lDocument.DMSDocument != null &&
+                                    bool saveBackToDMS = !this.cFOverrideDMSDocumentUsed && lDocument.DMSDocument is ADMSDocument &&
                                                         !((ADMSDocument)lDocument.DMSDocument).DMS.WorkingOffline &&
                                                         !string.Equals(lDocument.LocalFileName, fileName, StringComparison.OrdinalIgnoreCase);
 
