@@ -181,6 +181,7 @@ namespace Mirilix.Framework.Support.Search
             }
 
             data.SearchActions = new SortableBindingList<BatchSearchAction>();
+            data.SearchActions.ListChanged += new ListChangedEventHandler(data.ObSearchActionList);
             foreach (BatchSearchAction act in SearchActions)
             {
                 data.SearchActions.Add(act.Clone());
@@ -773,7 +774,7 @@ namespace Mirilix.Framework.Support.Search
 
             try
             {
-                CsvReader lCsvReader = new CsvReader(pPath);
+                using (CsvReader lCsvReader = new CsvReader(pPath))
                 foreach (IEnumerable<String> lCsvRow in lCsvReader.RowEnumerator)
                 {
 
