@@ -119,9 +119,9 @@ namespace Mirilix.Framework.Support.Search
                 if (this.document.IsDirty)
                 {
                     this.document.Save(DradeZa.APreferences.Keg.DocumentSaveMode, -1);
-                    if (!this.isInFileSet && !this.isDMSCheckedOut)
+                    if (!this.isInFileSet)
                     {
-                        if (this.document.DMSDocument != null && pCheckInToken != null)
+                        if (!this.isDMSCheckedOut && this.document.DMSDocument != null && pCheckInToken != null)
                         {
                             // Unlike SearchItemFilePath, CanCheckIn is not checked before checking
                             // in.
