@@ -107,7 +107,13 @@ namespace Mirilix.Framework.Support.Search
                         else
                         {
                             if (!this.document.DMSDocument.CanEdit(false))
+                            {
+                                if (this.document.Documents == pTempDocuments)
+                                {
+                                    pTempDocuments.Close(this.document);
+                                }
                                 return null;
+                            }
                             
                             else
                                 this.isDMSCheckedOut = true;
