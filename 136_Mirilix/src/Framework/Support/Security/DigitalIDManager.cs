@@ -252,14 +252,27 @@ namespace Mirilix.Framework.Support.Security
 
 						// Creating a new Windows Cert Store
 						DistinguishedName oWindowsCertDN = BuildDistinguishedName( oDialogNewDigitalID );
+						HashSet<string> oExistingThumbprints = new HashSet<string>();
+						foreach ( X509Certificate2 oExisting in m_oX509Store.Certificates )
+						{
+							oExistingThumbprints.Add( oExisting.Thumbprint );
+						}
 
 						if ( Mirilix.Utilities.CertUtil.CreateWindowsStore(
 								oWindowsCertDN.Name ,
 								oDialogNewDigitalID.KeyAlgorithmBits ,
 								oDialogNewDigitalID.KeyUsageFlags ) == 0 )
 						{
-							X509Certificate2 oCert = m_oX509Store.Certificates[m_oX509Store.Certificates.Count - 1];
-							pDigitalID = new DigitalIDWindowsStore( this , oCert );
+							// The new certificate is the one that was not in the store before; the store is not
+							// enumerated in creation order.
+							foreach ( X509Certificate2 oCert in m_oX509Store.Certificates )
+							{
+								if ( !oExistingThumbprints.Contains( oCert.Thumbprint ) )
+								{
+									pDigitalID = new DigitalIDWindowsStore( this , oCert );
+									break;
+								}
+							}
 						}
 
 						#endregion
