@@ -112,11 +112,10 @@ namespace Mirilix.Framework.Support.TSF.MSAA
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetLength(out uint puIndex);
         /// <summary>
-        /// uIndex is declared as out, so the caller cannot choose which entry is returned through
-        /// this signature.
+        /// Gets the string at position uIndex; GetLength gives the count.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
-        void GetString(out uint uIndex, [MarshalAs(UnmanagedType.BStr)] out string pbstr);
+        void GetString([In] uint uIndex, [MarshalAs(UnmanagedType.BStr)] out string pbstr);
     }
 
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
