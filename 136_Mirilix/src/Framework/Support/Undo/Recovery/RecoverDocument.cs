@@ -241,9 +241,6 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 		{
 			if (pBaseFileIndex == -1)
 			{
-				//Seek to the end
-				sRecoverFileStream.Seek(0, SeekOrigin.End);
-				pBaseFileIndex = sRecoverFileStream.Position;
 				pExistingData = false;
 			}
 			else
@@ -252,8 +249,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 				sRecoverFileStream.Seek(pBaseFileIndex, SeekOrigin.Begin);
 			}
 
-			// Returns after the slot has been chosen but before writing, so a record that was just
-			// placed at the end stays unwritten.
+			// Returns before a new slot is chosen, so no unwritten record is placed at the end.
 			var doc = this.pDocument.Document;
 			if (doc == null)
 			{
@@ -270,11 +266,19 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 				pRemotePath = pDocument.DMSDocument.RemoteFilePath;
 			}
 
-			// Paths longer than the 260-character field are not logged at all, so the fixed
-			// 1072-byte layout always holds.
-			if (pRemotePath.Length > 260 || pPath.Length > 260)
+			// Paths (with the "<new>" prefix, for new documents) longer than the 260-character
+			// field are not logged at all, so the fixed 1072-byte layout always holds.
+			if (pRemotePath.Length > 260 || pPath.Length > 260 ||
+				(pDocument.IsNew && "<new>".Length + pDocument.FullFileName.Length > 260))
 			{
 				return;
+			}
+
+			if (pBaseFileIndex == -1)
+			{
+				//Seek to the end
+				sRecoverFileStream.Seek(0, SeekOrigin.End);
+				pBaseFileIndex = sRecoverFileStream.Position;
 			}
 
 			//Focus on Data Need
