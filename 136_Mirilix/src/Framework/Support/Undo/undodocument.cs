@@ -436,13 +436,13 @@ namespace Mirilix.Framework.Support.Undo
                     //--get the item off the undo stack
                     int count = m_oUndoStack.Count - 1;
                     UndoItem ui = (UndoItem)m_oUndoStack[count];
-                    // The item is removed before its Undo runs. If the Undo throws, the exception
-                    // is reported and the item is on neither stack.
+                    // The item is moved to the redo stack before its Undo runs. If the Undo
+                    // throws, the exception is reported and the item stays on the redo stack.
                     m_oUndoStack.RemoveAt(count);
-                    //--read it
-                    reb |= ui.Undo();
                     //--push it on the redo stack
                     m_oRedoStack.Add(ui);
+                    //--read it
+                    reb |= ui.Undo();
 
                     //--let the recover doc know that it just performed an undo
                     if (m_oRecoverDocument != null)
@@ -527,15 +527,15 @@ namespace Mirilix.Framework.Support.Undo
                 {
                     //--get the top item off the redo stack
                     UndoItem ui = (UndoItem)m_oRedoStack[m_oRedoStack.Count - 1];
-                    // The item is removed before its Redo runs. If the Redo throws, the exception
-                    // is reported and the item is on neither stack.
+                    // The item is moved to the undo stack before its Redo runs. If the Redo
+                    // throws, the exception is reported and the item stays on the undo stack.
                     m_oRedoStack.RemoveAt(m_oRedoStack.Count - 1);
-
-                    //--read it
-                    reb |= ui.Redo();
 
                     //--push it on the undo stack
                     m_oUndoStack.Add(ui);
+
+                    //--read it
+                    reb |= ui.Redo();
 
                     //--let the recover doc know that it just performed a Redo 
                     if (m_oRecoverDocument != null)
