@@ -208,12 +208,16 @@ namespace Mirilix.Windows.Support.Units
                 // The black outline is drawn one pixel inside the square so the snap-colored
                 // border lines stay visible around it.
                 outlineRect.Inflate(-1, -1);
-                pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.Black), outlineRect);
+                IPDFPen oOutlinePen = pGraphics.CreatePen(PDFColors.Black);
+                pGraphics.DrawRectangle(oOutlinePen, outlineRect);
+                ((IDisposable)oOutlinePen).Dispose();
                 // A highlight fill marks a snap on an endpoint, as opposed to a point along a
                 // line.
                 if (m_bLastSnapContentEndPoint)
                 {
-                    pGraphics.FillRectangle(pGraphics.CreateBrush(PDFColors.Highlight), oSnapPointRect);
+                    IPDFBrush oHighlightBrush = pGraphics.CreateBrush(PDFColors.Highlight);
+                    pGraphics.FillRectangle(oHighlightBrush, oSnapPointRect);
+                    ((IDisposable)oHighlightBrush).Dispose();
                 }
 
                 //  Lines draw into corners
