@@ -199,12 +199,16 @@ namespace Mirilix.Framework.Support.Units
 				pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 				BBRectangle bbrectangle2 = bbrectangle;
 				bbrectangle2.Inflate(-1, -1);
-				pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.Black), bbrectangle2);
+				IPDFPen blackPen = pGraphics.CreatePen(PDFColors.Black);
+				pGraphics.DrawRectangle(blackPen, bbrectangle2);
+				blackPen.Dispose();
 				if (this._lastContentSnapGuidePoints)
 				{
 					// A red fill marks a snap that came from guide points, as reported by
 					// TrySnapContent.
-					pGraphics.FillRectangle(pGraphics.CreateBrush(PDFColors.Red), bbrectangle);
+					IPDFBrush redBrush = pGraphics.CreateBrush(PDFColors.Red);
+					pGraphics.FillRectangle(redBrush, bbrectangle);
+					redBrush.Dispose();
 				}
 				float width = 1f;
 				IPDFPen ipdfpen = pGraphics.CreatePen(APreferences.Keg.SnapColor, width);
