@@ -518,7 +518,7 @@ namespace Mirilix.Framework.Tabs {
      e.Handled = true;
     }
    } else if (e.KeyCode == Keys.Escape) {
-    this.ᐂ(false);
+    this.ᐂ(true);
    }
   }
 
@@ -600,8 +600,8 @@ namespace Mirilix.Framework.Tabs {
      }
     }
    }
-   this.ara.Visible = false;
    this.ara.Tag = null;
+   this.ara.Visible = false;
    this.ara.Text = "";
   }
 
