@@ -66,6 +66,7 @@ namespace Mirilix.Framework.Support
             String lPathRoot = Path.GetPathRoot(pPath).ToLower();
             DateTime lLastAvailabilityCheck;
             String lAvailablePath = pPath;
+            Boolean lDriveFailed = false;
             // Within a minute of a recorded failure the probe is skipped. lIsLocal stays false, so
             // the call goes straight to the cache.
             if (sUnavailableToggle.TryGetValue(lPathRoot, out lLastAvailabilityCheck) && (lStartTime - lLastAvailabilityCheck).TotalMinutes < 1)
@@ -75,6 +76,7 @@ namespace Mirilix.Framework.Support
             else if (!BBFileAccess.IsLikelyAvailable(pPath, 5000, out lAvailablePath, out lIsLocal))
             {
                 lCheckCacheFirst = false;
+                lDriveFailed = true;
             }
 
             if (lCheckCacheFirst)
@@ -103,14 +105,24 @@ namespace Mirilix.Framework.Support
                     pStatus = FileResourceStatusEnum.Online;
                     return true;
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    if (pFileStream != null)
+                    {
+                        pFileStream.Dispose();
+                        pFileStream = null;
+                    }
+                    // A missing file does not make the whole root unavailable.
+                    lDriveFailed = !(ex is FileNotFoundException);
+                }
             }
 
             // A local file that fails to open returns Failure without trying the cache.
             if (!lIsLocal)
             {
                 // take note of the unavailable path.
-                sUnavailableToggle[lPathRoot] = lStartTime;
+                if (lDriveFailed)
+                    sUnavailableToggle[lPathRoot] = lStartTime;
                 try
                 {
                     // use the locally cached version?
@@ -149,6 +161,7 @@ namespace Mirilix.Framework.Support
             String lPathRoot = Path.GetPathRoot(pPath).ToLower();
             DateTime lLastAvailabilityCheck;
             String lAvailablePath = pPath;
+            Boolean lDriveFailed = false;
             if (sUnavailableToggle.TryGetValue(lPathRoot, out lLastAvailabilityCheck) && (lStartTime - lLastAvailabilityCheck).TotalMinutes < 1)
             {
                 lCheckCacheFirst = false;
@@ -156,6 +169,7 @@ namespace Mirilix.Framework.Support
             else if (!BBFileAccess.IsLikelyAvailable(pPath, 5000, out lAvailablePath, out lIsLocal))
             {
                 lCheckCacheFirst = false;
+                lDriveFailed = true;
             }
             if (lCheckCacheFirst)
             {
@@ -187,13 +201,14 @@ namespace Mirilix.Framework.Support
                     pStatus = FileResourceStatusEnum.Online;
                     return true;
                 }
-                catch { }
+                catch { lDriveFailed = true; }
             }
 
             if (!lIsLocal)
             {
                 // take note of the unavailable path.
-                sUnavailableToggle[lPathRoot] = lStartTime;
+                if (lDriveFailed)
+                    sUnavailableToggle[lPathRoot] = lStartTime;
                 try
                 {
                     // use the locally cached version?
@@ -231,6 +246,7 @@ namespace Mirilix.Framework.Support
             String lPathRoot = Path.GetPathRoot(pPath).ToLower();
             DateTime lLastAvailabilityCheck;
             String lAvailablePath = pPath;
+            Boolean lDriveFailed = false;
             if (sUnavailableToggle.TryGetValue(lPathRoot, out lLastAvailabilityCheck) && (lStartTime - lLastAvailabilityCheck).TotalMinutes < 1)
             {
                 lCheckCacheFirst = false;
@@ -238,24 +254,29 @@ namespace Mirilix.Framework.Support
             else if (!BBFileAccess.IsLikelyAvailable(pPath, 5000, out lAvailablePath, out lIsLocal))
             {
                 lCheckCacheFirst = false;
+                lDriveFailed = true;
             }
             if (lCheckCacheFirst)
             {
                 try
                 {
                     // A missing file does not throw here. It yields the 1601-01-01 placeholder
-                    // time, reported as Online.
-                    pTicks = File.GetLastWriteTimeUtc(pPath).Ticks;
+                    // time, reported as Failure.
+                    DateTime lWriteTime = File.GetLastWriteTimeUtc(pPath);
+                    if (lWriteTime == DateTime.FromFileTimeUtc(0))
+                        return false;
+                    pTicks = lWriteTime.Ticks;
                     pStatus = FileResourceStatusEnum.Online;
                     return true;
                 }
-                catch { }
+                catch { lDriveFailed = true; }
             }
 
             if (!lIsLocal)
             {
                 // take note of the unavailable path.
-                sUnavailableToggle[lPathRoot] = lStartTime;
+                if (lDriveFailed)
+                    sUnavailableToggle[lPathRoot] = lStartTime;
                 try
                 {
                     // use the locally cached version?
