@@ -513,8 +513,8 @@ namespace Mirilix.Framework.Support.Frame
                             // ignoring any taskbar.
                             IntPtr pMonitor = User32.MonitorFromWindow(this.Handle, User32.MONITOR_DEFAULTTONEAREST);
                             User32.MONITORINFO mi = new User32.MONITORINFO();
-                            // If monitor info cannot be read, nothing changes, but
-                            // OnFullScreenChanged is still raised with true.
+                            // If monitor info cannot be read, nothing changes and
+                            // OnFullScreenChanged is not raised.
                             if (User32.GetMonitorInfo(pMonitor, mi))
                             {
                                 _bFullScreen = true;
@@ -567,7 +567,7 @@ namespace Mirilix.Framework.Support.Frame
                                 }
                             }
                         }
-                        if (OnFullScreenChanged != null)
+                        if (OnFullScreenChanged != null && _bFullScreen == value)
                         {
                             OnFullScreenChanged(value);
                         }
@@ -1005,7 +1005,7 @@ namespace Mirilix.Framework.Support.Frame
                 case 0x84: //WM_NCHITTEST - fool windows into sizing our borderless window
                     if (m_bCustomFrame)
                     {
-                        int lParam = m.LParam.ToInt32();
+                        int lParam = unchecked((int)m.LParam.ToInt64());
 
                         // Coordinates are signed 16-bit screen values, so on monitors left of or
                         // above the primary one they come out negative, not as large positives.
@@ -1038,7 +1038,7 @@ namespace Mirilix.Framework.Support.Frame
                         // Check bottom-right corner of status bar for resize grip
                         if (_oStatusStrip != null)
                         {
-                            Rectangle bRect = _oStatusStrip.RectangleToScreen(_oStatusStrip.Bounds);
+                            Rectangle bRect = _oStatusStrip.RectangleToScreen(_oStatusStrip.ClientRectangle);
                             if ((x > bRect.Right - 16) && (x <= bRect.Right) && (y > bRect.Bottom - 16) && (y <= bRect.Bottom))
                                 result = Constants.HTBOTTOMRIGHT; // Allow the resize sizemove.
                         }
@@ -1211,7 +1211,7 @@ namespace Mirilix.Framework.Support.Frame
                             // Elsewhere the system menu opens.
                             if (m.WParam.ToInt32() == Constants.HTCAPTION)
                             {
-                                int lParam = m.LParam.ToInt32();
+                                int lParam = unchecked((int)m.LParam.ToInt64());
                                 int x = (short)(lParam & 0xFFFF);
                                 int y = (short)((lParam >> 16) & 0xFFFF);
 
