@@ -427,6 +427,8 @@ namespace Mirilix.Framework.Support.Frame
 
 		protected override void OnResize(EventArgs e)
 		{
+			base.OnResize(e);
+
 			// Skips layout before load; OnLoad does the first layout through UpdateFrame.
 			if (!IsLoaded) { return; }
 
@@ -665,7 +667,7 @@ namespace Mirilix.Framework.Support.Frame
 					{
 						// Screen coordinates, sign-extended from 16 bits so that points on
 						// monitors left of or above the primary one stay correct.
-						int lParam = m.LParam.ToInt32();
+						int lParam = unchecked((int)m.LParam.ToInt64());
 						// Get the point coordinates for the hit test
 						short x = (short)(lParam & 0xFFFF);
 						short y = (short)((lParam >> 16) & 0xFFFF);
