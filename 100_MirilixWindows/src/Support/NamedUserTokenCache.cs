@@ -450,8 +450,9 @@ namespace Mirilix.Windows.Support
 		}
 
 		/// <summary>
-		/// Unlike Logout, this proceeds whenever no seat is held. It leaves SignInStatus unchanged,
-		/// records no analytics, and keeps the authenticator unless pClearAuthenticator is set.
+		/// Unlike Logout, this proceeds whenever no seat is held. It sets SignInStatus to SignedOut
+		/// unless a sign-in is in progress, records no analytics, and keeps the authenticator unless
+		/// pClearAuthenticator is set.
 		/// </summary>
 		private async Task SignOutUser(bool pClearAuthenticator, bool pClearCache)
 		{
@@ -485,6 +486,12 @@ namespace Mirilix.Windows.Support
 					_authConnection = null;
 				}
 
+				// A sign-in that calls back here before taking the new user keeps its Processing
+				// status.
+				if (SignInStatus != NamedUserSignInStatus.Processing)
+				{
+					SignInStatus = NamedUserSignInStatus.SignedOut;
+				}
 				OnLogOut?.Invoke();
 				_entitlementService.RaiseEntitlementChanged();
 			}
