@@ -218,9 +218,9 @@ namespace Mirilix.Windows.Support
                     catch (Exception ex)
                     {
                         PDFUtil.Report.Err(ex);
-                        // On failure the transaction is cancelled but the method still returns
-                        // true, since the file existed.
+                        // On failure the transaction is cancelled and nothing counts as pasted.
                         pActiveDocument.TransactionCancel(true);
+                        return false;
                     }
                     finally
                     {
