@@ -153,9 +153,14 @@ namespace Mirilix.Framework.Support.PageMan
                             if (!inUse.Contains(pageItem.CurrentValue))
                             {
                                 // Keyed by activation time, so the loop below unloads the least
-                                // recently drawn pages first. Two pages with the same timestamp
-                                // share one key and only the last one written is kept.
-                                otherPages[pageItem.LoadDateTime] = pageItem.CurrentValue;
+                                // recently drawn pages first. A page whose timestamp is already
+                                // taken is keyed one tick later, so every candidate is kept.
+                                var key = pageItem.LoadDateTime;
+                                while (otherPages.ContainsKey(key))
+                                {
+                                    key = key.AddTicks(1);
+                                }
+                                otherPages[key] = pageItem.CurrentValue;
                             }
                         }
                     }
