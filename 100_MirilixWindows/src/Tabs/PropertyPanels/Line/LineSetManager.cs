@@ -320,6 +320,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
         public bool ImportSet(string pPath, bool pSilent)
         {
             string target = Path.Combine(Revu.Application.ConfigurationPath, Path.GetFileName(pPath));
+            bool sameFile = Win32Util.ComparePaths(Path.GetFullPath(pPath), Path.GetFullPath(target));
             if (FindLineSetByPath(target) != null)
             {
                 if (!pSilent)
@@ -334,7 +335,10 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
                     dq.SetupQuestion(CoreLoc.Translated.StrOverwriteLineSet,
                         CoreLoc.Translated.StrLineSetAlreadyExistsWouldYouLikeToOverwrite, DialogQuestion.DialogQuestionEnum.Yes_No);
                     if (dq.ShowDialog(Redline.Core.ParentWindow) == DialogResult.Yes)
-                        File.Delete(target);
+                    {
+                        if (!sameFile)
+                            File.Delete(target);
+                    }
                     else
                         return false;
                 }
@@ -345,7 +349,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
                 }
             }
 
-            File.Copy(pPath, target);
+            if (!sameFile)
+                File.Copy(pPath, target);
             try
             {
                 // A copy of a read-only file from the temp folder (a profile's extracted set) is
