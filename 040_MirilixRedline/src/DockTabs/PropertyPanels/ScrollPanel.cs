@@ -9,11 +9,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 		}
 
 		/// <summary>
-		/// Wheel input is handled only when its location lies inside Bounds.
+		/// Wheel input is handled only when its client location lies inside the panel.
 		/// </summary>
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			if (base.Bounds.Contains(e.Location))
+			if (ClientRectangle.Contains(e.Location))
 			{
 				base.OnMouseWheel(e);
 			}
