@@ -1195,8 +1195,8 @@ namespace Mirilix.Windows.Tools
 				{
 					if (tLay.IsEnabled)
 					{
-						DialogManageLineSets xConfig = new DialogManageLineSets(Revu.Application.LineSetManager, _messageManager);
-						xConfig.ShowDialog(Redline.Core.ParentWindow);
+						using (DialogManageLineSets xConfig = new DialogManageLineSets(Revu.Application.LineSetManager, _messageManager))
+							xConfig.ShowDialog(Redline.Core.ParentWindow);
 					}
 					// The refresh runs even when the dialog is not shown, so a disabled Manage
 					// item still leaves the list reloaded.
@@ -1261,8 +1261,8 @@ namespace Mirilix.Windows.Tools
 			if (iIndex == hchPtrnDropDown.Count - 1)
 			{
 				// Hatch Manager selected.
-				DialogManageHatchSets xConfig = new DialogManageHatchSets(Revu.Application.HatchSetManager, _messageManager);
-				xConfig.ShowDialog(Redline.Core.ParentWindow);
+				using (DialogManageHatchSets xConfig = new DialogManageHatchSets(Revu.Application.HatchSetManager, _messageManager))
+					xConfig.ShowDialog(Redline.Core.ParentWindow);
 				Revu.Application.HatchSetManager.RefreshDisplay(); // Refresh Hatch dropdown in case something was changed in the Manager.
 			}
 			else if (iIndex == 0)

@@ -137,8 +137,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
 
         private void m_oManage_Click(object sender, System.EventArgs e)
         {
-            DialogManageHatchSets dmhs = new DialogManageHatchSets(this, _messageManager);
-            dmhs.ShowDialog(Redline.Core.ParentWindow);
+            using (DialogManageHatchSets dmhs = new DialogManageHatchSets(this, _messageManager))
+                dmhs.ShowDialog(Redline.Core.ParentWindow);
             // The dialog can add, remove, reorder or hide sets, so the menu and the drop-downs are
             // rebuilt once it closes.
             RefreshDisplay();
