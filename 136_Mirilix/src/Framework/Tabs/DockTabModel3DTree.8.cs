@@ -445,8 +445,30 @@ namespace Mirilix.Framework.Tabs
 			}
 		}
 
+		private void ᐁ(DradeZa.Annotations.Annotation3D a, DradeZa.PDFGraphics3D.Rendering.A3DRenderer r)
+		{
+			ᐁ(a);
+		}
+
 		protected override void Dispose(bool disposing)
 		{
+			// The core outlives the tab, so its events are unhooked here; otherwise they keep the
+			// disposed tab alive and still rebuild its trees.
+			if (Redline.Core != null)
+			{
+				Redline.Core.OnColorUpdate -= new DradeZa.Handler(ᐆ);
+				Redline.Core.OnAnnotation3DSwitch -= new DradeZa.Handler(ᐅ);
+				Redline.Core.OnAnnotation3DUpdateCrossSectionValues -= new HandlerCSIDfloat(Documents_OnAnnotation3DUpdateCrossSectionValues);
+				Redline.Core.OnDocumentContextSwitch -= new HandlerDocumentContext(ᐁ);
+				Redline.Core.Documents.OnDocRebuild -= new HandlerDocument(ᐁ);
+				Redline.Core.Documents.OnAnnotation3DModelLoaded -= new HandlerAnnotation3DRenderer(ᐁ);
+				Redline.Core.Documents.OnAnnotation3DAddView -= new HandlerAnnotation3DView3D(ᐁ);
+				Redline.Core.Documents.OnAnnotation3DUpdateView -= new HandlerAnnotation3DBool(ᐁ);
+				Redline.Core.Documents.OnAnnotation3DMarkupChanged -= new HandlerAnnotation3DAnnotation(ᐁ);
+				Redline.Core.BatchAnnotationManager.OnEndBatch -= new Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnotationListHandler(ᐁ);
+				Redline.Core.Documents.OnAnnotationAdd -= new HandlerAnnotation(ᐁ);
+				Redline.Core.Documents.OnAnnotationDelete -= new HandlerAnnotation(ᐂ);
+			}
 			// aqa is disposed here in addition to the base class disposal.
 			if (disposing && aqa != null)
 			{

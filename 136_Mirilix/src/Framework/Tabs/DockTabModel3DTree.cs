@@ -230,7 +230,7 @@ namespace Mirilix.Framework.Tabs {
         // are rebuilt from the active scene. Deletions go to their own handler.
         Redline.Core.OnDocumentContextSwitch            += new HandlerDocumentContext( ᐁ );
         Redline.Core.Documents.OnDocRebuild             += new HandlerDocument( ᐁ );
-        Redline.Core.Documents.OnAnnotation3DModelLoaded	+= delegate( Annotation3D a, DradeZa.PDFGraphics3D.Rendering.A3DRenderer r ) { ᐁ( a ); };
+        Redline.Core.Documents.OnAnnotation3DModelLoaded	+= new HandlerAnnotation3DRenderer( ᐁ );
         Redline.Core.Documents.OnAnnotation3DAddView		+= new HandlerAnnotation3DView3D( ᐁ );
         Redline.Core.Documents.OnAnnotation3DUpdateView		+= new HandlerAnnotation3DBool( ᐁ );
         Redline.Core.Documents.OnAnnotation3DMarkupChanged	+= new HandlerAnnotation3DAnnotation( ᐁ );
