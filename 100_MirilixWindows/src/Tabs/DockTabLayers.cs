@@ -1867,7 +1867,7 @@ namespace Mirilix.Windows.Tabs
             //Screen into DockTab coordinates
             pos = PointToClient(pos);
 
-            if (Bounds.Contains(pos))
+            if (ClientRectangle.Contains(pos))
             {
                 return true;
             }

@@ -914,14 +914,14 @@ namespace Mirilix.Windows.Tabs
 
         /// <summary>
         /// Returns true when the point, after conversion into this pane's client coordinates, lies
-        /// inside this.Bounds. Otherwise the wheel is passed to the input manager and false is
+        /// inside this.ClientRectangle. Otherwise the wheel is passed to the input manager and false is
         /// returned.
         /// </summary>
         private bool TLViewOnBeforeMouseWheel(object sender, MouseEventArgs e)
         {
             Point kludgePoint = TLView.PointToScreen(e.Location);
             kludgePoint = this.PointToClient(kludgePoint);
-            if (this.Bounds.Contains(kludgePoint))
+            if (this.ClientRectangle.Contains(kludgePoint))
             {
                 return true;
             }

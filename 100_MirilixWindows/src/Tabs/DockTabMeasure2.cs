@@ -3061,7 +3061,7 @@ namespace Mirilix.Windows.Tabs
 
 		private void panelMain_MouseWheel(object sender, MouseEventArgs e)
 		{
-			if (!panelMain.Bounds.Contains(e.Location))
+			if (!panelMain.ClientRectangle.Contains(e.Location))
 			{
 				Mirilix.Framework.Redline.Core.InputManager.MouseWheel(panelMain, e);
 			}

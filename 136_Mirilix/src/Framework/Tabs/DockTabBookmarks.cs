@@ -207,7 +207,7 @@ namespace Mirilix.Framework.Tabs
             // bounds; otherwise it is forwarded to the input manager.
             Point p = tlView.PointToScreen(e.Location);
             p = PointToClient(p);
-            if (Bounds.Contains(p))
+            if (ClientRectangle.Contains(p))
             {
                 return true;
             }

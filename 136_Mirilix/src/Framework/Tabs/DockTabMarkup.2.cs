@@ -372,9 +372,9 @@ namespace Mirilix.Framework.Tabs
 			// pass this onto the zoom window to process
 			Point screenPoint = this.tlView.PointToScreen(e.Location);
 			screenPoint = PointToClient(screenPoint);
-			// Returns true without forwarding when the point falls inside this tab's bounds; the
+			// Returns true without forwarding when the point falls inside this tab; the
 			// wheel goes to the input manager only when the point is outside.
-			if (Bounds.Contains(screenPoint))
+			if (ClientRectangle.Contains(screenPoint))
 			{
 				return true;
 			}

@@ -314,7 +314,7 @@ namespace Mirilix.Framework.Tabs {
    if (view != null) {
     Point p = view.PointToScreen(e.Location);
     p = base.PointToClient(p);
-    if (base.Bounds.Contains(p)) {
+    if (base.ClientRectangle.Contains(p)) {
      return true;
     }
     Redline.Core.InputManager.MouseWheel(view, e);

@@ -184,11 +184,10 @@ namespace Mirilix.Framework.Tabs
         {
             // If over the toolstrip, then return to the main area.
             Point ptScreen = tlViewSignatures.PointToScreen(e.Location);
-            // Bounds are in the parent's coordinates, but ptLocal is in this control's client
-            // space. Keep that in mind before changing this test, because it decides whether the
-            // list scrolls itself or the canvas gets the wheel.
+            // ptLocal is in this control's client space, so it is tested against the client area;
+            // the test decides whether the list scrolls itself or the canvas gets the wheel.
             Point ptLocal = PointToClient(ptScreen);
-            if (Bounds.Contains(ptLocal))
+            if (ClientRectangle.Contains(ptLocal))
             {
                 return true;
             }

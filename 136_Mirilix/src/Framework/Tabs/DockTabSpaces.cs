@@ -404,7 +404,7 @@ namespace Mirilix.Framework.Tabs
             Point screenPoint = tlView.PointToScreen(e.Location);
             screenPoint = this.PointToClient(screenPoint);
             // True lets the TLView scroll itself.
-            if (this.Bounds.Contains(screenPoint))
+            if (this.ClientRectangle.Contains(screenPoint))
             {
                 // Let TLView handle it.
                 return true;

@@ -360,7 +360,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			Point pt = tlView.PointToScreen(e.Location);
 			pt = PointToClient(pt);
-			if (Bounds.Contains(pt))
+			if (ClientRectangle.Contains(pt))
 			{
 				return true;
 			}
