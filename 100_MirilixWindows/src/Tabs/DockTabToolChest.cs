@@ -199,7 +199,8 @@ namespace Mirilix.Windows.Tabs
                         {
                             if (pExists != null)
                                 RemoveToolChestViewToolSet(pExists);
-                            File.Delete(newPathInDir);
+                            if (!Win32Util.ComparePaths(newPath, pPath))
+                                File.Delete(newPath);
 
                         }
                         else
