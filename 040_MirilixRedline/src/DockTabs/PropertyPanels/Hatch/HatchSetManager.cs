@@ -215,6 +215,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 		{
 			string pPath = PreferenceCan.PREFERENCE_LOCATION_PATH;
 			string text = Path.Combine(pPath, Path.GetFileName(pFilePath));
+			bool sameFile = Win32Util.ComparePaths(Path.GetFullPath(pFilePath), Path.GetFullPath(text));
 			HatchSet hatchSet = this.FindHatchSet(text);
 			if (hatchSet != null)
 			{
@@ -233,7 +234,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 					dialogQuestion.SetupQuestion(Mirilix.Redline.Properties.Resources.ᐁᐚ(), Mirilix.Redline.Properties.Resources.ᗺ(), DialogQuestion.DialogQuestionEnum.Yes_No);
 					if (dialogQuestion.ShowDialog(this.redline) == DialogResult.Yes)
 					{
-						File.Delete(text);
+						if (!sameFile)
+							File.Delete(text);
 					}
 					else
 					{
@@ -246,7 +248,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 					return false;
 				}
 			}
-			File.Copy(pFilePath, text);
+			if (!sameFile)
+				File.Copy(pFilePath, text);
 			try
 			{
 				// A ReadOnly flag on a source file from the temp folder is cleared on the copy. A
