@@ -68,5 +68,34 @@ namespace Mirilix.Tests.Part100
             Assert.Equal("Chapter 1", doc.DocCatalog.Outline.First.Title);
             Assert.Equal("Chapter 2", doc.DocCatalog.Outline.Last.Title);
         }
+
+        /// <summary>
+        /// Saving the collapse state counts a collapsed bookmark as one visible entry of its
+        /// parent: an outline of a collapsed chapter with one section and a second chapter shows
+        /// two entries, and the root's Count says so.
+        /// </summary>
+        [Fact]
+        public void SaveCollapseStateCountsACollapsedBookmarkItself()
+        {
+            DocumentContext ctx = m_oHost.Load(SamplePdf.Write(Path.Combine(m_sDir, "outline.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /Outlines 4 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] >>",
+                "<< /Type /Outlines /First 5 0 R /Last 7 0 R /Count 2 >>",
+                "<< /Title (Chapter 1) /Parent 4 0 R /First 6 0 R /Last 6 0 R /Count -1 /Next 7 0 R >>",
+                "<< /Title (Section 1.1) /Parent 5 0 R >>",
+                "<< /Title (Chapter 2) /Parent 4 0 R /Prev 5 0 R >>",
+            }));
+            m_oHost.Activate(ctx);
+            var extender = (DockTabBookmarksEx)Activator.CreateInstance(typeof(DockTabBookmarksEx), true);
+            DockTab tab = extender.Create();
+            tab.Initialize("Bookmarks", "Bookmarks", extender);
+            Assert.True(extender.DockTabBookmarks.TLView.Nodes[0].Collapsed);
+
+            Internals.Call(extender, "SaveNodesExpansionToolStripButton_Click", null, EventArgs.Empty);
+
+            Assert.Equal(2, ctx.Document.DocCatalog.Outline.Count);
+        }
     }
 }

@@ -76,5 +76,23 @@ namespace Mirilix.Tests.Part100
             Assert.Contains(nameof(SubmitFormOptionsViewModel.ExportXFDF), changes);
             GC.KeepAlive(handler);
         }
+
+        /// <summary>
+        /// A widget's simplified field notation that names one field only still reads that
+        /// field's value, as a field name inside a longer notation does; a plain number stays as typed.
+        /// </summary>
+        [Fact]
+        public void SimplifiedNotationOfASingleFieldNameLooksTheFieldUp()
+        {
+            var panel = (revu100::Mirilix.Windows.Tabs.PropertyPanels.AnnotationWidgetPropertyPanel)System.Runtime.Serialization.FormatterServices
+                .GetUninitializedObject(typeof(revu100::Mirilix.Windows.Tabs.PropertyPanels.AnnotationWidgetPropertyPanel));
+            GC.SuppressFinalize(panel);
+            var parse = typeof(revu100::Mirilix.Windows.Tabs.PropertyPanels.AnnotationWidgetPropertyPanel)
+                .GetMethod("ParseJavaCript", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
+            Assert.Equal("AFMakeNumber(getField(\"Total\").value)", parse.Invoke(panel, new object[] { "Total" }));
+            Assert.Equal("AFMakeNumber(getField(\"Total\").value)+AFMakeNumber(getField(\"Tax\").value)", parse.Invoke(panel, new object[] { "Total+Tax" }));
+            Assert.Equal("42", parse.Invoke(panel, new object[] { "42" }));
+        }
     }
 }

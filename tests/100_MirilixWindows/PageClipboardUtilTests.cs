@@ -103,5 +103,21 @@ namespace Mirilix.Tests.Part100
             Assert.Equal(-1, pageCount);
             Assert.Equal(1, target.DocCatalog.Pages.Count);
         }
+
+        /// <summary>
+        /// A copy buffer that exists but cannot be read as a PDF pastes nothing.
+        /// </summary>
+        [Fact]
+        public void AnUnreadableCopyBufferPastesNothing()
+        {
+            Document target = LoadDocument("target.pdf", 612);
+            string buffer = Path.Combine(m_sDir, "CopyBuffer.pdf");
+            File.WriteAllText(buffer, "not a pdf");
+
+            bool pasted = PageClipboardUtil.PastePages(target, 0, buffer + "\nx.pdf\nPages:0", "Paste", out _, out _, Redline.Core.InputManager);
+
+            Assert.False(pasted);
+            Assert.Equal(1, target.DocCatalog.Pages.Count);
+        }
     }
 }

@@ -37,6 +37,15 @@ namespace Mirilix.Tests.Framework
         }
 
         [Fact]
+        public void Missing_file_has_no_last_write_time()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "t136-resource-" + Guid.NewGuid().ToString("N") + ".btx");
+            Assert.False(Mirilix.Framework.Support.FileResourceManager.TryGetLastWriteTimeUtc(path, out long ticks, out var status));
+            Assert.Equal(-1, ticks);
+            Assert.Equal(Mirilix.Framework.Support.FileResourceManager.FileResourceStatusEnum.Failure, status);
+        }
+
+        [Fact]
         public void Open_parameters_reject_missing_suffix_key_or_value()
         {
             Assert.Equal("Missing =OpenActions", Assert.ThrowsAny<Exception>(() => ParseOpen("page=3", false)).Message);
@@ -163,6 +172,39 @@ namespace Mirilix.Tests.Framework
                 Assert.False(dlg.Dirty);
                 Assert.False(dlg.Apply.Enabled);
             }
+        }
+
+        [Fact]
+        public void Category_filter_with_trailing_semicolon_does_not_match_every_file()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Category", typeof(string));
+            table.Columns.Add("Filter", typeof(string));
+            table.Rows.Add("Architectural", "A-;");
+            table.Rows.Add("Structural", "S-");
+            var set = new DataSet();
+            set.Tables.Add(table);
+
+            // "XS-101" holds only the structural filter; the empty part after ';' must not match it.
+            Mirilix.Framework.Tabs.PageSet.PageSetUtilities.GetCategoryAndIndex("XS-101.pdf", set, out string category, out int index);
+            Assert.Equal("Structural", category);
+            Assert.Equal(1, index);
+        }
+
+        // A lock the rich-text store cannot grant at once is answered with the native HRESULTs: a refused
+        // synchronous request is a failure code, a queued read-write request is TS_S_ASYNC (0x40300).
+        [Fact]
+        public void RichTextStore_answers_a_busy_lock_request_with_the_native_codes()
+        {
+            var store = new Mirilix.Framework.Support.Annotations.RichText.RichTextStore();
+            Mirilix.Windows.Support.TSF.TextStoreReturnValues result;
+
+            Assert.True(store.Lock(Mirilix.Windows.Support.TSF.TS_LF.TS_LF_READ));
+            store.RequestLock(Mirilix.Windows.Support.TSF.TS_LF.TS_LF_READWRITE | Mirilix.Windows.Support.TSF.TS_LF.TS_LF_SYNC, out result);
+            Assert.Equal(unchecked((int)0x80040208), (int)result);
+
+            store.RequestLock(Mirilix.Windows.Support.TSF.TS_LF.TS_LF_READWRITE, out result);
+            Assert.Equal(0x40300, (int)result);
         }
     }
 }

@@ -109,6 +109,26 @@ namespace Mirilix.Tests.Part100
         }
 
         /// <summary>
+        /// With ID columns asked for, the totals-only layout leaves them out of the header and of
+        /// the totals rows alike, so each total stays under its own header.
+        /// </summary>
+        [Fact]
+        public void TotalsOnlyWithIDColumnsKeepsTheTotalsUnderTheHeaders()
+        {
+            MarkupListDataModel model = LoadModel();
+            var csv = new CSVSummarizer(new Tracker(), Path.Combine(m_sDir, "totals-ids.csv"), new List<int> { 0 }, new Messages()) { IncludeTotalsStyle = IncludeTotals.Totals, IncludeIDColumns = true };
+
+            Summarize(csv, model);
+            Assert.True(csv.End());
+
+            string[] lines = File.ReadAllLines(csv.FileName).Where(l => l.Length > 0).ToArray();
+            string sep = Application.CurrentCulture.TextInfo.ListSeparator;
+            Assert.Equal(2, lines.Length);
+            Assert.StartsWith("Subject" + sep, lines[0]);
+            Assert.StartsWith("Panel (2)" + sep, lines[1]);
+        }
+
+        /// <summary>
         /// An existing file is not overwritten: the summary takes the next numbered name.
         /// </summary>
         [Fact]
