@@ -298,10 +298,11 @@ namespace Mirilix.Windows.Support
 
                     foreach (string path in filesetDict.Keys)
                     {
+                        string uncPath = WebUtilInfo.GetUNCPath(path);
                         foreach (Document doc in docsToUse)
                         {
                             // Both paths are compared in UNC form, ignoring case.
-                            if (string.Equals(WebUtilInfo.GetUNCPath(path), WebUtilInfo.GetUNCPath(doc.FullFileName), StringComparison.OrdinalIgnoreCase))
+                            if (string.Equals(uncPath, WebUtilInfo.GetUNCPath(doc.FullFileName), StringComparison.OrdinalIgnoreCase))
                             {
                                 Dictionary<string, List<string>> mdFilterData = SetMarkupFilterData(this.DocToPageRangeDocList(doc, filesetDict[path]));
                                 ExcelUtil.UpdateMarkupFilters(doc.FullFileName, mdFilterData);
