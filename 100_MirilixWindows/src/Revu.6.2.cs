@@ -566,10 +566,6 @@ namespace Mirilix.Windows
                                     string outputDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
                                     System.IO.Directory.CreateDirectory(outputDir);
                                     string outputPath = System.IO.Path.Combine(outputDir, System.IO.Path.GetFileName(pFileName));
-                                    if (System.IO.File.Exists(outputPath))
-                                    {
-                                        System.IO.File.Delete(outputPath);
-                                    }
                                     // The height is scaled by the same factor and truncated. For
                                     // example, 4000×3000 scaled to 640 gives a factor of 0.16 and
                                     // a height of 480.

@@ -472,8 +472,6 @@ namespace Mirilix.Windows.Tabs
             {
                 Redline.Core.BatchAnnotationManager.Begin(pAnnMarkup.Document, pStrTransaction);
 
-                Annotation clAnnotation = pSubItemNumber.Parent.Tag as Annotation;
-
                 foreach (AnnotationMarkup markup in pAnnMarkup.GetGroupMarkups())
                 {
                     markup.Edit();

@@ -337,7 +337,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         #region Server support
 		private void ApplyServerSwitch(bool login)
 		{
-			ChangeServers(Server, login);
+			_ = ChangeServersAsync(Server, login);
 		}
 
 		private bool CanSwitchServer()
@@ -345,11 +345,6 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 			// A plain case-sensitive comparison, so a change in letter case alone counts as a
 			// switch.
 			return APreferences.Keg.StudioURL != Server;
-		}
-
-		private void ChangeServers(String pNewServerUrl, bool pLogin)
-		{
-			_ = ChangeServersAsync(pNewServerUrl, pLogin);
 		}
 
 		private async Task ChangeServersAsync(String pNewServerUrl, bool pLogin)

@@ -124,7 +124,6 @@ namespace Mirilix.Windows.Tabs.PageSet
             // use Tables[0].
             if (oDataSet.Tables.Count == 0)
                 BuildEmptyDataSet(oDataSet);
-            oReader.Close();
             return oDataSet;
         }
 

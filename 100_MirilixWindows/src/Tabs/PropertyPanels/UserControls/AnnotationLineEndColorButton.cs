@@ -65,7 +65,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
         {
             if (pAnn != null && WinExtentions.ToBBColor(BackColor) != pAnn.LineEndColor)
             {
-                if (pAnn != null && pAnn.HasSessionStateHistoryColor)
+                if (pAnn.HasSessionStateHistoryColor)
                 {
                     ShowMessage?.DoErrorMessage(CoreLoc.Translated.CantChangeAnnotationColorWhenItHasACustomStatusInASession);
                     return;
