@@ -360,10 +360,9 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
             // FileMode.Create truncates an existing file. FileShare.Read lets other readers open
             // it while this method writes.
             FileStream fs = new FileStream(sPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-            XmlTextWriter writer = null;
-            try
+            using (fs)
+            using (XmlTextWriter writer = new XmlTextWriter(fs, Encoding.UTF8))
             {
-                writer = new XmlTextWriter(fs, Encoding.UTF8);
                 writer.Formatting = Formatting.Indented;
                 writer.Indentation = 2;
                 writer.WriteStartDocument();
@@ -385,20 +384,6 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
 
                 writer.WriteEndElement();
                 writer.WriteEndDocument();
-            }
-            finally
-            {
-                try
-                {
-                    if (writer != null)
-                    {
-                        writer.Close();
-                    }
-                }
-                finally
-                {
-                    fs.Close();
-                }
             }
 
             // Dirty is cleared only after the writer closes, so an exception partway through
