@@ -40,44 +40,30 @@ namespace Mirilix.Tests.Part100
             Directory.Delete(m_sDir, true);
         }
 
+        private const string Font = "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>";
+
         private static string Text(string pText)
         {
             string content = "BT /F1 24 Tf 50 150 Td (" + pText + ") Tj ET";
             return "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream";
         }
 
-        /// <summary>
-        /// The revised sheet labelled A2 replaces the current set's page A2 (a drawing without
-        /// text), matched by page label, with its markups kept: the saved set's page A2 has the new
-        /// sheet's content under the old markup; page A1 stays.
-        /// </summary>
-        [Fact]
-        public void ARevisedSheetReplacesItsPageByLabelAndKeepsTheMarkups()
+        // The revised file's sheet A2 (NEW TWO) replaces the current set's page A2 through both steps,
+        // markups copied; gives back the saved set.
+        private Document ReplaceSheetA2(string pCurrent)
         {
-            string font = "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>";
-            string current = SamplePdf.Write(Path.Combine(m_sDir, "set.pdf"), new[]
-            {
-                "<< /Type /Catalog /Pages 2 0 R /PageLabels << /Nums [0 << /P (A1) >> 1 << /P (A2) >>] >> >>",
-                "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Resources << /Font << /F1 5 0 R >> >> /Contents 6 0 R >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Contents 7 0 R /Annots [8 0 R] >>",
-                font,
-                Text("SHEET ONE"),
-                "<< /Length 20 >>\nstream\n50 150 m 350 150 l S\nendstream",
-                "<< /Type /Annot /Subtype /Square /Rect [40 140 220 180] /NM (check-1) /Contents (check the door) >>",
-            });
             string revised = SamplePdf.Write(Path.Combine(m_sDir, "rev.pdf"), new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R /PageLabels << /Nums [0 << /P (A2) >>] >> >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
-                font,
+                Font,
                 Text("NEW TWO"),
             });
 
             // The file lists open their files into temporary documents.
             var files = new Documents((DradeZa.Util.GlobalPDFRes)null);
-            Document set = files.Open(current, true, out Documents.DocumentOpenResultEnu result);
+            Document set = files.Open(pCurrent, true, out Documents.DocumentOpenResultEnu result);
             Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
             Document rev = files.Open(revised, true, out result);
             Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
@@ -105,7 +91,29 @@ namespace Mirilix.Tests.Part100
             Assert.True((bool)Internals.Call(stepTwo, "DoBatchOperation"));
 
             Assert.True(manager.PageMatchList[0].ProcessSucceeded, manager.PageMatchList[0].ProcessFailErrorString);
-            Document saved = new Documents().Open(current, true, out result);
+            return new Documents().Open(pCurrent, true, out result);
+        }
+
+        /// <summary>
+        /// The revised sheet labelled A2 replaces the current set's page A2 (a drawing without
+        /// text), matched by page label, with its markups kept: the saved set's page A2 has the new
+        /// sheet's content under the old markup; page A1 stays.
+        /// </summary>
+        [Fact]
+        public void ARevisedSheetReplacesItsPageByLabelAndKeepsTheMarkups()
+        {
+            string current = SamplePdf.Write(Path.Combine(m_sDir, "set.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /PageLabels << /Nums [0 << /P (A1) >> 1 << /P (A2) >>] >> >>",
+                "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Resources << /Font << /F1 5 0 R >> >> /Contents 6 0 R >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Contents 7 0 R /Annots [8 0 R] >>",
+                Font,
+                Text("SHEET ONE"),
+                "<< /Length 20 >>\nstream\n50 150 m 350 150 l S\nendstream",
+                "<< /Type /Annot /Subtype /Square /Rect [40 140 220 180] /NM (check-1) /Contents (check the door) >>",
+            });
+            Document saved = ReplaceSheetA2(current);
             Assert.Equal(2, saved.Pages.Count);
             Assert.Equal(new[] { "A1", "A2" }, saved.Pages.Select(p => p.PageLabel(false)));
             string streams = SavedPdf.Streams(current);
@@ -125,54 +133,20 @@ namespace Mirilix.Tests.Part100
         [Fact]
         public void ReplacingAPageRedirectsOnlyTheBookmarksOfThatPage()
         {
-            string font = "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>";
             string current = SamplePdf.Write(Path.Combine(m_sDir, "set.pdf"), new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R /Outlines 8 0 R /PageLabels << /Nums [0 << /P (A1) >> 1 << /P (A2) >>] >> >>",
                 "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Resources << /Font << /F1 5 0 R >> >> /Contents 6 0 R >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Resources << /Font << /F1 5 0 R >> >> /Contents 7 0 R >>",
-                font,
+                Font,
                 Text("SHEET ONE"),
                 Text("OLD TWO"),
                 "<< /Type /Outlines /First 9 0 R /Last 10 0 R /Count 2 >>",
                 "<< /Title (A1) /Parent 8 0 R /Next 10 0 R /A << /S /GoTo /D [3 0 R /Fit] >> >>",
                 "<< /Title (A2) /Parent 8 0 R /Prev 9 0 R /A << /S /GoTo /D [4 0 R /Fit] >> >>",
             });
-            string revised = SamplePdf.Write(Path.Combine(m_sDir, "rev.pdf"), new[]
-            {
-                "<< /Type /Catalog /Pages 2 0 R /PageLabels << /Nums [0 << /P (A2) >>] >> >>",
-                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
-                font,
-                Text("NEW TWO"),
-            });
-
-            var files = new Documents((DradeZa.Util.GlobalPDFRes)null);
-            Document set = files.Open(current, true, out Documents.DocumentOpenResultEnu result);
-            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
-            Document rev = files.Open(revised, true, out result);
-            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
-
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            var manager = new BatchMatchManager(BatchOperationEnu.SlipSheet, null, null, null, false);
-            manager.InitBatchMatchManager(new List<IPageRangeDocItem> { new PageRangeDocItemWPF(set, RangeGroups.Default) },
-                new List<IPageRangeDocItem> { new PageRangeDocItemWPF(rev, RangeGroups.Default) }, BatchMatchTypeEnu.PageLabel);
-            Assert.True((bool)Internals.Call(manager, "ManageProgress"));
-            Assert.Equal(1, Assert.Single(manager.PageMatchList).CurrentRevPageItem.PageIndex);
-
-            var stepTwo = new BatchSlipSheetStepTwoViewModel(manager, BatchMatchTypeEnu.PageLabel, false, null)
-            {
-                SlipSheetMode = BatchSlipSheetModeEnu.ReplaceCurrentRevisions,
-                CopyMarkups = true,
-                UnflattenBeforeCopy = false,
-                FlattenAfterCopy = false,
-            };
-            Assert.True((bool)Internals.Call(stepTwo, "DerivedPrepareDMSDocs"));
-            Assert.True((bool)Internals.Call(stepTwo, "DoBatchOperation"));
-
-            Assert.True(manager.PageMatchList[0].ProcessSucceeded, manager.PageMatchList[0].ProcessFailErrorString);
-            Document saved = new Documents().Open(current, true, out result);
+            Document saved = ReplaceSheetA2(current);
             Assert.Equal("A1", saved.DocCatalog.Outline.First.Title);
             Assert.Equal(0, Assert.IsType<ActionGoTo>(saved.DocCatalog.Outline.First.Action).Destination.Page.Index);
             Assert.Equal("A2", saved.DocCatalog.Outline.Last.Title);

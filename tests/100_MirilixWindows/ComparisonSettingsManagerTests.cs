@@ -100,7 +100,7 @@ namespace Mirilix.Tests.Part100
 
                 var type = manager.GetType();
                 type.GetProperty("PresetSelected").SetValue(manager, manager.Presets.First(p => p.Name == "Mine"));
-                Assert.True((bool)type.GetMethod("DeletePreset", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, null));
+                Assert.True((bool)Internals.Call(manager, "DeletePreset"));
 
                 Assert.DoesNotContain("<Name>Mine</Name>", Saved(manager));
             }

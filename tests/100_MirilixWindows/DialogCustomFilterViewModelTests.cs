@@ -35,30 +35,17 @@ namespace Mirilix.Tests.Part100
             Assert.Null(dialog.Items[2].IsOrChecked);
         }
 
-        [Fact]
-        public void A_comparison_of_numbers_is_confirmed_only_with_a_number()
+        [Theory]
+        [InlineData("Count", MarkupListColumnType.Number, MarkupFilterTestEnum.GreaterThan, "many")]
+        [InlineData("Length", MarkupListColumnType.Measure, MarkupFilterTestEnum.LessThan, "")]
+        public void A_comparison_of_numbers_is_confirmed_only_with_a_number(string pName, MarkupListColumnType pType, MarkupFilterTestEnum pRule, string pNotANumber)
         {
-            var column = new MarkupListColumnDefinition("Count", MarkupListColumnType.Number, "Count");
+            var column = new MarkupListColumnDefinition(pName, pType, pName);
             var dialog = new DialogCustomFilterViewModel(null, new RangeObservableCollection<FilterViewModel>(), column);
             CustomFilterCondition row = Assert.Single(dialog.Items);
 
-            row.SelectedFilterRule = dialog.FilterRules.OfType<CustomFilterRule>().First(r => r.Filter == MarkupFilterTestEnum.GreaterThan);
-            row.InputValue = "many";
-            Assert.False(dialog.OkCommand.CanExecute(null));
-
-            row.InputValue = "12";
-            Assert.True(dialog.OkCommand.CanExecute(null));
-        }
-
-        [Fact]
-        public void A_comparison_of_lengths_is_confirmed_only_with_a_number()
-        {
-            var column = new MarkupListColumnDefinition("Length", MarkupListColumnType.Measure, "Length");
-            var dialog = new DialogCustomFilterViewModel(null, new RangeObservableCollection<FilterViewModel>(), column);
-            CustomFilterCondition row = Assert.Single(dialog.Items);
-
-            row.SelectedFilterRule = dialog.FilterRules.OfType<CustomFilterRule>().First(r => r.Filter == MarkupFilterTestEnum.LessThan);
-            row.InputValue = "";
+            row.SelectedFilterRule = dialog.FilterRules.OfType<CustomFilterRule>().First(r => r.Filter == pRule);
+            row.InputValue = pNotANumber;
             Assert.False(dialog.OkCommand.CanExecute(null));
 
             row.InputValue = "12";

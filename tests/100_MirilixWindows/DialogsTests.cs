@@ -87,12 +87,10 @@ namespace Mirilix.Tests.Part100
             var panel = (revu100::Mirilix.Windows.Tabs.PropertyPanels.AnnotationWidgetPropertyPanel)System.Runtime.Serialization.FormatterServices
                 .GetUninitializedObject(typeof(revu100::Mirilix.Windows.Tabs.PropertyPanels.AnnotationWidgetPropertyPanel));
             GC.SuppressFinalize(panel);
-            var parse = typeof(revu100::Mirilix.Windows.Tabs.PropertyPanels.AnnotationWidgetPropertyPanel)
-                .GetMethod("ParseJavaCript", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 
-            Assert.Equal("AFMakeNumber(getField(\"Total\").value)", parse.Invoke(panel, new object[] { "Total" }));
-            Assert.Equal("AFMakeNumber(getField(\"Total\").value)+AFMakeNumber(getField(\"Tax\").value)", parse.Invoke(panel, new object[] { "Total+Tax" }));
-            Assert.Equal("42", parse.Invoke(panel, new object[] { "42" }));
+            Assert.Equal("AFMakeNumber(getField(\"Total\").value)", Internals.Call(panel, "ParseJavaCript", "Total"));
+            Assert.Equal("AFMakeNumber(getField(\"Total\").value)+AFMakeNumber(getField(\"Tax\").value)", Internals.Call(panel, "ParseJavaCript", "Total+Tax"));
+            Assert.Equal("42", Internals.Call(panel, "ParseJavaCript", "42"));
         }
     }
 }

@@ -30,8 +30,8 @@ namespace Mirilix.Tests.Part100
             try
             {
                 APreferences.Keg.AccessMenusViaKeyboardAccelerators = true;
-                UpdateAccessibility(menu);
-                UpdateAccessibility(menu);
+                Internals.Call(menu, "UpdateMainMenuItemAccessibility");
+                Internals.Call(menu, "UpdateMainMenuItemAccessibility");
 
                 Assert.Equal(new[] { "&File", "&Edit", "&View" }, strip.Items.Cast<ToolStripItem>().Select(i => i.Text));
             }
@@ -58,11 +58,6 @@ namespace Mirilix.Tests.Part100
             typeof(MenuManager).GetField("_featureManager", Private).SetValue(menu, features);
             typeof(MenuManager).GetField("_menuStrip", Private).SetValue(menu, pStrip);
             return menu;
-        }
-
-        private static void UpdateAccessibility(MenuManager pMenu)
-        {
-            typeof(MenuManager).GetMethod("UpdateMainMenuItemAccessibility", Private).Invoke(pMenu, null);
         }
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using System.Runtime.Serialization;
 using DradeZa.Dependencies;
 using Xunit;
@@ -102,7 +101,7 @@ namespace Mirilix.Tests.Part100
             {
                 keg.CaptureImageResolution = Prefs.CameraToolResolutionEnu.Low;
                 var revu = (Revu)FormatterServices.GetUninitializedObject(typeof(Revu));
-                return typeof(Revu).GetMethod("ProcessImageForAttachment", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(revu, new object[] { pPath });
+                return Internals.Call(revu, "ProcessImageForAttachment", pPath);
             }
             finally
             {
