@@ -22,31 +22,42 @@ namespace Mirilix.Windows.Tabs.Studio
         private readonly Dictionary<string, string> _hostnames = new Dictionary<string, string>();
         private readonly ManualResetEvent _hostnamesLoaded = new ManualResetEvent(false);
         private string _defaultUrl;
+        private readonly object _defaultUrlLock = new object();
+        private int _initStarted;
 		// Token: 0x17000CB0 RID: 3248
 		// (get) Token: 0x06002F2B RID: 12075 RVA: 0x001BCB3D File Offset: 0x001BAD3D
 		public string DefaultUrl
 		{
 			// Reading falls back to the StudioURL preference and caches it, after which the setter
 			// will throw.
-			get { return _defaultUrl ?? (_defaultUrl = APreferences.Keg.StudioURL); }
+			get { lock (this._defaultUrlLock) { return _defaultUrl ?? (_defaultUrl = APreferences.Keg.StudioURL); } }
 			// The setter is write-once: null throws ArgumentNullException, and a second assignment
 			// throws InvalidOperationException.
 			set
 			{
 				if (value == null)
 					throw new ArgumentNullException();
-				if (_defaultUrl != null)
-					throw new InvalidOperationException();
-                _defaultUrl = value;
+				lock (this._defaultUrlLock)
+				{
+					if (_defaultUrl != null)
+						throw new InvalidOperationException();
+					_defaultUrl = value;
+				}
 			}
 		}
 		// Token: 0x06002F2E RID: 12078 RVA: 0x001BCBF0 File Offset: 0x001BADF0
         public DiscoveryHostnameProvider(Mirilix.Studio.Client.Discovery.IDiscoveryClient client)
         {
             this._discoveryClient = client;
-            // Discovery runs in the background, so the constructor returns at once; the hostname
-            // getters wait for it to finish.
-            Task.Factory.StartNew(new Action(this.InitAsync));
+            // Discovery runs in the background once a hostname is first requested, so the
+            // constructor returns at once; the hostname getters wait for it to finish.
+        }
+
+        private void WaitForHostnames()
+        {
+            if (Interlocked.Exchange(ref this._initStarted, 1) == 0)
+                Task.Factory.StartNew(new Action(this.InitAsync));
+            this._hostnamesLoaded.WaitOne();
         }
 
         // Token: 0x06002F2F RID: 12079 RVA: 0x001BCFF4 File Offset: 0x001BB1F4
@@ -140,7 +151,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 // With no timeout, this blocks until discovery has finished, even when discovery
                 // failed.
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["TcpService"];
             }
         }
@@ -151,7 +162,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
 			get
 			{
-				this._hostnamesLoaded.WaitOne();
+				this.WaitForHostnames();
 				return this._hostnames["WinAuthWebService"];
 			}
 		}
@@ -161,7 +172,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["WebService"];
             }
         }
@@ -172,7 +183,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["UdpService"];
             }
         }
@@ -183,7 +194,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["RedirectService"];
             }
         }
@@ -194,7 +205,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["HyperlinkService"];
             }
         }
@@ -205,7 +216,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["WebtabService"];
             }
         }
@@ -242,7 +253,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["WebtabProjectNotifications"];
             }
         }
@@ -253,7 +264,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["WebtabSessionNotifications"];
             }
         }
@@ -264,7 +275,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["SignalRService"];
             }
         }
@@ -273,7 +284,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["WebtabManageShareLinks"];
             }
         }
@@ -286,7 +297,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                this._hostnamesLoaded.WaitOne();
+                this.WaitForHostnames();
                 return this._hostnames["RestService1"];
             }
         }
