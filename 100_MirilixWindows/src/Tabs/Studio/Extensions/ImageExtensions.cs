@@ -15,10 +15,12 @@ namespace Mirilix.Windows.Tabs.Studio.Extensions
                 // transparent one stays transparent.
                 var matrix = new ColorMatrix { Matrix33 = 0.5f }; //50% transparency
 
-                var imageAttributes = new ImageAttributes();
-                imageAttributes.SetColorMatrix(matrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
+                using (var imageAttributes = new ImageAttributes())
+                {
+                    imageAttributes.SetColorMatrix(matrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 
-                graphics.DrawImage(pImage, new Rectangle(0, 0, image.Width, image.Height), 0, 0, pImage.Width, pImage.Height, GraphicsUnit.Pixel, imageAttributes);
+                    graphics.DrawImage(pImage, new Rectangle(0, 0, image.Width, image.Height), 0, 0, pImage.Width, pImage.Height, GraphicsUnit.Pixel, imageAttributes);
+                }
             }
 
             return image;
