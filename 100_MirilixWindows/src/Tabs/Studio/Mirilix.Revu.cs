@@ -1239,7 +1239,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         {
                             lastError = Mirilix.Core.Utilities.Collaboration.CErrorCodes.Lookup(ex.ErrorCode);
                         }
-                        if (errorCode != 3001)
+                        if (ex.ErrorCode != 3001)
                         {
                             LogoutFromSocketLayer(true);
                         }
@@ -1257,11 +1257,11 @@ namespace Mirilix.Windows.Tabs.Studio
                         {
                             lastError = Mirilix.Core.Utilities.Collaboration.CErrorCodes.Lookup(retryEx.ErrorCode);
                         }
-                        if (errorCode != 3001)
+                        if (retryEx.ErrorCode != 3001)
                         {
                             LogoutFromSocketLayer(true);
                         }
-                        return ex.ErrorCode;
+                        return retryEx.ErrorCode;
                     }
                 }
                 errorCode = response.errorCode;
@@ -1283,7 +1283,7 @@ namespace Mirilix.Windows.Tabs.Studio
                             {
                                 lastError = Mirilix.Core.Utilities.Collaboration.CErrorCodes.Lookup(retryEx.ErrorCode);
                             }
-                            if (errorCode != 3001)
+                            if (retryEx.ErrorCode != 3001)
                             {
                                 LogoutFromSocketLayer(true);
                             }
@@ -1836,9 +1836,8 @@ namespace Mirilix.Windows.Tabs.Studio
             int connectError;
             if (_PreMethodConnect(out connectError))
             {
-                // ActiveSession is dereferenced before InSession is checked, so calling this
-                // outside a session throws.
-                Mirilix.Windows.Tabs.Studio.Sessions.IStudioSessionAttendee attendee = ActiveSession.ActiveAttendee;
+                // Outside a session there is no attendee whose status could be set.
+                Mirilix.Windows.Tabs.Studio.Sessions.IStudioSessionAttendee attendee = InSession ? ActiveSession.ActiveAttendee : null;
                 if (attendee == null)
                 {
                     return 0;
@@ -2988,14 +2987,14 @@ namespace Mirilix.Windows.Tabs.Studio
             DradeZa.Document document = dc.Document;
             System.Collections.Generic.IEnumerable<DradeZa.Annotations.AnnotationMarkup> annots;
             // Selected markups in a group take priority over the active annotations. Entries that
-            // are not markups become null in the sequence.
+            // are not markups are left out.
             if (System.Linq.Enumerable.Any(System.Linq.Enumerable.Select(dc.SelectedInGroupAnnotations, a => a as DradeZa.Annotations.AnnotationMarkup)))
             {
-                annots = System.Linq.Enumerable.Select(dc.SelectedInGroupAnnotations, a => a as DradeZa.Annotations.AnnotationMarkup);
+                annots = System.Linq.Enumerable.OfType<DradeZa.Annotations.AnnotationMarkup>(dc.SelectedInGroupAnnotations);
             }
             else
             {
-                annots = System.Linq.Enumerable.Select(dc.ActiveAnnotations, a => a as DradeZa.Annotations.AnnotationMarkup);
+                annots = System.Linq.Enumerable.OfType<DradeZa.Annotations.AnnotationMarkup>(dc.ActiveAnnotations);
             }
             Mirilix.Windows.Tabs.Studio.Sessions.IStudioSessionDocument sessionDocument = ActiveSession.SessionDocuments.FindSessionDocument(document);
             if (sessionDocument == null)
