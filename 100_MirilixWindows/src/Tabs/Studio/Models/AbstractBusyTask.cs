@@ -1,6 +1,7 @@
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
     using System;
+    using System.Runtime.ExceptionServices;
     using System.Threading;
 
     using Mirilix.Studio.Client;
@@ -160,6 +161,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             try
             {
                 this.Signal.Reset();
+                this.m_exception = null;
                 this.Task();
                 // Runs only if Task returned without throwing; a throw inside a success handler
                 // lands in the catch and is then reported as a failure too.
@@ -167,10 +169,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             }
             catch (Exception e)
             {
-                this.RaiseFailedEvent(e);
-                // The exception is stored after the failure handlers run; it is never cleared, so
-                // after one failure a later successful Execute still makes ThrowIfFailed throw.
+                // The exception is stored before the failure handlers run; it is cleared at the
+                // start of each Execute.
                 this.m_exception = e; // So we can throw it later if need to
+                this.RaiseFailedEvent(e);
             }
             finally
             {
@@ -183,8 +185,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             if (this.m_exception != null)
             {
-                // Rethrowing the stored object this way resets its stack trace to this line.
-                throw this.m_exception;
+                // Rethrown with its original stack trace.
+                ExceptionDispatchInfo.Capture(this.m_exception).Throw();
             }
         }
 
@@ -194,27 +196,30 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         protected virtual void RaiseMessageUpdatedEvent(string pMessage)
         {
-            // The field is read twice; if the last handler is removed on another thread in
-            // between, the call can hit null.
-            if (this.m_messageUpdatedEventHandler != null)
+            // The field is read once into a local, so removal on another thread cannot make the
+            // call hit null.
+            var handler = this.m_messageUpdatedEventHandler;
+            if (handler != null)
             {
-                this.m_messageUpdatedEventHandler(this, new MessageUpdatedEventArgs(pMessage));
+                handler(this, new MessageUpdatedEventArgs(pMessage));
             }
         }
 
         protected virtual void RaiseSuccessfulEvent()
         {
-            if (this.m_successfulEventHandler != null)
+            var handler = this.m_successfulEventHandler;
+            if (handler != null)
             {
-                this.m_successfulEventHandler(this, EventArgs.Empty);
+                handler(this, EventArgs.Empty);
             }
         }
 
         protected virtual void RaiseFailedEvent(Exception e)
         {
-            if (this.m_failedEventHandler != null)
+            var handler = this.m_failedEventHandler;
+            if (handler != null)
             {
-                this.m_failedEventHandler(this, new FailedEventArgs(e));
+                handler(this, new FailedEventArgs(e));
             }
         }
 
