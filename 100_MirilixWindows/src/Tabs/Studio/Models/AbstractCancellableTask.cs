@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
@@ -34,6 +35,7 @@ public abstract class AbstractCancellableTask : IModel
          // Reset first so a second Execute on the same instance does not leave waiters released by
          // the previous run.
          Signal.Reset();
+         _failedException = null;
          Task(cancelToken);
          RaiseSuccessfulEvent();
       }
@@ -41,13 +43,13 @@ public abstract class AbstractCancellableTask : IModel
       {
          // Cancellation is reported through CancelledEvent, not FailedEvent, but is still stored
          // so ThrowIfFailed rethrows it.
-         RaiseCancelledEvent();
          _failedException = ex;
+         RaiseCancelledEvent();
       }
       catch (Exception ex)
       {
-         RaiseFailedEvent(ex);
          _failedException = ex;
+         RaiseFailedEvent(ex);
       }
       finally
       {
@@ -56,14 +58,14 @@ public abstract class AbstractCancellableTask : IModel
    }
 
    /// <summary>
-   /// Rethrows the stored exception with throw ex, so the original stack trace is replaced.
-   /// _failedException is never cleared, so a later successful run still rethrows the old error.
+   /// Rethrows the stored exception, keeping its original stack trace.
+   /// _failedException is cleared at the start of each Execute, so only the latest run counts.
    /// </summary>
    public void ThrowIfFailed()
    {
       if (_failedException != null)
       {
-         throw _failedException;
+         ExceptionDispatchInfo.Capture(_failedException).Throw();
       }
    }
 
