@@ -55,10 +55,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             this.m_projectFiles = pProjectFiles;
             this.m_comment = pComment;
             this.m_isMajor = IsMajor;
-
-            // The handler is attached for the lifetime of the context and is never detached here,
-            // so each new model adds another subscriber.
-            this.m_projectContext.CheckInProgressEvent += m_studioCheckInModel_CheckInProgressEvent;
         }
 
         public override String CancelTitle
@@ -102,32 +98,41 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             this.CancelToken = cancelToken;
 
-            int count = this.m_projectFiles.Count();
-            int counter = 0;
-
-            // An empty file list is treated as an error rather than a no-op.
-            if (count < 1)
+            // The handler is attached only while the check-in runs.
+            this.m_projectContext.CheckInProgressEvent += m_studioCheckInModel_CheckInProgressEvent;
+            try
             {
-                throw new InvalidOperationException();
-            }
+                int count = this.m_projectFiles.Count();
+                int counter = 0;
 
-            this.RaiseTopMessageUpdatedEvent(String.Format(Resources.StrCheckingInXFiles, count));
-            foreach (var file in this.m_projectFiles)
-            {
-                // Cancellation is checked before each file, so the file already in progress
-                // finishes before the task stops.
-                this.CancelToken.ThrowIfCancellationRequested();
-
-                // Progress is reported before each file, e.g. with 4 files it shows 0, 0.25, 0.5,
-                // 0.75; it never reaches 1 from this loop.
-                this.RaiseTopProgressUpdatedEvent((double) counter / count);
-                this.RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrUploadingXDot3X, ((IStudioProjectItem) file).Name));
-                using (var projectFileHandle = new ProjectFileToken(file.FileNode()))
+                // An empty file list is treated as an error rather than a no-op.
+                if (count < 1)
                 {
-                    Agent.CheckinWithComment(projectFileHandle, this.m_comment, this.m_isMajor);
-                    Agent.UpdateActiveDocument(projectFileHandle);
+                    throw new InvalidOperationException();
                 }
-                counter++;
+
+                this.RaiseTopMessageUpdatedEvent(String.Format(Resources.StrCheckingInXFiles, count));
+                foreach (var file in this.m_projectFiles)
+                {
+                    // Cancellation is checked before each file, so the file already in progress
+                    // finishes before the task stops.
+                    this.CancelToken.ThrowIfCancellationRequested();
+
+                    // Progress is reported before each file, e.g. with 4 files it shows 0, 0.25, 0.5,
+                    // 0.75; it never reaches 1 from this loop.
+                    this.RaiseTopProgressUpdatedEvent((double) counter / count);
+                    this.RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrUploadingXDot3X, ((IStudioProjectItem) file).Name));
+                    using (var projectFileHandle = new ProjectFileToken(file.FileNode()))
+                    {
+                        Agent.CheckinWithComment(projectFileHandle, this.m_comment, this.m_isMajor);
+                        Agent.UpdateActiveDocument(projectFileHandle);
+                    }
+                    counter++;
+                }
+            }
+            finally
+            {
+                this.m_projectContext.CheckInProgressEvent -= m_studioCheckInModel_CheckInProgressEvent;
             }
         }
 
