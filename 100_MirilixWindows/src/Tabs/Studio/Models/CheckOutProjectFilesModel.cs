@@ -88,8 +88,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             this.m_projectContext = pProjectContext;
             this.m_projectFiles = pProjectFiles;
-
-            this.m_projectContext.DownloadProgressEvent += this.studioDownloadFile_DownloadProgressEvent;
         }
 
         public CheckOutProjectFilesModel(
@@ -99,8 +97,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // The single-file form wraps the file in a one-item list so both constructors share
             // the same loop.
             this.m_projectFiles = new List<IStudioProjectFile>{pProjectFile};
-
-            this.m_projectContext.DownloadProgressEvent += this.studioDownloadFile_DownloadProgressEvent;
         }
 
        
@@ -108,7 +104,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         protected override void Task(CancellationToken cancelToken)
         {
             this.CancelToken = cancelToken;
-            DownloadAndCheckout();
+            // The handler is attached only while the checkout runs.
+            this.m_projectContext.DownloadProgressEvent += this.studioDownloadFile_DownloadProgressEvent;
+            try
+            {
+                DownloadAndCheckout();
+            }
+            finally
+            {
+                this.m_projectContext.DownloadProgressEvent -= this.studioDownloadFile_DownloadProgressEvent;
+            }
         }
 
         private void DownloadAndCheckout()
