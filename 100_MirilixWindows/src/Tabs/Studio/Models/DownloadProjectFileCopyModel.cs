@@ -80,10 +80,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             this.ProjectContext = projectContext;
             this.TargetFile = targetFile;
             this.DestinationFile = destinationFile;
-
-            // Subscribed for the model's lifetime; events from other downloads on the same context
-            // also reach this handler.
-            this.ProjectContext.DownloadProgressEvent += studioDownloadFile_DownloadProgressEvent;
         }
 
         protected override void Task(CancellationToken cancelToken)
@@ -94,7 +90,17 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             this.CancelToken.ThrowIfCancellationRequested();
 
             this.RaiseBottomMessageUpdatedEvent(string.Format(Resources.StrDownloadingDot3X, ((IStudioProjectItem)this.TargetFile).Name));
-            this.ProjectContext.DownloadProjectFileTo(this.DestinationFile, this.TargetFile);
+
+            // Subscribed only while this download runs.
+            this.ProjectContext.DownloadProgressEvent += studioDownloadFile_DownloadProgressEvent;
+            try
+            {
+                this.ProjectContext.DownloadProjectFileTo(this.DestinationFile, this.TargetFile);
+            }
+            finally
+            {
+                this.ProjectContext.DownloadProgressEvent -= studioDownloadFile_DownloadProgressEvent;
+            }
 
             // A cancel that arrives during or right after the download still throws here, so
             // DownloadSuccessful stays false even if the file was written.
