@@ -92,18 +92,18 @@ public class DownloadProjectFileToCacheModel : AbstractDualProgressTask
       CancelToken = cancelToken;
       CancelToken.ThrowIfCancellationRequested();
       RaiseTopMessageUpdatedEvent(CoreLoc.Translated.StrDownloadingDocuments);
-      // The denominator counts every target, but files already checked out by me, in conflict or
-      // rogue-edited are skipped. With 10 targets and 2 skipped, top progress stops at 0.8.
-      double max = _targetProjectFiles.Count();
-      double current = 0;
+      // The denominator counts only the targets that are downloaded. Files already checked out by
+      // me, in conflict or rogue-edited are skipped.
+      double max = _targetProjectFiles.Count(f => !f.IsCheckedOutByMe && !f.IsInConflict && !f.IsRogueEdit);
+      int current = 0;
       try
       {
          // Run on a pool thread so the UI-thread branch below can keep pumping messages while the
          // downloads proceed.
          Task enumerableTask = System.Threading.Tasks.Task.Run(() =>
          {
-            // Up to 8 files are downloaded at once. current is incremented without synchronisation
-            // across these threads.
+            // Up to 8 files are downloaded at once. current is incremented atomically across these
+            // threads.
             _ = Parallel.ForEach(_targetProjectFiles.Where(f => !f.IsCheckedOutByMe && !f.IsInConflict && !f.IsRogueEdit),
                new ParallelOptions
                {
@@ -117,7 +117,7 @@ public class DownloadProjectFileToCacheModel : AbstractDualProgressTask
                   try
                   {
                      DownloadFile(targetProjectFile);
-                     RaiseTopProgressUpdatedEvent(++current / max);
+                     RaiseTopProgressUpdatedEvent(Interlocked.Increment(ref current) / max);
                   }
                   catch (OperationCanceledException)
                   {
@@ -156,17 +156,19 @@ public class DownloadProjectFileToCacheModel : AbstractDualProgressTask
       {
          if (_checkout)
          {
-            // _checkedOutFiles is never added to in the code shown, so this rollback only acts on
-            // entries placed there by other code.
-            foreach (IProjectFileNode projectFile in _checkedOutFiles)
+            // Undoes the checkouts recorded by DownloadFile.
+            lock (_checkedOutFiles)
             {
-               if (((ICommand)_projectViewModel.UndoCheckoutFileCommand).CanExecute(projectFile))
+               foreach (IProjectFileNode projectFile in _checkedOutFiles)
                {
-                  StudioManager.WaitToFinishAsyncTask(_projectViewModel.UndoCheckoutFileCommand.ExecuteAsync(projectFile, false));
+                  if (((ICommand)_projectViewModel.UndoCheckoutFileCommand).CanExecute(projectFile))
+                  {
+                     StudioManager.WaitToFinishAsyncTask(_projectViewModel.UndoCheckoutFileCommand.ExecuteAsync(projectFile, false));
+                  }
                }
-            }
 
-            _checkedOutFiles.Clear();
+               _checkedOutFiles.Clear();
+            }
          }
 
          // Cancels any downloads still running through the shared wrapper before the exception
@@ -217,6 +219,10 @@ public class DownloadProjectFileToCacheModel : AbstractDualProgressTask
                // Fire and forget: the download loop does not wait for the checkout, and any
                // failure in it is not seen here.
                _ = _projectViewModel.CheckoutFileCommand.ExecuteAsync(args, false); // DO NOT wait on this
+               lock (_checkedOutFiles)
+               {
+                  _checkedOutFiles.Add(targetProjectFile);
+               }
             }
          }
 
