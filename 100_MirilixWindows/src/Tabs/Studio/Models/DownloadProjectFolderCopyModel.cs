@@ -25,12 +25,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <param name="destionationFolder">destination (file system folder)</param>
         public DownloadProjectFolderCopyModel(IProjectContext projectContext, IStudioProjectFolder targetFolder, string destionationFolder)
         {
-            // The handler is attached here, so transfer progress from the project context feeds
-            // the bottom bar for the whole life of this model.
             ProjectContext = projectContext;
             TargetFolder = targetFolder;
             DestinationFolder = destionationFolder;
-            ProjectContext.DownloadProgressEvent += ProjectContextDownloadProgressEvent;
         }
 
         /// <summary>
@@ -54,8 +51,18 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // both check it without taking it as a parameter.
             _cancelToken = cancelToken;
 
-            // run recursive copy starting at no progress over the full progress range
-            DownloadCopyFolder(DestinationFolder, TargetFolder, 0.0, 1.0);
+            // The handler is attached only while the copy runs, so transfer progress from the
+            // project context feeds the bottom bar until the copy ends.
+            ProjectContext.DownloadProgressEvent += ProjectContextDownloadProgressEvent;
+            try
+            {
+                // run recursive copy starting at no progress over the full progress range
+                DownloadCopyFolder(DestinationFolder, TargetFolder, 0.0, 1.0);
+            }
+            finally
+            {
+                ProjectContext.DownloadProgressEvent -= ProjectContextDownloadProgressEvent;
+            }
         }
 
         /// <summary>
