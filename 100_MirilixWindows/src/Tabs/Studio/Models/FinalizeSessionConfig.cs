@@ -136,6 +136,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     DisposeManagedResources();
                 }
                 DisposeUnmanagedResources();
+                this.Disposed = true;
             }
         }
 
