@@ -107,13 +107,18 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             set
             {
-                // The check compares against the path with the subfolder included. Yet the value
-                // is stored as given, so setting a path that already includes the subfolder will
-                // add it a second time on the next read while the option is on.
+                // The check compares against the path with the subfolder included. While the option
+                // is on, a value that already ends in the subfolder is stored without it, so the
+                // next read adds it only once.
                 var notify = CreateSavePathWithOptions(_specifiedPath) != value;
                 
                 if (notify)
                 {
+                    if (SessionSubfolderEnabled && string.Equals(Path.GetFileName(value), SessionFolder, StringComparison.OrdinalIgnoreCase))
+                    {
+                        value = Path.GetDirectoryName(value);
+                    }
+
                     _specifiedPath = value;
                     this.RaiseEvent(_specifiedPathChangedEvent);
                 }
