@@ -123,7 +123,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// </summary>
         public void Remove(IProjectFolder item)
         {
-            var leaves = DepthFirstTraversal(item.ID);
+            var leaves = FolderSubtree(item);
             // Both lists are materialised before any removal, because the traversal reads the maps
             // lazily and removing while iterating would change what it finds.
             var files = leaves.OfType<IProjectFile>().ToList();
@@ -137,6 +137,24 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             foreach (var folder in folders)
             {
                 m_FolderMap.Remove(folder.ID);
+            }
+        }
+
+        private IEnumerable<IProjectItem> FolderSubtree(IProjectFolder folder)
+        {
+            yield return folder;
+            foreach (int childFolderId in folder.FolderIds)
+            {
+                IProjectFolder childFolder = this.FindFolderByID(childFolderId);
+                if (childFolder != null)
+                    foreach (IProjectItem descendant in FolderSubtree(childFolder))
+                        yield return descendant;
+            }
+            foreach (int childFileId in folder.FileIds)
+            {
+                IProjectFile childFile = this.FindFileByID(childFileId);
+                if (childFile != null)
+                    yield return childFile;
             }
         }
 
@@ -219,15 +237,18 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         }
 
         /// <summary>
-        /// Yields each ancestor folder from the immediate parent up to the root, inclusive. Stops
-        /// once it reaches ID 0 or an ID that is in neither map.
+        /// Yields each ancestor folder from the immediate parent up to the root, inclusive. Only the
+        /// starting ID is looked up as a file first; the ancestors are folders. Stops once it
+        /// reaches ID 0 or an ID it cannot find.
         /// </summary>
         public IEnumerable<IProjectFolder> ParentTraversal(int projectItemID)
         {
             int currentParentID = projectItemID;
+            bool isStart = true;
             while (true)
             {
-                IProjectItem foundItem = this.FindFileByID(currentParentID);
+                IProjectItem foundItem = isStart ? this.FindFileByID(currentParentID) : null;
+                isStart = false;
                 if (foundItem == null)
                     foundItem = this.FindFolderByID(currentParentID);
 
