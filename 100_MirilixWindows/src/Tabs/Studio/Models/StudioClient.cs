@@ -1176,6 +1176,12 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             _streetTalkWebService.GoOffline();
 
+            if (_socket != null)
+            {
+                _socket.DisconnectedEvent -= Connection_Lost;
+                Close(false);
+            }
+
             try
             {
                 Local_Connect_Socket();
@@ -2368,9 +2374,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             int error;
             if (CanPerformAccountSocketOperation(out error))
             {
-                // ActiveSession is read before the InSession check, so this assumes a session
-                // exists whenever the account check passes.
-                ISessionAttendee selfAttendee = ActiveSession.ActiveAttendee;
+                // Outside a session there is no attendee whose status could be set.
+                ISessionAttendee selfAttendee = InSession ? ActiveSession.ActiveAttendee : null;
                 if (selfAttendee == null)
                 {
                     // Shouldn't happen this late
