@@ -34,9 +34,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         public SyncModel(IProjectContext pProjectContext)
         {
             mProjectContext = pProjectContext;
-            // Subscribed in the constructor and never removed, so the context keeps this model
-            // alive and forwards every download it raises, including ones outside this task.
-            mProjectContext.DownloadProgressEvent += DownloadProgressEvent;
         }
 
         /// <summary>
@@ -104,51 +101,60 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         protected override void Task(CancellationToken cancelToken)
         {
             CancelToken = cancelToken;
-            RaiseTopMessageUpdatedEvent(string.Format("{0}...", Resources.StrGatheringInformationAboutYourProject));
-            RaiseTopProgressBarStyleUpdatedEvent(ProgressBarStyle.Marquee);
-            RaiseBottomMessageUpdatedEvent(string.Format("{0}...", Resources.StrUpdatingProjectInformation));
-            // The project info and hierarchy are refreshed before sync states are computed, so the
-            // out-of-sync list reflects the server's current state.
-            mProjectContext.UpdateProjectInfo();
-
-            // Cancellation is checked between the coarse phases. The phases themselves cannot be
-            // interrupted from here.
-            CancelToken.ThrowIfCancellationRequested();
-            RaiseBottomMessageUpdatedEvent(string.Format("{0}...", Resources.StrRefreshingHierarchy));
-            // Folder 0 is the root passed to RefreshFolderContents and to DepthFirstTraversal
-            // below.
-            mProjectContext.RefreshFolderContents(mProjectContext.FindFolderByID(0), false, true);
-
-            CancelToken.ThrowIfCancellationRequested();
-            // Conflict detection starts before the files are compared.
-            mProjectContext.StartDetectingConflicts();
-
-            CancelToken.ThrowIfCancellationRequested();
-            // The list is materialized once, so the count used for progress stays fixed even if
-            // sync states change during the downloads.
-            List<IStudioProjectFile> outOfSyncFiles = mProjectContext.DepthFirstTraversal(0).OfType<IStudioProjectFile>().Where(outOfSync).ToList();
-
-            RaiseTopProgressBarStyleUpdatedEvent(ProgressBarStyle.Continuous);
-            RaiseTopMessageUpdatedEvent(string.Format(string.Format("{0}...", Resources.StrSynchronizingXFiles), outOfSyncFiles.Count));
-            RaiseTopProgressUpdatedEvent(0);
-            // With zero files the loop never runs and progress jumps straight to 1, so there is no
-            // division by zero.
-            int totalFiles = outOfSyncFiles.Count;
-            for (int fileIndex = 0; fileIndex < totalFiles; ++fileIndex)
+            // Subscribed only while the task runs, so downloads outside this task are not affected.
+            mProjectContext.DownloadProgressEvent += DownloadProgressEvent;
+            try
             {
-                CancelToken.ThrowIfCancellationRequested();
-                using (ProjectFileToken projectFileToken = new ProjectFileToken(outOfSyncFiles[fileIndex]))
-                {
-                    RaiseBottomMessageUpdatedEvent(string.Format(Resources.StrDownloadingDot3X, projectFileToken.ProjectFile.Name));
-                    Agent.DownloadIfNecessary(projectFileToken);
-                    Agent.UpdateActiveDocument(projectFileToken);
-                }
-                // Fraction complete after each file. For example, with 4 files the values are
-                // 0.25, 0.5, 0.75 and 1.
-                RaiseTopProgressUpdatedEvent((fileIndex + 1) / (double)totalFiles);
-            }
+                RaiseTopMessageUpdatedEvent(string.Format("{0}...", Resources.StrGatheringInformationAboutYourProject));
+                RaiseTopProgressBarStyleUpdatedEvent(ProgressBarStyle.Marquee);
+                RaiseBottomMessageUpdatedEvent(string.Format("{0}...", Resources.StrUpdatingProjectInformation));
+                // The project info and hierarchy are refreshed before sync states are computed, so the
+                // out-of-sync list reflects the server's current state.
+                mProjectContext.UpdateProjectInfo();
 
-            RaiseTopProgressUpdatedEvent(1);
+                // Cancellation is checked between the coarse phases. The phases themselves cannot be
+                // interrupted from here.
+                CancelToken.ThrowIfCancellationRequested();
+                RaiseBottomMessageUpdatedEvent(string.Format("{0}...", Resources.StrRefreshingHierarchy));
+                // Folder 0 is the root passed to RefreshFolderContents and to DepthFirstTraversal
+                // below.
+                mProjectContext.RefreshFolderContents(mProjectContext.FindFolderByID(0), false, true);
+
+                CancelToken.ThrowIfCancellationRequested();
+                // Conflict detection starts before the files are compared.
+                mProjectContext.StartDetectingConflicts();
+
+                CancelToken.ThrowIfCancellationRequested();
+                // The list is materialized once, so the count used for progress stays fixed even if
+                // sync states change during the downloads.
+                List<IStudioProjectFile> outOfSyncFiles = mProjectContext.DepthFirstTraversal(0).OfType<IStudioProjectFile>().Where(outOfSync).ToList();
+
+                RaiseTopProgressBarStyleUpdatedEvent(ProgressBarStyle.Continuous);
+                RaiseTopMessageUpdatedEvent(string.Format(string.Format("{0}...", Resources.StrSynchronizingXFiles), outOfSyncFiles.Count));
+                RaiseTopProgressUpdatedEvent(0);
+                // With zero files the loop never runs and progress jumps straight to 1, so there is no
+                // division by zero.
+                int totalFiles = outOfSyncFiles.Count;
+                for (int fileIndex = 0; fileIndex < totalFiles; ++fileIndex)
+                {
+                    CancelToken.ThrowIfCancellationRequested();
+                    using (ProjectFileToken projectFileToken = new ProjectFileToken(outOfSyncFiles[fileIndex]))
+                    {
+                        RaiseBottomMessageUpdatedEvent(string.Format(Resources.StrDownloadingDot3X, projectFileToken.ProjectFile.Name));
+                        Agent.DownloadIfNecessary(projectFileToken);
+                        Agent.UpdateActiveDocument(projectFileToken);
+                    }
+                    // Fraction complete after each file. For example, with 4 files the values are
+                    // 0.25, 0.5, 0.75 and 1.
+                    RaiseTopProgressUpdatedEvent((fileIndex + 1) / (double)totalFiles);
+                }
+
+                RaiseTopProgressUpdatedEvent(1);
+            }
+            finally
+            {
+                mProjectContext.DownloadProgressEvent -= DownloadProgressEvent;
+            }
         }
 
         /// <summary>
