@@ -52,9 +52,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             mProjectFile = pProjectFile;
             mComment = pComment;
             mIsMajor = pIsMajor;
-            // Both handlers are attached for the whole life of the model and never detached.
-            mProjectContext.CheckInProgressEvent += projectContextCheckInProgressEvent;
-            mProjectContext.DownloadProgressEvent += projectContextDownloadProgressEvent;
         }
 
         /// <summary>Uploads the new version without choosing the revision kind, so the server's default applies.</summary>
@@ -161,7 +158,18 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         protected override void Task(CancellationToken cancelToken)
         {
             CancelToken = cancelToken;
-            UpdateServerCopyForProjectFile();
+            // Both handlers are attached only while the task runs.
+            mProjectContext.CheckInProgressEvent += projectContextCheckInProgressEvent;
+            mProjectContext.DownloadProgressEvent += projectContextDownloadProgressEvent;
+            try
+            {
+                UpdateServerCopyForProjectFile();
+            }
+            finally
+            {
+                mProjectContext.CheckInProgressEvent -= projectContextCheckInProgressEvent;
+                mProjectContext.DownloadProgressEvent -= projectContextDownloadProgressEvent;
+            }
         }
 
         /// <summary>
