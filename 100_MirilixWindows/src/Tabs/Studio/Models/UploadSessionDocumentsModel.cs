@@ -89,8 +89,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         protected override void Task (CancellationToken cancelToken)
         {
             // Linked token: the dialog's cancel and leaving the session both end the upload.
-            this.CancelToken = CancellationTokenSource.CreateLinkedTokenSource(cancelToken, LeaveSessionCancelToken).Token;
-            UploadFiles ();
+            using (CancellationTokenSource oLinkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancelToken, LeaveSessionCancelToken))
+            {
+                this.CancelToken = oLinkedSource.Token;
+                UploadFiles ();
+            }
         }
 
         private void UploadFiles ()
