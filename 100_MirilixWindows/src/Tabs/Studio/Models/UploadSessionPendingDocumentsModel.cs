@@ -79,29 +79,43 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		public void Task(CancellationToken? cancelToken)
 		{
 			//add any additional cancellationToken in
-			CancelToken = (cancelToken.HasValue ? CancellationTokenSource.CreateLinkedTokenSource(cancelToken.Value, SessionCancelToken).Token : SessionCancelToken);
-			UploadDocumentsToSession();
+			CancellationTokenSource linkedSource = (cancelToken.HasValue ? CancellationTokenSource.CreateLinkedTokenSource(cancelToken.Value, SessionCancelToken) : null);
+			try
+			{
+				CancelToken = (linkedSource != null ? linkedSource.Token : SessionCancelToken);
+				UploadDocumentsToSession();
+			}
+			finally
+			{
+				if (linkedSource != null)
+					linkedSource.Dispose();
+			}
 		}
 
 		private void UploadDocumentsToSession()
 		{
 			bool successful = true;
+			CancellationToken batchToken = CancelToken;
 
 			foreach (var doc in Documents)
 			{
-				// Each document's token is linked onto the running token, so cancelling any
-				// earlier document's token also stops every later one.
-				CancelToken = CancellationTokenSource.CreateLinkedTokenSource(CancelToken, doc.TransferCancellationToken).Token;
+				// Each document's token is linked onto the batch token only, so a document's cancel
+				// does not reach the tokens of the documents after it.
+				using (var docSource = CancellationTokenSource.CreateLinkedTokenSource(batchToken, doc.TransferCancellationToken))
+				{
+					CancelToken = docSource.Token;
 
-				// A cancellation throws out of the loop, so UploadSuccessful is not updated for
-				// the partial batch.
-				CancelToken.ThrowIfCancellationRequested();
-				var uploadSuccess = UploadSessionDocument(doc);
-				// Each document is still attempted after an earlier failure; only the combined
-				// result records it.
-				successful = successful && uploadSuccess;
+					// A cancellation throws out of the loop, so UploadSuccessful is not updated for
+					// the partial batch.
+					CancelToken.ThrowIfCancellationRequested();
+					var uploadSuccess = UploadSessionDocument(doc);
+					// Each document is still attempted after an earlier failure; only the combined
+					// result records it.
+					successful = successful && uploadSuccess;
+				}
 			}
 
+			CancelToken = batchToken;
 			UploadSuccessful = successful;
 		}
 
