@@ -395,6 +395,10 @@ namespace Mirilix.Windows.Tabs.Studio
             textFormat.Alignment = StringAlignment.Near;
             textFormat.LineAlignment = StringAlignment.Center;
             e.Graphics.DrawString(string.Format("{0}...", Resources.StrUploadFolder), TextFont, textBrush, textRectangle, textFormat);
+            backgroundBrush.Dispose();
+            borderPen.Dispose();
+            textBrush.Dispose();
+            textFormat.Dispose();
         }
         
         private void PaintAddFileButton(PaintEventArgs e)
@@ -418,6 +422,10 @@ namespace Mirilix.Windows.Tabs.Studio
             textFormat.Alignment = StringAlignment.Near;
             textFormat.LineAlignment = StringAlignment.Center;
             e.Graphics.DrawString(string.Format("{0}...", Resources.StrUploadFiles), TextFont, textBrush, textRectangle, textFormat);
+            backgroundBrush.Dispose();
+            borderPen.Dispose();
+            textBrush.Dispose();
+            textFormat.Dispose();
         }
 
         private void PaintAddFolderButton(PaintEventArgs e)
@@ -441,6 +449,10 @@ namespace Mirilix.Windows.Tabs.Studio
             textFormat.Alignment = StringAlignment.Near;
             textFormat.LineAlignment = StringAlignment.Center;
             e.Graphics.DrawString(string.Format("{0}...", Resources.StrNewFolder), TextFont, textBrush, textRectangle, textFormat);
+            backgroundBrush.Dispose();
+            borderPen.Dispose();
+            textBrush.Dispose();
+            textFormat.Dispose();
         }
         
         /// <summary>
@@ -482,6 +494,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             Brush backgroundBrush = BuildActiveGradient(this.ClientRectangle);
             e.Graphics.FillRectangle(backgroundBrush, this.ClientRectangle);
+            backgroundBrush.Dispose();
         }
 
         /// <summary>
