@@ -412,9 +412,10 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
 
         public Boolean RevertChanges(IEnumerable<IProjectFileNode> targetFiles)
         {
-            // No empty-selection guard here: All returns true for an empty sequence, so an empty
-            // selection passes.
-            return targetFiles.All(p => p.ViewModel.PendingChanges.Contains(p) && !p.IsRogueEdit && !p.IsInConflict);
+            // An empty selection never enables revert, even though All would return true for it.
+            List<IProjectFileNode> selected = targetFiles.ToList();
+
+            return selected.Any() && selected.All(p => p.ViewModel.PendingChanges.Contains(p) && !p.IsRogueEdit && !p.IsInConflict);
         }
 
         public Boolean DiscardChanges(IEnumerable<IProjectFileNode> targetFiles)
