@@ -52,7 +52,8 @@ namespace Mirilix.Windows.Tabs.Studio
         #region Consturctors
 
         /// <summary>
-        /// Without a container, the tooltip is created standalone.
+        /// Without a container, the tooltip goes into the button's own components, which are
+        /// disposed with the button.
         /// </summary>
         public ProjectButton(String pToolTipText, Image pIcon, Image pIconDark) : this(null, pToolTipText, pIcon,pIconDark)
         {
@@ -75,7 +76,7 @@ namespace Mirilix.Windows.Tabs.Studio
             }
             else 
             {
-                ToolTip = new ToolTip();
+                ToolTip = new ToolTip(components);
             }
             ToolTipText = pToolTipText;
             IconDark = pIconDark;
@@ -109,6 +110,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 Brush mybrush = ColorUtil.BB_COLOR_TABLE.BrushSelectionAlternate;
                 e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                 e.Graphics.FillPath(mybrush, path);
+                path.Dispose();
                 e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
             }
 
