@@ -623,7 +623,7 @@ namespace Mirilix.Windows.Tabs.Studio
             // File ID sets are taken only after subfolders are reconciled, and the deletes run
             // before the adds, so an ID never ends up both removed and added.
             var targetFileIDsToDelete = targetFiles.Except(sourceFiles);
-            var targetFileIDsToAdd = sourceFiles.Except(targetFiles);
+            var targetFileIDsToAdd = sourceFiles.Except(targetFiles).ToList();
 
             var filesToDelete = folder.Files.ToList().Where(p => targetFileIDsToDelete.Contains(p.ID));
             BatchRemovedFilesFromProjectFolder(folder, filesToDelete);
@@ -689,7 +689,7 @@ namespace Mirilix.Windows.Tabs.Studio
             var targetFileIDs = target.Files.Select(p => p.ID);
 
             var targetFileIDsToDelete = targetFileIDs.Except(sourceFileIDs);
-            var targetFileIDsToAdd = sourceFileIDs.Except(targetFileIDs);
+            var targetFileIDsToAdd = sourceFileIDs.Except(targetFileIDs).ToList();
 
             {
                 var filesToDelete = target.Files.ToList().Where(p => targetFileIDsToDelete.Contains(p.ID));
