@@ -54,7 +54,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
             ProjectContext.RefreshFolderContents( pCurrentFolder );
 
-            string filepath = Path.Combine( pDestinationFolder, pCurrentFolder.Name );
+            string filepath = CombineWithin( pDestinationFolder, pCurrentFolder.Name );
 
             double numFoldersAndFile = pCurrentFolder.Folders.Count() + ( pCurrentFolder.Files.Any() ? 1 : 0 );
             double numFiles = pCurrentFolder.Files.Count();
@@ -97,7 +97,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     RaiseOperationTextUpdateEvent( string.Format( Properties.Resources.DownloadProjectFolderText, iFile.Name ) );
                     try
                     {
-                        iFile.LocalFileSystemPathOverride = Path.Combine( filepath, iFile.Name );
+                        iFile.LocalFileSystemPathOverride = CombineWithin( filepath, iFile.Name );
                         ProjectContext.DownloadFinalProjectFile( iFile, this.DownloadEventHandler );
                     }
                     finally
@@ -109,6 +109,18 @@ namespace Mirilix.Windows.Tabs.Studio
                     RaiseOverallPercentageUpdateEvent( percAccumulated );
                 }
             }
+        }
+
+        private static string CombineWithin( string pBaseFolder, string pName )
+        {
+            string baseFull = Path.GetFullPath( pBaseFolder ).TrimEnd( Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar );
+            string full = Path.GetFullPath( Path.Combine( pBaseFolder, pName ) );
+            if ( !string.Equals( full.TrimEnd( Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar ), baseFull, StringComparison.OrdinalIgnoreCase )
+                && !full.StartsWith( baseFull + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase ) )
+            {
+                throw new InvalidOperationException( "Path is outside the destination folder: " + pName );
+            }
+            return full;
         }
 
         protected void DownloadEventHandler( DownloadEventArgs pArgs )
