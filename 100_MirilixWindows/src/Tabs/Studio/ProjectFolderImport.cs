@@ -226,7 +226,11 @@ namespace Mirilix.Windows.Tabs.Studio
                         //as it is the same file as was already on the server
                         int crc = CRC32.CalculateCRC(file);
                         if (projectFile.CRC == crc)
+                        {
+                            current += fileWeight;
+                            RaiseOverallPercentageUpdateEvent(current);
                             continue;
+                        }
                     }
 
                     //Overwrite new file case or if the file
