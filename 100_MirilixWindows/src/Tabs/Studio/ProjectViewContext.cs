@@ -1718,11 +1718,10 @@ namespace Mirilix.Windows.Tabs.Studio
                 this.m_oTLSubItemPendingChangesMouseOver = null;
             }
 
-            // If the state of the item being hovered has changed, repaint the hierarchy.
+            // If the state of the item being hovered has changed, repaint the pending-changes list.
             if (bDoInvalidate)
             {
-                // Hover changes in the pending-changes list repaint the document tree control.
-                this.m_DocumentHierarchy.Invalidate();
+                this.m_oPendingChangesList.Invalidate();
             }
         }
 
@@ -3205,7 +3204,9 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (mode)
             { 
                 case StudioClientMode.OnlineMode:
-                    m_btnInviteUsers.Visible = true;
+                    m_btnInviteUsers.Visible = ProjectContext != null
+                        && ProjectContext.IsFeatureSupported( Mirilix.Studio.Client.Feature.ProjectInvite )
+                        && ProjectContext.Privileges.Invite;
                     break;
                 case StudioClientMode.OfflineMode:
                 case StudioClientMode.LoggedOffMode:
