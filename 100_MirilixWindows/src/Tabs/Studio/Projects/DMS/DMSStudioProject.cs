@@ -300,10 +300,12 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
             if (pInitialDMSFolder != null)
             {
                 var path = GetStudioURIFrom(pInitialDMSFolder.Path);
-                // The indexer throws when the folder's project is not joined, and this runs
-                // outside any catch.
-                viewModel = StudioManager.Instance.StudioViewModel.ActiveProjects[path.ProjectID];
-                folderNode = viewModel.FileTree.GetFolderNodeForPath(path.ProjectPartialPath);
+                // A folder whose project is not joined gives no initial view model or folder.
+                if (StudioManager.Instance.StudioViewModel.ActiveProjects.TryGetValue(path.ProjectID, out var initialViewModel))
+                {
+                    viewModel = initialViewModel;
+                    folderNode = viewModel.FileTree.GetFolderNodeForPath(path.ProjectPartialPath);
+                }
             }
 
             var model = CreateSelectProjectFolderModel(folderNode);
@@ -602,6 +604,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
                                     {
                                         DisplayErrorMessage(string.Format(CoreLoc.Translated.StrErrFileIsOpen, Path.GetFileName(tmpFileName)));
                                         pDialogResult = DialogResult.Cancel;
+                                        return false;
                                     }
                                     // A file that is available is checked out; a file that is not
                                     // available must either be editable already or check out, and
@@ -1463,13 +1466,16 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
             {
                 var path = StudioPathString.FromString(pFilePath);
 
-                // The joined project is looked up straight after JoinProject, and the indexer
-                // throws if the join did not happen.
+                // The joined project is looked up straight after JoinProject, and the method
+                // returns if the join did not happen.
                 if (!studioViewModel.ActiveProjects.ContainsKey(path.ProjectID))
                 {
                     JoinProject(path.ProjectID);
                 }
-                var viewModel = studioViewModel.ActiveProjects[path.ProjectID];
+                if (!studioViewModel.ActiveProjects.TryGetValue(path.ProjectID, out var viewModel))
+                {
+                    return;
+                }
                 if (viewModel.Project == null)
                 {
                     return;
@@ -1535,9 +1541,8 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 
             if (viewModel.UndoCheckoutFileCommand.CanExecute(pProjectFile))
             {
-                // This call is not awaited, so the return value reflects the state before the undo
-                // finishes.
-                viewModel.UndoCheckoutFileCommand.ExecuteAsync(pProjectFile, false);
+                // The undo is waited on, so the return value reflects the state after it finishes.
+                StudioManager.WaitToFinishAsyncTask(viewModel.UndoCheckoutFileCommand.ExecuteAsync(pProjectFile, false));
             }
 
             return !pProjectFile.IsCheckedOutByMe;
@@ -1879,7 +1884,10 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
                 JoinProject(uri.ProjectID);
             }
 
-            studioViewModel = instanceStudioViewModel.ActiveProjects[uri.ProjectID];
+            if (!instanceStudioViewModel.ActiveProjects.TryGetValue(uri.ProjectID, out studioViewModel))
+            {
+                return null;
+            }
             // Paths that do not resolve to a file node in the tree are dropped without notice, so
             // the download model can get fewer files than were asked for.
             var projectFileNodes = pFilePaths.Select(filePath => GetStudioURIFrom(filePath)).
