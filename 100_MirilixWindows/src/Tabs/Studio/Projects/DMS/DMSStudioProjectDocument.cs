@@ -465,7 +465,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			{
 				if (Document != null && Document.IsDirty && ProjectFile.ViewModel is StudioProjectViewModel studioProjectViewModel && studioProjectViewModel.CheckinFileCommand.CanExecute(ProjectFile))
 				{
-					studioProjectViewModel.CheckinFileCommand.ExecuteAsync(ProjectFile);
+					StudioManager.WaitToFinishAsyncTask(studioProjectViewModel.CheckinFileCommand.ExecuteAsync(ProjectFile));
 				}
 				RefreshCheckOutState();
 				return ProjectFile.IsAvailable;
@@ -718,8 +718,8 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			{
 				return false;
 			}
-			// Document is used without a null check here, unlike AutomatedCheckin.
-			if (Document.IsDirty && !Document.Save(APreferences.Keg.DocumentSaveMode))
+			// Document is null-checked here, as in AutomatedCheckin.
+			if (Document != null && Document.IsDirty && !Document.Save(APreferences.Keg.DocumentSaveMode))
 			{
 				return false;
 			}
@@ -751,10 +751,10 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 				return false;
 			}
 			// A rogue edit is discarded first, so the size and CRC compare against the file as it
-			// stands after that command was started.
+			// stands after that command has finished.
 			if (ProjectFile.IsRogueEdit && studioProjectViewModel.DiscardChangesCommand.CanExecute(ProjectFile))
 			{
-				studioProjectViewModel.DiscardChangesCommand.ExecuteAsync(ProjectFile);
+				StudioManager.WaitToFinishAsyncTask(studioProjectViewModel.DiscardChangesCommand.ExecuteAsync(ProjectFile));
 			}
 			FileInfo fileInfo = new FileInfo(LocalFileName);
 			// A size mismatch returns before the CRC is computed, so the whole file is only read
@@ -773,7 +773,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			}
 			if (studioProjectViewModel.UndoCheckoutFileCommand.CanExecute(ProjectFile))
 			{
-				studioProjectViewModel.UndoCheckoutFileCommand.ExecuteAsync(ProjectFile);
+				StudioManager.WaitToFinishAsyncTask(studioProjectViewModel.UndoCheckoutFileCommand.ExecuteAsync(ProjectFile));
 			}
 			RefreshCheckOutState();
 			return !ProjectFile.IsCheckedOutByMe;
