@@ -118,8 +118,6 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
                 // AltTempFilePath still gets here.
                 if (pToken.UpdateRequired || pToken.AltTempFilePath != null)
                 {
-                    StudioProjectViewModel.FileDelete(projectWorkingCopyPathResult);
-
                     if (projectWorkingCopyPathResult != pToken.AltTempFilePath)
                     {
                         StudioProjectViewModel.FileDelete(projectWorkingCopyPathResult);
