@@ -262,11 +262,6 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 			{
 				ApplyProjectCopyFileAttributesTo(projectCopy);
 			}
-			else
-			{
-				//force lock file here incase files are open by other applications
-				File.Open(projectCopy, FileMode.Open, FileAccess.Read, FileShare.None);
-			}
 		}
 
 		public void DiscardChanges(IProjectFileToken pProjectFileToken)
