@@ -102,13 +102,13 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
         }
 
         /// <summary>
-        /// m_Cancel is never reset, so one cancel makes every later call throw for the life of this
-        /// instance.
+        /// m_Cancel is cleared when it is reported, so one cancel aborts only the next check.
         /// </summary>
         public void ThrowIfPromptToSaveCanceled()
         {
             if (m_Cancel)
             {
+                m_Cancel = false;
                 throw new System.OperationCanceledException();
             }
         }
