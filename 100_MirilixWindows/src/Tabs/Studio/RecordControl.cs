@@ -717,14 +717,14 @@ namespace Mirilix.Windows.Tabs.Studio
                             if (!string.IsNullOrEmpty(lTip))
                             {
                                 var lvScroll = vScrollBar.Visible ? vScrollBar.Width : 0;
-                                var lPoint = new Point(this.Bounds.Right - lvScroll, lRct.Top);
+                                var lPoint = new Point(this.Width - lvScroll, lRct.Top);
                                 var lWorkingBounds = Screen.GetWorkingArea(this);
                                 var lScreenPos = this.PointToScreen(lPoint);
 
                                 var lSize = DrawingUtil.MeasureText(this.Font, lTip);
                                 // A tooltip that would run past the screen's working area is moved
                                 // to the left side of the control.
-                                if (lScreenPos.X + lSize.Width > lWorkingBounds.Width)
+                                if (lScreenPos.X + lSize.Width > lWorkingBounds.Right)
                                 {
                                     lPoint = new Point(lPoint.X - this.Width - lSize.Width - 16 + lvScroll, lPoint.Y);
                                 }
@@ -752,7 +752,7 @@ namespace Mirilix.Windows.Tabs.Studio
             base.OnMouseWheel(e);
 
             // Wheel events outside the control are passed on to the shared input manager.
-            if (this.Bounds.Contains(e.Location))
+            if (this.ClientRectangle.Contains(e.Location))
             {
                 // One wheel notch is 120 units, so a delta of -240 scrolls down by two steps.
                 float lDelta = Math.Abs(e.Delta / 120f);
@@ -778,7 +778,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                 // Wheel events from other controls are used only when the pointer lies over this
                 // control.
-                if (!this.Bounds.Contains(lLocal))
+                if (!this.ClientRectangle.Contains(lLocal))
                 {
                     return;
                 }
@@ -1189,6 +1189,10 @@ namespace Mirilix.Windows.Tabs.Studio
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && Redline.Core != null)
+            {
+                Redline.Core.OnColorUpdate -= UpdateContextMenuColors;
             }
             base.Dispose(disposing);
         }
