@@ -408,15 +408,14 @@ namespace Mirilix.Windows.Tabs.Studio
 
 			IEnumerable<AnnotationMarkup> annots;
 			// Selected annotations take priority over active ones only when there is at least one
-			// selected entry; entries that are not markups become null and are not filtered out
-			// here.
+			// selected entry; entries that are not markups are left out.
 			if ((activeContext.SelectedInGroupAnnotations).Select(a => a as AnnotationMarkup).Any())
 			{
-				annots = activeContext.SelectedInGroupAnnotations.Select(a => a as AnnotationMarkup);
+				annots = activeContext.SelectedInGroupAnnotations.OfType<AnnotationMarkup>();
 			}
 			else
 			{
-				annots = activeContext.ActiveAnnotations.Select(a => a as AnnotationMarkup);
+				annots = activeContext.ActiveAnnotations.OfType<AnnotationMarkup>();
 			}
 
 			sd = ActiveSession.SessionDocuments.FindSessionDocument(activeDoc);
