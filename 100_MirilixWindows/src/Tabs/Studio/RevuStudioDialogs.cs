@@ -313,13 +313,14 @@ namespace Mirilix.Windows.Tabs.Studio
                 }
             }
 
-            // Captured before the save, since SessionDocumentSaveAs may download the document and
-            // set it on pRemoteDocument.
+            // Captured before the save and read again after it, since SessionDocumentSaveAs may
+            // download the document and set it on pRemoteDocument.
             DradeZa.Document orgDoc  = pRemoteDocument.Document;
             if (!canceled)
             {
                 // The user set is copied, so the save never sees changes to the caller's set.
                 SessionDocumentSaveAs(checkout, false, new HashSet<string>(pUserSet), (DradeZa.Remote.StudioRemoteDocument)pRemoteDocument, DownloadAndOpen, Close);
+                orgDoc = orgDoc ?? pRemoteDocument.Document;
             }
 
             DradeZa.Documents.DocumentOpenResultEnu openResultEnum;
@@ -327,7 +328,10 @@ namespace Mirilix.Windows.Tabs.Studio
             // session.
             if (pCloseFile)
             {
-                orgDoc.Documents.Close(orgDoc);
+                if (orgDoc != null)
+                {
+                    orgDoc.Documents.Close(orgDoc);
+                }
             }
             else if (dmsSession)
             {
@@ -353,22 +357,22 @@ namespace Mirilix.Windows.Tabs.Studio
             try
             {
                 // When the document is not open yet, the download is retried every 100 ms, pumping
-                // messages in between, until a document appears. The loop has no limit, so it
-                // waits forever if the download never gives one.
+                // messages in between, until a document appears or a download reports failure
+                // while no download of it is running.
                 if (pDocument.Document == null)
                 {
-                    DownloadAndOpen();
+                    bool downloaded = DownloadAndOpen();
                     DradeZa.Document doc = null;
                     //BWW-21768
                     lock(bwwLock1 = pDocument)
                     {
                         doc = pDocument.Document;
                     }
-                    while (doc == null)
+                    while (doc == null && (downloaded || pDocument.TransferStatus == DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Downloading))
                     {
                         System.Windows.Forms.Application.DoEvents();
                         System.Threading.Thread.Sleep(100);
-                        DownloadAndOpen();
+                        downloaded = DownloadAndOpen();
                         //BWW-21768
                         lock (bwwLock2 = pDocument)
                         {
