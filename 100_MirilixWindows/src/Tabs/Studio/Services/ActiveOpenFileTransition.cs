@@ -294,7 +294,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             // Formats other than PDF are handed to whatever program the shell associates with the
             // file's path.
-            Process.Start(strWkgFilePath);
+            using (Process.Start(strWkgFilePath)) { }
         }
     }
 }
