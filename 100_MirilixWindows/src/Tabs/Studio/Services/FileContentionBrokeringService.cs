@@ -26,9 +26,9 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         {
             if (Revu.Application.InvokeRequired)
             {   //  Trampoline back to UI thread
-                // BeginInvoke returns at once, so an exception thrown on the UI thread does not
-                // reach this caller; only calls already on the UI thread can cancel the check-in.
-                Revu.Application.BeginInvoke(new Action<ProjectFile>(AdviseOnCheckIn), targetFile);
+                // Invoke waits for the UI thread, so an exception thrown there reaches this caller
+                // and can cancel the check-in.
+                Revu.Application.Invoke(new Action<ProjectFile>(AdviseOnCheckIn), targetFile);
                 return;
             }
 
