@@ -433,8 +433,9 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         /// <summary>
         /// Walks every cached pending change and asks the server for its current state. It stops
-        /// between items once the token is cancelled. Any other exception is reported and ends the
-        /// pass, so later items are not checked until the next start.
+        /// between items once the token is cancelled. A server error for one item is reported and
+        /// that item skipped; any other exception is reported and ends the pass, so later items are
+        /// not checked until the next start.
         /// </summary>
         private void DetectConflicts(CancellationToken pCancellationToken)
         {
@@ -467,6 +468,8 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                             Raise(UpdatedPendingChangeEvent, new PendingChangeItem(localPendingChange));
                             continue;
                         }
+                        PDFUtil.Report.Err(ex);
+                        continue;
                     }
 
                     pCancellationToken.ThrowIfCancellationRequested();
