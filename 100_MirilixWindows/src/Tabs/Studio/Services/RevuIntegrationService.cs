@@ -309,8 +309,8 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             foreach (var doc in documents)
             {
                 var progressID = GetProgressIDFor(doc);
-                // Once a save fails, the short-circuit skips saving every remaining document.
-                ret = ret && doc.Save(Keg.DocumentSaveMode, progressID);
+                // Every document is saved even after an earlier save fails.
+                ret = doc.Save(Keg.DocumentSaveMode, progressID) && ret;
             }
             return ret;
         }
