@@ -7,9 +7,9 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using Redline = Mirilix.Framework.Redline;
     /// <summary>
-    /// Each prompt records a Cancel in a flag that its ThrowIf method turns into
-    /// OperationCanceledException. The flags are never cleared, so an instance stays canceled once
-    /// any prompt is canceled.
+    /// Each prompt records a refusal (Cancel, or No for the Yes/No edit-offline prompt) in a flag
+    /// that its ThrowIf method turns into OperationCanceledException. The flags are never cleared,
+    /// so an instance stays canceled once any prompt is canceled.
     /// </summary>
     public class RevuReminderService : IRevuReminderService
     {
@@ -57,10 +57,11 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         public void PotentialConflictsPrompt()
         {
-            // This prompt is shown with YesNo buttons, but only a Cancel result sets the flag.
+            // This prompt is shown with YesNo buttons, so a No or Cancel result sets the flag.
             DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No, DialogMessage.DialogMessageEnum.Warn, Resources.WarnStrAreYouSureYouWantToEditOffline, "StudioEditOffline");
             switch (result)
             {
+                case DialogResult.No:
                 case DialogResult.Cancel:
                     m_PotentialConflictsCanceled = true;
                     break;
