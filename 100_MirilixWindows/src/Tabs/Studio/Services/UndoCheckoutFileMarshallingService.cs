@@ -69,9 +69,12 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                 // files in it.
                 Directory.Delete(directoryOfWorkingCopy, true); // recursive
             }
-            catch
+            catch (DirectoryNotFoundException)
             {
             } // Skip missing files
+            catch (FileNotFoundException)
+            {
+            }
         }
 
         private static string CreateTempFilePath()
