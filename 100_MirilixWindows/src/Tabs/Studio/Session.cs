@@ -1635,7 +1635,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                         string pTicket = studioWebService.UploadMarkupStart(m_sSessionID, pDocumentID, pPageIndex, pBlobSize, pCRC, pAnnotationType, pMarkupID, out pResult);
                         // An empty ticket or a non-zero result means the server refused the start.
-                        // pMarkupID then keeps its input value, and the -1 check below reports the
+                        // pMarkupID is then set to -1, and the -1 check below reports the
                         // failure.
                         if (pTicket != String.Empty && pResult == 0)
                         {
@@ -1672,6 +1672,10 @@ namespace Mirilix.Windows.Tabs.Studio
                                 pResult = studioWebService.UploadMarkupCancel(pTicket);
                                 return false;
                             }
+                        }
+                        else
+                        {
+                            pMarkupID = -1;
                         }
                     }
 
@@ -1768,28 +1772,28 @@ namespace Mirilix.Windows.Tabs.Studio
                         }
                         i++;
                     }
+                }
 
 
-                    // Resources the server still holds but the annotation no longer lists are
-                    // deleted from the server and from the cache. A failure on one resource is
-                    // reported and the loop goes on.
-                    if (pExistingMarkup != null && !pAnnotation.Document.IsTemp)
+                // Resources the server still holds but the annotation no longer lists are
+                // deleted from the server and from the cache. A failure on one resource is
+                // reported and the loop goes on.
+                if (pExistingMarkup != null && !pAnnotation.Document.IsTemp)
+                {
+                    foreach (StudioRemoteMarkupResource pRes in pExistingMarkup.RemoteMarkup.Resources)
                     {
-                        foreach (StudioRemoteMarkupResource pRes in pExistingMarkup.RemoteMarkup.Resources)
+                        try
                         {
-                            try
+                            if (pResources == null || !pResources.Contains(pRes.Name))
                             {
-                                if (!pResources.Contains(pRes.Name))
-                                {
-                                    studioWebService.DeleteMarkupResource(pRes.ResourceID);
-                                    pExistingMarkup.RemoteMarkup.RemoveResource(pRes);
-                                    resourcesChanged = true;
-                                }
+                                studioWebService.DeleteMarkupResource(pRes.ResourceID);
+                                pExistingMarkup.RemoteMarkup.RemoveResource(pRes);
+                                resourcesChanged = true;
                             }
-                            catch (Exception ex)
-                            {
-                                PDFUtil.Report.Err(ex);
-                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            PDFUtil.Report.Err(ex);
                         }
                     }
                 }
@@ -2034,6 +2038,9 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             m_oContextMenuClosed = DateTime.Now;
             m_oContextMenu = null;
+            var closedMenu = sender as ToolStripDropDown;
+            if (closedMenu != null && !closedMenu.IsDisposed)
+                closedMenu.BeginInvoke(new MethodInvoker(closedMenu.Dispose));
             Redline.Core.DockTabs["Studio"].Refresh();
         }
         #endregion
@@ -2401,6 +2408,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 int bottom = StudioClientUtil.TITLE_HEIGHT + pComboBoxStatus.Height + m_oAttendees.Height + m_oDocuments.Height + StudioClientUtil.TITLE_HEIGHT;
                 LinearGradientBrush brush = new LinearGradientBrush(new Point(0, top), new Point(0, bottom), ColorUtil.BB_COLOR_TABLE.GradientBegin, ColorUtil.BB_COLOR_TABLE.GradientEnd);
                 pGraphics.FillRectangle(brush, 0, top, pDrawRect.Width, bottom - top);
+                brush.Dispose();
 
                 m_oSessionRect = new Rectangle(0, 0, pDrawRect.Width, StudioClientUtil.TITLE_HEIGHT);
                 if (pDrawRect.IntersectsWith(m_oSessionRect))
@@ -2932,7 +2940,14 @@ namespace Mirilix.Windows.Tabs.Studio
                     reader.DtdProcessing = DtdProcessing.Prohibit;
                     reader.XmlResolver = null;
                     XmlDocument xml = new XmlDocument();
-                    xml.Load(reader);
+                    try
+                    {
+                        xml.Load(reader);
+                    }
+                    finally
+                    {
+                        reader.Close();
+                    }
                     if (xml.DocumentElement.Name == "Session" && xml.DocumentElement.Attributes.GetNamedItem("Version").Value == "1.0")
                     {
                         m_oPagePositions = new Dictionary<string, string>();
@@ -2961,7 +2976,6 @@ namespace Mirilix.Windows.Tabs.Studio
                             }
                         }
                     }
-                    reader.Close();
                 }
             }
             catch (Exception ex)
