@@ -384,7 +384,9 @@ namespace Mirilix.Windows.Tabs.Studio
 			// When both names are present, SessionName wins over DefaultName. A null result is
 			// turned into an empty string so name comparisons and drawing never see null.
 			pData.TryGetValue("DefaultName", out m_strName);
-			pData.TryGetValue("SessionName", out m_strName);
+			String sessionName;
+			if (pData.TryGetValue("SessionName", out sessionName))
+				m_strName = sessionName;
 			if (m_strName == null)
 				m_strName = String.Empty;
 
@@ -623,7 +625,7 @@ namespace Mirilix.Windows.Tabs.Studio
 						nameWidth = FormsUtil.ScaleUIHiRes(250);
 						// When the name is capped, the location takes what remains after the name
 						// instead of 70%.
-						locationWidth = available - nameWidth;
+						locationWidth = available + minNameWidth - nameWidth;
 					}
 					else
 						locationWidth = (int)(available * 0.7f);
@@ -786,9 +788,13 @@ namespace Mirilix.Windows.Tabs.Studio
 		private void OnContextMenuClosed(object sender, ToolStripDropDownClosedEventArgs e)
 		{
 			// The close time is recorded, the menu reference is cleared so hovering can highlight
-			// the row again, and the first button is reset before the redraw.
+			// the row again, the closed menu is disposed once its click has run, and the first
+			// button is reset before the redraw.
 			m_oContextMenuClosed = DateTime.Now;
 			m_oContextMenu = null;
+			var closedMenu = sender as ToolStripDropDown;
+			if (closedMenu != null && !closedMenu.IsDisposed)
+				closedMenu.BeginInvoke(new MethodInvoker(closedMenu.Dispose));
 			if (m_oButtons != null && m_oButtons.Count > 0)
 			{
 				m_oButtons[0].Checked = false;
