@@ -626,6 +626,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         if (this.remoteDocument.Status != ARemoteDocument.StatusEnum.Ready)
                         {
                             pCancellationToken.ThrowIfCancellationRequested();
+                            this.downloadingStage = DownloadingStage.Document;
                             this.remoteDocument.Status = ARemoteDocument.StatusEnum.Downloading;
                             // The progress total covers both the file size and RSize, so the
                             // markup phase can fill the rest of the bar.
@@ -977,6 +978,9 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             this.m_oContextMenuClosed = DateTime.Now;
             this.m_oContextMenu = null;
+            var closedMenu = sender as ToolStripDropDown;
+            if (closedMenu != null && !closedMenu.IsDisposed)
+                closedMenu.BeginInvoke(new MethodInvoker(closedMenu.Dispose));
             if (this.m_oButtons != null && this.m_oButtons.Count > 0)
             {
                 this.m_oButtons[0].Checked = false;
@@ -1046,8 +1050,9 @@ namespace Mirilix.Windows.Tabs.Studio
         }
         /// <summary>
         /// When the document is not loaded, this loops with DoEvents until Download has produced
-        /// it. Each pass starts the download again, and the loop has no exit other than a document
-        /// appearing. A failed save keeps asking for a new path until a save succeeds or the user
+        /// it. Each pass starts the download again, and the loop ends when a document appears, or
+        /// returns false when the download fails or is canceled or the session is no longer active.
+        /// A failed save keeps asking for a new path until a save succeeds or the user
         /// accepts that markups will be lost.
         /// </summary>
         public bool SaveAs(string pFilePath, bool pCloseFile, ISet<string> pUserSet)
@@ -1064,6 +1069,8 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                     while (document == null)
                     {
+                        if (!this.sessionDocuments.Session.Active || this.remoteDocument.Status == ARemoteDocument.StatusEnum.DownloadFailed || this.remoteDocument.Status == ARemoteDocument.StatusEnum.DownloadCancelled)
+                            return false;
                         Application.DoEvents();
                         Thread.Sleep(100);
                         this.Download(Core.ParentControl, true, null);
