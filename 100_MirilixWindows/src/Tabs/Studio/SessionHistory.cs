@@ -194,6 +194,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				StudioContainer.Instance.RefreshSessionHistory = null;
 
 				// unregister events
+				Core.OnColorUpdate -= Core_OnColorUpdate;
 				StudioManager.Client.ChatEvent -= new Action<ChatEventArgs>(Client_ChatEvent);
 				StudioManager.Client.OnAttendeeUpdate -= new Handler(Client_OnAttendeeUpdate);
 
@@ -240,14 +241,15 @@ namespace Mirilix.Windows.Tabs.Studio
 			// The cancellation token is passed to the Task too, so a download cancelled before it
 			// starts never runs; the continuations still run and check the token themselves.
 			Task download = new Task(() => DownloadHistoryOnBackground(cancellationToken), cancellationToken);
+			TaskScheduler uiScheduler = TaskScheduler.FromCurrentSynchronizationContext();
 			// This continuation runs whether the download succeeded, faulted or was cancelled, so
 			// AddHistoryOnUIThread must cope with m_sHistoryText being null or stale.
-			m_LoadingTask = download.ContinueWith((t) => AddHistoryOnUIThread(cancellationToken));
+			m_LoadingTask = download.ContinueWith((t) => AddHistoryOnUIThread(cancellationToken), uiScheduler);
 
 			// The refresh task completes only after both the history load and the attendee refresh
 			// finish; chat events and typed messages queue behind it, so it must be set before
 			// download.Start().
-			StudioContainer.Instance.RefreshSessionHistory = Task.Factory.ContinueWhenAll(new[] { m_LoadingTask, StudioContainer.Instance.RefreshSessionAttendees }, (t) => UpdateUIPostAddHistoryOnBackground(cancellationToken));
+			StudioContainer.Instance.RefreshSessionHistory = Task.Factory.ContinueWhenAll(new[] { m_LoadingTask, StudioContainer.Instance.RefreshSessionAttendees }, (t) => UpdateUIPostAddHistoryOnBackground(cancellationToken), CancellationToken.None, TaskContinuationOptions.None, uiScheduler);
 
 			download.Start();
 		}
@@ -434,7 +436,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				// Live chats arriving while history is still loading are chained after the refresh
 				// task, and after any chat already queued, so they appear after the downloaded
 				// history and in arrival order.
-				if (StudioContainer.Instance.RefreshSessionHistory.IsCompleted)
+				if (StudioContainer.Instance.RefreshSessionHistory == null || StudioContainer.Instance.RefreshSessionHistory.IsCompleted)
 					AddChatOnUIThread(pArgs);
 				else
 					StudioContainer.Instance.AddChat = (StudioContainer.Instance.AddChat ?? StudioContainer.Instance.RefreshSessionHistory)
@@ -576,10 +578,10 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			lock (m_oLock)
 			{
-				// Status values above Running are RanToCompletion, Canceled and Faulted, so any
-				// finished refresh sends the message at once; otherwise the send waits behind the
-				// history load and earlier queued chats.
-				if (StudioContainer.Instance.RefreshSessionHistory.Status > TaskStatus.Running)
+				// Status values above Running are RanToCompletion, Canceled and Faulted, so with no
+				// refresh yet or a finished one the message is sent at once; otherwise the send
+				// waits behind the history load and earlier queued chats.
+				if (StudioContainer.Instance.RefreshSessionHistory == null || StudioContainer.Instance.RefreshSessionHistory.Status > TaskStatus.Running)
 					InstantMessageOnUIThread(pMessage);
 				else
 					StudioContainer.Instance.AddChat = (StudioContainer.Instance.AddChat ?? StudioContainer.Instance.RefreshSessionHistory)
