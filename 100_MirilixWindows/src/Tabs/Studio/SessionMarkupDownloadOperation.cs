@@ -101,6 +101,10 @@ namespace Mirilix.Windows.Tabs.Studio
                             }
 
                         }
+                        else
+                        {
+                            return false;
+                        }
                     }
                     else
                     {
