@@ -98,6 +98,10 @@ namespace Mirilix.Windows.Tabs.Studio
                             }
 
                         }
+                        else
+                        {
+                            return false;
+                        }
                     }
                     else
                     {
