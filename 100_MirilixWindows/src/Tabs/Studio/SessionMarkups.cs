@@ -736,11 +736,16 @@ namespace Mirilix.Windows.Tabs.Studio
 
                 }
                 // Downloaded is true only when the run was not cancelled. Any exception that
-                // escapes the body returns false and leaves the flag as it was.
+                // escapes the body is reported, switches notifications off and returns false,
+                // leaving the flag as it was.
                 m_bDownloaded = !pCancellationToken.IsCancellationRequested;
                 return m_bDownloaded;
             }
-            catch{}
+            catch (Exception e)
+            {
+                m_bAcceptNotifications = false;
+                PDFUtil.Report.Err(e);
+            }
 
             return false;
         }
@@ -818,15 +823,24 @@ namespace Mirilix.Windows.Tabs.Studio
         bool m_bDownloaded;
 
         /// <summary>
-        /// Enumerates the live list without taking its lock.
+        /// Enumerates a copy of the list taken under its lock.
         /// </summary>
         public IEnumerator<ISessionMarkup> GetEnumerator()
         {
+            List<ISessionMarkup> snapshot;
+            bool lockTaken = false;
+            try
             {
-                foreach(ISessionMarkup sessionMarkup in m_oMarkups)
-                {
-                    yield return sessionMarkup;
-                }
+                Monitor.Enter(m_oMarkups, ref lockTaken);
+                snapshot = new List<ISessionMarkup>(m_oMarkups);
+            }
+            finally
+            {
+                if (lockTaken) Monitor.Exit(m_oMarkups);
+            }
+            foreach(ISessionMarkup sessionMarkup in snapshot)
+            {
+                yield return sessionMarkup;
             }
         }
 
