@@ -732,11 +732,11 @@ namespace Mirilix.Windows.Tabs.Studio {
             // the date column only when ColumnDate is enabled, and the shortfall is taken away
             // from index 5.
             float measureDate = this.content.MeasureString("00/00/0000", font, 10) + 8;
-            if (widths.Count() > 3) {
+            if (this.options.ColumnDate && widths.Count() > 3) {
                 measureDate -= widths[3];
             }
 
-            if (measureDate > 0) {
+            if (this.options.ColumnDate && measureDate > 0) {
                 if (widths.Count() > 3) {
                     widths[3] += measureDate;
                 }
