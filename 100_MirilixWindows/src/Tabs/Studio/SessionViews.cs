@@ -82,6 +82,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			int pViewID,
 			int pViewSize)
 		{
+			bool created = false;
 			try
 			{
 				if (!File.Exists(GetLocalFileName(pSessionID, pViewID)))
@@ -90,6 +91,7 @@ namespace Mirilix.Windows.Tabs.Studio
 					using (FileStream fileStream = new FileStream(GetLocalFileName(pSessionID, pViewID), FileMode.Create,
 							FileAccess.ReadWrite, FileShare.Read))
 					{
+						created = true;
 						if (pViewSize <= StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_DOWNLOAD)
 						{
 							byte[] data = pService.Download3DView(pSessionID, pViewID);
@@ -134,6 +136,11 @@ namespace Mirilix.Windows.Tabs.Studio
 			catch (Exception ex)
 			{
 				PDFUtil.Report.Err(ex.ToString());
+				if (created)
+				{
+					try { File.Delete(GetLocalFileName(pSessionID, pViewID)); }
+					catch (Exception delEx) { PDFUtil.Report.Err(delEx.ToString()); }
+				}
 			}
 
 			return false;
@@ -195,6 +202,8 @@ namespace Mirilix.Windows.Tabs.Studio
 						// With 102,400-byte chunks, a 250,000-byte blob copies 102,400, 102,400,
 						// then 45,200 bytes.
 						int byteCount = Math.Min(StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_UPLOAD, viewSize - bytePointer);
+						if (byteCount != buffer.Length)
+							buffer = new byte[byteCount];
 						System.Buffer.BlockCopy(pBlob, bytePointer, buffer, 0, byteCount);
 
 						pService.Upload3DViewChunk(pSessionID, uploadID, buffer);
@@ -260,8 +269,9 @@ namespace Mirilix.Windows.Tabs.Studio
 
 				return true;
 			}
-			catch
+			catch (Exception ex)
 			{
+				PDFUtil.Report.Err(ex.ToString());
 				return false;
 			}
 		}
