@@ -225,12 +225,12 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		//------------------------------------------------------------------------
 		protected override void Task(CancellationToken cancelToken)
 		{
-			DoUpload(cancelToken);
+			DoUpload(cancelToken).GetAwaiter().GetResult();
 		}
 
 		/// <summary>
-		/// Returns at once with a task. Task does not wait for it, so the progress task can finish
-		/// before the upload does.
+		/// Returns at once with a task. Task waits for it, so the progress task finishes only
+		/// after the upload does.
 		/// </summary>
 		public Task<bool> DoUpload(CancellationToken cancelToken)
 		{
@@ -255,6 +255,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			foreach (MarkupResource mr in m_newResources)
 			{
 				UploadMarkupResource(mr, m_data);
+				if (ErrorCode != 0)
+				{
+					return false;
+				}
 			}
 			// A MarkupID of zero or less means the server never assigned a real ID, so peers are
 			// not notified.
@@ -290,9 +294,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			string localFileName = StudioRemoteMarkupResource.GetLocalFileName(PartnerUrl, m_session.SessionID,
 				UserID.ToString(), pMarkupResource.MarkupID,
 				pMarkupResource.MarkupResourceID);
-			FileStream fs = new FileStream(localFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-			fs.Write(pCompressedData, 0, pCompressedData.Length);
-			fs.Close();
+			using (FileStream fs = new FileStream(localFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+			{
+				fs.Write(pCompressedData, 0, pCompressedData.Length);
+			}
 		}
 
 		private void WriteMarkupFile(Markup data, int oldID)
@@ -318,9 +323,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			string localFileName = StudioRemoteMarkup.GetLocalFileName(PartnerUrl, m_session.SessionID,
 				UserID.ToString(),
 				data.MarkupID);
-			FileStream fs = new FileStream(localFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-			fs.Write(m_compressed, 0, m_compressed.Length);
-			fs.Close();
+			using (FileStream fs = new FileStream(localFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+			{
+				fs.Write(m_compressed, 0, m_compressed.Length);
+			}
 		}
 
 		/// <summary>
@@ -404,8 +410,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				returnValue.MarkupResources = new List<MarkupResource>();
 			}
 
-			// If resList is null but localFileAvailable is true, this foreach throws.
-			foreach (string id in resList)
+			// If resList is null, there is nothing to iterate.
+			foreach (string id in resList ?? new List<string>())
 			{
 				MarkupResource resource =
 					returnValue.MarkupResources.FirstOrDefault(
@@ -530,8 +536,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			string crc = CRC32.CRCString(new MemoryStream(compressed));
 
 			int realID = pResource.MarkupResourceID;
-			// An already-uploaded resource whose CRC has not changed is skipped.
-			if (pResource.MarkupResourceID > 0 && crc == pResource.CRC)
+			// An already-uploaded resource whose server copy has this size and CRC is skipped.
+			StudioRemoteMarkupResource rem = m_remoteMarkup.FindRemoteResource(pResource.Name);
+			if (pResource.MarkupResourceID > 0 && rem != null && rem.CheckResourceUpToDate(compressed.Length, crc))
 			{
 				return;
 			}
