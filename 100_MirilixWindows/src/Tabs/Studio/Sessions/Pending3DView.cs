@@ -102,6 +102,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					return PendingUploadResult.Retry;
 
 				//Upload the view
+				bool uploaded = false;
 				try
 				{
 					//Gets the temporary viewID so GetNewPendingID doesnt need to be called again
@@ -110,12 +111,19 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					// The temporary ID is kept in tmpViewID because viewID is overwritten with the
 					// server ID here. Dependents and the cache are keyed by the temporary one.
 					viewID = SessionViews.UploadView(viewArgs, null);
+					uploaded = true;
 					// This must run before other items are checked for readiness, or markups that
 					// refer to this view stay blocked on the temporary ID.
 					Uploader.PendingItemIsNowUploaded(tmpViewID, viewID);	//Updates all items that are dependent on this view
 
 					//Notify other users of the new view
-					StudioManager.Client.Notify3DView(viewArgs, viewID);
+					try
+					{
+						StudioManager.Client.Notify3DView(viewArgs, viewID);
+					}
+					catch
+					{
+					}
 
 					//Remove from pending
 					Uploader.Cache.PendingDocument3DViewIsNowUploaded(Uploader.Email, Session.SessionID, viewArgs.PDocumentId, tmpViewID);
@@ -123,8 +131,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				}
 				catch
 				{
-					// Any exception, including one from notifying or caching after a successful
-					// upload, reports a failure and offers a retry.
+					// Once the view is on the server it is not uploaded again. Any earlier
+					// exception reports a failure and offers a retry.
+					if (uploaded)
+						return PendingUploadResult.Success;
 					return PendingUploadResult.Failed_Offer_Retry;
 				}
 			});
