@@ -32,6 +32,11 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		[DataMember]
 		public int? ViewID;
 
+		/// <summary>
+		/// Holds the upload model once the server has accepted the markup.
+		/// </summary>
+		private MarkupUploadModel uploadedModel;
+
 
 		/// <summary>
 		/// Creates self with serialized values.
@@ -124,9 +129,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					Markup.MarkupID = Uploader.GetNonPendingID(Markup.MarkupID);
 
 					// Create a model to upload up the markup
-					MarkupUploadModel um = new MarkupUploadModel(this, this.DocumentID, Session);
-					if (um.DoUpload())
+					MarkupUploadModel um = uploadedModel ?? new MarkupUploadModel(this, this.DocumentID, Session);
+					if (um == uploadedModel || um.DoUpload())
 					{
+						uploadedModel = um;
 						// Indicate that the markup upload has been performed
 						Uploader.Cache.PendingMarkupIsNowUploaded(Uploader.Email, Uploader.Session.SessionID, DocumentID, Markup.MarkupID, um.Markup);
 
@@ -150,8 +156,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				}
 				catch (Exception)
 				{
-					// Any exception, including one thrown while updating the cache after a
-					// successful upload, leads to a silent retry.
+					// Any exception leads to a silent retry; a markup the server already
+					// accepted is not uploaded again, only the cache and dependents are updated.
 					return PendingUploadResult.Retry;
 				}
 				
