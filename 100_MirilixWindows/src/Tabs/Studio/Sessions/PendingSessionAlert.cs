@@ -98,10 +98,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				// SessionAttendees holds null entries.
 				if (recipient == null)
 					throw new Exception(Mirilix.Windows.Properties.Resources.ErrStrUserDoesNotExistInSession);
-				else
-					Name = String.Format("{0} {1} ( {2} )", Properties.Resources.StrAlert, recipient.Name, args.DisplayValue);
 			}
-			// Name is set before Initialize, and Initialize never changes it.
+			Name = String.Format("{0} {1} ( {2} )", Properties.Resources.StrAlert, String.Join(", ", recipients.Select(r => r.Name)), args.DisplayValue);
+			// Name lists every matching attendee. It is set before Initialize, and Initialize never
+			// changes it.
 			Initialize(uploader);
 		}
 		/// <summary>
