@@ -112,8 +112,18 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 									// Permission bit 1 is added only for the duration of SaveAs
 									// and is then reset to the session's permissions.
 									doc.UpdatePermissions(Session.SessionPermissions.Permissions | 1);
-									doc.SaveAs(saveFileDialog.FileName, true);
-									doc.UpdatePermissions(Session.SessionPermissions.Permissions);
+									try
+									{
+										doc.SaveAs(saveFileDialog.FileName, true);
+									}
+									catch (System.IO.IOException ioEx)
+									{
+										Mirilix.Framework.Redline.Core.DoErrorMessage(ioEx.Message);
+									}
+									finally
+									{
+										doc.UpdatePermissions(Session.SessionPermissions.Permissions);
+									}
 								}
 							}
 
