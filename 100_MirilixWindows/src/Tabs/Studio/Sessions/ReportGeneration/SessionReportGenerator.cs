@@ -165,7 +165,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
         private void CreateCombinedReport(
             SessionReportOptions pOptions, string pFullPath, FinalizeSessionModel.DocumentResourceContainer container)
         {
-            var reportDoc = Core.Documents.CreateNewDocument(string.Format("{0}.pdf", Resources.StrReport));
+            var reportDoc = _documents.CreateNewDocument(string.Format("{0}.pdf", Resources.StrReport));
 
             var docPageMap = new Dictionary<string, int>();
 
