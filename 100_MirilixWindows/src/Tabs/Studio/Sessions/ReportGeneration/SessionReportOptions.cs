@@ -132,6 +132,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 					ColumnPage = APreferences.Keg.StudioSessionReportColumnPage_Default,
 				};
 
+				var defaults = FromDefaultPreferences();
+				result.ReportType = defaults.ReportType;
+				result.PageSize = defaults.PageSize;
+
 				return result;
 			}
 
