@@ -631,18 +631,19 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 
             lcFont = GetFont(lcTableBuilder.ToString(), true, out lcFontName);
 
-            // Makes the fourth column at least as wide as a sample date at 10 pt plus 8 pt, and
-            // takes the extra width from the sixth column. For example, with a 60 pt sample and a
-            // 54 pt column, the slack is 68 − 54 = 14. The fourth column becomes 68 and a 108 pt
-            // sixth column becomes 94, so the total is unchanged. If there are only four or five
-            // columns, nothing is taken back, and the message column shrinks instead.
+            // When the date column is shown it is the fourth column. It is made at least as wide
+            // as a sample date at 10 pt plus 8 pt, and the extra width is taken from the sixth
+            // column. For example, with a 60 pt sample and a 54 pt column, the slack is
+            // 68 − 54 = 14. The fourth column becomes 68 and a 108 pt sixth column becomes 94, so
+            // the total is unchanged. If there are only four or five columns, nothing is taken
+            // back, and the message column shrinks instead.
             float lcSlackWidth = mContent.MeasureString("00/00/0000", lcTableFont, 10) + 8;
-            if(lcHeaderWidth.Count() > 3)
+            if(mOptions.ColumnDate == true && lcHeaderWidth.Count() > 3)
             {
                 lcSlackWidth -= lcHeaderWidth[3];
             }
 
-            if(lcSlackWidth > 0)
+            if(mOptions.ColumnDate == true && lcSlackWidth > 0)
             {
                 if(lcHeaderWidth.Count() > 3)
                 {
