@@ -1142,7 +1142,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						if (markup != null)
 						{
 							DockTabMarkup tab = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
-							if (!(markup.RemoteMarkup == null) && !(markup.RemoteMarkup.Markup == null))
+							if (tab != null && !(markup.RemoteMarkup == null) && !(markup.RemoteMarkup.Markup == null))
 							{
 								tab.ProcessAnnotationUpdate(markup.RemoteMarkup.Markup);
 							}
