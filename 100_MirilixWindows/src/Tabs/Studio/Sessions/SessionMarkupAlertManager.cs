@@ -278,11 +278,15 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         }
         catch (StudioException ex) //Can we get to the web service?
         {
-          // Only this error code falls back to the cache. Any other StudioException leaves alerts
-          // null, so the fetch is treated as empty and every displayed alert is reported removed.
+          // Only this error code falls back to the cache. Any other StudioException keeps the
+          // alerts already displayed and changes nothing.
           if (ex.ErrorCode == 30000) //no, get from cache
           {
             alerts = StudioManager.StudioCacheService.LoadAlerts(StudioManager.Credentials.Email);
+          }
+          else
+          {
+            return _displayedAlerts.Values.ToList();
           }
         }
       }
@@ -311,7 +315,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       //to maintain display state.
       //At the same time, anything removed from the original collection won't
       //be in the intersection, necessitating a second enumeration pass.
-      var updatedAlerts = displayedAlerts.Except(newAlerts, comparer).Except(removedAlert, comparer).ToList();
+      var updatedAlerts = latestAlerts.Except(newAlerts, comparer).Except(removedAlert, comparer).ToList();
 
       //Update our collections
       AddAlerts(newAlerts);
