@@ -139,6 +139,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         private bool _isDownloading;
         private bool _isDownloaded;
         private bool _markupNotFound;
+        private bool _markupReloaded;
 
         public SessionMarkups(IStudioSessionDocument pSessionDocument, StudioRemoteDocument pRemoteDocument)
         {
@@ -426,6 +427,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         }
 
         private List<IStudioSessionMarkup> _pendingMarkups;
+        private readonly object _pendingLock = new object();
         private List<IStudioSessionMarkup> Pending {
             get { return _pendingMarkups ?? (_pendingMarkups = new List<IStudioSessionMarkup>()); }
         }
@@ -435,11 +437,16 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         /// them.
         /// </summary>
         public void DownloadPendingMarkups() {
-            foreach (var mm in Pending)
+            List<IStudioSessionMarkup> pending;
+            lock (_pendingLock)
+            {
+                pending = new List<IStudioSessionMarkup>(Pending);
+                Pending.Clear();
+            }
+            foreach (var mm in pending)
             {
                 mm.Download();
             }
-            Pending.Clear();
         }
 
         /// <summary>
@@ -518,7 +525,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                                 else if (_sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Downloading
                                     && mm.DownloadRequired())
                                 {
-                                    Pending.Add(mm);
+                                    lock (_pendingLock)
+                                    {
+                                        Pending.Add(mm);
+                                    }
                                 }
                                 {
                                     bool flag = false;
@@ -542,7 +552,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                             break;
                         case CCommands.MarkupNotifyTypeEnum.Update:
                             // Update, remove, reply and popup look the markup up with
-                            // FindMarkupWait, which checks _markupsDeleted, not _markups, and can
+                            // FindMarkupWait, which checks _markups and then _markupsDeleted, and can
                             // block this worker for several seconds per item.
                             mm = FindMarkupWait(markupItem.MarkupID);
                             if (mm != null)
@@ -749,8 +759,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             return null;
         }
         /// <summary>
-        /// Same lookup as FindMarkupWaitCancelToken but with no cancellation: up to 50 tries of
-        /// about 100 ms plus a lock wait of up to 100 ms each. The second loop has no limit while
+        /// Looks in _markups, then _markupsDeleted, with no cancellation: up to 50 tries of
+        /// about 100 ms plus lock waits of up to 100 ms each. The second loop has no limit while
         /// the status stays Download.
         /// </summary>
         public IStudioSessionMarkup FindMarkupWait(int pMarkupID)
@@ -760,6 +770,21 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             int retryCount = 0;
             while (mm == null)
             {
+                if (Monitor.TryEnter(_markups, 100))
+                {
+                    try
+                    {
+                        if (this._markups.TryGetValue(pMarkupID, out mm))
+                        {
+                            break;
+                        }
+                    }
+                    finally
+                    {
+                        Monitor.Exit(_markups);
+                    }
+                }
+
                 if (Monitor.TryEnter(_markupsDeleted, 100))
                 {
                     try
@@ -881,6 +906,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 lock (_markups)
                 {
                     this._markupNotFound = false;
+                    this._markupReloaded = false;
                     if (!this.DownloadMarkups2(pCancellationToken, Clear))
                     {
                         return false;
@@ -905,7 +931,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
         /// <summary>
         /// Reloads the list from the server and cache, downloads what is missing, then registers
-        /// every markup; starts over if a page returned a markup not in its run.
+        /// every markup; starts over once if a page returned a markup not in its run.
         /// </summary>
         private bool DownloadMarkups2(CancellationToken cancellationToken, bool Clear) {
             IStudioSession session = this._sessionDocument.SessionDocuments.Session;
@@ -929,7 +955,11 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             if (_markupNotFound)
             {
                 _markupNotFound = false;
-                return DownloadMarkups2(cancellationToken, Clear);
+                if (!_markupReloaded)
+                {
+                    _markupReloaded = true;
+                    return DownloadMarkups2(cancellationToken, Clear);
+                }
             }
 
             return true;
