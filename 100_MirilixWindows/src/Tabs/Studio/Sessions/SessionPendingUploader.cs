@@ -45,6 +45,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         private Task worker;
         private CancellationTokenSource tokenSource = new CancellationTokenSource();
         private PendingItem activeUpload;
+        private PendingItem removedUpload;
         public bool Uploading
         {
             get
@@ -269,7 +270,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                         // If the document being deleted is the one currently uploading, the
                         // running loop is cancelled and its cache entry removed.
                         this.tokenSource.Cancel();
-                        this.Cache.RemovePendingItem(this.Email, this.Session.SessionID, this.activeUpload.Serialize());
+                        this.tokenSource = new CancellationTokenSource();
+                        this.removedUpload = p;
+                        this.Cache.RemovePendingItem(this.Email, this.Session.SessionID, p.Serialize());
                     }
                 }
                 // Every queued item that depends on the deleted document is dropped. Its markups
@@ -307,7 +310,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     if (p.Markup.MarkupID == markup.MarkupID)
                     {
                         this.tokenSource.Cancel();
-                        this.Cache.RemovePendingItem(this.Email, this.Session.SessionID, this.activeUpload.Serialize());
+                        this.tokenSource = new CancellationTokenSource();
+                        this.removedUpload = p;
+                        this.Cache.RemovePendingItem(this.Email, this.Session.SessionID, p.Serialize());
                         uiChange = true;
                     }
                 }
@@ -493,7 +498,12 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     }
                     if (token.IsCancellationRequested)
                     {
-                        return;
+                        lock (this.pendingItems)
+                        {
+                            if (this.activeUpload != this.removedUpload)
+                                retryFailures.Add(this.activeUpload);
+                        }
+                        break;
                     }
 
                     // Status is tested before Result because reading Result on a faulted task
