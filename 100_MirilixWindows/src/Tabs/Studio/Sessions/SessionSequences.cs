@@ -138,8 +138,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     
                 return true;
             }
-            catch
+            catch (System.Exception ex)
             {
+                PDFUtil.Report.Err(ex);
                 return false;
             }
             finally
