@@ -71,17 +71,19 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         /// </summary>
         public static bool DownloadView(IStudioWebService pService, string pSessionID, int pDocumentID, int pViewID, int pViewSize)
         {
+            var created = false;
             try
             {
                 // An existing cached file counts as already downloaded, so the method returns
-                // false without contacting the server. A partly written file left by an earlier
-                // failure is treated the same way.
+                // false without contacting the server. A partly written file is removed when the
+                // download fails.
                 if (!File.Exists(GetLocalFileName(pSessionID, pViewID)))
                 {
                     using (var outputStream = new FileStream(
                         GetLocalFileName(pSessionID, pViewID),
                         FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
                     {
+                        created = true;
                         // At or below 300 KB the view comes back in one call; anything larger goes
                         // through the start/chunk/finalize sequence.
                         if (pViewSize <= StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_DOWNLOAD)
@@ -127,6 +129,17 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             catch (Exception ex)
             {
                 PDFUtil.Report.Err(ex.ToString());
+                if (created)
+                {
+                    try
+                    {
+                        File.Delete(GetLocalFileName(pSessionID, pViewID));
+                    }
+                    catch (Exception delEx)
+                    {
+                        PDFUtil.Report.Err(delEx.ToString());
+                    }
+                }
             }
             return false;
         }
@@ -158,8 +171,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 var viewID = -1;
                 string uploadKey = null;
                 bool success = false;
-                // The buffer is reused for every chunk and sent whole, so the last short chunk
-                // also carries bytes left over from the previous chunk past actual.
+                // The buffer is reused for every full chunk; a last short chunk gets a buffer of
+                // exactly its own size.
                 var readBuffer = new byte[StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_UPLOAD];
 
                 try
@@ -175,6 +188,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     for (var offset = 0; offset < size; offset += StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_UPLOAD)
                     {
                         var actual = Math.Min(StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_UPLOAD, size - offset);
+                        if (actual < readBuffer.Length)
+                            readBuffer = new byte[actual];
                         Buffer.BlockCopy(args.PBlob, offset, readBuffer, 0, actual);
 
                         args.PService.Upload3DViewChunk(args.PSessionId, uploadKey, readBuffer);
@@ -257,8 +272,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 }
                 return true;
             }
-            catch
+            catch (Exception ex)
             {
+                PDFUtil.Report.Err(ex.ToString());
                 return false;
             }
         }
