@@ -394,6 +394,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			if (closing)
 				return;
 			// reset token if we are joining a session and are not closing.
+			TransferCancelTokenSource.Dispose();
 			CancelDownloadTokenSource = new CancellationTokenSource();
 			TransferCancelTokenSource = CancellationTokenSource.CreateLinkedTokenSource(CancelDownloadTokenSource.Token, GeneralCancelTokenSource.Token);
 
@@ -454,9 +455,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				if (sessionMarkup != null)
 				{
 					var remoteMarkup = sessionMarkup.RemoteMarkup;
-					// RemoteMarkup is dereferenced here before the null check below, so that check
-					// never guards this call.
-					remoteMarkup.UpdatePopup(pPopup.Open, pPopup.Rectangle);
+					// RemoteMarkup is only updated when it is set.
+					if (remoteMarkup != null)
+						remoteMarkup.UpdatePopup(pPopup.Open, pPopup.Rectangle);
 
 					if (sessionMarkup.RemoteMarkup != null)
 					{
