@@ -703,8 +703,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			{
 				return false;
 			}
-			SaveAs(text, true);
-			return true;
+			return SaveAs(text, true);
 		}
 
 		public static string GetLocalFileName(string pSessionID, string pFileName)
@@ -808,6 +807,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				// The linked source cancels when either the caller's token or the session's
 				// transfer token fires; Delete cancels this same source to stop an in-flight
 				// download.
+				if (m_transferCancellation != null)
+				{
+					m_transferCancellation.Dispose();
+				}
 				m_transferCancellation = CancellationTokenSource.CreateLinkedTokenSource(new CancellationToken[2] { pCancellationToken, m_sessionDocuments.Session.TransferCancelToken });
 				pCancellationToken = m_transferCancellation.Token;
 				pCancellationToken.ThrowIfCancellationRequested();
@@ -1246,8 +1249,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			try
 			{
 				// When the document isn't open yet, this polls every 100 ms, pumping messages and
-				// retrying DownloadAndOpen, until the document appears; it has no limit on
-				// attempts.
+				// retrying DownloadAndOpen, until the document appears; it stops once the session
+				// ends or a retry fails with no download or open still in progress.
 				if (((ARemoteDocument)m_remoteDocument).Document == null)
 				{
 					DownloadAndOpen(default(CancellationToken), null);
@@ -1260,7 +1263,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					{
 						Application.DoEvents();
 						Thread.Sleep(100);
-						DownloadAndOpen(default(CancellationToken), null);
+						if (!DownloadAndOpen(default(CancellationToken), null) && (m_sessionDocuments.Session.ExitSessionCancelToken.IsCancellationRequested || (TransferStatus != StudioRemoteDocument.TransferStatusEnum.Downloading && OpenStatus != StudioRemoteDocument.OpenStatusEnum.Open)))
+						{
+							break;
+						}
 						lock (m_remoteDocument)
 						{
 							document3 = ((ARemoteDocument)m_remoteDocument).Document;
