@@ -183,7 +183,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             SessionDocuments sessiondocuments = document.SessionDocuments;
             IStudioSession session = sessiondocuments.Session;
             IStudioClient studioClient = StudioManager.Client;
-            IStudioWebService web = studioClient.StudioWebService;
+            IStudioWebService web = studioClient == null ? null : studioClient.StudioWebService;
             if (this.HasResources)
             {
                 this.DownloadResources();
@@ -236,8 +236,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                                     int paramError = 0;
 
                                     // A negative stateFlag from the server ends the loop;
-                                    // cancelling the transfer also ends it, and the file still
-                                    // counts as complete.
+                                    // cancelling the transfer also ends it, and the partial file
+                                    // is then deleted.
                                     while (stateFlag > -1 && !session.TransferCancelToken.IsCancellationRequested)
                                     {
                                         byte[] b = web.DownloadMarkupChunk(operationKey, StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_DOWNLOAD, ref stateFlag, out paramError);
@@ -263,6 +263,12 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                                         }
                                     }
 
+                                    if (stateFlag > -1)
+                                    {
+                                        _RemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Unavailable;
+                                        return;
+                                    }
+
                                     this._RemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.GoodSource;
                                     flag = true;
                                 }
@@ -276,10 +282,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                             }
                             else
                             {
-                                // An empty operation key marks the markup GoodSource without
+                                // An empty operation key marks the markup Unavailable without
                                 // writing, and flag stays false, so the outer finally deletes the
                                 // empty file.
-                                this._RemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.GoodSource;
+                                this._RemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Unavailable;
                                 return;
                             }
 
@@ -375,12 +381,13 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             IStudioClient studioClient;
             IStudioWebService web;
             string sessionServerURL;
+            bool progressBegun = false;
             try
             {
 
                 session = _SessionMarkups.SessionDocument.SessionDocuments.Session;
                 studioClient = StudioManager.Client;
-                web = studioClient.StudioWebService;
+                web = studioClient == null ? null : studioClient.StudioWebService;
                 sessionServerURL = StudioContainer.Instance.ResolveServerProvider().URL;
                 if (session == null || session.TransferCancelToken.IsCancellationRequested || studioClient == null || web == null)
                 {
@@ -401,6 +408,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 var recordControl = docTabStudio.StudioPanel.RecordPanel.RecordControl;
 
                 recordControl.MarkupProgressBegin(_RemoteMarkup.MarkupID);
+                progressBegun = true;
                 // Progress totals are reset before the sum below, so each call reports only the
                 // resources it lists.
                 _SessionMarkups.SessionDocument.ProgressMarkupDownloadReset();
@@ -416,12 +424,12 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 {
                     StudioRemoteMarkupResource remoteResource = new StudioRemoteMarkupResource(this.RemoteMarkup, sessionServerURL, session.SessionID, mr);
 
-                    // Only resources that end up cached, fresh or already valid, are recorded, so
-                    // a resource that failed to download is not kept in rtnNames.
+                    // Every listed resource is recorded in rtnNames, but only resources that end
+                    // up cached, fresh or already valid, are added to the markup.
+                    rtnNames.Add(remoteResource.Name);
                     if (ResourceDownload(remoteResource))
                     {
                         _RemoteMarkup.AddResource(remoteResource);
-                        rtnNames.Add(remoteResource.Name);
                     }
                 }
 
@@ -436,8 +444,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                             try
                             {
                                 // Resources with no server ID are skipped, and a resource missing
-                                // from rtnNames, including one that just failed to download, is
-                                // deleted from the server.
+                                // from rtnNames is deleted from the server.
                                 if (rmr.ResourceID > 0 && !rtnNames.Contains(rmr.Name))
                                 {
                                     web.DeleteMarkupResource(rmr.ResourceID);
@@ -459,8 +466,14 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 return true;
 
             }
-            catch
+            catch (Exception ex)
             {
+                PDF.Util.PDFUtil.Report.Err(ex);
+                if (progressBegun)
+                {
+                    var docTabStudio = Framework.Redline.Core.DockTabs["Studio"] as DockTabStudio;
+                    docTabStudio.StudioPanel.RecordPanel.RecordControl.MarkupProgressEnd(_RemoteMarkup.MarkupID);
+                }
                 return false;
             }
 
@@ -494,11 +507,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     {
                         FileInfo fi = new FileInfo(filename);
                         // A valid cached file adds its length to the document progress and returns
-                        // without a network call; the markup, not the resource, is marked
-                        // GoodSource here.
+                        // without a network call; the resource is marked GoodSource here.
                         if (fi.Length == resource.Size && resource.CheckCRC())
                         {
-                            _RemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.GoodSource;
+                            resource.Status = StudioRemoteMarkup.MarkupStatusEnum.GoodSource;
 
                             if (StudioContainer.Instance.ResourceProgressEnabled)
                             {
@@ -537,8 +549,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                                     int paramError = 0;
 
                                     // As with markups, a negative stateFlag or a cancelled
-                                    // transfer ends the loop and the resource still counts as
-                                    // downloaded.
+                                    // transfer ends the loop; a cancelled transfer discards the
+                                    // partial resource.
                                     while (stateFlag > -1 && !session.TransferCancelToken.IsCancellationRequested)
                                     {
                                         byte[] b = web.DownloadMarkupResourceChunk(operationKey, StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_DOWNLOAD, ref stateFlag, out paramError);
@@ -566,6 +578,12 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                                         }
                                     }
 
+                                    if (stateFlag > -1)
+                                    {
+                                        resource.Status = StudioRemoteMarkup.MarkupStatusEnum.Unavailable;
+                                        return false;
+                                    }
+
                                     resource.Status = StudioRemoteMarkup.MarkupStatusEnum.GoodSource;
 
                                     flag = true;
@@ -579,7 +597,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                             }
                             else
                             {
-                                // Unlike a markup, a resource with no operation key fails; the
+                                // As with a markup, a resource with no operation key fails; the
                                 // empty file is then deleted.
                                 resource.Status = StudioRemoteMarkup.MarkupStatusEnum.Unavailable;
                                 return false;
