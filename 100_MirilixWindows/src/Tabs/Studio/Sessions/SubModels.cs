@@ -478,9 +478,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     var oldSeqID = SequenceID;
                     // A negative id is sent as -1. The returned server id replaces SequenceID.
                     SequenceID = StudioManager.Client.StudioWebService.UploadSequence(Session.SessionID, DocumentID, SequenceData, (SequenceID < 0 ? -1 : SequenceID));
-                    // Only a positive old id is reported to the uploader as a mapping from the old
-                    // id to the new one. The cache is updated in either case.
-                    if (oldSeqID > 0)
+                    // A positive or temporary negative old id is reported to the uploader, which
+                    // maps only a temporary one to the new id. The cache is updated in either case.
+                    if (oldSeqID != 0)
                     {
                         Uploader.PendingItemIsNowUploaded(oldSeqID, SequenceID);
                     }
