@@ -98,6 +98,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 // Download the file chunkwise.
                 var writeStream = new FileStream(pFullPath, FileMode.Create, FileAccess.Write, FileShare.None);
+                var finalized = false;
                 try
                 {
                     var position = 0;
@@ -120,6 +121,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                             if (args.Cancel)
                             {
+                                finalized = true;
                                 StudioWebService.DownloadProjectFileFinalize(ProjectFile.Project.PublicID, ProjectFile.ID, downloadUID);
                                 return false;
                             }
@@ -132,7 +134,10 @@ namespace Mirilix.Windows.Tabs.Studio
                     // released.
                     writeStream.Close();
                     writeStream.Dispose();
-                    StudioWebService.DownloadProjectFileFinalize(ProjectFile.Project.PublicID, ProjectFile.ID, downloadUID);
+                    if (!finalized)
+                    {
+                        StudioWebService.DownloadProjectFileFinalize(ProjectFile.Project.PublicID, ProjectFile.ID, downloadUID);
+                    }
                 }
                 return true;
             }
