@@ -235,12 +235,12 @@ namespace Mirilix.Windows.Tabs.Studio
                 var crcString = CRC32.CRCString(Document.LocalFileName);
                 writeStream = new TempFileStream(SessionDocument.GetLocalFileName(SessionID, Path.GetFileName(Document.LocalFileName)), crcString, true, true);
 
-                // The threshold here is Upload_Chunk_Size, while the read sizes below use
+                // The threshold here is Upload_Chunk_Size, while the chunked reads below use
                 // Chunk_Size.
                 if (fileSize < Session.Upload_Chunk_Size)
                 {
                     // Read all the file in memory and upload it
-                    var buffer = binaryReader.ReadBytes(Session.Chunk_Size);
+                    var buffer = binaryReader.ReadBytes((int) fileSize);
                     StudioWebService.UploadSessionDocument(SessionID, buffer, FileName, SourcePath, crcString);
                     writeStream.Write(buffer, 0, buffer.Length);
                 }
@@ -290,7 +290,12 @@ namespace Mirilix.Windows.Tabs.Studio
                         {
                             // Canceled the upload, remove that canceled upload from server.
                             status = StudioWebService.AbortSessionDocumentUpload(addForSessionUID);
+                            return false;
                         }
+                    }
+                    else
+                    {
+                        return false;
                     }
                 }
                 return true;
