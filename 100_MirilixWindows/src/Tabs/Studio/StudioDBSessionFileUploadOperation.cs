@@ -41,6 +41,7 @@ namespace Mirilix.Windows.Tabs.Studio
             try // to add the document to the session
             {
                 bool canceled = false;
+                bool uploaded = true;
                 reader = new FileStream(pFullPath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 int rStatus;
@@ -66,8 +67,9 @@ namespace Mirilix.Windows.Tabs.Studio
                 {
                     // for big documents
                     sessionID = this.studioWebService.UploadFileStart(this.publicSessionID, this.fileName, this.sourcePath, (int)reader.Length, crc, out rStatus);
+                    uploaded = false;
                     // Chunked upload runs only when the server returns a session ID and a zero
-                    // status; otherwise nothing is sent and true is still returned.
+                    // status; otherwise nothing is sent and false is returned.
                     if (sessionID != String.Empty && rStatus == 0)
                     {
                         while (rStatus == 0 && this.activeSession && !canceled)
@@ -95,6 +97,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         if (rStatus == 0 && this.activeSession && !canceled)
                         {
                             rStatus = this.studioWebService.UploadFileFinalize(sessionID);
+                            uploaded = rStatus == 0;
                         }
                         else
                         {
@@ -103,7 +106,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                 }
 
-                return true;
+                return uploaded;
             }
             catch (Exception ex)
             {
