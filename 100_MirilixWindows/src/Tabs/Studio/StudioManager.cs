@@ -124,6 +124,7 @@ namespace Mirilix.Windows.Tabs.Studio
         private readonly IEnumerable<Feature> _onlineFeatures = new HashSet<Feature>
         {
             Feature.SignatureStamp,
+            Feature.FileMarkup,
             Feature.UserDirectory,
             Feature.ProjectFileFilter,
             Feature.AlertAttendeeOffline,
@@ -318,7 +319,10 @@ namespace Mirilix.Windows.Tabs.Studio
 
                 object allowedValue = studioKey.GetValue("AllowedServers");
                 if (allowedValue == null)
+                {
+                    studioKey.Close();
                     return new ServerProvider((ServerList)null);
+                }
 
                 string allowedServers = allowedValue.ToString();
                 studioKey.Close();
@@ -761,11 +765,15 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             // Both the client id and the secret must be present in the registry; if either is
             // missing, the result is null.
-            var clientId = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false)?.GetValue("OpenIDClientId")?.ToString();
+            string clientId;
+            using (RegistryKey clientIdKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false))
+                clientId = clientIdKey?.GetValue("OpenIDClientId")?.ToString();
             if (clientId == null)
                 return null;
 
-            var secret = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false)?.GetValue("OpenIDSecret")?.ToString();
+            string secret;
+            using (RegistryKey secretKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false))
+                secret = secretKey?.GetValue("OpenIDSecret")?.ToString();
             if (secret == null)
                 return null;
 
@@ -998,7 +1006,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 return integrationService.OpenBexFile(revisionDocument);
             }
 
-            Process.Start(revisionPath);
+            using (Process.Start(revisionPath)) { }
             return true;
         }
 
@@ -1400,7 +1408,7 @@ namespace Mirilix.Windows.Tabs.Studio
             StudioViewModel?.CreateNewProjectCommand?.RaiseCanExecuteChanged();
             DockTabStudioViewModel?.FinishSessionCommand?.RaiseCanExecuteChanged();
             StudioViewModel?.SessionViewModel?.LaunchSettingsCommand?.RaiseCanExecuteChanged();
-            StudioViewModel?.SessionViewModel?.UploadSessionDocumentsCommand?.CanExecute(null);
+            StudioViewModel?.SessionViewModel?.UploadSessionDocumentsCommand?.RaiseCanExecuteChanged();
         }
 
         public bool CancelledLogin { get; set; }
