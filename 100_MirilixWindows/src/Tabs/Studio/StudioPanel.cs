@@ -766,7 +766,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                         }
                     }
                 } else {
-                    var currentAttendee = StudioManager.Client.ActiveSession.ActiveAttendee;
+                    var currentAttendee = StudioManager.Client.ActiveSession != null ? StudioManager.Client.ActiveSession.ActiveAttendee : null;
                     if (StudioManager.Client.InSession && currentAttendee != null) {
                         // When the chosen text equals the current status, ignoring case, nothing
                         // is sent to the server.
@@ -1268,12 +1268,16 @@ namespace Mirilix.Windows.Tabs.Studio {
                 // A missing or unparsable value keeps the default of 0.25. PDFUtil.NFI is used
                 // both here and on write, so the decimal separator matches in both directions.
                 if (node != null && !string.IsNullOrEmpty(node.FirstChild.Value)) {
-                    float.TryParse(node.FirstChild.Value, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out _BaselineAttendeesPercent);
+                    float attendeesPercent;
+                    if (float.TryParse(node.FirstChild.Value, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out attendeesPercent))
+                        _BaselineAttendeesPercent = attendeesPercent;
                 }
 
                 node = pFloatPanelNode.SelectSingleNode("DocumentsPercent");
                 if (node != null && !string.IsNullOrEmpty(node.FirstChild.Value)) {
-                    float.TryParse(node.FirstChild.Value, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out _BaselineDocumentsPercent);
+                    float documentsPercent;
+                    if (float.TryParse(node.FirstChild.Value, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out documentsPercent))
+                        _BaselineDocumentsPercent = documentsPercent;
                 }
 
                 node = pFloatPanelNode.SelectSingleNode(KEY_WELCOME_2010);
@@ -1363,8 +1367,6 @@ namespace Mirilix.Windows.Tabs.Studio {
                 // The bar is shown as soon as the content is taller than the panel, with no
                 // margin. LargeChange is set to the panel height, so one page equals one visible
                 // screen.
-                vScrollBar.Visible = StudioRecentSection.Height > Height;
-
                 int contentHeight = StudioRecentSection.Height;
                 bool changed = false;
                 bool needsScroll = contentHeight > Height;
@@ -2362,8 +2364,9 @@ namespace Mirilix.Windows.Tabs.Studio {
                 }
             }
 
-            // Also reached after a successful join, because status 0 skips the loop.
-            return false;
+            // Reached only after a successful join: status 0 ends the loop, and every failure
+            // returns inside it.
+            return true;
         }
 
         /// <summary>
