@@ -61,18 +61,18 @@ namespace Mirilix.Windows.Tabs.Studio
         public bool HasSessionItems => sessionItemList.Any();
 
         /// <summary>
-        /// Removes the session from the recent list and from every project that holds that same
-        /// instance.
+        /// Removes every row with the session's ID from the recent list and from each project, so
+        /// it works for the recent row and for its copies under projects alike.
         /// </summary>
         public void ForgetSession(SessionItem pToForget)
         {
-            sessionItemList.Remove(pToForget);
+            sessionItemList.RemoveAll(s => s.SessionID == pToForget.SessionID);
 
             foreach (var domain in ProjectsList)
             {
-                if (domain.HasSessions && ProjectSessionsDictionary[domain.Project.PublicID].Contains(pToForget))
+                if (domain.HasSessions)
                 {
-                    ProjectSessionsDictionary[domain.Project.PublicID].Remove(pToForget);
+                    ProjectSessionsDictionary[domain.Project.PublicID].RemoveAll(s => s.SessionID == pToForget.SessionID);
                 }
             }
             Invalidate();
@@ -131,7 +131,7 @@ namespace Mirilix.Windows.Tabs.Studio
             if (pOpenSessionProjectsNode != null)
             {
                 XmlNode sortNode = pOpenSessionProjectsNode.SelectSingleNode("Sort");
-                SetSortType(sessionSortType);
+                SetSortType(sortNode != null ? (RecentSessionSortType)int.Parse(sortNode.InnerText, PDFUtil.NFI) : sessionSortType);
 
                 XmlNode openNode = pOpenSessionProjectsNode.SelectSingleNode("Open");
                 SessionPreviewVisible = openNode != null ? int.Parse(openNode.FirstChild.Value) == 1 : SessionPreviewVisible;
@@ -848,6 +848,9 @@ namespace Mirilix.Windows.Tabs.Studio
             // reference is what marks a menu as open elsewhere in this class.
             sortMenu = null;
             projectSortMenu = null;
+            // The closed menu is disposed once the click that closed it has been handled.
+            var closedMenu = (ToolStripDropDown)sender;
+            closedMenu.BeginInvoke(new Action(closedMenu.Dispose));
             parentPanel.Refresh();
         }
 
@@ -971,6 +974,11 @@ namespace Mirilix.Windows.Tabs.Studio
             if (sortMenu != null)
             {
                 sortMenu.Close();
+            }
+
+            if (projectSortMenu != null)
+            {
+                projectSortMenu.Close();
             }
 
             // close session context menus
@@ -1302,10 +1310,10 @@ namespace Mirilix.Windows.Tabs.Studio
                     projectItem.ShowToolTip(pPreviewContainer, ptMouseHoverPos, dOffset, buttonsShowingToolTips);
                 }
 
-                // Walks dictionary entries by position, bounded by the number of listed projects.
+                // Looks up each listed project's session rows by its PublicID.
                 for (int j = 0; j < ProjectsList.Count; j++)
                 {
-                    var sessionItems = ProjectSessionsDictionary.ElementAt(j).Value.ToList();
+                    var sessionItems = ProjectSessionsDictionary[ProjectsList[j].Project.PublicID].ToList();
                     foreach (SessionItem sessionItem in sessionItems)
                     {
                         sessionItem.ShowToolTip(pPreviewContainer, ptMouseHoverPos, dOffset, buttonsShowingToolTips);
