@@ -354,6 +354,11 @@ namespace Mirilix.Windows.Tabs.Studio {
                     textRect,
                     textColor,
                     TextFormatFlags.EndEllipsis | TextFormatFlags.Right | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding);
+
+                if (font != pFont)
+                {
+                    font.Dispose();
+                }
                  
                 // buttons
                 if (m_oButtons != null)
@@ -430,7 +435,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
             // Deletion goes ahead only when the project just joined is the one this item names. A
             // failed or redirected join stops here.
-            if (StudioManager.Client.ActiveProject.PublicID != publicId) { return; }
+            if (StudioManager.Client.ActiveProject == null || StudioManager.Client.ActiveProject.PublicID != publicId) { return; }
 
             using (var dialog = new DialogQuestion())
             {
