@@ -3512,7 +3512,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			if (CheckConnection())
 			{
 				int error = 0;
-				function = dsc => { dsc.ForgetSession(UserToken, pPublicSessionID); return error; };
+				function = dsc => { error = dsc.ForgetSession(UserToken, pPublicSessionID); return error; };
 				ExecuteAction(function);
 
 				if (error != 0)
@@ -3529,7 +3529,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			if (CheckConnection())
 			{
 				int error = 0;
-				function = dsc => { dsc.ForgetProject(UserToken, pPublicProjectID); return error; };
+				function = dsc => { error = dsc.ForgetProject(UserToken, pPublicProjectID); return error; };
 				ExecuteAction(function);
 
 				if (error != 0)
