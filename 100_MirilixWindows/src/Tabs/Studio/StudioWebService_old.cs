@@ -195,7 +195,9 @@ namespace Mirilix.Windows.Tabs.Studio
     {
       lock (StudioWebService_old.syncRoot)
       {
-        // On failure str is null and pErrCode holds the server code, or -1 after an exception.
+        // On failure str is null and pErrCode holds the server code, or -1 after an exception or
+        // when no code came back.
+        this.lastErrorCode = -1;
         string str = (string) this.CallChecked("UploadFileStart", (object) this.UserToken, (object) pSessionID, (object) pFileName, (object) pFolder, (object) pSize, (object) pCRC, (object) DateTime.UtcNow, (object) null);
         pErrCode = this.lastErrorCode;
         return str;
