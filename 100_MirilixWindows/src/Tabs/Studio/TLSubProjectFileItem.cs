@@ -21,6 +21,10 @@ namespace Mirilix.Windows.Tabs.Studio
     /// Clipboard state for this row, separate from the file's own ProjectFileState.
     /// </summary>
     private States m_eState;
+    private Image m_oTransparentSource;
+    private Image m_oTransparentIcon;
+    private Font m_oFont;
+    private Font m_oFontBase;
 
     public TLSubProjectFileItem(ProjectFile pProjectFile)
     {
@@ -62,11 +66,18 @@ namespace Mirilix.Windows.Tabs.Studio
           // Copied or cut rows draw a transparent copy of the icon to mark the pending paste.
           case States.COPIED:
           case States.CUT:
-            if (this.ProjectFile.IsPDF)
-              return StudioIcons.PdfFile.GetTransparentCopy();
-            // Find may return null for an unknown extension. The null-conditional then yields no
-            // icon.
-            return StudioIcons.Find(this.ProjectFile.LocalFileSystemPath)?.GetTransparentCopy();
+            // Find may return null for an unknown extension. No icon is shown then. The transparent
+            // copy is kept until the source icon changes.
+            Image source = this.ProjectFile.IsPDF ? StudioIcons.PdfFile : StudioIcons.Find(this.ProjectFile.LocalFileSystemPath);
+            if (source == null)
+              return (Image) null;
+            if (source != this.m_oTransparentSource || this.m_oTransparentIcon == null)
+            {
+              this.m_oTransparentIcon?.Dispose();
+              this.m_oTransparentIcon = source.GetTransparentCopy();
+              this.m_oTransparentSource = source;
+            }
+            return this.m_oTransparentIcon;
           default:
             if (this.ProjectFile.IsPDF)
               return StudioIcons.PdfFile;
@@ -104,8 +115,16 @@ namespace Mirilix.Windows.Tabs.Studio
         FontStyle style = FontStyle.Regular;
         if (this.ProjectFile.IsOpen)
           style |= FontStyle.Bold;
-        // Builds a new Font on each access. Height, Paint and GetTextWidth all read it again.
-        return new Font(this.m_oParent.Font, style);
+        // Reuses one Font until the style or parent font changes. Height, Paint and GetTextWidth
+        // all read it again.
+        Font baseFont = this.m_oParent.Font;
+        if (this.m_oFont == null || this.m_oFontBase != baseFont || this.m_oFont.Style != style)
+        {
+          this.m_oFont?.Dispose();
+          this.m_oFont = new Font(baseFont, style);
+          this.m_oFontBase = baseFont;
+        }
+        return this.m_oFont;
       }
     }
 
