@@ -86,7 +86,8 @@ namespace Mirilix.Windows.Tabs.Studio
 
     public override void Paint(Graphics g, bool pActive)
     {
-      var iconSize = Icon != null ? Icon.Size : Size.Empty;
+      var icon = Icon;
+      var iconSize = icon != null ? icon.Size : Size.Empty;
       var textSize = new Size(GetTextWidth(), Height);
       var gap = 10f;
       var gap2 = gap*2;
@@ -104,7 +105,9 @@ namespace Mirilix.Windows.Tabs.Studio
       //Extra offset to align text to match standard text offset
       textRectangle.Offset(1, 0);
 
-      g.DrawImage(Icon, iconRectangle);
+      g.DrawImage(icon, iconRectangle);
+      if (icon != null && !ReferenceEquals(icon, StudioIcons.Folder))
+        icon.Dispose();
       
       Color colr = m_oParent.GetTextColor(pActive);
       DrawingUtil.DrawText(g,Font, ProjectFolder.Name, textRectangle, colr, TextFormatFlags.VerticalCenter);
@@ -113,7 +116,11 @@ namespace Mirilix.Windows.Tabs.Studio
     public override int GetPreferredWidth()
     {
       // Counts only icon and text widths, not the gaps the paint step leaves around them.
-      return (Icon != null ? Icon.Size : Size.Empty).Width + GetTextWidth();
+      var icon = Icon;
+      var width = (icon != null ? icon.Size : Size.Empty).Width + GetTextWidth();
+      if (icon != null && !ReferenceEquals(icon, StudioIcons.Folder))
+        icon.Dispose();
+      return width;
     }
 
     /// <summary>
