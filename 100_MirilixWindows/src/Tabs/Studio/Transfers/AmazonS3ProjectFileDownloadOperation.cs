@@ -131,7 +131,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
             DownloadProgressEvent(this, args);
 
           // Cancel is checked after each chunk; the partly written file is left on disk.
-          if (args.Cancel)
+          if (args.Cancel || (fMTCancelToken.HasValue && fMTCancelToken.Value.IsCancellationRequested))
             throw new OperationCanceledException();
         }
         while (bytesRead > 0);
