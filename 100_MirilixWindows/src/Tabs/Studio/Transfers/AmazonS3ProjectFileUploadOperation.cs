@@ -169,8 +169,10 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                     }
                     catch (Exception ex)
                     {
-                        // Every other failure, including the stream closed by cancel, is treated
-                        // as a user cancel.
+                        // A failure after the user asked to cancel, such as the closed stream, is
+                        // treated as a user cancel; any other failure is passed on.
+                        if (!canceled)
+                            throw;
                         throw new OperationCanceledException("Canceled by User", ex);
                     }
                 }
@@ -207,7 +209,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
             catch (Exception ex)
             {
                 // A user cancel is expected, so only other failures are logged; all of them abort
-                // the add and return false.
+                // the add, and all but the clock message return false.
                 if (ex.Message != "Canceled by User")
                 {
                     PDFUtil.Report.Err(ex.ToString());
@@ -220,6 +222,8 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                 {
                     PDFUtil.Report.Err(ex2.ToString());
                 }
+                if (ex is InvalidOperationException && ex.Message == Resources.StrYourSystemClockIsNotSetToTheCorrectTime)
+                    throw;
                 return false;
             }
             finally
