@@ -74,8 +74,8 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                     {
                         var transferID = mStudioWebService.DownloadMarkupStart(mSession.SessionID,
                             mStudioRemoteMarkup.DocumentID, mStudioRemoteMarkup.MarkupID);
-                        // When no transfer ID comes back, nothing is written and the method still
-                        // returns true, leaving an empty file.
+                        // When no transfer ID comes back, nothing is written and the method
+                        // returns false.
                         if (!string.IsNullOrEmpty(transferID))
                         {
                             try
@@ -84,9 +84,12 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                                 int offset = 0;
                                 int chunkNumber = 0;
                                 // The service moves offset forward through the ref argument and
-                                // sets it to -1 after the last chunk; the loop trusts that to end.
+                                // sets it to -1 after the last chunk; the loop ends there or when
+                                // the token is cancelled.
                                 while (offset > -1)
                                 {
+                                    if (mCancelToken.HasValue)
+                                        mCancelToken.Value.ThrowIfCancellationRequested();
                                     outBytes = mStudioWebService.DownloadMarkupChunk(transferID,
                                         StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_DOWNLOAD, ref offset, out chunkNumber);
                                     if (outBytes != null)
@@ -107,6 +110,10 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                                 // always closed once it was started.
                                 mStudioWebService.DownloadMarkupFinalize(transferID);
                             }
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
                     else
