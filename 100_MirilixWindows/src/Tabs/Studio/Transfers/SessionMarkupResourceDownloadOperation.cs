@@ -74,8 +74,8 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                     {
                         var transferID = mStudioWebService.DownloadMarkupResourceStart(mSession.SessionID,
                             mStudioRemoteMarkupResource.MarkupID, mStudioRemoteMarkupResource.ResourceID);
-                        // An empty transfer ID skips the download, yet true is still returned
-                        // along with an empty output file.
+                        // An empty transfer ID means the download could not start, so false is
+                        // returned along with an empty output file.
                         if (!string.IsNullOrEmpty(transferID))
                         {
                             try
@@ -83,10 +83,12 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                                 int totalBytesRead = 0;
                                 int offset = 0;
                                 int chunkNumber = 0;
-                                // Ends only when the service sets offset to -1; chunks that come
-                                // back null are skipped without counting progress.
+                                // Ends when the service sets offset to -1 or the token is cancelled;
+                                // chunks that come back null are skipped without counting progress.
                                 while (offset > -1)
                                 {
+                                    if (mCancelToken.HasValue)
+                                        mCancelToken.Value.ThrowIfCancellationRequested();
                                     outBytes = mStudioWebService.DownloadMarkupResourceChunk(transferID,
                                         StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_DOWNLOAD, ref offset, out chunkNumber);
                                     if (outBytes != null)
@@ -106,6 +108,10 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                                 // Releases the server-side transfer even if a chunk call throws.
                                 mStudioWebService.DownloadMarkupResourceFinalize(transferID);
                             }
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
                     else
