@@ -83,9 +83,10 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                     return false;
                 }
 
-                Stream fStream = CreateOutputStream(pFullPath);
-                fStream.Write(rawFile, 0, rawFile.Length);
-                fStream.Close();
+                using (Stream fStream = CreateOutputStream(pFullPath))
+                {
+                    fStream.Write(rawFile, 0, rawFile.Length);
+                }
                 
                 if (DownloadProgressEvent != null)
                 {
