@@ -62,6 +62,9 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
             int tempCrc = CRC32.CalculateCRC(pFullPath);
             long tempTotalFileSize = new FileInfo(pFullPath).Length;
 
+            if (!BeginUpload(tempCrc, tempTotalFileSize))
+                return false;
+
             using (FileStream tempReader = new FileStream(pFullPath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 return Upload(tempReader, tempCrc, tempTotalFileSize);
@@ -137,11 +140,12 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                             {
                                 DocumentID = sessionDocument.DocumentID;
                             }
+                            return true;
                         }
                         catch (StudioException ex)
                         {
                             // A StudioException from finalize is absorbed into responseCode, and
-                            // the method still returns true.
+                            // the method returns false.
                             responseCode = ex.ErrorCode;
                         }                        
                     }
@@ -150,9 +154,9 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                         responseCode = _studioWebService.UploadFileCancel(_transferID);   
                     }
                 }
-                // The method returns true whenever no unhandled exception occurs, so a failed
-                // chunk or a cancel is not shown in the return value.
-                return true;
+                // The method returns true only when finalize succeeds, so a failed chunk or a
+                // cancel returns false.
+                return false;
             }
             catch (Exception e)
             {
