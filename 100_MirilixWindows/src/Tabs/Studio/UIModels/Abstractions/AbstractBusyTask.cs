@@ -26,13 +26,14 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels.Abstractions
       try
       {
         Signal.Reset();
+        failure = null;
         Task();
         RaiseSuccessfulEvent();
       }
       catch (System.Exception ex)
       {
-        RaiseFailedEvent(ex);
         failure = ex;
+        RaiseFailedEvent(ex);
       }
       finally
       {
@@ -41,13 +42,14 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels.Abstractions
     }
 
     /// <summary>
-    /// Rethrows the last failure. It is never cleared, so it persists across later runs.
+    /// Rethrows the last failure with its original stack trace. It is cleared when a new run
+    /// starts.
     /// </summary>
     public void ThrowIfFailed()
     {
       if (failure != null)
       {
-        throw failure;
+        System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
       }
     }
 
