@@ -33,6 +33,7 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels.Abstractions
         {
           // Reset first so a waiter from an earlier run does not pass before this run ends.
           Signal.Reset();
+          failure = null;
           Task(cancelToken);
           // Runs only if Task returned normally. An exception thrown by a success handler is
           // caught below and reported as a failure.
@@ -41,13 +42,13 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels.Abstractions
         catch (System.OperationCanceledException cancelled)
         {
           // The cancellation is kept as the failure so that ThrowIfFailed rethrows it as well.
-          RaiseOperationCancelledEvent();
           failure = cancelled;
+          RaiseOperationCancelledEvent();
         }
         catch (System.Exception ex)
         {
-          RaiseOperationFailedEvent(ex);
           failure = ex;
+          RaiseOperationFailedEvent(ex);
         }
       }
       finally
@@ -58,14 +59,14 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels.Abstractions
     }
 
     /// <summary>
-    /// Rethrows the stored exception with throw, which resets its stack trace. A failure from an
-    /// earlier run stays stored, because it is never cleared.
+    /// Rethrows the stored exception with its original stack trace. A failure from an earlier run
+    /// is cleared when the next run starts.
     /// </summary>
     public void ThrowIfFailed()
     {
       if (failure != null)
       {
-        throw failure;
+        System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
       }
     }
 
