@@ -25,10 +25,16 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels.Abstractions
 
     public override void Task()
     {
-      // If source.Task throws, the cursor reset below is skipped.
+      // The cursor is reset even if source.Task throws.
       Revu.Application.WaitCursor();
-      source.Task();
-      Revu.Application.ResetCursorToDefault();
+      try
+      {
+        source.Task();
+      }
+      finally
+      {
+        Revu.Application.ResetCursorToDefault();
+      }
     }
   }
 }
