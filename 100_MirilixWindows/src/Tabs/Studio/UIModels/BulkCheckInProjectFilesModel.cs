@@ -17,9 +17,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
       projectContext = pProjectContext;
       projectFiles = pProjectFiles;
       comment = pComment;
-      // Subscribed for the model's lifetime and never removed, so the context keeps this model
-      // reachable.
-      projectContext.CheckInProgressEvent += new System.Action<Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckInEventArgs>(OnCheckInProgress);
     }
 
     public override string CancelTitle
@@ -81,32 +78,42 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
     protected override void Task(System.Threading.CancellationToken cancelToken)
     {
       CancelToken = cancelToken;
-      // The sequence is enumerated here and again by the loop, so a lazy source must yield the
-      // same files both times.
-      int count = System.Linq.Enumerable.Count<Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFile>(projectFiles);
-      int checkedIn = 0;
-      // An empty set is rejected as an error, which Execute reports as a failure.
-      if (count < 1)
+      // Subscribed only while the check-in runs, so the context does not keep this model
+      // reachable afterwards.
+      projectContext.CheckInProgressEvent += new System.Action<Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckInEventArgs>(OnCheckInProgress);
+      try
       {
-        throw new System.InvalidOperationException();
-      }
-      RaiseTaskMessageUpdatedEvent(string.Format(Mirilix.Windows.Properties.Resources.StrCheckingInXFiles, count));
-      foreach (Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFile current in projectFiles)
-      {
-        // Checked between files, so a cancel takes effect after the current file's upload.
-        CancelToken.ThrowIfCancellationRequested();
-        // Reported before each upload. With 4 files it shows 0, 0.25, 0.5 and 0.75, and 1.0 is
-        // never sent.
-        RaiseTaskProgressUpdatedEvent((double)checkedIn / (double)count);
-        RaiseOperationMessageUpdatedEvent(string.Format(Mirilix.Windows.Properties.Resources.StrUploadingDot3X, current.Name));
-        // The token is disposed after the check-in and the document update, even when either of
-        // them throws.
-        using (Mirilix.Windows.Tabs.Studio.Models.ProjectFileToken projectFileToken = new Mirilix.Windows.Tabs.Studio.Models.ProjectFileToken(current))
+        // The sequence is enumerated here and again by the loop, so a lazy source must yield the
+        // same files both times.
+        int count = System.Linq.Enumerable.Count<Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFile>(projectFiles);
+        int checkedIn = 0;
+        // An empty set is rejected as an error, which Execute reports as a failure.
+        if (count < 1)
         {
-          Agent.CheckinWithComment(projectFileToken, comment);
-          Agent.UpdateActiveDocument(projectFileToken);
+          throw new System.InvalidOperationException();
         }
-        checkedIn++;
+        RaiseTaskMessageUpdatedEvent(string.Format(Mirilix.Windows.Properties.Resources.StrCheckingInXFiles, count));
+        foreach (Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFile current in projectFiles)
+        {
+          // Checked between files, so a cancel takes effect after the current file's upload.
+          CancelToken.ThrowIfCancellationRequested();
+          // Reported before each upload. With 4 files it shows 0, 0.25, 0.5 and 0.75, and 1.0 is
+          // never sent.
+          RaiseTaskProgressUpdatedEvent((double)checkedIn / (double)count);
+          RaiseOperationMessageUpdatedEvent(string.Format(Mirilix.Windows.Properties.Resources.StrUploadingDot3X, current.Name));
+          // The token is disposed after the check-in and the document update, even when either of
+          // them throws.
+          using (Mirilix.Windows.Tabs.Studio.Models.ProjectFileToken projectFileToken = new Mirilix.Windows.Tabs.Studio.Models.ProjectFileToken(current))
+          {
+            Agent.CheckinWithComment(projectFileToken, comment);
+            Agent.UpdateActiveDocument(projectFileToken);
+          }
+          checkedIn++;
+        }
+      }
+      finally
+      {
+        projectContext.CheckInProgressEvent -= new System.Action<Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckInEventArgs>(OnCheckInProgress);
       }
     }
 
