@@ -17,8 +17,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
       projectContext = pProjectContext;
       projectFile = pProjectFile;
       comment = pComment;
-      // Never unsubscribed, so the context holds this model and calls it on every later check-in.
-      projectContext.CheckInProgressEvent += new System.Action<Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckInEventArgs>(OnCheckInProgress);
     }
 
     /// <summary>
@@ -85,11 +83,20 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
     {
       CancelToken = cancelToken;
       RaiseOperationMessageUpdatedEvent(string.Format(Mirilix.Windows.Properties.Resources.StrUploadingDot3X, projectFile.Name));
-      // The token is disposed once the document update finishes or either step throws.
-      using (Mirilix.Windows.Tabs.Studio.Models.ProjectFileToken projectFileToken = new Mirilix.Windows.Tabs.Studio.Models.ProjectFileToken(projectFile))
+      // Subscribed only while this check-in runs, so the context does not hold this model afterwards.
+      projectContext.CheckInProgressEvent += new System.Action<Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckInEventArgs>(OnCheckInProgress);
+      try
       {
-        Agent.CheckinWithComment(projectFileToken, comment);
-        Agent.UpdateActiveDocument(projectFileToken);
+        // The token is disposed once the document update finishes or either step throws.
+        using (Mirilix.Windows.Tabs.Studio.Models.ProjectFileToken projectFileToken = new Mirilix.Windows.Tabs.Studio.Models.ProjectFileToken(projectFile))
+        {
+          Agent.CheckinWithComment(projectFileToken, comment);
+          Agent.UpdateActiveDocument(projectFileToken);
+        }
+      }
+      finally
+      {
+        projectContext.CheckInProgressEvent -= new System.Action<Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckInEventArgs>(OnCheckInProgress);
       }
     }
 
