@@ -34,10 +34,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
       {
          _projectContext = pProjectContext;
          _projectFiles = pProjectFiles;
-
-         // The handler is attached here and never detached in this class, so it fires for any
-         // download the context reports while this model is subscribed.
-         _projectContext.DownloadProgressEvent += CheckOutDownloadProgress;
       }
 
       public CheckOutProjectFilesModel(IProjectContext pProjectContext, IProjectFile pProjectFile) : 
@@ -95,7 +91,17 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
       protected override void Task(CancellationToken cancelToken)
       {
          CancelToken = cancelToken;
-         DownloadProjectFilesInternal();
+         // The handler is attached only while Task runs, so it fires for any download the
+         // context reports during the checkout.
+         _projectContext.DownloadProgressEvent += CheckOutDownloadProgress;
+         try
+         {
+            DownloadProjectFilesInternal();
+         }
+         finally
+         {
+            _projectContext.DownloadProgressEvent -= CheckOutDownloadProgress;
+         }
       }
 
       private void DownloadProjectFilesInternal()
