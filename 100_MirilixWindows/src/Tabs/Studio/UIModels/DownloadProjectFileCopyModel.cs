@@ -30,10 +30,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
          ProjectContext = projectContext;
          TargetFile = targetFile;
          DestinationFile = destinationFile;
-
-         // The handler stays attached to the context after the task ends, since it is never
-         // removed here.
-         ProjectContext.DownloadProgressEvent += DocumentDownloadProgress;
       }
 
       /// <summary>
@@ -61,7 +57,16 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
          // Update the inner label with our message
          RaiseOperationMessageUpdatedEvent(String.Format(Properties.StrDownloadingDot3X, TargetFile.Name));
 
-         ProjectContext.DownloadProjectFileTo(DestinationFile, TargetFile);
+         // The handler is attached only while this download runs.
+         ProjectContext.DownloadProgressEvent += DocumentDownloadProgress;
+         try
+         {
+            ProjectContext.DownloadProjectFileTo(DestinationFile, TargetFile);
+         }
+         finally
+         {
+            ProjectContext.DownloadProgressEvent -= DocumentDownloadProgress;
+         }
       }
 
       private void DocumentDownloadProgress(DownloadEventArgs eventArgs)
