@@ -1154,7 +1154,7 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
             else
             {
                 overallCurrent += weight;
-                RaiseOperationProgressUpdatedEvent(overallCurrent);
+                RaiseTaskProgressUpdatedEvent(overallCurrent);
                 CancelToken.ThrowIfCancellationRequested();
             }
         }
