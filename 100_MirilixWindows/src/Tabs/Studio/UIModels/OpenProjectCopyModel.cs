@@ -31,8 +31,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         {
             _mProjectContext = pProjectContext;
             _mProjectFile = pProjectFile;
-
-            _mProjectContext.DownloadProgressEvent += new Action<DownloadEventArgs>(DownloadEventHandler);
         }
 
         #region AbstractOperationWithCancelOptionTask Events
@@ -102,15 +100,25 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         {
             CancelToken = cancelToken;
 
-            RaiseOperationMessageUpdatedEvent(string.Format(Properties.Resources.StrDownloadingDot3X, _mProjectFile.Name));
+            // The handler is attached only while the download runs.
+            _mProjectContext.DownloadProgressEvent += new Action<DownloadEventArgs>(DownloadEventHandler);
 
-            using (var token = new ProjectFileToken(_mProjectFile))
+            try
             {
-                Agent.DownloadIfNecessary(token);
+                RaiseOperationMessageUpdatedEvent(string.Format(Properties.Resources.StrDownloadingDot3X, _mProjectFile.Name));
 
-                CancelToken.ThrowIfCancellationRequested();
+                using (var token = new ProjectFileToken(_mProjectFile))
+                {
+                    Agent.DownloadIfNecessary(token);
 
-                Agent.UpdateActiveDocument(token);
+                    CancelToken.ThrowIfCancellationRequested();
+
+                    Agent.UpdateActiveDocument(token);
+                }
+            }
+            finally
+            {
+                _mProjectContext.DownloadProgressEvent -= new Action<DownloadEventArgs>(DownloadEventHandler);
             }
         }
 
