@@ -54,8 +54,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
             _mProjectFile = pProjectFile;
             _mCheckOutOnOpen = pCheckOutOnOpen;
             _mForceRefresh = pForceRefresh;
-
-            _mProjectContext.DownloadProgressEvent += new Action<DownloadEventArgs>(DownloadEventHandler);
         }
 
         #region IOpenFileTransition
@@ -126,18 +124,27 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         {
             _mCancelToken = cancelToken;
 
-            RaiseOperationMessageUpdatedEvent(string.Format(Properties.Resources.StrDownloadingDot3X, _mProjectFile.Name));
-
-            using (var token = new ProjectFileToken(_mProjectFile))
+            // Subscribed only while this task runs.
+            _mProjectContext.DownloadProgressEvent += DownloadEventHandler;
+            try
             {
-                OpenFileAgent.DownloadIfNecessary(token);
+                RaiseOperationMessageUpdatedEvent(string.Format(Properties.Resources.StrDownloadingDot3X, _mProjectFile.Name));
 
-                CancelToken.ThrowIfCancellationRequested();
+                using (var token = new ProjectFileToken(_mProjectFile))
+                {
+                    OpenFileAgent.DownloadIfNecessary(token);
 
-                if(!_mProjectFile.IsOpen)
-                    OpenFileAgent.UpdateActiveDocument(token);
-                else if (Revu.Application.InvokeRequired)
-                    Revu.Application.Invoke(new MethodInvoker(SyncSetActive)); // since delay, make sure it hasn't close before processing.
+                    CancelToken.ThrowIfCancellationRequested();
+
+                    if(!_mProjectFile.IsOpen)
+                        OpenFileAgent.UpdateActiveDocument(token);
+                    else if (Revu.Application.InvokeRequired)
+                        Revu.Application.Invoke(new MethodInvoker(SyncSetActive)); // since delay, make sure it hasn't close before processing.
+                }
+            }
+            finally
+            {
+                _mProjectContext.DownloadProgressEvent -= DownloadEventHandler;
             }
         }
 
