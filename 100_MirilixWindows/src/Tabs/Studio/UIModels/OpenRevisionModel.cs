@@ -28,8 +28,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         {
             _mProjectContext = pProjectContext;
             _mRevision = pRevision;
-
-            _mProjectContext.DownloadProgressEvent += new Action<DownloadEventArgs>(DownloadEventHandler);
         }
 
         #region AbstractOperationWithCancelOptionTask Events
@@ -102,7 +100,16 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
                 }
                 else
                 {
-                    _mProjectContext.DownloadProjectFileRevisionTo(token.TempFilePath, _mRevision);
+                    // Progress is taken from the shared context event only while this download runs.
+                    _mProjectContext.DownloadProgressEvent += new Action<DownloadEventArgs>(DownloadEventHandler);
+                    try
+                    {
+                        _mProjectContext.DownloadProjectFileRevisionTo(token.TempFilePath, _mRevision);
+                    }
+                    finally
+                    {
+                        _mProjectContext.DownloadProgressEvent -= new Action<DownloadEventArgs>(DownloadEventHandler);
+                    }
 
                     SyncLoadDocument(token);
                 }
