@@ -33,10 +33,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         public SyncModel(IProjectContext pProjectContext)
         {
             _projectContext = pProjectContext;
-
-            // Subscribed for the lifetime of this model; each download progress report from the
-            // context reaches this handler.
-            _projectContext.DownloadProgressEvent += DownloadEventHandler;
         }
 
         #region AbstractModel<IStudioProgressPanel> Implementation
@@ -96,66 +92,76 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         {
             CancelToken = cancelToken;
 
-            RaiseTaskMessageUpdatedEvent(String.Format("{0}...", Resources.StrGatheringInformationAboutYourProject));
-            RaiseTaskProgressStyleUpdatedEvent(ProgressBarStyle.Marquee);
-
-            // We only need to update if once, at the beginning
-            RaiseOperationMessageUpdatedEvent(String.Format("{0}...", Resources.StrUpdatingProjectInformation));
-            _projectContext.UpdateProjectInfo();
-
-            // Refresh the project, this prevents a possible concurrency issues where a sync action is called...
-            // ...and another client has deleted a project file.
-            CancelToken.ThrowIfCancellationRequested();
-
-            RaiseOperationMessageUpdatedEvent(String.Format("{0}...", Resources.StrRefreshingHierarchy));
-            // Folder ID 0 is the root used for both the refresh and the traversal below.
-            _projectContext.RefreshFolderContents(_projectContext.FindFolderByID(0), false, true);
-
-            CancelToken.ThrowIfCancellationRequested();
-
-            // Query all files out of date
-            var toSync =
-                _projectContext.DepthFirstTraversal(0).OfType<IProjectFile>()
-                               .Where(x => x.ComputeSyncState(_projectContext) == SyncState.OutOfDate).ToList();
-
-            // Switches from the marquee used while gathering information to a bar that can show a
-            // fraction.
-            RaiseTaskProgressStyleUpdatedEvent(ProgressBarStyle.Continuous);
-            RaiseTaskMessageUpdatedEvent(String.Format(String.Format("{0}...", Resources.StrSynchronizingXFiles), toSync.Count));
-            RaiseTaskProgressUpdatedEvent(0);
-
-            var max = toSync.Count;
-            // Cancellation is checked before each file, so a requested cancel stops at the next
-            // file boundary after the current download ends.
-            for (var i = 0; i < max; i++)
+            // Subscribed for the duration of this run; each download progress report from the
+            // context reaches this handler.
+            _projectContext.DownloadProgressEvent += DownloadEventHandler;
+            try
             {
+                RaiseTaskMessageUpdatedEvent(String.Format("{0}...", Resources.StrGatheringInformationAboutYourProject));
+                RaiseTaskProgressStyleUpdatedEvent(ProgressBarStyle.Marquee);
+
+                // We only need to update if once, at the beginning
+                RaiseOperationMessageUpdatedEvent(String.Format("{0}...", Resources.StrUpdatingProjectInformation));
+                _projectContext.UpdateProjectInfo();
+
+                // Refresh the project, this prevents a possible concurrency issues where a sync action is called...
+                // ...and another client has deleted a project file.
                 CancelToken.ThrowIfCancellationRequested();
 
-                var item = toSync[i];
+                RaiseOperationMessageUpdatedEvent(String.Format("{0}...", Resources.StrRefreshingHierarchy));
+                // Folder ID 0 is the root used for both the refresh and the traversal below.
+                _projectContext.RefreshFolderContents(_projectContext.FindFolderByID(0), false, true);
 
-                ProjectFileToken pToken = new ProjectFileToken(item);
+                CancelToken.ThrowIfCancellationRequested();
 
-                try
+                // Query all files out of date
+                var toSync =
+                    _projectContext.DepthFirstTraversal(0).OfType<IProjectFile>()
+                                   .Where(x => x.ComputeSyncState(_projectContext) == SyncState.OutOfDate).ToList();
+
+                // Switches from the marquee used while gathering information to a bar that can show a
+                // fraction.
+                RaiseTaskProgressStyleUpdatedEvent(ProgressBarStyle.Continuous);
+                RaiseTaskMessageUpdatedEvent(String.Format(String.Format("{0}...", Resources.StrSynchronizingXFiles), toSync.Count));
+                RaiseTaskProgressUpdatedEvent(0);
+
+                var max = toSync.Count;
+                // Cancellation is checked before each file, so a requested cancel stops at the next
+                // file boundary after the current download ends.
+                for (var i = 0; i < max; i++)
                 {
-                    RaiseOperationMessageUpdatedEvent(String.Format(Resources.StrDownloadingDot3X, pToken.ProjectFile.Name));
+                    CancelToken.ThrowIfCancellationRequested();
 
-                    Agent.DownloadIfNecessary(pToken);
-                    Agent.UpdateActiveDocument(pToken);
-                }
-                finally
-                {
-                        if (pToken != null)
-                        {
-                            pToken.Dispose();
-                        }
+                    var item = toSync[i];
+
+                    ProjectFileToken pToken = new ProjectFileToken(item);
+
+                    try
+                    {
+                        RaiseOperationMessageUpdatedEvent(String.Format(Resources.StrDownloadingDot3X, pToken.ProjectFile.Name));
+
+                        Agent.DownloadIfNecessary(pToken);
+                        Agent.UpdateActiveDocument(pToken);
+                    }
+                    finally
+                    {
+                            if (pToken != null)
+                            {
+                                pToken.Dispose();
+                            }
+                    }
+
+                    // With 4 files, the bar reads 0.25, 0.5, 0.75, 1 after each file; with none, the
+                    // loop is skipped and the final call still shows 1.
+                    RaiseTaskProgressUpdatedEvent((i + 1) / (double)max);
                 }
 
-                // With 4 files, the bar reads 0.25, 0.5, 0.75, 1 after each file; with none, the
-                // loop is skipped and the final call still shows 1.
-                RaiseTaskProgressUpdatedEvent((i + 1) / (double)max);
+                RaiseTaskProgressUpdatedEvent(1);
             }
-
-            RaiseTaskProgressUpdatedEvent(1);
+            finally
+            {
+                _projectContext.DownloadProgressEvent -= DownloadEventHandler;
+            }
         }
 
         #endregion
