@@ -36,8 +36,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
             _projectContext = pProjectContext;
             _projectFiles = pProjectFiles;
             _revokeCheckout = pRevokeCheckout;
-
-            _projectContext.DownloadProgressEvent += DownloadEventHandler;
         }
 
         /// <summary>
@@ -48,8 +46,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         {
             _projectContext = pProjectContext;
             _projectFiles = new System.Collections.Generic.List<IProjectFile> { pProjectFile };
-
-            _projectContext.DownloadProgressEvent += DownloadEventHandler;
         }
 
         #region AbstractModel<IStudioProgressPanel> Implementation
@@ -87,39 +83,48 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
             var current = 0.0;
             CancelToken = cancelToken;
 
-            RaiseTaskMessageUpdatedEvent(String.Format("{0}...", Resources.StrUndoingCheckOutOnFiles));
-
-            foreach (var file in _projectFiles)
+            // The handler is attached only while the task runs.
+            _projectContext.DownloadProgressEvent += DownloadEventHandler;
+            try
             {
-                CancelToken.ThrowIfCancellationRequested();
+                RaiseTaskMessageUpdatedEvent(String.Format("{0}...", Resources.StrUndoingCheckOutOnFiles));
 
-                RaiseOperationMessageUpdatedEvent(String.Format("{0}...", String.Format(Resources.StrValidatingX, file.Name)));
-
-                // A fresh agent is created for each file instead of being shared across the loop.
-                var agent = new ActiveUndoCheckoutFileTransition(_projectContext);
-
-                try
+                foreach (var file in _projectFiles)
                 {
-                    using (var token = new ProjectFileToken(file))
-                    {
-                        agent.UndoCheckout(token);
-                        agent.UpdateActiveDocument(token);
-                    }
-                }
-                catch (StudioException ex)
-                {
-                    // Only when revoking, error 22004 becomes a message naming the file as not
-                    // locked for edit; any other failure propagates unchanged and stops the
-                    // remaining files.
-                    if (_revokeCheckout && ex.ErrorCode == 22004)
-                    {
-                        throw new InvalidOperationException(String.Format(Resources.ErrStrUnableToRevokeCheckoutForXBecauseItIsNotCurrentlyLockedForEdit, file.Name));
-                    }
-                    throw;
-                }
+                    CancelToken.ThrowIfCancellationRequested();
 
-                current += increment;
-                RaiseTaskProgressUpdatedEvent(current);
+                    RaiseOperationMessageUpdatedEvent(String.Format("{0}...", String.Format(Resources.StrValidatingX, file.Name)));
+
+                    // A fresh agent is created for each file instead of being shared across the loop.
+                    var agent = new ActiveUndoCheckoutFileTransition(_projectContext);
+
+                    try
+                    {
+                        using (var token = new ProjectFileToken(file))
+                        {
+                            agent.UndoCheckout(token);
+                            agent.UpdateActiveDocument(token);
+                        }
+                    }
+                    catch (StudioException ex)
+                    {
+                        // Only when revoking, error 22004 becomes a message naming the file as not
+                        // locked for edit; any other failure propagates unchanged and stops the
+                        // remaining files.
+                        if (_revokeCheckout && ex.ErrorCode == 22004)
+                        {
+                            throw new InvalidOperationException(String.Format(Resources.ErrStrUnableToRevokeCheckoutForXBecauseItIsNotCurrentlyLockedForEdit, file.Name));
+                        }
+                        throw;
+                    }
+
+                    current += increment;
+                    RaiseTaskProgressUpdatedEvent(current);
+                }
+            }
+            finally
+            {
+                _projectContext.DownloadProgressEvent -= DownloadEventHandler;
             }
         }
 
