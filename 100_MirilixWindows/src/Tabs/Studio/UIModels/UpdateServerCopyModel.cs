@@ -36,7 +36,7 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
             _projectFile = pProjectFile;
             _comment = pComment;
 
-            // Both handlers stay subscribed for the model's lifetime, so progress from either
+            // Both handlers stay subscribed until the task finishes, so progress from either
             // phase updates the same operation bar.
             _projectContext.CheckInProgressEvent += CheckInEventHandler;
             _projectContext.DownloadProgressEvent += DownloadEventHandler;
@@ -122,7 +122,15 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         {
             CancelToken = cancelToken;
 
-            UploadServerCopy();
+            try
+            {
+                UploadServerCopy();
+            }
+            finally
+            {
+                _projectContext.CheckInProgressEvent -= CheckInEventHandler;
+                _projectContext.DownloadProgressEvent -= DownloadEventHandler;
+            }
         }
 
         /// <summary>
