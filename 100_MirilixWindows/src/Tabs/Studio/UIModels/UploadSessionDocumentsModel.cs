@@ -119,8 +119,11 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         {
             // Linking the tokens means the task stops either when the user cancels or when the
             // session-leave token fires.
-            CancelToken = CancellationTokenSource.CreateLinkedTokenSource(cancelToken, LeaveSessionCancelToken).Token;
-            UploadAllDocuments();
+            using (var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancelToken, LeaveSessionCancelToken))
+            {
+                CancelToken = linkedSource.Token;
+                UploadAllDocuments();
+            }
         }
 
         private void UploadAllDocuments()
