@@ -119,12 +119,13 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 				bool flag = false;
 				for (long num2 = 0L; num2 < num; num2 += 1L)
 				{
-					// Pumps pending messages so the handlers queued by BeginInvoke can run and set
-					// DialogResult before the signal is read.
+					// Pumps pending messages while waiting, and once more after the signal, so the
+					// handlers queued by BeginInvoke have set DialogResult before it is read.
 					global::System.Windows.Forms.Application.DoEvents();
 					flag = this.Controller.Model.Signal.WaitOne(timeSpan);
 					if (flag)
 					{
+						global::System.Windows.Forms.Application.DoEvents();
 						break;
 					}
 				}
