@@ -51,7 +51,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
 			get
 			{
 				var fontStyle = FontStyle.Regular;
-				// Creates a new Font on every read and nothing here disposes it. Height and Paint
+				// Creates a new Font on every read and the reader must dispose it. Height and Paint
 				// both read this property.
 				return new Font(m_oParent.Font, fontStyle);
 			}
@@ -92,7 +92,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
 		{
 			get
 			{
-				var standardTextHeight = DrawingUtil.GetStandardTextHeight(this.Font);
+				int standardTextHeight;
+				using (var font = this.Font)
+				{
+					standardTextHeight = DrawingUtil.GetStandardTextHeight(font);
+				}
 				var iconSmallSize = WinFactoryBase.ICONINATOR.IconSmallSize;
 				// Row height is the larger of the text height and the small icon height, plus 4 px
 				// of padding. Example: text 15, icon 16 gives 20.
@@ -144,7 +148,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
 				var textColor = m_oParent.GetTextColor(active);
 				graphics.DrawImage(this.StateIcon, rectangleF2);
 				graphics.DrawImage(this.FileIcon, rectangleF3);
-				DrawingUtil.DrawText(graphics, this.Font, this.PendingChangeItem.Name, System.Drawing.Rectangle.Round(rectangleF4), textColor, TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter);
+				using (var font = this.Font)
+				{
+					DrawingUtil.DrawText(graphics, font, this.PendingChangeItem.Name, System.Drawing.Rectangle.Round(rectangleF4), textColor, TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter);
+				}
 			}
 			catch (IOException ex)
 			{
