@@ -243,7 +243,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
         // If the header height cannot be computed, the row falls back to the small icon height.
         try
         {
-          return DrawingUtil.GetHeaderHeight(Font, WinFactoryBase.ICONINATOR.IconSmallSize.Height);
+          using (Font font = Font)
+          {
+            return DrawingUtil.GetHeaderHeight(font, WinFactoryBase.ICONINATOR.IconSmallSize.Height);
+          }
         }
         catch
         {
@@ -337,17 +340,26 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
         }
 
         g.DrawImage(StateIcon, firstIconRectF);
-        g.DrawImage(FileIcon, secondIconRectF);
+        Image fileIcon = FileIcon;
+        g.DrawImage(fileIcon, secondIconRectF);
+        // A cut or copied row draws a faded copy made for this paint, so it is released here.
+        if (State == ProjectItemTLNode.States.COPIED || State == ProjectItemTLNode.States.CUT)
+        {
+          fileIcon.Dispose();
+        }
 
         Color textColor = GetUsableTextColor(pActive);
 
-        DrawingUtil.DrawText(
-          g,
-          Font,
-          m_projectFile.Name,
-          Rectangle.Round(remainingTextRegionF),
-          textColor,
-          TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+        using (Font font = Font)
+        {
+          DrawingUtil.DrawText(
+            g,
+            font,
+            m_projectFile.Name,
+            Rectangle.Round(remainingTextRegionF),
+            textColor,
+            TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+        }
 
         // While hovered the sync cell gets a selection frame and shows the toggle action instead
         // of the current state.
