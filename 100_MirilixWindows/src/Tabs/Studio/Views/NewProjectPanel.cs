@@ -305,10 +305,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         {
             // A pressed button gets the darker inverted gradient, a hovered one a highlight
             // border; the two states are independent.
-            var brush = PressingImportButton ? GetHighlightedButtonBrush(ImportButtonRectangle) : GetButtonBrush(ImportButtonRectangle);
-            var pen = (HighlightingImportButton) ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark);
-            e.Graphics.FillRectangle(brush, ImportButtonRectangle);
-            e.Graphics.DrawRectangle(pen, ImportButtonRectangle);
+            using (var brush = PressingImportButton ? GetHighlightedButtonBrush(ImportButtonRectangle) : GetButtonBrush(ImportButtonRectangle))
+            using (var pen = (HighlightingImportButton) ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark))
+            {
+                e.Graphics.FillRectangle(brush, ImportButtonRectangle);
+                e.Graphics.DrawRectangle(pen, ImportButtonRectangle);
+            }
 
             // The icon area is a square as wide as the button is high, at the button's left edge.
             Rectangle imageBox = new Rectangle(ImportButtonRectangle.Location, new Size(ImportButtonRectangle.Height, ImportButtonRectangle.Height));
@@ -337,10 +339,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         void DrawAddFileButton(PaintEventArgs e)
         {
-            var brush = PressingAddFileButton ? GetHighlightedButtonBrush(AddFileButtonRectangle) : GetButtonBrush(AddFileButtonRectangle);
-            var pen = (HighlightingAddFileButton) ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark);
-            e.Graphics.FillRectangle(brush, AddFileButtonRectangle);
-            e.Graphics.DrawRectangle(pen, AddFileButtonRectangle);
+            using (var brush = PressingAddFileButton ? GetHighlightedButtonBrush(AddFileButtonRectangle) : GetButtonBrush(AddFileButtonRectangle))
+            using (var pen = (HighlightingAddFileButton) ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark))
+            {
+                e.Graphics.FillRectangle(brush, AddFileButtonRectangle);
+                e.Graphics.DrawRectangle(pen, AddFileButtonRectangle);
+            }
 
             // The icon area is a square as wide as the button is high; see the import button for a
             // worked example.
@@ -365,10 +369,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         void DrawAddFolderButton(PaintEventArgs e)
         {
-            var brush = PressingAddFolderButton ? GetHighlightedButtonBrush(AddFolderButtonRectangle) : GetButtonBrush(AddFolderButtonRectangle);
-            var pen = (HighlightingAddFolderButton) ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark);
-            e.Graphics.FillRectangle(brush, AddFolderButtonRectangle);
-            e.Graphics.DrawRectangle(pen, AddFolderButtonRectangle);
+            using (var brush = PressingAddFolderButton ? GetHighlightedButtonBrush(AddFolderButtonRectangle) : GetButtonBrush(AddFolderButtonRectangle))
+            using (var pen = (HighlightingAddFolderButton) ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark))
+            {
+                e.Graphics.FillRectangle(brush, AddFolderButtonRectangle);
+                e.Graphics.DrawRectangle(pen, AddFolderButtonRectangle);
+            }
 
             // The icon area is a square as wide as the button is high; see the import button for a
             // worked example.
