@@ -308,10 +308,13 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Services
                     System.Drawing.RectangleF newIconRect = rectangleBuilder.GetCenteredRectangleF(new System.Drawing.Size(height, height));
 
                     //frame is a lock
-                    Graphics g = Graphics.FromImage(iconFileLocked);
-                    // Drawn once only. Later reads return the cached bitmap, so a scale change
-                    // after the first read does not redraw it.
-                    g.DrawImage(Resources.lock_gold, newIconRect);
+                    using (Graphics g = Graphics.FromImage(iconFileLocked))
+                    using (Image lockImage = Resources.lock_gold)
+                    {
+                        // Drawn once only. Later reads return the cached bitmap, so a scale change
+                        // after the first read does not redraw it.
+                        g.DrawImage(lockImage, newIconRect);
+                    }
                 }
                 return iconFileLocked;
             }
@@ -353,9 +356,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Services
                     // GetBounds takes the unit by ref. For a bitmap it reports pixels, so bounds
                     // is (0, 0, width, width).
                     GraphicsUnit scale = GraphicsUnit.Pixel;
-                    Graphics graphics = Graphics.FromImage(iconActive);
-                    RectangleF bounds = iconActive.GetBounds(ref scale);
-                    DrawingUtil.DrawLockButton(graphics, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+                    using (Graphics graphics = Graphics.FromImage(iconActive))
+                    {
+                        RectangleF bounds = iconActive.GetBounds(ref scale);
+                        DrawingUtil.DrawLockButton(graphics, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+                    }
                 }
                 return iconActive;
             }
@@ -380,9 +385,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Services
                     iconCheckedOutToMe = new Bitmap(width, width);
 
                     GraphicsUnit scale = GraphicsUnit.Pixel;
-                    Graphics graphics = Graphics.FromImage(iconCheckedOutToMe);
-                    RectangleF bounds = iconCheckedOutToMe.GetBounds(ref scale);
-                    DrawingUtil.DrawLockButton(graphics, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+                    using (Graphics graphics = Graphics.FromImage(iconCheckedOutToMe))
+                    {
+                        RectangleF bounds = iconCheckedOutToMe.GetBounds(ref scale);
+                        DrawingUtil.DrawLockButton(graphics, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+                    }
                 }
                 return iconCheckedOutToMe;
             }
@@ -696,9 +703,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Services
                     iconCompliantEdit = new Bitmap(width, width);
 
                     GraphicsUnit scale = GraphicsUnit.Pixel;
-                    Graphics graphics = Graphics.FromImage(iconCompliantEdit);
-                    RectangleF bounds = iconCompliantEdit.GetBounds(ref scale);
-                    DrawingUtil.DrawLockButton(graphics, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+                    using (Graphics graphics = Graphics.FromImage(iconCompliantEdit))
+                    {
+                        RectangleF bounds = iconCompliantEdit.GetBounds(ref scale);
+                        DrawingUtil.DrawLockButton(graphics, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+                    }
                 }
                 return iconCompliantEdit;
             }
