@@ -2,12 +2,14 @@
 
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using DradeZa.Util;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Analytics;
@@ -56,6 +58,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         private readonly TextItemButton _emailReminderButton;
         private readonly IWinDMSManager _dmsManager;
         private readonly IStudioLogger _logger;
+        private INotifyCollectionChanged _subscribedAttendeesList;
 
         #endregion
 
@@ -88,12 +91,17 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             switch (pEventArgs.PropertyName)
             {
                 case nameof(_viewModel.SessionAttendeesList):
-                    // Rebuilds the rows whenever the new collection adds or removes items. The
-                    // property change itself also rebuilds at once, because the collection
-                    // instance was replaced.
-                    if (_viewModel.SessionAttendeesList != null)
+                    // Rebuilds the rows whenever the new collection adds or removes items; the
+                    // replaced collection is let go. The property change itself also rebuilds at
+                    // once, because the collection instance was replaced.
+                    if (_subscribedAttendeesList != null)
                     {
-                        _viewModel.SessionAttendeesList.CollectionChanged += (_, _) => RefreshAttendeesList();
+                        _subscribedAttendeesList.CollectionChanged -= OnAttendeesCollectionChanged;
+                    }
+                    _subscribedAttendeesList = _viewModel.SessionAttendeesList;
+                    if (_subscribedAttendeesList != null)
+                    {
+                        _subscribedAttendeesList.CollectionChanged += OnAttendeesCollectionChanged;
                     }
                     RefreshAttendeesList();
                     UpdateFullControlButtons();
@@ -103,6 +111,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                     RefreshInvitedAttendeesList();
                     break;
             }
+        }
+
+        private void OnAttendeesCollectionChanged(object pSender, NotifyCollectionChangedEventArgs pEventArgs)
+        {
+            RefreshAttendeesList();
         }
 
         private void RefreshAttendeesList()
@@ -406,11 +419,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 item.Checked = false;
             }
 
-            // After a send, the heading and the button are cleared directly instead of being
-            // recomputed from the rows.
+            // After a send, the heading is cleared and the partial mark and the button are
+            // recomputed from the rows that remain checked.
             InvitedHeadingItem.Checked = false;
-            InvitedHeadingItem.ThirdState = false;
-            _emailReminderButton.Enabled = false;
+            InvitedHeadingItem.ThirdState = _emailReminderButton.Enabled = CanSendReminder && InvitedAttendeeItems.Any(x => x.Checked);
         }
         #endregion
 
@@ -478,7 +490,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 if (m_bOpen)
                 {
                     // Stops scrolled content from painting over the title.
-                    pGraphics.Clip = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height));
+                    using (var clipRegion = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height)))
+                    {
+                        pGraphics.Clip = clipRegion;
+                    }
 
                     // Everything drawn after this moves up by the scroll offset. Adding
                     // pAttendeesScrollOffset back to a Y cancels that movement, which keeps the
@@ -544,7 +559,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                     }
                 }
             }
-            catch {}
+            catch (Exception ex)
+            {
+                PDFUtil.Report.Err(ex);
+            }
             finally
             {
                 pGraphics.ResetClip();
@@ -570,7 +588,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             {
                 pGraphics.FillRectangle(backbrush, pDrawRect);
             }
-            pGraphics.Clip = new Region(pDrawRect);
+            pGraphics.SetClip(pDrawRect);
 
             // TextRenderer ignores the Graphics transform and clip unless the Preserve flags are
             // set. Without them the text would not scroll with the rows.
@@ -636,7 +654,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             {
                 pGraphics.FillRectangle(backbrush, pDrawRect);
             }
-            pGraphics.Clip = new Region(pDrawRect);
+            pGraphics.SetClip(pDrawRect);
 
             if (InvitedAttendeeItems.Any())
             {
@@ -652,7 +670,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 }
 
                 pDrawRect = new Rectangle(pDrawRect.X, pDrawRect.Y + headerYOffset, pDrawRect.Width, pDrawRect.Height - headerYOffset);
-                pGraphics.Clip = new Region(pDrawRect);
+                pGraphics.SetClip(pDrawRect);
 
                 foreach (SessionInvitedAttendeeItem dmItem in InvitedAttendeeItems)
                 {
