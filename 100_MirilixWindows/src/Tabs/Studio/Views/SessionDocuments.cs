@@ -680,7 +680,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                         // The clip keeps scrolled rows from painting over the title bar. The
                         // translate shifts rows up by the scroll offset, and the draw rect is
                         // moved down by the same amount so hit checks stay in list coordinates.
-                        pGraphics.Clip = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height));
+                        using (var clipRegion = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height)))
+                            pGraphics.Clip = clipRegion;
                         // Translate the graphics according to the current scrollbar position.
                         pGraphics.TranslateTransform(0f, -pDocumentsScrollOffset);
                         //update the drawing rect
@@ -1323,6 +1324,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             // Add each document that's open to the session state list.
             var activeDocumentContext = Core.ActiveDocumentContext;
             Document activeDocument = null;
+            string activeName = null;
 
 
             foreach (var studioSessionDocument in this.mDocumentList)
@@ -1340,7 +1342,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 }
 
                 if (activeDocumentContext != null && studioSessionDocument.Document == activeDocumentContext.Document)
+                {
                     activeDocument = studioSessionDocument.Document;
+                    activeName = studioSessionDocument.Name;
+                }
             }
 
             // The active document is recorded only when it belongs to this session and still has a
@@ -1354,7 +1359,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             
             DocumentContext.PagePosition activePosition = activeDocumentContext.GetPagePosition();
             if (null != activePosition)
-                lSessionState.Active = activeDocumentContext.Document.FileName + "?" + activePosition;
+                lSessionState.Active = activeName + "?" + activePosition;
 
             return lSessionState;
         }
@@ -1366,8 +1371,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         {
             get
             {
-                // One state folder per server URL and session ID under the temp path. A URL's ':'
-                // and '/' characters become part of the path.
+                // One state folder per server URL and session ID under the temp path: the folder
+                // the session's documents are cached in. The URL is the server's host name, without
+                // a scheme.
                 return Path.Combine(Path.GetTempPath(), "Mirilix Software", "Revu", "Studio",
                                     StudioContainer.Instance.ResolveServerProvider().URL, m_oSession.SessionID);
             }
@@ -1433,49 +1439,54 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 if (File.Exists(lInfoFile))
                 {
                     var xmlTextReader = new XmlTextReader(new StreamReader(lInfoFile, Encoding.UTF8));
-                    xmlTextReader.WhitespaceHandling = WhitespaceHandling.None;
-                    xmlTextReader.DtdProcessing = DtdProcessing.Prohibit;
-                    xmlTextReader.XmlResolver = null;
-
-                    var xmlDoc = new XmlDocument();
-                    xmlDoc.XmlResolver = null;
-                    xmlDoc.Load(xmlTextReader);
-                    // Only version 1.0 files are read. A missing Version attribute throws, and the
-                    // catch below reports the error, leaving no saved state.
-                    if (xmlDoc.DocumentElement.Name == "Session" && xmlDoc.DocumentElement.Attributes.GetNamedItem("Version").Value == "1.0")
+                    try
                     {
-                        mSavedDocumentList = new Dictionary<string, string>();
+                        xmlTextReader.WhitespaceHandling = WhitespaceHandling.None;
+                        xmlTextReader.DtdProcessing = DtdProcessing.Prohibit;
+                        xmlTextReader.XmlResolver = null;
 
-                        var nodeDoc = xmlDoc.DocumentElement.SelectNodes("Document");
-                        if (nodeDoc != null)
+                        var xmlDoc = new XmlDocument();
+                        xmlDoc.XmlResolver = null;
+                        xmlDoc.Load(xmlTextReader);
+                        // Only version 1.0 files are read. A missing Version attribute throws, and the
+                        // catch below reports the error, leaving no saved state.
+                        if (xmlDoc.DocumentElement.Name == "Session" && xmlDoc.DocumentElement.Attributes.GetNamedItem("Version").Value == "1.0")
                         {
-                            foreach (XmlNode node in nodeDoc)
+                            mSavedDocumentList = new Dictionary<string, string>();
+
+                            var nodeDoc = xmlDoc.DocumentElement.SelectNodes("Document");
+                            if (nodeDoc != null)
                             {
-                                string document = node.FirstChild.Value;
-                                if (!string.IsNullOrEmpty(document))
+                                foreach (XmlNode node in nodeDoc)
                                 {
-                                    string[] parts = document.Split('?');
-                                    // Entries without a '?' throw IndexOutOfRange, which aborts
-                                    // the load through the catch. Later duplicates overwrite
-                                    // earlier ones.
-                                    mSavedDocumentList[parts[0]] = parts[1];
+                                    string document = node.FirstChild.Value;
+                                    if (!string.IsNullOrEmpty(document))
+                                    {
+                                        string[] parts = document.Split('?');
+                                        // Entries without a '?' throw IndexOutOfRange, which aborts
+                                        // the load through the catch. Later duplicates overwrite
+                                        // earlier ones.
+                                        mSavedDocumentList[parts[0]] = parts[1];
+                                    }
+                                }
+                            }
+
+                            var nodeActive = xmlDoc.DocumentElement.SelectSingleNode("Active");
+                            if (nodeActive != null)
+                            {
+                                string active = nodeActive.FirstChild.Value;
+                                if (!string.IsNullOrEmpty(active))
+                                {
+                                    string[] parts = active.Split('?');
+                                    mSavedActive = parts[0];
                                 }
                             }
                         }
-
-                        var nodeActive = xmlDoc.DocumentElement.SelectSingleNode("Active");
-                        if (nodeActive != null)
-                        {
-                            string active = nodeActive.FirstChild.Value;
-                            if (!string.IsNullOrEmpty(active))
-                            {
-                                string[] parts = active.Split('?');
-                                mSavedActive = parts[0];
-                            }
-                        }
                     }
-
-                    xmlTextReader.Close();
+                    finally
+                    {
+                        xmlTextReader.Close();
+                    }
                 }
             }
             catch (Exception e)
@@ -1504,6 +1515,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
             StudioManager.Client.DocumentUpdatedEvent -= this.DocumentList_DocumentUpdated;
             StudioManager.Client.SessionLoadedEvent -= this.Session_SessionLoaded;
+
+            if (mClosedContextMenu != null)
+            {
+                mClosedContextMenu.Dispose();
+                mClosedContextMenu = null;
+            }
         }
 
         #endregion
@@ -1597,6 +1614,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                             break;
                     }
 
+                    if (mClosedContextMenu != null)
+                    {
+                        mClosedContextMenu.Dispose();
+                        mClosedContextMenu = null;
+                    }
+
                     m_oContextMenu = FormsUtil.BuildContextMenu();
                     m_oContextMenu.Items.AddRange(menuItems.ToArray());
 
@@ -1631,6 +1654,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         {
             m_oContextMenuClosed = DateTime.Now;
             m_oContextMenu = null;
+            mClosedContextMenu = sender as ToolStripDropDown;
         }
 
         private void OnSortOrderDate(object sender, EventArgs e)
@@ -1700,6 +1724,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         private Task mOpenDocumentTask; // Thread for opening the current document
         private readonly object mDocumentThreadLock = new object();
+
+        private ToolStripDropDown mClosedContextMenu; // Last closed sort menu, disposed before the next one is built.
 
         #endregion
 
