@@ -365,6 +365,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         {
             m_oContextMenuClosed = DateTime.Now;
             m_oContextMenu = null;
+            if (sender is System.Windows.Forms.ToolStripDropDown closedMenu)
+                closedMenu.BeginInvoke(new Action(closedMenu.Dispose));
         }
 
         public int Draw(Graphics pGraphics, StudioPanel pParent, int pOffset, System.Drawing.Rectangle pDrawRect, int pDocumentsScrollOffset, int pDocumentsScrollBarWidth)
@@ -407,7 +409,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 {
                     // Rows are clipped to the area below the title, so scrolled rows never paint
                     // over the header.
-                    pGraphics.Clip = new System.Drawing.Region(new System.Drawing.Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height));
+                    using (var clipRegion = new System.Drawing.Region(new System.Drawing.Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height)))
+                        pGraphics.Clip = clipRegion;
                     pGraphics.TranslateTransform(0, -pDocumentsScrollOffset);
                     // The visible rect is shifted by the scroll offset to match the translated
                     // coordinates, and narrowed by the scroll bar width.
@@ -431,8 +434,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                PDFUtil.Report.Err(ex);
             }
             finally
             {
