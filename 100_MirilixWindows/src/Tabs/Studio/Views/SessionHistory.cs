@@ -55,6 +55,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         private IDictionary<ItemButton, TextItemButton> tabOptions;
         private Dictionary<int, ARecordItem> m_oRecordItemDictionary;
         private object m_oSessionDownloadLock = new object();
+        private readonly object m_oRecordItemLock = new object();
         private bool m_bIsKeyIndexMode;
         private bool m_bIsFlashing;
 
@@ -236,6 +237,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             }
             m_oButtonNotifications.BackgroundBrush = ColorUtil.BB_COLOR_TABLE.BrushPanelBackground;
             m_oButtonRecord.BackgroundBrush = ColorUtil.BB_COLOR_TABLE.BrushPanelBackground;
+            m_oButtonPending.BackgroundBrush = ColorUtil.BB_COLOR_TABLE.BrushPanelBackground;
         }
 
         internal void DisplayRecord(RecordPanelTabSelector pSelector)
@@ -270,6 +272,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 // Dispose of panel info
                 StudioContainer.Instance.RefreshSessionHistory = null;
                 StudioManager.Client.ChatReceivedEvent -= Client_ChatReceivedEvent;
+                Mirilix.Framework.Redline.Core.OnColorUpdate -= UpdateColors;
                 m_bChatEventRegistered = false;
                 if (m_tabSelector != null)
                 {
@@ -425,6 +428,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         private void GetChatHistoryComplete(Task[] pTasks)
         {
+            foreach (var task in pTasks.Where(t => t.IsFaulted))
+            {
+                PDFUtil.Report.Err(task.Exception);
+            }
             OnChatHistoryLoaded(m_tokenSource.Token);
         }
 
@@ -511,7 +518,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             }
 
             // Concurrency
-            lock (m_oRecordItemDictionary)
+            lock (m_oRecordItemLock)
             {
                 // Remove load more button at chunk item 0
                 if (m_oRecordItemDictionary.Any() && m_oRecordItemDictionary[0] is RecordItemLoadMore)
@@ -604,7 +611,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         private void WriteToRecord(ARecordItem pItem)
         {
-            lock (m_oRecordItemDictionary)
+            lock (m_oRecordItemLock)
             {
                 // Ensure backfilling only
                 if (m_oRecordItemDictionary.ContainsKey(pItem.ChatID))
@@ -655,13 +662,17 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 {
                     var width = TitleRect.X + DrawingUtil.BUTTON_SPACER + FormsUtil.ScaleUIHiRes(20);
                     var tabSpace = TitleRect.Width - width - FormsUtil.ScaleUIHiRes(24);
-                    var oBrushColor = m_bIsFlashing ? new SolidBrush(Color.FromArgb(192, 115, 0)) :
-                                                     (Brush)ColorUtil.BB_COLOR_TABLE.BrushInactiveBar;
+                    var oFlashBrush = m_bIsFlashing ? new SolidBrush(Color.FromArgb(192, 115, 0)) : null;
+                    var oBrushColor = oFlashBrush ?? (Brush)ColorUtil.BB_COLOR_TABLE.BrushInactiveBar;
 
                     pGraphics.FillRectangle(
                         oBrushColor,
                         TitleRect.X, TitleRect.Y,
                         TitleRect.Width, TitleRect.Height);
+                    if (oFlashBrush != null)
+                    {
+                        oFlashBrush.Dispose();
+                    }
 
                     // Bottom border Highlight
                     pGraphics.FillRectangle(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight,
@@ -697,7 +708,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                     var x = 1;
                     foreach (var oButton in m_oButtons)
                     {
-                        oButton.Draw(pGraphics, new Point(pDrawRect.Width - ItemButton.BUTTON_H_OFFSET * x++ - FormsUtil.ScaleUIHiRes(4), yPosition + (lTabHeight - oButton.Height) / FormsUtil.ScaleUIHiRes(2)));
+                        oButton.Draw(pGraphics, new Point(pDrawRect.Width - ItemButton.BUTTON_H_OFFSET * x++ - FormsUtil.ScaleUIHiRes(4), yPosition + (lTabHeight - oButton.Height) / 2));
                     }
                 }
             }
