@@ -32,6 +32,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         private readonly Dictionary<int,ARecordItem> m_oItems = new Dictionary<int, ARecordItem>();
         private readonly SemaphoreSlim sync = new SemaphoreSlim(1); 
         private readonly HistoryFilters m_oChatFilters;
+        private System.Collections.Specialized.INotifyCollectionChanged m_oSubscribedChatList;
 
         public SessionHistoryPanel(StudioSessionViewModel pViewModel, RecordPanelTabSelector chatPanel) : base(pViewModel)
         {
@@ -39,12 +40,13 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             m_oNotificationsButton = new TextItemButton("Email", CoreLoc.Translated.StrNotifications, ShowNotifications, CoreLoc.Translated.StrNotifications);
             m_oPendingButton = new TextItemButton("Email", CoreLoc.Translated.StrPending, ShowPending, CoreLoc.Translated.StrPending);
             m_oTabButtons = new List<ItemButton> { m_oShowRecordButton, m_oNotificationsButton, m_oPendingButton };
-            UpdateFullControlButtons();
 
             pViewModel.PropertyChanged += ViewModelOnPropertyChanged;
             RefreshChatList();
             m_oRecordAlertPanel = chatPanel;
             m_oRecordAlertPanel.AlertPanel.ViewModel = pViewModel;
+            UpdateFullControlButtons();
+            SubscribeChatList();
 
             // Clearing first means a reused chatPanel drops any handler attached by an earlier
             // panel, so a message is sent only once.
@@ -74,14 +76,25 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         {
             if (args.PropertyName == "ChatList")
             {
-                if (_viewModel.ChatList != null)
-                {
-                    // Each time ChatList is replaced, the new collection is subscribed so later
-                    // additions arrive one at a time instead of through a full refresh.
-                    _viewModel.ChatList.CollectionChanged += ChatListOnCollectionChanged;
-                }
+                // Each time ChatList is replaced, the old collection is unsubscribed and the new
+                // collection is subscribed so later additions arrive one at a time instead of
+                // through a full refresh.
+                SubscribeChatList();
 
                 RefreshChatList();
+            }
+        }
+
+        private void SubscribeChatList()
+        {
+            if (m_oSubscribedChatList != null)
+            {
+                m_oSubscribedChatList.CollectionChanged -= ChatListOnCollectionChanged;
+            }
+            m_oSubscribedChatList = _viewModel.ChatList;
+            if (m_oSubscribedChatList != null)
+            {
+                m_oSubscribedChatList.CollectionChanged += ChatListOnCollectionChanged;
             }
         }
 
@@ -266,6 +279,14 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             // Unsubscribing and dropping the panel reference turns FinishUpdatingRecord and
             // refreshPanels' panel work into no-ops afterwards.
             m_oRecordAlertPanel.recordPanel.MessageEnteredEvent -= m_oChatControl_OnMessageEntered;
+            m_oRecordAlertPanel.recordPanel.ReportClicked -= OnReport;
+            _viewModel.PropertyChanged -= ViewModelOnPropertyChanged;
+            _viewModel.StudioViewModel.StudioUserUpdated -= StudioViewModel_StudioUserUpdated;
+            if (m_oSubscribedChatList != null)
+            {
+                m_oSubscribedChatList.CollectionChanged -= ChatListOnCollectionChanged;
+                m_oSubscribedChatList = null;
+            }
             m_oRecordAlertPanel.Invalidate();
             m_oRecordAlertPanel = null;
         }
@@ -540,6 +561,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         private void OnReport(object sender, EventArgs e)
         {
+            if (m_oRecordAlertPanel == null || m_oRecordAlertPanel.AlertPanel.ViewModel != _viewModel)
+            {
+                return;
+            }
             _viewModel.SessionReportCommand.ExecuteAsync(null, false);
         }
 
