@@ -441,6 +441,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                     CreateRoundedRectPath(pGraphics, pBrush, ColorUtil.BB_COLOR_TABLE.PenForeColor, pRect.Left, pRect.Top, pRect.Width, pRect.Height, 2);
                     DrawingUtil.DrawText(pGraphics, pFont2, sText, pRect, Color.White, TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform);
                     pGraphics.SmoothingMode = pSmoothingMode;
+                    pFont2.Dispose();
+                    pBrush.Dispose();
                 }
 
                 // Shifts the name 11 pixels right on every row, with or without a badge.
@@ -457,6 +459,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 
                 pFormat = TextFormatFlags.EndEllipsis | TextFormatFlags.Right | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding;
                 TextRenderer.DrawText(pGraphics, m_sSessionID, pItemFont, rInfoRect, clrText, pFormat);
+                if (pItemFont != pFont)
+                    pItemFont.Dispose();
                 
                 if (m_oButtons != null)
                 {
@@ -506,8 +510,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                     ((DockTabStudio)Mirilix.Framework.Redline.Core.DockTabs["Studio"]).StudioPanel.JoinSession(this);
                 }
             }
-            catch 
-            { 
+            catch (Exception ex)
+            {
+                Mirilix.Framework.Redline.Core.DoErrorMessage(ex.Message);
             }
         }
 
@@ -621,6 +626,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             // TryToFinalizeSession takes no session argument, so this session is opened or joined
             // first to make it the one acted on.
             OpenOrJoinSession();
+            if (!IsActive)
+                return;
             ((DockTabStudio)Mirilix.Framework.Redline.Core.DockTabs["Studio"]).StudioPanel.TryToFinalizeSession();
         }
 
