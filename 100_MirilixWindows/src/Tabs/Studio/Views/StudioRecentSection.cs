@@ -76,18 +76,18 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         }
 
         /// <summary>
-        /// The session is removed from the main list and from every project list that holds it,
-        /// then a repaint is requested.
+        /// Every row with the session's ID is removed from the main list and from every project
+        /// list, whose rows are copies, then a repaint is requested.
         /// </summary>
         public void ForgetSession(SessionItem pToForget)
         {
-            SessionItems.Remove(pToForget);
+            SessionItems.RemoveAll(s => s.SessionID == pToForget.SessionID);
             foreach (ProjectItem projectItem in ProjectItems)
             {
                 // HasSessions is checked first, and it reflects the last paint.
-                if (projectItem.HasSessions && ProjectSessionItems[projectItem.Project.PublicID].Contains(pToForget))
+                if (projectItem.HasSessions)
                 {
-                    ProjectSessionItems[projectItem.Project.PublicID].Remove(pToForget);
+                    ProjectSessionItems[projectItem.Project.PublicID].RemoveAll(s => s.SessionID == pToForget.SessionID);
                 }
             }
             Invalidate();
@@ -282,8 +282,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
             // Sort
             var node = pPreferences.SelectSingleNode("Sort");
-            // The current sort type is re-applied, which also sorts the list and rebuilds the
-            // header button.
+            if (node != null)
+            {
+                _recentSessionSortType = (RecentSessionSortType)int.Parse(node.InnerText, PDFUtil.NFI);
+            }
+            // The stored sort type, or else the current one, is applied, which also sorts the list
+            // and rebuilds the header button.
             SetSessionSortType(_recentSessionSortType);
 
             // Open/Hide button
@@ -452,12 +456,13 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             try
             {
                 Revu.Application.RevuControl.WaitCursor();
-                // Both refreshes run on thread-pool threads at the same time, and WaitAll blocks
-                // the calling thread until both finish. A failure in either one arrives here as an
-                // AggregateException, is reported, and leaves whatever state that refresh had
-                // reached. The cursor is always reset in finally, even when a refresh throws.
+                // The refreshes run on thread-pool threads one after the other, because the project
+                // refresh reads the session list, and WaitAll blocks the calling thread until both
+                // finish. A failure in either one arrives here as an AggregateException, is
+                // reported, and leaves whatever state that refresh had reached. The cursor is
+                // always reset in finally, even when a refresh throws.
                 var sessionTask = Task.Run(() => RefreshUserSessions());
-                var projectTask = Task.Run(() => RefreshProjects());
+                var projectTask = sessionTask.ContinueWith(t => RefreshProjects());
                 Task.WaitAll(sessionTask, projectTask);
             }
             catch (Exception e)
@@ -1035,6 +1040,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             _dateTimeLastContextMenuClosed = DateTime.Now;
             _sortSessionContextMenu = null;
             _sortProjectContextMenu = null;
+            var closedMenu = sender as ContextMenuStrip;
+            if (closedMenu != null)
+            {
+                _parentPanel.BeginInvoke(new Action(closedMenu.Dispose));
+            }
 
             // Refresh repaints synchronously, so the sort button's state updates at once.
             _parentPanel.Refresh();
@@ -1168,6 +1178,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             if (_sortSessionContextMenu != null)
             {
                 _sortSessionContextMenu.Close();
+            }
+
+            if (_sortProjectContextMenu != null)
+            {
+                _sortProjectContextMenu.Close();
             }
 
             // Item menus are closed only for open sections.
@@ -1483,7 +1498,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 for (int i = 0; i < ProjectItems.Count; i++)
                 {
                     var projectSessionItems =
-                        ProjectSessionItems.ElementAt(i).Value.ToList();
+                        ProjectSessionItems[ProjectItems[i].Project.PublicID].ToList();
                     foreach (var item in projectSessionItems)
                     {
                         item.ShowToolTip(pFileManager, pTip, pOffset, drawn);
