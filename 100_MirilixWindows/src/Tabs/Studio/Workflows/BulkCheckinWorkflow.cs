@@ -282,7 +282,10 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 
 		public virtual void AutoSave(IEnumerable<Document> documents)
 		{
-			this.RevuIntegrationService.AutoSave(documents);
+			if (!this.RevuIntegrationService.AutoSave(documents))
+			{
+				throw new OperationCanceledException();
+			}
 		}
 
 		public virtual void Execute()
