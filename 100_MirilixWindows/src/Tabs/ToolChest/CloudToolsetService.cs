@@ -179,6 +179,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             var dttc = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
 
             List<ToolChestView> toolChestViewsWithErrors = new List<ToolChestView>();
+            List<ToolsetUpload> toolsetUploads = new List<ToolsetUpload>();
             try
             {
                 // Later uploads are limited to two per session. Returning early here also skips
@@ -199,7 +200,6 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 {
                     DisplayMessage(getToolsetsResponse.displayText);
                 }
-                List<ToolsetUpload> toolsetUploads = new List<ToolsetUpload>();
                 // Candidates are shared, non-lockable toolsets that already have a cloud id.
                 foreach (ToolChestViewToolSet tcv in views.OfType<ToolChestViewToolSet>().Where(tcv => !tcv.IsMyToolsOrRecents && tcv.CloudGuid != Guid.Empty && !tcv.Lockable).ToList())
                 {
@@ -230,18 +230,21 @@ namespace Mirilix.Windows.Tabs.ToolChest
                         {
                             DisplayMessage(getUploadUrlsResponse.displayText);
                         }
+                        var usedStagingIds = new List<string>();
                         foreach (ToolsetUpload toolsetUpload in thisBatch)
                         {
                             var toolset = toolsetUpload.toolset;
                             // The view is looked up again by path, so the spinner and failure
-                            // state go to the view shown now.
+                            // state go to the view shown now, or to the queued one when none is.
                             var tcv = GetCurrentToolchestview(toolset) as ToolChestViewToolSet;                            
+                            tcv = tcv ?? toolset;
                             tcv.ShowUploadSpinner();
                             try
                             {
                                 // This takes the first staging entry with the same file name as
-                                // the toolset.
-                                var upload = getUploadUrlsResponse.stagingBtxUploads.FirstOrDefault(a => a.btxfilename == Path.GetFileName(tcv.FilePath));
+                                // the toolset that no earlier toolset in this batch has taken.
+                                var upload = getUploadUrlsResponse.stagingBtxUploads.FirstOrDefault(a => a.btxfilename == Path.GetFileName(tcv.FilePath) && !usedStagingIds.Contains(a.stagingId));
+                                usedStagingIds.Add(upload.stagingId);
 
                                 // Completion is confirmed only after a successful PUT. Without the
                                 // confirmation, the staging record expires and the file is never
@@ -293,6 +296,20 @@ namespace Mirilix.Windows.Tabs.ToolChest
             catch (Exception ex)
             {
                 PDFUtil.Report.Err(ex);
+                foreach (var pending in toolsetUploads)
+                {
+                    if (!string.IsNullOrEmpty(pending.tempFileName))
+                    {
+                        try
+                        {
+                            File.Delete(pending.tempFileName);
+                        }
+                        catch (Exception deleteEx)
+                        {
+                            PDFUtil.Report.Err(deleteEx);
+                        }
+                    }
+                }
                 ShowUploadFailureDialog(toolChestViewsWithErrors.Any(tcv => !tcv.Hidden));
             }
             // This is reached after success or failure alike; only the session-cap early return
