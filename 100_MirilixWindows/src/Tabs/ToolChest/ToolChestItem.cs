@@ -504,11 +504,11 @@ namespace Mirilix.Windows.Tabs.ToolChest
         {
             //If we are showing properties and the item is a cloud9 then the version must be 2 for the preview
             //Display the proper preview of the item all other times.
-            if (IsCloud9 && m_eDisplayMode == ToolChestItemDisplayMode.properties)
+            if (IsSupportedVersion && IsCloud9 && m_eDisplayMode == ToolChestItemDisplayMode.properties)
             {
                 m_fVersion = 2f;
             }
-            else
+            else if (IsSupportedVersion)
             {
                 m_fVersion = 1f;
             }
@@ -739,32 +739,35 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 {
                     var bounds = new Rectangle(boxToDraw.X, boxToDraw.Y, boxToDraw.Width, boxToDraw.Height);
                     //Explicitly define selected/hovered colors
-                    SolidBrush itemFillColor = new SolidBrush(ToolChestView.Theme.CanvasColor);
+                    Color itemFillColor = ToolChestView.Theme.CanvasColor;
                     // Fill colour precedence: pressed overrides hover and selection, and a
                     // combined state has its own colour.
                     if (this.IsHoverOn && this.m_bIsSelected)
                     {
-                        itemFillColor = new SolidBrush(ToolChestView.ItemSelectedHoverColor);
+                        itemFillColor = ToolChestView.ItemSelectedHoverColor;
                     }
                     else if (this.IsHoverOn)
                     {
-                        itemFillColor = new SolidBrush(ToolChestView.ItemHoveringColor);
+                        itemFillColor = ToolChestView.ItemHoveringColor;
                     }
                     else if (this.m_bIsSelected)
                     {
-                        itemFillColor = new SolidBrush(ToolChestView.ItemSelectedColor);
+                        itemFillColor = ToolChestView.ItemSelectedColor;
                     }
 
                     //Last color check to see if we're pressed then pressed selected.
                     if (IsPressed && this.m_bIsSelected)
                     {
-                        itemFillColor = new SolidBrush(ToolChestView.ItemSelectedPressedColor);
+                        itemFillColor = ToolChestView.ItemSelectedPressedColor;
                     }
                     else if (IsPressed)
                     {
-                        itemFillColor = new SolidBrush(ToolChestView.ItemPressedColor);
+                        itemFillColor = ToolChestView.ItemPressedColor;
                     }
-                    g.FillRectangle(itemFillColor, bounds);
+                    using (var fillBrush = new SolidBrush(itemFillColor))
+                    {
+                        g.FillRectangle(fillBrush, bounds);
+                    }
 
                     if (IsSupportedVersion)
                     {
@@ -775,13 +778,19 @@ namespace Mirilix.Windows.Tabs.ToolChest
                         if (!IsEntitled || !AddMyToolChest.ToolChestItemIsAllowedOnDocument(Redline.Core.ActiveDocument, this))
                         {
                             //will show a hatch filter if either not entitled or not allowed on the active document
-                            g.FillPath(new HatchBrush(HatchStyle.BackwardDiagonal, ToolChestView.Theme.IconColor, Color.Transparent), shadePath);
+                            using (var hatchBrush = new HatchBrush(HatchStyle.BackwardDiagonal, ToolChestView.Theme.IconColor, Color.Transparent))
+                            {
+                                g.FillPath(hatchBrush, shadePath);
+                            }
                         }
                     }
                     else
                     {
                         g.DrawImage(Resources.unsupported_tool, m_oImageBox.ToGDI());
-                        g.FillPath(new HatchBrush(HatchStyle.BackwardDiagonal, ToolChestView.Theme.IconColor, Color.Transparent), shadePath);
+                        using (var hatchBrush = new HatchBrush(HatchStyle.BackwardDiagonal, ToolChestView.Theme.IconColor, Color.Transparent))
+                        {
+                            g.FillPath(hatchBrush, shadePath);
+                        }
                     }
 
                 }
@@ -1144,9 +1153,10 @@ namespace Mirilix.Windows.Tabs.ToolChest
 
         internal void DisposeItem()
         {
-            // The item is detached from its row first, then its sequence is deleted, and its
-            // annotations are taken out of the classic tool chest lookup table before the copy
-            // item itself is deleted.
+            // The item stops following theme changes and is detached from its row first, then
+            // its sequence is deleted, and its annotations are taken out of the classic tool chest
+            // lookup table before the copy item itself is deleted.
+            BBTheme.ThemeChanged -= BbThemeOnThemeChanged;
             if (m_oParent != null)
             {
                 m_oParent.Remove(this);
