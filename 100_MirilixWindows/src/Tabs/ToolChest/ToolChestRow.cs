@@ -182,10 +182,12 @@ namespace Mirilix.Windows.Tabs.ToolChest
 		{
 			lock(m_oItemsSyncRoot)
 			{
-				// -1 means no limit; trimmed items are removed but not disposed.
+				// -1 means no limit; trimmed items are removed and disposed.
 				while (pMaxIcons != -1 && pMaxIcons < m_oItems.Count)
 				{
+					ToolChestItem trimmed = m_oItems[m_oItems.Count-1];
 					m_oItems.RemoveAt(m_oItems.Count-1);
+					trimmed.DisposeItem();
 				}
 			}
 		}
