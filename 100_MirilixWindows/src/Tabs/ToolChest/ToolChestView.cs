@@ -1227,7 +1227,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
         {
             get
             {
-                return System.IO.Path.IsPathRooted(m_sPath);
+                return !System.IO.Path.IsPathRooted(m_sPath);
             }
         }
 
@@ -1871,7 +1871,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                                 return null;
                             }
                         }
-                        if (_timerUploading.Enabled)
+                        if (m_oUploadToCloudButton.Visible)
                         {
                             lHeaderBox = m_oUploadToCloudButton.Bounds;
                             if (lHeaderBox.Contains(p.ToGDI()))
