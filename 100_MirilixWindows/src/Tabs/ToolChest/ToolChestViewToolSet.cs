@@ -130,8 +130,14 @@ namespace Mirilix.Windows.Tabs.ToolChest
 
 						XmlDocument document = new XmlDocument();
 						document.XmlResolver = null;
-						document.Load(fileStream);
-						fileStream.Close();
+						try
+						{
+							document.Load(fileStream);
+						}
+						finally
+						{
+							fileStream.Close();
+						}
 
 						XmlNode nodeHeader = document.SelectSingleNode(KEY_TOOLSETHEADER);
 						if (nodeHeader != null)
@@ -315,8 +321,14 @@ namespace Mirilix.Windows.Tabs.ToolChest
 
 					var document = new XmlDocument();
 					document.XmlResolver = null;
-					document.Load(fileStream);
-					fileStream.Close();
+					try
+					{
+						document.Load(fileStream);
+					}
+					finally
+					{
+						fileStream.Close();
+					}
 
 					var nodeHeader = document.SelectSingleNode(KEY_TOOLSETHEADER);
 					if (nodeHeader == null)
@@ -669,36 +681,42 @@ namespace Mirilix.Windows.Tabs.ToolChest
 					new FileStream(directory, FileMode.Create, FileAccess.ReadWrite, FileShare.Read),
 					Encoding.UTF8); //check that we can access the to file.
 
-			streamWriter.Formatting = Formatting.Indented;
-			streamWriter.Indentation = 2;
-
-			streamWriter.WriteStartDocument();
-			streamWriter.WriteStartElement(KEY_TOOLSETHEADER);
-
-			streamWriter.WriteAttributeString(TOOLSET_VERSION,
-				TOOLSET_VERSION_VALUE.ToString(PDFUtil.NFI)); //ToolSet version #
-
-			streamWriter.WriteElementString(KEY_TITLE,
-				PDFUtil.ByteArrayToZippedHexString(Encoding.UTF8.GetBytes(m_sTitle))); //Assign the ToolChest Title
-
-			// An empty Guid means no cloud id, and the element is left out.
-			if (m_CloudGuid != default(Guid))
+			try
 			{
-				streamWriter.WriteElementString(KEY_TOOLSETCLOUDID, m_CloudGuid.ToString());
-			}
+				streamWriter.Formatting = Formatting.Indented;
+				streamWriter.Indentation = 2;
 
-			//Save Scale
-			if (m_oMeasureScale != null)
+				streamWriter.WriteStartDocument();
+				streamWriter.WriteStartElement(KEY_TOOLSETHEADER);
+
+				streamWriter.WriteAttributeString(TOOLSET_VERSION,
+					TOOLSET_VERSION_VALUE.ToString(PDFUtil.NFI)); //ToolSet version #
+
+				streamWriter.WriteElementString(KEY_TITLE,
+					PDFUtil.ByteArrayToZippedHexString(Encoding.UTF8.GetBytes(m_sTitle))); //Assign the ToolChest Title
+
+				// An empty Guid means no cloud id, and the element is left out.
+				if (m_CloudGuid != default(Guid))
+				{
+					streamWriter.WriteElementString(KEY_TOOLSETCLOUDID, m_CloudGuid.ToString());
+				}
+
+				//Save Scale
+				if (m_oMeasureScale != null)
+				{
+					streamWriter.WriteElementString(KEY_DO_SCALE, m_bDoMarkupScale ? "true" : "false");
+					streamWriter.WriteElementString(KEY_BASELINE_SCALE, m_oMeasureScale.DisplayRatio);
+				}
+
+				SaveUserSettings(streamWriter);
+
+				streamWriter.WriteEndElement();
+				streamWriter.WriteEndDocument();
+			}
+			finally
 			{
-				streamWriter.WriteElementString(KEY_DO_SCALE, m_bDoMarkupScale ? "true" : "false");
-				streamWriter.WriteElementString(KEY_BASELINE_SCALE, m_oMeasureScale.DisplayRatio);
+				streamWriter.Close();
 			}
-
-			SaveUserSettings(streamWriter);
-
-			streamWriter.WriteEndElement();
-			streamWriter.WriteEndDocument();
-			streamWriter.Close();
 			return directory;
 		}
 		
@@ -944,7 +962,10 @@ namespace Mirilix.Windows.Tabs.ToolChest
 				{
 					return;
 				}
-				SaveToFile(true, true);
+				if (!SaveToFile(true, true))
+				{
+					return;
+				}
 			}
 			SaveFileDialog dialog = new SaveFileDialog();
 			dialog.SupportMultiDottedExtensions = true;
