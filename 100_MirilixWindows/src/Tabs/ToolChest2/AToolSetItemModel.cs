@@ -332,6 +332,8 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 			get
 			{
 				AnnotationMarkup annot = PrimaryAnnotation as AnnotationMarkup;
+				if (annot == null)
+					return string.Empty;
 				// Measurements show an empty comment unless the item is in drawing mode.
 				return (annot.IsMeasure && DisplayMode != ToolChestItemDisplayMode.drawing) ? string.Empty : annot.Contents;
 			}
@@ -360,6 +362,8 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 			get
 			{
 				AnnotationMarkup annot = PrimaryAnnotation as AnnotationMarkup;
+				if (annot == null)
+					return string.Empty;
 				// The label reads as empty when the annotation does not support labels, even if
 				// one is stored.
 				return (((long)annot.SupportedProperties & LabelPropertyFlag) == LabelPropertyFlag && !String.IsNullOrEmpty(annot.Label)) ? annot.Label : string.Empty;
@@ -409,7 +413,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 					}
 					_toolSet.SetDirty();
 					RaisePropertyChanged(nameof(Layer));
-					NotifyDetailCellsUpdate(ToolSetColumnEnum.Comment);
+					NotifyDetailCellsUpdate(ToolSetColumnEnum.Layer);
 				}
 
 			}
@@ -476,7 +480,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 			get
 			{
 				//handle the toolset density / Density detail setting.
-				if (ToolSetModel.ViewSymbol && Annotations.Count > 0)
+				if (ToolSetModel.ViewSymbol && Annotations?.Count > 0)
 				{
 					//If we have an annotation, show more data
 					if (Annotations[0] is AnnotationMarkup annot)
@@ -1243,6 +1247,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 					// The GDI+ bitmap is encoded to bytes so WPF's ImageSourceConverter can build
 					// an ImageSource from them. A null or empty array yields a null image.
 					byte[] arr = (byte[])converter.ConvertTo(realImage, typeof(byte[]));
+					realImage?.Dispose();
 					if (arr != null)
 					{
 						ImageSourceConverter converterImage = new ImageSourceConverter();
