@@ -261,8 +261,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                         // Don't upload the file if we know for sure the file hasn't changed
                         if (subTargetFolder.CRC == systemFileCRC32)
                         {
-                            // An unchanged file is skipped entirely, with no upload and no
-                            // progress step.
+                            // An unchanged file is not uploaded, but still takes its progress
+                            // step.
+                            currentProgress += percenageToCompletePerFile;
+                            RaiseTopProgressUpdatedEvent(currentProgress);
                             continue;
                         }
                     }
@@ -288,7 +290,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     // progress event stops the loop right away.
                     _cancelToken.ThrowIfCancellationRequested();
 
-                    // Progress advances only for files actually uploaded.
                     currentProgress += percenageToCompletePerFile;
                     RaiseTopProgressUpdatedEvent(currentProgress);
                 }
