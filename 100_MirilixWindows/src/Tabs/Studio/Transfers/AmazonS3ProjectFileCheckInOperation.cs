@@ -193,11 +193,13 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
         fMTStudioWebService.ConfirmS3CheckinProjectFile(fMTProjectFile.Project.PublicID, fMTProjectFile.ID, expectedCRC, expectedSize, pComment);
         result = true;
       }
-      catch
+      catch (Exception ex)
       {
         // Any failure, including cancel, timeout and clock skew, is reported to the server as
-        // aborted and surfaces only as false.
+        // aborted; the clock message is passed on to the user, all others surface as false.
         fMTStudioWebService.AbortS3CheckinProjectFile(fMTProjectFile.Project.PublicID, fMTProjectFile.ID);
+        if (ex is InvalidOperationException && ex.Message == Resources.StrYourSystemClockIsNotSetToTheCorrectTime)
+          throw;
         result = false;
       }
       finally
