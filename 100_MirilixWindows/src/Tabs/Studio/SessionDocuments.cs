@@ -327,7 +327,8 @@ namespace Mirilix.Windows.Tabs.Studio
 				{
 					// The clip starts below the title, so rows scrolled upward never paint over
 					// the header. The finally block resets the clip and the transform.
-					pGraphics.Clip = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, m_iHeight - TitleRect.Height));
+					using (var lClip = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, m_iHeight - TitleRect.Height)))
+						pGraphics.Clip = lClip;
 					pGraphics.TranslateTransform(0, -pDocumentsScrollOffset);
 
 					//Documents
@@ -1007,6 +1008,9 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			m_oContextMenuClosed = DateTime.Now;
 			m_oContextMenu = null;
+			// Disposed once the click that closed it has been handled.
+			var lMenu = (ToolStripDropDown)sender;
+			lMenu.BeginInvoke(new Action(lMenu.Dispose));
 		}
 		void sortByDate_Click(object sender, EventArgs e)
 		{
