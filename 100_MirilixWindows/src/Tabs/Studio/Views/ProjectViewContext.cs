@@ -2226,8 +2226,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
         }
 
         /// <summary>
-        /// The invite button is hidden offline and in GODMODE and shown online. Any other mode
-        /// leaves its visibility unchanged.
+        /// The invite button is hidden offline and in GODMODE. Online it shows when the server
+        /// supports invites and the user holds the invite privilege. Any other mode leaves its
+        /// visibility unchanged.
         /// </summary>
         public void HandleSignInEvent(StudioClientMode mode) {
             switch (mode) {
@@ -2236,7 +2237,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 this.inviteButton.Visible = false;
                 break;
             case StudioClientMode.OnlineMode:
-                this.inviteButton.Visible = true;
+                this.inviteButton.Visible = ProjectContext != null && ProjectContext.IsFeatureSupported(Feature.ProjectInvite) && ProjectContext.Privileges.Invite;
                 break;
             }
 
@@ -2563,7 +2564,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             }
 
             if (refreshView) {
-                this.hierarchyView.Invalidate();
+                this.pendingChangesView.Invalidate();
             }
         }
 
