@@ -569,7 +569,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 if (m_bOpen)
                 {
                     // Rows are clipped below the title so scrolled rows cannot paint over it.
-                    pGraphics.Clip = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, m_iHeight - TitleRect.Height));
+                    pGraphics.SetClip(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, m_iHeight - TitleRect.Height));
 
                     // move attendee drawing according to scroll position
                     pGraphics.TranslateTransform(0, -pAttendeesScrollOffset);
