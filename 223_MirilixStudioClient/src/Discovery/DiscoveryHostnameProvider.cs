@@ -20,9 +20,9 @@ namespace Mirilix.Studio.Client.Discovery
         {
             _client = client;
 
-            // Initialization runs on a pool thread so construction never blocks; every hostname
-            // getter waits on _initialized until the lookup has finished.
-            Task.Factory.StartNew(Initialize);
+            // Initialization runs on a pool thread once a hostname is first requested, so
+            // construction never blocks; every hostname getter waits on _initialized until the
+            // lookup has finished.
         }
         #endregion
         
@@ -34,10 +34,13 @@ namespace Mirilix.Studio.Client.Discovery
             {
                 // Resolved lazily from the server provider on first read, so an explicit value
                 // must be assigned before anything reads this property.
-                if (_defaultUrl == null)
-                    _defaultUrl = StudioContainer.Instance.ResolveServerProvider().URL;
+                lock (_defaultUrlLock)
+                {
+                    if (_defaultUrl == null)
+                        _defaultUrl = StudioContainer.Instance.ResolveServerProvider().URL;
 
-                return _defaultUrl;
+                    return _defaultUrl;
+                }
             }
             set
             {
@@ -46,10 +49,13 @@ namespace Mirilix.Studio.Client.Discovery
 
                 // The value may be set only once, and never after a getter has resolved it,
                 // because Initialize builds the fallback URLs from it.
-                if (_defaultUrl != null)
-                    throw new InvalidOperationException();
+                lock (_defaultUrlLock)
+                {
+                    if (_defaultUrl != null)
+                        throw new InvalidOperationException();
 
-                _defaultUrl = value;
+                    _defaultUrl = value;
+                }
             }
         }
         public Uri DisplayUri
@@ -70,7 +76,7 @@ namespace Mirilix.Studio.Client.Discovery
             {
                 // Blocks the caller until Initialize signals; if Initialize throws before setting
                 // the event, this wait never returns.
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[WEB_SERVICE];
             }
         }
@@ -78,7 +84,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[TCP_SERVICE];
             }
         }
@@ -86,7 +92,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[UDP_SERVICE];
             }
         }
@@ -94,7 +100,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[REDIRECT_SERVICE];
             }
         }
@@ -102,7 +108,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[HYPERLINK_SERVICE];
             }
         }
@@ -110,7 +116,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[WEBTAB_SERVICE];
             }
         }
@@ -118,7 +124,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[WEBTAB_PROJECT_NOTIFICATIONS];
             }
         }
@@ -126,7 +132,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[WEBTAB_SESSION_NOTIFICATIONS];
             }
         }
@@ -134,7 +140,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[WEBTAB_SHARED_LINKS_SERVICE];
             }
         }
@@ -142,7 +148,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[SIGNAL_R];
             }
         }
@@ -150,7 +156,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[REST_SERVICE1];
             }
         }
@@ -159,8 +165,15 @@ namespace Mirilix.Studio.Client.Discovery
 
         #region Methods
 
+        private void WaitForInitialized()
+        {
+            if (Interlocked.Exchange(ref _initStarted, 1) == 0)
+                Task.Factory.StartNew(Initialize);
+            _initialized.WaitOne();
+        }
+
         /// <summary>
-        /// Declared async void, so an exception escaping it is not observed by the constructor's
+        /// Declared async void, so an exception escaping it is not observed by the starting
         /// task; only a failed discovery call is caught and logged.
         /// </summary>
         private async void Initialize()
@@ -265,6 +278,8 @@ namespace Mirilix.Studio.Client.Discovery
         const string SIGNAL_R = "SignalRService";
         const string REST_SERVICE1 = "RestService1";
         string _defaultUrl;
+        readonly object _defaultUrlLock = new object();
+        int _initStarted;
         readonly IDiscoveryClient _client;
         readonly Dictionary<string, string> _hostnames = new Dictionary<string, string>();
         readonly ManualResetEvent _initialized = new ManualResetEvent(false);
@@ -284,7 +299,7 @@ namespace Mirilix.Studio.Client.Discovery
         {
             get
             {
-                _initialized.WaitOne();
+                WaitForInitialized();
                 return _hostnames[WA_SERVICE];
             }
         }
