@@ -1697,11 +1697,11 @@ namespace Mirilix.Studio.Client
                                 {
                                     mLastError = CErrorCodes.Lookup(e2.ErrorCode);
                                 }
-                                if (errorCode != 3001)
+                                if (e2.ErrorCode != 3001)
                                 {
                                     LogoutFromSocketLayer(true);
                                 }
-                                return e.ErrorCode;
+                                return e2.ErrorCode;
                             }
                         }
                         else
@@ -1710,7 +1710,7 @@ namespace Mirilix.Studio.Client
                             {
                                 mLastError = CErrorCodes.Lookup(e.ErrorCode);
                             }
-                            if (errorCode != 3001)
+                            if (e.ErrorCode != 3001)
                             {
                                 LogoutFromSocketLayer(true);
                             }
@@ -1751,7 +1751,7 @@ namespace Mirilix.Studio.Client
                                 {
                                     mLastError = CErrorCodes.Lookup(e.ErrorCode);
                                 }
-                                if (errorCode != 3001)
+                                if (e.ErrorCode != 3001)
                                 {
                                     LogoutFromSocketLayer(true);
                                 }
