@@ -175,12 +175,12 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                     catch (Exception e)
                     {
-                        // A non-S3 failure without a cancel is swallowed and the loop tries again
-                        // right away, without adding to the retry budget.
+                        // A non-S3 failure without a cancel is passed on to the outer handler.
                         if (canceled)
                         {
                             throw new OperationCanceledException("Canceled by User", e);
                         }
+                        throw;
                     }
                 }
 
