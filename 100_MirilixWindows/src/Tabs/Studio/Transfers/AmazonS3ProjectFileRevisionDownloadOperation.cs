@@ -118,7 +118,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
 
                   // Cancel leaves the partly written file behind and surfaces as
                   // OperationCanceledException, not as false.
-                  if (args.Cancel)
+                  if (args.Cancel || (fMTCancelToken.HasValue && fMTCancelToken.Value.IsCancellationRequested))
                     throw new OperationCanceledException();
                 }
                 while (bytesRead > 0);
