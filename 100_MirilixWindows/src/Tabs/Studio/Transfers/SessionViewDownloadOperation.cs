@@ -118,6 +118,8 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                             // value below zero ends the loop.
                             while (tempDownloadNumber > -1)
                             {
+                                if (_cancelToken.HasValue)
+                                    _cancelToken.Value.ThrowIfCancellationRequested();
 
                                 // The request size shrinks near the end, for example a chunk size
                                 // of 1000 with Size 2500 and tempDownloadNumber 2000 asks for 500.

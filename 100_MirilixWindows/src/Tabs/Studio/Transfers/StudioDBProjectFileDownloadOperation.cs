@@ -128,7 +128,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
 
                            // Returning from inside the loop still runs the finally block, so a
                            // cancelled download finalizes the transfer and keeps the partial file.
-                           if (earg.Cancel)
+                           if (earg.Cancel || CancelToken.IsCancellationRequested)
                            {
                                return false;
                            }
