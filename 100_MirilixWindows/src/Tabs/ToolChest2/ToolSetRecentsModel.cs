@@ -159,8 +159,8 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         }
 
         /// <summary>
-        /// A limit of -1 means unlimited. Otherwise items are removed from the end until Count
-        /// &lt;= pMaxIcons; a limit of 0 empties the list.
+        /// A limit of -1 means unlimited. Otherwise items are removed from the end and disposed
+        /// until Count &lt;= pMaxIcons; a limit of 0 empties the list.
         /// </summary>
         internal void CheckMax(Int32 pMaxIcons)
         {
@@ -168,7 +168,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2
             {
                 while (pMaxIcons != -1 && pMaxIcons < ToolSetItems.Count)
                 {
+                    var trimmed = ToolSetItems[ToolSetItems.Count - 1];
                     ToolSetItems.RemoveAt(ToolSetItems.Count - 1);
+                    trimmed.DisposeItem();
                 }
             }
         }
