@@ -305,8 +305,14 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTX
 
                     XmlDocument xmlDOM = new XmlDocument();
 
-                    xmlDOM.Load(stream);
-                    stream.Close();
+                    try
+                    {
+                        xmlDOM.Load(stream);
+                    }
+                    finally
+                    {
+                        stream.Close();
+                    }
 
                     XmlNode toolSetNode = xmlDOM.SelectSingleNode(KEY_TOOLSETHEADER);
                     if (toolSetNode == null)
@@ -774,10 +780,12 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTX
                 return tempFilePath;
             }
 
-            // The writer and its stream are closed at the end of SaveToolSet.
-            var xmlTextWriter = new System.Xml.XmlTextWriter(new FileStream(tempFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8);
-
-            SaveToolSet(xmlTextWriter);
+            // The writer and its stream are closed at the end of SaveToolSet, or here when it
+            // throws.
+            using (var xmlTextWriter = new System.Xml.XmlTextWriter(new FileStream(tempFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8))
+            {
+                SaveToolSet(xmlTextWriter);
+            }
 
             return tempFilePath;
         }
