@@ -9,6 +9,7 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Remote;
 using DradeZa.Sequences;
+using DradeZa.Util;
 using Mirilix.Studio.Data;
 using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
@@ -150,8 +151,9 @@ namespace Mirilix.Studio.Client
 
                 return true;
             }
-            catch
+            catch (Exception ex)
             {
+                PDFUtil.Report.Err(ex);
                 return false;
             }
             finally

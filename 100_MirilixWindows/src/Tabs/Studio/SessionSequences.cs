@@ -184,9 +184,10 @@ namespace Mirilix.Windows.Tabs.Studio
 				// No sequence data, success
 				return true;
 			}
-			catch
+			catch(Exception ex)
 			{			
 				// Sequences were cleared before the failure, so they stay empty.
+				PDFUtil.Report.Err(ex);
 				return false;
 			}
 		}
