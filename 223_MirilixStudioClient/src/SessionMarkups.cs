@@ -677,8 +677,9 @@ namespace Mirilix.Studio.Client
 		{
 			var session = this.SessionDocument.SessionDocuments.Session;
 
-			// The loop repeats only when a page download sets _needsFallbackDownload. Otherwise it
-			// finishes after a single pass.
+			// The loop repeats once at most, when a page download sets _needsFallbackDownload.
+			// Otherwise it finishes after a single pass.
+			var reloaded = false;
 			while (true)
 			{
 				DownloadProgress = SessionMarkupsDownloadProgress.Downloading_Session_Markups;
@@ -692,7 +693,11 @@ namespace Mirilix.Studio.Client
 				if (_needsFallbackDownload)
 				{
 					_needsFallbackDownload = false;
-					continue;
+					if (!reloaded)
+					{
+						reloaded = true;
+						continue;
+					}
 				}
 
 				return true;
