@@ -69,13 +69,14 @@ namespace Mirilix.Studio.Client
             try
             {
                 // An existing local file is taken as complete, and nothing is fetched for it, so
-                // its size is not compared with pViewSize.
+                // its size is not compared with pViewSize. The file is created only after the
+                // fetch succeeds, so a failed fetch leaves no file behind.
                 if (!File.Exists(GetLocalFileName(pSessionID, pViewID)))
                 {
                     //need to fetch
+                    byte[] buff = pService.Download3DView(pSessionID, pDocumentID, pViewID);
                     using (FileStream fs = new FileStream(GetLocalFileName(pSessionID, pViewID), FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
                     {
-                        byte[] buff = pService.Download3DView(pSessionID, pDocumentID, pViewID);
                         fs.Write(buff, 0, buff.Length);
                         fs.Flush();
                     }
@@ -204,8 +205,9 @@ namespace Mirilix.Studio.Client
                 }
                 return true;
             }
-            catch
+            catch (Exception ex)
             {
+                PDFUtil.Report.Err(ex.ToString());
                 return false;
             }
         }
