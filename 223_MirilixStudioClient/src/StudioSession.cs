@@ -374,6 +374,7 @@ namespace Mirilix.Studio.Client
             if (closing) return;
 
            //Create a new token to cancel the next download request
+                   m_CancelTokenSource.Dispose();
                    m_CancelSessionDownload = new CancellationTokenSource();
 
                    // A fresh linked source is needed because a cancelled CancellationTokenSource
