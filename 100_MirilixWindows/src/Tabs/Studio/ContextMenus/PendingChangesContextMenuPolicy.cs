@@ -96,9 +96,9 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
         /// <returns>True if the provided changes can be reverted.</returns>
         public bool RevertChanges(IEnumerable<PendingChangeItem> targetChanges)
         {
-            // Empty input returns true, because All is true for an empty list. Unlike
+            // An empty selection is refused, since All alone is true for an empty list. Unlike
             // UndoCheckOut, there is no check of registration, privileges or features.
-            return targetChanges.All(p => p.State == PendingChangeState.CheckedOut);
+            return targetChanges.Any() && targetChanges.All(p => p.State == PendingChangeState.CheckedOut);
         }
 
         /// <summary>

@@ -440,8 +440,8 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
         public bool RevertChanges( IEnumerable<IProjectFile> targetFiles )
         {
             bool targetAllowed = true;
-            // No Any() check here, so an empty selection returns true. Each file otherwise needs a
-            // compliant edit.
+            // An empty selection cannot be reverted. Each file otherwise needs a compliant edit.
+            targetAllowed = targetAllowed && targetFiles.Any();
             targetAllowed = targetAllowed && targetFiles.All( file => dss.HasCompliantEditFor( file ) );
             return targetAllowed;
         }
