@@ -30,6 +30,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
     /// </summary>
     ITransparentImageConverter m_imageConverter = null;
     private ProjectItemTLNode.States m_pProjectItemSelectState;
+    /// <summary>
+    /// The faded icons of a cut or copied folder, made on first use and kept for the row.
+    /// </summary>
+    private Image m_fadedIcon;
+    private Image m_fadedSyncOverlay;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="ProjectFolderTLSubItem"/> class.
@@ -66,7 +71,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
           case ProjectItemTLNode.States.CUT:
             {
               // Cut or copied folders draw a faded folder icon.
-              return ImageConverter.GetTransparentCopy(StudioIcons.Folder);
+              return m_fadedIcon ?? (m_fadedIcon = ImageConverter.GetTransparentCopy(StudioIcons.Folder));
             }
           default:
             {
@@ -163,7 +168,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
           case ProjectItemTLNode.States.COPIED:
           case ProjectItemTLNode.States.CUT:
             {
-              return ImageConverter.GetTransparentCopy(StudioIcons.SyncOverlayIcon);
+              return m_fadedSyncOverlay ?? (m_fadedSyncOverlay = ImageConverter.GetTransparentCopy(StudioIcons.SyncOverlayIcon));
             }
           default:
             {
