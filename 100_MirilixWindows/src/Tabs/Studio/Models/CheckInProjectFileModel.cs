@@ -48,10 +48,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             this.m_projectFile = pProjectFile;
             this.m_comment = pComment;
             this.m_isMajor = pIsMajor;
-
-            // The context's check-in event is subscribed for the model's lifetime and never
-            // unsubscribed here.
-            this.m_projectContext.CheckInProgressEvent += this.m_studioCheckInModel_CheckInProgressEvent;
         }
 
         /// <summary>Gets the agent.</summary>
@@ -104,10 +100,19 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             RaiseBottomMessageUpdatedEvent(
                 String.Format(Resources.StrUploadingXDot3X, ((IStudioProjectItem)this.m_projectFile).Name));
-            using (var projectFileToken = new ProjectFileToken(this.m_projectFile.FileNode()))
+            // The context's check-in event is subscribed only while this check-in runs.
+            this.m_projectContext.CheckInProgressEvent += this.m_studioCheckInModel_CheckInProgressEvent;
+            try
             {
-                Agent.CheckinWithComment(projectFileToken, this.m_comment, this.m_isMajor);
-                Agent.UpdateActiveDocument(projectFileToken);
+                using (var projectFileToken = new ProjectFileToken(this.m_projectFile.FileNode()))
+                {
+                    Agent.CheckinWithComment(projectFileToken, this.m_comment, this.m_isMajor);
+                    Agent.UpdateActiveDocument(projectFileToken);
+                }
+            }
+            finally
+            {
+                this.m_projectContext.CheckInProgressEvent -= this.m_studioCheckInModel_CheckInProgressEvent;
             }
         }
 
