@@ -203,7 +203,10 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
         }
         public void AutoSave(IEnumerable<Document> documents)
         {
-            RevuIntegrationService.AutoSave(documents);
+            if (!RevuIntegrationService.AutoSave(documents))
+            {
+                throw new OperationCanceledException ();
+            }
         }
         #endregion
     }

@@ -209,11 +209,15 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 
         /// <summary>
         /// Delegates to the integration service, which is created on first use if nothing was
-        /// injected.
+        /// injected. A failed save counts as a cancel, so the check-in does not run on unsaved
+        /// content.
         /// </summary>
         public void AutoSave(System.Collections.Generic.IEnumerable<Document> documents)
         {
-            this.RevuIntegration.AutoSave(documents);
+            if (!this.RevuIntegration.AutoSave(documents))
+            {
+                throw new OperationCanceledException();
+            }
         }
     }
 }
