@@ -2276,9 +2276,8 @@ namespace Mirilix.Studio.Client
             int retCode;
             if (EstablishSocketLayerConnection(out retCode))
             {
-                // ActiveSession is dereferenced before InSession is checked, so a session must be
-                // active.
-                IStudioSessionAttendee me = ActiveSession.ActiveAttendee;
+                // Outside a session there is no attendee whose status could be set.
+                IStudioSessionAttendee me = InSession ? ActiveSession.ActiveAttendee : null;
                 if (me == null)
                 {
                     return 0;
