@@ -312,8 +312,8 @@ namespace Mirilix.Windows.Tabs.Studio
 				Font font = pFont;
 				if (IsActive)
 				{
-					// The bold Font is created on every draw of the active item and is never
-					// disposed here.
+					// The bold Font is created on every draw of the active item and disposed once
+					// both texts are drawn.
 					font = new Font(font, FontStyle.Bold);
 				}
 				pGraphics.DrawImage(image, rectangle);
@@ -322,6 +322,10 @@ namespace Mirilix.Windows.Tabs.Studio
 				r = new Rectangle(pDrawRect.Width - num + num2 - FormsUtil.ScaleUIHiRes(24), pOffset, num, pRowHeight);
 				flags = TextFormatFlags.EndEllipsis | TextFormatFlags.Right | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding;
 				TextRenderer.DrawText(pGraphics, sessionId, font, r, foreColor, flags);
+				if (font != pFont)
+				{
+					font.Dispose();
+				}
 				if (m_oButtons != null)
 				{
 					// The row buttons are drawn right to left from the right edge while the row is
@@ -368,8 +372,9 @@ namespace Mirilix.Windows.Tabs.Studio
 					(Core.DockTabs["Studio"] as DockTabStudio).StudioPanel.JoinSession(this);
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				Core.DoErrorMessage(ex.Message);
 			}
 		}
 
@@ -454,7 +459,13 @@ namespace Mirilix.Windows.Tabs.Studio
 		private void FinalizeSession(object a, EventArgs b)
 		{
 			// The session is opened or joined first, and then finalized through the Studio panel.
+			// When it did not become the active one (renewal declined or join failed), nothing is
+			// finalized.
 			lme();
+			if (!IsActive)
+			{
+				return;
+			}
 			(Core.DockTabs["Studio"] as DockTabStudio).StudioPanel.FinalizeSession();
 		}
 
