@@ -316,10 +316,13 @@ namespace Mirilix.Windows.Tabs.Studio
 					builder.ExtendRight(_fileLocked.Width);
 					builder.ExtendBottom(_fileLocked.Height);
 					RectangleF centeredRect = builder.GetCenteredRectangleF(new SizeF(smallEdgeSize, smallEdgeSize));
-					// The Graphics created here is not disposed; the bitmap is cached, so this
-					// runs only once per process while the field stays non-null.
-					Graphics g = Graphics.FromImage(_fileLocked);
-					g.DrawImage(Resources.lock_gold, centeredRect);
+					// The bitmap is cached, so this runs only once per process while the field
+					// stays non-null.
+					using (Graphics g = Graphics.FromImage(_fileLocked))
+					using (Image lockImage = Resources.lock_gold)
+					{
+						g.DrawImage(lockImage, centeredRect);
+					}
 				}
 				return _fileLocked;
 			}
@@ -354,11 +357,13 @@ namespace Mirilix.Windows.Tabs.Studio
 					}
 					_active = new Bitmap(edgeSize, edgeSize);
 					GraphicsUnit unit = GraphicsUnit.Pixel;
-					Graphics g = Graphics.FromImage(_active);
-					// With a pixel unit, GetBounds gives the full bitmap area starting at 0,0,
-					// which DrawLockButton then fills with the button right-justified.
-					RectangleF bounds = _active.GetBounds(ref unit);
-					DrawingUtil.DrawLockButton(g, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+					using (Graphics g = Graphics.FromImage(_active))
+					{
+						// With a pixel unit, GetBounds gives the full bitmap area starting at 0,0,
+						// which DrawLockButton then fills with the button right-justified.
+						RectangleF bounds = _active.GetBounds(ref unit);
+						DrawingUtil.DrawLockButton(g, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+					}
 				}
 				return _active;
 			}
@@ -382,9 +387,11 @@ namespace Mirilix.Windows.Tabs.Studio
 					}
 					_checkedOutMe = new Bitmap(edgeSize, edgeSize);
 					GraphicsUnit unit = GraphicsUnit.Pixel;
-					Graphics g = Graphics.FromImage(_checkedOutMe);
-					RectangleF bounds = _checkedOutMe.GetBounds(ref unit);
-					DrawingUtil.DrawLockButton(g, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+					using (Graphics g = Graphics.FromImage(_checkedOutMe))
+					{
+						RectangleF bounds = _checkedOutMe.GetBounds(ref unit);
+						DrawingUtil.DrawLockButton(g, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+					}
 				}
 				return _checkedOutMe;
 			}
@@ -700,9 +707,11 @@ namespace Mirilix.Windows.Tabs.Studio
 					}
 					_compliantEdit = new Bitmap(edgeSize, edgeSize);
 					GraphicsUnit unit = GraphicsUnit.Pixel;
-					Graphics g = Graphics.FromImage(_compliantEdit);
-					RectangleF bounds = _compliantEdit.GetBounds(ref unit);
-					DrawingUtil.DrawLockButton(g, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+					using (Graphics g = Graphics.FromImage(_compliantEdit))
+					{
+						RectangleF bounds = _compliantEdit.GetBounds(ref unit);
+						DrawingUtil.DrawLockButton(g, bounds, DrawingUtil.DrawingJustificationEnu.Right, Resources.check_12x12, 0);
+					}
 				}
 				return _compliantEdit;
 			}
