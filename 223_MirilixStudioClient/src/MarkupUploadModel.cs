@@ -217,6 +217,11 @@ namespace Mirilix.Studio.Client
 				return false;
 			}
 			UploadResources();
+			// A resource the server refused stops here as well, before others are notified.
+			if (ErrorCode != 0)
+			{
+				return false;
+			}
 			// Others are told only once the server has given a positive markup ID.
 			if (m_tGenericMarkup.MarkupID > 0)
 			{
@@ -241,9 +246,10 @@ namespace Mirilix.Studio.Client
 				}
 			}
 			string localFileName2 = StudioRemoteMarkupResource.GetLocalFileName(m_localServerURL, m_Session.SessionID, UserID.ToString(), resource.MarkupID, resource.MarkupResourceID);
-			FileStream fileStream = new FileStream(localFileName2, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-			fileStream.Write(blob, 0, blob.Length);
-			fileStream.Close();
+			using (FileStream fileStream = new FileStream(localFileName2, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+			{
+				fileStream.Write(blob, 0, blob.Length);
+			}
 		}
 
 		private void commitMarkup(Mirilix.Studio.Data.ResponseObjects.Markup transaction, int oldID)
@@ -267,9 +273,10 @@ namespace Mirilix.Studio.Client
 					}
 				}
 				string localFileName2 = StudioRemoteMarkup.GetLocalFileName(m_localServerURL, m_Session.SessionID, UserID.ToString(), transaction.MarkupID);
-				FileStream fileStream = new FileStream(localFileName2, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-				fileStream.Write(m_blobArray, 0, m_blobArray.Length);
-				fileStream.Close();
+				using (FileStream fileStream = new FileStream(localFileName2, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+				{
+					fileStream.Write(m_blobArray, 0, m_blobArray.Length);
+				}
 			}
 			catch (Exception)
 			{
@@ -338,7 +345,7 @@ namespace Mirilix.Studio.Client
 			List<string> globalResList = pMarkup.GlobalResList;
 			markup.ResourceCount = ((globalResList != null) ? globalResList.Count : 0);
 			// An existing markup that had resources on the server still walks the resource list,
-			// even if the annotation now lists none.
+			// even if the annotation now lists none; a null list has nothing to walk.
 			bool flag = pSessionMarkup != null && !pMarkup.Document.IsTemp && pSessionMarkup.RemoteMarkup.ResourceCount > 0;
 			if (markup.ResourceCount <= 0 && !flag)
 			{
@@ -348,7 +355,7 @@ namespace Mirilix.Studio.Client
 			{
 				markup.MarkupResources = new List<Mirilix.Studio.Data.ResponseObjects.MarkupResource>();
 			}
-			foreach (string id in globalResList)
+			foreach (string id in globalResList ?? new List<string>())
 			{
 				Mirilix.Studio.Data.ResponseObjects.MarkupResource markupResource = markup.MarkupResources.FirstOrDefault((Mirilix.Studio.Data.ResponseObjects.MarkupResource @as) => @as.Name == id);
 				if (markupResource != null)
@@ -451,17 +458,19 @@ namespace Mirilix.Studio.Client
 			MemoryStream stream = new MemoryStream(array);
 			string crc = Mirilix.Core.Utilities.IO.CRC32.CRCString(stream);
 			int oldID = resource.MarkupResourceID;
-			// Uploads only for a resource with no server ID yet or whose cached data no longer
-			// matches its checksum.
-			if (resource.MarkupResourceID <= 0 || crc != resource.CRC)
+			// Uploads only for a resource with no server ID yet or whose server copy does not
+			// have the cached data's size and checksum.
+			StudioRemoteMarkupResource remoteResource = m_SessionMarkup.FindRemoteResource(resource.Name);
+			if (resource.MarkupResourceID <= 0 || remoteResource == null || !remoteResource.CheckResourceUpToDate(array.Length, crc))
 			{
 				try
 				{
 					// A negative ID is sent as -1.
 					resource.MarkupResourceID = WebService.UploadMarkupResource(m_Session.SessionID, m_nDocumentID, transaction.MarkupID, array, array.Length, crc, resource.Name, (resource.MarkupResourceID < 0) ? (-1) : resource.MarkupResourceID);
 				}
-				catch (StudioException)
+				catch (StudioException ex)
 				{
+					ErrorCode = ex.ErrorCode;
 				}
 				finally
 				{
