@@ -344,16 +344,24 @@ namespace Mirilix.Studio.Client
             {
                 return PendingUploadResult.Retry;
             }
+            bool uploaded = false;
             try
             {
                 int viewIDold = viewID;
                 viewID = SessionViews.UploadView(Session, viewArgs, null);
+                uploaded = true;
                 // The old pending ID is mapped to the server ID before the local file and cache
                 // are moved, so other items waiting on this view can resolve it.
                 Uploader.PendingItemIsNowUploaded(viewIDold, viewID);
                 SessionViews.MoveLocalFile(Session.SessionID, viewIDold, viewID);
 
-                StudioManager.Client.Notify3DView(viewArgs, viewID);
+                try
+                {
+                    StudioManager.Client.Notify3DView(viewArgs, viewID);
+                }
+                catch
+                {
+                }
 
                 Uploader.Cache.PendingDocument3DViewIsNowUploaded(Uploader.Email, Session.SessionID,
                     viewArgs.PDocumentId, viewIDold);
@@ -362,8 +370,12 @@ namespace Mirilix.Studio.Client
             }
             catch
             {
-                // Any failure here, including in the later bookkeeping steps after a successful
-                // upload, is reported as a retryable failure.
+                // Once the view is on the server it is not uploaded again. Any earlier failure is
+                // reported as a retryable failure.
+                if (uploaded)
+                {
+                    return PendingUploadResult.Success;
+                }
                 return PendingUploadResult.Failed_Offer_Retry;
             }
         }
