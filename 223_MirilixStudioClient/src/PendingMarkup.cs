@@ -35,6 +35,11 @@ namespace Mirilix.Studio.Client
         [DataMember]
         public int? ViewID; // If this is a Syncable 3D Markup, this is the ReferenceViewID
 
+        /// <summary>
+        /// Holds the upload model once the server has accepted the markup.
+        /// </summary>
+        private MarkupUploadModel uploadedModel;
+
         [JsonConstructor]
         public PendingMarkup() {}
 
@@ -147,9 +152,10 @@ namespace Mirilix.Studio.Client
                 // The markup may have been given a server ID since it was queued; if so, the
                 // cached file is moved from the old ID below.
                 Markup.MarkupID = Uploader.GetNonPendingID(Markup.MarkupID);
-                MarkupUploadModel uploader = new MarkupUploadModel(this, DocumentID, Session);
-                if (uploader.DoUpload())
+                MarkupUploadModel uploader = uploadedModel ?? new MarkupUploadModel(this, DocumentID, Session);
+                if (uploader == uploadedModel || uploader.DoUpload())
                 {
+                    uploadedModel = uploader;
                     if (oldID != Markup.MarkupID)
                     {
                         StudioRemoteMarkup.MoveCachedFile(Session.SessionID, StudioManager.Client.UserID, oldID, Markup.MarkupID);
@@ -173,6 +179,8 @@ namespace Mirilix.Studio.Client
             }
             catch (Exception e)
             {
+                // Any exception leads to a silent retry; a markup the server already accepted is
+                // not uploaded again, only the cache and dependents are updated.
                 return PendingUploadResult.Retry;
             }
         }
