@@ -21,22 +21,20 @@ namespace Mirilix.Studio.Client
 
         /// <summary>
         /// Recipients not attending the session are skipped by the query, so a is never null here;
-        /// Name ends up describing the last matching attendee.
+        /// Name lists every matching attendee.
         /// </summary>
         public PendingAlert(SessionPendingUploader uploader, AlertArgs args) : base(uploader)
         {
             alert = args;
-            foreach (var a in from a in Session.SessionAttendees where args.Recipients.Contains(a.UserID) select a)
+            var recipients = from a in Session.SessionAttendees where args.Recipients.Contains(a.UserID) select a;
+            foreach (var a in recipients)
             {
                 if (a == null)
                 {
                     throw new Exception(StudioContainer.Instance.Strings.ErrStrUserDoesNotExistInSession);
                 }
-                else
-                {
-                    Name = string.Format("{0} {1} ( {2} )", StudioContainer.Instance.Strings.StrAlert, a.Name, args.DisplayValue);
-                }
             }
+            Name = string.Format("{0} {1} ( {2} )", StudioContainer.Instance.Strings.StrAlert, string.Join(", ", recipients.Select(a => a.Name)), args.DisplayValue);
             Initialize(uploader);
         }
 
