@@ -129,10 +129,16 @@ namespace Mirilix.Studio.Client
             StudioContainer.Instance.Dialogs.ShowUploadDocumentPermissionDeniedSaveAs(Document.Name, delegate(string FileName)
             {
                 // Save-as is granted only for the duration of the SaveAs call, then the session's
-                // own permissions are restored.
+                // own permissions are restored, even when the save fails.
                 sessionDoc.UpdatePermissions(Session.SessionPermissions.Permissions | (int)DradeZa.Remote.StudioRemoteDocument.PermissionsEnum.CanSave);
-                sessionDoc.SaveAs(FileName, true);
-                sessionDoc.UpdatePermissions(Session.SessionPermissions.Permissions); // By writing back only the Permissions field, we will not affect changes from the server (to the Remark field for example)
+                try
+                {
+                    sessionDoc.SaveAs(FileName, true);
+                }
+                finally
+                {
+                    sessionDoc.UpdatePermissions(Session.SessionPermissions.Permissions); // By writing back only the Permissions field, we will not affect changes from the server (to the Remark field for example)
+                }
             });
         }
 
