@@ -302,7 +302,7 @@ namespace Mirilix.Studio.Client
                         // This markup is actively uploading.  Cancel the upload
                         _UploadCancellationSource.Cancel();
                         // remove this item from the cache
-                        Cache.RemovePendingItem(Email, Session.SessionID, _ActiveUpload.Serialize());
+                        Cache.RemovePendingItem(Email, Session.SessionID, pm.Serialize());
 
                         // update the panel after the lock is released
                         panelNeedsUpdating = true;
@@ -512,9 +512,17 @@ namespace Mirilix.Studio.Client
                         cancel.WaitHandle.WaitOne(100);
 
                     // On cancellation the active item is not re-added to the pending list; the
-                    // callers that cancel also remove it from the cache.
+                    // callers that cancel also remove it from the cache. The items that failed
+                    // earlier in this pass go back to the list.
                     if (cancel.IsCancellationRequested)
+                    {
+                        lock (_PendingItems)
+                        {
+                            AddPendingItems(retry);
+                            AddPendingItems(offerRetry);
+                        }
                         return;
+                    }
 
                     // A faulted upload yields a null result, so none of the result branches match
                     // and the item falls through to the Faulted check below, which queues it for
