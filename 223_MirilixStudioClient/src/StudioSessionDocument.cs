@@ -337,8 +337,8 @@ namespace Mirilix.Studio.Client
         {
             if (pPrompt)
             {
-                // The warning dialog offers cancel and save-as. Only cancel stops the deletion;
-                // saving as still proceeds to delete.
+                // The warning dialog offers cancel and save-as. A cancel, or a save-as that is
+                // dismissed or fails, stops the deletion; a saved copy lets it proceed.
                 bool CancelRequested = false;
 
                 // Confirm Deletion
@@ -635,7 +635,10 @@ namespace Mirilix.Studio.Client
 
                 bool complete = true;
                 // The linked source is cancelled by either the caller's token or the session's
-                // transfer token. Delete cancels it directly when it runs during a download.
+                // transfer token. Delete cancels it directly when it runs during a download. The
+                // previous download's source is disposed first.
+                if (mDownloadCancellationTokenSource != null)
+                    mDownloadCancellationTokenSource.Dispose();
                 mDownloadCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(pCancellationToken, // Exit session token
                     SessionDocuments.Session.TransferCancelToken); //abort download\upload token
                 pCancellationToken = mDownloadCancellationTokenSource.Token;
@@ -1153,12 +1156,10 @@ namespace Mirilix.Studio.Client
         {
             string filePath = SaveAsDialog(FileName);
             // A null result from the dialog means the user cancelled. It is returned as false so
-            // that the delete prompt treats it the same way.
+            // that the delete prompt treats it the same way, as is a save that fails.
             if (filePath == null)
                 return false;
-            SaveAs(filePath, true);
-
-            return true;
+            return SaveAs(filePath, true);
         }
 
         [HasAmbientContextDependencies]
