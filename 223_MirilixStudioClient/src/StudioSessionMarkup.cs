@@ -174,7 +174,7 @@ namespace Mirilix.Studio.Client
             IStudioSession session = documents.Session;
 
             IStudioClient client = StudioManager.Client;
-            IStudioWebService webServices = client.StudioWebService;
+            IStudioWebService webServices = client == null ? null : client.StudioWebService;
 
             if (this.HasResources)
             {
@@ -287,12 +287,13 @@ namespace Mirilix.Studio.Client
         /// <param name="rtn"></param>
         public bool DownloadResources(IEnumerable<Mirilix.Studio.Data.ResponseObjects.MarkupResource> rtn)
         {
+            bool started = false;
             try
             {
                 IStudioSession session = api.SessionDocument.SessionDocuments.Session;
 
                 IStudioClient client = StudioManager.Client;
-                IStudioWebService webServices = client.StudioWebService;
+                IStudioWebService webServices = client == null ? null : client.StudioWebService;
 
                 string serverURL = StudioContainer.Instance.ResolveServerProvider().URL;
 
@@ -316,6 +317,7 @@ namespace Mirilix.Studio.Client
                     }
 
                     StudioEventPublisher.Instance.Publish(new SessionDownloadMarkupResourceStartedEventArgs(_studioRemoteMarkup.MarkupID));
+                    started = true;
 
                     this.api.SessionDocument.ProgressMarkupDownloadReset();
                     // Total for the progress ratio in DownloadResource, for example resources of
@@ -335,7 +337,7 @@ namespace Mirilix.Studio.Client
                     foreach (var result in retMarkupResources)
                     {
                         // First throws if the batch returns an ID that was not requested; the
-                        // outer catch then returns false and no finished event is published.
+                        // outer catch then publishes the finished event and returns false.
                         var markupRes = filteredMarkResources.First(a => a.ResourceID == result.MarkupResourceID);
 
                         markupRes.Process(result.data);
@@ -382,8 +384,15 @@ namespace Mirilix.Studio.Client
 
                 return false;
             }
-            catch
+            catch (Exception ex)
             {
+                // The failure is logged, and a download that was announced as started is
+                // announced as finished.
+                PDFUtil.Report.Err(ex);
+                if (started)
+                {
+                    StudioEventPublisher.Instance.Publish(new SessionDownloadMarkupResourceFinishedEventArgs(_studioRemoteMarkup.MarkupID));
+                }
                 return false;
             }
         }
@@ -418,7 +427,7 @@ namespace Mirilix.Studio.Client
                             // size on disk, so progress matches the real download total.
                             if (!pRemoteMarkupRes.DownloadRequired()) //if no download required on cache file.  validate CRC case FB:109194
                             {
-                                this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
+                                pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                                 if (StudioContainer.Instance.ResourceProgressEnabled)
                                 {
                                     FileInfo fi = new FileInfo(fileName);
