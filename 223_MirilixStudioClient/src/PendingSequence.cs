@@ -111,9 +111,9 @@ namespace Mirilix.Studio.Client
                     this.SequenceID = wsp.UploadSequence(Session.SessionID, DocumentID,
                                     SequenceData, (SequenceID < 0) ? -1 : SequenceID);
 
-                    // Only a positive original ID is reported as replaced in the uploader's ID
-                    // map.
-                    if ( originalSequenceID > 0 )
+                    // A positive or temporary negative original ID is reported to the uploader,
+                    // which maps only a temporary one to the server's ID.
+                    if ( originalSequenceID != 0 )
                     {
                         Uploader.PendingItemIsNowUploaded(originalSequenceID, SequenceID);
                     }
