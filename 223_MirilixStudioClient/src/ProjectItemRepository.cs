@@ -127,7 +127,7 @@ namespace Mirilix.Studio.Client
         /// </summary>
         public void Remove(IStudioProjectFolder item)
         {
-            IEnumerable<IStudioProjectItem> allChildren = DepthFirstTraversal(item.ID);
+            IEnumerable<IStudioProjectItem> allChildren = FolderSubtree(item);
             List<IStudioProjectFile> foundFiles = allChildren.OfType<IStudioProjectFile>().ToList();
             List<IStudioProjectFolder> foundFolders = allChildren.OfType<IStudioProjectFolder>().ToList();
 
@@ -139,6 +139,24 @@ namespace Mirilix.Studio.Client
             foreach (var folder in foundFolders)
             {
                 m_oLoadedFolders.Remove(folder.ID);
+            }
+        }
+
+        private IEnumerable<IStudioProjectItem> FolderSubtree(IStudioProjectFolder folder)
+        {
+            yield return folder;
+            foreach (int index in folder.FolderIds)
+            {
+                IStudioProjectFolder subFolder = FindFolderByID(index);
+                if (subFolder != null)
+                    foreach (IStudioProjectItem descendant in FolderSubtree(subFolder))
+                        yield return descendant;
+            }
+            foreach (int index in folder.FileIds)
+            {
+                IStudioProjectFile subFile = FindFileByID(index);
+                if (subFile != null)
+                    yield return subFile;
             }
         }
 
@@ -219,10 +237,12 @@ namespace Mirilix.Studio.Client
         public IEnumerable<IStudioProjectFolder> ParentTraversal(int projectItemID)
         {
             int currentItemID = projectItemID;
+            bool isStart = true;
 
             while (true)
             {
-                IStudioProjectItem projectItem = FindFileByID(currentItemID);
+                IStudioProjectItem projectItem = isStart ? FindFileByID(currentItemID) : null;
+                isStart = false;
                 if (projectItem == null)
                 {
                     projectItem = FindFolderByID(currentItemID);

@@ -126,7 +126,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Repositories
     {
       // The traversal is lazy, so it is materialised into lists before anything is removed from
       // the maps it reads.
-      IEnumerable<IStudioProjectItem> allItems = this.DepthFirstTraversal(item.ID);
+      IEnumerable<IStudioProjectItem> allItems = this.FolderSubtree(item);
       List<IStudioProjectFile> allFiles = allItems.OfType<IStudioProjectFile>().ToList();
       List<IStudioProjectFolder> allFolders = allItems.OfType<IStudioProjectFolder>().ToList();
 
@@ -140,6 +140,24 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Repositories
         // Removes the folder itself and every descendant folder; the parent's FolderIds still
         // lists the folder ID, which lookups then skip.
         fMTFolderById.Remove(folder.ID);
+      }
+    }
+
+    private IEnumerable<IStudioProjectItem> FolderSubtree(IStudioProjectFolder folder)
+    {
+      yield return folder;
+      foreach (int folderID in folder.FolderIds)
+      {
+        IStudioProjectFolder child = this.FindFolderByID(folderID);
+        if (child != null)
+          foreach (IStudioProjectItem descendant in this.FolderSubtree(child))
+            yield return descendant;
+      }
+      foreach (int fileID in folder.FileIds)
+      {
+        IStudioProjectFile file = this.FindFileByID(fileID);
+        if (file != null)
+          yield return file;
       }
     }
 
@@ -219,10 +237,12 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Repositories
     {
       int id = projectItemID;
       IStudioProjectItem item;
+      bool isStart = true;
 
       do
       {
-        item = this.FindFileByID(id);
+        item = isStart ? this.FindFileByID(id) : null;
+        isStart = false;
         if (item == null)
           item = this.FindFolderByID(id);
 
