@@ -192,11 +192,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             set
             {
-                // The comparison is against the built path, but the raw value is stored; while
-                // SessionSubfolderEnabled is on, the getter appends the session folder again to
-                // whatever was assigned.
+                // The comparison is against the built path. While SessionSubfolderEnabled is on, a
+                // value that already ends in the session folder is stored without it, so the
+                // getter appends it only once.
                 if (!(BuildSpecifiedFolderPath(m_sSpecifiedFolderPath) == value))
                 {
+                    if (SessionSubfolderEnabled && String.Equals(Path.GetFileName(value), SessionFolder, StringComparison.OrdinalIgnoreCase))
+                        value = Path.GetDirectoryName(value);
                     m_sSpecifiedFolderPath = value;
                     NotifyPropertyChanged("SpecifiedFolderPath");
                 }
