@@ -52,27 +52,40 @@ namespace Mirilix.Studio.Client
         /// </summary>
         public void Task(CancellationToken? cancelToken)
 		{
-			// The linked source is never disposed, so each call leaves a registration on the
-			// session token for the life of that token.
-			CancelToken = cancelToken.HasValue ? CancellationTokenSource.CreateLinkedTokenSource(cancelToken.Value, SessionCancelToken).Token : SessionCancelToken;
-			UploadPendingDocuments();
+			// The linked source is disposed when the run ends, so no registration stays on the
+			// session token.
+			CancellationTokenSource linkedSource = cancelToken.HasValue ? CancellationTokenSource.CreateLinkedTokenSource(cancelToken.Value, SessionCancelToken) : null;
+			try
+			{
+				CancelToken = linkedSource != null ? linkedSource.Token : SessionCancelToken;
+				UploadPendingDocuments();
+			}
+			finally
+			{
+				if (linkedSource != null)
+					linkedSource.Dispose();
+			}
 		}
 
         private void UploadPendingDocuments()
         {
 			bool successful = true;
+			CancellationToken runToken = CancelToken;
             foreach (var document in Documents)
             {
-	            // The token is re-linked on every document, so the chain grows with each one:
-	            // after three documents it is linked to the caller, the session and all three
-	            // document tokens, and cancelling an earlier document also stops the later ones.
-	            CancelToken = CancellationTokenSource.CreateLinkedTokenSource(CancelToken, document.TransferCancellationToken).Token;
-				// Cancellation is checked before each document, so a cancelled run throws instead
-				// of setting UploadSuccessful.
-				CancelToken.ThrowIfCancellationRequested();
-                // Because of the short-circuit, once one document fails the rest are still visited
-                // for cancellation but are not uploaded, and they keep their current status.
-                successful = successful && UploadDocument(document);
+                // Each document's token is linked onto the run's token only, so a document's cancel
+                // does not reach the tokens of the documents after it.
+                using (var documentSource = CancellationTokenSource.CreateLinkedTokenSource(runToken, document.TransferCancellationToken))
+                {
+                    CancelToken = documentSource.Token;
+                    // Cancellation is checked before each document, so a cancelled run throws
+                    // instead of setting UploadSuccessful.
+                    CancelToken.ThrowIfCancellationRequested();
+                    // Because of the short-circuit, once one document fails the rest are still
+                    // visited for cancellation but are not uploaded, and they keep their current
+                    // status.
+                    successful = successful && UploadDocument(document);
+                }
             }
 
             UploadSuccessful = successful;
