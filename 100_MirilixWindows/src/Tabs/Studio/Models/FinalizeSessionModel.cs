@@ -263,7 +263,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // This adds the full weight whether or not a report was made, so the progress total
             // stays the same either way.
             overallCurrent += weight;
-            this.RaiseBottomProgressUpdatedEvent(overallCurrent);
+            this.RaiseTopProgressUpdatedEvent(overallCurrent);
             this.CancelToken.ThrowIfCancellationRequested();
         }
 
@@ -1025,7 +1025,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 // Just increment the progress
                 overallCurrent += weight;
-                this.RaiseBottomProgressUpdatedEvent(overallCurrent);
+                this.RaiseTopProgressUpdatedEvent(overallCurrent);
                 this.CancelToken.ThrowIfCancellationRequested();
             }
         }
