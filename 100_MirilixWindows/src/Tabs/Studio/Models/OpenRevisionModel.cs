@@ -37,8 +37,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             _projectContext = pProjectContext;
             _revision = pRevision;
-
-            _projectContext.DownloadProgressEvent += DownloadProgressEvent;
         }
 
         public override string CancelTitle => Resources.StrCancelDownload;
@@ -67,7 +65,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 }
                 else
                 {
-                    _projectContext.DownloadProjectFileRevisionTo(token.TempFilePath, _revision);
+                    // Progress is taken from the shared context event only while this download runs.
+                    _projectContext.DownloadProgressEvent += DownloadProgressEvent;
+                    try
+                    {
+                        _projectContext.DownloadProjectFileRevisionTo(token.TempFilePath, _revision);
+                    }
+                    finally
+                    {
+                        _projectContext.DownloadProgressEvent -= DownloadProgressEvent;
+                    }
                     DownloadComplete(token);
                 }
             }
