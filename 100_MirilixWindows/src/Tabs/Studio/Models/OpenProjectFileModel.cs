@@ -47,8 +47,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             _checkOutOnOpen = pCheckOutOnOpen;
             _forceRefresh = pForceRefresh;
             _overrideDocuments = pOverrideDocuments;
-
-            _projectContext.DownloadProgressEvent += DownloadProgressEvent;
         }
 
         /// <summary>
@@ -84,7 +82,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             
             using (var projectFileToken = new ProjectFileToken(_projectFile.FileNode()))
             {
-                OpenFileAgent.DownloadIfNecessary(projectFileToken);
+                // Progress is taken from the shared context event only while this download runs.
+                _projectContext.DownloadProgressEvent += DownloadProgressEvent;
+                try
+                {
+                    OpenFileAgent.DownloadIfNecessary(projectFileToken);
+                }
+                finally
+                {
+                    _projectContext.DownloadProgressEvent -= DownloadProgressEvent;
+                }
                 // Stops after the download if a cancel arrived while it ran, leaving the document
                 // state untouched.
                 CancelToken.ThrowIfCancellationRequested();
