@@ -24,10 +24,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             _projectContext = pProjectContext;
             _projectFile = pProjectFile;
-
-            // Progress comes from the shared context event, so this model receives transfer events
-            // for as long as it stays subscribed.
-            _projectContext.DownloadProgressEvent += DownloadProgressEvent;
         }
 
         public override string CancelTitle => Resources.StrCancelDownload;
@@ -62,7 +58,17 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             
             using (var projectFileToken = new ProjectFileToken(_projectFile.FileNode()))
             {
-                Agent.DownloadIfNecessary(projectFileToken);
+                // Progress comes from the shared context event, so this model takes transfer
+                // events only while its download runs.
+                _projectContext.DownloadProgressEvent += DownloadProgressEvent;
+                try
+                {
+                    Agent.DownloadIfNecessary(projectFileToken);
+                }
+                finally
+                {
+                    _projectContext.DownloadProgressEvent -= DownloadProgressEvent;
+                }
                 // A cancel that arrives during the download stops the task before the document is
                 // changed.
                 CancelToken.ThrowIfCancellationRequested();
