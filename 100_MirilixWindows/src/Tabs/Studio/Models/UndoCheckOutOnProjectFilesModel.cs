@@ -54,7 +54,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             mProjectContext = pProjectContext;
             mProjectFilesToUndoCheckout = pProjectFiles;
             mRevokeCheckout = pRevokeCheckout;
-            mProjectContext.DownloadProgressEvent += projectContextDownloadProgressEvent;
         }
 
         /// <summary>
@@ -75,8 +74,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // This constructor leaves mRevokeCheckout false, so the single-file form never maps
             // error 22004.
             mProjectFilesToUndoCheckout = new List<IStudioProjectFile> { pProjectFile };
-            // Never unsubscribed, so the context keeps a reference to this model.
-            mProjectContext.DownloadProgressEvent += projectContextDownloadProgressEvent;
         }
 
         /// <summary>
@@ -127,6 +124,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 // A new agent is created for every file instead of being shared across files.
                 ActiveUndoCheckoutFileTransition agent = new ActiveUndoCheckoutFileTransition((Models.Abstractions.IProjectContext)mProjectContext);
 
+                // Download progress is taken from the context only while this file is handled.
+                mProjectContext.DownloadProgressEvent += projectContextDownloadProgressEvent;
                 try
                 {
                     using (ProjectFileToken projectFileToken = new ProjectFileToken(projectFile.FileNode()))
@@ -145,6 +144,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     }
                     // Any failure stops the whole batch, and files processed earlier stay undone.
                     throw;
+                }
+                finally
+                {
+                    mProjectContext.DownloadProgressEvent -= projectContextDownloadProgressEvent;
                 }
                 // Progress advances only after a file succeeds.
                 currentProgress += progressPerFiles;
