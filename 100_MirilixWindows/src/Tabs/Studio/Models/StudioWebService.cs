@@ -5172,9 +5172,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				Func<IStudioDataService, int> t =
 					dsc =>
 					{
-						// Only the out-less call is made, and its result is not read. The lambda
-						// returns error, which stays 0.
-						dsc.ForgetSession(UserToken, pPublicSessionID);
+						error = dsc.ForgetSession(UserToken, pPublicSessionID);
 						return error;
 					};
 
@@ -5204,7 +5202,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				Func<IStudioDataService, int> t =
 					dsc =>
 					{
-						dsc.ForgetProject(UserToken, pPublicProjectID);
+						error = dsc.ForgetProject(UserToken, pPublicProjectID);
 						return error;
 					};
 
