@@ -138,10 +138,12 @@ namespace Mirilix.Studio.Client
                 var regOut = key.GetValue("AllowedServers");
 
                 if (regOut is null)
+                {
+                    key.Close();
                     return CreateDefaultCredentialsProvider();
+                }
 
                 var allowedServers = regOut.ToString();
-                // Only closed on this path; the early returns above leave the key open.
                 key.Close();
 
                 var whiteList = new List<string>();
