@@ -122,7 +122,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             this.m_oProjectContext.Open(pToken.ProjectFile);
 
             string projectCopyPath = this.m_oProjectContext.GetProjectCopyPathFor(pToken.ProjectFile);
-            Process.Start(projectCopyPath);
+            using (Process.Start(projectCopyPath)) { }
         }
 
         /// <summary>

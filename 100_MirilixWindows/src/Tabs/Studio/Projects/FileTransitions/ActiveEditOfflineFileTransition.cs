@@ -143,7 +143,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
             }
             else
             {
-                Process.Start(pToken.ProjectFile.ProjectFile.GetWorkingCopyPathNonAsync());
+                using (Process.Start(pToken.ProjectFile.ProjectFile.GetWorkingCopyPathNonAsync())) { }
             }
         }
 
