@@ -55,5 +55,23 @@ namespace Mirilix.Tests.Part100
             Assert.True(task.Signal.WaitOne(0));
             Assert.ThrowsAny<OperationCanceledException>(() => task.ThrowIfFailed());
         }
+
+        /// <summary>
+        /// A run that succeeds after a cancelled one leaves nothing for ThrowIfFailed to throw.
+        /// </summary>
+        [Fact]
+        public void ASuccessfulRunClearsTheEarlierRunsFailure()
+        {
+            var task = new CountingTask();
+            using (var source = new CancellationTokenSource())
+            {
+                source.Cancel();
+                task.Execute(source.Token);
+            }
+
+            task.Execute(CancellationToken.None);
+
+            task.ThrowIfFailed();
+        }
     }
 }

@@ -1,11 +1,19 @@
 extern alias revu100;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Threading.Tasks;
+using Mirilix.Tests.CollabClient;
 using revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using revu100::Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 using revu100::Mirilix.Windows.Tabs.Studio.Services;
 using Xunit;
+using IProjectFileNode = Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode;
+using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
+using IStudioLogger = Mirilix.Core.Utilities.Studio.Log.IStudioLogger;
+using IStudioProjectFile = Mirilix.Studio.Client.SDK.Projects.IStudioProjectFile;
 
 namespace Mirilix.Tests.Part100
 {
@@ -46,6 +54,35 @@ namespace Mirilix.Tests.Part100
             service.ExtractProjectCopytoSpecifiedPath(file, target);
             Assert.Equal("edited", File.ReadAllText(target));
             Assert.True((File.GetAttributes(target) & FileAttributes.ReadOnly) == 0);
+        }
+
+        [Fact]
+        public void A_check_out_from_a_temp_file_that_is_the_working_copy_keeps_the_working_copy()
+        {
+            Directory.CreateDirectory(m_sFolder);
+            string working = Path.Combine(m_sFolder, "working.pdf");
+            string project = Path.Combine(m_sFolder, "project.pdf");
+            File.WriteAllText(working, "edited");
+
+            var calls = new List<object[]>();
+            var file = ServiceFake<IStudioProjectFile>.Make(calls, new Dictionary<string, Func<object[], object>>
+            {
+                { "GetProjectCopyPath", args => Task.FromResult(project) },
+                { "GetWorkingCopyPath", args => Task.FromResult(working) },
+                { "BackupWorkingCopy", args => Task.FromResult(0) },
+            });
+            var node = ServiceFake<IProjectFileNode>.Make(calls, new Dictionary<string, Func<object[], object>> { { "get_ProjectFile", args => file } });
+            var token = ServiceFake<IProjectFileToken>.Make(calls, new Dictionary<string, Func<object[], object>>
+            {
+                { "get_ProjectFile", args => node },
+                { "get_AltTempFilePath", args => working },
+            });
+            var logger = ServiceFake<IStudioLogger>.Make(calls, new Dictionary<string, Func<object[], object>>());
+
+            Internals.Call(new ActiveCheckoutFileTransition(null, logger), "TaskSpecificWork", token);
+
+            Assert.Equal("edited", File.ReadAllText(working));
+            Assert.Equal("edited", File.ReadAllText(project));
         }
 
         // The project file: only handed to the path provider.

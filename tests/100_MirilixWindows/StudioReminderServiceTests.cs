@@ -9,8 +9,9 @@ namespace Mirilix.Tests.Part100
 {
     using Redline = Mirilix.Framework.Redline;
 
-    // The collaboration tab's prompts: a prompt answered with Cancel (here the answer kept by
-    // "don't show again") makes the step that follows it stop with a cancellation.
+    // The collaboration tab's prompts: a prompt answered with Cancel, or a yes/no prompt with No
+    // (here the answer kept by "don't show again"), makes the step that follows it stop with a
+    // cancellation.
     [Collection("Redline.Core")]
     public class StudioReminderServiceTests
     {
@@ -31,6 +32,25 @@ namespace Mirilix.Tests.Part100
             finally
             {
                 showAgain.SetShowAgainState("StudioRevertPendingChanges", true, DialogResult.None);
+            }
+        }
+
+        [Fact]
+        public void An_edit_offline_prompt_answered_with_no_stops_the_offline_edit()
+        {
+            Assert.NotNull(RedlineContainer.Host);
+            var showAgain = Redline.Core.DialogShowAgainManager;
+            showAgain.SetShowAgainState("StudioEditOffline", false, DialogResult.No);
+            try
+            {
+                var service = new RevuReminderService();
+                service.PotentialConflictsPrompt();
+
+                Assert.Throws<OperationCanceledException>(() => service.ThrowIfPotentialConflictsPromptCanceled());
+            }
+            finally
+            {
+                showAgain.SetShowAgainState("StudioEditOffline", true, DialogResult.None);
             }
         }
     }

@@ -124,6 +124,28 @@ namespace Mirilix.Tests.Part100
             }
         }
 
+        [Fact]
+        public void Forgetting_a_session_that_the_server_refuses_fails_with_the_servers_code()
+        {
+            using (var server = new SoapServer(op =>
+            {
+                switch (op.Name)
+                {
+                    case "GetUserToken": return "<GetUserTokenResult>tok-1</GetUserTokenResult><errorCode>0</errorCode>";
+                    case "ForgetSession": return "<errorCode>11009</errorCode>";
+                    case "GetErrorMessage": return SoapServer.Result(op, "The session no longer exists.");
+                    default: return null;
+                }
+            }))
+            using (new PanelServer(server.Host))
+            {
+                var client = StudioContainer.Instance.ResolveStudioClient();
+
+                var e = Assert.Throws<Mirilix.Utilities.Collaboration.StudioException>(() => client.ForgetSession("123-456-789"));
+                Assert.Equal(11009, e.ErrorCode);
+            }
+        }
+
         /// <summary>
         /// The program's studio host, account and user code for the time of a test; the
         /// container's web service is built again on the next resolve.

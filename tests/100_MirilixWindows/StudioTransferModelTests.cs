@@ -41,6 +41,25 @@ namespace Mirilix.Tests.Part100
         }
 
         [Fact]
+        public void A_file_copy_download_follows_the_project_contexts_progress_only_while_it_runs()
+        {
+            var handlers = new List<Delegate>();
+            int handlersDuringDownload = -1;
+            var context = new Fake(typeof(IProjectContext));
+            context.Answers["add_DownloadProgressEvent"] = a => { handlers.Add((Delegate)a[0]); return null; };
+            context.Answers["remove_DownloadProgressEvent"] = a => { handlers.Remove((Delegate)a[0]); return null; };
+            context.Answers["DownloadProjectFileTo"] = a => { handlersDuringDownload = handlers.Count; return null; };
+            var file = new Fake(typeof(IStudioProjectFile)).Proxy<IStudioProjectFile>();
+            var model = new DownloadProjectFileCopyModel(context.Proxy<IProjectContext>(), file, "/tmp/copy.pdf");
+
+            model.Execute(CancellationToken.None);
+
+            model.ThrowIfFailed();
+            Assert.Equal(1, handlersDuringDownload);
+            Assert.Empty(handlers);
+        }
+
+        [Fact]
         public void A_folder_copy_download_makes_the_folder_and_downloads_its_files_into_it()
         {
             string target = Path.Combine(Path.GetTempPath(), "studio-copy-" + Guid.NewGuid().ToString("N"));
@@ -204,6 +223,58 @@ namespace Mirilix.Tests.Part100
 
             Assert.Throws<NotSupportedException>(() => model.ThrowIfFailed());
             Assert.DoesNotContain(context.Calls, c => c.MethodName == "CopyFileToFolder");
+        }
+
+        [Fact]
+        public void Removing_a_folder_removes_it_and_its_files_when_a_file_has_the_folders_id()
+        {
+            var repository = RepositoryWithRoot();
+            repository.Add(RepositoryFolder(3, 0, 4));
+            repository.Add(RepositoryFile(3, 0));
+            repository.Add(RepositoryFile(4, 3));
+
+            repository.Remove(repository.FindFolderByID(3));
+
+            Assert.Null(repository.FindFolderByID(3));
+            Assert.Null(repository.FindFileByID(4));
+            Assert.NotNull(repository.FindFileByID(3));
+        }
+
+        [Fact]
+        public void The_ancestors_of_a_file_are_its_folders_when_a_file_has_a_folders_id()
+        {
+            var repository = RepositoryWithRoot();
+            repository.Add(RepositoryFolder(3, 0, 5));
+            repository.Add(RepositoryFolder(7, 0));
+            repository.Add(RepositoryFile(3, 7));
+            repository.Add(RepositoryFile(5, 3));
+
+            Assert.Equal(new[] { 3, 0 }, repository.ParentTraversal(5).Select(f => f.ID).ToArray());
+        }
+
+        private static ProjectItemRepository RepositoryWithRoot()
+        {
+            var project = new Fake(typeof(IProject));
+            project.Answers["CreateRootFolder"] = a => RepositoryFolder(0, 0);
+            return new ProjectItemRepository(project.Proxy<IProject>());
+        }
+
+        private static IProjectFolder RepositoryFolder(int pID, int pParentID, params int[] pFileIDs)
+        {
+            var folder = new Fake(typeof(IProjectFolder));
+            folder.Answers["get_ID"] = a => pID;
+            folder.Answers["get_ParentFolderID"] = a => pParentID;
+            folder.Answers["get_FolderIds"] = a => new HashSet<int>();
+            folder.Answers["get_FileIds"] = a => new HashSet<int>(pFileIDs);
+            return folder.Proxy<IProjectFolder>();
+        }
+
+        private static IProjectFile RepositoryFile(int pID, int pParentID)
+        {
+            var file = new Fake(typeof(IProjectFile));
+            file.Answers["get_ID"] = a => pID;
+            file.Answers["get_ParentFolderID"] = a => pParentID;
+            return file.Proxy<IProjectFile>();
         }
 
         [Fact]
