@@ -137,7 +137,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 else
                 {
                     //open w/ the default app for that file type
-                    Process.Start(targetPath);
+                    using (Process.Start(targetPath)) { }
                 }
             }
         }
