@@ -48,8 +48,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             RootFolder = pRootFolder;
             FilePaths = pFilePaths;
             mNewProjectFiles = new List<IStudioProjectFile>();
-            // Never unsubscribed.
-            ProjectContext.UploadProgressEvent += UploadProgressEvent;
         }
 
         /// <summary>
@@ -73,7 +71,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // upload path.
             FilePaths = new List<string>() { pFilePath };
             mNewProjectFiles = new List<IStudioProjectFile>();
-            ProjectContext.UploadProgressEvent += UploadProgressEvent;
         }
 
         /// <summary>
@@ -180,7 +177,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         protected override void Task(CancellationToken cancelToken)
         {
             CancelToken = cancelToken;
-            uploadFiles();
+            // The handler is attached only while the upload runs.
+            ProjectContext.UploadProgressEvent += UploadProgressEvent;
+            try
+            {
+                uploadFiles();
+            }
+            finally
+            {
+                ProjectContext.UploadProgressEvent -= UploadProgressEvent;
+            }
         }
 
         /// <summary>
