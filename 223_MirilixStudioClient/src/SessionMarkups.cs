@@ -1171,9 +1171,12 @@ namespace Mirilix.Studio.Client
 
 		public IEnumerator<IStudioSessionMarkup> GetEnumerator()
 		{
-			// This enumerates the live dictionary without a lock, so a change made on another
-			// thread during enumeration throws.
-			return _sessionMarkups.Values.GetEnumerator();
+			// This enumerates a copy taken under the dictionary's lock, so a change made on
+			// another thread during enumeration does not reach it.
+			lock (_sessionMarkups)
+			{
+				return _sessionMarkups.Values.ToList().GetEnumerator();
+			}
 		}
 
 		#region IEnumerable Members
