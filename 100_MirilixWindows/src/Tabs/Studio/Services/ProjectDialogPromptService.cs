@@ -109,10 +109,10 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         /// </summary>
         public void ThrowIfPromptToSaveCanceled()
         {
-            // The flag is never reset, so once a prompt is canceled every later call on this
-            // instance throws.
+            // The flag is cleared when it is reported, so one cancel aborts only the next check.
             if (mUserCanceled)
             {
+                mUserCanceled = false;
                 throw new System.OperationCanceledException();
             }
         }
