@@ -680,8 +680,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                         // The clip keeps scrolled rows from painting over the title bar. The
                         // translate shifts rows up by the scroll offset, and the draw rect is
                         // moved down by the same amount so hit checks stay in list coordinates.
-                        using (var clipRegion = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height)))
-                            pGraphics.Clip = clipRegion;
+                        pGraphics.SetClip(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height));
                         // Translate the graphics according to the current scrollbar position.
                         pGraphics.TranslateTransform(0f, -pDocumentsScrollOffset);
                         //update the drawing rect
@@ -1515,12 +1514,6 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
             StudioManager.Client.DocumentUpdatedEvent -= this.DocumentList_DocumentUpdated;
             StudioManager.Client.SessionLoadedEvent -= this.Session_SessionLoaded;
-
-            if (mClosedContextMenu != null)
-            {
-                mClosedContextMenu.Dispose();
-                mClosedContextMenu = null;
-            }
         }
 
         #endregion
@@ -1614,12 +1607,6 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                             break;
                     }
 
-                    if (mClosedContextMenu != null)
-                    {
-                        mClosedContextMenu.Dispose();
-                        mClosedContextMenu = null;
-                    }
-
                     m_oContextMenu = FormsUtil.BuildContextMenu();
                     m_oContextMenu.Items.AddRange(menuItems.ToArray());
 
@@ -1654,7 +1641,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         {
             m_oContextMenuClosed = DateTime.Now;
             m_oContextMenu = null;
-            mClosedContextMenu = sender as ToolStripDropDown;
+            if (sender is ToolStripDropDown closedMenu)
+                closedMenu.BeginInvoke(new Action(closedMenu.Dispose));
         }
 
         private void OnSortOrderDate(object sender, EventArgs e)
@@ -1724,8 +1712,6 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         private Task mOpenDocumentTask; // Thread for opening the current document
         private readonly object mDocumentThreadLock = new object();
-
-        private ToolStripDropDown mClosedContextMenu; // Last closed sort menu, disposed before the next one is built.
 
         #endregion
 
