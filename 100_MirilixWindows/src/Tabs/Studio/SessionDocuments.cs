@@ -327,8 +327,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				{
 					// The clip starts below the title, so rows scrolled upward never paint over
 					// the header. The finally block resets the clip and the transform.
-					using (var lClip = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, m_iHeight - TitleRect.Height)))
-						pGraphics.Clip = lClip;
+					pGraphics.SetClip(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, m_iHeight - TitleRect.Height));
 					pGraphics.TranslateTransform(0, -pDocumentsScrollOffset);
 
 					//Documents

@@ -490,10 +490,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 if (m_bOpen)
                 {
                     // Stops scrolled content from painting over the title.
-                    using (var clipRegion = new Region(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height)))
-                    {
-                        pGraphics.Clip = clipRegion;
-                    }
+                    pGraphics.SetClip(new Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height));
 
                     // Everything drawn after this moves up by the scroll offset. Adding
                     // pAttendeesScrollOffset back to a Y cancels that movement, which keeps the

@@ -409,8 +409,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 {
                     // Rows are clipped to the area below the title, so scrolled rows never paint
                     // over the header.
-                    using (var clipRegion = new System.Drawing.Region(new System.Drawing.Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height)))
-                        pGraphics.Clip = clipRegion;
+                    pGraphics.SetClip(new System.Drawing.Rectangle(0, TitleRect.Bottom, TitleRect.Width, Height - TitleRect.Height));
                     pGraphics.TranslateTransform(0, -pDocumentsScrollOffset);
                     // The visible rect is shifted by the scroll offset to match the translated
                     // coordinates, and narrowed by the scroll bar width.
