@@ -373,7 +373,7 @@ namespace Mirilix.Windows.Tabs.Studio
             // The pressed look overrides the idle gradient. The border alone shows hover, so a
             // button can look both pressed and hovered.
             Brush backgroundBrush = PressingImportButton ? BuildActivePressedGradient(ImportButtonRectangle) : BuildInactiveGradient(ImportButtonRectangle);
-            Pen borderPen = HighlightingImportButton ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark);
+            Pen borderPen = HighlightingImportButton ? ColorUtil.BB_COLOR_TABLE.PenControlHighlight : ColorUtil.BB_COLOR_TABLE.PenControlDark;
 
             e.Graphics.FillRectangle(backgroundBrush, ImportButtonRectangle);
             e.Graphics.DrawRectangle(borderPen, ImportButtonRectangle);
@@ -396,7 +396,6 @@ namespace Mirilix.Windows.Tabs.Studio
             textFormat.LineAlignment = StringAlignment.Center;
             e.Graphics.DrawString(string.Format("{0}...", Resources.StrUploadFolder), TextFont, textBrush, textRectangle, textFormat);
             backgroundBrush.Dispose();
-            borderPen.Dispose();
             textBrush.Dispose();
             textFormat.Dispose();
         }
@@ -404,7 +403,7 @@ namespace Mirilix.Windows.Tabs.Studio
         private void PaintAddFileButton(PaintEventArgs e)
         {
             Brush backgroundBrush = PressingAddFileButton ? BuildActivePressedGradient(AddFileButtonRectangle) : BuildInactiveGradient(AddFileButtonRectangle);
-            Pen borderPen = HighlightingAddFileButton ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark);
+            Pen borderPen = HighlightingAddFileButton ? ColorUtil.BB_COLOR_TABLE.PenControlHighlight : ColorUtil.BB_COLOR_TABLE.PenControlDark;
 
             e.Graphics.FillRectangle(backgroundBrush, AddFileButtonRectangle);
             e.Graphics.DrawRectangle(borderPen, AddFileButtonRectangle);
@@ -423,7 +422,6 @@ namespace Mirilix.Windows.Tabs.Studio
             textFormat.LineAlignment = StringAlignment.Center;
             e.Graphics.DrawString(string.Format("{0}...", Resources.StrUploadFiles), TextFont, textBrush, textRectangle, textFormat);
             backgroundBrush.Dispose();
-            borderPen.Dispose();
             textBrush.Dispose();
             textFormat.Dispose();
         }
@@ -431,7 +429,7 @@ namespace Mirilix.Windows.Tabs.Studio
         private void PaintAddFolderButton(PaintEventArgs e)
         {
             Brush backgroundBrush = PressingAddFolderButton ? BuildActivePressedGradient(AddFolderButtonRectangle) : BuildInactiveGradient(AddFolderButtonRectangle);
-            Pen borderPen = HighlightingAddFolderButton ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark);
+            Pen borderPen = HighlightingAddFolderButton ? ColorUtil.BB_COLOR_TABLE.PenControlHighlight : ColorUtil.BB_COLOR_TABLE.PenControlDark;
            
             e.Graphics.FillRectangle(backgroundBrush, AddFolderButtonRectangle);
             e.Graphics.DrawRectangle(borderPen, AddFolderButtonRectangle);
@@ -450,7 +448,6 @@ namespace Mirilix.Windows.Tabs.Studio
             textFormat.LineAlignment = StringAlignment.Center;
             e.Graphics.DrawString(string.Format("{0}...", Resources.StrNewFolder), TextFont, textBrush, textRectangle, textFormat);
             backgroundBrush.Dispose();
-            borderPen.Dispose();
             textBrush.Dispose();
             textFormat.Dispose();
         }

@@ -306,11 +306,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             // A pressed button gets the darker inverted gradient, a hovered one a highlight
             // border; the two states are independent.
             using (var brush = PressingImportButton ? GetHighlightedButtonBrush(ImportButtonRectangle) : GetButtonBrush(ImportButtonRectangle))
-            using (var pen = (HighlightingImportButton) ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark))
-            {
                 e.Graphics.FillRectangle(brush, ImportButtonRectangle);
-                e.Graphics.DrawRectangle(pen, ImportButtonRectangle);
-            }
+            var pen = (HighlightingImportButton) ? ColorUtil.BB_COLOR_TABLE.PenControlHighlight : ColorUtil.BB_COLOR_TABLE.PenControlDark;
+            e.Graphics.DrawRectangle(pen, ImportButtonRectangle);
 
             // The icon area is a square as wide as the button is high, at the button's left edge.
             Rectangle imageBox = new Rectangle(ImportButtonRectangle.Location, new Size(ImportButtonRectangle.Height, ImportButtonRectangle.Height));
@@ -340,11 +338,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         void DrawAddFileButton(PaintEventArgs e)
         {
             using (var brush = PressingAddFileButton ? GetHighlightedButtonBrush(AddFileButtonRectangle) : GetButtonBrush(AddFileButtonRectangle))
-            using (var pen = (HighlightingAddFileButton) ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark))
-            {
                 e.Graphics.FillRectangle(brush, AddFileButtonRectangle);
-                e.Graphics.DrawRectangle(pen, AddFileButtonRectangle);
-            }
+            var pen = (HighlightingAddFileButton) ? ColorUtil.BB_COLOR_TABLE.PenControlHighlight : ColorUtil.BB_COLOR_TABLE.PenControlDark;
+            e.Graphics.DrawRectangle(pen, AddFileButtonRectangle);
 
             // The icon area is a square as wide as the button is high; see the import button for a
             // worked example.
@@ -370,11 +366,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         void DrawAddFolderButton(PaintEventArgs e)
         {
             using (var brush = PressingAddFolderButton ? GetHighlightedButtonBrush(AddFolderButtonRectangle) : GetButtonBrush(AddFolderButtonRectangle))
-            using (var pen = (HighlightingAddFolderButton) ? new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlHighlight) : new Pen(ColorUtil.BB_COLOR_TABLE.BrushControlDark))
-            {
                 e.Graphics.FillRectangle(brush, AddFolderButtonRectangle);
-                e.Graphics.DrawRectangle(pen, AddFolderButtonRectangle);
-            }
+            var pen = (HighlightingAddFolderButton) ? ColorUtil.BB_COLOR_TABLE.PenControlHighlight : ColorUtil.BB_COLOR_TABLE.PenControlDark;
+            e.Graphics.DrawRectangle(pen, AddFolderButtonRectangle);
 
             // The icon area is a square as wide as the button is high; see the import button for a
             // worked example.
