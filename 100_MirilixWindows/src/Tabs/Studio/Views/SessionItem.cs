@@ -433,16 +433,14 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                     Point pPoint = new Point(rImageRect.X + 9, pOffset + (pRowHeight - DrawingUtil.MeasureText(pFont2, sText).Height) / 2 + 3);
                     Rectangle pRect = new Rectangle(pPoint, DrawingUtil.MeasureText(pFont2, sText));
 
-                    var pBrush = new SolidBrush(Color.FromArgb(255, Color.Red));
                     // Anti-aliasing is only for the rounded badge. The caller's mode is restored
                     // afterwards.
                     var pSmoothingMode = pGraphics.SmoothingMode;
                     pGraphics.SmoothingMode = SmoothingMode.AntiAlias;
-                    CreateRoundedRectPath(pGraphics, pBrush, ColorUtil.BB_COLOR_TABLE.PenForeColor, pRect.Left, pRect.Top, pRect.Width, pRect.Height, 2);
+                    CreateRoundedRectPath(pGraphics, Brushes.Red, ColorUtil.BB_COLOR_TABLE.PenForeColor, pRect.Left, pRect.Top, pRect.Width, pRect.Height, 2);
                     DrawingUtil.DrawText(pGraphics, pFont2, sText, pRect, Color.White, TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform);
                     pGraphics.SmoothingMode = pSmoothingMode;
                     pFont2.Dispose();
-                    pBrush.Dispose();
                 }
 
                 // Shifts the name 11 pixels right on every row, with or without a badge.
