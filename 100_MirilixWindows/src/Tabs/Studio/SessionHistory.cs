@@ -375,14 +375,6 @@ namespace Mirilix.Windows.Tabs.Studio
 
 		private void ScheduleRepaint()
 		{
-			// This may be called from a continuation thread, so it re-invokes itself synchronously
-			// on the UI thread.
-			if (Revu.Application.InvokeRequired)
-			{
-				Revu.Application.Invoke(new MethodInvoker(ScheduleRepaint));
-				return;
-			}
-
 			if (m_oRecordPanel != null)
 			{
 				m_oRecordPanel.SetLoading(true);
