@@ -127,7 +127,7 @@ namespace Mirilix.Studio.Client
         /// </summary>
         public void Remove(IStudioProjectFolder item)
         {
-            IEnumerable<IStudioProjectItem> allChildren = FolderSubtree(item);
+            IEnumerable<IStudioProjectItem> allChildren = DepthFirstTraversal(item);
             List<IStudioProjectFile> foundFiles = allChildren.OfType<IStudioProjectFile>().ToList();
             List<IStudioProjectFolder> foundFolders = allChildren.OfType<IStudioProjectFolder>().ToList();
 
@@ -139,24 +139,6 @@ namespace Mirilix.Studio.Client
             foreach (var folder in foundFolders)
             {
                 m_oLoadedFolders.Remove(folder.ID);
-            }
-        }
-
-        private IEnumerable<IStudioProjectItem> FolderSubtree(IStudioProjectFolder folder)
-        {
-            yield return folder;
-            foreach (int index in folder.FolderIds)
-            {
-                IStudioProjectFolder subFolder = FindFolderByID(index);
-                if (subFolder != null)
-                    foreach (IStudioProjectItem descendant in FolderSubtree(subFolder))
-                        yield return descendant;
-            }
-            foreach (int index in folder.FileIds)
-            {
-                IStudioProjectFile subFile = FindFileByID(index);
-                if (subFile != null)
-                    yield return subFile;
             }
         }
 
@@ -196,12 +178,18 @@ namespace Mirilix.Studio.Client
         /// </summary>
         public IEnumerable<IStudioProjectItem> DepthFirstTraversal(int projectItemID)
         {
-            Stack<IStudioProjectItem> stack = new Stack<IStudioProjectItem>();
             IStudioProjectItem item = FindFileByID(projectItemID);
 
             if (item == null)
                 item = FindFolderByID(projectItemID);
 
+            foreach (IStudioProjectItem current in DepthFirstTraversal(item))
+                yield return current;
+        }
+
+        private IEnumerable<IStudioProjectItem> DepthFirstTraversal(IStudioProjectItem item)
+        {
+            Stack<IStudioProjectItem> stack = new Stack<IStudioProjectItem>();
             stack.Push(item);
 
             while (stack.Any())
@@ -236,30 +224,17 @@ namespace Mirilix.Studio.Client
         /// </summary>
         public IEnumerable<IStudioProjectFolder> ParentTraversal(int projectItemID)
         {
-            int currentItemID = projectItemID;
-            bool isStart = true;
-
-            while (true)
+            IStudioProjectItem projectItem = FindFileByID(projectItemID);
+            if (projectItem == null)
             {
-                IStudioProjectItem projectItem = isStart ? FindFileByID(currentItemID) : null;
-                isStart = false;
-                if (projectItem == null)
-                {
-                    projectItem = FindFolderByID(currentItemID);
-                }
+                projectItem = FindFolderByID(projectItemID);
+            }
 
-                if (projectItem == null)
-                {
-                    break;
-                }
-
-                if (projectItem.ID == 0)
-                {
-                    break;
-                }
-
-                currentItemID = projectItem.ParentFolderID;
-                yield return FindFolderByID(currentItemID);
+            while (projectItem != null && projectItem.ID != 0)
+            {
+                IStudioProjectFolder parent = FindFolderByID(projectItem.ParentFolderID);
+                yield return parent;
+                projectItem = parent;
             }
         }
 

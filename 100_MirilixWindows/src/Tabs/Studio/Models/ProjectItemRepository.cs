@@ -123,7 +123,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// </summary>
         public void Remove(IProjectFolder item)
         {
-            var leaves = FolderSubtree(item);
+            var leaves = DepthFirstTraversal(item);
             // Both lists are materialised before any removal, because the traversal reads the maps
             // lazily and removing while iterating would change what it finds.
             var files = leaves.OfType<IProjectFile>().ToList();
@@ -137,24 +137,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             foreach (var folder in folders)
             {
                 m_FolderMap.Remove(folder.ID);
-            }
-        }
-
-        private IEnumerable<IProjectItem> FolderSubtree(IProjectFolder folder)
-        {
-            yield return folder;
-            foreach (int childFolderId in folder.FolderIds)
-            {
-                IProjectFolder childFolder = this.FindFolderByID(childFolderId);
-                if (childFolder != null)
-                    foreach (IProjectItem descendant in FolderSubtree(childFolder))
-                        yield return descendant;
-            }
-            foreach (int childFileId in folder.FileIds)
-            {
-                IProjectFile childFile = this.FindFileByID(childFileId);
-                if (childFile != null)
-                    yield return childFile;
             }
         }
 
@@ -193,14 +175,19 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// Returns recursive files/folders w/ alpha non-sorting
         public IEnumerable<IProjectItem> DepthFirstTraversal(int projectItemID)
         {
-            Stack<IProjectItem> itemsToProcess = new Stack<IProjectItem>();
-
             // An ID present in both maps is treated as the file.
             IProjectItem projectItem = this.FindFileByID(projectItemID);
             if (projectItem == null)
                 projectItem = this.FindFolderByID(projectItemID);
 
-            // If the ID is in neither map, null is pushed and yielded as the single result.
+            // If the ID is in neither map, null is yielded as the single result.
+            foreach (IProjectItem item in DepthFirstTraversal(projectItem))
+                yield return item;
+        }
+
+        private IEnumerable<IProjectItem> DepthFirstTraversal(IProjectItem projectItem)
+        {
+            Stack<IProjectItem> itemsToProcess = new Stack<IProjectItem>();
             itemsToProcess.Push(projectItem);
 
             IProjectItem currentItem = null;
@@ -243,22 +230,17 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// </summary>
         public IEnumerable<IProjectFolder> ParentTraversal(int projectItemID)
         {
-            int currentParentID = projectItemID;
-            bool isStart = true;
-            while (true)
+            IProjectItem foundItem = this.FindFileByID(projectItemID);
+            if (foundItem == null)
+                foundItem = this.FindFolderByID(projectItemID);
+
+            while (foundItem != null && foundItem.ID != 0) // id 0 is always root
             {
-                IProjectItem foundItem = isStart ? this.FindFileByID(currentParentID) : null;
-                isStart = false;
-                if (foundItem == null)
-                    foundItem = this.FindFolderByID(currentParentID);
-
-                if (foundItem == null || foundItem.ID == 0) // id 0 is always root
-                    yield break;
-
-                currentParentID = foundItem.ParentFolderID;
                 // May yield null when ParentFolderID names a folder that is not in the map; the
-                // next pass then ends the loop.
-                yield return this.FindFolderByID(currentParentID);
+                // loop then ends.
+                IProjectFolder parent = this.FindFolderByID(foundItem.ParentFolderID);
+                yield return parent;
+                foundItem = parent;
             }
         }
 

@@ -126,7 +126,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Repositories
     {
       // The traversal is lazy, so it is materialised into lists before anything is removed from
       // the maps it reads.
-      IEnumerable<IStudioProjectItem> allItems = this.FolderSubtree(item);
+      IEnumerable<IStudioProjectItem> allItems = this.DepthFirstTraversal(item);
       List<IStudioProjectFile> allFiles = allItems.OfType<IStudioProjectFile>().ToList();
       List<IStudioProjectFolder> allFolders = allItems.OfType<IStudioProjectFolder>().ToList();
 
@@ -140,24 +140,6 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Repositories
         // Removes the folder itself and every descendant folder; the parent's FolderIds still
         // lists the folder ID, which lookups then skip.
         fMTFolderById.Remove(folder.ID);
-      }
-    }
-
-    private IEnumerable<IStudioProjectItem> FolderSubtree(IStudioProjectFolder folder)
-    {
-      yield return folder;
-      foreach (int folderID in folder.FolderIds)
-      {
-        IStudioProjectFolder child = this.FindFolderByID(folderID);
-        if (child != null)
-          foreach (IStudioProjectItem descendant in this.FolderSubtree(child))
-            yield return descendant;
-      }
-      foreach (int fileID in folder.FileIds)
-      {
-        IStudioProjectFile file = this.FindFileByID(fileID);
-        if (file != null)
-          yield return file;
       }
     }
 
@@ -191,7 +173,6 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Repositories
 
     public IEnumerable<IStudioProjectItem> DepthFirstTraversal(int projectItemID)
     {
-      var stack = new Stack<IStudioProjectItem>();
       // Files are looked up before folders, so if a file and a folder share an ID the file wins.
       IStudioProjectItem first = this.FindFileByID(projectItemID);
       if (first == null)
@@ -199,8 +180,14 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Repositories
         first = this.FindFolderByID(projectItemID);
       }
 
-      // When neither map holds the ID, null is pushed and yielded, and callers such as Remove then
-      // fail on it.
+      // When neither map holds the ID, null is yielded as the single result.
+      foreach (IStudioProjectItem item in this.DepthFirstTraversal(first))
+        yield return item;
+    }
+
+    private IEnumerable<IStudioProjectItem> DepthFirstTraversal(IStudioProjectItem first)
+    {
+      var stack = new Stack<IStudioProjectItem>();
       stack.Push(first);
 
       while (stack.Any())
@@ -235,28 +222,19 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Repositories
     
     public IEnumerable<IStudioProjectFolder> ParentTraversal(int projectItemID)
     {
-      int id = projectItemID;
-      IStudioProjectItem item;
-      bool isStart = true;
+      IStudioProjectItem item = this.FindFileByID(projectItemID);
+      if (item == null)
+        item = this.FindFolderByID(projectItemID);
 
-      do
+      // Stops at the root (ID 0) or at an unknown ID; the first item yielded is the direct
+      // parent, never the item itself.
+      while ((item != null) && (item.ID != 0))
       {
-        item = isStart ? this.FindFileByID(id) : null;
-        isStart = false;
-        if (item == null)
-          item = this.FindFolderByID(id);
-
-        // Stops at the root (ID 0) or at an unknown ID; the first item yielded is the direct
-        // parent, never the item itself.
-        if ((item == null) || (item.ID == 0))
-          yield break;
-
-        id = item.ParentFolderID;
-        // May yield null if a parent ID is not registered, and the loop then ends on the next
-        // pass.
-        yield return this.FindFolderByID(id);
+        // May yield null if a parent ID is not registered, and the loop then ends.
+        IStudioProjectFolder parent = this.FindFolderByID(item.ParentFolderID);
+        yield return parent;
+        item = parent;
       }
-      while (true);
     }
 
     public IStudioProjectFolder FindParentOf(int projectItemID)
