@@ -92,9 +92,10 @@ public class DownloadProjectFileToCacheModel : AbstractDualProgressTask
       CancelToken = cancelToken;
       CancelToken.ThrowIfCancellationRequested();
       RaiseTopMessageUpdatedEvent(CoreLoc.Translated.StrDownloadingDocuments);
-      // The denominator counts only the targets that are downloaded. Files already checked out by
-      // me, in conflict or rogue-edited are skipped.
-      double max = _targetProjectFiles.Count(f => !f.IsCheckedOutByMe && !f.IsInConflict && !f.IsRogueEdit);
+      // Files already checked out by me, in conflict or rogue-edited are skipped. The targets are
+      // filtered once, so the denominator counts exactly the files that are downloaded.
+      List<IProjectFileNode> filesToDownload = _targetProjectFiles.Where(f => !f.IsCheckedOutByMe && !f.IsInConflict && !f.IsRogueEdit).ToList();
+      double max = filesToDownload.Count;
       int current = 0;
       try
       {
@@ -104,7 +105,7 @@ public class DownloadProjectFileToCacheModel : AbstractDualProgressTask
          {
             // Up to 8 files are downloaded at once. current is incremented atomically across these
             // threads.
-            _ = Parallel.ForEach(_targetProjectFiles.Where(f => !f.IsCheckedOutByMe && !f.IsInConflict && !f.IsRogueEdit),
+            _ = Parallel.ForEach(filesToDownload,
                new ParallelOptions
                {
                   CancellationToken = CancelToken,
