@@ -117,41 +117,44 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             CancelToken = cancelToken;
             RaiseTopMessageUpdatedEvent(string.Format("{0}...", Resources.StrUndoingCheckOutOnFiles));
 
-            foreach (IStudioProjectFile projectFile in mProjectFilesToUndoCheckout)
+            // Download progress is taken from the context only while the files are handled.
+            mProjectContext.DownloadProgressEvent += projectContextDownloadProgressEvent;
+            try
             {
-                CancelToken.ThrowIfCancellationRequested();
-                RaiseBottomMessageUpdatedEvent(string.Format(string.Format("{0}...", Resources.StrValidatingX), projectFile.Name));
-                // A new agent is created for every file instead of being shared across files.
-                ActiveUndoCheckoutFileTransition agent = new ActiveUndoCheckoutFileTransition((Models.Abstractions.IProjectContext)mProjectContext);
+                foreach (IStudioProjectFile projectFile in mProjectFilesToUndoCheckout)
+                {
+                    CancelToken.ThrowIfCancellationRequested();
+                    RaiseBottomMessageUpdatedEvent(string.Format(string.Format("{0}...", Resources.StrValidatingX), projectFile.Name));
+                    // A new agent is created for every file instead of being shared across files.
+                    ActiveUndoCheckoutFileTransition agent = new ActiveUndoCheckoutFileTransition((Models.Abstractions.IProjectContext)mProjectContext);
 
-                // Download progress is taken from the context only while this file is handled.
-                mProjectContext.DownloadProgressEvent += projectContextDownloadProgressEvent;
-                try
-                {
-                    using (ProjectFileToken projectFileToken = new ProjectFileToken(projectFile.FileNode()))
+                    try
                     {
-                        agent.UndoCheckout(projectFileToken);
-                        agent.UpdateActiveDocument(projectFileToken);
+                        using (ProjectFileToken projectFileToken = new ProjectFileToken(projectFile.FileNode()))
+                        {
+                            agent.UndoCheckout(projectFileToken);
+                            agent.UpdateActiveDocument(projectFileToken);
+                        }
                     }
-                }
-                catch (StudioException e)
-                {
-                    // Error 22004 is translated only in revoke mode. Every other StudioException
-                    // is rethrown with its original stack.
-                    if (mRevokeCheckout && e.ErrorCode == 22004)
+                    catch (StudioException e)
                     {
-                        throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrStrUnableToRevokeCheckoutForXBecauseItIsNotCurrentlyLockedForEdit, projectFile.Name));
+                        // Error 22004 is translated only in revoke mode. Every other StudioException
+                        // is rethrown with its original stack.
+                        if (mRevokeCheckout && e.ErrorCode == 22004)
+                        {
+                            throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrStrUnableToRevokeCheckoutForXBecauseItIsNotCurrentlyLockedForEdit, projectFile.Name));
+                        }
+                        // Any failure stops the whole batch, and files processed earlier stay undone.
+                        throw;
                     }
-                    // Any failure stops the whole batch, and files processed earlier stay undone.
-                    throw;
+                    // Progress advances only after a file succeeds.
+                    currentProgress += progressPerFiles;
+                    RaiseTopProgressUpdatedEvent(currentProgress);
                 }
-                finally
-                {
-                    mProjectContext.DownloadProgressEvent -= projectContextDownloadProgressEvent;
-                }
-                // Progress advances only after a file succeeds.
-                currentProgress += progressPerFiles;
-                RaiseTopProgressUpdatedEvent(currentProgress);
+            }
+            finally
+            {
+                mProjectContext.DownloadProgressEvent -= projectContextDownloadProgressEvent;
             }
         }
 

@@ -35,11 +35,6 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
             _projectContext = pProjectContext;
             _projectFile = pProjectFile;
             _comment = pComment;
-
-            // Both handlers stay subscribed until the task finishes, so progress from either
-            // phase updates the same operation bar.
-            _projectContext.CheckInProgressEvent += CheckInEventHandler;
-            _projectContext.DownloadProgressEvent += DownloadEventHandler;
         }
 
         #region AbstractModel<IStudioProgressPanel> Implementation
@@ -122,6 +117,10 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
         {
             CancelToken = cancelToken;
 
+            // Both handlers are subscribed for the duration of this run, so progress from either
+            // phase updates the same operation bar.
+            _projectContext.CheckInProgressEvent += CheckInEventHandler;
+            _projectContext.DownloadProgressEvent += DownloadEventHandler;
             try
             {
                 UploadServerCopy();
