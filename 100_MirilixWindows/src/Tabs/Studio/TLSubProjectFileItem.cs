@@ -21,7 +21,7 @@ namespace Mirilix.Windows.Tabs.Studio
     /// Clipboard state for this row, separate from the file's own ProjectFileState.
     /// </summary>
     private States m_eState;
-    private Image m_oTransparentSource;
+    private string m_oTransparentKey;
     private Image m_oTransparentIcon;
     private Font m_oFont;
     private Font m_oFontBase;
@@ -66,16 +66,18 @@ namespace Mirilix.Windows.Tabs.Studio
           // Copied or cut rows draw a transparent copy of the icon to mark the pending paste.
           case States.COPIED:
           case States.CUT:
-            // Find may return null for an unknown extension. No icon is shown then. The transparent
-            // copy is kept until the source icon changes.
-            Image source = this.ProjectFile.IsPDF ? StudioIcons.PdfFile : StudioIcons.Find(this.ProjectFile.LocalFileSystemPath);
-            if (source == null)
-              return (Image) null;
-            if (source != this.m_oTransparentSource || this.m_oTransparentIcon == null)
+            // Find picks the icon by extension alone and returns a new image on each call, so the
+            // transparent copy is keyed on the extension (".pdf" for a PDF) and kept until it
+            // changes. Find may return null for an unknown extension. No icon is shown then.
+            string key = this.ProjectFile.IsPDF ? ".pdf" : System.IO.Path.GetExtension(this.ProjectFile.LocalFileSystemPath);
+            if (key != this.m_oTransparentKey || this.m_oTransparentIcon == null)
             {
+              Image source = this.ProjectFile.IsPDF ? StudioIcons.PdfFile : StudioIcons.Find(this.ProjectFile.LocalFileSystemPath);
+              if (source == null)
+                return (Image) null;
               this.m_oTransparentIcon?.Dispose();
               this.m_oTransparentIcon = source.GetTransparentCopy();
-              this.m_oTransparentSource = source;
+              this.m_oTransparentKey = key;
             }
             return this.m_oTransparentIcon;
           default:

@@ -38,6 +38,10 @@ namespace Mirilix.Windows.Tabs.Studio
     }
 
     private ProjectFolder m_oProjectFolder;
+    /// <summary>
+    /// The faded icon of a copied or cut folder, made on first use and kept for the row.
+    /// </summary>
+    private Image m_oFadedIcon;
 
     public TLSubProjectFolderItem(ProjectFolder pProjectFolder)
     {
@@ -60,7 +64,7 @@ namespace Mirilix.Windows.Tabs.Studio
           case States.CUT:
             // Copied and cut share one faded look, so the row alone does not show which of the two
             // is pending.
-            return StudioIcons.Folder.GetTransparentCopy();
+            return m_oFadedIcon ?? (m_oFadedIcon = StudioIcons.Folder.GetTransparentCopy());
           default:
             return StudioIcons.Folder;
         }
@@ -86,8 +90,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
     public override void Paint(Graphics g, bool pActive)
     {
-      var icon = Icon;
-      var iconSize = icon != null ? icon.Size : Size.Empty;
+      var iconSize = Icon != null ? Icon.Size : Size.Empty;
       var textSize = new Size(GetTextWidth(), Height);
       var gap = 10f;
       var gap2 = gap*2;
@@ -105,9 +108,7 @@ namespace Mirilix.Windows.Tabs.Studio
       //Extra offset to align text to match standard text offset
       textRectangle.Offset(1, 0);
 
-      g.DrawImage(icon, iconRectangle);
-      if (icon != null && !ReferenceEquals(icon, StudioIcons.Folder))
-        icon.Dispose();
+      g.DrawImage(Icon, iconRectangle);
       
       Color colr = m_oParent.GetTextColor(pActive);
       DrawingUtil.DrawText(g,Font, ProjectFolder.Name, textRectangle, colr, TextFormatFlags.VerticalCenter);
@@ -116,11 +117,7 @@ namespace Mirilix.Windows.Tabs.Studio
     public override int GetPreferredWidth()
     {
       // Counts only icon and text widths, not the gaps the paint step leaves around them.
-      var icon = Icon;
-      var width = (icon != null ? icon.Size : Size.Empty).Width + GetTextWidth();
-      if (icon != null && !ReferenceEquals(icon, StudioIcons.Folder))
-        icon.Dispose();
-      return width;
+      return (Icon != null ? Icon.Size : Size.Empty).Width + GetTextWidth();
     }
 
     /// <summary>

@@ -35,6 +35,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
     private RectangleF m_syncToggleRectangle;
     private ITransparentImageConverter m_imageConverter;
     private ProjectItemTLNode.States m_pProjectItemSelectState;
+    /// <summary>
+    /// The faded icon of a cut or copied file and the extension it was made for.
+    /// </summary>
+    private Image m_fadedIcon;
+    private string m_fadedIconKey;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="ProjectFileTLSubItem"/> class.
@@ -96,17 +101,26 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
       {
         switch (State)
         {
-          // Cut or copied items get a transparent copy of the icon so they look faded.
+          // Cut or copied items get a transparent copy of the icon so they look faded. Find picks
+          // the icon by extension alone and returns a new image on each call, so the copy is keyed
+          // on the extension (".pdf" for a PDF) and kept until it changes.
           case ProjectItemTLNode.States.COPIED:
           case ProjectItemTLNode.States.CUT:
             {
-              if (m_projectFile.IsPDF)
+              string key = m_projectFile.IsPDF ? ".pdf" : System.IO.Path.GetExtension(m_projectFile.Name);
+              if (m_fadedIcon == null || key != m_fadedIconKey)
               {
-                return ImageConverter.GetTransparentCopy(StudioIcons.PdfFile);
+                Image foundIcon = m_projectFile.IsPDF ? StudioIcons.PdfFile : StudioIcons.Find(m_projectFile.Name);
+                // An unknown file type yields null rather than a converted image.
+                if (foundIcon == null)
+                {
+                  return null;
+                }
+                m_fadedIcon?.Dispose();
+                m_fadedIcon = ImageConverter.GetTransparentCopy(foundIcon);
+                m_fadedIconKey = key;
               }
-              Image foundIcon = StudioIcons.Find(m_projectFile.Name);
-              // An unknown file type yields null rather than a converted image.
-              return foundIcon != null ? ImageConverter.GetTransparentCopy(foundIcon) : null;
+              return m_fadedIcon;
             }
           default:
             {
@@ -340,13 +354,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
         }
 
         g.DrawImage(StateIcon, firstIconRectF);
-        Image fileIcon = FileIcon;
-        g.DrawImage(fileIcon, secondIconRectF);
-        // A cut or copied row draws a faded copy made for this paint, so it is released here.
-        if (State == ProjectItemTLNode.States.COPIED || State == ProjectItemTLNode.States.CUT)
-        {
-          fileIcon.Dispose();
-        }
+        g.DrawImage(FileIcon, secondIconRectF);
 
         Color textColor = GetUsableTextColor(pActive);
 
