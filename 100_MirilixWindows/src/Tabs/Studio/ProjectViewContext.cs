@@ -114,6 +114,10 @@ namespace Mirilix.Windows.Tabs.Studio
 
         #endregion
 
+        private bool CanInvite => ProjectContext != null
+            && ProjectContext.IsFeatureSupported( Mirilix.Studio.Client.Feature.ProjectInvite )
+            && ProjectContext.Privileges.Invite;
+
         public float PendingChangesHeightFactorRelativeToParent
         {
             get { return this.resizableCollapsePanel1.HeightFactorRelativeToParent; }
@@ -1428,10 +1432,9 @@ namespace Mirilix.Windows.Tabs.Studio
             else
             {
                 m_lblProjectTitle.Text = String.Format( "{0}: {1}", Resources.StrProjectID, ProjectContext.PublicID );
-                var filtered = ProjectContext.IsFeatureSupported( Mirilix.Studio.Client.Feature.ProjectInvite );
                 // The invite button shows only when the project supports invites and the user
                 // holds the invite privilege.
-                this.m_btnInviteUsers.Visible = filtered && ProjectContext.Privileges.Invite;
+                this.m_btnInviteUsers.Visible = CanInvite;
             }
         }
 
@@ -3204,9 +3207,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (mode)
             { 
                 case StudioClientMode.OnlineMode:
-                    m_btnInviteUsers.Visible = ProjectContext != null
-                        && ProjectContext.IsFeatureSupported( Mirilix.Studio.Client.Feature.ProjectInvite )
-                        && ProjectContext.Privileges.Invite;
+                    m_btnInviteUsers.Visible = CanInvite;
                     break;
                 case StudioClientMode.OfflineMode:
                 case StudioClientMode.LoggedOffMode:

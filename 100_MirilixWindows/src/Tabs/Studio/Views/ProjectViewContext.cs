@@ -1152,6 +1152,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             get { return StudioManager.Client.ActiveProject; }
         }
 
+        private bool CanInvite => ProjectContext != null && ProjectContext.IsFeatureSupported(Feature.ProjectInvite) && ProjectContext.Privileges.Invite;
+
         public bool ShowingContextMenu {
             get { return showingContextMenu; }
             private set { showingContextMenu = value; }
@@ -2237,7 +2239,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 this.inviteButton.Visible = false;
                 break;
             case StudioClientMode.OnlineMode:
-                this.inviteButton.Visible = ProjectContext != null && ProjectContext.IsFeatureSupported(Feature.ProjectInvite) && ProjectContext.Privileges.Invite;
+                this.inviteButton.Visible = CanInvite;
                 break;
             }
 
@@ -2352,7 +2354,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             // The header shows the public project ID; the invite button appears only when the
             // server supports invites and the user holds the invite privilege.
             this.projectID.Text = string.Format("{0}: {1}", Resources.StrProjectID, ProjectContext.PublicID);
-            this.inviteButton.Visible = ProjectContext.IsFeatureSupported(Feature.ProjectInvite) && ProjectContext.Privileges.Invite;
+            this.inviteButton.Visible = CanInvite;
         }
 
         private void OnProjectFileUpdated(object sender, UpdatedProjectFileEventArgs e) {
