@@ -282,13 +282,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
             // Sort
             var node = pPreferences.SelectSingleNode("Sort");
-            if (node != null)
-            {
-                _recentSessionSortType = (RecentSessionSortType)int.Parse(node.InnerText, PDFUtil.NFI);
-            }
             // The stored sort type, or else the current one, is applied, which also sorts the list
             // and rebuilds the header button.
-            SetSessionSortType(_recentSessionSortType);
+            SetSessionSortType(node != null ? (RecentSessionSortType)int.Parse(node.InnerText, PDFUtil.NFI) : _recentSessionSortType);
 
             // Open/Hide button
             node = pPreferences.SelectSingleNode("Open");
