@@ -394,9 +394,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			if (closing)
 				return;
 			// reset token if we are joining a session and are not closing.
-			TransferCancelTokenSource.Dispose();
+			var oldTransferCancelTokenSource = TransferCancelTokenSource;
 			CancelDownloadTokenSource = new CancellationTokenSource();
 			TransferCancelTokenSource = CancellationTokenSource.CreateLinkedTokenSource(CancelDownloadTokenSource.Token, GeneralCancelTokenSource.Token);
+			oldTransferCancelTokenSource.Dispose();
 
 		}
 
@@ -455,13 +456,11 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				if (sessionMarkup != null)
 				{
 					var remoteMarkup = sessionMarkup.RemoteMarkup;
-					// RemoteMarkup is only updated when it is set.
+					// RemoteMarkup is only updated and uploaded when it is set.
 					if (remoteMarkup != null)
-						remoteMarkup.UpdatePopup(pPopup.Open, pPopup.Rectangle);
-
-					if (sessionMarkup.RemoteMarkup != null)
 					{
-						SessionUploader.UploadMarkupPopup(sessionMarkup.RemoteMarkup.GetData(), pSessionDocument.DocumentID, pPopup.Open, pPopup.Rectangle.X, pPopup.Rectangle.Y, pPopup.Rectangle.Width, pPopup.Rectangle.Height);
+						remoteMarkup.UpdatePopup(pPopup.Open, pPopup.Rectangle);
+						SessionUploader.UploadMarkupPopup(remoteMarkup.GetData(), pSessionDocument.DocumentID, pPopup.Open, pPopup.Rectangle.X, pPopup.Rectangle.Y, pPopup.Rectangle.Width, pPopup.Rectangle.Height);
 					}
 				}
 			}

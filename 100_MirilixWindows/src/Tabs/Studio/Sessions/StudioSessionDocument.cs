@@ -807,11 +807,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				// The linked source cancels when either the caller's token or the session's
 				// transfer token fires; Delete cancels this same source to stop an in-flight
 				// download.
-				if (m_transferCancellation != null)
-				{
-					m_transferCancellation.Dispose();
-				}
+				CancellationTokenSource oldTransferCancellation = m_transferCancellation;
 				m_transferCancellation = CancellationTokenSource.CreateLinkedTokenSource(new CancellationToken[2] { pCancellationToken, m_sessionDocuments.Session.TransferCancelToken });
+				oldTransferCancellation?.Dispose();
 				pCancellationToken = m_transferCancellation.Token;
 				pCancellationToken.ThrowIfCancellationRequested();
 				m_remoteDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Downloading;
