@@ -98,7 +98,6 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 // Download the file chunkwise.
                 var writeStream = new FileStream(pFullPath, FileMode.Create, FileAccess.Write, FileShare.None);
-                var finalized = false;
                 try
                 {
                     var position = 0;
@@ -121,8 +120,6 @@ namespace Mirilix.Windows.Tabs.Studio
 
                             if (args.Cancel)
                             {
-                                finalized = true;
-                                StudioWebService.DownloadProjectFileFinalize(ProjectFile.Project.PublicID, ProjectFile.ID, downloadUID);
                                 return false;
                             }
                         }
@@ -134,10 +131,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     // released.
                     writeStream.Close();
                     writeStream.Dispose();
-                    if (!finalized)
-                    {
-                        StudioWebService.DownloadProjectFileFinalize(ProjectFile.Project.PublicID, ProjectFile.ID, downloadUID);
-                    }
+                    StudioWebService.DownloadProjectFileFinalize(ProjectFile.Project.PublicID, ProjectFile.ID, downloadUID);
                 }
                 return true;
             }
