@@ -111,9 +111,8 @@ namespace Mirilix.Studio.Client
                     this.SequenceID = wsp.UploadSequence(Session.SessionID, DocumentID,
                                     SequenceData, (SequenceID < 0) ? -1 : SequenceID);
 
-                    // A positive or temporary negative original ID is reported to the uploader,
-                    // which maps only a temporary one to the server's ID.
-                    if ( originalSequenceID != 0 )
+                    // Only a temporary (negative) ID is mapped to the server's.
+                    if ( originalSequenceID < 0 )
                     {
                         Uploader.PendingItemIsNowUploaded(originalSequenceID, SequenceID);
                     }

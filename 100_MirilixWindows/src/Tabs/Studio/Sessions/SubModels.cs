@@ -478,9 +478,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     var oldSeqID = SequenceID;
                     // A negative id is sent as -1. The returned server id replaces SequenceID.
                     SequenceID = StudioManager.Client.StudioWebService.UploadSequence(Session.SessionID, DocumentID, SequenceData, (SequenceID < 0 ? -1 : SequenceID));
-                    // A positive or temporary negative old id is reported to the uploader, which
-                    // maps only a temporary one to the new id. The cache is updated in either case.
-                    if (oldSeqID != 0)
+                    // Only a temporary (negative) ID is mapped to the server's.
+                    if (oldSeqID < 0)
                     {
                         Uploader.PendingItemIsNowUploaded(oldSeqID, SequenceID);
                     }
