@@ -135,16 +135,14 @@ namespace Mirilix.Studio.Client
                 if (key is null)
                     return CreateDefaultCredentialsProvider();
 
-                var regOut = key.GetValue("AllowedServers");
+                object regOut;
+                using (key)
+                    regOut = key.GetValue("AllowedServers");
 
                 if (regOut is null)
-                {
-                    key.Close();
                     return CreateDefaultCredentialsProvider();
-                }
 
                 var allowedServers = regOut.ToString();
-                key.Close();
 
                 var whiteList = new List<string>();
 

@@ -317,15 +317,19 @@ namespace Mirilix.Windows.Tabs.Studio
                 if (studioKey == null)
                     return new ServerProvider((ServerList)null);
 
-                object allowedValue = studioKey.GetValue("AllowedServers");
-                if (allowedValue == null)
+                string allowedServers;
+                try
+                {
+                    object allowedValue = studioKey.GetValue("AllowedServers");
+                    if (allowedValue == null)
+                        return new ServerProvider((ServerList)null);
+
+                    allowedServers = allowedValue.ToString();
+                }
+                finally
                 {
                     studioKey.Close();
-                    return new ServerProvider((ServerList)null);
                 }
-
-                string allowedServers = allowedValue.ToString();
-                studioKey.Close();
 
                 List<string> servers = new List<string>();
                 if (!string.IsNullOrEmpty(allowedServers))
@@ -765,19 +769,18 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             // Both the client id and the secret must be present in the registry; if either is
             // missing, the result is null.
-            string clientId;
-            using (RegistryKey clientIdKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false))
-                clientId = clientIdKey?.GetValue("OpenIDClientId")?.ToString();
-            if (clientId == null)
-                return null;
+            using (RegistryKey studioKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false))
+            {
+                var clientId = studioKey?.GetValue("OpenIDClientId")?.ToString();
+                if (clientId == null)
+                    return null;
 
-            string secret;
-            using (RegistryKey secretKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false))
-                secret = secretKey?.GetValue("OpenIDSecret")?.ToString();
-            if (secret == null)
-                return null;
+                var secret = studioKey.GetValue("OpenIDSecret")?.ToString();
+                if (secret == null)
+                    return null;
 
-            return new Mirilix.Core.Application.Authenticators.OpenIDAuthenticator.Settings { ClientId = clientId, Secret = secret };
+                return new Mirilix.Core.Application.Authenticators.OpenIDAuthenticator.Settings { ClientId = clientId, Secret = secret };
+            }
         }
 
         /// <summary>
