@@ -173,15 +173,6 @@ namespace Mirilix.Windows.Tabs.Studio
                             throw;
                         }
                     }
-                    catch (Exception e)
-                    {
-                        // A non-S3 failure without a cancel is passed on to the outer handler.
-                        if (canceled)
-                        {
-                            throw new OperationCanceledException("Canceled by User", e);
-                        }
-                        throw;
-                    }
                 }
 
                 if (i < timeinms)
