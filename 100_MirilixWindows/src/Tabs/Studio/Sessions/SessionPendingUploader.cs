@@ -269,8 +269,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     {
                         // If the document being deleted is the one currently uploading, the
                         // running loop is cancelled and its cache entry removed.
-                        this.tokenSource.Cancel();
-                        this.tokenSource = new CancellationTokenSource();
+                        this.StopUploading();
                         this.removedUpload = p;
                         this.Cache.RemovePendingItem(this.Email, this.Session.SessionID, p.Serialize());
                     }
@@ -309,8 +308,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     var p = this.activeUpload as PendingMarkup;
                     if (p.Markup.MarkupID == markup.MarkupID)
                     {
-                        this.tokenSource.Cancel();
-                        this.tokenSource = new CancellationTokenSource();
+                        this.StopUploading();
                         this.removedUpload = p;
                         this.Cache.RemovePendingItem(this.Email, this.Session.SessionID, p.Serialize());
                         uiChange = true;
