@@ -116,25 +116,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 			{
 				// This branch reads only the _Default preference keys. Values saved for another
 				// session are ignored, not merged.
-				var result = new SessionReportOptions()
-				{
-					SessionID = APreferences.Keg.StudioSessionReportSessionID_Default ?? string.Empty,
-					Title = APreferences.Keg.StudioSessionReportTitle_Default ?? string.Empty,
-					NotesTitle = APreferences.Keg.StudioSessionReportNotesTitle_Default ?? string.Empty,
-					Notes = APreferences.Keg.StudioSessionReportNotes_Default ?? string.Empty,
-					Landscape = APreferences.Keg.StudioSessionReportLandscape_Default,
-					ShowAttendees = APreferences.Keg.StudioSessionReportShowAttendees_Default,
-					ShowDocuments = APreferences.Keg.StudioSessionReportShowDocuments_Default,
-					IncludeFilteredReportItems = APreferences.Keg.StudioSessionReportIncludeFilteredReportItems_Default,
-					ColumnDate = APreferences.Keg.StudioSessionReportColumnDate_Default,
-					ColumnTime = APreferences.Keg.StudioSessionReportColumnTime_Default,
-					ColumnDocument = APreferences.Keg.StudioSessionReportColumnDocument_Default,
-					ColumnPage = APreferences.Keg.StudioSessionReportColumnPage_Default,
-				};
-
-				var defaults = FromDefaultPreferences();
-				result.ReportType = defaults.ReportType;
-				result.PageSize = defaults.PageSize;
+				var result = FromDefaultPreferences();
+				result.SessionID = result.SessionID ?? string.Empty;
 
 				return result;
 			}
