@@ -313,9 +313,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       //The intersection of the collections will be changed instances.
       //these instances need to be swapped out with the existing instances
       //to maintain display state.
-      //At the same time, anything removed from the original collection won't
-      //be in the intersection, necessitating a second enumeration pass.
-      var updatedAlerts = latestAlerts.Except(newAlerts, comparer).Except(removedAlert, comparer).ToList();
+      //latestAlerts less the new alerts is that intersection, taken as the fetched instances.
+      var updatedAlerts = latestAlerts.Except(newAlerts, comparer).ToList();
 
       //Update our collections
       AddAlerts(newAlerts);
