@@ -139,7 +139,6 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         private bool _isDownloading;
         private bool _isDownloaded;
         private bool _markupNotFound;
-        private bool _markupReloaded;
 
         public SessionMarkups(IStudioSessionDocument pSessionDocument, StudioRemoteDocument pRemoteDocument)
         {
@@ -906,7 +905,6 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 lock (_markups)
                 {
                     this._markupNotFound = false;
-                    this._markupReloaded = false;
                     if (!this.DownloadMarkups2(pCancellationToken, Clear))
                     {
                         return false;
@@ -933,7 +931,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         /// Reloads the list from the server and cache, downloads what is missing, then registers
         /// every markup; starts over once if a page returned a markup not in its run.
         /// </summary>
-        private bool DownloadMarkups2(CancellationToken cancellationToken, bool Clear) {
+        private bool DownloadMarkups2(CancellationToken cancellationToken, bool Clear, bool isRetry = false) {
             IStudioSession session = this._sessionDocument.SessionDocuments.Session;
 
             // Get markups from server and database
@@ -955,10 +953,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             if (_markupNotFound)
             {
                 _markupNotFound = false;
-                if (!_markupReloaded)
+                if (!isRetry)
                 {
-                    _markupReloaded = true;
-                    return DownloadMarkups2(cancellationToken, Clear);
+                    return DownloadMarkups2(cancellationToken, Clear, true);
                 }
             }
 
