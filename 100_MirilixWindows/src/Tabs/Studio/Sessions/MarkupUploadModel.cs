@@ -225,12 +225,12 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		//------------------------------------------------------------------------
 		protected override void Task(CancellationToken cancelToken)
 		{
-			DoUpload(cancelToken).GetAwaiter().GetResult();
+			cancelToken.ThrowIfCancellationRequested();
+			DoUpload();
 		}
 
 		/// <summary>
-		/// Returns at once with a task. Task waits for it, so the progress task finishes only
-		/// after the upload does.
+		/// Returns at once with a task that runs the upload on the thread pool.
 		/// </summary>
 		public Task<bool> DoUpload(CancellationToken cancelToken)
 		{
