@@ -26,7 +26,7 @@ namespace Mirilix.Studio.Client
         public PendingAlert(SessionPendingUploader uploader, AlertArgs args) : base(uploader)
         {
             alert = args;
-            var recipients = from a in Session.SessionAttendees where args.Recipients.Contains(a.UserID) select a;
+            var recipients = (from a in Session.SessionAttendees where args.Recipients.Contains(a.UserID) select a).ToList();
             foreach (var a in recipients)
             {
                 if (a == null)

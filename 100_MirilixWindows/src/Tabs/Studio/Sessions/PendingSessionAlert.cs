@@ -91,7 +91,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 			// Only attendees whose UserID is in Recipients are used. Recipient IDs with no
 			// matching attendee produce no entry and raise no error here.
-			IEnumerable<IStudioSessionAttendee> recipients = Session.SessionAttendees.Where(a => args.Recipients.Contains(a.UserID));
+			IEnumerable<IStudioSessionAttendee> recipients = Session.SessionAttendees.Where(a => args.Recipients.Contains(a.UserID)).ToList();
 			foreach (var recipient in recipients)
 			{
 				// Where is never given null sources here, so this branch only runs if
