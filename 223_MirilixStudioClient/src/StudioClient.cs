@@ -2277,7 +2277,7 @@ namespace Mirilix.Studio.Client
             if (EstablishSocketLayerConnection(out retCode))
             {
                 // Outside a session there is no attendee whose status could be set.
-                IStudioSessionAttendee me = InSession ? ActiveSession.ActiveAttendee : null;
+                IStudioSessionAttendee me = ActiveSession?.ActiveAttendee;
                 if (me == null)
                 {
                     return 0;

@@ -535,6 +535,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// </summary>
         private void Local_Connect_Socket()
         {
+            if (_socket != null) _socket.DisconnectedEvent -= Connection_Lost;
             // The port and chat timeout come from the configuration statics. Those are only
             // refreshed after login, so the first connection uses whatever values they hold at
             // that time.
@@ -1176,11 +1177,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             _streetTalkWebService.GoOffline();
 
-            if (_socket != null)
-            {
-                _socket.DisconnectedEvent -= Connection_Lost;
-                Close(false);
-            }
+            Close(false);
 
             try
             {
@@ -2375,7 +2372,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             if (CanPerformAccountSocketOperation(out error))
             {
                 // Outside a session there is no attendee whose status could be set.
-                ISessionAttendee selfAttendee = InSession ? ActiveSession.ActiveAttendee : null;
+                ISessionAttendee selfAttendee = ActiveSession?.ActiveAttendee;
                 if (selfAttendee == null)
                 {
                     // Shouldn't happen this late
