@@ -82,6 +82,8 @@ namespace Mirilix.Tests.Part100
                 { "ResolveCredentialsProvider", args => credentials },
                 { "ResolveStudioCacheService", args => cache },
             });
+            // StudioManager follows the container installed when it is first used: the real one, not this test's.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(StudioManager).TypeHandle);
             var previous = StudioContainer.Instance;
             StudioContainer.SetInstance(container);
             try
