@@ -1329,7 +1329,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
                 if (!AskForLock()) return false;
 
                 int index = _toolSetItems.IndexOf(pInsertAfterItem);
-                if (index < 0) index = _toolSetItems.Count;
+                if (index < 0) index = _toolSetItems.Count; else index++;
 
                 _toolSetItems.Insert(index, pToolSetItem);
 
@@ -1577,7 +1577,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
             get
             {
                 var layerName = (SelectedItems.FirstOrDefault() as AToolSetItemModel)?.PrimaryAnnotation?.GetOptionalContentGroup()?.ToString() ?? String.Empty;
-                if (SelectedItems.Any(o => o is AToolSetItemModel ts && ts.PrimaryAnnotation?.GetOptionalContentGroup()?.ToString() != layerName))
+                if (SelectedItems.Any(o => o is AToolSetItemModel ts && (ts.PrimaryAnnotation?.GetOptionalContentGroup()?.ToString() ?? String.Empty) != layerName))
                 {
                     return Core.Localization.CoreLoc.Translated.StrFeatureLayer;
                 }
