@@ -6,6 +6,7 @@ using Mirilix.Windows.View.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 {
@@ -127,11 +128,11 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 			}
 			set
 			{
-				this._copyItem = value;
 				if (value != null)
 				{
 					throw new NotSupportedException();
 				}
+				this._copyItem = value;
 			}
 		}
 
@@ -473,10 +474,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 				// uses the map.
 				Dictionary<string, string> dictionary = this.UpdateResources();
 				string text = this._copyItem.CopyItemItems[0].getData();
-				foreach (KeyValuePair<string, string> keyValuePair in dictionary)
-				{
-					text = text.Replace("/BBObjPtr_" + keyValuePair.Key, "/BBObjPtr_" + keyValuePair.Value);
-				}
+				text = ToolSetItemModelBTA.ReplacePointers(text, dictionary);
 				this._toolSetItem.SetRaw(text);
 				this._toolSetItem.SetX(this._copyItem.CopyItemItems[0].GetOffset().X);
 				this._toolSetItem.SetY(this._copyItem.CopyItemItems[0].GetOffset().Y);
@@ -486,16 +484,21 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 				for (int i = 1; i < this._copyItem.CopyItemItems.Count; i++)
 				{
 					text = this._copyItem.CopyItemItems[i].getData();
-					foreach (KeyValuePair<string, string> keyValuePair2 in dictionary)
-					{
-						text = text.Replace("/BBObjPtr_" + keyValuePair2.Key, "/BBObjPtr_" + keyValuePair2.Value);
-					}
+					text = ToolSetItemModelBTA.ReplacePointers(text, dictionary);
 					list[i - 1].SetRaw(text);
 					list[i - 1].SetX(this._copyItem.CopyItemItems[i].GetOffset().X);
 					list[i - 1].SetY(this._copyItem.CopyItemItems[i].GetOffset().Y);
 				}
 				this._toolSet.Commit();
 			}
+		}
+
+		/// <summary>
+		/// Rewrites each whole pointer name in one pass, using the map from edited id to stored id.
+		/// </summary>
+		private static string ReplacePointers(string text, Dictionary<string, string> map)
+		{
+			return Regex.Replace(text, @"/BBObjPtr_([^\s/\[\]<>(){}%]+)", (Match m) => map.TryGetValue(m.Groups[1].Value, out string v) ? "/BBObjPtr_" + v : m.Value);
 		}
 
 		/// <summary>
@@ -543,14 +546,11 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 						else
 						{
 							string text2 = text;
-							foreach (KeyValuePair<string, string> kvp in resourceMap)
-							{
-								text2 = text2.Replace("/BBObjPtr_" + kvp.Key, "/BBObjPtr_" + kvp.Value);
-							}
+							text2 = ToolSetItemModelBTA.ReplacePointers(text2, resourceMap);
 							string text3 = toolResource.Data();
 							// Data that differs from the stored copy only by its last newline
 							// counts as unchanged, so the resource is not rewritten.
-							if (text2 != text3 && text2.Remove(text2.LastIndexOf('\n'), 1) != text3)
+							if (text2 != text3 && (text2.LastIndexOf('\n') < 0 || text2.Remove(text2.LastIndexOf('\n'), 1) != text3))
 							{
 								toolResource.SetData(text2);
 							}
