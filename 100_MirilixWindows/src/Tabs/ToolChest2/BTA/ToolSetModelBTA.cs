@@ -273,8 +273,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
             try
             {
                 var input = CreateToolSetItemInput(pCopyItem, pName, null, null);
-                _currentState = _handle.CurrentState();             // Refresh our current state
-                // Pushes onto the latest stored state, so the new item goes at the end of it.
+                if (!_suspendCommit)
+                    _currentState = _handle.CurrentState();             // Refresh our current state
+                // Pushes onto the latest state, so the new item goes at the end of it.
                 var item = _currentState.PushTool(input);
                 Commit();
                 return new ToolSetItemModelBTA(this, item);
@@ -403,17 +404,18 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
                 _cancelRefresh?.Cancel();
 
                 _handle = handle;
+                var cancelRefresh = new CancellationTokenSource();
+                _cancelRefresh = cancelRefresh;
 
                 Task.Run(async () => 
                 {
-                    _cancelRefresh = new CancellationTokenSource();
                     // The loop ends once Delete clears the handle or the token is cancelled.
-                    while (_handle != null && !(_cancelRefresh?.IsCancellationRequested ?? false))
+                    while (_handle != null && !cancelRefresh.IsCancellationRequested)
                     {
                         try
                         {
                             // Waits until the stored set reports a change made elsewhere.
-                            var status = await handle.Changed().WithCancellation(_cancelRefresh.Token);
+                            var status = await handle.Changed().WithCancellation(cancelRefresh.Token);
                             if (_handle != null && status == ChangeEvent.Remote)
                             {
                                 var invoker = Redline.Core.GetInvoker();
@@ -434,9 +436,11 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
                             // This should never happen, but should kill the loop on an error and 
                             // get the error message into the exception handler
                             LogError("Unexpected error in refresh handle", ex);
-                            _cancelRefresh?.Cancel();
+                            cancelRefresh.Cancel();
                         }
                     }
+                    Interlocked.CompareExchange(ref _cancelRefresh, null, cancelRefresh);
+                    cancelRefresh.Dispose();
                 });
             }
 
