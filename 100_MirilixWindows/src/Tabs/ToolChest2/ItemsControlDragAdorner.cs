@@ -77,17 +77,17 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 		}
 
 		/// <summary>
-		/// When the click X lies outside the first item (below 0 or beyond its Width), it is moved
-		/// to 70% of that Width and Y is kept. For example, Width 100 and X 140 give (70, Y).
+		/// When the click X lies outside the first item (below 0 or beyond its ActualWidth), it is moved
+		/// to 70% of that ActualWidth and Y is kept. For example, ActualWidth 100 and X 140 give (70, Y).
 		/// </summary>
 		private static Point AdjustOffset(List<FrameworkElement> draggedItems, Point offset)
 		{
 			if (draggedItems.Count > 0)
 			{
 				// Normally, the tool will be somewhere near the middle
-				if (offset.X < 0 || offset.X > draggedItems[0].Width)
+				if (offset.X < 0 || offset.X > draggedItems[0].ActualWidth)
 				{
-					return new Point(draggedItems[0].Width * 0.7, offset.Y);
+					return new Point(draggedItems[0].ActualWidth * 0.7, offset.Y);
 				}
 			}
 
