@@ -77,14 +77,25 @@ namespace Mirilix.Windows.Tabs.ToolChest2
             this.Content = BuildTextBlock();
 
             _textBlock.ContextMenuOpening += OnContextMenuOpening;
+
+            if (_toolSetColumn != null)
+            {
+                _toolSetColumn.PropertyChanged -= _toolSetColumn_PropertyChanged;
+                _toolSetColumn.PropertyChanged += _toolSetColumn_PropertyChanged;
+            }
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             if (_textBlock != null)
             {
-                // Only the TextBlock handler is removed; the grid handlers stay attached.
+                // The TextBlock and column handlers are removed; the grid handlers stay attached.
                 _textBlock.ContextMenuOpening -= OnContextMenuOpening;
+            }
+
+            if (_toolSetColumn != null)
+            {
+                _toolSetColumn.PropertyChanged -= _toolSetColumn_PropertyChanged;
             }
         }
 
@@ -103,6 +114,10 @@ namespace Mirilix.Windows.Tabs.ToolChest2
                     menu.IsOpen = true;
                     e.Handled = true;
                 }
+            }
+            else if (sender is FrameworkElement assigned && assigned.ContextMenu == ToolSetItemContextMenu.Value)
+            {
+                assigned.ContextMenu.PlacementTarget = this;
             }
         }
 
