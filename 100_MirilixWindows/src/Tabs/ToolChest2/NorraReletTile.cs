@@ -304,7 +304,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 
     protected override void OnMouseUp(MouseButtonEventArgs e)
     {
-      base.OnMouseDown(e);
+      base.OnMouseUp(e);
       // Acts only when the matching press was held back because the item was already selected.
       if (!this.UseEventsAndStyles || !(this.DataContext is AToolSetItemModel) || !this.skippedSelection)
         return;
@@ -312,10 +312,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2
     }
 
     /// <summary>
-    /// The menu is one static instance shared by all tiles. The first time a tile opens it, the
-    /// tile attaches the menu to its grid, opens it by hand with the grid as placement target, and
-    /// marks the event handled. On later openings this method returns early and WPF opens the menu
-    /// already assigned to the grid.
+    /// The menu is one static instance shared by all tiles. Each time a tile opens it, the tile
+    /// attaches the menu to its grid, opens it by hand with the grid as placement target, and marks
+    /// the event handled. Closing the menu removes the tile's Closed handler again.
     /// </summary>
     private void OnContextMenuOpening(object sender, ContextMenuEventArgs e)
     {
@@ -335,6 +334,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 
     private void _contextMenu_Closed(object sender, RoutedEventArgs e)
     {
+      if (this._contextMenu != null)
+        this._contextMenu.Closed -= new RoutedEventHandler(this._contextMenu_Closed);
+      this._contextMenu = (ContextMenu) null;
       Grid itemGrid = this._toolSetSymbolItemGrid2;
       itemGrid?.FindAncestor<ToolSetView>()?.ItemsControl_ContextMenuClosing();
     }
