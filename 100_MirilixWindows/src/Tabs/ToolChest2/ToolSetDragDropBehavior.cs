@@ -207,6 +207,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 							ClearDraggedVisualAdorner(_currentItemsControl);
 							ClearEdgeAdorner();
 							DetachDragDropEvents(_currentItemsControl, true);
+							itemsControl.PreviewGiveFeedback -= Drag_GiveFeedback;
 						}
 					}
 				}
