@@ -59,6 +59,8 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 				var sv = popup.Child.FindChild<System.Windows.Controls.ScrollViewer>();
 				if (null != sv)
 				{
+					sv.PreviewMouseDown -= ToolSetFlyoutBehavior_PreviewMouseDown;
+					sv.PreviewMouseUp -= ToolSetFlyoutBehavior_PreviewMouseUp;
 					sv.PreviewMouseDown += ToolSetFlyoutBehavior_PreviewMouseDown;
 					sv.PreviewMouseUp += ToolSetFlyoutBehavior_PreviewMouseUp;
 				}
@@ -110,7 +112,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 			if (dc != null)
 			{
 				System.Drawing.Point pt = dc.PointToClient(System.Windows.Forms.Cursor.Position);
-				if (dc.Bounds.Contains(pt))
+				if (dc.ClientRectangle.Contains(pt))
 				{
 					Redline.Core.InputManager.MouseMove(dc, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, pt.X, pt.Y, 0));
 				}
@@ -122,6 +124,8 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 		private static void OnPopupLostMouseCapture(object sender, MouseEventArgs e)
 		{
 			var fe = (sender as FrameworkElement);
+			if (Mouse.LeftButton == MouseButtonState.Released && Mouse.MiddleButton == MouseButtonState.Released && Mouse.RightButton == MouseButtonState.Released)
+				_skipForScroll = false;
 			// Capture lost while the flyout is open is taken back, except after a right-click
 			// inside it or during a scroll press.
 			if ((fe.Parent as Popup) is var popup && popup != null && popup.IsOpen && !_skipLostFocus && !_skipForScroll)
@@ -132,6 +136,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 		private static void OnPopupClosed(object sender, EventArgs eventArgs)
 		{
 			_skipLostFocus = false;
+			_skipForScroll = false;
 			var popup = sender as Popup;
 			popup.PreviewKeyDown -= OnPreviewKeyDown;
 			if (popup.Child != null)
