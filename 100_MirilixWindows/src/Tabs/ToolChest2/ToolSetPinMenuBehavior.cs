@@ -25,8 +25,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 		{
 			if (obj is MenuItem mi)
 			{
-				// Throws unless the menu item's parent is a MenuItem.
+				// Only hooked when the menu item's parent is a MenuItem.
 				var sc = (mi.Parent as MenuItem);
+				if (sc == null) return;
 				sc.SubmenuOpened -= OnSubmenuOpened;
 				if ((bool)e.NewValue)
 					sc.SubmenuOpened += OnSubmenuOpened;
