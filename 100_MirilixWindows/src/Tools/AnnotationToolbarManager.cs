@@ -2239,7 +2239,9 @@ namespace Mirilix.Windows.Tools
 				oLayout.SuspendLayout();
 			}
 
+			Image oOldPreview = lblBorderPreview.Image;
 			lblBorderPreview.Image = preview;
+			oOldPreview?.Dispose();
 
 			if (oLayout != null)
 			{
