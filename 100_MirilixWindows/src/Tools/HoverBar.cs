@@ -74,11 +74,15 @@ namespace Mirilix.Windows.Tools
 
 				using (SolidBrush fontBrush = new SolidBrush(Themes.BBTheme.Theme.PrimaryTextColor))
 					e.Graphics.DrawString(exit, this.Font, fontBrush, textArea, format);
+				format.Dispose();
 			}
 
 			protected override void OnMouseUp(MouseEventArgs e)
 			{
 				base.OnMouseUp(e);
+
+				if (!this.ClientRectangle.Contains(e.Location))
+					return;
 
 				// Hides the grandparent control, which is the floating bar window when this button
 				// is hosted inside its container panel.
@@ -162,6 +166,17 @@ namespace Mirilix.Windows.Tools
 			{
 
                 Themes.BBTheme.ThemeChanged -= OnThemeChanged;
+                Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
+                if (m_oMainWorkspaceContainerControl != null)
+                    m_oMainWorkspaceContainerControl.Resize -= new EventHandler(SnapPositionUpdateHandler);
+                if (m_oCustomFrame != null)
+                    m_oCustomFrame.Move -= new EventHandler(SnapPositionUpdateHandler);
+                var toolbarManager = Revu.Application.ToolbarManager;
+                if (toolbarManager != null)
+                {
+                    toolbarManager.OnLoaded -= new Handler(ToolbarManager_OnLoaded);
+                    toolbarManager.OnHoverBarRebuild -= new Handler(HoverBar_OnRebuild);
+                }
                 components?.Dispose();
 			}
 			base.Dispose(disposing);
