@@ -406,11 +406,13 @@ namespace Mirilix.Windows.Tools
         {
             try
             {
-                DialogCustomizeToolbars dct = new DialogCustomizeToolbars(m_oMouseUpToolstrip?.Text, _messageManager);
-                if (dct.ShowDialog(Revu.Application.ParentWindow) == DialogResult.OK)
+                using (DialogCustomizeToolbars dct = new DialogCustomizeToolbars(m_oMouseUpToolstrip?.Text, _messageManager))
                 {
-                    // Popovers are closed only when the dialog returns OK.
-                    ClosePopover(PopoverViewModel.PopoverType.All);
+                    if (dct.ShowDialog(Revu.Application.ParentWindow) == DialogResult.OK)
+                    {
+                        // Popovers are closed only when the dialog returns OK.
+                        ClosePopover(PopoverViewModel.PopoverType.All);
+                    }
                 }
             }
             finally
