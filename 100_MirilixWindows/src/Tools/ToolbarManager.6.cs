@@ -363,9 +363,8 @@ namespace Mirilix.Windows.Tools
                     if (oDocContext != null)
                     {
                         Mirilix.Framework.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabs[CATEGORY_SETS] as Mirilix.Framework.Tabs.DockTabPageSet;
-                        if (oPageSetPage != null)
                         {
-                            if (oPageSetPage.IsInPageSet(oDocContext.Document))
+                            if (oPageSetPage != null && oPageSetPage.IsInPageSet(oDocContext.Document))
                             {
                                 Mirilix.Framework.Tabs.PageSet.PageSetBEXFile pageSet = oPageSetPage.PageSetBEXFile;
 
