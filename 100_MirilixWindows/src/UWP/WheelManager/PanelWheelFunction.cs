@@ -131,6 +131,10 @@ namespace Mirilix.Windows.UWP.WheelManager
             if (_panelDropDown != null)
             {
                 _panelDropDown.Close();
+                _panelDropDown.Closing -= _panelDropDown_Closing;
+                _panelDropDown.Dispose();
+                _panelDropDown = null;
+                _selectedItem = null;
             }
         }
     }
