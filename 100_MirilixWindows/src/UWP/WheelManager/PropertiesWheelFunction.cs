@@ -837,6 +837,7 @@ namespace Mirilix.Windows.UWP.WheelManager
             if (_mode == PropertyMode.Use && !_items[_active].Enabled)
             {
                 _mode = PropertyMode.Select;
+                _controller.RotationResolutionInDegrees = 15f;
             }
 
             Invalidate();
@@ -955,14 +956,19 @@ namespace Mirilix.Windows.UWP.WheelManager
                             _items[i].Enabled ? null : (int?)100);
                     }
 
-                    pGraphics.FillEllipse(pGraphics.CreateBrush(BBColor.FromArgb(30,30,30)), innerRect);
+                    using (var innerBrush = pGraphics.CreateBrush(BBColor.FromArgb(30,30,30)))
+                    {
+                        pGraphics.FillEllipse(innerBrush, innerRect);
+                    }
 
                     var itemText = _items[_active].Text;
                     BBColor textColor = _items[_active].Enabled ? BBColor.White : SystemColors.GrayText.ToBBColor();
                     using (var textBrush = pGraphics.CreateBrush(textColor))
                     {
-                        var font = pGraphics.PDFGraphicsFactory.CreateFont(pDocumentCanvas.Font.FontFamily.Name, pDocumentCanvas.Font.Size);
-                        pGraphics.DrawString(itemText, font, textBrush, BBRectangle.Round(outerRect), PDF.Dependencies.BBTextFormatFlags.Centered);
+                        using (var font = pGraphics.PDFGraphicsFactory.CreateFont(pDocumentCanvas.Font.FontFamily.Name, pDocumentCanvas.Font.Size))
+                        {
+                            pGraphics.DrawString(itemText, font, textBrush, BBRectangle.Round(outerRect), PDF.Dependencies.BBTextFormatFlags.Centered);
+                        }
                     }
                     break;
 
@@ -1016,7 +1022,10 @@ namespace Mirilix.Windows.UWP.WheelManager
                                 }
                             }
 
-                            pGraphics.FillEllipse(pGraphics.CreateBrush(BBColor.FromArgb(30, 30, 30)), innerRect);
+                            using (var innerBrush = pGraphics.CreateBrush(BBColor.FromArgb(30, 30, 30)))
+                            {
+                                pGraphics.FillEllipse(innerBrush, innerRect);
+                            }
 
                             if (_widthActive >= 0)
                             {
@@ -1160,13 +1169,19 @@ namespace Mirilix.Windows.UWP.WheelManager
                         boxWidth, boxHeight);
                     if ((x + y) % 2 == 1)
                     {
-                        pGraphics.FillRectangle(pGraphics.CreateBrush(BBColor.DarkGray),
-                            boxRect);
+                        using (var darkBrush = pGraphics.CreateBrush(BBColor.DarkGray))
+                        {
+                            pGraphics.FillRectangle(darkBrush,
+                                boxRect);
+                        }
                     }
                     else
                     {
-                        pGraphics.FillRectangle(pGraphics.CreateBrush(BBColor.Gray),
-                            boxRect);
+                        using (var grayBrush = pGraphics.CreateBrush(BBColor.Gray))
+                        {
+                            pGraphics.FillRectangle(grayBrush,
+                                boxRect);
+                        }
                     }
                 }
             }
