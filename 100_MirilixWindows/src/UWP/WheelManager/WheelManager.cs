@@ -387,6 +387,8 @@ namespace Mirilix.Windows.UWP.WheelManager
                 return;
             }
 
+            ReleaseFunction();
+
             if (dockTab is DockTabToolChest)
             {
                  _function = new ToolchestWheelFunction(_radialController, _onScreen, _screenPos, _screenBounds, _defaultResolution);
