@@ -444,8 +444,8 @@ namespace Mirilix.Windows.User
                 delegate(System.Object sender, System.EventArgs e)
                 {
                     // Shown modally, owned by the main window.
-                    var trustedIdentitiesDlg = new DialogManageTrustedIdentities(_messageManager);
-                    trustedIdentitiesDlg.ShowDialog(this.Revu.ParentWindow);
+                    using (var trustedIdentitiesDlg = new DialogManageTrustedIdentities(_messageManager))
+                        trustedIdentitiesDlg.ShowDialog(this.Revu.ParentWindow);
                 });
 
             #endregion
