@@ -141,7 +141,7 @@ namespace Mirilix.Windows.User.FeatureElements
                 if ((int)_direction != value)
                 {
                     _direction = (Directions)value;
-                    RaisePropertyChanged("DirectionInt");
+                    RaisePropertyChanged(nameof(Direction));
                     RaisePropertyChanged(nameof(DirectionInt));
                     CheckBounds();
                 }
@@ -313,7 +313,12 @@ namespace Mirilix.Windows.User.FeatureElements
                 return BBPointF.Empty;
             }
 
-            var XScale = _activeScaleModel.GetPageXScale(_pageModel).Conversion;
+            var pageXScale = _activeScaleModel.GetPageXScale(_pageModel);
+            if (pageXScale == null)
+            {
+                return BBPointF.Empty;
+            }
+            var XScale = pageXScale.Conversion;
             var YScale = _activeScaleModel.GetPageYScale(_pageModel)?.Conversion ?? XScale;
 
             // Converts the typed offset into base units by dividing by the selected unit's
