@@ -103,8 +103,14 @@ namespace Mirilix.Windows.User
 				if( oItem != null && m_oFeatures != null )
 				{
 					FeatureManager oManager = Redline.Core.FeatureManager;
+					int j = 0;
 					for( int i = 0; i < m_oFeatures.Length; ++i )
-						oManager[m_oFeatures[i]].Free( oItem.DropDownItems[i] );
+					{
+						while( j < oItem.DropDownItems.Count && oItem.DropDownItems[j] is ToolStripSeparator )
+							++j;
+						if( j < oItem.DropDownItems.Count && oManager[m_oFeatures[i]].Free( oItem.DropDownItems[j] ) )
+							++j;
+					}
 
 					oItem.DropDownItems.Clear(); // And for good measure
 				}
