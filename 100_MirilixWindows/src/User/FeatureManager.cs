@@ -365,7 +365,8 @@ namespace Mirilix.Windows.User
 
 					foreach( var key in pKeys )
 					{
-						oLoadedMaps.Add( key, feature );
+						if( feature is not null )
+							oLoadedMaps.Add( key, feature );
 					}
 				}
 				else
