@@ -760,6 +760,10 @@ namespace Mirilix.Windows.User
 
 				var fileList = new List<string>(files);
 				fileList.Sort();
+				if (fileList.Count == 0)
+				{
+					return;
+				}
 
 				// If the current file is not in the list, IndexOf gives -1, so moving forward
 				// opens the first file and moving back wraps to the last.
