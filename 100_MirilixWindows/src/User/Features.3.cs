@@ -544,9 +544,9 @@ namespace Mirilix.Windows.User
             fm[MarkupFileAttachment].CanEnable = canComment;
             fm[MarkupFileAttachment].Checked = interactionKey == "AddFileAttachment";
 
-            // The trailing "|| (doc == null)" enables this command whenever no document is loaded,
-            // regardless of the other conditions.
-            fm[MarkupEditAction].CanEnable = (groupEnable || canOpenDirectory) && !hasRestrictedMarkups && canComment && (doc.RemoteDocument == null || doc.RemoteDocument.SupportsEditHyperlinkActions) || (doc == null);
+            // With no document loaded canComment is false, so this command stays disabled and doc
+            // is not dereferenced.
+            fm[MarkupEditAction].CanEnable = (groupEnable || canOpenDirectory) && !hasRestrictedMarkups && canComment && (doc == null || doc.RemoteDocument == null || doc.RemoteDocument.SupportsEditHyperlinkActions);
 
             fm[MarkupDeleteAction].CanEnable = hasActions && !hasRestrictedMarkups && canComment && (doc.RemoteDocument == null);
             fm[MarkupDeleteAction].Visible = hasActions;
@@ -933,6 +933,7 @@ namespace Mirilix.Windows.User
             if (signature != null)
             {
                 System.Security.Cryptography.X509Certificates.X509Certificate2 certificate = WinSignatureProcessor.LoadCertificate(signature);
+                using (certificate)
                 if (certificate != null)
                 {
                     DigitalIDManager digIDManager = this.Revu.DigitalIDManager;
