@@ -496,10 +496,9 @@ namespace Mirilix.Windows.User
             if (actAnnots.Count == 0) return;
 
             AnnotationMeasureCount count = actAnnots[0] as AnnotationMeasureCount;
-            // A selected child of a count group resumes the whole group through its parent. count
-            // is not null-checked before IsGroupedChild is read, so the first active annotation
-            // must be a count.
-            if (count.IsGroupedChild)
+            // A selected child of a count group resumes the whole group through its parent.
+            // Nothing happens when the first active annotation is not a count.
+            if (count is not null && count.IsGroupedChild)
             {
                 count = count.GroupParent as AnnotationMeasureCount;
             }
@@ -666,20 +665,24 @@ namespace Mirilix.Windows.User
             List<Annotation> actAnnots = dc.ActiveAnnotations;
             if (actAnnots.Count == 0) return;
 
+            var parentMarkups = actAnnots.Where(p => p.IsGroupedParent);
+
+            // Nothing is split when no selected annotation is a grouped parent. The Subject of
+            // the first parent is copied to every selected count.
+            var parent = parentMarkups.FirstOrDefault() as AnnotationMarkup;
+            if (parent is null) return;
+
             try
             {
-                var parentMarkups = actAnnots.Where(p => p.IsGroupedParent);
-
                 Revu.BatchAnnotationManager.Begin(dc.Document, CoreLoc.Translated.StrGroupMarkups, dc.GetPagePosition());
 
 
-                // First throws when no selected annotation is a grouped parent. The Subject of
-                // that parent is copied to every selected count.
-                var parent = parentMarkups.First() as AnnotationMarkup;
                 foreach (AnnotationMarkup markup in actAnnots)
                 {
+                    markup.Edit();
                     (markup as AnnotationMeasureCount).NumCounts = 1;
                     (markup as AnnotationMeasureCount).Subject = parent.Subject;
+                    markup.Rebuild();
                 }
 
                 foreach (Annotation markup in parentMarkups)
