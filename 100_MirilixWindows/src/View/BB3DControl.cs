@@ -124,11 +124,40 @@ namespace Mirilix.Windows.View
                     if (_documentContext != null && _documentContext.ActiveScene3D == null)
                         _documentContext.ActiveScene3D = newscenecontext;
 
+                    if (_sceneDataContext != null)
+                    {
+                        _sceneDataContext.PartSelected -= OnPartSelected;
+                        _sceneDataContext.PartSelectionCleared -= OnPartsUnselected;
+                        _sceneDataContext.PartsReset -= ReorientPartTransformer;
+                        _sceneDataContext.CrossSectionActivated -= CreateCSTransformer;
+
+                        _sceneDataContext.RenderMetaStateChanged -= OnRenderMetaStateChanged;
+                        _sceneDataContext.RenderViewProjectionChanged -= Invalidate;
+                        _sceneDataContext.PartsSelected -= OnSelectedNodesChanged;
+                    }
+
+                    if (_renderer != null)
+                    {
+                        _renderer.Invalidated -= Invalidate;
+                        _inputManager.Unregister3DContext(SceneDisplayContext);
+                        SceneDisplayContext.BB3DStateChanged -= OnBB3DStateChanged;
+                        _sceneDataContext?.DestroyVisibleContext(SceneDisplayContext);
+
+                        m_oPartTransformer?.ReleaseParts();
+                        m_oPartTransformer = null;
+                        foreach (CrossSectionTransformer csTransformer in m_oCSTransformerDict.Values)
+                            csTransformer.ReleaseParts();
+
+                        _sceneDataContext?.ReleaseGraphics(_renderer, true);
+                        _renderer.Dispose();
+                        _renderer = null;
+                    }
+
                     _sceneDataContext = newscenecontext;
                     _transformersEnabled = _sceneDataContext.TransformerEnabled;
 
-                    // These scene handlers are added each time the scene or context changes, and
-                    // nothing here removes the previous ones first. Dispose removes one
+                    // These scene handlers are added each time the scene or context changes,
+                    // after the previous ones are removed above. Dispose removes one
                     // subscription of each.
                     _sceneDataContext.PartSelected += OnPartSelected;
                     _sceneDataContext.PartSelectionCleared += OnPartsUnselected;
@@ -165,6 +194,7 @@ namespace Mirilix.Windows.View
 
                     m_bMidInteractionCamera = false;
 
+                    GlobalSceneContext.Annotation3DPreferenceChanged -= Invalidate;
                     GlobalSceneContext.Annotation3DPreferenceChanged += Invalidate;
 
                     m_oAnnotation3D = annotation3D;
@@ -230,17 +260,19 @@ namespace Mirilix.Windows.View
 
         public void SafeDispose()
         {
-            // Disposal is posted to a worker, which takes the paint lock and then marshals
-            // base.Dispose to the UI thread. This keeps disposal from running in the middle of a
+            // Disposal is posted to a worker, which marshals base.Dispose to the UI thread, where
+            // it takes the paint lock. This keeps disposal from running in the middle of a
             // paint or an image capture that holds m_oSyncRoot.
             Task.Factory.StartNew(delegate
             {
-                lock (m_oSyncRoot)
+                if (InvokeRequired)
+                    Invoke(new Action(() => { lock (m_oSyncRoot) { base.Dispose(); } }));
+                else
                 {
-                    if (InvokeRequired)
-                        Invoke(new Action(base.Dispose));
-                    else
+                    lock (m_oSyncRoot)
+                    {
                         base.Dispose();
+                    }
                 }
             });
         }
@@ -436,7 +468,7 @@ namespace Mirilix.Windows.View
                     {
                         Visible = newState.SceneVisible && Width != 0 && Height != 0;
                         _enabled = newState.SceneEnabled;
-                        ((IRefreshView)Redline.Core).DoViewRefresh(_documentContext.Document);
+                        ((IRefreshView)Redline.Core).DoViewRefresh(_documentContext?.Document);
                     });
                 }
                 else
@@ -1605,9 +1637,12 @@ namespace Mirilix.Windows.View
         private void OnRenderMetaStateChanged()
         {
             // The transformer is rebuilt when the scene's transformer setting differs from the
-            // value captured at Initialize. That captured value is never updated here.
+            // last captured value. That captured value is then updated to match.
             if (_transformersEnabled != _sceneDataContext.TransformerEnabled)
+            {
+                _transformersEnabled = _sceneDataContext.TransformerEnabled;
                 EnableTransformer(_transformersEnabled);
+            }
             Invalidate();
         }
 
@@ -2038,9 +2073,9 @@ namespace Mirilix.Windows.View
             if (Math.Abs(mouseDif.X) < 4 || Math.Abs(mouseDif.Y) < 4)
                 return;
 
-            BBPoint topLeft = new BBPoint(Math.Min(m_oMouseDownPoint.X, pMouseLocation.X), Math.Max(m_oMouseDownPoint.Y, pMouseLocation.Y));  // WinForm point
+            BBPoint topLeft = new BBPoint(Math.Min(m_oMouseDownPoint.X, pMouseLocation.X), Math.Min(m_oMouseDownPoint.Y, pMouseLocation.Y));  // WinForm point
             BBPoint botRight = new BBPoint(Math.Max(m_oMouseDownPoint.X, pMouseLocation.X), Math.Max(m_oMouseDownPoint.Y, pMouseLocation.Y));
-            BBPoint botLeft = new BBPoint(Math.Min(m_oMouseDownPoint.X, pMouseLocation.X), Math.Min(m_oMouseDownPoint.Y, pMouseLocation.Y));
+            BBPoint botLeft = new BBPoint(Math.Min(m_oMouseDownPoint.X, pMouseLocation.X), Math.Max(m_oMouseDownPoint.Y, pMouseLocation.Y));
             BBPoint topRight = new BBPoint(Math.Max(m_oMouseDownPoint.X, pMouseLocation.X), Math.Min(m_oMouseDownPoint.Y, pMouseLocation.Y));
 
             View3DSelectRay tlRay = _sceneDataContext.RenderState.GetProjectionRay(_sceneDataContext.RenderState.SelectedRenderer, topLeft, true);
