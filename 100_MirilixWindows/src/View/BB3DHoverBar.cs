@@ -189,11 +189,19 @@ namespace Mirilix.Windows.View
 
             GlobalSceneContext.Annotation3DPreferenceChanged -= RefreshToolStrip;
 
+            _hoverBarMadeVisible -= HoverBarMadeVisible;
+
             if (Redline.Core != null)
             {
                 Redline.Core.Documents.OnAnnotation3DUpdateView -= Documents_OnAnnotation3DUpdateView;
                 Redline.Core.OnDocumentContextClosed -= Core_OnDocumentContextClosed;
                 Redline.Core.OnBeforeDocumentContextSwitch -= Core_OnBeforeDocumentContextSwitch;
+
+                Form frmParent = (Redline.Core.ParentWindow as Control)?.FindForm();
+                if (frmParent != null)
+                {
+                    frmParent.Move -= form_Move;
+                }
             }
         }
 
@@ -378,6 +386,10 @@ namespace Mirilix.Windows.View
                     return;
                 }
                 
+                // The flag is stored before the show/hide decision. RefreshToolStrip, reached
+                // through Show, sees the new value during this call.
+                _hoverBarAllowedByState = newState.HoverBarAllowed;
+
                 if (!newState.HoverBarAllowed)
                 {
                     Hide();
@@ -385,14 +397,11 @@ namespace Mirilix.Windows.View
                 else if (!this.Visible
                          && APreferences.Keg.Annotation3DShowToolbar
                          && m_oBB3DControl != null
-                         && !m_oBB3DControl.Visible
+                         && m_oBB3DControl.Visible
                          && !(newState is BB3DStateOutOfFocus))
                 {
                     Show(m_oBB3DControl);
                 }
-                // The flag is stored after the show/hide decision. RefreshToolStrip, reached
-                // through Show, still sees the previous value during this call.
-                _hoverBarAllowedByState = newState.HoverBarAllowed;
             }));
         }
 
