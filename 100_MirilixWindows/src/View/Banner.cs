@@ -101,7 +101,7 @@ public class Banner : UserControl
 		// rather than the first one.
 		if (YesButton.Visible && _label.Right >= YesButton.Left - FormsUtil.ScaleUIHiRes(10))
 		{
-			_label.Width = Math.Max(0, YesButton.Left - FormsUtil.ScaleUIHiRes(10));
+			_label.Width = Math.Max(0, YesButton.Left - _label.Left - FormsUtil.ScaleUIHiRes(10));
 		}
 		// When Yes/No were requested but Yes did not fit, the label is hidden too, so no message
 		// is shown without its answer buttons.
@@ -111,7 +111,7 @@ public class Banner : UserControl
 		}
 		if (OKButton.Visible && _label.Right >= OKButton.Left - FormsUtil.ScaleUIHiRes(10))
 		{
-			_label.Width = Math.Max(0, OKButton.Left - FormsUtil.ScaleUIHiRes(10));
+			_label.Width = Math.Max(0, OKButton.Left - _label.Left - FormsUtil.ScaleUIHiRes(10));
 		}
 		// Same rule for OK: a message that asks for OK is not shown if the OK button has no room.
 		if (!OKButton.Visible && (documentContext.BannerInfo.buttons & ButtonsEnu.OK) != 0)
