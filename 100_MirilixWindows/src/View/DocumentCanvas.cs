@@ -361,6 +361,9 @@ namespace Mirilix.Windows.View
         /// </summary>
         private void BBDispose()
         {
+            if (_settleTimer == null)
+                return;
+
             ReleaseRenderEngine();
             foreach (var key in _bb3DControlDict.Keys.ToList())
             {
@@ -421,6 +424,7 @@ namespace Mirilix.Windows.View
                 {
                     PDFUtil.Report.Warn("An OpenGL version 3.2 or above is required to use hardware rendering. Falling back to software");
                     _hasValidContext = false;
+                    _hasCheckedForValidContext = true;
                     return;
                 }
 
@@ -470,12 +474,13 @@ namespace Mirilix.Windows.View
 
         /// <summary>
         /// The GL context is tied to this handle, so it and the Skia context are torn down when the
-        /// handle goes away. base.OnHandleDestroyed is not called here.
+        /// handle goes away. base.OnHandleDestroyed is called afterwards.
         /// </summary>
         protected override void OnHandleDestroyed(EventArgs eventArgs)
         {
             DisposeOpenTK();
             DisposeSkiaGpuContext();
+            base.OnHandleDestroyed(eventArgs);
         }
 
         private void DisposeSkiaGpuContext()
@@ -537,7 +542,7 @@ namespace Mirilix.Windows.View
             {
                 _rendering3DEnabled = APreferences.Keg.Annotation3DRenderingEnabled;
 
-                if (_rendering3DEnabled)
+                if (_rendering3DEnabled && this.DocumentContext?.Document != null)
                 {
                     // DocumentContext can be null here when no document is open.
                     Consolidate3DAnnotations(this.DocumentContext.Document);
