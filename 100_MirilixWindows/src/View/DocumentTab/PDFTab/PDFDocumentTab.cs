@@ -460,8 +460,20 @@ namespace Mirilix.Windows.View.DocumentTab.PDFTab
         void context_Closed(object sender, ToolStripDropDownClosedEventArgs e)
         {
             m_dContextMenuClosed = DateTime.Now;
+            var closedMenu = sender as ContextMenuStrip;
             m_oContextMenu = null;
             this.Invalidate();
+            if (closedMenu != null)
+            {
+                if (IsHandleCreated)
+                {
+                    BeginInvoke(new MethodInvoker(closedMenu.Dispose));
+                }
+                else
+                {
+                    closedMenu.Dispose();
+                }
+            }
         }
 
         #endregion
