@@ -428,6 +428,15 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
 
     void context_Closed(object sender, ToolStripDropDownClosedEventArgs e)
     {
+      var oClosedMenu = sender as ContextMenuStrip;
+      if (oClosedMenu != null)
+      {
+        oClosedMenu.Closed -= new ToolStripDropDownClosedEventHandler(context_Closed);
+        if (IsHandleCreated)
+          BeginInvoke(new MethodInvoker(oClosedMenu.Dispose));
+        else
+          oClosedMenu.Dispose();
+      }
       m_dContextMenuClosed = DateTime.Now;
       m_oContextMenu = null;
       this.Invalidate();
