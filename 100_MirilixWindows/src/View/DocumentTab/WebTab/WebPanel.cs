@@ -138,7 +138,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
         /// </summary>
         void WebPanel_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (!this.Bounds.Contains(e.Location))
+            if (!this.ClientRectangle.Contains(e.Location))
             {
                 Redline.Core.InputManager.MouseWheel(this, e);
             }
@@ -730,8 +730,8 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
         /// <summary>
         /// The status text, which is the link the mouse is over, wins when present. Otherwise the
         /// first quoted href of the active element is used. Relative links are rebuilt by swapping
-        /// the current page's path for the link, after the query string is dropped. No href gives
-        /// an empty string.
+        /// the current page's path for the link, or appending it at the site root, after the query
+        /// string is dropped. No href gives an empty string.
         /// </summary>
         private string GetHotLinkTarget()
         {
@@ -758,7 +758,10 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
                         if (sBase.Contains("?"))
                             sBase = sBase.Remove(sBase.IndexOf("?"));
 
-                        sTarget = sBase.Replace(webBrowser.Url.LocalPath, sTarget);
+                        if (webBrowser.Url.LocalPath == "/")
+                            sTarget = sBase.TrimEnd('/') + sTarget;
+                        else
+                            sTarget = sBase.Replace(webBrowser.Url.LocalPath, sTarget);
                     }
                 }
             }
