@@ -264,6 +264,7 @@ namespace Mirilix.Windows.View
 			BackColor = BBTheme.Theme.UIBackgroundColor;
 			panelHScrollBar.BackColor = BBTheme.Theme.CanvasColor;
 			panelSpacer.BackColor = BBTheme.Theme.CanvasColor;
+			_backgroundBrush?.Dispose();
 			_backgroundBrush = new SolidBrush(BBTheme.Theme.UIBackgroundColor);
 
 			DoViewRefresh(GraphicsUtil.RefreshFlags.View); // Make everything using the theme color update
@@ -961,12 +962,12 @@ namespace Mirilix.Windows.View
 								// scrolled up the page, increments difference by adding the scaledHeight,
 								// as we are decrementing to the previous page offset
 								bool pageFlip;
-								// The height is read before PrevPageLt, so the page being left is
-								// the one added back, which mirrors the downward loop.
+								// The height is read after PrevPageLt, so the page moved onto is
+								// the one added back.
 								do
 								{
-									activePageScaledHeight = documentContext.GetScaledHeight();
 									pageFlip = documentContext.PrevPageLt();
+									activePageScaledHeight = documentContext.GetScaledHeight();
 									_scrollSettleDifference += activePageScaledHeight + 10;
 								}
 								while (_scrollSettleDifference < -activePageScaledHeight);
@@ -1344,6 +1345,11 @@ namespace Mirilix.Windows.View
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+
+			if (disposing)
+			{
+				_backgroundBrush?.Dispose();
 			}
 
 			base.Dispose(disposing);
