@@ -2226,7 +2226,9 @@ namespace Mirilix.Windows.View {
                 // removed.
                 if (pageSetTab == null || !pageSetTab.IsInPageSet(pDocument)) {
                     RemoveDocumentHistory(pDocument);
-                    ClearHistory();
+                    foreach (ViewManager v in cViewManagerList) {
+                        v.DocumentCanvas.StopSettlingTimer();
+                    }
                 } else {
                     // Forward history is dropped even for page-set documents, because forward
                     // entries may point into the closed tab.
@@ -2629,7 +2631,7 @@ namespace Mirilix.Windows.View {
                 if (canvas.Visible) {
                     // Hit-testing uses the canvas's own coordinates.
                     Point p = canvas.PointToClient(pScreenPoint);
-                    if (canvas.Bounds.Contains(p))
+                    if (canvas.ClientRectangle.Contains(p))
                         return canvas;
                 }
             }
