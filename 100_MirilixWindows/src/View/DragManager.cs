@@ -197,9 +197,9 @@ internal class DragManager
 				m_oActivePreview.OnDragMove += m_oActivePreview_DragMove;
 				m_oActiveControl.Cursor = Cursors.Hand;
 				m_oActivePreview.Show(Mirilix.Framework.Redline.Core.ParentWindow);
-				// Packs X in the low 16 bits and Y in the high 16 bits; the Y shift is added, so a
-				// negative X borrows from Y.
-				int lParam = (short)point.X;
+				// Packs X in the low 16 bits and Y in the high 16 bits; X is masked to 16 bits so
+				// a negative X leaves Y intact.
+				int lParam = point.X & 0xFFFF;
 				lParam += (short)point.Y << 16;
 				// Capture is released so the preview window can take over the mouse, then 161 with
 				// 2 hands it a press on its caption so the system moves the window.
