@@ -130,7 +130,7 @@ namespace Mirilix.Windows.View
             _viewMgrDefault.AutoHideHeader = Revu.Application.RevuControl.AutoHideHeader;
 
             // Move the tab and borrow the views
-            vOldViewManager.AddTab(pDocumentTab, true, false, false);
+            _viewMgrDefault.AddTab(pDocumentTab, true, false, false);
 
             // This window's manager is made current before AddTab and OnSelectTab, so both operate
             // in this window.
