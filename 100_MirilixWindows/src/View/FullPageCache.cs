@@ -49,6 +49,22 @@ namespace Mirilix.Windows.View
             Redline.Core.Documents.OnPageUnloaded -= OnPageUnloaded;
             Redline.Core.Documents.OnDocClose -= OnDocClose;
             APreferences.Keg.OnPreferencesUpdated -= OnPreferencesUpdated;
+
+            foreach (var page in _pageBuilds.Keys.ToList())
+            {
+                if (_pageBuilds.TryRemove(page, out var pendingRequest))
+                {
+                    pendingRequest.Cancel();
+                }
+            }
+
+            foreach (var page in _fullPageDict.Keys.ToList())
+            {
+                if (_fullPageDict.TryRemove(page, out var cachedEntry))
+                {
+                    cachedEntry.Render.Dispose();
+                }
+            }
         }
 
         public SKImage TryGetFullPageRender(Page page)
@@ -75,8 +91,10 @@ namespace Mirilix.Windows.View
                 }
 
                 //Remove the existing request if the refresh flags are not none.
-                _pageBuilds.TryRemove(page, out existingRequest);
-                existingRequest.Cancel();
+                if (_pageBuilds.TryRemove(page, out existingRequest))
+                {
+                    existingRequest.Cancel();
+                }
             }
 
             var request = new RenderToBitmapRequest
@@ -97,9 +115,10 @@ namespace Mirilix.Windows.View
             {
                 // Runs on completion, including failure or cancel. Clearing the build entry lets a
                 // later call queue again. A failed surface is disposed here because nothing else
-                // holds it.
-                _pageBuilds.TryRemove(page, out _);
-                if (response.Result != DrawResult.Success)
+                // holds it. Only this request's own entry is cleared; a request that is no longer
+                // current keeps no image.
+                if (!((ICollection<KeyValuePair<Page, RenderToBitmapRequest>>)_pageBuilds).Remove(new KeyValuePair<Page, RenderToBitmapRequest>(page, request))
+                    || response.Result != DrawResult.Success)
                 {
                     response.RenderSurface?.Dispose();
                     return;
