@@ -20,6 +20,7 @@ namespace Mirilix.Windows.View
         private SKSurface _crosshairSurface;
 
         private GRBackendRenderTarget _renderTarget;
+        private bool _ownsRenderTarget;
         private SKSurface _foregroundGpuSurface;
         #endregion
 
@@ -46,6 +47,10 @@ namespace Mirilix.Windows.View
         public void Dispose()
         {
             CleanupNativeResources();
+            if (_ownsRenderTarget)
+            {
+                _renderTarget?.Dispose();
+            }
             GC.SuppressFinalize(this); // Prevent finalization if Dispose is called.
         }
 
@@ -93,8 +98,14 @@ namespace Mirilix.Windows.View
             var width = screenSize.Width;
             var height = screenSize.Height;
 
+            var previousTarget = _renderTarget;
             _renderTarget = new GRBackendRenderTarget(width, height, _renderTarget.SampleCount,
                                             _renderTarget.StencilBits, _renderTarget.GetGlFramebufferInfo());
+            if (_ownsRenderTarget)
+            {
+                previousTarget.Dispose();
+            }
+            _ownsRenderTarget = true;
 
             ScreenSurface = new RenderSurfaceSk(
                                 SKSurface.Create(_grContext, _renderTarget, GRSurfaceOrigin.BottomLeft, SKColorType.Rgba8888));
@@ -184,7 +195,7 @@ namespace Mirilix.Windows.View
         /// </summary>
         private void CleanupNativeResources()
         {
-            ScreenSurface?.Dispose(); //render target is owned by ScreenSurface, cleanup handled there
+            ScreenSurface?.Dispose(); //render targets created on resize are released in SetScreenSize and Dispose
 
             _foregroundGpuSurface?.Dispose();
             _actionSurface?.Dispose();
