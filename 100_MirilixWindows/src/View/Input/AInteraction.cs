@@ -739,7 +739,10 @@ namespace Mirilix.Windows.View.Input
 								}
 								else
 								{
-									dialogFileExtract.ShowDialog();
+									using (dialogFileExtract)
+									{
+										dialogFileExtract.ShowDialog();
+									}
 								}
 							}
 							break;
