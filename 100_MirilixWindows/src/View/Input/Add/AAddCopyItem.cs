@@ -67,8 +67,10 @@ namespace Mirilix.Windows.View.Input.Add
         {
             base.Reset();
             m_oMousePoint = G.BBPointF.Empty;
-            // The region is dropped without being disposed here. OnMouseLeave invalidates it
+            // The region is disposed and dropped here. OnMouseLeave invalidates it
             // before calling Reset so the last preview is erased.
+            if (m_oLastRegion != null)
+                m_oLastRegion.Dispose();
             m_oLastRegion = null;
         }
 
