@@ -78,7 +78,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
             if (!(pAnn is AnnotationWidget lAnnotationWidget)) { return false; }
             AcroFormField lField = lAnnotationWidget.FormField;
 
-            if (!lField.AllowEditing) { return false; }
+            if (lField == null || !lField.AllowEditing) { return false; }
             DocSecurityFlags flags = pAnn.Document.DocSecurityFlags;
 
             if (lField is AcroFormFieldSignature)
