@@ -179,7 +179,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			// All set
 			widget_invis.SetExportValue("Yes");
 			widget_invis.Rebuild();
-			tempFieldNameUsed = true;
+			tempFieldNameUsed = false;
 		}
 
 		public bool ShowTempAnnotationInProperties => true;
