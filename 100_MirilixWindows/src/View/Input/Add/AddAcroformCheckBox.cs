@@ -289,10 +289,9 @@ namespace Mirilix.Windows.View.Input.Add
                 widget.SetExportValue("Yes"); // a non-radio check box exports "Yes" when checked
                 widget.Rebuild();
 
-                // This marks the name as already used, so placed check boxes never take the
-                // template's name; the combo box and signature modes reset this flag to false
-                // instead.
-                tempFieldNameUsed = true;
+                // A fresh template's name has not been used yet, so the next placed check box
+                // takes it; the combo box and signature modes reset this flag to false as well.
+                tempFieldNameUsed = false;
             }
         }
     }
