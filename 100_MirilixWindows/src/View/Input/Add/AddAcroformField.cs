@@ -77,7 +77,7 @@ namespace Mirilix.Windows.View.Input.Add
 
         protected override bool AllowSelect(Annotation pAnn)
         {
-            return pAnn is AnnotationWidget && (pAnn as AnnotationWidget).FormField.AllowEditing;
+            return pAnn is AnnotationWidget && (pAnn as AnnotationWidget).FormField != null && (pAnn as AnnotationWidget).FormField.AllowEditing;
         }
 
         protected override bool AllowEditMode(Annotation pAnn)
@@ -85,7 +85,7 @@ namespace Mirilix.Windows.View.Input.Add
             // Locked annotations can be selected but cannot be edited.
             if (pAnn.Locked)
                 return false;
-            return pAnn is AnnotationWidget && (pAnn as AnnotationWidget).FormField.AllowEditing;
+            return pAnn is AnnotationWidget && (pAnn as AnnotationWidget).FormField != null && (pAnn as AnnotationWidget).FormField.AllowEditing;
         }
 
         /// <summary>
