@@ -103,7 +103,7 @@ namespace Mirilix.Windows.View.Input.Add
                     int i = 0;
                     
                     // if the active interaction is editing a button, adopt that group
-                    if (context.ActiveAnnotation is AnnotationWidget)
+                    if (context.ActiveAnnotation is AnnotationWidget && (context.ActiveAnnotation as AnnotationWidget).FormField is AcroFormFieldButtonCheckBox && ((context.ActiveAnnotation as AnnotationWidget).FormField as AcroFormFieldButtonCheckBox).Radio)
                     {
                         AnnotationWidget otherWidget = context.ActiveAnnotation as AnnotationWidget;
                         if (otherWidget.FormField != null && otherWidget.FormField is AcroFormFieldButtonCheckBox && (otherWidget.FormField as AcroFormFieldButtonCheckBox).Radio)
