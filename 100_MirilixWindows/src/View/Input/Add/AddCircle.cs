@@ -108,6 +108,7 @@ namespace Mirilix.Windows.View.Input.Add
                e = UnitsManager.GetSnapPointScreen(ActiveDocumentCanvas, e, this.SupportSnapToContent, this.SupportSnapToMarkup, false);
                m_bGettingRadius = true;
                m_oPDFCenterPoint = ActiveDocumentCanvas.ScreenToPDF(e.Location.ToBB());
+               m_oPDFMousePoint = m_oPDFCenterPoint;
             }
          }
          else if (m_bGettingRadius == false)
