@@ -365,9 +365,9 @@ namespace Mirilix.Windows.View.Input.Add
          }
          finally
          {
-            // The batch is committed whenever a context exists, even if the last annotation was
-            // not a free text.
-            EndTransaction(documentContext != null);
+            // The batch is committed only when a context exists and the last annotation was a
+            // free text.
+            EndTransaction(documentContext != null && m_oCalloutAnnot != null);
          }
       }
 
