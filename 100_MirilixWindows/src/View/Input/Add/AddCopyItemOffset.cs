@@ -159,6 +159,7 @@ namespace Mirilix.Windows.View.Input.Add
                     pGraphics.ScaleTransform(fScaleFactor, -fScaleFactor);
                     pGraphics.RotateTransform(-documentContext.Rotation);
 
+                    pGraphics.PushGS(GSCloneEnum.Full);
                     APDFGraphics oLayerGraphics = pGraphics.NewGraphicsLayer(_copyItem.BBox, false);
                     if (oLayerGraphics != null)
                     {
@@ -171,6 +172,7 @@ namespace Mirilix.Windows.View.Input.Add
                         pGraphics.FlattenLayer(oLayerGraphics, _copyItem.BBox);                        
                     }
                     
+                    pGraphics.PopGS();
                     G.BBMatrix oIOITransform = oTransform.Clone();
                     oIOITransform.Invert();
                     // Combines the item transform with the inverse of the saved one. This maps
