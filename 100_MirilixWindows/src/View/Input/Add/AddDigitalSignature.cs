@@ -170,6 +170,7 @@ namespace Mirilix.Windows.View.Input.Add
             {
                 DialogSign oSignDialog = new DialogSign(oAcroFormFieldSig);
                 oSignDialog.ShowDialog(R.Core.ParentWindow);
+                oSignDialog.Dispose();
                 // After signing, the tool returns to the default interaction instead of drawing
                 // more fields.
                 InputManager.SetDefaultInteraction(false);
