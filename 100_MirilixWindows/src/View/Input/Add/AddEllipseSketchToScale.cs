@@ -306,7 +306,7 @@ namespace Mirilix.Windows.View.Input.Add
                 return base.IsValidState(key, value);
             }
 
-            var newBounds = GetNewRectBounds(Radius);
+            var newBounds = GetNewRectBounds(ConvertTargetUnit(value, m_widthUnitOverride, true, true));
             return SketchToScaleUtil.IsRectInBounds(ActiveDocumentCanvas, newBounds, true);
         }
 
