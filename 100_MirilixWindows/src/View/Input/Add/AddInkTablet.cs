@@ -399,7 +399,7 @@ namespace Mirilix.Windows.View.Input.Add
 
                             // The previous cursor is freed only while the pointer is inside the
                             // canvas, after the canvas has taken the new cursor.
-                            if (pDocumentCanvas.RectangleToScreen(pDocumentCanvas.Bounds).Contains(Cursor.Position))
+                            if (pDocumentCanvas.RectangleToScreen(pDocumentCanvas.ClientRectangle).Contains(Cursor.Position))
                             {
                                 lPenPlugin.FreeOldCursor();
                             }
