@@ -197,7 +197,7 @@ namespace Mirilix.Windows.View.Input.Add
         /// <inheritdoc/>
         public override void OnDocumentContextPageSwitch (DocumentContext pDocumentContext)
         {
-            if (m_oAnnotationFreeText.Document != pDocumentContext.Document)
+            if (m_oAnnotationFreeText?.Document != pDocumentContext.Document)
             {
                 ((IRefreshView)Redline.Core).DoViewRefresh (m_oAnnotationFreeText?.Document, GraphicsUtil.RefreshFlags.AllViews);
                 this.InputManager.SetDefaultInteraction ();
@@ -208,7 +208,7 @@ namespace Mirilix.Windows.View.Input.Add
         public override void OnDocumentContextSwitch (DocumentContext pDocumentContext)
         {
             // Changing documents kills the annotation being edited.
-            if (m_oAnnotationFreeText.Document != pDocumentContext.Document)
+            if (m_oAnnotationFreeText?.Document != pDocumentContext.Document)
             {
                 ((IRefreshView)Redline.Core).DoViewRefresh (m_oAnnotationFreeText?.Document, GraphicsUtil.RefreshFlags.AllViews);
                 this.InputManager.SetDefaultInteraction ();
@@ -387,7 +387,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             float pageZoom = pDocumentCanvas.DocumentContext.Scale * Redline.BaseScaleX;
 
-            if (!m_oMousePointPDF.IsEmpty && m_oAnnotationFreeText != null)
+            if (!m_oMousePointPDF.IsEmpty && m_oAnnotationFreeText != null && _tempJoint != null)
             {
                 float unit = m_oAnnotationFreeText.BorderWidth;
                 // A zero border would give a zero-width pen and arrow, so 1 is used instead.
