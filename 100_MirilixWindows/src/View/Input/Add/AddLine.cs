@@ -563,6 +563,7 @@ namespace Mirilix.Windows.View.Input.Add
 				region.Union(bBRectangleF.ToGDI());
 			}
 			activeDocumentCanvas.Invalidate(region);
+			region.Dispose();
 		}
 
 		public override void Paint(DocumentCanvas pDocumentCanvas, APDFGraphics pGraphics)
