@@ -116,6 +116,8 @@ namespace Mirilix.Windows.View.Input.Add
             catch
             {
                 BatchAnnotationManager.Cancel(curDoc);
+                anno = null;
+                Reset();
             }
 
             if (!InputManager.StickyInterractionMode)
