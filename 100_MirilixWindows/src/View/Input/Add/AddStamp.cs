@@ -113,7 +113,7 @@ namespace Mirilix.Windows.View.Input.Add
             }
 
             //If the stamp has no size, we cannot shift it.
-            if (m_oStampSize.IsEmpty)
+            if (m_oStampSize.IsEmpty || BBMath.IsZero(m_oStampSize.Width) || BBMath.IsZero(m_oStampSize.Height))
             {
                 return pPoint;
             }
@@ -265,7 +265,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             // In sticky mode the file name is set from ActiveStamp on every placement, so repeated
             // stamps follow the current choice and not the preview copy.
-            if (InputManager.StickyInterractionMode)
+            if (InputManager.StickyInterractionMode && !string.IsNullOrEmpty(ActiveStamp))
             {
                 pStamp.BRXFileName = ActiveStamp;
             }
@@ -291,8 +291,8 @@ namespace Mirilix.Windows.View.Input.Add
                 float fScaleY = fNewHeight / m_oStampSize.Height;
 
                 //Sadly these are required because of rotation and I didn't find a way for one to obtain what you obtain post session add.
-                pStamp.ScaleX = fScaleX;
-                pStamp.ScaleY = fScaleY;
+                if (!BBMath.IsZero(m_oStampSize.Width)) pStamp.ScaleX = fScaleX;
+                if (!BBMath.IsZero(m_oStampSize.Height)) pStamp.ScaleY = fScaleY;
             }
 
             //This edits ScaleX/Y (what and how) to modify the size of the stamp. Also it transfers the stamp from the BRXFile to a AnnotationBRXStamp object.
