@@ -94,7 +94,7 @@ namespace Mirilix.Windows.View.Input.Add
                 // The preview is loaded only when the cursor is already over the canvas. A
                 // synthetic event with no buttons stands in for a real mouse move.
                 var cursorLocation = documentCanvas.PointToClient(Cursor.Position);
-                if (documentCanvas.Bounds.Contains(cursorLocation))
+                if (documentCanvas.ClientRectangle.Contains(cursorLocation))
                 {
                     LoadBBCopyItem(new MouseEventArgs(MouseButtons.None, 0, cursorLocation.X, cursorLocation.Y, 0));
                 }
@@ -229,6 +229,7 @@ namespace Mirilix.Windows.View.Input.Add
                     else if (pasteAnnotationMarkup.IsGroupedChild)
                     {
                         primaryMarkup = pasteAnnotationMarkup.GroupParent as AnnotationMarkup;
+                        primaryMarkup ??= pasteAnnotationMarkup;
                     }
                     else
                     {
