@@ -186,11 +186,11 @@ namespace Mirilix.Windows.View.Input.Add
 
                 // Labels whose formulas use Area, Volume or Measurement need another edit,
                 // reformat and rebuild pass to pick up the new values.
-                if (m_oAnnArea.LabelReferencesFormulaCustomColumnWithVariable("Area") ||
-                    m_oAnnArea.LabelReferencesFormulaCustomColumnWithVariable("Volume") ||
-                    m_oAnnArea.LabelReferencesFormulaCustomColumnWithVariable("Measurement"))
+                if (pAnnotationMeasureArea.LabelReferencesFormulaCustomColumnWithVariable("Area") ||
+                    pAnnotationMeasureArea.LabelReferencesFormulaCustomColumnWithVariable("Volume") ||
+                    pAnnotationMeasureArea.LabelReferencesFormulaCustomColumnWithVariable("Measurement"))
                 {
-                    m_oAnnArea.EditReformatMeasureRebuild();
+                    pAnnotationMeasureArea.EditReformatMeasureRebuild();
                 }
 
                 BatchAnnotationManager.End(pAnnotationMeasureArea.Document);
