@@ -173,7 +173,7 @@ namespace Mirilix.Windows.View.Input.Add
 		/// </summary>
 		private void UpdateCopyItemSequenceContents(ToolChestItem tci)
 		{
-			if (tci.Sequence == null || !tci.Sequence.Enabled)
+			if (tci.Sequence == null || !tci.Sequence.Enabled || tci.Sequence.DisplayCopyItem == null)
 			{
 				return;
 			}
