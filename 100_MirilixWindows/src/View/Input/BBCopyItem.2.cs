@@ -178,6 +178,25 @@ namespace Mirilix.Windows.View.Input {
 					}
 				}
 			}
+
+			XmlDocument oXmlDoc = new XmlDocument();
+			using (XmlReader oReader = pXel.CreateReader()) {
+				oXmlDoc.Load(oReader);
+			}
+			XmlNode oNode = oXmlDoc.DocumentElement!;
+
+			//Read the primary annotaion
+			m_oCIIList.Add(new BBCopyItemItem(this, oNode));
+
+			//Get the rest of the annotations (no specific type to load)
+			XmlNodeList? oChildList = oNode.SelectNodes(KEY_CHILD);
+			if (oChildList is not null) {
+				foreach (XmlNode oChildILR in oChildList) {
+					m_oCIIList.Add(new BBCopyItemItem(this, oChildILR));
+				}
+			}
+
+			SortAnnotations();
 		}
 
 		public BBCopyItem(XmlNode pNode, BBCopyItemContext? cntxt = null) {
@@ -614,7 +633,7 @@ namespace Mirilix.Windows.View.Input {
 
 					oItem.PDFDragCutoutPoints = PDFDragCutoutPoints;
 					var oNewAnnotsLocal = oItem.Paste(pPage, pPoint, out pParentOnly);
-					bool deleteNonParentAnnots = false;
+					List<Annotation> deletedAnnots = new List<Annotation>();
 
 					//Do not paste over 3D annotations when 3D markup views are disabled for the remote document
 					if ((pPage.Document.RemoteDocument != null) && (!pPage.Document.RemoteDocument.Enable3DMarkupViews)) {
@@ -631,7 +650,7 @@ namespace Mirilix.Windows.View.Input {
 										if (pTransaction) {
 											Redline.Core.BatchAnnotationManager.Cancel(oDoc);
 										}
-										deleteNonParentAnnots = true;
+										deletedAnnots.Add(pNewAnnot);
 										pPage.Annotations.Delete(pNewAnnot, false);
 										if (pTransaction) {
 											Redline.Core.BatchAnnotationManager.Begin(oDoc, pTransactionText, pSilent, oPosition);
@@ -643,10 +662,9 @@ namespace Mirilix.Windows.View.Input {
 						}
 					}
 
-					// Once any overlap is found, none of this item's new annotations are reported,
-					// even those that were not deleted.
-					if (!deleteNonParentAnnots && oNewAnnotsLocal.Any()) {
-						pNewAnnots.AddRange(oNewAnnotsLocal.ToArray());
+					// Annotations deleted for an overlap are left out of the reported ones.
+					if (oNewAnnotsLocal.Any()) {
+						pNewAnnots.AddRange(oNewAnnotsLocal.Except(deletedAnnots).ToArray());
 					}
 				}
 
