@@ -150,6 +150,18 @@ public class BBCopyItem
 				PDFUtil.Report.Err(pEx);
 			}
 		}
+		XmlDocument xmlDocument = new XmlDocument();
+		using (XmlReader xmlReader = pXel.CreateReader())
+		{
+			xmlDocument.Load(xmlReader);
+		}
+		XmlNode xmlNode = xmlDocument.DocumentElement;
+		m_oCIIList.Add(new BBCopyItemItem(this, xmlNode));
+		foreach (XmlNode childNode in xmlNode.SelectNodes("Child"))
+		{
+			m_oCIIList.Add(new BBCopyItemItem(this, childNode));
+		}
+		SortAnnotations();
 	}
 
 	public BBCopyItem(ToolSetItem pToolSetItem, BBCopyItemContext cntxt = null)
@@ -685,7 +697,7 @@ public class BBCopyItem
 			{
 				copyItemItem.PDFDragCutoutPoints = PDFDragCutoutPoints;
 				List<Annotation> pastedAnnots = copyItemItem.Paste(pPage, pPoint, out result);
-				bool removed = false;
+				List<Annotation> removedAnnots = new List<Annotation>();
 				// When 3D markup views are disabled, a pasted annotation overlapping an existing
 				// 3D annotation is deleted. The open batch is cancelled and a new one begun, and
 				// the deleted annotation is left out of pNewAnnots.
@@ -705,7 +717,7 @@ public class BBCopyItem
 								{
 									Redline.Core.BatchAnnotationManager.Cancel(document);
 								}
-								removed = true;
+								removedAnnots.Add(pastedAnnot);
 								pPage.Annotations.Delete(pastedAnnot, notify: false);
 								if (!pTransaction)
 								{
@@ -717,9 +729,9 @@ public class BBCopyItem
 						}
 					}
 				}
-				if (!removed && pastedAnnots.Any())
+				if (pastedAnnots.Any())
 				{
-					pNewAnnots.AddRange(pastedAnnots.ToArray());
+					pNewAnnots.AddRange(pastedAnnots.Except(removedAnnots).ToArray());
 				}
 			}
 			// Group and reply links are resolved once over the whole pasted set, since items are
