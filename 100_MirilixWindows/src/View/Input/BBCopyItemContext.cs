@@ -8,6 +8,7 @@ namespace Mirilix.Windows.View.Input
         private DradeZa.Documents _documents;
         private DradeZa.Document _document;
         private DradeZa.Page _page;
+        private DradeZa.Document _pageDocument;
         private int _pageIndex;
 
         private object _lock = new object();
@@ -86,10 +87,15 @@ namespace Mirilix.Windows.View.Input
 
         public DradeZa.Page Page {
             get {
-                if (this._page == null) {
+                DradeZa.Document doc = Document;
+                if (this._page == null || !object.ReferenceEquals(this._pageDocument, doc)) {
                     // The page is resolved lazily, so the global context follows whatever document
                     // Redline.Core supplies.
-                    _page = Document.Pages[_pageIndex];
+                    if (this._pageDocument != null && !object.ReferenceEquals(this._pageDocument, doc)) {
+                        _pageIndex = 0;
+                    }
+                    _page = doc.Pages[_pageIndex];
+                    _pageDocument = doc;
                 }
                 return _page;
             }
