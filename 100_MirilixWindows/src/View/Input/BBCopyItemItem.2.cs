@@ -555,7 +555,7 @@ namespace Mirilix.Windows.View.Input
 				// Cutouts are merged into existing measure areas instead of being positioned, so
 				// the move step below is skipped.
 				tMove = false;
-                tResult.AddRange(FindCutoutPasteTargets(pPage, m_sData, pPoint).ToArray());
+                tResult.AddRange((FindCutoutPasteTargets(pPage, m_sData, pPoint) ?? new List<AnnotationMeasureArea>()).ToArray());
 				pPasteSuccess = PasteCutout(pPage, pPoint);
 			}
 			else
@@ -641,7 +641,7 @@ namespace Mirilix.Windows.View.Input
 
 			// With no targets the method returns before any transaction starts, and the shared
 			// drag points are left untouched.
-			if (lTargets.Count == 0)
+			if (lTargets == null || lTargets.Count == 0)
 			{
 				return false;
 			}
