@@ -220,7 +220,7 @@ namespace Mirilix.Windows.View.Input
 
             try
             {
-                item.Index();
+                m_iIndex = (int)item.Index();
             }
             catch
             {
@@ -255,7 +255,7 @@ namespace Mirilix.Windows.View.Input
 
             try
             {
-                item.Index();
+                m_iIndex = (int)item.Index();
             }
             catch { }
             CheckAnnotation(m_oParent);
@@ -649,7 +649,7 @@ namespace Mirilix.Windows.View.Input
             if (m_sType == "Mirilix.Cutout")
             {
                 normalize = false;  
-                addedAnnotations.AddRange(FindCutoutPasteTargets(pPage, m_sData, pPoint).ToArray());
+                addedAnnotations.AddRange((FindCutoutPasteTargets(pPage, m_sData, pPoint) ?? new List<AnnotationMeasureArea>()).ToArray());
                 pPasteSuccess = PasteCutout(pPage, pPoint);
             }
 
@@ -733,8 +733,11 @@ namespace Mirilix.Windows.View.Input
         {
             List<AnnotationMeasureArea> cutoutTargets = FindCutoutPasteTargets(pPage, m_sData, pPoint);
 
-            if (cutoutTargets.Count == 0)
+            if (cutoutTargets == null || cutoutTargets.Count == 0)
+            {
+                Revu.Application.ClipboardManager.PDFDragCutoutPoints = null;
                 return false;
+            }
 
             Document doc = pPage?.Document;
 
