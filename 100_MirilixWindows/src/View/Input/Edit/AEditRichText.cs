@@ -850,7 +850,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     m_oRichTextEditor.KeyDown(e);
                 }
             }
-            else if (!control)
+            else if (control && !alt && !shift && e.KeyCode == Keys.Z)
             {
                 if (e.KeyCode == Keys.Z)
                 {
@@ -1080,6 +1080,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                 Bitmap tmp;
                 BuildPenInputLauncherRectangle(out tmp);
+                tmp.Dispose();
 
                 RectangleF rect = m_oPenInputLauncherRect;
                 rect.Inflate(5, 5);
@@ -1092,6 +1093,7 @@ namespace Mirilix.Windows.View.Input.Edit
             {
                 canvas.Invalidate(re);
             }
+            re.Dispose();
         }
 
         protected virtual void ProcessInvalidateRichText(System.Drawing.Region pInvalidRegion, Boolean pForCursor)
@@ -1322,9 +1324,11 @@ namespace Mirilix.Windows.View.Input.Edit
                 var pcursor = pGraphics.CreatePen(PDFColors.Black);
                 if (BBColor.IsDark(interior))
                 {
+                    pcursor.Dispose();
                     pcursor = pGraphics.CreatePen(PDFColors.White);
                 }
                 pGraphics.DrawLine(pcursor, points[0], points[1]);
+                pcursor.Dispose();
             }
 
             // Pen Input Launcher
@@ -1339,6 +1343,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 {
                     pGraphics.DrawBitmap(penImage, m_oPenInputLauncherRect.ToBB(), null);
                 }
+                penImage.Dispose();
             }
             #endregion
         }
@@ -1346,6 +1351,8 @@ namespace Mirilix.Windows.View.Input.Edit
         public override void Paint(DocumentCanvas pDocumentCanvas, Graphics g)
         {
             DocumentContext context = pDocumentCanvas.DocumentContext;
+            if (context == null)
+                return;
             // Handle scaling
             Single pdfScaleX = Redline.BaseScaleX;
             Single pdfScaleY = Redline.BaseScaleY;
@@ -1359,7 +1366,9 @@ namespace Mirilix.Windows.View.Input.Edit
 
             Matrix m = new Matrix();
             m.Translate(-HScrollOffset, -VScrollOffset);
-            m.Multiply(new Matrix(pdfScaleX, 0, 0, pdfScaleY, screenTextArea.X, screenTextArea.Y));
+            Matrix scale = new Matrix(pdfScaleX, 0, 0, pdfScaleY, screenTextArea.X, screenTextArea.Y);
+            m.Multiply(scale);
+            scale.Dispose();
 
             if (APreferences.Keg.RenderEngine == APreferences.RenderingEngine2D.SkiaGPU)
             {
@@ -1371,6 +1380,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 m_oRichTextEditor.PostPaint(g);
                 g.ResetTransform();
             }
+            m.Dispose();
         }
 
         protected virtual void ProcessDrawBorder(APDFGraphics pGraphics, BBRectangleF pBorderRect, IPDFPen pPen, float pBorderWidth)
