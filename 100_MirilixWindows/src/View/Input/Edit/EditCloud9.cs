@@ -295,7 +295,7 @@ namespace Mirilix.Windows.View.Input.Edit
             // Since the annotations are fresh out of the box they will not have friends yet.
             // We can use the additional interaction check to know we are looking at AddCloudCallout
             // while the text box is in the isTemp doc and give them a pass
-            if (pAnnotation2.Document.IsTemp || inputManager.CurrentInteraction.Key == "AddCloud9Callout")
+            if (pAnnPolygon.Document.IsTemp || inputManager.CurrentInteraction.Key == "AddCloud9Callout")
             {
                 isFriendlyPolygon = pAnnPolygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.None;
             }
