@@ -79,7 +79,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     List<AnnotationMeasureCount> aCountsWithDifferingSpace = aDocumentCountList
                         .Where(a => a.Space == pFirstCount.Space)
                         .Except(aSpaceGroup)
-                        .OrderBy(x => x.GetHashCode()).ToList()
+                        .ToList()
                         .Where(annMeasureCount => ((annMeasureCount.GetOptionalContentGroup() as DradeZa.OptionalContent.OCGroup)?.Key ==
                                                    (pFirstCount.GetOptionalContentGroup() as DradeZa.OptionalContent.OCGroup)?.Key) &&
                                                    (!annMeasureCount.Equals(pFirstCount) && 
