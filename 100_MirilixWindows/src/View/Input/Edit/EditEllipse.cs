@@ -190,6 +190,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         oCanvas.Invalidate(oInvalid);
                     }
 
+                    oInvalid.Dispose();
                     return;
                 }
             }
@@ -201,6 +202,7 @@ namespace Mirilix.Windows.View.Input.Edit
             m_oRect = oCanvas.PDFToScreen(pCircle.CalculateNewRectangle(pControlPoint, oPdfPoint));
             oInvalid.Union(this.CreateInvalidRect().ToGDI());
             oCanvas.Invalidate(oInvalid);
+            oInvalid.Dispose();
         }
 
         private BBRectangleF CreateInvalidRect()
