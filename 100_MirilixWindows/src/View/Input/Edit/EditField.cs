@@ -73,6 +73,7 @@ namespace Mirilix.Windows.View.Input.Edit  {
             refinval.Union(CreateInvalidRect().ToGDI());
 
             oDocCanvas.Invalidate(refinval);
+            refinval.Dispose();
         }
 
         /// <summary>
