@@ -547,9 +547,9 @@ namespace Mirilix.Windows.View.Input.Edit
             {
                 BBRectangleF oWidgetRect = m_oWidget.RectangleF;
 
-                // The modulo applies only to Orientation, before it is added to the page rotation.
+                // The modulo applies to the sum of the page rotation and Orientation.
                 // A sideways widget swaps width and height around the same centre.
-                if ((m_oWidget.Page.Rotate + m_oWidget.Orientation % 360) == 90 || (m_oWidget.Page.Rotate + m_oWidget.Orientation % 360) == 270)
+                if ((m_oWidget.Page.Rotate + m_oWidget.Orientation) % 360 == 90 || (m_oWidget.Page.Rotate + m_oWidget.Orientation) % 360 == 270)
                 {
                     BBPointF center = GraphicUtil.FindCenter(oWidgetRect);
                     float width = oWidgetRect.Height;
