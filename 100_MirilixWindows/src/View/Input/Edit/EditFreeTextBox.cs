@@ -458,6 +458,7 @@ public class EditFreeTextBox : EditMarkup
             invalid.Union(CreateInvalidRect(pControlPoint).ToGDI());
 
             documentCanvas.Invalidate(invalid);
+            invalid.Dispose();
         }
         else // Callout control point
         {
@@ -570,7 +571,7 @@ public class EditFreeTextBox : EditMarkup
             {
                 foreach (var leader in _tempLegs.Leaders.Where(x => x.Side == joint.Side))
                 {
-                    BBRectangleF temp = documentCanvas.PDFToScreen(GetBoundingBox(leader.StartPoint, joint.KneePoint, joint.EndPoint));
+                    BBRectangleF temp = documentCanvas.PDFToScreen(GetBoundingBox(annotation.ApplyRotation(leader.StartPoint), annotation.ApplyRotation(joint.KneePoint), annotation.ApplyRotation(joint.EndPoint)));
                     temp.Inflate(16 * multiplier * buffWidth, 16 * multiplier * buffWidth);
                     invalid.Union(temp.ToGDI());
                 }
@@ -887,7 +888,10 @@ public class EditFreeTextBox : EditMarkup
                     pGraphics.FillRectangle(pdfBrush, updatedScreenRect);
                 }
 
-                pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.Green), updatedScreenRect);
+                using (IPDFPen rectPen = pGraphics.CreatePen(PDFColors.Green))
+                {
+                    pGraphics.DrawRectangle(rectPen, updatedScreenRect);
+                }
                 pGraphics.IntersectClip(updatedScreenRect);
 
                 DocumentContext dc = canvas.DocumentContext;
@@ -980,6 +984,7 @@ public class EditFreeTextBox : EditMarkup
                         }
 
                         pGraphics.DrawPath(callout, pdfPathLineEnd);
+                        pdfPathLineEnd.Dispose();
                     }
                     pGraphics.DrawLine(callout, screenPointKnee.X, screenPointKnee.Y, screenPointStart.X, screenPointStart.Y);
                 }
@@ -1021,6 +1026,7 @@ public class EditFreeTextBox : EditMarkup
                             }
 
                             pGraphics.DrawPath(callout, pdfPathLineEnd);
+                            pdfPathLineEnd.Dispose();
                         }
                         pGraphics.DrawLine(callout, screenPointKnee.X, screenPointKnee.Y, screenPointStart.X, screenPointStart.Y);
                     }
