@@ -522,7 +522,10 @@ namespace Mirilix.Windows.View.Input.Edit
                 Font f = BBTheme.Theme.FontFactory.CreateBodyFont(iTextSize);
                 using (IBBFont pFont = pGraphics.PDFGraphicsFactory.CreateFont(f.FontFamily.Name, f.Size))
                 {
-                    pGraphics.DrawString(CoreLoc.Translated.StrDynamic, pFont, pGraphics.CreateBrush(BBTheme.Theme.PrimaryTextColor.ToBBColor()), bbrText, false, true);
+                    using (IPDFBrush bText = pGraphics.CreateBrush(BBTheme.Theme.PrimaryTextColor.ToBBColor()))
+                    {
+                        pGraphics.DrawString(CoreLoc.Translated.StrDynamic, pFont, bText, bbrText, false, true);
+                    }
                 }
                 f.Dispose();
 
