@@ -90,6 +90,9 @@ public class EditImage : EditRectangle
         if (gifAnimationBox != null)
         {
             ActiveDocumentCanvas.Controls.Remove(gifAnimationBox);
+            gifAnimationBox.Image?.Dispose();
+            gifAnimationBox.Dispose();
+            gifAnimationBox = null;
         }
 
         base.MouseUpLeft(e, pAnnotation);
