@@ -176,7 +176,8 @@ public class EditLeaderLineRichTextContent : AEditRichText
                 ActiveDocumentCanvas.PDFToScreen(m_oAnnotationLine.EndPoint)
             });
             rect.Inflate(30, 30);
-            ActiveDocumentCanvas.Invalidate(new System.Drawing.Region(rect.ToGDI()));
+            using (var region = new System.Drawing.Region(rect.ToGDI()))
+                ActiveDocumentCanvas.Invalidate(region);
             return true;
         }
 
