@@ -572,9 +572,10 @@ namespace Mirilix.Windows.View.Input.Edit
                 var pMousePDF = oDocCanvas.ScreenToPDF(e.Location.ToBB());
                 var pOriginPDF = Annotation.FindBoundingBoxControlPoints(anns, null, false).Location;
                 // The moved counts are cut and pasted onto the page under the mouse. If the cut
-                // fails the method returns false before its batch is ended.
+                // fails the batch is ended and the method returns false.
                 if (!Revu.Application.ClipboardManager.CutItem(false))
                 {
+                    BatchAnnotationManager.End(oDocContext.Document);
                     return false;
                 }
 
