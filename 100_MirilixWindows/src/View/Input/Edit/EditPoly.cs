@@ -351,11 +351,11 @@ namespace Mirilix.Windows.View.Input.Edit
 						// The next handle follows the cursor, and the previous handle is placed by
 						// GetLineIndent, using the length from the vertex to the cursor. Note that
 						// iIndex is the flat index, while lpItems is the path it falls in.
-						if (ann.IsClosed || iIndex < lpItems.Count - 1)
+						if (ann.IsClosed || iNewIndex < lpItems.Count - 1)
 						{
 							oEditItem.ControlPointNext = pt;
 						}
-						if (ann.IsClosed || iIndex > 0)
+						if (ann.IsClosed || iNewIndex > 0)
 						{
 							oEditItem.ControlPointPrev = GraphicUtil.GetLineIndent (oEditItem.Point, pt, GraphicUtil.LineLength (oEditItem.Point, pt));
 						}
