@@ -204,6 +204,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 // Update area
                 oChangeRegion.Union(GetInvalidRectangle().ToGDI());
                 ActiveDocumentCanvas.Invalidate(oChangeRegion);
+                oChangeRegion.Dispose();
             }
         }
 
