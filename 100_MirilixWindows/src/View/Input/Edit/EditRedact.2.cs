@@ -73,6 +73,7 @@ namespace Mirilix.Windows.View.Input.Edit
             invalidRegion.Union(CreateInvalidRect().ToGDI());
 
             aCanvas.Invalidate(invalidRegion);
+            invalidRegion.Dispose();
         }
 
         private BBRectangleF CreateInvalidRect()
