@@ -87,6 +87,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
             // Invalidate
             documentCanvas.Invalidate(region);
+            region.Dispose();
         }
 
         /// <summary>
