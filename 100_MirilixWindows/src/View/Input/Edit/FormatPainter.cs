@@ -353,8 +353,8 @@ namespace Mirilix.Windows.View.Input.Edit
                 annTemp.Edit();
 
             // If a source or target matches the Cloud9Friend test, polygons are first left out of
-            // both lists and the rest is painted. Only when that removed at least one source
-            // polygon does a second pass run, leaving out free-text markups instead. Each property
+            // both lists and the rest is painted. Only when that removed at least one source or
+            // target polygon does a second pass run, leaving out free-text markups instead. Each property
             // is therefore applied per pass and never across a polygon and a free-text markup
             // together.
             if (this.CACHED_ANNS.Any(ShouldNotButtonConvertInkAnnotation) || targetAnns.Any(ShouldButtonConvertInkAnnotation))
@@ -364,9 +364,8 @@ namespace Mirilix.Windows.View.Input.Edit
                 List<AnnotationMarkup> targets = targetAnns.Where(IsNotPolygonTarget).ToList();
                 ConvertInkAnnotation(sources, targets);
 
-                // The counts differ only when the first filter dropped a source polygon. With no
-                // source polygon, the second pass is skipped even if targets include polygons.
-                if (sources.Count != this.CACHED_ANNS.Count)
+                // The counts differ only when the first filter dropped a source or target polygon.
+                if (sources.Count != this.CACHED_ANNS.Count || targets.Count != targetAnns.Count)
                 {
                     // then paint the non-free-text annotations
                     List<AnnotationMarkup> markups = this.CACHED_ANNS.Where(IsNotFreeTextSource).ToList();
@@ -1162,11 +1161,15 @@ namespace Mirilix.Windows.View.Input.Edit
                         else if (fontsize != null && fontsize != fontsize2)
                             fontsize = null;
                     }
-                    // A sized, non-autosized source sets the autosize vote to false
-                    // unconditionally. That overwrites an earlier true, so the result depends on
-                    // source order.
-                    autosizeEntered = true;
-                    entireraun = false;
+                    // A sized, non-autosized source votes false. After an earlier true vote the
+                    // result becomes undecided.
+                    if (!autosizeEntered)
+                    {
+                        autosizeEntered = true;
+                        entireraun = false;
+                    }
+                    else if (entireraun != null && (bool)entireraun)
+                        entireraun = null;
                 }
 
                 if (ann.SupportedProperties.HasFlag(AnnotationPropertyEnu.RTJustify))
