@@ -133,9 +133,10 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 					// get the source markups
 					foreach (var ann in toolChest.SelectedItem.Annotations)
 					{
-						// The as-cast can add null entries for annotations in the item that are
-						// not markups.
-						m_oMarkupSources.Add(ann as AnnotationMarkup);
+						// Annotations in the item that are not markups are skipped.
+						var sourceMarkup = ann as AnnotationMarkup;
+						if (sourceMarkup != null)
+							m_oMarkupSources.Add(sourceMarkup);
 					}
 					return;
 				}
@@ -426,10 +427,8 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 
 				ApplyProperties(sources, targets);
 
-				// The second pass runs only when the sources contain at least one polygon. If the
-				// sources hold no polygons, the first pass already covered every source and a
-				// second pass would paint the free text again.
-				if (sources.Count != m_oMarkupSources.Count)
+				// The second pass runs only when the first left out a source or target polygon.
+				if (sources.Count != m_oMarkupSources.Count || targets.Count != samples.Count)
 				{
 					sources = m_oMarkupSources.Where(m => !(m is AnnotationFreeText)).Select(GetPainter).ToList();
 
