@@ -185,7 +185,10 @@ namespace Mirilix.Windows.View.Input.Get {
       var brush = pGraphics.CreateBrush(m_oColor);
       var path = pGraphics.CreateGraphicsPathRoundedRectangle(PreviewRect, 6);
       pGraphics.FillPath(brush, path);
-      pGraphics.DrawPath(pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.White), path);
+      var pen = pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.White);
+      pGraphics.DrawPath(pen, path);
+      pen.Dispose();
+      path.Dispose();
       brush.Dispose();
     }
 
