@@ -1227,7 +1227,7 @@ namespace Mirilix.Windows.View.Input
 
 			// A wheel event outside this control's bounds goes to the application first. Otherwise
 			// it is remapped into active-canvas coordinates before the tool sees it.
-			if (!pSender.Bounds.Contains(e.Location) && Revu.Application.ProcessMouseWheel(e, screenPoint))
+			if (!pSender.ClientRectangle.Contains(e.Location) && Revu.Application.ProcessMouseWheel(e, screenPoint))
 			{
 				return;
 			}
@@ -2005,7 +2005,11 @@ namespace Mirilix.Windows.View.Input
 				return;
 			}
 
-			m_bSpaceBarDown = false;
+			if (m_bSpaceBarDown)
+			{
+				m_bSpaceBarDown = false;
+				CurrentInteraction.OnSpaceUp();
+			}
 
 			if (m_bSHIFTDown)
 			{
