@@ -520,7 +520,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                     {
                         foreach (List<PolyPointItem> cutoutPoints in m_oAnnArea.Cutouts)
                         {
-                            cutoutPostPreCombinedLength = GraphicUtil.GetLength(cutoutPoints, true);
+                            cutoutPostPreCombinedLength += GraphicUtil.GetLength(cutoutPoints, true);
                             cutoutPostPreCombinedArea += GraphicUtil.GetArea(cutoutPoints);
                         }
                     }
@@ -544,7 +544,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                         {
                             foreach(List<PolyPointItem> cutoutPoints in m_oAnnArea.Cutouts)
                             {
-                                cutoutPostCurrLength = GraphicUtil.GetLength(cutoutPoints, true);
+                                cutoutPostCurrLength += GraphicUtil.GetLength(cutoutPoints, true);
                                 cutoutPostCombinedArea += GraphicUtil.GetArea(cutoutPoints);
                             }
                         }
@@ -632,8 +632,8 @@ namespace Mirilix.Windows.View.Input.Measurement
                     float portraitLength = GraphicUtil.LineLength(pdfVerts[0], new PolyPointItem(pdfVerts[0].Point.X, PDFMousePoint.Y));
                     float currLength = GraphicUtil.LineLength(new PolyPointItem(pdfVerts[0].Point.X, PDFMousePoint.Y), PDFMousePoint);
                     float combinedLength = currLength + portraitLength;
-                    combinedLength += GraphicUtil.LineLengthScaled(PDFMousePoint, new BBPointF(PDFMousePoint.X, pdfVerts[0].Point.Y), oAnnMeasure);
-                    combinedLength += GraphicUtil.LineLengthScaled(new PolyPointItem(PDFMousePoint.X, pdfVerts[0].Point.Y), pdfVerts[0], oAnnMeasure);
+                    combinedLength += GraphicUtil.LineLength(new PolyPointItem(PDFMousePoint.X, pdfVerts[0].Point.Y), PDFMousePoint);
+                    combinedLength += GraphicUtil.LineLength(new PolyPointItem(PDFMousePoint.X, pdfVerts[0].Point.Y), pdfVerts[0]);
 
                     _dataDisplay.UpdateLabels(MeasurementDisplayModeEnum.Dims);
                     _dataDisplay.UpdateData(new[] { oAnnMeasure.FormatDistance(currLength), oAnnMeasure.FormatDistance(portraitLength),
@@ -714,8 +714,8 @@ namespace Mirilix.Windows.View.Input.Measurement
                     float portraitLengthMvr = GraphicUtil.LineLength(pdfVerts[0], new PolyPointItem(pdfVerts[0].Point.X, PDFMousePoint.Y));
                     float currLengthMvr = GraphicUtil.LineLength(new PolyPointItem(pdfVerts[0].Point.X, PDFMousePoint.Y), PDFMousePoint);
                     float combinedLengthMvr = currLengthMvr + portraitLengthMvr;
-                    combinedLengthMvr += GraphicUtil.LineLengthScaled(PDFMousePoint, new BBPointF(PDFMousePoint.X, pdfVerts[0].Point.Y), oAnnMeasure);
-                    combinedLengthMvr += GraphicUtil.LineLengthScaled(new PolyPointItem(PDFMousePoint.X, pdfVerts[0].Point.Y), pdfVerts[0], oAnnMeasure);
+                    combinedLengthMvr += GraphicUtil.LineLength(new PolyPointItem(PDFMousePoint.X, pdfVerts[0].Point.Y), PDFMousePoint);
+                    combinedLengthMvr += GraphicUtil.LineLength(new PolyPointItem(PDFMousePoint.X, pdfVerts[0].Point.Y), pdfVerts[0]);
 
                     _dataDisplay.UpdateLabels(MeasurementDisplayModeEnum.DimsAreaVolume);
                     _dataDisplay.UpdateData(new[] { oAnnMeasure.FormatDistance(currLengthMvr), oAnnMeasure.FormatDistance(portraitLengthMvr),
