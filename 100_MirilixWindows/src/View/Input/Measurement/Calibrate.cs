@@ -83,9 +83,9 @@ namespace Mirilix.Windows.View.Input.Measurement
 
 			if (m_bShouldFireEventOnReset)
 			{
-				// CalibrationHelper is dereferenced without a null check, so Reset must not run
-				// with this flag set unless a helper is assigned.
-				CalibrationHelper.CompletedCalibration(false, true);
+				// CalibrationHelper may be unassigned when the dialog path is used.
+				if (CalibrationHelper != null)
+					CalibrationHelper.CompletedCalibration(false, true);
 			}
 		}
 
@@ -178,7 +178,8 @@ namespace Mirilix.Windows.View.Input.Measurement
 				// Reading this property has side effects. Escape reports a cancel once here and
 				// suppresses the second report from Reset.
 				m_bShouldFireEventOnReset = false;
-				CalibrationHelper.CompletedCalibration(false, false);
+				if (CalibrationHelper != null)
+					CalibrationHelper.CompletedCalibration(false, false);
 				return true;
 			}
 		}
