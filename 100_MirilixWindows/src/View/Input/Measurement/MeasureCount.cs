@@ -141,8 +141,9 @@ namespace Mirilix.Windows.View.Input.Measurement
 		/// </summary>
 		public override void Init()
 		{
-			// The listener is attached on every Init and detached only when leaving for another
-			// mode, which keeps the preview measure following scale changes.
+			// The listener is attached once per Init, replacing any earlier one, and detached when
+			// leaving for another mode, which keeps the preview measure following scale changes.
+			_activeScaleModel.PropertyChanged -= OnActiveScaleModelChanged;
 			_activeScaleModel.PropertyChanged += OnActiveScaleModelChanged;
 			_dataDisplay.Init(ActiveDocumentCanvas, InputManager);
 			base.Init();
@@ -870,7 +871,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			foreach (var center in uCenters)
 			{
 				var count = (this.m_oCachedTempAnnotation as AnnotationMeasureCount);
-				if (count.CountStyle != MeasureCountStyleEnum.Custom)
+				if (count == null || count.CountStyle != MeasureCountStyleEnum.Custom)
 				{
 					var points = this.BuildPoints(center);
 					for (var i = 0; i < points.Count; i++)
