@@ -108,6 +108,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             _pdfEndPoint = BBPointF.Empty;
             _pdfStartPoint = BBPointF.Empty;
             _tmpPoint = BBPointF.Empty;
+            GettingLine = false;
 
             ((IRefreshView)Redline.Core).DoViewRefresh(pDocumentView);
         }
@@ -608,6 +609,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
             r.Union(canvas.PDFToScreen(new BBRectangleF(this.PDFStartPoint.X, this.PDFStartPoint.Y, this.PDFEndPoint.X - this.PDFStartPoint.X, this.PDFEndPoint.Y - this.PDFStartPoint.Y)).ToGDI());
             canvas.Invalidate(r);
+            r.Dispose();
         }
         
         protected virtual bool OverridesMeasureTabUpdating => false;
