@@ -740,9 +740,9 @@ namespace Mirilix.Windows.View.Input.Measurement
                         {
                             secondToLastPoint = LastScreenVert;
                             lastPoint = ScreenMousePoint;
-                            // This branch only runs when drag mode is not None, so the check here
-                            // is always false and lastLength stays 0.
-                            if (m_eDragMode == PolyDragModeEnum.None && msrScale != null)
+                            // The edge from the last vertex to the mouse is measured whenever a
+                            // scale is available.
+                            if (msrScale != null)
                             {
                                 lastLength = GraphicUtil.LineLengthScaled(m_oPDFVerts[numVticies - 1], PDFMousePoint, msrScale);
                             }
