@@ -482,9 +482,10 @@ namespace Mirilix.Windows.View.Input.Select
                     oUpdateRegion.Union(oRect.ToGDI());
                 }
 
-                // The GDI Region is not disposed here.
+                // The GDI Region is disposed once the invalidation is done.
                 oDocumentCanvas.Invalidate(oUpdateRegion);
             }
+            oUpdateRegion.Dispose();
         }
 
         protected BBPointF ScreenMousePoint
@@ -1036,6 +1037,10 @@ namespace Mirilix.Windows.View.Input.Select
                                     // mirrored handle as the end.
                                     PolyPointItem oPoly1 = oSnappedSaveVerts[0];
                                     oPoly1.SetControlPoints(oPoly1.Point, oPDFEnd);
+                                    lock (m_oPDFVerts)
+                                    {
+                                        m_oPDFVerts[0] = oPoly1.Clone();
+                                    }
                                     HandleBarUpdated(oPoly1);
 
                                     SetScreenVert(FirstScreenVert, nCount);
@@ -1045,9 +1050,13 @@ namespace Mirilix.Windows.View.Input.Select
                                 }
                                 else
                                 {   
-                                    // This changes the cloned vertex, not the live list. Only
-                                    // HandleBarUpdated sees these handles.
+                                    // The handles are set on the cloned vertex and copied back
+                                    // into the live list.
                                     oSnappedSaveVerts[0].SetControlPoints(oPDFTarget, oPDFEnd);
+                                    lock (m_oPDFVerts)
+                                    {
+                                        m_oPDFVerts[0] = oSnappedSaveVerts[0].Clone();
+                                    }
                                     HandleBarUpdated(oSnappedSaveVerts[0]);
                                 }
 
@@ -1415,7 +1424,9 @@ namespace Mirilix.Windows.View.Input.Select
                                 if (oLast.HasControlPointNext)
                                 {
                                     BBPointF oCtrl = pDocumentCanvas.PDFToScreen(oLast.Point);
-                                    pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.Gold), new BBRectangleF(oCtrl.X - 4, oCtrl.Y - 4, 8, 8));
+                                    var oHandlePen = pGraphics.CreatePen(PDFColors.Gold);
+                                    pGraphics.DrawRectangle(oHandlePen, new BBRectangleF(oCtrl.X - 4, oCtrl.Y - 4, 8, 8));
+                                    oHandlePen.Dispose();
                                 }
                             }
 
@@ -1437,7 +1448,9 @@ namespace Mirilix.Windows.View.Input.Select
                                     {
                                         //Show handles
                                         pGraphics.DrawLine(CanvasDrawingUtil.PenSelection, p1, p2);
-                                        pGraphics.DrawEllipse(pGraphics.CreatePen(PDFColors.Gold), new BBRectangleF(p1.X - 2, p1.Y - 2, 4, 4 ));
+                                        var oBarPen = pGraphics.CreatePen(PDFColors.Gold);
+                                        pGraphics.DrawEllipse(oBarPen, new BBRectangleF(p1.X - 2, p1.Y - 2, 4, 4 ));
+                                        oBarPen.Dispose();
                                     }
                                 );
 
