@@ -462,7 +462,7 @@ namespace Mirilix.Windows.View.Input.Select
 
             if (!pCenterMode)
             {
-                upperLeft = GetUpperLeftPoint(pRotation);
+                upperLeft = m_bAllowRotation ? GetUpperLeftPoint(pRotation) : ScreenRectangleMousePosition;
                 lowerRight = new BBPointF(upperLeft.X + value.Width, upperLeft.Y + value.Height);
 
                 BBMatrix rotate = BBMatrix.Identity;
@@ -858,6 +858,7 @@ namespace Mirilix.Windows.View.Input.Select
 
                     // ... refresh the display to show the changes we've just made to Rectangle
                     pDocumentCanvas.Invalidate(invalidate.ToGDI());
+                    pDocumentCanvas.Invalidate(pdfInvalidate.ToGDI());
                 }
             }
             return BBRectangle.Empty;
