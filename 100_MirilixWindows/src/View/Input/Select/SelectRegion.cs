@@ -125,13 +125,17 @@ namespace Mirilix.Windows.View.Input.Select
             // previous outline is repainted first so it no longer shows.
             if (m_eStatus != GetStatusEnu.InProgress)
             {
-                BBRectangleF oldBBox = GraphicUtil.FindBoundingBoxPoints(m_oPoints);
-                BBRectangleF dirtyScreenBBox = ActiveDocumentCanvas.PDFToScreen(oldBBox);
+                if (docCanvas != null)
+                {
+                    BBRectangleF oldBBox = GraphicUtil.FindBoundingBoxPoints(m_oPoints);
+                    BBRectangleF dirtyScreenBBox = docCanvas.PDFToScreen(oldBBox);
 
-                // The box is grown by 2 on each side. For example, a 100 x 50 screen box becomes
-                // 104 x 54, which covers outline pixels just outside the exact geometry.
-                dirtyScreenBBox.Inflate(2, 2); //The geometry isn't exact, so inflate a bit
-                Invalidate(new Region(dirtyScreenBBox.ToGDI()));
+                    // The box is grown by 2 on each side. For example, a 100 x 50 screen box becomes
+                    // 104 x 54, which covers outline pixels just outside the exact geometry.
+                    dirtyScreenBBox.Inflate(2, 2); //The geometry isn't exact, so inflate a bit
+                    using (Region dirtyRegion = new Region(dirtyScreenBBox.ToGDI()))
+                        Invalidate(dirtyRegion);
+                }
 
                 m_eStatus = GetStatusEnu.InProgress;
             }
@@ -192,7 +196,8 @@ namespace Mirilix.Windows.View.Input.Select
                 {
                     //User selected an empty polygon
                     m_eStatus = GetStatusEnu.InProgress;
-                    Invalidate(new Region(page.CropBox.ToGDI()));
+                    using (Region cropRegion = new Region(page.CropBox.ToGDI()))
+                        Invalidate(cropRegion);
                     return;
                 }
 
