@@ -158,10 +158,13 @@
               {
                   // Repaints the flash or ants outline of the previous snapshot before a new
                   // selection starts, inflated by 2 pixels so the stroke edge is cleared too.
-                  BBRectangleF pdfRect = GraphicUtil.FindBoundingBoxPoints(m_oPDFFlashPoly);
-                  BBRectangleF rect = ActiveDocumentCanvas.PDFToScreen(pdfRect);
-                  rect.Inflate(2, 2);
-                  Invalidate(new Region(rect.ToGDI()));
+                  if (m_oPDFFlashPoly != null)
+                  {
+                      BBRectangleF pdfRect = GraphicUtil.FindBoundingBoxPoints(m_oPDFFlashPoly);
+                      BBRectangleF rect = ActiveDocumentCanvas.PDFToScreen(pdfRect);
+                      rect.Inflate(2, 2);
+                      Invalidate(new Region(rect.ToGDI()));
+                  }
 
                   m_eState = SelectState.normal;
               }
@@ -329,6 +332,7 @@
           {
               while (true)
               {
+                  Bitmap bm = null;
                   try
                   {
                       List<BBPointF> polygon = null;
@@ -376,7 +380,7 @@
                       {
                           continue;
                       }
-                      Bitmap bm = null;
+                      bm = null;
 
                       m_eState = SelectState.flash; // animate!
                       Refresh();
@@ -561,6 +565,7 @@
                   }
                   finally
                   {
+                      bm?.Dispose();
                       // Runs even after an exception, so a page or space selection always returns
                       // to the default interaction.
                       if (m_bResetInteraction)
@@ -637,6 +642,7 @@
 
           private void SetVector(DocumentContext pDocumentContext, BBRectangleF pClipRectangle, List<BBPointF> pClipPath, Bitmap pImage)
           {
+              Document doc = null;
               try
               {
                   if (pDocumentContext == null)
@@ -649,7 +655,7 @@
                   // creation fails, which stops the clipboard write.
                   bool cancel = m_bCancel;
 
-                  Document doc = Redline.Core.Documents.CreateTempDocument("temp.pdf");
+                  doc = Redline.Core.Documents.CreateTempDocument("temp.pdf");
                   List<int> pgnums = new List<int>();
                   pgnums.Add(pDocumentContext.ActivePageIndex);
                   // Copies only the active page into a temporary document, so flattening and
@@ -803,12 +809,18 @@
                           SetVector(cpi, pImage);
                       }
                   }
-                  // The temporary document is closed on every path that created it.
-                  Redline.Core.Documents.Close(doc, true, false, false);
               }
               catch (Exception ex)
               {
                   PDFUtil.Report.Err(ex);
+              }
+              finally
+              {
+                  Redline.Core.Documents.OnProgressLoad -= new HandlerPageProgress(Documents_OnProgressLoad);
+                  Redline.Core.Documents.OnPDFContentCleanseCreate -= new HandlerPDFContentCleanse(Documents_OnPDFContentCleanseCreate);
+                  // The temporary document is closed on every path that created it.
+                  if (doc != null)
+                      Redline.Core.Documents.Close(doc, true, false, false);
               }
           }
   
