@@ -367,7 +367,7 @@ namespace Mirilix.Windows.View.Input.Select
                             // gives 270, so the vertical cursor is used.
                             int iRotation = (int)m_oCachedMouseOverCommand.Rotation;
                             iRotation -= oPage.Rotate;
-                            iRotation %= 360;
+                            iRotation = ((iRotation % 360) + 360) % 360;
                             if (iRotation < 45 || iRotation > 315 || (iRotation > 135 && iRotation < 225))
                                 return CursorManager.SelectText;
                             else
@@ -1283,9 +1283,9 @@ namespace Mirilix.Windows.View.Input.Select
 
             if (pShiftDown)
             {
-                m_bCursorIsAfterCharacter = false;
                 if (m_oSelectionStartNode == null)
-                    m_oSelectionStartNode = m_oCursorNode.Next;
+                    m_oSelectionStartNode = m_bCursorIsAfterCharacter ? m_oCursorNode.Next : m_oCursorNode;
+                m_bCursorIsAfterCharacter = false;
 
                 UpdateSelection(oNewCursorNode, false);
             }
