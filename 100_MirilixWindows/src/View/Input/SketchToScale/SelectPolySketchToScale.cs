@@ -300,7 +300,6 @@ namespace Mirilix.Windows.View.Input.SketchToScale
             // Only the value being edited comes from the argument; the other comes from the
             // widget, so a single field can be tested before it is committed.
             float length = key == LENGTH ? value : m_oWidget.GetValue(LENGTH);
-            length = ConvertTargetUnit(length, m_unitOverride);
             float rotation = key == ROTATION ? value : m_oWidget.GetValue(ROTATION);
             MeasureUnit unit = m_oWidget.GetUnit(LENGTH);
 
@@ -502,7 +501,10 @@ namespace Mirilix.Windows.View.Input.SketchToScale
                 BBRectangleF rectScreen = canvas.PDFToScreen(rectPDF);
                 // Inflate a little to force redraw ends
                 rectScreen.Inflate(2, 2);
-                canvas.Invalidate(new Region(rectScreen.ToGDI()));
+                using (Region region = new Region(rectScreen.ToGDI()))
+                {
+                    canvas.Invalidate(region);
+                }
             }
             return true;
         }
