@@ -257,10 +257,11 @@ namespace Mirilix.Windows.View.Input.SketchToScale
 
       protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
       {
-         // Returning true consumes Tab; returning false on invalid text leaves focus where it is.
+         // Returning true consumes Tab; invalid text consumes it so focus stays where it is.
          if(keyData == Keys.Tab || keyData == (Keys.Tab | Keys.Shift))
          {
             bool valid = ValidateText(Text);
+            if(!valid) return true;
             if(valid)
             {
                Interaction.HandleStateChanged();
