@@ -90,7 +90,7 @@ namespace Mirilix.Windows.View.Input.SketchToScale
             List<SketchToScaleWidgetItem> items, List<SketchToScaleWidgetItem> itemsHidden = null)
       {
          UpdateToCurrentTheme();
-         BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+         BBTheme.ThemeChanged += OnThemeChanged;
 
          Visible = false;
          DoubleBuffered = true;
@@ -113,6 +113,17 @@ namespace Mirilix.Windows.View.Input.SketchToScale
       private void UpdateToCurrentTheme()
       {
          Theme = BBTheme.Theme;
+      }
+
+      private void OnThemeChanged(object sender, EventArgs args)
+      {
+         UpdateToCurrentTheme();
+      }
+
+      protected override void Dispose(bool disposing)
+      {
+         BBTheme.ThemeChanged -= OnThemeChanged;
+         base.Dispose(disposing);
       }
       [Browsable(false)]
       [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -320,6 +331,7 @@ namespace Mirilix.Windows.View.Input.SketchToScale
          lbl.Size = new Size(Math.Max(MIN_NUM_BOX_WD, textSize.Width), textSize.Height);
          // The box width follows its label, at least the minimum width.
          _minimumWidth = lbl.Size.Width;
+         int labelWidth = _minimumWidth;
          Controls.Add(lbl);
 
          var nb = new SketchToScaleInput();
@@ -334,7 +346,7 @@ namespace Mirilix.Windows.View.Input.SketchToScale
          nb.SizeToContent = (input, unitChanged) =>
          {
             var oldWidth = input.Width;
-            input.SizeToFitContent(_minimumWidth, unitChanged);
+            input.SizeToFitContent(labelWidth, unitChanged);
             // The widget is only re-laid out when the field actually changed width.
             if (input.Width != oldWidth)
             {
