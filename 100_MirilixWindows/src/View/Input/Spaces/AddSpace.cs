@@ -129,6 +129,7 @@ namespace Mirilix.Windows.View.Input.Spaces
             m_eStatus = GetStatusEnu.InProgress;
             base.Init();
             m_sLastSpace = null;
+            NewSpace = null;
             Revu.Application.ResetActiveAnnotation();
             ((IRefreshView)Redline.Core).DoViewRefresh(ActiveDocumentCanvas?.DocumentContext?.Document, GraphicsUtil.RefreshFlags.None);
         }
@@ -264,25 +265,26 @@ namespace Mirilix.Windows.View.Input.Spaces
             string sSpaceName = CalculateNextSpace();
 
             InputManager.ClearInputFlags();
-            DialogInputBox oInputBox = new DialogInputBox(CoreLoc.Translated.StrAddSpace, CoreLoc.Translated.StrSelectSpaceName, CoreLoc.Translated.StrLineCompSpace + CoreLoc.Regional.StrColon)
+            using (DialogInputBox oInputBox = new DialogInputBox(CoreLoc.Translated.StrAddSpace, CoreLoc.Translated.StrSelectSpaceName, CoreLoc.Translated.StrLineCompSpace + CoreLoc.Regional.StrColon)
             {
                 Image = Dialog.DialogBoxImageEnu.Message,
                 Value = sSpaceName
-            };
-
-            oInputBox.SelectAll();
-
-            // Re-prompts on a blank entry; cancelling the dialog returns null and no space is
-            // made.
-            while (oInputBox.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
+            })
             {
-                if (!string.IsNullOrEmpty(oInputBox.Value))
+                oInputBox.SelectAll();
+
+                // Re-prompts on a blank entry; cancelling the dialog returns null and no space is
+                // made.
+                while (oInputBox.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
                 {
-                    return oInputBox.Value;
-                }
-                else
-                {
-                    _messageManager.DoErrorMessage(CoreLoc.Translated.ErrStrSpaceCannotBeBlank);
+                    if (!string.IsNullOrEmpty(oInputBox.Value))
+                    {
+                        return oInputBox.Value;
+                    }
+                    else
+                    {
+                        _messageManager.DoErrorMessage(CoreLoc.Translated.ErrStrSpaceCannotBeBlank);
+                    }
                 }
             }
 
