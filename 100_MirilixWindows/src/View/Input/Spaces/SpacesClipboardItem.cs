@@ -58,7 +58,16 @@ namespace Mirilix.Windows.View.Input.Spaces
         public SpacesClipboardItem(List<Space> spaces, Core.Graphics.BBRectangleF rect)
         {
             m_bbox = rect.ToGDI();
-            m_listSpaces = spaces != null ? spaces.Select(space => new SpaceItem(space, -m_bbox.Location.X, -m_bbox.Location.Y)).ToList() : new List<SpaceItem>();
+            m_listSpaces = spaces != null ? spaces.Where(space => !spaces.Any(other => IsDescendant(other, space))).Select(space => new SpaceItem(space, -m_bbox.Location.X, -m_bbox.Location.Y)).ToList() : new List<SpaceItem>();
+        }
+
+        private static bool IsDescendant(Space parent, Space space)
+        {
+            foreach (var child in parent)
+            {
+                if (child == space || IsDescendant(child, space)) return true;
+            }
+            return false;
         }
 
         public Core.Graphics.BBPointF PageOffset
