@@ -92,6 +92,7 @@ namespace Mirilix.Windows.View.Input
 					// Offset is measured to the real corner, not to the handle. For example, a
 					// click at (110,90) with the corner at (100,100) stores (10,-10).
 					dragOffset = new BBPointF((float)e.Location.X - bBPointF2.X, (float)e.Location.Y - bBPointF2.Y);
+					resizeRect = bBRectangleF;
 					resizeCornerIndex = i;
 					return true;
 				}
@@ -262,7 +263,9 @@ namespace Mirilix.Windows.View.Input
 					stringBuilder.Append(f2.ToString("0.00"));
 					stringBuilder.Append(" ");
 					stringBuilder.Append(APreferences.UnitsEnuToString(APreferences.Keg.ApplicationUnits));
-					g.DrawString(stringBuilder.ToString(), new BBFontGDI(Revu.Application.RevuControl.Font), g.CreateBrush(PDFColors.White), bBRectangle2.X + 8f, bBRectangle2.Y - 20f);
+					PDFGraphicsTypes.IPDFBrush textBrush = g.CreateBrush(PDFColors.White);
+					g.DrawString(stringBuilder.ToString(), new BBFontGDI(Revu.Application.RevuControl.Font), textBrush, bBRectangle2.X + 8f, bBRectangle2.Y - 20f);
+					textBrush.Dispose();
 					// Clip is crop box minus art box, so the half-transparent grey fill covers
 					// only the area outside the stamp.
 					PDFGraphicsTypes.IPDFClipPath iPDFClipPath = g.CreateClipPath((BBRectangleF)bBRectangle);
