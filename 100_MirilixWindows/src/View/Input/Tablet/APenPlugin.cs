@@ -113,6 +113,8 @@ namespace Mirilix.Windows.View.Input.Tablet
 			m_eCachedMode = PenStylusModeEnu.Drawing;
 			m_oEraseItems = null;
 			m_oDeletedStrokes = null;
+			m_oWorkingStroke = new List<BBPointF>();
+			m_oWorkingPressure = new List<int>();
 			m_bFirstPoint = true;
 			m_oPointLast = BBPoint.Empty;
 			m_oPointShift = BBPoint.Empty;
@@ -157,6 +159,8 @@ namespace Mirilix.Windows.View.Input.Tablet
 		#region " IDispose "
 		public virtual void Dispose()
 		{
+			Redline.Core.OnBeforeDocumentContextPageSwitch -= new HandlerDocumentContext(m_oRedline_OnBeforeDocumentContextPageSwitch);
+			Redline.Core.OnBeforeDocumentContextSwitch -= new HandlerDocumentContext2(m_oRedline_OnBeforeDocumentContextSwitch);
 		}
 		#endregion
 
@@ -606,8 +610,9 @@ namespace Mirilix.Windows.View.Input.Tablet
 				BBPointF CurrentPointScreen = m_oDocumentCanvas.PDFToScreen(CurrentPoint);
 				
 				float fScaleX = 2540f / (Redline.SystemBaseScaleX * 72);
+				float fScaleY = 2540f / (Redline.SystemBaseScaleY * 72);
 				int iX = (int)(CurrentPointScreen.X * fScaleX);
-				int iY = (int)(CurrentPointScreen.Y * fScaleX);
+				int iY = (int)(CurrentPointScreen.Y * fScaleY);
 				m_oPointFirst = new BBPoint(iX, iY);
 			}
 		}
@@ -660,6 +665,7 @@ namespace Mirilix.Windows.View.Input.Tablet
 						previousPoint = screenPoint;
 					}
 					pGraphics.DrawPath(oPen, TargetPath);
+					TargetPath.Dispose();
 				}
 				oPen.Dispose();
 			}
@@ -1359,6 +1365,7 @@ namespace Mirilix.Windows.View.Input.Tablet
 											Region oClipRegion = new Region(oCircle);
 											oCircle.Dispose();
 											oGraphics.ExcludeClip(oClipRegion);
+											oClipRegion.Dispose();
 										}
 									}
 									if (bUsePressureSensitive)
