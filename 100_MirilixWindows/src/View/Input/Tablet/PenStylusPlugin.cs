@@ -146,6 +146,13 @@ namespace Mirilix.Windows.View.Input.Tablet
             m_oDocumentCanvas.OnMousePointerDown -= DocumentCanvas_OnMousePointerDown;
             m_oDocumentCanvas.OnMousePointerUp -= DocumentCanvas_OnMousePointerUp;
             m_oDocumentCanvas.OnProcessMousePointerFrames -= DocumentCanvas_OnProcessMousePointerFrames;
+            if (m_oRecognizerContext != null)
+            {
+                m_oRecognizerContext.RecognitionWithAlternates -= m_oRecognizerContext_RecognitionWithAlternates;
+                m_oRecognizerContext.Dispose();
+                m_oRecognizerContext = null;
+            }
+            base.Dispose();
         }
         #endregion
         #region Properties
@@ -190,9 +197,9 @@ namespace Mirilix.Windows.View.Input.Tablet
             }
 
             // Pressure is only useful when there is exactly one entry per stroke. If any stroke
-            // was added without pressure, the lists no longer line up, so all pressure is dropped
+            // was added without pressure, its entry is null, so all pressure is dropped
             // and none is mismatched.
-            if (pPressure.Count != pStrokes.Count || pPressure.Count != pPressureLevels.Count)
+            if (pPressure.Count != pStrokes.Count || pPressure.Count != pPressureLevels.Count || pPressure.Contains(null))
             {
                 pPressure.Clear();
                 pPressureLevels.Clear();
@@ -537,6 +544,11 @@ namespace Mirilix.Windows.View.Input.Tablet
             {
                 m_oPressure.Add(pPressure);
                 m_oPressureLevels.Add(pPressureLevels);
+            }
+            else
+            {
+                m_oPressure.Add(null);
+                m_oPressureLevels.Add(-1);
             }
         }
 
@@ -1384,7 +1396,7 @@ namespace Mirilix.Windows.View.Input.Tablet
                     ProcessUp(new BBPoint(
                        sSZ.cx, sSZ.cy), 0, 1024);
 
-                    DocumentCanvas_OnProcessStylusPointerFrames(pPointerID);
+                    DocumentCanvas_OnProcessMousePointerFrames(pPointerID);
                 }
             }
             return true;
