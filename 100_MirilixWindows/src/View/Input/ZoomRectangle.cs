@@ -104,7 +104,7 @@ namespace Mirilix.Windows.View.Input
         #endregion Properties
 
         /// <summary>
-        /// Ctrl-drag zooms out, by the larger of the rectangle's width and height ratios to the
+        /// Ctrl-drag zooms out, by the smaller of the rectangle's width and height ratios to the
         /// visible page, so the current view fits within the drawn area.
         /// </summary>
         private void ZoomRectangle_OnSelectRectangle(BBRectangleF pRectangle, bool pRightToLeft)
@@ -120,12 +120,12 @@ namespace Mirilix.Windows.View.Input
                     var pageExtents = context.DocumentCanvas.ScreenToPDF(pRectangle);
 
                     // Example: a rectangle covering half the view width and a quarter of its
-                    // height gives 0.5 and 0.25, so the zoom factor is 0.5.
+                    // height gives 0.5 and 0.25, so the zoom factor is 0.25.
                     var xRatio = pageExtents.Width / unscaledScreenExtents.Width;
                     var yRatio = pageExtents.Height / unscaledScreenExtents.Height;
-                    var largerFactor = Math.Max(xRatio, yRatio);
+                    var smallerFactor = Math.Min(xRatio, yRatio);
 
-                    context.ZoomToPoint(pRectangle.CenterPoint, largerFactor);
+                    context.ZoomToPoint(pRectangle.CenterPoint, smallerFactor);
                 }
             }
             else
