@@ -150,6 +150,13 @@ namespace Mirilix.Windows.View
              // This is called on each paint so a resized canvas gets a large enough buffer before
              // anything is drawn.
              InitPaintGraphics(width, height);
+             if (_paintGraphics == null)
+             {
+                 // Without a buffer, which happens when the canvas had a zero size, the window is
+                 // just filled with the canvas color.
+                 e.Graphics.Clear(Theme.CanvasColor);
+                 return;
+             }
              // The clip is pushed here and popped after the overlay loop. The catch below makes
              // sure an overlay failure still reaches PopGS, so the clip does not leak into the
              // input manager's drawing.
@@ -359,6 +366,7 @@ namespace Mirilix.Windows.View
 
                 var hMemDC = GDI32.CreateCompatibleDC(System.IntPtr.Zero);
                 _hBitmap = GDI32.CreateDIBSection(hMemDC, ref bmi, 0, out var addr, System.IntPtr.Zero, 0);
+                GDI32.DeleteDC(hMemDC);
 
                 // The stride is 4 bytes per pixel for the 32-bit section, with no row padding. For
                 // example, a width of 800 gives 3200 bytes per row. The image wraps the DIB memory
