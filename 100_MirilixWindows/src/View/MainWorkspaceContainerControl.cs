@@ -1394,6 +1394,7 @@ namespace Mirilix.Windows.View
 
                 _workspaces.Remove(workspaceControl);
                 workspaceControl.Destroy();
+                splitContainer.Dispose();
                 LogViewStateAnalytics();
             }
             finally
@@ -3092,9 +3093,8 @@ namespace Mirilix.Windows.View
             if (!ViewAnalyticsHelper.AnalyticsEnabled)
                 return;
 
-            // TakeWhile stops at the first workspace that is not attached, so the order of
-            // _workspaces decides which workspaces are counted here.
-            var attachedWorkspaces = _workspaces.TakeWhile(workspace => workspace.IsAttached)
+            // Every attached workspace is counted here, wherever it sits in _workspaces.
+            var attachedWorkspaces = _workspaces.Where(workspace => workspace.IsAttached)
                 .Select(workspace => ViewAnalyticsHelper.ConvertTabHeaderControlToID(workspace.ActiveTabHeader));
 
             var unattachedWorkspaces = new List<List<string>>();
