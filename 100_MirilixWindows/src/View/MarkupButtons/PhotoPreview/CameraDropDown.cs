@@ -315,6 +315,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
                 if (m_oMarkup.Attachments.Any(attachment => attachment == null || attachment.FileName == null))
                 {
                     _messageManager.DoErrorMessage(CoreLoc.Translated.ErrStrCapturedMediaNoLongerExists);
+                    e.Cancel = true;
                     return;
                 }
             }
