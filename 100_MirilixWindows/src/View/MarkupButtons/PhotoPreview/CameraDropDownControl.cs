@@ -23,6 +23,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
         private CameraDropDown m_oDropDown;
         private string m_sVideoFilename;
         private string m_sAudioFilename;
+        private MFCameraAPI.ImageSampleCallback m_oFrameCallback;
         private readonly IShowMessage _messageManager;
         private SnapshotState m_eSnapshotState = SnapshotState.Preview;
         public event ImageCapturedFromCamera OnMediaKeep;
@@ -526,7 +527,9 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
                 // The callback is passed as a native function pointer, so the frame it delivers
                 // arrives through CapturePreviewFrame and ends up in picSnapshot as the still
                 // shown during video review.
-                pnlPreview.EndVideoCapture(Marshal.GetFunctionPointerForDelegate(new MFCameraAPI.ImageSampleCallback(CapturePreviewFrame)));
+                if (m_oFrameCallback == null)
+                    m_oFrameCallback = new MFCameraAPI.ImageSampleCallback(CapturePreviewFrame);
+                pnlPreview.EndVideoCapture(Marshal.GetFunctionPointerForDelegate(m_oFrameCallback));
             }
             finally
             {
@@ -590,10 +593,18 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
             // stride times height, for example 1920 * 3 = 5760 bytes per row times 1080 rows =
             // 6,220,800 bytes for a 24-bit 1920x1080 frame.
             IntPtr buffer = Marshal.AllocCoTaskMem(pStride * pHeight);
-            CopyMemory(buffer, pBuffer, pStride * pHeight);
-            // The Bitmap wraps the copied buffer instead of owning its own pixels. The stride
-            // passed here must match the one used for the copy, or rows shear.
-            picSnapshot.Image = new Bitmap(pWidth, pHeight, pStride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, buffer);
+            try
+            {
+                CopyMemory(buffer, pBuffer, pStride * pHeight);
+                // A temporary Bitmap wraps the copied buffer and is copied into one that owns its
+                // pixels. The stride passed here must match the one used for the copy, or rows shear.
+                using (Bitmap frame = new Bitmap(pWidth, pHeight, pStride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, buffer))
+                    picSnapshot.Image = new Bitmap(frame);
+            }
+            finally
+            {
+                Marshal.FreeCoTaskMem(buffer);
+            }
         }
 
         private void ReloadPreferences()
@@ -784,6 +795,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
                                       {
                                           m_oButtons[CameraToolButtonType.MediaType].ForceBorder = false;
                                           Invalidate();
+                                          BeginInvoke(new Action(contextMenu.Dispose));
                                       };
 
             Rectangle buttonBounds = m_oButtons[CameraToolButtonType.MediaType].GetBounds(BasePoint);
@@ -817,13 +829,16 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
         {
             // The preview is stopped before disposal so the device is released before the panel
             // goes away.
-            pnlPreview.StopPreview();
-            pnlPreview.Dispose();
+            if (disposing)
+            {
+                pnlPreview.StopPreview();
+                pnlPreview.Dispose();
 
-            // The image is detached first so PictureBox disposal does not paint it.
-            picSnapshot.Image = null;
-            if (picSnapshot != null)
-                picSnapshot.Dispose();
+                // The image is detached first so PictureBox disposal does not paint it.
+                picSnapshot.Image = null;
+                if (picSnapshot != null)
+                    picSnapshot.Dispose();
+            }
 
             if (disposing && (components != null))
             {
