@@ -818,10 +818,23 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 												{  
 													// Session creation and all control changes are
 													// marshalled to the UI thread because the video
-													// panel handle and the controls belong to it; Invoke
-													// runs while m_oStopSync is held, so StopPreview on
-													// the UI thread waits until this completes.
-													this.Invoke(new Action(() => {
+													// panel handle and the controls belong to it; the path
+													// is checked again on the UI thread in case StopPreview
+													// or a newer LoadPreview ran before this executes.
+													this.BeginInvoke(new Action(() => {
+														if (m_sTempVideoPath != sTempPreviewPath)
+														{
+															try
+															{
+																if (File.Exists(sTempPreviewPath))
+																	File.Delete(sTempPreviewPath);
+															}
+															catch
+															{
+															}
+															return;
+														}
+
 														// Create the new playback session
 														m_oPlaybackSession = new MFPlaybackSession(m_oVideoPanel.Handle, this);
 														m_oPlaybackSession.Open(m_sTempVideoPath);
