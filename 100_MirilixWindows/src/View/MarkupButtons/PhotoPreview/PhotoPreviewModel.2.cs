@@ -269,7 +269,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
                 var menu = new System.Windows.Forms.ToolStripDropDownMenu(){Renderer = new UI.WinForms.Controls.Utilities.NorraReltripRenderer(BBTheme.Theme)};
 
                 // specialize items
-                menu.Items.Add(new System.Windows.Forms.ToolStripMenuItem(CoreLoc.Translated.StrExportCurrent, null, (sender, e) => this.ExportCurrent()) { ForeColor = BBTheme.Theme.UIBackgroundColor});
+                menu.Items.Add(new System.Windows.Forms.ToolStripMenuItem(CoreLoc.Translated.StrExportCurrent, null, (sender, e) => this.ExportCurrent()) { ForeColor = BBTheme.Theme.PrimaryTextColor});
                 menu.Items.Add(new System.Windows.Forms.ToolStripMenuItem(CoreLoc.Translated.StrExportAll, null, (sender, e) => this.ExportAll()) { ForeColor = BBTheme.Theme.PrimaryTextColor});
                 
                 // if we closed outside of the button area, revert the border back to a non-forced state
@@ -468,8 +468,10 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
                                 sAttachmentFilePath = System.IO.Path.Combine(oBrowserDialog.SelectedPath, System.IO.Path.GetFileNameWithoutExtension(oAttachment.FileNameValidated)) + " " + attachmentID++.ToString() + ext;
                             }
 
-                            oAttachment.ExtractFileTo(sAttachmentFilePath);
-                            exported++;
+                            if (oAttachment.ExtractFileTo(sAttachmentFilePath))
+                            {
+                                exported++;
+                            }
                         }
                     }
                 }
