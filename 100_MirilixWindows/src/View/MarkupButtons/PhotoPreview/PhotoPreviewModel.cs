@@ -240,7 +240,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
                 // cleared when it closes.
                 ToolStripDropDownMenu oMenu = new ToolStripDropDownMenu();
                 oMenu.Renderer = new NorraReltripRenderer(BBTheme.Theme);
-                oMenu.Items.Add(new ToolStripMenuItem(CoreLoc.Translated.StrExportCurrent, null, (sender, e) => this.ExportCurrent()) { ForeColor = BBTheme.Theme.UIBackgroundColor });
+                oMenu.Items.Add(new ToolStripMenuItem(CoreLoc.Translated.StrExportCurrent, null, (sender, e) => this.ExportCurrent()) { ForeColor = BBTheme.Theme.PrimaryTextColor });
                 oMenu.Items.Add(new ToolStripMenuItem(CoreLoc.Translated.StrExportAll, null, (sender, e) => this.ExportAll()) { ForeColor = BBTheme.Theme.PrimaryTextColor });
                 oMenu.Closed += (sender, e) =>
                 {
@@ -406,9 +406,11 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
                             {
                                 sUniqueFileName = Path.Combine(oFolderBrowserDialog.SelectedPath , Path.GetFileNameWithoutExtension(oFileAttach.FileNameValidated)) + " " + i++ + sExt;
                             }
-                            oFileAttach.ExtractFileTo(sUniqueFileName);
-                            // Counted whether or not ExtractFileTo succeeds.
-                            nNumExported++;
+                            // Only successful extractions are counted.
+                            if (oFileAttach.ExtractFileTo(sUniqueFileName))
+                            {
+                                nNumExported++;
+                            }
                         }
                     }
                 }
