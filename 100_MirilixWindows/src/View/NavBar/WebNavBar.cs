@@ -71,9 +71,12 @@ namespace Mirilix.Windows.View.NavBar
 			widthOfFavoritesAndHome = 0;
 			bRefreshing = false;
 			bSkipUpdatingUrl = false;
-			Mirilix.Windows.Web.WebFavoritesManager webFavoritesManager = Mirilix.Windows.Revu.Application.WebFavoritesManager;
-			webFavoritesManager.OnWebFavoritesUpdated += webFavoritesManager_OnWebFavoritesUpdated;
-			webFavoritesManager.OnHomePagesUpdated += webFavoritesManager_OnHomePagesUpdated;
+			if (Mirilix.Windows.Revu.Application != null)
+			{
+				Mirilix.Windows.Web.WebFavoritesManager webFavoritesManager = Mirilix.Windows.Revu.Application.WebFavoritesManager;
+				webFavoritesManager.OnWebFavoritesUpdated += webFavoritesManager_OnWebFavoritesUpdated;
+				webFavoritesManager.OnHomePagesUpdated += webFavoritesManager_OnHomePagesUpdated;
+			}
 			// In Reader mode the profile button is removed from the strip. ProfileButton then
 			// returns null and the resize math leaves it out.
 			if (Mirilix.Windows.Revu.Application != null && Mirilix.Windows.Revu.Application.Reader)
