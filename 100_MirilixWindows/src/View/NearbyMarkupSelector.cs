@@ -223,7 +223,7 @@ namespace Mirilix.Windows.View
                     _mouseDown = true;
                     // Row under the pointer, truncated toward zero. It is remembered so that mouse
                     // up selects only when the release lands on the same row.
-                    int itemIndex = (int)((pPoint.Y - selectorRect.Y) / spacing);
+                    int itemIndex = (int)((pPoint.Y - selectorRect.Y - padding) / spacing);
                     if (itemIndex < NearbyAnnotations.Count)
                     {
                         _mouseDownItemIndex = itemIndex;
@@ -240,6 +240,7 @@ namespace Mirilix.Windows.View
 
         internal bool ProcessMouseUp(DocumentCanvas pDocumentCanvas, BBPoint pPoint)
         {
+            _mouseDown = false;
             if (IsMarkupSelectorVisible)
             {
                 int start;
@@ -251,7 +252,7 @@ namespace Mirilix.Windows.View
                 if (selectorRect.Contains(pPoint))
                 {
                     _mouseDown = false;
-                    int itemIndex = (int)((pPoint.Y - selectorRect.Y) / spacing);
+                    int itemIndex = (int)((pPoint.Y - selectorRect.Y - padding) / spacing);
                     // A visible row is mapped to its list entry by adding start.
                     if (itemIndex < Math.Min(NearbyAnnotations.Count, MAX_ITEMS) && itemIndex == _mouseDownItemIndex)
                     {
@@ -315,7 +316,10 @@ namespace Mirilix.Windows.View
                     fontSize = factor * pDocumentCanvas.Font.Size;
                 }
 
-                pGraphics.FillRectangle(pGraphics.CreateBrush(BBTheme.Theme.ControlFillColor.ToBBColor()), selectorRect);
+                using (var fillBrush = pGraphics.CreateBrush(BBTheme.Theme.ControlFillColor.ToBBColor()))
+                {
+                    pGraphics.FillRectangle(fillBrush, selectorRect);
+                }
 
                 float left = selectorRect.Left + padding;
                 float top = selectorRect.Top + padding;
@@ -344,7 +348,10 @@ namespace Mirilix.Windows.View
                             // Only the active markup's row gets the highlight band.
                             if (annotation.ActivationState == Annotation.ActivationStateEnu.Activated)
                             {
-                                pGraphics.FillRectangle(pGraphics.CreateBrush(ExtendedGraphics.CalculateColorBlend(BBTheme.Theme.UIBackgroundColor, BBTheme.Theme.ItemFocusedColor, BBTheme.Theme.SelectedOpacity).ToBBColor()), selectorRect.Left, top, selectorRect.Width, spacing);
+                                using (var highlightBrush = pGraphics.CreateBrush(ExtendedGraphics.CalculateColorBlend(BBTheme.Theme.UIBackgroundColor, BBTheme.Theme.ItemFocusedColor, BBTheme.Theme.SelectedOpacity).ToBBColor()))
+                                {
+                                    pGraphics.FillRectangle(highlightBrush, selectorRect.Left, top, selectorRect.Width, spacing);
+                                }
                             }
                             var imageRight = FormsUtil.ScaleUIHiRes(12);
                             using (var filterBrush = pGraphics.CreateBrush(markup.FilterColor))
@@ -365,6 +372,8 @@ namespace Mirilix.Windows.View
                     var brushSearch = pGraphics.CreateBrush(BBTheme.Theme.SecondaryTextColor.ToBBColor());
                     var helpRect = new BBRectangleF(left, top, selectorRect.Width, spacing);
                     pGraphics.DrawString(CoreLoc.Translated.StrCycleWithShiftSpace, font, brushSearch, BBRectangle.Round(helpRect), BBTextFormatFlags.HorizontalCenter | BBTextFormatFlags.VerticalCenter);
+                    brushSearch.Dispose();
+                    brush.Dispose();
                 }
             }
         }
