@@ -48,9 +48,9 @@ namespace Mirilix.Windows.View.RoomExtraction
 		{
 			get
 			{
-				// When _labelFont is null, every read creates a new bold font, so labels read
-				// through this property may each hold a separate Font instance.
-				return _labelFont ?? BBTheme.Theme.FontFactory.CreateBoldBodyFont();
+				// When _labelFont is null, a new bold font is created and cached, so labels read
+				// through this property share one Font instance.
+				return _labelFont ?? (_labelFont = BBTheme.Theme.FontFactory.CreateBoldBodyFont());
 			}
 		}
 
@@ -58,6 +58,7 @@ namespace Mirilix.Windows.View.RoomExtraction
 		{
 			// Dropping the cached font makes LabelFont build a font from the new theme when the
 			// labels are reassigned below.
+			var oldFont = _labelFont;
 			_labelFont = null;
 
 			foreach (var item in _mainToolstrip.Items)
@@ -67,6 +68,8 @@ namespace Mirilix.Windows.View.RoomExtraction
 					(item as NorraReltripLabel).Font = this.LabelFont;
 				}
 			}
+			if (oldFont != null)
+				oldFont.Dispose();
 
 			// Output buttons are wired again so each one gets a fresh output factory from the
 			// manager after a theme change.
@@ -88,9 +91,10 @@ namespace Mirilix.Windows.View.RoomExtraction
 
 		protected override void OnFormClosed(FormClosedEventArgs e)
 		{
-			// Only this handler is detached here; the theme and settings subscriptions made in the
-			// constructor stay attached.
+			// The manager and theme handlers are detached here; the settings subscription made in
+			// the constructor stays attached.
 			_rexManager.RoomExtractionReady -= _rexManager_RoomExtractionReady;
+			Mirilix.Windows.UI.Themes.BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
 			base.OnFormClosed(e);
 		}
 
@@ -370,7 +374,11 @@ namespace Mirilix.Windows.View.RoomExtraction
 			toolStrip.Items.Add(new NorraReltripButton("",
 
 				null,
-				(sender, args) => DoApplyRoomExtractionResults(),
+				async (sender, args) =>
+				{
+					try { await DoApplyRoomExtractionResults(); }
+					catch (Exception ex) { _messageManager.DoErrorMessage(ex.Message); }
+				},
 				CoreLoc.Translated.StrApply));
 
 			toolStrip.Items.Add(new NorraReltripButton(
@@ -410,8 +418,8 @@ namespace Mirilix.Windows.View.RoomExtraction
 
 		private async Task DoApplyRoomExtractionResults()
 		{
-			// This runs from a click handler that discards the Task, so an exception thrown here
-			// is not observed by the caller.
+			// This runs from a click handler that awaits the Task and reports an exception thrown
+			// here to the user.
 			await _rexManager.GenerateOutput(this.CurrentOutputTypes);
 		}
 
