@@ -520,6 +520,12 @@ namespace Mirilix.Windows.View
             {
                 components.Dispose();
             }
+
+            if (disposing)
+            {
+                _font?.Dispose();
+                _font = null;
+            }
             base.Dispose(disposing);
         }
 
@@ -544,7 +550,7 @@ namespace Mirilix.Windows.View
             // 
             // contextMenuStrip
             // 
-            contextMenuStrip.Items.AddRange(new ToolStripItem[] { inchesToolStripMenuItem, centimetersToolStripMenuItem, millimetersToolStripMenuItem, pointsToolStripMenuItem });
+            contextMenuStrip.Items.AddRange(new ToolStripItem[] { inchesToolStripMenuItem, centimetersToolStripMenuItem, millimetersToolStripMenuItem, pointsToolStripMenuItem, picasToolStripMenuItem });
             contextMenuStrip.Name = "contextMenuStrip";
             resources.ApplyResources(contextMenuStrip, "contextMenuStrip");
             // 
