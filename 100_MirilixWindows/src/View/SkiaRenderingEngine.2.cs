@@ -59,6 +59,15 @@ namespace Mirilix.Windows.View
 			Redline.Core.OnDocumentContextSettled -= this.OnDocumentContextSettled;
 			this.ReleaseAnnotationsCache();
 			this._canvasService.ClearCache();
+			lock (this._inprogressPictureSyncRoot)
+			{
+				if (this._inprogressPicture != null)
+				{
+					this._inprogressPicture.Dispose();
+					this._inprogressPicture = null;
+				}
+			}
+			this._cancellationTokenSource.Dispose();
 		}
 
 		public bool HasPageBuffer(Page page)
@@ -355,9 +364,14 @@ namespace Mirilix.Windows.View
 			// rebuild or paint. This limits picture recording and repaints while a page renders.
 			if ((DateTime.Now - this._lastInProgressDrawTime).TotalMilliseconds > 250.0)
 			{
+				RenderSurfaceSk cacheSurface = this._annotationsCacheSurface;
+				if (cacheSurface == null)
+				{
+					return;
+				}
 				using (SKPictureRecorder recorder = new SKPictureRecorder())
 				{
-					SKCanvas canvas = recorder.BeginRecording(new SKRect(0f, 0f, (float)this._annotationsCacheSurface.Width, (float)this._annotationsCacheSurface.Height));
+					SKCanvas canvas = recorder.BeginRecording(new SKRect(0f, 0f, (float)cacheSurface.Width, (float)cacheSurface.Height));
 					// Clipping out the already-cached area keeps partial pixels from covering
 					// finished content.
 					canvas.ClipRect(cachedScreenBounds.ToSKRect(), SKClipOperation.Difference, true);
