@@ -74,10 +74,16 @@ namespace Mirilix.Windows.View
             // Cancelling first stops in-flight renders before the cache they draw into is
             // released.
             _cancellationTokenSource.Cancel();
+            lock (_inprogressPictureSyncRoot)
+            {
+                _inprogressPicture?.Dispose();
+                _inprogressPicture = null;
+            }
             _document.OnAnnotationRefresh -= _document_OnAnnotationRefresh;
             Redline.Core.OnDocumentContextSettled -= OnDocumentContextSettled;
             ReleaseAnnotationsCache();
             _canvasService.ClearCache();
+            _cancellationTokenSource.Dispose();
         }
 
         public bool HasPageBuffer(Page page)
@@ -471,9 +477,14 @@ namespace Mirilix.Windows.View
             // a pan or zoom dropped one.
             if ((DateTime.Now - _lastInProgressDrawTime).TotalMilliseconds > 250)
             {
+                var cacheSurface = _annotationsCacheSurface;
+                if (cacheSurface == null)
+                {
+                    return;
+                }
                 using (var recorder = new SKPictureRecorder())
                 {
-                    var c = recorder.BeginRecording(new SKRect(0, 0, _annotationsCacheSurface.Width, _annotationsCacheSurface.Height));
+                    var c = recorder.BeginRecording(new SKRect(0, 0, cacheSurface.Width, cacheSurface.Height));
                     // The partial picture is clipped to the cached screen bounds of the page.
                     c.ClipRect(cachedScreenBounds.ToSKRect(), SKClipOperation.Intersect, true);
 
