@@ -19,20 +19,27 @@ namespace Mirilix.Windows.View.Studio
         {
             if (value is byte[] bytes)
             {
-                using (var stream = new MemoryStream(bytes))
+                try
                 {
-                    var bitmap = new BitmapImage();
-                    bitmap.BeginInit();
+                    using (var stream = new MemoryStream(bytes))
+                    {
+                        var bitmap = new BitmapImage();
+                        bitmap.BeginInit();
 
-                    // OnLoad decodes the image during EndInit, which means the stream can be
-                    // disposed when the using block ends.
-                    bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                    bitmap.StreamSource = stream;
+                        // OnLoad decodes the image during EndInit, which means the stream can be
+                        // disposed when the using block ends.
+                        bitmap.CacheOption = BitmapCacheOption.OnLoad;
+                        bitmap.StreamSource = stream;
 
-                    bitmap.EndInit();
-                    bitmap.Freeze();
+                        bitmap.EndInit();
+                        bitmap.Freeze();
 
-                    return bitmap;
+                        return bitmap;
+                    }
+                }
+                catch (Exception)
+                {
+                    return DependencyProperty.UnsetValue;
                 }
             }
 
