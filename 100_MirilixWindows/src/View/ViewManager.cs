@@ -182,6 +182,11 @@ namespace Mirilix.Windows.View
         {
             Revu.Application.DragManager.UnregisterTarget(this);
 
+            if (Redline.Core != null)
+            {
+                Redline.Core.OnColorUpdate -= this.OnColorUpdate_Event;
+            }
+
             if (mDocumentView != null && mDocumentView.DocumentCanvas != null)
             {
                 mDocumentView.DocumentCanvas.Detach();
@@ -255,6 +260,12 @@ namespace Mirilix.Windows.View
             {
                 if (!DocumentCanvas.UseTabletTouchToPanZoom)
                 {
+                    if (mRealTimeStylus != null)
+                    {
+                        mRealTimeStylus.ClearStylusQueues();
+                        mRealTimeStylus.Enabled = false;
+                        mRealTimeStylus.Dispose();
+                    }
                     mRealTimeStylus = new RealTimeStylus(this.DocumentCanvas);
 
                     // Requests only X, Y and pressure packets.
@@ -331,10 +342,10 @@ namespace Mirilix.Windows.View
             //
             // If the tablet pen object exists, set it's state.
             //
-            if (TabletUtil.SupportsTabletSDK && !DocumentCanvas.UsePointerApi)
+            if (TabletUtil.SupportsTabletSDK && !DocumentCanvas.UsePointerApi && mRealTimeStylus != null)
             {
-                // In this branch mRealTimeStylus can be null, because CreatePenPlugin does not
-                // create one when touch pans and zooms.
+                // mRealTimeStylus is null when touch pans and zooms, because CreatePenPlugin does
+                // not create one then.
                 if (mRealTimeStylus.Enabled != pbEnable)
                 {
                     // Disabling is done by recreating the stylus object with the same packet
