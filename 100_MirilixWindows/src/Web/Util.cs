@@ -384,6 +384,7 @@ namespace Mirilix.Windows.Web
             // it returns, the completed handler has normally set result, so result still being
             // Failure means the completed event never fired.
             progressbar.RunProgressTask(false);
+            wc.Dispose();
             // Anything other than Success, including a user cancel, removes the partial file. The
             // returned DownloadResult still carries the path, so callers must check Result before
             // using LocalFile.
@@ -436,12 +437,15 @@ namespace Mirilix.Windows.Web
             sfd.Filter = $@"{mimeTypeUnpacked.Name}|*{mimeTypeUnpacked.Extension}";
             sfd.Title = string.Format(CoreLoc.Translated.StrSaveFileAs, mimeTypeUnpacked.Name);
 
-            if (sfd.ShowDialog() == DialogResult.Cancel)
+            using (sfd)
             {
-                return null;
-            }
+                if (sfd.ShowDialog() == DialogResult.Cancel)
+                {
+                    return null;
+                }
 
-            return sfd.FileName;
+                return sfd.FileName;
+            }
         }
 
         private struct MimeTypeStruct
