@@ -575,7 +575,7 @@ namespace Mirilix.Windows.Workflows {
             foreach (string workflow in viewedWorkflows)
             {
                 string[] workflow_data = workflow.Split(':');
-                if (workflow_data[0].Equals(key))
+                if (workflow_data[0].Equals(key) && version != null)
                 {
                     string viewedMajorVersion = workflow_data[1].Split('.')[0];
                     int currentMajorVersion = Int32.Parse(version.Split('.')[0]);
@@ -621,12 +621,18 @@ namespace Mirilix.Windows.Workflows {
             string[] viewedWorkflows = APreferences.Keg.ViewedWorkflows.Split(';');
             String result = String.Empty;
             String newValue = "";
+            bool found = false;
             //workflows are of the form (Workflow key + ":" + major version # + ";")
             for (int i = 0; i < viewedWorkflows.Length - 1; i++)
             {
                 string[] workflow_data = viewedWorkflows[i].Split(':');
+                found |= workflow_data[0].Equals(workflow.Key);
                 newValue = (workflow_data[0].Equals(workflow.Key)) ? workflow.Key + ":" + workflow.MajorVersion + ";" : viewedWorkflows[i] + ";";
                 result += newValue;
+            }
+            if (!found)
+            {
+                result += workflow.Key + ":" + workflow.MajorVersion + ";";
             }
             APreferences.Keg.ViewedWorkflows = result;
         }
