@@ -96,29 +96,27 @@ namespace Mirilix.Windows.PDF.Dependencies
 
                     try
                     {
-                        ZipInputStream inStream = new ZipInputStream(source);
-                        ZipEntry entry;
-                        while ((entry = inStream.GetNextEntry()) != null)
+                        using (ZipInputStream inStream = new ZipInputStream(source))
                         {
-                            // Only the file name part of each entry is used, so any folders inside
-                            // the archive are flattened. Two entries with the same name overwrite
-                            // each other.
-                            string tempOutFilePath = Path.Combine(CMAP_FOLDER_FILEPATH, Path.GetFileName(entry.Name));
-
-                            FileStream output = new FileStream(tempOutFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-                            int length;
-                            byte[] buffer = new byte[2048];
-
-                            while ((length = inStream.Read(buffer, 0, buffer.Length)) > 0)
+                            ZipEntry entry;
+                            while ((entry = inStream.GetNextEntry()) != null)
                             {
-                                output.Write(buffer, 0, length);
+                                // Only the file name part of each entry is used, so any folders
+                                // inside the archive are flattened. Two entries with the same name
+                                // overwrite each other.
+                                string tempOutFilePath = Path.Combine(CMAP_FOLDER_FILEPATH, Path.GetFileName(entry.Name));
+
+                                using (FileStream output = new FileStream(tempOutFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+                                {
+                                    int length;
+                                    byte[] buffer = new byte[2048];
+
+                                    while ((length = inStream.Read(buffer, 0, buffer.Length)) > 0)
+                                    {
+                                        output.Write(buffer, 0, length);
+                                    }
+                                }
                             }
-
-                            // Output streams are closed only on the normal path. If Write throws,
-                            // the handle stays open until finalization.
-                            output.Close();
-
-
                         }
                         source.Close();
 
@@ -145,10 +143,20 @@ namespace Mirilix.Windows.PDF.Dependencies
                     }
                     catch (Exception ex)
                     {
-                        // An extraction failure returns false, so LoadCMap returns null, yet files
-                        // already written remain. With the folder no longer empty, the next call
-                        // treats them as deployed.
+                        // An extraction failure returns false, so LoadCMap returns null. Files
+                        // already written are removed so the next call extracts again.
                         PDFUtil.Report.ErrSilent(ex);
+                        try
+                        {
+                            foreach (string lPartialFile in Directory.GetFiles(CMAP_FOLDER_FILEPATH))
+                            {
+                                File.Delete(lPartialFile);
+                            }
+                        }
+                        catch (Exception lCleanupEx)
+                        {
+                            PDFUtil.Report.ErrSilent(lCleanupEx);
+                        }
                         return false;
                     }
                 }
