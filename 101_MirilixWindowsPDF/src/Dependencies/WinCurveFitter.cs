@@ -67,7 +67,6 @@ namespace Mirilix.Windows.PDF.Dependencies
 									try
 									{
 										useLineAndSmooth = false;
-										var m = new System.Drawing.Drawing2D.Matrix();
 
 										var points = new System.Drawing.Point[count];
 										for (int i = 0; i < count; i++)
