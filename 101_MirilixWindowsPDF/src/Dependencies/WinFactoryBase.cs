@@ -308,7 +308,7 @@ namespace Mirilix.Windows.PDF.Dependencies
         /// </summary>
         public override string GetFontsFolder()
         {
-            StringBuilder lBuf = new StringBuilder();
+            StringBuilder lBuf = new StringBuilder(260);
             try
             {
                 Shell32.ITEMIDLIST pidl;
