@@ -138,6 +138,8 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
             fCharName2Index = new Dictionary<string, int>();
 
 		    var fs = new FileStream(pPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+		    try
+		    {
 			fName = Path.GetFileNameWithoutExtension(pPath);
             FontFormatEnu fontFormat = GetFontFormat(fs);
             switch(fontFormat)
@@ -153,7 +155,11 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
                     break;
             }
 
-            fs.Close();
+            }
+            finally
+            {
+                fs.Close();
+            }
 
 			//
 			// Scale font to <1,1>
@@ -248,9 +254,11 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 			dictCharDisp.Remove('\n');
 
 		    pFileName = PDFUtil.GetTempFile(fName, ".ttf");
-			FileStream fileStream = new FileStream(pFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-			Mirilix.Fonts.TrueType.TTFont.GenerateOCRFont(fileStream, fName, dictCharDisp);
-			fileStream.Close();
+			using (FileStream fileStream = new FileStream(pFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+			{
+				Mirilix.Fonts.TrueType.TTFont.GenerateOCRFont(fileStream, fName, dictCharDisp);
+				fileStream.Close();
+			}
 
             return new SystemFontItem(pFileName, DateTime.Now);
 		}
@@ -308,11 +316,14 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 							disp = 0.0f;
 						}
 
-						Matrix matrix = new Matrix(1.0f, 0.0f, 0.0f, 1.0f, x, ch.YDisp);
-						graphicsPath.Transform(matrix);
+						using (Matrix matrix = new Matrix(1.0f, 0.0f, 0.0f, 1.0f, x, ch.YDisp))
+						{
+							graphicsPath.Transform(matrix);
+						}
 					}
 				}
 				graphicsPath.Transform(mx);
+				mx.Dispose();
 				size = graphicsPath.GetBounds().Size;
 			}
 
@@ -733,7 +744,7 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 							xAl = (xAl << 8) + pCode[++i];
 						}
 						byte[] code7;
-						if (!pShapes.TryGetValue(xAl, out code7) || fActiveShapes.Contains(xAl))
+						if (!draw || !pShapes.TryGetValue(xAl, out code7) || fActiveShapes.Contains(xAl))
 						{
 							break;
 						}
@@ -981,6 +992,7 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 						            mAngle.Dispose();
 
 						            pGraphicsPath.AddPath(path, true);
+						            path.Dispose();
 						        }
 						    }
 
@@ -1043,6 +1055,7 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 							            mAngle.Dispose();
 
 							            pGraphicsPath.AddPath(path, true);
+							            path.Dispose();
 							        }
 							    }
 
