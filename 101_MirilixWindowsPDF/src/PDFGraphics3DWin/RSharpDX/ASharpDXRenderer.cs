@@ -301,9 +301,9 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
         /// </summary>
         protected DepthStencilView ActiveDepthView
         {
-            // Unlike the other Active* getters, this one prefers the on-screen depth view and only
-            // falls back to the offscreen one when m_oDepthView is null.
-            get { return m_oDepthView ?? m_oOffscreenDepthView; }
+            // Like the other Active* getters, this one prefers the offscreen depth view and falls
+            // back to the on-screen one when m_oOffscreenDepthView is null.
+            get { return m_oOffscreenDepthView ?? m_oDepthView; }
         }
 
         /// <summary>
@@ -759,6 +759,8 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
             // Falls back to 1 sample at quality 0, so targets stay non-multisampled when no level
             // below passes the checks.
             SampleDescription sampleDescriptor = new SampleDescription(1, 0);
+            if (tempDevice == null)
+                return sampleDescriptor;
 
             // Choose best rendering quality available
             int res = tempDevice.CheckMultisampleQualityLevels(Format.B8G8R8A8_UNorm, 8);
@@ -1071,7 +1073,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
             BBColor4 color = new BBColor4(pColor.ToArgb());
 
             Material material = new Material();
-            material.Diffuse = new Color4(color.ToArgb());
+            material.Diffuse = new Color4(color.Red, color.Green, color.Blue, color.Alpha);
             // Buffer
             lock (m_oSyncRoot)
             {
@@ -1255,7 +1257,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                     }
 
                     // Update resources
-                    if (width != m_oBackBuffer.Description.Width)
+                    if (width != m_oBackBuffer.Description.Width || height != m_oBackBuffer.Description.Height)
                     {
                         ReloadOutputBuffers(width, height);
 
