@@ -25,6 +25,9 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
         private Texture2D rgbaTexture;
         private ShaderResourceView rgbaView;
 
+        private RenderTargetView[] prevRenderTargets;
+        private DepthStencilView prevDepthStencil;
+
         private Texture2D edgeBuffer;
         private RenderTargetView edgeBufferWriteRT;
         private ShaderResourceView edgeBufferReadSRV;
@@ -385,6 +388,8 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
             // in CleanupRender, so a pass that throws before the end leaves them undisposed.
             rgbaTexture = moRenderer.GetBackBufferGPUTexture();
             rgbaView = new ShaderResourceView(moRenderer.Device, rgbaTexture);
+            lock (moRenderer.SyncRoot)
+                prevRenderTargets = moRenderer.Context.OutputMerger.GetRenderTargets(1, out prevDepthStencil);
         }
 
         private void RenderSolidEdges(RenderState3D pState)
@@ -491,6 +496,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
 
             lock (moRenderer.SyncRoot)
             {
+                moRenderer.Context.OutputMerger.SetRenderTargets(prevDepthStencil, prevRenderTargets);
                 moRenderer.Context.VertexShader.Set(mEdgeMixVertShader);
                 moRenderer.Context.PixelShader.SetShaderResource(0, bgEdgeBufferReadSRV);
                 // Slot 0 holds the edge-direction result and slot 1 holds the scene colour, so the
@@ -515,6 +521,15 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
             // The view is released before the texture it was made from.
             rgbaView.Dispose();
             rgbaTexture.Dispose();
+
+            if (prevDepthStencil != null)
+                prevDepthStencil.Dispose();
+            prevDepthStencil = null;
+            if (prevRenderTargets != null)
+                foreach (RenderTargetView oView in prevRenderTargets)
+                    if (oView != null)
+                        oView.Dispose();
+            prevRenderTargets = null;
         }
     }
 }
