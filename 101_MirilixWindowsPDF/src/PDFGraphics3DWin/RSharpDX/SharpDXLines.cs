@@ -82,14 +82,15 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
         }
 
         /// <summary>
-        /// The given buffer is used as it is and no vertex count is set, so Draw issues a vertex
-        /// draw with a count of zero.
+        /// The given buffer is used as it is and the vertex count is taken from its size, using
+        /// the 28-byte stride that Draw binds.
         /// </summary>
         internal SharpDXLines(ASharpDXRenderer pRenderer, Buffer pVertexBuffer)
         {
             m_Renderer = pRenderer;
             m_IsLineStrip = false;
             m_VertexBuffer = pVertexBuffer;
+            m_VertexCount = pVertexBuffer.Description.SizeInBytes / 28;
         }
 
         private SharpDXLines(ASharpDXRenderer pRenderer, SharpDXLines pLines)
