@@ -4,6 +4,7 @@ using System.Text;
 using System.Xml;
 using System.IO;
 using System.Threading;
+using System.Globalization;
 
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
@@ -210,8 +211,11 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTX
                         }
                     }
 
-                    _loadStatus = ToolSetLoadStatus.None;
-                    _isCached = false;
+                    if (!_isDirty)
+                    {
+                        _loadStatus = ToolSetLoadStatus.None;
+                        _isCached = false;
+                    }
                     break;
             }
 
@@ -543,10 +547,14 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTX
                 {
                     XmlNode versionNode = pNode.Attributes.GetNamedItem(KEY_ITEM_VERSION);
                     float versionValue;
-                    if (versionNode == null || !float.TryParse(versionNode.Value, out versionValue))
+                    if (versionNode == null || !float.TryParse(versionNode.Value, NumberStyles.Float, PDFUtil.NFI, out versionValue))
                     {
                         //backfill toolset item version
                         pToolSetItem.Version = 1.0f;
+                    }
+                    else
+                    {
+                        pToolSetItem.Version = versionValue;
                     }
 
                 }
