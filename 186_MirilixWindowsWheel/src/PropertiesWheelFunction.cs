@@ -778,6 +778,7 @@ namespace Mirilix.Windows.Wheel
 				if (!_items[_active].Enabled)
 				{
 					_mode = PropertyMode.Select;
+					_controller.RotationResolutionInDegrees = 15;
 				}
 			}
 			Invalidate();
@@ -890,13 +891,18 @@ namespace Mirilix.Windows.Wheel
 					// Enabled items pass null.
 					pGraphics.DrawBitmap(_items[i].Icon, rI, _items[i].Enabled ? default(Int32?) : 100);
 				}
-				pGraphics.FillEllipse(pGraphics.CreateBrush(BBColor.FromArgb(30, 30, 30)), innerRect);
+				using (IPDFBrush b = pGraphics.CreateBrush(BBColor.FromArgb(30, 30, 30)))
+				{
+					pGraphics.FillEllipse(b, innerRect);
+				}
 				String text = _items[_active].Text;
 				BBColor color = _items[_active].Enabled ? BBColor.White : SystemColors.GrayText.ToBBColor();
 				using (IPDFBrush b = pGraphics.CreateBrush(color))
 				{
-					IBBFont f = pGraphics.PDFGraphicsFactory.CreateFont(pDocumentCanvas.Font.FontFamily.Name, pDocumentCanvas.Font.Size);
-					pGraphics.DrawString(text, f, b, BBRectangle.Round(outerRect), BBTextFormatFlags.HorizontalCenter | BBTextFormatFlags.VerticalCenter);
+					using (IBBFont f = pGraphics.PDFGraphicsFactory.CreateFont(pDocumentCanvas.Font.FontFamily.Name, pDocumentCanvas.Font.Size))
+					{
+						pGraphics.DrawString(text, f, b, BBRectangle.Round(outerRect), BBTextFormatFlags.HorizontalCenter | BBTextFormatFlags.VerticalCenter);
+					}
 				}
 				break;
 			case PropertyMode.Use:
@@ -944,7 +950,10 @@ namespace Mirilix.Windows.Wheel
 							pGraphics.DrawLine(p, new BBPointF(xO, yO), new BBPointF(xI, yI));
 						}
 					}
-					pGraphics.FillEllipse(pGraphics.CreateBrush(BBColor.FromArgb(30, 30, 30)), innerRect);
+					using (IPDFBrush b = pGraphics.CreateBrush(BBColor.FromArgb(30, 30, 30)))
+					{
+						pGraphics.FillEllipse(b, innerRect);
+					}
 					if (_widthActive >= 0)
 					{
 						String t = FormatWidth(WIDTHS[_widthActive]);
@@ -1070,11 +1079,17 @@ namespace Mirilix.Windows.Wheel
 					BBRectangleF r = new BBRectangleF(pRect.X + (wu * i), pRect.Y + (hu * j), wu, hu);
 					if ((i + j) % 2 == 1)
 					{
-						pGraphics.FillRectangle(pGraphics.CreateBrush(BBColor.DarkGray), r);
+						using (IPDFBrush b = pGraphics.CreateBrush(BBColor.DarkGray))
+						{
+							pGraphics.FillRectangle(b, r);
+						}
 					}
 					else
 					{
-						pGraphics.FillRectangle(pGraphics.CreateBrush(BBColor.Gray), r);
+						using (IPDFBrush b = pGraphics.CreateBrush(BBColor.Gray))
+						{
+							pGraphics.FillRectangle(b, r);
+						}
 					}
 				}
 			}
