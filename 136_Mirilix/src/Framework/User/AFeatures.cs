@@ -269,8 +269,8 @@ namespace Mirilix.Framework.User
             });
             pFeatureManager.Register(SignatureTrustedIdentities, Mirilix.Properties.Resources.StrFeatureTrustedIdentities, delegate
             {
-                Mirilix.Framework.Dialogs.Signatures.DialogManageTrustedIdentities dialogManageTrustedIdentities = new Mirilix.Framework.Dialogs.Signatures.DialogManageTrustedIdentities();
-                dialogManageTrustedIdentities.ShowDialog(Redline.Core.ParentWindow);
+                using (Mirilix.Framework.Dialogs.Signatures.DialogManageTrustedIdentities dialogManageTrustedIdentities = new Mirilix.Framework.Dialogs.Signatures.DialogManageTrustedIdentities())
+                    dialogManageTrustedIdentities.ShowDialog(Redline.Core.ParentWindow);
             });
             pFeatureManager.Register(Select, Mirilix.Properties.Resources.StrFeatureSelect, Mirilix.Properties.Resources.pointer, delegate
             {
