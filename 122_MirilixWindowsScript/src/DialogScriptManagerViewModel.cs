@@ -223,11 +223,12 @@ namespace Mirilix.Windows.Script
 
         private void AddToToolbar()
         {
-            DialogCustomizeToolbars zDialog = new DialogCustomizeToolbars(null, _messageManager);
+            using (DialogCustomizeToolbars zDialog = new DialogCustomizeToolbars(null, _messageManager))
+            {
+                zDialog.SelectItem("Script", SelectedScript.Key);
 
-            zDialog.SelectItem("Script", SelectedScript.Key);
-            
-            zDialog.ShowDialog();
+                zDialog.ShowDialog();
+            }
         }
 
         /// <summary>
