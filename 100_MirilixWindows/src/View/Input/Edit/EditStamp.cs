@@ -291,9 +291,9 @@ namespace Mirilix.Windows.View.Input.Edit
 
                     if (lStitch.IsManualStitchingLocked == true)
                     {
-                        // Null when no annotation is active, which leaves the end point
-                        // unconstrained.
-                        Annotation lTarget = m_oActiveAnnotations?.SingleOrDefault();
+                        // Null unless exactly one annotation is active, which leaves the end
+                        // point unconstrained.
+                        Annotation lTarget = m_oActiveAnnotations?.Count == 1 ? m_oActiveAnnotations[0] : null;
                         AnnotationBRXStamp lStitchMarker = lTarget as DradeZa.Annotations.AnnotationBRXStamp;
                         if (lStitchMarker != null && lStitchMarker.NameID == lStitch.ManualSnapshotNameID)
                         {
