@@ -228,7 +228,10 @@ namespace Mirilix.Framework.View.Input.Get
             // and outlined in black.
             IPDFGraphicsPath pHoverCircle = pGraphics.CreateGraphicsPathRoundedRectangle(GetPreviewCircleRect(), 6);
             pGraphics.FillPath(pBrush, pHoverCircle);
-            pGraphics.DrawPath(pGraphics.CreatePen(PDFColors.Black), pHoverCircle);
+            IPDFPen pPen = pGraphics.CreatePen(PDFColors.Black);
+            pGraphics.DrawPath(pPen, pHoverCircle);
+            pPen.Dispose();
+            pHoverCircle.Dispose();
             ((IDisposable)pBrush).Dispose();
         }
 
