@@ -914,7 +914,7 @@ public class InputManager : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
     {
         var pLocation = pSender.PointToScreen(e.Location);
 
-        if (!pSender.Bounds.Contains(e.Location) && Redline.Core.Container.ProcessMouseWheel(e, pLocation))
+        if (!pSender.ClientRectangle.Contains(e.Location) && Redline.Core.Container.ProcessMouseWheel(e, pLocation))
             return;
 
         var dc = ActiveDocumentCanvas;
@@ -1543,11 +1543,15 @@ public class InputManager : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
     }
 
     /// <summary>
-    /// Space is cleared without calling OnSpaceUp, unlike the other modifiers.
+    /// Space, like the other modifiers, is cleared through its up handler.
     /// </summary>
     public void ClearInputFlags()
     {
-        spaceDown = false;
+        if (spaceDown)
+        {
+            spaceDown = false;
+            CurrentInteraction.OnSpaceUp();
+        }
 
         if (shiftDown)
             SetSHIFTDown(false);
