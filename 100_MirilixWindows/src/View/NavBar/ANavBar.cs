@@ -80,6 +80,10 @@ namespace Mirilix.Windows.View.NavBar
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && Redline.Core != null)
+			{
+				Redline.Core.OnColorUpdate -= OnColorUpdate;
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
