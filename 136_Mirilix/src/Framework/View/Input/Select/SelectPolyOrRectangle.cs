@@ -377,6 +377,7 @@ namespace Mirilix.Framework.View.Input.Select
 
 				documentCanvas.Invalidate(region);
 			}
+			region.Dispose();
 		}
 
 		protected BBPointF ScreenMousePoint
@@ -1282,13 +1283,15 @@ namespace Mirilix.Framework.View.Input.Select
 								if (lastVert.HasControlPointNext)
 								{
 									BBPointF screenPt = pDocumentCanvas.PDFToScreen(lastVert.Point);
+									IPDFPen handlePen = pGraphics.CreatePen(PDFColors.Blue);
 									pGraphics.DrawRectangle(
-										pGraphics.CreatePen(PDFColors.Blue),
+										handlePen,
 										new BBRectangleF(
 											screenPt.X - 4,
 											screenPt.Y - 4,
 											8,
 											8));
+									handlePen.Dispose();
 								}
 							}
 						}
@@ -1302,9 +1305,11 @@ namespace Mirilix.Framework.View.Input.Select
 								(p1, p2) =>
 								{
 									pGraphics.DrawLine(DrawBuffer.PEN_SELECTION, p1, p2);
+									IPDFPen barPen = pGraphics.CreatePen(PDFColors.Blue);
 									pGraphics
-										.DrawEllipse(pGraphics.CreatePen(PDFColors.Blue),
+										.DrawEllipse(barPen,
 											new BBRectangleF(p1.X - 2, p1.Y - 2, 4, 4));
+									barPen.Dispose();
 								});
 
 							if (m_eFloatMode == PolyFloatModeEnum.Line)
