@@ -528,7 +528,7 @@ namespace Mirilix.Framework.View.Input.Select
             if (!pCenterMode)
             {
                 // The mouse mode is upper-left mode.
-                BBPointF vec_upperLeft = GetUpperLeftPoint(pRotation);
+                BBPointF vec_upperLeft = m_AllowRotation ? GetUpperLeftPoint(pRotation) : ScreenRectangleMousePosition;
 
                 // The unrotated far corner is upper-left plus the size. It is then rotated about
                 // the upper-left vertex so that it lies in the shape's own frame.
@@ -984,15 +984,17 @@ namespace Mirilix.Framework.View.Input.Select
 
                 // Call out to invalidate the new rectangle.
                 BBRectangle invalidRect = BBRectangle.Empty;
-                // When the new area does not contain the old one, only the old area is
-                // invalidated. The new outline is then painted on a later pass.
+                // When the new area does not contain the old one, both areas are invalidated.
                 if (newInvalidRect.Contains(oldInvalidRect))
                     invalidRect = newInvalidRect;
                 else
                     invalidRect = oldInvalidRect;
 
                 if ( pInvalidate )
+                {
                     pDocumentCanvas.Invalidate(invalidRect.ToGDI());
+                    pDocumentCanvas.Invalidate(newInvalidRect.ToGDI());
+                }
 			}
             return BBRectangle.Empty;
         }
