@@ -173,11 +173,15 @@ namespace Mirilix.Framework.View.Input.Select
             // click starts a fresh selection.
             if (m_status != GetStatusEnu.InProgress)
             {
-                // With no vertices stored, the bounding box comes from an empty list.
-                BBRectangleF bbRectangleF = GraphicUtil.FindBoundingBoxPoints(m_ptfVerts);
-                BBRectangleF screen = ActiveDocumentCanvas.PDFToScreen(bbRectangleF);
-                screen.Inflate(2f, 2f);
-                InvalidateC(new Region(screen.ToGDI()));
+                if (pActiveDocumentCanvas != null)
+                {
+                    // With no vertices stored, the bounding box comes from an empty list.
+                    BBRectangleF bbRectangleF = GraphicUtil.FindBoundingBoxPoints(m_ptfVerts);
+                    BBRectangleF screen = pActiveDocumentCanvas.PDFToScreen(bbRectangleF);
+                    screen.Inflate(2f, 2f);
+                    using (Region region = new Region(screen.ToGDI()))
+                        InvalidateC(region);
+                }
                 m_status = GetStatusEnu.InProgress;
             }
             // The base class records the click only after the status is reset, so the click counts
@@ -254,7 +258,8 @@ namespace Mirilix.Framework.View.Input.Select
                 if (polygon == null || polygon.IsEmpty())
                 {
                     m_status = GetStatusEnu.InProgress;
-                    InvalidateC(new Region(page.CropBox.ToGDI()));
+                    using (Region region = new Region(page.CropBox.ToGDI()))
+                        InvalidateC(region);
                     return;
                 }
 
