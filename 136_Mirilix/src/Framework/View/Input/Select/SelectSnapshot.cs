@@ -276,10 +276,13 @@ namespace Mirilix.Framework.View.Input.Select
       if (snapshotState != SelectState.normal)
       {
         // Use rectangle union to encapsulate the previous outlines.
-        BBRectangleF bb1 = GraphicUtil.FindBoundingBoxPoints(snapshotPoints);
-        BBRectangleF bb2 = ActiveDocumentCanvas.PDFToScreen(bb1);
-        bb2.Inflate(2, 2);
-        InvalidateCanvas(new Region(bb2.ToGDI()));
+        if (snapshotPoints != null)
+        {
+          BBRectangleF bb1 = GraphicUtil.FindBoundingBoxPoints(snapshotPoints);
+          BBRectangleF bb2 = ActiveDocumentCanvas.PDFToScreen(bb1);
+          bb2.Inflate(2, 2);
+          InvalidateCanvas(new Region(bb2.ToGDI()));
+        }
         // Clear out snapshot
         snapshotState = SelectState.normal;
       }
@@ -459,6 +462,8 @@ namespace Mirilix.Framework.View.Input.Select
     {
       while (true)
       {
+        PDFBitmapGDI bm = null;
+        APDFGraphics gr = null;
         try
         {
           List<BBPointF> points = null;
@@ -498,8 +503,6 @@ namespace Mirilix.Framework.View.Input.Select
             continue;
           }
 
-          PDFBitmapGDI bm = null;
-          APDFGraphics gr = null;
           snapshotState = SelectState.flash;
           RefreshCanvas();
 
@@ -693,6 +696,8 @@ namespace Mirilix.Framework.View.Input.Select
         }
         finally
         {
+          gr?.Dispose();
+          bm?.Dispose();
           // The page and space entry points return to the default interaction once their single
           // snapshot ends. This runs in finally, so it happens whether the render failed, was
           // skipped or succeeded.
