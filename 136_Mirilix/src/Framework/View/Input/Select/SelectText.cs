@@ -1212,9 +1212,9 @@ namespace Mirilix.Framework.View.Input.Select
 
 			if (pSelectText)
 			{
+				if (null == m_oSelectionStartNode) m_oSelectionStartNode = m_bCursorIsAfterCharacter ? m_oCursorNode.Next : m_oCursorNode;
 				m_bCursorIsAfterCharacter = false;
 
-				if (null == m_oSelectionStartNode) m_oSelectionStartNode = m_oCursorNode.Next;
 				this.UpdateSelection(currChar, false);
 			}
 			else
