@@ -102,11 +102,12 @@ namespace Mirilix.Framework.View.Input
                 {
                     var pageRect = doc.DocumentCanvas.PDFPageViewRectangleNoOffset;
                     var screenRect = doc.DocumentCanvas.ScreenToPDF(pRectangle);
-                    // The larger of the two ratios is used. For example, a selection that is half
-                    // the page wide and a quarter high zooms by 0.5.
+                    // The smaller of the two ratios is used, so the current view fits within the
+                    // selection. For example, a selection that is half the page wide and a quarter
+                    // high zooms by 0.25.
                     var w = screenRect.Width / pageRect.Width;
                     var h = screenRect.Height / pageRect.Height;
-                    ActiveDocumentCanvas.ZoomToPoint(pRectangle.CenterPoint, System.Math.Max(w, h));
+                    ActiveDocumentCanvas.ZoomToPoint(pRectangle.CenterPoint, System.Math.Min(w, h));
                 }
             }
             else 
