@@ -369,6 +369,7 @@ namespace Mirilix.Framework.View
 					// is deleted after them.
 					IntPtr hdc = GDI32.CreateCompatibleDC(IntPtr.Zero);
 					mBackDIBSection = GDI32.CreateDIBSection(hdc, ref bitmapInfo, 0u, out bits, IntPtr.Zero, 0u);
+					GDI32.DeleteDC(hdc);
 					this.mBackBitmap = new PDFBitmapGDI(pWidth, pHeight, 4 * pWidth, PDFPixelFormat.Format32bppPArgb, bits, null);
 					this.mBackGraphics = APDFGraphics.FromImage(mBackBitmap, APDFGraphicsType.Normal);
 					this.mBackGraphics.OnUpdate3DControl += mDocumentCanvas.Update3DControl;
