@@ -133,12 +133,13 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
 
         private void OnMediaDropDownOpening(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // A null attachment or a null FileName is reported as missing media. Returning does
-            // not cancel the opening, so the dropdown still opens. It also skips the codec check
-            // below, which would throw on a null FileName.
+            // A null attachment or a null FileName is reported as missing media and the opening
+            // is cancelled. Returning also skips the codec check below, which would throw on a
+            // null FileName.
             if (markup != null && markup.Attachments.Any(f => f == null || f.FileName == null))
             {
                 Redline.Core.DoErrorMessage(Properties.Resources.ErrStrCapturedMediaNoLongerExists);
+                e.Cancel = true;
                 return;
             }
             // The warning only applies when an existing attachment is .mp4 or .m4a and Media
