@@ -32,6 +32,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
     private Mirilix.Framework.View.MarkupButtons.PhotoPreview.CaptureMediaType mediaState;
     private string capturedVideo;
     private string capturedAudio;
+    private MFCameraAPI.ImageSampleCallback mediaReadyCallback;
     private SnapshotState photoState;
     private System.ComponentModel.IContainer components;
     private Mirilix.Windows.Utilities.MediaFoundation.MFCameraPreviewPanel pnlPreview;
@@ -382,7 +383,9 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
       try
       {
         // The native side calls OnMediaReady with a frame once the video capture ends.
-        var action = Marshal.GetFunctionPointerForDelegate(new Mirilix.Utilities.MediaFoundation.MFCameraAPI.ImageSampleCallback(OnMediaReady));
+        if (mediaReadyCallback == null)
+          mediaReadyCallback = new MFCameraAPI.ImageSampleCallback(OnMediaReady);
+        var action = Marshal.GetFunctionPointerForDelegate(mediaReadyCallback);
         pnlPreview.EndVideoCapture((IntPtr)action);
       }
       finally
@@ -425,12 +428,20 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
 
     private void OnMediaReady(IntPtr buffer, Int32 componentLength, Int32 width, Int32 height, Int32 pitch)
     {
-      // The frame is copied into memory allocated here, and the Bitmap wraps that copy using
-      // componentLength as its stride. For example, 480 rows with a stride of 1920 needs 921600
-      // bytes.
+      // The frame is copied into memory allocated here, and a temporary Bitmap wraps that copy
+      // using componentLength as its stride; it is copied into a Bitmap that owns its pixels.
+      // For example, 480 rows with a stride of 1920 needs 921600 bytes.
       var tempBuffer = Marshal.AllocCoTaskMem(componentLength * height);
-      CopyMemory(tempBuffer, buffer, componentLength * height);
-      picSnapshot.Image = new Bitmap(width, height, componentLength, PixelFormat.Format24bppRgb, tempBuffer);
+      try
+      {
+        CopyMemory(tempBuffer, buffer, componentLength * height);
+        using (var frame = new Bitmap(width, height, componentLength, PixelFormat.Format24bppRgb, tempBuffer))
+          picSnapshot.Image = new Bitmap(frame);
+      }
+      finally
+      {
+        Marshal.FreeCoTaskMem(tempBuffer);
+      }
     }
     
     #endregion
@@ -517,6 +528,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
     {
       buttonList[CameraToolButtonType.MediaType].ForceBorder = false;
       Invalidate();
+      BeginInvoke(new Action(((ToolStripDropDown)sender).Dispose));
     }
 
     // Called when Photo sub-option is clicked
@@ -622,13 +634,16 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
 
     protected override void Dispose(bool disposing)
     {
-      // The preview is stopped before its panel is disposed.
-      pnlPreview.StopPreview();
-      pnlPreview.Dispose();
+      if (disposing)
+      {
+        // The preview is stopped before its panel is disposed.
+        pnlPreview.StopPreview();
+        pnlPreview.Dispose();
 
-      // The image reference is cleared before the PictureBox is disposed.
-      picSnapshot.Image = null;
-      if (picSnapshot != null) picSnapshot.Dispose();
+        // The image reference is cleared before the PictureBox is disposed.
+        picSnapshot.Image = null;
+        if (picSnapshot != null) picSnapshot.Dispose();
+      }
       if (disposing && components != null) components.Dispose();
       
       base.Dispose(disposing);
