@@ -181,8 +181,14 @@ namespace Mirilix.Framework.User
         if (item != null && m_aElements != null)
         {
           FeatureManager fm = Redline.Core.FeatureManager;
+          int j = 0;
           for (int i = 0; i < m_aElements.Length; i++)
-            fm[m_aElements[i]].Free(item.DropDownItems[i]);
+          {
+            while (j < item.DropDownItems.Count && item.DropDownItems[j] is ToolStripSeparator)
+              j++;
+            if (j < item.DropDownItems.Count && fm[m_aElements[i]].Free(item.DropDownItems[j]))
+              j++;
+          }
           item.DropDownItems.Clear();
         }
         return true;
