@@ -496,7 +496,8 @@ namespace Mirilix.Framework.User
 
 					foreach (var key in pKeys)
 					{
-						oLoadedMaps.Add(key, feature);
+						if (feature != null)
+							oLoadedMaps.Add(key, feature);
 					}
 				}
 				else
