@@ -1411,19 +1411,19 @@ namespace Mirilix.Framework.View
 		/// </summary>
 		private void BackgroundDispose()
 		{
-			// The render lock is held while disposing, so disposal never overlaps a paint or
-			// snapshot render. Monitor.Enter with lockTaken makes sure Exit only runs if the lock
-			// was acquired.
+			// Disposal is marshalled to the UI thread before the render lock is taken, so the
+			// worker never waits on the UI thread while holding it. The render lock is held while
+			// disposing, so disposal never overlaps a paint or snapshot render. Monitor.Enter with
+			// lockTaken makes sure Exit only runs if the lock was acquired.
+			if (InvokeRequired) {
+				Invoke(new System.Action(BackgroundDispose));
+				return;
+			}
 			bool lockTaken = false;
 			try {
 				System.Threading.Monitor.Enter(renderLock, ref lockTaken);
 
-				if (InvokeRequired) {
-					Invoke(new System.Action(Dispose));
-				}
-				else {
-					Dispose();
-				}
+				Dispose();
 			} finally {
 				if (lockTaken) { System.Threading.Monitor.Exit(renderLock); }
 			}
