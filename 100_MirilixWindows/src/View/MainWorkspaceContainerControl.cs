@@ -670,7 +670,7 @@ namespace Mirilix.Windows.View
                 if (canvas.Visible)
                 {
                     var point = canvas.PointToClient(screenPoint);
-                    if (canvas.Bounds.Contains(point))
+                    if (canvas.ClientRectangle.Contains(point))
                         return canvas;
                 }
             }
@@ -2394,7 +2394,10 @@ namespace Mirilix.Windows.View
                 {
                     // remove all pages from this document
                     ProcessHistoryClose(document);
-                    ClearHistory();
+                    foreach (var workspaceControl in _workspaces)
+                    {
+                        workspaceControl.DocumentCanvas.StopSettlingTimer();
+                    }
                 }
                 else
                 {
