@@ -467,7 +467,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         BBPointF oStart = pActiveView.PDFToScreen(annArc.ThroughTheAAMatrix(arcBuilder.Start));
                         BBPointF oEnd = pActiveView.PDFToScreen(annArc.ThroughTheAAMatrix(arcBuilder.End));
 
-                        var linePen = pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.Transparent);
+                        var linePen = pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.DarkGray);
                         pGraphics.DrawLine(linePen, oCenter, oStart);
                         pGraphics.DrawLine(linePen, oCenter, oEnd);
                     }
