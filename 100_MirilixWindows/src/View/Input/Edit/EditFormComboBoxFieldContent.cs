@@ -268,7 +268,10 @@ namespace Mirilix.Windows.View.Input.Edit
 			// edge and so extends outside it.
 			oRect.Inflate(8.0f, 8.0f);
 
-			oDocumentCanvas.Invalidate(new Region(oRect.ToGDI()));
+			using (Region oRegion = new Region(oRect.ToGDI()))
+			{
+				oDocumentCanvas.Invalidate(oRegion);
+			}
 		}
 
 		#endregion
