@@ -469,7 +469,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				// The previous value is passed only when exactly one item is selected. Multiple or
 				// no selections pass an empty string.
 				var oolValue = "";
-				if (m_oActiveIndices.Count == 1)
+				if (m_oActiveIndices.Count == 1 && m_oActiveIndices[0] >= 0)
 				{
 					oolValue = oListBox.Options[m_oActiveIndices[0]].Value;
 				}
@@ -644,8 +644,8 @@ namespace Mirilix.Windows.View.Input.Edit
 			switch (e.KeyCode)
 			{
 				case Keys.Up:
-					// If nothing is focused (-1), Up gives index -2 here and Down gives 0.
-					if (m_iPivotIndex == 0)
+					// If nothing is focused (-1), Up does nothing and Down gives 0.
+					if (m_iPivotIndex <= 0)
 					{
 						return true;
 					}
@@ -688,7 +688,7 @@ namespace Mirilix.Windows.View.Input.Edit
 			if (bActive)
 			{
 				var oolValue = "";
-				if (m_oActiveIndices.Count == 1)
+				if (m_oActiveIndices.Count == 1 && m_oActiveIndices[0] >= 0)
 				{
 					oolValue = oListBox.Options[m_oActiveIndices[0]].Value;
 				}
