@@ -1190,6 +1190,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 // Will set m_oPenInputLauncherRect
                 Bitmap penInputLauncher;
                 UpdatePenInputLauncherPosition(out penInputLauncher);
+                penInputLauncher.Dispose();
 
                 RectangleF oSubRect = m_oPenInputLauncherRect;
                 oSubRect.Inflate(5, 5);
@@ -1203,6 +1204,7 @@ namespace Mirilix.Framework.View.Input.Edit
             {
                 oDocumentCanvas.Invalidate(oRegion);
             }
+            oRegion.Dispose();
         }
 
         protected virtual void ProcessInvalidateRichText(Region pInvalidRegion, bool pForCursor)
@@ -1411,9 +1413,11 @@ namespace Mirilix.Framework.View.Input.Edit
                 // The cursor turns red on a dark background so it stays visible.
                 if (BBColor.IsDark(backgroundColor))
                 {
+                    oCursorPen.Dispose();
                     oCursorPen = pGraphics.CreatePen(PDFColors.Red);
                 }
                 pGraphics.DrawLine(oCursorPen, arrPoints[0], arrPoints[1]);
+                oCursorPen.Dispose();
             }
             // The clip is reset before the launcher is drawn, because the button lies outside the
             // text area.
@@ -1428,12 +1432,14 @@ namespace Mirilix.Framework.View.Input.Edit
                 {
                     pGraphics.DrawRenderSurface(new PDFBitmapGDI(penInputLauncher), (float)m_oPenInputLauncherRect.X, (float)m_oPenInputLauncherRect.Y, (float)m_oPenInputLauncherRect.Width, (float)m_oPenInputLauncherRect.Height);
                 } // Button draw
+                penInputLauncher.Dispose();
             }
         }
 
         public override void Paint(DocumentCanvas pDocumentCanvas, Graphics g)
         {
             DocumentContext oDocumentContext = pDocumentCanvas.DocumentContext;
+            if (oDocumentContext == null) return;
 
             // An annotation may have a scaling factor, or not.  We need to know when calculating the screen offsets
             float iXOrient = Redline.BaseScaleX;
@@ -1450,13 +1456,16 @@ namespace Mirilix.Framework.View.Input.Edit
             // transform is reset afterwards.
             Matrix oTransform = new Matrix();
             oTransform.Translate(-this.HScrollOffset, -this.VScrollOffset);
-            oTransform.Multiply(new Matrix(iXOrient, 0f, 0f, iYOrient, oScreenRect.X, oScreenRect.Y));
+            Matrix oScale = new Matrix(iXOrient, 0f, 0f, iYOrient, oScreenRect.X, oScreenRect.Y);
+            oTransform.Multiply(oScale);
+            oScale.Dispose();
 
             g.MultiplyTransform(oTransform);
 
             m_oRichTextEditor.PostPaint(g);
 
             g.ResetTransform();
+            oTransform.Dispose();
         }
 
         protected virtual void ProcessDrawBorder(APDFGraphics pGraphics, BBRectangleF pBorderRect, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFPen pPen, float pBorderWidth)
