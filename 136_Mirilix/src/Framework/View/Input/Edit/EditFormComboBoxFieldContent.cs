@@ -263,7 +263,10 @@ namespace Mirilix.Framework.View.Input.Edit
 			// repainted too.
 			screenBorderRect.Inflate(8f, 8f);
 
-			dc.Invalidate(new System.Drawing.Region(screenBorderRect.ToGDI()));
+			using (System.Drawing.Region region = new System.Drawing.Region(screenBorderRect.ToGDI()))
+			{
+				dc.Invalidate(region);
+			}
 		}
 
 		internal override void OnBeforeLightRefresh()
@@ -306,14 +309,14 @@ namespace Mirilix.Framework.View.Input.Edit
 			if (evh > 0)
 			{
 				// FontSize is in PDF units while Maximum and LargeChange are screen pixels;
-				// SmallChange is left unscaled as in the original spacing.
+				// SmallChange is scaled to pixels like them.
 				float fh = this.m_oWidget.FontSize;
 
 				this.m_oScrollBar.Maximum = evh;
 				this.m_oScrollBar.LargeChange = dh;
 				// One arrow step scrolls one option line, the same 1.15·font-size pitch used by
 				// GetListHeight.
-				this.m_oScrollBar.SmallChange = fh * 1.15f;
+				this.m_oScrollBar.SmallChange = fh * 1.15f * yscale;
 
 				int dy = this.VScrollOffset;
 
