@@ -419,7 +419,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 string currentOptionValue = "";
                 // The keystroke event receives the previous value only when exactly one option is
                 // selected. Otherwise it receives an empty string.
-                if (_selectedIndices.Count == 1) { currentOptionValue = field.Options[_selectedIndices[0]].Value; }
+                if (_selectedIndices.Count == 1 && _selectedIndices[0] >= 0) { currentOptionValue = field.Options[_selectedIndices[0]].Value; }
                 
                 string optionName = "";
                 string optionValue = "";
@@ -598,7 +598,7 @@ namespace Mirilix.Framework.View.Input.Edit
             if (touchedOption == true) 
             {
                 string currentOptionValue = "";
-                if (_selectedIndices.Count == 1) { currentOptionValue = field.Options[_selectedIndices[0]].Value; }
+                if (_selectedIndices.Count == 1 && _selectedIndices[0] >= 0) { currentOptionValue = field.Options[_selectedIndices[0]].Value; }
 
                 int selStart = -1;
                 int selEnd = -1;
