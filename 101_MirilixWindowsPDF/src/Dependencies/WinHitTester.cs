@@ -160,10 +160,13 @@ namespace Mirilix.Windows.PDF.Dependencies
             PDFPath lPDFPath = pPolygonClip.ToPDFPath();
             var graphicsPath = new PDFGraphicsPathGDI(lPDFPath);
 
-            GraphicsPath lGraphicsPath = graphicsPath.GraphicsPath;
-            // The matrix maps the polygon into the region's coordinate space before the union.
-            lGraphicsPath.Transform(pMatrix.ToGDI());
-            Region.Union(lGraphicsPath);
+            using (GraphicsPath lGraphicsPath = graphicsPath.GraphicsPath)
+            using (var lMatrix = pMatrix.ToGDI())
+            {
+                // The matrix maps the polygon into the region's coordinate space before the union.
+                lGraphicsPath.Transform(lMatrix);
+                Region.Union(lGraphicsPath);
+            }
         }
 
         public void Xor(BBRectangleF pRectangle)
