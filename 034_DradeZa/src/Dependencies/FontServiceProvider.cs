@@ -106,6 +106,7 @@ namespace DradeZa.Dependencies
                     if (dirExists == false)
                         Directory.CreateDirectory(CMAP_LOCATION);
 
+                    FileStream dest = null;
                     try
                     {
                         var memStream = new MemoryStream(DradeZa.Properties.Resources.CMap);
@@ -115,7 +116,7 @@ namespace DradeZa.Dependencies
                         {
                             // Only the file name of each entry is kept, so zip subfolders are
                             // flattened and a repeated name overwrites the earlier file.
-                            FileStream dest = new FileStream(
+                            dest = new FileStream(
                                 Path.Combine(CMAP_LOCATION, Path.GetFileName(entry.Name)),
                                 FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                             byte[] data = new byte[2048];
@@ -159,10 +160,21 @@ namespace DradeZa.Dependencies
                     }
                     catch (Exception ex)
                     {
-                        // A missing archive or a failed unpack returns false, but files already
-                        // written stay. A partly filled folder is not empty, so later calls treat
-                        // it as deployed.
+                        // A missing archive or a failed unpack returns false. Files already
+                        // written are removed, so a later call unpacks again.
                         PDFUtil.Report.ErrSilent(ex);
+                        try
+                        {
+                            dest?.Close();
+                            foreach (var file in Directory.GetFiles(CMAP_LOCATION))
+                            {
+                                File.Delete(file);
+                            }
+                        }
+                        catch (Exception e)
+                        {
+                            PDFUtil.Report.ErrSilent(e);
+                        }
                         return false;
                     }
                 }
