@@ -201,12 +201,14 @@ namespace DradeZa.Dependencies {
 		/// <param name="pPolygonClip">The polygon to union with</param>
 		/// <param name="pMatrix">The matrix to manipulate the points by before performing the union</param>
 		public void UnionPolygon(Polygon pPolygonClip, BBMatrix pMatrix) {
-			var pg = new PDFGraphicsPathGDI(pPolygonClip.ToPDFPath());
-			var gp = pg.GraphicsPath;
-			// The matrix moves the path before it joins the cluster, so the polygon is given in
-			// untransformed coordinates.
-			gp.Transform(pMatrix.ToGDI());
-			RegionCluster.Union(gp);
+			using (var pg = new PDFGraphicsPathGDI(pPolygonClip.ToPDFPath()))
+			using (var m = pMatrix.ToGDI()) {
+				var gp = pg.GraphicsPath;
+				// The matrix moves the path before it joins the cluster, so the polygon is given in
+				// untransformed coordinates.
+				gp.Transform(m);
+				RegionCluster.Union(gp);
+			}
 		}
 
 		/// <summary>
