@@ -207,12 +207,15 @@ namespace DradeZa.Dependencies.HitTesters
         /// <param name="pMatrix"></param>
         public void UnionPolygon(Util.Clipping.Polygon pPolygonClip, BBMatrix pMatrix)
         {
-            PDFGraphicsPathGDI pPath = new PDFGraphicsPathGDI(pPolygonClip.ToPDFPath());
-            GraphicsPath path = pPath.GraphicsPath;
-            // The path is moved into the target space before it is added, because the cluster
-            // stores shapes only in their final coordinates.
-            path.Transform(pMatrix.ToGDI());
-            RegionCluster.Union(path);
+            using (PDFGraphicsPathGDI pPath = new PDFGraphicsPathGDI(pPolygonClip.ToPDFPath()))
+            using (var matrix = pMatrix.ToGDI())
+            {
+                GraphicsPath path = pPath.GraphicsPath;
+                // The path is moved into the target space before it is added, because the cluster
+                // stores shapes only in their final coordinates.
+                path.Transform(matrix);
+                RegionCluster.Union(path);
+            }
         }
 
         /// <summary>
