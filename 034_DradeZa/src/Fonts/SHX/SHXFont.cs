@@ -64,24 +64,29 @@ namespace DradeZa.Fonts.SHX
             FileStream fs;
 
             fs = new FileStream(pPath, FileMode.Open, FileAccess.Read, FileShare.Read);
-            m_sName = Path.GetFileNameWithoutExtension(pPath);
-
-            FontFormatEnu format;
-            format = this.GetFontFormat(fs);
-            switch (format)
+            try
             {
-                case FontFormatEnu.Shape:
-                    this.ProcessNormal(fs);
-                    break;
-                case FontFormatEnu.Unicode:
-                    this.ProcessUnicode(fs);
-                    break;
-                case FontFormatEnu.Big:
-                    this.ProcessBig(fs);
-                    break;
-            }
+                m_sName = Path.GetFileNameWithoutExtension(pPath);
 
-            fs.Close();
+                FontFormatEnu format;
+                format = this.GetFontFormat(fs);
+                switch (format)
+                {
+                    case FontFormatEnu.Shape:
+                        this.ProcessNormal(fs);
+                        break;
+                    case FontFormatEnu.Unicode:
+                        this.ProcessUnicode(fs);
+                        break;
+                    case FontFormatEnu.Big:
+                        this.ProcessBig(fs);
+                        break;
+                }
+            }
+            finally
+            {
+                fs.Close();
+            }
 
             this.m_fMaxHeight = 0;
             foreach (var c in this.m_oChars.Values)
@@ -156,9 +161,10 @@ namespace DradeZa.Fonts.SHX
             }
             charDict.Remove('\n');
             pFileName = AFileSource.GetTempFile(m_sName, ".ttf");
-            FileStream tempStream = new FileStream(pFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-            TTFont.GenerateOCRFont(tempStream, m_sName, charDict);
-            tempStream.Close();
+            using (FileStream tempStream = new FileStream(pFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+            {
+                TTFont.GenerateOCRFont(tempStream, m_sName, charDict);
+            }
             return new SystemFontItem(pFileName, DateTime.Now);
 
         }
@@ -595,7 +601,7 @@ namespace DradeZa.Fonts.SHX
                         if (pIsUnicode)
                             aphlen = (aphlen << 8) + pBytes[++j];
 
-                        if (pAllData.TryGetValue(aphlen, out aph) && m_oShapesInUse.Add(aphlen))
+                        if (!bVertical && pAllData.TryGetValue(aphlen, out aph) && m_oShapesInUse.Add(aphlen))
                         {
                             try
                             {
@@ -811,6 +817,7 @@ namespace DradeZa.Fonts.SHX
                                 accPath.Transform(circleRotMat);
                                 circleRotMat.Dispose();
                                 pGraphicsPath.AddPath(accPath, true);
+                                accPath.Dispose();
                             }
                             else
                             {
@@ -867,6 +874,7 @@ namespace DradeZa.Fonts.SHX
                                         accPath.Transform(circleRotMat);
                                         circleRotMat.Dispose();
                                         pGraphicsPath.AddPath(accPath, true);
+                                        accPath.Dispose();
                                     }
                                     else
                                     {
