@@ -137,9 +137,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 
         protected DepthStencilView ActiveDepthView
         {
-            // Unlike the other Active* properties, this one prefers the main depth view and falls
-            // back to the offscreen view only when the main view is null.
-            get { return (m_oDepthView != null) ? m_oDepthView : m_oOffscreenDepthView; }
+            get { return (m_oOffscreenDepthView != null) ? m_oOffscreenDepthView : m_oDepthView; }
         }
         #endregion
 
@@ -720,7 +718,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
         { 
             var lMaterial = new Material();
             var colour = new BBColor4(pColor.ToArgb());
-            lMaterial.Diffuse = new Color4(colour.ToArgb());
+            lMaterial.Diffuse = new Color4(colour.Red, colour.Green, colour.Blue, colour.Alpha);
             lock (m_oSyncRoot)
             {
                 m_oDeviceContext.UpdateSubresource(ref lMaterial, m_oMaterialBuffer);
