@@ -279,9 +279,13 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
                     {
                         foreach (Light3D light in artWorkLights)
                         {
-                            // Each light takes the next slot. Slots stop at six, so a seventh
-                            // artwork light, or six plus the extra camera light below, would index
-                            // past the array.
+                            // Each light takes the next slot. Slots stop at six, so artwork
+                            // lights past the sixth are skipped.
+                            if (this.nextLightIndex >= this.lightInfo.ShaderLights.Length)
+                            {
+                                break;
+                            }
+
                             this.AddLight(ToShaderLight(light));
                         }
                         // A single artwork light with a nonzero ambient red also gets the same
@@ -464,6 +468,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
             pShaderLight.Specular = ToColor4(pDiffuseColor);
             pShaderLight.Ambient = ToColor4(pAmbientColor);
             pShaderLight.Direction = -Vector3.Normalize(new Vector3(x, y, z));
+            pShaderLight.Enabled = 1;
 
             int item = this.nextLightIndex++;
             this.lightInfo.ShaderLights[item] = pShaderLight;
