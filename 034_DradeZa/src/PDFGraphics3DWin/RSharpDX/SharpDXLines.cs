@@ -67,13 +67,15 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
         }
 
         /// <summary>
-        /// This wraps an already created buffer. The vertex and index counts are left at zero here.
+        /// This wraps an already created buffer. The vertex count is taken from its size, using
+        /// the 28-byte stride that Draw binds; the index count is left at zero.
         /// </summary>
         internal SharpDXLines(ASharpDXRenderer pRenderer, D3D11.Buffer pVertexBuffer)
         {
             m_oRenderer = pRenderer;
             m_bIsLineStrip = false;
             m_oVertexBuffer = pVertexBuffer;
+            m_iVertexCount = pVertexBuffer.Description.SizeInBytes / 28;
         }
 
         private SharpDXLines(ASharpDXRenderer pRenderer, SharpDXLines pLines)
