@@ -885,6 +885,7 @@ namespace Mirilix.Windows.View.Input.Add
             _screenEndPoint = endPoint;
             invalidRegion.Union(documentCanvas.PDFToScreen(new BBRectangleF(_pdfStartPoint.X, _pdfStartPoint.Y, _pdfEndPoint.X - _pdfStartPoint.X, _pdfEndPoint.Y - _pdfStartPoint.Y)).ToGDI());
 	        documentCanvas.Invalidate(invalidRegion);
+            invalidRegion.Dispose();
         }
 
         protected void CreateRectangle(BBRectangleF pRect)
