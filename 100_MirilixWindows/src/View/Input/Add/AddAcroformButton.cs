@@ -224,7 +224,7 @@ namespace Mirilix.Windows.View.Input.Add
 
         protected override bool AllowEditMode(Annotation pAnn)
         {
-            return (pAnn is AnnotationWidget && (pAnn as AnnotationWidget).FormField.AllowEditing);
+            return (pAnn is AnnotationWidget && (pAnn as AnnotationWidget).FormField != null && (pAnn as AnnotationWidget).FormField.AllowEditing);
         }
 
         protected override bool ValidateFieldType(Annotation pAnnotation)

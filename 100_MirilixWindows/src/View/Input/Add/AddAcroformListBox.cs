@@ -203,7 +203,7 @@ namespace Mirilix.Windows.View.Input.Add
         protected override bool AllowEditMode(Annotation pAnn)
         {
             // we don't actually check field type here, just need an acroform
-            return (pAnn is AnnotationWidget) && (pAnn as AnnotationWidget).FormField.AllowEditing;
+            return (pAnn is AnnotationWidget) && (pAnn as AnnotationWidget).FormField != null && (pAnn as AnnotationWidget).FormField.AllowEditing;
         }
 
         // this checks whether the provided annotation is a valid subtype for this tool

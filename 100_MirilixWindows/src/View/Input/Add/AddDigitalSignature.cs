@@ -75,7 +75,7 @@ namespace Mirilix.Windows.View.Input.Add
         protected override bool AllowEditMode(PDF.Annotations.Annotation pAnn)
         {
             // Only editable signature-capable widgets can be selected or edited in this mode.
-            return (pAnn is AnnotationWidget) && (pAnn as AnnotationWidget).FormField.AllowEditing;
+            return (pAnn is AnnotationWidget) && (pAnn as AnnotationWidget).FormField != null && (pAnn as AnnotationWidget).FormField.AllowEditing;
         }
 
         protected override void EnterMode()
