@@ -50,7 +50,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
         protected override bool AllowSelect(Annotation pAnn)
         {
             AnnotationWidget lWidget = pAnn as AnnotationWidget;
-            return lWidget != null && lWidget.FormField.AllowEditing;            
+            return lWidget != null && lWidget.FormField != null && lWidget.FormField.AllowEditing;            
         }
 
         protected override bool AllowEditMode(Annotation pAnn)
@@ -62,7 +62,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
             if (lWidget == null) { return false; }
             AcroFormField lField = lWidget.FormField;
 
-            if (!lField.AllowEditing) { return false; }
+            if (lField == null || !lField.AllowEditing) { return false; }
 
             DocSecurityFlags flags = pAnn.Document.DocSecurityFlags;
 
