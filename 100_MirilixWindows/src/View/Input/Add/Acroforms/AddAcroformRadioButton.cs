@@ -72,15 +72,11 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
                 // Stays 0 unless MoveFieldToGroup reports an offset.
                 var offset = 0;
                 var activeAnnotation = doc.ActiveAnnotation as AnnotationWidget;
-                // A selected widget takes precedence over the template. A selected radio button
-                // makes the new one join its group. A selected widget that is not a radio button
-                // leaves the new field with its defaults and the template unused.
-                if (activeAnnotation != null)
+                // A selected radio button takes precedence over the template and makes the new one
+                // join its group. Any other selection leaves the template in use.
+                if (activeAnnotation?.FormField is AcroFormFieldButtonCheckBox activeCheckBox && activeCheckBox.Radio)
                 {
-                    if (activeAnnotation.FormField is AcroFormFieldButtonCheckBox activeCheckBox && activeCheckBox.Radio)
-                    {
-                        radioButton.MoveFieldToGroup(Redline.Core.ActiveDocument.DocCatalog.AcroForm, activeCheckBox.NameFull, out offset);
-                    }
+                    radioButton.MoveFieldToGroup(Redline.Core.ActiveDocument.DocCatalog.AcroForm, activeCheckBox.NameFull, out offset);
                 }
                 else if (Redline.Core.TempAnnotation is AnnotationWidget tempAnnotation)
                 {
