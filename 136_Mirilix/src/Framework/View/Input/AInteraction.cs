@@ -936,7 +936,10 @@ namespace Mirilix.Framework.View.Input
 									}
 									else
 									{
-										lDialog.ShowDialog();
+										using (lDialog)
+										{
+											lDialog.ShowDialog();
+										}
 									}
 								}
 								break;
