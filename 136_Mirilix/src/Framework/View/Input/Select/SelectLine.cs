@@ -294,6 +294,7 @@ namespace Mirilix.Framework.View.Input.Select
                 }
 
                 documentCanvas.Invalidate(regionSave);
+                regionSave.Dispose();
             }
         }
 
