@@ -104,6 +104,18 @@ namespace Mirilix.Tests.Part100
         }
 
         [Fact]
+        public void DisposingTheCacheDropsItsPageImages()
+        {
+            Page page = LoadPage();
+            m_oCache.RequestPageHasValidCache(page, null, GraphicsUtil.RefreshFlags.None, CancellationToken.None);
+            Assert.NotNull(WaitFor(i => i != null, page));
+
+            m_oCache.Dispose();
+
+            Assert.Null(m_oCache.TryGetFullPageRender(page));
+        }
+
+        [Fact]
         public void TurningOffThePanningPreviewDropsEveryImage()
         {
             Page page = LoadPage();

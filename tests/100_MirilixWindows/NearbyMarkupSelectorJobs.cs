@@ -39,7 +39,8 @@ namespace Mirilix.Tests.Part100
 
         /// <summary>
         /// A click where two rectangles meet lists those two (not the one far off), and a press and
-        /// release on the list's second row makes that markup the active one.
+        /// release on the list's second row, or near the first row's lower edge, makes that markup
+        /// the active one.
         /// </summary>
         [Fact]
         public void TheMarkupsUnderAClickAreListedAndOneIsPicked()
@@ -73,6 +74,14 @@ namespace Mirilix.Tests.Part100
             Assert.True((bool)typeof(NearbyMarkupSelector).GetMethod("ProcessMouseDown", Inner).Invoke(selector, new object[] { canvas, row2 }));
             Assert.True((bool)typeof(NearbyMarkupSelector).GetMethod("ProcessMouseUp", Inner).Invoke(selector, new object[] { canvas, row2 }));
             Assert.Same(page.Annotations[1], ctx.ActiveAnnotation);
+
+            // Rows start below the list's top padding, so a press and release just above the first
+            // row's lower edge picks the first markup, not the one below it.
+            float padding = (float)metrics[3];
+            var row1Bottom = new BBPoint((int)(list.X + list.Width / 2), (int)Math.Floor(list.Y + padding + spacing) - 1);
+            Assert.True((bool)typeof(NearbyMarkupSelector).GetMethod("ProcessMouseDown", Inner).Invoke(selector, new object[] { canvas, row1Bottom }));
+            Assert.True((bool)typeof(NearbyMarkupSelector).GetMethod("ProcessMouseUp", Inner).Invoke(selector, new object[] { canvas, row1Bottom }));
+            Assert.Same(page.Annotations[0], ctx.ActiveAnnotation);
 
             // A click on empty page lists nothing and hides the list.
             selector.ShowMarkupSelector(canvas, canvas.PDFToScreen(new BBPointF(250, 150)));

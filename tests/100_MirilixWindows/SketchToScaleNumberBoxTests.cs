@@ -108,7 +108,7 @@ namespace Mirilix.Tests.Part100
                 Assert.Equal(new[] { "next", "prev" }, moves);
 
                 box.Text = "x";
-                Assert.False(box.Command(Keys.Tab));
+                Assert.True(box.Command(Keys.Tab));
                 Assert.Equal(2, moves.Count);
                 Assert.Equal(3.5f, box.NumericValue);
             }

@@ -3,9 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using DradeZa;
 using Mirilix.Core.Localization;
 using Mirilix.Tests.Framework;
 using revu100::Mirilix.Windows.Dialogs.Workflows;
+using revu100::Mirilix.Windows.Workflows;
 using Xunit;
 
 namespace Mirilix.Tests.Part100
@@ -93,6 +95,30 @@ namespace Mirilix.Tests.Part100
             Assert.True(v1_9.IsNewerVersionThan(unset));
             Assert.False(unset.IsNewerVersionThan(MakeWorkflow("A", null, null, "A", "1.0")));
             Assert.Throws<InvalidDataException>(() => MakeWorkflow("A", null, null, "A", "1.x"));
+        }
+
+        /// <summary>
+        /// A manifest without a Version is read as version 1, not new, also when its key is among
+        /// the viewed workflows.
+        /// </summary>
+        [Fact]
+        public void AManifestWithoutAVersionIsRead()
+        {
+            Assert.NotNull(RedlineContainer.Host);
+            string before = APreferences.Keg.ViewedWorkflows;
+            try
+            {
+                APreferences.Keg.ViewedWorkflows = "MARKUP:2;";
+                Workflow markup = WorkflowManager.CreateWorkflowFromManifest("{ \"Key\": \"MARKUP\", \"Name\": \"Markup\" }", Path.GetTempPath());
+
+                Assert.NotNull(markup);
+                Assert.Equal(1, markup.MajorVersion);
+                Assert.False(markup.HasNewMajorVersion);
+            }
+            finally
+            {
+                APreferences.Keg.ViewedWorkflows = before;
+            }
         }
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using DradeZa.Security;
+using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
+using Mirilix.Framework.View.Input.Edit;
 using Xunit;
 
 namespace Mirilix.Tests.Framework
@@ -83,6 +86,23 @@ namespace Mirilix.Tests.Framework
             im.SetSHIFTLock(false);
             Assert.False(im.GetSHIFTLock());
             Assert.False(im.SHIFTDown);
+        }
+
+        /// <summary>
+        /// A text editor painted on a canvas that shows no document draws nothing and does not fail.
+        /// </summary>
+        [Fact]
+        public void A_text_editor_paints_nothing_on_a_canvas_without_a_document()
+        {
+            var editor = new EditFormTextFieldRichTextContent("EditTextOnEmptyCanvas");
+            DocumentCanvas canvas = Redline.Core.ActiveDocumentCanvas;
+            Assert.Null(canvas.DocumentContext);
+
+            using (var bitmap = new Bitmap(20, 20))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                editor.Paint(canvas, g);
+            }
         }
     }
 }
