@@ -546,7 +546,7 @@ namespace Mirilix.Windows.User
 
             // With no document loaded canComment is false, so this command stays disabled and doc
             // is not dereferenced.
-            fm[MarkupEditAction].CanEnable = (groupEnable || canOpenDirectory) && !hasRestrictedMarkups && canComment && (doc == null || doc.RemoteDocument == null || doc.RemoteDocument.SupportsEditHyperlinkActions);
+            fm[MarkupEditAction].CanEnable = (groupEnable || canOpenDirectory) && !hasRestrictedMarkups && canComment && (doc.RemoteDocument == null || doc.RemoteDocument.SupportsEditHyperlinkActions);
 
             fm[MarkupDeleteAction].CanEnable = hasActions && !hasRestrictedMarkups && canComment && (doc.RemoteDocument == null);
             fm[MarkupDeleteAction].Visible = hasActions;

@@ -126,14 +126,7 @@ namespace Mirilix.Windows.View
 
                     if (_sceneDataContext != null)
                     {
-                        _sceneDataContext.PartSelected -= OnPartSelected;
-                        _sceneDataContext.PartSelectionCleared -= OnPartsUnselected;
-                        _sceneDataContext.PartsReset -= ReorientPartTransformer;
-                        _sceneDataContext.CrossSectionActivated -= CreateCSTransformer;
-
-                        _sceneDataContext.RenderMetaStateChanged -= OnRenderMetaStateChanged;
-                        _sceneDataContext.RenderViewProjectionChanged -= Invalidate;
-                        _sceneDataContext.PartsSelected -= OnSelectedNodesChanged;
+                        DetachSceneHandlers();
                     }
 
                     if (_renderer != null)
@@ -277,6 +270,21 @@ namespace Mirilix.Windows.View
             });
         }
 
+        /// <summary>
+        /// Removes the handlers this control attaches to the current scene context.
+        /// </summary>
+        private void DetachSceneHandlers()
+        {
+            _sceneDataContext.PartSelected -= OnPartSelected;
+            _sceneDataContext.PartSelectionCleared -= OnPartsUnselected;
+            _sceneDataContext.PartsReset -= ReorientPartTransformer;
+            _sceneDataContext.CrossSectionActivated -= CreateCSTransformer;
+
+            _sceneDataContext.RenderMetaStateChanged -= OnRenderMetaStateChanged;
+            _sceneDataContext.RenderViewProjectionChanged -= Invalidate;
+            _sceneDataContext.PartsSelected -= OnSelectedNodesChanged;
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (m_oAnnotation3D != null)
@@ -309,14 +317,7 @@ namespace Mirilix.Windows.View
                     {
                         _renderer.Invalidated -= Invalidate;
 
-                        _sceneDataContext.PartSelected -= OnPartSelected;
-                        _sceneDataContext.PartSelectionCleared -= OnPartsUnselected;
-                        _sceneDataContext.PartsReset -= ReorientPartTransformer;
-                        _sceneDataContext.CrossSectionActivated -= CreateCSTransformer;
-
-                        _sceneDataContext.RenderMetaStateChanged -= OnRenderMetaStateChanged;
-                        _sceneDataContext.RenderViewProjectionChanged -= Invalidate;
-                        _sceneDataContext.PartsSelected -= OnSelectedNodesChanged;
+                        DetachSceneHandlers();
 
                         if (Redline.Core != null)
                         {

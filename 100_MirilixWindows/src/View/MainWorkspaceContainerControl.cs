@@ -801,14 +801,19 @@ namespace Mirilix.Windows.View
 
         public void ClearHistory()
         {
-            foreach (var workspaceControl in _workspaces)
-            {
-                workspaceControl.DocumentCanvas.StopSettlingTimer();
-            }
+            StopSettlingTimers();
 
             _backwardHistory.Clear();
             _forwardHistory.Clear();
             _currentTable.Clear();
+        }
+
+        private void StopSettlingTimers()
+        {
+            foreach (var workspaceControl in _workspaces)
+            {
+                workspaceControl.DocumentCanvas.StopSettlingTimer();
+            }
         }
 
         public void Forward()
@@ -818,10 +823,7 @@ namespace Mirilix.Windows.View
 
             // Settling timers are stopped so that a pending settle does not record the jump as a
             // new history entry.
-            foreach (var workspaceControl in _workspaces)
-            {
-                workspaceControl.DocumentCanvas.StopSettlingTimer();
-            }
+            StopSettlingTimers();
 
             var index = _forwardHistory.Count - 1;
             var pagePosition = _forwardHistory[index];
@@ -876,10 +878,7 @@ namespace Mirilix.Windows.View
             if (_backwardHistory.Count <= 0)
                 return;
 
-            foreach (var workspaceControl in _workspaces)
-            {
-                workspaceControl.DocumentCanvas.StopSettlingTimer();
-            }
+            StopSettlingTimers();
 
             var index = _backwardHistory.Count - 1;
             var pagePosition = _backwardHistory[index];
@@ -2394,10 +2393,7 @@ namespace Mirilix.Windows.View
                 {
                     // remove all pages from this document
                     ProcessHistoryClose(document);
-                    foreach (var workspaceControl in _workspaces)
-                    {
-                        workspaceControl.DocumentCanvas.StopSettlingTimer();
-                    }
+                    StopSettlingTimers();
                 }
                 else
                 {

@@ -623,16 +623,18 @@ namespace Mirilix.Windows.Workflows {
             String newValue = "";
             bool found = false;
             //workflows are of the form (Workflow key + ":" + major version # + ";")
+            string viewedEntry = workflow.Key + ":" + workflow.MajorVersion + ";";
             for (int i = 0; i < viewedWorkflows.Length - 1; i++)
             {
                 string[] workflow_data = viewedWorkflows[i].Split(':');
-                found |= workflow_data[0].Equals(workflow.Key);
-                newValue = (workflow_data[0].Equals(workflow.Key)) ? workflow.Key + ":" + workflow.MajorVersion + ";" : viewedWorkflows[i] + ";";
+                bool isWorkflow = workflow_data[0].Equals(workflow.Key);
+                found |= isWorkflow;
+                newValue = isWorkflow ? viewedEntry : viewedWorkflows[i] + ";";
                 result += newValue;
             }
             if (!found)
             {
-                result += workflow.Key + ":" + workflow.MajorVersion + ";";
+                result += viewedEntry;
             }
             APreferences.Keg.ViewedWorkflows = result;
         }

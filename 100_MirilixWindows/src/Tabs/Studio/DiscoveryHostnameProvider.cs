@@ -49,12 +49,12 @@ namespace Mirilix.Windows.Tabs.Studio
         public DiscoveryHostnameProvider(Mirilix.Studio.Client.Discovery.IDiscoveryClient client)
         {
             this._discoveryClient = client;
-            // Discovery runs in the background once a hostname is first requested, so the
-            // constructor returns at once; the hostname getters wait for it to finish.
         }
 
         private void WaitForHostnames()
         {
+            // Discovery starts in the background on the first hostname request; every hostname
+            // getter waits here until it has finished.
             if (Interlocked.Exchange(ref this._initStarted, 1) == 0)
                 Task.Factory.StartNew(new Action(this.InitAsync));
             this._hostnamesLoaded.WaitOne();

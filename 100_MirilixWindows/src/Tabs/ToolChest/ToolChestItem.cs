@@ -504,13 +504,9 @@ namespace Mirilix.Windows.Tabs.ToolChest
         {
             //If we are showing properties and the item is a cloud9 then the version must be 2 for the preview
             //Display the proper preview of the item all other times.
-            if (IsSupportedVersion && IsCloud9 && m_eDisplayMode == ToolChestItemDisplayMode.properties)
+            if (IsSupportedVersion)
             {
-                m_fVersion = 2f;
-            }
-            else if (IsSupportedVersion)
-            {
-                m_fVersion = 1f;
+                m_fVersion = IsCloud9 && m_eDisplayMode == ToolChestItemDisplayMode.properties ? 2f : 1f;
             }
 
             // Before layout has given the item a size there is nothing to render; the version is

@@ -1160,28 +1160,18 @@ namespace Mirilix.Windows.UWP.WheelManager
             var boxWidth = pRect.Width / 24;
             var boxHeight = pRect.Height / 24;
 
-            for (int x = 0; x < 24; x++)
+            using (var darkBrush = pGraphics.CreateBrush(BBColor.DarkGray))
+            using (var grayBrush = pGraphics.CreateBrush(BBColor.Gray))
             {
-                for (int y = 0; y < 24; y++)
+                for (int x = 0; x < 24; x++)
                 {
-                    var boxRect = new BBRectangleF(pRect.X + boxWidth * x,
-                        pRect.Y + boxHeight * y,
-                        boxWidth, boxHeight);
-                    if ((x + y) % 2 == 1)
+                    for (int y = 0; y < 24; y++)
                     {
-                        using (var darkBrush = pGraphics.CreateBrush(BBColor.DarkGray))
-                        {
-                            pGraphics.FillRectangle(darkBrush,
-                                boxRect);
-                        }
-                    }
-                    else
-                    {
-                        using (var grayBrush = pGraphics.CreateBrush(BBColor.Gray))
-                        {
-                            pGraphics.FillRectangle(grayBrush,
-                                boxRect);
-                        }
+                        var boxRect = new BBRectangleF(pRect.X + boxWidth * x,
+                            pRect.Y + boxHeight * y,
+                            boxWidth, boxHeight);
+                        pGraphics.FillRectangle((x + y) % 2 == 1 ? darkBrush : grayBrush,
+                            boxRect);
                     }
                 }
             }

@@ -257,7 +257,6 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 			using (FileStream fileStream = new FileStream(pFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
 			{
 				Mirilix.Fonts.TrueType.TTFont.GenerateOCRFont(fileStream, fName, dictCharDisp);
-				fileStream.Close();
 			}
 
             return new SystemFontItem(pFileName, DateTime.Now);

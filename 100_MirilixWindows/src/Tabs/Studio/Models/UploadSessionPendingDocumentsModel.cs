@@ -79,16 +79,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		public void Task(CancellationToken? cancelToken)
 		{
 			//add any additional cancellationToken in
-			CancellationTokenSource linkedSource = (cancelToken.HasValue ? CancellationTokenSource.CreateLinkedTokenSource(cancelToken.Value, SessionCancelToken) : null);
-			try
+			using (CancellationTokenSource linkedSource = (cancelToken.HasValue ? CancellationTokenSource.CreateLinkedTokenSource(cancelToken.Value, SessionCancelToken) : null))
 			{
 				CancelToken = (linkedSource != null ? linkedSource.Token : SessionCancelToken);
 				UploadDocumentsToSession();
-			}
-			finally
-			{
-				if (linkedSource != null)
-					linkedSource.Dispose();
 			}
 		}
 

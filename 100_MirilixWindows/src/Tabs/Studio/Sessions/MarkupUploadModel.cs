@@ -229,14 +229,6 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			DoUpload();
 		}
 
-		/// <summary>
-		/// Returns at once with a task that runs the upload on the thread pool.
-		/// </summary>
-		public Task<bool> DoUpload(CancellationToken cancelToken)
-		{
-			return System.Threading.Tasks.Task.Run(() => DoUpload(), cancelToken);
-		}
-
 		public Task<bool> BuildUploadTask(CancellationToken cancelToken)
 		{
 			// The task is created but not started; the caller must call Start on it.

@@ -103,18 +103,13 @@ namespace Mirilix.Windows.View.Input.Add
                     int i = 0;
                     
                     // if the active interaction is editing a button, adopt that group
-                    if (context.ActiveAnnotation is AnnotationWidget && (context.ActiveAnnotation as AnnotationWidget).FormField is AcroFormFieldButtonCheckBox && ((context.ActiveAnnotation as AnnotationWidget).FormField as AcroFormFieldButtonCheckBox).Radio)
+                    if (context.ActiveAnnotation is AnnotationWidget otherWidget && otherWidget.FormField is AcroFormFieldButtonCheckBox checkbox && checkbox.Radio)
                     {
-                        AnnotationWidget otherWidget = context.ActiveAnnotation as AnnotationWidget;
-                        if (otherWidget.FormField != null && otherWidget.FormField is AcroFormFieldButtonCheckBox && (otherWidget.FormField as AcroFormFieldButtonCheckBox).Radio)
-                        {
-                            // Uses the active document's form, not the context's form, when
-                            // joining the selected group.
-                            AcroForm docForm = Framework.Redline.Core.ActiveDocument.DocCatalog.AcroForm;
-                            AcroFormFieldButtonCheckBox checkbox = (AcroFormFieldButtonCheckBox)otherWidget.FormField;
-                            string groupName = checkbox.NameFull;
-                            button.MoveFieldToGroup(docForm, groupName, out i);   
-                        }
+                        // Uses the active document's form, not the context's form, when
+                        // joining the selected group.
+                        AcroForm docForm = Framework.Redline.Core.ActiveDocument.DocCatalog.AcroForm;
+                        string groupName = checkbox.NameFull;
+                        button.MoveFieldToGroup(docForm, groupName, out i);   
                     }
                     // otherwise if this is a group form field from the designer, set those props and move it to the group
                     else if (TempAnnotation is AnnotationWidget)

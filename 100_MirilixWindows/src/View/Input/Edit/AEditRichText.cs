@@ -852,26 +852,19 @@ namespace Mirilix.Windows.View.Input.Edit
             }
             else if (control && !alt && !shift && e.KeyCode == Keys.Z)
             {
-                if (e.KeyCode == Keys.Z)
+                // Undo - Tellatro-115696 - Redline "Undo" not triggered if free text is open for editing
+                if (Redline.Core.ActiveDocumentContext != null &&
+                Redline.Core.ActiveDocumentContext.ActiveAnnotation != null &&
+                Redline.Core.ActiveDocumentContext.ActiveAnnotation is AnnotationFreeText)
                 {
-                    // Undo - Tellatro-115696 - Redline "Undo" not triggered if free text is open for editing
-                    if (Redline.Core.ActiveDocumentContext != null &&
-                    Redline.Core.ActiveDocumentContext.ActiveAnnotation != null &&
-                    Redline.Core.ActiveDocumentContext.ActiveAnnotation is AnnotationFreeText)
+                    if (!this.LeaveMode(this.InputManager.DefaultInterractionMode))  // Leave editing
                     {
-                        if (!this.LeaveMode(this.InputManager.DefaultInterractionMode))  // Leave editing
-                        {
-                            return true;
-                        }
-                        return false; // Let it go so it can actually do undo.
+                        return true;
                     }
+                    return false; // Let it go so it can actually do undo.
+                }
 
-                    m_oRichTextEditor.KeyDown(e);
-                }
-                else
-                {
-                    m_oRichTextEditor.KeyDown(e);
-                }
+                m_oRichTextEditor.KeyDown(e);
             }
             else if (!alt && !shift)
             {

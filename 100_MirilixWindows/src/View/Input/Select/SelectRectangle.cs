@@ -842,22 +842,12 @@ namespace Mirilix.Windows.View.Input.Select
                 // completing the process of creating the rectangle (i.e. it's the point at the other side of the rectangle that you can move around to configure the rectangle)
 
                 BBRectangle pdfInvalidate = InvalidRectangle;
-                BBRectangle invalidate = BBRectangle.Empty;
-                // We now define the amount of space to invalidate, and then...
-                if (pdfInvalidate.Contains(oOldRect))
-                {
-                    invalidate = pdfInvalidate;
-                }
-                else
-                {
-                    invalidate = oOldRect;
-                }
 
                 if (pInvalidate)
                 {
 
-                    // ... refresh the display to show the changes we've just made to Rectangle
-                    pDocumentCanvas.Invalidate(invalidate.ToGDI());
+                    // Refresh both the old and the new rectangle to show the changes we've just made to Rectangle
+                    pDocumentCanvas.Invalidate(oOldRect.ToGDI());
                     pDocumentCanvas.Invalidate(pdfInvalidate.ToGDI());
                 }
             }

@@ -380,8 +380,6 @@
                       {
                           continue;
                       }
-                      bm = null;
-
                       m_eState = SelectState.flash; // animate!
                       Refresh();
 

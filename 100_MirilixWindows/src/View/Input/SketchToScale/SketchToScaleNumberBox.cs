@@ -262,17 +262,15 @@ namespace Mirilix.Windows.View.Input.SketchToScale
          {
             bool valid = ValidateText(Text);
             if(!valid) return true;
-            if(valid)
+
+            Interaction.HandleStateChanged();
+
+            // Shift+Tab goes to the previous field, plain Tab to the next.
+            var n = (keyData & Keys.Shift) != Keys.Shift ? Next : Prev;
+
+            if(n != null)
             {
-               Interaction.HandleStateChanged();
-
-               // Shift+Tab goes to the previous field, plain Tab to the next.
-               var n = (keyData & Keys.Shift) != Keys.Shift ? Next : Prev;
-
-               if(n != null)
-               {
-                  valid = n();
-               }
+               valid = n();
             }
             return valid;
          }

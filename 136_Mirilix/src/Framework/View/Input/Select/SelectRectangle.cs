@@ -982,17 +982,12 @@ namespace Mirilix.Framework.View.Input.Select
                 // Get new rectangle dirty bits.
                 BBRectangle newInvalidRect = this.InvalidRectangle;
 
-                // Call out to invalidate the new rectangle.
-                BBRectangle invalidRect = BBRectangle.Empty;
-                // When the new area does not contain the old one, both areas are invalidated.
-                if (newInvalidRect.Contains(oldInvalidRect))
-                    invalidRect = newInvalidRect;
-                else
-                    invalidRect = oldInvalidRect;
-
+                // Call out to invalidate the new rectangle. When the new area does not contain
+                // the old one, the old area is invalidated as well.
                 if ( pInvalidate )
                 {
-                    pDocumentCanvas.Invalidate(invalidRect.ToGDI());
+                    if (!newInvalidRect.Contains(oldInvalidRect))
+                        pDocumentCanvas.Invalidate(oldInvalidRect.ToGDI());
                     pDocumentCanvas.Invalidate(newInvalidRect.ToGDI());
                 }
 			}
