@@ -45,6 +45,10 @@ namespace Mirilix.IFC
             if (type == "IFCPROCESS")
             {
                 position++;
+                if (position >= entityTokens.Count)
+                {
+                    return null;
+                }
             }
             else
             {
