@@ -91,7 +91,7 @@ namespace Mirilix.IFC
             }
 
             // contain the properties of the entity
-            IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
+            IFCEntityTokenList entityTokenList = position < entityTokens.Count ? entityTokens[position] as IFCEntityTokenList : null;
 
             // A type name without a following list gives null after the name is consumed.
             if (entityTokenList == null)
