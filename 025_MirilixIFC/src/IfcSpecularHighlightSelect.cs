@@ -73,8 +73,7 @@ namespace Mirilix.IFC
 			}
 		}
 		/// <summary>
-		/// A value matching neither member type is ignored. Earlier members are not cleared, so
-		/// both can end up set.
+		/// A value matching neither member type is ignored. Setting one member clears the other.
 		/// </summary>
 		public override void SetValue(IFCBasicObject obj)
 		{
@@ -82,10 +81,12 @@ namespace Mirilix.IFC
 			if (obj is IfcSpecularExponent)
 			{
 				m_oIfcSpecularExponent = obj as IfcSpecularExponent;
+				m_oIfcSpecularRoughness = null;
 			}
 			if (obj is IfcSpecularRoughness)
 			{
 				m_oIfcSpecularRoughness = obj as IfcSpecularRoughness;
+				m_oIfcSpecularExponent = null;
 			}
 		}
 		public override IFCBasicObject GetValue()
