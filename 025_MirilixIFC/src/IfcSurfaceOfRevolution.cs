@@ -71,7 +71,7 @@ namespace Mirilix.IFC
                 }
             }
 
-            IFCEntityTokenList entityTokensData = entityTokens[position] as IFCEntityTokenList;
+            IFCEntityTokenList entityTokensData = position < entityTokens.Count ? entityTokens[position] as IFCEntityTokenList : null;
             if (entityTokensData == null)
             {
                 return null;
