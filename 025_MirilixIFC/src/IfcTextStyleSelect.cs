@@ -145,10 +145,12 @@ namespace Mirilix.IFC
             // The two checks are independent. An object of any other type changes neither field.
             if (obj is IfcTextStyleWithBoxCharacteristics)
             {
+                m_oIfcTextStyleTextModel = null;
                 m_oIfcTextStyleWithBoxCharacteristics = obj as IfcTextStyleWithBoxCharacteristics;
             }
             if (obj is IfcTextStyleTextModel)
             {
+                m_oIfcTextStyleWithBoxCharacteristics = null;
                 m_oIfcTextStyleTextModel = obj as IfcTextStyleTextModel;
             }
         }
