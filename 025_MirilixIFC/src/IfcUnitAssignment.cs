@@ -55,7 +55,12 @@ namespace Mirilix.IFC
                 {
                     // Each child is read through the unit select reader. A child that is not
                     // recognised adds null to the list.
+                    int startIndex = index;
                     var Units_Item = IfcUnit.GenerateIfcUnitFromEntityTokenList(internalListToken.Children, ref index) as IfcUnit;
+                    if (index == startIndex)
+                    {
+                        index++;
+                    }
                     this.Units.Add(Units_Item);
                 }
             }
