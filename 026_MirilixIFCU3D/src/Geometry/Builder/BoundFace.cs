@@ -240,8 +240,7 @@ namespace Mirilix.IFC.U3D.Geometry.Builder
 
         /// <summary>
         /// Returns an angle in [0, 2π) for a point within 0.0001 of the radius, or -1 when the
-        /// point is off the circle. A point with Y exactly 0 also keeps -1, since neither Y branch
-        /// runs.
+        /// point is off the circle. A point with Y exactly 0 gets 0 or π.
         /// </summary>
         protected static double getAngleOnCircle(BBVector3 circle_center, double circle_radius, BBVector3 trim_point)
         {
@@ -271,7 +270,7 @@ namespace Mirilix.IFC.U3D.Geometry.Builder
                 }
                 else
                 {
-                    if (vC.Y > 0)
+                    if (vC.Y >= 0)
                     {
                         angle = System.Math.Acos(n1);
                     }
@@ -292,17 +291,16 @@ namespace Mirilix.IFC.U3D.Geometry.Builder
             if (coords.Count > 2)
             {
                 // Truncates each coordinate toward zero to 5 decimals, so 1.234567 becomes 1.23456
-                // and -1.234567 becomes -1.23456. Values beyond about ±21474 overflow the int
-                // cast.
-                double x = (int)(coords[0].Value * 100000) * 1e-05;
-                double y = (int)(coords[1].Value * 100000) * 1e-05;
-                double z = (int)(coords[2].Value * 100000) * 1e-05;
+                // and -1.234567 becomes -1.23456.
+                double x = Math.Truncate(coords[0].Value * 100000) * 1e-05;
+                double y = Math.Truncate(coords[1].Value * 100000) * 1e-05;
+                double z = Math.Truncate(coords[2].Value * 100000) * 1e-05;
                 point = new BBVector3(x, y, z);
             }
             else if (coords.Count > 1)
             {
-                double x = (int)(coords[0].Value * 100000) * 1e-05;
-                double y = (int)(coords[1].Value * 100000) * 1e-05;
+                double x = Math.Truncate(coords[0].Value * 100000) * 1e-05;
+                double y = Math.Truncate(coords[1].Value * 100000) * 1e-05;
                 point = new BBVector3(x, y, 0);
             }
 
