@@ -218,15 +218,16 @@ namespace Mirilix.IFC.U3D.Geometry
 
                 // This is missing the application of Subtraction or union per se
                 var element1 = ((IFCSelectType)ifcSolidModel.FirstOperand).GetValue() as IfcRepresentationItem;
-                // The flag must be raised before the first operand is built and lowered only after
+                // The flag must be raised before the first operand is built and restored only after
                 // the second. Both the model and the clipping meshes then come out as closed,
                 // single-faced polyhedra, which the subtraction needs.
+                bool previousApplyingBooleanOperations = ApplyingBooleanOperations;
                 ApplyingBooleanOperations = true;
                 var listGeomsModel = GetGeometry(element1);
 
                 var element2 = ((IFCSelectType)ifcSolidModel.SecondOperand).GetValue() as IfcRepresentationItem;
                 var listGeomsClipping = GetGeometry(element2);
-                ApplyingBooleanOperations = false;
+                ApplyingBooleanOperations = previousApplyingBooleanOperations;
 
                 // When booleans are switched off, the model and the clipping operand are both
                 // returned side by side, uncut. When they are on, only the model operand is
@@ -834,7 +835,7 @@ namespace Mirilix.IFC.U3D.Geometry
             }
 
             GeometryElement geometry = GetGeometry(mappedRepresentation);
-            if (geometry != null && geometry.ReferenceIndex != -1)
+            if (geometry != null && geometry.ReferenceIndex == -1)
             {
                 geometry.ReferenceIndex = mappedRepresentation.Index;
             }
@@ -895,8 +896,8 @@ namespace Mirilix.IFC.U3D.Geometry
                 List<IfcDirection> axis = ccto3D.U();
                 BBMatrix44 tempMatrix = GetTransformationMatrix(ccto3D.LocalOrigin, axis);
 
-                // This is incorrect, if scale is anything but one, then the geometry creates a totally different thing
-                transformationMatrix *= tempMatrix * BBMatrix44.Scaling(scale, scale, scale);
+                // The scale is applied before the placement, so the local origin is not scaled.
+                transformationMatrix *= BBMatrix44.Scaling(scale, scale, scale) * tempMatrix;
             }
 
             if (!transformationMatrix.IsIdentity())
