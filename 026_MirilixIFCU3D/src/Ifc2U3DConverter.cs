@@ -478,18 +478,18 @@ namespace Mirilix.IFC.U3D
 			// This static flag has to be set before GetGeometry runs. It is on only when openings
 			// will be subtracted from this element afterwards.
 			GeometryElement.ApplyingBooleanOperations = ApplyBooleanOperation && (element is IfcElement) && (element as IfcElement).OpeningElements != null;
-            try
+			for (int i = 0; i < iCount; i++)
 			{
-				for (int i = 0; i < iCount; i++)
+				try
 				{
 					GeometryElement geometry = GeometryElement.GetGeometry(ifcReps [i]);
 					List<GeometryElement> listGemetry = GeometryElement.GetGeometryList(geometry);
 					if (listGemetry != null)
 					    geometries.AddRange(listGemetry);
 				}
-			}
-			catch (Exception)
-			{
+				catch (Exception)
+				{
+				}
 			}
 
             IfcLocalPlacement localPlacement = element.ObjectPlacement as IfcLocalPlacement;
@@ -516,7 +516,7 @@ namespace Mirilix.IFC.U3D
             // part is parented to that group.
             if (geometries.Count > 1)
 			{
-				string objectGroupName = elementName ?? (CoreLoc.Translated.StrObject + m_iObjCount);
+				string objectGroupName = string.IsNullOrEmpty(elementName) ? (CoreLoc.Translated.StrObject + m_iObjCount) : elementName;
 				objectGroupName = GetName( objectGroupName );
 				U3DBlockGroupNode u3dGroup = new U3DBlockGroupNode( objectGroupName, category );
 				u3dFile.NodePalette.Add( objectGroupName, u3dGroup );
