@@ -16,7 +16,9 @@ namespace Mirilix
             [ComImport, Guid("46A58B9D-5804-49B7-8D92-1D626863A025"), TypeLibType(((short)(4160)))]
             public interface IAcadView : IAcadObject
             {
-                #region IAcadObject Methods
+                #region IAcadObject Methods and Properties
+                string Handle { get; }
+                string ObjectName { get; }
                 // No member listed, please check the documentation for specific information.
                 [DispId(1026)]
                 new void GetXData(string AppName, out object XDataType, out object XDataValue);
@@ -26,26 +28,21 @@ namespace Mirilix
                 // No member listed, please check the documentation for specific information.
                 [DispId(1028)]
                 new void Delete();
+                long ObjectID { get; }
+                object Application { get; }
+                AcadDatabase Database { get; }
+                bool HasExtensionDictionary { get; }
                 // No member listed, please check the documentation for specific information.
                 [DispId(1033)]
                 new AcadDictionary GetExtensionDictionary();
+                long OwnerID { get; }
+                object Document { get; }
                 /// <summary>
                 /// This member is hidden from browsers, not removed.
                 /// </summary>
                 [TypeLibFunc(((short)(64)))]
                 [DispId(1141)]
                 new void Erase();
-                #endregion
-
-                #region IAcadObject Properties
-                string Handle { get; }
-                string ObjectName { get; }
-                long ObjectID { get; }
-                object Application { get; }
-                AcadDatabase Database { get; }
-                bool HasExtensionDictionary { get; }
-                long OwnerID { get; }
-                object Document { get; }
                 #endregion
 
                 #region IAcadView Properties
