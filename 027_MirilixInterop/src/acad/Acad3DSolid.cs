@@ -776,7 +776,7 @@ namespace Mirilix.Interop.acad
 		public virtual void Boolean(AcBooleanType Operation, Acad3DSolid SolidObject)
 		{
 			System.Type classType = m_oThis.GetType();
-			object[] args = new object[] {Operation, SolidObject};
+			object[] args = new object[] {Operation, SolidObject.MirilixInteropHandle};
 			classType.InvokeMember("Boolean", BindingFlags.InvokeMethod, null, m_oThis, args);
 		}
 
@@ -787,7 +787,7 @@ namespace Mirilix.Interop.acad
 		{
 			SolidsInterfere = false;
 			System.Type classType = m_oThis.GetType();
-			object[] args = new object[] {Object, CreateInterferenceSolid, SolidsInterfere};
+			object[] args = new object[] {Object.MirilixInteropHandle, CreateInterferenceSolid, SolidsInterfere};
             // Only the third argument, the interference flag, goes by reference. The other solid
             // and the create flag are passed by value.
             ParameterModifier pm = new ParameterModifier(3);
