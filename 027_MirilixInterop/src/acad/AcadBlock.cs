@@ -491,6 +491,7 @@ namespace Mirilix.Interop.acad
          // The longer InvokeMember overload is the one that takes modifiers. It also needs a
          // culture, which the default binder uses when it coerces arguments.
          object result = type.InvokeMember("AddMLeader", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, argArray, modifiers, System.Globalization.CultureInfo.CurrentCulture, null);
+         leaderLineIndex = ((int)(argArray[1]));
          return new AcadMLeader(result);
       }
       /// <summary>
