@@ -158,9 +158,10 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             System.Type t = this.m_oThis.GetType();
-            object val = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj });
-            // The argument is forwarded unchanged, so comparing against another wrapper passes the
-            // wrapper itself.
+            object arg = obj is AcadDynamicBlockReferenceProperty ? ((AcadDynamicBlockReferenceProperty)obj).MirilixInteropHandle : obj;
+            object val = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { arg });
+            // Another wrapper is replaced by the handle it holds before the argument is
+            // forwarded.
             return ((bool)(val));
         }
         public virtual int GetHashCode()
