@@ -846,7 +846,7 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             Type T = m_oThis.GetType();
-            object[] args = new object[] { obj };
+            object[] args = new object[] { obj is AcadLeader ? ((AcadLeader)obj).MirilixInteropHandle : obj };
             object retValue = T.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
             return (System.Boolean)retValue;
         }
