@@ -522,6 +522,7 @@ namespace Mirilix.Interop.acad
 			// array slot.
 			paraMods[0][1] = true;
 			object outVal = thisType.InvokeMember("AddMLeader", BindingFlags.InvokeMethod, null, m_oThis, args, paraMods, CultureInfo.CurrentCulture, null);
+			leaderLineIndex = (int) args[1];
 			return new AcadMLeader(outVal);
 		}
 		
