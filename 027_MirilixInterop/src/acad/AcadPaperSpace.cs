@@ -532,7 +532,7 @@ namespace Mirilix.Interop.acad
 
         public virtual Acad3DSolid AddExtrudedSolid(AcadRegion Profile, double Height, double TaperAngle)
         {
-            object result = InvokeComMethod("AddExtrudedSolid", Profile, Height, TaperAngle);
+            object result = InvokeComMethod("AddExtrudedSolid", Profile != null ? Profile.MirilixInteropHandle : null, Height, TaperAngle);
             return new Acad3DSolid(result);
         }
 
@@ -544,7 +544,7 @@ namespace Mirilix.Interop.acad
 
         public virtual AcadLeader AddLeader(object PointsArray, AcadEntity Annotation, AcLeaderType Type)
         {
-            object result = InvokeComMethod("AddLeader", PointsArray, Annotation, Type);
+            object result = InvokeComMethod("AddLeader", PointsArray, Annotation != null ? Annotation.MirilixInteropHandle : null, Type);
             return new AcadLeader(result);
         }
 
