@@ -624,8 +624,8 @@ namespace Mirilix.Interop.acad
 		public virtual void CopyFrom(AcadPlotConfiguration pPlotConfig)
 		{
 			Type type = m_oThis.GetType();
-			Object[] args = new Object[]{pPlotConfig};
-			// The wrapper itself is passed as the argument, not its MirilixInteropHandle.
+			Object[] args = new Object[]{(object)pPlotConfig == null ? null : pPlotConfig.MirilixInteropHandle};
+			// The wrapper's MirilixInteropHandle is passed as the argument, not the wrapper itself.
 			type.InvokeMember("CopyFrom", BindingFlags.InvokeMethod, null, m_oThis, args);
 		}
 
