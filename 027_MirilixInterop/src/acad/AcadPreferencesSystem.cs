@@ -118,7 +118,7 @@ namespace Mirilix.Interop.acad
             ((ObjRef) this.m_oThis.GetType().InvokeMember("CreateObjRef", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { requestedType }));
 
         public virtual bool Equals(object obj) => 
-            ((bool) this.m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj }));
+            ((bool) this.m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { (obj is Mirilix.Interop.acad.AcadPreferencesSystem other) ? other.MirilixInteropHandle : obj }));
 
         /// <summary>
         /// Forwards to the wrapped object, so the hash follows that object's own notion of
