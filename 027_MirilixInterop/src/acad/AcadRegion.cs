@@ -572,13 +572,13 @@ namespace Mirilix.Interop.acad
 			return ((System.Object)(retVal));
 		}
 		/// <summary>
-		/// The AcadRegion argument is placed in the parameters array as the wrapper instance
-		/// itself, not its MirilixInteropHandle.
+		/// The AcadRegion argument is placed in the parameters array as its MirilixInteropHandle,
+		/// not the wrapper instance itself.
 		/// </summary>
 		public virtual void Boolean(AcBooleanType Operation, AcadRegion Object)
 		{
 			System.Type acadObject = m_oThis.GetType();
-			object[] parameters = new object[]{Operation, Object};
+			object[] parameters = new object[]{Operation, Object.MirilixInteropHandle};
 			acadObject.InvokeMember("Boolean", BindingFlags.InvokeMethod, null, m_oThis, parameters);
 		}
 		/// <summary>
