@@ -805,7 +805,7 @@ namespace Mirilix.Interop.acad
       pCurveTangencyObjs = null;
 
       object[] parameters = new object[]{
-               pEntity,
+               pEntity.MirilixInteropHandle,
                pIntersectionBoundaryObjs,
                pIntersectionFillObjs,
                pBackgroudnObjs,
