@@ -19,6 +19,8 @@ namespace Mirilix.Interop.acad
 
         private IAcadObjectEvents_EventProvider m_oEventProvider;
 
+        private IAcadObjectEvents_ModifiedEventHandler m_oModifiedHandlers;
+
       /// <summary>
       /// Event Provider of Mirilix Interop
       /// </summary>
@@ -27,7 +29,7 @@ namespace Mirilix.Interop.acad
          get
          {
             // The provider is created on first access from the handle held at that moment.
-            // Reassigning MirilixInteropHandle afterwards leaves it bound to the old handle.
+            // Reassigning MirilixInteropHandle rebuilds it and moves the Modified handlers over.
             if (m_oEventProvider == null)
             {
                m_oEventProvider = new IAcadObjectEvents_EventProvider( m_oThis );
@@ -45,10 +47,12 @@ namespace Mirilix.Interop.acad
          {
             // The first subscription is what instantiates EventProvider.
             EventProvider.Modified += value;
+            m_oModifiedHandlers += value;
          }
          remove
          {
             EventProvider.Modified -= value;
+            m_oModifiedHandlers -= value;
          }
       }
         /// <summary>
@@ -246,9 +250,24 @@ namespace Mirilix.Interop.acad
             }
             set
             {
-                // Retargets all later calls, but an existing EventProvider keeps the handle it was
-                // built with.
+                // Retargets all later calls and moves the Modified handlers to a provider for the
+                // new handle.
+                if (m_oEventProvider != null && m_oModifiedHandlers != null)
+                {
+                    foreach (Delegate d in m_oModifiedHandlers.GetInvocationList())
+                    {
+                        m_oEventProvider.Modified -= (IAcadObjectEvents_ModifiedEventHandler) d;
+                    }
+                }
+                m_oEventProvider = null;
                 m_oThis = value;
+                if (m_oModifiedHandlers != null)
+                {
+                    foreach (Delegate d in m_oModifiedHandlers.GetInvocationList())
+                    {
+                        EventProvider.Modified += (IAcadObjectEvents_ModifiedEventHandler) d;
+                    }
+                }
             }
         }
 
@@ -292,7 +311,8 @@ namespace Mirilix.Interop.acad
         /// </summary>
         public virtual bool Equals(Object obj)
         {
-            return (bool) m_oThis.GetType().InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj });
+            AcadSubDMeshEdge other = obj as AcadSubDMeshEdge;
+            return (bool) m_oThis.GetType().InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new object[] { (object) other != null ? other.MirilixInteropHandle : obj });
         }
 
         /// <summary>
