@@ -19,6 +19,8 @@ namespace Mirilix.Interop.acad
 
         private IAcadObjectEvents_EventProvider m_oEventProvider;
 
+        private IAcadObjectEvents_ModifiedEventHandler m_oModifiedHandlers;
+
       /// <summary>
       /// Event Provider of Mirilix Interop
       /// </summary>
@@ -26,8 +28,8 @@ namespace Mirilix.Interop.acad
       {
          get
          {
-            // The provider is built once, from whatever handle is held at first access. A later
-            // assignment to MirilixInteropHandle does not create a new one.
+            // The provider is built from whatever handle is held at first access. An assignment
+            // to MirilixInteropHandle drops it so that the next access builds a new one.
             if (m_oEventProvider == null)
             {
                m_oEventProvider = new IAcadObjectEvents_EventProvider( m_oThis );
@@ -46,10 +48,12 @@ namespace Mirilix.Interop.acad
             // Subscribing goes through EventProvider, so the first add is what creates the
             // provider.
             EventProvider.Modified += value;
+            m_oModifiedHandlers += value;
          }
          remove
          {
             EventProvider.Modified -= value;
+            m_oModifiedHandlers -= value;
          }
       }
         /// <summary>
@@ -264,9 +268,24 @@ namespace Mirilix.Interop.acad
             }
             set
             {
-                // This retargets every later call. An EventProvider that already exists stays
-                // bound to the earlier handle.
+                // This retargets every later call. Modified subscribers are moved to a provider
+                // bound to the new handle.
+                if (m_oEventProvider != null && m_oModifiedHandlers != null)
+                {
+                    foreach (Delegate d in m_oModifiedHandlers.GetInvocationList())
+                    {
+                        m_oEventProvider.Modified -= (IAcadObjectEvents_ModifiedEventHandler) d;
+                    }
+                }
+                m_oEventProvider = null;
                 m_oThis = value;
+                if (m_oModifiedHandlers != null)
+                {
+                    foreach (Delegate d in m_oModifiedHandlers.GetInvocationList())
+                    {
+                        EventProvider.Modified += (IAcadObjectEvents_ModifiedEventHandler) d;
+                    }
+                }
             }
         }
 
