@@ -530,8 +530,8 @@ namespace Mirilix.Interop.acad
 		public virtual void SetView(AcadView View)
 		{
 			Type type = this.m_oThis.GetType();
-			object[] args = new object[]{View};
-			// The argument passed is the AcadView instance itself, unchanged.
+			object[] args = new object[]{(object)View == null ? null : View.MirilixInteropHandle};
+			// The argument passed is the automation object held by the AcadView wrapper.
 			type.InvokeMember("SetView", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, args);
 
 		}
