@@ -92,9 +92,9 @@ namespace Mirilix.Interop.acad
         string TextStyle { [DispId(0xdd), TypeLibFunc(0x40)] get; [param: MarshalAs(UnmanagedType.BStr), In] [DispId(0xdd), TypeLibFunc(0x40)] set; }
         double TextHeight { [TypeLibFunc(0x40), DispId(0xde)] get; [param: In] [DispId(0xde), TypeLibFunc(0x40)] set; }
         bool SuppressLeadingZeros { [TypeLibFunc(0x40), DispId(0xdf)] get; [param: In] [DispId(0xdf), TypeLibFunc(0x40)] set; }
-        bool SuppressTrailingZeros { [TypeLibFunc(0x40), DispId(0xdf)] get; [param: In] [TypeLibFunc(0x40), DispId(0xdf)] set; }
+        bool SuppressTrailingZeros { [TypeLibFunc(0x40), DispId(0xe0)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe0)] set; }
         bool ToleranceSuppressLeadingZeros { [DispId(0xe1), TypeLibFunc(0x40)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe1)] set; }
-        bool ToleranceSuppressTrailingZeros { [DispId(0xe1), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe1), TypeLibFunc(0x40)] set; }
+        bool ToleranceSuppressTrailingZeros { [DispId(0xe2), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe2), TypeLibFunc(0x40)] set; }
         bool TextFill { [DispId(0xe3), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe3), TypeLibFunc(0x40)] set; }
         ACAD_COLOR TextFillColor { [TypeLibFunc(0x40), DispId(0xe4)] get; [param: In] [DispId(0xe4), TypeLibFunc(0x40)] set; }
         bool DimTxtDirection { [TypeLibFunc(0x40), DispId(0xe8)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe8)] set; }
@@ -151,7 +151,7 @@ namespace Mirilix.Interop.acad
         /// </summary>
         AcDimArrowheadType Arrowhead1Type { [DispId(0x526), TypeLibFunc(0x40)] get; [param: In] [DispId(0x526), TypeLibFunc(0x40)] set; }
         AcDimArrowheadType Arrowhead2Type { [TypeLibFunc(0x40), DispId(0x527)] get; [param: In] [TypeLibFunc(0x40), DispId(0x527)] set; }
-        double Measurement { [DispId(0x525), TypeLibFunc(0x40)] get; }
+        double Measurement { [DispId(0x528), TypeLibFunc(0x40)] get; }
         string Arrowhead1Block { [return: MarshalAs(UnmanagedType.BStr)] [TypeLibFunc(0x40), DispId(0x529)] get; [param: MarshalAs(UnmanagedType.BStr), In] [DispId(0x529), TypeLibFunc(0x40)] set; }
         string Arrowhead2Block { [return: MarshalAs(UnmanagedType.BStr)] [DispId(0x52a), TypeLibFunc(0x40)] get; [param: MarshalAs(UnmanagedType.BStr), In] [DispId(0x52a), TypeLibFunc(0x40)] set; }
         string DimensionLinetype { [TypeLibFunc(0x40), DispId(0x52b)] get; [param: MarshalAs(UnmanagedType.BStr), In] [TypeLibFunc(0x40), DispId(0x52b)] set; }
