@@ -617,6 +617,23 @@ namespace Mirilix.Interop.acad
         }
 
         /// <summary>
+        /// Wrapper of the "Coordinate" property for the vertex at Index
+        /// </summary>
+        object IAcadLWPolyline.this[int Index]
+        {
+            get
+            {
+                Type oType = m_oThis.GetType();
+                return oType.InvokeMember("Coordinate", System.Reflection.BindingFlags.GetProperty, null, m_oThis, new object[] {Index});
+            }
+            set
+            {
+              Type oType = m_oThis.GetType();
+              oType.InvokeMember("Coordinate", System.Reflection.BindingFlags.SetProperty, null, m_oThis, new object[] {Index, value});
+            }
+        }
+
+        /// <summary>
         /// Wrapper of the "Closed" property
         /// </summary>
         public virtual System.Boolean Closed

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Interop.acad
@@ -51,10 +52,11 @@ namespace Mirilix.Interop.acad
         double Elevation { get; set; }
         double Area { get; }
         /// <summary>
-        /// Coordinate is declared without an index here, so it marshals as a plain VARIANT
+        /// Coordinate takes a vertex Index, so it marshals as a parameterized VARIANT
         /// property.
         /// </summary>
-        object Coordinate { get; set; }
+        [IndexerName("Coordinate")]
+        object this[int Index] { get; set; }
         bool Closed { get; set; }
         bool LinetypeGeneration { get; set; }
         double Length { get; }
