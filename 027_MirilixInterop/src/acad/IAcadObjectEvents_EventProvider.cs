@@ -126,11 +126,13 @@ namespace Mirilix.Interop.acad
                     for (int index = 0; index < length; index++)
                     {
                         IAcadObjectEventsBroker helper = (IAcadObjectEventsBroker)m_aEventSinkHelpers[index];
-                        // Sinks are unadvised, but the list and connection point field are left
-                        // set after release.
+                        // Sinks are unadvised, and the list and connection point field are
+                        // cleared after release.
                         m_ConnectionPoint.Unadvise(helper.DwCookie);
                     }
                     Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
                 }
             }
             catch (Exception ex)
