@@ -90,6 +90,11 @@ namespace Mirilix.Interop.acad {
             set;
         }
         
+        new string EntityTransparency {
+            get;
+            set;
+        }
+        
         new AcadHyperlinks Hyperlinks {
             get;
         }
