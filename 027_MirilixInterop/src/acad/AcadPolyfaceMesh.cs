@@ -356,6 +356,16 @@ namespace Mirilix.Interop.acad {
             }
         }
         
+        public virtual object get_Coordinate(int Index) {
+            System.Type staticType = m_oThis.GetType();
+            return staticType.InvokeMember("Coordinate", System.Reflection.BindingFlags.GetProperty, null, m_oThis, new object[] { Index });
+        }
+        
+        public virtual void set_Coordinate(int Index, object pVal) {
+            System.Type staticType = m_oThis.GetType();
+            staticType.InvokeMember("Coordinate", System.Reflection.BindingFlags.SetProperty, null, m_oThis, new object[] { Index, pVal });
+        }
+        
         public virtual int NumberOfVertices {
             get {
                 System.Type staticType = m_oThis.GetType();

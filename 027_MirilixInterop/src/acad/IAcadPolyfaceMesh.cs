@@ -280,19 +280,18 @@ namespace Mirilix.Interop.acad {
         }
 
         /// <summary>
-        /// Coordinate shares DispId 7 with nothing else here, but as declared it takes no vertex
-        /// index. The property form therefore reaches only what the native side picks, and callers
-        /// that need a particular vertex go through late binding.
+        /// Coordinate shares DispId 7 with nothing else here, and it takes a vertex index. It is
+        /// therefore declared as a get/set method pair in vtable order.
         /// </summary>
-        object Coordinate
-        {
-            [DispId(7)]
-            [return: MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)]
-            get;
-            [DispId(7)]
-            [param: In, MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)]
-            set;
-        }
+        [DispId(7)]
+        [return: MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)]
+        object get_Coordinate([In] int Index);
+
+        [DispId(7)]
+        void set_Coordinate(
+            [In] int Index,
+            [In, MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)] object pVal
+        );
 
         /// <summary>
         /// Both counts are marshalled as 32-bit I4, which matches the C# int declaration.
