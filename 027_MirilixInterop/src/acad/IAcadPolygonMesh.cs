@@ -117,12 +117,12 @@ namespace Mirilix.Interop.acad {
         );
 
         /// <summary>
-        /// The vertex goes across as IDispatch, not as a coordinate VARIANT. This is unlike
+        /// The vertex goes across as a coordinate VARIANT. This is like
         /// AppendVertex on IAcadPolyline, which takes a Struct VARIANT.
         /// </summary>
         [DispId(9)]
         void AppendVertex(
-            [In, MarshalAs(UnmanagedType.IDispatch)] object vertex
+            [In, MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)] object vertex
         );
 
         /// <summary>
