@@ -184,16 +184,15 @@ namespace Mirilix.Interop.acad {
         }
 
         /// <summary>
-        /// The color enum is marshalled here as IUnknown, unlike the other entity interfaces, which
-        /// use the default.
+        /// The color enum is marshalled here as a 32-bit integer, like Type.
         /// </summary>
         new ACAD_COLOR color
         {
             [DispId(409)]
-            [return: MarshalAs(UnmanagedType.IUnknown)]
+            [return: MarshalAs(UnmanagedType.I4)]
             get;
             [DispId(409)]
-            [param: In, MarshalAs(UnmanagedType.IUnknown)]
+            [param: In, MarshalAs(UnmanagedType.I4)]
             set;
         }
 
