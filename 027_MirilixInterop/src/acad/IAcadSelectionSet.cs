@@ -16,10 +16,10 @@ namespace Mirilix.Interop.acad
     public interface IAcadSelectionSet : IEnumerable
     {
         /// <summary>
-        /// Count shares DispId 5 with Update, so dispatching by ID alone is ambiguous between the
-        /// two.
+        /// Count has its own DispId, separate from Update, so dispatching by ID is unambiguous
+        /// between the two.
         /// </summary>
-        int Count { [DispId(5)] get; }
+        int Count { [DispId(1)] get; }
 
 		string Name { [DispId(2)] get; }
 
@@ -42,10 +42,10 @@ namespace Mirilix.Interop.acad
 		void Update();
 
 		/// <summary>
-		/// AddItems is marshalled as an interface, while RemoveItems takes a VARIANT.
+		/// AddItems and RemoveItems both take a VARIANT.
 		/// </summary>
 		[DispId(7)]
-		void AddItems([MarshalAs(UnmanagedType.Interface), In] object pSelSet);
+		void AddItems([MarshalAs(UnmanagedType.Struct), In] object pSelSet);
 
 		[DispId(8)]
 		void RemoveItems([MarshalAs(UnmanagedType.Struct), In] object Objects);
