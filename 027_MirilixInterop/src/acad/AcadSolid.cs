@@ -416,6 +416,18 @@ namespace Mirilix.Interop.acad
 			}
 		}
 
+		public virtual object get_Coordinate(int Index)
+		{
+			System.Type type = this.m_oThis.GetType();
+			return type.InvokeMember("Coordinate", BindingFlags.GetProperty, null, this.m_oThis, new object[] { Index});
+		}
+
+		public virtual void set_Coordinate(int Index, object pVal)
+		{
+			System.Type type = this.m_oThis.GetType();
+			type.InvokeMember("Coordinate", BindingFlags.SetProperty, null, this.m_oThis, new object[] { Index, pVal});
+		}
+
 		public virtual object MirilixInteropHandle
 		{
 			get

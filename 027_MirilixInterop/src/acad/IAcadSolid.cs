@@ -60,7 +60,7 @@ namespace Mirilix.Interop.acad
 
 		/// <summary>
 		/// Coordinates takes the whole point array as one VARIANT, while Coordinate (DispId 54) is
-		/// a separate property that takes a single VARIANT.
+		/// a separate property that takes a vertex index and a single VARIANT.
 		/// </summary>
 		object Coordinates { [DispId(2)] get; [param: MarshalAs(UnmanagedType.Struct), In] [DispId(2)] set; }
 
@@ -69,9 +69,13 @@ namespace Mirilix.Interop.acad
 		double Thickness { [DispId(10)] get; [param: In] [DispId(10)] set; }
 
 		/// <summary>
-		/// Coordinate is declared as a non-indexed property, so it takes no index argument.
+		/// Coordinate is an indexed property, exposed as accessor methods that take the vertex index.
 		/// </summary>
-		object Coordinate { [DispId(54)] get; [param: MarshalAs(UnmanagedType.Struct), In] [DispId(54)] set; }
+		[DispId(54)]
+		object get_Coordinate([In] int Index);
+
+		[DispId(54)]
+		void set_Coordinate([In] int Index, [MarshalAs(UnmanagedType.Struct), In] object pVal);
 
         /// <summary>
         /// Inherited entity methods follow. Their DispIds must match IAcadEntity for late binding
