@@ -218,7 +218,7 @@ public virtual  AcadAcCmColor GetContentColor2(int nRow, int nCol, int nContent)
 /// <summary>
 /// The color argument is forwarded with the other three.
 /// </summary>
-public virtual  void SetContentColor2(int nRow, int nCol, int nContent, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[4] {nRow,nCol,nContent,pColor} ;type.InvokeMember("SetContentColor2",BindingFlags.InvokeMethod,null,m_oThis,parameters);
+public virtual  void SetContentColor2(int nRow, int nCol, int nContent, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[4] {nRow,nCol,nContent,pColor.MirilixInteropHandle} ;type.InvokeMember("SetContentColor2",BindingFlags.InvokeMethod,null,m_oThis,parameters);
 }
 /// <summary>
 /// Both outputs are given the unknown and unitless defaults first, because C# requires them to be
@@ -687,7 +687,7 @@ public virtual  AcadAcCmColor GetCellBackgroundColor(int row, int col){ Type typ
 /// <summary>
 /// The color argument is forwarded after row and col.
 /// </summary>
-public virtual  void SetCellBackgroundColor(int row, int col, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[3] {row,col,pColor} ;type.InvokeMember("SetCellBackgroundColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
+public virtual  void SetCellBackgroundColor(int row, int col, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[3] {row,col,pColor.MirilixInteropHandle} ;type.InvokeMember("SetCellBackgroundColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
 }
 /// <summary>
 /// Each call wraps the returned color in a new instance.
