@@ -1394,8 +1394,8 @@ namespace Mirilix.Interop.acad
         #region Finalizer
         /// <summary>
         /// An ordinary public method that tears everything down. It unadvises every stored cookie,
-        /// across all events, and then releases the connection point. It does not clear
-        /// m_ConnectionPoint or m_aEventSinkHelpers.
+        /// across all events, and then releases the connection point. It then clears
+        /// m_ConnectionPoint and m_aEventSinkHelpers.
         /// </summary>
         public void Finalize()
         {
@@ -1424,6 +1424,8 @@ namespace Mirilix.Interop.acad
                         // This releases only the connection point. m_ConnectionPointContainer,
                         // passed in by the caller, is not released in this class.
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                        this.m_ConnectionPoint = null;
+                        this.m_aEventSinkHelpers = null;
                     }
                 }
                 catch (System.Exception)
