@@ -38,7 +38,28 @@ namespace Mirilix.Interop.acad
         public _DAcadDocumentEvents_EventProvider(Object obj1)
         {
             m_ConnectionPointContainer = (IConnectionPointContainer)obj1;
+            m_FinalizeGuard = new FinalizeGuard();
+            m_FinalizeGuard.m_Owner = this;
         }
+
+        /// <summary>
+        /// Becomes unreachable together with the provider, and its finalizer then runs the
+        /// provider's teardown.
+        /// </summary>
+        private sealed class FinalizeGuard
+        {
+            internal _DAcadDocumentEvents_EventProvider m_Owner;
+
+            ~FinalizeGuard()
+            {
+                if (m_Owner != null)
+                {
+                    m_Owner.Finalize();
+                }
+            }
+        }
+
+        private FinalizeGuard m_FinalizeGuard = null;
 
 
         /// <summary>
@@ -1541,12 +1562,17 @@ namespace Mirilix.Interop.acad
 
 
         /// <summary>
-        /// Runs the same teardown as Finalize, then asks the GC not to finalize this object.
+        /// Runs the same teardown as Finalize, then asks the GC not to finalize this object or its
+        /// guard.
         /// </summary>
         public void Dispose()
         {
             Finalize();
             System.GC.SuppressFinalize(this);
+            if (m_FinalizeGuard != null)
+            {
+                System.GC.SuppressFinalize(m_FinalizeGuard);
+            }
         }
 
         /// <summary>
