@@ -34,9 +34,10 @@ namespace Mirilix.JavaScript
 			// Error.prepareStackTrace for one call so that new Error().stack becomes an array of
 			// the calling functions, and slice(1) drops callsites itself. Lookups check values set
 			// by script first, then the extender's own members, then the target. Every function
-			// result is wrapped once per property name and the wrapper is cached in functorMap, so
-			// repeated reads return the same function. Each call stores the call stack on
-			// engine.StackTrace before running and rethrows host errors through UnwrapException.
+			// result is wrapped once per property name, function and receiver, and the wrapper is
+			// cached in functorMap, so repeated reads return the same function. Each call stores
+			// the call stack on engine.StackTrace before running and rethrows host errors through
+			// UnwrapException.
 			// Writes to names the target and extender do not own go to extraData and are only seen
 			// through this proxy.
 			_buildProxyFunction = _engine.Evaluate(@"
@@ -71,7 +72,9 @@ const storeCallsites = {
 
             if (typeof result === 'function')
             {
-                if (!functorMap.has(prop))
+                var cached = functorMap.get(prop);
+                if (cached === undefined || cached._target !== result || cached._receiver !== receiver)
+                {
                     functorMap.set(prop,function(...args)
                     {
                         engine.StackTrace = callsites();    
@@ -82,6 +85,9 @@ const storeCallsites = {
                         }
                         return returnVal;
                     });
+                    functorMap.get(prop)._target = result;
+                    functorMap.get(prop)._receiver = receiver;
+                }
                 return functorMap.get(prop);
             }
             else
@@ -91,6 +97,7 @@ const storeCallsites = {
         }
         catch (e) {
             console.println(e);
+            throw e;
         }
     },
   set(target, prop, value)
@@ -475,9 +482,10 @@ const handlers = {
 		/// </summary>
 		public void Dispose()
 		{
-			// Only the script engine is disposed. The runtime field is left as it is.
+			// The script engine is disposed first, then the runtime it was created on.
 			_disposed = true;
 			_engine.Dispose();
+			_runtime.Dispose();
 		}
 
 		private readonly Dictionary<Type, IJSExtender> _extenders = new Dictionary<Type, IJSExtender>(); // keep this alive for the lifetime of the engine
@@ -544,8 +552,8 @@ const handlers = {
 			/// <param name="engine"></param>
 			public JSObject(JavaScriptEngine engine)
 			{
-				// Creates the script value from the literal ([]), the same literal JSArray uses.
-				_scriptObject = engine._engine.Evaluate("([])") as ScriptObject;
+				// Creates the script value from the object literal ({}).
+				_scriptObject = engine._engine.Evaluate("({})") as ScriptObject;
 			}
 
 			/// <summary>
