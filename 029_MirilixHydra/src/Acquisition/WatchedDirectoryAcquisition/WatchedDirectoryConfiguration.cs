@@ -449,7 +449,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
                                 + Path.GetDirectoryName(relfile);
                         }
                     }
-                    else if (this.OutputDir.Length == 0)
+                    else if (this.OutputDir == null || this.OutputDir.Length == 0)
                     {
                         if (this.Recursive)
                         {
@@ -915,11 +915,15 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
 
         /// <summary>
         /// Finds the next moment at or after now with the given minute, hour and weekday, then
-        /// repeats weekly. Hour must be 0–23 and Minute 0–59, or a loop below never ends. Seconds
-        /// are kept from now.
+        /// repeats weekly. Hour must be 0–23 and Minute 0–59, or ArgumentOutOfRangeException is
+        /// thrown. Seconds are kept from now.
         /// </summary>
         public void AddInterval(DayOfWeek Day, int Hour, int Minute)
         {
+            if (Hour < 0 || Hour > 23 || Minute < 0 || Minute > 59)
+            {
+                throw new ArgumentOutOfRangeException();
+            }
             DateTime time = DateTime.Now;
             while (time.Minute != Minute)
             {
@@ -945,6 +949,10 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
         /// </summary>
         public void AddInterval(int Hour, int Minute)
         {
+            if (Hour < 0 || Hour > 23 || Minute < 0 || Minute > 59)
+            {
+                throw new ArgumentOutOfRangeException();
+            }
             DateTime time = DateTime.Now;
             while (time.Minute != Minute)
             {
