@@ -43,6 +43,8 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
             IFileSystemWatcher ifsw;
             foreach (WatchedDirectoryConfiguration wdc in wdcs)
             {
+                if (m_oWatchers.ContainsKey(wdc))
+                    continue;
                 ifsw = FileSystemWatcherFactory.CreateIFileSystemWatcher(Path.GetDirectoryName(wdc.Inputdirectory), Path.GetFileName(wdc.Inputdirectory
                     ));                
                 // Only a relative output directory is used as a path filter; rooted output paths
@@ -71,8 +73,8 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
                 ifsw.CurrentConfiguration.EnableRaisingEvents = true;
                 ifsw.Tag = wdc;
 
-                // A configuration already present keeps its first watcher; the new one stays live
-                // and subscribed but is not tracked, so RemoveConfigurations will not dispose it.
+                // A configuration already present keeps its first watcher; no second watcher is
+                // created for it.
                 if (! m_oWatchers.ContainsKey(wdc))
                     m_oWatchers.Add(wdc, ifsw);
             }
