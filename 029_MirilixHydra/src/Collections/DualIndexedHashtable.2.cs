@@ -63,7 +63,7 @@ namespace Mirilix.Hydra.Collections
         public void Remove(string key1, string key2)
         {
             // Removing a pair that is missing does nothing.
-            if (this[key1, key2] == null)
+            if (!self.ContainsKey(key1) || !self[key1].ContainsKey(key2))
             {
                 return;
             }
