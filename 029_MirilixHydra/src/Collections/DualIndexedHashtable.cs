@@ -91,19 +91,20 @@ namespace Mirilix.Hydra.Collections
 
         public IDualIndexedHashtable<Key1,Key2,Value> GetSynchronized()
         {
-            // The wrapper locks only itself, so any access through the unwrapped table bypasses
-            // the lock.
+            // Every wrapper locks on the wrapped table, so wrappers share one lock, but any access
+            // through the unwrapped table bypasses the lock.
             return new SynchedDualIndexedHashtable(this);
         }
 
         private class SynchedDualIndexedHashtable : IDualIndexedHashtable<Key1,Key2,Value>
         {
             IDualIndexedHashtable<Key1, Key2, Value> self;
-            object sync = new object();
+            object sync;
 
             internal SynchedDualIndexedHashtable(IDualIndexedHashtable<Key1, Key2, Value> data)
             {
                 self = data;
+                sync = data;
             }
 
             public ICollection<Key2> this[Key1 key1]
