@@ -289,9 +289,14 @@ namespace Mirilix.Hydra.Collections
 					{
 						if (v.IsStartNode(current))
 						{
-							// A volatile edge can only lead to names that are already keys of the
-							// forward table, meaning nodes with some fixed outgoing edge.
-							foreach (string neighbor in this.m_oForward.Keys)
+							// A volatile edge can only lead to the target or to names that are already
+							// keys of the forward table, meaning nodes with some fixed outgoing edge.
+							ArrayList targets = new ArrayList();
+							foreach (string key in this.m_oForward.Keys)
+								targets.Add(key);
+							if (!targets.Contains(end))
+								targets.Add(end);
+							foreach (string neighbor in targets)
 							{
 								if (v.IsEndNode(neighbor))
 								{
