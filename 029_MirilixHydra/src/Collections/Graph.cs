@@ -251,6 +251,16 @@ namespace Mirilix.Hydra.Collections
                 }
             }
 
+            List<string> volatileTargets = new List<string>();
+            foreach (string key in m_oForward.Keys)
+            {
+                volatileTargets.Add(key);
+            }
+            if (!volatileTargets.Contains(end))
+            {
+                volatileTargets.Add(end);
+            }
+
             queue.Push(new Node(start, 0));
 
             while (queue.Count > 0)
@@ -299,9 +309,9 @@ namespace Mirilix.Hydra.Collections
                     {
                         if (ive.IsStartNode(name))
                         {
-                            // Volatile targets are taken only from nodes that have outgoing stored
-                            // edges, so a node that only receives edges is never reached this way.
-                            foreach (string child in m_oForward.Keys)
+                            // Volatile targets are taken from nodes that have outgoing stored
+                            // edges, and from end.
+                            foreach (string child in volatileTargets)
                             {
                                 if (ive.IsEndNode(child))
                                 {
