@@ -81,14 +81,13 @@ namespace Mirilix.Hydra.Collections
 			#region IEnumerator Members
 
 			/// <summary>
-			/// Current yields the key list, not a DictionaryEntry, so foreach over IDictionary gets
-			/// keys unless the loop variable forces Entry.
+			/// Current yields the DictionaryEntry, as foreach over IDictionary expects.
 			/// </summary>
 			public object Current
 			{
 				get
 				{
-					return Key;
+					return Entry;
 				}
 			}
 
@@ -105,9 +104,9 @@ namespace Mirilix.Hydra.Collections
 			}
 			for(int i = 0; i < a.Count; i++)
 			{
-				// Uses reference comparison on the boxed elements, so two equal boxed value types
-				// or two equal strings built separately are different keys.
-				if(a[i] != b[i])
+				// Compares elements by value, so two equal boxed value types or two equal strings
+				// built separately are the same key.
+				if(!object.Equals(a[i], b[i]))
 				{
 					return(false);
 				}
