@@ -273,6 +273,11 @@ namespace Mirilix.Hydra.Collections
 
 		public void Add(IList index, object data)
 		{
+			TrieNode existing = headNode.FindNode(index);
+			if(existing != null && existing.Value != null)
+				count--;
+			if(data != null)
+				count++;
 			headNode.Add(index, data);
 		}
 
@@ -300,6 +305,8 @@ namespace Mirilix.Hydra.Collections
 			if(result == null)
 				return;
 
+			if(result.Value != null)
+				count--;
 			result.Value = null;
 			for(int i = path.Count - 1; i > 0; --i)
 			{
