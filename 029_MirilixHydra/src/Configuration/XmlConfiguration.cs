@@ -55,13 +55,17 @@ namespace Mirilix.Hydra.Configuration {
         public static IConfiguration CreateFromFile(string filename, string schema) {
             XmlValidatingReader r = new XmlValidatingReader(new XmlTextReader(filename));
             r.XmlResolver = null;
-            // Unlike CreateFromStream, schema or parse errors are not caught here and go to the
-            // caller.
-            r.Schemas.Add("", schema);
+            try {
+                // Unlike CreateFromStream, schema or parse errors are not caught here and go to the
+                // caller.
+                r.Schemas.Add("", schema);
 
-            XmlDocument doc = new XmlDocument();
-            doc.Load(r);
-            return new XmlConfiguration(doc);
+                XmlDocument doc = new XmlDocument();
+                doc.Load(r);
+                return new XmlConfiguration(doc);
+            } finally {
+                r.Close();
+            }
         }
 
         public void SetString(string name, string value) {
@@ -146,10 +150,10 @@ namespace Mirilix.Hydra.Configuration {
 
         private class XmlConfigurationList : IEnumerable, IEnumerator {
             XmlNodeList self;
-            int index = 0;
+            int index = -1;
             internal XmlConfigurationList(XmlNodeList xnl) { self = xnl; }
             public IEnumerator GetEnumerator() { return this; }
-            public void Reset() { index = 0; }
+            public void Reset() { index = -1; }
             public object Current {
                 get {
                     if (self.Count <= index) return null;
