@@ -121,14 +121,14 @@ namespace Mirilix.Hydra.Conversion.MimeConversion
                 // exe names look like this:
                 //Firewalker.exe
                 //"c:\progra~1\common~1\micros~1\web server extensions\50\bin\owsadmin.exe"  -o install someoption
-                if (tLExecStrHolder[0] == '"')
+                if (!string.IsNullOrEmpty(tLExecStrHolder) && tLExecStrHolder[0] == '"')
                 {
                     x = tLExecStrHolder.IndexOf('"', 1);
                     // For "c:\x\a.exe" -o, x is 11, so Substring(1, 10) gives c:\x\a.exe without
                     // the quotes. A missing closing quote makes x -1 and throws into the catch.
                     tLExecStrHolder = tLExecStrHolder.Substring(1, x - 1);
                 }
-                else
+                else if (tLExecStrHolder != null)
                 {
                     // Unquoted commands end at the first space; with no space the whole string is
                     // taken as the exe name.
