@@ -32,6 +32,8 @@ namespace Mirilix.Hydra.Conversion.MimeConversion
             {
                 try
                 {
+                    // Sleeping outside the lock lets StartHelper add entries between passes.
+                    Thread.Sleep(sleepms);
                     lock (processList)
                     {
                         // Count is never negative, so this wait never happens and the loop polls
@@ -106,8 +108,6 @@ namespace Mirilix.Hydra.Conversion.MimeConversion
                         errMsg = e.Message;
                     }
                 }
-                // Sleeping outside the lock lets StartHelper add entries between passes.
-                Thread.Sleep(sleepms);
             }
         }
 
@@ -265,14 +265,13 @@ namespace Mirilix.Hydra.Conversion.MimeConversion
                 {
                     get
                     {
-                        bbpl.ElementAt(location);
-                        return (null);
+                        return bbpl.ElementAt(location - 1);
                     }
                 }
 
                 public bool MoveNext()
                 {
-                    if (bbpl.Count <= location)
+                    if (location < bbpl.Count)
                     {
                         location++;
                         return (true);
@@ -297,6 +296,7 @@ namespace Mirilix.Hydra.Conversion.MimeConversion
             {
                 m_oBBPStatus = BBPStatusEnum.newborn;
                 Exited += new EventHandler(BBProcess_Exited);
+                EnableRaisingEvents = true;
             }
 
             /// <summary>
