@@ -24,7 +24,7 @@ namespace Mirilix.Hydra.Conversion.PSConversion {
         public string ClassName { get { return "PSConverter"; } }
 
         private static ArrayList s_supportedFileTypes;
-        internal static ArrayList inputTypes = new ArrayList(new string[] { "ps", "eps", ".pdf" });
+        internal static ArrayList inputTypes = new ArrayList(new string[] { "ps", "eps", "pdf" });
         /// <summary>
         /// Builds the extension list without the leading dot, so ".pdf" is stored as "pdf".
         /// Extension checks against this list must use the bare form.
@@ -55,7 +55,7 @@ namespace Mirilix.Hydra.Conversion.PSConversion {
             return PSConverter.s_OutputTypes();
         }
         public bool SupportsInputType(System.String type) {
-            return OutputTypes().Contains(type);
+            return InputTypes().Contains(type);
         }
 
         public ArrayList InputTypes() {
@@ -160,7 +160,7 @@ namespace Mirilix.Hydra.Conversion.PSConversion {
                     }
                     if (result2 != pbAddPsFileResultEnu.erOk) {
                         String error = System.Enum.GetName(typeof(pbAddPsFileResultEnu), result2);
-                        j.LastError = "AddPsFile(PS, " + psInputFile + ", " + jobOptions.Name + ") failed: " + error;
+                        j.LastError = "AddPsFile(PS, " + psInputFile + ", " + (jobOptions != null ? jobOptions.Name : "") + ") failed: " + error;
                         return null;
                     }
 
@@ -218,6 +218,7 @@ namespace Mirilix.Hydra.Conversion.PSConversion {
                     p_psDoc = d;
                     p_outputFileName = outputFileName;
                     p_joGlobal = jo;
+                    p_result3 = (pbSaveAsResultEnu)(-9);
                     try {
                         psDocRunnerThread.Start();
                         // Join returns false when the time limit runs out. The result is then left
@@ -243,7 +244,7 @@ namespace Mirilix.Hydra.Conversion.PSConversion {
             }
 
             if (result3 != pbSaveAsResultEnu.erOk) {
-                j.LastError = "SaveAs(" + outputFileName + ", " + jo.Name + ") returned result=" + result3.ToString();
+                j.LastError = "SaveAs(" + outputFileName + ", " + (jo != null ? jo.Name : "") + ") returned result=" + result3.ToString();
                 return null;
             }
 
