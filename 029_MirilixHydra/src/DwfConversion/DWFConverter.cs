@@ -125,7 +125,8 @@ namespace Mirilix.Hydra.DwfConversion
                     s.Close() ;
                 }
 
-                Process cp = new Process();
+                using ( Process cp = new Process() )
+                {
                 cp.StartInfo.Arguments = "\"" + tmpFileName + "\"" ;
 
                 // get the converter exe full path via the registry                
@@ -220,6 +221,7 @@ namespace Mirilix.Hydra.DwfConversion
 						}
                     } while ( found ) ;
 
+                }
                 }
             }
             finally
