@@ -40,9 +40,9 @@ namespace Mirilix.Hydra.FileSystemWatcher
             self.Deleted += new FileSystemEventHandler(OnDeleted);
             self.Renamed += new RenamedEventHandler(OnRenamed);
             self.Error += new ErrorEventHandler(self_Error);
-            // Only last-write changes raise Changed; Created, Deleted and Renamed still fire from
-            // the underlying watcher.
-            self.NotifyFilter = NotifyFilters.LastWrite;
+            // Last-write changes raise Changed; the file-name flag makes Created, Deleted and
+            // Renamed fire.
+            self.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName;
         }
 
         /// <summary>
@@ -64,10 +64,17 @@ namespace Mirilix.Hydra.FileSystemWatcher
             {
                 System.Threading.Thread.Sleep(1000);
             }
-            // Init creates a fresh watcher with the handlers attached; the earlier instance is not
-            // disposed here.
-            Init();
-            ConfigChanged(null,null);
+            // Init creates a fresh watcher with the handlers attached; the earlier instance is
+            // disposed first.
+            lock (this)
+            {
+                if (self != null)
+                {
+                    self.Dispose();
+                }
+                Init();
+                ConfigChanged(null,null);
+            }
         }
 
         public bool EnableRaisingEvents
@@ -117,6 +124,7 @@ namespace Mirilix.Hydra.FileSystemWatcher
             }
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void ConfigChanged(object sender, System.EventArgs e)
         {
             // The searcher is rebuilt on every configuration change so it always matches the
@@ -139,6 +147,7 @@ namespace Mirilix.Hydra.FileSystemWatcher
                       dirWatchThread.ThreadState != System.Threading.ThreadState.WaitSleepJoin))
                 {
                     dirWatchThread = new System.Threading.Thread(error);
+                    dirWatchThread.IsBackground = true;
                     dirWatchThread.Start();
                 }
                 return;
