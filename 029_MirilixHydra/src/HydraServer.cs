@@ -151,42 +151,42 @@ namespace Mirilix.Hydra
 
                     // AutoCAD
                     int iServicesRunning = Process.GetProcessesByName(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒪᓌᓊᓍ")).Length;
-                    // Only this service is topped up by the shortfall; for example a target of 3
+                    // This service is topped up by the shortfall; for example a target of 3
                     // with 1 running launches 2 more.
                     if (iServicesRunning < m_oBbServiceCounts.AutoCAD)
                         LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒪᓌᓊᓍ"), m_oBbServiceCounts.AutoCAD - iServicesRunning, m_bInteractiveMode);
                     // Solidworks
                     iServicesRunning = Process.GetProcessesByName(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒼᓘᓕᓒᓍᓀᓘᓛᓔᓜ")).Length;
                     if (iServicesRunning < m_oBbServiceCounts.Solidworks)
-                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒼᓘᓕᓒᓍᓀᓘᓛᓔᓜ"), m_oBbServiceCounts.Solidworks, m_bInteractiveMode);
+                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒼᓘᓕᓒᓍᓀᓘᓛᓔᓜ"), m_bInteractiveMode ? m_oBbServiceCounts.Solidworks - iServicesRunning : m_oBbServiceCounts.Solidworks, m_bInteractiveMode);
                     // Word
                     iServicesRunning = Process.GetProcessesByName(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᓀᓘᓛᓍ")).Length;
                     if (iServicesRunning < m_oBbServiceCounts.Word)
-                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᓀᓘᓛᓍ"), m_oBbServiceCounts.Word, m_bInteractiveMode);
+                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᓀᓘᓛᓍ"), m_bInteractiveMode ? m_oBbServiceCounts.Word - iServicesRunning : m_oBbServiceCounts.Word, m_bInteractiveMode);
                     // Excel
                     iServicesRunning = Process.GetProcessesByName(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒮᓡᓌᓎᓕ")).Length;
                     if (iServicesRunning < m_oBbServiceCounts.Excel)
-                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒮᓡᓌᓎᓕ"), m_oBbServiceCounts.Excel, m_bInteractiveMode);
+                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒮᓡᓌᓎᓕ"), m_bInteractiveMode ? m_oBbServiceCounts.Excel - iServicesRunning : m_oBbServiceCounts.Excel, m_bInteractiveMode);
                     // Powerpoint
                     iServicesRunning = Process.GetProcessesByName(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒹᓘᓠᓎᓛᒹᓘᓒᓗᓝ")).Length;
                     if (iServicesRunning < m_oBbServiceCounts.Powerpoint)
-                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒹᓘᓠᓎᓛᒹᓘᓒᓗᓝ"), m_oBbServiceCounts.Powerpoint, m_bInteractiveMode);
+                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒹᓘᓠᓎᓛᒹᓘᓒᓗᓝ"), m_bInteractiveMode ? m_oBbServiceCounts.Powerpoint - iServicesRunning : m_oBbServiceCounts.Powerpoint, m_bInteractiveMode);
                     // Mime
                     iServicesRunning = Process.GetProcessesByName(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒶᓒᓖᓎ")).Length;
                     if (iServicesRunning < m_oBbServiceCounts.Mime)
-                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒶᓒᓖᓎ"), m_oBbServiceCounts.Mime, m_bInteractiveMode);
+                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒶᓒᓖᓎ"), m_bInteractiveMode ? m_oBbServiceCounts.Mime - iServicesRunning : m_oBbServiceCounts.Mime, m_bInteractiveMode);
                     // Postscript
                     iServicesRunning = Process.GetProcessesByName(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒹᓘᓜᓝᒼᓌᓛᓒᓙᓝ")).Length;
                     if (iServicesRunning < m_oBbServiceCounts.Postscript)
-                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒹᓘᓜᓝᒼᓌᓛᓒᓙᓝ"), m_oBbServiceCounts.Postscript, m_bInteractiveMode);
+                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒹᓘᓜᓝᒼᓌᓛᓒᓙᓝ"), m_bInteractiveMode ? m_oBbServiceCounts.Postscript - iServicesRunning : m_oBbServiceCounts.Postscript, m_bInteractiveMode);
                     // Image
                     iServicesRunning = Process.GetProcessesByName(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒲᓖᓊᓐᓎ")).Length;
                     if (iServicesRunning < m_oBbServiceCounts.Image)
-                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒲᓖᓊᓐᓎ"), m_oBbServiceCounts.Image, m_bInteractiveMode);
+                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒲᓖᓊᓐᓎ"), m_bInteractiveMode ? m_oBbServiceCounts.Image - iServicesRunning : m_oBbServiceCounts.Image, m_bInteractiveMode);
                     // DWF
                     iServicesRunning = Process.GetProcessesByName(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒭᓀᒯ")).Length;
                     if (iServicesRunning < m_oBbServiceCounts.Dwf)
-                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒭᓀᒯ"), m_oBbServiceCounts.Dwf, m_bInteractiveMode);
+                        LaunchService(Demeanor.StringEncryptor.Decrypt("ᒫᒫᒼᓎᓛᓟᓒᓌᓎᒭᓀᒯ"), m_bInteractiveMode ? m_oBbServiceCounts.Dwf - iServicesRunning : m_oBbServiceCounts.Dwf, m_bInteractiveMode);
                 }
                 catch { }
             }
