@@ -364,6 +364,7 @@ namespace Mirilix.Hydra.ImageConversion
                 System.Drawing.Printing.PrintDocument pd =
                     new System.Drawing.Printing.PrintDocument();
                 pd.PrinterSettings.PrinterName = printer.GetPrinterName();
+                using (pd)
                 foreach (System.Drawing.Printing.PaperSize ps in
                     pd.PrinterSettings.PaperSizes)
                 {
@@ -402,8 +403,10 @@ namespace Mirilix.Hydra.ImageConversion
         private void pd_PrintPage(object sender,
             System.Drawing.Printing.PrintPageEventArgs e)
         {
-            i.SelectActiveFrame(
-                System.Drawing.Imaging.FrameDimension.Page, imageCurrentPage++);
+            if (imagePageCount > 1)
+                i.SelectActiveFrame(
+                    System.Drawing.Imaging.FrameDimension.Page, imageCurrentPage);
+            imageCurrentPage++;
             // The image is scaled to fill the longer page dimension and centered on the other one.
             // For example, a 1000x2000 image on an 850x1100 page is drawn 550x1100 at an x offset
             // of 150. Only the image's shape is used, so the longer side can run past the page if
