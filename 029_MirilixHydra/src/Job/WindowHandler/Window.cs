@@ -83,9 +83,9 @@ namespace Mirilix.Hydra.Job.WindowHandler
 		/// </returns>
 		public IEnumerator<Window> GetEnumerator()
 		{
-			// Returns itself, so there is only one cursor: a second foreach, or a nested one,
-			// carries on from the first one's position unless Reset is called.
-			return this;
+			// Returns a separate cursor over the collected windows, so each foreach, nested or
+			// repeated, starts from the beginning.
+			return wndArray.GetEnumerator();
 		}
 
 		#endregion
@@ -191,7 +191,7 @@ namespace Mirilix.Hydra.Job.WindowHandler
 		/// </returns>
 		public IEnumerator<Window> GetEnumerator()
 		{
-			return this;
+			return wndArray.GetEnumerator();
 		}
 
 		#endregion
