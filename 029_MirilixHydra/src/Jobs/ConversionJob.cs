@@ -14,7 +14,7 @@ namespace Mirilix.Hydra.Jobs
     internal class ConversionJob : IJob
     {
         /// <summary>Matches \/, \/0 and \.../ strings, where a slash inside is written as //.</summary>
-        private const string pattern = @"(\\/)|(\\/0)|(\\([^/]|(?<dslash>//))+/)";
+        private const string pattern = @"(\\/0)|(\\([^/]|(?<dslash>//))+/)|(\\/)";
         /// <summary>
         /// The compiled regex is static, so it is built once and shared by every decode.
         /// </summary>
@@ -198,7 +198,7 @@ namespace Mirilix.Hydra.Jobs
             //      \/3/
             //      \/.Uh oh\oh uh//Uh-oh//ugh/
             //      \/ho ho ho ho/
-            // @"(\\/)|(\\/0)|(\\([^/]|(?<dslash>//))+/)"
+            // @"(\\/0)|(\\([^/]|(?<dslash>//))+/)|(\\/)"
             MatchCollection matches = regularExpression.Matches(input);
             // There is one result slot per match, in input order. Text between matches that fits
             // none of the three forms is dropped without an error.
