@@ -165,9 +165,9 @@ namespace Mirilix.Hydra.Jobs
                 // ADDJOB_IFNEWER treats a stored MODTIME greater than or equal to this value as
                 // already converted.
                 addjobifnewermodtime.Value = File.GetLastWriteTime(j.SubJobs[0].InputFileName).Ticks;
-                // ExecuteScalar returns the ID produced by the procedure. The cast to long throws
-                // if the procedure yields no row or a null.
-                newid = (long)addjobifnewer.ExecuteScalar();
+                // ExecuteScalar returns the ID produced by the procedure. The conversion to long
+                // throws if the procedure yields a database null.
+                newid = Convert.ToInt64(addjobifnewer.ExecuteScalar());
             }
 
             // DELETE_SYSIDS runs on every 1024th ID while IDs are below 4096, and on every 4096th
@@ -222,7 +222,7 @@ namespace Mirilix.Hydra.Jobs
                 addjoboext.Value = Path.GetExtension(j.OutputFileName[0]);
 
                 addjobmodtime.Value = File.GetLastWriteTime(j.SubJobs[0].InputFileName).Ticks;
-                newid = (long)addjob.ExecuteScalar();
+                newid = Convert.ToInt64(addjob.ExecuteScalar());
             }
 
             // This uses the same cleanup cadence as BeforeJobCreated, because both paths draw IDs
@@ -263,13 +263,12 @@ namespace Mirilix.Hydra.Jobs
         {
             if (!isLoggingDisabled && checkV2database && j.FilterFromDB)
             {
-                selectInputPath.Value = j.SubJobs[0].InputFileName;
-                selectOutputPath.Value = j.OutputDir + Path.DirectorySeparatorChar + Path.GetFileName(j.OutputFileName[0]);
-
                 // The select shares addlock with the add commands, because all of them run on the
                 // single shared connection.
                 lock (addlock)
                 {
+                    selectInputPath.Value = j.SubJobs[0].InputFileName;
+                    selectOutputPath.Value = j.OutputDir + Path.DirectorySeparatorChar + Path.GetFileName(j.OutputFileName[0]);
                     using (IDataReader r = select.ExecuteReader())
                     {
                         if (r.Read())
@@ -342,11 +341,17 @@ namespace Mirilix.Hydra.Jobs
         }
 
         /// <summary>
-        /// Nothing is released here, so the connection and the prepared commands live as long as
-        /// this object.
+        /// Releases the prepared commands and closes the connection.
         /// </summary>
         public void Dispose()
         {
+            if (select != null) select.Dispose();
+            if (addjobifnewer != null) addjobifnewer.Dispose();
+            if (addjob != null) addjob.Dispose();
+            if (stageupdate != null) stageupdate.Dispose();
+            if (failure != null) failure.Dispose();
+            if (success != null) success.Dispose();
+            if (sqldb != null) sqldb.Dispose();
         }
 
         /// <summary>
