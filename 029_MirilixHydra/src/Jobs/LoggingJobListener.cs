@@ -28,6 +28,7 @@ namespace Mirilix.Hydra.Jobs
                 catch (Exception e1)
                 {
                     log.Log("", "Start credential the job.", e1.ToString());
+                    return;
                 }
             }
             
@@ -255,7 +256,7 @@ namespace Mirilix.Hydra.Jobs
                     }
                 case JobChangeEnum.Tag:
                     {
-                        log[(int)targetJobs[job]].Log("Job.Tag = " + job.Tag.ToString());
+                        log[(int)targetJobs[job]].Log("Job.Tag = " + job.Tag);
                         break;
                     }
                 case JobChangeEnum.Unfiltered:
