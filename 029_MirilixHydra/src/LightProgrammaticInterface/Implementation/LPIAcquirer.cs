@@ -19,6 +19,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
 	public class LPIAcquirer : IAcquirer
     {
         bool started;
+        string lastError;
         internal static readonly LPIAcquirer instance = new LPIAcquirer();
         LPIAcquirer()
         {
@@ -44,6 +45,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
             }
             catch (Exception xc)
             {
+                lastError = xc.Message;
             }
          
             // Register the service that is remotely activated.
@@ -75,12 +77,12 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
 
         public bool Configure(IConfiguration config)
         {
-            return true;
+            return lastError == null;
         }
 
         public string LastError
         {
-            get { return null; }
+            get { return lastError; }
         }
     }
 }
