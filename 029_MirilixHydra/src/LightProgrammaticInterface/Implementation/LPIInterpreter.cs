@@ -13,6 +13,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
     {
         internal static readonly LPIInterpreter instance = new LPIInterpreter();
         object syncObj = new object();
+        bool completed;
         internal static Sign clientSign = null;
         private enum stateEnum
         {
@@ -81,6 +82,8 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
                     tc.move += new boolDelegate(tc_move);
 
                     state = stateEnum.preinit;
+                    lock (syncObj)
+                        completed = false;
                     tc.FinishConnect();
                     if (!waitForComplete())
                     {
@@ -95,9 +98,9 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
                     tc.currentConverterAPluginAdaptor -= new objectDelegate(tc_currentConverterAdaptor);
                     tc.move -= new boolDelegate(tc_move);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    job.LastError = "Unexpected error from converter process wrapper. Detail:";
+                    job.LastError = "Unexpected error from converter process wrapper. Detail:" + e.Message;
                 }
                 finally
                 {
@@ -323,7 +326,10 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
                     else
                     {
                         lock (syncObj)
+                        {
+                            completed = true;
                             Monitor.Pulse(syncObj);
+                        }
                         state = stateEnum.invalid;
                     }
                     break;
@@ -368,7 +374,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
             try
             {
                 lock (syncObj)
-                    while (!Monitor.Wait(syncObj, 1000))
+                    while (!completed && !Monitor.Wait(syncObj, 1000))
                         if (clientSign == null ? true : !clientSign.echo())
                             return false;
             }
