@@ -185,16 +185,15 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 					// horizontal
 					diffInX = (w - h*targetForm) * h;
 				}
-				// An exact ratio match gives zero and is skipped, as is any negative result, so a
-				// page with exactly the target shape is never chosen. Ties keep the earlier page
-				// in the list.
-				if (diffInX < maxOverlapp && diffInX > 0 )
+				// An exact ratio match gives zero and is accepted; any negative result is skipped.
+				// Ties keep the earlier page in the list.
+				if (diffInX < maxOverlapp && diffInX >= 0 )
 				{
 					maxOverlapp = diffInX;
 					index = i;
 				}
 			}
-			// Null when no page left a positive remainder, including when the list is empty.
+			// Null when no page left a non-negative remainder, including when the list is empty.
 			if (index != -1)
 			{
 				return new PageSizeWrapper(pl[index]);
