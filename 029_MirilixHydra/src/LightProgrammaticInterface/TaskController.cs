@@ -44,6 +44,8 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
                 while (!finishConnected)
                 {
                     System.Threading.Monitor.Wait(taskLock,1000);
+                    if (finishConnected)
+                        break;
                     try
                     {
                         if (sgn == null || sgn.echo() == false)
