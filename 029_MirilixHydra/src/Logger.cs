@@ -14,7 +14,7 @@ namespace Mirilix.Hydra
 	{
 		/// <summary>
 		/// Every Logger constructed registers here, under a lock on this list, so instances stay
-		/// reachable through the static list.
+		/// reachable through the static list until they are disposed.
 		/// </summary>
 		private static List<Logger> loggerList = new List<Logger>();
 		private static Object sync = new Object();
@@ -114,6 +114,10 @@ namespace Mirilix.Hydra
 					EndLog(keys[i]);
                 keys.Clear();
 			}
+			lock (loggerList)
+				loggerList.Remove(this);
+			if (m_oLager != null)
+				m_oLager.Close();
 		}
 
 		#endregion
