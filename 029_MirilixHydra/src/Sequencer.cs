@@ -34,6 +34,7 @@ namespace Mirilix.Hydra
         public IInterpreter interpreter;
         public int i;
         public string ourpath;
+        public bool counted;
     };
     internal static class Sequencer
     {
@@ -45,6 +46,7 @@ namespace Mirilix.Hydra
         private static IDualIndexedHashtable<string, string, param> UnknownTypeLists = new DualIndexedHashtable<string, string, param>().GetSynchronized();
         private static Random rand = new Random();
         private static Object sync = new Object();
+        private static Object countSync = new Object();
         private static int m_iActiveJobCount = 0;
 
         private static int convTimeout;
@@ -81,7 +83,7 @@ namespace Mirilix.Hydra
                 channel = new TcpChannel(ChannelProperties, clientProv, serverProv);
                 ChannelServices.RegisterChannel(channel, false);
             }
-            catch (Exception) { }
+            catch (Exception ex) { Logger.SysLog.Error("Sequencer", "Sequencer", ex); }
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(ConverterListenerService), "ConverterListenerService", WellKnownObjectMode.Singleton);
         }
 
@@ -224,12 +226,15 @@ namespace Mirilix.Hydra
         {
             // Check for valid conversion chain
             obj.chain = GetConverters(obj.job.SubJobs[0].InputFileType.Substring(1), obj.job.OutputFileType[0].Substring(1), out obj.steps);
-            if (obj.chain == null || obj.chain.Count == 0)
+            if (obj.chain == null || (obj.chain.Count == 0 && obj.job.OutputFileType[0] != obj.job.SubJobs[0].InputFileType))
             {
                 string inName = obj.job.SubJobs[0].InputFileName;
                 string outName = obj.job.OutputFileName[0];
-                if (UnknownTypeLists[inName, outName] == null)
-                    UnknownTypeLists[inName, outName] = obj;
+                lock (sync)
+                {
+                    if (UnknownTypeLists[inName, outName] == null)
+                        UnknownTypeLists[inName, outName] = obj;
+                }
                 return;
             }
 
@@ -249,7 +254,10 @@ namespace Mirilix.Hydra
                     if (!interpreters.ContainsKey(obj.job.InterpreterType))
                     {
                         obj.job.LastError = "Invalid Interpreter defined: " + obj.job.InterpreterType + ". This can occur when SJC not specified.";
-                        ServerReadyCheck();
+                        obj.job.EndingStage(JobStageEnum.Conversion);
+                        obj.job.EndingStage(JobStageEnum.QueuedJobs);
+                        obj.job.FailedJob();
+                        ServerReadyCheck(false);
                         return;
                     }
                     obj.interpreter = interpreters[obj.job.InterpreterType];
@@ -295,17 +303,22 @@ namespace Mirilix.Hydra
                                 if (!HydraServer.CopyFile(obj.job.SubJobs[0].InputFileName, obj.job.OutputFileName[0], 60000))
                                 {
                                     obj.job.LastError = "Failed to copy file from APC: " + obj.job.SubJobs[0].InputFileName;
-                                    ServerReadyCheck();
+                                    obj.job.EndingStage(JobStageEnum.Conversion);
+                                    obj.job.EndingStage(JobStageEnum.QueuedJobs);
+                                    obj.job.FailedJob();
+                                    ServerReadyCheck(false);
                                     return;
                                 }
                                 obj.outputFiles.Add(obj.job.OutputFileName[0]);
+                                obj.job.EndingStage(JobStageEnum.Conversion);
+                                obj.job.EndingStage(JobStageEnum.QueuedJobs);
                             }
                             else
                             {
                                 obj.job.LastError = "This SJC cannot convert " + obj.job.SubJobs[0].InputFileType + " to " + obj.job.OutputFileType[0];
                                 obj.job.EndingStage(JobStageEnum.Conversion);
                                 obj.job.FailedJob();
-                                ServerReadyCheck();
+                                ServerReadyCheck(false);
                             }
                         }
                         else
@@ -325,18 +338,21 @@ namespace Mirilix.Hydra
                             obj.baseFileName = Path.GetFileNameWithoutExtension(obj.job.SubJobs[0].InputFileName);
 
                             obj.output.Add(obj.job.SubJobs[0].InputFileName);
+                            lock (countSync) m_iActiveJobCount++;
+                            obj.counted = true;
                             StageManager.Add(ConvertStep, obj, obj.chain[0]);
-                            m_iActiveJobCount++;
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        Logger.SysLog.Error("Sequencer", "FirstStepPostFilter", ex);
                         if (!FilesDelete(obj.job.TempFileNames))
                             obj.job.LastError = "But failed to remove temp files.";
 
                         obj.job.EndingStage(JobStageEnum.Conversion);
                         obj.job.EndingStage(JobStageEnum.QueuedJobs);
-                        ServerReadyCheck();
+                        obj.job.FailedJob();
+                        ServerReadyCheck(obj.counted);
                     }
                 }
                 catch (Exception exHandle)
@@ -345,11 +361,12 @@ namespace Mirilix.Hydra
 
                     obj.job.EndingStage(JobStageEnum.Conversion);
                     obj.job.EndingStage(JobStageEnum.QueuedJobs);
-                    ServerReadyCheck();
+                    ServerReadyCheck(obj.counted);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Logger.SysLog.Error("Sequencer", "FirstStepPostFilter", ex);
             }
         }
         private static void ConvertStep(param obj, IConverterFactory icf)
@@ -378,6 +395,17 @@ namespace Mirilix.Hydra
                 converter(icf.CreateConverter(), obj.job, obj.input, obj.output, obj.result);
                 obj.output.Clear();
                 obj.output.AddRange(obj.result);
+            }
+            catch (Exception ex)
+            {
+                Logger.SysLog.Error("Sequencer", "ConvertStep", ex);
+                if (!FilesDelete(obj.job.TempFileNames))
+                    obj.job.LastError = "But failed to remove temp files.";
+                obj.job.EndingStage(JobStageEnum.Conversion);
+                obj.job.EndingStage(JobStageEnum.QueuedJobs);
+                obj.job.FailedJob();
+                ServerReadyCheck();
+                return;
             }
             finally
             {
@@ -438,9 +466,17 @@ namespace Mirilix.Hydra
 
         private static void ServerReadyCheck()
         {
-            if (m_iActiveJobCount != 0) m_iActiveJobCount--;
-            if (m_iActiveJobCount == 0)
-                Logger.SysLog.Debug("Sequencer", "ServerReadyCheck", "Mirilix PDF Publisher Server System Ready");
+            ServerReadyCheck(true);
+        }
+
+        private static void ServerReadyCheck(bool counted)
+        {
+            lock (countSync)
+            {
+                if (counted && m_iActiveJobCount != 0) m_iActiveJobCount--;
+                if (m_iActiveJobCount == 0)
+                    Logger.SysLog.Debug("Sequencer", "ServerReadyCheck", "Mirilix PDF Publisher Server System Ready");
+            }
         }
 
         /// <summary>
