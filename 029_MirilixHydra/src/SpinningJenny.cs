@@ -137,9 +137,9 @@ namespace Mirilix.Hydra
 		/// </summary>
 		public void WaitForJobCompletion()
 		{
-			// This polls until every worker is in the WaitSleepJoin|Background state. A worker
-			// sleeping in the blockThreads loop also matches that state, and this method never
-			// returns while any worker is busy.
+			// This polls until the queue is empty and every worker is in the
+			// WaitSleepJoin|Background state. A worker sleeping in the blockThreads loop also
+			// matches that state, and this method never returns while any worker is busy.
 			bool jobsCompleted = false ;
 			while ( !jobsCompleted )
 			{
@@ -148,7 +148,7 @@ namespace Mirilix.Hydra
 				{
 					// if any thread is not in waitsleepjoin state, then this 
 					// iteration fails, including the sleep at the end of the loop
-					if ( ((System.Threading.Thread)threads[i]).ThreadState != 
+					if ( jobQueue.Count > 0 || ((System.Threading.Thread)threads[i]).ThreadState != 
 						(System.Threading.ThreadState.WaitSleepJoin | System.Threading.ThreadState.Background) )
 					{
 						jobsCompleted = false ;
@@ -215,14 +215,15 @@ namespace Mirilix.Hydra
 
                     // do the job task
                     t.Start();
-                    // A task that throws is logged and the worker goes on; the timer was started,
-                    // so Stop is skipped in that case and the timer may still fire later.
+                    // A task that throws is logged and the worker goes on; the timer is then
+                    // stopped in the catch block.
                     jd.task( jd.parameter );
                     t.Stop();
                     
                 }
                 catch(Exception e)
                 {
+                    t.Stop();
                     Logger.SysLog.Error( "SpinningJenny", "WorkerDaemon", e );
                 }
             }
@@ -238,12 +239,12 @@ namespace Mirilix.Hydra
 
 		#endregion
         
-        private Hashtable timer2Thread = new Hashtable();
+        private Hashtable timer2Thread = Hashtable.Synchronized(new Hashtable());
 
 
         /// <summary>
         /// The worker is matched by thread name, which the replacement inherits. The replacement's
-        /// new timer is added to timer2Thread, and the old entry stays in the table.
+        /// new timer is added to timer2Thread, and the old entry is removed and its timer disposed.
         /// </summary>
         private void t_Elapsed( object sender , System.Timers.ElapsedEventArgs e )
         {
@@ -263,6 +264,8 @@ namespace Mirilix.Hydra
                     // The replacement is created before the old thread is aborted, so the pool
                     // keeps its size. Abort raises ThreadAbortException inside the running task.
                     thread.Abort() ;
+                    timer2Thread.Remove( sender );
+                    timer.Dispose();
                     t.Start();
                     threads[ tidx ] = t;
                     return ;
