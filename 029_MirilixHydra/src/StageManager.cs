@@ -20,6 +20,7 @@ namespace Mirilix.Hydra
         static object jobQueueSync;
         static object conversionQueueSync;
         static bool stopping = false;
+        static int activeConversions = 0;
 
         static StageManager()
         {
@@ -103,12 +104,24 @@ namespace Mirilix.Hydra
                             System.Threading.Monitor.Wait(conversionQueueSync, 500);
                         }
                         obj = conversionQueue[icf.Name].Dequeue();
+                        activeConversions++;
                     }
                     cb = obj.A;
                     par = obj.B;
                     // The callback runs outside the lock so other converters can dequeue while
                     // this one works.
-                    cb(par, icf);
+                    try
+                    {
+                        cb(par, icf);
+                    }
+                    finally
+                    {
+                        lock (conversionQueueSync)
+                        {
+                            activeConversions--;
+                            System.Threading.Monitor.PulseAll(conversionQueueSync);
+                        }
+                    }
                 }
                 catch (Exception p){ SysLog.Error("Core", "Job transaction failed", p); }
             }
@@ -142,10 +155,14 @@ namespace Mirilix.Hydra
         internal static void Dispose()
         {
             // Workers exit only after the item they are handling finishes; factories are disposed
-            // straight away, possibly while still in use.
+            // once no conversion callback is running.
             stopping = true;
             lock (conversionQueueSync)
             {
+                while (activeConversions > 0)
+                {
+                    System.Threading.Monitor.Wait(conversionQueueSync);
+                }
                 foreach (KeyValuePair<string, IConverterFactory> kvp in icfHash)
                 {
                     kvp.Value.Dispose();
