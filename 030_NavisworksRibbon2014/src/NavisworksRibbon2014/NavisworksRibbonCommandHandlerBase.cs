@@ -406,7 +406,7 @@ namespace NavisworksRibbon2014
         }
 
         /// <summary>
-        /// Progress worker. It sets callback.Result to 1 on success, -1 on failure and 1 on an
+        /// Progress worker. It sets callback.Result to 1 on success, -1 on failure and -1 on an
         /// exception. Begin is guarded against a null callback, but the rest of the method
         /// dereferences it anyway.
         /// </summary>
@@ -428,8 +428,8 @@ namespace NavisworksRibbon2014
             }
             catch (Exception ex)
             {
-                // An exception still sets Result to 1 here, not a negative value.
-                callback.Result = 1;
+                // An exception sets Result to a negative value.
+                callback.Result = -1;
                 Logger.Log("DoProcessGenerateU3DFile failed with exception:");
                 Logger.Log(ex.Message);
 
@@ -628,6 +628,7 @@ namespace NavisworksRibbon2014
                 if (null != pluginKey)
                 {
                     sCmd = (string)pluginKey.GetValue(U3D2PDF_CONVERTER);
+                    pluginKey.Close();
                 }
 
                 string inputXMLFileName = SaveInput2XML(inputU3DFileName, outputPDFFileName);
@@ -650,6 +651,7 @@ namespace NavisworksRibbon2014
                 info.CreateNoWindow = true;
                 info.UseShellExecute = false;
 
+                m_oU3D2PDFProcess?.Dispose();
                 m_oU3D2PDFProcess = new Process();
                 m_oU3D2PDFProcess.StartInfo = info;
                 m_oU3D2PDFProcess.Start();
