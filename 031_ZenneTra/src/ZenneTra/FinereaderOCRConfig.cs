@@ -404,12 +404,13 @@ namespace ZenneTra
         public override AOCREngineConfig LoadFromXMLFile(string xmlFileName)
         {
             // The file is assumed to exist and to hold valid XML. Open or deserialize errors
-            // propagate to the caller, and the stream is not closed if Deserialize throws.
+            // propagate to the caller, and the stream is closed even if Deserialize throws.
             FinereaderOCRConfig config = null;
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(FinereaderOCRConfig));
-            FileStream xmlStream = File.OpenRead(xmlFileName);
-            config = (FinereaderOCRConfig)xmlSerializer.Deserialize(xmlStream);
-            xmlStream.Close();
+            using (FileStream xmlStream = File.OpenRead(xmlFileName))
+            {
+                config = (FinereaderOCRConfig)xmlSerializer.Deserialize(xmlStream);
+            }
             return config;
         }
 
