@@ -129,7 +129,7 @@ namespace ZenneTra
         /// <summary>
         /// Values match the child process's exit codes. RunRecognitionAux casts the exit code
         /// straight to this enum, so codes outside this list produce unnamed values that the
-        /// callers' switches ignore.
+        /// callers treat as failures.
         /// </summary>
         enum OcrProcessResult
         {
@@ -185,8 +185,9 @@ namespace ZenneTra
                 return null;
             }
 
-            // This changes the shared config object, so the flag also affects later document
-            // recognition runs.
+            // This changes the shared config object for this run; the previous value is restored
+            // afterwards.
+            bool previousSimpleTextArea = FinereaderOCRConfig.UseSimpleTextAreaForRecognition;
             FinereaderOCRConfig.UseSimpleTextAreaForRecognition = simpleTextArea;
 
             var outputXml = GetTemporaryFileName("xml");
@@ -217,6 +218,7 @@ namespace ZenneTra
             {
                 DeleteFile(inputXml);
                 DeleteFile(outputXml);
+                FinereaderOCRConfig.UseSimpleTextAreaForRecognition = previousSimpleTextArea;
             }
 
             return extractedText;
@@ -230,8 +232,8 @@ namespace ZenneTra
             return SaveOCRModuleInput2XML(mode, outputFile, imageList.ToArray(), info);
         }
         /// <summary>
-        /// Builds the job XML by string concatenation. Image paths, languages and the output path
-        /// are written without XML escaping; only InputFileName is URL-encoded.
+        /// Builds the job XML by string concatenation. Languages and the output path are written
+        /// without XML escaping; image paths are XML-escaped and InputFileName is URL-encoded.
         /// </summary>
         public string SaveOCRModuleInput2XML(ProcessingMode mode, string outputFile, string[] pImagePaths, OcrDocInfo info)
         {
@@ -276,7 +278,7 @@ namespace ZenneTra
             {
                 foreach (string item in pImagePaths)
                 {
-                    sb.Append(@"<FileName>" + item + @"</FileName>" + Environment.NewLine);
+                    sb.Append(@"<FileName>" + System.Security.SecurityElement.Escape(item) + @"</FileName>" + Environment.NewLine);
                 }
             }
             sb.Append(@"</FileList>" + Environment.NewLine);
@@ -376,6 +378,14 @@ namespace ZenneTra
                         outputPdf = null;
                         break;
                     case OcrProcessResult.Success:
+                        break;
+                    default:
+                        PDFUtil.Report.Err(Resources.ErrStrOCRModuleFailed);
+                        var rep3 = new OCRReportItem();
+                        rep3.ErrorMessage = Resources.ErrStrOCRModuleFailed;
+                        rep3.DocumentName = Path.GetFileName(iname);
+                        reportItems.Add(rep3);
+                        outputPdf = null;
                         break;
                 }
             }
