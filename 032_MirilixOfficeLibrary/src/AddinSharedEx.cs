@@ -128,9 +128,9 @@ namespace Mirilix.Office.Library
 		{
 			try
 			{
-				// CreateSubKey on HKLM makes the key if absent and needs write access; any failure
+				// OpenSubKey on HKLM opens the key read-only; a missing key or any failure
 				// yields false.
-				RegistryKey oKey = Registry.LocalMachine.CreateSubKey(REG_MIRILIX_PATH);
+				RegistryKey oKey = Registry.LocalMachine.OpenSubKey(REG_MIRILIX_PATH);
 				// A missing value counts as "1", so only an explicit "0" reports an uninstall.
 				string sInstall = (string)oKey.GetValue(REG_KEY_INSTALL, "1");
 				oKey.Close();
@@ -395,6 +395,7 @@ namespace Mirilix.Office.Library
 					// True here means the Batch button still has to be made; it is cleared once an
 					// existing "Batch" tag is seen.
 					bool isBatchCreated = true;
+					List<CommandBarButton> expressButtons = new List<CommandBarButton>();
 					// Cycle though the menu bar
 					foreach (CommandBarButton tmpBarBtn in (CommandBarControls)toolBar.Controls)
 					{
@@ -414,9 +415,14 @@ namespace Mirilix.Office.Library
 							// A leftover "Express" button from an earlier toolbar is removed
 							// whenever the toolbar is reused.
 							case "Express":
-								tmpBarBtn.Delete(false);
+								expressButtons.Add(tmpBarBtn);
 								break;
 						}
+					}
+
+					foreach (CommandBarButton expressBtn in expressButtons)
+					{
+						expressBtn.Delete(false);
 					}
 
 					if (isBatchCreated)
@@ -494,6 +500,9 @@ namespace Mirilix.Office.Library
 					addButton.Picture = AxHostImpl.GetIPictureDispFromPicture(oBitmap);
 					addButton.Mask = AxHostImpl.GetIPictureDispFromPicture(oBitmapMask);
 				}
+				oBitmapMask.Dispose();
+				oBitmap.Dispose();
+				oIcon.Dispose();
 
 				return addButton;
 			}
@@ -536,6 +545,9 @@ namespace Mirilix.Office.Library
 					addButton.Picture = AxHostImpl.GetIPictureDispFromPicture(oBitmap);
 					addButton.Mask = AxHostImpl.GetIPictureDispFromPicture(oBitmapMask);
 				}
+				oBitmapMask.Dispose();
+				oBitmap.Dispose();
+				oIcon.Dispose();
 			}
 			if (pBeginGroup)
 			{
