@@ -477,10 +477,9 @@ namespace DradeZa.Actions
 				int i = 0;
 				foreach (string id in copiedIDs)
 				{
-					// Keys are the dictionary key plus a counter, for example "F0" and "F1", so a
-					// second CopyKeyDict call with the same key overwrites earlier entries, and
-					// pResPrefix is not used.
-					pGlobalResIDTable[(pKey + i)] = id; i++;
+					// Keys are the prefix, the dictionary key and a counter, for example "AF0" and
+					// "AF1", so each level of the Next chain keeps its own entries.
+					pGlobalResIDTable[(pResPrefix + pKey + i)] = id; i++;
 				}
 				pNewDict[pKey] = newObj;
 				return true;
@@ -496,7 +495,7 @@ namespace DradeZa.Actions
 				int i = 0;
 				foreach (string id in copiedIDs)
 				{
-					pGlobalResIDTable[(pKey + i)] = id; i++;
+					pGlobalResIDTable[(pResPrefix + pKey + i)] = id; i++;
 				}
 				m_oDict[pKey] = newObj;
 				return true;
