@@ -168,12 +168,15 @@ namespace DradeZa.Actions
         public void Edit(Annotations.Annotation3D pAnnotation3D, View3D pView3D)
         {
             if (m_bAdded)
+            {
                 m_oDoc.RemoveExclusionField(m_dictionary.GUID);
+                m_bAdded = false;
+            }
 
             TargetAnnotation = pAnnotation3D;
             View = pView3D;
 
-            // AddExclusionField runs only on the first edit; m_bAdded stops a second registration.
+            // Any earlier registration was removed above, so the field is registered here.
             if (!m_bAdded)
             {
                 m_oDoc.AddExclusionField(m_dictionary);
