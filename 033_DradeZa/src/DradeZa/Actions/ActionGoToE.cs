@@ -60,6 +60,7 @@ namespace DradeZa.Actions
                         if (pNext != null) SetTarget(m_TargetDocument, pNext);
                         break;
                     case "C":
+                        m_TargetDocument = null;
                         var pN = m_oDoc.ovo(pTarget["N"]) as PDFString;
                         if (pN != null)
                         {
