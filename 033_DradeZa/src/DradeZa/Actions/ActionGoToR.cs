@@ -419,8 +419,8 @@ namespace DradeZa.Actions
 
       /// <summary>
       /// Builds the "F" entry from an open document. A DMS document gives a URI, otherwise its base
-      /// file name is used. With pRelative the result is made relative to this document and is
-      /// always flagged as not a URI.
+      /// file name is used. With pRelative the result is made relative to this document; it stays
+      /// flagged as a URI only when this document is not in a DMS.
       /// </summary>
       private void SetFileSpec(Documents.Document pRef, bool pRelative)
       {
@@ -456,8 +456,8 @@ namespace DradeZa.Actions
                   // When the two files are on different drive, the above function will throw exception
                }
             }
-            // A relative value is never flagged as a URI, even when its source was a DMS URI.
-            newIsUri = false;
+            // A DMS URI made relative to this DMS document is no longer flagged as a URI.
+            newIsUri = newIsUri && m_oDoc.DMSDocument == null;
          }
 
          // An existing "F" dictionary is edited in place so other references to it stay valid.
