@@ -205,7 +205,9 @@ namespace DradeZa.Actions
             if (oWinObj != null && oWinObj is PDFDictionary)
             {
                 PDFDictionary oWinDict = oWinObj as PDFDictionary;
-                pFileName = (oWinDict[PDFKey.F] as PDFString).Value;
+                PDFString oFileObj = oWinDict[PDFKey.F] as PDFString;
+                if (oFileObj == null) return false;
+                pFileName = oFileObj.Value;
 
                 // If the file does not exist, try setting the directory too
                 if (!System.IO.File.Exists(pFileName))
@@ -237,6 +239,10 @@ namespace DradeZa.Actions
             {
                 PDFFileSpec oFS = new PDFFileSpec(m_oDoc, oObj);
                 pFileName = oFS.Value;
+            }
+            else
+            {
+                return false;
             }
             return true;
         }
