@@ -20,6 +20,7 @@ public class ActionResetForm : ActionFormFields
         if (m_bAdded)
         {
             m_oDoc.RemovePDFObject(m_oActionDictionary.Dereference());
+            m_bAdded = false;
         }
         m_oDoc.RemovePDFObject(m_oActionDictionary);
 
