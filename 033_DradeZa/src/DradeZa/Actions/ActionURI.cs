@@ -91,6 +91,7 @@ namespace DradeZa.Actions
             if (m_bAdded)
             {
                 m_oDoc.DeleteContentObject(m_oPDFDictionary.PDFXrefPtr);
+                m_bAdded = false;
             }
 
             URI = pURI;
@@ -111,6 +112,7 @@ namespace DradeZa.Actions
             if (m_bAdded)
             {
                 m_oDoc.DeleteContentObject(m_oPDFDictionary.PDFXrefPtr);
+                m_bAdded = false;
             }
 
             URI = pURI;
@@ -156,10 +158,13 @@ namespace DradeZa.Actions
                     }
                     else if (Path.HasExtension(dmsLocation))
                     {
-                        // Many well formed DMS links should be followed to the URL they link rather than the built in hyperlink interpreter in Core.
-                        // Core can be caught off guard and not recognize the link to be a DMS link which will consequently be eaten as a Hyperlink.
-                        String uriLocation = (m_oDoc.ResolveObject(m_oPDFDictionary[PDFKey.URI]) as PDFString).Value;
-                        System.Diagnostics.Process.Start(uriLocation);
+                        // Many well formed DMS links should be followed to the URL they link. The URL goes through the
+                        // container's URL launcher, as other links do.
+                        String uriLocation = URI;
+                        if (!string.IsNullOrEmpty(uriLocation) && !Mirilix.Framework.Redline.Core.Container.LaunchURL(uriLocation))
+                        {
+                            PDFUtil.Report.Err(Resources.ErrMsgFailureToLaunchURI);
+                        }
                     }
                     else
                     {
@@ -259,7 +264,7 @@ namespace DradeZa.Actions
         {
             get
             {
-                return (m_oDoc.ResolveObject(m_oPDFDictionary[PDFKey.URI]) as PDFString).Value;
+                return URI;
             }
         }
 
