@@ -139,9 +139,19 @@ namespace DradeZa.Actions {
                 links = new DradeZa.PDFTypes.PDFArray();
                 mDict["Links"] = links;
             }
-            // Links are stored as annotation dictionaries; BeforeFlatten only matches entries that
-            // are references.
+            // Links are stored as annotation dictionaries; BeforeFlatten matches entries that are
+            // references or such dictionaries.
             links.Add(pAnnLink.GetDictionary());
+        }
+        private static DradeZa.Annotations.AnnotationHyperlink FindLink(DradeZa.Page pPage, DradeZa.PDFTypes.PDFDictionary pDict) {
+            pPage.LoadAnnotations(false);
+            foreach (DradeZa.Annotations.Annotation annotation in pPage.Annotations) {
+                DradeZa.Annotations.AnnotationHyperlink link = annotation as DradeZa.Annotations.AnnotationHyperlink;
+                if (link != null && object.ReferenceEquals(link.GetDictionary(), pDict)) {
+                    return link;
+                }
+            }
+            return null;
         }
         /// <summary>
         /// Called before the page flattens. Performs any operations required before flattening.
@@ -162,8 +172,9 @@ namespace DradeZa.Actions {
                     // to be visited.
                     for (int index = links.Length - 1; index >= 0; index--) {
                         DradeZa.PDFTypes.PDFXRefPtr ptr = links[index] as DradeZa.PDFTypes.PDFXRefPtr;
-                        if (ptr != null) {
-                            DradeZa.Annotations.AnnotationHyperlink link = pPage.FindAnnotation(ptr) as DradeZa.Annotations.AnnotationHyperlink;
+                        DradeZa.PDFTypes.PDFDictionary linkDict = links[index] as DradeZa.PDFTypes.PDFDictionary;
+                        if (ptr != null || linkDict != null) {
+                            DradeZa.Annotations.AnnotationHyperlink link = ptr != null ? pPage.FindAnnotation(ptr) as DradeZa.Annotations.AnnotationHyperlink : FindLink(pPage, linkDict);
                             if (link != null) {
                                 DradeZa.OptionalContent.IOCGroup group = null;
                                 if (link.GetDictionary().ContainsKey("OC")) {
