@@ -72,9 +72,9 @@ namespace DradeZa.Actions
                     if (this.annotation is AnnotationWidget)
                     {
                         AcroFormField formField = (this.annotation as AnnotationWidget).FormField;
-                        // The event type given here is fixed. The pEventType argument only
-                        // controls whether a value is filled in below.
-                        JavaScriptEvent event2 = new JavaScriptEvent(EventTypeEnu.Field_MouseDown);
+                        // The event type comes from pEventType, which also controls whether a
+                        // value is filled in below.
+                        JavaScriptEvent event2 = new JavaScriptEvent(pEventType);
                         string nameFull = formField.NameFull;
                         event2.Target = javaScriptContext.JSDoc.GetField(nameFull);
                         event2.TargetName = nameFull;
