@@ -1510,9 +1510,9 @@ namespace DradeZa.Annotations
 			}
 			set
 			{
-				// ControlPointsGroup may be null, and Contains on it then throws when the value is
-				// not among the normal points.
-				if (this.ControlPointData.ControlPoints.Contains(value) || this.ControlPointData.ControlPointsGroup.Contains(value))
+				// ControlPointsGroup may be null, in which case only the normal points are
+				// considered.
+				if (this.ControlPointData.ControlPoints.Contains(value) || (this.ControlPointData.ControlPointsGroup != null && this.ControlPointData.ControlPointsGroup.Contains(value)))
 				{
 					this.ControlPointData.AnchorPoint = value;
 				}
