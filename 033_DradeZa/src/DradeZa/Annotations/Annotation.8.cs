@@ -482,9 +482,11 @@ namespace DradeZa.Annotations
 			// Fill is painted before the stroke so the border stays on top of the fill.
 			if (m_fBorderWidth > 0)
 			{
-				var ipPen = oGraphics.CreatePen(pStrokeColor, m_fBorderWidth);
-				ipPen.StrokeLineJoin = PDFLineJoin.Bevel;
-				oGraphics.DrawPath(ipPen, ipGP);
+				using (var ipPen = oGraphics.CreatePen(pStrokeColor, m_fBorderWidth))
+				{
+					ipPen.StrokeLineJoin = PDFLineJoin.Bevel;
+					oGraphics.DrawPath(ipPen, ipGP);
+				}
 			}
 		}
 
