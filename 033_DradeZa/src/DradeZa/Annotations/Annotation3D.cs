@@ -633,7 +633,8 @@ namespace DradeZa.Annotations
 
                         // Screenshots from the live control come back flipped. This rotate/flip
                         // restores the orientation seen in the viewer.
-                        image.RotateFlip(RotateFlipType.Rotate180FlipX);//Un-flip the image so you see it in the 3D
+                        if (image != null)
+                            image.RotateFlip(RotateFlipType.Rotate180FlipX);//Un-flip the image so you see it in the 3D
                     }
                 }
             }
@@ -818,6 +819,8 @@ namespace DradeZa.Annotations
                 // reports failure.
                 if (oControl.CommandCenter.PartGroup == null)
                 {
+                    m_oCommandCenter.Dispose();
+                    m_oCommandCenter = null;
                     return false;
                 }
 
@@ -1009,7 +1012,7 @@ namespace DradeZa.Annotations
 
             if (!bUI)
             {
-                pAnnotation.Annotation3D.CommandCenter.SetAsCurrentView(pAnnotation.View3D, null, false);
+                pAnnotation.Annotation3D.CommandCenter.SetAsCurrentView(pView3D, null, false);
             }
         }
 
