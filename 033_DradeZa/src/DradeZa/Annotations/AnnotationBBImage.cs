@@ -186,9 +186,8 @@ namespace DradeZa.Annotations
 				}
 
 
-				// Any other filter name falls back to Bitmap. A missing or non-name filter throws
-				// here, since the cast gives null.
-				switch ((filter as PDFName).Value)
+				// Any other filter name falls back to Bitmap, as does a missing or non-name filter.
+				switch ((filter is PDFName) ? ((PDFName)filter).Value : null)
 				{
 					case "FlateDecode":
 						_ImageType = ImageTypeEnum.Bitmap;
@@ -323,7 +322,9 @@ namespace DradeZa.Annotations
 			path.CloseFigure();
 
 			Region path2 = new Region(path);
+			path.Dispose();
 			result.Union(path2);
+			path2.Dispose();
 
 			return result;
 		}
@@ -654,7 +655,8 @@ namespace DradeZa.Annotations
 
 			// For efficiency, we'll only create the PDFStreamImage when we set the DrawImage property.
 			// We assume that all the other data will also change when we set the DrawImage property.
-			ADrawImage oDrawImg = DrawImage;
+			_ParseImage();
+			ADrawImage oDrawImg = mDrawImageOriginal;
 
 			if (oDrawImg != null)
 			{
