@@ -329,7 +329,7 @@ public class AnnotationCaret : AnnotationMarkup
     {
         base.ParseData(pBuildStreams, pApplyUserUnitScale);
         // RD holds the insets left, top, right, bottom from the bounding box to the caret. Without
-        // RD, ecm keeps its current value.
+        // RD, ecm matches the bounding box.
         var rd = m_oDoc.ReparseReal(bmc["RD"]) as PDFArray;
         if (rd != null)
         {
@@ -340,6 +340,10 @@ public class AnnotationCaret : AnnotationMarkup
 
             // A box of (0,0,14.727,12) with RD [1,1,1,1] gives a caret of (1,1,12.727,10).
             this.ecm = new RectangleF(m_rRectBox.X + left, m_rRectBox.Y + top, m_rRectBox.Width - left - right, m_rRectBox.Height - top - bottom);
+        }
+        else
+        {
+            this.ecm = m_rRectBox;
         }
     }
     #endregion
