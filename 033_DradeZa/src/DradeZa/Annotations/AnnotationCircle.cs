@@ -228,6 +228,7 @@ namespace DradeZa.Annotations
 			this.ThroughTheAAMatrix(outerPath);
 
 			m_oSelectRegion = new Region(outerPath);
+			outerPath.Dispose();
 
 			/////////////////////////
 			/// but if the fill is transparent, then we don't want the area that can be selected to be the whole region
@@ -244,6 +245,7 @@ namespace DradeZa.Annotations
 				// The inner ellipse lies inside the outer one, so Xor removes it and leaves the
 				// ring.
 				m_oSelectRegion.Xor(innerPath);
+				innerPath.Dispose();
 			}
 
 			/////////////////////////
@@ -264,6 +266,7 @@ namespace DradeZa.Annotations
 				}
 
 				m_oSelectRegion.Union(cloudPath);
+				cloudPath.Dispose();
 			}
 		}
 
