@@ -854,7 +854,7 @@ namespace DradeZa.Annotations
                 if (PDFUtil.ComparePoint(BackThroughTheAAMatrix(ControlPointData.ControlPointStretchBottom.PointF), m_ptCalloutEnd))
                 {
                     if (knee.Y > end.Y)
-                        knee.Y = end.Y - (m_ptCalloutEnd.Y - end.Y);
+                        knee.Y = end.Y - (knee.Y - end.Y);
                 }
 
 				m_ptCalloutKnee = knee;
@@ -1186,6 +1186,7 @@ namespace DradeZa.Annotations
 				}
 				p.CloseFigure();
 				m_oRegion = new Region(p);
+				p.Dispose();
 			}
 
 			if (IsCloudy)
@@ -1202,6 +1203,7 @@ namespace DradeZa.Annotations
 					p.AddEllipse(pt.X - radius, pt.Y - radius, radius * 2, radius * 2);
 				}
 				m_oRegion.Union(p);
+				p.Dispose();
 			}
 
 			//THIS is the line that adds in the selectable arrow region.
@@ -2407,7 +2409,9 @@ namespace DradeZa.Annotations
 
 						p.AddPath(pPDFGraphics.CreateGraphicsPathEndPoint(start, mid, m_eLineEnd, m_fBorderWidth * 3), false);
 						pPDFGraphics.DrawPath(pen, p);
+						p.Dispose();
 					}
+					pen.Dispose();
 				}
 			}
 
@@ -3462,6 +3466,7 @@ namespace DradeZa.Annotations
 						pen.Width = m_fBorderWidth;
 						if (m_fOpacity < 1)
 							foreground = Color.FromArgb((int)(m_fOpacity * 255), foreground);
+						pen.Color = foreground;
 
 						g.DrawRectangle(pen, m_oRect);
 					}
