@@ -306,9 +306,9 @@ namespace DradeZa.Annotations
 					IPDFGraphicsPath quadPointsPath = g.CreateGraphicsPath();
 					foreach (PointF[] array in m_oQuadPointsInRectCoords)
 					{
-						// An underline in Border mode strokes only edge 0→1 of each quad.
+						// An underline in BS mode strokes only edge 0→1 of each quad.
 						// StartFigure keeps those segments from joining up.
-						if (m_eBorderMode == BorderModeEnu.Border && m_eBorderStyle == BorderStyleEnu.Underline)
+						if (m_eBorderMode == BorderModeEnu.BS && m_eBorderStyle == BorderStyleEnu.Underline)
 						{
 							quadPointsPath.AddLine(array[0], array[1]);
 							quadPointsPath.StartFigure();
