@@ -1839,7 +1839,7 @@ namespace DradeZa.Annotations
          {
             // A grouped child shows its parent's contents, so every member of a group shows the
             // same tip.
-            if (IsGroupedChild == true)
+            if (IsGroupedChild == true && m_oInReplyTo != null)
             {
                return m_oInReplyTo.Contents;
             }
@@ -4057,8 +4057,8 @@ namespace DradeZa.Annotations
 
       public void UngroupAnnotations()
       {
-         GroupNestingNode root = m_oGroupNestingTree;
-         if (root.HasChildren == true)
+         GroupNestingNode root = GroupNesting;
+         if (root != null && root.HasChildren == true)
          {
             // Get a list of the annotations for page.dirty, then clear the child nodes.
             BeginBatchUpdate();
