@@ -545,7 +545,7 @@ namespace DradeZa.Annotations
                 {
                     PCBRTRenderer renderer = null;
                     SizeF preferredSize = SizeF.Empty;
-                    if (m_oRichText.Count > 0)
+                    if (m_oRichText != null && m_oRichText.Count > 0)
                     {
                         // The layout area is effectively unbounded, so the preferred size is taken
                         // from line returns alone and text never wraps.
@@ -673,7 +673,7 @@ namespace DradeZa.Annotations
                                     bounds = new RectangleF(gpxMin, gpyMin - preferredSize.Height / 2, preferredSize.Width, preferredSize.Height);
                                     break;
                                 case 90:
-                                    bounds = new RectangleF(gpxMin - preferredSize.Width / 2 + preferredSize.Height / 2, gpyMin, preferredSize.Width, preferredSize.Height);
+                                    bounds = new RectangleF(gpxMin - preferredSize.Width / 2 + preferredSize.Height / 2, gpyMin - preferredSize.Height / 2, preferredSize.Width, preferredSize.Height);
                                     break;
                                 case 180:
                                     bounds = new RectangleF(gpxMin, gpyMin - preferredSize.Height / 2, preferredSize.Width, preferredSize.Height);
@@ -797,9 +797,9 @@ namespace DradeZa.Annotations
                 }
 
                 float lineEndScale2 = (m_fEndLineScale > 0.0f) ? m_fEndLineScale * 3.0f : m_fBorderWidth * 3.0f;
-                // The end line end points back toward pStartNeighbor, which after the loop holds
-                // the second-to-last point. That is the vertex when there are three points.
-                this.DrawLineEnd(cb, pEnd, pStartNeighbor, m_eEndLine, lineEndScale2, m_oInteriorColor);
+                // The end line end points back toward the second-to-last point. That is the
+                // vertex when there are three points.
+                this.DrawLineEnd(cb, pEnd, m_oPoints[m_oPoints.Count - 2].Point, m_eEndLine, lineEndScale2, m_oInteriorColor);
             }
 
             RectangleF rBox = cb.GetBoundingBox(m_fBorderWidth);
