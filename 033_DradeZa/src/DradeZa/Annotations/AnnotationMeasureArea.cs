@@ -385,6 +385,8 @@ namespace DradeZa.Annotations
                 // Make select region cover caption.
                 if (this.m_oTextData != null)
                 {
+                    if (m_oTextRegion != null)
+                        m_oTextRegion.Dispose();
                     m_oTextRegion = new Region();
                     m_oTextRegion.MakeEmpty();
                     for (APDFTextCommand textCommand = m_oTextData.FirstCommand; textCommand != null; textCommand = textCommand.Next)
@@ -1357,6 +1359,8 @@ namespace DradeZa.Annotations
                 {
                     foreach (System.Collections.Generic.List<PolyPointItem> altPath in this.m_aCutouts)
                     {
+                        if (altPath.Count == 0)
+                            continue;
                         // Closes the previous subpath before each cutout starts, so the outline
                         // and every hole are separate closed subpaths of one fill.
                         ctBuilder.ClosePath();
