@@ -284,7 +284,8 @@ namespace DradeZa.Annotations
             oPath.AddLines(points.ToArray());
             // Mirrors the path about the icon's horizontal center line (y' = 2·cy − y). The point
             // list is built with Y pointing up, and this flips it for the icon.
-            oPath.Transform(new Matrix(1, 0, 0, -1.0f, 0, oCenter.Y * 2f));
+            using (Matrix oFlip = new Matrix(1, 0, 0, -1.0f, 0, oCenter.Y * 2f))
+                oPath.Transform(oFlip);
 
             IPDFBrush fillBrush = pPDFGraphics.CreateBrush(m_oInteriorColor);
             // The caller's smoothing mode is saved and restored, so only this fill is antialiased.
