@@ -254,8 +254,8 @@ namespace DradeZa.Annotations
 			rotator.RotateAt(Rotation, pCenter);
 			rotator.TransformPoints(points);
 
-			float fLength = GraphicUtil.LineLengthScaled(pCenter, pExtend0, m_oMeasure);
-			float fWidth = GraphicUtil.LineLengthScaled(pCenter, pExtend1, m_oMeasure);
+			float fLength = GraphicUtil.LineLengthScaled(pCenter, points[0], m_oMeasure);
+			float fWidth = GraphicUtil.LineLengthScaled(pCenter, points[1], m_oMeasure);
 			// Ellipse area is π·a·b. For semi-axes of 5 and 5 scaled units it is 78.54.
 			return (float)(Math.PI * fLength * fWidth);
 		}
@@ -277,8 +277,8 @@ namespace DradeZa.Annotations
 			rotator.RotateAt(Rotation, pCenter);
 			rotator.TransformPoints(points);
 
-			float fLength = GraphicUtil.LineLengthScaled(pCenter, pExtend0, m_oMeasure);
-			float fWidth = GraphicUtil.LineLengthScaled(pCenter, pExtend1, m_oMeasure);
+			float fLength = GraphicUtil.LineLengthScaled(pCenter, points[0], m_oMeasure);
+			float fWidth = GraphicUtil.LineLengthScaled(pCenter, points[1], m_oMeasure);
 			// The perimeter uses the root-mean-square of the semi-axes, which is exact for a
 			// circle. For radius 5 it is 31.42.
 			return (float)(2 * Math.PI * Math.Sqrt((fLength * fLength + fWidth * fWidth) / 2));
