@@ -500,6 +500,7 @@ namespace DradeZa.Annotations
 				if (m_pDetailsSkewsed != null)
 				{
 					// Create the detail text region.
+					m_pDetailsRegion?.Dispose();
 					m_pDetailsRegion = new Region();
 					m_pDetailsRegion.MakeEmpty();
 
