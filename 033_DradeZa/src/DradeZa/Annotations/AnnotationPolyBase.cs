@@ -191,7 +191,7 @@ namespace DradeZa.Annotations
             {
                 int iCurvesCount = oCurveArray.Length;
 
-                int iLimit = PointLimit * 2;
+                int iLimit = PointLimit * 5;
                 if (iLimit > 0 && iCurvesCount > iLimit)
                     iCurvesCount = iLimit;
 
@@ -537,9 +537,9 @@ namespace DradeZa.Annotations
                 if (oCPD.ControlPoints == null) return null;
                 if (IsGroupedParent) return base.ControlPointDefaultAnchor;
 
-                // Counted back from the end of the list, so the result depends on how many points
-                // follow the scale corners.
-                int iCounter = oCPD.ControlPoints.Count - SCALE_POINT_REVERSE_OFFSET;
+                // The scale corners directly follow the main and alternate vertices, so the index
+                // is counted from the start of the list.
+                int iCounter = m_oPoints.Count + AlternatePointCount;
 
                 // A rotation that is not a multiple of 90 after the modulo, including a negative
                 // one, falls back to the same corner as 0.
@@ -675,6 +675,7 @@ namespace DradeZa.Annotations
                         GraphicUtil.TransformPoints(oMatrix, path);
                     }
                 }
+                oMatrix.Dispose();
             }
 
             ProcessPositionNormalized(iPageRotation);
@@ -726,6 +727,7 @@ namespace DradeZa.Annotations
                         GraphicUtil.TransformPoints(oMatrix, path);
                     }
                 }
+                oMatrix.Dispose();
             }
 
             ProcessNormalize(pOriginalRotation);
@@ -781,6 +783,14 @@ namespace DradeZa.Annotations
             Edit();
 
             MoveToBoundingBox(pGroupBox, pOffsetX, pOffsetY, pScaleX, pScaleY, m_oPoints);
+            var paths = AlternatePaths;
+            if (paths != null)
+            {
+                foreach (var path in paths)
+                {
+                    MoveToBoundingBox(pGroupBox, pOffsetX, pOffsetY, pScaleX, pScaleY, path);
+                }
+            }
 
             Rebuild();
         }
