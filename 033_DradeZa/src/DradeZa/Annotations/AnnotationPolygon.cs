@@ -272,6 +272,7 @@ namespace DradeZa.Annotations
 							// Intersect from last to first
 							m_oSelectRegion.Union(GraphicUtil.GetSelectableRegionFromLine(m_oPointsAAFlat[count - 1], m_oPointsAAFlat[0], selFullInner, selFullOuter, pScale));
 						}
+						path.Dispose();
 					}
 					else
 					{
@@ -301,6 +302,7 @@ namespace DradeZa.Annotations
 							cloudPath.AddEllipse(p.X - radiusX, p.Y - radiusX, radiusX * 2, radiusX * 2);
 						}
 						m_oSelectRegion.Union(cloudPath);
+						cloudPath.Dispose();
 					}
 				}
 			}
@@ -394,6 +396,7 @@ namespace DradeZa.Annotations
 					pPDFGraphics.DrawPath(linePen, polygon);
 					linePen.Dispose();
 				}
+				polygon.Dispose();
 			}
 		}
 
