@@ -271,7 +271,7 @@ namespace DradeZa.Annotations
 			bmc[KEY_VERTICES] = arrVertices;
 
 			m_oInteriorColor = Color.Red;
-			bmc[KEY_INTERIOR_COLOR] = EncodeColor(m_oColor);			
+			bmc[KEY_INTERIOR_COLOR] = EncodeColor(m_oInteriorColor);			
 		}
 
 		/// <summary>
@@ -320,6 +320,10 @@ namespace DradeZa.Annotations
 
 				pPDFGraphics.DrawPath(pen, line_path_start);
 				pPDFGraphics.DrawPath(pen, line_path_end);
+				gr.Dispose();
+				line_path_start.Dispose();
+				line_path_end.Dispose();
+				pen.Dispose();
 			}
 		}
 
@@ -578,7 +582,7 @@ namespace DradeZa.Annotations
 					if(ppFirst.HasControlPointNext && ppTmp.HasControlPointPrev)
 						GraphicsPath.AddBezier(ppFirst.Point, ppFirst.ControlPointNext, ppTmp.ControlPointPrev,ppTmp.Point);
 					else if(!ppFirst.HasControlPointNext && ppTmp.HasControlPointPrev)
-						GraphicsPath.AddBezier(ppFirst.Point, ppFirst.ControlPointNext,ppTmp.ControlPointPrev,ppTmp.Point);
+						GraphicsPath.AddBezier(ppFirst.Point, ppFirst.Point,ppTmp.ControlPointPrev,ppTmp.Point);
 					else if(ppFirst.HasControlPointNext && !ppTmp.HasControlPointPrev)
 						GraphicsPath.AddBezier(ppFirst.Point, ppFirst.ControlPointNext,ppTmp.Point,ppTmp.Point);
 					else
