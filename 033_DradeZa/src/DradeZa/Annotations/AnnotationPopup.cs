@@ -273,8 +273,8 @@ namespace DradeZa.Annotations
 
         public override bool Draw(APDFGraphics pPDFGraphics, RectangleF pRectangle, int pRotation, float pScale, float pBaseScale, bool pPaintActiveBorder, bool pDim, bool pNoSmoothing)
         {
-            // A closed popup draws nothing but still reports success.
-            if (Open)
+            // A closed popup, or one without a parent, draws nothing but still reports success.
+            if (Open && m_oParent != null)
             {
                 try
                 {
@@ -339,6 +339,7 @@ namespace DradeZa.Annotations
                     IPDFPen oOutlinePen = pPDFGraphics.CreatePen(PDFColors.Black);
                     pPDFGraphics.DrawRectangle(oOutlinePen, x);
                     pPDFGraphics.DrawLine(oOutlinePen, x.X, x.Top + fPopupTitleWidth, x.X + x.Width, x.Top + fPopupTitleWidth);
+                    oOutlinePen.Dispose();
 
                     // White text on a dark title color, black text otherwise.
                     bool bIsDarkTitle = ColorUtil.IsDark(FilterColor);
@@ -406,6 +407,7 @@ namespace DradeZa.Annotations
                         }
                         pPDFGraphics.Transform = tm;
                     }
+                    oBrush.Dispose();
                     PDFRichText oRichText = m_oParent.RichText;
                     SmoothingMode oSmoothingMode = pPDFGraphics.SmoothingMode;
                     DeviceRTRenderer oRenderer = new DeviceRTRenderer(oRichText, rectBody, ARTRenderer.DisplayModeEnu.Editor, pPDFGraphics);
@@ -447,7 +449,9 @@ namespace DradeZa.Annotations
                         oMoveIcon.Dispose();
                         oMoveIcon = pPDFGraphics.CreateGraphicsPath();
                         oMoveIcon.AddLines(new PointF[] { new PointF(x.Right - width, x.Bottom), new PointF(x.Right - width, x.Bottom - width), new PointF(x.Right, x.Bottom - width) });
-                        pPDFGraphics.DrawPath(pPDFGraphics.CreatePen(PDFColors.Gray), oMoveIcon);
+                        IPDFPen oGripPen = pPDFGraphics.CreatePen(PDFColors.Gray);
+                        pPDFGraphics.DrawPath(oGripPen, oMoveIcon);
+                        oGripPen.Dispose();
                         oMoveIcon.Dispose();
                     }
                     // Clip and smoothing are restored before leaving. FinalizeGS in the finally
