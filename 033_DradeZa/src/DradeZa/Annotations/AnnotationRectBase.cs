@@ -235,6 +235,7 @@ namespace DradeZa.Annotations
                 m_rRectangle.Y - dy,
                 m_rRectangle.Width,
                 m_rRectangle.Height);
+            m_rRectBox.Offset(-dx, -dy);
             Rebuild();
         }
         #endregion
