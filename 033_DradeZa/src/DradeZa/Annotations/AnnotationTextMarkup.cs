@@ -224,7 +224,7 @@ namespace DradeZa.Annotations
 				return;
 			}
 			int count = pDFArray.Length;
-			for (int i = 0; i < count; i += 8)
+			for (int i = 0; i + 8 <= count; i += 8)
 			{
 				PointF[] quadPointArray = new PointF[4];
 				for (int j = 0; j < 4; j++)
