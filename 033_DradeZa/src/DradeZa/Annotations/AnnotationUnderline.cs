@@ -195,7 +195,7 @@ namespace DradeZa.Annotations
 			float num5 = GraphicUtil.LineLength(pQuadPoints[2], pQuadPoints[3]);
 			float num6 = 0f;
 			// This walks from corner 2 toward corner 3. A zero-length baseline draws nothing.
-			while (num6 < num5)
+			while (num6 < num5 && num2 > 0f)
 			{
 				// This is positive when the step would pass corner 3. For a baseline of 40 the
 				// third step starts at 36 and overshoots by 14, which leaves 4.
