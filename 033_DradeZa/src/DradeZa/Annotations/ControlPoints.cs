@@ -701,6 +701,7 @@ namespace DradeZa.Annotations
               }
               PointF[] lPoints = { lResult };
               lMatrix.TransformPoints(lPoints);
+              lMatrix.Dispose();
               lResult = lPoints[0];
 
               return lResult;
@@ -1219,6 +1220,7 @@ namespace DradeZa.Annotations
             GroupNestingNode grandchild = child.ChildNodes[0];
             parent.ChildNodes.Remove(child);
             parent.AddChild(grandchild);
+            i--;
           }
 
           // remove other redundant paths, starting at the child node
@@ -1286,9 +1288,8 @@ namespace DradeZa.Annotations
 
         returnVal.Add(new PDFString(child.NodeSubject != null ? child.NodeSubject : Resources.MsgSubjectGroup, PDFStringEncodeEnum.Unknown));
 
-        // This branch iterates ChildNodes directly, so a group node reaching it with a null child
-        // list throws.
-        foreach (GroupNestingNode childchild in child.ChildNodes)
+        // A group node reaching this branch with a null child list is written with no children.
+        foreach (GroupNestingNode childchild in child.ChildNodes ?? new List<GroupNestingNode>())
         {
           returnVal.Add(ConvertToLogicalElement(childchild));
         }
