@@ -112,6 +112,7 @@ namespace DradeZa.Annotations
                         retRegion = new Region(seg.GetRegionData());
                     else
                         retRegion.Union(seg);
+                    seg.Dispose();
                 }
             }
 
@@ -133,6 +134,7 @@ namespace DradeZa.Annotations
                     retRegion = new Region(path);
                 else
                     retRegion.Union(path);
+                path.Dispose();
             }
 
 
@@ -146,6 +148,7 @@ namespace DradeZa.Annotations
                     circles.AddEllipse(p.X - radius, p.Y - radius, radius * 2, radius * 2);
 
                 retRegion.Union(circles);
+                circles.Dispose();
             }
 
             return retRegion;
@@ -215,6 +218,7 @@ namespace DradeZa.Annotations
                         pen.DashPattern = m_fBorderPatternScaled;
                     }
                     pPDFGraphics.DrawRectangle(pen, r);
+                    pen.Dispose();
                 }
             }
         }
