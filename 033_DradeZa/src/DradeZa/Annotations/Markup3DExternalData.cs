@@ -31,9 +31,12 @@ namespace DradeZa.Annotations
                 PDFDictionary pdfdictionary = new PDFDictionary();
                 pdfdictionary["Subtype"] = new PDFName("Markup3D", false);
                 pdfdictionary["3DA"] = this.m_annotation3D.getPtr().Clone();
-                // The view is re-read here, so saving records the view shown at save time, not the
-                // one captured at construction.
-                this.m_xref_View3D = (this.m_annotation3D.CommandCenter.RenderState.CurrentView.getPtr().Clone() as PDFXRefPtr);
+                // The view is read here only when no link is stored yet, so saving keeps the view
+                // captured at construction or read in by Initialize.
+                if (this.m_xref_View3D == null)
+                {
+                    this.m_xref_View3D = (this.m_annotation3D.CommandCenter.RenderState.CurrentView.getPtr().Clone() as PDFXRefPtr);
+                }
                 pdfdictionary["3DV"] = this.m_xref_View3D;
                 // MD5 is written only when one was read in by Initialize. It stays empty for newly
                 // created links.
