@@ -274,7 +274,7 @@ namespace DradeZa.Annotations
           // Fetch the measurement type of the parent.
           foreach (AnnotationMarkup childMu in flatMarkupList)
           {
-            if (childMu.IsMeasure && !(childMu is AnnotationMeasureCount))
+            if (childMu.IsMeasure && !(childMu is AnnotationMeasureCount) && !(childMu is AnnotationMeasureAngle))
             {
               if (childMu is AnnotationMeasureArea)
               {
@@ -369,10 +369,12 @@ namespace DradeZa.Annotations
               }
             }
           }
-          // Only area totals get the independent-unit conversion here. Volume totals are returned
-          // unconverted, and pTargetUnits is not updated.
+          // Area and volume totals get the independent-unit conversion here, and pTargetUnits is
+          // not updated.
           if (parentMeasureType == GroupMeasurementMeasureType.Area && parentMeas.HasIndependentAreaUnit)
             pScaledValue = parentMeas.AreaFormat.Convert(pScaledValue);
+          else if (parentMeasureType == GroupMeasurementMeasureType.Volume && parentMeas.HasIndependentVolumeUnit)
+            pScaledValue = parentMeas.VolumeFormat.Convert(pScaledValue);
         }
       }
     }
@@ -612,9 +614,8 @@ namespace DradeZa.Annotations
         if (parentMeas != null)
         {
           pTargetUnits = parentMeas.TargetDisplayUnit;
-          // Precision is the distance precision here, while the single-markup area getter uses the
-          // area precision.
-          pPrecision = parentMeas.RawDistancePrecision;
+          // Precision is the area precision, as in the single-markup area getter.
+          pPrecision = parentMeas.RawAreaPrecision;
 
           foreach (AnnotationMarkup childMu in flatMarkupList)
           {
