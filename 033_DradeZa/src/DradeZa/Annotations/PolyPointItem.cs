@@ -186,10 +186,9 @@ namespace DradeZa.Annotations
     /// </summary>
     public void ClearControlPoint()
     {
-      // Controls go to (0,0), not onto the main point. So after this the Has* properties report
-      // true unless the main point is itself at the origin.
-      m_controlPrev = PointF.Empty;
-      m_controlNext = PointF.Empty;
+      // Controls go onto the main point, so after this the Has* properties report false.
+      m_controlPrev = m_point;
+      m_controlNext = m_point;
     }
 
     /// <summary>
