@@ -107,7 +107,7 @@ namespace DradeZa.Annotations.Status
                     Color? tmpColor = (tmpColorNode == null) ? null : (Color?)Color.FromArgb(Int32.Parse(tmpColorNode.FirstChild.Value));
 
                     XmlNode tmpCommentNode = tmpSetNode.SelectSingleNode("Comment");
-                    string tmpComment = (tmpCommentNode != null) ? tmpCommentNode.FirstChild.Value : null;
+                    string tmpComment = (tmpCommentNode != null) ? tmpCommentNode.InnerText : null;
 
                     BSIStatusProperties tmpPSM = new BSIStatusProperties(this, tmpModel, tmpStatus);
                     tmpPSM.Color = tmpColor;
@@ -226,7 +226,7 @@ namespace DradeZa.Annotations.Status
         private void LoadFromPDFArray()
         {
             // Array items that are not dictionaries are skipped. From then on list indices can
-            // differ from array indices, which DeleteProperties relies on being the same.
+            // differ from array indices.
             m_BSIStatusProperties = new List<BSIStatusProperties>();
 
             // for each key -
@@ -298,9 +298,17 @@ namespace DradeZa.Annotations.Status
                 {
                     BeginSetBSIStatus();
                     m_BSIStatusProperties.RemoveAt(i);
-                    // Removes the entry at the same index in both the list and the array, which
-                    // keeps the two in step.
-                    m_PDFArray.Delete(i);
+                    // Removes the array entry that is the same dictionary as the list entry,
+                    // skipping array items that are not dictionaries, which keeps the two in step.
+                    int tmpCount = -1;
+                    for (int j = 0; j < m_PDFArray.Length; j++)
+                    {
+                        if (m_PDFArray[j] is PDFDictionary && ++tmpCount == i)
+                        {
+                            m_PDFArray.Delete(j);
+                            break;
+                        }
+                    }
                     return;
                 }
             }
