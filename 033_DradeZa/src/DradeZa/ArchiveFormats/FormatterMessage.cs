@@ -80,12 +80,12 @@ namespace DradeZa.ArchiveFormats
 		}
 
 		/// <summary>
-		/// Returns true as soon as this node or any FormatterMessage descendant still has type
-		/// Message. Child nodes of other TreeNode types are skipped.
+		/// Returns true as soon as this node or any FormatterMessage descendant has type
+		/// Error. Child nodes of other TreeNode types are skipped.
 		/// </summary>
 		public bool CheckForErrors()
 		{
-			if (MessageType == FormatterMessageType.Message)
+			if (MessageType == FormatterMessageType.Error)
 			{
 				return true;
 			}
