@@ -224,14 +224,16 @@ namespace DradeZa
 		/// <returns></returns>
 		public bool ExtractFileTo(string pFileName)
 		{
+			Stream attachmentStream		= null;
+			Stream outputStream			= null;
 			try
 			{
 				if (File.Exists(pFileName))
 				{
 					File.Delete(pFileName);
 				}
-				Stream attachmentStream		= FileStream;
-				Stream outputStream			= File.Open(pFileName, FileMode.Create, FileAccess.Write, FileShare.Read);
+				attachmentStream		= FileStream;
+				outputStream			= File.Open(pFileName, FileMode.Create, FileAccess.Write, FileShare.Read);
 				byte[] buffer				= new byte[4096];
 				int iBytesRead=-1;
 				while (iBytesRead != 0)
@@ -249,6 +251,14 @@ namespace DradeZa
 			catch (Exception exc)
 			{
 				PDFUtil.Report.Err(exc);
+				if (attachmentStream != null)
+				{
+					attachmentStream.Close();
+				}
+				if (outputStream != null)
+				{
+					outputStream.Close();
+				}
 				return false;
 			}		
 		}
