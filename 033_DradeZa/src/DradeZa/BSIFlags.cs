@@ -113,7 +113,7 @@ namespace DradeZa
 			MarkModified();
 
 			mFlags.RemoveAt( aCurPos );
-			mArray.ᐂ( aCurPos );
+			mArray.ᐂ( ArrayIndex( aCurPos ) );
 
 			// A position past the end is clamped, so the flag is added at the end of the list.
 			if( pNewPosition > mFlags.Count )
@@ -121,7 +121,7 @@ namespace DradeZa
 				pNewPosition = mFlags.Count;
 			}
 			mFlags.Insert( pNewPosition, pFlag );
-			mArray.ᐂ( pNewPosition, pFlag.ᐁ() );
+			mArray.ᐂ( ArrayIndex( pNewPosition ), pFlag.ᐁ() );
 		}
 
 		/// <summary>
@@ -210,7 +210,7 @@ namespace DradeZa
 			}
 			else
 			{
-				mArray.ᐂ( aTarget, pItem.ᐁ() );
+				mArray.ᐂ( ArrayIndex( aTarget ), pItem.ᐁ() );
 				mFlags.Insert( aTarget, pItem );
 			}
 		}
@@ -239,9 +239,9 @@ namespace DradeZa
 				if( aCurPos >= 0 )
 				{
 					MarkModified();
-					// The array entry is removed before the list entry, since both use the same
-					// index.
-					mArray.ᐂ( aCurPos );
+					// The array entry is removed before the list entry, at the array index that
+					// matches the list index.
+					mArray.ᐂ( ArrayIndex( aCurPos ) );
 					mFlags.RemoveAt( aCurPos );
 					if( pDeleteMarkup && pFlag.Markup != null )
 						pFlag.Markup.Page.DeleteAnnotation( pFlag.Markup );
@@ -265,6 +265,21 @@ namespace DradeZa
 					mFlags.Add( aItem );
 				}
 			}
+		}
+
+		private int ArrayIndex( int pListIndex )
+		{
+			int aFound = 0;
+			for( int aC = 0;aC < mArray.ᐁ();aC++ )
+			{
+				if( mDocument.hqf( mArray.ᐁ( aC ) ) is ᐇ )
+				{
+					if( aFound == pListIndex )
+						return ( aC );
+					aFound++;
+				}
+			}
+			return ( mArray.ᐁ() );
 		}
 
 		public IEnumerator<BSIFlagItem> GetEnumerator()
