@@ -26,8 +26,8 @@ namespace DradeZa.Columns
             XmlNode expressionNode = pXmlNode.SelectSingleNode("Expression");
             if (expressionNode != null)
             {
-                // An Expression element with no text makes FirstChild null and throws here.
-                bua["Expression"] = new PDFString(expressionNode.FirstChild.Value);
+                // An Expression element with no text yields an empty expression.
+                bua["Expression"] = new PDFString(expressionNode.InnerText);
             }
 
             Init();
