@@ -17,6 +17,17 @@ namespace DradeZa.Columns
 
         internal BSIColumnItemNumber(BSIColumns pColumns, XmlNode pXmlNode) : base(pColumns, pXmlNode)
         {
+            decimal limitValue;
+            XmlNode minNode = pXmlNode["Min"];
+            if (minNode != null && decimal.TryParse(minNode.InnerText, out limitValue))
+            {
+                bua["Min"] = new PDFNumber(Decimal.ToSingle(limitValue));
+            }
+            XmlNode maxNode = pXmlNode["Max"];
+            if (maxNode != null && decimal.TryParse(maxNode.InnerText, out limitValue))
+            {
+                bua["Max"] = new PDFNumber(Decimal.ToSingle(limitValue));
+            }
         }
 
         internal override void SaveToXml(XmlTextWriter pXmlTextWriter)
