@@ -3630,6 +3630,7 @@ namespace DradeZa
             {
                 if (preferences == null)
                 {
+                    m_oDoc.TriggerFieldsRebuild(this.RefID);
                     preferences = new PDFDictionary();
                     bmc["ViewerPreferences"] = preferences;
                 }
@@ -3640,6 +3641,7 @@ namespace DradeZa
                 // second time for it.
                 if (prefVal == null)
                 {
+                    m_oDoc.TriggerFieldsRebuild(this.RefID);
                     prefVal = new PDFBool(pValue);
                     preferences[pKey] = prefVal;
                 }
@@ -4909,9 +4911,9 @@ namespace DradeZa
                 foreach (Annotation anno in sourcePage.AnnotationsWithRemote)
                 {
                     // 3D annotations are drawn into the form as XObjects at their location,
-                    // because they are not part of the page content. Only those that intersect the
-                    // crop are drawn.
-                    if (anno is Annotation3D && anno.Rect.IntersectsWith(pCropped))
+                    // because they are not part of the page content. With a crop, only those that
+                    // intersect it are drawn.
+                    if (anno is Annotation3D && (pCropped.IsEmpty || anno.Rect.IntersectsWith(pCropped)))
                     {
                         FormObject annotFormObj = (anno as Annotation3D).Get3DAnnotationDrawingAppearanceFormObject(m_oDoc, newForm);
                         string annotResourceName = newForm.GenerateUniqueResourceName(RES_KEY_XOBJECT, "BBA");
@@ -5706,6 +5708,7 @@ namespace DradeZa
                         m_oDoc.TriggerFieldsRebuild(bmc.PDFXRefPtrRoot);
                         bmc.Remove("Metadata");
                     }
+                    metadata_ptr = null;
                 }
                 else
                 {
@@ -5734,12 +5737,13 @@ namespace DradeZa
                 }
                 m_oDoc.TransactionEnd();
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 if (inTrans)
                 {
                     m_oDoc.TransactionCancel(true);
                 }
+                PDFUtil.Report.Err(e);
             }
         }
         #endregion XMP MetaData
@@ -5768,6 +5772,7 @@ namespace DradeZa
             colorProfile.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME, null);
             colorProfile.Add("N", 3);
             colorProfile.Compress(this.m_oDoc, workStrem);
+            workStrem.Dispose();
             PDFXRef colorxref = this.m_oDoc.AddObject(colorProfile);
 
             outputintents.Add("DestOutputProfile", colorxref.GetXRefPtr());
