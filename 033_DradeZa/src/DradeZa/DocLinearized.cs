@@ -62,7 +62,7 @@ namespace DradeZa
                     // The recorded L must equal the actual byte length, so any bytes appended
                     // after saving make the check fail.
                     PDFNumber num_len = _linDict["L"] as PDFNumber;
-                    if (file_len != num_len.ValueInt)
+                    if (num_len == null || file_len != num_len.ValueInt)
                     {
                         _isValid = 0;
                     }
@@ -73,7 +73,7 @@ namespace DradeZa
                 }
             }
 
-            return (_isValid > 1);
+            return (_isValid > 0);
         }
 
         public Int32 PageEndMark
