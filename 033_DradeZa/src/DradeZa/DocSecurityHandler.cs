@@ -227,7 +227,7 @@ namespace DradeZa
       pNew.m_bOwnerAuthd = m_bOwnerAuthd;
       pNew.m_abyKey = (byte[])m_abyKey.Clone();
       pNew.m_bPromptPassword = m_bPromptPassword;
-      pNew.m_dctCryptFilters = m_dctCryptFilters;
+      pNew.m_dctCryptFilters = new Dictionary<string, DocSecurityCryptFilter>(m_dctCryptFilters);
       pNew.m_oFlags = m_oFlags.Clone();
       pNew.m_strCryptEFS = m_strCryptEFS;
       pNew.m_strCryptStr = m_strCryptStr;
@@ -1122,7 +1122,7 @@ namespace DradeZa
 			if(iRev < 3) 
 				bAuthd = pCrypted == UserPassword;
 			else
-				bAuthd = pCrypted.StartsWith(UserPassword.Substring(0, 16));
+				bAuthd = pCrypted.StartsWith(UserPassword.Substring(0, 16), StringComparison.Ordinal);
 			
 			return bAuthd;
 		}
@@ -1426,8 +1426,10 @@ namespace DradeZa
       String strValidS = strPassword.Substring(32, 8);
 
       byte[] abyOP = Trunc(System.Text.Encoding.UTF8.GetBytes(pPassword), 127);
-      byte[] abyHValidS = new byte[abyOP.Length + 8];
+      byte[] abyUPt = GetStrAsBytes(UserPassword);
+      byte[] abyHValidS = new byte[abyOP.Length + 8 + abyUPt.Length];
       System.Buffer.BlockCopy(abyOP, 0, abyHValidS, 0, abyOP.Length);
+      System.Buffer.BlockCopy(abyUPt, 0, abyHValidS, abyOP.Length + 8, abyUPt.Length);
       for (int ix = 0; ix < 8; ix++)
       {
         abyHValidS[abyOP.Length + ix] = (byte)(strValidS[ix]);
@@ -1443,6 +1445,11 @@ namespace DradeZa
         }
       }
 
+      strValidS = strPassword.Substring(40, 8);
+      for (int ix = 0; ix < 8; ix++)
+      {
+        abyHValidS[abyOP.Length + ix] = (byte)(strValidS[ix]);
+      }
       hashcode = sha.ComputeHash(abyHValidS);
       PDFString pOE = m_oEncrypt["OE"] as PDFString;
       if (pOE == null || pOE.Value.Length != 32)
@@ -2029,7 +2036,7 @@ namespace DradeZa
               iRead += (c = csDecrypt.Read(data, iRead, cnt - iRead));
 
             string result = GetBytesAsStr(data);
-            pStr.Value = result.TrimEnd('\0');
+            pStr.Value = result.Substring(0, iRead);
           }
         }
       }
@@ -2103,7 +2110,7 @@ namespace DradeZa
             len += (c = csDecrypt.Read(data, len, cnt - len));
 
           string result = GetBytesAsStr(data);
-          pStr.Value = result.TrimEnd('\0');
+          pStr.Value = result.Substring(0, len);
         }
       }
     }
