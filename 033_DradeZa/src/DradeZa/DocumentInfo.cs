@@ -639,14 +639,14 @@ namespace DradeZa
             {
                 ICollection<string> lKeys = pDocInfo.pDictionary.GetKeys();
                 // Only string entries are copied. Name values such as Trapped are not carried
-                // over. Keys go through the UTF-8 mapping in SetInfo a second time.
+                // over. Stored keys are turned back into text first, as SetInfo maps them again.
                 foreach (string lKey in lKeys)
                 {
                     PDFString lString = pDocInfo.pDictionary[lKey] as PDFString;
                     if (lString != null)
                     {
                         PDFTextString lText = new PDFTextString(lString);
-                        SetInfo(lKey, lText.Value);
+                        SetInfo(Encoding.UTF8.GetString(PDFUtil.StrToByte(lKey)), lText.Value);
                     }
                 }
             }
