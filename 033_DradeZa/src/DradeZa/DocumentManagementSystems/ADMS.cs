@@ -635,7 +635,7 @@ namespace DradeZa.DocumentManagementSystems
                             }
 
                             //if all ADMS items are sharepoint maybe the Active option is something non sharepoint
-                            bAllAreSharePoint &= ActiveDMSItem.DMSTypeValue == ADMSItem.DMSType.SharePoint2007;
+                            bAllAreSharePoint &= ActiveDMSItem != null && ActiveDMSItem.DMSTypeValue == ADMSItem.DMSType.SharePoint2007;
                         }
                        
 
@@ -802,7 +802,7 @@ namespace DradeZa.DocumentManagementSystems
                                 }
 
                                 //if all ADMS items are sharepoint maybe the Active option is something non sharepoint
-                                bAllAreSharePoint &= ActiveDMSItem.DMSTypeValue == ADMSItem.DMSType.SharePoint2007;
+                                bAllAreSharePoint &= ActiveDMSItem != null && ActiveDMSItem.DMSTypeValue == ADMSItem.DMSType.SharePoint2007;
                             }
 
                             if (bAllAreSharePoint)
@@ -1351,6 +1351,9 @@ namespace DradeZa.DocumentManagementSystems
                     else
                     {
                         // test to see if it is a sharepoint path and uses the https
+                        if (oDoc == null)
+                            return null;
+
                         if (bReadOnlyForce == false && oDoc != null && GetSiteMatch(oDoc.DMSDocument.RemoteFilePath, out oMatch, out bPartialMatch, true))
                             bCheckoutForce = oMatch.GetCheckoutOnOpen(pHyperlink);
 
@@ -1898,11 +1901,11 @@ namespace DradeZa.DocumentManagementSystems
                 if (bPartialMatch)
                 {
                     // For a partial match, the site part of the path is replaced with the full
-                    // configured site name. This assumes a '\\' follows after index 4; if there is
-                    // none, Substring(-1) throws.
+                    // configured site name. If no '\\' follows after index 4, the relative part is
+                    // empty.
                     string sHeader = sPath.Substring(0, 3);
                     int nIndex = sPath.IndexOf('\\', 4);
-                    string sRelative = sPath.Substring(nIndex);
+                    string sRelative = nIndex < 0 ? string.Empty : sPath.Substring(nIndex);
 
                     return sHeader + oMatch.Site + sRelative;
                 }
