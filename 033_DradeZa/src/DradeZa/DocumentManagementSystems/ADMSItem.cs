@@ -609,10 +609,9 @@ namespace DradeZa.DocumentManagementSystems
                         if (ADMS.IsSharePointVersionHistory(pFilePath))
                         {
                             // A version-history URL is cut back to its site part and only counts
-                            // as a match when the rest equals the stored site exactly after
-                            // lowercasing.
+                            // as a match when the rest equals the stored site, ignoring case.
                             pFilePath = pFilePath.Substring(0, pFilePath.IndexOf("_vti_history"));
-                            return pFilePath.ToLower() == this.spSite ? this.spSite.Length : -1; // We never want to save to a history folder, so just open the file.
+                            return string.Equals(pFilePath, this.spSite, System.StringComparison.OrdinalIgnoreCase) ? this.spSite.Length : -1; // We never want to save to a history folder, so just open the file.
                         }
 
                         string sFileName = Path.GetFileName(pFilePath);
