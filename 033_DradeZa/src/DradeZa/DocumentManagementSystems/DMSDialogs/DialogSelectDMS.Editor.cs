@@ -59,7 +59,7 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs {
         /// <returns>dialog result</returns>
         public static DialogResult OpenFileSelect(IWin32Window pOwner, out ADMSItem pDMSItem) {
             pDMSItem = null;
-            DialogSelectDMS dlg = new DialogSelectDMS();
+            using (DialogSelectDMS dlg = new DialogSelectDMS()) {
             dlg.Text = Mirilix.Properties.Resources.StrSelectDMSToOpenFileFrom;
             if (dlg.ShowDialog(pOwner) == DialogResult.OK) {
                 // The local-disk entry is told apart by reference, not by state; choosing it
@@ -73,6 +73,7 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs {
             } else {
                 return DialogResult.Cancel; // Give up
             }
+            }
         }
 
         /// <summary>
@@ -83,7 +84,7 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs {
         /// <returns>dialog result</returns>
         public static DialogResult SaveAsSelect(IWin32Window pOwner, out ADMSItem pDMSItem) {
             pDMSItem = null;
-            DialogSelectDMS dlg = new DialogSelectDMS();
+            using (DialogSelectDMS dlg = new DialogSelectDMS()) {
             dlg.Text = Mirilix.Properties.Resources.StrSelectDMSToSaveFileTo;
             if (dlg.ShowDialog(pOwner) == DialogResult.OK) {
                 // As in OpenFileSelect, Retry means the local-disk entry was chosen and pDMSItem
@@ -96,6 +97,7 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs {
                 }
             } else {
                 return DialogResult.Cancel; // Give up
+            }
             }
         }
 
@@ -150,7 +152,7 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs {
                 // A double-click accepts the row only when it is an ADMSItem; setting DialogResult
                 // closes the modal dialog with OK.
                 aDMSItem = this.listViewDMSBase.SelectedItems[0] as ADMSItem;
-                if (aDMSItem != null) {
+                if (aDMSItem != null && aDMSItem.DMSState != ADMSState.error) {
                     DialogResult = DialogResult.OK;
                 }
             }
