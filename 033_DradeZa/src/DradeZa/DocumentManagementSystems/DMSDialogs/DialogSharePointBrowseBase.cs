@@ -609,8 +609,10 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs
 							break;
 					}
 
-					DialogSharePointVersionHistory version = new DialogSharePointVersionHistory(m_oDMSSharePoint, t, FullFilePath, eCheckoutState);
-					version.ShowDialog(this);
+					using (DialogSharePointVersionHistory version = new DialogSharePointVersionHistory(m_oDMSSharePoint, t, FullFilePath, eCheckoutState))
+					{
+						version.ShowDialog(this);
+					}
 				}
 			}
 			catch (Exception ex)
@@ -685,10 +687,12 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs
 					// updated.
 					if (PreferenceKeg.DMSSharePointAlwaysGetMetadata)
 					{
-						DialogSharePointDocumentProperties dialog = new DialogSharePointDocumentProperties(m_oDMSSharePoint, sLibrary, fileRow, m_sSite, bCheckedOutToMe);
-						if (dialog.ShowDialog(this) == DialogResult.OK && dialog.bMetadataChanged)
+						using (DialogSharePointDocumentProperties dialog = new DialogSharePointDocumentProperties(m_oDMSSharePoint, sLibrary, fileRow, m_sSite, bCheckedOutToMe))
 						{
-							LoadRemoteData(false);
+							if (dialog.ShowDialog(this) == DialogResult.OK && dialog.bMetadataChanged)
+							{
+								LoadRemoteData(false);
+							}
 						}
 					}
 					else
@@ -897,6 +901,7 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs
 			catch (Exception ex)
 			{
 				PDFUtil.Report.Err(ex);
+				DialogResult = DialogResult.None;
 			}
 		}
 
@@ -1249,7 +1254,7 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs
 				{
 					// Don't destroy the case sensitivity when forwarding requests from the SharePoint server :-(
 					string newStr = m_oCurrentLibraryDictLower[m_sSite.ToLower()];
-					comboBoxLibraryFolder.Text.Replace(m_sSite, newStr);
+					comboBoxLibraryFolder.Text = comboBoxLibraryFolder.Text.Replace(m_sSite, newStr);
 					m_sSite = newStr;
 					m_sLibraryFolder = comboBoxLibraryFolder.Text;
 				}
@@ -1482,7 +1487,7 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs
 					{
 						this.LibraryFolder = m_oDMSSharePoint.DMSItem.DocumentLibrary;
 					}
-					else
+					else if (!PreferenceKeg.DMSStoreLastAccessedFolder || string.IsNullOrEmpty(m_oDMSSharePoint.DMSItem.LastAccessedFolder))
 					{
 						this.LibraryFolder = string.Empty;
 					}
