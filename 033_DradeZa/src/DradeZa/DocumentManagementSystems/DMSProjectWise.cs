@@ -2086,21 +2086,25 @@ namespace DradeZa.DocumentManagementSystems
                 {
                     lock (mDLLLoadLock)
                     {
-                        if (aaApi_DLL == IntPtr.Zero)
+                        if (aaApi_DLL != IntPtr.Zero)
                         {
                             Kernel32.FreeLibrary(aaApi_DLL);
+                            aaApi_DLL = IntPtr.Zero;
                         }
-					    if (aaApi_DML == IntPtr.Zero)
+					    if (aaApi_DML != IntPtr.Zero)
 					    {
 						    Kernel32.FreeLibrary(aaApi_DML);
+						    aaApi_DML = IntPtr.Zero;
 					    }
-					    if (aaAPI_AAApi == IntPtr.Zero)
+					    if (aaAPI_AAApi != IntPtr.Zero)
 					    {
 						    Kernel32.FreeLibrary(aaAPI_AAApi);
+						    aaAPI_AAApi = IntPtr.Zero;
 					    }
-                        if (aaAPI_Gen == IntPtr.Zero)
+                        if (aaAPI_Gen != IntPtr.Zero)
                         {
                             Kernel32.FreeLibrary(aaAPI_Gen);
+                            aaAPI_Gen = IntPtr.Zero;
                         }
                         mLoadedPathDMSType = ADMSItem.DMSType.None;
                         loadedPath = null;
@@ -2457,7 +2461,7 @@ namespace DradeZa.DocumentManagementSystems
         {
             if (DMSState == ADMSState.start || DMSState == ADMSState.error)
             {
-                if (mInitialize)
+                if (!mInitialize)
                 {
                     Initialize();
                 }
@@ -2527,6 +2531,7 @@ namespace DradeZa.DocumentManagementSystems
                     {
                         AAApi_LogoutByHandle(item);
                     }
+                    mProSubConnections.Clear();
                     DMSState = ADMSState.loggedOut;
 
                 }
