@@ -138,8 +138,8 @@ namespace DradeZa.DocumentManagementSystems
 		{
             InputManager.SetDefaultInteraction();
 			
-			// The dialog's progress ID is replaced with -1, and no comment is asked for.
-			return this.CheckIn(null, -1);
+			// The dialog's progress ID is passed on, and no comment is asked for.
+			return this.CheckIn(null, pProgressID);
 		}
 		// End CheckInCommentDlg()
 
