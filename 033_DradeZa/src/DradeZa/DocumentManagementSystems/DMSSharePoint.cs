@@ -1108,7 +1108,9 @@ namespace DradeZa.DocumentManagementSystems {
         dsto.SetFilesFilter((int)pDMSFileFilter);
 
         // SharePoint will have to manage Images detection manually
-        DMS.FilesFilter = pDMSFileFilter;
+        if (DMS != null) {
+          DMS.FilesFilter = pDMSFileFilter;
+        }
 
         // Attempt to use default directory information to set the initial folder
         if (sDefaultDirectory == PreferenceKeg.InitialOpenDirectory) {
@@ -1131,7 +1133,7 @@ namespace DradeZa.DocumentManagementSystems {
           }
         }
 
-        if (PreferenceKeg.DMSStoreLastAccessedFolder && string.IsNullOrEmpty(sDefaultDirectory)) {
+        if (PreferenceKeg.DMSStoreLastAccessedFolder && DMS != null && string.IsNullOrEmpty(sDefaultDirectory)) {
           dsto.LibraryFolder = DMS.DMSItem.LastAccessedFolder;
         }
 
@@ -1191,6 +1193,7 @@ namespace DradeZa.DocumentManagementSystems {
                     DMSSharePointDocument dmsDocLocal = new DMSSharePointDocument(DMS, remotestatus,
                       localDocumentPath, dsto.LibraryFolderPlusHiddenSegment, false);
                     tempDMSlist.Add(dmsDocLocal);
+                    DeleteTempFile(tempFileName);
                     continue;
                   }
                 }
@@ -1202,6 +1205,7 @@ namespace DradeZa.DocumentManagementSystems {
                     File.Copy(tempFileName, localDocumentPath, true);
                     File.Delete(tempFileName);
                   } catch {
+                    DeleteTempFile(tempFileName);
                     // If the copy fails but an old draft exists, that stale draft is opened
                     // instead of skipping the file.
                     try {
@@ -1233,6 +1237,7 @@ namespace DradeZa.DocumentManagementSystems {
                     localDocumentPath, dsto.LibraryFolderPlusHiddenSegment, false);
                   tempDMSlist.Add((ADMSDocument)dmsDoc);
                 }
+                DeleteTempFile(tempFileName);
               }
             } catch (Exception exc) {
               PDFUtil.Report.Err(exc);
@@ -1616,6 +1621,7 @@ namespace DradeZa.DocumentManagementSystems {
                 bDraftReady = false;
               }
             }
+            DeleteTempFile(tempFileName);
           };
           DialogSharePointProgress.RunProgress(runProgressor);
         }
@@ -2078,6 +2084,7 @@ namespace DradeZa.DocumentManagementSystems {
           } else if (!string.IsNullOrEmpty(sErrorMessage)) {
             Core.DoErrorMessage(string.Format(Resources.ErrStrSharePointFormattedDownloadFailed, sErrorMessage));
           }
+          DeleteTempFile(tempFile);
         } catch (Exception exc) {
           PDFUtil.Report.Err(exc);
         }
@@ -2189,6 +2196,7 @@ namespace DradeZa.DocumentManagementSystems {
 
       // A metadata cancel fails the check-in even when the upload succeeded.
       if (this.m_oCancelMetaData) {
+        this.m_oCancelMetaData = false;
         PDFUtil.Report.Err("Required metadata entry cancelled by user.  Aborting checkin attempt for file: " + pSharePointDocument.RemoteFileName);
         return false;
       }
@@ -2272,6 +2280,7 @@ namespace DradeZa.DocumentManagementSystems {
         }
 
         if (this.UndoCheckoutPrivate(pSharePointDocument)) {
+          bResult = true;
           // After undo, a draft that differs from the server is replaced by the server copy.
           // Otherwise unsaved edits are reloaded away from disk.
           if (bDraftOutOfDate) {
@@ -3132,6 +3141,7 @@ namespace DradeZa.DocumentManagementSystems {
       #region FOR EACH PAGE
       Boolean bAnotherPageNeeded = false;
       do {
+        xn = null;
         try {
           if (sListGuid != null) {
             xn = ListsSvc.GetListItems(sListGuid, string.Empty, listQuery, listViewFields, sSharePointRowsPerPage, listQueryOptions, null);
@@ -3946,9 +3956,9 @@ namespace DradeZa.DocumentManagementSystems {
           }
 
           string sLibraryFolder = Path.GetDirectoryName(pFilePath).Replace(LocalDraftsFolder, "").Trim(chTrim);
-          string sSiteFolder = m_sSource.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Trim(chTrim);
+          string sSiteFolder = m_sSource.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Replace(":", "__PORT__").Trim(chTrim);
           if (sLibraryFolder.StartsWith(sSiteFolder)) {
-            sLibraryFolder = sLibraryFolder.Replace(sSiteFolder, "").Trim(chTrim);
+            sLibraryFolder = sLibraryFolder.Replace(sSiteFolder, "").Trim(chTrim).Replace("\\", "/");
             string sRemoteFile = string.Format("{0}{1}/{2}", m_sSource, sLibraryFolder, Path.GetFileName(pFilePath));
             DateTime onlineLastModified;
             bool bFileFound;
@@ -3992,6 +4002,15 @@ namespace DradeZa.DocumentManagementSystems {
     private Boolean IsDraftOlder(DateTime localLastChanged, DateTime onlineLastChanged) {
       // Unlike IsDraftOutOfDate, a draft newer than the server copy counts as current.
       return localLastChanged.ToUniversalTime() < onlineLastChanged.ToUniversalTime();
+    }
+
+    private static void DeleteTempFile(string pTempFile) {
+      try {
+        if (!string.IsNullOrEmpty(pTempFile) && File.Exists(pTempFile)) {
+          File.Delete(pTempFile);
+        }
+      } catch {
+      }
     }
 
     private delegate bool HandlerCheckInComments(DMSSharePointDocument pSharePointDocument, bool pUpdateCheckout, bool pForceUpdate, out bool pUploaded, int pProgressID);
