@@ -142,7 +142,6 @@ namespace DradeZa.DocumentManagementSystems
                 // cancelled the check-in.
                 if (cancelled)
                 {
-                    this.m_bNewDocument = false;
                     return cancelled;
                 }
                 if (!this.m_bNewDocument)
