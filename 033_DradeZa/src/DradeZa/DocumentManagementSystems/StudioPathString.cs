@@ -42,7 +42,10 @@ namespace DradeZa.DocumentManagementSystems
         public override string ToString()
         {
             string pFile = Combine(this.Server, this.ProjectID);
-            pFile = Combine(pFile, this.ProjectPath);
+            if (!string.IsNullOrEmpty(this.ProjectPath))
+            {
+                pFile = Combine(pFile, this.ProjectPath);
+            }
             return string.Format("studio://{0}", pFile);
         }
 
