@@ -103,16 +103,27 @@ namespace DradeZa
 								// Ceiling keeps fractional sizes from cutting off the last row or
 								// column; for example 154.6 becomes 155 pixels.
 								var outBitMap = new PDFBitmapGDI((int)Math.Ceiling(nw), (int)Math.Ceiling(nh), PixelFormat.Format32bppArgb, r);
-
-								using (var cGraphics = APDFGraphics.FromImage((outBitMap as PDFBitmapGDI).Bitmap, type))
+								var stored = false;
+								try
 								{
-									// The cache is replaced only when Draw succeeds; on failure
-									// the old cached image stays and false is returned.
-									if (Draw(cGraphics, Rectangle.Empty, -1, pRotation, r, 1.0f, false, false) && outBitMap != null)
+									using (var cGraphics = APDFGraphics.FromImage((outBitMap as PDFBitmapGDI).Bitmap, type))
 									{
-										SetCachedImage(outBitMap, r, pPageCachedImageType);
+										// The cache is replaced only when Draw succeeds; on failure
+										// the old cached image stays and false is returned.
+										if (Draw(cGraphics, Rectangle.Empty, -1, pRotation, r, 1.0f, false, false) && outBitMap != null)
+										{
+											SetCachedImage(outBitMap, r, pPageCachedImageType);
+											stored = true;
 
-										return true;
+											return true;
+										}
+									}
+								}
+								finally
+								{
+									if (!stored)
+									{
+										(outBitMap as IDisposable)?.Dispose();
 									}
 								}
 							}
@@ -833,21 +844,24 @@ namespace DradeZa
 		/// <returns></returns>
 		public Annotation FindAnnotation(string pName)
 		{
-			foreach (var annotation in ipc)
+			lock (iqm)
 			{
-				if (annotation.NameID == pName)
+				foreach (var annotation in ipc)
 				{
-					return annotation;
+					if (annotation.NameID == pName)
+					{
+						return annotation;
+					}
 				}
-			}
-			foreach (var annotationPopup in ipd)
-			{
-				if (annotationPopup.NameID == pName)
+				foreach (var annotationPopup in ipd)
 				{
-					return annotationPopup;
+					if (annotationPopup.NameID == pName)
+					{
+						return annotationPopup;
+					}
 				}
+				return null;
 			}
-			return null;
 		}
 
 		/// <summary>
