@@ -266,12 +266,12 @@ namespace DradeZa.FDF
 
 				//Possible is a xref object definition 
 				int iStart  = strBlock.IndexOf(' ');
-				if (iStart > 0)
+				if (iStart > 0 && !strBlock.Trim().StartsWith("trailer"))
 				{
 					int iNumObj = 0;
 					if (int.TryParse(strBlock.Substring(0, iStart), out iNumObj))
 					{
-						if (strBlock.IndexOf(" 0 obj", iStart, 6) > -1)
+						if (strBlock.Length >= iStart + 6 && strBlock.IndexOf(" 0 obj", iStart, 6) > -1)
 						{
 							mobjXRefList.SetData(iNumObj, new PDFXRef(iNumObj, iTemp, 0, 'n'));
 							mobjXRefList.AddItemPosition(iTemp);
@@ -282,7 +282,7 @@ namespace DradeZa.FDF
 				else if (strBlock.Trim().StartsWith("trailer"))
 				{
 					mobjXRefList.AddItemPosition(iTemp);
-					lPosTrailer = mimportStream.Position;
+					lPosTrailer = (strBlock.Trim().Length > 7) ? iTemp + strBlock.IndexOf("trailer") + 7 : mimportStream.Position;
 				}
 				else if (strBlock.StartsWith("%EOF"))
 				{
@@ -395,7 +395,7 @@ namespace DradeZa.FDF
 							string strTempPdfName	= System.IO.Path.GetFileNameWithoutExtension(System.IO.Path.GetFileName(objFileSpec.Value)) + "_Result.pdf";
 							strTempPdfName			= System.IO.Path.Combine(System.IO.Path.GetTempPath(), strTempPdfName);
 						
-							FileStream resultStream = new FileStream(strTempPdfName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+							FileStream resultStream = new FileStream(strTempPdfName, FileMode.Create, FileAccess.ReadWrite, FileShare.None);
 
 							string strMediaType = "";
 							string strError     = "";
@@ -469,6 +469,7 @@ namespace DradeZa.FDF
 				{
 					PDFUtil.Report.Err(exc);
 					mDoc.TransactionCancel(true);
+					return false;
 				}
 			}
 			finally 
@@ -598,6 +599,7 @@ namespace DradeZa.FDF
 			{
 				PDFUtil.Report.Err(exc, "Error Exporting '" + pFileName + "'!");
 				mDocs.DoDocError(mDoc, exc.Message);
+				return false;
 			}
 			finally 
 			{
@@ -698,6 +700,10 @@ namespace DradeZa.FDF
 			}
 			finally 
 			{
+				if (mimportStream == pStream)
+				{
+					mimportStream = null;
+				}
 				Cleanup();
 			}
 			return true;
@@ -731,7 +737,10 @@ namespace DradeZa.FDF
 				mobjFDFDict["F"]		= new PDFString(mDoc.FileName, PDFStringEncodeEnum.UTF16);
 			}
 
-			mobjFDFDict["ID"]		= mDoc.objRawAccess.ID.Clone();
+			if (mDoc.objRawAccess.ID != null)
+			{
+				mobjFDFDict["ID"]		= mDoc.objRawAccess.ID.Clone();
+			}
 
 			if (pFlgExportAnnot)
 			{
@@ -810,7 +819,7 @@ namespace DradeZa.FDF
 			//write trailer
 			PDFObject.WriteToStream(mimportStream, "trailer");
 			mobjTrailerDict.ToPDFStream(null, mimportStream);
-			PDFObject.WriteToStream(mimportStream, "\r\n%EOF");
+			PDFObject.WriteToStream(mimportStream, "\r\n%%EOF");
 		}
 
 		private void WriteXFDF(bool pFlgExportFields, bool pFlgExportAnnot, List<String> pColFieldnames, bool pFlgExcludeList)
