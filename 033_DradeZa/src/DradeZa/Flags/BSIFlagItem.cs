@@ -23,6 +23,7 @@ namespace DradeZa.Flags
         private OutlineItem.OutlineItemFlagEnu m_oBorderStyle;
         private AAction m_oAction;
         private AnnotationMarkup m_oMarkup;
+        private PDFXRefPtr m_oParentRef;
         #endregion
 
         #region Constructor
@@ -137,7 +138,7 @@ namespace DradeZa.Flags
         public AnnotationMarkup Markup
         {
             get { return m_oMarkup; }
-            set { m_oMarkup = value; }
+            set { m_oMarkup = value; m_oParentRef = null; }
         }
 
         public Page TargetPage
@@ -193,12 +194,13 @@ namespace DradeZa.Flags
         #endregion
 
         /// <summary>
-        /// Reads Title, C, F and A; Parent is not read. Missing entries give a null title,
-        /// transparent colour, Regular style and no action.
+        /// Reads Title, C, F and A; Parent is kept only as a reference. Missing entries give a null
+        /// title, transparent colour, Regular style and no action.
         /// </summary>
         private void InternalInit()
         {
             PDFString lItemData;
+            m_oParentRef = m_oDict["Parent"] as PDFXRefPtr;
 
             //Title
             lItemData = m_oDoc.ovo(m_oDict["Title"]) as PDFString;
@@ -333,6 +335,10 @@ namespace DradeZa.Flags
             {
                 m_oDict["Parent"] = m_oMarkup.ᐁ();
             }
+            else if (m_oParentRef != null)
+            {
+                m_oDict["Parent"] = m_oParentRef;
+            }
             else
             {
                 m_oDict.Remove("Parent");
@@ -346,6 +352,7 @@ namespace DradeZa.Flags
         internal void SetMarkup(AnnotationMarkup pMarkup)
         {
             m_oMarkup = pMarkup;
+            m_oParentRef = null;
             m_sTitle = null;
             m_oAction = null;
             m_oColor = Color.Transparent;
