@@ -6,8 +6,8 @@ using System.Collections.Generic;
 namespace DradeZa.Flags
 {
   /// <summary>
-  /// Keeps items and array in step: items[i] is the flag whose pointer is array[i], so every insert
-  /// or removal is done on both at the same index.
+  /// Keeps items and array in step: items[i] is the i-th flag in array, so every insert or removal
+  /// is done on both at matching indexes.
   /// </summary>
   public class BSIFlags : IEnumerable<BSIFlagItem>
   {
@@ -84,14 +84,14 @@ namespace DradeZa.Flags
       // document is marked as edited.
       Edit();
       items.RemoveAt(currentIndex);
-      array.RemoveAt(currentIndex);
+      array.RemoveAt(arrayIndex(currentIndex));
       // Positions past the end are clamped, so any large value appends the flag as the last item.
       if (pNewPosition > items.Count)
       {
         pNewPosition = items.Count;
       }
       items.Insert(pNewPosition, pFlag);
-      array.Insert(pNewPosition, pFlag.XRefPtr);
+      array.Insert(arrayIndex(pNewPosition), pFlag.XRefPtr);
     }
 
     /// <summary>
@@ -177,7 +177,7 @@ namespace DradeZa.Flags
       }
       else
       {
-        array.Insert(index, pFlag.XRefPtr);
+        array.Insert(arrayIndex(index), pFlag.XRefPtr);
         items.Insert(index, pFlag);
       }
     }
@@ -195,7 +195,7 @@ namespace DradeZa.Flags
         if (index >= 0)
         {
           Edit();
-          array.RemoveAt(index);
+          array.RemoveAt(arrayIndex(index));
           items.RemoveAt(index);
           // The markup is removed from its page only when pDeleteMarkup is true; the flag itself
           // is removed either way.
@@ -217,7 +217,7 @@ namespace DradeZa.Flags
     {
       items = new List<BSIFlagItem>();
       // Entries that do not resolve to a dictionary are skipped, so items can be shorter than
-      // array.
+      // array; arrayIndex maps an item index to its array index.
       for (int i = 0; i < array.Length; i++)
       {
         PDFObject item = doc.ResolveObj(array[i]);
@@ -229,6 +229,18 @@ namespace DradeZa.Flags
           items.Add(flag);
         }
       }
+    }
+
+    private int arrayIndex(int pIndex)
+    {
+      for (int i = 0; i < array.Length; i++)
+      {
+        if (doc.ResolveObj(array[i]) is PDFDictionary && pIndex-- == 0)
+        {
+          return i;
+        }
+      }
+      return array.Length;
     }
 
     public IEnumerator<BSIFlagItem> GetEnumerator()
