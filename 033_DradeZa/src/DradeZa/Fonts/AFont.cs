@@ -218,12 +218,14 @@ namespace DradeZa.Fonts
                     start.Translate(GetWidthFromWindows(code), 0);
                     g.Transform = start;
                 }
+                start.Dispose();
             }
             if (pResetMatrix == true)
             {
                 // Restoring the saved transform discards both the flip and every glyph advance, so
                 // the caller's origin is unchanged.
                 g.Transform = prior;
+                prior.Dispose();
             }
             else
             {
@@ -272,10 +274,12 @@ namespace DradeZa.Fonts
                     start.Translate(GetWidthFromWindows(code), 0);
                     g.Transform = start;
                 }
+                start.Dispose();
             }
             if (pResetMatrix == true)
             {
                 g.Transform = prior;
+                prior.Dispose();
             }
             else
             {
@@ -324,11 +328,13 @@ namespace DradeZa.Fonts
                     start.Translate(GetWidthFromWindows(code), 0);
                     g.Transform = start;
                 }
+                start.Dispose();
             }
 
             if (pResetMatrix == true)
             {
                 g.Transform = prior;
+                prior.Dispose();
             }
             else
             {
@@ -360,13 +366,17 @@ namespace DradeZa.Fonts
                 {
                     // Negates Y and shifts by the running advance; for widths 500 then 600, the
                     // third glyph starts at x = 1100.
-                    path.Transform(new Matrix(1, 0, 0, -1, x, 0));
+                    using (Matrix m = new Matrix(1, 0, 0, -1, x, 0))
+                    {
+                        path.Transform(m);
+                    }
                     // Passing false keeps each glyph as its own figure instead of joining it to
                     // the previous one.
                     graph.AddPath(path, false);
                 }
                 float width = GetWidthFromWindows(code);
                 x += width;
+                path.Dispose();
             }
             return graph;
         }
