@@ -373,10 +373,16 @@ namespace Mirilix.IFC.U3D
 						List<GeometryElement> geometries = new List<GeometryElement>();                        
 						for (int i = 0; i < iCount; i++)
 						{
-							GeometryElement geometry = GeometryElement.GetGeometry(ifcRepresentations [i]);
-							List<GeometryElement> listGemetryElements = GeometryElement.GetGeometryList(geometry);
-							if (listGemetryElements != null)                                
-								geometries.AddRange(listGemetryElements);
+							try
+							{
+								GeometryElement geometry = GeometryElement.GetGeometry(ifcRepresentations [i]);
+								List<GeometryElement> listGemetryElements = GeometryElement.GetGeometryList(geometry);
+								if (listGemetryElements != null)                                
+									geometries.AddRange(listGemetryElements);
+							}
+							catch (Exception)
+							{
+							}
 						}
 
 						GeometryElement.ApplyingBooleanOperations = false;
