@@ -96,8 +96,8 @@ namespace DradeZa.Flags
 		/// </summary>
 		public void MoveFlag(BSIFlagItem pFlag, int pNewPosition)
 		{
-			// Flags not in this list are ignored; the array and the item list stay index-aligned,
-			// so both are changed together.
+			// Flags not in this list are ignored; the array and the item list are changed
+			// together.
 			int i = this.m_oItems.IndexOf(pFlag);
 			if (i < 0)
 				return;
@@ -109,14 +109,14 @@ namespace DradeZa.Flags
 
 			Edit();
 			this.m_oItems.RemoveAt(i);
-			this.m_oArray.RemoveAt(i);
+			this.m_oArray.RemoveAt(ArrayIndex(i));
 
 			// Positions past the end are clamped so the flag is appended instead of throwing.
 			if (pNewPosition > this.m_oItems.Count)
 				pNewPosition = this.m_oItems.Count;
 			
 			this.m_oItems.Insert(pNewPosition, pFlag);
-			this.m_oArray.Insert(pNewPosition, pFlag.PDFXRefPtr);
+			this.m_oArray.Insert(ArrayIndex(pNewPosition), pFlag.PDFXRefPtr);
 
 		}
 
@@ -196,7 +196,7 @@ namespace DradeZa.Flags
 			}
 			else
 			{
-				this.m_oArray.Insert(insert, pFlag.PDFXRefPtr);
+				this.m_oArray.Insert(ArrayIndex(insert), pFlag.PDFXRefPtr);
 				this.m_oItems.Insert(insert, pFlag);
 			}
 		}
@@ -220,7 +220,7 @@ namespace DradeZa.Flags
 				if (i >= 0)
 				{
 					Edit();
-					this.m_oArray.RemoveAt(i);
+					this.m_oArray.RemoveAt(ArrayIndex(i));
 					this.m_oItems.RemoveAt(i);
 					
 					// Non-short-circuit '&' still evaluates both sides, but the markup is deleted
@@ -239,7 +239,7 @@ namespace DradeZa.Flags
 			this.m_oItems = new List<BSIFlagItem>();
 
 			// Array entries that do not resolve to a dictionary are skipped, so item indexes can
-			// drift from array indexes for such documents.
+			// drift from array indexes for such documents; ArrayIndex maps one to the other.
 			for (int i = 0; i < this.m_oArray.Length; i++)
 			{
 				PDFDictionary oThumb = this.m_oDoc.GetXRefItem(this.m_oArray[i]) as PDFDictionary;
@@ -249,6 +249,16 @@ namespace DradeZa.Flags
 					this.m_oItems.Add(oItem);
 				}
 			}
+		}
+
+		private int ArrayIndex(int pIndex)
+		{
+			for (int i = 0; i < this.m_oArray.Length; i++)
+			{
+				if (this.m_oDoc.GetXRefItem(this.m_oArray[i]) is PDFDictionary && pIndex-- == 0)
+					return i;
+			}
+			return this.m_oArray.Length;
 		}
 
 		#endregion
