@@ -29,6 +29,7 @@ namespace DradeZa.Flags
         private OutlineItemFlagEnu m_eFontStyle;
         private AAction m_oAction;
         private Annotations.AnnotationMarkup m_oMarkup;
+        private PDFTypes.PDFXRefPtr m_oParentRef;
         #endregion // Fields
 
         #region Ctors
@@ -169,7 +170,7 @@ namespace DradeZa.Flags
         /// <summary>
         /// Gets or Sets the markup which is attached to this BSIFlagItem.
         /// </summary>
-        public AnnotationMarkup Markup { get { return m_oMarkup; } set { m_oMarkup = value; } }
+        public AnnotationMarkup Markup { get { return m_oMarkup; } set { m_oMarkup = value; m_oParentRef = null; } }
 
         /// <summary>
         /// Returns a value indicating whether this flag item is representing a markup.
@@ -228,6 +229,7 @@ namespace DradeZa.Flags
         #region Internal Methods
         private void Parse()
         {
+            m_oParentRef = m_oDict[KEY_PARENT] as PDFTypes.PDFXRefPtr;
             PDFTypes.PDFString pNameStr = m_oDoc.GetXRefItem(m_oDict[KEY_TITLE]) as PDFTypes.PDFString;
             if (pNameStr != null)
             {
@@ -362,6 +364,10 @@ namespace DradeZa.Flags
             {
                 m_oDict[KEY_PARENT] = m_oMarkup.PDFXRefPtr;
             }
+            else if (m_oParentRef != null)
+            {
+                m_oDict[KEY_PARENT] = m_oParentRef;
+            }
             else
             {
                 m_oDict.Remove(KEY_PARENT);
@@ -375,6 +381,7 @@ namespace DradeZa.Flags
         internal void AttachMarkup(AnnotationMarkup pMarkup)
         {
             m_oMarkup = pMarkup;
+            m_oParentRef = null;
             m_sTitle = null;
             m_oAction = null;
             m_oColor = BBColor.Transparent;
