@@ -3423,6 +3423,7 @@ namespace DradeZa
                 // create a new VP dict.
                 if (vp == null)
                     {
+                    m_oDoc.Edit(PDFXRefPtr);
                     vp = new PDFDictionary();
                     m_oDict["ViewerPreferences"] = vp;
                     }
@@ -3432,6 +3433,7 @@ namespace DradeZa
                 // Create a new value.
                 if (null == val)
                     {
+                    m_oDoc.Edit(PDFXRefPtr);
                     val = new PDFBool(pValue);
                     vp[pKey] = val;
                     }
@@ -4239,9 +4241,9 @@ namespace DradeZa
                         {
                         if (oAnnotData is Annotations.Annotation3D)
                             {
-                            // Only 3D annotations that intersect the clip are drawn into the form.
-                            // Each is placed as its own form XObject at the annotation location.
-                            if (oAnnotData.Rect.IntersectsWith(pClipRect))
+                            // With a clip, only 3D annotations that intersect it are drawn into the
+                            // form. Each is placed as its own form XObject at the annotation location.
+                            if (pClipRect.IsEmpty || oAnnotData.Rect.IntersectsWith(pClipRect))
                                 {
                                 FormObject newXormForm3D = ((Annotations.Annotation3D)oAnnotData).GetFormObject3DControl(m_oDoc, newFormXO);
                                 string sKey = newFormXO.GenerateUniqueResourceName(RES_KEY_XOBJECT, "BBA");
@@ -5037,7 +5039,7 @@ namespace DradeZa
                 m_oDoc.TransactionStart("*", DocTransRebuildEnum.doc);
                 bTranStarted = true;
                 // A null or empty string removes the Metadata key. The stream object stays, and
-                // m_oMetadata is left unchanged.
+                // m_oMetadata is cleared, so new metadata goes into a new stream.
                 if (string.IsNullOrEmpty(pMetadata))
                     {
                     // Delete the meta data
@@ -5046,6 +5048,7 @@ namespace DradeZa
                         m_oDoc.Edit(m_oDict.PDFXRefPtrRoot);
                         m_oDict.Remove(KEY_METADATA);
                         }
+                    m_oMetadata = null;
                     }
                 else
                     {
@@ -5077,10 +5080,11 @@ namespace DradeZa
                     }
                 m_oDoc.TransactionEnd();
                 }
-            catch (Exception)
+            catch (Exception ex)
                 {
                 if (bTranStarted)
                     m_oDoc.TransactionCancel(true);
+                PDFUtil.Report.Err(ex);
                 }
             }
 
@@ -5104,6 +5108,7 @@ namespace DradeZa
             pdfProfileStream.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME, null);
             pdfProfileStream.Add("N", 3);
             pdfProfileStream.Compress(m_oDoc, profileStream);
+            profileStream.Dispose();
             PDFXRef pdfProfileXRef = m_oDoc.Add(pdfProfileStream);
             oOutputIntent.Add("DestOutputProfile", pdfProfileXRef.GetXRefPtr());
             PDFArray oOutputIntentsArray = new PDFArray();
