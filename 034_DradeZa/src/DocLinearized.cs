@@ -65,8 +65,8 @@ namespace DradeZa
                     length=m_oDoc.FileSource.GetFileSize();
                 PDFNumber lengthNum = m_oDict[KEY_LENGTH] as PDFNumber;
                 // The dictionary's length must equal the actual size; a file appended to after
-                // linearization fails here. A missing "L" entry throws instead of returning false.
-                if(length!=lengthNum.ValueInt)
+                // linearization fails here, as does a missing "L" entry.
+                if(lengthNum==null || length!=lengthNum.ValueInt)
                 {
                     m_iIsValid=0;
                     return false;
