@@ -793,9 +793,8 @@ namespace DradeZa.Security
                         }
                         string sRetVal = PDFUtil.ByteToStr(aOutData);
                         // The buffer is sized to the ciphertext, which is longer than the unpadded
-                        // plaintext, so the unused tail stays zero and is trimmed here. Real
-                        // trailing NULs in the text are trimmed as well.
-                        pPDFString.Value = sRetVal.TrimEnd(new char[] { '\x0' });
+                        // plaintext, so only the bytes read are kept.
+                        pPDFString.Value = sRetVal.Substring(0, iStartIdx);
                     }
                 }
             }
@@ -890,8 +889,8 @@ namespace DradeZa.Security
                     }
                     string sRetVal = PDFUtil.ByteToStr(aOutData);
                     // Zero bytes left over past the plaintext in the ciphertext-sized buffer are
-                    // trimmed.
-                    pPDFString.Value = sRetVal.TrimEnd(new char[] { '\x0' });
+                    // dropped: only the bytes read are kept.
+                    pPDFString.Value = sRetVal.Substring(0, iStartIdx);
                 }
             }
         }

@@ -80,7 +80,7 @@ namespace DradeZa.Security
                 m_bIsOwner = this.m_bIsOwner,
                 m_bKey = (byte[])this.m_bKey.Clone(),
                 m_bPromptForPassword = this.m_bPromptForPassword,
-                m_oCryptFilters = this.m_oCryptFilters,
+                m_oCryptFilters = new Dictionary<string, DocSecurityCryptFilter>(this.m_oCryptFilters),
                 m_sDefaultEmbeddedFileCryptFilter = this.m_sDefaultEmbeddedFileCryptFilter,
                 m_sDefaultStreamCryptFilter = this.m_sDefaultStreamCryptFilter,
                 m_sDefaultStringCryptFilter = this.m_sDefaultStringCryptFilter,
@@ -1227,7 +1227,7 @@ namespace DradeZa.Security
             }
             else
             {
-                bPasswordOK = sUserPassword.Length >= 16 && sUVal.StartsWith(sUserPassword.Substring(0, 16));
+                bPasswordOK = sUserPassword.Length >= 16 && sUVal.StartsWith(sUserPassword.Substring(0, 16), StringComparison.Ordinal);
             }
 
             return bPasswordOK;
@@ -1450,13 +1450,15 @@ namespace DradeZa.Security
             String o = this.OwnerPassword;
             if (o.Length < 48)
                 return false;
+            byte[] u = StrToByteArr(this.UserPassword);
             // Validate the owner password 
             string sValidate = o.Substring(32, 8);
 
             byte[] b_pw = TrimByteArr(Encoding.UTF8.GetBytes(pOwnerPassword), 127);
-            byte[] bInput = new byte[b_pw.Length + 8]; // length of (additional password and salt) is not exceeding 127 bytes
+            byte[] bInput = new byte[b_pw.Length + 8 + u.Length]; //(owner pw) + (salt) + (/U value)
 
             Buffer.BlockCopy(b_pw, 0, bInput, 0, b_pw.Length);
+            Buffer.BlockCopy(u, 0, bInput, b_pw.Length + 8, u.Length);
 
             for (int i = 0; i < 8; i++)
             {
@@ -1474,6 +1476,11 @@ namespace DradeZa.Security
             }
 
             // owner password is valid. set the key.
+            sValidate = o.Substring(40, 8);
+            for (int i = 0; i < 8; i++)
+            {
+                bInput[b_pw.Length + i] = (byte)sValidate[i];
+            }
             bHash = oSHA256.ComputeHash(bInput);
 
             // decryption of the encryption key
