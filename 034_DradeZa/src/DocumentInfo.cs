@@ -757,9 +757,9 @@ namespace DradeZa
                         if (oString != null)
                         {
                             PDFTextString obj = new PDFTextString(oString);
-                            // The source key is already in wrapped form and SetInfo wraps it
-                            // again, which leaves ASCII keys unchanged.
-                            SetInfo(pKey, obj.Value);
+                            // The source key is already in wrapped form, so it is unwrapped first,
+                            // as SetInfo wraps it again.
+                            SetInfo(Encoding.UTF8.GetString(PDFUtil.StrToByte(pKey)), obj.Value);
                         }
                     }
                 }
