@@ -646,8 +646,8 @@ namespace Mirilix.Framework.DMS
                             {
                                 // A single shared dialog is used only when every filtered config
                                 // comes from the same factory as the active one and that factory
-                                // supports it. ActiveDMSConfig must not be null here.
-                                if (ActiveDMSConfig.DMSFactory.SupportSingleDialogForMultipleConfigs == true)
+                                // supports it; with no active config the list-selection dialog is used.
+                                if (ActiveDMSConfig != null && ActiveDMSConfig.DMSFactory.SupportSingleDialogForMultipleConfigs == true)
                                 {
                                     lSupportsSingleDialog = true;
                                     foreach (ADMSConfig lDMSItem in ADMSConfigsFiltered)
@@ -777,7 +777,7 @@ namespace Mirilix.Framework.DMS
                             break;
                         default:
                             {
-                                if (APreferences.Keg.DMSShowSelectionDialog == false && ActiveDMSConfig.DMSFactory.SupportSingleDialogForMultipleConfigs == true)
+                                if (APreferences.Keg.DMSShowSelectionDialog == false && ActiveDMSConfig != null && ActiveDMSConfig.DMSFactory.SupportSingleDialogForMultipleConfigs == true)
                                 {
                                     lSupportsSingleDialog = true;
                                     foreach (ADMSConfig lDMSItem in lTempADMS)
@@ -1015,7 +1015,7 @@ namespace Mirilix.Framework.DMS
                             bool lSupportsSingleDialog = false;
                             if (lShowDialog == false)//just one possible dmsconfig, so just use it, unless we need the list-selection dialog.
                             {
-                                if (ActiveDMSConfig.DMSFactory.SupportSingleDialogForMultipleConfigs == true)
+                                if (ActiveDMSConfig != null && ActiveDMSConfig.DMSFactory.SupportSingleDialogForMultipleConfigs == true)
                                 {
                                     lSupportsSingleDialog = true;
                                     foreach (ADMSConfig lDMSItem in lTempADMS)
@@ -2307,11 +2307,11 @@ namespace Mirilix.Framework.DMS
                 {
                     // Rebuilds a partial match as the three-character prefix, then the matched
                     // site, then the path from the first backslash at or after index 4. For
-                    // "SP:host\lib\a.pdf" this gives "SP:" + Site + "\lib\a.pdf". IndexOf returns
-                    // -1 when there is no such backslash, and Substring(-1) would then throw.
+                    // "SP:host\lib\a.pdf" this gives "SP:" + Site + "\lib\a.pdf". With no such
+                    // backslash the path part is empty.
                     string lHTTPPath = pFilePath.Substring(0, 3);
                     int lFolder = pFilePath.IndexOf('\\', 4);
-                    string lFolderPath = pFilePath.Substring(lFolder);
+                    string lFolderPath = lFolder < 0 ? string.Empty : pFilePath.Substring(lFolder);
                     return lHTTPPath + lMatchitem.Site + lFolderPath;
                 }
                 else
