@@ -38,7 +38,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
         /// </summary>
         public static DialogResult OpenFileSelect(IWin32Window pOwner, bool pAllowWorkingOffline, bool pFilterProjects, out ADMSConfig pDMSItem) {
             pDMSItem = null;
-            DialogSelectDMS diagSelect = new DialogSelectDMS();
+            using (DialogSelectDMS diagSelect = new DialogSelectDMS()) {
             diagSelect.Text = Properties.Resources.StrSelectDMSToOpenFileFrom;
             diagSelect._projectsOnly = pFilterProjects;
             diagSelect._allowWorkingOffline = pAllowWorkingOffline;
@@ -52,6 +52,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
                 return DialogResult.Retry;
             }
             return DialogResult.Cancel;
+            }
         }
 
         /// <summary>
@@ -59,7 +60,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
         /// </summary>
         public static DialogResult SaveAsSelect(IWin32Window pOwner, bool pAllowWorkingOffline, out ADMSConfig pDMSItem) {
             pDMSItem = null;
-            DialogSelectDMS diagSelect = new DialogSelectDMS();
+            using (DialogSelectDMS diagSelect = new DialogSelectDMS()) {
             diagSelect.Text = Properties.Resources.StrSelectDMSToSaveFileTo;
             diagSelect._allowWorkingOffline = pAllowWorkingOffline;
             if (diagSelect.ShowDialog(pOwner) == DialogResult.OK) {
@@ -71,6 +72,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
             }
 
             return DialogResult.Cancel;
+            }
     }
 
         /// <summary>
@@ -78,7 +80,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
         /// </summary>
         public static DialogResult FolderSelect(IWin32Window pOwner, bool pAllowWorkingOffline, out ADMSConfig pDMSItem) {
             pDMSItem = null;
-            DialogSelectDMS diagSelect = new DialogSelectDMS();
+            using (DialogSelectDMS diagSelect = new DialogSelectDMS()) {
             diagSelect.Text = Properties.Resources.StrSelectDMSFolderToSaveFileTo;
             diagSelect._allowWorkingOffline = pAllowWorkingOffline;
             if (diagSelect.ShowDialog(pOwner) == DialogResult.OK) {
@@ -90,6 +92,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
             }
 
             return DialogResult.Cancel;
+            }
         }
 
         private void dialogSelectDMS_Load(object sender, EventArgs e) {
@@ -152,12 +155,12 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
         }
         
         /// <summary>
-        /// Closes with OK for any single ADMSConfig row, whatever its state.
+        /// Closes with OK for any single ADMSConfig row not in error, as the OK button does.
         /// </summary>
         private void listViewDMS_DoubleClick(object sender, EventArgs e) {
             if (listViewDMS.SelectedItems.Count == 1) {
                 _admsItem = listViewDMS.SelectedItems[0] as ADMSConfig;
-                if (_admsItem != null) {
+                if (_admsItem != null && _admsItem.DMSState != DMSState.error) {
                     DialogResult = DialogResult.OK;
                 }
             }
