@@ -727,6 +727,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                         new DialogSharePointVersionHistory(m_oDMSSharePoint, dtblFileVersionInfo,
                         FullFilePath, currentState);
                     diag.ShowDialog(this);
+                    diag.Dispose();
                 }
             }
             catch (Exception exc)
@@ -803,6 +804,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                             // Only refresh data if there is data related to this control to return
                             LoadRemoteData(false);
                         }
+                        diag.Dispose();
                     }
                     else
                     {
@@ -891,6 +893,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
             catch (Exception exc)
             {
                 PDFUtil.Report.Err(exc);
+                this.DialogResult = DialogResult.None;
             }
         }
 
@@ -1369,7 +1372,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     // The user input the case format incorrectly (i.e. Library instead of library)
                     // so we need to switch the LibraryFolder and LibraryFolderPath
                     string correctLibraryFolder = this.m_dictLowercaseLibraryName[this.m_sSelectedDocumentLibrary.ToLower()];
-                    comboBoxLibraryFolder.Text.Replace(m_sSelectedDocumentLibrary, correctLibraryFolder);
+                    comboBoxLibraryFolder.Text = comboBoxLibraryFolder.Text.Replace(m_sSelectedDocumentLibrary, correctLibraryFolder);
                     m_sSelectedDocumentLibrary = correctLibraryFolder;
                     m_sLibraryFolderCache = comboBoxLibraryFolder.Text;
                 }
@@ -2147,7 +2150,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     {
                         LibraryFolder = m_oDMSSharePoint.DMSConfig.DocumentLibrary;
                     }
-                    else
+                    else if (!APreferences.Keg.DMSStoreLastAccessedFolder || string.IsNullOrEmpty(m_oDMSSharePoint.DMSConfig.LastAccessedFolder))
                     {
                         LibraryFolder = string.Empty;
                     }
@@ -2267,7 +2270,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     if (!m_dictSiteLibraries.Keys.Contains(sLibraryFolder))
                     {
                         //The submitted folder didn't match case, but it did exist.
-                        comboBoxLibraryFolder.Text.Replace(sLibraryFolder,
+                        comboBoxLibraryFolder.Text = comboBoxLibraryFolder.Text.Replace(sLibraryFolder,
                             m_dictLowercaseLibraryName[sLibraryFolder.ToLower()]);
                     }
 
