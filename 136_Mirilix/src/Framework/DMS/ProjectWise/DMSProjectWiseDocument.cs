@@ -134,7 +134,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
 		public override bool CheckInCommentDlg( int pProgressID)
 		{
             Redline.Core.InputManager.SetDefaultInteraction();
-			return CheckIn(null, -1, false);
+			return CheckIn(null, pProgressID, false);
 		}
 
 				
