@@ -237,9 +237,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                     // and if so, look up the state of the online file.
                     sOnlineFolder = Path.GetDirectoryName(pFilePath).Replace(this.LocalDraftsFolder, "").Trim(delims);
 
-                    // Strips the scheme from the site root and uses '\' so it can be compared with
-                    // the local folder path.
-                    string sNetBase = this.m_oSite.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Trim(delims);
+                    // Strips the scheme from the site root and uses '\' and the port marker so it
+                    // can be compared with the local folder path.
+                    string sNetBase = this.m_oSite.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Replace(":", "__PORT__").Trim(delims);
 
                     if (sOnlineFolder.StartsWith(sNetBase))
                     {
