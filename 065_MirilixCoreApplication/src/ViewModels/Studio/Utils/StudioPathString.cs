@@ -68,13 +68,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Utils
 
         /// <summary>
         /// The output always uses the form without "projects/", so parsing then formatting can
-        /// change the text. With an empty partial path, the result ends in "/", which neither
-        /// pattern accepts.
+        /// change the text. An empty partial path adds no trailing "/", so it parses back as
+        /// empty.
         /// </summary>
         public override string ToString()
         {
             var serverProjectId = Combine(Server, ProjectID);
-            return "studio://" + Combine(serverProjectId, ProjectPartialPath);
+            return "studio://" + (string.IsNullOrEmpty(ProjectPartialPath) ? serverProjectId : Combine(serverProjectId, ProjectPartialPath));
         }
     }
 }
