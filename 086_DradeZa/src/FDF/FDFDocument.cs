@@ -716,7 +716,8 @@ namespace DradeZa.FDF
             else
                 m_oFDFData[KEY_FDF_F] = new PDFString(m_oDocument.FileName, PDFStringEncodeEnum.NONE);
 
-            m_oFDFData[KEY_FDF_ID] = m_oDocument.Trailer.ID.Clone();
+            if (m_oDocument.Trailer.ID != null)
+                m_oFDFData[KEY_FDF_ID] = m_oDocument.Trailer.ID.Clone();
 
             if (pExportAnnoations)
             {
