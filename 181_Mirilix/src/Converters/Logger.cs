@@ -81,7 +81,7 @@ namespace Mirilix.Converters
           Random rnd;
 
           /// <summary>
-          /// Every instance is added to the static loggerList and never removed from it.
+          /// Every instance is added to the static loggerList until it is disposed.
           /// </summary>
           public Logger()
           {
@@ -125,6 +125,10 @@ namespace Mirilix.Converters
                          _log.Close();
                          _log = null;
                     }
+               }
+               lock (loggerList)
+               {
+                    loggerList.Remove(this);
                }
           }
           
