@@ -268,7 +268,7 @@ namespace NavisworksRibbon
       catch (Exception ex)
       {
         Logger.Log("DoProcessGenerateU3DFile failed with exception:");
-        oCallback.Result = 1;
+        oCallback.Result = -1;
         Logger.Log(ex.Message);
         if (ex.InnerException != null)
         {

@@ -89,9 +89,8 @@ namespace Mirilix.NavisworksPlugin2011
             }
             catch (Exception exception)
             {
-                // A thrown exception sets Result to 1, so ConvertToU3D still reports success in
-                // that case.
-                callback.Result = 1;
+                // A thrown exception sets Result to -1, so ConvertToU3D reports failure.
+                callback.Result = -1;
                 this.Logger.Log("DoProcessGenerateU3DFile failed with exception:");
                 this.Logger.Log(exception.Message);
                 if (exception.InnerException != null)
