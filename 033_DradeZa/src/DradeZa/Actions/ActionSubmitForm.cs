@@ -481,11 +481,15 @@ namespace DradeZa.Actions
             if (bka.ContainsKey("Flags"))
             {
                 PDFTypes.PDFNumber num = m_oDoc.ResolvePDFObject(bka["Flags"]) as PDFTypes.PDFNumber;
-                return num.ValueInt;
+                if (num != null)
+                {
+                    return num.ValueInt;
+                }
             }
 
-            // -1 means there is no Flags entry. Cast to SubmitFlags it would read as every bit
-            // set, so callers must test for -1 before using the value as flags.
+            // -1 means there is no Flags entry that resolves to a number. Cast to SubmitFlags it
+            // would read as every bit set, so callers must test for -1 before using the value as
+            // flags.
             return -1;
         }
 
@@ -819,12 +823,13 @@ namespace DradeZa.Actions
                     else
                     {
                         string temp = Util.PDFUtil.GetTempFile(m_oDoc.FileName);
+                        Stream stream = null;
                     
                         try
                         {
                             if (m_oDoc.SaveAsTempFile(temp, Document.SaveTypeEnum.Publish))
                             {
-                                Stream stream = new FileStream(temp, FileMode.Open, FileAccess.Read, FileShare.Read);
+                                stream = new FileStream(temp, FileMode.Open, FileAccess.Read, FileShare.Read);
                                 // The whole saved file is read into memory. The Int32 cast limits this
                                 // path to files shorter than 2 GB.
                                 Int32 bufsize = (Int32)stream.Length;
@@ -851,6 +856,8 @@ namespace DradeZa.Actions
                         }
                         finally
                         {
+                            if (stream != null)
+                                stream.Close();
                             if (File.Exists(temp))
                             {
                                 File.Delete(temp);
