@@ -1188,6 +1188,8 @@ namespace DradeZa.Annotations
                     }
 
                     StampWrapper brx = new StampWrapper(earlyStreamFile);
+                    try
+                    {
                     if (brx.Open(uriFileName, fileName, PreferenceKeg.UserName,
                                  this.m_oDoc.DocumentInfo != null ? this.m_oDoc.DocumentInfo.GetBuiltAllInInfo() : new Dictionary<string, string>()))
                     {
@@ -1277,6 +1279,10 @@ namespace DradeZa.Annotations
                                                                              null, // no clip path
                                                                              false, // don't force cleanse
                                                                              -1);
+                    }
+                    }
+                    finally
+                    {
                         brx.Close();
                         if (deleteAfter)
                         {
