@@ -427,9 +427,8 @@ namespace DradeZa.Annotations
 
         protected override bool InSpace(Space pSpace)
         {
-            // Hit testing here uses the end point as it was at the last reformat, not the live end
-            // point.
-            return pSpace.Contains(ThroughTheAAMatrix(m_fReformatEndPoint));
+            // Hit testing here uses the live end point.
+            return pSpace.Contains(ThroughTheAAMatrix(m_fEndPoint));
         }
 
         #endregion // IsMouseDown
@@ -901,11 +900,15 @@ namespace DradeZa.Annotations
                 if (m_eLeaderLineType == LineTypeEnum.LineDimension)
                 {
                     m_oTextAndLineRegion = GraphicUtil.GetSelectableRegionFromLine(m_fStartPoint, m_fStartMidPoint, m_fBorderWidth, pScale);
-                    m_oTextAndLineRegion.Union(GraphicUtil.GetSelectableRegionFromLine(m_fStartMidPoint, m_fEndMidPoint, m_fBorderWidth, pScale));
-                    m_oTextAndLineRegion.Union(GraphicUtil.GetSelectableRegionFromLine(m_fEndMidPoint, m_fEndPoint, m_fBorderWidth, pScale));
+                    using (Region l_oRegion = GraphicUtil.GetSelectableRegionFromLine(m_fStartMidPoint, m_fEndMidPoint, m_fBorderWidth, pScale))
+                        m_oTextAndLineRegion.Union(l_oRegion);
+                    using (Region l_oRegion = GraphicUtil.GetSelectableRegionFromLine(m_fEndMidPoint, m_fEndPoint, m_fBorderWidth, pScale))
+                        m_oTextAndLineRegion.Union(l_oRegion);
 
                     if (m_upoTextData != null)
                     {
+                        if (m_oTextRegion != null)
+                            m_oTextRegion.Dispose();
                         m_oTextRegion = new Region();
                         m_oTextRegion.MakeEmpty();
                         for (DradeZa.Fonts.TextData.TextCommand.APDFTextCommand l_oCommand = m_upoTextData.FirstCommand; l_oCommand != null; l_oCommand = l_oCommand.Next)
@@ -1380,6 +1383,9 @@ namespace DradeZa.Annotations
                 }
                 pPDFGraphics.DrawPath(l_oPen, l_oStartPath);
                 pPDFGraphics.DrawPath(l_oPen, l_oEndPath);
+                l_oStartPath.Dispose();
+                l_oEndPath.Dispose();
+                l_oPen.Dispose();
             }
         }
 
@@ -2225,9 +2231,9 @@ namespace DradeZa.Annotations
                 PointF l_fIntersection = PointF.Empty;
                 PointF[] l_fTextPoints = new PointF[4];
                 RectangleF l_fEndRect = RectangleF.Empty;
-                // Unlike RebuildData, this starts false, so a line with no caption draws no
-                // caption leader. Both arrow shapes below are then non-null.
-                bool l_bDrawLeaderText = false;
+                // Like RebuildData, this starts true, so a line with no caption draws no
+                // caption leader.
+                bool l_bDrawLeaderText = true;
                 bool l_bLeaderTextHit = false;
                 if (l_oRenderer != null)
                 {
@@ -2315,9 +2321,11 @@ namespace DradeZa.Annotations
                     float l_fStartOffSetV = GetKeyLengthH(m_eStartLine, m_fStartLineScale > 0 ? m_fStartLineScale : m_fBorderWidth);
                     float l_fEndOffSetV = GetKeyLengthH(m_eEndLine, m_fEndLineScale > 0 ? m_fEndLineScale : m_fBorderWidth);
 
-                    // Here arrows go outside for any end type whenever the space runs short,
-                    // whereas RebuildData requires arrows at both ends.
-                    if (l_fStartDistanceToEndPoint - l_fEndRect.Width < l_fStartOffSetV * 1.5f + (l_fEndOffSetV * 1.5f))
+                    // As in RebuildData, arrows go outside only when both ends are arrows and the
+                    // space runs short.
+                    if ((m_eStartLine == LineEndEnum.ClosedArrow || m_eStartLine == LineEndEnum.OpenArrow) &&
+                        (m_eEndLine == LineEndEnum.ClosedArrow || m_eEndLine == LineEndEnum.OpenArrow) &&
+                        l_fStartDistanceToEndPoint - l_fEndRect.Width < l_fStartOffSetV * 1.5f + (l_fEndOffSetV * 1.5f))
                     {
                         l_bArrowsOutside = true;
                     }
