@@ -855,10 +855,10 @@ namespace DradeZa.Actions
                 System.Collections.Generic.HashSet<string> resID=m_oDoc.Documents.GlobalPDFRes.SetRecursive(m_oDoc,m_oDict[pKey],false,out obj);
 
                 int i=0;
-                // IDs are stored under the key plus a running index, such as "Fields0" and
-                // "Fields1"; the prefix argument is not part of these keys.
+                // IDs are stored under the prefix, the key and a running index, such as "AFields0"
+                // and "AFields1", so each level of the Next chain keeps its own entries.
                 foreach(string s in resID)
-                    pGlobalResIDTable[pKey + i++]=s;
+                    pGlobalResIDTable[pResPrefix + pKey + i++]=s;
 
                 pDict[pKey]=obj;
                 return true;
@@ -878,7 +878,7 @@ namespace DradeZa.Actions
 
                 int i=0;
                 foreach(string s in resID)
-                    pGlobalResIDTable[pKey + i++]=s;
+                    pGlobalResIDTable[pResPrefix + pKey + i++]=s;
 
                 m_oDict[pKey]=obj;
                 return true;
