@@ -497,6 +497,7 @@ namespace DradeZa.Actions
 
                         case "C":
                             {
+                                m_oTargetDoc = null;
                                 PDFString oEntry = m_oDoc.GetXRefItem(pTargetDict[KEY_TARGET_N]) as PDFString;
 
                                 // The target is looked up by embedded-file name first; only when
@@ -563,8 +564,8 @@ namespace DradeZa.Actions
                                     }
                                 }
 
-                                // When the child could not be opened, m_oTargetDoc keeps whatever
-                                // it held before, and that document is passed to the nested level.
+                                // When the child could not be opened, m_oTargetDoc stays null, and
+                                // the nested level then does nothing.
                                 oDict = m_oDoc.GetXRefItem(pTargetDict[KEY_T]) as PDFDictionary;
 
                                 if (oDict != null)
