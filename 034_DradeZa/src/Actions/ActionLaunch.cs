@@ -166,7 +166,11 @@ public class ActionLaunch : AAction
 		pParameters = "";
 		if (xRefItem2 is PDFDictionary && xRefItem2 is PDFDictionary pDFDictionary)
 		{
-			pFileName = (pDFDictionary["F"] as PDFString).Value;
+			if (!(pDFDictionary["F"] is PDFString pDFString4))
+			{
+				return false;
+			}
+			pFileName = pDFString4.Value;
 			IFileSourceFactory fileSourceFactory = UtilitiesFactory.Worker.CreateFileSourceFactory();
 			IFileSource fileSource = fileSourceFactory.Create(pFileName);
 			if (!fileSource.FileExists())
@@ -199,6 +203,10 @@ public class ActionLaunch : AAction
 		{
 			PDFFileSpec pDFFileSpec = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, xRefItem);
 			pFileName = ((!string.IsNullOrEmpty(pDFFileSpec.Description)) ? pDFFileSpec.Description : pDFFileSpec.Value);
+		}
+		else
+		{
+			return false;
 		}
 		return true;
 	}
