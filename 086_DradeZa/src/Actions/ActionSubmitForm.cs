@@ -354,7 +354,10 @@ namespace DradeZa.Actions
             if (m_oDict.ContainsKey(KEY_FLAGS))
             {
                 PDFNumber nFlags = m_oDoc.GetXRefItem(m_oDict[KEY_FLAGS]) as PDFNumber;
-                return nFlags.ValueInt;
+                if (nFlags != null)
+                {
+                    return nFlags.ValueInt;
+                }
             }
             return -1;
         }
