@@ -493,9 +493,9 @@ namespace DradeZa.Actions
 					{
 						AcroFormField oField = (this.m_oAnnotation as AnnotationWidget).FormField;
 
-						// The event is always created as Field_MouseDown, whatever pEventType is.
-						// pEventType only decides whether Value is filled in below.
-						JavaScriptEvent oEvent = new JavaScriptEvent(pScript, EventTypeEnu.Field_MouseDown);
+						// The event type comes from pEventType, which also decides whether Value
+						// is filled in below.
+						JavaScriptEvent oEvent = new JavaScriptEvent(pScript, pEventType);
 						string fieldName = oField.NameFull;
 						oEvent.Target = pScript.JSDoc.GetField(fieldName);
 						oEvent.TargetName = fieldName;
