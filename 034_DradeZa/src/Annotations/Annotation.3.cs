@@ -1071,7 +1071,7 @@ namespace DradeZa.Annotations
             {
                 // Values that are not in either control point list are ignored, so the anchor is
                 // always one of the known points.
-                if (ControlPointData.ControlPoints.Contains(value) || ControlPointData.ControlPointsGroup.Contains(value))
+                if (ControlPointData.ControlPoints.Contains(value) || (ControlPointData.ControlPointsGroup != null && ControlPointData.ControlPointsGroup.Contains(value)))
                 {
                     ControlPointData.AnchorPoint = value;
                 }
