@@ -246,6 +246,7 @@ namespace DradeZa.Annotations
                 cloudPen.StrokeLineJoin = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFLineJoin.Bevel;
 
                 pGraphic.DrawPath(cloudPen, path);
+                cloudPen.Dispose();
             }
         }
 
