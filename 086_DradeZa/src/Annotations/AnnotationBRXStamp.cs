@@ -1464,7 +1464,7 @@ namespace DradeZa.Annotations
 
                 Documents.DocumentOpenResultEnu oResultCode;
                 bool bOpen;
-                StampWrapper oStamp;
+                StampWrapper oStamp = null;
 
                 try
                 {
@@ -1589,12 +1589,11 @@ namespace DradeZa.Annotations
 
                         // This reads from oStamp.Document, so it must run before Close.
                         oPCB = m_oDoc.DocCatalog.PageToPCB(oStamp.Document, 0, oFormObject, oStampPage.CropBox);
-
-                        oStamp.Close();
                     }
                 }
                 finally
                 {
+                    oStamp?.Close();
                     if (bFileCreated)
                     {
                         try
