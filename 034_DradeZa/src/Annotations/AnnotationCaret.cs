@@ -257,6 +257,10 @@ namespace DradeZa.Annotations
                 // read as a PDFNumber, so a four-entry array of numbers is assumed.
                 m_rCaretBox = new BBRectangleF(m_rRectBox.X + left, m_rRectBox.Y + bottom, m_rRectBox.Width - left - right, m_rRectBox.Height - bottom - top);
             }
+            else
+            {
+                m_rCaretBox = m_rRectBox;
+            }
         }
 
         protected override void RebuildData()
