@@ -1027,7 +1027,7 @@ namespace DradeZa.Annotations
                     if (this.BackThroughTheAAMatrix(this.ControlPointData.ControlPointStretchBottom.PointF) == joint.EndPoint && knee.Y > end.Y)
                     {
                         //Adjusting for flipping upsidedown
-                        knee.Y = end.Y - (joint.EndPoint.Y - end.Y);
+                        knee.Y = end.Y - (knee.Y - end.Y);
                     }
                     joint.KneePoint = knee;
                     joint.EndPoint = end;
@@ -2710,7 +2710,9 @@ namespace DradeZa.Annotations
                             path.AddPath(pPDFGraphics.CreateGraphicsPathEndPoint(beg, ledge, m_eLineEnd, m_fBorderWidth * 3.0f), false);
                         }
                         pPDFGraphics.DrawPath(pdfPen, path);
+                        path.Dispose();
                     }
+                    pdfPen.Dispose();
                 }
             }
 
@@ -4285,6 +4287,7 @@ namespace DradeZa.Annotations
                             {
                                 ld = BBColor.FromArgb((int)(m_fOpacity * 255f), ld);
                             }
+                            pen.Color = ld;
                             g.DrawRectangle(pen, m_rTextBoxRect);
                         }
                     }
