@@ -450,7 +450,7 @@ namespace DradeZa.Annotations
 
         protected override bool InSpace(Space pSpace)
         {
-            return pSpace.Contains(ThroughTheAAMatrix(m_oLastEndPoint));
+            return pSpace.Contains(ThroughTheAAMatrix(EndPoint));
         }
 
         public LineEndEnum StartLine
@@ -1679,6 +1679,8 @@ namespace DradeZa.Annotations
 
                 pPDFGraphics.DrawPath(pPen, oPathS);
                 pPDFGraphics.DrawPath(pPen, oPathE);
+                oPathS.Dispose();
+                oPathE.Dispose();
                 pPen.Dispose();
             }
         }
@@ -3520,8 +3522,11 @@ namespace DradeZa.Annotations
                 float startPointKeyScaleH = AnnotationLine.GetKeyLengthH(m_eStartLine, m_fStartLineScale > 0 ? m_fStartLineScale : m_fBorderWidth);
                 float endPointKeyScaleH = AnnotationLine.GetKeyLengthH(m_eEndLine, m_fEndLineScale > 0 ? m_fEndLineScale : m_fBorderWidth);
                 bool tooShort = false;
-                // Unlike the appearance path, this test applies to all end types.
-                if ((fLength - tb.Width) < startPointKeyScaleH * 1.5f + endPointKeyScaleH * 1.5f)
+                // As in the appearance path, this test applies only when both ends are dimension or
+                // open-arrow ends.
+                if ((m_eStartLine == LineEndEnum.LineDimension || m_eStartLine == LineEndEnum.OpenArrow) &&
+                    (m_eEndLine == LineEndEnum.LineDimension || m_eEndLine == LineEndEnum.OpenArrow) &&
+                    (fLength - tb.Width) < startPointKeyScaleH * 1.5f + endPointKeyScaleH * 1.5f)
                 {
                     tooShort = true;
                 }
