@@ -1271,7 +1271,7 @@ namespace DradeZa.Annotations
             get
             {
                 // Group children show the group parent's contents as their tooltip.
-                if (this.IsGroupedChild)
+                if (this.IsGroupedChild && m_oInReplyTo != null)
                 {
                     return m_oInReplyTo.Contents;
                 }
@@ -5478,12 +5478,13 @@ namespace DradeZa.Annotations
 
         /// <summary>
         /// Dissolves one level of the nesting tree. Top-level markups become standalone, and each
-        /// top-level subgroup becomes its own group headed by its first markup. m_oGroupNestingTree
-        /// must be set on entry.
+        /// top-level subgroup becomes its own group headed by its first markup. The nesting tree is
+        /// built on demand; with no group members nothing is dissolved.
         /// </summary>
         public void UngroupAnnotations()
         {
-            if (m_oGroupNestingTree.HasChildren)
+            GroupNestingNode root = GroupNesting;
+            if (root != null && root.HasChildren)
             {
                 BeginBatchUpdate();
                 // The full deep member list is captured for the ungroup event before the tree is
