@@ -702,7 +702,7 @@ namespace DradeZa.Annotations
 										rCaption = new BBRectangleF(fLenOffsetX, fLenOffsetY - (szRichText.Height / 2), szRichText.Width, szRichText.Height);
 										break;
 									case 90:
-										rCaption = new BBRectangleF(fLenOffsetX - (szRichText.Width / 2) + (szRichText.Height / 2), fLenOffsetY, szRichText.Width, szRichText.Height);
+										rCaption = new BBRectangleF(fLenOffsetX - (szRichText.Width / 2) + (szRichText.Height / 2), fLenOffsetY - (szRichText.Height / 2), szRichText.Width, szRichText.Height);
 										break;
 									case 180:
 										rCaption = new BBRectangleF(fLenOffsetX, fLenOffsetY - (szRichText.Height / 2), szRichText.Width, szRichText.Height);
