@@ -699,6 +699,8 @@ namespace DradeZa.Annotations
 
 				if (m_oTextData != null)
 				{
+					if (m_oTextRegion != null)
+						m_oTextRegion.Dispose();
 					m_oTextRegion = WinHitTestFactory.CreateEmpty();
 					var cmd = m_oTextData.FirstCommand;
 					while (cmd != null)
@@ -2138,6 +2140,8 @@ namespace DradeZa.Annotations
 				{
 					foreach (var xCutOutPoints in m_oCutOuts)
 					{
+						if (xCutOutPoints.Count == 0)
+							continue;
 						//Start a new path
 						oPcb.ClosePath();
 
