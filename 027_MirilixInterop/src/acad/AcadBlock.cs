@@ -787,7 +787,7 @@ namespace Mirilix.Interop.acad
       {
          Type type = m_oThis.GetType();
          object[] argArray = new object[] {
-                Profile,
+                Profile != null ? Profile.MirilixInteropHandle : null,
                 Height,
                 TaperAngle};
          object result = type.InvokeMember("AddExtrudedSolid", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, argArray);
@@ -797,7 +797,7 @@ namespace Mirilix.Interop.acad
       {
          Type type = m_oThis.GetType();
          object[] argArray = new object[] {
-                Profile,
+                Profile != null ? Profile.MirilixInteropHandle : null,
                 Path};
          object result = type.InvokeMember("AddExtrudedSolidAlongPath", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, argArray);
          return new Acad3DSolid(result);
@@ -807,7 +807,7 @@ namespace Mirilix.Interop.acad
          Type type = m_oThis.GetType();
          object[] argArray = new object[] {
                 PointsArray,
-                Annotation,
+                Annotation != null ? Annotation.MirilixInteropHandle : null,
                 Type};
          object result = type.InvokeMember("AddLeader", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, argArray);
          return new AcadLeader(result);
@@ -870,7 +870,7 @@ namespace Mirilix.Interop.acad
       {
          Type type = m_oThis.GetType();
          object[] argArray = new object[] {
-                Profile,
+                Profile != null ? Profile.MirilixInteropHandle : null,
                 AxisPoint,
                 AxisDir,
                 Angle};

@@ -828,10 +828,9 @@ namespace Mirilix.Interop.acad
 		{
 			Type thisType = m_oThis.GetType();
 			object[] args = new object[3];
-			// Profile is passed as the AcadRegion wrapper itself, not its handle. What the server
-			// receives is whatever marshaling does with that managed object.
+			// Profile is passed as the handle the AcadRegion wrapper holds.
 			// AddExtrudedSolidAlongPath and AddRevolvedSolid do the same.
-			args[0] = Profile;
+			args[0] = Profile != null ? Profile.MirilixInteropHandle : null;
 			args[1] = Height;
 			args[2] = TaperAngle;
 			object outVal = thisType.InvokeMember("AddExtrudedSolid", BindingFlags.InvokeMethod, null, m_oThis, args);
@@ -842,7 +841,7 @@ namespace Mirilix.Interop.acad
 		{
 			Type thisType = m_oThis.GetType();
 			object[] args = new object[2];
-			args[0] = Profile;
+			args[0] = Profile != null ? Profile.MirilixInteropHandle : null;
 			args[1] = Path;
 			object outVal = thisType.InvokeMember("AddExtrudedSolidAlongPath", BindingFlags.InvokeMethod, null, m_oThis, args);
 			return new Acad3DSolid(outVal);
@@ -853,9 +852,9 @@ namespace Mirilix.Interop.acad
 			Type thisType = m_oThis.GetType();
 			object[] args = new object[3];
 			args[0] = PointsArray;
-			// Annotation is passed as the AcadEntity wrapper object, in the same way as the region
-			// profiles.
-			args[1] = Annotation;
+			// Annotation is passed as the handle the AcadEntity wrapper holds, in the same way as
+			// the region profiles.
+			args[1] = Annotation != null ? Annotation.MirilixInteropHandle : null;
 			// The enum is boxed with its enum type and passed on as is.
 			args[2] = Type;
 			object outVal = thisType.InvokeMember("AddLeader", BindingFlags.InvokeMethod, null, m_oThis, args);
@@ -919,7 +918,7 @@ namespace Mirilix.Interop.acad
 		{
 			Type thisType = m_oThis.GetType();
 			object[] args = new object[4];
-			args[0] = Profile;
+			args[0] = Profile != null ? Profile.MirilixInteropHandle : null;
 			args[1] = AxisPoint;
 			args[2] = AxisDir;
 			args[3] = Angle;

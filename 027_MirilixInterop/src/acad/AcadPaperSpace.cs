@@ -538,7 +538,7 @@ namespace Mirilix.Interop.acad
 
         public virtual Acad3DSolid AddExtrudedSolidAlongPath(AcadRegion Profile, object Path)
         {
-            object result = InvokeComMethod("AddExtrudedSolidAlongPath", Profile, Path);
+            object result = InvokeComMethod("AddExtrudedSolidAlongPath", Profile != null ? Profile.MirilixInteropHandle : null, Path);
             return new Acad3DSolid(result);
         }
 
@@ -589,7 +589,7 @@ namespace Mirilix.Interop.acad
 
         public virtual Acad3DSolid AddRevolvedSolid(AcadRegion Profile, object AxisPoint, object AxisDir, double Angle)
         {
-            object result = InvokeComMethod("AddRevolvedSolid", Profile, AxisPoint, AxisDir, Angle);
+            object result = InvokeComMethod("AddRevolvedSolid", Profile != null ? Profile.MirilixInteropHandle : null, AxisPoint, AxisDir, Angle);
             return new Acad3DSolid(result);
         }
 
