@@ -717,13 +717,13 @@ namespace Mirilix.Interop.acad {
         }
         
         /// <summary>
-        /// The argument is placed in args as given, so the object receives this reference itself.
+        /// The argument is placed in args as the handle the wrapper holds.
         /// </summary>
         public virtual void CopyFrom(AcadPlotConfiguration pPlotConfig) {
             System.Type type = m_oThis.GetType();
             object[] args;
             args = new object[] {
-                    pPlotConfig};
+                    (object)pPlotConfig == null ? null : pPlotConfig.MirilixInteropHandle};
             type.InvokeMember("CopyFrom", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
         }
         
