@@ -427,9 +427,8 @@ namespace Mirilix.Interop.acad
     public virtual void SetColor2(System.String bstrCellStyle, AcadAcCmColor color)
     {
       Type oType = m_oThis.GetType();
-      // The AcadAcCmColor wrapper itself goes into the argument array, not its
-      // MirilixInteropHandle.
-      object[] oParams = new object[] {bstrCellStyle, color};
+      // The handle the AcadAcCmColor wrapper holds goes into the argument array.
+      object[] oParams = new object[] {bstrCellStyle, color.MirilixInteropHandle};
       object oResult = oType.InvokeMember("SetColor2", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oParams);
     }
 
@@ -444,7 +443,7 @@ namespace Mirilix.Interop.acad
     public virtual void SetBackgroundColor2(System.String bstrCellStyle, AcadAcCmColor color)
     {
       Type oType = m_oThis.GetType();
-      object[] oParams = new object[] {bstrCellStyle, color};
+      object[] oParams = new object[] {bstrCellStyle, color.MirilixInteropHandle};
       object oResult = oType.InvokeMember("SetBackgroundColor2", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oParams);
     }
 
@@ -573,7 +572,7 @@ namespace Mirilix.Interop.acad
     public virtual void SetGridColor2(System.String bstrCellStyle, AcGridLineType gridLineTypes, AcadAcCmColor pColor)
     {
       Type oType = m_oThis.GetType();
-      object[] oParams = new object[] {bstrCellStyle, gridLineTypes, pColor};
+      object[] oParams = new object[] {bstrCellStyle, gridLineTypes, pColor.MirilixInteropHandle};
       object oResult = oType.InvokeMember("SetGridColor2", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oParams);
     }
 
@@ -714,7 +713,7 @@ namespace Mirilix.Interop.acad
     public virtual void SetColor(System.Int32 rowTypes, AcadAcCmColor pColor)
     {
       Type oType = m_oThis.GetType();
-      object[] oParams = new object[] {rowTypes, pColor};
+      object[] oParams = new object[] {rowTypes, pColor.MirilixInteropHandle};
       object oResult = oType.InvokeMember("SetColor", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oParams);
     }
 
@@ -729,7 +728,7 @@ namespace Mirilix.Interop.acad
     public virtual void SetBackgroundColor(System.Int32 rowTypes, AcadAcCmColor pColor)
     {
       Type oType = m_oThis.GetType();
-      object[] oParams = new object[] {rowTypes, pColor};
+      object[] oParams = new object[] {rowTypes, pColor.MirilixInteropHandle};
       object oResult = oType.InvokeMember("SetBackgroundColor", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oParams);
     }
 
@@ -788,7 +787,7 @@ namespace Mirilix.Interop.acad
     public virtual void SetGridColor(System.Int32 gridLineTypes, System.Int32 rowTypes, AcadAcCmColor pColor)
     {
       Type oType = m_oThis.GetType();
-      object[] oParams = new object[] {gridLineTypes, rowTypes, pColor};
+      object[] oParams = new object[] {gridLineTypes, rowTypes, pColor.MirilixInteropHandle};
       object oResult = oType.InvokeMember("SetGridColor", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oParams);
     }
 

@@ -273,7 +273,7 @@ public virtual  AcadAcCmColor GetGridColor2(int nRow, int nCol, AcGridLineType n
 /// <summary>
 /// The color argument is forwarded as given.
 /// </summary>
-public virtual  void SetGridColor2(int nRow, int nCol, AcGridLineType nGridLineType, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[4] {nRow,nCol,nGridLineType,pColor} ;type.InvokeMember("SetGridColor2",BindingFlags.InvokeMethod,null,m_oThis,parameters);
+public virtual  void SetGridColor2(int nRow, int nCol, AcGridLineType nGridLineType, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[4] {nRow,nCol,nGridLineType,pColor.MirilixInteropHandle} ;type.InvokeMember("SetGridColor2",BindingFlags.InvokeMethod,null,m_oThis,parameters);
 }
 public virtual  bool GetGridVisibility2(int nRow, int nCol, AcGridLineType nGridLineType){ Type type = m_oThis.GetType();object[] parameters; object res; parameters = new object[3] {nRow,nCol,nGridLineType} ;res = type.InvokeMember("GetGridVisibility2",BindingFlags.InvokeMethod,null,m_oThis,parameters);return (bool)res;}
 public virtual  void SetGridVisibility2(int nRow, int nCol, AcGridLineType nGridLineType, bool bVisible){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[4] {nRow,nCol,nGridLineType,bVisible} ;type.InvokeMember("SetGridVisibility2",BindingFlags.InvokeMethod,null,m_oThis,parameters);
@@ -397,7 +397,7 @@ public virtual  AcadAcCmColor GetCellGridColor(int row, int col, AcCellEdgeMask 
 /// <summary>
 /// The color argument is forwarded after the edge mask.
 /// </summary>
-public virtual  void SetCellGridColor(int row, int col, int edges, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[4] {row,col,edges,pColor} ;type.InvokeMember("SetCellGridColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
+public virtual  void SetCellGridColor(int row, int col, int edges, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[4] {row,col,edges,pColor.MirilixInteropHandle} ;type.InvokeMember("SetCellGridColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
 }
 public virtual  bool GetCellGridVisibility(int row, int col, AcCellEdgeMask edge){ Type type = m_oThis.GetType();object[] parameters; object res; parameters = new object[3] {row,col,edge} ;res = type.InvokeMember("GetCellGridVisibility",BindingFlags.InvokeMethod,null,m_oThis,parameters);return (bool)res;}
 public virtual  void SetCellGridVisibility(int row, int col, int edges, bool bValue){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[4] {row,col,edges,bValue} ;type.InvokeMember("SetCellGridVisibility",BindingFlags.InvokeMethod,null,m_oThis,parameters);
@@ -616,7 +616,7 @@ public virtual  AcadAcCmColor GetBackgroundColor(AcRowType rowType){ Type type =
 /// <summary>
 /// The color argument is forwarded after the row types.
 /// </summary>
-public virtual  void SetBackgroundColor(int rowTypes, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[2] {rowTypes,pColor} ;type.InvokeMember("SetBackgroundColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
+public virtual  void SetBackgroundColor(int rowTypes, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[2] {rowTypes,pColor.MirilixInteropHandle} ;type.InvokeMember("SetBackgroundColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
 }
 /// <summary>
 /// Each call wraps the returned color in a new instance.
@@ -625,7 +625,7 @@ public virtual  AcadAcCmColor GetContentColor(AcRowType rowType){ Type type = m_
 /// <summary>
 /// The color argument is forwarded after the row types.
 /// </summary>
-public virtual  void SetContentColor(int rowTypes, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[2] {rowTypes,pColor} ;type.InvokeMember("SetContentColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
+public virtual  void SetContentColor(int rowTypes, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[2] {rowTypes,pColor.MirilixInteropHandle} ;type.InvokeMember("SetContentColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
 }
 public virtual  string GetTextStyle(AcRowType rowType){ Type type = m_oThis.GetType();object[] parameters; object res; parameters = new object[1] {rowType} ;res = type.InvokeMember("GetTextStyle",BindingFlags.InvokeMethod,null,m_oThis,parameters);return (string)res;}
 public virtual  void SetTextStyle(int rowTypes, string bstrName){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[2] {rowTypes,bstrName} ;type.InvokeMember("SetTextStyle",BindingFlags.InvokeMethod,null,m_oThis,parameters);
@@ -643,7 +643,7 @@ public virtual  AcadAcCmColor GetGridColor(AcGridLineType gridLineType, AcRowTyp
 /// <summary>
 /// The color argument is forwarded last.
 /// </summary>
-public virtual  void SetGridColor(int gridLineTypes, int rowTypes, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[3] {gridLineTypes,rowTypes,pColor} ;type.InvokeMember("SetGridColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
+public virtual  void SetGridColor(int gridLineTypes, int rowTypes, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[3] {gridLineTypes,rowTypes,pColor.MirilixInteropHandle} ;type.InvokeMember("SetGridColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
 }
 public virtual  bool GetGridVisibility(AcGridLineType gridLineType, AcRowType rowType){ Type type = m_oThis.GetType();object[] parameters; object res; parameters = new object[2] {gridLineType,rowType} ;res = type.InvokeMember("GetGridVisibility",BindingFlags.InvokeMethod,null,m_oThis,parameters);return (bool)res;}
 public virtual  void SetGridVisibility(int gridLineTypes, int rowTypes, bool bValue){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[3] {gridLineTypes,rowTypes,bValue} ;type.InvokeMember("SetGridVisibility",BindingFlags.InvokeMethod,null,m_oThis,parameters);
@@ -696,7 +696,7 @@ public virtual  AcadAcCmColor GetCellContentColor(int row, int col){ Type type =
 /// <summary>
 /// The color argument is forwarded after row and col.
 /// </summary>
-public virtual  void SetCellContentColor(int row, int col, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[3] {row,col,pColor} ;type.InvokeMember("SetCellContentColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
+public virtual  void SetCellContentColor(int row, int col, AcadAcCmColor pColor){ Type type = m_oThis.GetType();object[] parameters; parameters = new object[3] {row,col,pColor.MirilixInteropHandle} ;type.InvokeMember("SetCellContentColor",BindingFlags.InvokeMethod,null,m_oThis,parameters);
 }
 /// <summary>
 /// The overrides are returned raw.
