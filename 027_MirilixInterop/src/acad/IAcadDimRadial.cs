@@ -103,9 +103,9 @@ namespace Mirilix.Interop.acad
         string TextStyle { [DispId(0xdd), TypeLibFunc(0x40)] get; [param: MarshalAs(UnmanagedType.BStr), In] [DispId(0xdd), TypeLibFunc(0x40)] set; }
         double TextHeight { [DispId(0xde), TypeLibFunc(0x40)] get; [param: In] [DispId(0xde), TypeLibFunc(0x40)] set; }
         bool SuppressLeadingZeros { [DispId(0xdf), TypeLibFunc(0x40)] get; [param: In] [DispId(0xdf), TypeLibFunc(0x40)] set; }
-        bool SuppressTrailingZeros { [DispId(0xdf), TypeLibFunc(0x40)] get; [param: In] [DispId(0xdf), TypeLibFunc(0x40)] set; }
+        bool SuppressTrailingZeros { [DispId(0xe0), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe0), TypeLibFunc(0x40)] set; }
         bool ToleranceSuppressLeadingZeros { [DispId(0xe1), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe1), TypeLibFunc(0x40)] set; }
-        bool ToleranceSuppressTrailingZeros { [DispId(0xe1), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe1), TypeLibFunc(0x40)] set; }
+        bool ToleranceSuppressTrailingZeros { [DispId(0xe2), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe2), TypeLibFunc(0x40)] set; }
         bool TextFill { [DispId(0xe3), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe3), TypeLibFunc(0x40)] set; }
         ACAD_COLOR TextFillColor { [DispId(0xe4), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe4), TypeLibFunc(0x40)] set; }
         bool DimTxtDirection { [DispId(0xe8), TypeLibFunc(0x40)] get; [param: In] [DispId(0xe8), TypeLibFunc(0x40)] set; }

@@ -92,9 +92,9 @@ namespace Mirilix.Interop.acad
         string TextStyle { [TypeLibFunc(0x40), DispId(0xdd)] get; [param: MarshalAs(UnmanagedType.BStr), In] [TypeLibFunc(0x40), DispId(0xdd)] set; }
         double TextHeight { [TypeLibFunc(0x40), DispId(0xde)] get; [param: In] [TypeLibFunc(0x40), DispId(0xde)] set; }
         bool SuppressLeadingZeros { [TypeLibFunc(0x40), DispId(0xdf)] get; [param: In] [TypeLibFunc(0x40), DispId(0xdf)] set; }
-        bool SuppressTrailingZeros { [TypeLibFunc(0x40), DispId(0xdf)] get; [param: In] [TypeLibFunc(0x40), DispId(0xdf)] set; }
+        bool SuppressTrailingZeros { [TypeLibFunc(0x40), DispId(0xe0)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe0)] set; }
         bool ToleranceSuppressLeadingZeros { [TypeLibFunc(0x40), DispId(0xe1)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe1)] set; }
-        bool ToleranceSuppressTrailingZeros { [TypeLibFunc(0x40), DispId(0xe1)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe1)] set; }
+        bool ToleranceSuppressTrailingZeros { [TypeLibFunc(0x40), DispId(0xe2)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe2)] set; }
         bool TextFill { [TypeLibFunc(0x40), DispId(0xe3)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe3)] set; }
         ACAD_COLOR TextFillColor { [TypeLibFunc(0x40), DispId(0xe4)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe4)] set; }
         bool DimTxtDirection { [TypeLibFunc(0x40), DispId(0xe8)] get; [param: In] [TypeLibFunc(0x40), DispId(0xe8)] set; }
