@@ -346,11 +346,10 @@ namespace DradeZa.Annotations
             var transform = BBMatrix.Identity;
             transform.RotateAt(this.Rotation, center);
             transform.TransformPoints(outliners);
-            // The radii are measured from the unrotated edge midpoints, while the rotated copies
-            // are left in the array; the perimeter uses the root-mean-square of the two radii,
-            // e.g. radii 3 and 4 give 2π·√12.5 ≈ 22.2.
-            var r1 = DradeZa.Util.GraphicUtil.LineLengthScaled(center, centerTop, m_oMeasure);
-            var r2 = DradeZa.Util.GraphicUtil.LineLengthScaled(center, centerBottom, m_oMeasure);
+            // The radii are measured to the rotated edge midpoints; the perimeter uses the
+            // root-mean-square of the two radii, e.g. radii 3 and 4 give 2π·√12.5 ≈ 22.2.
+            var r1 = DradeZa.Util.GraphicUtil.LineLengthScaled(center, outliners[0], m_oMeasure);
+            var r2 = DradeZa.Util.GraphicUtil.LineLengthScaled(center, outliners[1], m_oMeasure);
             return (float)(2 * Math.PI * Math.Sqrt((r1 * r1 + r2 * r2) / 2));
         }
 
