@@ -286,6 +286,7 @@ namespace DradeZa.Annotations
                 // parsed, so caption text becomes clickable only then.
                 if (m_oTextData != null)
                 {
+                    m_oTextRegion?.Dispose();
                     m_oTextRegion = WinHitTestFactory.CreateEmpty();
                     for (DradeZa.Fonts.TextData.TextCommand.APDFTextCommand pTextCommand = m_oTextData.FirstCommand; pTextCommand != null; pTextCommand = pTextCommand.Next)
                     {

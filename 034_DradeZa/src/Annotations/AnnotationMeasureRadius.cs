@@ -769,6 +769,7 @@ namespace DradeZa.Annotations
             {
                 if (m_oTextData != null)
                 {
+                    m_oTextRegion?.Dispose();
                     m_oTextRegion = WinHitTestFactory.CreateEmpty();
                     for (var c = m_oTextData.FirstCommand; c != null; c = c.Next)
                     {
