@@ -193,9 +193,8 @@ namespace DradeZa.Annotations
             if (bUsesCurves)
             {
                 int x = oCurves.Length;
-                int y = this.PointLimit * 2;
-                // The Curves array gets the same cap as Vertices. This is counted in numbers, not
-                // in 5-number entries.
+                int y = this.PointLimit * 5;
+                // The Curves array is capped at one 5-number entry per allowed vertex.
                 if (y > 0 && x > y)
                 {
                     x = y;
