@@ -597,6 +597,7 @@ namespace DradeZa.Annotations
                     pPDFGraphics.DrawPath(pen, path);
                     pen.Dispose();
                 }
+                path.Dispose();
             }
         }
 
