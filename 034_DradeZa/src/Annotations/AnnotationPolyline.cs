@@ -410,7 +410,7 @@ namespace DradeZa.Annotations
             m_oDict[KEY_VERTICES] = pdfPoints;
 
             m_oInteriorColor = BBColor.Red;
-            m_oDict[KEY_INTERIOR_COLOR] = ColorToPDFArray(m_oColor);
+            m_oDict[KEY_INTERIOR_COLOR] = ColorToPDFArray(m_oInteriorColor);
         }
 
         public override void DrawProperties(APDFGraphics pPDFGraphics, BBRectangle pRect)
@@ -449,6 +449,10 @@ namespace DradeZa.Annotations
                 }
                 pPDFGraphics.DrawPath(pen, startPath);
                 pPDFGraphics.DrawPath(pen, endPath);
+                path.Dispose();
+                startPath.Dispose();
+                endPath.Dispose();
+                pen.Dispose();
             }
         }
         protected void BaseRebuildData()
