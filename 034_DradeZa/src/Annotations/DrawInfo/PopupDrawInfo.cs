@@ -40,12 +40,15 @@ namespace DradeZa.Annotations.DrawInfo
           : base(annotation, pageInfo, renderer)
         {
             AnnotationMarkup annotationMarkup = annotation.PopupParent;
+            // A popup whose parent markup is missing is not drawn.
+            this.Open = annotation.Open && annotationMarkup != null;
+            if (annotationMarkup == null)
+                return;
             this.ParentSubject = annotationMarkup.Subject;
             this.ParentTitle = annotationMarkup.Title;
             this.ParentCreationDate = annotationMarkup.CreationDate;
             this.ParentFilterColor = annotationMarkup.FilterColor;
             this.ParentRichText = annotationMarkup.RichText;
-            this.Open = annotation.Open;
         }
 
         /// <summary>
@@ -140,6 +143,7 @@ namespace DradeZa.Annotations.DrawInfo
                     IPDFPen pen = g.CreatePen(PDFColors.Black);
                     g.DrawRectangle(pen, bbRectangleF1);
                     g.DrawLine(pen, bbRectangleF1.X, bbRectangleF1.Top + num1, bbRectangleF1.X + bbRectangleF1.Width, bbRectangleF1.Top + num1);
+                    pen.Dispose();
                     // Header text is white on a dark filter colour and black otherwise, so it
                     // stays readable.
                     bool flag = BBColor.IsDark(fillColor);
@@ -202,6 +206,7 @@ namespace DradeZa.Annotations.DrawInfo
                         }
                         g.Transform = transform;
                     }
+                    brush.Dispose();
                     var parentRichText = this.ParentRichText;
                     var smoothingMode = g.SmoothingMode;
                     var deviceRtRenderer = new DeviceRTRenderer(parentRichText, pRectangle2, ARTRenderer.DisplayModeEnu.Editor, g);
@@ -246,6 +251,7 @@ namespace DradeZa.Annotations.DrawInfo
                         });
                         var pen1 = g.CreatePen(PDFColors.Gray);
                         g.DrawPath(pen1, path3);
+                        pen1.Dispose();
                         path3.Dispose();
                     }
                     g.SmoothingMode = smoothingMode;
