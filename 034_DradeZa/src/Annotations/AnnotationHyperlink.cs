@@ -225,9 +225,9 @@ namespace DradeZa.Annotations
                 int lLength = lQuadPointsArray.Length;
 
                 // Each quad takes eight numbers: four x,y pairs. A trailing group shorter than
-                // eight numbers would index past the array end. Any entry that is not a number
-                // gives a null-reference error.
-                for (int i = 0; i < lLength; i += 8)
+                // eight numbers is ignored. Any entry that is not a number gives a null-reference
+                // error.
+                for (int i = 0; i + 8 <= lLength; i += 8)
                 {
                     BBPointF[] lPoints = new BBPointF[4];
                     BBPointF[] lNormalizedPoints = new BBPointF[4];

@@ -226,7 +226,7 @@ namespace DradeZa.Annotations
             if (lQuadPoints != null)
             {
                 // Eight numbers per quad: four x,y pairs in corner order 0..3.
-                for (int iLength = lQuadPoints.Length, iQuadPoint = 0; iQuadPoint < iLength; iQuadPoint += 8)
+                for (int iLength = lQuadPoints.Length, iQuadPoint = 0; iQuadPoint + 8 <= iLength; iQuadPoint += 8)
                 {
                     BBPointF[] temppoints = new BBPointF[4];
 
