@@ -223,8 +223,8 @@ namespace DradeZa.Annotations
 
             float lLength = GraphicUtil.LineLength(pQuadPoints[2], pQuadPoints[3]);
             float lX = 0f;
-            // A zero or negative edge length draws nothing.
-            while (lX < lLength)
+            // A zero or negative edge length or wave step draws nothing.
+            while (lX < lLength && lWaveLength > 0f)
             {
                 // A positive lDiff means a full wave would run past the end of the edge, so the
                 // last wave gets cut short.
