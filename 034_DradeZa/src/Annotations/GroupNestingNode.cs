@@ -416,6 +416,7 @@ namespace DradeZa.Annotations
                         var grandChild = node.ChildNodes[0];
                         parent.ChildNodes.Remove(node);
                         parent.AddChild(grandChild);
+                        ii--;
                     }
 
                     // This call needs to occur after reassignment of the grand child so we don't redundantly
