@@ -266,6 +266,7 @@ namespace DradeZa.Annotations
                         pen.SetDashPattern(this.m_fBorderPattern, 0);
                     }
                     pPDFGraphics.DrawRectangle(pen, size);
+                    pen.Dispose();
                 }
             }
         }
