@@ -209,7 +209,7 @@ namespace DradeZa.Annotations
 
         /// <summary>
         /// Sums one kind of quantity over every nested child of a group. The kind comes from the
-        /// first child that is a measure and not a count: area, volume or length. If any later
+        /// first child that is a measure, not a count or angle: area, volume or length. If any later
         /// child is of a different kind, the result is 0. In that case the units and precision
         /// taken from the first child stay set, so callers see a unit label with a zero value.
         /// </summary>
@@ -231,7 +231,7 @@ namespace DradeZa.Annotations
                 GroupMeasurementMeasureType measurementType = GroupMeasurementMeasureType.None;
                 foreach (var childMarkup in annotationMarkupList)
                 {
-                    if ( (childMarkup.IsMeasure) && !(childMarkup is AnnotationMeasureCount) )
+                    if ( (childMarkup.IsMeasure) && !(childMarkup is AnnotationMeasureCount) && !(childMarkup is AnnotationMeasureAngle) )
                     {
                         if (childMarkup is AnnotationMeasureArea)
                         {
@@ -296,8 +296,8 @@ namespace DradeZa.Annotations
                 // sum all children
                 foreach (var childMarkup in annotationMarkupList)
                 {
-                    // Angles are left out of the sum even when the first child set the kind to
-                    // length. Count children are also skipped, so they never abort the total.
+                    // Angles are left out of the sum, as they are when the kind is chosen. Count
+                    // children are also skipped, so they never abort the total.
                     if ( (childMarkup.IsMeasure) && !(childMarkup is AnnotationMeasureCount) && !(childMarkup is AnnotationMeasureAngle) )
                     {
                         var measure = childMarkup.Measure;
@@ -385,13 +385,17 @@ namespace DradeZa.Annotations
                     }
                 }
 
-                // Only area gets the independent-unit conversion here, and only once, after the
-                // sum. Converting each child would apply it repeatedly. Volume totals are not
-                // converted in this method.
+                // Area and volume get the independent-unit conversion here, and only once, after
+                // the sum. Converting each child would apply it repeatedly.
                 if (measurementType == GroupMeasurementMeasureType.Area &&
                     measureParent.HasIndependentAreaUnit)
                 {
                     pScaledValue = measureParent.AreaFormat.Convert(pScaledValue);
+                }
+                else if (measurementType == GroupMeasurementMeasureType.Volume &&
+                    measureParent.HasIndependentVolumeUnit)
+                {
+                    pScaledValue = measureParent.VolumeFormat.Convert(pScaledValue);
                 }
             }
         }
