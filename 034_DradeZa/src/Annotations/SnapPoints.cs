@@ -127,10 +127,10 @@ namespace DradeZa.Annotations
 		public void ClearControlPoint()
 		{
 
-			// This sets the handles to Empty, not to the point. HasControlPointPrev and
-			// HasControlPointNext then report true unless the point itself equals Empty.
-			m_oControlPointPrev = BBPointF.Empty;
-			m_oControlPointNext = BBPointF.Empty;
+			// The handles go onto the point, so HasControlPointPrev and HasControlPointNext
+			// then report false.
+			m_oControlPointPrev = m_oPoint;
+			m_oControlPointNext = m_oPoint;
 		}
 
 		/// <summary>
