@@ -440,10 +440,10 @@ namespace DradeZa.Annotations.Status
                 if (oProps.Model == pModelKey && oProps.Status == pStatusKey)
                 {
                     Edit();
-                    // This removes by the item index from the array too, which is only right while
-                    // every array entry is a dictionary.
+                    // The item's own dictionary is removed from the array, as the array can hold
+                    // entries that are not dictionaries and so no item.
                     m_oItems.RemoveAt(i);
-                    m_oArray.RemoveAt(i);
+                    m_oArray.Remove(oProps.Dict);
                     return;
                 }
             }
