@@ -201,7 +201,7 @@ namespace DradeZa.Annotations
 			{
 				int count = pDFArray.Length;
 				// Each quad is 8 numbers: four x,y pairs.
-				for (int i = 0; i < count; i += 8)
+				for (int i = 0; i + 8 <= count; i += 8)
 				{
 					PointF[] quadPointArray = new PointF[4];
 					PointF[] quadPointInRectCoordArray = new PointF[4];
