@@ -49,7 +49,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
                     ));                
                 // Only a relative output directory is used as a path filter; rooted output paths
                 // are assumed to be outside the watch.
-                if (wdc.OutputDir.Length > 0 && ! Path.IsPathRooted(wdc.OutputDir))
+                if (wdc.OutputDir != null && wdc.OutputDir.Length > 0 && ! Path.IsPathRooted(wdc.OutputDir))
                     ifsw.CurrentConfiguration.FilterRelativeDirectory = wdc.OutputDir;
                 try
                 {
