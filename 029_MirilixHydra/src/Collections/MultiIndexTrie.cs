@@ -378,7 +378,7 @@ namespace Mirilix.Hydra.Collections
 
 			public object Current
 			{
-				get { return Key; }
+				get { return Entry; }
 			}
 
 			private void storeTrie(ref IList itList, ref IList paths)
