@@ -220,7 +220,7 @@ namespace Mirilix.Hydra.Configuration
 
 			public void Reset()
 			{
-				index = 0;
+				index = -1;
 			}
 
 			public object Current
@@ -267,7 +267,7 @@ namespace Mirilix.Hydra.Configuration
 
 			private RegistryKey self;
 			private string[] subKeys;
-			private int index;
+			private int index = -1;
 			private object lastCurrent;
 			private int lastindex = -1;
 

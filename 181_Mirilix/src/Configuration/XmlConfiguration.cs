@@ -96,9 +96,8 @@ namespace Mirilix.Configuration
             {
                 try
                 {
-                    // The opened file stream is not closed here and stays open while the reader
-                    // holds it.
-                    xr = XmlReader.Create(System.IO.File.OpenRead(filename));
+                    // The reader closes the opened file stream when it is closed below.
+                    xr = XmlReader.Create(System.IO.File.OpenRead(filename), new XmlReaderSettings { CloseInput = true });
                 }
                 catch (Exception e)
                 {
@@ -110,12 +109,19 @@ namespace Mirilix.Configuration
             }
 
 
-            xr.Settings.Schemas.Add("", new XmlTextReader(schema) { XmlResolver = null });
-            
-            XmlDocument SettingsDocument = new XmlDocument();
-            SettingsDocument.Load(xr);
+            try
+            {
+                xr.Settings.Schemas.Add("", new XmlTextReader(schema) { XmlResolver = null });
 
-            return new XmlConfiguration(SettingsDocument);
+                XmlDocument SettingsDocument = new XmlDocument();
+                SettingsDocument.Load(xr);
+
+                return new XmlConfiguration(SettingsDocument);
+            }
+            finally
+            {
+                xr.Close();
+            }
         }
 
 
@@ -235,13 +241,13 @@ namespace Mirilix.Configuration
         }
 
         /// <summary>
-        /// Like the registry list, it is its own single shared enumerator and starts on the first
-        /// node without calling MoveNext.
+        /// Like the registry list, it is its own single shared enumerator; the first MoveNext moves
+        /// onto the first node.
         /// </summary>
         class XmlConfigurationList : IEnumerable<IConfiguration>, IEnumerator<IConfiguration>
         {
             private XmlNodeList self;
-            private int index = 0;
+            private int index = -1;
 
             internal XmlConfigurationList(XmlNodeList xnl)
             {
@@ -256,7 +262,7 @@ namespace Mirilix.Configuration
 
             public void Reset()
             {
-                index = 0;
+                index = -1;
             }
 
             public IConfiguration Current

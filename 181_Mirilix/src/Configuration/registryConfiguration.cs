@@ -152,10 +152,10 @@ namespace Mirilix.Configuration
             IBBRegistryKey self;
             string[] subKeys;
             /// <summary>
-            /// index starts at 0 and MoveNext increments before testing, so the first subkey is
-            /// skipped unless Current is read before the first MoveNext.
+            /// index starts before the first subkey, and MoveNext increments before testing, so the
+            /// first MoveNext moves onto the first subkey.
             /// </summary>
-            int index = 0;
+            int index = -1;
             int lastindex = -1;
             IConfiguration lastCurrent;
 
@@ -172,7 +172,7 @@ namespace Mirilix.Configuration
 
             public void Reset()
             {
-                index = 0;
+                index = -1;
             }
 
             public IConfiguration Current
