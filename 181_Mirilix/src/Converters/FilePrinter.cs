@@ -12,8 +12,8 @@ namespace Mirilix.Converters
    internal static class FilePrinter
    {
       /// <summary>
-      /// Counts processes tracked by the shared handler. Print calls add to it, including calls
-      /// whose process has exited.
+      /// Counts processes tracked by the shared handler. Print calls add to it; a process leaves it
+      /// shortly after it has exited.
       /// </summary>
       public static int ProcessCount { get { return processHandler.Count; } }
 

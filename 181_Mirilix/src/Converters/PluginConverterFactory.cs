@@ -503,6 +503,7 @@ namespace Mirilix.Converters
 			public BBProcess() {
 				m_oBBPStatus = BBPStatusEnum.newborn;
 				Exited += new System.EventHandler(BBProcess_Exited);
+				EnableRaisingEvents = true;
 			}
 
 			public BBPStatusEnum BBPStatus {
@@ -724,6 +725,7 @@ namespace Mirilix.Converters
 			// ends only on a thread abort.
 			while(true) {
 				try {
+					Thread.Sleep(SleepTime_MS);
 					lock(processList) {
 						while(processList.Count < 0) {
 							Monitor.Wait(processList);
@@ -786,7 +788,6 @@ namespace Mirilix.Converters
 						oldMessage = e.Message;
 					}
 				}
-				Thread.Sleep(SleepTime_MS);
 			}
 		}
 
