@@ -493,7 +493,7 @@ namespace Mirilix.Converters
                         // made for one file therefore carries into the files after it in this
                         // loop.
                         var psbMetaData = (PSBOptions)PSBOptions.Load(inputFilename);
-                        if (inputOptions.Name == "Revu Document.joboptions" && inputOptions.Orient == PbPsOrientationEnu.Auto && psbMetaData.IsLandscape)
+                        if (inputOptions != null && inputOptions.Name == "Revu Document.joboptions" && inputOptions.Orient == PbPsOrientationEnu.Auto && psbMetaData.IsLandscape)
                         {
                             inputOptions.Orient = PbPsOrientationEnu.Orientation90;
                         }
@@ -524,7 +524,7 @@ namespace Mirilix.Converters
                     if (addPsFileResult != 0)
                     {
                         string addPsFileErrorMessage = Enum.GetName(typeof(PbAddPsFileResultEnu), addPsFileResult);
-                        j.LastError = string.Format("AddPsFile({0},{1})={2}", inputFilename, inputOptions.Name, addPsFileErrorMessage);
+                        j.LastError = string.Format("AddPsFile({0},{1})={2}", inputFilename, inputOptions != null ? inputOptions.Name : "", addPsFileErrorMessage);
                         return null;
                     }
 
@@ -592,6 +592,7 @@ namespace Mirilix.Converters
                     p_psDoc = psDoc;
                     p_outputFileName = outputFileName;
                     p_joGlobal = outputOptions;
+                    p_result3 = (PbSaveAsResultEnu)(-9);
                     try
                     {
                         t.Start();

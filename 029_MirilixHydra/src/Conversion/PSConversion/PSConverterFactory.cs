@@ -44,7 +44,7 @@ namespace Mirilix.Hydra.Conversion.PSConversion
 
         public bool SupportsInputType(string type)
         {
-            return PSConverter.s_OutputTypes().Contains( type );
+            return PSConverter.inputTypes.Contains( type );
         }
 
         public System.Collections.ArrayList InputTypes()
