@@ -104,7 +104,8 @@ namespace Mirilix.Converters
 					outStream.Close();
 				}
 
-				System.Diagnostics.Process runProcess = new System.Diagnostics.Process();
+				using (System.Diagnostics.Process runProcess = new System.Diagnostics.Process())
+				{
 				runProcess.StartInfo.Arguments = "\"" + argfile + "\"";
 
 				Mirilix.Configuration.IConfiguration oConfig = Mirilix.Configuration.RegistryConfiguration.Open("Software\\Mirilix Software\\2017\\Pushbutton PDF\\AutoCAD\\DWF", Mirilix.Configuration.RegistryConfiguration.RegistryHive.LocalMachine);
@@ -176,6 +177,7 @@ namespace Mirilix.Converters
 						}
 					}
 					while (fileFound);
+				}
 				}
 			}
 			finally
