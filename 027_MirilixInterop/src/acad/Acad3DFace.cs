@@ -454,6 +454,16 @@ namespace Mirilix.Interop.acad
             }
         }
 
+        public virtual object get_Coordinate(int Index)
+        {
+            return m_oThis.GetType().InvokeMember("Coordinate", BindingFlags.GetProperty, null, m_oThis, new object[] { Index });
+        }
+
+        public virtual void set_Coordinate(int Index, object pVal)
+        {
+            m_oThis.GetType().InvokeMember("Coordinate", BindingFlags.SetProperty, null, m_oThis, new object[] { Index, pVal });
+        }
+
         /// <summary>
         /// Exposes the wrapped object itself. Setting it retargets every later call made through
         /// this class, but an event provider that already exists keeps its original target.

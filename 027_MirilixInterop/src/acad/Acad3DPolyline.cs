@@ -362,6 +362,14 @@ namespace Mirilix.Interop.acad {
             }
         }
         
+        public virtual object get_Coordinate(int Index) {
+            return m_oThis.GetType().InvokeMember("Coordinate", System.Reflection.BindingFlags.GetProperty, null, m_oThis, new object[] { Index });
+        }
+
+        public virtual void set_Coordinate(int Index, object pVal) {
+            m_oThis.GetType().InvokeMember("Coordinate", System.Reflection.BindingFlags.SetProperty, null, m_oThis, new object[] { Index, pVal });
+        }
+
         /// <summary>
         /// The same enum unboxing rule as Lineweight applies to Ac3DPolylineType.
         /// </summary>

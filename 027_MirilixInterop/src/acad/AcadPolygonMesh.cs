@@ -504,6 +504,16 @@ namespace Mirilix.Interop.acad
 			}             
         } 
 
+        virtual public System.Object get_Coordinate (System.Int32 Index)
+        {
+			return m_oThis.GetType().InvokeMember("Coordinate", BindingFlags.GetProperty, null, m_oThis, new object[]{Index});
+        }
+
+        virtual public void set_Coordinate (System.Int32 Index, System.Object pVal)
+        {
+			m_oThis.GetType().InvokeMember("Coordinate", BindingFlags.SetProperty, null, m_oThis, new object[]{Index, pVal});
+        }
+
         virtual public void AppendVertex (System.Object vertex) 
         {         
 			Type type = m_oThis.GetType();                			

@@ -990,6 +990,16 @@ namespace Mirilix.Interop.acad
 				);
 			}
 		}
+
+		public virtual object get_Coordinate(int Index)
+		{
+			return m_oThis.GetType().InvokeMember(@"Coordinate", System.Reflection.BindingFlags.GetProperty, null, m_oThis, new object[] {Index});
+		}
+
+		public virtual void set_Coordinate(int Index, object pVal)
+		{
+			m_oThis.GetType().InvokeMember(@"Coordinate", System.Reflection.BindingFlags.SetProperty, null, m_oThis, new object[] {Index, pVal});
+		}
 		/// <summary>
 		/// Property Length
 		/// </summary>

@@ -420,6 +420,16 @@ namespace Mirilix.Interop.acad
 			}
 		}
 
+		public virtual object get_Coordinate(int Index)
+		{
+			return m_oThis.GetType().InvokeMember("Coordinate", BindingFlags.GetProperty, null, m_oThis, new Object[] {Index});
+		}
+
+		public virtual void set_Coordinate(int Index, object pVal)
+		{
+			m_oThis.GetType().InvokeMember("Coordinate", BindingFlags.SetProperty, null, m_oThis, new Object[] {Index, pVal});
+		}
+
 		public virtual Int32 VertexCount
 		{
 			get

@@ -367,6 +367,16 @@ namespace Mirilix.Interop.acad
                 thisType.InvokeMember("Coordinate", System.Reflection.BindingFlags.SetProperty, null, m_oThis, new object[] { value });
             }
         }
+        public virtual object get_Coordinate(int Index)
+        {
+            System.Type thisType = m_oThis.GetType();
+            return thisType.InvokeMember("Coordinate", System.Reflection.BindingFlags.GetProperty, null, m_oThis, new object[] { Index });
+        }
+        public virtual void set_Coordinate(int Index, object pVal)
+        {
+            System.Type thisType = m_oThis.GetType();
+            thisType.InvokeMember("Coordinate", System.Reflection.BindingFlags.SetProperty, null, m_oThis, new object[] { Index, pVal });
+        }
         public virtual object MirilixInteropHandle
         {
             get

@@ -44,7 +44,8 @@ namespace Mirilix.Interop.acad
         new object Normal { get; }
         string StyleName { get; set; }
         AcLeaderType Type { get; set; }
-        object Coordinate { get; set; }
+        object get_Coordinate(int Index);
+        void set_Coordinate(int Index, object pVal);
         /// <summary>
         /// Annotation holds the entity linked to the leader and is read and written as AcadEntity.
         /// </summary>

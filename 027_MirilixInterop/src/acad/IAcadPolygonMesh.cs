@@ -367,14 +367,10 @@ namespace Mirilix.Interop.acad {
             set;
         }
 
-        object Coordinate
-        {
-            [DispId(6)]
-            [return: MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)]
-            get;
-            [DispId(6)]
-            [param: In, MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)]
-            set;
-        }
+        [DispId(6)]
+        [return: MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)]
+        object get_Coordinate([In] int Index);
+        [DispId(6)]
+        void set_Coordinate([In] int Index, [In, MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)] object pVal);
     }
 }

@@ -295,15 +295,11 @@ namespace Mirilix.Interop.acad {
             get;
         }
 
-        object Coordinate
-        {
-            [DispId(15)]
-            [return: MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)]
-            get;
-            [DispId(15)]
-            [param: In, MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)]
-            set;
-        }
+        [DispId(15)]
+        [return: MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)]
+        object get_Coordinate([In] int Index);
+        [DispId(15)]
+        void set_Coordinate([In] int Index, [In, MarshalAs(UnmanagedType.Struct, SafeArraySubType = VarEnum.VT_VARIANT)] object pVal);
 
         double Length
         {

@@ -86,7 +86,8 @@ namespace Mirilix.Interop.acad
 
 		object Vertices { get; set; }
 
-		object Coordinate { get; set; }
+		object get_Coordinate(int Index);
+		void set_Coordinate(int Index, object pVal);
 
 		AcadSectionSettings Settings { get; }
 

@@ -105,7 +105,10 @@ namespace Mirilix.Interop.acad
 		/// </summary>
 		object Vertices { [DispId(514)] get; [param: MarshalAs(UnmanagedType.Struct), In] [DispId(514)] set; }
 
-		object Coordinate { [DispId(515)] get; [param: MarshalAs(UnmanagedType.Struct), In] [DispId(515)] set; }
+		[DispId(515)]
+		object get_Coordinate(int Index);
+		[DispId(515)]
+		void set_Coordinate(int Index, [MarshalAs(UnmanagedType.Struct), In] object pVal);
 
 		AcadSectionSettings Settings { [DispId(516)] get; }
 

@@ -669,7 +669,8 @@ public interface IAcadTrace : IAcadEntity, IAcadObject
     object Coordinates { get; set; }
     object Normal { get; set; }
     double Thickness { get; set; }
-    object Coordinate { get; set; }
+    object get_Coordinate(int Index);
+    void set_Coordinate(int Index, object pVal);
 
     [DispId(1026)]
     void GetXData(string AppName, out object XDataType, out object XDataValue);

@@ -890,7 +890,8 @@ namespace Mirilix.Interop.acad
 
 		bool VisibilityEdge4 { get; set; }
 
-		object Coordinate { get; set; }
+		object get_Coordinate(int Index);
+		void set_Coordinate(int Index, object pVal);
 
 		/// <summary>
 		/// XDataType and XDataValue are passed out as VARIANTs, so any conversion happens at the
@@ -1044,7 +1045,8 @@ namespace Mirilix.Interop.acad
 
 		object Coordinates { get; set; }
 
-		object Coordinate { get; set; }
+		object get_Coordinate(int Index);
+		void set_Coordinate(int Index, object pVal);
 
 		Ac3DPolylineType Type { get; set; }
 

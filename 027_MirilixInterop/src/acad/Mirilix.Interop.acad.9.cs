@@ -289,7 +289,8 @@ public interface IAcadSubDMesh : IAcadEntity, IAcadObject
     /// </summary>
     object Coordinates { get; set; }
 
-    object Coordinate { get; set; }
+    object get_Coordinate(int Index);
+    void set_Coordinate(int Index, object pVal);
 
     int VertexCount { get; }
 
