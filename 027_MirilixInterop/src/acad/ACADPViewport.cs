@@ -934,7 +934,7 @@ namespace Mirilix.Interop.acad
     public virtual bool Equals(object obj)
     {
 	   Type type = m_oThis.GetType();
-	   object [] paramList = new object [] { obj };
+	   object [] paramList = new object [] { obj is AcadPViewport ? ((AcadPViewport)obj).MirilixInteropHandle : obj };
 	   object ret_val = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, paramList);
 	   return (bool)ret_val;
     }

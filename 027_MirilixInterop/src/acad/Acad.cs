@@ -1277,7 +1277,7 @@ public event _DAcadApplicationEvents_WindowChangedEventHandler WindowChanged    
             System.Type acadType =
                 this.m_oThis.GetType();
             object[] args = new object[] {
-                obj
+                obj is AcadApplication ? ((AcadApplication)obj).MirilixInteropHandle : obj
             };
             object result = acadType.InvokeMember(
                 "Equals",
@@ -1478,7 +1478,7 @@ public event _DAcadApplicationEvents_WindowChangedEventHandler WindowChanged    
             System.Type acadType =
                 this.m_oThis.GetType();
             object[] args = new object[] {
-                obj
+                obj is AcadState ? ((AcadState)obj).MirilixInteropHandle : obj
             };
             object result = acadType.InvokeMember(
                 "Equals",

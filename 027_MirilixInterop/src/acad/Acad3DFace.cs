@@ -723,7 +723,7 @@ return (System.Runtime.Remoting.ObjRef)(ret);
         public virtual bool Equals(object obj)
         {
             Type thisType = m_oThis.GetType();
-            object[] args = new object[] { obj };
+            object[] args = new object[] { obj is Acad3DFace ? ((Acad3DFace)obj).MirilixInteropHandle : obj };
             object ret = thisType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, args);
 return (bool)(ret);
         }

@@ -690,7 +690,7 @@ namespace Mirilix.Interop.acad {
         public virtual bool Equals(object obj) {
             System.Type thisType = m_oThis.GetType();
             object[] parameters = new object[] {
-                    obj};
+                    obj is Acad3DPolyline ? ((Acad3DPolyline)obj).MirilixInteropHandle : obj};
             object retVal = thisType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, parameters);
             return ((bool)(retVal));
         }

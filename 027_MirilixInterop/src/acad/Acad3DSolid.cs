@@ -881,7 +881,7 @@ namespace Mirilix.Interop.acad
 		public virtual bool Equals(object obj)
 		{
 			System.Type classType = m_oThis.GetType();
-			object[] args = new object[] {obj};
+			object[] args = new object[] {obj is Acad3DSolid ? ((Acad3DSolid)obj).MirilixInteropHandle : obj};
 			// The unboxing requires the server to return a boxed bool; anything else throws
 			// InvalidCastException.
 			object Value = classType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, args);

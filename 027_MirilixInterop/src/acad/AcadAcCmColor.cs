@@ -205,9 +205,9 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             System.Type t = this.m_oThis.GetType();
-            object val = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj });
-            // The argument reaches the wrapped object unchanged, so a wrapper passed in is not
-            // unwrapped.
+            object val = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj is AcadAcCmColor ? ((AcadAcCmColor)obj).MirilixInteropHandle : obj });
+            // Another wrapper is replaced by the handle it holds before the argument reaches the
+            // wrapped object.
             return ((bool)(val));
         }
         public virtual int GetHashCode()

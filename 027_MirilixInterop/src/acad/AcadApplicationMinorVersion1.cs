@@ -1109,7 +1109,7 @@ namespace Mirilix.Interop.acad
     public virtual bool Equals(object obj)
     {
       System.Type oType = m_oThis.GetType();
-      object[] aoArgs = new object[] {obj};
+      object[] aoArgs = new object[] {obj is AcadApplicationMinorVersion1 ? ((AcadApplicationMinorVersion1)obj).MirilixInteropHandle : obj};
       object value = oType.InvokeMember(
                       "Equals",
                       System.Reflection.BindingFlags.InvokeMethod,

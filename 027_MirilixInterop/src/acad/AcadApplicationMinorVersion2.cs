@@ -844,9 +844,9 @@ namespace Mirilix.Interop.acad
 		public virtual bool Equals(object obj)
 		{
 			Type type = m_oThis.GetType();
-			// obj is forwarded as it is, not unwrapped. Passing another wrapper sends the wrapper
-			// itself to the application.
-			object[] array = new object[1] { obj };
+			// Another wrapper passed as obj is replaced by the handle it holds before it goes to
+			// the application.
+			object[] array = new object[1] { obj is AcadApplicationMinorVersion2 ? ((AcadApplicationMinorVersion2)obj).MirilixInteropHandle : obj };
 			object[] pArgs = array;
 			object obj2 = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 			return (bool)obj2;

@@ -884,7 +884,7 @@ namespace Mirilix.Interop.acad
         {
             System.Type oType = this.m_oThis.GetType();
             object[] oParams = new object[1];
-            oParams[0] = obj;
+            oParams[0] = obj is AcadApplicationMinorVersion3 ? ((AcadApplicationMinorVersion3)obj).MirilixInteropHandle : obj;
             // The comparison is made by the wrapped object, and its result must be boxed as a bool
             // for this cast to succeed.
             object vRetVal = oType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, oParams);

@@ -760,7 +760,7 @@ namespace Mirilix.Interop.acad
 			System.Type type = m_oThis.GetType();
 			object obj2;
 			object[] array;
-			obj2 = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[1] { obj });
+			obj2 = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[1] { obj is AcadArc ? ((AcadArc)obj).MirilixInteropHandle : obj });
 			return (bool)obj2;
 		}
 

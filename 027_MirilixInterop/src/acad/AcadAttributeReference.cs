@@ -951,12 +951,12 @@ namespace Mirilix.Interop.acad
 		/// <summary>
 		/// This is declared virtual, not override, so it hides Object.Equals instead of replacing
 		/// it. Code holding the wrapper as object, including hash collections, still gets reference
-		/// equality. The argument is passed as is and is not unwrapped to its handle.
+		/// equality. Another wrapper is replaced by the handle it holds.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
 			System.Type type = m_oThis.GetType();
-			Object[] args = new Object[] { obj };
+			Object[] args = new Object[] { obj is AcadAttributeReference ? ((AcadAttributeReference)obj).MirilixInteropHandle : obj };
 			Object ret = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, System.Type.DefaultBinder, m_oThis, args);
 			return (bool) ret;
 		}

@@ -1067,14 +1067,14 @@ namespace Mirilix.Interop.acad
          return ((System.Runtime.Remoting.ObjRef)(result));
       }
       /// <summary>
-      /// obj is passed to the wrapped object's Equals as given. It is not unwrapped first, so
-      /// passing another AcadBlock hands the wrapper itself to the underlying call.
+      /// Another AcadBlock passed as obj is replaced by the handle it holds before it goes to the
+      /// wrapped object's Equals.
       /// </summary>
       public virtual bool Equals(object obj)
       {
          Type type = m_oThis.GetType();
          object[] argArray = new object[] {
-                obj};
+                obj is AcadBlock ? ((AcadBlock)obj).MirilixInteropHandle : obj};
          object result = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, argArray);
          return ((bool)(result));
       }

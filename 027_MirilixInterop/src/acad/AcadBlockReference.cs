@@ -883,7 +883,7 @@ namespace Mirilix.Interop.acad
         {
             Type typeObject = this.m_oThis.GetType();
             object osltRetVal = typeObject.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] {
-                            obj});
+                            obj is AcadBlockReference ? ((AcadBlockReference)obj).MirilixInteropHandle : obj});
             return ((bool)(osltRetVal));
         }
         /// <summary>

@@ -1343,7 +1343,7 @@ namespace Mirilix.Interop.acad
       
       /// <summary>
       /// This also hides Object.Equals rather than overriding it, and the == operator above does
-      /// not use it. The argument is passed as given, without unwrapping.
+      /// not use it. Another wrapper is replaced by the handle it holds.
       /// </summary>
       public virtual System.Boolean  Equals ( object obj )
       {
@@ -1351,7 +1351,7 @@ namespace Mirilix.Interop.acad
 
 
              object[] args = new object[1];
-                    args[0] = obj ;
+                    args[0] = obj is AcadCircle ? ((AcadCircle)obj).MirilixInteropHandle : obj ;
 
              object result = classType.InvokeMember("Equals",
                  BindingFlags.InvokeMethod,

@@ -859,7 +859,7 @@ public class AcadComparedReference : InteropMirilixBase, IAcadComparedReference,
     public virtual bool Equals(object obj)
     {
         System.Type type = this.m_oThis.GetType();
-        object value = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] {obj});
+        object value = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] {obj is AcadComparedReference ? ((AcadComparedReference)obj).MirilixInteropHandle : obj});
         return ((bool)(value));
     }
 

@@ -639,7 +639,7 @@ namespace Mirilix.Interop.acad
 		{
 			var thisType = m_oThis.GetType();
 			object[] parameters = new object[1];
-			parameters[0] = obj;
+			parameters[0] = obj is AcadDatabasePreferences ? ((AcadDatabasePreferences)obj).MirilixInteropHandle : obj;
 
 			object result = thisType.InvokeMember(
 				"Equals",

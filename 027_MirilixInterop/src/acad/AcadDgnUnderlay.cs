@@ -944,7 +944,7 @@ public class AcadDgnUnderlay : InteropMirilixBase, IAcadUnderlay, IAcadEntity, I
         object ReturnValue;
         ObjectType = m_oThis.GetType();
         VBUtils_ParamArray = new object[1];
-        VBUtils_ParamArray[0] = obj;
+        VBUtils_ParamArray[0] = obj is AcadDgnUnderlay ? ((AcadDgnUnderlay)obj).MirilixInteropHandle : obj;
         ReturnValue = ObjectType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, VBUtils_ParamArray);
         return (bool)ReturnValue;
     }

@@ -285,15 +285,14 @@ namespace Mirilix.Interop.acad {
         }
         
         /// <summary>
-        /// obj is forwarded unchanged, so a wrapper argument is passed as the wrapper and not as
-        /// its handle.
+        /// Another wrapper is replaced by the handle it holds before obj is forwarded.
         /// </summary>
         public virtual bool Equals(object obj) {
             System.Type type = m_oThis.GetType();
             object[] parameters;
             object result;
             parameters = new object[] {
-                    obj};
+                    obj is AcadDictionaries ? ((AcadDictionaries)obj).MirilixInteropHandle : obj};
             result = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, parameters);
             return ((bool)(result));
         }

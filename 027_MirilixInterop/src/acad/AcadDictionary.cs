@@ -544,7 +544,7 @@ namespace Mirilix.Interop.acad
 				Object[] args;
 
 
-				args = new Object[]{ obj };
+				args = new Object[]{ obj is AcadDictionary ? ((AcadDictionary)obj).MirilixInteropHandle : obj };
 
 				Object obj_ret = i_type.InvokeMember(
 											"Equals"

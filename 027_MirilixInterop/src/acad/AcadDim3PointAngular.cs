@@ -1742,13 +1742,13 @@ namespace Mirilix.Interop.acad {
         }
         
         /// <summary>
-        /// Forwards obj, exactly as given, to the wrapped object's Equals, and returns its answer.
-        /// Only a boxed bool result unboxes.
+        /// Forwards obj to the wrapped object's Equals, another wrapper replaced by its handle, and
+        /// returns its answer. Only a boxed bool result unboxes.
         /// </summary>
         public virtual bool Equals(object obj) {
             System.Type type = m_oThis.GetType();
             object[] arg_s = new object[] {
-                    obj};
+                    obj is AcadDim3PointAngular ? ((AcadDim3PointAngular)obj).MirilixInteropHandle : obj};
             object ret = type.InvokeMember("Equals", ((System.Reflection.BindingFlags)(System.Reflection.BindingFlags.InvokeMethod)), null, m_oThis, arg_s);
             return ((bool)(ret));
         }

@@ -2321,15 +2321,15 @@ namespace Mirilix.Interop.acad
 
         /// <summary>
         /// Declared virtual without override, so it hides Object.Equals, and a call through an
-        /// object-typed reference does not run it. obj goes to the wrapped object unchanged, so the
-        /// answer is that object's own comparison against obj. The == operator compares handles
-        /// instead.
+        /// object-typed reference does not run it. obj goes to the wrapped object, another wrapper
+        /// replaced by its handle, so the answer is that object's own comparison. The == operator
+        /// compares handles instead.
         /// </summary>
         public virtual bool Equals(object obj)
         {
             System.Type type = m_oThis.GetType();
             object[] args;
-            args = new object[] { obj };
+            args = new object[] { obj is AcadDimAligned ? ((AcadDimAligned)obj).MirilixInteropHandle : obj };
             object result = type.InvokeMember("Equals", (System.Reflection.BindingFlags.InvokeMethod), null, m_oThis, args);
             return (bool)result;
         }

@@ -1999,9 +1999,9 @@ namespace Mirilix.Interop.acad
 			System.Type invokeType = m_oThis.GetType();
 			object[] invokeParams = new object[]
 			{
-				obj
+				obj is AcadDimAngular ? ((AcadDimAngular)obj).MirilixInteropHandle : obj
 			};
-			// The argument is forwarded as given. A wrapper passed here is not unwrapped first.
+			// Another wrapper is replaced by the handle it holds before the argument is forwarded.
 			object invokeResult = invokeType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, invokeParams);
 			return (bool)invokeResult;
 		}

@@ -2541,7 +2541,7 @@ namespace Mirilix.Interop.acad
 			Type type = m_oThis.GetType();
 			object result = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[]
 			{
-				obj
+				obj is AcadDimArcLength ? ((AcadDimArcLength)obj).MirilixInteropHandle : obj
 			});
 			// Unboxing requires a bool result. A null result throws NullReferenceException.
 			return (bool)result;

@@ -1713,13 +1713,13 @@ namespace Mirilix.Interop.acad
 		}
 		/// <summary>
 		/// This hides Object.Equals in the same way, so collections and object-typed callers do not
-		/// reach it. The argument is forwarded as given, and a wrapper passed in is not unwrapped
-		/// to its handle. It is unrelated to ==, which compares handles in this class.
+		/// reach it. Another wrapper is replaced by the handle it holds before the argument is
+		/// forwarded. It is unrelated to ==, which compares handles in this class.
 		/// </summary>
 		public virtual Boolean Equals(object obj)
 		{
 			Type reflectionType = m_oThis.GetType();
-			object[] InvokeParams = new object[] { obj };
+			object[] InvokeParams = new object[] { obj is AcadDimDiametric ? ((AcadDimDiametric)obj).MirilixInteropHandle : obj };
 			object retVal = reflectionType.InvokeMember("Equals",BindingFlags.InvokeMethod,null,m_oThis,InvokeParams);
 			return (bool)retVal;
 		}

@@ -1330,7 +1330,7 @@ namespace Mirilix.Interop.acad
         {
             // Equality here is decided by the wrapped object. Operator == above compares handles
             // by reference and does not use this method.
-            return (System.Boolean)this.m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj });
+            return (System.Boolean)this.m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj is AcadDimOrdinate ? ((AcadDimOrdinate)obj).MirilixInteropHandle : obj });
         }
 
         virtual public System.Int32 GetHashCode()

@@ -1632,9 +1632,9 @@ namespace Mirilix.Interop.acad
 		public virtual Boolean Equals(Object obj)
 		{
 			Type type = m_oThis.GetType();
-			object[] oArgs = new object[]{obj};
-			// obj is forwarded as given and is not unwrapped first. Passing another AcadDimRadial
-			// hands the wrapper itself to the drawing object.
+			object[] oArgs = new object[]{obj is AcadDimRadial ? ((AcadDimRadial)obj).MirilixInteropHandle : obj};
+			// Another AcadDimRadial passed as obj is replaced by the handle it holds before it goes
+			// to the drawing object.
 			object result = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, oArgs);
 			return (Boolean)result;
 		}

@@ -3527,7 +3527,7 @@ namespace Mirilix.Interop.acad
 		{
 			Type thisType = m_oThis.GetType();
 			Object[] parameters = new Object[1];
-			parameters[0] = obj;
+			parameters[0] = obj is AcadDimRadialLarge ? ((AcadDimRadialLarge)obj).MirilixInteropHandle : obj;
 			Object returnItem = thisType.InvokeMember(
 				"Equals",
 				BindingFlags.InvokeMethod,

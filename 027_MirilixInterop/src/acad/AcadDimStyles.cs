@@ -285,15 +285,15 @@ namespace Mirilix.Interop.acad {
         }
         
         /// <summary>
-        /// The argument is forwarded as is, so passing another wrapper hands the wrapper itself,
-        /// not its handle, to the wrapped Equals.
+        /// Another wrapper is replaced by the handle it holds before the argument goes to the
+        /// wrapped Equals.
         /// </summary>
         public virtual bool Equals(object obj) {
             System.Type type = m_oThis.GetType();
             object[] parameters;
             object result;
             parameters = new object[] {
-                    obj};
+                    obj is AcadDimStyles ? ((AcadDimStyles)obj).MirilixInteropHandle : obj};
             result = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, parameters);
             return ((bool)(result));
         }

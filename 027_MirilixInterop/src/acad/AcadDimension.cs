@@ -1358,7 +1358,7 @@ namespace Mirilix.Interop.acad
 			Type thisType = m_oThis.GetType();
 			object[] pArgs =  new object [1];
 	
-			pArgs[0] = obj;
+			pArgs[0] = obj is AcadDimension ? ((AcadDimension)obj).MirilixInteropHandle : obj;
 		
 			object retObj = thisType.InvokeMember("Equals",BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 			System.Boolean ret = (System.Boolean) retObj;

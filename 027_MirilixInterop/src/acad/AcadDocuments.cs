@@ -190,7 +190,7 @@ namespace Mirilix.Interop.acad
             Type t = m_oThis.GetType();
             object[] aobjParams;
             object oRes;
-            aobjParams = new object[] { obj };
+            aobjParams = new object[] { obj is AcadDocuments ? ((AcadDocuments)obj).MirilixInteropHandle : obj };
             // Forwarded to the wrapped object, so the result comes from its own Equals rather than
             // the handle comparison that == uses.
             oRes = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, aobjParams);

@@ -1713,9 +1713,9 @@ namespace Mirilix.Interop.acad
         {
             System.Type classType = m_oThis.GetType();
             object[] paramArray = new object[] {
-                    obj};
-            // obj is forwarded as given, so the target compares itself with whatever was passed
-            // in, wrapper or raw object.
+                    obj is AcadDwfUnderlay ? ((AcadDwfUnderlay)obj).MirilixInteropHandle : obj};
+            // Another wrapper is replaced by the handle it holds before obj is forwarded, so the
+            // target compares itself with that handle or with the raw object passed in.
             object returnValue = classType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, paramArray);
             return ((bool)(returnValue));
         }

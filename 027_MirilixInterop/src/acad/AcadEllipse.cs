@@ -1260,9 +1260,8 @@ namespace Mirilix.Interop.acad
         }
 
         /// <summary>
-        /// This hides the inherited Equals in the same way. It asks the live object and passes obj
-        /// as given, so a wrapper argument is not unwrapped first. The == operator compares handles
-        /// instead.
+        /// This hides the inherited Equals in the same way. It asks the live object and replaces
+        /// another wrapper by the handle it holds. The == operator compares handles instead.
         /// </summary>
         public virtual bool Equals(object obj)
         {
@@ -1270,7 +1269,7 @@ namespace Mirilix.Interop.acad
             object[] MethodParams;
             object oResult;
 
-            MethodParams = new object[] { obj };
+            MethodParams = new object[] { obj is AcadEllipse ? ((AcadEllipse)obj).MirilixInteropHandle : obj };
             oResult = mT.InvokeMember("Equals",
             System.Reflection.BindingFlags.InvokeMethod, null,
             m_oThis, MethodParams);

@@ -915,15 +915,15 @@ namespace Mirilix.Interop.acad
     }
 
     /// <summary>
-    /// Unlike ==, which compares handles, this leaves equality to the wrapped object. Passing
-    /// another wrapper sends the wrapper itself, not its handle.
+    /// Unlike ==, which compares handles, this leaves equality to the wrapped object. Another
+    /// wrapper is replaced by the handle it holds.
     /// </summary>
     public virtual bool Equals(object obj)
     {
       Type objectType = m_oThis.GetType();
       object[] args = new object[]
       {
-        obj
+        obj is AcadExternalReference ? ((AcadExternalReference)obj).MirilixInteropHandle : obj
       };
       object result = objectType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
       return (bool)result;

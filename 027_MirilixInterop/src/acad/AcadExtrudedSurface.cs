@@ -970,9 +970,9 @@ namespace Mirilix.Interop.acad
 		}
 
 		/// <summary>
-		/// Unlike ==, which compares handles locally, this asks the wrapped object. The argument is
-		/// passed as is, so a wrapper argument reaches the wrapped object without being unwrapped.
-		/// The hiding rule described for ToString applies here too.
+		/// Unlike ==, which compares handles locally, this asks the wrapped object. Another wrapper
+		/// is replaced by the handle it holds before the argument is passed. The hiding rule
+		/// described for ToString applies here too.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
@@ -981,7 +981,7 @@ namespace Mirilix.Interop.acad
 			string name = "Equals";
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
-			object[] obj2 = new object[1] { obj };
+			object[] obj2 = new object[1] { obj is AcadExtrudedSurface ? ((AcadExtrudedSurface)obj).MirilixInteropHandle : obj };
 			object obj3 = type2.InvokeMember(name, invokeAttr, null, target, obj2);
 			return (bool)obj3;
 		}

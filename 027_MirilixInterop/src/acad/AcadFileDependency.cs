@@ -292,7 +292,7 @@ namespace Mirilix.Interop.acad
 		public virtual bool Equals(object obj)
 		{
 			Type t = m_oThis.GetType();
-			Object []aobjArgs = new Object[]{obj};
+			Object []aobjArgs = new Object[]{obj is AcadFileDependency ? ((AcadFileDependency)obj).MirilixInteropHandle : obj};
 			object objRet = t.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, aobjArgs);
 			return (bool)objRet;
 		}

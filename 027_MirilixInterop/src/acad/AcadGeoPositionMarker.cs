@@ -878,7 +878,7 @@ namespace Mirilix.Interop.acad {
         public virtual bool Equals(object obj) {
             System.Type thisType = m_oThis.GetType();
             object[] paramList = new object[] {
-                    obj};
+                    obj is AcadGeoPositionMarker ? ((AcadGeoPositionMarker)obj).MirilixInteropHandle : obj};
             object result = thisType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, paramList);
             return ((bool)(result));
         }

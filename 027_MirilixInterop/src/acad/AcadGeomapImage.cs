@@ -925,14 +925,14 @@ namespace Mirilix.Interop.acad
 		}
 		
 		/// <summary>
-		/// obj is forwarded unchanged. A wrapper argument is not unwrapped to its handle first.
-		/// This method hides rather than overrides System.Object.Equals, so calls through an
-		/// object-typed reference do not reach it.
+		/// Another wrapper is replaced by the handle it holds before obj is forwarded. This method
+		/// hides rather than overrides System.Object.Equals, so calls through an object-typed
+		/// reference do not reach it.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] p = new object[]{obj};
+			object[] p = new object[]{obj is AcadGeomapImage ? ((AcadGeomapImage)obj).MirilixInteropHandle : obj};
 			object retVal = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, p);
 			return (bool)retVal;
 		}

@@ -539,7 +539,7 @@ namespace Mirilix.Interop.acad
 		
 		
 		/// <summary>
-		/// obj is forwarded unchanged and is not unwrapped to its handle.
+		/// Another wrapper is replaced by the handle it holds before obj is forwarded.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
@@ -547,7 +547,7 @@ namespace Mirilix.Interop.acad
 			object [] oArgList;
 			object ret;
 				
-			oArgList = new object []{obj} ;
+			oArgList = new object []{obj is AcadGroup ? ((AcadGroup)obj).MirilixInteropHandle : obj} ;
 				
 			ret = classType.InvokeMember("Equals"
 				, BindingFlags.InvokeMethod

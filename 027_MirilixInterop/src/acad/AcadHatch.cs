@@ -992,7 +992,7 @@ namespace Mirilix.Interop.acad
 		{
 			Type thisType = m_oThis.GetType();
 			object[] aParams;
-			aParams = new object[]{obj};
+			aParams = new object[]{obj is AcadHatch ? ((AcadHatch)obj).MirilixInteropHandle : obj};
 			object oRet = thisType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, aParams);
 			return (bool)oRet;
 		}

@@ -745,13 +745,13 @@ namespace Mirilix.Interop.acad
         }
 
         /// <summary>
-        /// Hides object.Equals in the same way as ToString. obj is passed as is: if it is a
-        /// wrapper, the wrapped object receives the wrapper, not its handle.
+        /// Hides object.Equals in the same way as ToString. Another wrapper is replaced by the
+        /// handle it holds before obj is passed.
         /// </summary>
         public virtual bool Equals(object obj)
         {
             System.Type typ = m_oThis.GetType();
-            object[] oArgs = new object[] { obj };
+            object[] oArgs = new object[] { obj is AcadHelix ? ((AcadHelix)obj).MirilixInteropHandle : obj };
             object ret = typ.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oArgs);
             return (bool)ret;
         }

@@ -143,13 +143,13 @@ namespace Mirilix.Interop.acad
             return ((System.Runtime.Remoting.ObjRef)(val));
         }
         /// <summary>
-        /// The argument goes to the wrapped object unchanged, so another wrapper is passed as a
-        /// wrapper, not as its handle.
+        /// Another wrapper is replaced by the handle it holds before the argument goes to the
+        /// wrapped object.
         /// </summary>
         public virtual bool Equals(object obj)
         {
             System.Type t = this.m_oThis.GetType();
-            object val = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj });
+            object val = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj is AcadHyperlink ? ((AcadHyperlink)obj).MirilixInteropHandle : obj });
             return ((bool)(val));
         }
         public virtual int GetHashCode()

@@ -209,7 +209,7 @@ namespace Mirilix.Interop.acad
 				Object[] args;
 
 
-				args = new Object[]{ obj };
+				args = new Object[]{ obj is AcadHyperlinks ? ((AcadHyperlinks)obj).MirilixInteropHandle : obj };
 
 				Object obj_ret = i_type.InvokeMember(
 											"Equals"

@@ -175,7 +175,7 @@ namespace Mirilix.Interop.acad {
         public virtual bool Equals(Object obj)
         {
             Type objType = m_oThis.GetType();
-            object[] args = { obj };
+            object[] args = { obj is AcadIdPair ? ((AcadIdPair)obj).MirilixInteropHandle : obj };
             object o = objType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
             return (bool)o;
         }

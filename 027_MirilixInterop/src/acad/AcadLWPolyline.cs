@@ -1128,9 +1128,9 @@ namespace Mirilix.Interop.acad
             // calls Equals through an object reference, including hash-based collections, uses the
             // base implementation and not this forwarding one.
             Type oType = m_oThis.GetType();
-            object[] aobjParams = new object[]{obj};
-            // The argument is passed as given. A wrapper passed here reaches the wrapped object as
-            // the wrapper itself, not as its MirilixInteropHandle.
+            object[] aobjParams = new object[]{obj is AcadLWPolyline ? ((AcadLWPolyline)obj).MirilixInteropHandle : obj};
+            // Another wrapper is replaced by its MirilixInteropHandle before the argument is
+            // passed.
             object oResult = oType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, aobjParams);
             return (System.Boolean)oResult;
         }

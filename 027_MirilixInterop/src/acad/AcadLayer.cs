@@ -288,7 +288,7 @@ namespace Mirilix.Interop.acad
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
-			return (bool)m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj });
+			return (bool)m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj is AcadLayer ? ((AcadLayer)obj).MirilixInteropHandle : obj });
 		}
 		
 		public virtual int GetHashCode()

@@ -435,7 +435,7 @@ namespace Mirilix.Interop.acad
 				Object[] args;
 
 
-				args = new Object[]{ obj };
+				args = new Object[]{ obj is AcadLayers ? ((AcadLayers)obj).MirilixInteropHandle : obj };
 
 				Object obj_ret = i_type.InvokeMember(
 											"Equals"

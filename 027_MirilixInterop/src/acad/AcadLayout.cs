@@ -806,7 +806,7 @@ namespace Mirilix.Interop.acad {
             object[] args;
             object retVal;
             args = new object[] {
-                    obj};
+                    obj is AcadLayout ? ((AcadLayout)obj).MirilixInteropHandle : obj};
             retVal = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
             return ((bool)(retVal));
         }

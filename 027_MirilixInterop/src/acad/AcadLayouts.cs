@@ -210,7 +210,7 @@ namespace Mirilix.Interop.acad{
 		/// </summary>
 		public new virtual bool Equals(object obj)
 		{
-			return (bool)m_oThis.GetType().InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj });
+			return (bool)m_oThis.GetType().InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj is AcadLayouts ? ((AcadLayouts)obj).MirilixInteropHandle : obj });
 		}
 
 		public new virtual int GetHashCode()

@@ -817,11 +817,11 @@ namespace Mirilix.Interop.acad {
         /// </summary>
         public virtual bool Equals(object obj) { 
             // This hides Object.Equals rather than overriding it and forwards obj to the wrapped
-            // object as given, without unwrapping. It is separate from the == operator, which
-            // compares handles.
+            // object, another wrapper replaced by its handle. It is separate from the == operator,
+            // which compares handles.
             System.Type type67 = this.m_oThis.GetType();
             object[] Params = new object[1];
-            Params[0] = obj;
+            Params[0] = obj is AcadLine ? ((AcadLine)obj).MirilixInteropHandle : obj;
             Object ret = type67.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, Params);
             return ((bool )(ret));
         }

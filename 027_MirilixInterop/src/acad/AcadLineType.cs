@@ -291,12 +291,12 @@ namespace Mirilix.Interop.acad
 			return ((System.Runtime.Remoting.ObjRef)(oResult));
 		}
 		/// <summary>
-		/// obj is passed on as given, not unwrapped to its handle.
+		/// Another wrapper is replaced by the handle it holds before obj is passed on.
 		/// </summary>
 		public virtual bool Equals (object obj)
 		{
 			Type thisType= m_oThis.GetType();
-			Object[] parameters = new object[] { obj};
+			Object[] parameters = new object[] { obj is AcadLineType ? ((AcadLineType)obj).MirilixInteropHandle : obj};
 			Object oResult= thisType.InvokeMember("Equals",BindingFlags.InvokeMethod , null, m_oThis, parameters);
 			return ((bool)(oResult));
 		}

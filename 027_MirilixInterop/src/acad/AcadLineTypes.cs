@@ -293,15 +293,15 @@ namespace Mirilix.Interop.acad {
         }
         
         /// <summary>
-        /// The argument goes through unchanged, so a wrapper passed in reaches the wrapped Equals
-        /// as the wrapper, not its handle.
+        /// Another wrapper is replaced by the handle it holds before the argument goes to the
+        /// wrapped Equals.
         /// </summary>
         public virtual bool Equals(object obj) {
             System.Type type = m_oThis.GetType();
             object[] parameters;
             object result;
             parameters = new object[] {
-                    obj};
+                    obj is AcadLineTypes ? ((AcadLineTypes)obj).MirilixInteropHandle : obj};
             result = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, parameters);
             return ((bool)(result));
         }

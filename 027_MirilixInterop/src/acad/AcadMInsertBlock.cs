@@ -1110,8 +1110,8 @@ namespace Mirilix.Interop.acad
 		}
 			
 		/// <summary>
-		/// obj is forwarded as given. A wrapper passed here is not unwrapped to its handle, so the
-		/// comparison is made by the wrapped object against the wrapper itself.
+		/// Another wrapper is replaced by the handle it holds before obj is forwarded, so the
+		/// wrapped object compares itself against that handle.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
@@ -1119,7 +1119,7 @@ namespace Mirilix.Interop.acad
 
 			object oRet = tThis.InvokeMember("Equals", 
 				System.Reflection.BindingFlags.InvokeMethod, null,
-				m_oThis, new object[] {obj});
+				m_oThis, new object[] {obj is AcadMInsertBlock ? ((AcadMInsertBlock)obj).MirilixInteropHandle : obj});
 			return (bool)oRet;
 		}
 			

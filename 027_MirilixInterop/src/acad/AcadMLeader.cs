@@ -1862,11 +1862,11 @@ namespace Mirilix.Interop.acad {
             Type thisType = this.m_oThis.GetType();
 
             object[] plist = new object[1];
-            plist[0] = obj;
+            plist[0] = obj is AcadMLeader ? ((AcadMLeader)obj).MirilixInteropHandle : obj;
 
-            // This hides the inherited Equals rather than overriding it. Collections and the
-            // static object.Equals reach the inherited method instead. obj is forwarded unchanged,
-            // not unwrapped.
+            // This hides the inherited Equals rather than overriding it. Collections and the static
+            // object.Equals reach the inherited method instead. Another wrapper is replaced by the
+            // handle it holds before obj is forwarded.
             return ((bool)(thisType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, plist)));
         }
         

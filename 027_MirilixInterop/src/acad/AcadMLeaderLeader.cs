@@ -364,7 +364,7 @@ namespace Mirilix.Interop.acad
 		{
 			Type ObjectType = m_oThis.GetType();
 
-			Object retObj = ObjectType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new Object[]{obj});
+			Object retObj = ObjectType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new Object[]{obj is AcadMLeaderLeader ? ((AcadMLeaderLeader)obj).MirilixInteropHandle : obj});
 
 			return (bool)retObj;
 		}

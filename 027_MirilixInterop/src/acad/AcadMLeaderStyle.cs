@@ -2025,7 +2025,7 @@ System.Object obj)
 			// it. A caller holding the wrapper as object gets Object's reference equality, not
 			// this forwarding call. The == operator above compares handles instead.
 			object[] invokeAttr1 = {
-				obj
+				obj is AcadMLeaderStyle ? ((AcadMLeaderStyle)obj).MirilixInteropHandle : obj
 			};
 			// The comparison runs on the handle's side. The result depends only on what that call
 			// returns.

@@ -795,10 +795,9 @@ namespace Mirilix.Interop.acad
             System.Object[] oParams;
             System.Object oRetVal;
             oParams = new System.Object[1];
-            oParams[0] = obj;
+            oParams[0] = obj is AcadMLine ? ((AcadMLine)obj).MirilixInteropHandle : obj;
 
-            // Forwarded to the wrapped object with obj passed as is, so a wrapper argument reaches
-            // the host still wrapped.
+            // Forwarded to the wrapped object; another wrapper is replaced by the handle it holds.
             oRetVal = oType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oParams);
 
             return (bool)oRetVal;

@@ -841,14 +841,14 @@ namespace Mirilix.Interop.acad
 			return ((System.Runtime.Remoting.ObjRef)(oReturn));
 		}
 		/// <summary>
-		/// Like ToString, this hides Object.Equals and forwards obj unchanged. The == operator
-		/// above does not use it.
+		/// Like ToString, this hides Object.Equals and forwards obj, another wrapper replaced by
+		/// its handle. The == operator above does not use it.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
 			System.Type oType = m_oThis.GetType();
 			object[] aoParameters = new object[] {
-					obj};
+					obj is AcadMText ? ((AcadMText)obj).MirilixInteropHandle : obj};
 			object oReturn = oType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, aoParameters);
 			return ((bool)(oReturn));
 		}

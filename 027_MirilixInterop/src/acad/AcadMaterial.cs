@@ -287,12 +287,13 @@ namespace Mirilix.Interop.acad
 			return ((System.Runtime.Remoting.ObjRef)(oResult));
 		}
 		/// <summary>
-		/// obj reaches the wrapped object unchanged, not unwrapped to its handle.
+		/// Another wrapper is replaced by the handle it holds before obj reaches the wrapped
+		/// object.
 		/// </summary>
 		public virtual bool Equals (object obj)
 		{
 			Type thisType= m_oThis.GetType();
-			Object[] parameters = new object[] { obj};
+			Object[] parameters = new object[] { obj is AcadMaterial ? ((AcadMaterial)obj).MirilixInteropHandle : obj};
 			Object oResult= thisType.InvokeMember("Equals",BindingFlags.InvokeMethod , null, m_oThis, parameters);
 			return ((bool)(oResult));
 		}

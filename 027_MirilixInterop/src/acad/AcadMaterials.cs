@@ -378,9 +378,8 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             Type thisType = m_oThis.GetType();
-            object[] args = { obj };
-            // obj is passed as given. To compare two wrappers by their held object, use ==
-            // instead.
+            object[] args = { obj is AcadMaterials ? ((AcadMaterials)obj).MirilixInteropHandle : obj };
+            // Another wrapper is replaced by the handle it holds before obj is passed.
             object result = thisType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, args);
 
             return (bool)result;

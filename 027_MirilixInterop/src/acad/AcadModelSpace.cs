@@ -1155,9 +1155,8 @@ namespace Mirilix.Interop.acad
             // from ==, which compares handle references.
             Type thisType = m_oThis.GetType();
             object[] args = new object[1];
-            // obj is passed as given, so comparing with another wrapper sends the wrapper, not its
-            // handle.
-            args[0] = obj;
+            // Another wrapper is replaced by the handle it holds before obj is passed.
+            args[0] = obj is AcadModelSpace ? ((AcadModelSpace)obj).MirilixInteropHandle : obj;
 			object outVal = thisType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, args);
 			return (bool) outVal;
         }

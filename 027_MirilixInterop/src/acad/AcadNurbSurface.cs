@@ -734,7 +734,7 @@ namespace Mirilix.Interop.acad
 		public virtual bool Equals(object obj)
 		{
 			Type type = this.m_oThis.GetType();
-			object[] args = new object[] {obj};
+			object[] args = new object[] {obj is AcadNurbSurface ? ((AcadNurbSurface)obj).MirilixInteropHandle : obj};
 			object returnvalue = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod,
 				null, this.m_oThis, args);
 			return (bool)returnvalue;

@@ -233,8 +233,8 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             System.Type t = this.m_oThis.GetType();
-            object val = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj });
-            // The argument is forwarded unchanged, so another wrapper is not unwrapped first.
+            object val = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj is AcadObject ? ((AcadObject)obj).MirilixInteropHandle : obj });
+            // Another wrapper is replaced by the handle it holds before the argument is forwarded.
             return ((bool)(val));
         }
         public virtual int GetHashCode()

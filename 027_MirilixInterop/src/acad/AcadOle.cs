@@ -1007,15 +1007,14 @@ namespace Mirilix.Interop.acad
         
         /// <summary>
         /// This hides the inherited Equals, so collections and calls through an object reference
-        /// keep reference equality on the wrapper. This version asks the wrapped object and passes
-        /// obj as given. A second AcadOle passed here is sent as the wrapper itself, not as its
-        /// handle.
+        /// keep reference equality on the wrapper. This version asks the wrapped object. A second
+        /// AcadOle passed here is replaced by the handle it holds.
         /// </summary>
         public virtual bool Equals(object obj)
         {
             System.Type typ = m_oThis.GetType();
             object[] Parameters = new System.Object[1];
-            Parameters[0] = obj;
+            Parameters[0] = obj is AcadOle ? ((AcadOle)obj).MirilixInteropHandle : obj;
             object Result;
             Result = typ.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, Parameters);
             return ((bool)(Result));

@@ -708,7 +708,7 @@ namespace Mirilix.Interop.acad
         /// </summary>
         public new virtual bool Equals(object obj)
         {
-            return (bool)InvokeComMethod("Equals", obj);
+            return (bool)InvokeComMethod("Equals", obj is AcadPaperSpace ? ((AcadPaperSpace)obj).MirilixInteropHandle : obj);
         }
 
         /// <summary>

@@ -897,14 +897,15 @@ namespace Mirilix.Interop.acad
 		}
 		
 		/// <summary>
-		/// This hides Object.Equals rather than overriding it, and obj is forwarded unchanged. It
-		/// is separate from operator ==, which compares handles.
+		/// This hides Object.Equals rather than overriding it, and another wrapper is replaced by
+		/// its handle before obj is forwarded. It is separate from operator ==, which compares
+		/// handles.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
 			System.Type type = m_oThis.GetType();
 			object[] args = new object[1];
-			args[0] = obj;
+			args[0] = obj is AcadPdfUnderlay ? ((AcadPdfUnderlay)obj).MirilixInteropHandle : obj;
 			object result = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, args);
 			return ((bool)(result));
 		}

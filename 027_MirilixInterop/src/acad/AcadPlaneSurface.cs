@@ -500,7 +500,7 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             Type type = this.m_oThis.GetType();
-            object[] args = new object[] { obj };
+            object[] args = new object[] { obj is AcadPlaneSurface ? ((AcadPlaneSurface)obj).MirilixInteropHandle : obj };
             return (bool) type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, this.m_oThis, args);
         }
 

@@ -702,7 +702,7 @@ namespace Mirilix.Interop.acad
 		public virtual bool Equals(Object obj)
 		{
 			Type type = m_oThis.GetType();
-			Object[] args = new Object[]{obj};
+			Object[] args = new Object[]{obj is AcadPlotConfiguration ? ((AcadPlotConfiguration)obj).MirilixInteropHandle : obj};
 			object retObj = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, args);
 			return (bool)retObj;
 		}

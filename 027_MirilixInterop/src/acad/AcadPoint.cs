@@ -686,9 +686,8 @@ namespace Mirilix.Interop.acad
         {
             System.Type T = m_oThis.GetType();
 
-            object[] bindArgs = {obj};
-            // The argument is passed as given. A wrapper passed in is not unwrapped first, so this
-            // can differ from the result of ==.
+            object[] bindArgs = {obj is AcadPoint ? ((AcadPoint)obj).MirilixInteropHandle : obj};
+            // Another wrapper is replaced by the handle it holds before the argument is passed.
             object result = T.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, bindArgs);
             return (bool)result;
         }

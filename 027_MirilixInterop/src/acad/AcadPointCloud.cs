@@ -924,7 +924,7 @@ using System.Reflection;
 			Type t = m_oThis.GetType();
 			object[] t_params = new object[]
 			{
-				obj
+				obj is AcadPointCloud ? ((AcadPointCloud)obj).MirilixInteropHandle : obj
 			};
 			System.Object ret = t.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, t_params);
 			return ((System.Boolean)(ret));

@@ -653,7 +653,7 @@ namespace Mirilix.Interop.acad {
         public virtual bool Equals(object obj) {
             System.Type staticType = m_oThis.GetType();
             object[] tempArray = new object[1];
-            tempArray[0] = obj;
+            tempArray[0] = obj is AcadPolyfaceMesh ? ((AcadPolyfaceMesh)obj).MirilixInteropHandle : obj;
             object[] argsArray = tempArray;
             object value = staticType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, argsArray);
             return ((bool)(value));

@@ -746,14 +746,13 @@ namespace Mirilix.Interop.acad
          } 
 
         /// <summary>
-        /// obj goes to the wrapped object's Equals just as given. Passing another AcadPolygonMesh
-        /// compares against the wrapper itself, not its held object; use == to compare two wrappers
-        /// by the object they hold.
+        /// Another AcadPolygonMesh passed as obj is replaced by the handle it holds before it goes
+        /// to the wrapped object's Equals.
         /// </summary>
         virtual public System.Boolean Equals (System.Object obj) 
         { 			
 			Type type = m_oThis.GetType();                			
- 			Object[] arguments={obj}; 			
+ 			Object[] arguments={obj is AcadPolygonMesh ? ((AcadPolygonMesh)obj).MirilixInteropHandle : obj}; 			
 			Object result = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, arguments);
  			return (System.Boolean)result;
          } 

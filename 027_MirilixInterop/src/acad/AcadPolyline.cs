@@ -1684,7 +1684,7 @@ namespace Mirilix.Interop.acad
 			Type t = m_oThis.GetType();
 			object[] oArgs;
 			object oRet;
-			oArgs = new object[]{obj};
+			oArgs = new object[]{obj is AcadPolyline ? ((AcadPolyline)obj).MirilixInteropHandle : obj};
 			oRet = t.InvokeMember 
 			(
 				@"Equals",

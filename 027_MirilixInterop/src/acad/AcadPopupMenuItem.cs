@@ -318,7 +318,7 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj) 
         {
             Type tht = this.m_oThis.GetType();
-            object [] oParams = new object[]{obj};
+            object [] oParams = new object[]{obj is AcadPopupMenuItem ? ((AcadPopupMenuItem)obj).MirilixInteropHandle : obj};
             object responseht = tht.InvokeMember("Equals", BindingFlags.InvokeMethod, null, this.m_oThis, oParams);
             // The result comes from the target, so it can differ from ==, which compares handles
             // by reference.

@@ -250,10 +250,9 @@ namespace Mirilix.Interop.acad
 		public virtual bool Equals(System.Object obj)
 		{
 			Type oType = m_oThis.GetType();
-			object[] p = new object[] { obj};
+			object[] p = new object[] { obj is AcadPreferences ? ((AcadPreferences)obj).MirilixInteropHandle : obj};
 			object oRetVal = null;
-			// obj is forwarded unchanged, so passing another wrapper compares the target with that
-			// wrapper, not with its handle.
+			// Another wrapper is replaced by the handle it holds before obj is forwarded.
 			oRetVal = oType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, p);
 			return (bool) oRetVal;
 		}

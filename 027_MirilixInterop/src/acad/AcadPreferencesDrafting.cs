@@ -306,7 +306,7 @@ namespace Mirilix.Interop.acad
         {
             System.Type type1 = this.m_oThis.GetType();
             object[] object1 = new object[1];
-            object1[0] = obj;
+            object1[0] = obj is AcadPreferencesDrafting ? ((AcadPreferencesDrafting)obj).MirilixInteropHandle : obj;
             object object2 = type1.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, object1);
             return ((bool)(object2));
         }

@@ -912,15 +912,15 @@ namespace Mirilix.Interop.acad
 
 
 		/// <summary>
-		/// obj is forwarded unchanged, so it is compared against the wrapped object, not against
-		/// this wrapper. The result is unboxed to bool, and any other return type throws
+		/// obj is compared against the wrapped object, another wrapper replaced by the handle it
+		/// holds. The result is unboxed to bool, and any other return type throws
 		/// InvalidCastException.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
 			Type classType = m_oThis.GetType();
 			object oFoo = classType.InvokeMember("Equals",
-				BindingFlags.InvokeMethod,null,m_oThis,new object[] {obj});
+				BindingFlags.InvokeMethod,null,m_oThis,new object[] {obj is AcadPreferencesFiles ? ((AcadPreferencesFiles)obj).MirilixInteropHandle : obj});
 
 			return (bool)oFoo;
 		}

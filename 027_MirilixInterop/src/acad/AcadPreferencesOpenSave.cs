@@ -448,15 +448,15 @@ namespace Mirilix.Interop.acad
         }
 
         /// <summary>
-        /// obj is handed to the application unchanged. Operator == compares handles locally without
-        /// calling out.
+        /// Another wrapper is replaced by the handle it holds before obj is handed to the
+        /// application. Operator == compares handles locally without calling out.
         /// </summary>
         public virtual bool Equals(object obj)
         {
             object[] objParms;
             object objResult;
             var accadPreferencesOpenSaveType = this.m_oThis.GetType();
-            objParms = new object[] { obj };
+            objParms = new object[] { obj is AcadPreferencesOpenSave ? ((AcadPreferencesOpenSave)obj).MirilixInteropHandle : obj };
             objResult = accadPreferencesOpenSaveType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, objParms);
             return (bool)objResult;
         }

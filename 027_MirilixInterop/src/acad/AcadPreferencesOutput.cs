@@ -433,15 +433,15 @@ namespace Mirilix.Interop.acad
         }
 
         /// <summary>
-        /// obj reaches the application exactly as passed. Operator == stays local and compares
-        /// handles.
+        /// Another wrapper is replaced by the handle it holds before obj reaches the application.
+        /// Operator == stays local and compares handles.
         /// </summary>
         public virtual bool Equals(object obj)
         {
             object[] objParms;
             object objResult;
             var accadPreferencesOutputType = this.m_oThis.GetType();
-            objParms = new object[] { obj };
+            objParms = new object[] { obj is AcadPreferencesOutput ? ((AcadPreferencesOutput)obj).MirilixInteropHandle : obj };
             objResult = accadPreferencesOutputType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, objParms);
             return (bool)objResult;
         }

@@ -101,7 +101,7 @@ namespace Mirilix.Interop.acad
         }
 
         public virtual bool Equals(object obj) => 
-            ((bool) this.m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj }));
+            ((bool) this.m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj is AcadPreferencesProfiles ? ((AcadPreferencesProfiles)obj).MirilixInteropHandle : obj }));
 
         public virtual int GetHashCode() => 
             ((int) this.m_oThis.GetType().InvokeMember("GetHashCode", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[0]));

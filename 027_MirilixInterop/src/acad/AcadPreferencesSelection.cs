@@ -151,7 +151,7 @@ namespace Mirilix.Interop.acad
         /// compares handles.
         /// </summary>
         public virtual bool Equals(object obj) => 
-            ((bool) this.m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj }));
+            ((bool) this.m_oThis.GetType().InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[] { obj is AcadPreferencesSelection ? ((AcadPreferencesSelection)obj).MirilixInteropHandle : obj }));
 
         public virtual int GetHashCode() => 
             ((int) this.m_oThis.GetType().InvokeMember("GetHashCode", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, new object[0]));

@@ -367,7 +367,7 @@ namespace Mirilix.Interop.acad {
         public virtual bool Equals(object obj) {
             System.Type type = this.m_oThis.GetType();
             object[] args = new object[] {
-                    obj};
+                    obj is AcadPreferencesUser ? ((AcadPreferencesUser)obj).MirilixInteropHandle : obj};
             object result = type.InvokeMember("Equals", 
                     System.Reflection.BindingFlags.InvokeMethod, 
                     null, 

@@ -1204,12 +1204,12 @@ public class AcadRasterImage : InteropMirilixBase,
         /// <returns type="System.Boolean">
         /// </returns>
         public virtual bool Equals(object obj) {
-            // obj goes to the drawing object as given. A wrapper passed in is not unwrapped to its
-            // handle first.
+            // Another wrapper is replaced by the handle it holds before obj goes to the drawing
+            // object.
             Type  type = m_oThis.GetType();
 
             object val = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] {
-                obj});
+                obj is AcadRasterImage ? ((AcadRasterImage)obj).MirilixInteropHandle : obj});
             return       (System.Boolean)val;
         }
         /// <summary>

@@ -633,7 +633,7 @@ namespace Mirilix.Interop.acad
 		public virtual System.Boolean Equals(System.Object obj)
 		{
 			System.Type acadObject = m_oThis.GetType();
-			object[] parameters = new object[]{obj};
+			object[] parameters = new object[]{obj is AcadRegion ? ((AcadRegion)obj).MirilixInteropHandle : obj};
 			System.Object retVal = acadObject.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, parameters);
 			return ((System.Boolean)(retVal));
 		}

@@ -500,8 +500,8 @@ namespace Mirilix.Interop.acad
 		{
 			// default method call
 			Type                         oType = m_oThis.GetType();
-			// obj is passed on unchanged. A wrapper argument is not unwrapped to its handle first.
-			object[]                     aParams = {obj}; 
+			// Another wrapper is replaced by the handle it holds before obj is passed on.
+			object[]                     aParams = {obj is AcadRegisteredApplications ? ((AcadRegisteredApplications)obj).MirilixInteropHandle : obj}; 
 
 			object oRet = oType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, aParams);
 

@@ -1240,15 +1240,15 @@ paramsArray);
 		}
 
 		/// <summary>
-		/// obj is passed to the wrapped object's Equals as given. It is not unwrapped, even when it
-		/// is another AcadRevolvedSurface.
+		/// Another AcadRevolvedSurface passed as obj is replaced by the handle it holds before it
+		/// goes to the wrapped object's Equals.
 		/// </summary>
 		public virtual System.Boolean Equals(System.Object obj)
 		{
 			System.Type classType = m_oThis.GetType();
 object[] paramsArray =
 {
-obj
+obj is AcadRevolvedSurface ? ((AcadRevolvedSurface)obj).MirilixInteropHandle : obj
 };
 object retval=classType.InvokeMember("Equals",
 System.Reflection.BindingFlags.InvokeMethod,

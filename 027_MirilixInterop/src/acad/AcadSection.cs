@@ -1126,11 +1126,11 @@ namespace Mirilix.Interop.acad
     public virtual bool Equals(object obj)
     {
       object[] parameters = new object[]{
-               obj};
+               obj is AcadSection ? ((AcadSection)obj).MirilixInteropHandle : obj};
       
       Type T = m_oThis.GetType();
-      // This forwards to the wrapped object's Equals with obj unchanged. It does not use the
-      // handle comparison that == applies.
+      // This forwards to the wrapped object's Equals, another wrapper replaced by its handle. It
+      // does not use the handle comparison that == applies.
       object retObj = T.InvokeMember("Equals",BindingFlags.InvokeMethod,null,m_oThis,parameters);
 
       return (bool)retObj;

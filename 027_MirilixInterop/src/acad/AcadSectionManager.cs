@@ -305,7 +305,7 @@ namespace Mirilix.Interop.acad
 			object[] array;
 			object obj2;
 			object[] array2 = new object[1];
-			array2[0] = obj;
+			array2[0] = obj is AcadSectionManager ? ((AcadSectionManager)obj).MirilixInteropHandle : obj;
 			array = array2;
 			obj2 = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, array);
 			return (bool)obj2;

@@ -333,13 +333,13 @@ namespace Mirilix.Interop.acad
         }
 
         /// <summary>
-        /// Forwards obj unchanged to the wrapped object. It does not use the handle comparison that
-        /// == performs.
+        /// Forwards obj to the wrapped object, another wrapper replaced by its handle. It does not
+        /// use the handle comparison that == performs.
         /// </summary>
         public virtual bool Equals(object obj)
         {
             System.Type thisType = m_oThis.GetType();
-            object[] argArray = new object[] {obj};
+            object[] argArray = new object[] {obj is AcadSectionSettings ? ((AcadSectionSettings)obj).MirilixInteropHandle : obj};
             object oRetVal;
             oRetVal = thisType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, argArray);
 

@@ -184,7 +184,7 @@ namespace Mirilix.Interop.acad
 		public virtual bool Equals(System.Object obj)
 		{
 			Type oType = m_oThis.GetType();
-			object[] p = new object[] { obj};
+			object[] p = new object[] { obj is AcadSelectionSets ? ((AcadSelectionSets)obj).MirilixInteropHandle : obj};
 			object oRetVal = null;
 			oRetVal = oType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, p);
 			return (bool) oRetVal;

@@ -719,13 +719,13 @@ namespace Mirilix.Interop.acad
         }
         
         /// <summary>
-        /// Forwards to the wrapped object's Equals by name and passes obj through unchanged. This
-        /// is separate from the == operator, which compares wrapped references.
+        /// Forwards to the wrapped object's Equals by name, another wrapper replaced by its handle.
+        /// This is separate from the == operator, which compares wrapped references.
         /// </summary>
         public virtual bool Equals(object obj)
         {
             System.Type type = m_oThis.GetType();
-            object[] args = new object[] { obj };
+            object[] args = new object[] { obj is AcadShape ? ((AcadShape)obj).MirilixInteropHandle : obj };
             object result = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
             return (bool) result;
         }

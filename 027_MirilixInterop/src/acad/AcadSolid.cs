@@ -650,12 +650,12 @@ namespace Mirilix.Interop.acad
 
 		/// <summary>
 		/// This does not use the handle comparison of operator ==; it asks the wrapped object
-		/// itself, passing obj unchanged, so a wrapper passed in is not unwrapped first.
+		/// itself, with another wrapper replaced by the handle it holds.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
 			System.Type type = this.m_oThis.GetType();
-			object[] paramList = new object[] { obj};
+			object[] paramList = new object[] { obj is AcadSolid ? ((AcadSolid)obj).MirilixInteropHandle : obj};
 			object result = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, this.m_oThis, paramList);
 			return ((bool)(result));
 		}

@@ -1257,10 +1257,9 @@ namespace Mirilix.Interop.acad
 		}
 
 		/// <summary>
-		/// Forwards to the live object's Equals and passes obj unchanged, so a wrapper argument is
-		/// not unwrapped first. This is separate from operator ==, which compares held references.
-		/// Because it hides rather than overrides, Object.Equals calls and collections keep the
-		/// base behaviour.
+		/// Forwards to the live object's Equals, another wrapper replaced by the handle it holds.
+		/// This is separate from operator ==, which compares held references. Because it hides
+		/// rather than overrides, Object.Equals calls and collections keep the base behaviour.
 		/// </summary>
 		public new virtual bool Equals(object obj)
 		{
@@ -1269,7 +1268,7 @@ namespace Mirilix.Interop.acad
 				,System.Reflection.BindingFlags.InvokeMethod
 				,null
 				,m_oThis
-				,new object[] {obj}
+				,new object[] {obj is AcadSpline ? ((AcadSpline)obj).MirilixInteropHandle : obj}
 				);
 			return (bool)oResult;
 		}

@@ -710,14 +710,13 @@ namespace Mirilix.Interop.acad
 		}
 
 		/// <summary>
-		/// The argument is forwarded as passed. If a wrapper is given, the wrapped object receives
-		/// the wrapper, not its handle.
+		/// Another wrapper is replaced by the handle it holds before the argument is forwarded.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
 			Type thisType = m_oThis.GetType();
 			object[] Ox = new Object[1];
-			Ox[0] = obj;
+			Ox[0] = obj is AcadSubDMesh ? ((AcadSubDMesh)obj).MirilixInteropHandle : obj;
 			object ret = thisType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, Ox);
 			return (bool)ret;
 		}

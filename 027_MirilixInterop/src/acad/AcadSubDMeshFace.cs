@@ -329,7 +329,7 @@ namespace Mirilix.Interop.acad
         /// </summary>
         public virtual bool Equals(Object obj)
         {
-            return (bool) m_oThis.GetType().InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj });
+            return (bool) m_oThis.GetType().InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj is AcadSubDMeshFace ? ((AcadSubDMeshFace)obj).MirilixInteropHandle : obj });
         }
 
         /// <summary>

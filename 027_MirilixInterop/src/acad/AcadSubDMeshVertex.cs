@@ -312,7 +312,7 @@ namespace Mirilix.Interop.acad
         /// </summary>
         public virtual bool Equals(Object obj)
         {
-            return (bool) m_oThis.GetType().InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj });
+            return (bool) m_oThis.GetType().InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj is AcadSubDMeshVertex ? ((AcadSubDMeshVertex)obj).MirilixInteropHandle : obj });
         }
 
         /// <summary>

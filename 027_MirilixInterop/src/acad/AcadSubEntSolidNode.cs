@@ -218,7 +218,7 @@ namespace Mirilix.Interop.acad
      public virtual  bool  Equals( object  obj  )
      {
       System.Type type = m_oThis.GetType();
-      object[] args = new object[]{obj};
+      object[] args = new object[]{obj is AcadSubEntSolidNode ? ((AcadSubEntSolidNode)obj).MirilixInteropHandle : obj};
       object arg0  = type.InvokeMember( "Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args );
       // A null result throws here, because null cannot be unboxed to bool.
       return    ( bool  )arg0 ;

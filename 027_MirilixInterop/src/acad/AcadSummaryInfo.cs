@@ -508,7 +508,7 @@ namespace Mirilix.Interop.acad
 		{
 			var thisType = m_oThis.GetType();
 			object[] parameters = new object[1];
-			parameters[0] = obj;
+			parameters[0] = obj is AcadSummaryInfo ? ((AcadSummaryInfo)obj).MirilixInteropHandle : obj;
 
 			object result = thisType.InvokeMember(
 				"Equals",

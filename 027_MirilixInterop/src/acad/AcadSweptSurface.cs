@@ -813,7 +813,7 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             System.Type type = m_oThis.GetType();
-            object[] args = new object[] { obj };
+            object[] args = new object[] { obj is AcadSweptSurface ? ((AcadSweptSurface)obj).MirilixInteropHandle : obj };
             object value = type.InvokeMember(@"Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
             return ((bool)(value));
         }

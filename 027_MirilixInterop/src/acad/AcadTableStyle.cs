@@ -978,13 +978,13 @@ namespace Mirilix.Interop.acad
       return (System.Runtime.Remoting.ObjRef)oResult;
         }
     /// <summary>
-    /// Unlike ==, this asks the wrapped object. obj is passed as given, so an AcadTableStyle
-    /// argument reaches the object as the wrapper, not its handle.
+    /// Unlike ==, this asks the wrapped object. An AcadTableStyle argument is replaced by the
+    /// handle it holds.
     /// </summary>
     public virtual System.Boolean Equals(System.Object obj)
     {
       Type oType = m_oThis.GetType();
-      object[] oParams = new[] {obj};
+      object[] oParams = new[] {obj is AcadTableStyle ? ((AcadTableStyle)obj).MirilixInteropHandle : obj};
       object oResult = oType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oParams);
       return (System.Boolean)oResult;
         }

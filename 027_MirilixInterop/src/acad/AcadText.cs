@@ -1250,7 +1250,7 @@ return (System.Runtime.Remoting.ObjRef)oRet;
         {
 
 System.Type t = m_oThis.GetType();
-object[] args = new object[] { obj };
+object[] args = new object[] { obj is AcadText ? ((AcadText)obj).MirilixInteropHandle : obj };
 object oRet = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
 return (bool)oRet;
           

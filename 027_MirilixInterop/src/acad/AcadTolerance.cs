@@ -1003,7 +1003,7 @@ namespace Mirilix.Interop.acad
 		/// <summary>
 		/// Declared virtual without override, so it hides object.Equals. Callers holding an
 		/// object-typed reference reach object.Equals instead; only calls typed as AcadTolerance
-		/// land here and forward obj unchanged.
+		/// land here and forward obj, another wrapper replaced by its handle.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
@@ -1012,7 +1012,7 @@ namespace Mirilix.Interop.acad
 				System.Reflection.BindingFlags.InvokeMethod, 
 				null, 
 				m_oThis, 
-				new object[1]{obj} );
+				new object[1]{obj is AcadTolerance ? ((AcadTolerance)obj).MirilixInteropHandle : obj} );
 			return (bool) oResult;
 
 		}

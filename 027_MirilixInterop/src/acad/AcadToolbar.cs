@@ -386,7 +386,7 @@ namespace Mirilix.Interop.acad
             Type t = m_oThis.GetType();
             object[] aobjParams;
             object oRes;
-            aobjParams = new object[] { obj };
+            aobjParams = new object[] { obj is AcadToolbar ? ((AcadToolbar)obj).MirilixInteropHandle : obj };
             oRes = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, aobjParams);
             return (bool)oRes;
         }

@@ -587,7 +587,7 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             System.Type thisType = m_oThis.GetType();
-            object[] paramaters = new object[] { obj};
+            object[] paramaters = new object[] { obj is AcadTrace ? ((AcadTrace)obj).MirilixInteropHandle : obj};
             object result;
             // This answers with the live object's own equality, which can differ from the ==
             // operator above, which compares wrapped references.

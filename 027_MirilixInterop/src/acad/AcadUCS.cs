@@ -264,7 +264,7 @@ namespace Mirilix.Interop.acad {
 		}
 		public virtual bool Equals(object obj){
 			Type o = m_oThis.GetType();
-			object[] parameters = new object[] {obj};
+			object[] parameters = new object[] {obj is AcadUCS ? ((AcadUCS)obj).MirilixInteropHandle : obj};
 			object ret = o.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, parameters);
 			return (bool)ret;
 		}

@@ -526,7 +526,7 @@ namespace Mirilix.Interop.acad {
             object oResult;
             System.Type TGen = m_oThis.GetType();
             object[] args = {
-                obj
+                obj is AcadUtility ? ((AcadUtility)obj).MirilixInteropHandle : obj
             };
             oResult = TGen.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
             // Equality is decided by the COM object's Equals member, not by the handle comparison

@@ -456,14 +456,14 @@ namespace Mirilix.Interop.acad
 		}
 
 		/// <summary>
-		/// The argument is passed on unchanged, so an AcadView given here reaches the wrapped
-		/// object as the wrapper itself, not as the object it holds.
+		/// An AcadView given here is replaced by the object it holds before the argument is passed
+		/// on.
 		/// </summary>
 		public virtual bool Equals(object obj)
 		{
 			System.Type thisType = this.m_oThis.GetType();
 			object[] oArgsArray = new object[1];
-			oArgsArray[0] = obj;
+			oArgsArray[0] = obj is AcadView ? ((AcadView)obj).MirilixInteropHandle : obj;
 			object retVal = thisType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, oArgsArray);
 			return ((bool)(retVal));
 		}

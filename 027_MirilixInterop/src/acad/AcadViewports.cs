@@ -513,9 +513,8 @@ namespace Mirilix.Interop.acad
 		{
 			// default method call
 			Type                         oType = m_oThis.GetType();
-			// obj is forwarded as given. Passing another wrapper sends the wrapper itself, not its
-			// handle.
-			object[]                     aParams = {obj}; 
+			// Another wrapper is replaced by the handle it holds before obj is forwarded.
+			object[]                     aParams = {obj is AcadViewports ? ((AcadViewports)obj).MirilixInteropHandle : obj}; 
 
 			object oRet = oType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, aParams);
 

@@ -498,8 +498,8 @@ namespace Mirilix.Interop.acad
 		{
 			// default method call
 			Type                         oType = m_oThis.GetType();
-			// obj is forwarded as given. A wrapper passed here is not replaced by its handle.
-			object[]                     aParams = {obj}; 
+			// Another wrapper is replaced by the handle it holds before obj is forwarded.
+			object[]                     aParams = {obj is AcadViews ? ((AcadViews)obj).MirilixInteropHandle : obj}; 
 
 			object oRet = oType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, aParams);
 

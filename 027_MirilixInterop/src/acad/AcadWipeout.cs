@@ -1229,10 +1229,10 @@ set {
       /// </summary>
  public virtual bool Equals( object obj) {
  // Declared without override, so this hides Object.Equals and runs only through an
- // AcadWipeout-typed reference. obj is passed to the automation object as given, whether or not it
- // is a wrapper.
+ // AcadWipeout-typed reference. Another wrapper passed as obj is replaced by its handle before it
+ // goes to the automation object.
  System.Type t = m_oThis.GetType(); 
- object[] parameters = new object[] { obj};
+ object[] parameters = new object[] { obj is AcadWipeout ? ((AcadWipeout)obj).MirilixInteropHandle : obj};
  object retobj = t.InvokeMember( "Equals",
  BindingFlags.InvokeMethod, null,
  m_oThis, parameters);

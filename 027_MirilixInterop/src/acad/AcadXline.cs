@@ -1013,7 +1013,7 @@ namespace Mirilix.Interop.acad
 			Type type = m_oThis.GetType();
 			object[] args = new object[] 
 			{
-				obj
+				obj is AcadXline ? ((AcadXline)obj).MirilixInteropHandle : obj
 			};
 	
 			object ret = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, args);

@@ -180,10 +180,10 @@ namespace Mirilix.Interop.acad
 		}
         public virtual bool Equals(object obj) {
 			System.Type t = m_oThis.GetType();
-			// The argument reaches the native object as given. A wrapper passed here is not
-			// unwrapped to its handle, and the answer comes from the native side rather than from
-			// the reference test used by ==.
-			object ret = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj});
+			// Another wrapper is replaced by the handle it holds before the argument reaches the
+			// native object, and the answer comes from the native side rather than from the
+			// reference test used by ==.
+			object ret = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj is AcadSubEntity ? ((AcadSubEntity)obj).MirilixInteropHandle : obj});
 			return (bool) ret;
 		}
         public virtual int GetHashCode() {
@@ -369,7 +369,7 @@ namespace Mirilix.Interop.acad
 		}
         public virtual bool Equals(object obj) {
 			System.Type t = m_oThis.GetType();
-			object ret = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj});
+			object ret = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj is AcadSubEntSolidFace ? ((AcadSubEntSolidFace)obj).MirilixInteropHandle : obj});
 			return (bool) ret;
 		}
         public virtual int GetHashCode() {
@@ -532,7 +532,7 @@ namespace Mirilix.Interop.acad
 		}
         public virtual bool Equals(object obj) {
 			System.Type t = m_oThis.GetType();
-			object ret = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj});
+			object ret = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj is AcadSubEntSolidEdge ? ((AcadSubEntSolidEdge)obj).MirilixInteropHandle : obj});
 			return (bool) ret;
 		}
         public virtual int GetHashCode() {
@@ -695,7 +695,7 @@ namespace Mirilix.Interop.acad
 		}
         public virtual bool Equals(object obj) {
 			System.Type t = m_oThis.GetType();
-			object ret = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj});
+			object ret = t.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[] { obj is AcadSubEntSolidVertex ? ((AcadSubEntSolidVertex)obj).MirilixInteropHandle : obj});
 			return (bool) ret;
 		}
         public virtual int GetHashCode() {

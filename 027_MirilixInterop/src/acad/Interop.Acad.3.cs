@@ -362,7 +362,7 @@ namespace Mirilix.Interop.acad
 	    {
 			    System.Type type = m_oThis.GetType();
 			    object[] args = {
-			    	obj
+			    	obj is AcadDatabase ? ((AcadDatabase)obj).MirilixInteropHandle : obj
 			    };
 			    var resultObject = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);	
 			    return (bool)resultObject;
@@ -611,7 +611,7 @@ namespace Mirilix.Interop.acad
 	    {
 			    System.Type type = m_oThis.GetType();
 			    object[] args = {
-			    	obj
+			    	obj is AcadSecurityParams ? ((AcadSecurityParams)obj).MirilixInteropHandle : obj
 			    };
 			    var resultObject = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);	
 			    return (bool)resultObject;
@@ -782,7 +782,7 @@ namespace Mirilix.Interop.acad
 	    {
 			    System.Type type = m_oThis.GetType();
 			    object[] args = {
-			    	obj
+			    	obj is AcadLayerStateManager ? ((AcadLayerStateManager)obj).MirilixInteropHandle : obj
 			    };
 			    var resultObject = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);	
 			    return (bool)resultObject;

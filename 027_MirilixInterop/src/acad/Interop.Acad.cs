@@ -757,7 +757,7 @@ public class AcadSurface : InteropMirilixBase, IAcadSurface, IAcadEntity, IAcadO
 	{
 		Type type = m_oThis.GetType();
 		object[] args;
-		args = new object[1]{obj};
+		args = new object[1]{obj is AcadSurface ? ((AcadSurface)obj).MirilixInteropHandle : obj};
 		object result;
 		result = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args);
 		return (bool)result;

@@ -1002,15 +1002,14 @@ namespace Mirilix.Interop.acad
         
         #region Equals
         /// <summary>
-        /// Forwards to the wrapped object's Equals with obj passed as is. When obj is another
-        /// wrapper, the wrapper itself is passed, not its handle. Unlike ==, this does not compare
-        /// handles.
+        /// Forwards to the wrapped object's Equals. When obj is another wrapper, its handle is
+        /// passed instead. Unlike ==, this does not compare handles.
         /// </summary>
         public virtual bool Equals(object obj)
         {
 			System.Type thisType = this.m_oThis.GetType();
                 object[] aoArguments = new object[] {
-                    obj};
+                    obj is AcadPointCloudEx ? ((AcadPointCloudEx)obj).MirilixInteropHandle : obj};
                 object oReturnVal = thisType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, aoArguments);
             bool returnValue;
             returnValue = ((bool)(oReturnVal));

@@ -510,13 +510,13 @@ namespace Mirilix.Interop.acad
       }
 
       /// <summary>
-      /// Asks the live object, with obj passed as given. This is separate from ==, which compares
-      /// handles on the wrapper side.
+      /// Asks the live object, with another wrapper replaced by its handle. This is separate from
+      /// ==, which compares handles on the wrapper side.
       /// </summary>
       public virtual Boolean Equals(object obj)
       {
          System.Type inReturnType = m_oThis.GetType();
-         object[] oArgs = new object[] {obj};
+         object[] oArgs = new object[] {obj is AcadPlotConfigurations ? ((AcadPlotConfigurations)obj).MirilixInteropHandle : obj};
          object oReturnValue =
                   inReturnType.InvokeMember("Equals",
                   BindingFlags.InvokeMethod,
@@ -1517,7 +1517,7 @@ namespace Mirilix.Interop.acad
       {
          // The live object's Equals is used here. == on the wrapper compares handles instead.
          System.Type inReturnType = m_oThis.GetType();
-         object[] oArgs = new object[] {obj};
+         object[] oArgs = new object[] {obj is AcadEntity ? ((AcadEntity)obj).MirilixInteropHandle : obj};
          object oReturnValue =
                   inReturnType.InvokeMember("Equals",
                   BindingFlags.InvokeMethod,

@@ -2372,9 +2372,8 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             System.Type oType = m_oThis.GetType();
-            object[] p = new Object[] {obj};
-            // obj is sent as given. A wrapper passed here is not unwrapped to its handle, unlike
-            // the colour setters.
+            object[] p = new Object[] {obj is AcadSectionTypeSettings ? ((AcadSectionTypeSettings)obj).MirilixInteropHandle : obj};
+            // Another wrapper is replaced by the handle it holds, as in the colour setters.
             object o = oType.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, p);
             return (bool)(o);
         }

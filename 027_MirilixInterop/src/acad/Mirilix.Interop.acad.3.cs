@@ -1043,7 +1043,7 @@ namespace Mirilix.Interop.acad
 		public virtual bool Equals(object obj)
 		{
 			System.Type myType = m_oThis.GetType();
-			object[] oArgs = new object[] { obj};
+			object[] oArgs = new object[] { obj is AcadAttribute ? ((AcadAttribute)obj).MirilixInteropHandle : obj};
 			object invRet = myType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oArgs);
 			return (bool)invRet;
 		}

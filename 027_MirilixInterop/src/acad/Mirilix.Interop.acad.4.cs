@@ -900,7 +900,7 @@ namespace Mirilix.Interop.acad
 				System.Reflection.BindingFlags.InvokeMethod,
 				null,
 				m_oThis,
-				oObjectInArgs = new object[]{obj});
+				oObjectInArgs = new object[]{obj is AcadRay ? ((AcadRay)obj).MirilixInteropHandle : obj});
 			return (bool)oResult;
 		}
 

@@ -2078,13 +2078,13 @@ namespace Mirilix.Interop.acad
             return ((System.Runtime.Remoting.ObjRef)result);
         }
         /// <summary>
-        /// obj is sent as given. A wrapper passed in is sent as the wrapper, not as its handle.
+        /// Another wrapper is replaced by the handle it holds before obj is sent.
         /// </summary>
         public virtual System.Boolean Equals(
 			System.Object obj)
         {
             Type type = m_oThis.GetType();
-            object[] args = new object[]{obj};
+            object[] args = new object[]{obj is AcadDimRotated ? ((AcadDimRotated)obj).MirilixInteropHandle : obj};
                        
             object result=type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null , m_oThis, args);
             return ((System.Boolean)result);

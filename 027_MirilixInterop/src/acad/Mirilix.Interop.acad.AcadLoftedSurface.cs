@@ -938,9 +938,9 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals( object obj)
         {
             Type oType = m_oThis.GetType();
-            // obj is passed unchanged, so a wrapper given here reaches the live object as the
-            // wrapper, not as its handle.
-            object[] oArgs = { obj };
+            // Another wrapper is replaced by the handle it holds before obj reaches the live
+            // object.
+            object[] oArgs = { obj is AcadLoftedSurface ? ((AcadLoftedSurface)obj).MirilixInteropHandle : obj };
             object oRet;
             oRet = oType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, oArgs);
             return (bool)oRet;

@@ -325,7 +325,7 @@ namespace Mirilix.Interop.acad {
         public virtual bool Equals(object obj) {
             System.Type oThisType = this.m_oThis.GetType();
             object[] args = new object[1];
-            args[0] = ((object)(obj));
+            args[0] = obj is AcadXRecord ? ((AcadXRecord)obj).MirilixInteropHandle : obj;
             object ret = oThisType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, args);
             return ((bool)(ret));
         }
@@ -675,7 +675,7 @@ namespace Mirilix.Interop.acad {
         public virtual bool Equals(object obj) {
             System.Type oThisType = this.m_oThis.GetType();
             object[] args = new object[1];
-            args[0] = ((object)(obj));
+            args[0] = obj is AcadSortentsTable ? ((AcadSortentsTable)obj).MirilixInteropHandle : obj;
             object ret = oThisType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, this.m_oThis, args);
             return ((bool)(ret));
         }

@@ -836,7 +836,7 @@ public virtual  System.Runtime.Remoting.ObjRef CreateObjRef(Type requestedType){
 /// This compares through the wrapped object's own Equals. It is separate from the == operator
 /// above, which compares handles by reference.
 /// </summary>
-public virtual  bool Equals(object obj){ Type type = m_oThis.GetType();object[] parameters; object res; parameters = new object[1] {obj} ;res = type.InvokeMember("Equals",BindingFlags.InvokeMethod,null,m_oThis,parameters);return (bool)res;}
+public virtual  bool Equals(object obj){ Type type = m_oThis.GetType();object[] parameters; object res; parameters = new object[1] {obj is AcadTable ? ((AcadTable)obj).MirilixInteropHandle : obj} ;res = type.InvokeMember("Equals",BindingFlags.InvokeMethod,null,m_oThis,parameters);return (bool)res;}
 /// <summary>
 /// This returns the wrapped object's hash, which is independent of the == operator on handles.
 /// </summary>

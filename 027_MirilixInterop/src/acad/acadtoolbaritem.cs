@@ -298,7 +298,7 @@ namespace Mirilix.Interop.acad
         public virtual bool Equals(object obj)
         {
             Type oType = m_oThis.GetType();
-            Object[] p = new object[] { obj };
+            Object[] p = new object[] { obj is AcadToolbarItem ? ((AcadToolbarItem)obj).MirilixInteropHandle : obj };
             object oReturn =  oType.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, p);
             return (bool)oReturn;
         }
