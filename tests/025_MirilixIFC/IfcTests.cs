@@ -111,6 +111,18 @@ namespace Mirilix.Tests.Ifc
             Assert.Equal(18, unknown.Index);
         }
 
+        // A unit the unit list reader does not take inline (an SI unit written in place of its reference)
+        // gives a null entry, and the units after it are still read.
+        [Fact]
+        public void Read_InlineUnitDoesNotHideLaterUnits()
+        {
+            IFCFile file = Load(SampleIfc.Wall.Replace("#7=IFCUNITASSIGNMENT((#6));", "#7=IFCUNITASSIGNMENT((IFCSIUNIT(*,.AREAUNIT.,$,.SQUARE_METRE.),#6));"));
+
+            var units = One<IfcProject>(file).UnitsInContext.Units;
+            var unit = (IfcSIUnit)units.Single(u => u != null).GetValue();
+            Assert.Equal(IfcSIPrefix.IfcSIPrefixEnum.MILLI, unit.Prefix.Value);
+        }
+
         // A product's colour is its 'Color' property of three single values; one with another kind of
         // entry gives no colour.
         [Fact]

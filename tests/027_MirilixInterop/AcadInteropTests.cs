@@ -54,6 +54,25 @@ namespace Mirilix.Tests.Interop
             Assert.Throws<MissingMethodException>(() => line.Length);
         }
 
+        // Plays the host's model space or block: AddMLeader writes the new leader line's index back.
+        public class HostSpace
+        {
+            public object AddMLeader(object PointsArray, ref int leaderLineIndex) { leaderLineIndex = 3; return new HostLine(); }
+        }
+
+        // An add-in adds a multileader to the model space or a block and gets the index of its leader line.
+        [Fact]
+        public void AddMLeaderGivesTheLeaderLineIndexTheHostWritesBack()
+        {
+            var host = new HostSpace();
+
+            Mirilix.Interop.acad.Utilities.As<AcadModelSpace>(host).AddMLeader(new double[6], out int inModelSpace);
+            Mirilix.Interop.acad.Utilities.As<AcadBlock>(host).AddMLeader(new double[6], out int inBlock);
+
+            Assert.Equal(3, inModelSpace);
+            Assert.Equal(3, inBlock);
+        }
+
         // Subscribing to an object's Modified event advises one sink per handler on the host's
         // connection point; the host calls the sink, the sink calls the handler; removing a
         // handler unadvises exactly its sink.

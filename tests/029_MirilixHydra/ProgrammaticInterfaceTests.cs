@@ -9,6 +9,7 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Http;
 using System.Runtime.Serialization.Formatters;
+using Mirilix.Configuration;
 using Mirilix.Hydra.LightProgrammaticInterface;
 using Mirilix.Hydra.LightProgrammaticInterface.Implementation;
 using Mirilix.Utilities.Stamp;
@@ -51,17 +52,57 @@ namespace Mirilix.Tests.Hydra
             }
         }
 
+        // The server's start when a channel of the acquirer's name is open already (a second server, or
+        // the test's own): the acquirer cannot open its channel and says so.
+        [Fact]
+        public void TheAcquirerReportsAChannelItCouldNotOpen()
+        {
+            AppDomain domain = AppDomain.CreateDomain("lpi-server", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var run = (ServerRun)domain.CreateInstanceAndUnwrap(typeof(ServerRun).Assembly.FullName, typeof(ServerRun).FullName);
+
+                Assert.NotNull(run.ConfigureAcquirer());
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
         public class ServerRun : MarshalByRefObject
         {
-            public void BuildStamp(string file)
+            // Opens the channel named "LPI" on loopback at a free port.
+            private static HttpChannel OpenChannel(out int port)
             {
                 var listener = new TcpListener(IPAddress.Loopback, 0);
                 listener.Start();
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                port = ((IPEndPoint)listener.LocalEndpoint).Port;
                 listener.Stop();
                 var channel = new HttpChannel(new Hashtable { { "port", port }, { "name", "LPI" }, { "bindTo", IPAddress.Loopback.ToString() } },
                     new SoapClientFormatterSinkProvider(), new SoapServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full });
                 ChannelServices.RegisterChannel(channel, false);
+                return channel;
+            }
+
+            // The acquirer's LastError once its Configure has failed; null when Configure succeeds.
+            public string ConfigureAcquirer()
+            {
+                HttpChannel channel = OpenChannel(out int port);
+                try
+                {
+                    IConfigurable acquirer = new LPIAcquirerFactory().Create();
+                    return acquirer.Configure(null) ? null : acquirer.LastError ?? "";
+                }
+                finally
+                {
+                    ChannelServices.UnregisterChannel(channel);
+                }
+            }
+
+            public void BuildStamp(string file)
+            {
+                HttpChannel channel = OpenChannel(out int port);
                 try
                 {
                     new LPIAcquirerFactory().Create();      // the server's start: publishes TaskController

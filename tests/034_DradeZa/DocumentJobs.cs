@@ -164,6 +164,40 @@ namespace Mirilix.Tests.Engine
             }, 0, " /Encrypt 6 0 R /ID [" + Hex(id) + " " + Hex(id) + "]");
         }
 
+        // A page whose one square markup has pContents (UTF-16BE with its BOM) under the standard security handler,
+        // revision 4 (128-bit AES, AESV2), with no user password: each string is the 16-byte IV and the ciphertext.
+        private string WriteAesEncrypted(string pContents)
+        {
+            var md5 = System.Security.Cryptography.MD5.Create();
+            byte[] id = Encoding.ASCII.GetBytes("0123456789abcdef");
+            byte[] o = Padding;
+            int permissions = -4;
+            byte[] key = md5.ComputeHash(Padding.Concat(o).Concat(BitConverter.GetBytes(permissions)).Concat(id).ToArray());
+            for (int i = 0; i < 50; i++)
+                key = md5.ComputeHash(key);
+            byte[] u = md5.ComputeHash(Padding.Concat(id).ToArray());
+            for (int i = 0; i < 20; i++)
+                u = RC4(key.Select(b => (byte)(b ^ i)).ToArray(), u);
+            u = u.Concat(Padding.Take(16)).ToArray();
+
+            byte[] text = new byte[] { 0xFE, 0xFF }.Concat(Encoding.BigEndianUnicode.GetBytes(pContents)).ToArray();
+            byte[] iv = new byte[16];
+            using (var aes = System.Security.Cryptography.Aes.Create())
+            using (System.Security.Cryptography.ICryptoTransform encryptor = aes.CreateEncryptor(md5.ComputeHash(key.Concat(new byte[] { 4, 0, 0, 0, 0 }).Concat(Encoding.ASCII.GetBytes("sAlT")).ToArray()), iv))
+            {
+                byte[] contents = iv.Concat(encryptor.TransformFinalBlock(text, 0, text.Length)).ToArray();
+                return WriteFile("aes.pdf", new[]
+                {
+                    "<< /Type /Catalog /Pages 2 0 R >>",
+                    "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                    "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R] >>",
+                    "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents " + Hex(contents) + " >>",
+                    "<< /Filter /Standard /V 4 /R 4 /Length 128 /CF << /StdCF << /CFM /AESV2 /Length 16 /AuthEvent /DocOpen >> >> /StmF /StdCF /StrF /StdCF"
+                        + " /O " + Hex(o) + " /U " + Hex(u) + " /P " + permissions + " >>",
+                }, 0, " /Encrypt 5 0 R /ID [" + Hex(id) + " " + Hex(id) + "]");
+            }
+        }
+
         // As the render service does: load the page, parse its content, and take its draw info.
         private static PageDrawInfo LoadDrawInfo(Page pPage, IImageCache pImageCache = null)
         {
@@ -197,6 +231,16 @@ namespace Mirilix.Tests.Engine
         public void AnEncryptedFileWithNoUserPasswordOpensAndItsStringsAndStreamsAreDecrypted()
         {
             AssertDecrypted(Open(WriteEncrypted("")));
+        }
+
+        [Fact]
+        public void AnAesStringWhoseLastByteIsZeroIsDecryptedWhole()
+        {
+            // "Ā" (U+0100) ends in the byte 00.
+            Page page = Open(WriteAesEncrypted("Ā")).Pages[0];
+
+            page.Annotations.Load(false, true);
+            Assert.Equal("Ā", page.Annotations[0].Contents);
         }
 
         [Fact]
@@ -260,6 +304,26 @@ namespace Mirilix.Tests.Engine
             Assert.DoesNotContain("/Square", File.ReadAllText(saved));
         }
 
+        [Fact]
+        public void ADeletedFlagIsGoneFromTheSavedFileWhenTheFlagArrayHoldsANull()
+        {
+            Document doc = Open(WriteFile("flags.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /BSIFlags [null 4 0 R 5 0 R] >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Type /Flag /Title (keep) >>",
+                "<< /Type /Flag /Title (delete) >>",
+            }));
+            Assert.Equal("delete", doc.DocCatalog.Flags[1].Title);
+            Assert.True(doc.DocCatalog.Flags.Delete(doc.DocCatalog.Flags[1], false));
+
+            string saved = Path.Combine(m_sDir, "flags-saved.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            Assert.Equal(new[] { "keep" }, Open(saved).DocCatalog.Flags.Select(f => f.Title));
+        }
+
         private static void CollectItems(Outline pOutline, List<OutlineItem> pItems)
         {
             for (OutlineItem item = pOutline.First; item != null; item = item.Next)
@@ -294,6 +358,23 @@ namespace Mirilix.Tests.Engine
             }
             Assert.Equal(3, pages["1 Introduction"]);
             Assert.Equal(7, pages["3 Utilities"]);
+        }
+
+        // Job: the actions dialog reads a bookmark's submit action; its Flags written as a string are no flags.
+        [Fact]
+        public void ASubmitActionWhoseFlagsAreNotANumberHasNoFlags()
+        {
+            Document doc = Open(WriteFile("submit.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /Outlines 4 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Type /Outlines /First 5 0 R /Last 5 0 R /Count 1 >>",
+                "<< /Title (Send) /Parent 4 0 R /A << /S /SubmitForm /F (http://example.com/submit) /Flags (4) >> >>",
+            }));
+
+            ActionSubmitForm submit = Assert.IsType<ActionSubmitForm>(doc.DocCatalog.Outline.First.Action);
+            Assert.Equal(-1, submit.GetFlags());
         }
 
         // Job: a one-page document inserted into libtasn1.pdf after its first page (the bookmarks'

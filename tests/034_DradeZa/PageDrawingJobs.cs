@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
@@ -141,6 +142,43 @@ namespace Mirilix.Tests.Engine
                     if (bitmap.GetPixel(x, y).GetBrightness() < 0.3f)
                         dark++;
             Assert.True(dark > 100, dark.ToString());    // the word under it
+        }
+
+        [Fact]
+        public void AHighlightWithATrailingPartialQuadStillDraws()
+        {
+            // The same highlight, its QuadPoints ending in two numbers of a quad that never comes.
+            Page page = OpenPage("200 100", "");
+            page.Annotations.Add(AnnotationTypeEnu.Highlight, "<< /Subtype /Highlight /Rect [15 50 90 85] /QuadPoints [15 85 90 85 15 50 90 50 15 85] /C [1 1 0] >>");
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 255, 255, 0).ToArgb(), bitmap.GetPixel(85, 30).ToArgb());
+        }
+
+        [Fact]
+        public void ASquigglyOverAQuadOfNoHeightEnds()
+        {
+            // A quad 75 points long and 0 high: its wave is 0 long, so nothing is drawn.
+            var quad = new[] { new BBPointF(15, 50), new BBPointF(90, 50), new BBPointF(15, 50), new BBPointF(90, 50) };
+            int points = 0;
+            var run = Task.Run(() => AnnotationUnderline.BuildSquiggly(quad, 0f, 0f, p => points++, p => points++));
+
+            Assert.True(run.Wait(5000));
+            Assert.Equal(0, points);
+        }
+
+        [Fact]
+        public void AnOpenPopupWithoutAParentIsNotDrawnAndDoesNotStopThePage()
+        {
+            // A red fill at x 140 to 190; an open popup with no markup over it at x 20 to 120.
+            Page page = OpenPage("200 100", "1 0 0 rg 140 10 50 80 re f");
+            page.Annotations.Add(AnnotationTypeEnu.Popup, "<< /Subtype /Popup /Rect [20 20 120 80] /Open true >>");
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(165, 50).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(70, 50).ToArgb());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.FDF;
 using Mirilix.Windows.Utilities.Dependencies;
@@ -30,6 +31,42 @@ namespace Mirilix.Tests.Part086
             finally
             {
                 File.Delete(path);
+            }
+        }
+
+        /// <summary>
+        /// A document whose trailer has no ID, as a PDF written by hand often has, still exports its FDF.
+        /// </summary>
+        [Fact]
+        public void DocumentWithoutTrailerIdIsExported()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            string dir = Path.Combine(Path.GetTempPath(), "fdf-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var documents = new Documents();
+                string error = null;
+                documents.OnDocError += (d, message) => error = message;
+                Document doc = documents.Open(SamplePdf.Write(Path.Combine(dir, "sample.pdf"), new[]
+                {
+                    "<< /Type /Catalog /Pages 2 0 R >>",
+                    "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                    "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                }), true, out Documents.DocumentOpenResultEnu result);
+                Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+                string path = Path.Combine(dir, "sample.fdf");
+
+                bool exported = new FDFDocument(doc).Export(path, false, true);
+
+                Assert.Null(error);
+                Assert.True(exported);
+                Assert.EndsWith("%%EOF", File.ReadAllText(path).TrimEnd());
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
             }
         }
     }
