@@ -254,10 +254,7 @@ namespace Mirilix.Hydra
                     if (!interpreters.ContainsKey(obj.job.InterpreterType))
                     {
                         obj.job.LastError = "Invalid Interpreter defined: " + obj.job.InterpreterType + ". This can occur when SJC not specified.";
-                        obj.job.EndingStage(JobStageEnum.Conversion);
-                        obj.job.EndingStage(JobStageEnum.QueuedJobs);
-                        obj.job.FailedJob();
-                        ServerReadyCheck(false);
+                        FailJob(obj, false);
                         return;
                     }
                     obj.interpreter = interpreters[obj.job.InterpreterType];
@@ -303,10 +300,7 @@ namespace Mirilix.Hydra
                                 if (!HydraServer.CopyFile(obj.job.SubJobs[0].InputFileName, obj.job.OutputFileName[0], 60000))
                                 {
                                     obj.job.LastError = "Failed to copy file from APC: " + obj.job.SubJobs[0].InputFileName;
-                                    obj.job.EndingStage(JobStageEnum.Conversion);
-                                    obj.job.EndingStage(JobStageEnum.QueuedJobs);
-                                    obj.job.FailedJob();
-                                    ServerReadyCheck(false);
+                                    FailJob(obj, false);
                                     return;
                                 }
                                 obj.outputFiles.Add(obj.job.OutputFileName[0]);
@@ -349,10 +343,7 @@ namespace Mirilix.Hydra
                         if (!FilesDelete(obj.job.TempFileNames))
                             obj.job.LastError = "But failed to remove temp files.";
 
-                        obj.job.EndingStage(JobStageEnum.Conversion);
-                        obj.job.EndingStage(JobStageEnum.QueuedJobs);
-                        obj.job.FailedJob();
-                        ServerReadyCheck(obj.counted);
+                        FailJob(obj, obj.counted);
                     }
                 }
                 catch (Exception exHandle)
@@ -401,10 +392,7 @@ namespace Mirilix.Hydra
                 Logger.SysLog.Error("Sequencer", "ConvertStep", ex);
                 if (!FilesDelete(obj.job.TempFileNames))
                     obj.job.LastError = "But failed to remove temp files.";
-                obj.job.EndingStage(JobStageEnum.Conversion);
-                obj.job.EndingStage(JobStageEnum.QueuedJobs);
-                obj.job.FailedJob();
-                ServerReadyCheck();
+                FailJob(obj, true);
                 return;
             }
             finally
@@ -462,6 +450,18 @@ namespace Mirilix.Hydra
                 obj.job.EndingStage(JobStageEnum.QueuedJobs);
                 ServerReadyCheck();
             }
+        }
+
+        /// <summary>
+        /// Ends the job's conversion and queued stages, marks it failed, and runs the ready check,
+        /// counting the job off the active count when counted is true.
+        /// </summary>
+        private static void FailJob(param obj, bool counted)
+        {
+            obj.job.EndingStage(JobStageEnum.Conversion);
+            obj.job.EndingStage(JobStageEnum.QueuedJobs);
+            obj.job.FailedJob();
+            ServerReadyCheck(counted);
         }
 
         private static void ServerReadyCheck()

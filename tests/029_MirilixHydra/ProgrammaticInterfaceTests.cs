@@ -88,7 +88,7 @@ namespace Mirilix.Tests.Hydra
             // The acquirer's LastError once its Configure has failed; null when Configure succeeds.
             public string ConfigureAcquirer()
             {
-                HttpChannel channel = OpenChannel(out int port);
+                HttpChannel channel = OpenChannel(out _);
                 try
                 {
                     IConfigurable acquirer = new LPIAcquirerFactory().Create();

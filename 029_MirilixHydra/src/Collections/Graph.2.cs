@@ -251,6 +251,14 @@ namespace Mirilix.Hydra.Collections
 					return null;
 			}
 
+			// A volatile edge can only lead to the target or to names that are already keys of the
+			// forward table, meaning nodes with some fixed outgoing edge.
+			ArrayList targets = new ArrayList();
+			foreach (string key in this.m_oForward.Keys)
+				targets.Add(key);
+			if (!targets.Contains(end))
+				targets.Add(end);
+
 			// 3) Find the shortest path from one node to another
 			pq.Push(new Node(start, 0));
 			while (pq.Count > 0)
@@ -289,13 +297,6 @@ namespace Mirilix.Hydra.Collections
 					{
 						if (v.IsStartNode(current))
 						{
-							// A volatile edge can only lead to the target or to names that are already
-							// keys of the forward table, meaning nodes with some fixed outgoing edge.
-							ArrayList targets = new ArrayList();
-							foreach (string key in this.m_oForward.Keys)
-								targets.Add(key);
-							if (!targets.Contains(end))
-								targets.Add(end);
 							foreach (string neighbor in targets)
 							{
 								if (v.IsEndNode(neighbor))

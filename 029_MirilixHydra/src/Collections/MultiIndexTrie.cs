@@ -52,9 +52,9 @@ namespace Mirilix.Hydra.Collections
 			/// <summary>
 			/// Walks or creates one child per step, then stores data on the last node. An empty
 			/// path stores data on this node itself, and a repeated path overwrites the earlier
-			/// value.
+			/// value, which is returned (null when there was none).
 			/// </summary>
-			public void Add(IList path, object data)
+			public object Add(IList path, object data)
 			{
 				TrieNode tempNode = this;
 				for(int i = 0; i < path.Count; i++)
@@ -72,9 +72,10 @@ namespace Mirilix.Hydra.Collections
 				//One of the chld nodes of the current root matches this (or we
 				//have none), so this is a good path.
 
+				object previous = tempNode.value;
 				tempNode.value = data;
 
-				return;
+				return previous;
 			}
 
 			public void Clear()
@@ -273,12 +274,10 @@ namespace Mirilix.Hydra.Collections
 
 		public void Add(IList index, object data)
 		{
-			TrieNode existing = headNode.FindNode(index);
-			if(existing != null && existing.Value != null)
+			if(headNode.Add(index, data) != null)
 				count--;
 			if(data != null)
 				count++;
-			headNode.Add(index, data);
 		}
 
 		public void Add(object key, object value)

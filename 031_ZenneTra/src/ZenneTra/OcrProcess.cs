@@ -365,6 +365,7 @@ namespace ZenneTra
                         outputPdf = null;
                         break;
                     case OcrProcessResult.ErrOcrModuleFailed:
+                    default:
                         PDFUtil.Report.Err(Resources.ErrStrOCRModuleFailed);
                         var rep2 = new OCRReportItem();
                         rep2.ErrorMessage = Resources.ErrStrOCRModuleFailed;
@@ -378,14 +379,6 @@ namespace ZenneTra
                         outputPdf = null;
                         break;
                     case OcrProcessResult.Success:
-                        break;
-                    default:
-                        PDFUtil.Report.Err(Resources.ErrStrOCRModuleFailed);
-                        var rep3 = new OCRReportItem();
-                        rep3.ErrorMessage = Resources.ErrStrOCRModuleFailed;
-                        rep3.DocumentName = Path.GetFileName(iname);
-                        reportItems.Add(rep3);
-                        outputPdf = null;
                         break;
                 }
             }

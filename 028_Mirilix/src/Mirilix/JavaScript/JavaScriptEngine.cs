@@ -85,10 +85,11 @@ const storeCallsites = {
                         }
                         return returnVal;
                     });
-                    functorMap.get(prop)._target = result;
-                    functorMap.get(prop)._receiver = receiver;
+                    cached = functorMap.get(prop);
+                    cached._target = result;
+                    cached._receiver = receiver;
                 }
-                return functorMap.get(prop);
+                return cached;
             }
             else
             {

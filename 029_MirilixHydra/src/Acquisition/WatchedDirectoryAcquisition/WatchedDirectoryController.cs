@@ -43,6 +43,8 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
             IFileSystemWatcher ifsw;
             foreach (WatchedDirectoryConfiguration wdc in wdcs)
             {
+                // A configuration already present keeps its first watcher; no second watcher is
+                // created for it.
                 if (m_oWatchers.ContainsKey(wdc))
                     continue;
                 ifsw = FileSystemWatcherFactory.CreateIFileSystemWatcher(Path.GetDirectoryName(wdc.Inputdirectory), Path.GetFileName(wdc.Inputdirectory
@@ -73,10 +75,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
                 ifsw.CurrentConfiguration.EnableRaisingEvents = true;
                 ifsw.Tag = wdc;
 
-                // A configuration already present keeps its first watcher; no second watcher is
-                // created for it.
-                if (! m_oWatchers.ContainsKey(wdc))
-                    m_oWatchers.Add(wdc, ifsw);
+                m_oWatchers.Add(wdc, ifsw);
             }
         }
 

@@ -456,7 +456,8 @@ namespace DradeZa.Actions
                   // When the two files are on different drive, the above function will throw exception
                }
             }
-            // A DMS URI made relative to this DMS document is no longer flagged as a URI.
+            // A value made relative to this DMS document is not flagged as a URI; an absolute
+            // DMS URI keeps the flag.
             newIsUri = newIsUri && m_oDoc.DMSDocument == null;
          }
 

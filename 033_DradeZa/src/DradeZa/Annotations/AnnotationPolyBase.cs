@@ -21,7 +21,6 @@ namespace DradeZa.Annotations
 
         public new const string NAME = "DradeZa.Annotations.AnnotationPolyBase";
 
-        public const int SCALE_POINT_REVERSE_OFFSET = 6;
         public const int ROTATION_POINT_REVERSE_OFFSET = 1;
 
         protected const string

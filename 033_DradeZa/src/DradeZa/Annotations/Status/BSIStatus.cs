@@ -298,17 +298,9 @@ namespace DradeZa.Annotations.Status
                 {
                     BeginSetBSIStatus();
                     m_BSIStatusProperties.RemoveAt(i);
-                    // Removes the array entry that is the same dictionary as the list entry,
-                    // skipping array items that are not dictionaries, which keeps the two in step.
-                    int tmpCount = -1;
-                    for (int j = 0; j < m_PDFArray.Length; j++)
-                    {
-                        if (m_PDFArray[j] is PDFDictionary && ++tmpCount == i)
-                        {
-                            m_PDFArray.Delete(j);
-                            break;
-                        }
-                    }
+                    // Removes the array entry that is the same dictionary as the list entry, as
+                    // the array can hold items that are not dictionaries and so no list entry.
+                    m_PDFArray.Remove(tmpPSM.GetPDFDict());
                     return;
                 }
             }
