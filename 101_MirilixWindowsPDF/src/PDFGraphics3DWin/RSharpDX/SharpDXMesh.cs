@@ -457,7 +457,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
 			{
 				// Copies the indices as they are, so face order is kept when there is a single
 				// group.
-				groups.Add(0, new List<UInt32>(pIndexBuffer));
+				groups.Add(0, new List<UInt32>(pIndexBuffer.Take(pFaceCount*3)));
 			}
 			
 			return groups;
@@ -2030,8 +2030,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
 		
 		/// <summary>
 		/// Gives one value per whole triangle, in the same order as GetIndices. The value is the
-		/// position of the triangle's index buffer within its vertex buffer, counted from 0 again
-		/// for each vertex buffer, not the stored AttributeIndex.
+		/// stored AttributeIndex of the triangle's index buffer.
 		/// </summary>
 		public UInt32[] GetAttributes()
 		{
@@ -2039,17 +2038,13 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
 			var outputIndex = 0;
 			for (var index = 0; index < mVertexBuffers.Length; index++)
 			{
-				uint globalAttributeIndex = 0;
 				var bufferContainer = mVertexBuffers[index];
 				foreach (var indexBuffer in bufferContainer.IndexBuffers)
 				{
 					for(var x = 0; x < indexBuffer.Count; x+=3)
 					{
-						output[outputIndex++] = globalAttributeIndex;
+						output[outputIndex++] = (uint)indexBuffer.AttributeIndex;
 					}
-					
-					
-					globalAttributeIndex++;
 				}
 			}
 			
