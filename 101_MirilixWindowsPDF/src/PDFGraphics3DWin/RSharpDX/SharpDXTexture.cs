@@ -90,7 +90,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
             BitmapDecoder pDecoder = new BitmapDecoder(m_ImagingFactory, new MemoryStream(pBytes), DecodeOptions.CacheOnDemand);
             BitmapSource pCurrentBitmapSource = new FormatConverter(m_ImagingFactory);
             ((FormatConverter)pCurrentBitmapSource).Initialize(pDecoder.GetFrame(0),
-                SharpDX.WIC.PixelFormat.Format32bppRGBA);
+                pRenderer.IsFeatureLevel9 ? SharpDX.WIC.PixelFormat.Format32bppBGRA : SharpDX.WIC.PixelFormat.Format32bppRGBA);
             
             // Feature level 9 devices get power-of-two sizes, for example 300x200 is stretched to
             // 512x256.
@@ -123,8 +123,8 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                 OptionFlags = ResourceOptionFlags.None,
                 SampleDescription = { Count = 1, Quality = 0 },
             };
-            // The pixel bytes stay RGBA from WIC, but the texture format is BGRA on feature level
-            // 9; ToImage uses the same rule when it reads back.
+            // The pixel bytes come from WIC as BGRA on feature level 9 to match the BGRA texture
+            // format; ToImage uses the same rule when it reads back.
             if (pRenderer.IsFeatureLevel9)
             {
                 oTextureDesc.Format = Format.B8G8R8A8_UNorm;
@@ -137,13 +137,15 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
 	        //Provide WIC with the DataStream to copy its whole 
 	        //pixel buffer to the chunk of memory we allocated before
 	        pCurrentBitmapSource.CopyPixels(pCurrentBitmapSource.Size.Width * 4, (DataPointer)oBuffer);
-            // Tight rows: the pitch is width times 4 with no padding, which SetUpMips relies on.
+            // Tight rows: the pitch is width times 4 with no padding.
             DataRectangle pData = new DataRectangle(oBuffer.DataPointer, pCurrentBitmapSource.Size.Width * 4);
 
             if (pRenderer.Device != null)
             {
                 // The texture is immutable, so every mip level has to be filled in at creation.
-                m_oTexture2D = new Texture2D(m_oRenderer.Device, oTextureDesc, SetUpMips(pData, m_iMipLevels));
+                DataRectangle[] pMips = SetUpMips(pData, m_iMipLevels);
+                m_oTexture2D = new Texture2D(m_oRenderer.Device, oTextureDesc, pMips);
+                FreeMips(pMips);
                 this.ShaderResourceView = new ShaderResourceView(m_oRenderer.Device, m_oTexture2D);
 
                 // Without a device no GPU objects exist, and the texture is marked disposed so it
@@ -156,6 +158,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                 //is created before the device has been created
                 m_bDisposed = true;
             }
+            oBuffer.Dispose();
         }
 
         /// <summary>
@@ -208,9 +211,9 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                 DataRectangle pRect = pReturn[iCurLvl - 1];
                 iWidth = Math.Max(iWidth / 2, 1);
                 iHeight = Math.Max(iHeight / 2, 1);
-                DataStream oBuffer = new DataStream(iWidth * iHeight * 4, true, true);
+                IntPtr oBuffer = Utilities.AllocateMemory(iWidth * iHeight * 4);
 
-                byte* pStream = (byte*)oBuffer.DataPointer.ToPointer();
+                byte* pStream = (byte*)oBuffer.ToPointer();
                 byte* pPrev = (byte*)pRect.DataPointer.ToPointer();
                 for (int iY = 0; iY < iHeight; iY++)
                 {
@@ -342,7 +345,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                     }
                 }
                 // Each level's stream is tightly packed at width times 4 bytes.
-                DataRectangle oRect = new DataRectangle(oBuffer.DataPointer, iWidth * 4);
+                DataRectangle oRect = new DataRectangle(oBuffer, iWidth * 4);
                 pReturn[iCurLvl] = oRect;
                 // The next level needs this level's size to know where a second row or column
                 // exists.
@@ -350,6 +353,18 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                 iPrevHeight = iHeight;
             }
             return pReturn;
+        }
+
+        /// <summary>
+        /// Releases the memory of the mip levels allocated by SetUpMips; level 0 belongs to the caller.
+        /// </summary>
+        /// <param name="pMips">The mip levels returned by SetUpMips.</param>
+        private static void FreeMips(DataRectangle[] pMips)
+        {
+            for (int i = 1; i < pMips.Length; i++)
+            {
+                Utilities.FreeMemory(pMips[i].DataPointer);
+            }
         }
         
         
@@ -410,12 +425,13 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                     // A null box copies the whole of mip 0.
                     m_oRenderer.Context.CopySubresourceRegion(m_oTexture2D, 0, null, pGpuTexture2D, 0, 0, 0, 0);
                     DataStream oDataStream;
-                    m_oRenderer.Context.MapSubresource(pGpuTexture2D, 0, MapMode.Read, SharpDX.Direct3D11.MapFlags.None, out oDataStream);
+                    DataBox oBox = m_oRenderer.Context.MapSubresource(pGpuTexture2D, 0, MapMode.Read, SharpDX.Direct3D11.MapFlags.None, out oDataStream);
                     byte[] pByteArray = new byte[oDataStream.Length];
                     for (int i = 0; i < m_iHeight; i++)
                     {
-                        // Rows are read m_iWidth*4 bytes at a time, which assumes the mapped row
-                        // pitch has no padding.
+                        // Each row starts at the mapped row pitch and is read m_iWidth*4 bytes at
+                        // a time.
+                        oDataStream.Position = (long)oBox.RowPitch * i;
                         oDataStream.Read(pByteArray, ((m_iWidth * 4 * i)), m_iWidth * 4);
                         // GDI Format32bppArgb is BGRA in memory, so RGBA data has its red and blue
                         // swapped; feature level 9 textures are already BGRA.
@@ -436,11 +452,15 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                         {
                             // This Bitmap constructor wraps the array rather than copying it, and
                             // the array is only pinned inside this block.
-                            bitmap = new System.Drawing.Bitmap(m_iWidth, m_iHeight, m_iWidth * 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb,
-                                (IntPtr)p);
+                            using (System.Drawing.Bitmap oWrapped = new System.Drawing.Bitmap(m_iWidth, m_iHeight, m_iWidth * 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb,
+                                (IntPtr)p))
+                            {
+                                bitmap = new System.Drawing.Bitmap(oWrapped);
+                            }
                         }
                     }
                     m_oRenderer.Context.UnmapSubresource(pGpuTexture2D, 0);
+                    pGpuTexture2D.Dispose();
                 }
             }
             return new Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFBitmapGDI(bitmap, 1f);
@@ -488,13 +508,15 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                 m_oTexture2D.Device.ImmediateContext.CopyResource(m_oTexture2D, pNoDeviceText);
 
                 DataStream oDataStream;
-                m_oTexture2D.Device.ImmediateContext.MapSubresource(pNoDeviceText, 0, MapMode.Read, SharpDX.Direct3D11.MapFlags.None, out oDataStream);
-                // Mip 0 is taken as tight rows; the smaller levels are rebuilt from it rather than
-                // copied.
-                DataRectangle pDataRect = new DataRectangle(oDataStream.DataPointer, m_oTexture2D.Description.Width * 4);
+                DataBox oBox = m_oTexture2D.Device.ImmediateContext.MapSubresource(pNoDeviceText, 0, MapMode.Read, SharpDX.Direct3D11.MapFlags.None, out oDataStream);
+                // Mip 0 is taken at the mapped row pitch; the smaller levels are rebuilt from it
+                // rather than copied.
+                DataRectangle pDataRect = new DataRectangle(oDataStream.DataPointer, oBox.RowPitch);
                 // The new texture keeps the source description, including Immutable usage and
                 // format, so every level is supplied now.
-                pNewTexture = new Texture2D(pNewRend.Device, m_oTexture2D.Description, SetUpMips(pDataRect, m_iMipLevels));
+                DataRectangle[] pMips = SetUpMips(pDataRect, m_iMipLevels);
+                pNewTexture = new Texture2D(pNewRend.Device, m_oTexture2D.Description, pMips);
+                FreeMips(pMips);
                 // Unmapped only after the new texture is created, since SetUpMips reads the mapped
                 // memory directly.
                 m_oTexture2D.Device.ImmediateContext.UnmapSubresource(pNoDeviceText, 0);
