@@ -331,21 +331,28 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                     
 				Dummy3DControl dummyControl = new Dummy3DControl( pWidth, pHeight );
 				SharpDXTextureRenderer renderer = new SharpDXTextureRenderer( pAnnot3D.Scene, dummyControl );
-                bool resized;
-				// The scene is re-initialised only when the renderer reports a resize.
-				if ( renderer.InitDirect3D( pWidth, pHeight, true, out resized ) )
-				{
-                    if ( resized )
-                    {
-                        pAnnot3D.Scene.InitScene( renderer, true, false );
-                    }
-				}
-                //Pass always true to create cross section again
-                pAnnot3D.Scene.RenderState.CrossSectionManager.Activate( pAnnot3D.Scene.PartGroup, true );
-				// Rendering runs even if InitDirect3D returned false; any failure surfaces as an
-				// exception caught below.
-				pAnnot3D.Scene.Render( renderer, true );
-				return renderer.ToImage( pIncludeAlpha );
+                try
+                {
+                    bool resized;
+					// The scene is re-initialised only when the renderer reports a resize.
+					if ( renderer.InitDirect3D( pWidth, pHeight, true, out resized ) )
+					{
+                        if ( resized )
+                        {
+                            pAnnot3D.Scene.InitScene( renderer, true, false );
+                        }
+					}
+                    //Pass always true to create cross section again
+                    pAnnot3D.Scene.RenderState.CrossSectionManager.Activate( pAnnot3D.Scene.PartGroup, true );
+					// Rendering runs even if InitDirect3D returned false; any failure surfaces as an
+					// exception caught below.
+					pAnnot3D.Scene.Render( renderer, true );
+					return renderer.ToImage( pIncludeAlpha );
+                }
+                finally
+                {
+                    renderer.Dispose();
+                }
 			}
 			catch ( Exception ex )
 			{
