@@ -282,6 +282,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
                 if (cacheLine.Count > 0)
                 {
                     toRet.AddRange(ProcessLine(cacheLine));
+                    cacheLine.Clear();
                 }
 
                 // More than one leftover remainder may still overlap, so the sweep repeats on them
