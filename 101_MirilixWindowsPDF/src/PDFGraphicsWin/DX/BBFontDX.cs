@@ -25,7 +25,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
 		public string Name
 		{
-			get { return _pFont.FaceNames.GetLocaleName(0); }
+			get { return _pFont.FontFamily.FamilyNames.GetString(0); }
 		}
 
 		public float Size
