@@ -96,6 +96,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
 			_pDevice3D = pReferenceDevice.QueryInterfaceOrNull<SharpDX.Direct3D11.Device1>();
 			_pDeviceDXGI = _pDevice3D.QueryInterfaceOrNull<SharpDX.DXGI.Device1>();
+			pReferenceDevice.Dispose();
 
 			_pDevice2D1 = new Device(_pDeviceDXGI);
 			// The DirectWrite factory is shared across the process.
