@@ -107,8 +107,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
             myBounds = pSource.myBounds;
 
             // A PathGeometry is streamed into a fresh geometry, so disposing the copy never
-            // releases the source's path. Any other geometry type keeps the same instance as the
-            // source, and the unsupported case is reported silently.
+            // releases the source's path. Any other geometry type is simplified into a fresh
+            // geometry in the same way.
             if (myPath != null)
             {
                 if (myPath is SharpDX.Direct2D1.PathGeometry)
@@ -121,7 +121,11 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 }
                 else
                 {
-                    Undone();
+                    SharpDX.Direct2D1.PathGeometry aPath = new SharpDX.Direct2D1.PathGeometry(myPDFGraphics.Factory2D);
+                    SharpDX.Direct2D1.GeometrySink sink = aPath.Open();
+                    myPath.Simplify(SharpDX.Direct2D1.GeometrySimplificationOption.CubicsAndLines, sink);
+                    sink.Close();
+                    myPath = aPath;
                 }
             }
 
@@ -161,7 +165,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
         private bool UseRectUtil()
         {
-            return Math.Abs(myMatrix3x2.M11) > 0.00001f && Math.Abs(myMatrix3x2.M12) > 0.00001f;
+            return UseRectUtil(myMatrix3x2);
+        }
+
+        private static bool UseRectUtil(SharpDX.Matrix3x2 pMatrix)
+        {
+            return (Math.Abs(pMatrix.M11) > 0.00001f && Math.Abs(pMatrix.M12) > 0.00001f)
+                || (Math.Abs(pMatrix.M21) > 0.00001f && Math.Abs(pMatrix.M22) > 0.00001f);
         }
 
         public SharpDX.Direct2D1.Geometry Path
@@ -209,7 +219,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 }
                 else
                 {
-                    if (UseRectUtil())
+                    if (UseRectUtil(aMatrix3x2))
                     {
                         PDFGraphicsPathDX aPath = new PDFGraphicsPathDX(myPDFGraphics.Factory2D, myBounds);
                         SharpDX.Direct2D1.Geometry aDrawPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, aPath.GetPathGeometry(), aMatrix3x2);
@@ -379,6 +389,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 sink.Close();
 
                 path1.Dispose();
+                path2.Dispose();
                 // The result is in current user space, so the stored transform is updated to match
                 // it.
                 myMatrix3x2 = myPDFGraphics.Transform3x2;
@@ -401,6 +412,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                     sink.Close();
 
                     path1.Dispose();
+                    path2.Dispose();
                     myMatrix3x2 = myPDFGraphics.Transform3x2;
                     myBounds = myPath.GetBounds().ToRectangleF();
                     myIsRectangle = false;
@@ -429,8 +441,11 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
             if (aClipPath == null)
                 return;
 
+            // The other clip is first carried into the current user space.
+            aClipPath.Preprocess();
+
             // A rectangular clip has no Path, so only its bounds can be used. It is delegated
-            // before Preprocess because the rectangle overload preprocesses itself.
+            // before this clip's Preprocess because the rectangle overload preprocesses itself.
             if (aClipPath.IsRectangle)
             {
                 Intersect(aClipPath.GetBounds());
@@ -520,10 +535,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
         public void MakeInfinite()
         {
             // The clip covers -100000 to 100000 on both axes, stored as a rectangle in current
-            // user space. Any geometry held before is dropped without being disposed.
+            // user space. Any geometry held before is disposed.
             myMatrix3x2 = myPDFGraphics.Transform3x2;
             myIsRectangle = true;
             myBounds = new SharpDX.RectangleF(-100000.0f, -100000.0f, 200000.0f, 200000.0f);
+            if (myPath != null)
+                myPath.Dispose();
             myPath = null;
         }
 
@@ -647,6 +664,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 sink.Close();
 
                 path1.Dispose();
+                path2.Dispose();
                 myMatrix3x2 = myPDFGraphics.Transform3x2;
                 myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
@@ -664,6 +682,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 sink.Close();
 
                 path1.Dispose();
+                path2.Dispose();
                 myMatrix3x2 = myPDFGraphics.Transform3x2;
                 myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
