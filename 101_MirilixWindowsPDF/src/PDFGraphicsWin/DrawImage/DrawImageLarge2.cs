@@ -58,7 +58,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
         {
           lI++;
           // Files from this run are kept, because this run's stripes may already be using them.
-          if (!lF.StartsWith(s_sTempFilePrefix))
+          if (!lF.StartsWith(s_sTempFilePrefix) && !IsOwnedByRunningProcess(lF))
           {
             File.Delete(lF);
           }
@@ -72,6 +72,23 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
         }
       }
       catch { }
+    }
+
+    // ------------------------------------------------------------------------
+    private static Boolean IsOwnedByRunningProcess(String pFile)
+    {
+      String[] lParts = Path.GetFileName(pFile).Split('-');
+      Int32 lPid;
+      if (lParts.Length < 3 || !Int32.TryParse(lParts[1], out lPid) || lPid == 0) return false;
+      try
+      {
+        System.Diagnostics.Process.GetProcessById(lPid).Dispose();
+        return true;
+      }
+      catch (ArgumentException)
+      {
+        return false;
+      }
     }
 
     // ------------------------------------------------------------------------
@@ -608,11 +625,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 
       try
       {
-        pGraphics.MultiplyTransform(m_oTransform.ToGDI());
+        using (System.Drawing.Drawing2D.Matrix lImageTransform = m_oTransform.ToGDI()) pGraphics.MultiplyTransform(lImageTransform);
 
         // This is captured after the image transform is multiplied in, so culling sees the same
         // mapping the stripes are drawn with.
-        BBMatrix lT = new BBMatrix(pGraphics.Transform.Elements);
+        BBMatrix lT;
+        using (System.Drawing.Drawing2D.Matrix lCurrent = pGraphics.Transform) lT = new BBMatrix(lCurrent.Elements);
 
         for (Int32 i = 0; i < m_aStripes.Length; i++)
         {
@@ -659,6 +677,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
       finally
       {
         pGraphics.Transform = lOldTransform;
+        lOldTransform.Dispose();
       }
     }
 
