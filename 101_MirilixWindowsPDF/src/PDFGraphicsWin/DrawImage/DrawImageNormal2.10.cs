@@ -95,8 +95,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                     if (!(imgX >= 0 && imgY >= 0 && imgX < m_iWidth && imgY < m_iHeight))
                         continue;
 
-                    var lowY  = imgY - xRadius;
-                    var highY = imgY + xRadius;
+                    var lowY  = imgY - yRadius;
+                    var highY = imgY + yRadius;
                     var yStart = (int) lowY;
                     var yEnd   = (int) highY;
 
@@ -127,8 +127,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 
                     var tempPos = yStart * m_iStride;
 
-                    var lowX  = imgX - yRadius;
-                    var highX = imgX + yRadius;
+                    var lowX  = imgX - xRadius;
+                    var highX = imgX + xRadius;
                     var xStart = (int) lowX;
                     var xEnd   = (int) highX;
 
@@ -559,7 +559,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                             break;
                         case ColorType.Full:
                             outPix[x] = APDFGraphics.ProcessColor(outPix[x],  alphaMap != null ? alphaMap[temp + x] : (byte)255,
-                                        (((int)(tempYawy * invLen) & unchecked((int)0xFF000000)) | ((int)(tempY5 * invLen) & 0xFF0000) | ((int)(tempY4 * invLen) & 0xFF00) | ((int)(tempY3 * invLen) & 0xFF)), blendMode, pDimValue);
+                                        (((int)(tempYawy * invLen) & unchecked((int)0xFF000000)) | ((int)(tempY5 * invLen) & 0xFF0000) | ((int)(tempY4 * invLen) & 0xFF00) | ((int)(tempY3 * invLen) & 0xFF)), blendMode, -1);
                             break;
                     }
                 }
