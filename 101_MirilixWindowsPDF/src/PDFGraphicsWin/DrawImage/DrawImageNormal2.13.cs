@@ -391,12 +391,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 			for (int k = 0; k < palette.Length; k++)
 			{
 				int entry = palette[k];
-				// Each channel keeps its bit position in the packed colour. The weighted sums can
-				// then be masked straight back into place without shifts.
+				// Blue, green and red keep their bit position in the packed colour, so their weighted
+				// sums can be masked straight back into place. Alpha is kept as a plain byte and
+				// shifted back into the top byte.
 				blues[k] = entry & 0xFF;
 				greens[k] = entry & 0xFF00;
 				reds[k] = entry & 0xFF0000;
-				alphas[k] = entry & -16777216;
+				alphas[k] = (entry >> 24) & 0xFF;
 			}
 			for (int row = 0; row < height; row++)
 			{
@@ -450,10 +451,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 						dest[destX] = -16777216 | ((int)(sumR * norm) & 0xFF0000) | ((int)(sumG * norm) & 0xFF00) | ((int)(sumB * norm) & 0xFF);
 						break;
 					case ColorType.Mid:
-						dest[destX] = APDFGraphics.ProcessColor(dest[destX], ((int)(sumA * norm) & -16777216) | ((int)(sumR * norm) & 0xFF0000) | ((int)(sumG * norm) & 0xFF00) | ((int)(sumB * norm) & 0xFF), blendMode);
+						dest[destX] = APDFGraphics.ProcessColor(dest[destX], ((int)(sumA * norm) << 24) | ((int)(sumR * norm) & 0xFF0000) | ((int)(sumG * norm) & 0xFF00) | ((int)(sumB * norm) & 0xFF), blendMode);
 						break;
 					case ColorType.Full:
-						dest[destX] = APDFGraphics.ProcessColor(dest[destX], (transparencyData == null) ? byte.MaxValue : transparencyData[maskOffset + destX], ((int)(sumA * norm) & -16777216) | ((int)(sumR * norm) & 0xFF0000) | ((int)(sumG * norm) & 0xFF00) | ((int)(sumB * norm) & 0xFF), blendMode, pDimValue);
+						dest[destX] = APDFGraphics.ProcessColor(dest[destX], (transparencyData == null) ? byte.MaxValue : transparencyData[maskOffset + destX], ((int)(sumA * norm) << 24) | ((int)(sumR * norm) & 0xFF0000) | ((int)(sumG * norm) & 0xFF00) | ((int)(sumB * norm) & 0xFF), blendMode, pDimValue);
 						break;
 					}
 					destX++;
