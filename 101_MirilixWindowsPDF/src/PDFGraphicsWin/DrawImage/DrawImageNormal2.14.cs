@@ -331,7 +331,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 							pbuffer[i] = APDFGraphics.ProcessColor(pbuffer[i], ((int)(sampleSumA * fillScale) & unchecked((int)0xFF000000)) | ((int)(sampleSumB * fillScale) & 0x00FF0000) | ((int)(sampleSumG * fillScale) & 0x0000FF00) | ((int)(sampleSumR * fillScale) & 0x000000FF), blendMode);
 							break;
 						case ColorType.Full:
-							pbuffer[i] = APDFGraphics.ProcessColor(pbuffer[i], smaskData == null ? (byte)255 : smaskData[bufferPos + i], ((int)(sampleSumA * fillScale) & unchecked((int)0xFF000000)) | ((int)(sampleSumB * fillScale) & 0x00FF0000) | ((int)(sampleSumG * fillScale) & 0x0000FF00) | ((int)(sampleSumR * fillScale) & 0x000000FF), blendMode, pDimValue);
+							pbuffer[i] = APDFGraphics.ProcessColor(pbuffer[i], smaskData == null ? (byte)255 : smaskData[bufferPos + i], ((int)(sampleSumA * fillScale) & unchecked((int)0xFF000000)) | ((int)(sampleSumB * fillScale) & 0x00FF0000) | ((int)(sampleSumG * fillScale) & 0x0000FF00) | ((int)(sampleSumR * fillScale) & 0x000000FF), blendMode, -1);
 							break;
 					}
 				}
