@@ -179,7 +179,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 							dest[col] = BB.PDF.PDFGraphics.Rendering.APDFGraphics.ProcessColor(dest[col], jt[(int)(coverage * 100f)], blendMode);
 							break;
 						case ColorType.Full:
-							dest[col] = BB.PDF.PDFGraphics.Rendering.APDFGraphics.ProcessColor(dest[col], (sMask != null) ? sMask[maskRow + col] : byte.MaxValue, jt[(int)(coverage * 100f)], blendMode, pDimValue);
+							dest[col] = BB.PDF.PDFGraphics.Rendering.APDFGraphics.ProcessColor(dest[col], (sMask != null) ? sMask[maskRow + col] : byte.MaxValue, jt[(int)(coverage * 100f)], blendMode, -1);
 							break;
 						}
 					}
@@ -616,7 +616,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 						dest[col] = BB.PDF.PDFGraphics.Rendering.APDFGraphics.ProcessColor(dest[col], jt[(int)(coverage * 100f)], blendMode);
 						break;
 					case ColorType.Full:
-						dest[col] = BB.PDF.PDFGraphics.Rendering.APDFGraphics.ProcessColor(dest[col], (sMask != null) ? sMask[maskRow + col] : byte.MaxValue, jt[(int)(coverage * 100f)], blendMode, pDimValue);
+						dest[col] = BB.PDF.PDFGraphics.Rendering.APDFGraphics.ProcessColor(dest[col], (sMask != null) ? sMask[maskRow + col] : byte.MaxValue, jt[(int)(coverage * 100f)], blendMode, -1);
 						break;
 					}
 				}
