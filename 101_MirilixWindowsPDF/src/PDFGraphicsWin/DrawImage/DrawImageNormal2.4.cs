@@ -361,7 +361,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 							break;
 
 						case ColorType.Full:
-							bmpDataScan0Y[x2] = APDFGraphics.ProcessColor(bmpDataScan0Y[x2], sMaskData == null ? (byte)255 : sMaskData[i + x2], jt[(int)(result * 100f)], blendMode, pDimValue);
+							bmpDataScan0Y[x2] = APDFGraphics.ProcessColor(bmpDataScan0Y[x2], sMaskData == null ? (byte)255 : sMaskData[i + x2], jt[(int)(result * 100f)], blendMode, -1);
 							break;
 					}
 				}
