@@ -477,9 +477,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                     row[x] = APDFGraphics.ProcessColor(row[x], ((int)(alpha / weight) & unchecked((int)0xff000000)) | ((int)(red / weight) & 0xff0000) | ((int)(green / weight) & 0x00ff00) | ((int)(blue / weight) & 0x0000ff), BlendMode);
                                     break;
                                 case ColorType.Full:
-                                    // Only this write passes pDimValue. The other Full writes in
-                                    // this method pass -1.
-                                    row[x] = APDFGraphics.ProcessColor(row[x], sMask == null ? (byte)255 : sMask[bitmap_coord + x], ((int)(alpha / weight) & unchecked((int)0xff000000)) | ((int)(red / weight) & 0xff0000) | ((int)(green / weight) & 0x00ff00) | ((int)(blue / weight) & 0x0000ff), BlendMode, pDimValue);
+                                    // Like the other Full writes in this method, this passes -1
+                                    // because the palette already carries the dimming.
+                                    row[x] = APDFGraphics.ProcessColor(row[x], sMask == null ? (byte)255 : sMask[bitmap_coord + x], ((int)(alpha / weight) & unchecked((int)0xff000000)) | ((int)(red / weight) & 0xff0000) | ((int)(green / weight) & 0x00ff00) | ((int)(blue / weight) & 0x0000ff), BlendMode, -1);
                                     break;
                             }
 
