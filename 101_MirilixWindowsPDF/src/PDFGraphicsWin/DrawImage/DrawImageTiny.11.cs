@@ -956,9 +956,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 					for (int row = 0; row < m_iHeight; row++)
 					{
 						colorOffset = row*m_iStride;
-						// This loop runs to m_iStride rather than m_iWidth, so padding bytes in
-						// each row are also compared.
-						for (int col = 0; col < m_iStride; col++)
+						// This loop runs to m_iWidth rather than m_iStride, so padding bytes in
+						// each row are not compared.
+						for (int col = 0; col < m_iWidth; col++)
 						{
 							if (m_oData[colorOffset + col] == pColor)
 								return true;
