@@ -614,32 +614,37 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                 // CreateNew throws if the file already exists.
                 FileStream oOutFileStream = new FileStream(pFileName, FileMode.CreateNew, FileAccess.Write, FileShare.None);
                 DeflateStream oDeflateStream = new DeflateStream(oOutFileStream, CompressionMode.Compress);
-
-				oDeflateStream.Write(BitConverter.GetBytes(m_iHeight), 0, 4);
-				oDeflateStream.Write(BitConverter.GetBytes(m_iWidth), 0, 4);
-				oDeflateStream.Write(BitConverter.GetBytes(m_iStride), 0, 4);
-				oDeflateStream.Write(BitConverter.GetBytes((UInt32)m_ePDFPixelFormat), 0, 4);
-
-                if(m_oPaletteEntries == null)
+                try
                 {
-                    oDeflateStream.Write(BitConverter.GetBytes(0), 0, 4);
-                }
-                else
-                {
-                oDeflateStream.Write(BitConverter.GetBytes(m_oPaletteEntries.Length), 0, 4);
-                    Byte[] pPaletteData = new Byte[m_oPaletteEntries.Length * 4];
-                Buffer.BlockCopy(m_oPaletteEntries, 0, pPaletteData, 0, pPaletteData.Length);
-                oDeflateStream.Write(pPaletteData, 0, pPaletteData.Length);
-                }
+					oDeflateStream.Write(BitConverter.GetBytes(m_iHeight), 0, 4);
+					oDeflateStream.Write(BitConverter.GetBytes(m_iWidth), 0, 4);
+					oDeflateStream.Write(BitConverter.GetBytes(m_iStride), 0, 4);
+					oDeflateStream.Write(BitConverter.GetBytes((UInt32)m_ePDFPixelFormat), 0, 4);
+
+                    if(m_oPaletteEntries == null)
+                    {
+                        oDeflateStream.Write(BitConverter.GetBytes(0), 0, 4);
+                    }
+                    else
+                    {
+                    oDeflateStream.Write(BitConverter.GetBytes(m_oPaletteEntries.Length), 0, 4);
+                        Byte[] pPaletteData = new Byte[m_oPaletteEntries.Length * 4];
+                    Buffer.BlockCopy(m_oPaletteEntries, 0, pPaletteData, 0, pPaletteData.Length);
+                    oDeflateStream.Write(pPaletteData, 0, pPaletteData.Length);
+                    }
 				
-				if (m_oData != null)
-                {
-					oDeflateStream.Write(m_oData, 0, m_oData.Length);
-                }
+					if (m_oData != null)
+                    {
+						oDeflateStream.Write(m_oData, 0, m_oData.Length);
+                    }
                 
-                oDeflateStream.Flush();
-				// Closing the deflate stream also closes the file stream it owns.
-				oDeflateStream.Close();
+                    oDeflateStream.Flush();
+                }
+                finally
+                {
+					// Closing the deflate stream also closes the file stream it owns.
+					oDeflateStream.Close();
+                }
             }
             else
             {				
@@ -650,8 +655,14 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                     fixed (byte* ptr = m_oData)
                     {
                         IPDFBitmap pPDFBitmap = GetPDFBitmap(new IntPtr(ptr));
-                        pPDFBitmap.Save(pFileName, PDFImageFormat.PNG);
-                        pPDFBitmap.Dispose();
+                        try
+                        {
+                            pPDFBitmap.Save(pFileName, PDFImageFormat.PNG);
+                        }
+                        finally
+                        {
+                            pPDFBitmap.Dispose();
+                        }
                     }
                 }
             }
@@ -716,9 +727,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                     finally
                     {
                         pGraphics.Transform = m;
+                        pPDFBitmap.Dispose();
                     }
-
-                    pPDFBitmap.Dispose();
                 }
             }
         }
