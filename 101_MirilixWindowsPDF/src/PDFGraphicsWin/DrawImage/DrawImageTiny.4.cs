@@ -114,10 +114,11 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                         // Index of the last byte holding pixels in a row, for
                                         // example width 10 gives 2 bytes and an index of 1.
                                         fullWidth = m_iWidth / kBitsPerByte + ((m_iWidth % kBitsPerByte) > 0 ? 1 : 0) - 1;
-                                        // First bit tested in the last byte. For example width 10
-                                        // gives remainder 2, so the mask starts at bit 2; a width
-                                        // that is a multiple of 8 gives 1 << 0, bit 0.
-                                        mask = kLSB << (m_iWidth % kBitsPerByte);
+                                        // First bit tested in the last byte, the lowest bit that
+                                        // holds a pixel. For example width 10 gives remainder 2,
+                                        // so the mask starts at bit 6; a width that is a multiple
+                                        // of 8 gives 1 << 0, bit 0.
+                                        mask = kLSB << ((kBitsPerByte - m_iWidth % kBitsPerByte) % kBitsPerByte);
                                         // Bytes are visited from the right and bits from the
                                         // lowest upward, so source columns come out right to left.
                                         for (int j = fullWidth; j >= 0; j--)
@@ -147,11 +148,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                         // Number of bytes that hold pixels in one row, rounded up,
                                         // for example width 10 gives 2.
                                         fullWidth = m_iWidth / kBitsPerByte + ((m_iWidth % kBitsPerByte) > 0 ? 1 : 0);
-                                        mask = kLSB << (m_iWidth % kBitsPerByte);
+                                        int startMask = kLSB << ((kBitsPerByte - m_iWidth % kBitsPerByte) % kBitsPerByte);
                                         // Rows are read bottom-up and each row right to left.
                                         for (int i = m_iHeight - 1; i >= 0; i--)
                                         {
                                             widthIndex = 0;
+                                            mask = startMask;
                                             lineIndex = m_iStride * i;
                                             // Here lineMax is one past the last byte with pixels,
                                             // not the end of the stride.
@@ -168,9 +170,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                                 }
                                                 // The partial mask applies only to the first byte
                                                 // read in each row, which is the rightmost byte.
-                                                // Because it is reset to bit 0 here and never
-                                                // restored, later rows start at bit 0 in their
-                                                // rightmost byte as well.
+                                                // It is reset to bit 0 here and restored at the
+                                                // start of each row.
                                                 mask = kLSB;
                                             }
                                         }
@@ -185,7 +186,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                         // when the offset reaches it.
                                         lineMax = m_iHeight * m_iStride;
                                         fullWidth = m_iWidth / kBitsPerByte + ((m_iWidth % kBitsPerByte) > 0 ? 1 : 0) - 1;
-                                        mask = kLSB << (m_iWidth % kBitsPerByte);
+                                        mask = kLSB << ((kBitsPerByte - m_iWidth % kBitsPerByte) % kBitsPerByte);
                                         for (int j = fullWidth; j >= 0; j--)
                                         {
                                             for (int i = mask; i < 256 && widthIndex < m_iWidth; i <<= 1, widthIndex++)
@@ -271,13 +272,14 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                 case OrthogonalEnum.Rot180:
                                     {
                                         fullWidth = m_iWidth / kBitsPerByte + ((m_iWidth % kBitsPerByte) > 0 ? 1 : 0);
-                                        // The partial starting mask applies only to the first
-                                        // row's rightmost byte, because it is reset to bit 0
-                                        // inside the loop and never restored.
-                                        mask = kLSB << (m_iWidth % kBitsPerByte);
+                                        // The partial starting mask applies to each row's
+                                        // rightmost byte; it is reset to bit 0 inside the loop
+                                        // and restored for every row.
+                                        int startMask = kLSB << ((kBitsPerByte - m_iWidth % kBitsPerByte) % kBitsPerByte);
                                         for (int i = 0; i < m_iHeight; i++)
                                         {
                                             widthIndex = 0;
+                                            mask = startMask;
                                             lineIndex = m_iStride * i;
                                             lineMax = lineIndex + fullWidth;
                                             for (int j = lineMax - 1; j >= lineIndex; j--)
@@ -654,9 +656,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                         for (int i = m_iHeight - 1; i >= 0; i--)
                                         {
                                             lineIndex = m_iStride * i;
-                                            // This flip walks the whole stride, unlike the other
-                                            // RGBA branches, which stop at m_iWidth pixels.
-                                            lineMax = lineIndex + m_iStride;
+                                            // Like the other RGBA branches, this flip stops at
+                                            // m_iWidth pixels.
+                                            lineMax = lineIndex + m_iWidth * kARGBbytesPerPixel;
 
                                             for (int j = lineIndex; j < lineMax; j += kARGBbytesPerPixel)
                                             {
