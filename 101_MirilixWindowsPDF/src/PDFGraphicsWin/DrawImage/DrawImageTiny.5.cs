@@ -51,7 +51,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 
                 byte[] DataArray = this.m_oData;
 
-                int BlackColor = BBColor.HotPink.ToArgb();
+                int BlackColor = BBColor.Black.ToArgb();
                 unsafe
                 {
                     switch (this.m_ePDFPixelFormat)
