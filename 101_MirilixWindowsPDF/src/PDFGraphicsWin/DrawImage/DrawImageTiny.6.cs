@@ -499,9 +499,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                 }
                 else
                 {
-                    // A partly transparent entry gets an alpha taken from the high byte of A*A.
-                    // Example: A = 128 gives 16384 >> 8 = 64.
-                    poTempPalette[i] = (((((((A * A) & 0xFF00) | R) << 8) | G) << 8) | B);
+                    // A partly transparent entry gets an alpha taken from the high byte of
+                    // A*pAlpha. Example: A = 128 and pAlpha = 128 gives 16384 >> 8 = 64.
+                    poTempPalette[i] = (((((((A * pAlpha) & 0xFF00) | R) << 8) | G) << 8) | B);
                 }
             }
 
