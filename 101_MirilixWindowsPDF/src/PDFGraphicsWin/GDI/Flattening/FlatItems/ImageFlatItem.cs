@@ -18,6 +18,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
     {
         private Bitmap m_oImage;
         private BBRectangleF m_oDestBox;
+        private BBPointF[] m_aDestPoints;
         private BBMatrix m_oMatrix;
 
         public ImageFlatItem(Bitmap pImage, BBRectangleF pDestBox, BBMatrix pMatrix, UInt32 pIndex)
@@ -42,6 +43,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
            
             BBPointF[] pts = pDestPoinits;
             BBPointF[] transPts = new BBPointF[] { pts[0], pts[1], pts[2] };
+            m_aDestPoints = (BBPointF[])transPts.Clone();
             GraphicUtil.TransformPoints(pMatrix, transPts);
             this.m_oBBox = (BBRectangleF)PDFRectangle.GetBoundingRectNoneOrthogonal(transPts);
         }
@@ -77,7 +79,10 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
             try
             {
                 pGraphics.MultiplyTransform(m_oMatrix);
-                pGraphics.DrawRenderSurface(new PDFBitmapGDI(this.m_oImage), this.m_oDestBox.X, this.m_oDestBox.Y, m_oDestBox.Width, m_oDestBox.Height);
+                if (m_aDestPoints != null)
+                    pGraphics.DrawRenderSurface(new PDFBitmapGDI(this.m_oImage), (BBPointF[])m_aDestPoints.Clone());
+                else
+                    pGraphics.DrawRenderSurface(new PDFBitmapGDI(this.m_oImage), this.m_oDestBox.X, this.m_oDestBox.Y, m_oDestBox.Width, m_oDestBox.Height);
             }
             catch (Exception ex)
             {
