@@ -12,8 +12,8 @@ using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
 namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
 {
     /// <summary>
-    /// A path filled with a cloned texture brush under a stored matrix. It is not blended. The
-    /// fixed black colour only meets the base class fields.
+    /// A path filled with a cloned texture, gradient or hatch brush under a stored matrix. It is
+    /// not blended. The fixed black colour only meets the base class fields.
     /// </summary>
     class TextureFlatItem : AFlatItem
     {
@@ -21,11 +21,11 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
         private BBMatrix m_oMatrix;
         private IPDFGraphicsPath m_oPath;
 
-        public TextureFlatItem(IPDFGraphicsPath pPath, TextureBrush pTextureBrush, BBMatrix pMatrix, UInt32 pIndex)
+        public TextureFlatItem(IPDFGraphicsPath pPath, Brush pBrush, BBMatrix pMatrix, UInt32 pIndex)
         {
             this.m_oPath = pPath;
             this.m_oMatrix = pMatrix;       
-            this.m_oBrush = new PDFBrushGDI(pTextureBrush.Clone() as TextureBrush);
+            this.m_oBrush = new PDFBrushGDI(pBrush.Clone() as Brush);
             // The bounds are transformed by the matrix, because the path is filled under it.
             this.m_oBBox = PDFRectangle.TransformRectangle(m_oMatrix, m_oPath.GetBounds());
             this.m_oColor = Color.Black.ToArgb();        
@@ -56,7 +56,10 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
                 pGraphics.MultiplyTransform(this.m_oMatrix);
                 pGraphics.FillPath(this.m_oBrush, this.m_oPath);                              
             }
-            catch { }
+            catch (Exception ex)
+            {
+                PDFUtil.Report.Err(ex);
+            }
 
             pGraphics.Transform = tmpTransform;
         }
