@@ -204,6 +204,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening
 			{
 				aflatItem.Draw(graphics, solidBrush);
 			}
+			solidBrush.Dispose();
 		}
 
 		private int DrawRasterized(APDFGraphics graphics, FlatGraphicStateList stateList)
@@ -296,6 +297,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening
 					{
 						pdfgraphicsGDIBuffered.RemoveTransparency();
 					}
+					((IDisposable)brush).Dispose();
+					((IDisposable)pdfgraphicsGDIBuffered).Dispose();
 				}
 			}
 			finally
