@@ -113,7 +113,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 
 	    public bool Equals(IPDFClipPath pClipPath)	
 		{
-			return Equals((pClipPath as PDFClipPathGDI).Region, mPDFGraphics);
+			return Region.Equals((pClipPath as PDFClipPathGDI).Region, mPDFGraphics.RawGraphics as System.Drawing.Graphics);
 		}
 		
 		public BBRectangleF GetBounds()
