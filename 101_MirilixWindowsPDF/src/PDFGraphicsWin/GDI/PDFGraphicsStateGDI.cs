@@ -422,7 +422,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 			{
 				pPen.DashPattern = this.dashPattern;
 			}
-			pPen.DashOffset = this.dashOffset;
+			if (this.dashPattern != null || this.dashOffset != 0f)
+			{
+				pPen.DashOffset = this.dashOffset;
+			}
 			if (pUpdateGraphics)
 			{
 				pPDFGraphics.ResetClip();
