@@ -1348,7 +1348,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             // A new brush is created for each call. The fill blends with the current content
             // rather than replacing the pixels the way Clear does.
             var rect = new RectangleF(pRect.X, pRect.Y, pRect.Width, pRect.Height);
-            (this.DeviceContext2D as RenderTarget).FillRectangle(rect, new SharpDX.Direct2D1.SolidColorBrush(this.DeviceContext2D, (Color4)new SharpDX.Color(pClearColor.ToArgb())));
+            using (var brush = new SharpDX.Direct2D1.SolidColorBrush(this.DeviceContext2D, (Color4)new SharpDX.Color(pClearColor.ToArgb())))
+                (this.DeviceContext2D as RenderTarget).FillRectangle(rect, brush);
         }
 
         public override void RemoveTransparency(BBColor pBackgroundColor)
