@@ -273,6 +273,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			this.m_oRenderBounds = pClipRect;
 			m_oCurrentGraphicsState.ClipPath = CreateClipPath(pClipRect);
 			m_oBackgroundGraphics.Clip = ( (PDFClipPathGDI)m_oCurrentGraphicsState.ClipPath ).Region;
+			m_oClipScan = null;
 		}
 		public override void InitializeClip()
 		{
@@ -516,11 +517,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 		{
 			if (m_bOCFlag)
 			{
-				var oFormat = new StringFormat (StringFormat.GenericTypographic);
-				oFormat.Alignment = pTextAlignmentCenter ? StringAlignment.Center : StringAlignment.Near;
-				oFormat.LineAlignment = pLineAlignmentCenter ? StringAlignment.Center : StringAlignment.Near;
+				using (var oFormat = new StringFormat (StringFormat.GenericTypographic))
+				{
+					oFormat.Alignment = pTextAlignmentCenter ? StringAlignment.Center : StringAlignment.Near;
+					oFormat.LineAlignment = pLineAlignmentCenter ? StringAlignment.Center : StringAlignment.Near;
 
-				m_oBackgroundGraphics.DrawString(text, ((BBFontGDI)font).Font, ((PDFBrushGDI)  brush ).Brush, rect.ToGDI(), oFormat);
+					m_oBackgroundGraphics.DrawString(text, ((BBFontGDI)font).Font, ((PDFBrushGDI)  brush ).Brush, rect.ToGDI(), oFormat);
+				}
 			}
 		}
 
@@ -770,21 +773,23 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 					}
 					else
 					{
-						var oMatrix = new ImageAttributes();
-						var m = new ColorMatrix();
-						m.Matrix33 = ((float)FillOpacity) / 255.0f;
-						oMatrix.SetColorMatrix(m);
-						// The three points give the upper-left, upper-right and lower-left corners
-						// of the destination. This is the form of DrawImage that accepts
-						// ImageAttributes.
-						var pDest = new PointF[3] 
+						using (var oMatrix = new ImageAttributes())
 						{
-							new PointF(x, y),
-							new PointF(x+width, y),
-							new PointF(x, y+height)
-						};
-						var pSource = new RectangleF(0, 0, pPDFBitmap.Width,  pPDFBitmap.Height);
-						m_oBackgroundGraphics.DrawImage(((PDFBitmapGDI)pPDFBitmap).Bitmap, pDest, pSource, GraphicsUnit.Pixel, oMatrix);
+							var m = new ColorMatrix();
+							m.Matrix33 = ((float)FillOpacity) / 255.0f;
+							oMatrix.SetColorMatrix(m);
+							// The three points give the upper-left, upper-right and lower-left corners
+							// of the destination. This is the form of DrawImage that accepts
+							// ImageAttributes.
+							var pDest = new PointF[3] 
+							{
+								new PointF(x, y),
+								new PointF(x+width, y),
+								new PointF(x, y+height)
+							};
+							var pSource = new RectangleF(0, 0, pPDFBitmap.Width,  pPDFBitmap.Height);
+							m_oBackgroundGraphics.DrawImage(((PDFBitmapGDI)pPDFBitmap).Bitmap, pDest, pSource, GraphicsUnit.Pixel, oMatrix);
+						}
 					}
 				}
 			}
@@ -813,6 +818,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 						};
 						var pSource = new RectangleF(pSourceRect.X, pSourceRect.Y, pSourceRect.Width, pSourceRect.Height);
 						m_oBackgroundGraphics.DrawImage(((PDFBitmapGDI)pPDFBitmap).Bitmap, pDest, pSource, GraphicsUnit.Pixel, oMatrix);
+						oMatrix.Dispose();
 					}
 				}
 			}
@@ -850,6 +856,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 							oColorMatrix.Matrix33 = ((float)FillOpacity) / 255.0f;
 							oImageAttributes.SetColorMatrix(oColorMatrix);
 							m_oBackgroundGraphics.DrawImage(oBmp, oDest, oSource, GraphicsUnit.Pixel, oImageAttributes);
+							oImageAttributes.Dispose();
 						}
 					}
 					finally
@@ -926,7 +933,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 					oColor = Color.FromArgb(pClearColor.ToArgb()|unchecked((int)0xff000000));
 					break;
 			}
-			m_oBackgroundGraphics.FillRectangle(new SolidBrush(oColor), pRect.X, pRect.Y, pRect.Width, pRect.Height);
+			using (var oBrush = new SolidBrush(oColor))
+			{
+				m_oBackgroundGraphics.FillRectangle(oBrush, pRect.X, pRect.Y, pRect.Width, pRect.Height);
+			}
 		}
 
 		public override void RemoveTransparency()
