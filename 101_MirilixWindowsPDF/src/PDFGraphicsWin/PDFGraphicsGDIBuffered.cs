@@ -1184,8 +1184,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
                 }
                 else
                 {
-                    // A new attribute set is made here instead of the shared one. It is not
-                    // disposed.
+                    // A new attribute set is made here instead of the shared one. It is
+                    // disposed after drawing.
                     ImageAttributes imageAttributes = new ImageAttributes();
                     ColorMatrix colorMatrix = new ColorMatrix();
                     colorMatrix.Matrix33 = FillOpacity / 255.0f;
@@ -1197,7 +1197,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
                         new PointF(pDestRect.X, pDestRect.Y + pDestRect.Height)
                     };
 
-                    var rect = new RectangleF(0, 0, pPDFBitmap.Width, pPDFBitmap.Height);
+                    var rect = new RectangleF(pSourceRect.X, pSourceRect.Y, pSourceRect.Width, pSourceRect.Height);
                     if (IsBlendModeNormal)
                     {
                         m_oBackgroundGraphics.DrawImage((pPDFBitmap as PDFBitmapGDI).Bitmap, points, rect, GraphicsUnit.Pixel, imageAttributes);
@@ -1207,6 +1207,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
                         m_oForegroundGraphics.DrawImage((pPDFBitmap as PDFBitmapGDI).Bitmap, points, rect, GraphicsUnit.Pixel, imageAttributes);
                         AddBlendRect((BBRectangleF)pDestRect);
                     }
+                    imageAttributes.Dispose();
                 }
             }
         }
@@ -1616,6 +1617,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
                     m_oForegroundGraphics.DrawString(text, tmpFont, (brush as PDFBrushGDI).Brush, rect.ToGDI(), sf);
                     AddBlendRect(rect.X, rect.Y, measureSize.Width, measureSize.Height);
                 }
+                sf.Dispose();
             }
         }
 
