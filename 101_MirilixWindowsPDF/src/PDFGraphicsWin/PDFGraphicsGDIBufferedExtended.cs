@@ -147,6 +147,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             m_fMaxMeasureHeight = 0;
             m_fMaxMeasureWidth = 0;
             m_fBigRectMultiplier = 0;
+            this.m_bHasImage = false;
             this.m_MeasuredColors = new HashSet<BBColor>();
             this.m_bMeassureMode = true;
         }
@@ -181,7 +182,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 
             bool p = CheckDrawZone(GraphicUtil.FindBoundingBoxPoints(b));
             // In the measure pass the flag collects the result across all images and is never
-            // cleared here. InitializeMeasureMode does not reset it either.
+            // cleared here. InitializeMeasureMode resets it at the start of the pass.
             if (m_bMeassureMode)
             {
                 this.m_bHasImage |= p;
@@ -503,9 +504,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 
         public override void DrawImage(IPDFBitmap pPDFBitmap)
         {
-            // The cast to ADrawImage fails with a null reference when the bitmap is of another
+            // The draw points are taken from the bitmap itself, whatever its concrete
             // type.
-            if (m_bDrawImage && ResetLimitImageAndCheckDrawZone((pPDFBitmap as ADrawImage).DrawPoints.Clone() as BBPointF[]))
+            if (m_bDrawImage && ResetLimitImageAndCheckDrawZone(pPDFBitmap.DrawPoints.Clone() as BBPointF[]))
             {
                 base.DrawImage(pPDFBitmap);
             }
