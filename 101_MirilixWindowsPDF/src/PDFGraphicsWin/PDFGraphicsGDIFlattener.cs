@@ -90,13 +90,13 @@ namespace DradeZa.PDFGraphicsWin
 			m_iGridCountWidth = (int)Math.Ceiling(width / pGridSizeInches);
 			m_iGridCountHeight = (int)Math.Ceiling(height / pGridSizeInches);
 			
-			// The last column's width comes from the fractional inch of the page, e.g. 8.5 inches
-			// with a size of 50 gives 0.5 * 50 = 25; a whole number of inches gives 0, which falls
-			// back to a full cell.
-			int gridWidth = (int)((width - Math.Floor(width)) * m_iGridSize);
+			// The last column's width is what remains of the page after the other cells, e.g.
+			// 8.6 inches with a size of 50 gives 860 - 17 * 50 = 10; an exact fit gives a full cell,
+			// and 0 falls back to a full cell.
+			int gridWidth = (int)Math.Round(width * 100 - (m_iGridCountWidth - 1) * m_iGridSize);
 			if (gridWidth == 0) { gridWidth = m_iGridSize; }
 			
-			int gridHeight = (int)((height - Math.Floor(height)) * m_iGridSize);
+			int gridHeight = (int)Math.Round(height * 100 - (m_iGridCountHeight - 1) * m_iGridSize);
 			if (gridHeight == 0) { gridHeight = m_iGridSize; }
 			
 			m_oFlatGraphicStateList = new FlatGraphicStateList(this);
@@ -257,8 +257,8 @@ namespace DradeZa.PDFGraphicsWin
 		}
 		
 		/// <summary>
-		/// Solid brushes go to the background and are recorded as scaled paths; texture brushes are
-		/// only recorded, together with the scaling matrix.
+		/// Solid brushes go to the background and are recorded as scaled paths; other brushes
+		/// (texture, gradient, hatch) are only recorded, together with the scaling matrix.
 		/// </summary>
 		private void AddPathFlatItem(IPDFGraphicsPath gp, IPDFBrush brush)
 		{
@@ -300,16 +300,14 @@ namespace DradeZa.PDFGraphicsWin
 				
 				flatItem = new GPFlatItem(gp, argb, m_iActionID);
 			}
-			else if (gdiBrush is TextureBrush)
+			else
 			{
 				var scale = new BBMatrix(SCALE_FACTOR, 0, 0, SCALE_FACTOR, 0, 0);
 				scale.MultiplyPrepend(this.Transform);
 				
-				flatItem = new TextureFlatItem(gp, gdiBrush as TextureBrush, scale, m_iActionID);
+				flatItem = new TextureFlatItem(gp, gdiBrush, scale, m_iActionID);
 			}
 			
-			// A brush that is neither solid nor texture leaves flatItem null, and it is passed on
-			// as it is.
 			AddFlatItem(flatItem);
 		}
 
@@ -455,8 +453,10 @@ namespace DradeZa.PDFGraphicsWin
 			
 			flatItem.ColorVal = currentFillArgb;
 			
-			var brush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
-			flatItem.Draw(m_oBackgroundGraphics, brush);
+			using (var brush = new System.Drawing.SolidBrush(System.Drawing.Color.Black))
+			{
+				flatItem.Draw(m_oBackgroundGraphics, brush);
+			}
 			
 			// The post-increment gives the item the current ID and then moves the counter forward.
 			flatItem.Index = m_iActionID++;
@@ -630,6 +630,7 @@ namespace DradeZa.PDFGraphicsWin
 				var gdiFont = (font as BBFontGDI).Font;
 				
 				gp.AddString(text, gdiFont.FontFamily, (int)gdiFont.Style, gdiFont.Size, rect, sf);
+				sf.Dispose();
 
 				AddPathFlatItem(gp, brush);
 			}
