@@ -171,6 +171,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
                 // Zero and negative values are ignored, and the previous scale is kept.
                 if (value > 0)
                 {
+                    this.dirty = true;
                     this.customScale = value;
                 }
             }
@@ -847,7 +848,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 
         /// <summary>
         /// The new devmode is created before the old one is released. The finally block disposes
-        /// the old one even if creating the new one throws. Clearing the size cache forces the page
+        /// the old one only once the new one has replaced it. Clearing the size cache forces the page
         /// sizes to be read again from the new printer.
         /// </summary>
         private void Init(string PrinterName)
@@ -861,7 +862,10 @@ namespace Mirilix.Windows.PDF.PDFPrinting
             }
             finally
             {
-                oldModeWrap?.Dispose();
+                if (this.ReturnedDevmode != oldModeWrap)
+                {
+                    oldModeWrap?.Dispose();
+                }
             }
         }
 
@@ -1709,7 +1713,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
                         if (this.pageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
                         {
                             //  rotate to better fit NUP
-                            BBRectangleF destRect = new BBRectangleF(this.Margins.Left, this.Margins.Top, (oldAvailWidth - marginWidth) * 100f, (oldAvailHeight - marginHeight) * 100f);
+                            BBRectangleF destRect = new BBRectangleF(margins != null ? margins.Left : 0f, margins != null ? margins.Top : 0f, (oldAvailWidth - marginWidth) * 100f, (oldAvailHeight - marginHeight) * 100f);
                             List<BBRectangleF> rects = this.GetPagesPerSheetRectangles(destRect);
 
                             if (rects != null && rects.Count > 0)
