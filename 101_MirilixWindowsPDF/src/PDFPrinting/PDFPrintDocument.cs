@@ -550,16 +550,15 @@ namespace Mirilix.Windows.PDF.PDFPrinting
                                             break;
                                     }
                                     // The DC is reset once per sheet, before its first cell. A
-                                    // zero handle ends the job.
+                                    // zero handle fails the job.
                                     if (resetDCPerPage && nup == 0)
                                     {
-                                        hDC = Mirilix.Utilities.Interop.GDI32.ResetDC(hDC, PDFPrintSetup._devmodeWrapper.Devmode);
-                                        if (hDC == IntPtr.Zero)
+                                        IntPtr resetHDC = Mirilix.Utilities.Interop.GDI32.ResetDC(hDC, PDFPrintSetup._devmodeWrapper.Devmode);
+                                        if (resetHDC == IntPtr.Zero)
                                         {
-                                            Marshal.GetLastWin32Error();
-                                            finished = true;
-                                            break;
+                                            throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
                                         }
+                                        hDC = resetHDC;
                                     }
 
                                     Graphics printerGraphics = System.Drawing.Graphics.FromHdc(hDC, PDFPrintSetup._devmodeWrapper._bytes);
@@ -826,8 +825,8 @@ namespace Mirilix.Windows.PDF.PDFPrinting
                 }
                 finally
                 {
-                    // The DC only exists on the legacy path. hDC can be zero here if CreateDC or
-                    // ResetDC failed.
+                    // The DC only exists on the legacy path. hDC can be zero here if CreateDC
+                    // failed.
                     if (freeDC && PDFPrintSetup.UseLegacyPrintSettings)
                     {
                         // free up the DC
