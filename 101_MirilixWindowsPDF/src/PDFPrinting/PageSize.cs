@@ -93,9 +93,17 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 
         public override int GetHashCode()
         {
-            // Hashes by reference while Equals compares by value, so equal instances can land in
-            // different hash buckets.
-            return base.GetHashCode();
+            // Hashes the same values that Equals compares, so equal instances share a hash code.
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (Name == null ? 0 : Name.GetHashCode());
+                hash = hash * 31 + Number.GetHashCode();
+                hash = hash * 31 + Height.GetHashCode();
+                hash = hash * 31 + Width.GetHashCode();
+                hash = hash * 31 + Custom.GetHashCode();
+                return hash;
+            }
         }
 
         public int CompareTo(PageSize other)
