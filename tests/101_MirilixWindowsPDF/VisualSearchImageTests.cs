@@ -34,8 +34,8 @@ namespace Mirilix.Tests.WindowsPDF
             Assert.Equal(20, hist.PixelCount);
             Assert.Equal(5, hist.HistogramValues[0]);
             Assert.Equal(15, hist.HistogramValues[255]);
-            // the white background (level 255) is left out of the default range
-            Assert.Equal(0, hist.GetMaxIndex());
+            // the default range takes in the white background (level 255)
+            Assert.Equal(255, hist.GetMaxIndex());
         }
 
         [Fact]

@@ -193,9 +193,9 @@ namespace Mirilix.Windows.PDF.Search.Image
 
       intervalRight = Math.Min(intervalRight, HistogramValues.Length - 1);
       intervalLeft = Math.Max(0, intervalLeft);
-      // The upper bound is exclusive, so intervalRight itself is never checked, and by default
-      // that leaves out level 255. Ties keep the lowest index. An all-zero range returns 0.
-      for (int i = intervalLeft; i < intervalRight; ++i)
+      // The upper bound is inclusive, so intervalRight itself is checked, and by default
+      // that includes level 255. Ties keep the lowest index. An all-zero range returns 0.
+      for (int i = intervalLeft; i <= intervalRight; ++i)
       {
         if (Max < HistogramValues[i])
         {
@@ -312,8 +312,8 @@ namespace Mirilix.Windows.PDF.Search.Image
       {
         // Same shifted sample-variance formula as ComputeMeanVarianceStandardDeviation, but over
         // the caller's range. Example: counts {0:1, 1:1} give sums n=2, Σx=3, Σx²=5, so the
-        // variance is 1*(5-4.5)-1 = -0.5, clamped to 0.
-        var = 1.0 / (acHistIndex - 1.0) * (acHistValue2 - 1.0 / acHistIndex * acHistValue * acHistValue) - 1.0;
+        // variance is 1*(5-4.5) = 0.5.
+        var = 1.0 / (acHistIndex - 1.0) * (acHistValue2 - 1.0 / acHistIndex * acHistValue * acHistValue);
       }
       else
       {
@@ -390,9 +390,8 @@ namespace Mirilix.Windows.PDF.Search.Image
       if (acHistIndex > 1)
       {
         // Sample variance over levels shifted by one (i + 1), using sum(x^2) - sum(x)^2/n over n -
-        // 1. The trailing "- 1.0" is subtracted from the variance itself, not from a level, and
-        // the result is clamped at zero.
-        var = 1.0 / (acHistIndex - 1.0) * (acHistValue2 - 1.0 / acHistIndex * acHistValue * acHistValue) - 1.0;
+        // 1. The level shift does not change the variance, and the result is clamped at zero.
+        var = 1.0 / (acHistIndex - 1.0) * (acHistValue2 - 1.0 / acHistIndex * acHistValue * acHistValue);
         var = var < 0.0 ? 0.0 : var;
       }
 
