@@ -100,6 +100,7 @@ namespace Mirilix.Windows.PDF.Search
       }
 
       var lImage = new Image.ImageGrey(((PDFBitmapGDI)lBitmap).Bitmap, lHistLeft, lHistRight);
+      lBitmap.Dispose();
       return lImage;
     }
 
@@ -174,6 +175,7 @@ namespace Mirilix.Windows.PDF.Search
       }
 
       var lImage = new Image.ImageGrey(((PDFBitmapGDI)lBitmap).Bitmap, lHistLeft, lHistRight);
+      lBitmap.Dispose();
       return lImage;
     }
 
@@ -463,7 +465,7 @@ namespace Mirilix.Windows.PDF.Search
       {
         // Rotations are made only when a side is larger than 5 pixels, and any failure while
         // building them is swallowed, so the candidate lists can hold fewer entries; both lists
-        // still grow in step, since each pair is added together.
+        // still grow in step, since a pair left half-added is trimmed.
         if (lDilateImage.Width > 5 || lDilateImage.Height > 5)
         {
           try
@@ -506,6 +508,9 @@ namespace Mirilix.Windows.PDF.Search
           }
           catch (Exception)
           {
+            int lPairCount = Math.Min(lImageCandidates.Count, lGridImageCandidate.Count);
+            lImageCandidates.RemoveRange(lPairCount, lImageCandidates.Count - lPairCount);
+            lGridImageCandidate.RemoveRange(lPairCount, lGridImageCandidate.Count - lPairCount);
           }
         }
       }
