@@ -261,12 +261,12 @@ namespace Mirilix.Windows.PDF.Signature
         lChain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
         lChain.ChainPolicy.RevocationMode = X509RevocationMode.Offline;
         lChain.ChainPolicy.VerificationFlags = X509VerificationFlags.IgnoreNotTimeValid;
-        for (int lIndex = 1; lIndex < pCertificates.Count; ++lIndex)
+        for (int lIndex = 0; lIndex < pCertificates.Count - 1; ++lIndex)
         {
           lChain.ChainPolicy.ExtraStore.Add(pCertificates[lIndex]);
         }
 
-        if (lChain.Build(pCertificates[0]))
+        if (lChain.Build(pCertificates[pCertificates.Count - 1]))
         {
           return true; // certificate chain build was successful
         }
