@@ -148,6 +148,10 @@ namespace Mirilix.Windows.PDF.Signature
         PDFUtil.Report.Err(x);
         return false;
       }
+      finally
+      {
+        lChain.Dispose();
+      }
       return true;
     }
 
