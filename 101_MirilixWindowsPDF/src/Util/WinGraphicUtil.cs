@@ -174,8 +174,8 @@ namespace Mirilix.Windows.PDF.Util
 
                     p.AddLine(p1.ToGDI(), pStartPoint.ToGDI());
                     p.AddLine(pStartPoint.ToGDI(), p2.ToGDI());
-                    // This figure is left open, so only the two barbs are stroked. ClosedArrow2 is
-                    // identical except that it closes the triangle.
+                    // The figure is closed so the triangle is stroked, the same as ClosedArrow2.
+                    p.CloseFigure();
                     break;
                 }
 
