@@ -23,12 +23,11 @@ namespace Mirilix.FormCalc
         {
             switch (literal)
             {
-                // Only quote characters at the very ends are removed, but every leading and
-                // trailing quote goes, so a string that starts or ends with an escaped quote loses
-                // it as well.
+                // Only one quote character at each end is removed, so an escaped quote next to
+                // it is kept.
                 case AST.literal.StringLiteral element:
                     // trim the beginning and ending literal quote
-                    return AST.literal.NewStringLiteral(element.item.TrimStart('"').TrimEnd('"'));
+                    return AST.literal.NewStringLiteral(trimLiteralQuotes(element.item));
                 case AST.literal.NumberLiteral element:
                     return AST.literal.NewNumberLiteral(element.item);
                 case AST.literal.Integer element:
@@ -56,6 +55,19 @@ namespace Mirilix.FormCalc
                     }
                     throw new InvalidOperationException();
             }
+        }
+
+        private static string trimLiteralQuotes(string text)
+        {
+            if (text.Length > 0 && text[0] == '"')
+            {
+                text = text.Substring(1);
+            }
+            if (text.Length > 0 && text[text.Length - 1] == '"')
+            {
+                text = text.Substring(0, text.Length - 1);
+            }
+            return text;
         }
 
         /// <summary>
@@ -128,16 +140,26 @@ namespace Mirilix.FormCalc
                     FSharpList<string> formalParameters = evalParameterList(demandCallback, supplyCallback, invokeLVScriptingCallback, function.item1);
                     SymbolTable.scopeStack.Push(SymbolTable.topBlockStack);
                     SymbolTable.topBlockStack = new Stack<string>();
-                    // Binding loops over the parameters only. Surplus arguments are ignored, and
-                    // if there are fewer arguments than parameters the indexer throws before the
-                    // body runs.
-                    for (int i = 0; i <= formalParameters.Length - 1; i++)
+                    AST.literal bodyValue;
+                    try
                     {
-                        // Parameters go into the new scope, so they shadow outer variables of the
-                        // same name and are removed when the scope is left.
-                        SymbolTable.addSymbolToSymbolTable(SymbolTable.symbolTable, formalParameters[i], SymbolTable.PromoteToSymbolValue(arguments[i]));
+                        // Binding loops over the parameters only. Surplus arguments are ignored, and
+                        // if there are fewer arguments than parameters the indexer throws before the
+                        // body runs.
+                        for (int i = 0; i <= formalParameters.Length - 1; i++)
+                        {
+                            // Parameters go into the new scope, so they shadow outer variables of the
+                            // same name and are removed when the scope is left.
+                            SymbolTable.addSymbolToSymbolTable(SymbolTable.symbolTable, formalParameters[i], SymbolTable.PromoteToSymbolValue(arguments[i]));
+                        }
+                        bodyValue = evalExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, function.item2);
                     }
-                    return SymbolTable.LeaveScope(SymbolTable.symbolTable, evalExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, function.item2));
+                    catch
+                    {
+                        SymbolTable.LeaveScope(SymbolTable.symbolTable, AST.literal.NullLiteral);
+                        throw;
+                    }
+                    return SymbolTable.LeaveScope(SymbolTable.symbolTable, bodyValue);
                 case SymbolTable.symbolValue.SymbolBuiltinFunction builtinFunction:
                     return builtinFunction.item.Invoke(Tuple.Create(demandCallback, arguments));
                 default:
@@ -723,29 +745,30 @@ namespace Mirilix.FormCalc
             }
             AST.accessor variableName = assignment.item1;
             AST.simpleExpression simpleExpression = assignment.item2;
-            // The key is the accessor node's ToString, which may not match the path text that
-            // evalAccessor builds for reads of the same field.
-            if (!SymbolTable.symbolTable.ContainsKey(variableName.ToString()))
+            // The key is the path text that evalAccessor builds, the same text used for reads of
+            // the same field.
+            string name = evalAccessor(demandCallback, supplyCallback, invokeLVScriptingCallback, variableName).ToString();
+            if (!SymbolTable.symbolTable.ContainsKey(name))
             {
                 // A new name is added to the current scope, so it disappears when that scope is
                 // left. An existing name is updated wherever it is bound.
                 AST.literal value = evalLogicalOrExpression(demandCallback, supplyCallback, invokeLVScriptingCallback, simpleExpression.item);
-                SymbolTable.addSymbolToSymbolTable(SymbolTable.symbolTable, variableName.ToString(), SymbolTable.PromoteToSymbolValue(value));
+                SymbolTable.addSymbolToSymbolTable(SymbolTable.symbolTable, name, SymbolTable.PromoteToSymbolValue(value));
                 if (supplyCallback != null)
                 {
-                    supplyCallback.Invoke(Tuple.Create(variableName.ToString(), value));
+                    supplyCallback.Invoke(Tuple.Create(name, value));
                 }
             }
             else
             {
                 AST.literal value = evalLogicalOrExpression(demandCallback, supplyCallback, invokeLVScriptingCallback, simpleExpression.item);
-                SymbolTable.updateSymbolInSymbolTable(SymbolTable.symbolTable, variableName.ToString(), SymbolTable.PromoteToSymbolValue(value));
+                SymbolTable.updateSymbolInSymbolTable(SymbolTable.symbolTable, name, SymbolTable.PromoteToSymbolValue(value));
                 if (supplyCallback != null)
                 {
-                    supplyCallback.Invoke(Tuple.Create(variableName.ToString(), value));
+                    supplyCallback.Invoke(Tuple.Create(name, value));
                 }
             }
-            return AST.literal.NewSymbol(variableName.ToString());
+            return AST.literal.NewSymbol(name);
         }
 
         /// <summary>
@@ -786,6 +809,37 @@ namespace Mirilix.FormCalc
             return evalElseIfExpression(demandCallback, supplyCallback, invokeLVScriptingCallback, single.item);
         }
 
+        private static bool tryEvalElseIfExpressionList(
+            DemandCallback demandCallback,
+            SupplyCallback supplyCallback,
+            ScriptingCallback invokeLVScriptingCallback,
+            AST.elseIfExpressionList elseIfExpressionList,
+            out AST.literal retValue)
+        {
+            AST.elseIfExpression branch;
+            AST.elseIfExpressionList rest = null;
+            if (elseIfExpressionList is AST.elseIfExpressionList.ElseIfExpressionList chain)
+            {
+                branch = chain.item1;
+                rest = chain.item2;
+            }
+            else
+            {
+                branch = ((AST.elseIfExpressionList.ElseIfExpressionSingle)elseIfExpressionList).item;
+            }
+            if (SymbolTable.PromoteToBoolean(SymbolTable.symbolTable, demandCallback, evalLogicalOrExpression(demandCallback, supplyCallback, invokeLVScriptingCallback, branch.item1.item)))
+            {
+                retValue = evalExpressionListWithScope(demandCallback, supplyCallback, invokeLVScriptingCallback, branch.item2);
+                return true;
+            }
+            if (rest != null)
+            {
+                return tryEvalElseIfExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, rest, out retValue);
+            }
+            retValue = AST.literal.NullLiteral;
+            return false;
+        }
+
         public static AST.literal evalIfExpression(
             DemandCallback demandCallback,
             SupplyCallback supplyCallback,
@@ -812,8 +866,8 @@ namespace Mirilix.FormCalc
                     {
                         return evalExpressionListWithScope(demandCallback, supplyCallback, invokeLVScriptingCallback, ifThenElseIf.item2);
                     }
-                    // An else-if result of NullLiteral counts as no branch taken, so the else
-                    // block still runs in that case.
+                    // An else-if result of NullLiteral counts as no branch taken, so NullLiteral
+                    // is returned in that case.
                     AST.literal retValue = evalElseIfExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, ifThenElseIf.item3);
                     if (!retValue.Equals(AST.literal.NullLiteral))
                     {
@@ -827,8 +881,7 @@ namespace Mirilix.FormCalc
                     {
                         return evalExpressionListWithScope(demandCallback, supplyCallback, invokeLVScriptingCallback, ifThenElseIfElse.item2);
                     }
-                    AST.literal retValue = evalElseIfExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, ifThenElseIfElse.item3);
-                    if (!retValue.Equals(AST.literal.NullLiteral))
+                    if (tryEvalElseIfExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, ifThenElseIfElse.item3, out AST.literal retValue))
                     {
                         return retValue;
                     }
