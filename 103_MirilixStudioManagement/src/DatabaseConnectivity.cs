@@ -101,7 +101,7 @@ namespace Mirilix.Studio.Management
                         using (SqlCommand checkForDatabaseCommand = masterConnection.CreateCommand())
                         {
                             // check it the inputted database exists on the server
-                            checkForDatabaseCommand.CommandText = "SELECT Count(name) FROM sys.databases WHERE name = @databaseName";
+                            checkForDatabaseCommand.CommandText = "SELECT Count(name) AS [Count] FROM sys.databases WHERE name = @databaseName";
                             // A null name is sent as DBNull. "name = NULL" matches no row, so the
                             // count is 0 and the result is false.
                             checkForDatabaseCommand.Parameters.AddWithValue("@databaseName", (object)databaseName ?? DBNull.Value);
@@ -388,7 +388,7 @@ namespace Mirilix.Studio.Management
                         {
                             // IS_ROLEMEMBER returns 1 or 0, or NULL when the role name is not
                             // valid. NULL and 0 both lead to false.
-                            checkPermissionsCommand.CommandText = "SELECT IS_ROLEMEMBER (@databaseRole);";
+                            checkPermissionsCommand.CommandText = "SELECT IS_ROLEMEMBER (@databaseRole) AS Value;";
                             checkPermissionsCommand.Parameters.AddWithValue("@databaseRole", (object)databaseRole ?? DBNull.Value);
                             string count = null;
                             using (var dataReader = checkPermissionsCommand.ExecuteReader())
