@@ -44,8 +44,8 @@ namespace Mirilix.Studio.Management.Utilities
             // Only ASCII digits and dots survive, so "5.0b2" becomes "5.02" and "1.2-rc" becomes
             // "1.2".
             var chars = new[] { '1', '2', '3', '4', '5', '6', '7', '8', '9', '0', '.' };
-            // Version must not be null here, since a token parsed without a version holds null.
-            var filteredArray = Version.Where(c => chars.Contains(c)).ToArray();
+            // A token parsed without a version holds null, which is treated as empty text here.
+            var filteredArray = (Version ?? string.Empty).Where(c => chars.Contains(c)).ToArray();
             var filteredString = new string(filteredArray);
             // Throws when the filtered text is not a valid version, for example when nothing is
             // left or only one number remains, such as "5".
