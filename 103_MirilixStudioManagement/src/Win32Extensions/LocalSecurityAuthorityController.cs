@@ -38,8 +38,8 @@ namespace Mirilix.Studio.Management.Win32Extensions
 			NativeMethods.LookupAccountName(string.Empty, accountName, pSid, ref cbSid, domainName, ref cbDomainName,
 				ref peUse);
 			domainName = new StringBuilder(cbDomainName);
-			// The SID buffer comes from AllocHGlobal but is released in the finally block through
-			// FreeSid.
+			// The SID buffer comes from AllocHGlobal and is released in the finally block through
+			// FreeHGlobal.
 			pSid = Marshal.AllocHGlobal(cbSid);
 			try
 			{
@@ -125,7 +125,7 @@ namespace Mirilix.Studio.Management.Win32Extensions
 			{
 				if (pSid != IntPtr.Zero)
 				{
-					NativeMethods.FreeSid(pSid);
+					Marshal.FreeHGlobal(pSid);
 				}
 			}
 		}
@@ -192,6 +192,7 @@ namespace Mirilix.Studio.Management.Win32Extensions
 
 					// Add the privilege to the specified account.
 					ntsResult = NativeMethods.LsaAddAccountRights(lsaPolicyHandle, pSid, Strings, 1);
+					Marshal.FreeHGlobal(Strings[0].Buffer);
 					returnCode = NativeMethods.LsaNtStatusToWinError(ntsResult);
 					if (returnCode != 0)
 					{
@@ -213,7 +214,7 @@ namespace Mirilix.Studio.Management.Win32Extensions
 				// Free memory allocated for the SID retrieved from the call to LookupAccountName.
 				if (pSid != IntPtr.Zero)
 				{
-					NativeMethods.FreeSid(pSid);
+					Marshal.FreeHGlobal(pSid);
 				}
 			}
 		}
@@ -277,6 +278,7 @@ namespace Mirilix.Studio.Management.Win32Extensions
 
 					// Remove the privilege from the specified account.
 					ntsResult = NativeMethods.LsaRemoveAccountRights(lsaPolicyHandle, pSid, false, Strings, 1);
+					Marshal.FreeHGlobal(Strings[0].Buffer);
 					returnCode = NativeMethods.LsaNtStatusToWinError(ntsResult);
 					if (returnCode != 0)
 					{
@@ -305,7 +307,7 @@ namespace Mirilix.Studio.Management.Win32Extensions
 				// Free memory allocated for the SID retrieved from the call to LookupAccountName.
 				if (pSid != IntPtr.Zero)
 				{
-					NativeMethods.FreeSid(pSid);
+					Marshal.FreeHGlobal(pSid);
 				}
 			}
 		}
