@@ -124,9 +124,15 @@ namespace Mirilix.Studio.Management
                     throw new InvalidOperationException(string.Format("user_not_found", _name));
                 }
                 using (user)
-                using (var identity = new WindowsIdentity(user.UserPrincipalName))
                 {
-                    return identity.Name;
+                    if (string.IsNullOrEmpty(user.UserPrincipalName))
+                    {
+                        return user.Sid.Translate(typeof(NTAccount)).ToString();
+                    }
+                    using (var identity = new WindowsIdentity(user.UserPrincipalName))
+                    {
+                        return identity.Name;
+                    }
                 }
             }).ConfigureAwait(false);
                 
