@@ -85,13 +85,16 @@ namespace Mirilix.Studio.Management
             try
             {
                 // The impersonation is undone when this block exits, which only happens after the
-                // awaited check finishes, so the whole check runs under the impersonation scope.
-                using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                // check finishes, so the whole check runs under the impersonation scope.
+                return await Task.Run(() =>
                 {
-                    // ConfigureAwait(false) keeps the continuation off the Windows Forms UI
-                    // thread; the impersonation is still undone when the using block exits.
-                    return await this.m_impersonatedDbConnection.CanEstablishConnection().ConfigureAwait(false);
-                }
+                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                    {
+                        // The check is waited on here so the impersonation begins and is undone
+                        // on the same pool thread, off the Windows Forms UI thread.
+                        return this.m_impersonatedDbConnection.CanEstablishConnection().GetAwaiter().GetResult();
+                    }
+                }).ConfigureAwait(false);
             }
             catch
             {
@@ -108,10 +111,13 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                return await Task.Run(() =>
                 {
-                    return await this.m_impersonatedDbConnection.DoesDatabaseExist(databaseName).ConfigureAwait(false);
-                }
+                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                    {
+                        return this.m_impersonatedDbConnection.DoesDatabaseExist(databaseName).GetAwaiter().GetResult();
+                    }
+                }).ConfigureAwait(false);
             }
             catch
             {
@@ -128,10 +134,13 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                return await Task.Run(() =>
                 {
-                    return await this.m_impersonatedDbConnection.IsCloud(databaseName).ConfigureAwait(false);
-                }
+                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                    {
+                        return this.m_impersonatedDbConnection.IsCloud(databaseName).GetAwaiter().GetResult();
+                    }
+                }).ConfigureAwait(false);
             }
             catch
             {
@@ -148,10 +157,13 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                return await Task.Run(() =>
                 {
-                    return await this.m_impersonatedDbConnection.IsEnterprise(databaseName).ConfigureAwait(false);
-                }
+                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                    {
+                        return this.m_impersonatedDbConnection.IsEnterprise(databaseName).GetAwaiter().GetResult();
+                    }
+                }).ConfigureAwait(false);
             }
             catch
             {
@@ -168,10 +180,13 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                return await Task.Run(() =>
                 {
-                    return await this.m_impersonatedDbConnection.GetDatabaseVersion(databaseName).ConfigureAwait(false);
-                }
+                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                    {
+                        return this.m_impersonatedDbConnection.GetDatabaseVersion(databaseName).GetAwaiter().GetResult();
+                    }
+                }).ConfigureAwait(false);
             }
             catch
             {
@@ -190,10 +205,13 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                return await Task.Run(() =>
                 {
-                    return await this.m_impersonatedDbConnection.HasAccessToDatabase(databaseName).ConfigureAwait(false);
-                }
+                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                    {
+                        return this.m_impersonatedDbConnection.HasAccessToDatabase(databaseName).GetAwaiter().GetResult();
+                    }
+                }).ConfigureAwait(false);
             }
             catch
             {
@@ -210,10 +228,13 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                return await Task.Run(() =>
                 {
-                    return await this.m_impersonatedDbConnection.HasCorrectPermissions(databaseName).ConfigureAwait(false);
-                }
+                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                    {
+                        return this.m_impersonatedDbConnection.HasCorrectPermissions(databaseName).GetAwaiter().GetResult();
+                    }
+                }).ConfigureAwait(false);
             }
             catch
             {
