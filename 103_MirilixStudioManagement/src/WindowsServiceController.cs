@@ -41,7 +41,9 @@ namespace Mirilix.Studio.Management
             {
                 using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
                 {
-                    foreach (ManagementObject mo in searcher.Get())
+                    using (ManagementObjectCollection results = searcher.Get())
+                    foreach (ManagementObject mo in results)
+                    using (mo)
                     {
                         string name = mo["Name"].ToString();
                         if (name.Equals(serviceId.ServiceName, StringComparison.OrdinalIgnoreCase))
@@ -101,7 +103,11 @@ namespace Mirilix.Studio.Management
                     null,
                     null,
                 };
-                serviceObject.InvokeMethod("Change", publicStaticVoidValue);
+                object returnValue = serviceObject.InvokeMethod("Change", publicStaticVoidValue);
+                if (Convert.ToUInt32(returnValue) != 0)
+                {
+                    throw new InvalidOperationException($"The logon credentials of the service ({serviceId.ServiceName}) could not be changed!");
+                }
             }
         }
 
@@ -111,7 +117,7 @@ namespace Mirilix.Studio.Management
         /// </summary>
         public async Task Start(WindowsServiceId serviceId)
         {
-            ServiceController windowsService = new ServiceController(serviceId.ServiceName);
+            using ServiceController windowsService = new ServiceController(serviceId.ServiceName);
             if (windowsService.Status == ServiceControllerStatus.Running)
             {
                 return;
@@ -119,9 +125,15 @@ namespace Mirilix.Studio.Management
             else
             {
                 windowsService.Start();
-                // The one-second wait ends with a timeout exception if Running is not reached,
-                // before the polling loop is entered.
-                windowsService.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(1));
+                // The one-second wait times out if Running is not reached; the polling loop
+                // then keeps waiting.
+                try
+                {
+                    windowsService.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(1));
+                }
+                catch (System.ServiceProcess.TimeoutException)
+                {
+                }
                 while (true)
                 {
                     switch (windowsService.Status)
@@ -129,6 +141,7 @@ namespace Mirilix.Studio.Management
                         case ServiceControllerStatus.StartPending:
                             // service is coming up so wait
                             await Task.Delay(TimeSpan.FromSeconds(1));
+                            windowsService.Refresh();
                             break;
                         case ServiceControllerStatus.Running:
                             return;
@@ -145,7 +158,7 @@ namespace Mirilix.Studio.Management
         /// </summary>
         public async Task Stop(WindowsServiceId serviceId)
         {
-            ServiceController windowsService = new ServiceController(serviceId.ServiceName);
+            using ServiceController windowsService = new ServiceController(serviceId.ServiceName);
             if (windowsService.Status == ServiceControllerStatus.Stopped)
             {
                 return;
@@ -153,8 +166,14 @@ namespace Mirilix.Studio.Management
             else if (windowsService.CanStop)
             {
                 windowsService.Stop();
-                // As in Start, a slow stop can time out here before the polling loop runs.
-                windowsService.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(1));
+                // As in Start, a slow stop that times out here is left to the polling loop.
+                try
+                {
+                    windowsService.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(1));
+                }
+                catch (System.ServiceProcess.TimeoutException)
+                {
+                }
                 while (true)
                 {
                     switch (windowsService.Status)
@@ -162,6 +181,7 @@ namespace Mirilix.Studio.Management
                         case ServiceControllerStatus.StopPending:
                             // service is going down so wait
                             await Task.Delay(TimeSpan.FromSeconds(1));
+                            windowsService.Refresh();
                             break;
                         case ServiceControllerStatus.Stopped:
                             return;
@@ -177,9 +197,11 @@ namespace Mirilix.Studio.Management
             // Reading Status queries the service manager, so it runs off the calling thread.
             bool result = await Task.Run(() =>
             {
-                ServiceController windowsService = new ServiceController(serviceId.ServiceName);
-                ServiceControllerStatus status = windowsService.Status;
-                return status == ServiceControllerStatus.Running;
+                using (ServiceController windowsService = new ServiceController(serviceId.ServiceName))
+                {
+                    ServiceControllerStatus status = windowsService.Status;
+                    return status == ServiceControllerStatus.Running;
+                }
             });
             return result;
         }
