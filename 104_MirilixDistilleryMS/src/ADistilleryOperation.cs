@@ -46,8 +46,8 @@ namespace Mirilix.DistilleryMS
 
         /// <summary>
         /// Steps run in order: Initialize, then Perform, then Finalize. An error from Initialize
-        /// returns at once and skips Finalize. Log.End always records the final result, which stays
-        /// UnknownConversionError if an exception escapes before any assignment.
+        /// returns at once and skips Finalize. Log.End always records the final result; an exception
+        /// gives its DistilleryException code, or else UnknownConversionError.
         /// </summary>
         public int Run(IWin32Window owner, bool silent)
         {
@@ -70,6 +70,7 @@ namespace Mirilix.DistilleryMS
             catch (Exception e)
             {
                 Log.Err(null, null, e);
+                result = e is DistilleryException de ? de.Result : DistilleryResult.UnknownConversionError;
             }
             finally
             {
