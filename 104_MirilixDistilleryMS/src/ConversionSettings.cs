@@ -94,8 +94,8 @@ namespace Mirilix.DistilleryMS
             var path = BREWERY_REG_KEY + appName;
             // CreateSubKey opens the key or creates it, so a missing key yields the defaults below
             // instead of failing.
-            var subkeyMain = BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(path);
-            var subkeyEncrypt = BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(path + @"\Encryption");
+            using var subkeyMain = BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(path);
+            using var subkeyEncrypt = BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(path + @"\Encryption");
 
             if (subkeyMain == null)
             {
@@ -149,10 +149,7 @@ namespace Mirilix.DistilleryMS
             HasInsertPermission = (string) subkeyEncrypt.GetValue("Insert", "0") != "0";
             HasCopyPermission = (string) subkeyEncrypt.GetValue("Copy", "0") != "0";
             HasCopyForAccessPermission = (string) subkeyEncrypt.GetValue("CopyForAccess", "0") != "0";
-            // Both keys are closed once all registry reads are done. The remaining fields come
-            // only from the job options.
-            subkeyEncrypt.Close();
-            subkeyMain.Close();
+            // The remaining fields come only from the job options.
             PostProcess = jobOptions.PDFPostProcess;
             ProcessMasks = jobOptions.PDFProcessMasks;
             FixStripedImageTransparency = jobOptions.PDFFixStripedImageTransparency;
@@ -176,7 +173,10 @@ namespace Mirilix.DistilleryMS
 
                 foreach (PropertyDescriptor descriptor in TypeDescriptor.GetProperties(this))
                 {
-                    sb.AppendLine(string.Format("{0}={1}", descriptor.Name, descriptor.GetValue(this)));
+                    var value = descriptor.Name == "PermissionsPassword" || descriptor.Name == "OwnerPassword"
+                                    ? (object) "****"
+                                    : descriptor.GetValue(this);
+                    sb.AppendLine(string.Format("{0}={1}", descriptor.Name, value));
                 }
 
                 return sb.ToString();
