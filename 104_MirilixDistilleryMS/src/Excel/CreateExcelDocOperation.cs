@@ -186,16 +186,27 @@ namespace Mirilix.DistilleryMS.Excel
         {
             try
             {
-                var currentSessionId = Process.GetCurrentProcess().SessionId;
+                int currentSessionId;
+                using (var currentProcess = Process.GetCurrentProcess())
+                    currentSessionId = currentProcess.SessionId;
 
-                foreach (var process in Process.GetProcessesByName("BBPrint"))
+                var processes = Process.GetProcessesByName("BBPrint");
+                try
                 {
-                    // Only a driver in this process's session counts. The first match decides the
-                    // result.
-                    if (process.ProcessName == "BBPrint" && process.SessionId == currentSessionId)
+                    foreach (var process in processes)
                     {
-                        return process.Responding;
+                        // Only a driver in this process's session counts. The first match decides the
+                        // result.
+                        if (process.ProcessName == "BBPrint" && process.SessionId == currentSessionId)
+                        {
+                            return process.Responding;
+                        }
                     }
+                }
+                finally
+                {
+                    foreach (var process in processes)
+                        process.Dispose();
                 }
             }
             catch (Exception)
