@@ -354,6 +354,7 @@ namespace Mirilix.DistilleryMS
                 outlineItem.Title = headingOutlineInfo.Title;
 
                 outlines[level] = outlineItem;
+                for (int i = level + 1; i < MaxLevel; i++) { outlines[i] = null; }
 
                 // The item goes under the most recent item one level up. If no such item has been
                 // seen, it stays at the top level.
@@ -401,6 +402,7 @@ namespace Mirilix.DistilleryMS
                 settings.PermissionsPassword,
                 settings.OwnerPassword,
                 pflags);
+            returnValue = true;
 
             return returnValue;
         }
@@ -886,8 +888,14 @@ namespace Mirilix.DistilleryMS
 
                 // Saves over the file that was opened. Both fields are cleared, so a second call
                 // returns early.
-                Save(version, _pathPdf);
-                _docs.Close(Doc);
+                try
+                {
+                    Save(version, _pathPdf);
+                }
+                finally
+                {
+                    _docs.Close(Doc);
+                }
             }
             finally
             {
