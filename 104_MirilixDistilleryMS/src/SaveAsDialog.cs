@@ -533,9 +533,16 @@ namespace Mirilix.DistilleryMS
                 return result;
             }
 
-            BBEncryption.Decrypt((string) BBRegistryFactory.GetRegistry().CurrentUser
-                .CreateSubKey(BREWERY_REG_KEY + _appName + @"\Encryption")
-                .GetValue("OwnerPW", ""));
+            var encryptionKey = BBRegistryFactory.GetRegistry().CurrentUser
+                .CreateSubKey(BREWERY_REG_KEY + _appName + @"\Encryption");
+            try
+            {
+                BBEncryption.Decrypt((string) encryptionKey.GetValue("OwnerPW", ""));
+            }
+            finally
+            {
+                encryptionKey.Close();
+            }
 
             DocumentOpenResultEnu docOpenResult;
             DradeZa.Documents docs = new DradeZa.Documents();
