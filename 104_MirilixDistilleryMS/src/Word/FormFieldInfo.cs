@@ -229,7 +229,7 @@ namespace Mirilix.DistilleryMS.Word
             {
                 // FontFamily throws for a font that is not installed. On success the returned
                 // family name is the normalized form.
-                var fontFamily = new System.Drawing.FontFamily(font.Name);
+                using var fontFamily = new System.Drawing.FontFamily(font.Name);
                 // normalize font name
                 return fontFamily.Name;
             }
@@ -448,7 +448,7 @@ namespace Mirilix.DistilleryMS.Word
         {
             try
             {
-                var fontFamily = new System.Drawing.FontFamily(Format.FontName);
+                using var fontFamily = new System.Drawing.FontFamily(Format.FontName);
 
                 var fontStyle = Format.Bold ? System.Drawing.FontStyle.Bold : 0;
                 if (Format.Italic)
@@ -458,9 +458,9 @@ namespace Mirilix.DistilleryMS.Word
 
                 // The font size is used as a pixel size. The measured pixel width is converted
                 // back to points below.
-                var font = new System.Drawing.Font(fontFamily, Format.FontSize, fontStyle, System.Drawing.GraphicsUnit.Pixel);
+                using var font = new System.Drawing.Font(fontFamily, Format.FontSize, fontStyle, System.Drawing.GraphicsUnit.Pixel);
 
-                System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(User32.GetForegroundWindow());
+                using System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(User32.GetForegroundWindow());
 
                 g.PageUnit = System.Drawing.GraphicsUnit.Pixel;
                 var ts = g.MeasureString(text, font);
