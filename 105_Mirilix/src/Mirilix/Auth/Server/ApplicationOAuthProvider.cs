@@ -288,7 +288,7 @@ namespace Mirilix.Auth.Server
             if (context.Request.Headers.ContainsKey(StringEncryptor.Decrypt("ᒪᓌᓌᓎᓙᓝᒖᒵᓊᓗᓐᓞᓊᓐᓎ")))
             {
                 string lang = context.Request.Headers[StringEncryptor.Decrypt("ᒪᓌᓌᓎᓙᓝᒖᒵᓊᓗᓐᓞᓊᓐᓎ")];
-                CultureInfo ci = new CultureInfo(lang);
+                CultureInfo ci = new CultureInfo(lang.Split(',')[0].Split(';')[0].Trim());
                 language = ci.TwoLetterISOLanguageName.ToUpper();
             }
 
