@@ -71,7 +71,14 @@ namespace Mirilix.Auth.Server
             int resultCode;
             StudioUtilities.ExecuteOperationWithParams<StudioOperationCreateAccount, StudioOperationParams<CreateAccountRequest>>(operationParams, out resultCode);
 
-            return System.Threading.Tasks.Task.FromResult(resultCode == 0);
+            if (resultCode != 0)
+            {
+                var failed = new System.Threading.Tasks.TaskCompletionSource<bool>();
+                failed.SetException(new InvalidOperationException("Account creation failed with result code " + resultCode + "."));
+                return failed.Task;
+            }
+
+            return System.Threading.Tasks.Task.FromResult(true);
         }
 
         public System.Threading.Tasks.Task UpdateAsync(StudioIdentityUser user)
@@ -129,7 +136,7 @@ namespace Mirilix.Auth.Server
 
         public System.Threading.Tasks.Task<bool> HasPasswordAsync(StudioIdentityUser user)
         {
-            return System.Threading.Tasks.Task.FromResult(user.Password != null);
+            return System.Threading.Tasks.Task.FromResult(user.PasswordHash != null || user.Password != null);
         }
 
         public void Dispose()
