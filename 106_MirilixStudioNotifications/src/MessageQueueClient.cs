@@ -58,7 +58,8 @@ namespace Mirilix.Studio.Notifications
             }
             catch (Exception ex)
             {
-                _log.Debug("MessageQueueClient Publish get error ", ex);
+                _log.Error("MessageQueueClient Publish get error ", ex);
+                throw;
             }
         }
 
