@@ -104,6 +104,7 @@ namespace Mirilix.Office.Registration
 								registration.UnregisterAssembly(wordAddinAssembly);
 								registration.UnregisterAssembly(excelAddinAssembly);
 								registration.UnregisterAssembly(pptAddinAssembly);
+								registration.UnregisterAssembly(uninstallAssembly);
 								break;
 							}
 							case pbRegisterEnum.Install:
