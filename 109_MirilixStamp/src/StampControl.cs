@@ -151,6 +151,7 @@ namespace Mirilix.Stamp
                 }
                 
                 // open the stamp file
+                if (m_oFileStream != null) m_oFileStream.Close();
                 m_oFileStream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 // Transfer the zip file into memory
@@ -189,7 +190,7 @@ namespace Mirilix.Stamp
 
 					if (sDestinationFile != String.Empty)
 					{
-                        FileStream oStreamWriter = File.Create(sDestinationFile);
+                        using FileStream oStreamWriter = File.Create(sDestinationFile);
 
                         // Copy the contents of the file
 						count = 2048;
@@ -585,7 +586,7 @@ namespace Mirilix.Stamp
                         double newY = tsAnn.Size.Height - tsImage.Y - aImage.Height;
                         Canvas.SetTop(aImage, newY);
 
-                        aImage.MaskColor = System.Windows.Media.Color.FromRgb((Byte)tsAnn.TransparentColorR, (Byte)tsAnn.TransparentColorB, (Byte)tsAnn.TransparentColorG);
+                        aImage.MaskColor = System.Windows.Media.Color.FromRgb((Byte)tsAnn.TransparentColorR, (Byte)tsAnn.TransparentColorG, (Byte)tsAnn.TransparentColorB);
 
                         Items.Add(aImage);
                     }
@@ -760,7 +761,8 @@ namespace Mirilix.Stamp
                                 foreach (XmlNode oElement in oElements)
                                 {
                                     oFrameworkElement = ProcessStampElement(oElement);
-                                    int index = (oFrameworkElement as StampElementData).Index;
+                                    if (oFrameworkElement == null) continue;
+                                    int index = Math.Min((oFrameworkElement as StampElementData).Index, this.Items.Count);
                                     this.Items.Insert(index, oFrameworkElement);
                                     if (oFrameworkElement is StampElementData)
                                     {
@@ -1001,7 +1003,7 @@ namespace Mirilix.Stamp
                     return false;
                 }
 
-                ZipOutputStream oZipOutputStream = new ZipOutputStream(m_oFileStream);
+                using ZipOutputStream oZipOutputStream = new ZipOutputStream(m_oFileStream);
 				oZipOutputStream.SetLevel(9);
 
 				foreach (string sFile in m_oIncludedFiles)
@@ -1026,7 +1028,7 @@ namespace Mirilix.Stamp
 
                 m_oFileStream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
-                m_oIncludedFiles.RemoveAt(m_oIncludedFiles.Count - 1);
+                m_oIncludedFiles.Clear();
 				return true;
 			}
 			catch
@@ -1038,9 +1040,10 @@ namespace Mirilix.Stamp
 		// This function writes the elements as an xml file
         private bool XmlWrite(string xmlFilePath)
 		{
+            XmlTextWriter oXmlTextWriter = null;
             try
             {
-                XmlTextWriter oXmlTextWriter = new XmlTextWriter(new StreamWriter(xmlFilePath, false, System.Text.Encoding.UTF8));
+                oXmlTextWriter = new XmlTextWriter(new StreamWriter(xmlFilePath, false, System.Text.Encoding.UTF8));
                 oXmlTextWriter.Formatting = Formatting.Indented;
                 oXmlTextWriter.Indentation = 2;
 
@@ -1111,6 +1114,13 @@ namespace Mirilix.Stamp
                 MessageBoxImage oImage = MessageBoxImage.Hand;
                 if (!m_bIsReadOnly) MessageBox.Show(sMessage, sTitle, oButtons, oImage);
                 return false;
+            }
+            finally
+            {
+                if (oXmlTextWriter != null)
+                {
+                    oXmlTextWriter.Close();
+                }
             }
 
 		}
@@ -1195,12 +1205,17 @@ namespace Mirilix.Stamp
 			encoder.Frames.Add(BitmapFrame.Create(bmp));
 			MemoryStream stream = new MemoryStream();
 			encoder.Save(stream);
-			System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(stream);
+			System.Drawing.Bitmap bitmap;
+			using (System.Drawing.Bitmap oStreamBitmap = new System.Drawing.Bitmap(stream))
+			{
+				bitmap = new System.Drawing.Bitmap(oStreamBitmap);
+			}
 			stream.Close();
 			stream.Dispose();
 
 			canvas.Background = oldBrush;
             canvas.SetBinding(System.Windows.Controls.Control.BackgroundProperty, oldMultiBinding);
+            viewbox.Child = null;
             return bitmap;
         }
 
