@@ -128,6 +128,10 @@ namespace Mirilix.Stamp.StampElements
         /// </summary>
         protected void startTransaction(StampElementData oldData)
         {
+            if (m_oTransactionManager == null)
+            {
+                return;
+            }
             isTransactionStarted = true;
             m_oTransactionManager.StartEditTransaction(this, oldData);
         }
