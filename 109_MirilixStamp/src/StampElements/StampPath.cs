@@ -72,9 +72,22 @@ namespace Mirilix.Stamp.StampElements
                 Segments = new PathSegmentCollection();
             }
             PathSegmentCollection psc = new PathSegmentCollection(Segments);
-            // The first control point is the path's StartPoint; both the second control point and
-            // the end point are p.
-            psc.Add(new BezierSegment(StartPoint, p, p, true));
+            // The first control point is the previous point (the path's StartPoint for the first
+            // segment); both the second control point and the end point are p.
+            Point prev = StartPoint;
+            if (psc.Count > 0)
+            {
+                PathSegment last = psc[psc.Count - 1];
+                if (last is LineSegment)
+                {
+                    prev = (last as LineSegment).Point;
+                }
+                else if (last is BezierSegment)
+                {
+                    prev = (last as BezierSegment).Point3;
+                }
+            }
+            psc.Add(new BezierSegment(prev, p, p, true));
             Segments = psc;
             //Only resize the path to fit the points
             this.Width = this.Height = Double.NaN;
