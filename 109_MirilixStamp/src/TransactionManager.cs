@@ -190,8 +190,7 @@ namespace Mirilix.Stamp
         {
             if (m_bTGroupStarted)
             {
-                // If the top entry is not a group, for example an edit pushed by
-                // EndEditTransaction, then t is not recorded.
+                // If the top entry is not a group, then t is not recorded.
                 TransactionGroup oTG = m_oUndoStack.Peek() as TransactionGroup;
                 if (oTG != null)
                 {
@@ -205,6 +204,7 @@ namespace Mirilix.Stamp
             // Any new action makes the redo history invalid.
             m_oRedoStack.Clear();
             RaisePropertyChanged("UndoList");
+            RaisePropertyChanged("RedoList");
         }
 
         /// <summary>
@@ -246,12 +246,22 @@ namespace Mirilix.Stamp
                 // longer in the collection.
                 m_oStartedTransaction.Index = m_oStampElements.IndexOf(pElement);
 
-                m_oUndoStack.Push(m_oStartedTransaction);
+                TransactionGroup oOpenTG = (m_bTGroupStarted && m_oUndoStack.Count > 0) ? m_oUndoStack.Peek() as TransactionGroup : null;
+                if (oOpenTG != null)
+                {
+                    oOpenTG.Add(m_oStartedTransaction);
+                }
+                else
+                {
+                    m_oUndoStack.Push(m_oStartedTransaction);
+                }
+                m_oStartedTransaction = null;
             }
 
             // Redo history is cleared even when no edit was started.
             m_oRedoStack.Clear();
             RaisePropertyChanged("UndoList");
+            RaisePropertyChanged("RedoList");
         }
 
         public bool CanUndo
