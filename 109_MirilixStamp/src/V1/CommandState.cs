@@ -49,6 +49,9 @@ namespace Mirilix.Stamp.V1
         {
             this.MoveTo = new PointF(0f, 0f);
             this.MoveToText = new PointF(0f, 0f);
+            if (this.TextFont != null) this.TextFont.Dispose();
+            if (this.StrokePen != null) this.StrokePen.Dispose();
+            if (this.FillBrush != null) this.FillBrush.Dispose();
             this.TextFont = new Font(FontFamily.GenericSerif.Name, 12f);
             this.StrokePen = new Pen(Color.Black);
             this.FillBrush = new SolidBrush(Color.Black);
