@@ -84,7 +84,7 @@ namespace Mirilix.Stamp.V1
                 if (File.Exists(pFileName)) {
                     // Any archive that SharpZipLib can read is accepted. The stamp is only
                     // recognised later by finding Stamp.xml among the extracted files.
-                    ZipInputStream oStream = new ZipInputStream(File.OpenRead(pFileName));
+                    using ZipInputStream oStream = new ZipInputStream(File.OpenRead(pFileName));
                     ZipEntry oEntry = null;
 
                     while ((oEntry = oStream.GetNextEntry()) != null) {
@@ -95,8 +95,8 @@ namespace Mirilix.Stamp.V1
                         // different folders overwrite each other, and the last one wins.
                         string sFileNameFromZip = Path.GetFileName(oEntry.Name);
                         sTempFileName = tempPath + sFileNameFromZip;
-                        if (sTempFileName != string.Empty) {
-                            FileStream oFileOut = File.Create(sTempFileName);
+                        if (sFileNameFromZip != string.Empty) {
+                            using FileStream oFileOut = File.Create(sTempFileName);
                             int size = 2048;
                             byte[] data = new byte[2048];
                             while (true) {
@@ -115,10 +115,12 @@ namespace Mirilix.Stamp.V1
 
                     // load stamp.xml
                     annotation.m_sTempPath = tempPath;
-                    // The name must match the "Stamp.xml" that SaveToFile packs. The XmlRead
-                    // result is ignored, so a stamp whose XML fails to parse is still returned,
-                    // with its object list cleared.
-                    annotation.XmlRead(tempPath + "Stamp.xml");
+                    // The name must match the "Stamp.xml" that SaveToFile packs. If XmlRead
+                    // fails, the extracted files are removed and null is returned.
+                    if (!annotation.XmlRead(tempPath + "Stamp.xml")) {
+                        annotation.Close();
+                        return null;
+                    }
                     return annotation;
                 }
                 return null;
@@ -492,12 +494,6 @@ namespace Mirilix.Stamp.V1
                     {
                         return false;
                     }
-                    else
-                    {
-                        // The existing target is deleted before the new archive is built, so a
-                        // failure further on leaves no file at all.
-                        File.Delete(pFileName);
-                    }
                 }
 
                 // A fresh GUID makes a clash unlikely. Any leftover directory with this name is
@@ -523,7 +519,8 @@ namespace Mirilix.Stamp.V1
                 m_oIncludedFiles.Add(sTempFileName);
 
                 // create archive
-                ZipOutputStream oStream = new ZipOutputStream(File.Create(pFileName));
+                string sTempArchive = tempPath + "Stamp.bts";
+                ZipOutputStream oStream = new ZipOutputStream(File.Create(sTempArchive));
                 // Level 9 is SharpZipLib's strongest compression.
                 oStream.SetLevel(9);
 
@@ -552,6 +549,9 @@ namespace Mirilix.Stamp.V1
                 // close archive
                 oStream.Finish();
                 oStream.Close();
+
+                // The existing target is replaced only once the new archive is complete.
+                File.Copy(sTempArchive, pFileName, true);
 
                 // remove temporary stamp.xml
                 m_oIncludedFiles.RemoveAt(m_oIncludedFiles.Count - 1);
@@ -726,6 +726,8 @@ namespace Mirilix.Stamp.V1
                                     {
                                         oObject.XmlRead(n);
                                         AddObject(oObject);
+                                        if (iIndex >= m_iNextIndex)
+                                            UpdateNextAvailableIndex(iIndex);
                                     }
                                 }
                             }
