@@ -255,9 +255,9 @@ namespace Mirilix.Stamp.V1 {
 			get {
 				int red, green, blue;
 
-				red = (int)(double.Parse(m_oStrokeColor.Data[0], StampData.NFI) * 255);
-				green = (int)(double.Parse(m_oStrokeColor.Data[1], StampData.NFI) * 255);
-				blue = (int)(double.Parse(m_oStrokeColor.Data[2], StampData.NFI) * 255);
+				red = (int)Math.Round(double.Parse(m_oStrokeColor.Data[0], StampData.NFI) * 255);
+				green = (int)Math.Round(double.Parse(m_oStrokeColor.Data[1], StampData.NFI) * 255);
+				blue = (int)Math.Round(double.Parse(m_oStrokeColor.Data[2], StampData.NFI) * 255);
 				return Color.FromArgb(red, green, blue);
 			}
 
@@ -332,23 +332,23 @@ namespace Mirilix.Stamp.V1 {
 		#region Methods
 
 		/// <summary>
-		/// The stored X is parsed and truncated to an int before adding, so a fractional origin
-		/// such as 10.7500 moved by 5 becomes "15".
+		/// The stored X is parsed and the increment added, so a fractional origin
+		/// such as 10.7500 moved by 5 becomes "15.7500".
 		/// </summary>
 		public override void IncX(int pInc) {
-			int tmp = (int)double.Parse(m_oMoveToCommand.Data[0], StampData.NFI);
+			double tmp = double.Parse(m_oMoveToCommand.Data[0], StampData.NFI);
 			tmp += pInc;
 			m_oRectangle.X += pInc;
-			m_oMoveToCommand.Data[0] = tmp.ToString(StampData.NFI);
-			m_oRectangleCommand.Data[0] = tmp.ToString(StampData.NFI);
+			m_oMoveToCommand.Data[0] = tmp.ToString("0.0000", StampData.NFI);
+			m_oRectangleCommand.Data[0] = tmp.ToString("0.0000", StampData.NFI);
 		}
 
 		public override void IncY(int pInc) {
-			int tmp = (int)double.Parse(m_oMoveToCommand.Data[1], StampData.NFI);
+			double tmp = double.Parse(m_oMoveToCommand.Data[1], StampData.NFI);
 			tmp += pInc;
 			m_oRectangle.Y += pInc;
-			m_oMoveToCommand.Data[1] = tmp.ToString(StampData.NFI);
-			m_oRectangleCommand.Data[1] = tmp.ToString(StampData.NFI);
+			m_oMoveToCommand.Data[1] = tmp.ToString("0.0000", StampData.NFI);
+			m_oRectangleCommand.Data[1] = tmp.ToString("0.0000", StampData.NFI);
 		}
 
 		/// <summary>
