@@ -71,9 +71,9 @@ namespace Mirilix.Stamp.V1 {
             get {
                 int red, green, blue;
 
-                red = (int)(double.Parse(m_oColorFillCommand.Data[0], StampData.NFI) * 255);
-                green = (int)(double.Parse(m_oColorFillCommand.Data[1], StampData.NFI) * 255);
-                blue = (int)(double.Parse(m_oColorFillCommand.Data[2], StampData.NFI) * 255);
+                red = (int)Math.Round(double.Parse(m_oColorFillCommand.Data[0], StampData.NFI) * 255);
+                green = (int)Math.Round(double.Parse(m_oColorFillCommand.Data[1], StampData.NFI) * 255);
+                blue = (int)Math.Round(double.Parse(m_oColorFillCommand.Data[2], StampData.NFI) * 255);
 				return Color.FromArgb(red, green, blue);
             }
 
@@ -272,10 +272,10 @@ namespace Mirilix.Stamp.V1 {
             }
             else {
                 m_oColorFillCommand.TSChannelWrite(pChannel, pCommandState);
-                m_oTextBeginCommand.TSChannelWrite(pChannel, pCommandState);
                 // Only "\r\n" splits lines here; a lone '\n' stays inside one line.
                 string[] result = m_oText.Split(new String[] { "\r\n" }, StringSplitOptions.None);
                 if (result.Length == 1) {
+                    m_oTextBeginCommand.TSChannelWrite(pChannel, pCommandState);
                     m_oTextWriteCommand.TSChannelWrite(pChannel, pCommandState);
                     m_oTextEndCommand.TSChannelWrite(pChannel, pCommandState);
                     return true;
@@ -286,6 +286,7 @@ namespace Mirilix.Stamp.V1 {
                 float heightchangefor115 = (int)double.Parse(m_oTextBeginCommand.Data[3], StampData.NFI) * 1.15f;
                 int newindex = (int)Command.TextNewLine;
                 bool bOneIn = false;
+                string sStartY = m_oTextBeginCommand.Data[1];
 
                 // Write out the new lines
                 for (int i = 0; i < result.Length; i++) {
@@ -295,13 +296,17 @@ namespace Mirilix.Stamp.V1 {
                     if (!String.IsNullOrEmpty(s)) {
                         if (bOneIn) {
                             ypos = ypos - (heightchangefor115);
-                            // This rewrites the stored start y and index of the TextBegin command,
-                            // so its state after a write no longer matches the text's saved
-                            // position.
+                            // This temporarily rewrites the start y and index of the TextBegin
+                            // command; both are restored after the loop.
                             m_oTextBeginCommand.Data[1] = ypos.ToString(StampData.NFI);
                             m_oTextBeginCommand.Index = (int)newindex;
                             m_oTextBeginCommand.TSChannelWrite(pChannel, pCommandState);
                             newindex++;
+                        } else {
+                            if (i > 0) {
+                                m_oTextBeginCommand.Data[1] = ypos.ToString(StampData.NFI);
+                            }
+                            m_oTextBeginCommand.TSChannelWrite(pChannel, pCommandState);
                         }
                         // Each line's begin, write and end commands get rising indexes starting
                         // from TextNewLine.
@@ -316,6 +321,9 @@ namespace Mirilix.Stamp.V1 {
                         ypos = ypos - (heightchangefor115);
                     }
                 }
+                m_oTextBeginCommand.Data[1] = sStartY;
+                m_oTextBeginCommand.Index = (int)Command.TextBegin;
+                m_oTextEndCommand.Index = (int)Command.TextEnd;
             }
             return true;
         }
