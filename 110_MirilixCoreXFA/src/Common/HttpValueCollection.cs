@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Net;
 using System.Text;
 
 namespace Mirilix.Core.XFA.Common
@@ -139,9 +138,8 @@ namespace Mirilix.Core.XFA.Common
 
                     if (urlencoded)
                     {
-                        // Keys are URL-decoded here and values escaped below, so keys are written
-                        // out unescaped.
-                        key = WebUtility.UrlDecode(key);
+                        // Keys are escaped here and values escaped below.
+                        key = key != null ? Uri.EscapeDataString(key) : null;
                     }
 
                     if (sb.Length > 0)
