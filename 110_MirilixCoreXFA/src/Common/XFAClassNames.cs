@@ -47,7 +47,7 @@ namespace Mirilix.Core.XFA.Common
         /// Accepts an optional '#', a name that may start with '$', and an optional "[n]" or "[*]";
         /// "a[2]" gives "a" with index 2.
         /// </summary>
-        private static string IndexedClassNamePattern = @"^\#?(?<VarName>\$?[\w|\-|\\.]*)(\[(?<Index>\d+|\*)\])?$";
+        private static string IndexedClassNamePattern = @"^\#?(?<VarName>\$?[\w\-\\.]*)(\[(?<Index>\d+|\*)\])?$";
         private static string IndexedClassNameVariableGroupName = "VarName";
         private static string IndexedClassNameVariableIndex = "Index";
 
