@@ -33,7 +33,7 @@ namespace Mirilix.Core.XFA.DOMConfig
                 int val = 1;
                 // Parsing uses the library's fixed number format and not the current culture, so
                 // the result does not depend on machine settings.
-                if (int.TryParse(_content, System.Globalization.NumberStyles.Integer, XFAUtil.NFI, out val))
+                if (int.TryParse(_content, System.Globalization.NumberStyles.Integer, XFAUtil.NFI, out val) && val > 0)
                 {
                     return val;
                 }
