@@ -25,9 +25,9 @@ namespace Mirilix.Core.XFA.DOMConfig
 				}
 				else
 				{
-					// The System.Uri constructor throws on relative or malformed text, such as a
-					// bare folder name.
-					return new System.Uri(_content);
+					// Relative text, such as a bare folder name, yields a relative Uri;
+					// malformed text yields null.
+					return System.Uri.TryCreate(_content, System.UriKind.RelativeOrAbsolute, out System.Uri uri) ? uri : null;
 				}
 			}
 		}
