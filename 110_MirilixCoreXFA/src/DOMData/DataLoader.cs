@@ -279,11 +279,17 @@ namespace Mirilix.Core.XFA.DOMData
         }
 
         /// <summary>
-        /// Namespace declarations and xsi:nil are not turned into data values.
+        /// Namespace declarations and attributes in the xfa-data, xfa-package and XML Schema
+        /// instance namespaces, such as xsi:nil, are not turned into data values.
         /// </summary>
         private bool IsAttributeExcluded(XAttribute att)
         {
             if (att.IsNamespaceDeclaration)
+            {
+                return true;
+            }
+
+            if (att.Name.Namespace == XFA_DATA_NS || EXCLUDED_NS.Contains(att.Name.Namespace))
             {
                 return true;
             }
