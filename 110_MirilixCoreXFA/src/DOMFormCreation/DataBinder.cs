@@ -534,7 +534,7 @@ namespace Mirilix.Core.XFA.DOMFormCreation
 					foreach (XFANode _pNode in pDataParent.DirectChildren)
 					{
 						// Takes the first unbound data child with the bind name. This child is
-						// used only when the match rule is none.
+						// used only when the match rule is not none.
 						if (!(_pNode as XFAData).IsBound && _pNode.name == _pBindable.BindName)
 						{
 							_pCurrentData = _pNode as XFAData;
@@ -544,7 +544,7 @@ namespace Mirilix.Core.XFA.DOMFormCreation
 
 					if (_pBindable.IsDataValue)
 					{
-						if (_pBindable.Match == BindMatch.none)
+						if (_pBindable.Match != BindMatch.none)
 						{
 							if (_pCurrentData != null)
 							{
@@ -570,10 +570,10 @@ namespace Mirilix.Core.XFA.DOMFormCreation
 					else
 					{
 						// Children are normalized against the parent's data unless a data node was
-						// found or created for this node. Other match rules also land here, and
-						// they recurse under the parent.
+						// found or created for this node. Nodes with match rule none also land
+						// here, and they recurse under the parent.
 						XFAData _pNormalizer = pDataParent;
-						if (_pBindable.Match == BindMatch.none)
+						if (_pBindable.Match != BindMatch.none)
 						{
 							if (_pCurrentData != null)
 							{
