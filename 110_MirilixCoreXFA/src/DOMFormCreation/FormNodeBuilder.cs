@@ -136,10 +136,11 @@ namespace Mirilix.Core.XFA.DOMFormCreation
                         // only a child that actually matched data stays.
                         if (subFormSetRelation == DOMHierarchy.SubFormSetRelation.choice)
                         {
-                            // This is overwritten on every instance, so only the last instance
-                            // decides whether later siblings are skipped.
-                            formSetChildFound = SubTreeIsBound(newFormNode);
-                            if (!formSetChildFound)
+                            // Once any instance has bound, the flag stays set so later siblings
+                            // are skipped.
+                            bool instanceBound = SubTreeIsBound(newFormNode);
+                            formSetChildFound |= instanceBound;
+                            if (!instanceBound)
                             {
                                 if (dc is DOMHierarchy.SubForm || dc is DOMHierarchy.SubFormSet)
                                 {
