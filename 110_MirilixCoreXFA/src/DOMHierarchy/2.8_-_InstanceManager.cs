@@ -212,7 +212,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             if (!CanModifyInstance())
                 return;
 
-            if (pToMove < 0 || pToMove >= count || pWhere < 0 || pWhere >= count)
+            if (pToMove < 0 || pToMove >= count || pWhere < 0 || pWhere >= count || pToMove == pWhere)
                 return;
 
             var instances = GetInstances();
@@ -516,6 +516,11 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                         anchorParent.nodes.append(dataNode);
                     else
                         anchorParent.nodes.insertAfter(dataNode, previous[anchorParent]);
+                    previous[anchorParent] = dataNode;
+                }
+                else if (dataNode != null && dataNode.parent == null)
+                {
+                    anchorParent.nodes.append(dataNode);
                     previous[anchorParent] = dataNode;
                 }
 
