@@ -44,7 +44,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         public string PCData { get => pcdata; set => pcdata = value; }
         public override string ToString()
         {
-            return PCData.ToString();
+            return PCData ?? string.Empty;
         }
 
         public int Value
