@@ -90,6 +90,11 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 
             #endregion
 
+            if (!string.IsNullOrEmpty(this.pcdata))
+            {
+                root.Add(new XText(this.pcdata));
+            }
+
             // Children and common attributes are added by the base serializer onto this root.
             return this.SerializeRecur(root);
         }
