@@ -63,13 +63,13 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 		
 		#region Members
 		/// <summary>
-		/// Does not add the base node's properties, unlike GetMethods, so the list holds only this
-		/// class's names, and that list is empty.
+		/// Adds the base node's properties, like GetMethods, after this class's names.
 		/// </summary>
 		public override List<string> GetProperties()
 		{
 			var properties = new List<string>();
 			properties.AddRange(_properties);
+			properties.AddRange(base.GetProperties());
 			return properties;
 		}
 		public override List<Tuple<string, int>> GetMethods()
