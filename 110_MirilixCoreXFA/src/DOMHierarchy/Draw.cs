@@ -269,8 +269,9 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         {
             // Hidden and inactive draws produce no layout element at all.
             if (presence != Presence.visible && presence != Presence.invisible) return null;
-            // Print-only draws are laid out but switched to hidden, which also changes the stored
-            // presence.
+            // Print-only draws are laid out as hidden while the layout element is initialized;
+            // the stored presence is put back afterwards.
+            var storedPresence = presence;
             if (IsPrintOnly)
                 presence = Presence.hidden;
 
@@ -305,6 +306,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 
             // Initialize runs only after the final type has been chosen.
             retElem.Initialize();
+            presence = storedPresence;
             return retElem;
         }
 
@@ -373,10 +375,10 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                 (TemplateRef != null && presence != (TemplateRef as Draw)?.presence))
                 res.Add(new XAttribute("presence", presence.GetStringValue()));
             // relevant is also written when it differs from the template's value and is null here,
-            // which would make the attribute value null.
+            // in which case an empty value is written.
             if (TemplateRef == null && relevant != null ||
                 (TemplateRef != null && relevant != (TemplateRef as Draw)?.relevant))
-                res.Add(new XAttribute("relevant", relevant));
+                res.Add(new XAttribute("relevant", relevant ?? string.Empty));
             if (TemplateRef == null ||
                 (TemplateRef != null && rotate != (TemplateRef as Draw)?.rotate))
                 res.Add(new XAttribute("rotate", rotate.GetStringValue()));
