@@ -37,7 +37,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 
         public override string ToString()
         {
-            return PCData.ToString();
+            return PCData ?? string.Empty;
         }
 
         public bool IsRichText
@@ -87,6 +87,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             href             = pTemplate.href;
             maxLength        = pTemplate.maxLength;
             rid              = pTemplate.rid;
+            transferEncoding = pTemplate.transferEncoding;
             pcdata = pTemplate.PCData;
         }
 
@@ -182,7 +183,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             }
             catch( Exception )
             {
-                p.Value = pcdata.ToString();
+                p.Value = !string.IsNullOrEmpty( pcdata ) ? pcdata : (TemplateRef as ExData).pcdata;
             }
 
             return SerializeRecur( p );
