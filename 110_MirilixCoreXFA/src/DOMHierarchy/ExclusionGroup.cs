@@ -556,16 +556,16 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 		// value change
 		protected virtual void OnValueChanged(object sender, ValueChangedEventArgs e)
 		{
+			// A change that starts in the data node is pushed back into the member fields
+			// without a broadcast. Passing false keeps SetRawValue from echoing the change to
+			// the data node again. This happens whether or not a handler is attached.
+			if (sender is DataValue)
+			{
+				var dataValue = sender as DataValue;
+				SetRawValue(dataValue.FlatTextValue, false);
+			}
 			if (_valueChanged != null)
 			{
-				// A change that starts in the data node is pushed back into the member fields
-				// without a broadcast. Passing false keeps SetRawValue from echoing the change to
-				// the data node again. This happens only when a handler is attached.
-				if (sender is DataValue)
-				{
-					var dataValue = sender as DataValue;
-					SetRawValue(dataValue.FlatTextValue, false);
-				}
 				_valueChanged(this, e);
 			}
 		}
@@ -772,10 +772,13 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 			}
 			set
 			{
-				// Setting null drops the reference without detaching OnValueChanged from the old
-				// node, so that node can still push its changes into this group.
+				// Setting null detaches OnValueChanged from the old node and drops the reference.
 				if (value == null)
 				{
+					if (_dataElement != null)
+					{
+						_dataElement.ValueChanged -= OnValueChanged;
+					}
 					_dataElement = null;
 				}
 				else
