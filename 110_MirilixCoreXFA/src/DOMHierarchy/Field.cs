@@ -431,6 +431,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 					// single DataValue is converted to a DataGroup before it is kept.
 					if (value is DataValue && Ui != null && Ui.ChoiceList != null && Ui.ChoiceList.open == Open.multiSelect)
 					{
+						if (_dataElement != null) { _dataElement.ValueChanged -= OnValueChanged; }
 						_dataElement = DataBinder.ConvertToDataGroup((DataValue)value);
                     }
 					else
@@ -1030,11 +1031,6 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             if (String.IsNullOrEmpty(_pendingRawValue)) { return ValidationStatus.Passed; }
 
             var validate = (Validate)this["validate"].FirstOrDefault();
-            if (dataTypeRslt.Item1 == ValidationStatus.Error)
-            {
-                XFARoot.Form.UpwardReportError(dataTypeRslt.Item2, this);
-                return dataTypeRslt.Item1;
-            }
 
             bool missingScript = false;
             if (validate != null)
@@ -1074,6 +1070,11 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             // same cases as the format test.
             if(!missingScript && !pScriptOnly && !XFARoot.Form.LockInInitializeCalcVal && Value != null && Value.OneOfChild != null)
                 dataTypeRslt = ValidateDataType(Value.OneOfChild, _pendingRawValue);
+            if (dataTypeRslt.Item1 == ValidationStatus.Error)
+            {
+                XFARoot.Form.UpwardReportError(dataTypeRslt.Item2, this);
+                return dataTypeRslt.Item1;
+            }
 
             // Warnings are reported only when a validate element exists and does not disable all
             // checks. Errors were already reported and returned above.
@@ -1323,7 +1324,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 							if (rotateVal == -1) SetRawValue(String.Empty, true);
 							// With two item lists the save value from the second list is stored.
 							// Otherwise the text from the first list is stored.
-							if (Items.Count == 2)
+							else if (Items.Count == 2)
 							{
 								if (Items[1].ItemList.Count > rotateVal)
 									SetRawValue(Items[1].ItemList[rotateVal], true);
@@ -1451,7 +1452,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 						}
 						return new JSXFAVal(jsXFAType.JSInteger, 0);
 					case XMLConst.locale:
-						return new JSXFAVal(jsXFAType.JSString, locale.ToString());
+						return new JSXFAVal(jsXFAType.JSString, Locale);
 					case XMLConst.mandatory:
 						if (Validate != null)
 						{
