@@ -36,6 +36,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             "letterSpacing",
             "lineThrough",
             "lineThroughPeriod",
+            "overline",
+            "overlinePeriod",
             "posture",
             "size",
             "typeface",
