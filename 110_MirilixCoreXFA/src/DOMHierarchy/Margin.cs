@@ -210,15 +210,15 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                 {
                     // Custom Properties
                     case "bottomInset":
-                        // StringValue is null for insets that were never set from text, so reading
-                        // a default inset gives a null string rather than "0in".
-                        return new JSXFAVal(jsXFAType.JSString, bottomInset.StringValue);
+                        // StringValue is null for insets that were never set from text, so those
+                        // fall back to the formatted measurement.
+                        return new JSXFAVal(jsXFAType.JSString, bottomInset.StringValue ?? bottomInset.ToString());
                     case "leftInset":
-                        return new JSXFAVal(jsXFAType.JSString, leftInset.StringValue);
+                        return new JSXFAVal(jsXFAType.JSString, leftInset.StringValue ?? leftInset.ToString());
                     case "rightInset":
-                        return new JSXFAVal(jsXFAType.JSString, rightInset.StringValue);
+                        return new JSXFAVal(jsXFAType.JSString, rightInset.StringValue ?? rightInset.ToString());
                     case "topInset":
-                        return new JSXFAVal(jsXFAType.JSString, topInset.StringValue);
+                        return new JSXFAVal(jsXFAType.JSString, topInset.StringValue ?? topInset.ToString());
 
                     default:
                         return base.GetXFAProperty(pPropertyName);
