@@ -81,9 +81,9 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             {
                 return stringValue;
             }
-            // Used only for values built from numbers, for example 1.5 inch gives "1.5inch", which
-            // is not the "in" suffix that the parser accepts.
-            return value.ToString() + unit.ToString();
+            // Used only for values built from numbers, for example 1.5 inch gives "1.5in", using
+            // the suffixes that the parser accepts.
+            return value.ToString(XFAUtil.NFI) + (unit == MeasurementUnits.inch ? "in" : unit == MeasurementUnits.percent ? "%" : unit.ToString());
         }
 
         public MeasurementUnits Unit
@@ -290,9 +290,9 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 
         public override int GetHashCode()
         {
-            // Values within 0.0001in can still hash differently, for example 0.99999 gives 9999
-            // and 1.0 gives 10000, so hashed lookups may fail to match values that compare equal.
-            return (int)(ValueInInch * epsilonMultiple);
+            // Equals uses a tolerance, so no bucketing of the value can keep equal values together;
+            // all instances share one hash code.
+            return 0;
         }
 
         public static Measurement operator +(Measurement m1, Measurement m2)
