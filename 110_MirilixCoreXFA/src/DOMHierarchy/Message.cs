@@ -211,13 +211,13 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 				{
 					this.nodes.append(text);
 				}
-				else if (GeneralText == null)
+				else if (!Texts.Any(t => string.IsNullOrEmpty(t.name)))
 				{
 					this.nodes.append(text);
 				}
 				else
 				{
-					GeneralText.PCData	= value;
+					Texts.First(t => string.IsNullOrEmpty(t.name)).PCData	= value;
 				}
 			}
 		}
