@@ -94,8 +94,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         {
             get
             {
-                // The target is resolved once and cached; changing target afterwards does not
-                // replace this cached LayoutTarget.
+                // The target is resolved once and cached; setting target from a script clears
+                // this cached LayoutTarget so it is resolved again.
                 if (_layoutTarget != null)
                 {
                     return _layoutTarget;
@@ -288,6 +288,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                             if (target != JSArgConvert.ToStr(pValue.JSValue))
                             {
                                 this.target = JSArgConvert.ToStr(pValue.JSValue);
+                                _layoutTarget = null;
                                 // Only a target change asks the form to redo layout; leader and
                                 // trailer changes do not.
                                 XFARoot.Form.SetTriggerLayout(this);
