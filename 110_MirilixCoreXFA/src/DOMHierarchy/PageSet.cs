@@ -245,8 +245,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 
                     case "relevant":
                         LOG_DEBUG_SCRIPTING_MSG(pPropertyName + " Get not implemented");
-                        // Returned typed as void even when relevant holds a string.
-                        return new JSXFAVal(jsXFAType.JSVoid, relevant);
+                        // Returned typed as void only when relevant holds no value.
+                        return new JSXFAVal(relevant != null ? jsXFAType.JSString : jsXFAType.JSVoid, relevant);
 
                     default:
                         return base.GetXFAProperty(pPropertyName);
