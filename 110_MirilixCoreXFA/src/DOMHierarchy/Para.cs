@@ -200,18 +200,17 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             }
 
             // tabDefault and tabStops default to null. Untouched ones are omitted, but if the
-            // template has a value and this copy holds null, new XAttribute is given null, which
-            // throws.
+            // template has a value and this copy holds null, an empty value is written.
             if ((TemplateRef == null && tabDefault != null) ||
                 (TemplateRef != null && tabDefault != (TemplateRef as Para).tabDefault))
             {
-                m.Add(new XAttribute("tabDefault", tabDefault));
+                m.Add(new XAttribute("tabDefault", tabDefault ?? string.Empty));
             }
 
             if ((TemplateRef == null && tabStops != null) ||
                 (TemplateRef != null && tabStops != (TemplateRef as Para).tabStops))
             {
-                m.Add(new XAttribute("tabStops", tabStops));
+                m.Add(new XAttribute("tabStops", tabStops ?? string.Empty));
             }
 
             if ((TemplateRef == null && textIndent.ToString() != "0in") ||
