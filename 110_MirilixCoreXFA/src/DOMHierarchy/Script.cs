@@ -99,8 +99,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         {
             get
             {
-                // The cache is not cleared when "value" or contentType is set later, so a stale
-                // tree can outlive a change to the body.
+                // The cache is cleared when "value" or contentType is set later, so a change to
+                // the body is parsed afresh.
                 if ( FormCalcCST != null ) { return FormCalcCST; }
                 else if ( IsJavaScript ) { return null; }
                 else
@@ -173,6 +173,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                         LOG_DEBUG_SCRIPTING_MSG ( pPropertyName + " Set not implemented" );
                         
                         contentType = JSArgConvert.ToStr ( pValue.JSValue );
+                        FormCalcCST = null;
 
                         return true;
                     }
@@ -194,9 +195,10 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                     }
                     case "value":
                     {
-                        // Replaces the body without resetting FormCalcCST, so a body that was
-                        // already parsed keeps its old tree.
+                        // Replaces the body and resets FormCalcCST, so the new body is parsed
+                        // on next use.
                         pcdata = JSArgConvert.ToStr ( pValue.JSValue );
+                        FormCalcCST = null;
                         return true;
                     }
                     default: break;
