@@ -185,9 +185,9 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                 {
                     case "disable":
                         LOG_DEBUG_SCRIPTING_MSG(pPropertyName + " Get not implemented");
-                        // The enum's member name is returned, so disable includes its leading
+                        // The binary value is returned without the enum member's leading
                         // underscore.
-                        return new JSXFAVal(jsXFAType.JSString, disable.ToString());
+                        return new JSXFAVal(jsXFAType.JSString, disable.GetStringValue());
                     case "priority":
                         LOG_DEBUG_SCRIPTING_MSG(pPropertyName + " Get not implemented");
                         return new JSXFAVal(jsXFAType.JSString, priority.ToString());
