@@ -558,7 +558,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             if (occur == null)
                 return 1;
 
-            if (occur.initial == int.MinValue || occur.initial < GetOccurMinLogic(occur) || occur.initial > GetOccurMaxLogic(occur))
+            if (occur.initial == int.MinValue || occur.initial < GetOccurMinLogic(occur) || (GetOccurMaxLogic(occur) != -1 && occur.initial > GetOccurMaxLogic(occur)))
                 return GetOccurMinLogic(occur);
 
             return occur.initial;
@@ -1254,7 +1254,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                         }
                     case "locale":
                         {
-                            return new JSXFAVal(jsXFAType.JSString, locale.ToString());
+                            return new JSXFAVal(jsXFAType.JSString, Locale);
                         }
                     case "maxH":
                         {
