@@ -72,6 +72,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         public override void ApplyXAttributes(XElement pElem)
         {
             XAttribute attr = null;
+            if ((attr = pElem.Attribute("disableAll")) != null)
+                this.disableAll = attr.Value == "1" || attr.Value == "true" || attr.Value == "True";
             if ((attr = pElem.Attribute("formatTest")) != null)
             {
                 // A failed TryParse sets formatTest to the enum's zero value, because an out
