@@ -18,7 +18,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         static IReadOnlyDictionary<string, System.Type> _childPropertyClassKeys = new Dictionary<string, Type>
         {
             { "arc",        typeof (Arc)        },
-            { "boolean",    typeof(bool)        },
+            { "boolean",    typeof (XFABoolean) },
             { "date",       typeof (XFADate)    },
             { "dateTime",   typeof (XFADateTime)},
             { "decimal",    typeof (XFADecimal) },
