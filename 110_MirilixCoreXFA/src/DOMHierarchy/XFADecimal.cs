@@ -110,7 +110,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         }
         public override string ToString()
         {
-            return PCData.ToString();
+            return PCData ?? string.Empty;
         }
 
         /// <summary>
