@@ -89,7 +89,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         }
         public override string ToString()
         {
-            return PCData.ToString();
+            return PCData ?? string.Empty;
         }
 
         #region Overrides of XFANode
