@@ -258,9 +258,9 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         /// </returns>
         public override string ToString()
         {
-            // When href is set it takes precedence over embedded data. An empty href still returns
-            // here, as an empty string.
-            if (this.href != null)
+            // When href is set it takes precedence over embedded data. An empty href falls through
+            // to the embedded data.
+            if (!string.IsNullOrEmpty(this.href))
                 return this.href.ToString();
             if (this.PCData != null)
                 return this.PCData.ToString();
