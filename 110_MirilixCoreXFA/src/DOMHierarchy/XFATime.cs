@@ -45,9 +45,9 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 		}
 		public override string ToString()
 		{
-			// Throws when no text has been set, since the default constructor leaves the backing
-			// field null.
-			return PCData.ToString();
+			// Returns an empty string when no text has been set, since the default constructor
+			// leaves the backing field null.
+			return PCData ?? String.Empty;
 		}
 		public override Boolean IsTransparent
 		{
