@@ -224,7 +224,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                         return new JSXFAVal(jsXFAType.JSString,hScrollPolicy.ToString());
                     case "passwordChar":
                         LOG_DEBUG_SCRIPTING_MSG(pPropertyName + " Get not implemented");
-                        return new JSXFAVal(jsXFAType.JSVoid, passwordChar);
+                        return new JSXFAVal(jsXFAType.JSString, passwordChar);
                     default:
                         return base.GetXFAProperty(pPropertyName);
                 }
