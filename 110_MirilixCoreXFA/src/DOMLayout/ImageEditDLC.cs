@@ -27,7 +27,7 @@ namespace Mirilix.Core.XFA.DOMLayout
         public override FieldType FieldType => FieldType.Image;
         #region Interfaces.IXFAImageEditField
 
-        public ImageEditData DataStorage => _imageEditFDE.data;
+        public ImageEditData DataStorage => _imageEditFDE == null ? default(ImageEditData) : _imageEditFDE.data;
         /// <summary>
         /// With no image value the aspect defaults to fit, and the encoding below defaults to
         /// base64.
