@@ -1,4 +1,3 @@
-using System;
 using Mirilix.Core.XFA.DOMHierarchy;
 
 namespace Mirilix.Core.XFA.DOMLayout
@@ -140,30 +139,22 @@ namespace Mirilix.Core.XFA.DOMLayout
                     newW = _currentW;
                 }
 
-                if (_isHGrowable)
+                // Wrapping starts a new row; otherwise a taller entry adds only its extra
+                // height. Example: rows of heights 5 then 8 add 5, then 3 more.
+                if ((newRowWidth + entryW) > newW)
                 {
-                    // Wrapping starts a new row; otherwise a taller entry adds only its extra
-                    // height. Example: rows of heights 5 then 8 add 5, then 3 more.
-                    if ((newRowWidth + entryW) > newW)
-                    {
-                        newH += entryH;
-                        newRowWidth = entryW;
-                        newRowMax = entryH;
-                    }
-                    else
-                    {
-                        if (entryH > newRowMax)
-                        {
-                            newH += (entryH - newRowMax);
-                            newRowMax = entryH;
-                        }
-                        newRowWidth += entryW;
-                    }
+                    newH += entryH;
+                    newRowWidth = entryW;
+                    newRowMax = entryH;
                 }
                 else
                 {
-                    // Height must be growable for this flow, so a fixed-height box throws here.
-                    throw new InvalidOperationException();
+                    if (entryH > newRowMax)
+                    {
+                        newH += (entryH - newRowMax);
+                        newRowMax = entryH;
+                    }
+                    newRowWidth += entryW;
                 }
             }
 
