@@ -462,6 +462,7 @@ namespace Mirilix.Core.XFA.DOMLayout
                     {
                         olElem = olElem.GetCopyOLE();
                         _occurenceList.Insert(++_occurenceIndex, olElem);
+                        ++endIndex;
                     }
 
                     olElem.IsUsed = true;
@@ -609,7 +610,7 @@ namespace Mirilix.Core.XFA.DOMLayout
 
             LayoutElement elm = ChildNodes[index];
 
-            if (elm is LayoutPageArea)
+            if (CountPageAreas(elm) % 2 == 1)
             {
                 if (_nextPageEven._value)
                     _nextPageEven._value = false;
@@ -628,7 +629,7 @@ namespace Mirilix.Core.XFA.DOMLayout
                     int oElmCount = --oElem.Count;
 
                     //if this occurrence element is used for no other pages
-                    if (oElmCount == 0)
+                    if (oElmCount == 0 || IsOnlyPageOfEntry(index))
                     {
                         //step back to the previous occurrence element
                         if (_occurenceIndex > 0)
@@ -642,6 +643,29 @@ namespace Mirilix.Core.XFA.DOMLayout
             --_currentIndex;
 
             return base.RemoveChild(index);
+        }
+
+        private static int CountPageAreas(LayoutElement pElm)
+        {
+            if (pElm is LayoutPageArea)
+                return 1;
+
+            int count = 0;
+
+            if (pElm is LayoutPageSet)
+                foreach (LayoutElement child in (pElm as LayoutPageSet).ChildNodes)
+                    count += CountPageAreas(child);
+
+            return count;
+        }
+
+        private bool IsOnlyPageOfEntry(int index)
+        {
+            for (int i = 0; i < ChildNodes.Count; i++)
+                if (i != index && ChildNodes[i].FormDOMElement == ChildNodes[index].FormDOMElement)
+                    return false;
+
+            return true;
         }
     }
 }
