@@ -565,7 +565,6 @@ namespace Mirilix.Core.XFA.DOMLayout
         /// </summary>
         private bool TryBuildSplitRecur(SubformLayoutContent oldParent, ref SubformLayoutContent newParent, int indexStart)
         {
-            int addedIndex = 0;
             SubformLayoutContent deepestChild = newParent;
             var currentScopeChildren = oldParent.ChildContent;
             for (int i = indexStart; i < oldParent.ChildContent.Count; ++i)
@@ -582,7 +581,6 @@ namespace Mirilix.Core.XFA.DOMLayout
                         {
                             return false;
                         }
-                        ++addedIndex;
                     }
                 }
                 else if (currentScopeChildren[i] is SubformLayoutContent ||
@@ -595,15 +593,14 @@ namespace Mirilix.Core.XFA.DOMLayout
                         {
                             return false;
                         }
-                        // addedIndex counts only children actually added. It locates the
-                        // just-added subform when a form node produced no layout element.
-                        deepestChild = newParent.ChildContent[addedIndex] as SubformLayoutContent;
+                        // The just-added subform becomes the deepest child, whatever children
+                        // newParent already held.
+                        deepestChild = newlyAdded;
                         if (!TryBuildSplitRecur(currentScopeChildren[i] as SubformLayoutContent,
                             ref deepestChild, 0))
                         {
                             return false;
                         }
-                        ++addedIndex;
                     }
                 }
             }
@@ -927,7 +924,7 @@ namespace Mirilix.Core.XFA.DOMLayout
             {
                 newSubform.ForceAddContent(pLeader);
                 // The leader's height offsets every moved child. For example, a child at Y=300
-                // with a split start of 200 and a 20-high leader lands at Y=80.
+                // with a split start of 200 and a 20-high leader lands at Y=120.
                 space = pLeader.RotatedH;
                 if (newSubform is TableSubformLayoutContent)
                 {
@@ -945,7 +942,7 @@ namespace Mirilix.Core.XFA.DOMLayout
                     if (childAsContent.RelativeY >= pSplitStartH
                         && childAsContent.RelativeY + childAsContent.RotatedH <= pSplitStopH)
                     {
-                        childAsContent.RelativeY = childAsContent.RelativeY - (pSplitStartH + space);
+                        childAsContent.RelativeY = childAsContent.RelativeY - pSplitStartH + space;
                         newSubform.ForceAddContent(childAsContent, true);
                         pTempSubform.RemoveContent(childAsContent);
                     }
