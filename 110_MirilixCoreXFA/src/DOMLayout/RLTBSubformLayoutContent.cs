@@ -1,4 +1,3 @@
-using System;
 using Mirilix.Core.XFA.DOMHierarchy;
 
 namespace Mirilix.Core.XFA.DOMLayout
@@ -159,28 +158,20 @@ namespace Mirilix.Core.XFA.DOMLayout
                     newW = _currentW;
                 }
 
-                if (_isHGrowable)
+                if ((newRowWidth + entryW) > newW)
                 {
-                    if ((newRowWidth + entryW) > newW)
-                    {
-                        newH += entryH;
-                        newRowWidth = entryW;
-                        newRowMax = entryH;
-                    }
-                    else
-                    {
-                        if (entryH > newRowMax)
-                        {
-                            newH += (entryH - newRowMax);
-                            newRowMax = entryH;
-                        }
-                        newRowWidth += entryW;
-                    }
+                    newH += entryH;
+                    newRowWidth = entryW;
+                    newRowMax = entryH;
                 }
                 else
                 {
-                    // A fixed-height box cannot take this flow and throws.
-                    throw new InvalidOperationException();
+                    if (entryH > newRowMax)
+                    {
+                        newH += (entryH - newRowMax);
+                        newRowMax = entryH;
+                    }
+                    newRowWidth += entryW;
                 }
             }
 
