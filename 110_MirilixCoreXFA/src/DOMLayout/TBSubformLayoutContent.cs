@@ -36,9 +36,9 @@ namespace Mirilix.Core.XFA.DOMLayout
             if (pContent.HAlign == HAlign.center)
             {
                 // Centered content sits in the middle of the width between insets, measured from
-                // the left inset-free edge; with width 100, insets 5 and 5 and content 20 this
-                // gives 35.
-                pContent.RelativeX = ((float)_currentW - (float)_margin.leftInset - (float)_margin.rightInset) / 2 - (float)contentW / 2;
+                // the left edge; with width 100 (_currentW 90), insets 5 and 5 and content 20 this
+                // gives 40.
+                pContent.RelativeX = (float)_margin.leftInset + ((float)_currentW - (float)contentW) / 2;
             }
             else if (pContent.HAlign == HAlign.right)
             {
