@@ -242,13 +242,13 @@ namespace Mirilix.Core.XFA.DOMLayout
             {
                 // Rows are adjusted only after widths are known across every part, so cells line
                 // up across page breaks.
+                layout._adjustedWidths = _adjustedWidths;
                 layout.AdjustRows();
             }
 
         }
         /// <summary>
-        /// Relies on _adjustedWidths, which Adjust sets on the part it was called on; other parts
-        /// keep their own value.
+        /// Relies on _adjustedWidths, which Adjust sets on every part of the table.
         /// </summary>
         public void AdjustRows()
         {
