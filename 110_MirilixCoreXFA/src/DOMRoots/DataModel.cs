@@ -227,6 +227,7 @@ namespace Mirilix.Core.XFA.DOMRoots
                         }
                         else
                         {
+                            if (_XDataset.Elements().Contains(target)) break;
                             _XDataset.Add(target);
                         }
                         break;
@@ -238,6 +239,7 @@ namespace Mirilix.Core.XFA.DOMRoots
                         }
                         else
                         {
+                            if (_XDataset.Elements().Contains(target)) break;
                             _XDataset.Add(target);
                         }
                         break;
