@@ -51,10 +51,10 @@ namespace Mirilix.Core.XFA.DOMRoots
             _pages = new List<LayoutPageArea>();
 
             _formDOM = pFormDOM;
+            if (PageSetFDE == null) { throw new InvalidOperationException(); }
             // Subscribed before the first build so any later layout request from the form tears
             // down and rebuilds this layout.
             _formDOM.InvokeLayout += RebuildLayout;
-            if (PageSetFDE == null) { throw new InvalidOperationException(); }
 
             pFormDOM.RichTextMetricsHelper = pRichTextMetrics;
             _processor = new LayoutProcessor(_root, _formDOM);
@@ -153,10 +153,9 @@ namespace Mirilix.Core.XFA.DOMRoots
                         }
                         else
                         {
-                            // Matching from the page's children starts at path[0] again, the
-                            // pageArea. It therefore succeeds only if a child element points back
-                            // to that same node.
-                            int curLevel = 0;
+                            // Matching from the page's children starts at path[1], since the
+                            // page itself already matched path[0], the pageArea.
+                            int curLevel = 1;
                             LayoutElement curLayout = _pages[pageNum];
                             do
                             {
