@@ -412,6 +412,7 @@ namespace Mirilix.Core.XFA.DOMRoots
             else if (prototype != null && !string.Equals(pNode.className, prototype.className))
             {
                 LOG_DEBUG_MSG("ERROR, PROTOTYPE CLASS MISMATCH: " + pNode.SOMExpression + " with reference " + usageRef + " to " + prototype.SOMExpression);
+                prototype = null;
    
             }
 
