@@ -118,11 +118,14 @@ namespace Mirilix.Core.XFA.DOMRoots
                     case NodeListChangeType.insert:
                         {
                             // The anchor must already be a direct child of the root. If it is not,
-                            // the insert is skipped in the XML even when the list itself appended
-                            // the node.
+                            // the node is appended to the root instead.
                             if (targetData != null && _xElementRoot.Elements().Contains(targetData) && !_xElementRoot.Elements().Contains(sourceData))
                             {
                                 targetData.AddBeforeSelf(sourceData);
+                            }
+                            else if (!_xElementRoot.Elements().Contains(sourceData))
+                            {
+                                _xElementRoot.Add(sourceData);
                             }
                             break;
                         }
@@ -138,7 +141,10 @@ namespace Mirilix.Core.XFA.DOMRoots
                         {
                             // Removal is not limited to root children; the element is detached
                             // from whatever parent holds it.
-                            sourceData.Remove();
+                            if (sourceData.Parent != null || sourceData.Document != null)
+                            {
+                                sourceData.Remove();
+                            }
                             break;
                         }
                 }
