@@ -212,9 +212,9 @@ namespace Mirilix.Core.XFA.DOMRoots
                 {
                     lClassType = Type.GetType("Mirilix.Core.XFA.DOMData." + lClass);
                 }
-                // If neither lookup finds the type, lNewNode stays null and a JSObject wrapping
-                // null is returned, not void. A found type that is not an XFANode fails the cast
-                // and ends in the catch, which returns void.
+                // If neither lookup finds the type, lNewNode stays null and void is returned. A
+                // found type that is not an XFANode fails the cast and ends in the catch, which
+                // returns void.
                 if (lClassType != null)
                 {
                     lNewNode = (XFANode)Activator.CreateInstance(lClassType);
@@ -224,6 +224,10 @@ namespace Mirilix.Core.XFA.DOMRoots
                     lNewNode.ns = lNamespace;
                 }
 
+                if (lNewNode == null)
+                {
+                    return new JSXFAVal(jsXFAType.JSVoid);
+                }
                 return new JSXFAVal(jsXFAType.JSObject, lNewNode);
             }
             catch (Exception)
