@@ -69,7 +69,7 @@ namespace Mirilix.Core.XFA.DOMRoots
 
 		private static void Write(string msg)
 		{
-			Debug.WriteLine(msg);
+			Debug.Write(msg);
 		}
 	}
 }
