@@ -496,18 +496,22 @@ namespace Mirilix.Core.XFA.DOMRoots
 				case "template":
 					// The substring lengths strip the prefix name plus its following dot:
 					// "template." is 9 characters, "config." 7, "data." and "form." 5.
+					if (pExpr.RawExpressionText.Length < 9) return this;
 					pExpr = new SOMExpression(pExpr.RawExpressionText.Substring(9));
 					return this.Template;
 
 				case "config":
+					if (pExpr.RawExpressionText.Length < 7) return this;
 					pExpr = new SOMExpression(pExpr.RawExpressionText.Substring(7));
 					return this.Config;
 
 				case "data":
+					if (pExpr.RawExpressionText.Length < 5) return this;
 					pExpr = new SOMExpression(pExpr.RawExpressionText.Substring(5));
 					return DataSet;
 
 				case "form":
+					if (pExpr.RawExpressionText.Length < 5) return this;
 					pExpr = new SOMExpression(pExpr.RawExpressionText.Substring(5));
 					return this.Form;
 
