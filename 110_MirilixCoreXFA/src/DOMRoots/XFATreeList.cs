@@ -106,9 +106,8 @@ namespace Mirilix.Core.XFA.DOMRoots
 		{
 			foreach (XFATreeNode node in _nodes)
 			{
-				// Comparison is exact and case-sensitive; a node with a null name throws here,
-				// which ExecMethod turns into a void result.
-				if (node.name.Equals(pName))
+				// Comparison is exact and case-sensitive; a node with a null name is skipped.
+				if (node.name != null && node.name.Equals(pName))
 				{
 					return node;
 				}
