@@ -792,6 +792,11 @@ namespace Mirilix.Core.XFA.DOMRoots
                     }
 
                     matches = curParent.MatchAddress(parts, 1, inferredIndexes, inferScope, true);
+                    if (matches.Count() > 0)
+                    {
+                        return matches;
+                    }
+
                     break;
                 }
             }
