@@ -281,8 +281,8 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 
 		/// <summary>
 		/// Groups triangles by their attribute (material) index. The attribute array needs one
-		/// entry per face; any other length puts every index in group 0. For example, attributes
-		/// {2,0,2} over three faces give key 2 with faces 0 and 2, and key 0 with face 1.
+		/// entry per face; any other length puts every whole triangle in group 0. For example,
+		/// attributes {2,0,2} over three faces give key 2 with faces 0 and 2, and key 0 with face 1.
 		/// </summary>
 		private Dictionary<uint, List<uint>> SplitIndexBuffers(int pFaceCount, ref uint[] pIndexArr, ref uint[] pAttributeArr)
 		{
@@ -310,9 +310,9 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 			}
 			else
 			{
-				// No usable attributes, so the whole index array is kept unchanged as a single
-				// group.
-				indexBuffers.Add(0, new List<uint>(pIndexArr));
+				// No usable attributes, so every whole triangle of the index array is kept in
+				// order as a single group.
+				indexBuffers.Add(0, new List<uint>(pIndexArr.Take(pFaceCount * 3)));
 			}
 
 			return indexBuffers;
