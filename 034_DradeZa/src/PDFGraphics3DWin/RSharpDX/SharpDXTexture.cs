@@ -62,7 +62,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 
             BitmapDecoder oDecoder = new BitmapDecoder(m_ImageFactory, new MemoryStream(pBytes), ((DecodeOptions)(0)));
             FormatConverter pConverter = new FormatConverter(m_ImageFactory);
-            pConverter.Initialize(oDecoder.GetFrame(0), global::SharpDX.WIC.PixelFormat.Format32bppRGBA);
+            pConverter.Initialize(oDecoder.GetFrame(0), pRenderer.IsFeatureLevel9 ? global::SharpDX.WIC.PixelFormat.Format32bppBGRA : global::SharpDX.WIC.PixelFormat.Format32bppRGBA);
 
             BitmapSource pSource = pConverter;
             BitmapScaler pScaler = null;
@@ -93,8 +93,8 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
             texDesc.CpuAccessFlags      = 0;
             texDesc.Format              = SharpDX.DXGI.Format.R8G8B8A8_UNorm;
 
-            // The level-9 path declares the texture as BGRA while the pixels stay in the RGBA
-            // order from the converter; ToImage leaves bytes unswapped on this path.
+            // The level-9 path declares the texture as BGRA and the converter gives the pixels in
+            // BGRA order; ToImage leaves bytes unswapped on this path.
             if (pRenderer.IsFeatureLevel9)
             {
                 texDesc.Format          = SharpDX.DXGI.Format.B8G8R8A8_UNorm;
@@ -383,13 +383,14 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
                     m_oRenderer.Context.CopySubresourceRegion(m_oTexture, 0, null, pStagingTexture, 0);
 
                     global::SharpDX.DataStream pData;
-                    m_oRenderer.Context.MapSubresource(pStagingTexture, 0, MapMode.Read, SharpDX.Direct3D11.MapFlags.None, out pData);
+                    DataBox oBox        = m_oRenderer.Context.MapSubresource(pStagingTexture, 0, MapMode.Read, SharpDX.Direct3D11.MapFlags.None, out pData);
 
                     Byte[] pImageData   = new Byte[pData.Length];
 
-                    // Rows are read assuming the mapped stride is exactly width*4.
+                    // Each row starts at the mapped row pitch and is read width*4 bytes at a time.
                     for (Int32 iRow = 0; iRow < m_iHeight; ++iRow)
                     {
+                        pData.Position  = (long)oBox.RowPitch * iRow;
                         pData.Read(pImageData, m_iWidth * 4 *iRow, m_iWidth * 4);
 
                         if (!m_oRenderer.IsFeatureLevel9)
@@ -417,6 +418,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
                     }
 
                     m_oRenderer.Context.UnmapSubresource(pStagingTexture, 0);
+                    pStagingTexture.Dispose();
                 }
             }
 
@@ -467,9 +469,9 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
                 // disposed after the new texture has been created.
                 global::SharpDX.DataStream[] oStreams = new global::SharpDX.DataStream[m_iNumMips];
 
-                pD3DDevice.ImmediateContext.MapSubresource(pTexture, 0, MapMode.Read, SharpDX.Direct3D11.MapFlags.None, out oStreams[0]);
+                DataBox oBox = pD3DDevice.ImmediateContext.MapSubresource(pTexture, 0, MapMode.Read, SharpDX.Direct3D11.MapFlags.None, out oStreams[0]);
 
-                DataRectangle pData = new DataRectangle(oStreams[0].DataPointer, m_oTexture.Description.Width * 4); 
+                DataRectangle pData = new DataRectangle(oStreams[0].DataPointer, oBox.RowPitch); 
 
                 Texture2D pNewTexture           = new Texture2D(pRendererDX.Device, m_oTexture.Description, GenerateMips(pData, m_iNumMips, oStreams));
 
