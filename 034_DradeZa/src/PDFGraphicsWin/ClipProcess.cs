@@ -137,6 +137,7 @@ namespace DradeZa.PDFGraphicsWin
                 // The last row is never followed by a higher Y, so it has to be flattened here
                 // after the loop.
                 if (row.Count > 0) newFinalList.AddRange(FlattenRow(row));
+                row.Clear();
                 if (flatList.Count > 0)
                 {
                     // Several leftover pieces may still overlap, so they go through another full
