@@ -193,6 +193,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 			{
 				aflatItem.Draw(pGraphics, pBrush);
 			}
+			pBrush.Dispose();
 		}
 
 		private int RasterizeAndDraw(APDFGraphics pGraphics, FlatGraphicStateList pFlatGraphicStateList)
@@ -278,6 +279,8 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 					{
 						pdfgraphicsGDIBuffered.RemoveTransparency(BBColor.White);
 					}
+					pBrush.Dispose();
+					pdfgraphicsGDIBuffered.Dispose();
 				}
 			}
 			finally
