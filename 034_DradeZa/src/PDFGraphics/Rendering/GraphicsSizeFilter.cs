@@ -63,6 +63,7 @@ namespace DradeZa.PDFGraphics.Rendering
             m_fMaxWidth = 0;
             m_fMaxHeight = 0;
             m_fMaxLength = 0;
+            m_bHasImage = false;
             m_oColorSet = new HashSet<BBColor>();
             m_bMeasureMode = true;
         }
