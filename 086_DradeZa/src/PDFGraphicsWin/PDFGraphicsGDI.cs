@@ -346,6 +346,7 @@ namespace DradeZa.PDFGraphicsWin
 
             m_oRenderBounds = pClipRect;
             SetClip(m_oBackgroundGraphics, pClipRect, System.Drawing.Drawing2D.CombineMode.Replace);
+            m_oClipScan = null;
         }
 
         /// <summary>
@@ -866,6 +867,7 @@ namespace DradeZa.PDFGraphicsWin
 				format.Alignment = (pTextAlignmentCenter ? System.Drawing.StringAlignment.Center : System.Drawing.StringAlignment.Near);
 				format.LineAlignment = (pLineAlignmentCenter ? System.Drawing.StringAlignment.Center : System.Drawing.StringAlignment.Near);
                 m_oBackgroundGraphics.DrawString(text, ((BBFontGDI)font).Font, ((PDFBrushGDI)brush).Brush, rect.ToGDI(), format);
+                format.Dispose();
             }
         }
 
@@ -1383,6 +1385,7 @@ namespace DradeZa.PDFGraphicsWin
                         new System.Drawing.PointF(x, y + height)
                     };
                     DrawBitmap(m_oBackgroundGraphics, ((PDFBitmapGDI)pPDFBitmap).Bitmap, destPoints, attributes);
+                    attributes.Dispose();
                 }
             }
         }
@@ -1464,6 +1467,7 @@ namespace DradeZa.PDFGraphicsWin
                         attributes.SetColorMatrix(colorMatrix);
 
                         m_oBackgroundGraphics.DrawImage(bitmap, points, srcRect, System.Drawing.GraphicsUnit.Pixel, attributes);
+                        attributes.Dispose();
                     }
                 }
                 finally
@@ -1561,7 +1565,10 @@ namespace DradeZa.PDFGraphicsWin
                     break;                    
             }
 
-            m_oBackgroundGraphics.FillRectangle(new System.Drawing.SolidBrush(pColor), pRect.X, pRect.Y, pRect.Width, pRect.Height);
+            using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(pColor))
+            {
+                m_oBackgroundGraphics.FillRectangle(brush, pRect.X, pRect.Y, pRect.Width, pRect.Height);
+            }
         }
 
         public override void RemoveTransparency(BBColor pBackgroundColor)
