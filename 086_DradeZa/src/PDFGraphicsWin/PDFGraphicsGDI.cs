@@ -1333,17 +1333,18 @@ namespace DradeZa.PDFGraphicsWin
         }//DrawImageIndex
 
         /// <summary>
-        /// Draws pBitmap whole onto the parallelogram of pDestPoints (its upper-left, upper-right and
-        /// lower-left corners in user space), through pAttributes when given. libgdiplus places an
-        /// image drawn at points in device space, leaving out the graphics' transform; the points are
-        /// mapped here and the bitmap drawn under no transform.
+        /// Draws pSourceRect of pBitmap (the whole bitmap when null) onto the parallelogram of
+        /// pDestPoints (its upper-left, upper-right and lower-left corners in user space), through
+        /// pAttributes when given. libgdiplus places an image drawn at points in device space, leaving
+        /// out the graphics' transform; the points are mapped here and the bitmap drawn under no
+        /// transform.
         /// </summary>
-        protected static void DrawBitmap(System.Drawing.Graphics pGraphics, System.Drawing.Bitmap pBitmap, System.Drawing.PointF[] pDestPoints, System.Drawing.Imaging.ImageAttributes pAttributes)
+        protected static void DrawBitmap(System.Drawing.Graphics pGraphics, System.Drawing.Bitmap pBitmap, System.Drawing.PointF[] pDestPoints, System.Drawing.Imaging.ImageAttributes pAttributes, System.Drawing.RectangleF? pSourceRect = null)
         {
             System.Drawing.Drawing2D.Matrix lTransform = pGraphics.Transform;
             lTransform.TransformPoints(pDestPoints);
             pGraphics.ResetTransform();
-            pGraphics.DrawImage(pBitmap, pDestPoints, new System.Drawing.RectangleF(System.Drawing.PointF.Empty, pBitmap.Size), System.Drawing.GraphicsUnit.Pixel, pAttributes);
+            pGraphics.DrawImage(pBitmap, pDestPoints, pSourceRect ?? new System.Drawing.RectangleF(System.Drawing.PointF.Empty, pBitmap.Size), System.Drawing.GraphicsUnit.Pixel, pAttributes);
             pGraphics.Transform = lTransform;
         }
 
@@ -1423,7 +1424,8 @@ namespace DradeZa.PDFGraphicsWin
                         new System.Drawing.PointF(pDestRect.X + pDestRect.Width, pDestRect.Y),
                         new System.Drawing.PointF(pDestRect.X, pDestRect.Y + pDestRect.Height)
                     };
-                    DrawBitmap(m_oBackgroundGraphics, ((PDFBitmapGDI)pPDFBitmap).Bitmap, destPoints, attributes);
+                    DrawBitmap(m_oBackgroundGraphics, ((PDFBitmapGDI)pPDFBitmap).Bitmap, destPoints, attributes, pSourceRect.ToGDI());
+                    attributes.Dispose();
                 }
             }
         }

@@ -953,8 +953,7 @@ namespace DradeZa.PDFGraphicsWin
                 }
                 else
                 {
-                    // This overload builds its own attributes and draws the whole source bitmap,
-                    // not pSourceRect, when opacity is below 255.
+                    // This overload builds its own attributes when opacity is below 255.
                     ImageAttributes lImageAttrib = new ImageAttributes();
                     ColorMatrix lColorMatrix = new ColorMatrix();
                     lColorMatrix.Matrix33 = FillOpacity / 255.0f;
@@ -968,13 +967,14 @@ namespace DradeZa.PDFGraphicsWin
                               };
                     if (IsBlendModeNormal)
                     {
-                        DrawBitmap(m_oBackgroundGraphics, (pPDFBitmap as PDFBitmapGDI).Bitmap, lDest, lImageAttrib);
+                        DrawBitmap(m_oBackgroundGraphics, (pPDFBitmap as PDFBitmapGDI).Bitmap, lDest, lImageAttrib, pSourceRect.ToGDI());
                     }
                     else
                     {
-                        DrawBitmap(m_oForegroundGraphics, (pPDFBitmap as PDFBitmapGDI).Bitmap, lDest, lImageAttrib);
+                        DrawBitmap(m_oForegroundGraphics, (pPDFBitmap as PDFBitmapGDI).Bitmap, lDest, lImageAttrib, pSourceRect.ToGDI());
                         Blend((BBRectangleF)pDestRect);
                     }
+                    lImageAttrib.Dispose();
                 }
             }
         }
@@ -1313,6 +1313,7 @@ namespace DradeZa.PDFGraphicsWin
 
                     Blend(rect.X, rect.Y, lSize.Width, lSize.Height);
                 }
+                sf.Dispose();
             }
         }
 
