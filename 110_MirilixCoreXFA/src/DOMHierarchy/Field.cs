@@ -89,8 +89,9 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 			// Only visible and invisible fields get a layout element. Hidden and inactive fields
 			// return null and take no space.
 			if (presence != Presence.visible && presence != Presence.invisible) { return null; }
-			// A print-only field is set to hidden on this instance. This changes the presence seen
-			// by later code too.
+			// A print-only field is laid out as hidden while its layout element is initialized;
+			// the stored presence is put back afterwards.
+			var storedPresence = presence;
 			if (IsPrintOnly) { presence = Presence.hidden; }
 
 			LayoutElement fld = null;
@@ -113,6 +114,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 
 			// Initialize must run before the element is handed to the layout.
 			fld.Initialize();
+			presence = storedPresence;
 			return fld;
 		}
 
