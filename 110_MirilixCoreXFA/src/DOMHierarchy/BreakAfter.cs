@@ -184,7 +184,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                 _leader = attr.Value;
 
             if ((attr = pElem.Attribute("target")) != null)
-                _target = attr.Value;
+                target = attr.Value;
 
             if ((attr = pElem.Attribute("trailer")) != null)
                 _trailer = attr.Value;
