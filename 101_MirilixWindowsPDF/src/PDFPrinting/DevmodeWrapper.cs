@@ -1343,8 +1343,9 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 			set
 			{
 				this.pDeviceName = value;
-				// The string block allocated here is passed straight to the copy and never freed.
-				this.CopyMemory(Marshal.StringToHGlobalUni(value), this.lpDevMode, 32+iBufferOffset);
+				IntPtr ptrName = Marshal.StringToHGlobalUni(value);
+				this.CopyMemory(ptrName, this.lpDevMode, 32+iBufferOffset);
+				Marshal.FreeHGlobal(ptrName);
 			}
 		}
 
@@ -1758,17 +1759,17 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				if (bMustUseLegacyPrintSettings)
 				{
 					IntPtr ptrUtf8 = Marshal.StringToHGlobalAnsi (value);
-					// The count passed is the number of characters, not bytes, and no terminator
-					// is copied, so a shorter name leaves the old trailing bytes in the field.
-					this.CopyMemory (ptrUtf8, (IntPtr)((Int64)lpDevMode + 70), Math.Min (value.Length, 32));
+					// The terminator is copied too, capped at the field size, so a shorter name
+					// ends at its terminator.
+					this.CopyMemory (ptrUtf8, (IntPtr)((Int64)lpDevMode + 70), Math.Min (value.Length + 1, 32));
 					Marshal.FreeHGlobal (ptrUtf8);
 				}
 				else
 				{
 					IntPtr ptrUtf8 = Marshal.StringToHGlobalUni(value);
-					// With StringToHGlobalUni each character takes two bytes, and the byte count
-					// here is the character count, so at most half of the name's bytes are copied.
-					this.CopyMemory(ptrUtf8, (IntPtr)((Int64)lpDevMode + 70 + iBufferOffset), Math.Min(value.Length, 32 + iBufferOffset));
+					// With StringToHGlobalUni each character takes two bytes, so the byte count is
+					// twice the character count including the terminator, capped at the field size.
+					this.CopyMemory(ptrUtf8, (IntPtr)((Int64)lpDevMode + 70 + iBufferOffset), Math.Min((value.Length + 1) * 2, 32 + iBufferOffset));
 					Marshal.FreeHGlobal(ptrUtf8);
 				}
 			}
@@ -2047,7 +2048,8 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				// Also in Form name Field some times garbage in unused area
 				else if (i >= 70 + iBufferOffset && i < 102+2*iBufferOffset)
 				{
-					if (pb1[i] == 0 && pb2[i] == 0)
+					if (pb1[i] == 0 && pb2[i] == 0 && (bMustUseLegacyPrintSettings ||
+						((i - 70 - iBufferOffset) % 2 == 0 && pb1[i + 1] == 0 && pb2[i + 1] == 0)))
 					{
 						i = 102+2*iBufferOffset;
 					}
