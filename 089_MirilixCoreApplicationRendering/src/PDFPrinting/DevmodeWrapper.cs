@@ -758,9 +758,10 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 			}
 			int i = 0;
 			// Compares the bytes from the start of the device name up to 156 + m_devModeOffset.
-			// Inside the device-name bytes and the form-name bytes, once both buffers have a zero
-			// at the same position, the rest of that name area is skipped. This way, leftover
-			// bytes after the terminator do not count as a difference.
+			// Inside the device-name bytes, once both buffers have a zero at the same position, and
+			// inside the form-name bytes, once both have a zero UTF-16 character at the same
+			// place, the rest of that name area is skipped. This way, leftover bytes after the
+			// terminator do not count as a difference.
 			while (i < 156 + m_devModeOffset)
 			{
 				// Device-name region: bytes 0 to 32 + m_devModeOffset.
@@ -773,7 +774,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				}
 				else if (i >= 70 + m_devModeOffset && i < 134 + m_devModeOffset)
 				{
-					if (z1[i] == 0 && z2[i] == 0)
+					if (z1[i] == 0 && z2[i] == 0 && (i - 70 - m_devModeOffset) % 2 == 0 && z1[i + 1] == 0 && z2[i + 1] == 0)
 						i = 134 + m_devModeOffset;
 				}
 				if (z1[i] != z2[i])
