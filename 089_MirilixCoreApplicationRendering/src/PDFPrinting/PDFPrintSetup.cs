@@ -1129,6 +1129,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          {
             if (value > 0)
             {
+               m_bUpdateAutoSettings = true;
                m_fCustomScale = value;
             }
          }
