@@ -181,15 +181,13 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                                 }
 
                                 // The DC is reset only at the start of a sheet, so pages that
-                                // share a sheet keep one DC. A null result stops the job.
+                                // share a sheet keep one DC. A null result fails the job.
                                 if ( bResetDC && iMultipageInd == 0)
                                 {
                                     IntPtr hdcReset = GDI32.ResetDCW(hdc, m_oPDFPrintSetup.m_oDevmode.m_pDevModePtr);
                                     if (hdcReset == IntPtr.Zero)
                                     {
-                                        int iResult = System.Runtime.InteropServices.Marshal.GetLastWin32Error();
-                                        bStopPrinting = true;
-                                        break;
+                                        throw new System.ComponentModel.Win32Exception(System.Runtime.InteropServices.Marshal.GetLastWin32Error());
                                     }
                                     hdc = hdcReset;
                                 }
