@@ -107,9 +107,16 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting {
 		}
 
 		public override int GetHashCode() {
-			// Inherits the reference-based hash, so equal-by-value instances may hash differently
-			// and should not be relied on as dictionary keys.
-			return base.GetHashCode();
+			// Hashes the same values that Equals compares, so equal instances share a hash code.
+			unchecked {
+				int hash = 17;
+				hash = hash * 31 + (Name == null ? 0 : Name.GetHashCode());
+				hash = hash * 31 + Number.GetHashCode();
+				hash = hash * 31 + Height.GetHashCode();
+				hash = hash * 31 + Width.GetHashCode();
+				hash = hash * 31 + Custom.GetHashCode();
+				return hash;
+			}
 		}
 
 		/// <summary>
