@@ -159,9 +159,9 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
             intervalRight = Math.Min(intervalRight, HistogramValues.Length - 1);
             intervalLeft = Math.Max(0, intervalLeft);
 
-            // The right bound is exclusive, and ties keep the lowest index; an all-zero range
+            // The right bound is inclusive, and ties keep the lowest index; an all-zero range
             // returns 0.
-            for (int i = intervalLeft; i < intervalRight; ++i)
+            for (int i = intervalLeft; i <= intervalRight; ++i)
             {
                 if (maxFrequency < HistogramValues[i])
                 {
@@ -254,9 +254,9 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
             // At most one pixel in the range gives a variance of 0.
             if (denumm > 1.0d)
             {
-                // This is the sample variance with n - 1 in the divisor, minus 1, clamped at 0.
-                // For counts {0:1, 2:1}: (1 + 9 - 16 / 2) / 1 - 1 = 1.
-                variance = 1.0d / (denumm - 1.0d) * (tmpSum2 - 1.0d / denumm * tmpSum1 * tmpSum1) - 1;
+                // This is the sample variance with n - 1 in the divisor, clamped at 0.
+                // For counts {0:1, 2:1}: (1 + 9 - 16 / 2) / 1 = 2.
+                variance = 1.0d / (denumm - 1.0d) * (tmpSum2 - 1.0d / denumm * tmpSum1 * tmpSum1);
             }
             else
             {
@@ -320,7 +320,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
 
             if (denumm > 1.0d)
             {
-                variance = 1.0d / (denumm - 1.0d) * (tmpSum2 - 1.0d / denumm * tmpSum1 * tmpSum1) - 1;
+                variance = 1.0d / (denumm - 1.0d) * (tmpSum2 - 1.0d / denumm * tmpSum1 * tmpSum1);
                 variance = variance < 0 ? 0 : variance;
             }
 
