@@ -516,6 +516,10 @@ namespace DradeZa.Signature
                 PDFUtil.Report.Err(oEx);
                 return false;
             }
+            finally
+            {
+                cert_chain.Dispose();
+            }
         }
 
         public string GetSignatureThumbprint()
