@@ -23,9 +23,9 @@ namespace Mirilix.FormCalc
       switch (literal.Tag)
       {
         case AST.literal.Tags.StringLiteral:
-          // The source text still carries its quotes. Every leading and trailing '"' is removed,
-          // so ""a"" becomes a. Quotes inside the string are kept.
-          return AST.literal.NewStringLiteral(((AST.literal.StringLiteral)literal).item.TrimStart(new char[] { '"' }).TrimEnd(new char[] { '"' }));
+          // The source text still carries its quotes. One '"' is removed at each end, so an
+          // escaped quote next to it is kept. Quotes inside the string are kept.
+          return AST.literal.NewStringLiteral(Evaluator.trimLiteralQuotes(((AST.literal.StringLiteral)literal).item));
         case AST.literal.Tags.NumberLiteral:
           return AST.literal.NewNumberLiteral(((AST.literal.NumberLiteral)literal).item);
         case AST.literal.Tags.NullLiteral:
@@ -49,6 +49,18 @@ namespace Mirilix.FormCalc
           }
       }
       throw new InvalidOperationException();
+    }
+    private static string trimLiteralQuotes(string text)
+    {
+      if (text.Length > 0 && text[0] == '"')
+      {
+        text = text.Substring(1);
+      }
+      if (text.Length > 0 && text[text.Length - 1] == '"')
+      {
+        text = text.Substring(0, text.Length - 1);
+      }
+      return text;
     }
     public static FSharpList<AST.literal> evalArgumentList(Func<string, SymbolTable.symbolValue> demandCallback, Action<Tuple<string, AST.literal>> supplyCallback, Action<Tuple<string, string, FSharpList<AST.literal>>> invokeLVScriptingCallback, AST.argumentList argumentList)
     {
@@ -80,13 +92,23 @@ namespace Mirilix.FormCalc
         // caller in the outer scope.
         SymbolTable.scopeStack.Push(SymbolTable.topBlockStack);
         SymbolTable.topBlockStack = new Stack<string>();
-        // Binding is by position. Extra arguments are ignored, and fewer arguments than parameters
-        // make the list indexer throw.
-        for (int index = 0; index <= parameterNames.Length - 1; index++)
+        AST.literal value;
+        try
         {
-          SymbolTable.addSymbolToSymbolTable(SymbolTable.symbolTable, parameterNames[index], SymbolTable.PromoteToSymbolValue(arguments[index]));
+          // Binding is by position. Extra arguments are ignored, and fewer arguments than
+          // parameters make the list indexer throw; the block is left before the exception goes on.
+          for (int index = 0; index <= parameterNames.Length - 1; index++)
+          {
+            SymbolTable.addSymbolToSymbolTable(SymbolTable.symbolTable, parameterNames[index], SymbolTable.PromoteToSymbolValue(arguments[index]));
+          }
+          value = Evaluator.evalExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, body);
         }
-        return SymbolTable.LeaveScope<AST.literal>(SymbolTable.symbolTable, Evaluator.evalExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, body));
+        catch
+        {
+          SymbolTable.LeaveScope<AST.literal>(SymbolTable.symbolTable, AST.literal.NullLiteral);
+          throw;
+        }
+        return SymbolTable.LeaveScope<AST.literal>(SymbolTable.symbolTable, value);
       }
       if (symbolTableEntry.IsSymbolBuiltinFunction)
       {
@@ -676,32 +698,34 @@ namespace Mirilix.FormCalc
         }
         AST.simpleExpression valueExpression = ((AST.assignmentExpression.AssignmentAccessor)assignmentExpression).item2;
         AST.accessor target = ((AST.assignmentExpression.AssignmentAccessor)assignmentExpression).item1;
+        // The key is the path text that evalAccessor builds, the same text reads use.
+        string name = Evaluator.evalAccessor(demandCallback, supplyCallback, invokeLVScriptingCallback, target).ToString();
         // A target not yet in the table is added; an existing one is updated in place.
-        if (!SymbolTable.symbolTable.ContainsKey(target.ToString()))
+        if (!SymbolTable.symbolTable.ContainsKey(name))
         {
           // The right side is evaluated before anything is stored, so x = x + 1 reads the previous
           // value.
           AST.literal value = Evaluator.evalLogicalOrExpression(demandCallback, supplyCallback, invokeLVScriptingCallback, valueExpression.item);
-          SymbolTable.addSymbolToSymbolTable(SymbolTable.symbolTable, target.ToString(), SymbolTable.PromoteToSymbolValue(value));
+          SymbolTable.addSymbolToSymbolTable(SymbolTable.symbolTable, name, SymbolTable.PromoteToSymbolValue(value));
           // The host is told only when a supply callback was given. The table is updated either
           // way.
           if (!LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<Action<Tuple<string, AST.literal>>>(supplyCallback, null))
           {
-            supplyCallback.Invoke(new Tuple<string, AST.literal>(target.ToString(), value));
+            supplyCallback.Invoke(new Tuple<string, AST.literal>(name, value));
           }
         }
         else
         {
           AST.literal value = Evaluator.evalLogicalOrExpression(demandCallback, supplyCallback, invokeLVScriptingCallback, valueExpression.item);
-          SymbolTable.updateSymbolInSymbolTable(SymbolTable.symbolTable, target.ToString(), SymbolTable.PromoteToSymbolValue(value));
+          SymbolTable.updateSymbolInSymbolTable(SymbolTable.symbolTable, name, SymbolTable.PromoteToSymbolValue(value));
           if (!LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<Action<Tuple<string, AST.literal>>>(supplyCallback, null))
           {
-            supplyCallback.Invoke(new Tuple<string, AST.literal>(target.ToString(), value));
+            supplyCallback.Invoke(new Tuple<string, AST.literal>(name, value));
           }
         }
         // The assignment yields the target name as a Symbol, which the for loops use to find their
         // counter.
-        return AST.literal.NewSymbol(target.ToString());
+        return AST.literal.NewSymbol(name);
       }
       throw new NotSupportedException();
     }
@@ -739,6 +763,38 @@ namespace Mirilix.FormCalc
         AST.elseIfExpressionList.ElseIfExpressionSingle elseIfExpressionSingle = (AST.elseIfExpressionList.ElseIfExpressionSingle)elseIfExpressionList;
         AST.elseIfExpression single = elseIfExpressionSingle.item;
         return Evaluator.evalElseIfExpression(demandCallback, supplyCallback, invokeLVScriptingCallback, single);
+      }
+    }
+    /// <summary>
+    /// Runs the first else-if branch whose condition holds and reports whether one was taken, so a
+    /// taken branch whose body yields NullLiteral still counts as taken.
+    /// </summary>
+    private static bool tryEvalElseIfExpressionList(Func<string, SymbolTable.symbolValue> demandCallback, Action<Tuple<string, AST.literal>> supplyCallback, Action<Tuple<string, string, FSharpList<AST.literal>>> invokeLVScriptingCallback, AST.elseIfExpressionList elseIfExpressionList, out AST.literal literal)
+    {
+      while (true)
+      {
+        AST.elseIfExpression branch;
+        AST.elseIfExpressionList rest = null;
+        if (elseIfExpressionList.IsElseIfExpressionList)
+        {
+          branch = ((AST.elseIfExpressionList.ElseIfExpressionList)elseIfExpressionList).item1;
+          rest = ((AST.elseIfExpressionList.ElseIfExpressionList)elseIfExpressionList).item2;
+        }
+        else
+        {
+          branch = ((AST.elseIfExpressionList.ElseIfExpressionSingle)elseIfExpressionList).item;
+        }
+        if (SymbolTable.PromoteToBoolean(SymbolTable.symbolTable, demandCallback, Evaluator.evalLogicalOrExpression(demandCallback, supplyCallback, invokeLVScriptingCallback, branch.item1.item)))
+        {
+          literal = Evaluator.evalExpressionListWithScope(demandCallback, supplyCallback, invokeLVScriptingCallback, branch.item2);
+          return true;
+        }
+        if (rest == null)
+        {
+          literal = AST.literal.NullLiteral;
+          return false;
+        }
+        elseIfExpressionList = rest;
       }
     }
     /// <summary>
@@ -787,11 +843,9 @@ namespace Mirilix.FormCalc
             {
               return Evaluator.evalExpressionListWithScope(demandCallback, supplyCallback, invokeLVScriptingCallback, thenBody);
             }
-            AST.literal literal = Evaluator.evalElseIfExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, elseIfList);
-            AST.literal nullLiteral = AST.literal.NullLiteral;
-            // The same null test decides whether the else body runs, so a taken else-if whose body
-            // yields NullLiteral falls through to the else.
-            if (!literal.Equals(nullLiteral, LanguagePrimitives.GenericEqualityComparer))
+            AST.literal literal;
+            // The else body runs only when no else-if branch was taken.
+            if (Evaluator.tryEvalElseIfExpressionList(demandCallback, supplyCallback, invokeLVScriptingCallback, elseIfList, out literal))
             {
               return literal;
             }
