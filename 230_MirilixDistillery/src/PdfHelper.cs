@@ -220,6 +220,7 @@ namespace Mirilix.Distillery
 				}
 			}
 			_doc.SetSecurityPrivilegeFlags(EncryptionLevelEnum.RC4, settings.PermissionsPassword, settings.OwnerPassword, privilegesFlags);
+			result = true;
 			return result;
 		}
 
@@ -597,8 +598,14 @@ namespace Mirilix.Distillery
 					saveType = Document.SaveTypeEnum.Publish;
 					break;
 				}
-				_doc.Save(saveType, -1);
-				_docs.Close(_doc);
+				try
+				{
+					_doc.Save(saveType, -1);
+				}
+				finally
+				{
+					_docs.Close(_doc);
+				}
 				if (version == Mirilix.DistilleryMS.PDFVersion.vA_1b)
 				{
 					string fullFileName = _doc.FullFileName;
