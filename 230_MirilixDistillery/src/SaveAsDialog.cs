@@ -512,8 +512,14 @@ namespace Mirilix.Distillery {
 
             /** Tries to find whether the output file is writable or not **/
             // Retrieving the value of last saved OwnerPW from the registry
-            BBEncryption.Decrypt((string)BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(
-                BREWERY_REG_KEY + _appName + @"\Encryption").GetValue("OwnerPW", ""));
+            IBBRegistryKey encryptionKey = BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(
+                BREWERY_REG_KEY + _appName + @"\Encryption");
+            try {
+                BBEncryption.Decrypt((string)encryptionKey.GetValue("OwnerPW", ""));
+            }
+            finally {
+                encryptionKey.Close();
+            }
 
             Documents.DocumentOpenResultEnu aResultEnu = Documents.DocumentOpenResultEnu.l_Unknown;
             Documents documents = new Documents(null);
