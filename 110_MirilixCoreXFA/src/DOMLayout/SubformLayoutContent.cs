@@ -536,7 +536,7 @@ namespace Mirilix.Core.XFA.DOMLayout
             {
                 if (ImmediateParent != null)
                 {
-                    (ImmediateParent as SubformLayoutContent).ForceFitAndExpand(this, newW, newH);
+                    (ImmediateParent as SubformLayoutContent).ForceFitAndExpand(this, newW, newH + TotalMarginH);
                 }
                 if (_isWGrowable) _currentW = newW;
                 if (_isHGrowable) _currentH = newH;
