@@ -48,10 +48,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy {
       pcdata = pElem.Value;
     }
     public string PCData { get { return pcdata; } set { pcdata = value; } }
-    /// <summary>
-    /// Throws NullReferenceException when no content was ever read or set.
-    /// </summary>
-    public override string ToString() { return this.PCData.ToString(); }
+    public override string ToString() { return this.PCData ?? string.Empty; }
     /// <summary>
     /// An unnamed text node counts as transparent.
     /// </summary>

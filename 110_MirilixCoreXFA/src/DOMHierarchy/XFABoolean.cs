@@ -63,8 +63,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 
         public override String ToString()
         {
-            // Throws if the text is null, which happens with the parameterless constructor.
-            return PCData.ToString();
+            return PCData ?? string.Empty;
         }
 
 

@@ -86,7 +86,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         }
         public override string ToString()
         {
-            return PCData.ToString();
+            return PCData ?? string.Empty;
         }
 
         #region Overrides of XFANode
