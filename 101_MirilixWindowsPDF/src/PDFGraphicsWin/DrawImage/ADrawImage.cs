@@ -220,10 +220,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 
         public static ADrawImage CreateNew(Page pPage, PDFContent pPDFContent, int pWidth, int pHeight, PDFGraphicsTypes.PDFPixelFormat pPDFPixelFormat, bool pAllowStripping, bool pInterpolate)
         {
-            // The product is taken in int, so very large width times height can wrap before any
-            // check. For 1bpp the count is divided by 4 so a bilevel image needs four times as
-            // many pixels to count as large.
-            int totalPixels = pWidth * pHeight;
+            // The product is taken in long, so very large width times height cannot wrap. For
+            // 1bpp the count is divided by 4 so a bilevel image needs four times as many pixels
+            // to count as large.
+            long totalPixels = (long)pWidth * pHeight;
             //avoid overflow and RAM issues
 
             if (pPDFPixelFormat == PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed)
@@ -243,7 +243,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                         case PDFGraphicsTypes.PDFPixelFormat.Format32bppARGB:
                         case PDFGraphicsTypes.PDFPixelFormat.Format24bppRGB:
                         case PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
-                            if (totalPixels == 1)
+                            if (pWidth == 1 && pHeight == 1)
                             {
                                 return new DrawImageTiny1x1(pPDFPixelFormat);
                             }
@@ -267,7 +267,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                 {
                     if (totalPixels > 1000 * 12500)
                     {
-                        stripNum = (totalPixels / (1000 * 12500)) + (totalPixels % (1000 * 12500) == 0 ? 0 : 1); //avoid overflow and RAM issues
+                        stripNum = (int)((totalPixels / (1000 * 12500)) + (totalPixels % (1000 * 12500) == 0 ? 0 : 1)); //avoid overflow and RAM issues
                     }
                 }
 
@@ -653,15 +653,18 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
         public override void FillPath(BBColor pColor, PDFPath pPath, BBMatrix pMatrix)
         {
             PDFGraphicsPathGDI gpath = new PDFGraphicsPathGDI(pPath);
-            Region region = new Region(gpath.GraphicsPath);
-            // The path region is broken into axis-aligned scan rectangles under the given matrix,
-            // and each is rounded to whole pixels and filled. Edges are therefore filled without
-            // antialiasing.
-            RectangleF[] scans = region.GetRegionScans(pMatrix.ToGDI());
-            BBRectangleF[] scans2 = scans.ToBB();
-            foreach (BBRectangleF rect in scans2)
+            using (gpath.GraphicsPath)
+            using (Region region = new Region(gpath.GraphicsPath))
             {
-                FillRectangle(pColor, BBRectangle.Round(rect));
+                // The path region is broken into axis-aligned scan rectangles under the given matrix,
+                // and each is rounded to whole pixels and filled. Edges are therefore filled without
+                // antialiasing.
+                RectangleF[] scans = region.GetRegionScans(pMatrix.ToGDI());
+                BBRectangleF[] scans2 = scans.ToBB();
+                foreach (BBRectangleF rect in scans2)
+                {
+                    FillRectangle(pColor, BBRectangle.Round(rect));
+                }
             }
         }
 
