@@ -74,10 +74,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 			switch (m_ePDFPixelFormat)
 			{
 				case PDFPixelFormat.Format1bpp:
-					m_oPaletteEntries = pDitSource.m_oPaletteEntries.Clone() as int[];
+					m_oPaletteEntries = pDitSource.m_oPaletteEntries?.Clone() as int[];
 					break;
 				case PDFPixelFormat.Format8bpp:
-					m_oPaletteEntries = pDitSource.m_oPaletteEntries.Clone() as int[];
+					m_oPaletteEntries = pDitSource.m_oPaletteEntries?.Clone() as int[];
 					break;
 			}
 			if (pFullClone)
@@ -599,13 +599,20 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 									break;
 							}
 
+							// Both edges in one byte: the masks are combined and written once.
+							if (lbitStart > 0 && lbitEnd > 0 && left == right)
+							{
+								startMask = color > 0 ? (byte)(startMask & endMask) : (byte)(startMask | endMask);
+								lbitEnd = 0;
+							}
+
 							for (var yi = top; yi < bottom; yi++)
 							{
 								var y = yi * m_iStride;
 								var offsetStart = left + y;
 								var offsetEnd = y + right;
 
-								if (lbitStart > 0 && left > 0)
+								if (lbitStart > 0)
 								{
 									if (color > 0)
 									{
@@ -703,7 +710,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 						var pbyte = pColor.R;
 						var obyte = pColor.G;
 						var nbyte = pColor.B;
-						var aa = pColor.B;
+						var aa = pColor.A;
 
 						for (var yi = top; yi < bottom; yi++)
 						{
