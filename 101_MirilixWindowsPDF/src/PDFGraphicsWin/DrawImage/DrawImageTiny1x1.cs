@@ -122,6 +122,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
             // An axis-aligned placement fills the bounding rectangle. Any other placement maps the
             // unit square through the image matrix.
             OrthogonalEnum orthogonalEnum = PDFRectangle.GetOrthogonalEnum(m_oDrawPoints);
+            CalculateTempColor(byte.MaxValue, -1);
 
             using (SharpDX.Direct2D1.SolidColorBrush brush = new SharpDX.Direct2D1.SolidColorBrush(pGraphics, SharpDXUtil.ToSharpDXColor(iTempColor)))
             {
