@@ -596,7 +596,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // scores 4 * 25 = 100.
             var rateDec = 100f / (rateY * rateX);
             // From here rateX and rateY are half-extents of the sampling box: rateX runs along
-            // source rows (valueY1) and rateY along source columns (valueX).
+            // source columns (valueX) and rateY along source rows (valueY1).
             rateY = rateY / 2;
             rateX = rateX / 2;
             float realYL, realYR;
@@ -646,8 +646,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     {
                         // For example, valueY1 = 5.3 with half-extent 1 covers rows 4 to 6 with
                         // weights 0.7, 1 and 0.3.
-                        realYL = valueY1 - rateX;
-                        realYR = valueY1 + rateX;
+                        realYL = valueY1 - rateY;
+                        realYR = valueY1 + rateY;
                         var xLeft = (int)realYL;
                         var xRight = (int)realYR;
                         // An xLeft of zero takes the clipped path and keeps weight 1 on row 0.
@@ -673,8 +673,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         // one stride per row below.
                         int xPixel = xLeft * m_iStride;
 
-                        var nX1 = valueX - rateY;
-                        var nX2 = valueX + rateY;
+                        var nX1 = valueX - rateX;
+                        var nX2 = valueX + rateX;
                         var nY1 = (int)nX1;
                         var nY2 = (int)nX2;
                         if (nY1 > 0)

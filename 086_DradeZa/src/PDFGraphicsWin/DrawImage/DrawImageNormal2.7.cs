@@ -125,8 +125,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     // background.
                     if (inPixelX >= 0 && inPixelY >= 0 && inPixelX < m_iWidth && inPixelY < m_iHeight)
                     {
-                        float rowFinal1 = inPixelY - fScaleX;
-                        float rowFinal2 = inPixelY + fScaleX;
+                        float rowFinal1 = inPixelY - fScaleY;
+                        float rowFinal2 = inPixelY + fScaleY;
                         int rowIndex1 = (int)rowFinal1;
                         int rowIndex2 = (int)rowFinal2;
                         // Only the two edge cells get fractional weights, such as 1-(2.3-2)=0.7 at
@@ -153,8 +153,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         }
                         int stride_loop = rowIndex1 * m_iStride;
 
-                        float colFinal1 = inPixelX - fScaleY;
-                        float colFinal2 = inPixelX + fScaleY;
+                        float colFinal1 = inPixelX - fScaleX;
+                        float colFinal2 = inPixelX + fScaleX;
                         int colIndex1 = (int)colFinal1;
                         int colIndex2 = (int)colFinal2;
                         if (colIndex1 > 0)//the index is valid
@@ -343,8 +343,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     float inPixelY = xSkew * sampleX + baseY;
                     if (inPixelX >= 0 && inPixelY >= 0 && inPixelX < m_iWidth && inPixelY < m_iHeight)
                     {
-                        float rowFinal1 = inPixelY - fScaleX;
-                        float rowFinal2 = inPixelY + fScaleX;
+                        float rowFinal1 = inPixelY - fScaleY;
+                        float rowFinal2 = inPixelY + fScaleY;
                         int rowIndex1 = (int)rowFinal1;
                         int rowIndex2 = (int)rowFinal2;
                         if (rowIndex1 > 0)
@@ -367,8 +367,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         }
                         int stride_loop = rowIndex1 * m_iStride;
 
-                        float colFinal1 = inPixelX - fScaleY;
-                        float colFinal2 = inPixelX + fScaleY;
+                        float colFinal1 = inPixelX - fScaleX;
+                        float colFinal2 = inPixelX + fScaleX;
                         int colIndex1 = (int)colFinal1;
                         int colIndex2 = (int)colFinal2;
                         if (colIndex1 > 0)//the index is valid
@@ -545,8 +545,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     
                     if (inPixelX >= 0 && inPixelY >= 0 && inPixelX < m_iWidth && inPixelY < m_iHeight)
                     {
-                        float sampleY1 = inPixelY - fScaleX;
-                        float sampleY2 = inPixelY + fScaleX;
+                        float sampleY1 = inPixelY - fScaleY;
+                        float sampleY2 = inPixelY + fScaleY;
                         int rowIndex1 = (int)sampleY1;
                         int rowIndex2 = (int)sampleY2;
                         if (rowIndex1 > 0)
@@ -569,8 +569,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         }
                         int stride_loop = rowIndex1 * m_iStride;
 
-                        float sampleX1 = inPixelX - fScaleY;
-                        float sampleX2 = inPixelX + fScaleY;
+                        float sampleX1 = inPixelX - fScaleX;
+                        float sampleX2 = inPixelX + fScaleX;
                         int colIndex1 = (int)sampleX1;
                         int colIndex2 = (int)sampleX2;
                         if (colIndex1 > 0)//the index is valid
