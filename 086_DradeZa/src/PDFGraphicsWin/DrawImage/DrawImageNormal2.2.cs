@@ -102,7 +102,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
             // Simple writes opaque palette colours directly. Mid composites with the existing
             // pixel for opacity, blend mode or transparency. Full also applies the per-pixel mask
-            // byte and dimming.
+            // byte; dimming is already in the alias palette.
             if (baMask != null)
                 eColor = ColorType.Full;
             else if (iAlpha != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
@@ -209,7 +209,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             case ColorType.Full:
                                 pScanLine[xIndex] = APDFGraphics.ProcessColor(pScanLine[xIndex],
                                        (baMask != null) ? baMask[iMaskOffset + xIndex] : (byte)255,
-                                       m_oAlaisPalette[(int)(pixel * 100)], eBlendMode, pDimParams);
+                                       m_oAlaisPalette[(int)(pixel * 100)], eBlendMode, DimParams.None);
                                 break;
                         }
                     }
@@ -722,7 +722,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         case ColorType.Full:
                             pScanLine[xIndex] = APDFGraphics.ProcessColor(pScanLine[xIndex],
                                     (baMask != null) ? baMask[iMaskOffset + xIndex] : (byte)255,
-                                    m_oAlaisPalette[(int)(pixel * 100)], eBlendMode, pDimParams);
+                                    m_oAlaisPalette[(int)(pixel * 100)], eBlendMode, DimParams.None);
                             break;
                     }
                 }

@@ -351,7 +351,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         case ColorType.Full:
                             lpCurrScan[x] = ProcessColor(lpCurrScan[x],
                                 tempSMaskData != null ? tempSMaskData[lOffTmpBack + x] : (Byte)255,
-                                m_oAlaisPalette[(int)(lValue * 100)], eBlendMode, pDimParams);
+                                m_oAlaisPalette[(int)(lValue * 100)], eBlendMode, DimParams.None);
                             break;
                     }
                 }
@@ -916,7 +916,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         case ColorType.Full:
                             lpCurrScan[width_right] = ProcessColor(lpCurrScan[width_right],
                                 tempSMaskData != null ? tempSMaskData[lOffTmpBack + width_right] : (Byte)255,
-                                m_oAlaisPalette[(int)(lValue * 100)], eBlendMode, pDimParams);
+                                m_oAlaisPalette[(int)(lValue * 100)], eBlendMode, DimParams.None);
                             break;
                     }
                 }

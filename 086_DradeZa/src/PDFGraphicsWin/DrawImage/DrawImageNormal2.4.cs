@@ -307,7 +307,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             break;
 
                         case ColorType.Full:
-                            bmp_pixels [ x ] = APDFGraphics.ProcessColor(bmp_pixels [ x ], mask != null ? mask [ dst + x ] : (byte)0xFF, m_oAlaisPalette [ (int)(acc * 100) ], blend, pDimParams);
+                            bmp_pixels [ x ] = APDFGraphics.ProcessColor(bmp_pixels [ x ], mask != null ? mask [ dst + x ] : (byte)0xFF, m_oAlaisPalette [ (int)(acc * 100) ], blend, DimParams.None);
                             break;
                     }
                 }
@@ -815,7 +815,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             break;
 
                         case ColorType.Full:
-                            bmp_pixels [ x ] = APDFGraphics.ProcessColor(bmp_pixels [ x ], mask != null ? mask [ dst + x ] : (byte)0xFF, m_oAlaisPalette [ (int)(acc * 100) ], blend, pDimParams);
+                            bmp_pixels [ x ] = APDFGraphics.ProcessColor(bmp_pixels [ x ], mask != null ? mask [ dst + x ] : (byte)0xFF, m_oAlaisPalette [ (int)(acc * 100) ], blend, DimParams.None);
                             break;
                     }
                 }

@@ -203,8 +203,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int ScanIndex;
 
             ColorType Type = ColorType.Simple; // Don't need to do much here.
-            // Dim parameters are not used to pick Full in this path, so without a soft mask they
-            // have no effect.
+            // Dim parameters do not pick Full in this path; the alias palette already carries them.
             if (SMaskData != null)
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
@@ -299,7 +298,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                 pNewRow[i] = APDFGraphics.ProcessColor(pNewRow[i], m_oAlaisPalette[(int)(val * 100)], BlendMode);
                                 break;
                             case ColorType.Full:
-                                pNewRow[i] = APDFGraphics.ProcessColor(pNewRow[i], (SMaskData != null) ? SMaskData[ScanIndex + i] : (byte)255, m_oAlaisPalette[(int)(val * 100)], BlendMode, pDimParams);
+                                pNewRow[i] = APDFGraphics.ProcessColor(pNewRow[i], (SMaskData != null) ? SMaskData[ScanIndex + i] : (byte)255, m_oAlaisPalette[(int)(val * 100)], BlendMode, DimParams.None);
                                 break;
                         }
                     }
@@ -795,7 +794,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             pNewRow[i] = APDFGraphics.ProcessColor(pNewRow[i], m_oAlaisPalette[(int)(val * 100)], BlendMode);
                             break;
                         case ColorType.Full:
-                            pNewRow[i] = APDFGraphics.ProcessColor(pNewRow[i], (SMaskData != null) ? SMaskData[ScanIndex + i] : (byte)255, m_oAlaisPalette[(int)(val * 100)], BlendMode, pDimParams);
+                            pNewRow[i] = APDFGraphics.ProcessColor(pNewRow[i], (SMaskData != null) ? SMaskData[ScanIndex + i] : (byte)255, m_oAlaisPalette[(int)(val * 100)], BlendMode, DimParams.None);
                             break;
                     }
 

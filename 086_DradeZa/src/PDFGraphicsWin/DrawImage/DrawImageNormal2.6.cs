@@ -250,7 +250,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             ptr[i] = APDFGraphics.ProcessColor(ptr[i], m_oAlaisPalette[(int)(alpha * 100)], blendMode);
                             break;
                         case ColorType.Full:
-                            ptr[i] = APDFGraphics.ProcessColor(ptr[i], mask?[p + i] ?? 255, m_oAlaisPalette[(int)(alpha * 100)], blendMode, pDimParams);
+                            ptr[i] = APDFGraphics.ProcessColor(ptr[i], mask?[p + i] ?? 255, m_oAlaisPalette[(int)(alpha * 100)], blendMode, DimParams.None);
                             break;
                     }
                 }
