@@ -64,11 +64,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
 			try
 			{
-				pGraphics.MultiplyTransform( _transform.ToGDI( ) );
+				using( Matrix imageTransform = _transform.ToGDI( ) )
+				{ pGraphics.MultiplyTransform( imageTransform ); }
 
 				// A snapshot of the caller's transform combined with this bitmap's transform. It
 				// is used only to map stripe corners for the visibility test.
-				BBMatrix tempTransform = new BBMatrix( pGraphics.Transform.Elements );
+				BBMatrix tempTransform;
+				using( Matrix combinedTransform = pGraphics.Transform )
+				{ tempTransform = new BBMatrix( combinedTransform.Elements ); }
 				foreach( var stripe in _stripes )
 				{
 					// Checked before each stripe. Stripes already drawn stay on the surface.
@@ -111,6 +114,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			finally
 			{
 				pGraphics.Transform = originalTransform;
+				originalTransform.Dispose( );
 			}
 		}
 
