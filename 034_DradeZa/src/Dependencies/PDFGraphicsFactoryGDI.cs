@@ -121,10 +121,13 @@ namespace DradeZa.Dependencies
         public Mirilix.Core.Graphics.BBRectangleF[] GetPathScans(PDFPath pPath)
         {
             var bbPath = new GDI.PDFGraphicsPathGDI(pPath);
-            var region = new Region(bbPath.GraphicsPath);
-            // The identity matrix returns the region scans in path coordinates unchanged.
-            var scanRects = region.GetRegionScans(new System.Drawing.Drawing2D.Matrix(1, 0, 0, 1, 0, 0));
-            return scanRects.ToBB();
+            using (bbPath.GraphicsPath)
+            using (var region = new Region(bbPath.GraphicsPath))
+            {
+                // The identity matrix returns the region scans in path coordinates unchanged.
+                var scanRects = region.GetRegionScans(new System.Drawing.Drawing2D.Matrix(1, 0, 0, 1, 0, 0));
+                return scanRects.ToBB();
+            }
         }
 
         public IBBFont CreateFont(string pFontFamilyName, float pSize)
