@@ -2812,6 +2812,13 @@ namespace DradeZa.PDFGraphics.Rendering
                                 break;
                         }
 
+                        // Both edges in one byte: the masks are combined and written once.
+                        if (iRemainderStart > 0 && iRemainderEnd > 0 && iLeft == iRight)
+                        {
+                            iRemainderStartMask = (byte)(iFillColor > 0 ? iRemainderStartMask & iRemainderEndMask : iRemainderStartMask | iRemainderEndMask);
+                            iRemainderEnd = 0;
+                        }
+
                         for (int y = iTop; y < iBottom; y++)
                         {
                             int offset = y*m_iStride;

@@ -310,15 +310,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
          m_iHeight = pDitSource.Height;
          m_ePDFPixelFormat = pDitSource.PDFPixelFormat;
          m_iStride = PDFBitmap.StrideSize(m_iWidth, m_ePDFPixelFormat);
-         // Only the indexed formats copy a palette, and for them the source palette must not be
-         // null, or Clone() throws.
+         // Only the indexed formats copy a palette; a null source palette stays null.
          switch (m_ePDFPixelFormat)
          {
             case PDFPixelFormat.Format1bppIndexed:
-               m_oPaletteEntries = pDitSource.m_oPaletteEntries.Clone() as int[];
+               m_oPaletteEntries = pDitSource.m_oPaletteEntries?.Clone() as int[];
                break;
             case PDFPixelFormat.Format8bppIndexed:
-               m_oPaletteEntries = pDitSource.m_oPaletteEntries.Clone() as int[];
+               m_oPaletteEntries = pDitSource.m_oPaletteEntries?.Clone() as int[];
                break;
          }
          
