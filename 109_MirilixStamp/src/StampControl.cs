@@ -188,7 +188,7 @@ namespace Mirilix.Stamp
 				{
 					string sDestinationFile = m_sTempPath + System.IO.Path.GetFileName(entry.Name);
 
-					if (sDestinationFile != String.Empty)
+					if (System.IO.Path.GetFileName(entry.Name) != String.Empty)
 					{
                         using FileStream oStreamWriter = File.Create(sDestinationFile);
 
