@@ -50,8 +50,8 @@ namespace Mirilix.Utilities.Stamp
 
         /// <summary>
         /// Unpacks the zip into a fresh temp folder and reads annotation.xml from it. Returns null
-        /// if the file is missing or any step throws. The folder stays on disk until Close is
-        /// called.
+        /// if the file is missing, annotation.xml cannot be read or any step throws. The folder
+        /// stays on disk until Close is called.
         /// </summary>
         public static TSAnnotation LoadFromFile(string pFileName)
         {
@@ -71,41 +71,46 @@ namespace Mirilix.Utilities.Stamp
                 // an empty folder behind.
                 if (!File.Exists(pFileName)) return null;
 
-                ZipInputStream input = new ZipInputStream(File.OpenRead(pFileName));
-
-                ZipEntry entry;
-                while ((entry = input.GetNextEntry()) != null)
+                using (ZipInputStream input = new ZipInputStream(File.OpenRead(pFileName)))
                 {
-                    // Only the entry's file name is kept, so entries in different zip folders with
-                    // the same name overwrite each other.
-                    string fileName = tpath + Path.GetFileName(entry.Name);
-                    if (fileName != String.Empty)
+                    ZipEntry entry;
+                    while ((entry = input.GetNextEntry()) != null)
                     {
-                        FileStream fs = File.Create(fileName);
-                        int size = 2048;
-                        byte[] data = new byte[2048];
-                        while (true)
+                        // Only the entry's file name is kept, so entries in different zip folders
+                        // with the same name overwrite each other.
+                        string fileName = tpath + Path.GetFileName(entry.Name);
+                        if (Path.GetFileName(entry.Name) != String.Empty)
                         {
-                            // Read returns 0 at the end of the current entry, which ends this
-                            // loop.
-                            size = input.Read(data, 0, data.Length);
-                            if (size > 0)
+                            using (FileStream fs = File.Create(fileName))
                             {
-                                fs.Write(data, 0, size);
-                            }
-                            else
-                            {
-                                break;
+                                int size = 2048;
+                                byte[] data = new byte[2048];
+                                while (true)
+                                {
+                                    // Read returns 0 at the end of the current entry, which ends
+                                    // this loop.
+                                    size = input.Read(data, 0, data.Length);
+                                    if (size > 0)
+                                    {
+                                        fs.Write(data, 0, size);
+                                    }
+                                    else
+                                    {
+                                        break;
+                                    }
+                                }
                             }
                         }
-                        fs.Close();
                     }
                 }
-                input.Close();
 
                 // Set before XmlRead because image objects take their paths from m_sTempPath.
                 annotation.m_sTempPath = tpath;
-                annotation.XmlRead(tpath + "annotation.xml");
+                if (!annotation.XmlRead(tpath + "annotation.xml"))
+                {
+                    annotation.Close();
+                    return null;
+                }
             }
             catch (Exception)
             {
@@ -304,7 +309,7 @@ namespace Mirilix.Utilities.Stamp
         #region Read/Write
         /// <summary>
         /// An existing read-only target fails with false and is left untouched. Any other existing
-        /// target is deleted before the new zip is written.
+        /// target is replaced only once the new zip is complete.
         /// </summary>
         public bool SaveToFile(string pFileName)
         {
@@ -319,8 +324,6 @@ namespace Mirilix.Utilities.Stamp
                 {
                     if ((File.GetAttributes(pFileName) & FileAttributes.ReadOnly) != 0)
                         return false;
-                    else
-                        File.Delete(pFileName);
                 }
                 if (Directory.Exists(tpath)) Directory.Delete(tpath, true);
                 Directory.CreateDirectory(tpath);
@@ -331,7 +334,8 @@ namespace Mirilix.Utilities.Stamp
                 // after the zip is written.
                 m_TSStreams.Add(fname);
 
-                ZipOutputStream zipOut = new ZipOutputStream(File.Create(pFileName));
+                string zipName = tpath + "annotation.brx";
+                ZipOutputStream zipOut = new ZipOutputStream(File.Create(zipName));
                 zipOut.SetLevel(9);
 
                 foreach (string tsStream in m_TSStreams)
@@ -352,6 +356,7 @@ namespace Mirilix.Utilities.Stamp
                 }
                 zipOut.Finish();
                 zipOut.Close();
+                File.Copy(zipName, pFileName, true);
 
                 // Drops the XML path added above. If an exception occurs before this line, the
                 // path stays in the list.
