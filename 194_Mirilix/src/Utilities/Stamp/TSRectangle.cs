@@ -89,12 +89,12 @@ namespace Mirilix.Utilities.Stamp
 
         public override void IncX(int pInc)
         {
-            RectCommand.Data[0] = ((int)double.Parse(RectCommand.Data[0], TSAnnotation.NFI) + pInc).ToString(TSAnnotation.NFI);
+            RectCommand.Data[0] = (double.Parse(RectCommand.Data[0], TSAnnotation.NFI) + pInc).ToString("0.0000", TSAnnotation.NFI);
         }
 
         public override void IncY(int pInc)
         {
-            RectCommand.Data[1] = ((int)double.Parse(RectCommand.Data[1], TSAnnotation.NFI) + pInc).ToString(TSAnnotation.NFI);
+            RectCommand.Data[1] = (double.Parse(RectCommand.Data[1], TSAnnotation.NFI) + pInc).ToString("0.0000", TSAnnotation.NFI);
         }
 
         public override bool XmlWrite(XmlTextWriter pXml)
