@@ -73,9 +73,9 @@ namespace Mirilix.Utilities.Stamp
         {
             get
             {
-                return Color.FromArgb((int)(double.Parse(m_ColorFill.Data[0], TSAnnotation.NFI) * 255),
-                                      (int)(double.Parse(m_ColorFill.Data[1], TSAnnotation.NFI) * 255),
-                                      (int)(double.Parse(m_ColorFill.Data[2], TSAnnotation.NFI) * 255));
+                return Color.FromArgb((int)Math.Round(double.Parse(m_ColorFill.Data[0], TSAnnotation.NFI) * 255),
+                                      (int)Math.Round(double.Parse(m_ColorFill.Data[1], TSAnnotation.NFI) * 255),
+                                      (int)Math.Round(double.Parse(m_ColorFill.Data[2], TSAnnotation.NFI) * 255));
             }
             set
             {
