@@ -35,6 +35,9 @@ namespace Mirilix.Brewery.V1
         {
             this.MoveTo = new PointF(0.0F, 0.0F);
             this.MoveToText = new PointF(0.0F, 0.0F);
+            if (this.TextFont != null) this.TextFont.Dispose();
+            if (this.StrokePen != null) this.StrokePen.Dispose();
+            if (this.FillBrush != null) this.FillBrush.Dispose();
             this.TextFont = new Font(FontFamily.GenericSerif.Name, 12.0F);
             this.StrokePen = new System.Drawing.Pen(Color.Black);
             this.FillBrush = new System.Drawing.SolidBrush(Color.Black);
