@@ -482,14 +482,15 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
             var bB = new int[256];
             var aB = new int[256];
 
-            // Each channel is split out but kept at its bit position. The weighted sums then land
-            // in place, and a mask after scaling is enough to repack them.
+            // Red, green and blue are split out but kept at their bit position. Their weighted sums
+            // then land in place, and a mask after scaling is enough to repack them. Alpha is kept
+            // as a plain byte and shifted back into the top byte.
             for (var i = 0; i < lut.Length; i++)
             {
                 rB[i] = (lut[i]) & 0xFF;
                 gB[i] = (lut[i]) & 0xFF00;
                 bB[i] = (lut[i]) & 0xFF0000;
-                aB[i] = (lut[i]) & unchecked((int)0xFF000000);
+                aB[i] = (lut[i] >> 24) & 0xFF;
             }
 
             for (var y = 0; y < height; y++)
@@ -552,14 +553,14 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                             outPix[x] = unchecked((int)0xFF000000) | (((int)(tempY5 * invLen) & 0xFF0000) | ((int)(tempY4 * invLen) & 0xFF00) | ((int)(tempY3 * invLen) & 0xFF));
                             break;
                         case ColorType.Mid:
-                            outPix[x] = APDFGraphics.ProcessColor(outPix[x], (((int)(tempYawy * invLen) & unchecked((int)0xFF000000)) |
+                            outPix[x] = APDFGraphics.ProcessColor(outPix[x], (((int)(tempYawy * invLen) << 24) |
                                                                             ((int)(tempY5 * invLen) & 0xFF0000) |
                                                                                 ((int)(tempY4 * invLen) & 0xFF00) |
                                                                                     ((int)(tempY3 * invLen) & 0xFF)), blendMode);
                             break;
                         case ColorType.Full:
                             outPix[x] = APDFGraphics.ProcessColor(outPix[x],  alphaMap != null ? alphaMap[temp + x] : (byte)255,
-                                        (((int)(tempYawy * invLen) & unchecked((int)0xFF000000)) | ((int)(tempY5 * invLen) & 0xFF0000) | ((int)(tempY4 * invLen) & 0xFF00) | ((int)(tempY3 * invLen) & 0xFF)), blendMode, -1);
+                                        (((int)(tempYawy * invLen) << 24) | ((int)(tempY5 * invLen) & 0xFF0000) | ((int)(tempY4 * invLen) & 0xFF00) | ((int)(tempY3 * invLen) & 0xFF)), blendMode, -1);
                             break;
                     }
                 }

@@ -261,16 +261,16 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 			int[] alpha = new int[256];
 			int temp;
 
-			// Channels are kept in their packed positions (red in bits 0-7, green 8-15, blue
-			// 16-23, alpha 24-31), so the weighted sums can be masked straight back into place
-			// without shifting.
+			// Red, green and blue are kept in their packed positions (red in bits 0-7, green 8-15,
+			// blue 16-23), so their weighted sums can be masked straight back into place without
+			// shifting. Alpha is kept as a plain byte and shifted back into the top byte.
 			for (int i = 0; i < colorPalette.Length; i++)
 			{
 				temp = colorPalette[i];
 				red[i] = temp & 0x000000FF;
 				green[i] = temp & 0x0000FF00;
 				blue[i] = temp & 0x00FF0000;
-				alpha[i] = temp & unchecked((int)0xFF000000);
+				alpha[i] = (temp >> 24) & 0xFF;
 			}
 
 			for (int k = height - 1; k >= 0; k--)
@@ -328,10 +328,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 							pbuffer[i] = unchecked((int)0xFF000000) | ((int)(sampleSumB * fillScale) & 0x00FF0000) | ((int)(sampleSumG * fillScale) & 0x0000FF00) | ((int)(sampleSumR * fillScale) & 0x000000FF);
 							break;
 						case ColorType.Mid:
-							pbuffer[i] = APDFGraphics.ProcessColor(pbuffer[i], ((int)(sampleSumA * fillScale) & unchecked((int)0xFF000000)) | ((int)(sampleSumB * fillScale) & 0x00FF0000) | ((int)(sampleSumG * fillScale) & 0x0000FF00) | ((int)(sampleSumR * fillScale) & 0x000000FF), blendMode);
+							pbuffer[i] = APDFGraphics.ProcessColor(pbuffer[i], ((int)(sampleSumA * fillScale) << 24) | ((int)(sampleSumB * fillScale) & 0x00FF0000) | ((int)(sampleSumG * fillScale) & 0x0000FF00) | ((int)(sampleSumR * fillScale) & 0x000000FF), blendMode);
 							break;
 						case ColorType.Full:
-							pbuffer[i] = APDFGraphics.ProcessColor(pbuffer[i], smaskData == null ? (byte)255 : smaskData[bufferPos + i], ((int)(sampleSumA * fillScale) & unchecked((int)0xFF000000)) | ((int)(sampleSumB * fillScale) & 0x00FF0000) | ((int)(sampleSumG * fillScale) & 0x0000FF00) | ((int)(sampleSumR * fillScale) & 0x000000FF), blendMode, -1);
+							pbuffer[i] = APDFGraphics.ProcessColor(pbuffer[i], smaskData == null ? (byte)255 : smaskData[bufferPos + i], ((int)(sampleSumA * fillScale) << 24) | ((int)(sampleSumB * fillScale) & 0x00FF0000) | ((int)(sampleSumG * fillScale) & 0x0000FF00) | ((int)(sampleSumR * fillScale) & 0x000000FF), blendMode, -1);
 							break;
 					}
 				}

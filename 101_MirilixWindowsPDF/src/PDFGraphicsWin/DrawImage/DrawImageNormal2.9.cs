@@ -312,9 +312,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
             int* row;
             float blue, green, red, weight, srcx, srcy, alpha;
 
-            // Each channel is kept at its own bit position (for example, green stays in bits 8 to
-            // 15). The weighted sum, once averaged and masked, drops back into place without
-            // shifting. Tables are 256 long so any byte index is valid.
+            // Blue, green and red are kept at their own bit position (for example, green stays in
+            // bits 8 to 15). The weighted sum, once averaged and masked, drops back into place
+            // without shifting. Alpha is kept as a plain byte and shifted back into the top byte.
+            // Tables are 256 long so any byte index is valid.
             int[] blues = new int[256];
             int[] greens = new int[256];
             int[] reds = new int[256];
@@ -325,8 +326,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                 blues[x] = tempcolor & 0xff;
                 greens[x] = tempcolor & 0xff00;
                 reds[x] = tempcolor & 0xff0000;
-                // unchecked is needed because 0xff000000 does not fit in a signed int.
-                alphas[x] = tempcolor & unchecked((int)0xff000000);
+                alphas[x] = (tempcolor >> 24) & 0xff;
             }
             int offset;
             int lowerX, upperX, lowerY, upperY;
@@ -437,10 +437,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                     row[x] = unchecked((int)0xff000000) | ((int)(red * weight_adj) & 0xff0000) | ((int)(green * weight_adj) & 0x00ff00) | ((int)(blue * weight_adj) & 0x0000ff);
                                     break;
                                 case ColorType.Mid:
-                                    row[x] = APDFGraphics.ProcessColor(row[x], ((int)(alpha * weight_adj) & unchecked((int)0xff000000)) | ((int)(red * weight_adj) & 0xff0000) | ((int)(green * weight_adj) & 0x00ff00) | ((int)(blue * weight_adj) & 0x0000ff), BlendMode);
+                                    row[x] = APDFGraphics.ProcessColor(row[x], ((int)(alpha * weight_adj) << 24) | ((int)(red * weight_adj) & 0xff0000) | ((int)(green * weight_adj) & 0x00ff00) | ((int)(blue * weight_adj) & 0x0000ff), BlendMode);
                                     break;
                                 case ColorType.Full:
-                                    row[x] = APDFGraphics.ProcessColor(row[x], sMask == null ? (byte)255 : sMask[bitmap_coord + x], ((int)(alpha * weight_adj) & unchecked((int)0xff000000)) | ((int)(red * weight_adj) & 0xff0000) | ((int)(green * weight_adj) & 0x00ff00) | ((int)(blue * weight_adj) & 0x0000ff), BlendMode, -1);
+                                    row[x] = APDFGraphics.ProcessColor(row[x], sMask == null ? (byte)255 : sMask[bitmap_coord + x], ((int)(alpha * weight_adj) << 24) | ((int)(red * weight_adj) & 0xff0000) | ((int)(green * weight_adj) & 0x00ff00) | ((int)(blue * weight_adj) & 0x0000ff), BlendMode, -1);
                                     break;
                             }
                             alpha2_xvalues[lowerX] = 1;
@@ -474,12 +474,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                     row[x] = unchecked((int)0xff000000) | ((int)(red / weight) & 0xff0000) | ((int)(green / weight) & 0x00ff00) | ((int)(blue / weight) & 0x0000ff);
                                     break;
                                 case ColorType.Mid:
-                                    row[x] = APDFGraphics.ProcessColor(row[x], ((int)(alpha / weight) & unchecked((int)0xff000000)) | ((int)(red / weight) & 0xff0000) | ((int)(green / weight) & 0x00ff00) | ((int)(blue / weight) & 0x0000ff), BlendMode);
+                                    row[x] = APDFGraphics.ProcessColor(row[x], ((int)(alpha / weight) << 24) | ((int)(red / weight) & 0xff0000) | ((int)(green / weight) & 0x00ff00) | ((int)(blue / weight) & 0x0000ff), BlendMode);
                                     break;
                                 case ColorType.Full:
                                     // Like the other Full writes in this method, this passes -1
                                     // because the palette already carries the dimming.
-                                    row[x] = APDFGraphics.ProcessColor(row[x], sMask == null ? (byte)255 : sMask[bitmap_coord + x], ((int)(alpha / weight) & unchecked((int)0xff000000)) | ((int)(red / weight) & 0xff0000) | ((int)(green / weight) & 0x00ff00) | ((int)(blue / weight) & 0x0000ff), BlendMode, -1);
+                                    row[x] = APDFGraphics.ProcessColor(row[x], sMask == null ? (byte)255 : sMask[bitmap_coord + x], ((int)(alpha / weight) << 24) | ((int)(red / weight) & 0xff0000) | ((int)(green / weight) & 0x00ff00) | ((int)(blue / weight) & 0x0000ff), BlendMode, -1);
                                     break;
                             }
 
