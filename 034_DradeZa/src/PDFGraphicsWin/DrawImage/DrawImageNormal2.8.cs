@@ -55,7 +55,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             float totalValue = 1 / (yScale * xScale);
 
             // From here on the scales are half-widths of the box around the sample point. The x
-            // scale sizes the vertical extent and the y scale sizes the horizontal one.
+            // scale sizes the horizontal extent and the y scale sizes the vertical one.
             yScale = yScale / 2;
             xScale = xScale / 2;
 
@@ -134,8 +134,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     // so the page shows through.
                     if (xTemp >= 0 && yTemp >= 0 && xTemp < m_iWidth && yTemp < m_iHeight)
                     {
-                        float floatY1 = (yTemp - xScale);
-                        float floatY2 = (yTemp + xScale);
+                        float floatY1 = (yTemp - yScale);
+                        float floatY2 = (yTemp + yScale);
 
                         var y1 = (int)(floatY1);
                         var y2 = (int)(floatY2);
@@ -166,8 +166,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
                         offset = y1 * m_iStride;
 
-                        float floatX1 = (xTemp - yScale);
-                        float floatX2 = (xTemp + yScale);
+                        float floatX1 = (xTemp - xScale);
+                        float floatX2 = (xTemp + xScale);
 
                         var x1 = (int)(floatX1);
                         var x2 = (int)(floatX2);
@@ -387,8 +387,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
                     if (xTemp >= 0 && yTemp >= 0 && xTemp < m_iWidth && yTemp < m_iHeight)
                     {
-                        float floatY1 = (yTemp - xScale);
-                        float floatY2 = (yTemp + xScale);
+                        float floatY1 = (yTemp - yScale);
+                        float floatY2 = (yTemp + yScale);
 
                         var y1 = (int)(floatY1);
                         var y2 = (int)(floatY2);
@@ -411,8 +411,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
                         offset = y1 * m_iStride;
 
-                        float floatX1 = (xTemp - yScale);
-                        float floatX2 = (xTemp + yScale);
+                        float floatX1 = (xTemp - xScale);
+                        float floatX2 = (xTemp + xScale);
 
                         var x1 = (int)(floatX1);
                         var x2 = (int)(floatX2);
@@ -612,8 +612,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
                     if (xTemp >= 0 && yTemp >= 0 && xTemp < m_iWidth && yTemp < m_iHeight)
                     {
-                        float floatY1 = (yTemp - xScale);
-                        float floatY2 = (yTemp + xScale);
+                        float floatY1 = (yTemp - yScale);
+                        float floatY2 = (yTemp + yScale);
 
                         var y1 = (int)(floatY1);
                         var y2 = (int)(floatY2);
@@ -636,8 +636,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
                         offset = y1 * m_iStride;
 
-                        float floatX1 = (xTemp - yScale);
-                        float floatX2 = (xTemp + yScale);
+                        float floatX1 = (xTemp - xScale);
+                        float floatX2 = (xTemp + xScale);
 
                         var x1 = (int)(floatX1);
                         var x2 = (int)(floatX2);

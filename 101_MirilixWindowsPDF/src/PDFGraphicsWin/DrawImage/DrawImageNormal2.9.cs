@@ -120,8 +120,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                         // Box edges are srcy plus or minus the half extent. With srcy 10.3 and
                         // half extent 2, the box spans 8.3 to 12.3. Row 8 gets weight 0.7, row 12
                         // gets 0.3, and rows 9 to 11 get 1, for a total of 4.
-                        distanceLY = srcy - fWidthScaleFactor;
-                        distanceUY = srcy + fWidthScaleFactor;
+                        distanceLY = srcy - fHeightScaleFactor;
+                        distanceUY = srcy + fHeightScaleFactor;
                         lowerY = (int)distanceLY;
                         upperY = (int)distanceUY;
                         // When the box crosses row 0, it is clipped to row 0 with full weight. The
@@ -151,8 +151,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                         // row inside the sum.
                         offset = lowerY * m_iStride;
 
-                        distanceLX = srcx - fHeightScaleFactor;
-                        distanceUX = srcx + fHeightScaleFactor;
+                        distanceLX = srcx - fWidthScaleFactor;
+                        distanceUX = srcx + fWidthScaleFactor;
                         lowerX = (int)distanceLX;
                         upperX = (int)distanceUX;
                         if (lowerX > 0)
@@ -357,8 +357,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 
                     if (srcx >= 0 && srcy >= 0 && srcx < m_iWidth && srcy < m_iHeight)
                     {
-                        distanceLY = srcy - fWidthScaleFactor;
-                        distanceUY = srcy + fWidthScaleFactor;
+                        distanceLY = srcy - fHeightScaleFactor;
+                        distanceUY = srcy + fHeightScaleFactor;
                         lowerY = (int)distanceLY;
                         upperY = (int)distanceUY;
                         if (lowerY > 0)
@@ -382,8 +382,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                         }
                         offset = lowerY * m_iStride;
 
-                        distanceLX = srcx - fHeightScaleFactor;
-                        distanceUX = srcx + fHeightScaleFactor;
+                        distanceLX = srcx - fWidthScaleFactor;
+                        distanceUX = srcx + fWidthScaleFactor;
                         lowerX = (int)distanceLX;
                         upperX = (int)distanceUX;
                         if (lowerX > 0)
@@ -575,8 +575,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 
                     if (srcx >= 0 && srcy >= 0 && srcx < m_iWidth && srcy < m_iHeight)
                     {
-                        distanceLY = srcy - fWidthScaleFactor;
-                        distanceUY = srcy + fWidthScaleFactor;
+                        distanceLY = srcy - fHeightScaleFactor;
+                        distanceUY = srcy + fHeightScaleFactor;
                         lowerY = (int)distanceLY;
                         upperY = (int)distanceUY;
                         if (lowerY > 0)
@@ -600,8 +600,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                         }
                         offset = lowerY * m_iStride;
 
-                        distanceLX = srcx - fHeightScaleFactor;
-                        distanceUX = srcx + fHeightScaleFactor;
+                        distanceLX = srcx - fWidthScaleFactor;
+                        distanceUX = srcx + fWidthScaleFactor;
                         lowerX = (int)distanceLX;
                         upperX = (int)distanceUX;
                         if (lowerX > 0)
