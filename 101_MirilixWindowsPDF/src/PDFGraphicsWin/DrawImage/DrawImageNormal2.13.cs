@@ -454,7 +454,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 						dest[destX] = APDFGraphics.ProcessColor(dest[destX], ((int)(sumA * norm) << 24) | ((int)(sumR * norm) & 0xFF0000) | ((int)(sumG * norm) & 0xFF00) | ((int)(sumB * norm) & 0xFF), blendMode);
 						break;
 					case ColorType.Full:
-						dest[destX] = APDFGraphics.ProcessColor(dest[destX], (transparencyData == null) ? byte.MaxValue : transparencyData[maskOffset + destX], ((int)(sumA * norm) << 24) | ((int)(sumR * norm) & 0xFF0000) | ((int)(sumG * norm) & 0xFF00) | ((int)(sumB * norm) & 0xFF), blendMode, pDimValue);
+						dest[destX] = APDFGraphics.ProcessColor(dest[destX], (transparencyData == null) ? byte.MaxValue : transparencyData[maskOffset + destX], ((int)(sumA * norm) << 24) | ((int)(sumR * norm) & 0xFF0000) | ((int)(sumG * norm) & 0xFF00) | ((int)(sumB * norm) & 0xFF), blendMode, -1);
 						break;
 					}
 					destX++;
