@@ -85,13 +85,13 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 int iVal = iValMap[oo];
 
-                // Each lookup keeps its channel at its original bit position. A weighted sum of
-                // them therefore lands in the same position, and masking the averaged result
-                // recovers the channel without shifting.
+                // Blue, green and red keep their original bit position. A weighted sum of them
+                // therefore lands in the same position, and masking the averaged result recovers
+                // the channel without shifting. Alpha is kept as a plain byte and shifted back.
                 iBMap[oo] = (int)(((uint)iVal & 0xFF) << 0);
                 iGMap[oo] = (int)(((uint)iVal & 0xFF00) << 0);
                 iRMap[oo] = (int)(((uint)iVal & 0xFF0000) << 0);
-                iMaskMap[oo] = (int)(((uint)iVal & 0xFF000000) << 0);
+                iMaskMap[oo] = (int)(((uint)iVal >> 24) & 0xFF);
             }
 
             // This is set when the box is clipped by the image border. Such pixels are divided by
@@ -228,7 +228,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                     break;
 
                                 case ColorType.Mid:
-                                    pC[x] = APDFGraphics.ProcessColor(pC[x], (Int32)((alpa * totalValue)) & unchecked((int)0xFF000000) | (Int32)((red * totalValue)) & 0xFF0000 | (Int32)((green * totalValue)) & 0xFF00 | (Int32)((colorTotal * totalValue)) & 0xFF, oMode);
+                                    pC[x] = APDFGraphics.ProcessColor(pC[x], (Int32)((alpa * totalValue)) << 24 | (Int32)((red * totalValue)) & 0xFF0000 | (Int32)((green * totalValue)) & 0xFF00 | (Int32)((colorTotal * totalValue)) & 0xFF, oMode);
 
                                     break;
 
@@ -236,7 +236,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                     // The page mask is taken from the page-sized buffer at this
                                     // pixel's page position. Dimming is passed as -1 here, because
                                     // BuildTempPalette has already applied it to the palette.
-                                    pC[x] = APDFGraphics.ProcessColor(pC[x], oMask != null ? oMask[offset1 + x] : (byte)255, (Int32)((alpa * totalValue)) & unchecked((int)0xFF000000) | (Int32)((red * totalValue)) & 0xFF0000 | (Int32)((green * totalValue)) & 0xFF00 | (Int32)((colorTotal * totalValue)) & 0xFF, oMode, -1);
+                                    pC[x] = APDFGraphics.ProcessColor(pC[x], oMask != null ? oMask[offset1 + x] : (byte)255, (Int32)((alpa * totalValue)) << 24 | (Int32)((red * totalValue)) & 0xFF0000 | (Int32)((green * totalValue)) & 0xFF00 | (Int32)((colorTotal * totalValue)) & 0xFF, oMode, -1);
 
                                     break;
                             }
@@ -282,14 +282,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                     break;
 
                                 case ColorType.Mid:
-                                    pC[x] = APDFGraphics.ProcessColor(pC[x], (Int32)((alpa / total)) & unchecked((int)0xFF000000) | (Int32)((red / total)) & 0xFF0000 | (Int32)((green / total)) & 0xFF00 | (Int32)((colorTotal / total)) & 0xFF, oMode);
+                                    pC[x] = APDFGraphics.ProcessColor(pC[x], (Int32)((alpa / total)) << 24 | (Int32)((red / total)) & 0xFF0000 | (Int32)((green / total)) & 0xFF00 | (Int32)((colorTotal / total)) & 0xFF, oMode);
 
                                     break;
 
                                 case ColorType.Full:
-                                    // This clipped path passes pDimValue, whereas the unclipped
-                                    // path passes -1.
-                                    pC[x] = APDFGraphics.ProcessColor(pC[x], oMask != null ? oMask[offset1 + x] : (byte)255, (Int32)((alpa / total)) & unchecked((int)0xFF000000) | (Int32)((red / total)) & 0xFF0000 | (Int32)((green / total)) & 0xFF00 | (Int32)((colorTotal / total)) & 0xFF, oMode, pDimValue);
+                                    pC[x] = APDFGraphics.ProcessColor(pC[x], oMask != null ? oMask[offset1 + x] : (byte)255, (Int32)((alpa / total)) << 24 | (Int32)((red / total)) & 0xFF0000 | (Int32)((green / total)) & 0xFF00 | (Int32)((colorTotal / total)) & 0xFF, oMode, -1);
 
                                     break;
                             }
@@ -1063,7 +1061,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 iBMap[oo] = (int)(((uint)iVal & 0xFF) << 0);
                 iGMap[oo] = (int)(((uint)iVal & 0xFF00) << 0);
                 iRMap[oo] = (int)(((uint)iVal & 0xFF0000) << 0);
-                iMaskMap[oo] = (int)(((uint)iVal & 0xFF000000) << 0);
+                iMaskMap[oo] = (int)(((uint)iVal >> 24) & 0xFF);
             }
 
             byte[] aIn = m_oData;
@@ -1131,14 +1129,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             break;
 
                         case ColorType.Mid:
-                            pC[x] = APDFGraphics.ProcessColor(pC[x], (Int32)((iMask * totalValue)) & unchecked((int)0xFF000000) | (Int32)((iRed * totalValue)) & 0xFF0000 | (Int32)((iGreen * totalValue)) & 0xFF00 | (Int32)((iBlue * totalValue)) & 0xFF, oMode);
+                            pC[x] = APDFGraphics.ProcessColor(pC[x], (Int32)((iMask * totalValue)) << 24 | (Int32)((iRed * totalValue)) & 0xFF0000 | (Int32)((iGreen * totalValue)) & 0xFF00 | (Int32)((iBlue * totalValue)) & 0xFF, oMode);
 
                             break;
 
                         case ColorType.Full:
-                            // pDimValue is passed on here even though BuildTempPalette has already
-                            // received it.
-                            pC[x] = APDFGraphics.ProcessColor(pC[x], oMask != null ? oMask[offset1 + x] : (byte)255, (Int32)((iMask * totalValue)) & unchecked((int)0xFF000000) | (Int32)((iRed * totalValue)) & 0xFF0000 | (Int32)((iGreen * totalValue)) & 0xFF00 | (Int32)((iBlue * totalValue)) & 0xFF, oMode, pDimValue);
+                            pC[x] = APDFGraphics.ProcessColor(pC[x], oMask != null ? oMask[offset1 + x] : (byte)255, (Int32)((iMask * totalValue)) << 24 | (Int32)((iRed * totalValue)) & 0xFF0000 | (Int32)((iGreen * totalValue)) & 0xFF00 | (Int32)((iBlue * totalValue)) & 0xFF, oMode, -1);
 
                             break;
                     }
