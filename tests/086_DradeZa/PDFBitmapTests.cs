@@ -1,5 +1,6 @@
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix.Core.Graphics;
 using Xunit;
 
 namespace Mirilix.Tests.Part086
@@ -21,6 +22,21 @@ namespace Mirilix.Tests.Part086
 
             Assert.Equal(0x81, row[0]);
             Assert.Equal(0xB0, row[1]);
+        }
+
+        /// <summary>
+        /// A white fill of pixels 2 to 4 of a 1bpp image sets those bits only, although both edges
+        /// of the span fall in the same byte.
+        /// </summary>
+        [Fact]
+        public void OneBitFillWhoseEdgesShareAByteStaysInsideItsRectangle()
+        {
+            var bitmap = new PDFBitmap(16, 1, PDFPixelFormat.Format1bppIndexed);
+
+            bitmap.FillRectangle(BBColor.White, new BBRectangle(2, 0, 3, 1));
+
+            Assert.Equal(0x38, bitmap.GetBytes()[0]);
+            Assert.Equal(0x00, bitmap.GetBytes()[1]);
         }
     }
 }

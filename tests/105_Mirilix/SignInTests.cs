@@ -70,5 +70,33 @@ namespace Mirilix.Tests.AuthServer
                 Assert.Same(Startup.OAuthOptions.AccessTokenFormat, new AccountController().AccessTokenFormat);
             }
         }
+
+        // A browser names its languages with weights ("en-US,en;q=0.9"): the sign-in takes the first one and goes on to
+        // the account check, as without the header.
+        [Fact]
+        public void A_sign_in_from_a_browser_that_lists_weighted_languages_reaches_the_account_check()
+        {
+            CachedSettings.SetValue(null, new Mirilix.Studio.Settings());
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string url = "http://" + IPAddress.Loopback + ":" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            listener.Stop();
+            Startup.OAuthOptions.AllowInsecureHttp = true;
+
+            using (WebApp.Start(url, app =>
+            {
+                app.SetDataProtectionProvider(new MachineKeyProtection());
+                new Startup().Configuration(app);
+            }))
+            using (var http = new HttpClient())
+            {
+                http.DefaultRequestHeaders.Add("Accept-Language", "en-US,en;q=0.9");
+                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "password" }, { "username", "ann@example.com" }, { "password", "wrong" } });
+                HttpResponseMessage answer = http.PostAsync(url + "token", form).Result;
+
+                Assert.Equal(HttpStatusCode.BadRequest, answer.StatusCode);
+                Assert.Contains(answer.Headers, h => h.Value.Contains(HttpExceptionUtility.GetReasonPhraseFor(99998)));
+            }
+        }
     }
 }

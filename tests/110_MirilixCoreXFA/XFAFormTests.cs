@@ -8,7 +8,8 @@ namespace Mirilix.Tests.XFA
 {
     // An XFA form's template packet (as the PDF engine hands it over) opened through 110's own factory: the field,
     // found by its AcroForm name, shows its value, and a value typed into it is taken; with a data packet, the field shows
-    // the data's value, is reached by its rooted address, and what is typed goes back into the data.
+    // the data's value, is reached by its rooted address, and what is typed goes back into the data. A field whose value
+    // is a boolean opens too.
     public class XFAFormTests
     {
         const string Template =
@@ -55,6 +56,18 @@ namespace Mirilix.Tests.XFA
             Assert.True(field.PassValueToXFA("Lin"));
             form.Save(out string formDOM, out string dataDOM);
             Assert.Contains("<name>Lin</name>", dataDOM);
+        }
+
+        [Fact]
+        public void OpensAFormWhoseFieldHoldsABooleanValue()
+        {
+            var streams = new Dictionary<string, string>
+            {
+                { XFAFactory.DomTitleTemplate, Template.Replace("<text>Ada</text>", "<boolean>1</boolean>") }
+            };
+            IXFAForm form = new XFAFactoryImp().CreateXFAForm(streams, null, null, false, null, null, "form.pdf");
+
+            Assert.Equal("1", (form.GetCorrespondingXFAFormField("form1[0].name[0]") as IXFAField)?.DisplayValue);
         }
     }
 }

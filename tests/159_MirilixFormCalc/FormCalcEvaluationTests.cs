@@ -40,6 +40,24 @@ namespace Mirilix.Tests.FormCalc
         }
 
         [Fact]
+        public void ATakenElseIfBranchThatYieldsNullDoesNotRunTheElse()
+        {
+            Assert.Equal(AST.literal.NewInteger(0), Run("var n = 0\nif (1 == 2) then n = 1 elseif (1 == 1) then null else n = 2 endif\nn"));
+        }
+
+        [Fact]
+        public void AnIndexedAssignmentIsReadBack()
+        {
+            Assert.Equal(AST.literal.NewInteger(5), Run("a[1] = 5\na[1]"));
+        }
+
+        [Fact]
+        public void AStringLiteralKeepsAnEscapedQuoteAtItsEnd()
+        {
+            Assert.Equal(AST.literal.NewStringLiteral("a\"\""), Run("\"a\"\"\""));
+        }
+
+        [Fact]
         public void LoopsAndUserFunctions()
         {
             Assert.Equal(AST.literal.NewInteger(15), Run("var i = 0\nvar s = 0\nwhile (i < 5) do i = i + 1\ns = s + i endwhile\ns"));

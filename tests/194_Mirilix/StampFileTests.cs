@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using Mirilix.Utilities.Stamp;
 using Xunit;
@@ -69,6 +70,23 @@ namespace Mirilix.Tests.Part194
                 Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(20, 20).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(1, 1).ToArgb());
             }
+        }
+
+        // A stamp file that a zip tool has rewritten with an entry for a folder still opens.
+        [Fact]
+        public void ReadsAStampWhoseArchiveHoldsAFolderEntry()
+        {
+            TSAnnotation stamp = new TSAnnotation(new RectangleF(0, 0, 40, 40));
+            stamp.AddObject(new TSRectangle(stamp.NextAvailableIndex, new RectangleF(5, 5, 30, 30), 1, Color.Blue, Color.Red, true));
+            Assert.True(stamp.SaveToFile(m_sFile));
+            using (ZipArchive zip = ZipFile.Open(m_sFile, ZipArchiveMode.Update))
+            {
+                zip.CreateEntry("images/");
+            }
+
+            TSAnnotation read = TSAnnotation.LoadFromFile(m_sFile);
+            Assert.NotNull(read);
+            Assert.Single(read.TSObjects.OfType<TSRectangle>());
         }
     }
 }
