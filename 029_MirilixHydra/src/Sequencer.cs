@@ -448,7 +448,7 @@ namespace Mirilix.Hydra
             {
                 obj.job.EndingStage(JobStageEnum.Conversion);
                 obj.job.EndingStage(JobStageEnum.QueuedJobs);
-                ServerReadyCheck();
+                ServerReadyCheck(true);
             }
         }
 
@@ -462,11 +462,6 @@ namespace Mirilix.Hydra
             obj.job.EndingStage(JobStageEnum.QueuedJobs);
             obj.job.FailedJob();
             ServerReadyCheck(counted);
-        }
-
-        private static void ServerReadyCheck()
-        {
-            ServerReadyCheck(true);
         }
 
         private static void ServerReadyCheck(bool counted)

@@ -75,6 +75,22 @@ namespace Mirilix.Studio.Management
         }
 
         /// <summary>
+        /// Runs the call under the impersonation on a pool thread, off the Windows Forms UI thread.
+        /// The call is waited on there, so the impersonation begins and is undone on that same
+        /// thread, and the whole call runs under the impersonation scope.
+        /// </summary>
+        private Task<T> RunImpersonated<T>(Func<Task<T>> call)
+        {
+            return Task.Run(() =>
+            {
+                using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
+                {
+                    return call().GetAwaiter().GetResult();
+                }
+            });
+        }
+
+        /// <summary>
         /// Attempts to establish a successful connection
         /// </summary>
         public async Task<bool> CanEstablishConnection()
@@ -84,17 +100,7 @@ namespace Mirilix.Studio.Management
             // server.
             try
             {
-                // The impersonation is undone when this block exits, which only happens after the
-                // check finishes, so the whole check runs under the impersonation scope.
-                return await Task.Run(() =>
-                {
-                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
-                    {
-                        // The check is waited on here so the impersonation begins and is undone
-                        // on the same pool thread, off the Windows Forms UI thread.
-                        return this.m_impersonatedDbConnection.CanEstablishConnection().GetAwaiter().GetResult();
-                    }
-                }).ConfigureAwait(false);
+                return await RunImpersonated(() => this.m_impersonatedDbConnection.CanEstablishConnection()).ConfigureAwait(false);
             }
             catch
             {
@@ -111,13 +117,7 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                return await Task.Run(() =>
-                {
-                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
-                    {
-                        return this.m_impersonatedDbConnection.DoesDatabaseExist(databaseName).GetAwaiter().GetResult();
-                    }
-                }).ConfigureAwait(false);
+                return await RunImpersonated(() => this.m_impersonatedDbConnection.DoesDatabaseExist(databaseName)).ConfigureAwait(false);
             }
             catch
             {
@@ -134,13 +134,7 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                return await Task.Run(() =>
-                {
-                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
-                    {
-                        return this.m_impersonatedDbConnection.IsCloud(databaseName).GetAwaiter().GetResult();
-                    }
-                }).ConfigureAwait(false);
+                return await RunImpersonated(() => this.m_impersonatedDbConnection.IsCloud(databaseName)).ConfigureAwait(false);
             }
             catch
             {
@@ -157,13 +151,7 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                return await Task.Run(() =>
-                {
-                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
-                    {
-                        return this.m_impersonatedDbConnection.IsEnterprise(databaseName).GetAwaiter().GetResult();
-                    }
-                }).ConfigureAwait(false);
+                return await RunImpersonated(() => this.m_impersonatedDbConnection.IsEnterprise(databaseName)).ConfigureAwait(false);
             }
             catch
             {
@@ -180,13 +168,7 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                return await Task.Run(() =>
-                {
-                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
-                    {
-                        return this.m_impersonatedDbConnection.GetDatabaseVersion(databaseName).GetAwaiter().GetResult();
-                    }
-                }).ConfigureAwait(false);
+                return await RunImpersonated(() => this.m_impersonatedDbConnection.GetDatabaseVersion(databaseName)).ConfigureAwait(false);
             }
             catch
             {
@@ -205,13 +187,7 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                return await Task.Run(() =>
-                {
-                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
-                    {
-                        return this.m_impersonatedDbConnection.HasAccessToDatabase(databaseName).GetAwaiter().GetResult();
-                    }
-                }).ConfigureAwait(false);
+                return await RunImpersonated(() => this.m_impersonatedDbConnection.HasAccessToDatabase(databaseName)).ConfigureAwait(false);
             }
             catch
             {
@@ -228,13 +204,7 @@ namespace Mirilix.Studio.Management
         {
             try
             {
-                return await Task.Run(() =>
-                {
-                    using (WindowsIdentityImpersonation identity = new WindowsIdentityImpersonation(this.m_samAccountName, this.m_domainName, this.m_password))
-                    {
-                        return this.m_impersonatedDbConnection.HasCorrectPermissions(databaseName).GetAwaiter().GetResult();
-                    }
-                }).ConfigureAwait(false);
+                return await RunImpersonated(() => this.m_impersonatedDbConnection.HasCorrectPermissions(databaseName)).ConfigureAwait(false);
             }
             catch
             {

@@ -368,7 +368,6 @@ namespace Mirilix.DistilleryMS
         {
             // With only an owner password enabled, the default flags below are used.
             if (!settings.HasOwnerEnable && !settings.HasPermissionsEnable) { return true; }
-            bool returnValue = false;
 
             PrivilegesFlags pflags = PrivilegesFlags.CopyFromWAccess |
                                      PrivilegesFlags.AssembleDoc;
@@ -402,9 +401,8 @@ namespace Mirilix.DistilleryMS
                 settings.PermissionsPassword,
                 settings.OwnerPassword,
                 pflags);
-            returnValue = true;
 
-            return returnValue;
+            return true;
         }
 
         public void ResizePages(List<PageSize> pageSizes)

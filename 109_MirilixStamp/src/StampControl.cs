@@ -186,9 +186,10 @@ namespace Mirilix.Stamp
                 ZipEntry entry;
 				while ((entry = oZipInputStream.GetNextEntry()) != null)
 				{
-					string sDestinationFile = m_sTempPath + System.IO.Path.GetFileName(entry.Name);
+					string sEntryFileName = System.IO.Path.GetFileName(entry.Name);
+					string sDestinationFile = m_sTempPath + sEntryFileName;
 
-					if (System.IO.Path.GetFileName(entry.Name) != String.Empty)
+					if (sEntryFileName != String.Empty)
 					{
                         using FileStream oStreamWriter = File.Create(sDestinationFile);
 

@@ -179,7 +179,6 @@ namespace Mirilix.Distillery
 			{
 				return true;
 			}
-			bool result = false;
 			// Without permission settings this base value is used as is. With them, a different
 			// base is taken and each enabled permission is ORed in. The level is always Low128.
 			PrivilegesFlags privilegesFlags = unchecked((PrivilegesFlags)(-4));
@@ -220,8 +219,7 @@ namespace Mirilix.Distillery
 				}
 			}
 			_doc.SetSecurityPrivilegeFlags(EncryptionLevelEnum.RC4, settings.PermissionsPassword, settings.OwnerPassword, privilegesFlags);
-			result = true;
-			return result;
+			return true;
 		}
 
 		public void ResizePages(APageSetup pageSetup, int orientation)

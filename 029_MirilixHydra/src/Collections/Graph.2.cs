@@ -253,9 +253,7 @@ namespace Mirilix.Hydra.Collections
 
 			// A volatile edge can only lead to the target or to names that are already keys of the
 			// forward table, meaning nodes with some fixed outgoing edge.
-			ArrayList targets = new ArrayList();
-			foreach (string key in this.m_oForward.Keys)
-				targets.Add(key);
+			ArrayList targets = new ArrayList(this.m_oForward.Keys);
 			if (!targets.Contains(end))
 				targets.Add(end);
 

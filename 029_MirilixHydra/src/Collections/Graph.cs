@@ -251,11 +251,7 @@ namespace Mirilix.Hydra.Collections
                 }
             }
 
-            List<string> volatileTargets = new List<string>();
-            foreach (string key in m_oForward.Keys)
-            {
-                volatileTargets.Add(key);
-            }
+            List<string> volatileTargets = new List<string>(m_oForward.Keys);
             if (!volatileTargets.Contains(end))
             {
                 volatileTargets.Add(end);

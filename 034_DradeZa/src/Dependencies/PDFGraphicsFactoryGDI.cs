@@ -120,8 +120,7 @@ namespace DradeZa.Dependencies
 
         public Mirilix.Core.Graphics.BBRectangleF[] GetPathScans(PDFPath pPath)
         {
-            var bbPath = new GDI.PDFGraphicsPathGDI(pPath);
-            using (bbPath.GraphicsPath)
+            using (var bbPath = new GDI.PDFGraphicsPathGDI(pPath))
             using (var region = new Region(bbPath.GraphicsPath))
             {
                 // The identity matrix returns the region scans in path coordinates unchanged.

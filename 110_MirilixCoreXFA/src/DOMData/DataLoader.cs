@@ -289,29 +289,7 @@ namespace Mirilix.Core.XFA.DOMData
                 return true;
             }
 
-            if (att.Name.Namespace == XFA_DATA_NS || EXCLUDED_NS.Contains(att.Name.Namespace))
-            {
-                return true;
-            }
-
-            var excludedAttrs = new List<String>
-            {
-                "nil"
-            };
-
-            XNamespace xmlInstanceNS = EXCLUDE_NS_XML_INSTANCE;
-
-            foreach (var excludedAttr in excludedAttrs)
-            {
-                var excludedAttrName = xmlInstanceNS + excludedAttr;
-
-                if (att.Name == excludedAttrName)
-                {
-                    return true;
-                }
-            }
-            
-            return false;
+            return att.Name.Namespace == XFA_DATA_NS || EXCLUDED_NS.Contains(att.Name.Namespace);
         }
 
         private bool HoldsRichText(XElement pElem)

@@ -210,15 +210,15 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                 {
                     // Custom Properties
                     case "bottomInset":
-                        // StringValue is null for insets that were never set from text, so those
-                        // fall back to the formatted measurement.
-                        return new JSXFAVal(jsXFAType.JSString, bottomInset.StringValue ?? bottomInset.ToString());
+                        // ToString gives the source text, or the formatted measurement for insets
+                        // that were never set from text.
+                        return new JSXFAVal(jsXFAType.JSString, bottomInset.ToString());
                     case "leftInset":
-                        return new JSXFAVal(jsXFAType.JSString, leftInset.StringValue ?? leftInset.ToString());
+                        return new JSXFAVal(jsXFAType.JSString, leftInset.ToString());
                     case "rightInset":
-                        return new JSXFAVal(jsXFAType.JSString, rightInset.StringValue ?? rightInset.ToString());
+                        return new JSXFAVal(jsXFAType.JSString, rightInset.ToString());
                     case "topInset":
-                        return new JSXFAVal(jsXFAType.JSString, topInset.StringValue ?? topInset.ToString());
+                        return new JSXFAVal(jsXFAType.JSString, topInset.ToString());
 
                     default:
                         return base.GetXFAProperty(pPropertyName);

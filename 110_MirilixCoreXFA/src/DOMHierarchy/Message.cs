@@ -207,17 +207,14 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 					PCData	= value,
 				};
 
-				if (Texts.Count == 0)
-				{
-					this.nodes.append(text);
-				}
-				else if (!Texts.Any(t => string.IsNullOrEmpty(t.name)))
+				var unnamedText	= Texts.FirstOrDefault(t => string.IsNullOrEmpty(t.name));
+				if (unnamedText == null)
 				{
 					this.nodes.append(text);
 				}
 				else
 				{
-					Texts.First(t => string.IsNullOrEmpty(t.name)).PCData	= value;
+					unnamedText.PCData	= value;
 				}
 			}
 		}

@@ -226,7 +226,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             // Relevant follows the same rule: omitted when it is null and there is no template.
             if ((TemplateRef == null && relevant != null) || (TemplateRef != null && relevant != (TemplateRef as PageArea).relevant))
             {
-                retElem.Add(new XAttribute("relevant", (this.relevant ?? string.Empty).ToString()));
+                retElem.Add(new XAttribute("relevant", this.relevant ?? string.Empty));
             }
 
             return SerializeRecur(retElem);

@@ -616,7 +616,6 @@ namespace Mirilix.Core.XFA.DOMLayout
         {
             var currentScopeChildren = oldParent.ChildContent;
             var deepestChild = newParent;
-            int addedIndex = 0;
             for (int i = indexStart; i < oldParent.ChildContent.Count; ++i)
             {
                 if (currentScopeChildren[i] is FieldDrawLayoutContent ||
@@ -626,7 +625,6 @@ namespace Mirilix.Core.XFA.DOMLayout
                     if (newContent != null)
                     {
                         newParent.ForceAddContent(newContent);
-                        ++addedIndex;
                     }
                 }
                 else if (currentScopeChildren[i] is SubformLayoutContent ||
@@ -639,7 +637,6 @@ namespace Mirilix.Core.XFA.DOMLayout
                         deepestChild = newlyAdded as SubformLayoutContent;
                         ForceBuildSplit(currentScopeChildren[i] as SubformLayoutContent,
                             ref deepestChild, 0);
-                        ++addedIndex;
                     }
                 }
             }

@@ -220,26 +220,24 @@ namespace Mirilix.Core.XFA.DOMRoots
                     case NodeListChangeType.insert:
                         // Anchors are honoured only when they are direct children of the dataset;
                         // otherwise the target is appended at the end.
+                        if (_XDataset.Elements().Contains(target)) break;
                         if (placementAnchor != null && _XDataset.Elements().Contains(placementAnchor))
                         {
-                            if (_XDataset.Elements().Contains(target)) break;
                             placementAnchor.AddBeforeSelf(target);
                         }
                         else
                         {
-                            if (_XDataset.Elements().Contains(target)) break;
                             _XDataset.Add(target);
                         }
                         break;
                     case NodeListChangeType.insertAfter:
+                        if (_XDataset.Elements().Contains(target)) break;
                         if (placementAnchor != null && _XDataset.Elements().Contains(placementAnchor))
                         {
-                            if (_XDataset.Elements().Contains(target)) break;
                             placementAnchor.AddAfterSelf(target);
                         }
                         else
                         {
-                            if (_XDataset.Elements().Contains(target)) break;
                             _XDataset.Add(target);
                         }
                         break;

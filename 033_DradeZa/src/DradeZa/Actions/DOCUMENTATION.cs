@@ -145,13 +145,7 @@ namespace DradeZa.Actions {
         }
         private static DradeZa.Annotations.AnnotationHyperlink FindLink(DradeZa.Page pPage, DradeZa.PDFTypes.PDFDictionary pDict) {
             pPage.LoadAnnotations(false);
-            foreach (DradeZa.Annotations.Annotation annotation in pPage.Annotations) {
-                DradeZa.Annotations.AnnotationHyperlink link = annotation as DradeZa.Annotations.AnnotationHyperlink;
-                if (link != null && object.ReferenceEquals(link.GetDictionary(), pDict)) {
-                    return link;
-                }
-            }
-            return null;
+            return pPage.FindAnnotation(annotation => annotation is DradeZa.Annotations.AnnotationHyperlink && object.ReferenceEquals(((DradeZa.Annotations.AnnotationHyperlink)annotation).GetDictionary(), pDict)) as DradeZa.Annotations.AnnotationHyperlink;
         }
         /// <summary>
         /// Called before the page flattens. Performs any operations required before flattening.

@@ -1354,7 +1354,7 @@ namespace DradeZa.DocumentManagementSystems
                         if (oDoc == null)
                             return null;
 
-                        if (bReadOnlyForce == false && oDoc != null && GetSiteMatch(oDoc.DMSDocument.RemoteFilePath, out oMatch, out bPartialMatch, true))
+                        if (bReadOnlyForce == false && GetSiteMatch(oDoc.DMSDocument.RemoteFilePath, out oMatch, out bPartialMatch, true))
                             bCheckoutForce = oMatch.GetCheckoutOnOpen(pHyperlink);
 
                         // prompt to fix read only opening if sharepoint file in IE

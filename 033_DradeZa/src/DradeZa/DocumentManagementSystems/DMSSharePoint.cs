@@ -1181,7 +1181,6 @@ namespace DradeZa.DocumentManagementSystems {
                 if (!bIsPdf) {
                   remotestatus = ADMSCheckoutState.none;  // cannot checkout non-pdfs
                 }
-                string tempFileName = Path.GetTempFileName();
 
                 Document dupe;
                 bool bActiveDocOpen = SharePointDocOpenToTab(sRemote, localDocumentPath, out dupe);
@@ -1193,13 +1192,13 @@ namespace DradeZa.DocumentManagementSystems {
                     DMSSharePointDocument dmsDocLocal = new DMSSharePointDocument(DMS, remotestatus,
                       localDocumentPath, dsto.LibraryFolderPlusHiddenSegment, false);
                     tempDMSlist.Add(dmsDocLocal);
-                    DeleteTempFile(tempFileName);
                     continue;
                   }
                 }
 
                 // Downloads go to a temp file first. A failed transfer then never truncates the
                 // existing draft.
+                string tempFileName = Path.GetTempFileName();
                 if (bActiveDocOpen == false && DMS.DownloadFileDetailed(localDocumentPath, sRemote, onlineLastModifiedDateTime, tempFileName, out sErrorMessage)) {
                   try {
                     File.Copy(tempFileName, localDocumentPath, true);

@@ -455,8 +455,8 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
 			}
 			else 
 			{
-				// Copies the indices as they are, so face order is kept when there is a single
-				// group.
+				// Copies the indices of the pFaceCount faces as they are, so face order is kept
+				// when there is a single group.
 				groups.Add(0, new List<UInt32>(pIndexBuffer.Take(pFaceCount*3)));
 			}
 			

@@ -111,22 +111,18 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
             // geometry in the same way.
             if (myPath != null)
             {
+                SharpDX.Direct2D1.PathGeometry aPath = new SharpDX.Direct2D1.PathGeometry(myPDFGraphics.Factory2D);
+                SharpDX.Direct2D1.GeometrySink sink = aPath.Open();
                 if (myPath is SharpDX.Direct2D1.PathGeometry)
                 {
-                    SharpDX.Direct2D1.PathGeometry aPath = new SharpDX.Direct2D1.PathGeometry(myPDFGraphics.Factory2D);
-                    SharpDX.Direct2D1.GeometrySink sink = aPath.Open();
                     (myPath as SharpDX.Direct2D1.PathGeometry).Stream(sink);
-                    sink.Close();
-                    myPath = aPath;
                 }
                 else
                 {
-                    SharpDX.Direct2D1.PathGeometry aPath = new SharpDX.Direct2D1.PathGeometry(myPDFGraphics.Factory2D);
-                    SharpDX.Direct2D1.GeometrySink sink = aPath.Open();
                     myPath.Simplify(SharpDX.Direct2D1.GeometrySimplificationOption.CubicsAndLines, sink);
-                    sink.Close();
-                    myPath = aPath;
                 }
+                sink.Close();
+                myPath = aPath;
             }
 
             // Every instance, copies included, takes the next value of the shared static counter.

@@ -57,7 +57,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
         foreach (String lF in lFiles)
         {
           lI++;
-          // Files from this run are kept, because this run's stripes may already be using them.
+          // Files from this run, or from another process that is still running, are kept,
+          // because that run's stripes may already be using them.
           if (!lF.StartsWith(s_sTempFilePrefix) && !IsOwnedByRunningProcess(lF))
           {
             File.Delete(lF);

@@ -65,6 +65,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                             int lineIndex;
                             int fullWidth;
                             int mask;
+                            // First bit tested in a row's last byte, the lowest bit that holds a
+                            // pixel. For example width 10 gives remainder 2, so the mask starts at
+                            // bit 6; a width that is a multiple of 8 gives 1 << 0, bit 0.
+                            int startMask = kLSB << ((kBitsPerByte - m_iWidth % kBitsPerByte) % kBitsPerByte);
                             switch (pOrthogonal)
                             {
                                 // Both flips read the source rows bottom-up and each row left to
@@ -114,11 +118,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                         // Index of the last byte holding pixels in a row, for
                                         // example width 10 gives 2 bytes and an index of 1.
                                         fullWidth = m_iWidth / kBitsPerByte + ((m_iWidth % kBitsPerByte) > 0 ? 1 : 0) - 1;
-                                        // First bit tested in the last byte, the lowest bit that
-                                        // holds a pixel. For example width 10 gives remainder 2,
-                                        // so the mask starts at bit 6; a width that is a multiple
-                                        // of 8 gives 1 << 0, bit 0.
-                                        mask = kLSB << ((kBitsPerByte - m_iWidth % kBitsPerByte) % kBitsPerByte);
+                                        mask = startMask;
                                         // Bytes are visited from the right and bits from the
                                         // lowest upward, so source columns come out right to left.
                                         for (int j = fullWidth; j >= 0; j--)
@@ -148,7 +148,6 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                         // Number of bytes that hold pixels in one row, rounded up,
                                         // for example width 10 gives 2.
                                         fullWidth = m_iWidth / kBitsPerByte + ((m_iWidth % kBitsPerByte) > 0 ? 1 : 0);
-                                        int startMask = kLSB << ((kBitsPerByte - m_iWidth % kBitsPerByte) % kBitsPerByte);
                                         // Rows are read bottom-up and each row right to left.
                                         for (int i = m_iHeight - 1; i >= 0; i--)
                                         {
@@ -186,7 +185,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                         // when the offset reaches it.
                                         lineMax = m_iHeight * m_iStride;
                                         fullWidth = m_iWidth / kBitsPerByte + ((m_iWidth % kBitsPerByte) > 0 ? 1 : 0) - 1;
-                                        mask = kLSB << ((kBitsPerByte - m_iWidth % kBitsPerByte) % kBitsPerByte);
+                                        mask = startMask;
                                         for (int j = fullWidth; j >= 0; j--)
                                         {
                                             for (int i = mask; i < 256 && widthIndex < m_iWidth; i <<= 1, widthIndex++)
@@ -275,7 +274,6 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                         // The partial starting mask applies to each row's
                                         // rightmost byte; it is reset to bit 0 inside the loop
                                         // and restored for every row.
-                                        int startMask = kLSB << ((kBitsPerByte - m_iWidth % kBitsPerByte) % kBitsPerByte);
                                         for (int i = 0; i < m_iHeight; i++)
                                         {
                                             widthIndex = 0;

@@ -78,10 +78,10 @@ namespace Mirilix.Utilities.Stamp
                     {
                         // Only the entry's file name is kept, so entries in different zip folders
                         // with the same name overwrite each other.
-                        string fileName = tpath + Path.GetFileName(entry.Name);
-                        if (Path.GetFileName(entry.Name) != String.Empty)
+                        string fileName = Path.GetFileName(entry.Name);
+                        if (fileName != String.Empty)
                         {
-                            using (FileStream fs = File.Create(fileName))
+                            using (FileStream fs = File.Create(tpath + fileName))
                             {
                                 int size = 2048;
                                 byte[] data = new byte[2048];

@@ -73,9 +73,7 @@ namespace Mirilix.Auth.Server
 
             if (resultCode != 0)
             {
-                var failed = new System.Threading.Tasks.TaskCompletionSource<bool>();
-                failed.SetException(new InvalidOperationException("Account creation failed with result code " + resultCode + "."));
-                return failed.Task;
+                return System.Threading.Tasks.Task.FromException<bool>(new InvalidOperationException("Account creation failed with result code " + resultCode + "."));
             }
 
             return System.Threading.Tasks.Task.FromResult(true);

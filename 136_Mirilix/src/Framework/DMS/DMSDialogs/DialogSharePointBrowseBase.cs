@@ -2139,18 +2139,17 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 if (m_oCandidateDMSSharePoint.Login())
                 {
                     m_oDMSSharePoint = m_oCandidateDMSSharePoint;
-                    if (APreferences.Keg.DMSStoreLastAccessedFolder && !string.IsNullOrEmpty(m_oDMSSharePoint.DMSConfig.LastAccessedFolder))
-                    {
-                        LibraryFolder = m_oDMSSharePoint.DMSConfig.LastAccessedFolder;
-                    }
-
-                    // A configured document library overrides the last accessed folder set just
-                    // above.
+                    // A configured document library takes precedence over the last accessed
+                    // folder.
                     if (!string.IsNullOrEmpty(m_oDMSSharePoint.DMSConfig.DocumentLibrary))
                     {
                         LibraryFolder = m_oDMSSharePoint.DMSConfig.DocumentLibrary;
                     }
-                    else if (!APreferences.Keg.DMSStoreLastAccessedFolder || string.IsNullOrEmpty(m_oDMSSharePoint.DMSConfig.LastAccessedFolder))
+                    else if (APreferences.Keg.DMSStoreLastAccessedFolder && !string.IsNullOrEmpty(m_oDMSSharePoint.DMSConfig.LastAccessedFolder))
+                    {
+                        LibraryFolder = m_oDMSSharePoint.DMSConfig.LastAccessedFolder;
+                    }
+                    else
                     {
                         LibraryFolder = string.Empty;
                     }
