@@ -7,7 +7,7 @@ namespace Mirilix.Core.XFA
     /// </summary>
     static class XFAUtil
     {
-        public static CultureInfo ENGLISH_CULTURE_INFO = new CultureInfo("en-US");
+        public static CultureInfo ENGLISH_CULTURE_INFO = new CultureInfo("en-US", false);
 
         public static NumberFormatInfo NFI = ENGLISH_CULTURE_INFO.NumberFormat;
 
