@@ -35,6 +35,11 @@ namespace Mirilix.Studio
         private StudioServer _transferServer = null;
 
         /// <summary>
+        /// Guards creation and shutdown of the transfer server
+        /// </summary>
+        private readonly object _serverLock = new object();
+
+        /// <summary>
         /// Set once shutdown has begun, so that it is not run twice
         /// </summary>
         private bool _shuttingDown = false;
@@ -135,9 +140,10 @@ namespace Mirilix.Studio
             catch (Exception x)
             {
                 _log.Error(Demeanor.StringEncryptor.Decrypt("ᒯᓊᓒᓕᓎᓍᒉᓝᓘᒉᓜᓝᓊᓛᓝᒉᒫᓕᓞᓎᓋᓎᓊᓖᒉᒼᓝᓞᓍᓒᓘᒉᓜᓎᓛᓟᓒᓌᓎ"), x);
-                // In console mode Stop is still called, and execution then falls through to the
+                // In console mode Stop is still called, and execution then returns without the
                 // "started" log line.
                 Stop();
+                return;
             }
 
             _log.Info(Demeanor.StringEncryptor.Decrypt("ᒫᓕᓞᓎᓋᓎᓊᓖᒉᒼᓝᓞᓍᓒᓘᒉᓜᓎᓛᓟᓒᓌᓎᒉᓜᓝᓊᓛᓝᓎᓍ"));
@@ -168,8 +174,17 @@ namespace Mirilix.Studio
                 Collaboration.IServer bridge = new EnterpriseSignalRBridgeServer(queue, studioParms.IPAddress, 7398, certificate, studioParms.UdpEncryptionKey);
 
                 // Create and run server
-                _transferServer = new StudioServer(bridge);
-                _transferServer.Run();
+                StudioServer server;
+                lock (_serverLock)
+                {
+                    if (_shuttingDown)
+                    {
+                        return;
+                    }
+                    server = new StudioServer(bridge);
+                    _transferServer = server;
+                }
+                server.Run();
             }
             catch (Exception x)
             {
@@ -197,10 +212,13 @@ namespace Mirilix.Studio
                     _cancellationTokenSource.Cancel();
 
                     // Stop studio processing
-                    if (_transferServer != null)
+                    lock (_serverLock)
                     {
-                        _transferServer.ShutDown();
-                        _transferServer = null;
+                        if (_transferServer != null)
+                        {
+                            _transferServer.ShutDown();
+                            _transferServer = null;
+                        }
                     }
 
                     // This release runs even when the server was never created, such as after a
