@@ -62,7 +62,7 @@ namespace Mirilix.Core.XFA.PictureClause
         exception = new FormatException();
         throw exception;
       }
-      if (parsed)
+      if (parsed && count == 2)
       {
         if (length >= 30)
         {
@@ -122,7 +122,7 @@ namespace Mirilix.Core.XFA.PictureClause
         exception = new FormatException();
         throw exception;
       }
-      if (parsed || (length >= 0))
+      if (parsed && (length >= 0))
       {
         return new Tuple<string, a, b, int>(input.Substring(4), day, month, length);
       }
