@@ -362,8 +362,13 @@ namespace Mirilix.Core.XFA.PictureClause
 		{
 			string format = "{0}";
 			// The first-four-day rule with Monday as the first day matches ISO 8601 numbering in
-			// most cases. Near the ends of a year, GetWeekOfYear can give 53 where ISO assigns
-			// week 1 of the next year.
+			// most cases. Monday to Wednesday are moved three days on, within the same week, so
+			// dates near the ends of a year get the week ISO assigns.
+			DayOfWeek day = CultureInfo.CurrentCulture.Calendar.GetDayOfWeek(dateTime);
+			if (day >= DayOfWeek.Monday && day <= DayOfWeek.Wednesday)
+			{
+				dateTime = dateTime.AddDays(3);
+			}
 			int weekNum = CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(dateTime, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
 			// D2 pads single-digit weeks, so week 5 becomes "05".
 			return string.Format(format, weekNum.ToString("D2"));
@@ -584,8 +589,13 @@ namespace Mirilix.Core.XFA.PictureClause
 				return string.Empty;
 			}
 			// Takes only the first character of each element's ToString(). An empty element, such
-			// as one left by double spaces in abbreviatePhrase, throws IndexOutOfRangeException.
-			return $"{strings.Head.ToString()[0]}{abbreviatePhraseRecur(strings.Tail)}";
+			// as one left by double spaces in abbreviatePhrase, is skipped.
+			var head = strings.Head.ToString();
+			if (head.Length == 0)
+			{
+				return abbreviatePhraseRecur(strings.Tail);
+			}
+			return $"{head[0]}{abbreviatePhraseRecur(strings.Tail)}";
 		}
 
 		/// <summary>
