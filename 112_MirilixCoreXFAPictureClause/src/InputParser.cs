@@ -384,12 +384,12 @@ namespace Mirilix.Core.XFA.PictureClause
                 // The digits are read with the en-US number format whatever the presentation
                 // locale is, so the folded output must already use "." as the decimal point.
                 double result = Double.Parse(toConvert.Substring(0, toConvert.Length - 1), LocaleInfo.EN_US_NUMFORMAT) / 100;
-                return result.ToString();
+                return result.ToString(LocaleInfo.EN_US_NUMFORMAT);
             }
             else
             {
                 double result = Double.Parse(toConvert, LocaleInfo.EN_US_NUMFORMAT);
-                return result.ToString();
+                return result.ToString(LocaleInfo.EN_US_NUMFORMAT);
             }
         }
 
@@ -550,9 +550,9 @@ namespace Mirilix.Core.XFA.PictureClause
             if (meri)
             {
                 if (string.Equals(meriName, "PM"))
-                    return hr + 12;
+                    return hr % 12 + 12;
                 else
-                    return hr;
+                    return hr % 12;
             }
             else
                 return hr;
@@ -566,9 +566,8 @@ namespace Mirilix.Core.XFA.PictureClause
         /// <returns></returns>
         public static Tuple<string, bool, string> inputParseTime(FSharpList<timeToken> tpc, string input)
         {
-            // int.MaxValue marks a time field that no token has set. Minute, second and
-            // millisecond fall back to 0 below, but the hour has no fallback and is formatted as
-            // it stands.
+            // int.MaxValue marks a time field that no token has set. Hour, minute, second and
+            // millisecond fall back to 0 below.
             var result = tpc.Aggregate(
                     new Tuple<string, int, int, int, int, string, int, Tuple<int, bool, string>>(
                         input, int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue, string.Empty, int.MaxValue,
@@ -586,9 +585,9 @@ namespace Mirilix.Core.XFA.PictureClause
             var offsetM = result.Rest.Item1;
             var meri = result.Rest.Item2;
             var meriName = result.Rest.Item3;
-            // The hour is adjusted only when a meridiem was parsed. Only the exact name "PM" adds
-            // 12, so 3 PM becomes 15 and any other name leaves the hour as it is.
-            var adjustedHour = hourAdjuster(hour, meri, meriName);
+            // The hour is adjusted only when a meridiem was parsed. Only the exact name "PM" moves
+            // the hour into the afternoon, so 3 PM becomes 15, and 12 with any other name becomes 0.
+            var adjustedHour = hourAdjuster(hour == int.MaxValue ? default(int) : hour, meri, meriName);
 
             int min = minute == int.MaxValue ? default(int) : minute;
             int sec = second == int.MaxValue ? default(int) : second;
@@ -1118,8 +1117,12 @@ namespace Mirilix.Core.XFA.PictureClause
                 case 3:
                     var localeSpecificCompoundPictureClause = (pictureClause.LocaleSpecificCompoundPictureClause)pc;
                     var lscpc = localeSpecificCompoundPictureClause.item;
-                    // Each locale-specific part is matched against the whole input, not against
-                    // what earlier parts left, and the outputs are joined in order.
+                    // Date and time parts, with the literals and comments between them, are read
+                    // in turn like a compound clause. Otherwise each locale-specific part is
+                    // matched against the whole input, and the outputs are joined in order.
+                    var compoundParts = lscpc.Select(compoundPartOf).ToList();
+                    if (compoundParts.All(part => part != null))
+                        return inputParseCompoundClause(ListModule.OfSeq(compoundParts), input);
                     return lscpc.Aggregate(string.Empty, (a, b) => a + inputParseLocaleSpecificCompoundPictureClause(b, input));
                 default:
                     var alternatePictureClause = (pictureClause.AlternatePictureClause)pc;
@@ -1152,6 +1155,24 @@ namespace Mirilix.Core.XFA.PictureClause
                     }
                     return result;
             }
+        }
+
+        /// <summary>
+        /// The compound clause part for a locale-specific date, time, literal or comment part, or
+        /// null for any other part.
+        /// </summary>
+        private static simpleCompoundPictureClause compoundPartOf(simpleLocaleSpecificCompoundPictureClause lscpc)
+        {
+            if (lscpc is simpleLocaleSpecificCompoundPictureClause.SimpleLocaleSpecificCompoundPictureClauseComment)
+                return simpleCompoundPictureClause.NewSimpleCompoundPictureClauseComment(((simpleLocaleSpecificCompoundPictureClause.SimpleLocaleSpecificCompoundPictureClauseComment)lscpc).item);
+            if (lscpc is simpleLocaleSpecificCompoundPictureClause.SimpleLocaleSpecificCompoundPictureClauseLiteral)
+                return simpleCompoundPictureClause.NewSimpleCompoundPictureClauseLiteral(((simpleLocaleSpecificCompoundPictureClause.SimpleLocaleSpecificCompoundPictureClauseLiteral)lscpc).item);
+            var simple = ((simpleLocaleSpecificCompoundPictureClause.SimpleLocaleSpecificCompoundPictureClause)lscpc).item as localeSpecificPictureClause.LocaleSpecificSimplePictureClause;
+            if (simple != null && simple.item2 is simplePictureClause.DatePictureClause)
+                return simpleCompoundPictureClause.NewSimpleCompoundPictureClause(simpleCompoundPictureClausePart.NewDateCompoundPictureClause(((simplePictureClause.DatePictureClause)simple.item2).item));
+            if (simple != null && simple.item2 is simplePictureClause.TimePictureClause)
+                return simpleCompoundPictureClause.NewSimpleCompoundPictureClause(simpleCompoundPictureClausePart.NewTimeCompoundPictureClause(((simplePictureClause.TimePictureClause)simple.item2).item));
+            return null;
         }
 
         /// <summary>
