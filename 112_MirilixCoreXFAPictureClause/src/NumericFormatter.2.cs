@@ -244,9 +244,9 @@ namespace Mirilix.Core.XFA.PictureClause
                 }
                 else
                 {
-                    // An input ending in "0", such as "1.50", is returned as written and is not
-                    // rounded to digitsAfterRadix.
-                    if (result - Math.Floor(result) == 0 || input.EndsWith("0"))
+                    // An input ending in "0", such as "1.50", is returned as written when it has
+                    // no more fraction digits than digitsAfterRadix.
+                    if (result - Math.Floor(result) == 0 || (input.EndsWith("0") && input.Length - input.IndexOf('.') - 1 <= digitsAfterRadix))
                     {
                         return input;
                     }
