@@ -108,9 +108,9 @@ namespace Mirilix.Core.XFA.PictureClause
             double numInput = Double.Parse(input, (IFormatProvider)LocaleInfo.EN_US_NUMFORMAT);
             // Math.Round rounds midpoints to even by default, so 2.5 with zero places gives 2.
             if (digitsAfterRadix == 0)
-                return Math.Round(numInput, digitsAfterRadix).ToString();
-            else if (numInput - Math.Floor(numInput) != 0.0 && !input.EndsWith("0"))
-                return Math.Round(numInput, digitsAfterRadix).ToString();
+                return Math.Round(numInput, digitsAfterRadix).ToString((IFormatProvider)LocaleInfo.EN_US_NUMFORMAT);
+            else if (numInput - Math.Floor(numInput) != 0.0 && (!input.EndsWith("0") || (input.IndexOf('.') > -1 && input.Length - input.IndexOf('.') - 1 > digitsAfterRadix)))
+                return Math.Round(numInput, digitsAfterRadix).ToString((IFormatProvider)LocaleInfo.EN_US_NUMFORMAT);
             else return input;
         }
 
