@@ -352,6 +352,7 @@ namespace Mirilix.Core.XFA.PictureClause
 		{
 			var tuple = ((localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause)lpc);
 			string s = tuple.item2;
+			locale = s;
 			predefinedPictureClause pdpc = tuple.item1;
 
 			// The locale name s is written into each category's parentheses, and the pattern body
