@@ -243,6 +243,7 @@ namespace Mirilix.Tab
 			{
 				textBoxOpenPassword1.Text = textBoxOpenPassword2.Text = "";
 				textBoxOpenPassword1.Enabled = textBoxOpenPassword2.Enabled = false;
+				m_bOpenPwCached = false;
 			}
 
 			if (checkBoxEnablePermissions.Checked && !checkBoxPromptAtCreation.Checked)
@@ -253,6 +254,7 @@ namespace Mirilix.Tab
 			{
 				textBoxMasterPassword1.Text = textBoxMasterPassword2.Text = "";
 				textBoxMasterPassword1.Enabled = textBoxMasterPassword2.Enabled = false;
+				m_bMasterPwCached = false;
 			}
 
 			groupBoxSetPermissions.Enabled	= checkBoxEnablePermissions.Checked;
@@ -355,6 +357,7 @@ namespace Mirilix.Tab
 								//We don't want to cancel the parent dialog, so we explicitly
 								//change the result state.
 								base.FindForm().DialogResult = System.Windows.Forms.DialogResult.None;
+								dlgPassword.Dispose();
 								return;
 							}
 
@@ -362,6 +365,7 @@ namespace Mirilix.Tab
 								textBoxOpenPassword1.Text = textBoxOpenPassword2.Text = dlgPassword.OwnerPassword;
 							if (bMasterErr)
 								textBoxMasterPassword1.Text = textBoxMasterPassword2.Text = dlgPassword.PermissionsPassword;
+							dlgPassword.Dispose();
 						}
 
 					} //while
@@ -540,6 +544,7 @@ namespace Mirilix.Tab
 							}
 							else
 								SetSetting("Owner",		false);
+							dlgPassword.Dispose();
 						}
 						catch(Exception ex)
 						{
