@@ -811,6 +811,7 @@ namespace Mirilix.Tab
 
 		private void textBox_MouseDown(object sender, MouseEventArgs e)
 		{
+			m_bAllowSelectionAll = false;
 			m_oSelectAllTextBox = sender as PasswordTextBox;
 			if (m_oSelectAllTextBox != null)
 			{
