@@ -179,8 +179,8 @@ namespace Mirilix.Acad22AECObjectHandler
         }
 
         /// <summary>
-        /// Window, door, stair and railing objects return the list from that type's own setting.
-        /// Other types return the given style list.
+        /// Window, door, stair and railing objects return the given style list joined with the list
+        /// from that type's own setting. Other types return the given style list.
         /// </summary>
         protected override string AddPropertiesToStyle(object aecObject, string styleProperties)
         {
@@ -189,16 +189,20 @@ namespace Mirilix.Acad22AECObjectHandler
             switch (aecObject.GetType().FullName)
             {
                 case WINDOW_FULL_NAME:
-                    return toAdd = Properties.Settings.Default.AEC_Properties_Window;
+                    toAdd = Properties.Settings.Default.AEC_Properties_Window;
+                    break;
 
                 case DOOR_FULL_NAME:
-                    return toAdd = Properties.Settings.Default.AEC_Properties_Door;
+                    toAdd = Properties.Settings.Default.AEC_Properties_Door;
+                    break;
 
                 case STAIR_FULL_NAME:
-                    return toAdd = Properties.Settings.Default.AEC_Properties_Stair_Style;
+                    toAdd = Properties.Settings.Default.AEC_Properties_Stair_Style;
+                    break;
 
                 case RAILING_FULL_NAME:
-                    return toAdd = Properties.Settings.Default.AEC_Properties_Railing_Style;
+                    toAdd = Properties.Settings.Default.AEC_Properties_Railing_Style;
+                    break;
 
                 default:
                     break;
