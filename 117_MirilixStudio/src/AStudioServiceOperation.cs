@@ -366,6 +366,8 @@ namespace Mirilix.Studio
                         {
                             pActualFolloweeID = -1;
                             user.Subject = null;
+                            Cache.SaveChanges();
+                            scope.Complete();
                             return true;
                         }
                     }
