@@ -64,6 +64,7 @@ namespace Mirilix.Studio
             {
                 reason = string.Format("Exception occurred on remote server: {0}", exception);
                 errorCode = 0x1869e;
+                base.Server.Send(base.EndPoint, "change password response", new string[] { "error-code", errorCode.ToString(), "reason", "Change password failed" });
             }
             finally
             {
