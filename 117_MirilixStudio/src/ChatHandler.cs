@@ -108,7 +108,7 @@ namespace Mirilix.Studio
                                 foreach (ServerUser user2 in list2)
                                 {
                                     EndPoint endPoint = base.Encoder.ParseEndPoint(user2.EndPoint);
-                                    base.Server.Send(endPoint, "error-code", pData);
+                                    base.Server.Send(endPoint, "chat", pData);
                                 }
                             }
                         }
