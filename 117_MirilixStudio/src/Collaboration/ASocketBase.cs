@@ -83,9 +83,15 @@ namespace Mirilix.Studio.Collaboration
                         ProcessCommand(lTransport, lBytes);
                     }
                     // Client disconnected
-                    else if (lBytes == 0 && !lClient.Connected && m_bIsServer)
+                    else if (lBytes == 0)
                     {
+                        if (!m_bIsServer)
+                        {
+                            RaiseDisconnectedEvent(new IOException("Connection closed by remote host"));
+                            return;
+                        }
                         DoError(lClient, "InitializeReceiving -- lBytes == 0");
+                        return;
                     }
 
                     // If we're still connected then continue reading
