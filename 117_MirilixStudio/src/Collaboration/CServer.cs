@@ -112,8 +112,10 @@ namespace Mirilix.Studio.Collaboration
 			CSslSocket
 				oSocket;
 
-			m_oSockets.TryRemove(pEndPoint, out oSocket);
-			oSocket.Close();
+			if (m_oSockets.TryRemove(pEndPoint, out oSocket))
+			{
+				oSocket.Close();
+			}
 
 			if (OnExit != null)
 			{
@@ -344,6 +346,10 @@ namespace Mirilix.Studio.Collaboration
 			{
 				Console.WriteLine(e.Message);
 			}
+			finally
+			{
+				m_oUdpSocket.Close();
+			}
 		}
 
 		public virtual void Send(EndPoint pEndPoint, string pCommand, Dictionary<string, string> pData)
@@ -419,6 +425,10 @@ namespace Mirilix.Studio.Collaboration
 					}
 				}
 			}
+			catch (ObjectDisposedException)
+			{
+				return;
+			}
 			catch (Exception)
 			{
 				// This is expected if the db listener closes the connection
@@ -443,7 +453,17 @@ namespace Mirilix.Studio.Collaboration
 				oListener = pAsyncResult.AsyncState as TcpListener;
 
 			TcpClient
+				oClient;
+
+			try
+			{
 				oClient = oListener.EndAcceptTcpClient(pAsyncResult);
+			}
+			catch (Exception e)
+			{
+				m_oLog.Error("Error accepting client", e);
+				return;
+			}
 
 			oClient.NoDelay = true;
 
