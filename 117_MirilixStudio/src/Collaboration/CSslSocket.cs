@@ -35,6 +35,9 @@ namespace Mirilix.Studio.Collaboration
 		private EndPoint
 			m_oEndpoint;
 
+		private readonly object
+			m_oCloseLock = new object();
+
 		public CSslSocket(TcpClient pTCPClient, SslStream pSslStream)
 		{
 			m_oClient = pTCPClient;
@@ -114,12 +117,15 @@ namespace Mirilix.Studio.Collaboration
 
 		public IAsyncResult BeginSend(byte[] buffer, int offset, int size, SocketFlags socketFlags, AsyncCallback callback, object state)
 		{
-			if (m_bClosed)
+			lock (m_oCloseLock)
 			{
-				return null;
-			}
+				if (m_bClosed)
+				{
+					return null;
+				}
 
-			m_oSendEvent.WaitOne();
+				m_oSendEvent.WaitOne();
+			}
 
 			try
 			{
@@ -151,12 +157,15 @@ namespace Mirilix.Studio.Collaboration
 
 		public void Close()
 		{
-			if (m_bClosed)
+			lock (m_oCloseLock)
 			{
-				return;
-			}
+				if (m_bClosed)
+				{
+					return;
+				}
 
-			m_bClosed = true;
+				m_bClosed = true;
+			}
 
 			m_oSendEvent.WaitOne();
 
