@@ -69,6 +69,7 @@ namespace Mirilix.Studio
             {
                 reason = string.Format("Exception occurred on remote server: {0}", exception);
                 errorCode = 0x1869e;
+                base.Server.Send(base.EndPoint, "create account response", new string[] { "error-code", errorCode.ToString(), "reason", CErrorCodes.Lookup(errorCode) });
             }
             finally
             {
