@@ -58,11 +58,12 @@ namespace Mirilix.Studio
                 
                 ProcessExitSession(user, session, out intErrorCode, out errorMessage, CStudioServerLib.OPs.LEAVE_SESSION);
 
-                // Reports success whatever ProcessExitSession put in intErrorCode; the log in
-                // finally still gets that real code.
+                // Reports the code ProcessExitSession put in intErrorCode; the log in
+                // finally gets that same code.
                 return new ExitSessionResponse
                 {
-                    errorCode = CErrorCodes.Success
+                    errorCode = intErrorCode,
+                    errorMessage = errorMessage
                 };
             }
             catch (Exception ex)
