@@ -73,6 +73,7 @@ namespace Mirilix.Studio
                         errorMessage = CErrorCodes.Lookup(errorCode);
                         Server.Send(EndPoint, Demeanor.StringEncryptor.ᐁ("ᒲᒻ"),
                             new string[] { Demeanor.StringEncryptor.ᐁ("ᒮᒬ"), errorCode.ToString(), Demeanor.StringEncryptor.ᐁ("ᒮ"), errorMessage });
+                        return;
                 	}
                 }
 
