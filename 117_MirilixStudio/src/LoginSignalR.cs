@@ -190,7 +190,7 @@ namespace Mirilix.Studio
 
                             Server.Send(
                                 hostEp,
-                                cOperationNames.LOGOUT
+                                cOperationNames.USER_CONNECTION
                             );
                         }
                         status = queued ? 3001 : 3002;
