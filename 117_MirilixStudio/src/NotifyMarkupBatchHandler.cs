@@ -39,8 +39,7 @@ namespace Mirilix.Studio
                 int fileId = CCommands.GetInt(Data, CCommands.STR_FILE_ID, -1);
                 int revisionId = CCommands.GetInt(Data, CCommands.STR_REVISION, -1);
 
-                // The file id is logged under the lock-state key.
-                logData = new[] { CCommands.STR_LOCK_STATE, fileId.ToString(), CCommands.STR_REVISION, revisionId.ToString() };
+                logData = new[] { CCommands.STR_FILE_ID, fileId.ToString(), CCommands.STR_REVISION, revisionId.ToString() };
 
                 var users = session.Users.ToList();
 
