@@ -41,8 +41,8 @@ namespace Mirilix.Studio
                 if (user.DocumentID != documentId || ShouldSave(user.PagePosition, strPPos))
                 {
                     // The cache is written only when the document changes or the page position's
-                    // first character changes, so small moves skip the database but are still
-                    // broadcast.
+                    // page index (before the first '|') changes, so small moves skip the database
+                    // but are still broadcast.
                     user.DocumentID = documentId;
                     user.PagePosition = strPPos;
                     user.ThreeDPosition = str3Pos;
@@ -65,14 +65,14 @@ namespace Mirilix.Studio
         }
 
         /// <summary>
-        /// True when either value is null or empty, or when their first characters differ; e.g.
-        /// "3,10" against "3,42" gives false, "3,10" against "4,10" gives true.
+        /// True when either value is null or empty, or when their page indexes (before the first
+        /// '|') differ; e.g. "3|10" against "3|42" gives false, "1|10" against "12|10" gives true.
         /// </summary>
         private bool ShouldSave(string pStrA, string pStrB)
         {
             if (string.IsNullOrEmpty(pStrA) || string.IsNullOrEmpty(pStrB)) { return true; }
-            string strA = pStrA.Substring(0, 1);
-            string strB = pStrB.Substring(0, 1);
+            string strA = pStrA.Split('|')[0];
+            string strB = pStrB.Split('|')[0];
             return strA != strB;
         }
     }
