@@ -505,27 +505,34 @@ namespace Mirilix.Studio
       // a connection is ended roughly two to three minutes after it disconnected.
       while (!cancelToken.Token.IsCancellationRequested)
       {
-        using (CacheContext cacheContext = StudioContainer.Instance.ResolveCacheFactory().GetCacheContext())
+        try
         {
-          // Captured in a local so Entity Framework sends it as a query parameter; a method call
-          // on DateTime inside the lambda cannot be translated to SQL. Example: at 10:05:00 UTC
-          // the cutoff is 10:03:00, so a user disconnected at 10:02:30 is picked up and one
-          // disconnected at 10:03:30 waits for a later pass.
-          DateTime twoMinutesLinqToEntities = DateTime.UtcNow.Subtract(TimeSpan.FromMinutes(2));
-          // Rows whose DisconnectedTime is null are still connected and are never selected. The
-          // list is materialised first so the handlers run after the query has finished reading.
-          List<ServerUser> staleHubConnections = cacheContext.ServerUsers.Where(su =>
-            su.DisconnectedTime != null &&
-              su.DisconnectedTime < twoMinutesLinqToEntities).ToList();
-
-          foreach (ServerUser serverUser in staleHubConnections)
+          using (CacheContext cacheContext = StudioContainer.Instance.ResolveCacheFactory().GetCacheContext())
           {
-            _log.Info("Terminating signalR connection for user:" + serverUser.Email + " with no cached hub session.");
-            using (var terminateHandler = new TerminateSignalRConnectionHandler(Server, serverUser.EndPoint))
+            // Captured in a local so Entity Framework sends it as a query parameter; a method call
+            // on DateTime inside the lambda cannot be translated to SQL. Example: at 10:05:00 UTC
+            // the cutoff is 10:03:00, so a user disconnected at 10:02:30 is picked up and one
+            // disconnected at 10:03:30 waits for a later pass.
+            DateTime twoMinutesLinqToEntities = DateTime.UtcNow.Subtract(TimeSpan.FromMinutes(2));
+            // Rows whose DisconnectedTime is null are still connected and are never selected. The
+            // list is materialised first so the handlers run after the query has finished reading.
+            List<ServerUser> staleHubConnections = cacheContext.ServerUsers.Where(su =>
+              su.DisconnectedTime != null &&
+                su.DisconnectedTime < twoMinutesLinqToEntities).ToList();
+
+            foreach (ServerUser serverUser in staleHubConnections)
             {
-              terminateHandler.Execute();
+              _log.Info("Terminating signalR connection for user:" + serverUser.Email + " with no cached hub session.");
+              using (var terminateHandler = new TerminateSignalRConnectionHandler(Server, serverUser.EndPoint))
+              {
+                terminateHandler.Execute();
+              }
             }
           }
+        }
+        catch (Exception exception)
+        {
+          _log.Error("StudioServer.TerminateStaleConnections(object state) - sweeping stale connections failed.", exception);
         }
 
         // Waiting on the token's handle instead of sleeping lets ShutDown wake this loop at once
