@@ -59,12 +59,16 @@ namespace Mirilix.Studio
 
         try
         {
-          // All removals are saved in one call. A concurrency conflict here is ignored, so some
-          // rows may already have been removed elsewhere.
+          // All removals are saved in one call. A concurrency conflict here means some rows may
+          // already have been removed elsewhere; those are detached and the rest saved again.
           this.Cache.SaveChanges();
         }
-        catch (DbUpdateConcurrencyException)
-        { }
+        catch (DbUpdateConcurrencyException ex)
+        {
+          foreach (DbEntityEntry entry in ex.Entries)
+            entry.State = EntityState.Detached;
+          this.Cache.SaveChanges();
+        }
       }
       catch (Exception ex)
       {
