@@ -92,7 +92,7 @@ namespace Mirilix.Studio
 
         //notify session users of any possible changes
         List<ServerUser> users = session.Users.ToList();
-        // One dictionary is built from the saved session data and reused for every recipient.
+        // One dictionary is built from the saved session data and copied for every recipient.
         Dictionary<String, String> myData = GenerateSessionData( result.Value);
 
         // Version 1 marks a 2.x client, which does not want the update echoed back to the sender.
@@ -102,14 +102,15 @@ namespace Mirilix.Studio
           if (bBB2 && u == user) //2.x client expects the sender not to receive this response
             continue;
 
+          Dictionary<String, String> userData = new Dictionary<String, String>(myData);
           if (u.Technician)
           {
             // Technicians get the tech leader flag in their session update.
-            myData[CCommands.CN_SESSION_LEADER_FLAG] = CCommands.CS_SESSION_LEADER_FLAG_TECH;
+            userData[CCommands.CN_SESSION_LEADER_FLAG] = CCommands.CS_SESSION_LEADER_FLAG_TECH;
           }
 
           EndPoint ep = Encoder.ParseEndPoint(u.EndPoint);
-          Server.Send(ep, CCommands.CN_SESSION_UPDATE, myData);
+          Server.Send(ep, CCommands.CN_SESSION_UPDATE, userData);
         }
 
       }
