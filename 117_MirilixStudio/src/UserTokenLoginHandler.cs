@@ -97,13 +97,13 @@ namespace Mirilix.Studio
                     }
 
                     //Figure out Tech status
-                    StudioDbContext db = StudioUtilities.CreateStudioDbContext();
-                    // Technician status is true only if the user holds a role named RoleNames.TEC;
-                    // a user with no roles gets false.
-                    Boolean technician = db.UserRoles.FirstOrDefault(ur => ur.User.UserID == usr.UserID && ur.Role.RoleName == RoleNames.TEC) != null;
-                    // If the query throws, this Dispose is skipped and the context is left
-                    // undisposed.
-                    db.Dispose();
+                    Boolean technician;
+                    using (StudioDbContext db = StudioUtilities.CreateStudioDbContext())
+                    {
+                        // Technician status is true only if the user holds a role named
+                        // RoleNames.TEC; a user with no roles gets false.
+                        technician = db.UserRoles.FirstOrDefault(ur => ur.User.UserID == usr.UserID && ur.Role.RoleName == RoleNames.TEC) != null;
+                    }
 
                     //Add the user to the Session Cache
                     ServerUser user = new ServerUser
