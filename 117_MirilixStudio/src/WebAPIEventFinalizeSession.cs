@@ -51,8 +51,11 @@ namespace Mirilix.Studio
                             ProcessExitSession(serverUser, session, out num, out errorMessage, StringEncryptor.ᐁ("ᒵᓎᓏᓝᒉᒼᓎᓜᓜᓒᓘᓗ"));
                         }
                     }
-                    var endPoint2 = Encoder.ParseEndPoint(finalizingUser.EndPoint);
-                    Server.Send(endPoint2, StringEncryptor.ᐁ("ᒮᒪᒾ"), new string[0]);
+                    if (finalizingUser != null)
+                    {
+                        var endPoint2 = Encoder.ParseEndPoint(finalizingUser.EndPoint);
+                        Server.Send(endPoint2, StringEncryptor.ᐁ("ᒮᒪᒾ"), new string[0]);
+                    }
                 }
             }
             catch (Exception exception)
