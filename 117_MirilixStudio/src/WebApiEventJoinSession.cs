@@ -39,6 +39,12 @@ namespace Mirilix.Studio
 
                 var session = Cache.ServerSessions.FirstOrDefault(s => s.SessionID == sessionID);
                 var joiningUser = Cache.ServerUsers.FirstOrDefault(u => u.UserID == joiningUserID);
+                if (session == null || joiningUser == null)
+                {
+                    Log(String.Format("Received a join request for an unknown session or user. RequestSessionID:{0}, RequestUserID:{1}",
+                        parsedRequestSessionID, parsedRequestingUserID));
+                    return;
+                }
 
                 JoinSession(joiningUser, session);
 
