@@ -5,7 +5,7 @@ namespace Mirilix.Studio.HttpServices
 {
     /// <summary>
     /// Carries the copy target folder and the new file name. The async callback and state are
-    /// serialized as data members too.
+    /// kept locally and are not serialized as data members.
     /// </summary>
     [DataContract(Namespace = "")]
     public class BeginCopyProjectFileRequest
@@ -15,7 +15,7 @@ namespace Mirilix.Studio.HttpServices
         [DataMember] public int ProjectItemID;
         [DataMember] public int DestinationFolderID;
         [DataMember] public string NewFileName;
-        [DataMember] public AsyncCallback asyncCallback;
-        [DataMember] public object asyncState;
+        public AsyncCallback asyncCallback;
+        public object asyncState;
     }
 }
