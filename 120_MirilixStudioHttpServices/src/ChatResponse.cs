@@ -6,12 +6,13 @@ using System;
 namespace Mirilix.Studio.HttpServices
 {
     /// <summary>
-    /// Reply to Chat. Its properties carry no data-member attribute.
+    /// Reply to Chat. Its properties carry data-member attributes.
     /// </summary>
     [DataContract(Namespace = "")]
     public class ChatResponse : StudioHttpResponse
     {
         private int mChatID;
+        [DataMember]
         public int ChatID
         {
             get { return mChatID; }
@@ -19,6 +20,7 @@ namespace Mirilix.Studio.HttpServices
         }
 
         private DateTime mTimeStamp;
+        [DataMember]
         public DateTime TimeStamp
         {
             get { return mTimeStamp; }
@@ -26,6 +28,7 @@ namespace Mirilix.Studio.HttpServices
         }
 
         private bool mDuplicate;
+        [DataMember]
         public bool Duplicate
         {
             get { return mDuplicate; }
@@ -36,6 +39,7 @@ namespace Mirilix.Studio.HttpServices
         /// The property is named IconType, but its backing field is mIcon.
         /// </summary>
         private string mIcon;
+        [DataMember]
         public string IconType
         {
             get { return mIcon; }

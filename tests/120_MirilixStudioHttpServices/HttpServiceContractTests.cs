@@ -42,10 +42,10 @@ namespace Mirilix.Tests.StudioHttpServices
             Assert.Contains("<Exists>true</Exists>", xml);
             Assert.DoesNotContain("xmlns=\"http://schemas.datacontract.org", xml);
 
-            // ChatResponse's properties carry no DataMember: only the inherited ErrorCode goes on the wire.
+            // ChatResponse's chat fields go on the wire after the inherited ErrorCode.
             var ms = new MemoryStream();
-            new DataContractJsonSerializer(typeof(ChatResponse)).WriteObject(ms, new ChatResponse { ChatID = 5, IconType = "i", ErrorCode = 2 });
-            Assert.Equal("{\"ErrorCode\":2}", Encoding.UTF8.GetString(ms.ToArray()));
+            new DataContractJsonSerializer(typeof(ChatResponse)).WriteObject(ms, new ChatResponse { ChatID = 5, IconType = "i", ErrorCode = 2, TimeStamp = new System.DateTime(2020, 1, 2, 0, 0, 0, System.DateTimeKind.Utc) });
+            Assert.Equal("{\"ErrorCode\":2,\"ChatID\":5,\"Duplicate\":false,\"IconType\":\"i\",\"TimeStamp\":\"\\/Date(1577923200000)\\/\"}", Encoding.UTF8.GetString(ms.ToArray()));
         }
     }
 }
