@@ -635,6 +635,7 @@ namespace Mirilix.Studio.HttpServices
     /// <summary>
     /// AlertIDs is null, not empty, when the element is omitted.
     /// </summary>
+    [System.Runtime.Serialization.DataContract(Namespace = "")]
     public class MarkAlertUnreadRequest
     {
         [System.Runtime.Serialization.DataMember]
