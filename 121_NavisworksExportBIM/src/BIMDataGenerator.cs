@@ -137,7 +137,7 @@ namespace NavisworksExportBIM
                 // non-ASCII character into '?', so each byte is at most 127 and Convert.ToSByte
                 // cannot overflow.
                 sbyte[] w =
-                        Array.ConvertAll(System.Text.Encoding.ASCII.GetBytes(currentGlbFilePath), q => Convert.ToSByte(q));
+                        Array.ConvertAll(System.Text.Encoding.ASCII.GetBytes(currentGlbFilePath + "\0"), q => Convert.ToSByte(q));
                 // fixed pins the array, so the pointer is valid only while Initialize runs.
                 fixed (sbyte* file_path = w)
                 {
@@ -190,36 +190,42 @@ namespace NavisworksExportBIM
             // same thread. This is why each message change is followed by an explicit Update call
             // to repaint.
             progressDialog.Show(mainWindow);
-            mainWindow.TopMost = false;
+            try
+            {
+                mainWindow.TopMost = false;
 
 
-            List<ModelItem> bimNodes = model.GetBimNodes();
-            ProcessBimNodes(bimNodes, levels, projectionHeight, selectedTest);
-            var dwgsPerLevel = model.GetDwgNodes();
-            ProcessDwgNodes(dwgsPerLevel, levels, projectionHeight, selectedTest);
+                List<ModelItem> bimNodes = model.GetBimNodes();
+                ProcessBimNodes(bimNodes, levels, projectionHeight, selectedTest);
+                var dwgsPerLevel = model.GetDwgNodes();
+                ProcessDwgNodes(dwgsPerLevel, levels, projectionHeight, selectedTest);
 
-            progressDialog.SetMessage("Write glb file ...");
-            progressDialog.HideObjectsLabel();
-            progressDialog.Update();
-            WriteGlbFile();
+                progressDialog.SetMessage("Write glb file ...");
+                progressDialog.HideObjectsLabel();
+                progressDialog.Update();
+                WriteGlbFile();
 
 
-            // Until this point, clash object references hold the source GUIDs seen during
-            // processing. They are replaced by export object ids only now, because objects are
-            // complete only after the BIM and DWG passes.
-            ClashesCollectionSwapSourceIdWithObjectId();
+                // Until this point, clash object references hold the source GUIDs seen during
+                // processing. They are replaced by export object ids only now, because objects are
+                // complete only after the BIM and DWG passes.
+                ClashesCollectionSwapSourceIdWithObjectId();
           
-            progressDialog.SetMessage("Generate metadata files ...");
-            progressDialog.Update();
-            GenerateModelFile(levels);
-            GenerateObjectsFile();
-            GenerateClashesFile();
-            GenerateClashSnapshotImagesFile();
-            GenerateBimObjectsToProjectionFile();
-            GenerateModelDataFiles();
-            progressDialog.SetMessage("Processing finished...");
-            progressDialog.Update();
-            progressDialog.Close();
+                progressDialog.SetMessage("Generate metadata files ...");
+                progressDialog.Update();
+                GenerateModelFile(levels);
+                GenerateObjectsFile();
+                GenerateClashesFile();
+                GenerateClashSnapshotImagesFile();
+                GenerateBimObjectsToProjectionFile();
+                GenerateModelDataFiles();
+                progressDialog.SetMessage("Processing finished...");
+                progressDialog.Update();
+            }
+            finally
+            {
+                progressDialog.Close();
+            }
 
         }
 
