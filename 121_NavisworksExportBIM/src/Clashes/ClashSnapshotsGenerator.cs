@@ -157,11 +157,11 @@ namespace NavisworksExportBIM.Clashes
             oState.DriveIOPlugin("lcodpimage", imagePath, IOPluginOptionsVec);
 
 
-            Bitmap img = new Bitmap(imagePath);
-
-            MemoryStream stream = new MemoryStream();
-
-            img.Save(stream, ImageFormat.Jpeg);
+            using (Bitmap img = new Bitmap(imagePath))
+            using (MemoryStream stream = new MemoryStream())
+            {
+                img.Save(stream, ImageFormat.Jpeg);
+            }
 
         }
 
