@@ -16,7 +16,7 @@ namespace NavisworksExportBIM.Metadata
 
         public override int GetHashCode(Clash clash)
         {
-            return (clash.ClashId.GetHashCode()) ^ (clash.Name.GetHashCode());
+            return clash.ClashId.GetHashCode();
         }
     }
 }
