@@ -7,7 +7,7 @@ namespace NavisworksExportBIM.Metadata
 	{
 		/// <summary>
 		/// Objects are equal by SourceId alone, and a null SourceId on the first argument throws.
-		/// The hash also mixes in Name.
+		/// The hash also uses SourceId alone.
 		/// </summary>
 		public override bool Equals(BimObject first, BimObject second)
 		{
@@ -16,7 +16,7 @@ namespace NavisworksExportBIM.Metadata
 
 		public override int GetHashCode(BimObject bimObject)
 		{
-			return bimObject.SourceId.GetHashCode() ^ bimObject.Name.GetHashCode();
+			return bimObject.SourceId.GetHashCode();
 
 		}
 	}
