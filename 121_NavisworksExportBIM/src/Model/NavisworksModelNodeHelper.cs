@@ -17,7 +17,7 @@ namespace NavisworksExportBIM.Model
         /// </summary>
         public static string FindBimNodeLevelName(ModelItem node, GridSystem gridSystem, List<string> levelNames)
         {
-            if (node.PropertyCategories.FindPropertyByDisplayName("Item", "GUID").Value.ToDisplayString().Equals("82c9b38d-470f-4808-a8b4-6c96a9966e32"))
+            if (node.PropertyCategories.FindPropertyByDisplayName("Item", "GUID")?.Value.ToDisplayString().Equals("82c9b38d-470f-4808-a8b4-6c96a9966e32") == true)
             {
                 return "Unknown Level";
             }
