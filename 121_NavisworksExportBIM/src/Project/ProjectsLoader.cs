@@ -23,17 +23,22 @@ namespace NavisworksExportBIM.Project
 
             List<Project> projectList = new List<Project>();
             
-            HttpClient hc = new HttpClient();
-            hc.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
-            HttpResponseMessage response = hc.GetAsync(projectListURL).Result;
-            // 401 is checked first so it surfaces as UnauthorizedAccessException; every other
-            // non-success status throws HttpRequestException.
-            if (response.StatusCode == HttpStatusCode.Unauthorized)
+            string data;
+            using (HttpClient hc = new HttpClient())
             {
-                throw new UnauthorizedAccessException("Unauthorized access to a server resource.");
+                hc.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+                using (HttpResponseMessage response = hc.GetAsync(projectListURL).Result)
+                {
+                    // 401 is checked first so it surfaces as UnauthorizedAccessException; every other
+                    // non-success status throws HttpRequestException.
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
+                    {
+                        throw new UnauthorizedAccessException("Unauthorized access to a server resource.");
+                    }
+                    response.EnsureSuccessStatusCode();
+                    data = response.Content.ReadAsStringAsync().Result;
+                }
             }
-            response.EnsureSuccessStatusCode();
-            string data = response.Content.ReadAsStringAsync().Result;
 
             projectList.Add(new Project("-1", "Please, select a project", new List<Model>()));
             // The body must be a JSON array of projects; a literal null body makes AddRange throw.
