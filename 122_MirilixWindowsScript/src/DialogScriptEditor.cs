@@ -168,7 +168,7 @@ namespace Mirilix.Windows.Script
         }
 
         /// <summary>
-        /// A colour is applied only when its ARGB value differs from the cancel button's back
+        /// A colour is applied only when its ARGB value differs from the colour button's back
         /// colour. An equal colour leaves both the button and the icons unchanged.
         /// </summary>
         public Color IconColor
@@ -176,7 +176,7 @@ namespace Mirilix.Windows.Script
             get { return buttonColor.BackColor; }
             set
             {
-                if (value.ToArgb() != buttonCancel.BackColor.ToArgb())
+                if (value.ToArgb() != buttonColor.BackColor.ToArgb())
                 {
                     buttonColor.BackColor = value;
 
@@ -279,10 +279,11 @@ namespace Mirilix.Windows.Script
             if (openFileDialog.ShowDialog(this) == DialogResult.OK)
             {
                 string pFile = openFileDialog.FileName;
+                System.IO.FileStream zStream = null;
 
                 try
                 {
-                    System.IO.FileStream zStream = new System.IO.FileStream(pFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+                    zStream = new System.IO.FileStream(pFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 
                     Bitmap zSourceImage = Image.FromStream(zStream) as Bitmap;
                     
@@ -300,12 +301,18 @@ namespace Mirilix.Windows.Script
                     listBoxIcon.SelectedItem = zItem;
 
                     zSourceImage.Dispose();
-                    zStream.Close();
                 }
                 catch 
                 {
                     // Not an image
-                }        
+                }
+                finally
+                {
+                    if (zStream != null)
+                    {
+                        zStream.Close();
+                    }
+                }
             }
         }
 
