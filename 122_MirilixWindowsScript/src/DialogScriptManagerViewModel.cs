@@ -170,6 +170,8 @@ namespace Mirilix.Windows.Script
 
                 Scripts.Add(zItem);
             }
+
+            zEditor.Dispose();
         }
 
         /// <summary>
@@ -209,6 +211,8 @@ namespace Mirilix.Windows.Script
                 zScriptItem.CommitChanges = zDialogEditor.CommitChanges;
                 zScriptItem.Script = zDialogEditor.Script;
             }
+
+            zDialogEditor.Dispose();
         }
 
         /// <summary>
