@@ -213,7 +213,7 @@ namespace Mirilix.Windows.Script
          // the changes were committed.
          if (!pSilent)
          {
-            if (pCommit)
+            if (pCommit && (intResult == 0))
             {
                if (rebuild)
                   Redline.Core.RebuildDocument(pDocument, PDF.DocTransRebuildEnum.RESYNC, false);
