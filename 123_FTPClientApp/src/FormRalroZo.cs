@@ -751,7 +751,7 @@ namespace FTPClientApp
 		{
 			try
 			{
-				RegistryKey hkcu = Registry.CurrentUser.CreateSubKey(@"Software\Mirilix Software\Pushbutton PDF\FTP");
+				using RegistryKey hkcu = Registry.CurrentUser.CreateSubKey(@"Software\Mirilix Software\Pushbutton PDF\FTP");
 
 				if (hkcu != null)
 				{
@@ -816,7 +816,7 @@ namespace FTPClientApp
 		{
 			try
 			{
-				RegistryKey hkcu = Registry.CurrentUser.CreateSubKey(@"Software\Mirilix Software\Pushbutton PDF\FTP");
+				using RegistryKey hkcu = Registry.CurrentUser.CreateSubKey(@"Software\Mirilix Software\Pushbutton PDF\FTP");
 				if (hkcu != null)
 				{
 					hkcu.SetValue("LocalAddressBar", this.menuItemLocalAddressBar.Checked ? "1" : "0");
@@ -1020,10 +1020,12 @@ namespace FTPClientApp
 				Rectangle r = sbdevent.Bounds;
 				SolidBrush b = new SolidBrush(sbdevent.ForeColor);
 				r.Width = this.colorSize;
-				sbdevent.Graphics.FillRegion(b, new Region(r));
+				using (Region rg = new Region(r))
+					sbdevent.Graphics.FillRegion(b, rg);
 				if (this.progress != 0)
 				{
 					string s = ((int)(this.progress * 100)).ToString() + "%";
+					b.Dispose();
 					b = new SolidBrush(Color.White);
 					sbdevent.Graphics.DrawString(s, sbdevent.Font, b, r.Left, r.Top);
 				}
