@@ -305,6 +305,7 @@ namespace FTPClientApp
             }
             if (hasRemoteDir)
             {
+              RefreshFileItems();
               string[] filePaths = System.IO.Directory.GetFiles(fp);
               string[] dirPaths  = System.IO.Directory.GetDirectories(fp);
               // Files are uploaded before subfolders. Each nested call returns to this folder
@@ -396,7 +397,7 @@ namespace FTPClientApp
       }
       finally
       {
-        m_OnFTPProgressChangedEvent(1, 0);
+        FTP_OnProgressChange(1, 0);
       }
     }
 
@@ -428,6 +429,8 @@ namespace FTPClientApp
         if (! System.IO.Directory.Exists(localDir))
           System.IO.Directory.CreateDirectory(localDir);
         ChangeDir(pRemoteDir);
+        if (m_ftpClient.RemotePath == remote)
+          return;
         // Subfolder names are collected before recursing, because each recursive ChangeDir
         // replaces the list view's items while this loop is running.
         ArrayList subDirs = new ArrayList();
@@ -684,6 +687,8 @@ namespace FTPClientApp
         {
           string remote = m_ftpClient.RemotePath;
           ChangeDir(pDir);
+          if (m_ftpClient.RemotePath == remote)
+            return;
           // Make a list of sub dirs
           ArrayList subDirs = new ArrayList();
           foreach (FTPClientItem ic in listViewRemote.Items)
@@ -935,6 +940,7 @@ namespace FTPClientApp
 
     private void menuItemDownload_Click(object sender, System.EventArgs e)
     {
+      m_formPromptOverwrite.Reset();
       try
       {
         if (m_OnBeforeDownloadEvent != null)
