@@ -124,12 +124,12 @@ namespace NavisworksRibbon.Settings
 
                 strVal = (String)oRegistryKey.GetValue("3DBackground", "0");
                 // TryParse leaves iVal at 0 on bad text, and 0 is treated as "not set", which
-                // gives black rather than the field's light-blue initial value.
+                // gives the field's light-blue initial value.
                 Int32.TryParse(strVal, out iVal);
                 if (iVal != 0)
                     Background = BBColor.FromArgb(iVal);
                 else
-                    Background = BBColor.FromArgb(0, 0, 0);
+                    Background = BBColor.FromArgb(153, 204, 255);
 
                 strVal = (String)oRegistryKey.GetValue("3DRenderMode", "Solid");
                 // The render mode is stored by name, not number, so renaming an enum member loses
