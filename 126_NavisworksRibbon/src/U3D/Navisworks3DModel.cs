@@ -195,7 +195,8 @@ namespace NavisworksRibbon.U3D
                 // to supply the extension.
                 string OutputPDFFileName = Path.GetDirectoryName(fileName) + "\\" + Path.GetFileNameWithoutExtension(fileName);
                 
-                this.GeneratePDFFromU3D(OutputPDFFileName, fileName);
+                if (!this.GeneratePDFFromU3D(OutputPDFFileName, fileName))
+                    return false;
 
                 // delete the u3d file
                 try
