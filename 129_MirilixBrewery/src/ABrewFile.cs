@@ -223,9 +223,9 @@ namespace Mirilix.Brewery
 			}
 			catch (Exception pExp)
 			{
-				// Any failure is logged and the method returns normally, so callers cannot tell a
-				// partial target from a complete one.
+				// Any failure is logged and then rethrown to the caller.
 				PsDoc.Log.Err(CLASS_NAME + "AppendFiles", null, pExp);
+				throw;
 			}
 			finally
 			{
