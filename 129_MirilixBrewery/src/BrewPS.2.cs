@@ -29,11 +29,12 @@ namespace Mirilix.Brewery
 		#region "implement ABrewFile"
 		protected override bool AppendPostScript(StreamWriter TargetPsSW)
 		{
+			StreamReader sr = null;
 			try
 			{
 				// Reads the source as ASCII, the same encoding as the target, so bytes outside
 				// ASCII are not carried through.
-				StreamReader sr = new StreamReader(FileName, System.Text.Encoding.ASCII);
+				sr = new StreamReader(FileName, System.Text.Encoding.ASCII);
 				if (sr == null)
 				{
 					return false;
@@ -123,6 +124,10 @@ namespace Mirilix.Brewery
 			catch (Exception exp)
 			{
 				PsDoc.Log.Err(CLASS_NAME + "AppendPostScript", null, exp);
+				if (sr != null)
+				{
+					sr.Close();
+				}
 			}
 			return false;
 		}
@@ -149,6 +154,11 @@ namespace Mirilix.Brewery
 				}
 				string[] lRetStr = { m_sTempFileName };
 				return lRetStr;
+			}
+			catch (SaveAsResultException exp)
+			{
+				PsDoc.Log.Err(CLASS_NAME + "GetBrewFiles", null, exp);
+				throw;
 			}
 			catch (Exception exp)
 			{
