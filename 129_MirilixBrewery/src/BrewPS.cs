@@ -53,11 +53,12 @@ namespace Mirilix.Brewery
 
         protected override bool AppendPostScript(StreamWriter TargetPsSW)
         {
+            StreamReader FilenameSR = null;
             try
             {
                 // The source is decoded as ASCII, so any byte above 127 comes out as '?' in the
                 // copy.
-                StreamReader FilenameSR = new StreamReader(
+                FilenameSR = new StreamReader(
                                                                 FileName,
                                                                 Encoding.ASCII
                                                           );
@@ -156,6 +157,8 @@ namespace Mirilix.Brewery
             catch(Exception Ex)
             {
                 PsDoc.Log.Err(CLASS_NAME + "AppendPostScript",null,Ex);
+                if (FilenameSR != null)
+                    FilenameSR.Close();
             }
 
             return false;
