@@ -1,5 +1,6 @@
 using Mirilix.Core.Utilities.Interop;
 using System;
+using System.Runtime.InteropServices;
 
 #pragma warning disable IDE1006 // Naming Styles
 
@@ -131,15 +132,21 @@ namespace Mirilix.Brewery.GUI
             set { User32.SendMessage(m_hwnd, BM_SETCHECK, (value) ? new IntPtr(BST_CHECKED) : new IntPtr(BST_UNCHECKED), IntPtr.Zero); }
         }
 
+        [DllImport("user32.dll", EntryPoint = "SetFocus")]
+        private static extern IntPtr NativeSetFocus(IntPtr hWnd);
+
+        [DllImport("user32.dll", EntryPoint = "GetFocus")]
+        private static extern IntPtr NativeGetFocus();
+
         public override bool Focus
         {
             get { return (((int)User32.SendMessage(m_hwnd, BM_GETSTATE, IntPtr.Zero, IntPtr.Zero) & (BST_FOCUS)) > 0); }
             set
             {
                 if (value == true) // Set focus
-                    User32.SendMessage(m_hwnd, (uint)BBControl.WM_SETFOCUS, (value) ? new IntPtr(1) : IntPtr.Zero, IntPtr.Zero);
-                else
-                    User32.SendMessage(m_hwnd, (uint)BBControl.WM_KILLFOCUS, (value) ? new IntPtr(1) : IntPtr.Zero, IntPtr.Zero);
+                    NativeSetFocus(m_hwnd);
+                else if (NativeGetFocus() == m_hwnd)
+                    NativeSetFocus(User32.GetParent(m_hwnd));
             }
         }
 
