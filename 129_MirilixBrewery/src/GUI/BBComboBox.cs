@@ -269,10 +269,11 @@ namespace Mirilix.Brewery.GUI
 
                 else
                 {
-                    // Fixed 256-character buffer; longer items are not measured first with
-                    // CB_GETLBTEXTLEN.
-                    StringBuilder pValue = new StringBuilder(256);
-                    int r = (int)User32.SendMessage(m_hwnd, CB_GETLBTEXT, new IntPtr(Index), pValue);
+                    // The buffer is sized from CB_GETLBTEXTLEN before the item is read.
+                    int idx = Index;
+                    int len = (int)User32.SendMessage(m_hwnd, CB_GETLBTEXTLEN, new IntPtr(idx), IntPtr.Zero);
+                    StringBuilder pValue = new StringBuilder(Math.Max(len, 0) + 1);
+                    int r = (int)User32.SendMessage(m_hwnd, CB_GETLBTEXT, new IntPtr(idx), pValue);
                     if (r > -1) return pValue.ToString();
                 }
 
