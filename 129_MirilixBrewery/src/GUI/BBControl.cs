@@ -158,6 +158,9 @@ namespace Mirilix.Brewery.GUI
         private const int RDW_FRAME = 0x400;
         private const int RDW_NOFRAME = 0x800;
 
+        [DllImport("user32.dll")]
+        private static extern IntPtr SetFocus(IntPtr hWnd);
+
         /// <summary>
         /// The delegate is held in a field so the garbage collector cannot reclaim it while the
         /// window still calls the function pointer installed with SetWindowLong.
@@ -402,7 +405,7 @@ namespace Mirilix.Brewery.GUI
             set
             {
                 if (value)
-                    Mirilix.Core.Utilities.Interop.User32.SendMessage(this.m_hwnd, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
+                    SetFocus(this.m_hwnd);
                 else
                     Mirilix.Core.Utilities.Interop.User32.SendMessage(this.m_hwnd, WM_KILLFOCUS, IntPtr.Zero, IntPtr.Zero);
             }
@@ -460,7 +463,7 @@ namespace Mirilix.Brewery.GUI
                         // later message reaches this delegate.
                         Mirilix.Core.Utilities.Interop.User32.SetWindowLong(hwnd, GWL_WNDPROC, this.m_oldProc);
 
-                        return 0;
+                        return Mirilix.Core.Utilities.Interop.User32.CallWindowProc(this.m_oldProc, hwnd, msg, wParam, lParam);
                     }
                 case WM_COMMAND:
                     {
