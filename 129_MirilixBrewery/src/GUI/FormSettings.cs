@@ -390,6 +390,8 @@ namespace Mirilix.Brewery.GUI
 						{
 							if(_JobOptions.Length > 0)
 								comboBoxJobOptions.SelectedItem = Path.GetFileNameWithoutExtension(_JobOptions);
+							if(comboBoxJobOptions.SelectedIndex < 0)
+								comboBoxJobOptions.SelectedIndex = 0;
 						}
 						catch(Exception)
 						{
@@ -406,10 +408,10 @@ namespace Mirilix.Brewery.GUI
 						if(_Result == DialogResult.OK)
 						{
 							string _Name;
-							if(comboBoxJobOptions.SelectedText == "[Default]")
+							if(comboBoxJobOptions.Text == "[Default]")
 								_Name = "";
 							else
-								_Name = comboBoxJobOptions.SelectedText + ".joboptions";
+								_Name = comboBoxJobOptions.Text + ".joboptions";
 							if(pExeName.Length > 0)
 								_RegApps.SetValue(pExeName, _Name);
 							// The last chosen preset also becomes the one used when no executable
@@ -418,18 +420,18 @@ namespace Mirilix.Brewery.GUI
 							_RegKey.SetValue("OpenInViewer", checkBoxOpenInViewer.Checked ? "1" : "0");
 							_RegKey.SetValue("DeleteTargetPs", checkBoxDeleteTempPsFile.Checked ? "1" : "0");
 
-							_RegKey.SetValue("NamedResolution", comboBoxResolution.SelectedText);
+							_RegKey.SetValue("NamedResolution", comboBoxResolution.Text);
 							// A named resolution is looked up first. Failing that, the text itself
 							// is read as a number, so "300" with no registry entry gives 300. 0
 							// falls back to 600.
 							_RegRes = Registry.LocalMachine.OpenSubKey("Software\\Mirilix Software\\Brewery\\V45\\Resolutions");
 							if(_RegRes != null)
 							{
-								_Resolution = int.Parse((string) _RegRes.GetValue(comboBoxResolution.SelectedText, "0"));
+								_Resolution = int.Parse((string) _RegRes.GetValue(comboBoxResolution.Text, "0"));
 								_RegRes.Close();
 							}
 							if(_Resolution == 0)
-								_Resolution = int.Parse(comboBoxResolution.SelectedText.Trim());
+								int.TryParse(comboBoxResolution.Text.Trim(), out _Resolution);
 							if(_Resolution == 0)
 								_Resolution = 600;
 							_RegKey.SetValue("DefaultResolution", _Resolution.ToString());
@@ -557,7 +559,7 @@ namespace Mirilix.Brewery.GUI
 					_Reader.Close();
 					// The whole file is read and the reader closed before the writer below
 					// truncates the same path.
-					String[] _Lines = _Data.Split('\r');
+					String[] _Lines = _Data.Replace("\r\n", "\r").TrimEnd('\r').Split('\r');
 					StreamWriter _Writer = new StreamWriter(_File, false, Encoding.ASCII);
 					if(_Writer == null)
 						return;
@@ -626,7 +628,7 @@ namespace Mirilix.Brewery.GUI
 		/// </summary>
 		private void comboBoxJobOptions_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			string _JobOpt = comboBoxJobOptions.SelectedText;
+			string _JobOpt = Convert.ToString(comboBoxJobOptions.SelectedItem);
 			pbPsOrientationEnu _Orient;
 			pbCompressionEnu _Compress;
 			int _Resolution;
