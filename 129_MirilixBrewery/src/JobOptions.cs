@@ -217,16 +217,18 @@ namespace Mirilix.Brewery
 					if((sFileName == null) || (sFileName.Length == 0))
 					{
 						//maybe per computer?
-						sFileName = (string)regKeyLocalMachine.GetValue(pExeName);
+						if(regKeyLocalMachine != null)
+							sFileName = (string)regKeyLocalMachine.GetValue(pExeName);
 					}
 					if((sFileName == null) || (sFileName.Length == 0))
 					{
 						//could store a generic job options file here.....
-						sFileName = (string)regKeyLocalMachine.GetValue("","Standard Document.JobOptions");
+						sFileName = (regKeyLocalMachine != null) ? (string)regKeyLocalMachine.GetValue("","Standard Document.JobOptions") : "Standard Document.JobOptions";
 					}
 				}
 				
-				regKeyLocalMachine.Close();
+				if(regKeyLocalMachine != null)
+					regKeyLocalMachine.Close();
 				regKeyCUApp.Close();
 
 				//if a bad file name is used (perhaps the app was deinstalled) use the first joboptions file
@@ -991,12 +993,13 @@ namespace Mirilix.Brewery
 				sw.WriteLine(KEY_PDF_OPTIMIZE_SOLID_IMAGES + " " + (m_bOptimizeSolidImages ? "1" : "0"));
 				sw.WriteLine(KEY_PDF_TEXTCLIPPING_REMOVE + " " + (m_bRemoveTextClipping ? "1" : "0"));
 				sw.WriteLine(KEY_PDF_SIMPLIFY_CLIPPING_PATHS + " " + (m_bSimplifyClippingPaths ? "1" : "0"));
-				// This lone '%' closes the key header, so that the next Save finds it as the last
-				// '%' and does not write the header keys twice.
+				// This lone '%' closes the key header, so that the next Save finds it as the first
+				// line holding only '%' and does not write the header keys twice.
 				sw.WriteLine("%");
 
 				//write the remainder of the file...
-				int i = m_sFileBuffer.LastIndexOf('%');
+				System.Text.RegularExpressions.Match mHeaderEnd = System.Text.RegularExpressions.Regex.Match(m_sFileBuffer, @"^%\r?$", System.Text.RegularExpressions.RegexOptions.Multiline);
+				int i = mHeaderEnd.Success ? mHeaderEnd.Index : -1;
 				if (i > -1)
 				{
 					//scan to end of that line
@@ -1083,17 +1086,16 @@ namespace Mirilix.Brewery
 
 		internal bool AppendPostScript(StreamWriter TargetPsSW)
 		{
+			StreamReader srJobOptions = null;
 			try
 			{
-				StreamReader srJobOptions =	new StreamReader(m_sJobOptionsFileName, System.Text.Encoding.ASCII);
+				srJobOptions =	new StreamReader(m_sJobOptionsFileName, System.Text.Encoding.ASCII);
 
 				while (true)
 				{
-					// Reading stops at the first empty line as well as at end of file, so anything
-					// after a blank line in the job options file is not copied into the target
-					// script.
+					// Reading stops at end of file.
 					string sLine = srJobOptions.ReadLine();
-					if (string.IsNullOrEmpty(sLine))
+					if (sLine == null)
 						break;
 
 					// Every ColorConversionStrategy line is dropped from the copy, while all other
@@ -1108,6 +1110,8 @@ namespace Mirilix.Brewery
 			catch (Exception e)
 			{
 				PsDoc.Log.Err(CLASS_NAME + "AppendPostScript", null, e);
+				if (srJobOptions != null)
+					srJobOptions.Close();
 			}
 
 			//...and add PS commands to end of script

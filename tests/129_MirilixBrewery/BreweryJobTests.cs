@@ -90,7 +90,7 @@ namespace Mirilix.Tests.Brewery
             string text = Emit(ps.AppendJobOptionsPostScript);
             Assert.Contains("/AutoRotatePages /None", text);
             Assert.DoesNotContain("/ColorConversionStrategy", text);
-            Assert.DoesNotContain("/AfterBlank", text); // copying stops at the first blank line
+            Assert.Contains("/AfterBlank", text); // a blank line does not end the copy
             Assert.Contains("%DistillerParameter Mods", text);
             Assert.Contains("/ColorImageFilter /DCTEncode", text);
             Assert.Contains("/ColorImageResolution 150", text);
