@@ -149,9 +149,10 @@ namespace Mirilix.Brewery
             }
             catch (Exception ex)
             {
-                // Errors are logged, not rethrown. The remaining sources are then skipped, and the
+                // Errors are logged and rethrown. The remaining sources are then skipped, and the
                 // target may hold only part of the data.
                 PsDoc.Log.Err("ABrewFile.AppendFiles", null, ex);
+                throw;
             }
             finally
             {
