@@ -173,7 +173,7 @@ namespace Mirilix.Brewery.PDFMark
 				oEmbedStrm.Data["/Type"] = "/EmbeddedFile";
 				// The MIME type contains a slash, so it is written as a string and turned into a
 				// name with cvn.
-				oEmbedStrm.Data["/SubType"] = "(application/octet-stream) cvn";
+				oEmbedStrm.Data["/Subtype"] = "(application/octet-stream) cvn";
 				// The stream body is a PostScript expression that opens the file at this path for
 				// reading.
 				oEmbedStrm.Write(Mark.ToPDFString(m_sLongFileName) + "(r) file");
