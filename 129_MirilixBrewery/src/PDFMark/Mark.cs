@@ -374,7 +374,7 @@ namespace Mirilix.Brewery.PDFMark
         public System.Collections.Hashtable Data
         {
             get { return m_oData; }
-            set { m_oData = value; }
+            set { m_oData = value; this[MarkName] = m_oData; }
         }
 
         public override string CommentHearder
