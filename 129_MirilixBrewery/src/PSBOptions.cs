@@ -57,8 +57,8 @@ namespace Mirilix.Brewery
         const string KEY_DOCUMENT_SUPPLIED_RESOURCES = "%%DocumentSuppliedResources:";
         const string KEY_DOCUMENT_DATA = "%%DocumentData:";                        // Clean7Bit
         const string KEY_TARGET_DEVICE = "%%TargetDevice:";                        // (InRIP_30_MonochromePDF) 1 setpagedevice
-        const string KEY_LANGUAGE_LEVEL = "%%LanguageLevel";                        // 2
-        const string KEY_PAGE_BOUNDING_BOX = "%%PageBoundingBox";                         // 0 0 432 288
+        const string KEY_LANGUAGE_LEVEL = "%%LanguageLevel:";                       // 2
+        const string KEY_PAGE_BOUNDING_BOX = "%%PageBoundingBox:";                        // 0 0 432 288
         const string KEY_VIEWING_ORIENTATION = "%%ViewingOrientation:";            // 0 -1 1 0
         public string Title { get { return m_sTitle; } set { m_sTitle = value; } }
         public string Creator { get { return m_sCreator; } set { m_sCreator = value; } }
@@ -138,9 +138,10 @@ namespace Mirilix.Brewery
                     // This is only an initial value; TryParse always overwrites pdt.
                     DateTime pdt = DateTime.Now;
                     // If parsing fails, TryParse sets pdt to DateTime.MinValue rather than keeping
-                    // DateTime.Now. A date such as "2017.06.21 160349.0" is stored as
-                    // DateTime.MinValue when it does not parse.
-                    DateTime.TryParse(sKeyValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out pdt);
+                    // DateTime.Now. A date such as "2017.06.21 160349.0" is read with its exact
+                    // format first; other forms fall back to a general parse.
+                    if (!DateTime.TryParseExact(sKeyValue, "yyyy.MM.dd HHmmss.f", CultureInfo.InvariantCulture, DateTimeStyles.None, out pdt))
+                        DateTime.TryParse(sKeyValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out pdt);
                     m_dCreationTime = pdt;
                 }
                 if (GetVariable(KEY_FOR, out sKeyValue)) { m_sFor = sKeyValue; }
@@ -187,8 +188,8 @@ namespace Mirilix.Brewery
             string sData = m_sFileBuffer.ToString(); // gets the all
             val = null;
 
-            // Only the first occurrence of the key is used. Keys without a colon, such as
-            // "%%LanguageLevel", also match a longer key that starts with the same text.
+            // Only the first occurrence of the key is used. Keys without a colon would also
+            // match a longer key that starts with the same text.
             iBegin = sData.IndexOf(key);
             if (iBegin > -1)
             {
@@ -197,8 +198,9 @@ namespace Mirilix.Brewery
                 // contains '%' is cut short there. With "%%Title: Report%%Creator: App" the title
                 // is "Report".
                 iEnd = sData.IndexOf('%', iBegin);
-                // If no '%' follows the key, IndexOf returns -1, so the last key in the buffer
-                // yields no value even when text follows it.
+                // If no '%' follows the key, the value runs to the end of the buffer.
+                if (iEnd < 0)
+                    iEnd = sData.Length;
                 if (iEnd > iBegin)
                 {
                     val = sData.Substring(iBegin, iEnd - iBegin).Trim();
