@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows.Forms;
 
 using Mirilix.Plugin.Localization;
@@ -212,7 +213,7 @@ namespace Mirilix.Brewery.Printer
 		/// <summary>
 		/// A unit switch raises CheckedChanged on both buttons, and each handler acts only on the
 		/// button becoming checked. Inches become whole millimetres, so 8.5 in gives 215.9, shown
-		/// as "216.0". If either box fails to parse, both boxes and the name stay as they were.
+		/// as "216.0". A box that fails to parse keeps its text while the other is still converted.
 		/// "_MM" is appended to the name only once.
 		/// </summary>
 		private void radioButtonMetric_CheckedChanged(object sender, System.EventArgs e)
@@ -224,11 +225,12 @@ namespace Mirilix.Brewery.Printer
 
 				try
 				{
-					double vWidth = Double.Parse(this.textBoxWidth.Text);
-					double vHeight = Double.Parse(this.textBoxHeight.Text);
+					double vWidth, vHeight;
 
-					this.textBoxWidth.Text = Math.Round(vWidth * 25.4).ToString("0.0");
-					this.textBoxHeight.Text = Math.Round(vHeight * 25.4).ToString("0.0");
+					if ( Double.TryParse(this.textBoxWidth.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out vWidth) )
+						this.textBoxWidth.Text = Math.Round(vWidth * 25.4).ToString("0.0", CultureInfo.InvariantCulture);
+					if ( Double.TryParse(this.textBoxHeight.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out vHeight) )
+						this.textBoxHeight.Text = Math.Round(vHeight * 25.4).ToString("0.0", CultureInfo.InvariantCulture);
 
 					// fix name
 
@@ -255,11 +257,12 @@ namespace Mirilix.Brewery.Printer
 
 				try
 				{
-					double vWidth = Double.Parse(this.textBoxWidth.Text);
-					double vHeight = Double.Parse(this.textBoxHeight.Text);
+					double vWidth, vHeight;
 
-					this.textBoxWidth.Text = (vWidth/ 25.4).ToString("0.00");
-					this.textBoxHeight.Text = (vHeight/ 25.4).ToString("0.00");
+					if ( Double.TryParse(this.textBoxWidth.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out vWidth) )
+						this.textBoxWidth.Text = (vWidth/ 25.4).ToString("0.00", CultureInfo.InvariantCulture);
+					if ( Double.TryParse(this.textBoxHeight.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out vHeight) )
+						this.textBoxHeight.Text = (vHeight/ 25.4).ToString("0.00", CultureInfo.InvariantCulture);
 
 					// fix name
 
@@ -321,8 +324,8 @@ namespace Mirilix.Brewery.Printer
 
 			try
 			{
-				double vWidth = Double.Parse(this.textBoxWidth.Text);
-				double vHeight = Double.Parse(this.textBoxHeight.Text);
+				double vWidth = Double.Parse(this.textBoxWidth.Text, CultureInfo.InvariantCulture);
+				double vHeight = Double.Parse(this.textBoxHeight.Text, CultureInfo.InvariantCulture);
 
 				// The limit is the same in both units: 25.4 to 3276.6 mm equals 1 to 129 in.
 				if ( this.radioButtonMetric.Checked )
@@ -392,7 +395,7 @@ namespace Mirilix.Brewery.Printer
 		{
 			get
 			{
-				double vHeight = Double.Parse(this.textBoxHeight.Text);
+				double vHeight = Double.Parse(this.textBoxHeight.Text, CultureInfo.InvariantCulture);
 
 				if ( this.radioButtonMetric.Checked )
 					vHeight = vHeight / 25.4;
@@ -407,7 +410,7 @@ namespace Mirilix.Brewery.Printer
 					vHeight = Math.Round(vHeight * 25.4);
 
 
-				this.textBoxHeight.Text = vHeight.ToString("0.00");
+				this.textBoxHeight.Text = vHeight.ToString("0.00", CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -418,7 +421,7 @@ namespace Mirilix.Brewery.Printer
 		{
 			get
 			{
-				double vWidth = Double.Parse(this.textBoxWidth.Text);
+				double vWidth = Double.Parse(this.textBoxWidth.Text, CultureInfo.InvariantCulture);
 
 				if ( this.radioButtonMetric.Checked )
 					vWidth = vWidth / 25.4;
@@ -432,7 +435,7 @@ namespace Mirilix.Brewery.Printer
 				if ( this.radioButtonMetric.Checked )
 					vWidth = Math.Round(vWidth * 25.4);
 
-				this.textBoxWidth.Text = vWidth.ToString("0.00");
+				this.textBoxWidth.Text = vWidth.ToString("0.00", CultureInfo.InvariantCulture);
 			}
 		}
 	}
