@@ -211,8 +211,14 @@ namespace Mirilix.Brewery.Printer
                 {
                     // This cast throws when the value was never written; the catch then logs and 0
                     // is returned, meaning no errors.
-                    dwErr = (int)oBBRegistryKey.GetValue("PageSizeSyncErr");               // get our key
-                    oBBRegistryKey.Close();
+                    try
+                    {
+                        dwErr = (int)oBBRegistryKey.GetValue("PageSizeSyncErr");               // get our key
+                    }
+                    finally
+                    {
+                        oBBRegistryKey.Close();
+                    }
                     return dwErr;
                 }
 	        }
