@@ -234,6 +234,7 @@ namespace Mirilix.Brewery.SaveFileDialog
                     key.SetValue("ColorDepth", ((int)_colorDepth).ToString());
                     key.SetValue("AppendMode", ((int)_appendMode).ToString());
                     key.SetValue("LineQuality", _lineQuality.ToString());
+                    key.SetValue("DefaultFileType", Converter.FileExtMap[_currentFileType] as String);
                     key.Close();
                     // Job options are saved only when the registry key could be created.
                     if (_jobOptions != null) _jobOptions.Save();
@@ -462,7 +463,7 @@ namespace Mirilix.Brewery.SaveFileDialog
             bbComboBoxLineMergeBlendAlpha.Enabled = bbCheckBoxLineMerge.IsChecked;
             bbComboBoxLineMergeBlendMode.Enabled = bbCheckBoxLineMerge.IsChecked;
 
-            bbComboBoxLineRes.Enabled = bbComboBoxImageRes.Enabled;
+            bbComboBoxLineRes.Enabled = true;
             bbComboBoxImageRes.Enabled = true;
 
             switch (_currentFileType)
