@@ -22,7 +22,7 @@ namespace Mirilix.Brewery.Stamp {
       byte[] userName = new byte[256];
       int[] nSize = new int[1] { 256 };
       GetUserName(userName, nSize);
-      string user = Encoding.ASCII.GetString(userName);
+      string user = Encoding.Default.GetString(userName);
       user = user.Replace('\0', ' ').Trim();
       
       string tmpStr = pUnformatted;
