@@ -55,12 +55,12 @@ namespace Mirilix.Brewery.Stamp.Preview
     {
       get 
       {
-        return m_AngDegreesOrientation;
+        return -m_AngDegreesOrientation;
       }
       set
       {
-        // The value is stored negated for RotateAt, so the getter returns the negated angle:
-        // setting 30 reads back -30.
+        // The value is stored negated for RotateAt, and the getter negates it back:
+        // setting 30 reads back 30.
         m_AngDegreesOrientation = -value;
         // The display rectangle depends on the angle, so it must be recomputed before painting.
         getZoomedPreviewRect();                              // Called to update the rectangle
@@ -97,8 +97,8 @@ namespace Mirilix.Brewery.Stamp.Preview
       {
         m_Annotation = value;
 
-        // Setting null only clears the panel to white. A non-null annotation is rendered again at
-        // once.
+        // Setting null clears the panel to white and drops the cached image. A non-null annotation
+        // is rendered again at once.
         refreshImage();
       }
     }
@@ -108,8 +108,19 @@ namespace Mirilix.Brewery.Stamp.Preview
     /// </summary>
     public void ResetAnnotation()
     {
-      // The cached bitmap is left in place, so the next paint still shows the old image.
+      // The cached bitmap is released too, so the next paint draws nothing.
       m_Annotation = null;
+      disposeImage();
+    }
+
+    // Releases the cached rendered image
+    private void disposeImage()
+    {
+      if (m_Image != null)
+      {
+        m_Image.Dispose();
+        m_Image = null;
+      }
     }
 
     /// <summary>
@@ -126,7 +137,7 @@ namespace Mirilix.Brewery.Stamp.Preview
     public void ClearPreview()
     {
       m_Annotation = null;                     // No annotaion
-      m_Image = null;
+      disposeImage();
 
       m_RectDisplay = Rectangle.Empty;
       m_RectPreview = Rectangle.Empty;         // Make it 0,0,0,0
@@ -189,21 +200,21 @@ namespace Mirilix.Brewery.Stamp.Preview
         }
 
         Bitmap aNewImg = new Bitmap(iNewWidth,iNewHeight);
-        Graphics aG = Graphics.FromImage(aNewImg);
+        using (Graphics aG = Graphics.FromImage(aNewImg))
+        using (System.Drawing.Drawing2D.Matrix aM = new System.Drawing.Drawing2D.Matrix())
+        {
+          // The rotation is about the centre of the new bitmap, so the centred image stays inside
+          // the enlarged box.
+          aM.RotateAt(m_AngDegreesOrientation, new PointF(iNewWidth/2, iNewHeight/2));
+          aG.Transform = aM;
 
-        System.Drawing.Drawing2D.Matrix aM = new System.Drawing.Drawing2D.Matrix();
-        // The rotation is about the centre of the new bitmap, so the centred image stays inside
-        // the enlarged box.
-        aM.RotateAt(m_AngDegreesOrientation, new PointF(iNewWidth/2, iNewHeight/2));
-        aG.Transform = aM;
-
-        // The image is placed centred at its own size. The rotation then turns it within the
-        // bounding box.
-        aG.DrawImage(m_Image, new Rectangle((iNewWidth-m_Image.Width)/2,
-                                            (iNewHeight-m_Image.Height)/2,
-                                            m_Image.Width,
-                                            m_Image.Height), m_RectPreview, GraphicsUnit.Pixel);
-        aG.Dispose();
+          // The image is placed centred at its own size. The rotation then turns it within the
+          // bounding box.
+          aG.DrawImage(m_Image, new Rectangle((iNewWidth-m_Image.Width)/2,
+                                              (iNewHeight-m_Image.Height)/2,
+                                              m_Image.Width,
+                                              m_Image.Height), m_RectPreview, GraphicsUnit.Pixel);
+        }
 
         return aNewImg;
       }
@@ -325,12 +336,12 @@ namespace Mirilix.Brewery.Stamp.Preview
             {
                 // The bitmap has exactly the annotation's size, and the source rectangle covers
                 // all of it.
+                disposeImage();
                 m_Image = new Bitmap(m_Annotation.Size.Width, m_Annotation.Size.Height);
                 m_RectPreview = new Rectangle(0, 0, m_Annotation.Size.Width, m_Annotation.Size.Height);
 
-                Graphics aG = Graphics.FromImage(m_Image);
-                m_Annotation.GDIWrite(aG);
-                aG.Dispose();
+                using (Graphics aG = Graphics.FromImage(m_Image))
+                    m_Annotation.GDIWrite(aG);
 
                 // The rectangle must be computed after m_RectPreview is set, because it is derived
                 // from it.
@@ -339,7 +350,8 @@ namespace Mirilix.Brewery.Stamp.Preview
             }
             else
             { // Re-draw empty
-                // With no annotation, the panel is cleared to white. m_Image is not touched.
+                // With no annotation, the panel is cleared to white and the cached image dropped.
+                disposeImage();
                 Graphics aG = m_pnlDisplay.CreateGraphics();
                 aG.Clear(System.Drawing.Color.White);
                 aG.Dispose();
@@ -347,6 +359,7 @@ namespace Mirilix.Brewery.Stamp.Preview
         }
         catch (Exception)
         {
+            disposeImage();
         }
     }
 
@@ -482,6 +495,7 @@ namespace Mirilix.Brewery.Stamp.Preview
 
           aG.DrawImage(m_Image, m_RectDisplay, m_RectPreview, GraphicsUnit.Pixel);
           aG.Dispose();
+          aM.Dispose();
         }
       }
       catch (Exception)
