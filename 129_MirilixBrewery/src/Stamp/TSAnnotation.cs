@@ -33,15 +33,16 @@ namespace Mirilix.Brewery.Stamp {
         private int m_iNextIndex;
 
         /// <summary>
-        /// Unpacks the zip into a new temp folder named by timestamp, then reads description.xml
-        /// from it. Returns null on any failure. The folder is kept, because images are read from
-        /// it later, and Close removes it.
+        /// Unpacks the zip into a new temp folder named by timestamp and GUID, then reads
+        /// description.xml from it. Returns null on any failure. The folder is kept, because images
+        /// are read from it later, and Close removes it.
         /// </summary>
         public static TSAnnotation LoadFromFile(string pFileName) {
+            string szTempPath = null;
+
             try {
-                // The timestamp goes down to ten-thousandths of a second, so two loads in quick
-                // succession get different folders.
-                string szTempPath = Path.GetTempPath() + "BtsFolder" + DateTime.Now.ToString("yyyyMMddHHmmssffff") + "\\";
+                // The GUID suffix gives each load its own folder, even two in the same clock tick.
+                szTempPath = Path.GetTempPath() + "BtsFolder" + DateTime.Now.ToString("yyyyMMddHHmmssffff") + Guid.NewGuid().ToString("N") + "\\";
                 if (Directory.Exists(szTempPath)) {
                     Directory.Delete(szTempPath, true);
                 }
@@ -50,44 +51,50 @@ namespace Mirilix.Brewery.Stamp {
 
                 TSAnnotation oTSAnnotation = new TSAnnotation(new RectangleF(0, 0, 0, 0));
 
-                ZipInputStream oZipInputStream = new ZipInputStream(File.OpenRead(pFileName));
+                using (ZipInputStream oZipInputStream = new ZipInputStream(File.OpenRead(pFileName))) {
+                    ZipEntry oZipEntry;
+                    while ((oZipEntry = oZipInputStream.GetNextEntry()) != null) {
+                        // Entry paths are flattened to bare file names, so two entries with the
+                        // same name in different folders overwrite each other.
+                        string dstFile = szTempPath + Path.GetFileName(oZipEntry.Name);
+                        if (Path.GetFileName(oZipEntry.Name) != string.Empty) {
+                            using (FileStream oFileStream = File.Create(dstFile)) {
+                                int iSize = 2048;
+                                byte[] Data = new byte[2048];
 
-                ZipEntry oZipEntry;
-                while ((oZipEntry = oZipInputStream.GetNextEntry()) != null) {
-                    // Entry paths are flattened to bare file names, so two entries with the same
-                    // name in different folders overwrite each other.
-                    string dstFile = szTempPath + Path.GetFileName(oZipEntry.Name);
-                    if (dstFile != string.Empty) {
-                        FileStream oFileStream = File.Create(dstFile);
-
-                        int iSize = 2048;
-                        byte[] Data = new byte[2048];
-
-                        while (true) {
-                            iSize = oZipInputStream.Read(Data, 0, Data.Length);
-                            if (iSize > 0) {
-                                oFileStream.Write(Data, 0, iSize);
-                            }
-                            else {
-                                break;
+                                while (true) {
+                                    iSize = oZipInputStream.Read(Data, 0, Data.Length);
+                                    if (iSize > 0) {
+                                        oFileStream.Write(Data, 0, iSize);
+                                    }
+                                    else {
+                                        break;
+                                    }
+                                }
                             }
                         }
-
-                        oFileStream.Close();
                     }
                 }
-
-                oZipInputStream.Close();
 
                 // This must be set before XmlRead, because TSImage objects are built with this
                 // path to find their image files.
                 oTSAnnotation.m_sTempPath = szTempPath;
 
-                oTSAnnotation.XmlRead(szTempPath + "description.xml");
+                if (!oTSAnnotation.XmlRead(szTempPath + "description.xml")) {
+                    oTSAnnotation.Close();
+                    return null;
+                }
 
                 return (oTSAnnotation);
             }
             catch (Exception) {
+                try {
+                    if (szTempPath != null && Directory.Exists(szTempPath)) {
+                        Directory.Delete(szTempPath, true);
+                    }
+                }
+                catch (Exception) {
+                }
                 return null;
             }
         }
@@ -297,16 +304,16 @@ namespace Mirilix.Brewery.Stamp {
 
         // Writer
         public bool SaveToFile(string pFileName) {
+            string szXML = null;
+
             try {
-                string szTempPath = Path.GetTempPath() + "BtsFolder" + DateTime.Now.ToString("yyyyMMddHHmmssffff") + "\\";
+                string szTempPath = Path.GetTempPath() + "BtsFolder" + DateTime.Now.ToString("yyyyMMddHHmmssffff") + Guid.NewGuid().ToString("N") + "\\";
 
                 if (File.Exists(pFileName)) {
                     FileAttributes oFileAttributes = File.GetAttributes(pFileName);
                     if ((oFileAttributes & FileAttributes.ReadOnly) != 0) {
                         return false;
                     }
-
-                    File.Delete(pFileName);
                 }
 
                 if (Directory.Exists(szTempPath)) {
@@ -315,9 +322,11 @@ namespace Mirilix.Brewery.Stamp {
 
                 Directory.CreateDirectory(szTempPath);
 
-                string szXML = szTempPath + "description.xml";
+                szXML = szTempPath + "description.xml";
+                string szZipFile = szTempPath + "archive.tmp";
 
                 if (!XmlWrite(szXML)) {
+                    Directory.Delete(szTempPath, true);
                     return false;
                 }
 
@@ -327,38 +336,44 @@ namespace Mirilix.Brewery.Stamp {
 
                 Crc32 oCrc32 = new Crc32();
 
-                ZipOutputStream oZipOutputStream = new ZipOutputStream(File.Create(pFileName));
-                oZipOutputStream.SetLevel(9);
-                foreach (string szItem in m_lstDataFiles) {
-                    // Paths that no longer exist are skipped without any error.
-                    if (File.Exists(szItem)) {
-                        FileStream oFileStream = File.OpenRead(szItem);
+                using (ZipOutputStream oZipOutputStream = new ZipOutputStream(File.Create(szZipFile))) {
+                    oZipOutputStream.SetLevel(9);
+                    foreach (string szItem in m_lstDataFiles) {
+                        // Paths that no longer exist are skipped without any error.
+                        if (File.Exists(szItem)) {
+                            byte[] Data;
+                            ZipEntry oZipEntry;
+                            using (FileStream oFileStream = File.OpenRead(szItem)) {
+                                Data = new byte[oFileStream.Length];
+                                oFileStream.Read(Data, 0, Data.Length);
 
-                        byte[] Data = new byte[oFileStream.Length];
-                        oFileStream.Read(Data, 0, Data.Length);
+                                oZipEntry = new ZipEntry(Path.GetFileName(szItem));
+                                oZipEntry.DateTime = DateTime.Now;
+                                oZipEntry.Size = oFileStream.Length;
+                            }
 
-                        ZipEntry oZipEntry = new ZipEntry(Path.GetFileName(szItem));
-                        oZipEntry.DateTime = DateTime.Now;
-                        oZipEntry.Size = oFileStream.Length;
+                            // The CRC and size are set before PutNextEntry because the entry
+                            // header is written from these values.
+                            oCrc32.Reset();
+                            oCrc32.Update(Data);
+                            oZipEntry.Crc = oCrc32.Value;
+                            oZipOutputStream.PutNextEntry(oZipEntry);
 
-                        oFileStream.Close();
-
-                        // The CRC and size are set before PutNextEntry because the entry header is
-                        // written from these values.
-                        oCrc32.Reset();
-                        oCrc32.Update(Data);
-                        oZipEntry.Crc = oCrc32.Value;
-                        oZipOutputStream.PutNextEntry(oZipEntry);
-
-                        oZipOutputStream.Write(Data, 0, Data.Length);
+                            oZipOutputStream.Write(Data, 0, Data.Length);
+                        }
                     }
+
+                    oZipOutputStream.Finish();
                 }
 
-                oZipOutputStream.Finish();
-                oZipOutputStream.Close();
+                if (File.Exists(pFileName)) {
+                    File.Delete(pFileName);
+                }
 
-                // This is reached only on success. If an exception is thrown earlier, the XML path
-                // stays in the list.
+                File.Move(szZipFile, pFileName);
+
+                // This is reached only on success. If an exception is thrown earlier, the catch
+                // block removes the XML path from the list.
                 m_lstDataFiles.RemoveAt(m_lstDataFiles.Count - 1);
 
                 Directory.Delete(szTempPath, true);
@@ -366,13 +381,18 @@ namespace Mirilix.Brewery.Stamp {
                 return (true);
             }
             catch (Exception) {
+                if (szXML != null) {
+                    m_lstDataFiles.Remove(szXML);
+                }
                 return false;
             }
         }
 
         public bool XmlWrite(string pFileName) {
+            XmlTextWriter oXmlWriter = null;
+
             try {
-                XmlTextWriter oXmlWriter = new XmlTextWriter(new StreamWriter(pFileName, false, Encoding.UTF8));
+                oXmlWriter = new XmlTextWriter(new StreamWriter(pFileName, false, Encoding.UTF8));
 
                 oXmlWriter.Formatting = Formatting.Indented;
                 oXmlWriter.Indentation = 2;
@@ -402,6 +422,11 @@ namespace Mirilix.Brewery.Stamp {
             }
             catch (Exception) {
                 return false;
+            }
+            finally {
+                if (oXmlWriter != null && oXmlWriter.WriteState != WriteState.Closed) {
+                    oXmlWriter.Close();
+                }
             }
         }
 
