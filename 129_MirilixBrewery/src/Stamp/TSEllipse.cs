@@ -66,9 +66,9 @@ namespace Mirilix.Brewery.Stamp
 			// Each of the pN segments spans 2*halfSegment radians, so pN = 4 gives quarter arcs
 			// starting at 0, pi/2, pi and 3pi/2.
 			double halfSegment = 3.1415926535897931 / (double)pN;
-			// This factor does not depend on pN, so the control-arm length is the same whatever
-			// the segment count.
-			double controlFactor = 0.26521649956703186;
+			// This factor depends on pN through the segment angle, so the control-arm length
+			// matches the segment count.
+			double controlFactor = 4.0 / 3.0 * Math.Tan(halfSegment / 2.0);
 			// The layout is anchor, control, control, anchor, and so on, plus one closing slot.
 			// For pN = 4 there are 13 points: anchors at 0, 3, 6 and 9, and index 12 repeats index
 			// 0.
@@ -110,7 +110,7 @@ namespace Mirilix.Brewery.Stamp
 			{
 				rotated[j] = new PointF(points[j].X * (float)cosRotation - points[j].Y * (float)sinRotation + pCenter.X, points[j].X * (float)sinRotation + points[j].Y * (float)cosRotation + pCenter.Y);
 			}
-			this.m_oPath = new TSCommand("m", rotated[0].X + " " + rotated[0].Y, 0);
+			this.m_oPath = new TSCommand("m", rotated[0].X.ToString("0.###", TSAnnotation.NFI) + " " + rotated[0].Y.ToString("0.###", TSAnnotation.NFI), 0);
 			// Each "c" command takes two controls and the next anchor, so k = 1, 4, 7, ... gives
 			// exactly pN curves.
 			for (int k = 1; k < rotated.Length; k += 3)
@@ -259,11 +259,11 @@ namespace Mirilix.Brewery.Stamp
 			get
 			{
 				// Components are stored as 0..1 with three decimals, so reading them back
-				// truncates. For example, 128 is stored as "0.502", which reads back as 128.01 and
-				// gives 128.
-				int red = (int)(double.Parse(this.m_oStokeColor.Data[0], TSAnnotation.NFI) * 255.0);
-				int green = (int)(double.Parse(this.m_oStokeColor.Data[1], TSAnnotation.NFI) * 255.0);
-				int blue = (int)(double.Parse(this.m_oStokeColor.Data[2], TSAnnotation.NFI) * 255.0);
+				// rounds. For example, 7 is stored as "0.027", which reads back as 6.885 and
+				// gives 7.
+				int red = (int)Math.Round(double.Parse(this.m_oStokeColor.Data[0], TSAnnotation.NFI) * 255.0);
+				int green = (int)Math.Round(double.Parse(this.m_oStokeColor.Data[1], TSAnnotation.NFI) * 255.0);
+				int blue = (int)Math.Round(double.Parse(this.m_oStokeColor.Data[2], TSAnnotation.NFI) * 255.0);
 				return Color.FromArgb(red, green, blue);
 			}
 			set
@@ -282,9 +282,9 @@ namespace Mirilix.Brewery.Stamp
 		{
 			get
 			{
-				int red = (int)(double.Parse(this.m_oFillColor.Data[0], TSAnnotation.NFI) * 255.0);
-				int green = (int)(double.Parse(this.m_oFillColor.Data[1], TSAnnotation.NFI) * 255.0);
-				int blue = (int)(double.Parse(this.m_oFillColor.Data[2], TSAnnotation.NFI) * 255.0);
+				int red = (int)Math.Round(double.Parse(this.m_oFillColor.Data[0], TSAnnotation.NFI) * 255.0);
+				int green = (int)Math.Round(double.Parse(this.m_oFillColor.Data[1], TSAnnotation.NFI) * 255.0);
+				int blue = (int)Math.Round(double.Parse(this.m_oFillColor.Data[2], TSAnnotation.NFI) * 255.0);
 				return Color.FromArgb(red, green, blue);
 			}
 			set
