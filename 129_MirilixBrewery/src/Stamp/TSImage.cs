@@ -90,7 +90,7 @@ namespace Mirilix.Brewery.Stamp
       m_CmdBox = new TSCommand("q", "", 1);
       // Data[4] and Data[5] are the translation part of "1 0 0 1 x y". They must stay equal to the
       // matrix X and Y.
-      m_CmdBMatrix = new TSCommand("cm", "1 0 0 1 " + pPoint.X + " " + pPoint.Y, 2);
+      m_CmdBMatrix = new TSCommand("cm", "1 0 0 1 " + pPoint.X.ToString("0.####", TSAnnotation.NFI) + " " + pPoint.Y.ToString("0.####", TSAnnotation.NFI), 2);
       // The file is opened only to check it loads as an image, and FromFile throws if it doesn't.
       // The given size is used, not the image's own size.
       System.Drawing.Image aImg = System.Drawing.Image.FromFile(pImage);
@@ -112,7 +112,7 @@ namespace Mirilix.Brewery.Stamp
     {
       m_CmdMatrix = new TSCommand("cm", pPoint.X.ToString("0.####", TSAnnotation.NFI) + " " + pPoint.Y.ToString("0.####", TSAnnotation.NFI), 0);
       m_CmdBox = new TSCommand("q", "", 1);
-      m_CmdBMatrix = new TSCommand("cm", "1 0 0 1 " + pPoint.X + " " + pPoint.Y, 2);
+      m_CmdBMatrix = new TSCommand("cm", "1 0 0 1 " + pPoint.X.ToString("0.####", TSAnnotation.NFI) + " " + pPoint.Y.ToString("0.####", TSAnnotation.NFI), 2);
       System.Drawing.Image aImg = System.Drawing.Image.FromFile(pImage);
       // Here the scale comes from the image's own pixel size.
       m_CmdImgSize = new TSCommand("cm", aImg.Width.ToString(TSAnnotation.NFI) + " 0 0 " + aImg.Height.ToString(TSAnnotation.NFI) + " 0 0", 3);
@@ -320,10 +320,10 @@ namespace Mirilix.Brewery.Stamp
     public override bool PDFWriter(AppearanceStream pApStream, CommandState pCommandState)
     {
       // The order matters, because each cm concatenates onto the current matrix. The box opens
-      // first, then comes the size scale, the translation, the image, and finally the filter.
+      // first, then comes the translation, the size scale, the image, and finally the filter.
       m_CmdBox.PDFWriter(pApStream, pCommandState);
-      m_CmdImgSize.PDFWriter(pApStream, pCommandState);
       m_CmdBMatrix.PDFWriter(pApStream, pCommandState);
+      m_CmdImgSize.PDFWriter(pApStream, pCommandState);
       m_CmdImage.PDFWriter(pApStream, pCommandState);
 	  m_CmdFilter.PDFWriter(pApStream, pCommandState);
       return true;
