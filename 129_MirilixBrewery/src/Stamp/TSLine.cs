@@ -95,11 +95,11 @@ namespace Mirilix.Brewery.Stamp
 		public Color LineColor
 		{
 			get {
-				// Stored components are fractions from 0 to 1; multiplying by 255 and truncating
-				// can lose one step, e.g. 0.50196 * 255 = 127.9998 becomes 127, not 128.
-				int r = (int) (double.Parse(m_Color.Data[0], NFI) * 255);
-				int g = (int) (double.Parse(m_Color.Data[1], NFI) * 255);
-				int b = (int) (double.Parse(m_Color.Data[2], NFI) * 255);
+				// Stored components are fractions from 0 to 1; multiplying by 255 and rounding
+				// restores the byte, e.g. 0.50196 * 255 = 127.9998 becomes 128.
+				int r = (int) Math.Round(double.Parse(m_Color.Data[0], NFI) * 255);
+				int g = (int) Math.Round(double.Parse(m_Color.Data[1], NFI) * 255);
+				int b = (int) Math.Round(double.Parse(m_Color.Data[2], NFI) * 255);
 				
 				return Color.FromArgb(r, g, b);
 			}
