@@ -163,8 +163,8 @@ namespace Mirilix.Brewery.Stamp
 		}
 		/// <summary>
 		/// The setter updates the cached m_rectangle2 and both commands, but the getter rebuilds
-		/// the value only from the m_rectangle text. The two can differ after XmlRead, which does
-		/// not refresh m_rectangle2.
+		/// the value only from the m_rectangle text. XmlRead refreshes m_rectangle2 from that
+		/// text when it reads the rectangle command.
 		/// </summary>
 		public RectangleF Rect
 		{
@@ -200,13 +200,13 @@ namespace Mirilix.Brewery.Stamp
 				m_strokeColor.Data[1] = g.ToString("0.000000", TSAnnotation.NFI);
 				m_strokeColor.Data[2] = b.ToString("0.000000", TSAnnotation.NFI);
 			}
-			// Truncation rather than rounding can lose one step per channel. For example, 0.501961
-			// * 255 = 127.99... gives 127. A stored value above 1 makes Color.FromArgb throw.
+			// Each channel is rounded to the nearest step. For example, 0.007843 * 255 = 1.99996
+			// gives 2. A stored value above 1 makes Color.FromArgb throw.
 			get
 			{
-				int r = (int)(Double.Parse(m_strokeColor.Data[0], TSAnnotation.NFI) * 255);
-				int g = (int)(Double.Parse(m_strokeColor.Data[1], TSAnnotation.NFI) * 255);
-				int b = (int)(Double.Parse(m_strokeColor.Data[2], TSAnnotation.NFI) * 255);
+				int r = (int)Math.Round(Double.Parse(m_strokeColor.Data[0], TSAnnotation.NFI) * 255);
+				int g = (int)Math.Round(Double.Parse(m_strokeColor.Data[1], TSAnnotation.NFI) * 255);
+				int b = (int)Math.Round(Double.Parse(m_strokeColor.Data[2], TSAnnotation.NFI) * 255);
 				return Color.FromArgb(r, g, b);
 			}
 		}
@@ -224,9 +224,9 @@ namespace Mirilix.Brewery.Stamp
 			}
 			get
 			{
-				int r = (int)(Double.Parse(m_fillColor.Data[0], TSAnnotation.NFI) * 255);
-				int g = (int)(Double.Parse(m_fillColor.Data[1], TSAnnotation.NFI) * 255);
-				int b = (int)(Double.Parse(m_fillColor.Data[2], TSAnnotation.NFI) * 255);
+				int r = (int)Math.Round(Double.Parse(m_fillColor.Data[0], TSAnnotation.NFI) * 255);
+				int g = (int)Math.Round(Double.Parse(m_fillColor.Data[1], TSAnnotation.NFI) * 255);
+				int b = (int)Math.Round(Double.Parse(m_fillColor.Data[2], TSAnnotation.NFI) * 255);
 				return Color.FromArgb(r, g, b);
 			}
 		}
@@ -351,6 +351,7 @@ namespace Mirilix.Brewery.Stamp
 							break;
 						case 6:
 							m_rectangle.XmlRead(nCommand);
+							m_rectangle2 = Rect;
 							break;
 						case 7:
 							m_outline.XmlRead(nCommand);
