@@ -51,11 +51,11 @@ namespace Mirilix.Brewery.Stamp
         {
             get
             {
-                // Components are stored as 0..1 strings. Multiplying by 255 and truncating undoes
+                // Components are stored as 0..1 strings. Multiplying by 255 and rounding undoes
                 // the setter. For example 0.501961 * 255 = 128.000055 gives 128.
-                int red = (int)(double.Parse(m_cmdColor.Data[0], TSAnnotation.NFI) * 255);
-                int green = (int)(double.Parse(m_cmdColor.Data[1], TSAnnotation.NFI) * 255);
-                int blue = (int)(double.Parse(m_cmdColor.Data[2], TSAnnotation.NFI) * 255);
+                int red = (int)Math.Round(double.Parse(m_cmdColor.Data[0], TSAnnotation.NFI) * 255);
+                int green = (int)Math.Round(double.Parse(m_cmdColor.Data[1], TSAnnotation.NFI) * 255);
+                int blue = (int)Math.Round(double.Parse(m_cmdColor.Data[2], TSAnnotation.NFI) * 255);
 
                 return Color.FromArgb(red, green, blue);
             }
@@ -64,7 +64,7 @@ namespace Mirilix.Brewery.Stamp
             {
                 Color res = value;
 
-                // Six decimals keep enough precision that the getter's truncation gets the same
+                // Six decimals keep enough precision that the getter's rounding gets the same
                 // byte back.
                 double r = (double)res.R / 255;
                 double g = (double)res.G / 255;
@@ -265,6 +265,7 @@ namespace Mirilix.Brewery.Stamp
             // Y by the font size and sending the font command again. Example: Y 700, size 12 gives
             // baselines 700, 688, 676.
             int y = (int)double.Parse(m_cmdFont.Data[1], TSAnnotation.NFI);
+            string sOrigY = m_cmdFont.Data[1];
             // The font size is used as the line spacing and is truncated to an integer, for
             // example 10.5 becomes 10.
             int decY = (int)double.Parse(m_cmdFont.Data[3], TSAnnotation.NFI);
@@ -282,8 +283,8 @@ namespace Mirilix.Brewery.Stamp
                     t.PDFWriter(pApStream, pCommandState);
                     iCount++;
 
-                    // The shared EOL command is re-indexed for each line, so it keeps the last
-                    // value it was given.
+                    // The shared EOL command is re-indexed for each line and reset after the
+                    // loop.
                     m_cmdEOL.Index = iCount;
                     m_cmdEOL.PDFWriter(pApStream, pCommandState);
                     iCount++;
@@ -292,8 +293,8 @@ namespace Mirilix.Brewery.Stamp
                     {
                         y -= decY;
 
-                        // This overwrites the stored Y, so after a multi-line write the element's
-                        // position is the last line's baseline, not the first.
+                        // This overwrites the stored Y for each line; the original is put back
+                        // after the loop.
                         m_cmdFont.Data[1] = y.ToString(TSAnnotation.NFI);
                         m_cmdFont.Index = iCount;
                         m_cmdFont.PDFWriter(pApStream, pCommandState);
@@ -301,6 +302,10 @@ namespace Mirilix.Brewery.Stamp
                     }
                 }
             }
+
+            m_cmdFont.Data[1] = sOrigY;
+            m_cmdFont.Index = 1;
+            m_cmdEOL.Index = 3;
 
             return true;
         }
