@@ -39,19 +39,19 @@ namespace Mirilix.XFA.PictureClause
             }
             if (dateToken.IsDATE_m)
             {
-                return string.Format("{0:#}", dateTime);
+                return dateTime.ToString("%M");
             }
             if (dateToken.IsDATE_M)
             {
-                return string.Format("{0:##}", dateTime);
+                return dateTime.ToString("MM");
             }
             if (dateToken.IsDATE_MMM)
             {
-                return string.Format("{0:###}", dateTime);
+                return dateTime.ToString("MMM");
             }
             if (dateToken.IsDATE_MMMM)
             {
-                return string.Format("{0:####}", dateTime);
+                return dateTime.ToString("MMMM");
             }
             if (dateToken.IsDATE_E)
             {
@@ -74,7 +74,7 @@ namespace Mirilix.XFA.PictureClause
             if (dateToken.IsDATE_YY)
             {
                 string two_digit_year = dateTime.ToString("yyyy");
-                string yy = two_digit_year.Remove(1, 1).Remove(2, 1);
+                string yy = two_digit_year.Substring(2, 2);
                 return yy;
             }
             if (dateToken.IsDATE_y)
