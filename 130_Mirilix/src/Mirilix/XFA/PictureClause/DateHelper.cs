@@ -60,7 +60,7 @@ namespace Mirilix.XFA.PictureClause
             if (year != 0) throw new FormatException();
             // Parsed values are returned as they are, so leading signs accepted by
             // NumberStyles.Integer can give a year outside four positive digits.
-            if (tuple.Item1 || tuple.Item2 >= 0)
+            if (tuple.Item1 && tuple.Item2 >= 0)
                 return new Tuple<string, a, b, int>(input.Substring(4), day, month, num);
 
             throw new FormatException();
