@@ -792,9 +792,9 @@ namespace Mirilix.XFA.PictureClause
       {
         return string.Empty;
       }
-      // Splitting on single spaces keeps empty entries. Doubled, leading or trailing spaces
-      // therefore produce empty words that have no first character. Tabs do not separate words.
-      return abbreviatePhraseRecur<string>(ArrayModule.ToList(input.Split(' ')));
+      // Splitting on single spaces drops empty entries, so doubled, leading or trailing spaces
+      // add no words. Tabs do not separate words.
+      return abbreviatePhraseRecur<string>(ArrayModule.ToList(input.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
     }
 
     /// <summary>
