@@ -464,8 +464,7 @@ namespace Mirilix.XFA.PictureClause
     /// <summary>
     /// Converts the accumulated text to a number string. A '%' is accepted only as the very last
     /// character, and it divides the value by 100. Example: "12.5%" gives 0.125, and "1%2" throws
-    /// FormatException. Parsing uses the en-US format, but the parameterless ToString formats with
-    /// the current thread culture.
+    /// FormatException. Parsing and formatting both use the en-US format.
     /// </summary>
     public static string processPercent(string toConvert)
     {
@@ -476,9 +475,9 @@ namespace Mirilix.XFA.PictureClause
           throw new FormatException();
         }
         return (double.Parse(
-            toConvert.Substring(0, toConvert.Length - 1), LocaleInfo.EN_US_NUMFORMAT) / 100.0).ToString();
+            toConvert.Substring(0, toConvert.Length - 1), LocaleInfo.EN_US_NUMFORMAT) / 100.0).ToString(LocaleInfo.EN_US_NUMFORMAT);
       }
-      return double.Parse(toConvert, LocaleInfo.EN_US_NUMFORMAT).ToString();
+      return double.Parse(toConvert, LocaleInfo.EN_US_NUMFORMAT).ToString(LocaleInfo.EN_US_NUMFORMAT);
     }
 
     /// <summary>
@@ -675,9 +674,9 @@ namespace Mirilix.XFA.PictureClause
       int item7 = tuple.Item3;
       string item8 = tuple.Rest.Item3;
       bool item9 = tuple.Rest.Item2;
-      int hr = tuple.Item2;
-      // The meridiem adjustment runs on the raw hour before any defaulting. The hour gets no
-      // fallback to 0, unlike the fields below.
+      int hr = (tuple.Item2 == int.MaxValue) ? 0 : tuple.Item2;
+      // An hour that no token set becomes 0 before the meridiem adjustment runs, like the
+      // fields below.
       int stateHour = hourAdjuster(hr, item9, item8);
       // A minute, second or thousandths field that no token set becomes 0. Example: pattern "HH"
       // with input "09" gives minute 0 and second 0.
