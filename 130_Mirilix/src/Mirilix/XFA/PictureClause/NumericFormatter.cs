@@ -208,12 +208,12 @@ namespace Mirilix.XFA.PictureClause
             if (digitsAfterRadix == 0)
             {
                 num = Math.Round(num, digitsAfterRadix); 
-                return num.ToString();
+                return num.ToString(LocaleInfo.EN_US_NUMFORMAT);
             }
             else if(num - Math.Floor(num) != 0 && !input.EndsWith(StringDecoder.Decode("ᒙ")))
             {
                 num = Math.Round(num, digitsAfterRadix);
-                return num.ToString();
+                return num.ToString(LocaleInfo.EN_US_NUMFORMAT);
             }
 
             return input;
@@ -240,7 +240,7 @@ namespace Mirilix.XFA.PictureClause
             // even neighbour.
             Double result = Math.Round(Double.Parse(input, LocaleInfo.EN_US_NUMFORMAT) / Math.Pow(10, (Double)exponent), pcFractionalDigits);
 
-            return new Tuple<string, int>(result.ToString(), exponent);
+            return new Tuple<string, int>(result.ToString(LocaleInfo.EN_US_NUMFORMAT), exponent);
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace Mirilix.XFA.PictureClause
             // digits. The returned exponent is always 0.
             Double result = Math.Round(Double.Parse(input, LocaleInfo.EN_US_NUMFORMAT) * 100, pcFractionalDigits);
 
-            return new Tuple<string, int>(result.ToString(), 0);
+            return new Tuple<string, int>(result.ToString(LocaleInfo.EN_US_NUMFORMAT), 0);
         }
 
         /// <summary>
@@ -454,7 +454,7 @@ namespace Mirilix.XFA.PictureClause
             string inBefore = inputTuple.Item1;
             string inAfter = inputTuple.Item2;
 
-            Tuple<string, string, int> observe = NumericFormatter.convertAndRoundInput(npc, input, pcBefore, pcAfter, inBefore.TrimStart(StringDecoder.Decode("ᒙ").ToCharArray()).Length, inAfter.Length, pcRadixExists, inRadixExists);
+            Tuple<string, string, int> observe = NumericFormatter.convertAndRoundInput(npc, input, pcBefore, pcAfter, inBefore.TrimStart((StringDecoder.Decode("ᒖ") + StringDecoder.Decode("ᒙ")).ToCharArray()).Length, inAfter.Length, pcRadixExists, inRadixExists);
 
             int exponent = observe.Item3;
             string roundedNum = observe.Item1;
