@@ -5,6 +5,7 @@ namespace Mirilix.XFA.PictureClause
     using Microsoft.FSharp.Collections;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     
     public static class TimeFormatter
     {
@@ -23,7 +24,8 @@ namespace Mirilix.XFA.PictureClause
             }
             else if (tt.IsTime_md) {
                 string result = string.Format("{0:hh:mm:ss tt}", dateTime);
-                if (int.Parse(result, LocaleInfo.EN_US_NUMFORMAT) == 12)
+                int parsedMd;
+                if (int.TryParse(result, NumberStyles.Integer, LocaleInfo.EN_US_NUMFORMAT, out parsedMd) && parsedMd == 12)
                 {
                         return string.Format("12");
                 }
@@ -35,7 +37,8 @@ namespace Mirilix.XFA.PictureClause
             else if (tt.IsTime_mm)
             {
                 string result = string.Format("{0:hh:mm tt}", dateTime);
-                if (int.Parse(result, LocaleInfo.EN_US_NUMFORMAT) == 12)
+                int parsedMm;
+                if (int.TryParse(result, NumberStyles.Integer, LocaleInfo.EN_US_NUMFORMAT, out parsedMm) && parsedMm == 12)
                 {
                     return string.Format("1212");
                 }
@@ -57,7 +60,7 @@ namespace Mirilix.XFA.PictureClause
             {
                 // Formats the integer hour, not a DateTime, so the result is the hour's digits
                 // from 0 to 23; an hour of 0 is written as "00".
-                string result = string.Format("{0:%h}", dateTime.Hour);
+                string result = string.Format("{0}", dateTime.Hour);
                 if (int.Parse(result, LocaleInfo.EN_US_NUMFORMAT) == 0)
                 {
                     return "00";
@@ -102,7 +105,7 @@ namespace Mirilix.XFA.PictureClause
             }
             else if (tt.IsTime_of_ss)
             {
-                return dateTime.ToString("dd");
+                return dateTime.ToString("ss");
             }
             else if (tt.IsTime_of_time_zone)
             {
