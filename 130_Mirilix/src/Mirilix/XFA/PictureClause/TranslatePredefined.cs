@@ -321,6 +321,7 @@ internal static string TranslateLocalePredefinedClause(AST.localeSpecificPicture
     var wlpc = (AST.localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause)lpc;
     var loc = wlpc.Item2;
     var pdpc = wlpc.Item1;
+    locale = loc;
     // Each preset's text is wrapped with a category prefix, the locale name and closing
     // delimiters. Tags 1 to 4 use the date wrapper, 5 to 9 the time wrapper, and 15 to 18 the
     // numeric wrapper.
