@@ -248,6 +248,16 @@ namespace DorsaVio
 					sValue = "1";
 				oPluginBusinessCardsKey.SetValue("3DExportPolyLines", sValue);
 
+				sValue = "0";
+				if (this.RemoveCharacters)
+					sValue = "1";
+				oPluginBusinessCardsKey.SetValue("3DRemoveCharacters", sValue);
+
+				sValue = "0";
+				if (this.UseSketchupID)
+					sValue = "1";
+				oPluginBusinessCardsKey.SetValue("3DUseSketchupID", sValue);
+
 	      oPluginBusinessCardsKey.Close();
 
 	    }
