@@ -76,6 +76,7 @@ namespace DorsaVio
         private List<string> m_oBlockClodMeshNames = new List<string>();
         private List<string> m_oComponentsToDisplay = new List<string>();
         private Stack<string> m_oGroupTransformStack = new Stack<string>();
+        private Stack<bool> m_oGroupPushedStack = new Stack<bool>();
         /// <summary>
         /// Top of this stack is the model tree group that new group nodes are parented under.
         /// AddComponentInstancesWithParent pushes and pops it while walking nested instances.
@@ -1140,11 +1141,12 @@ namespace DorsaVio
             }
             
             m_sGroupTransform = pStrTransformation;
+            m_oGroupPushedStack.Push(!String.IsNullOrEmpty(pStrTransformation));
             if (!String.IsNullOrEmpty(pStrTransformation))
             {
                 // m_oGroupTransforms only ever grows, while the stack follows the current nesting.
-                // An empty transform is not pushed, but EndGroup still pops, which can pop an
-                // outer group's transform.
+                // An empty transform is not pushed, and EndGroup pops only what its own group
+                // pushed.
                 m_oGroupTransforms.Add(pStrTransformation);
                 m_oGroupTransformStack.Push(pStrTransformation);
             }
@@ -1160,7 +1162,8 @@ namespace DorsaVio
             }
             m_sGroupTransform = string.Empty;
 
-            if (m_oGroupTransformStack.Count > 0)
+            bool pushed = m_oGroupPushedStack.Count > 0 && m_oGroupPushedStack.Pop();
+            if (pushed && m_oGroupTransformStack.Count > 0)
             {
                 m_oGroupTransformStack.Pop();
             }
@@ -1499,8 +1502,10 @@ namespace DorsaVio
             m_sModelTreeParentGroupNodeNames.Clear();
             m_oU3DParentNodes.Clear();
             m_oGroupTransformStack.Clear();
+            m_oGroupPushedStack.Clear();
             m_oMaterials.Clear();
             m_oBlockClodMeshNames.Clear();
+            m_oMatterialDescription.Clear();
         }
 
         /// <summary>
