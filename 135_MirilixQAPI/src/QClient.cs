@@ -70,6 +70,11 @@ namespace Mirilix.Q.API {
       set { m_oLastRequestResult = value; }
     }
 
+    /// <summary>
+    /// Set when the caller stops waiting, so the polling thread ends
+    /// </summary>
+    private volatile bool m_bStopPolling;
+
     #endregion
 
     #region Client Constructors
@@ -383,10 +388,14 @@ namespace Mirilix.Q.API {
       workflow.Activities = oMergedActivities;
 
       // Set the job workflow on the server
-      this.SetJobWorkflow(job.Id, workflow);
+      if (this.SetJobWorkflow(job.Id, workflow) != 0) {
+        return new JobResult { ResultCode = LastRequestResult.ErrorCode };
+      }
 
       // Execute the workflow
-      this.ExecuteJob(job.Id);
+      if (this.ExecuteJob(job.Id) != 0) {
+        return new JobResult { ResultCode = LastRequestResult.ErrorCode };
+      }
 
       // If we don't wait around for a result return
       if (!waitForResult) {
@@ -395,6 +404,7 @@ namespace Mirilix.Q.API {
 
       // Create a background thread that waits around
       JobResult oJobResult = null;
+      m_bStopPolling = false;
       // The wait runs on its own thread so that Join can give up after millisecondsTimeout.
       // IsBackground keeps a thread that is still polling from holding the process open at exit.
       Thread thread = new Thread(() => {
@@ -404,8 +414,12 @@ namespace Mirilix.Q.API {
       thread.Name = StringEncryptor.ᐁ("ᒳᓘᓋᒉᓝᓑᓛᓎᓊᓍ");
       thread.Start();
 
-      // Wait until thread returns, is aborted or we timeout
-      thread.Join(millisecondsTimeout);
+      // Wait until thread returns, is aborted or we timeout; on timeout the polling is told to stop
+      // and the thread is awaited
+      if (!thread.Join(millisecondsTimeout)) {
+        m_bStopPolling = true;
+        thread.Join();
+      }
 
       return oJobResult;
     }
@@ -453,10 +467,10 @@ namespace Mirilix.Q.API {
       int jobStatus = -1;
 
       // Polls every 100 ms until the status reaches 200 or more, which this loop treats as final.
-      // The loop has no limit of its own; the caller's timeout only stops waiting for it.
+      // The loop has no limit of its own; it also ends when the caller's timeout asks it to stop.
       while (true) {
         jobStatus = GetJobStatus(job.Id);
-        if (jobStatus >= 200) {
+        if (jobStatus >= 200 || m_bStopPolling) {
           break;
         }
 
@@ -476,7 +490,7 @@ namespace Mirilix.Q.API {
           string itemType = GetJobResultItemType(job.Id, i);
           byte[] arrayItem = GetJobResultItemBlob(job.Id, i);
 
-          if (itemType.ToLower() == StringEncryptor.ᐁ("ᓊᓙᓙᓕᓒᓌᓊᓝᓒᓘᓗᒘᓓᓜᓘᓗ")) {
+          if (arrayItem != null && itemType.ToLower() == StringEncryptor.ᐁ("ᓊᓙᓙᓕᓒᓌᓊᓝᓒᓘᓗᒘᓓᓜᓘᓗ")) {
             json = Encoding.UTF8.GetString(arrayItem);
           }
         }
@@ -871,6 +885,9 @@ namespace Mirilix.Q.API {
       var markupsList = new List<Markup>();
 
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓝᓛᓒᓎᓟᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓕᓒᓜᓝ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, getMarkupListOptions));
@@ -1035,9 +1052,8 @@ namespace Mirilix.Q.API {
         Save = true
       });
       job.AddTask(CloseTask);
-      // The timeout comes from setColumnDataOptions, which is a fresh object with its default
-      // value, not from setMarkupOptions.
-      JobResult jobResult = ExecuteJob(job, setColumnDataOptions.TimeoutSeconds, true);
+      // The timeout comes from setMarkupOptions, as given by the caller.
+      JobResult jobResult = ExecuteJob(job, setMarkupOptions.TimeoutSeconds, true);
 
       if (jobResult.ResultCode != 200) {
         throw new QException(jobResult.ResultCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓘᓗᒉᓙᓊᓐᓎᒉ") + setColumnDataOptions.PageIndex);
