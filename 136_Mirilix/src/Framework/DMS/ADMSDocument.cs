@@ -244,8 +244,8 @@ namespace Mirilix.Framework.DMS
 
             if (m_oDocument != null)
             {
-                // The document is pointed at pFilename, the copy source, not at m_sLocalPath.
-                bReturn = m_oDocument.UpdateFileName(pFilename);
+                // The document is pointed at m_sLocalPath, the local copy just written.
+                bReturn = m_oDocument.UpdateFileName(m_sLocalPath);
             }
             m_bNewDocument = false;
             return (bReturn);
