@@ -14,6 +14,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
 
 		public DialogSharePointCreateFolder() {
 			this.InitializeComponent();
+			this.textBoxNewFolder_TextChanged(this, EventArgs.Empty);
 		}
 
 		public string NewFolderName {
