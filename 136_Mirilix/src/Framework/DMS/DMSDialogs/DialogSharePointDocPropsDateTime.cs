@@ -39,11 +39,12 @@ namespace Mirilix.Framework.DMS.DMSDialogs
       Boolean pDateOnly,
       Boolean bIsUtc )
     {
-      // Null, empty or unparseable input falls back to the current local time.
+      // Null, empty or unparseable input falls back to the current time, in UTC when the input
+      // is UTC.
       if( String.IsNullOrEmpty( pDateTimeString ) ||
         !DateTime.TryParse( pDateTimeString, out mDateTime ) )
       {
-        mDateTime = DateTime.Now;
+        mDateTime = bIsUtc ? DateTime.UtcNow : DateTime.Now;
       }
 
       // Local input is converted to UTC, so the picker and combos show UTC values.
