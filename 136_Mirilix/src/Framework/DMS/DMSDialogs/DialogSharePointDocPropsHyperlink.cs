@@ -56,9 +56,16 @@ namespace Mirilix.Framework.DMS.DMSDialogs
           return;
         }
 
-        // Only the text between the first and second commas is used as the description, and the
-        // space written by the getter is kept at its start.
-        String[] items = value.Split(',');
+        // The URL ends at the first ", " separator written by the getter; everything after it is
+        // the description.
+        int separator = value.IndexOf( ", ", StringComparison.Ordinal );
+        if ( separator >= 0 )
+        {
+          textBoxHyperlink.Text = value.Substring( 0, separator );
+          textBoxDescription.Text = value.Substring( separator + 2 );
+          return;
+        }
+        String[] items = value.Split( new[] { ',' }, 2 );
         textBoxHyperlink.Text = items[0];
         textBoxDescription.Text = items.Length > 1 ? items[1] : "";
       }
