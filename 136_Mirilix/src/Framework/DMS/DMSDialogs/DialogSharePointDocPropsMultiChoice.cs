@@ -144,9 +144,9 @@ namespace Mirilix.Framework.DMS.DMSDialogs
             }
             set
             {
-                char[] delimiter = { ';' };
-                // Each ';' piece, trimmed of whitespace, is compared with item text exactly.
-                // Pieces that match no item are ignored.
+                string[] delimiter = { ";#", ";" };
+                // Each piece between ';#' or ';', trimmed of whitespace, is compared with item text
+                // exactly. Pieces that match no item are ignored.
                 string[] selectedValues = value.Split(delimiter, StringSplitOptions.RemoveEmptyEntries);
 
                 _suppressListViewItemCheckedEvents = true;
