@@ -64,6 +64,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
             labelName.Text = pName;
 
             _dmsSP = pParent;
+            _selectedPeopleID = -1;
             _lastSortColumn = -1;
             _userPrincipalType = SPPrincipalType.All;
             _selectedPeopleIDListMulti = new List<int>();
