@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
 
@@ -118,8 +119,8 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 if (textBoxFieldValue.Text != "")
                 {
                     decimal value;
-                    // Parsing follows the current culture.
-                    if (Decimal.TryParse(textBoxFieldValue.Text, out value))
+                    // Parsing uses the invariant culture, so '.' is always the decimal separator.
+                    if (Decimal.TryParse(textBoxFieldValue.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out value))
                     {
                         if (_isMoney)
                         {
