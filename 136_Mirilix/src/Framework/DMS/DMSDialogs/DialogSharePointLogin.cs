@@ -37,9 +37,12 @@ namespace Mirilix.Framework.DMS.DMSDialogs
         {
             textBoxLibrarySite.Text = pSiteName;
 
-            // Only the single-site constructors shrink the form by 28 pixels; the list constructor
-            // keeps the designer height.
-            this.Height -= 28;
+            buttonNotSharePoint.Visible = pShowSkipButton;
+
+            // Only single-site dialogs without the skip button shrink the form by 28 pixels; the
+            // list constructor keeps the designer height.
+            if( !pShowSkipButton )
+                this.Height -= 28;
 
             textBoxLoginName.Text = Environment.UserName;
             // Leaves the prefilled Windows user name unselected.
