@@ -19,7 +19,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 
         private static ManualResetEvent s_manResetEvent;
 
-        private static bool s_handlerInvoked;
+        private static volatile bool s_handlerInvoked;
         #endregion
 
         #region Public DialogSharePointProgress
@@ -66,7 +66,13 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 
                         return DialogResult.OK;
                     } else {
-                        Thread handlerThread = new Thread( RunHandlerSeparateThread ) {
+                        Thread handlerThread = new Thread( pState => {
+                            try {
+                                RunHandlerSeparateThread( pState );
+                            } catch( Exception threadEx ) {
+                                DradeZa.Util.PDFUtil.Report.Err( threadEx );
+                            }
+                        } ) {
                             IsBackground = true
                         };
                         // Start running the function in another thread
@@ -103,13 +109,21 @@ namespace Mirilix.Framework.DMS.DMSDialogs
         {
             DradeZa.Handler pHandler = pState as DradeZa.Handler;
 
-            pHandler.Invoke();
+            try {
+                pHandler.Invoke();
+            } finally {
+                s_handlerInvoked = true;
 
-            s_handlerInvoked = true;
+                s_manResetEvent.Set();
 
-            s_manResetEvent.Set();
-
-            s_Dialog.DestroyDialog();
+                if( s_Dialog.Visible ) {
+                    if( s_Dialog.InvokeRequired ) {
+                        s_Dialog.BeginInvoke( new MethodInvoker( s_Dialog.DestroyDialog ) );
+                    } else {
+                        s_Dialog.DestroyDialog();
+                    }
+                }
+            }
         }
 
         internal void DestroyDialog()
