@@ -68,7 +68,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
         protected override void DoButtonOK()
         {
             // If we are trying to save like normal on the root of a site, we should disable the saving and stay on the dialog
-            if( String.IsNullOrEmpty( LibraryFolder ) ) {
+            if( DisableOKSiteRoot() ) {
                 DialogResult = DialogResult.None;
                 return;
             }
