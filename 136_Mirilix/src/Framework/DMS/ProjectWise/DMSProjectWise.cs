@@ -1778,6 +1778,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                         }
                     }
                     Marshal.FreeHGlobal(idsptr);
+                    return blah;
                 }
             }
             catch (Exception ex)
@@ -2387,7 +2388,9 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 //Get the path in the registry
                 if (registry != null)
                 {
-                    dll_location = Path.Combine((string)registry.GetValue(PW_REGPATH_VALUE), PW_REGPATH_SUFFIX);
+                    string registryPath = registry.GetValue(PW_REGPATH_VALUE) as string;
+                    if (registryPath != null)
+                        dll_location = Path.Combine(registryPath, PW_REGPATH_SUFFIX);
                     registry.Close();
                 }
                 installedVersions.Close();
@@ -3307,9 +3310,9 @@ namespace Mirilix.Framework.DMS.ProjectWise
 
                 int lIndex = pFilePath.LastIndexOf(',');
                 // A comma in the last 11 characters selects the id form. For example,
-                // "file.15,203" gives project 15 and document 203. Without a comma the index is
-                // -1, so only paths shorter than 11 characters take this branch.
-                if (lIndex > pFilePath.Length - 12)
+                // "file.15,203" gives project 15 and document 203. Without a comma the id form is
+                // never taken.
+                if (lIndex != -1 && lIndex > pFilePath.Length - 12)
                 {
                     int dotIndex = pFilePath.LastIndexOf('.');
                     if (dotIndex == -1)
@@ -3476,7 +3479,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 int documentID = 0;
 
                 int lIndex = pFilePath.LastIndexOf(',');
-                if (lIndex > pFilePath.Length - 12)
+                if (lIndex != -1 && lIndex > pFilePath.Length - 12)
                 {
                     int dotIndex = pFilePath.LastIndexOf('.');
                     if (dotIndex == -1)
@@ -3507,16 +3510,18 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     }
 
                     string fileName = Path.GetFileName(pFilePath);
+                    bool foundByGuid = false;
                     string documentGuid;
                     if (Mirilix.Framework.DMS.DMSManager.Get().TryGetDocumentGuid(fileName, out documentGuid))
                     {
                         Guid guid = new Guid(documentGuid);
                         AADOC_ITEM[] docItems;
-                        // One GUID in, so at most one item is expected back. A null array falls
-                        // through to the check-out below with ids 0.
+                        // One GUID in, so at most one item is expected back. A null or empty
+                        // array falls back to the path lookup below.
                         AaApiGetDocumentIdsByGUIDs(1, new Guid[] { guid }, out docItems);
                         if (docItems != null && docItems.Length > 0)
                         {
+                            foundByGuid = true;
                             documentID = docItems[0].lDocumentId;
                             projectID = docItems[0].lProjectId;
                             DradeZa.Document doc = GetDocument(projectID, documentID, Redline.Core.Documents);
@@ -3524,7 +3529,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                                 return doc.DMSDocument as ADMSDocument;
                         }
                     }
-                    else
+                    if (!foundByGuid)
                     {
                         string folder = Path.GetDirectoryName(pFilePath);
                         if (folder.StartsWith(PREFIX_KEY, StringComparison.OrdinalIgnoreCase))
@@ -3586,9 +3591,8 @@ namespace Mirilix.Framework.DMS.ProjectWise
                         else
                             return null;
                     }
-                    // Reaching this line after accepting a read-only copy still marks the document
-                    // as out to the user.
-                    checkedOutToMe = true;
+                    else
+                        checkedOutToMe = true;
                 }
                 else
                 {
