@@ -128,7 +128,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
 			DMSManager.Get().DoBeforeCheckIn(this);
             Redline.Core.InputManager.SetDefaultInteraction();
             DMSProjectWise pw = this.m_oDMS as DMSProjectWise;
-			return pw.CheckIn(this, null, pProgressID);
+			return pw.CheckIn(this, pComments, pProgressID);
 		}
 
 		public override bool CheckInCommentDlg( int pProgressID)
