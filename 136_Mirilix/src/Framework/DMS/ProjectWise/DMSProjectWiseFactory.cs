@@ -153,6 +153,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                         }
                         bReturn = true;
                     }
+                    questionDlg.Dispose();
                     // When there is no path, the prompt is switched off whatever the answer.
                     // Auto-detect then stops prompting later.
                     if (String.IsNullOrEmpty(pPath))
