@@ -587,9 +587,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 					string sErrorMessage = string.Empty;
 					DialogSharePointProgress.RunProgress(new DradeZa.Handler(delegate
 					{
-						try
+						foreach (string localFile in localFileNames)
 						{
-							foreach (string localFile in localFileNames)
+							try
 							{
 								string remoteFile = DMSSharePoint.SpPathCombine(new string[]
 								{
@@ -660,10 +660,11 @@ namespace Mirilix.Framework.DMS.SharePoint
 									tempDMSlist.Add(item2);
 								}
 							}
-						}
-						catch (Exception ex2)
-						{
-							PDFUtil.Report.Err(ex2);
+							catch (Exception ex2)
+							{
+								PDFUtil.Report.Err(ex2);
+								sErrorMessage = ex2.Message;
+							}
 						}
 					}), false);
 					// Only the last download error message is shown, once, after all files are
