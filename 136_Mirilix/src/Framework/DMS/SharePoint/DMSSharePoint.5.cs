@@ -260,6 +260,8 @@ namespace Mirilix.Framework.DMS.SharePoint
 				return false;
 
 			oData = GetVersionData(pCurFileName, xOut.InnerXml);
+			if (oData == null)
+				return false;
 
 			DateTime oRootFileWrite = DateTime.MinValue;
 			DateTime oLocalFileWrite = DateTime.MinValue;
@@ -585,6 +587,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 				{
 					foreach (XmlNode ct in listContentTypes.ChildNodes)
 					{
+						bIsFolder = false;
 						foreach (XmlAttribute att in ct.Attributes)
 						{
 							switch (att.Name)
