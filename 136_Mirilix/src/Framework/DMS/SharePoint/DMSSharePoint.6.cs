@@ -644,7 +644,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             List<ADMSDocument> sharePointDocumentList = new List<ADMSDocument>();
             // dataTable Rows are not API objects, just collections of data
-            string filterBexNoDot = (filterBex != null) ? filterBex.Substring(1) : null;
+            string filterBexNoDot = !string.IsNullOrEmpty(filterBex) ? filterBex.Substring(1) : null;
             foreach (DataRow rowDealingData in dataTable.Rows)
             {
                 if ((string)rowDealingData[DMSSharePoint.SP_DATA_IS_SUBFOLDER] != DMSSharePoint.SP_DATA_YES)
