@@ -852,9 +852,10 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                                 bool bTestCancelled;
                                 // The path relative to the site root is what remains after
-                                // removing the root's text from the full path; the comparison used
-                                // here is case-sensitive, unlike the site matching above.
-                                if (bSkipFileExistsCheck || TestFileMerge(oRetDMS, sFileName, pSite.Replace(oRetVal.Site, ""), out bTestCancelled))
+                                // removing the root's text from the full path; the prefix is
+                                // matched ignoring case, like the site matching above.
+                                string sRelativePath = pSite.StartsWith(oRetVal.Site, StringComparison.OrdinalIgnoreCase) ? pSite.Substring(oRetVal.Site.Length) : pSite.Replace(oRetVal.Site, "");
+                                if (bSkipFileExistsCheck || TestFileMerge(oRetDMS, sFileName, sRelativePath, out bTestCancelled))
                                 {
                                     oRetDMS.m_bSuppressDialogPopups = false;
 
