@@ -56,6 +56,10 @@ namespace Mirilix.Framework.Dependencies
 
 		public override IDocComponentFactory CreateDocComponentFactory()
 		{
+			if (Redline.Core == null)
+			{
+				return base.CreateDocComponentFactory();
+			}
 			return Redline.Core.Container.CreateDocComponentFactory();
 		}
 
