@@ -976,7 +976,7 @@ namespace Mirilix.Framework.Dialogs
             if (!mInitFlag &&
                 (this.mDialog3DType == Dialog3DType.NewDocument || this.mDialog3DType == Dialog3DType.NewPage))
             {
-                int pageNumber = this.mActivePage;
+                int pageNumber = this.mActivePage + 1;
                 try
                 {
                     if (this.textBoxPageNumber.Text.Length > 0)
@@ -994,11 +994,11 @@ namespace Mirilix.Framework.Dialogs
 
                 if (pageNumber <= mActiveDocument.DocCatalog.Pages.Count && pageNumber > 0)
                 {
-                    this.mActivePage = pageNumber;
+                    this.mActivePage = pageNumber - 1;
                 }
 
                 this.mInitFlag = true;
-                this.textBoxPageNumber.Text = this.mActivePage.ToString();
+                this.textBoxPageNumber.Text = (this.mActivePage + 1).ToString();
                 this.mInitFlag = false;
             }
         }
@@ -1011,7 +1011,7 @@ namespace Mirilix.Framework.Dialogs
             if (!mInitFlag)
             {
                 this.mInitFlag = true;
-                this.textBoxPageNumber.Text = this.mActivePage.ToString();
+                this.textBoxPageNumber.Text = (this.mActivePage + 1).ToString();
                 this.mInitFlag = false;
             }
         }
@@ -1039,6 +1039,7 @@ namespace Mirilix.Framework.Dialogs
             float pageHeight;
             bool result;
             string module;
+            string filename;
 
             switch (mDialog3DType)
             {
@@ -1120,7 +1121,7 @@ namespace Mirilix.Framework.Dialogs
 
                 try
                 {
-                    string filename = textBox3DFile.Text;
+                    filename = textBox3DFile.Text;
 
                     // The clipboard is checked again at OK time because its content may have
                     // changed since Init. The file behind it must still exist, or the path is
@@ -1297,9 +1298,10 @@ namespace Mirilix.Framework.Dialogs
                     }
                     else
                     {
-                        // On failure the dialog closes as Cancel and the transaction is rolled
-                        // back through the UI invoker.
-                        this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                        // On failure the dialog closes as Cancel, unless it was set to stay open,
+                        // and the transaction is rolled back through the UI invoker.
+                        if (this.DialogResult != System.Windows.Forms.DialogResult.None)
+                            this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
                         this.mActiveDocument.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
                     }
                 }
@@ -1314,7 +1316,7 @@ namespace Mirilix.Framework.Dialogs
                         case Dialog3DType.NewDocument:
                             // A new document is offered the model file's base name with a .pdf
                             // extension as its save name.
-                            suggestedFileName = System.IO.Path.GetFileNameWithoutExtension(textBox3DFile.Text) + ".pdf";
+                            suggestedFileName = System.IO.Path.GetFileNameWithoutExtension(filename) + ".pdf";
                             this.mActiveDocument.SetSuggestedFileName(suggestedFileName);
                             break;
                         case Dialog3DType.NewPage:
