@@ -308,8 +308,10 @@ namespace Mirilix.Framework.Dialogs
 		/// </summary>
 		private void buttonNew_Click(object sender, EventArgs e)
 		{
+			bool wasNewView = this.newView;
 			this.newView = true;
 			this.buttonOK_Click(sender, e);
+			this.newView = wasNewView;
 		}
 
 		private void buttonOK_Click(object sender, EventArgs e)
