@@ -41,7 +41,7 @@ namespace Mirilix.Framework.Dialogs
         {
             get
             {
-                // Cached in an instance field, so the registry is read at most once per dialog.
+                // Cached in an instance field once found, so the registry is not read again for this dialog.
                 if (String.IsNullOrEmpty(_licensePath))
                 {
                     String helpFolder = null;
@@ -50,6 +50,11 @@ namespace Mirilix.Framework.Dialogs
                     {
                         helpFolder = (String)localKey.GetValue("HelpFolder");
                         localKey.Close();
+                    }
+
+                    if (helpFolder == null)
+                    {
+                        return null;
                     }
 
                     // A Japanese UI opens its own licence file in the same folder.
