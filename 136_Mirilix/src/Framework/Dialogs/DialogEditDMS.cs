@@ -95,11 +95,11 @@ namespace Mirilix.Framework.Dialogs
 		{
 			this.comboBoxDMSType.Items.Clear();
 			this.comboBoxDMSType.Items.Add(pDMSConfig.DMSFactory);
-			this.comboBoxDMSType.SelectedIndex = 0;
-			this.comboBoxDMSType.Enabled = false;
 			// bEditOnly is true only while the type is being selected, so the selection-changed
 			// handler loads data sources at once; it is reset to false once the fields are filled.
 			this.bEditOnly = true;
+			this.comboBoxDMSType.SelectedIndex = 0;
+			this.comboBoxDMSType.Enabled = false;
 			this.Text = Resources.StrEditDocumentManagementSystem;
 			this.iDMSConfig = pDMSConfig;
 			if (this.iDMSConfig.DMSFactory.UsePosibleDataSources)
@@ -107,6 +107,7 @@ namespace Mirilix.Framework.Dialogs
 				// The site text is set after the selection-changed handler has cleared and
 				// refilled the site list.
 				this.comboBoxDMSSite.Text = pDMSConfig.Site;
+				this.textBoxDMSSiteAlias.Text = pDMSConfig.SiteAlias;
 				this.comboBoxDMSSite.Visible = true;
 				this.textBoxDMSSite.Visible = false;
 			}
@@ -334,8 +335,9 @@ namespace Mirilix.Framework.Dialogs
 					this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
 					this.aDataSources = factory.GetPossibleDataSources();
 				}
-				catch
+				catch (System.Exception ex)
 				{
+					Redline.Core.DoErrorMessage(ex.Message);
 				}
 				finally
 				{
