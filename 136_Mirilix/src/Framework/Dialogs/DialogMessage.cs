@@ -59,6 +59,7 @@ namespace Mirilix.Framework.Dialogs
         private Dialog.DialogBoxImageEnu _image;
         private System.Drawing.Image _customImage;
         private string _urlHelp = null;
+        private bool _linkHeightAdded = false;
 
         protected System.Windows.Forms.PictureBox pictureBox;
         private System.ComponentModel.IContainer components;
@@ -363,9 +364,13 @@ namespace Mirilix.Framework.Dialogs
                 if (_urlHelp != null)
                 {
                     this.linkLabelHelp.Location = new Point( this.textBoxStatement.Location.X, this.textBoxStatement.Location.Y + this.textBoxStatement.Size.Height );
-                    // The link height is added on every Statement assignment, so setting Statement
-                    // again grows the form by the link height again.
-                    this.Height += this.linkLabelHelp.Height;
+                    // The link height is added only once, so setting Statement again does not grow
+                    // the form by the link height again.
+                    if (!_linkHeightAdded)
+                    {
+                        this.Height += this.linkLabelHelp.Height;
+                        _linkHeightAdded = true;
+                    }
                 }
 
                 Control ctrl = this.AdditionalControl;
