@@ -187,7 +187,7 @@ namespace Mirilix.Framework.Dialogs
 			if (Redline.Core.ValidateDocumentToSave(theDocument))
 			{
                 ADMSDocument dmsDoc = theDocument.DMSDocument as ADMSDocument;
-                SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+                using SaveFileDialog saveFileDialog1 = new SaveFileDialog();
                 string strFilename = theDocument.FileName;
 
                 saveFileDialog1.DefaultExt = Path.GetExtension(strFilename);
