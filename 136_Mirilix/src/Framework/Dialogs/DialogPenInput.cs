@@ -202,8 +202,8 @@ namespace Mirilix.Framework.Dialogs
         private void panelPenInput_Paint(object sender, PaintEventArgs e)
         {
             Rectangle rect = new Rectangle( 0, 0, panelPenInput.Width - 1, panelPenInput.Height - 1 );
-            LinearGradientBrush branchBrush = new LinearGradientBrush( new Point( 0, 0 ), new Point( panelPenInput.Width, 0 ), SystemColors.Window, SystemColors.Highlight );
-            e.Graphics.FillRectangle( branchBrush, rect );
+            using ( LinearGradientBrush branchBrush = new LinearGradientBrush( new Point( 0, 0 ), new Point( panelPenInput.Width, 0 ), SystemColors.Window, SystemColors.Highlight ) )
+                e.Graphics.FillRectangle( branchBrush, rect );
             e.Graphics.DrawRectangle( SystemPens.ControlDark, rect );
         }
 
@@ -217,6 +217,7 @@ namespace Mirilix.Framework.Dialogs
             // The caps state is saved on every close, including Cancel.
             APreferences.Keg.TabletPenInputCAPS = toolStripButtonCapsLock.Checked;
 
+            _strokeTimer.Enabled = false;
             _inkCollector.Enabled = false;
             // The collector is disposed here rather than in Dispose, so no ink events fire once
             // closing has started.
@@ -287,6 +288,12 @@ namespace Mirilix.Framework.Dialogs
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                if (_strokeTimer != null) _strokeTimer.Dispose();
+                if (_cursorTimer != null) _cursorTimer.Dispose();
+                if (_recoContext != null) _recoContext.Dispose();
             }
             base.Dispose(disposing);
         }
