@@ -58,6 +58,7 @@ namespace Mirilix.Framework.Dialogs
 			if (!ValidateName(pQuiet: true))
 			{
 				DialogResult = DialogResult.None;
+				return;
 			}
 			// A changed name that is already in the list asks for overwrite confirmation when
 			// allowReplace is set, and shows an error otherwise.
