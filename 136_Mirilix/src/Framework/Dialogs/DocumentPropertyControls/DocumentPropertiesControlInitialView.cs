@@ -341,6 +341,12 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 			}
 
 			// Document tab
+			// Clearing full screen removes the catalog's page mode entry whatever it holds, so it
+			// is cleared only while it is set.
+			if (!this.checkBoxOpenInFullScreenMode.Checked && this.m_document.DocCatalog.FullScreenMode)
+			{
+				this.m_document.DocCatalog.FullScreenMode = false;
+			}
 			if (this.checkBoxOpenInFullScreenMode.Checked)
 			{
 				// In full screen, the chosen panel is stored as the page mode; index 4
