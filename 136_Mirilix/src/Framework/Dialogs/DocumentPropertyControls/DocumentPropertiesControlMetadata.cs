@@ -52,16 +52,16 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 				{
 					try
 					{
+						this.treeViewMetadata.Nodes.Clear();
 						String metadata = value.Metadata;
 
-						// Documents without metadata leave the tree as it is, so nodes from a
-						// previously set document are not cleared.
+						// Documents without metadata leave the tree empty, so nodes from a
+						// previously set document are not shown.
 						if (metadata != null && metadata.Length > 0)
 						{
 							RDFReader reader = new RDFReader(metadata);
 							RDFDocument doc = reader.ParseDom();
 
-							this.treeViewMetadata.Nodes.Clear();
 							// A single empty root is added and filled by ParseRdfDocument with the
 							// RDF root's name and content.
 							this.treeViewMetadata.Nodes.Add(new TreeNode());
