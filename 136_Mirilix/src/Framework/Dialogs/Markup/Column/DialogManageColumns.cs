@@ -241,13 +241,13 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 						expressionEvaluator.Parse(bSIColumnItemFormula.Expression, false);
 						foreach (string current2 in expressionEvaluator.Variables)
 						{
-							// The loop ends with num2 as the highest index in the list, whatever
-							// the variable name. Each flagged item therefore goes to the
-							// second-to-last place, because the insert happens after the removal.
+							// The loop ends with num2 as the highest index of a formula column
+							// named by a variable. The item goes right after that column, which
+							// moves up one place when the item is removed.
 							for (int j = 0; j < this.listViewUserDefinedColumns.Items.Count; j++)
 							{
 								BSIUserDefinedItemListItem bSIUserDefinedItemListItem = this.listViewUserDefinedColumns.Items[j] as BSIUserDefinedItemListItem;
-								if (bSIUserDefinedItemListItem != null && bSIUserDefinedItemListItem.Index > num2)
+								if (bSIUserDefinedItemListItem != null && bSIUserDefinedItemListItem.Type == BSIColumnItem.BSIColumnItemType.Formula && bSIUserDefinedItemListItem.ItemName == current2 && bSIUserDefinedItemListItem.Index > num2)
 								{
 									num2 = bSIUserDefinedItemListItem.Index;
 								}
@@ -256,7 +256,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 						if (num2 > current.Index)
 						{
 							this.listViewUserDefinedColumns.Items.Remove(current);
-							this.listViewUserDefinedColumns.Items.Insert(num2 - 1, current);
+							this.listViewUserDefinedColumns.Items.Insert(num2, current);
 						}
 					}
 				}
