@@ -63,10 +63,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
       {
          get
          {
-            // The value passes through float, so it is cut to about 7 significant digits:
-            // 123456.78 returns "123456.8". Unchecked yields an empty string, meaning no value.
+            // The value passes through double, so it keeps about 15 significant digits:
+            // 123456.78 returns "123456.78". Unchecked yields an empty string, meaning no value.
             if (checkBoxAssignNumericValue.Checked)
-               return decimal.ToSingle(numericUpDownValue.Value).ToString(PDFUtil.NFI);
+               return decimal.ToDouble(numericUpDownValue.Value).ToString(PDFUtil.NFI);
 
             return string.Empty;
          }
@@ -82,8 +82,8 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
             {
                checkBoxAssignNumericValue.Checked = true;
 
-               float x;
-               if (float.TryParse(value, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out x))
+               double x;
+               if (double.TryParse(value, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out x))
                   numericUpDownValue.Value = (decimal)x;
             }
          }
