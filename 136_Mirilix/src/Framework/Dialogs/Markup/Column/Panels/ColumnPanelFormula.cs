@@ -199,10 +199,14 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
 						// traverse backwards to see if we're inside brackets
 						while (i >= 0)
 						{
-							// The backward scan stops only at '['. A ']' passed on the way is not
-							// checked, so a '[' that appears earlier in the text still counts as
-							// an open bracket.
+							// The backward scan stops at '['. A ']' before the caret ends the scan,
+							// because the caret then lies after a closed bracketed name.
 							char c = this.textBoxExpression.Text[i];
+
+							if (c == ']' && i < pos)
+							{
+								break;
+							}
 							
 							if (c == '[')
 							{
