@@ -161,10 +161,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
       bool useMax = _CheckMax.Checked;
       bool useDefault = _CheckDefault.Checked;
 
-      // The values are compared and saved as float, so they are stored at single precision.
-      float fMin = decimal.ToSingle(_NumericMin.Value);
-      float fMax = decimal.ToSingle(_NumericMax.Value);
-      float fDefault = decimal.ToSingle(_NumericDefault.Value);
+      // The values are compared and saved as decimal, so they are stored at the precision entered.
+      decimal fMin = _NumericMin.Value;
+      decimal fMax = _NumericMax.Value;
+      decimal fDefault = _NumericDefault.Value;
 
       //Perform validation
       if (useMin && useMax && fMin >= fMax)
