@@ -119,8 +119,11 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
         {
             SuspendLayout();
             // First clear the list
+            CustomFilterAndCondition[] removedConditions = m_vAndConditions.ToArray();
             m_vAndConditions.Clear();
             Controls.Clear();
+            foreach (CustomFilterAndCondition removedCondition in removedConditions)
+                removedCondition.Dispose();
 
             CustomFilterAndCondition andCondition = new CustomFilterAndCondition(m_vSubItems);
             andCondition.Location = new Point(0, 0);
