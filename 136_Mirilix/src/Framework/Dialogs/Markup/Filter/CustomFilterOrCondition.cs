@@ -53,11 +53,11 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 
 		public string CustomValue
 		{
-			// Typed text counts only while no list item is selected. Once an item is picked this
+			// Typed text counts only in a text row while no list item is selected. Otherwise this
 			// returns null and the caller falls back to Value.
 			get
 			{
-				if (comboBoxValues.SelectedItem == null)
+				if (IsString && comboBoxValues.SelectedItem == null)
 				{
 					return comboBoxValues.Text;
 				}
@@ -172,6 +172,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 
 		protected override void OnResize(EventArgs e)
 		{
+			base.OnResize(e);
 			LayoutControls();
 		}
 
