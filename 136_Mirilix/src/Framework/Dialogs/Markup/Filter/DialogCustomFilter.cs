@@ -142,6 +142,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             LoadFilterIntoDialog(filter);
         }
 
@@ -157,14 +158,14 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
                 {
                     return subItem;
                 }
-                else if (testConv is bool)
+                else if (testConv is bool && value is bool)
                 {
                     if ((bool)testConv == (bool)value)
                     {
                         return subItem;
                     }
                 }
-                else if (testConv is Color)
+                else if (testConv is Color && value is Color)
                 {
                     // Colors match on ARGB, so a named color and an unnamed color with the same
                     // components count as equal.
@@ -173,7 +174,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
                         return subItem;
                     }
                 }
-                else if (testConv is DateTime)
+                else if (testConv is DateTime && value is DateTime)
                 {
                     // Dates match on their short date text, so two values on the same day but at
                     // different times count as equal.
