@@ -162,6 +162,11 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
                 dlg.Statement = Resources.StrErrNoPagesToSummarize;
                 dlg.ShowDialog(this);
 
+                if (pOut != null)
+                {
+                    pOut.CheckInCommentDlg(-1);
+                }
+
                 DialogResult = DialogResult.None;
                 return;
             }
