@@ -121,8 +121,8 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 			// dialog, not the saved ones, so the margin dialog uses the current choices.
 			APreferences.Keg.GetReportPageDimensions( comboBoxPageSize.SelectedIndex, radioButtonLandscape.Checked, out fWidth, out fHeight );
 
-			DialogPDFSummaryMargins pFrm		= new DialogPDFSummaryMargins(fHeight);
-			pFrm.ShowDialog( this );
+			using (DialogPDFSummaryMargins pFrm = new DialogPDFSummaryMargins(fHeight))
+				pFrm.ShowDialog( this );
 		}
 
 		private void buttonOK_Click(object sender, EventArgs e)
@@ -147,8 +147,14 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
             List<PDFCaptureMediaSummarizer.CaptureMediaItem> pItems = new List<PDFCaptureMediaSummarizer.CaptureMediaItem>();
             DockTabMarkup pTab = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
 			// pTree ends up null when the Markups tab is missing or is not a DockTabMarkup, and
-			// the loop below then throws.
+			// the new document is then discarded.
 			TLView pTree = (pTab != null ? pTab.TLView : null);
+			if (pTree == null)
+			{
+				Redline.Core.BatchAnnotationManager.Cancel(pDoc);
+				Redline.Core.Documents.Close(pDoc, false);
+				return;
+			}
 			// Only nodes one level under the top level are examined; each child's Tag must be an
 			// AnnotationMarkup with at least one attachment.
 			foreach( TLNode pItem in pTree.Nodes ) 
