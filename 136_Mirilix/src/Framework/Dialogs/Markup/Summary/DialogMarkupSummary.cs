@@ -196,6 +196,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
             m_oDockTabMarkup = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
             // A new progress dialog is made on each Init, with its handlers attached here.
             // ProgressCloseHandle detaches them again, so one Init supports one run.
+            if (m_oDialogProgress != null)
+            {
+                m_oDialogProgress.Dispose();
+            }
             m_oDialogProgress = new DialogProgress();
             // Abortable is false here. Cancel still comes through ProgressCancelHandle, which only
             // sets a flag that the processing loop polls.
@@ -421,6 +425,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (m_oDialogProgress != null))
+            {
+                m_oDialogProgress.Dispose();
             }
             base.Dispose(disposing);
         }
