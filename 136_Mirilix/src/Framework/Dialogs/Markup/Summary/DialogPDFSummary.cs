@@ -390,6 +390,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 			GetPageDimensions(out pageWidth, out pageHeight);
 			DialogPDFSummaryMargins dlg = new DialogPDFSummaryMargins(pageHeight);
 			dlg.ShowDialog(this);
+			dlg.Dispose();
 		}
 
 		private void checkBoxIncludeCaptureMedia_CheckedChanged(object sender, EventArgs e)
