@@ -75,6 +75,9 @@ namespace Mirilix.Framework.Dialogs.PageSets {
 			buffer.Graphics.Clear(e.BackColor);
 			buffer.Graphics.DrawString(s, e.Font, b, e.Bounds, sf);
 			buffer.Render(e.Graphics);
+			b.Dispose();
+			sf.Dispose();
+			buffer.Dispose();
 		}
 
 		private void OnSelectedIndexChanged(object sender, EventArgs e) {
