@@ -105,7 +105,7 @@ namespace Mirilix.Framework.Dialogs.PageSets {
 			// The walkthrough panel sits above the pages, so its height is added only to the form
 			// height.
 			nY += (Walkthrough != null ? Walkthrough.Height : 0);
-			Size = new Size(nX, nY);
+			ClientSize = new Size(nX, nY);
 		}		
 
 		#region UI Elements
