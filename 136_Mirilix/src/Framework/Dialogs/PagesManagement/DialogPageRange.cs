@@ -437,7 +437,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
                             groupBoxPageFilter.Enabled = true;
                             groupBoxPageRange.Enabled = true;
 							//the selected page option will not be valid if the document has a restricted page selection
-							radioButtonSelectedPages.Enabled = ((PageRangeDocItem)this.listViewInsertFiles.Items[0]).SelectedPages != null;
+							radioButtonSelectedPages.Enabled = ((PageRangeDocItem)SelectedItems[0]).SelectedPages != null;
                         }
                         else {
                             //disable the move up and down buttons if some part of the 
