@@ -148,10 +148,10 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
         public BBMatrix BuildTransform(IInsertLayerData pIFDBase, int pBasePageIndex, int pPageIndex, bool pAddToActivePage)
         {
             InsertFileData insertFileData = pIFDBase as InsertFileData;
-            if (this.mDocumentLayerItem == null || pIFDBase == null)
+            if (this.mDocumentLayerItem == null || insertFileData == null || insertFileData.DocumentLayerItem == null)
                 return BBMatrix.Identity;
-            // A base that is not InsertFileData casts to null, so insertFileData.DocumentLayerItem
-            // throws here.
+            // A base that is not InsertFileData casts to null and, like a base without a layer
+            // item, gives the identity matrix above.
             return this.mDocumentLayerItem.ComputeAffineTransform(insertFileData.DocumentLayerItem, this.Document, pBasePageIndex, pPageIndex, pAddToActivePage);
         }
 
