@@ -332,9 +332,8 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             this.comboBoxRenderingEngine.Enabled = isChecked;
             this.checkBoxShow3DHoverToolbar.Enabled = isChecked;
             this.checkBoxDoubeSidedRendering.Enabled = isChecked;
-            // Transition time is enabled with rendering alone, even when view transitions are
-            // unchecked, until that checkbox fires its own handler.
-            this.numericUpDownTransitionTime.Enabled = isChecked;
+            // Transition time is enabled only with rendering on and view transitions checked.
+            this.numericUpDownTransitionTime.Enabled = isChecked && this.checkBoxEnableViewTransitions.Checked;
             this.checkBoxEnableViewTransitions.Enabled = isChecked;
             this.checkBoxShow3DOrientationAxis.Enabled = isChecked;
             this.checkBoxShowRotationCenter.Enabled = isChecked;
