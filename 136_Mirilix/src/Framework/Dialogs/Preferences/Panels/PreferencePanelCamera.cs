@@ -163,7 +163,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 					}
 				case WinPreferencesBase.CameraToolResolutionEnu.High:
 					{
-						this.comboBoxVideoResolution.SelectedIndex = 2;
+						this.comboBoxVideoResolution.SelectedIndex = 1;
 						break;
 					}
 			}
