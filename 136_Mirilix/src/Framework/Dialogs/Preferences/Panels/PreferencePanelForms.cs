@@ -136,6 +136,11 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 				this.m_owner.Dispose();
 			}
 
+			if (disposing && this.m_msgForm != null)
+			{
+				this.m_msgForm.Dispose();
+			}
+
 			base.Dispose(disposing);
 		}
 		#endregion
