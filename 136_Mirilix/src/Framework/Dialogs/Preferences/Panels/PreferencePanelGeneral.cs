@@ -172,6 +172,8 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         /// </summary>
         public override void CancelSettings()
         {
+            this.mBrightnessTimer.Stop();
+
             // The brightness and the classic menu are previewed live while the panel is open.
             // Cancel restores the stored values, and only where the preview differs from them.
             if (this.checkBoxClassicMode.Checked != WinPreferences.Keg.UIClassicMode ||
@@ -281,9 +283,11 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             set
             {
                 // This is the inverse of the getter. Values are clamped to the nearest band edge
-                // first, so 0.4 becomes 0.25 and then track 50, and 0.6 becomes 0.75 and then
-                // track 50. For 0.9: (0.25 − 0.1) / 0.25 × 0.5 + 0.5 = 0.8, which is track 80.
-                if (value < .5f)
+                // first, so 0.4 becomes 0.25 and then the last track step below the midpoint, and
+                // 0.6 becomes 0.75 and then track 50. For 0.9: (0.25 − 0.1) / 0.25 × 0.5 + 0.5 = 0.8,
+                // which is track 80.
+                bool lowerBand = value < .5f;
+                if (lowerBand)
                 {
                     // Limit
                     if (value > .25f)
@@ -305,7 +309,14 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
                 }
 
                 // The int cast truncates, so float rounding can land one step lower than expected.
-                this.trackBar.Value = (int)(value * (this.trackBar.Maximum - this.trackBar.Minimum));
+                int track = (int)(value * (this.trackBar.Maximum - this.trackBar.Minimum));
+                if (lowerBand)
+                {
+                    // The getter reads the midpoint as the upper band, so the lower band stays below it.
+                    track = Math.Min(track, (this.trackBar.Maximum - this.trackBar.Minimum - 1) / 2);
+                }
+
+                this.trackBar.Value = track;
             }
         }
 
