@@ -216,11 +216,15 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
                     break;
             }
 
-            // Only the upper end is clamped here; the lower bound stays at the designer Minimum of
-            // 0.01.
+            // Both ends are clamped here; the lower bound is the designer Minimum of 0.01.
             if (pCurrentGridSpacing > maximum)
             {
                 pCurrentGridSpacing = maximum;
+            }
+
+            if ((decimal)pCurrentGridSpacing < this.numericUpDownGridSpacing.Minimum)
+            {
+                pCurrentGridSpacing = decimal.ToSingle(this.numericUpDownGridSpacing.Minimum);
             }
 
             this.numericUpDownGridSpacing.Maximum = (decimal)maximum;
