@@ -87,7 +87,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
       m_comboBoxMaximumPrintDPI.Items.Add(500);
       m_comboBoxMaximumPrintDPI.Items.Add(600);
       // SelectedItem matches by boxed int equality, so a stored DPI not in this list (e.g. 550)
-      // leaves nothing selected, and SaveSettings would then cast a null SelectedItem.
+      // leaves nothing selected, and SaveSettings then keeps the stored value.
       m_comboBoxMaximumPrintDPI.SelectedItem = APreferences.Keg.PrintingMaxDPI;
 
       float res = APreferences.Keg.Resolution;
@@ -103,9 +103,9 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
       {
         m_radioButtonResolutionSystem.Checked = true;
         m_radioButtonResolutionCustom.Checked = false;
-        // The spinner range is 50 to 300, so a system resolution outside it makes this assignment
-        // throw ArgumentOutOfRangeException.
-        m_numericUpDownRenderResolution.Value = (decimal) systemResolution;
+        // The spinner range is 50 to 300, so a system resolution outside it is clamped to that range.
+        m_numericUpDownRenderResolution.Value = Math.Min(Math.Max((decimal) systemResolution,
+          m_numericUpDownRenderResolution.Minimum), m_numericUpDownRenderResolution.Maximum);
         m_numericUpDownRenderResolution.Enabled = false;
       }
       else
@@ -134,7 +134,8 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
       APreferences.Keg.PageDimPercent = decimal.ToInt32(m_numericUpDownDimmerPage.Value);
 
       //Set Printing PPI
-      APreferences.Keg.PrintingMaxDPI = (int)m_comboBoxMaximumPrintDPI.SelectedItem;
+      if (m_comboBoxMaximumPrintDPI.SelectedItem != null)
+        APreferences.Keg.PrintingMaxDPI = (int)m_comboBoxMaximumPrintDPI.SelectedItem;
 
       if (m_radioButtonResolutionSystem.Checked)
       {
