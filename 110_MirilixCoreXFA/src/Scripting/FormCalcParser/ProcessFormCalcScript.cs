@@ -109,10 +109,9 @@ namespace Mirilix.Core.XFA.Scripting.FormCalcParser
                                                                                 XFANode fldEle = registerNodLst.FirstOrDefault() as XFANode;
                                                                                 if (fldEle != null)
                                                                                 {
-                                                                                    // NullLiteral arguments are dropped rather than
-                                                                                    // passed as null, so the method receives fewer
-                                                                                    // arguments than the script supplied.
-                                                                                    IEnumerable<object> execMethodArg = callbackInvocationTuple.Item3.Where(item => !item.IsNullLiteral).Select(item => Literal.GetObjectValue(item));
+                                                                                    // NullLiteral arguments are passed as null, so each
+                                                                                    // argument keeps its position.
+                                                                                    IEnumerable<object> execMethodArg = callbackInvocationTuple.Item3.Select(item => Literal.GetObjectValue(item));
                                                                                     fldEle.ExecMethod(callbackInvocationTuple.Item2, execMethodArg.ToList());
                                                                                 }
                                                                             }
