@@ -11,7 +11,7 @@ namespace Mirilix.XFA.PictureClause
   /// </summary>
   public static class LocaleInfo
   {
-    public static CultureInfo EN_US_CULTUREINFO { get; } = CultureInfo.CreateSpecificCulture("en-US");
+    public static CultureInfo EN_US_CULTUREINFO { get; } = new CultureInfo("en-US", false);
     /// <summary>
     /// Cloned so these are writable copies, and changes to them do not touch the culture's own
     /// format objects.

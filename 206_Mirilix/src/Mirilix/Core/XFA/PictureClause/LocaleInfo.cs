@@ -55,7 +55,7 @@ namespace Mirilix.Core.Startup.XFA.PictureClause
   /// </summary>
   internal static class LocaleInfo
   {
-    internal static readonly CultureInfo EN_US_CULTUREINFO = new CultureInfo("en-US");
+    internal static readonly CultureInfo EN_US_CULTUREINFO = new CultureInfo("en-US", false);
     
     internal static readonly DateTimeFormatInfo EN_US_DATEFORMAT = Mirilix.Core.Startup.XFA.PictureClause.LocaleInfo.EN_US_CULTUREINFO.DateTimeFormat;
     
