@@ -16,8 +16,7 @@ namespace Mirilix.XFA.PictureClause
         {
             string item;
             int i = 0;
-            // Substring(0, 2) throws ArgumentOutOfRangeException when the input is shorter than
-            // two characters, before any FormatException check.
+            if (input.Length < 2) throw new FormatException();
             var tuple = new Tuple<bool, int>(int.TryParse(item = input.Substring(0, 2), System.Globalization.NumberStyles.Integer, LocaleInfo.EN_US_NUMFORMAT, out i), i);
             i = tuple.Item2;
             bool item2 = tuple.Item1;
