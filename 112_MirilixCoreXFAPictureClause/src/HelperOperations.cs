@@ -467,6 +467,11 @@ namespace Mirilix.Core.XFA.PictureClause
         {
 
             var result = "{0}";
+            DayOfWeek day = CultureInfo.CurrentCulture.Calendar.GetDayOfWeek(dateTime);
+            if (day >= DayOfWeek.Monday && day <= DayOfWeek.Wednesday)
+            {
+                dateTime = dateTime.AddDays(3);
+            }
             var weekOfTheYear = CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(dateTime,
                                                                                       CalendarWeekRule.FirstFourDayWeek,
                                                                                       DayOfWeek.Monday);
@@ -679,6 +684,10 @@ namespace Mirilix.Core.XFA.PictureClause
             {
                 return string.Empty;
             }
+            else if (strings.Head.ToString().Length == 0)
+            {
+                return abbreviatePhraseRecur<a>(strings.Tail);
+            }
             else
             {
                 return string.Format("{0}{1}", strings.Head.ToString()[0], abbreviatePhraseRecur<a>(strings.Tail));
@@ -688,7 +697,7 @@ namespace Mirilix.Core.XFA.PictureClause
         /// <summary>
         /// Takes the first character of each space-separated word, keeping case, e.g. "portable
         /// document format" gives "pdf". A doubled, leading or trailing space produces an empty
-        /// word, and reading its first character throws IndexOutOfRangeException.
+        /// word, which is skipped.
         /// </summary>
         public static string abbreviatePhrase(string input)
         {

@@ -493,8 +493,14 @@ namespace Mirilix.XFA.PictureClause
     public static string twoDigitWeekOfTheYear(DateTime dateTime)
     {
       // Weeks start on Monday, and week 1 is the first week with at least four days in the year.
-      // Early January days can therefore get 52 or 53.
+      // Early January days can therefore get 52 or 53. Monday to Wednesday are moved to the
+      // Thursday of the same week, so late December days get week 1 of the next year as ISO does.
       var culture = new GregorianCalendar(GregorianCalendarTypes.Localized);
+      DayOfWeek day = culture.GetDayOfWeek(dateTime);
+      if (day >= DayOfWeek.Monday && day <= DayOfWeek.Wednesday)
+      {
+        dateTime = dateTime.AddDays(3);
+      }
       return (string.Format(StringDecoder.Decode("ᓤᒙᓦ"), culture.GetWeekOfYear(dateTime, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday).ToString(StringDecoder.Decode("ᒭᒛ"))));
     }
 

@@ -601,7 +601,14 @@ namespace Mirilix.Core.XFA.PictureClause
 		public static string twoDigitWeekOfTheYear(DateTime dateTime)
 		{
 			// ISO-style week rule: weeks start Monday and week 1 is the first with four days in
-			// the year. Result is padded to two digits, e.g. 3 becomes "03".
+			// the year. Monday to Wednesday are moved three days on, within the same week, so dates
+			// near the ends of a year get the week ISO assigns. Result is padded to two digits, e.g.
+			// 3 becomes "03".
+			DayOfWeek day = global::System.Globalization.CultureInfo.CurrentCulture.Calendar.GetDayOfWeek(dateTime);
+			if (day >= DayOfWeek.Monday && day <= DayOfWeek.Wednesday)
+			{
+				dateTime = dateTime.AddDays(3);
+			}
 			return string.Format("{0}", global::System.Globalization.CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(dateTime, global::System.Globalization.CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday).ToString("D2"));
 		}
 
@@ -844,6 +851,10 @@ namespace Mirilix.Core.XFA.PictureClause
 			if (strings.Equals(FSharpList<a>.Empty, LanguagePrimitives.GenericEqualityComparer))
 			{
 				return string.Empty;
+			}
+			if (strings.Head.ToString().Length == 0)
+			{
+				return HelperOperations.abbreviatePhraseRecur<a>(strings.Tail);
 			}
 			return string.Format("{0}{1}", strings.Head.ToString()[0], HelperOperations.abbreviatePhraseRecur<a>(strings.Tail));
 		}
