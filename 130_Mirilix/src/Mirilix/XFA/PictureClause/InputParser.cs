@@ -597,9 +597,9 @@ namespace Mirilix.XFA.PictureClause
     }
 
     /// <summary>
-    /// Returns the hour unchanged unless a meridiem token was seen. When one was, adds 12 only if
-    /// its name is exactly "PM" (ordinal comparison). Example: hr 3 with "PM" gives 15, and hr 3
-    /// with "AM" gives 3.
+    /// Returns the hour unchanged unless a meridiem token was seen. When one was, the hour moves
+    /// into the afternoon only if its name is exactly "PM" (ordinal comparison). Example: hr 3
+    /// with "PM" gives 15, hr 12 with "PM" gives 12, and hr 12 with "AM" gives 0.
     /// </summary>
     public static int hourAdjuster(int hr, bool meri, string meriName)
     {
@@ -609,9 +609,9 @@ namespace Mirilix.XFA.PictureClause
       }
       if (string.Equals(meriName, "PM"))
       {
-        return hr + 12;
+        return hr % 12 + 12;
       }
-      return hr;
+      return hr % 12;
     }
 
     /// <summary>
