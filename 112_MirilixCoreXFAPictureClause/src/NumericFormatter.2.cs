@@ -835,9 +835,9 @@ namespace Mirilix.Core.XFA.PictureClause
             bool containsNumber = s.Item3;
             String beforeNumString = s.Item1;
             String afterNumString = s.Item2;
-            // Leading zeros are stripped from the integer part, so "007" counts as 1 digit when
-            // computing the exponent shift.
-            Tuple<String, String, int> t = NumericFormatter.convertAndRoundInput(npc, input, beforeCount, afterCount, beforeNumString.TrimStart("0".ToCharArray()).Length, afterNumString.Length, exists, containsNumber);
+            // The sign and leading zeros are stripped from the integer part, so "-007" counts as 1
+            // digit when computing the exponent shift.
+            Tuple<String, String, int> t = NumericFormatter.convertAndRoundInput(npc, input, beforeCount, afterCount, beforeNumString.TrimStart("-0".ToCharArray()).Length, afterNumString.Length, exists, containsNumber);
             int exponent = t.Item3;
             String beforeInput = t.Item1;
             String afterInput = t.Item2;

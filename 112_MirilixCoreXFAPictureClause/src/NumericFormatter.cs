@@ -124,7 +124,7 @@ namespace Mirilix.Core.XFA.PictureClause
             // and 12345.6 / 10^4 rounded to 2 places is 1.23. The 4 is returned as the exponent.
             int diff = inRadixIndex - pcRadixIndex;
             double convNum = Math.Round(Double.Parse(input, (IFormatProvider)LocaleInfo.EN_US_NUMFORMAT) / Math.Pow(10.0, (double)diff), pcFractionalDigits);
-            return new Tuple<string, int>(convNum.ToString(), diff);
+            return new Tuple<string, int>(convNum.ToString((IFormatProvider)LocaleInfo.EN_US_NUMFORMAT), diff);
         }
 
         public static Tuple<string, int> convertPercent<TPicture>(TPicture npc, string input, int pcFractionalDigits)
@@ -132,7 +132,7 @@ namespace Mirilix.Core.XFA.PictureClause
             // For example, 0.256 with one fractional pattern digit becomes 25.6. The exponent
             // returned is always 0.
             double number = Math.Round(Double.Parse(input, (IFormatProvider)LocaleInfo.EN_US_NUMFORMAT) * 100.0, pcFractionalDigits);
-            return new Tuple<string, int>(number.ToString(), 0);
+            return new Tuple<string, int>(number.ToString((IFormatProvider)LocaleInfo.EN_US_NUMFORMAT), 0);
         }
 
         public static Tuple<string, string, int> convertAndRoundInput(FSharpList<AST.numToken> npc, string input, int pcBefore, int pcAfter, int inBefore, int inAfter, bool pcExists, bool inExists)
@@ -282,9 +282,9 @@ namespace Mirilix.Core.XFA.PictureClause
             string inputDecimal = observedInput.Item2;
             bool inExists = observedInput.Item3;
 
-            string modInputWithoutZeroes = modInput.TrimStart("0".ToCharArray());
-            // Leading zeros are trimmed so "007.5" counts as one integer digit when scaling for an
-            // exponent. The untrimmed input is still what gets converted.
+            string modInputWithoutZeroes = modInput.TrimStart("-0".ToCharArray());
+            // The sign and leading zeros are trimmed so "-007.5" counts as one integer digit when
+            // scaling for an exponent. The untrimmed input is still what gets converted.
             Tuple<string, string, int> rounded = convertAndRoundInput(npc, input, beforeCount, afterCount, modInputWithoutZeroes.Length, inputDecimal.Length, exists, inExists);
             string roundedInput = rounded.Item1;
             string roundedDecimal = rounded.Item2;

@@ -210,7 +210,7 @@ namespace Mirilix.XFA.PictureClause
                 num = Math.Round(num, digitsAfterRadix); 
                 return num.ToString(LocaleInfo.EN_US_NUMFORMAT);
             }
-            else if(num - Math.Floor(num) != 0 && !input.EndsWith(StringDecoder.Decode("ᒙ")))
+            else if(num - Math.Floor(num) != 0 && (!input.EndsWith(StringDecoder.Decode("ᒙ")) || input.Length - input.IndexOf('.') - 1 > digitsAfterRadix))
             {
                 num = Math.Round(num, digitsAfterRadix);
                 return num.ToString(LocaleInfo.EN_US_NUMFORMAT);
