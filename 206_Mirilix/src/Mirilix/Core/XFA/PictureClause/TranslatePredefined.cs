@@ -405,15 +405,15 @@ namespace Mirilix.Core.XFA.PictureClause
 
         /// <summary>
         /// Wraps the expanded pattern in the category keyword and the clause's own locale name, for
-        /// example "date(xx){pattern}". The pattern itself is taken from the table for the locale
-        /// argument, not from the clause's locale. Throws InvalidCastException for any other clause
-        /// case.
+        /// example "date(xx){pattern}". The pattern itself is taken from the table for the clause's
+        /// locale. Throws InvalidCastException for any other clause case.
         /// </summary>
         internal static string translateLocalePredefinedClause(AST.localeSpecificPictureClause lpc, string locale, Dictionary<string, Dictionary<string, string>> localeMap, Unit unitVar)
         {
             AST.localeSpecificPictureClause obj = lpc;
             AST.localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause predefinedPictureClause = (AST.localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause)obj;
             string locale2 = predefinedPictureClause.item2;
+            locale = locale2;
             AST.predefinedPictureClause predefinedPictureClause2 = predefinedPictureClause.item1;
             switch (predefinedPictureClause2.Tag)
             {
