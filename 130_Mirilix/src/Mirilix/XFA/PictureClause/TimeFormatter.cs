@@ -72,7 +72,7 @@ namespace Mirilix.XFA.PictureClause
             }
             else if (tt.IsTime_of_hh)
             {
-                string result = string.Format("{0:%h%h}", dateTime.Hour);
+                string result = string.Format("{0:00}", dateTime.Hour);
                 if (int.Parse(result, LocaleInfo.EN_US_NUMFORMAT) == 0)
                 {
                     return "00";
