@@ -57,6 +57,7 @@ namespace Mirilix.Stamp.V1
         /// <returns>Loaded stamp, null if error.</returns>
         public static TSAnnotation LoadFromFile(string pFileName)
         {
+            String tempPath = null;
             try
             {
                 // create unique local directory from GUID.
@@ -66,7 +67,7 @@ namespace Mirilix.Stamp.V1
                 string sGuid = oGuid.ToString().Replace("-", "");
                 String rootPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Mirilix Software");
 
-                String tempPath = System.IO.Path.Combine(rootPath, $"Stamp-{sGuid}");
+                tempPath = System.IO.Path.Combine(rootPath, $"Stamp-{sGuid}");
                 // The trailing backslash lets entry file names and "Stamp.xml" be appended by
                 // plain string concatenation further down.
                 tempPath += "\\";
@@ -123,12 +124,23 @@ namespace Mirilix.Stamp.V1
                     }
                     return annotation;
                 }
+                Directory.Delete(tempPath, true);
                 return null;
             }
             catch (Exception)
             {
                 // Every failure, whether I/O, zip or XML, ends up here as null, so callers cannot
-                // tell the causes apart.
+                // tell the causes apart. The extraction folder is removed.
+                try
+                {
+                    if (tempPath != null && Directory.Exists(tempPath))
+                    {
+                        Directory.Delete(tempPath, true);
+                    }
+                }
+                catch (Exception)
+                {
+                }
                 return null;
             }
         }
@@ -478,6 +490,7 @@ namespace Mirilix.Stamp.V1
         /// will fail.</remarks>
         public bool SaveToFile(string pFileName)
         {
+            string sTempFileName = null;
             try
             {
                 Guid oGuid = Guid.NewGuid();
@@ -508,10 +521,11 @@ namespace Mirilix.Stamp.V1
                 Directory.CreateDirectory(tempPath);
 
                 // create temporary stamp.xml
-                string sTempFileName = tempPath + "Stamp.xml";
-                // Writes the header and all objects. On failure the temp directory is left behind.
+                sTempFileName = tempPath + "Stamp.xml";
+                // Writes the header and all objects. On failure the temp directory is removed.
                 if (!XmlWrite(sTempFileName))
                 {
+                    Directory.Delete(tempPath, true);
                     return false;
                 }
                 // Appended last on purpose, so that RemoveAt(Count - 1) below takes out exactly
@@ -520,35 +534,38 @@ namespace Mirilix.Stamp.V1
 
                 // create archive
                 string sTempArchive = tempPath + "Stamp.bts";
-                ZipOutputStream oStream = new ZipOutputStream(File.Create(sTempArchive));
-                // Level 9 is SharpZipLib's strongest compression.
-                oStream.SetLevel(9);
-
-                // add files to archive
-                foreach (string sFileName in m_oIncludedFiles)
+                using (ZipOutputStream oStream = new ZipOutputStream(File.Create(sTempArchive)))
                 {
-                    // Included files that no longer exist on disk are skipped without an error.
-                    if (File.Exists(sFileName))
+                    // Level 9 is SharpZipLib's strongest compression.
+                    oStream.SetLevel(9);
+
+                    // add files to archive
+                    foreach (string sFileName in m_oIncludedFiles)
                     {
-                        FileStream oFile = File.OpenRead(sFileName);
-                        byte[] bytes = new byte[oFile.Length];
-                        oFile.Read(bytes, 0, bytes.Length);
+                        // Included files that no longer exist on disk are skipped without an error.
+                        if (File.Exists(sFileName))
+                        {
+                            byte[] bytes;
+                            using (FileStream oFile = File.OpenRead(sFileName))
+                            {
+                                bytes = new byte[oFile.Length];
+                                oFile.Read(bytes, 0, bytes.Length);
+                            }
 
-                        // The entry is named by file name only, matching the flattening in
-                        // LoadFromFile. Two included files with the same name give duplicate
-                        // entries.
-                        ZipEntry oEntry = new ZipEntry(Path.GetFileName(sFileName));
-                        oEntry.DateTime = DateTime.Now;
-                        oFile.Close();
+                            // The entry is named by file name only, matching the flattening in
+                            // LoadFromFile. Two included files with the same name give duplicate
+                            // entries.
+                            ZipEntry oEntry = new ZipEntry(Path.GetFileName(sFileName));
+                            oEntry.DateTime = DateTime.Now;
 
-                        oStream.PutNextEntry(oEntry);
-                        oStream.Write(bytes, 0, bytes.Length);
+                            oStream.PutNextEntry(oEntry);
+                            oStream.Write(bytes, 0, bytes.Length);
+                        }
                     }
-                }
 
-                // close archive
-                oStream.Finish();
-                oStream.Close();
+                    // close archive
+                    oStream.Finish();
+                }
 
                 // The existing target is replaced only once the new archive is complete.
                 File.Copy(sTempArchive, pFileName, true);
@@ -564,17 +581,22 @@ namespace Mirilix.Stamp.V1
             }
             catch (Exception)
             {
+                if (sTempFileName != null)
+                {
+                    m_oIncludedFiles.Remove(sTempFileName);
+                }
                 return false;
             }
         }
 
         public bool XmlWrite(string pFileName)
         {
+            XmlTextWriter xml = null;
             try
             {
                 StreamWriter sw = new StreamWriter(pFileName, false, Encoding.UTF8);
 
-                XmlTextWriter xml = new XmlTextWriter(sw);
+                xml = new XmlTextWriter(sw);
 
                 xml.Formatting = Formatting.Indented;
                 xml.Indentation = 2;
@@ -609,6 +631,13 @@ namespace Mirilix.Stamp.V1
             catch (Exception)
             {
                 return false;
+            }
+            finally
+            {
+                if (xml != null && xml.WriteState != WriteState.Closed)
+                {
+                    xml.Close();
+                }
             }
         }
 

@@ -56,10 +56,13 @@ namespace Mirilix.Utilities.Stamp
         public static TSAnnotation LoadFromFile(string pFileName)
         {
             TSAnnotation annotation;
+            string tpath = null;
             try
             {
+                if (!File.Exists(pFileName)) return null;
+
                 string guidStr = Guid.NewGuid().ToString().Replace("-", "");
-                string tpath = Path.Combine(Path.GetTempPath(), "Stamps\\");
+                tpath = Path.Combine(Path.GetTempPath(), "Stamps\\");
                 tpath = Path.Combine(tpath, string.Format("BlueTeam_{0}", guidStr));
                 tpath += "\\";
 
@@ -67,9 +70,6 @@ namespace Mirilix.Utilities.Stamp
                 Directory.CreateDirectory(tpath);
 
                 annotation = new TSAnnotation(new RectangleF(0, 0, 0, 0));
-                // The temp folder has already been created at this point, so a missing file leaves
-                // an empty folder behind.
-                if (!File.Exists(pFileName)) return null;
 
                 using (ZipInputStream input = new ZipInputStream(File.OpenRead(pFileName)))
                 {
@@ -114,6 +114,13 @@ namespace Mirilix.Utilities.Stamp
             }
             catch (Exception)
             {
+                try
+                {
+                    if (tpath != null && Directory.Exists(tpath)) Directory.Delete(tpath, true);
+                }
+                catch (Exception)
+                {
+                }
                 return null;
             }
             return annotation;
@@ -313,6 +320,7 @@ namespace Mirilix.Utilities.Stamp
         /// </summary>
         public bool SaveToFile(string pFileName)
         {
+            string fname = null;
             try
             {
                 string guidStr = Guid.NewGuid().ToString().Replace("-", "");
@@ -328,38 +336,45 @@ namespace Mirilix.Utilities.Stamp
                 if (Directory.Exists(tpath)) Directory.Delete(tpath, true);
                 Directory.CreateDirectory(tpath);
 
-                string fname = tpath + "annotation.xml";
-                if (!XmlWrite(fname)) return false;
+                fname = tpath + "annotation.xml";
+                if (!XmlWrite(fname))
+                {
+                    Directory.Delete(tpath, true);
+                    return false;
+                }
                 // The XML path is added to the stream list only for this save and is removed again
                 // after the zip is written.
                 m_TSStreams.Add(fname);
 
                 string zipName = tpath + "annotation.brx";
-                ZipOutputStream zipOut = new ZipOutputStream(File.Create(zipName));
-                zipOut.SetLevel(9);
-
-                foreach (string tsStream in m_TSStreams)
+                using (ZipOutputStream zipOut = new ZipOutputStream(File.Create(zipName)))
                 {
-                    if (File.Exists(tsStream))
+                    zipOut.SetLevel(9);
+
+                    foreach (string tsStream in m_TSStreams)
                     {
-                        Stream myStream = File.OpenRead(tsStream);
-                        byte[] cache = new byte[myStream.Length];
-                        myStream.Read(cache, 0, cache.Length);
+                        if (File.Exists(tsStream))
+                        {
+                            byte[] cache;
+                            using (Stream myStream = File.OpenRead(tsStream))
+                            {
+                                cache = new byte[myStream.Length];
+                                myStream.Read(cache, 0, cache.Length);
+                            }
 
-                        ZipEntry entry = new ZipEntry(Path.GetFileName(tsStream));
-                        entry.DateTime = DateTime.Now;
-                        myStream.Close();
+                            ZipEntry entry = new ZipEntry(Path.GetFileName(tsStream));
+                            entry.DateTime = DateTime.Now;
 
-                        zipOut.PutNextEntry(entry);
-                        zipOut.Write(cache, 0, cache.Length);
+                            zipOut.PutNextEntry(entry);
+                            zipOut.Write(cache, 0, cache.Length);
+                        }
                     }
+                    zipOut.Finish();
                 }
-                zipOut.Finish();
-                zipOut.Close();
                 File.Copy(zipName, pFileName, true);
 
                 // Drops the XML path added above. If an exception occurs before this line, the
-                // path stays in the list.
+                // catch drops it.
                 m_TSStreams.RemoveAt(m_TSStreams.Count - 1);
 
                 // tpath ends in a separator, so this gives the GUID folder itself.
@@ -368,17 +383,19 @@ namespace Mirilix.Utilities.Stamp
             }
             catch (Exception)
             {
+                if (fname != null) m_TSStreams.Remove(fname);
                 return false;
             }
             return true;
         }
         public bool XmlWrite(string pFileName)
         {
+            XmlTextWriter pXml = null;
             try
             {
                 // Writes the header values and then each object. Returns false instead of throwing
                 // on any error.
-                XmlTextWriter pXml = new XmlTextWriter(new StreamWriter(pFileName, false, Encoding.UTF8));
+                pXml = new XmlTextWriter(new StreamWriter(pFileName, false, Encoding.UTF8));
 
                 pXml.Formatting = Formatting.Indented;
                 pXml.Indentation = 2;
@@ -407,6 +424,10 @@ namespace Mirilix.Utilities.Stamp
             catch (Exception)
             {
                 return false;
+            }
+            finally
+            {
+                if (pXml != null && pXml.WriteState != WriteState.Closed) pXml.Close();
             }
         }
         /// <summary>
