@@ -72,7 +72,7 @@ namespace Mirilix.Utilities.Stamp
       // Anchors are 2 * dAngle = 2π / pN apart, so pN anchors go once round the ellipse. For
       // example, pN = 4 puts anchors at 0, 90, 180 and 270 degrees.
       double dAngle = Math.PI / pN;
-      double dKappa = 0.26521649956703186;
+      double dKappa = 4.0 / 3.0 * Math.Tan(dAngle / 2.0);
       // Each segment takes three points (two control points and an end point), plus one start
       // point, so pN = 4 gives 13 slots. A negative pN makes the array size negative and the
       // constructor throws.
@@ -133,7 +133,7 @@ namespace Mirilix.Utilities.Stamp
       }
 
       // Start the command data.
-      m_EllipseData = new  TSCommand(SR.STR_START, apntCoords[0].X + "," + apntCoords[0].Y, 0); 
+      m_EllipseData = new  TSCommand(SR.STR_START, apntCoords[0].X.ToString("0.0000", TSAnnotation.NFI) + "," + apntCoords[0].Y.ToString("0.0000", TSAnnotation.NFI), 0); 
       
       // Now the rest.
       for(int i=1; i<apntCoords.Length; i+=3)
@@ -304,10 +304,10 @@ namespace Mirilix.Utilities.Stamp
     {
       get
       {
-        // Values are truncated, not rounded, when converted back to 0 to 255.
-        int iRed = (int)(double.Parse(m_PenBackColor.Data[0], TSAnnotation.NFI)*255);
-        int iGreen = (int)(double.Parse(m_PenBackColor.Data[1], TSAnnotation.NFI)*255);
-        int iBlue = (int)(double.Parse(m_PenBackColor.Data[2], TSAnnotation.NFI)*255);
+        // Values are rounded when converted back to 0 to 255.
+        int iRed = (int)Math.Round(double.Parse(m_PenBackColor.Data[0], TSAnnotation.NFI)*255);
+        int iGreen = (int)Math.Round(double.Parse(m_PenBackColor.Data[1], TSAnnotation.NFI)*255);
+        int iBlue = (int)Math.Round(double.Parse(m_PenBackColor.Data[2], TSAnnotation.NFI)*255);
 
         return Color.FromArgb(iRed, iGreen, iBlue);
       }
@@ -337,9 +337,9 @@ namespace Mirilix.Utilities.Stamp
         double dGreen = double.Parse(m_FillColor.Data[1], TSAnnotation.NFI)*255;
         double dBlue = double.Parse(m_FillColor.Data[2], TSAnnotation.NFI)*255;
 
-        int iRed = (int) dRed;
-        int iGreen = (int) dGreen;
-        int iBlue = (int) dBlue;
+        int iRed = (int) Math.Round(dRed);
+        int iGreen = (int) Math.Round(dGreen);
+        int iBlue = (int) Math.Round(dBlue);
 
         return Color.FromArgb(iRed, iGreen, iBlue);
       }
