@@ -127,7 +127,7 @@ namespace Mirilix.Stamp.V1
 
         private Color C(int i)
         {
-            return Color.FromArgb((int)(D(i) * 255), (int)(D(i + 1) * 255), (int)(D(i + 2) * 255));
+            return Color.FromArgb((int)Math.Round(D(i) * 255), (int)Math.Round(D(i + 1) * 255), (int)Math.Round(D(i + 2) * 255));
         }
 
         /// <summary>

@@ -71,18 +71,18 @@ namespace Mirilix.Brewery.Stamp {
 
     public Color StrokeColor {
       get {
-        // Stored channels are 0..1 fractions; 0.5000 * 255 = 127.5 truncates to 127. A stored
+        // Stored channels are 0..1 fractions, rounded back to the nearest step. A stored
         // value above 1 would give a channel over 255, which FromArgb rejects.
-        int iR = (int)(Double.Parse(m_pnStrokeColor.Data[0], TSAnnotation.NFI) * 255.0);
-        int iG = (int)(Double.Parse(m_pnStrokeColor.Data[1], TSAnnotation.NFI) * 255.0);
-        int iB = (int)(Double.Parse(m_pnStrokeColor.Data[2], TSAnnotation.NFI) * 255.0);
+        int iR = (int)Math.Round(Double.Parse(m_pnStrokeColor.Data[0], TSAnnotation.NFI) * 255.0);
+        int iG = (int)Math.Round(Double.Parse(m_pnStrokeColor.Data[1], TSAnnotation.NFI) * 255.0);
+        int iB = (int)Math.Round(Double.Parse(m_pnStrokeColor.Data[2], TSAnnotation.NFI) * 255.0);
 
         return Color.FromArgb(iR, iG, iB);
       }
       set {
         Color cMyProp = value;
-        // The write does not round-trip exactly: 128/255 is stored as "0.5020", which reads back
-        // as (int)128.01 = 128, but some values lose one step to truncation.
+        // Four decimals are enough for the getter's rounding to give the same byte back: 2/255 is
+        // stored as "0.0078", which reads back as 1.989 and gives 2.
         double R = cMyProp.R / 255.0;
         double G = cMyProp.G / 255.0;
         double B = cMyProp.B / 255.0;

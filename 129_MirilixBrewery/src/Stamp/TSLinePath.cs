@@ -222,11 +222,11 @@ namespace Mirilix.Brewery.Stamp {
 
         public Color StrokeColor {
             get {
-				// The cast truncates: "0.501961" * 255 = 128.000055 becomes 128, so a colour
+				// Rounding undoes the setter: "0.007843" * 255 = 1.99997 becomes 2, so a colour
 				// stored by the setter reads back unchanged.
-				int red = (int)(double.Parse(m_cPath3.Data[0], NFI) * 255);
-				int green = (int)(double.Parse(m_cPath3.Data[1], NFI) * 255);
-				int blue = (int)(double.Parse(m_cPath3.Data[2], NFI) * 255);
+				int red = (int)Math.Round(double.Parse(m_cPath3.Data[0], NFI) * 255);
+				int green = (int)Math.Round(double.Parse(m_cPath3.Data[1], NFI) * 255);
+				int blue = (int)Math.Round(double.Parse(m_cPath3.Data[2], NFI) * 255);
                 return Color.FromArgb(red, green, blue);
             }
 
@@ -243,9 +243,9 @@ namespace Mirilix.Brewery.Stamp {
 
         public Color FillColor {
             get {
-				int red = (int)(double.Parse(m_cPath4.Data[0], NFI) * 255);
-				int green = (int)(double.Parse(m_cPath4.Data[1], NFI) * 255);
-				int blue = (int)(double.Parse(m_cPath4.Data[2], NFI) * 255);
+				int red = (int)Math.Round(double.Parse(m_cPath4.Data[0], NFI) * 255);
+				int green = (int)Math.Round(double.Parse(m_cPath4.Data[1], NFI) * 255);
+				int blue = (int)Math.Round(double.Parse(m_cPath4.Data[2], NFI) * 255);
                 return Color.FromArgb(red, green, blue);
             }
 

@@ -106,16 +106,16 @@ namespace Mirilix.Utilities.Stamp
         }
 
         /// <summary>
-        /// Converts between 0..1 fractions and 0..255 bytes, truncating on the way back: 128 is
-        /// stored as 0.501960784 and 128 / 255 * 255 is cut to an int.
+        /// Converts between 0..1 fractions and 0..255 bytes, rounding on the way back: 128 is
+        /// stored as 0.501960784, which reads back as 127.99999992 and gives 128.
         /// </summary>
         public Color LineColor
         {
             get
             {
-                int R = (int)(double.Parse(m_oLineColorCommand.Data[0], NFI) * 255);
-                int G = (int)(double.Parse(m_oLineColorCommand.Data[1], NFI) * 255);
-                int B = (int)(double.Parse(m_oLineColorCommand.Data[2], NFI) * 255);
+                int R = (int)Math.Round(double.Parse(m_oLineColorCommand.Data[0], NFI) * 255);
+                int G = (int)Math.Round(double.Parse(m_oLineColorCommand.Data[1], NFI) * 255);
+                int B = (int)Math.Round(double.Parse(m_oLineColorCommand.Data[2], NFI) * 255);
                 return Color.FromArgb(R, G, B);
             }
             set

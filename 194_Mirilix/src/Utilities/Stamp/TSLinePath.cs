@@ -339,10 +339,10 @@ namespace Mirilix.Utilities.Stamp
         {
             get
             {
-                // Reading truncates each scaled fraction, the same way as in TryGetGradient.
-                int r = (int)(Double.Parse(m_StrokeColor.Data[0], NFI) * 255);
-                int g = (int)(Double.Parse(m_StrokeColor.Data[1], NFI) * 255);
-                int b = (int)(Double.Parse(m_StrokeColor.Data[2], NFI) * 255);
+                // Reading rounds each scaled fraction back to the byte the setter stored.
+                int r = (int)Math.Round(Double.Parse(m_StrokeColor.Data[0], NFI) * 255);
+                int g = (int)Math.Round(Double.Parse(m_StrokeColor.Data[1], NFI) * 255);
+                int b = (int)Math.Round(Double.Parse(m_StrokeColor.Data[2], NFI) * 255);
                 return Color.FromArgb(r, g, b);
             }
             set
@@ -362,9 +362,9 @@ namespace Mirilix.Utilities.Stamp
         {
             get
             {
-                int r = (int)(Double.Parse(m_FillColor.Data[0], NFI) * 255);
-                int g = (int)(Double.Parse(m_FillColor.Data[1], NFI) * 255);
-                int b = (int)(Double.Parse(m_FillColor.Data[2], NFI) * 255);
+                int r = (int)Math.Round(Double.Parse(m_FillColor.Data[0], NFI) * 255);
+                int g = (int)Math.Round(Double.Parse(m_FillColor.Data[1], NFI) * 255);
+                int b = (int)Math.Round(Double.Parse(m_FillColor.Data[2], NFI) * 255);
                 return Color.FromArgb(r, g, b);
             }
             set
