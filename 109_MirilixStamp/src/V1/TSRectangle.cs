@@ -279,9 +279,9 @@ namespace Mirilix.Stamp.V1 {
 			get {
 				int red, green, blue;
 
-				red = (int)(double.Parse(m_oFillColor.Data[0], StampData.NFI) * 255);
-				green = (int)(double.Parse(m_oFillColor.Data[1], StampData.NFI) * 255);
-				blue = (int)(double.Parse(m_oFillColor.Data[2], StampData.NFI) * 255);
+				red = (int)Math.Round(double.Parse(m_oFillColor.Data[0], StampData.NFI) * 255);
+				green = (int)Math.Round(double.Parse(m_oFillColor.Data[1], StampData.NFI) * 255);
+				blue = (int)Math.Round(double.Parse(m_oFillColor.Data[2], StampData.NFI) * 255);
 				return Color.FromArgb(red, green, blue);
 			}
 
@@ -312,8 +312,7 @@ namespace Mirilix.Stamp.V1 {
 		/// </summary>
 		public override string Description {
 			get {
-				// Uses m_oRectangle, which XmlRead does not restore, so after loading the text can
-				// differ from Rect.
+				// Uses m_oRectangle, which XmlRead refreshes from the DrawRect command.
 				return "Location (" + m_oRectangle.X.ToString("00") +
 				       ", " +
 				       m_oRectangle.Y.ToString("00") + ") Width:" + m_oRectangle.Width.ToString("00") +
@@ -424,6 +423,7 @@ namespace Mirilix.Stamp.V1 {
 							break;
 						case (int)Command.DrawRect:
 							m_oRectangleCommand.XmlRead(oCommand);
+							m_oRectangle = Rect;
 							break;
 						case (int)Command.Stroke:
 							m_oStrokeCommand.XmlRead(oCommand);
