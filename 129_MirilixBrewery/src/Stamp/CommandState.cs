@@ -28,6 +28,9 @@ namespace Mirilix.Brewery.Stamp
 		{
 			MoveTo = new PointF(0,0);
 			MoveToText = new PointF(0,0);
+			if (TextFont != null) TextFont.Dispose();
+			if (StrokePen != null) StrokePen.Dispose();
+			if (FillBrush != null) FillBrush.Dispose();
 			TextFont = new System.Drawing.Font(System.Drawing.FontFamily.GenericSerif.Name, 12);
 			StrokePen = new Pen(Color.Black);
 			FillBrush = new SolidBrush(Color.Black);
