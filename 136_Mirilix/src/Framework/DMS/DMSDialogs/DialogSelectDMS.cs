@@ -231,12 +231,13 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
         }
 
         private void buttonAdd_Click(object sender, EventArgs e) {
-            Mirilix.Framework.Dialogs.DialogEditDMS dialogEditDMS = new Mirilix.Framework.Dialogs.DialogEditDMS();
-            dialogEditDMS.Add(listViewDMS.Items.Count, null, null);
-            if (dialogEditDMS.ShowDialog() == DialogResult.OK) {
-                Redline.Core.DMSManager.Add(dialogEditDMS.DMSItem);
-                // Rebuilds the list and selects the new system if the current filter keeps it.
-                admsState_HandlerADMSMessage(dialogEditDMS.DMSItem);
+            using (Mirilix.Framework.Dialogs.DialogEditDMS dialogEditDMS = new Mirilix.Framework.Dialogs.DialogEditDMS()) {
+                dialogEditDMS.Add(listViewDMS.Items.Count, null, null);
+                if (dialogEditDMS.ShowDialog() == DialogResult.OK) {
+                    Redline.Core.DMSManager.Add(dialogEditDMS.DMSItem);
+                    // Rebuilds the list and selects the new system if the current filter keeps it.
+                    admsState_HandlerADMSMessage(dialogEditDMS.DMSItem);
+                }
             }
         }
 
