@@ -369,12 +369,14 @@ namespace Mirilix.Framework.DMS
                     // gives the next index for the new one.
                     int lCount = ADMSConfigs.Where(lADMS => lADMS.DMSFactory.CanCreateMoreThanOne).Count();
 
-                    DialogEditDMS lDialog = new DialogEditDMS();
-                    lDialog.Add(lCount, lFactory, pPath);
-                    if (lDialog.ShowDialog(ParentForm) == DialogResult.OK)
+                    using (DialogEditDMS lDialog = new DialogEditDMS())
                     {
-                        Add(lDialog.DMSItem);
-                        lItem = lDialog.DMSItem;
+                        lDialog.Add(lCount, lFactory, pPath);
+                        if (lDialog.ShowDialog(ParentForm) == DialogResult.OK)
+                        {
+                            Add(lDialog.DMSItem);
+                            lItem = lDialog.DMSItem;
+                        }
                     }
                 }
             }

@@ -42,7 +42,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 		public static DialogResult OpenFileSelect( IWin32Window pOwner, bool pAllowWorkingOffline, bool pFilterProjects, out ADMSConfig pDMSItem )
 		{
 			pDMSItem = null;
-			DialogSelectDMS dialog = new DialogSelectDMS();
+			using DialogSelectDMS dialog = new DialogSelectDMS();
 			dialog.Text = Resources.StrSelectDMSToOpenFileFrom;
 			dialog.m_FilterProjects = pFilterProjects;
 			dialog.m_AllowWorkingOffline = pAllowWorkingOffline;
@@ -62,7 +62,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 		public static DialogResult SaveAsSelect( IWin32Window pOwner, bool pAllowWorkingOffline, out ADMSConfig pDMSItem )
 		{
 			pDMSItem = null;
-			DialogSelectDMS dialog = new DialogSelectDMS();
+			using DialogSelectDMS dialog = new DialogSelectDMS();
 			dialog.Text = Resources.StrSelectDMSToSaveFileTo;
 			dialog.m_AllowWorkingOffline = pAllowWorkingOffline;
 			if ( dialog.ShowDialog( pOwner ) == DialogResult.OK )
@@ -79,7 +79,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 		public static DialogResult FolderSelect( IWin32Window pOwner, bool pAllowWorkingOffline, out ADMSConfig pDMSItem )
 		{
 			pDMSItem = null;
-			DialogSelectDMS dialog = new DialogSelectDMS();
+			using DialogSelectDMS dialog = new DialogSelectDMS();
 			dialog.Text = Resources.StrSelectDMSFolderToSaveFileTo;
 			dialog.m_AllowWorkingOffline = pAllowWorkingOffline;
 			if ( dialog.ShowDialog( pOwner ) == DialogResult.OK )
@@ -262,7 +262,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 
 		private void buttonAdd_Click( object sender, EventArgs e )
 		{
-			DialogEditDMS editDMS = new DialogEditDMS();
+			using DialogEditDMS editDMS = new DialogEditDMS();
 			// The current item count includes the local-disk entry.
 			editDMS.Add( listViewDMS.Items.Count, null, null );
 			if ( editDMS.ShowDialog() == DialogResult.OK )
