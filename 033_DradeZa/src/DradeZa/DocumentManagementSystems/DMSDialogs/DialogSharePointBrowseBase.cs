@@ -1604,7 +1604,7 @@ namespace DradeZa.DocumentManagementSystems.DMSDialogs
 					if (!m_oCurrentLibraryDict.Keys.Contains(sNewPath))
 					{
 						string newStr = m_oCurrentLibraryDictLower[sNewPath.ToLower()];
-						comboBoxLibraryFolder.Text.Replace(sNewPath, newStr);
+						comboBoxLibraryFolder.Text = comboBoxLibraryFolder.Text.Replace(sNewPath, newStr);
 					}
 
 					ChangeLibraryFolder(comboBoxLibraryFolder.Text);
