@@ -10,6 +10,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 		public DialogSharePointCreateFolder()
 		{
 			InitializeComponent();
+			textBoxInfo_TextChanged( this, EventArgs.Empty );
 		}
 
 		public string NewFolderName
