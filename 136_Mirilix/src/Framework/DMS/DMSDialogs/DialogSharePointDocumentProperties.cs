@@ -864,14 +864,14 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                         decimal? theMax = null;
                         if (!dr.IsNull("Min"))
                         {
-                            // decimal.Parse uses the current culture and throws on bad input. That
-                            // exception is caught by the outer handler, so no edit dialog opens.
-                            theMin = decimal.Parse((string)dr["Min"]);
+                            // decimal.Parse throws on bad input. That exception is caught by the
+                            // outer handler, so no edit dialog opens.
+                            theMin = decimal.Parse((string)dr["Min"], CultureInfo.InvariantCulture);
                         }
 
                         if (!dr.IsNull("Max"))
                         {
-                            theMax = decimal.Parse((string)dr["Max"]);
+                            theMax = decimal.Parse((string)dr["Max"], CultureInfo.InvariantCulture);
                         }
 
                         char[] theCharsToTrim = { '0' };
@@ -1035,7 +1035,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
             }
 
             decimal theValue;
-            if (decimal.TryParse(pSourceString, out theValue))
+            if (decimal.TryParse(pSourceString, NumberStyles.Number, CultureInfo.InvariantCulture, out theValue))
             {
                 string thePercentSign = "";
                 bool theIsPercentage = !pFieldInfo.IsNull("Percentage") && (string)pFieldInfo["Percentage"] == "TRUE";
