@@ -2218,7 +2218,9 @@ namespace DradeZa.DocumentManagementSystems
                 string path = null;
                 if (usekey != null)
                 {
-                    path = Path.Combine((string)usekey.GetValue("Path"), "bin");
+                    string regPath = usekey.GetValue("Path") as string;
+                    if (regPath != null)
+                        path = Path.Combine(regPath, "bin");
                     usekey.Close();
                 }
                 key.Close();
@@ -2982,7 +2984,7 @@ namespace DradeZa.DocumentManagementSystems
                 int number = pFilePath.LastIndexOf(',');
                 // The id form is detected by a comma within the last 11 characters. For example,
                 // in a 20-character path a comma at index 9 or later counts.
-                if (number > pFilePath.Length - 12)
+                if (number != -1 && number > pFilePath.Length - 12)
                 {
                     int index = pFilePath.LastIndexOf('.');
                     if (index == -1)

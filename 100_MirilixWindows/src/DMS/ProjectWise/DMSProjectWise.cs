@@ -862,6 +862,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
                         }
                     }
                     Marshal.FreeHGlobal(buffer);
+                    return pDocIds != null;
                 }
             }
             catch (Exception ex)
@@ -2622,7 +2623,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
                 // "site\plan.12,345" has length 16 and its last comma at index 12, which is above
                 // 16 - 12 = 4. The text after the last dot then splits into project id 12 and
                 // document id 345.
-                if (pFilePath.LastIndexOf(',') > pFilePath.Length - 12) // Format [filename].gid,pid
+                if (pFilePath.Contains(",") && pFilePath.LastIndexOf(',') > pFilePath.Length - 12) // Format [filename].gid,pid
                 {
                     Int32 nIndex = pFilePath.LastIndexOf('.');
                     if (nIndex == -1)
@@ -2761,7 +2762,10 @@ namespace Mirilix.Windows.DMS.ProjectWise
                             return null;
                         }
                     }
-                    checkedOutToMe = true;
+                    else
+                    {
+                        checkedOutToMe = true;
+                    }
                 }
                 else
                 {
@@ -2846,7 +2850,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
                 Int32 projectId = 0;
                 Int32 documentId = 0;
 
-                if (pFilePath.LastIndexOf(',') > pFilePath.Length - 12) // Format [filename].gid,pid, min = 12 chars
+                if (pFilePath.Contains(",") && pFilePath.LastIndexOf(',') > pFilePath.Length - 12) // Format [filename].gid,pid, min = 12 chars
                 {
                     Int32 nIndex = pFilePath.LastIndexOf('.');
                     if (nIndex == -1)
@@ -2888,6 +2892,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
 
                     String baseFileName = Path.GetFileName(pFilePath);
 
+                    Boolean foundByGuid = false;
                     String guidBasedFileName;
                     if (Mirilix.Windows.DMS.DMSManager.Get().IsGUIDBaseFileName(baseFileName, out guidBasedFileName))
                     {
@@ -2896,6 +2901,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
                         aaApi_GetDocumentIdsByGUIDs(1, new Guid[] { docGuid }, out docIds);
                         if (docIds != null && docIds.Length > 0)
                         {
+                            foundByGuid = true;
                             documentId = docIds[0].lDocumentId;
                             projectId = docIds[0].lProjectId;
                             Document doc = FindDocument(projectId, documentId, Redline.Core.Documents);
@@ -2903,7 +2909,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
                                 return doc.DMSDocument as ADMSDocument;
                         }
                     }
-                    else
+                    if (!foundByGuid)
                     {
                         String sFileDir = Path.GetDirectoryName(pFilePath);
 
@@ -2991,7 +2997,10 @@ namespace Mirilix.Windows.DMS.ProjectWise
                             return null;
                         }
                     }
-                    checkedOutToMe = true;
+                    else
+                    {
+                        checkedOutToMe = true;
+                    }
                 }
                 else
                 {
