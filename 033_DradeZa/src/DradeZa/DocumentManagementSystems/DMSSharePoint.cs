@@ -400,7 +400,8 @@ namespace DradeZa.DocumentManagementSystems {
           if (bLoggedIn) {
             pDMSAlreadyExists = bKnownItem;
             bool bSavedForLater;
-            if (pSkipFileExistsCheck || VerifySiteFile(oDMS, sFileName, pPath.Replace(oItem.Site, ""), out bSavedForLater)) {
+            string sRelativePath = pPath.StartsWith(oItem.Site, StringComparison.OrdinalIgnoreCase) ? pPath.Substring(oItem.Site.Length) : pPath.Replace(oItem.Site, "");
+            if (pSkipFileExistsCheck || VerifySiteFile(oDMS, sFileName, sRelativePath, out bSavedForLater)) {
               return oItem;
             }
             PDFUtil.Report.Err("Identify Site Root", "Site should have been correct, but file match was unsuccessful.");
@@ -1168,8 +1169,8 @@ namespace DradeZa.DocumentManagementSystems {
           string sErrorMessage = string.Empty;
 
           Handler runProgressor = delegate {
-            try {
-              foreach (String localDocumentPath in localFileNames) {
+            foreach (String localDocumentPath in localFileNames) {
+              try {
                 // Remote URL built from the dialog's folder and the draft's file name.
                 string sRemote = string.Format("{0}/{1}", dsto.FullFilePathFolderOnly, Path.GetFileName(localDocumentPath));
                 bool bIsPdf = Path.GetExtension(localDocumentPath).ToLower() == ".pdf";
@@ -1237,9 +1238,10 @@ namespace DradeZa.DocumentManagementSystems {
                   tempDMSlist.Add((ADMSDocument)dmsDoc);
                 }
                 DeleteTempFile(tempFileName);
+              } catch (Exception exc) {
+                PDFUtil.Report.Err(exc);
+                sErrorMessage = exc.Message;
               }
-            } catch (Exception exc) {
-              PDFUtil.Report.Err(exc);
             }
           };
           DialogSharePointProgress.RunProgress(runProgressor);
@@ -3449,6 +3451,9 @@ namespace DradeZa.DocumentManagementSystems {
 
       // The restore reply already holds the updated version list, so no second query is needed.
       pVersionData = GetVersionData(pCurFileName, xOut.InnerXml);
+      if (pVersionData == null) {
+        return false;
+      }
 
       DateTime dtRestoredCreated = DateTime.MinValue;
       DateTime dtPreviousCreated = DateTime.MinValue;

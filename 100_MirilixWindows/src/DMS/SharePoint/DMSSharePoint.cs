@@ -733,7 +733,8 @@ namespace Mirilix.Windows.DMS.SharePoint
               bool useless;
               // The part of the path below the site root is passed as the file's suffix to confirm
               // the file really lives in this site.
-              if (pSkipFileExistCheck || ConfirmFileInCurrentSite(dms, fileName, pPath.Replace(dmsItem.Site, ""), out useless))
+              string relativePath = pPath.StartsWith(dmsItem.Site, StringComparison.OrdinalIgnoreCase) ? pPath.Substring(dmsItem.Site.Length) : pPath.Replace(dmsItem.Site, "");
+              if (pSkipFileExistCheck || ConfirmFileInCurrentSite(dms, fileName, relativePath, out useless))
               {
                 dms.m_bHideConnectionDialog = false; 
                 return dmsItem;
@@ -1683,9 +1684,9 @@ namespace Mirilix.Windows.DMS.SharePoint
           string sErrorMessage = string.Empty;
           DialogSharePointProgress.RunProgress(delegate
           {
-            try
+            foreach (string localFileName in localFileNames)
             {
-              foreach (string localFileName in localFileNames)
+              try
               {
                 string localFileNameLongPath = localFileName;
                 if (localFileName.IsLongPath())
@@ -1758,10 +1759,11 @@ namespace Mirilix.Windows.DMS.SharePoint
                   tempDMSlist.Add(newDoc);
                 }
               }
-            }
-            catch (Exception ex)
-            {
-              PDFUtil.Report.Err(ex);
+              catch (Exception ex)
+              {
+                PDFUtil.Report.Err(ex);
+                sErrorMessage = ex.Message;
+              }
             }
           }, false);
           if (!string.IsNullOrEmpty(sErrorMessage))
@@ -4866,6 +4868,7 @@ namespace Mirilix.Windows.DMS.SharePoint
         {
           foreach (XmlNode n in resp.ChildNodes)
           {
+            b_foundFolder = false;
             foreach (XmlAttribute a in n.Attributes)
             {
               switch (a.Name)
