@@ -292,7 +292,7 @@ namespace Mirilix.Framework.Dialogs.PageSets {
 			// 
 			// DialogPreferenceSet
 			// 
-			this.AcceptButton = this.buttonApply;
+			this.AcceptButton = this.buttonOK;
 			resources.ApplyResources(this, "$this");
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.AutoValidate = System.Windows.Forms.AutoValidate.EnableAllowFocusChange;
