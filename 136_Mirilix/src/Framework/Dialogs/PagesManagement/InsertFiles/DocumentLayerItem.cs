@@ -1083,7 +1083,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
                 // When the source item is the target, scale is adjusted by the ratio of user units
                 // so both pages line up in real size. For example, a destination UserUnit of 2
                 // over a source UserUnit of 1 doubles the scale.
-                if (pageSource.UserUnit != 1 && pSource.IsTarget)
+                if (pageSource.UserUnit != pageDestination.UserUnit && pSource.IsTarget)
                 {
                     scale *= pageDestination.UserUnit / pageSource.UserUnit;
                 }
