@@ -1487,10 +1487,10 @@ namespace Mirilix.Windows.Dialogs.Layers
                 float rotation = this.Rotation;
 
                 double scale = this.Scale;
-                // When the base page has a non-default UserUnit and is the target, scale is
-                // multiplied by the UserUnit ratio. Example: source 1 and base 2 give a scale of
-                // ×0.5.
-                if (basePage.UserUnit != 1
+                // When the base page is the target and its UserUnit differs from the source page's,
+                // scale is multiplied by the UserUnit ratio. Example: source 1 and base 2 give a
+                // scale of ×0.5.
+                if (basePage.UserUnit != sourcePage.UserUnit
                     && pBaseDLI.IsTarget)
                 {
                     scale *= sourcePage.UserUnit / basePage.UserUnit;

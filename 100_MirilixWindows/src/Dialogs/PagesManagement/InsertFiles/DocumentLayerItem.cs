@@ -926,9 +926,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
             float translationX = 0f;
             float translationY = 0f;
             float scale = this.Scale;
-            // The UserUnit ratio is applied only when the base item is the target and its UserUnit
-            // is not 1. Example: source UserUnit 2 on base UserUnit 4 halves the scale.
-            if (basePage2.UserUnit != 1f && pBaseDLI.IsTarget)
+            // The UserUnit ratio is applied when the base item is the target and the two pages'
+            // UserUnits differ. Example: source UserUnit 2 on base UserUnit 4 halves the scale.
+            if (basePage2.UserUnit != sourcePage2.UserUnit && pBaseDLI.IsTarget)
             {
                 scale *= sourcePage2.UserUnit / basePage2.UserUnit;
             }
