@@ -372,15 +372,16 @@ namespace Mirilix.Windows.Dialogs
         {
             DmsTypes.Clear();
             DmsTypes.Add(pDMSConfig.DMSFactory);
-            SelectedDmsType = DmsTypes[0];
-            DmsTypesModifiable = false;
             // _setup is true only while Edit runs, so the type change below makes ChangedDmsType
             // fetch the data sources.
             _setup = true;
+            SelectedDmsType = DmsTypes[0];
+            DmsTypesModifiable = false;
             _DMSConfig = pDMSConfig;
             if (_DMSConfig.DMSFactory.UsePosibleDataSources)
             {
                 SiteAddress = pDMSConfig.Site;
+                SiteAlias = pDMSConfig.SiteAlias;
                 SiteAddressPresetChoices = true;
             }
             else
@@ -744,7 +745,7 @@ namespace Mirilix.Windows.Dialogs
         {
             ADMSFactory dmsFactory = SelectedDmsType as ADMSFactory;
             // The wait cursor is held only during the fetch, and the previous override is always
-            // restored. Fetch failures are swallowed and the earlier array is kept.
+            // restored. A fetch failure is reported and the earlier array is kept.
             Cursor currentCursor = Cursors.Arrow;
             if (dmsFactory != null)
             {
@@ -754,7 +755,10 @@ namespace Mirilix.Windows.Dialogs
                     Mouse.OverrideCursor = Cursors.Wait;
                     _PreferedDMSDataSourcesArray = dmsFactory.GetPossibleDataSources();
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    _messageManager.DoErrorMessage(ex.Message);
+                }
                 finally
                 {
                     Mouse.OverrideCursor = currentCursor;
