@@ -34,6 +34,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
         // Execute this when the control is loaded
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             SuspendLayout();
             CustomFilterOrCondition orCondition = new CustomFilterOrCondition(m_vSubItems);
             orCondition.Location = new Point(0, 0);

@@ -64,6 +64,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             SuspendLayout();
 
             CustomFilterAndCondition andCondition = new CustomFilterAndCondition(m_vSubItems);

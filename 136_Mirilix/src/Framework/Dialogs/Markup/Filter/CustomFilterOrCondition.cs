@@ -167,6 +167,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 
 		protected override void OnLoad(EventArgs e)
 		{
+			base.OnLoad(e);
 			LayoutControls();
 		}
 
