@@ -995,7 +995,7 @@ namespace Mirilix.Framework.Dialogs
                 // zero-based page given to Init.
                 if (this.dialogType == Dialog3DType.NewDocument || this.dialogType == Dialog3DType.NewPage)
                 {
-                    int pageNumber = this.activePage;
+                    int pageNumber = this.activePage + 1;
 
                     try
                     {
@@ -1014,11 +1014,11 @@ namespace Mirilix.Framework.Dialogs
                     // written back.
                     if (pageNumber <= this.activeDocument.DocCatalog.Pages.Count && pageNumber > 0)
                     {
-                        this.activePage = pageNumber;
+                        this.activePage = pageNumber - 1;
                     }
 
                     this.updating = true;
-                    this.textBoxPageNumber.Text = this.activePage.ToString();
+                    this.textBoxPageNumber.Text = (this.activePage + 1).ToString();
                     this.updating = false;
                 }
             }
@@ -1030,7 +1030,7 @@ namespace Mirilix.Framework.Dialogs
             {
                 this.updating = true;
                 // Puts back the last valid number if the box was left empty.
-                this.textBoxPageNumber.Text = this.activePage.ToString();
+                this.textBoxPageNumber.Text = (this.activePage + 1).ToString();
                 this.updating = false;
             }
         }
@@ -1111,6 +1111,7 @@ namespace Mirilix.Framework.Dialogs
                 bool success = false;
 
                 string transactionName = null;
+                string filename;
                 switch (this.dialogType)
                 {
                     case Dialog3DType.NewDocument:
@@ -1139,7 +1140,7 @@ namespace Mirilix.Framework.Dialogs
 
                 try
                 {
-                    string filename = this.textBox3DFile.Text;
+                    filename = this.textBox3DFile.Text;
 
                     // The clipboard marker text stands in for a real path and is swapped for the
                     // pasted file here; if the clipboard no longer holds a model the marker text
@@ -1352,9 +1353,11 @@ namespace Mirilix.Framework.Dialogs
                     }
                     else
                     {
-                        // A failed load closes the dialog as cancelled and rolls back the whole
-                        // transaction, including any page already inserted.
-                        this.DialogResult = DialogResult.Cancel;
+                        // A failed load closes the dialog as cancelled, unless it was set to stay
+                        // open, and rolls back the whole transaction, including any page already
+                        // inserted.
+                        if (this.DialogResult != DialogResult.None)
+                            this.DialogResult = DialogResult.Cancel;
                         this.activeDocument.TransactionCancelInvoke(Core.ParentControl, true);
                     }
                 }
@@ -1366,7 +1369,7 @@ namespace Mirilix.Framework.Dialogs
                         case Dialog3DType.NewDocument:
                             // The suggested name takes the 3D file's base name, so model.u3d
                             // suggests model.pdf.
-                            string filenamewithextension = Path.GetFileNameWithoutExtension(this.textBox3DFile.Text) + ".pdf";
+                            string filenamewithextension = Path.GetFileNameWithoutExtension(filename) + ".pdf";
                             this.activeDocument.SetSuggestedFileName(filenamewithextension);
                             break;
                         case Dialog3DType.NewPage:
