@@ -332,8 +332,12 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 			}
 			else
 			{
-				// Without full screen FullScreenMode is not written here, so clearing the box does
-				// not reset it on the catalog.
+				// Clearing full screen removes the catalog's page mode entry whatever it holds, so it
+				// is cleared only while it is set.
+				if (this.doc.DocCatalog.FullScreenMode)
+				{
+					this.doc.DocCatalog.FullScreenMode = false;
+				}
 				switch (this.documentShowBox.SelectedIndex)
 				{
 					case 0:
