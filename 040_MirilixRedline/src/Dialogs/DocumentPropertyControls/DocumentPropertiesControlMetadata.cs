@@ -31,21 +31,20 @@ namespace Mirilix.Redline.Dialogs.DocumentPropertyControls
 				{
 					try
 					{
+						treeViewMetadata.Nodes.Clear();
 						string metadata = value.Metadata;
-						// Null or empty metadata leaves the tree as it was; it is not cleared.
+						// Null or empty metadata leaves the tree empty.
 						if (metadata != null && metadata.Length > 0)
 						{
 							// parse the metadata
 
 							RDFParser parser = new RDFParser(metadata);
 							// Any syntax error surfaces as an exception here and is swallowed by
-							// the catch below, leaving whatever the tree held before, or an empty
-							// tree if the failure came after the clear.
+							// the catch below, leaving the tree empty.
 							RDFMainNode mainNode = parser.ParseDom();
 
 							// populate the treeview
 
-							treeViewMetadata.Nodes.Clear();
 							// A blank root is added first so the recursion can fill it in place;
 							// it becomes the outermost element, with processing instructions left
 							// out.

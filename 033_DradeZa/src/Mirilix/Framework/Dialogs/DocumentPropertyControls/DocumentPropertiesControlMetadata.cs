@@ -41,8 +41,8 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
         }
 
         /// <summary>
-        /// Setting a non-null document with non-empty metadata rebuilds the tree; null or empty
-        /// metadata leaves whatever tree was shown before untouched.
+        /// Setting a non-null document clears the tree and rebuilds it from non-empty metadata; null
+        /// or empty metadata leaves the tree empty.
         /// </summary>
         public Document Document
         {
@@ -56,17 +56,15 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
                 if (value != null)
                 {
                     // Parse or tree-building failures are reported silently and never reach the
-                    // caller, so a bad packet leaves a partly built or previous tree on screen.
+                    // caller, so a bad packet leaves an empty or partly built tree on screen.
                     try
                     {
+                        treeViewMetadata.Nodes.Clear();
                         string metadata = value.Metadata;
                         if (metadata != null && metadata.Length > 0)
                         {
                             RDFReader reader = new RDFReader(metadata);
                             RDFDocument rdfDoc = reader.ParseDom();
-                            // The tree is cleared only after parsing succeeds, so a parse failure
-                            // keeps the old contents rather than showing an empty tree.
-                            treeViewMetadata.Nodes.Clear();
                             // A single empty root is added first so AddTreeNode can fill it in
                             // place; the RDF root becomes node 0.
                             treeViewMetadata.Nodes.Add(new TreeNode());
