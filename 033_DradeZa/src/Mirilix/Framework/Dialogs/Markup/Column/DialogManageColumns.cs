@@ -432,19 +432,19 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
                             for (int j = 0; j < this.listViewUserDefinedColumns.Items.Count; j++)
                             {
                                 BSIUserDefinedItemListItem candidate = listViewUserDefinedColumns.Items[j] as BSIUserDefinedItemListItem;
-                                if (candidate != null && candidate.Index > furthestDependencyIndex)
+                                if (candidate != null && candidate.Type == BSIColumnItem.BSIColumnItemType.Formula && candidate.ItemName == variable && candidate.Index > furthestDependencyIndex)
                                 {
                                     furthestDependencyIndex = candidate.Index;
                                 }
                             }
                         }
 
-                        // Removing the item moves every later row up by one, so the insert index
-                        // is the old target index minus one.
+                        // Removing the item moves every later row up by one, so inserting at the old
+                        // target index puts the item right after that column.
                         if (furthestDependencyIndex > needResolutionColumn.Index) // if this happens, then the item is going to have to be reordered
                         {
                             this.listViewUserDefinedColumns.Items.Remove(needResolutionColumn);
-                            this.listViewUserDefinedColumns.Items.Insert(furthestDependencyIndex - 1, needResolutionColumn);
+                            this.listViewUserDefinedColumns.Items.Insert(furthestDependencyIndex, needResolutionColumn);
                         }
                     }
                 }
