@@ -55,8 +55,8 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
         }
 
         /// <summary>
-        /// Empty means no value is assigned. The value is written as float text using PDFUtil.NFI.
-        /// A float keeps about seven significant digits, so 1234567.89 is written as 1234568.
+        /// Empty means no value is assigned. The value is written as double text using PDFUtil.NFI.
+        /// A double keeps about 15 significant digits, so 1234567.89 is written as 1234567.89.
         /// </summary>
         public string NumericValue
         {
@@ -64,7 +64,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
             {
                 if (checkBoxAssignNumericValue.Checked)
                 {
-                    return ((float)numericUpDownValue.Value).ToString(PDFUtil.NFI);
+                    return ((double)numericUpDownValue.Value).ToString(PDFUtil.NFI);
                 }
 
                 return String.Empty;
@@ -81,9 +81,9 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
                 // value stays.
                 checkBoxAssignNumericValue.Checked = true;
 
-                float tmpValue;
+                double tmpValue;
 
-                if (float.TryParse(value, NumberStyles.Float, PDFUtil.NFI, out tmpValue))
+                if (double.TryParse(value, NumberStyles.Float, PDFUtil.NFI, out tmpValue))
                 {
                     numericUpDownValue.Value = (decimal)tmpValue;
                 }
