@@ -197,10 +197,12 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
                             int vLast = vPosition;
                             bool vIsColumned = false;
 
-                            //check the closest bracket
+                            //check the closest bracket; a ']' before the caret closes an earlier name
                             for (; vFirst >= 0; --vFirst)
                             {
                                 char vBracket = m_TextBoxExpression.Text[vFirst];
+                                if (vBracket == ']' && vFirst < vPosition)
+                                    break;
                                 if (vBracket == '[')
                                 {
                                     vIsColumned = true;
