@@ -43,6 +43,7 @@ namespace Mirilix.Redline.Dialogs.Markup
 
 		protected override void OnLoad(EventArgs e)
 		{
+			base.OnLoad(e);
 			this.SuspendLayout();
 
 			// The first row is created only here, so OrConditions stays empty until the control

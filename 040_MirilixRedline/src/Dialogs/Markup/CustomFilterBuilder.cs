@@ -68,6 +68,7 @@ namespace Mirilix.Redline.Dialogs.Markup
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             this.SuspendLayout();
             CustomFilterAndCondition _Cond = new CustomFilterAndCondition(m_oColumnItems);
             _Cond.Location = new Point(0, 0);
@@ -118,10 +119,12 @@ namespace Mirilix.Redline.Dialogs.Markup
 		{
 			this.SuspendLayout();
 
+            CustomFilterAndCondition[] removedConditions = m_oAndConditions.ToArray();
             m_oAndConditions.Clear();
-			// Removes every child control; the event handlers on the old conditions are not
-			// removed.
+			// Removes every child control and disposes the old conditions.
 			this.Controls.Clear();
+			foreach (CustomFilterAndCondition removedCondition in removedConditions)
+				removedCondition.Dispose();
 
 			CustomFilterAndCondition _Cond = new CustomFilterAndCondition(m_oColumnItems);
 			_Cond.Location = new Point(0, 0);

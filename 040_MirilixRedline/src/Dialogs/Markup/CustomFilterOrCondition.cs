@@ -242,7 +242,7 @@ namespace Mirilix.Redline.Dialogs.Markup
         {
             get
             {
-                if (comboBoxValues.SelectedItem == null)
+                if (IsString && comboBoxValues.SelectedItem == null)
                 {
                     return comboBoxValues.Text;
                 }
@@ -269,11 +269,13 @@ namespace Mirilix.Redline.Dialogs.Markup
 
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             OnResize();
         }
 
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             OnResize();
         }
 

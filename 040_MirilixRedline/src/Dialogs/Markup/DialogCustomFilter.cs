@@ -249,6 +249,7 @@ namespace Mirilix.Redline.Dialogs.Markup
 		/// <param name="e">The event arguments.</param>
 		protected override void OnLoad( EventArgs e )
 		{
+			base.OnLoad( e );
 			PopUpFilterSettings( m_oFilter );
 		}
 
@@ -276,10 +277,8 @@ namespace Mirilix.Redline.Dialogs.Markup
 				}
 				
 				// Attempt to compare booleans.
-				if( subItemValue is bool )
+				if( subItemValue is bool && value is bool )
 				{
-					// This cast assumes the stored value is a bool whenever the column holds
-					// bools; any other type throws here.
 					if( ( (bool)subItemValue ).Equals( (bool)value ) )
 					{
 						return item;
@@ -287,7 +286,7 @@ namespace Mirilix.Redline.Dialogs.Markup
 				}
 
 				// Attempt to compare colors.
-				if( subItemValue is Color )
+				if( subItemValue is Color && value is Color )
 				{
 					Color subItemColor = (Color)subItemValue;
 					int subItemColorValue = subItemColor.ToArgb();
@@ -299,7 +298,7 @@ namespace Mirilix.Redline.Dialogs.Markup
 					}
 				}
 
-				if( subItemValue is DateTime )
+				if( subItemValue is DateTime && value is DateTime )
 				{
 					DateTime subItemDate = (DateTime)subItemValue;
 					// Dates only need to agree to the day, as formatted by the current culture's

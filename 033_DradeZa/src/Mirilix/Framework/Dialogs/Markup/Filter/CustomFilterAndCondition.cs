@@ -64,6 +64,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
         /// <param name="e"></param>
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             // The first OR row is created on load rather than in the constructor so it can take
             // this control's width, which is only final once it is placed.
             this.SuspendLayout();

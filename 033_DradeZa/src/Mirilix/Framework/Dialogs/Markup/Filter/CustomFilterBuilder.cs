@@ -86,6 +86,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
         /// <param name="e"></param>
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             this.SuspendLayout();
             CustomFilterAndCondition startingAnd = new CustomFilterAndCondition(mSubItems);
             startingAnd.Location = new Point(0, 0);
@@ -143,9 +144,12 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
         {
             this.SuspendLayout();
             // Both the list and the controls are cleared so no stale group remains in the output
-            // or the layout; the cleared controls are removed but not disposed here.
+            // or the layout; the cleared groups are disposed.
+            CustomFilterAndCondition[] removedConditions = mAndConditions.ToArray();
             mAndConditions.Clear();
             Controls.Clear();
+            foreach (CustomFilterAndCondition removedCondition in removedConditions)
+                removedCondition.Dispose();
             CustomFilterAndCondition startingAnd = new CustomFilterAndCondition(mSubItems);
             startingAnd.Location = new Point(0, 0);
             startingAnd.Width = this.Width - 24;

@@ -134,6 +134,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             PopulateFilterFromMarkupFilter(m_oFilter, m_oDockTabMarkup, customFilterBuilder, m_aSubItems);
             UpdateFilterStatement();
         }
@@ -148,14 +149,14 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
                 {
                     return oItem;
                 }
-                else if (oItemValue is bool)
+                else if (oItemValue is bool && pValue is bool)
                 {
-                    // The unboxing casts throw if pValue is not of the same type as the item
-                    // value, unlike the string and IOCGroup branches.
+                    // Like the string and IOCGroup branches, a pValue of another type does not
+                    // match.
                     if (((bool)oItemValue).Equals((bool)pValue))
                         return oItem;
                 }
-                else if (oItemValue is Color)
+                else if (oItemValue is Color && pValue is Color)
                 {
                     Color oItemColor = (Color)oItemValue;
                     int iItemInt = oItemColor.ToArgb();
@@ -164,7 +165,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
                     if (iItemInt.Equals(((Color)pValue).ToArgb()))
                         return oItem;
                 }
-                else if (oItemValue is DateTime)
+                else if (oItemValue is DateTime && pValue is DateTime)
                 {
                     DateTime oItemTime = (DateTime)oItemValue;
                     // Dates match on the short date string, so the time of day is ignored and the
