@@ -100,6 +100,10 @@ namespace Mirilix.Redline.Dialogs.Markup
         // This can be null if no markup dock tab exists, and ProcessProgress dereferences it
         // without a check.
         this.m_oDockTabMarkup = (this.m_oRedline.DockContainer.FindDockTab(typeof(Mirilix.Redline.DockTabs.DockTabMarkup)) as Mirilix.Redline.DockTabs.DockTabMarkup);
+        if (this.m_oDialogProgress != null)
+        {
+          this.m_oDialogProgress.Dispose();
+        }
         this.m_oDialogProgress = new Mirilix.Redline.Dialogs.Markup.DialogProgress();
         // Progress work runs through these callbacks. CloseProgress removes all three so a later
         // run of the same dialog does not double-subscribe.
@@ -229,6 +233,10 @@ namespace Mirilix.Redline.Dialogs.Markup
         if (disposing && this.components != null)
         {
           this.components.Dispose();
+        }
+        if (disposing && this.m_oDialogProgress != null)
+        {
+          this.m_oDialogProgress.Dispose();
         }
         base.Dispose(disposing);
       }

@@ -187,6 +187,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
             m_oDockTabMarkup = Core.DockTabs["Markups"] as DockTabMarkup;
 
             // Progress Dialog
+            if (m_oDialogProgress != null)
+            {
+                m_oDialogProgress.Dispose();
+            }
             m_oDialogProgress = new DialogProgress();
             // The progress dialog is built with Abortable false; cancelling is handled through the
             // OnProgressCancel handler and m_bCanceled instead.
@@ -380,6 +384,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (m_oDialogProgress != null))
+            {
+                m_oDialogProgress.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -614,6 +622,9 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
                 new DialogMessage(DialogMessage.DialogMessageEnum.Msg) {
                     Statement = Resources.StrErrNoPagesToSummarize 
                 }.ShowDialog(this);
+
+                if (oDmsDoc != null)
+                    oDmsDoc.CheckInCommentDlg(-1);
 
                 DialogResult = DialogResult.None;
                 return;
