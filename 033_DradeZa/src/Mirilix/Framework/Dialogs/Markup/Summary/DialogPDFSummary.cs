@@ -415,6 +415,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 			// top margin.
 			DialogPDFSummaryMargins dialogPDFSummaryMargins = new DialogPDFSummaryMargins(height);
 			dialogPDFSummaryMargins.ShowDialog(this);
+			dialogPDFSummaryMargins.Dispose();
 		}
 
 		protected override void Dispose(bool disposing)
