@@ -441,7 +441,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
 
                                 groupBoxPageFilter.Enabled = true;
                                 groupBoxPageRange.Enabled = true;
-                                radioButtonSelectedPages.Enabled = ((listViewInsertFiles.Items[0] as PageRangeDocItem).SelectedPages != null);
+                                radioButtonSelectedPages.Enabled = ((sic[0] as PageRangeDocItem).SelectedPages != null);
                             }
                             else {
                                 // With several rows selected, Up and Down depend only on the first
