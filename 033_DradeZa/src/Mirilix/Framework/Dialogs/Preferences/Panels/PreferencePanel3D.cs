@@ -261,9 +261,8 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 			comboBoxRenderingEngine.Enabled = enabled;
             checkBoxShow3DHoverToolbar.Enabled = enabled;
 			checkBoxDoubeSidedRendering.Enabled = enabled;
-            // This enables the transition time whenever rendering is on, even if view transitions
-            // are off; later toggling view transitions applies its own rule.
-            numericUpDownTransitionTime.Enabled = enabled;
+            // Transition time is enabled only with rendering on and view transitions checked.
+            numericUpDownTransitionTime.Enabled = enabled && checkBoxEnableViewTransitions.Checked;
 			checkBoxEnableViewTransitions.Enabled = enabled;
 			checkBoxShow3DOrientationAxis.Enabled = enabled;
             checkBoxShowRotationCenter.Enabled = enabled;
