@@ -377,6 +377,8 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
         /// </summary>
         internal override void CancelSettings()
         {
+            m_oUITimer.Stop();
+
             // Only reverts the live UI when the preview differs from the saved values; the
             // brightness uses a float comparison because the trackbar round trip truncates, so an
             // exact match is not guaranteed.

@@ -178,6 +178,8 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         /// </summary>
         public override void CancelSettings()
         {
+            m_settingUpdateTimer.Stop();
+
             //Revert the UI to initial settings if we changed them
             if (this.checkBoxClassicMode.Checked != PreferenceKeg.UIClassicMode ||
                 (!PDFUtil.CompareFloat(this.GetUIBrightnessSettingValue(), PreferenceKeg.UIBrightness)))
@@ -276,7 +278,8 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             // to the nearer band edge. For example, 0.2 becomes 0.2 / 0.25 * 0.5 = 0.4, which is
             // slider 40. And 0.9 becomes (0.25 - 0.1) / 0.25 * 0.5 + 0.5 = 0.8, which is slider
             // 80.
-            if (brightness < 0.50f)
+            bool lowerBand = brightness < 0.50f;
+            if (lowerBand)
             {
                 if (brightness > 0.25f)
                     brightness = 0.25f;
@@ -292,7 +295,13 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             }
             // The cast truncates, so a float result just below a whole number lands one step lower
             // on the slider.
-            this.trackBar.Value = (int)(brightness * (this.trackBar.Maximum - this.trackBar.Minimum));
+            int track = (int)(brightness * (this.trackBar.Maximum - this.trackBar.Minimum));
+            if (lowerBand)
+            {
+                // The getter reads the midpoint as the upper band, so the lower band stays below it.
+                track = Math.Min(track, (this.trackBar.Maximum - this.trackBar.Minimum - 1) / 2);
+            }
+            this.trackBar.Value = track;
         }
         #endregion
         #region Event Handlers
