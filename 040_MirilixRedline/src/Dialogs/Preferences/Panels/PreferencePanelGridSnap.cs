@@ -138,7 +138,7 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
         }
         /// <summary>
         /// Sets the spinner range and step for currentUnits and clamps the spacing to the new
-        /// maximum. Only the upper bound is clamped here.
+        /// maximum and minimum.
         /// </summary>
         private void AdjustGridSpacing( float spacing ) 
         {
@@ -165,6 +165,9 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
 
             if ( spacing > fMax )
                 spacing = fMax;
+
+            if ( (decimal)spacing < this.numericUpDownGridSpacing.Minimum )
+                spacing = decimal.ToSingle( this.numericUpDownGridSpacing.Minimum );
 
             this.numericUpDownGridSpacing.Maximum = (decimal)fMax;
             

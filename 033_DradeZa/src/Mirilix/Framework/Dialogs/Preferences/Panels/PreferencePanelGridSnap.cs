@@ -176,7 +176,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         }
         /// <summary>
         /// Sets the spinner's range and step for the current unit and caps the value at the
-        /// maximum. A value below the 0.01 minimum is not clamped, and assigning it throws.
+        /// maximum. A value below the 0.01 minimum is raised to it.
         /// </summary>
         private void SetGridSpacingValue(float value)
         {
@@ -212,6 +212,11 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             if (value > maxValue)
             {
                 value = maxValue;
+            }
+
+            if ((decimal)value < this.numericUpDownGridSpacing.Minimum)
+            {
+                value = decimal.ToSingle(this.numericUpDownGridSpacing.Minimum);
             }
 
             this.numericUpDownGridSpacing.Maximum = (decimal) maxValue;
