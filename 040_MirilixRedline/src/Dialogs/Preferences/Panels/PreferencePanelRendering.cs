@@ -97,7 +97,8 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
                 this.radioButtonResolutionSystem.Checked = true;
 
                 this.radioButtonResolutionCustom.Checked = false;
-                this.numericUpDownRenderResolution.Value = (decimal)sSystemResolution;
+                this.numericUpDownRenderResolution.Value = Math.Min(Math.Max((decimal)sSystemResolution,
+                    this.numericUpDownRenderResolution.Minimum), this.numericUpDownRenderResolution.Maximum);
                 this.numericUpDownRenderResolution.Enabled = false;
             }
             else
@@ -132,7 +133,8 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
             //// Print DPI
             ////
 
-            PreferenceKeg.PrintingMaxDPI = (int)this.comboBoxMaximumPrintDPI.SelectedItem;
+            if (this.comboBoxMaximumPrintDPI.SelectedItem != null)
+                PreferenceKeg.PrintingMaxDPI = (int)this.comboBoxMaximumPrintDPI.SelectedItem;
 
             ////
             //// Resolution

@@ -74,9 +74,9 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 			{
 				radioSystemResolution.Checked = true;
 				radioCustomResolution.Checked = false;
-				// Shows the system value while disabled. Assigning a value outside the control's
-				// 50–300 range throws.
-				numericResolution.Value = Convert.ToDecimal(fSysRes);
+				// Shows the system value while disabled, clamped to the control's 50–300 range.
+				numericResolution.Value = Math.Min(Math.Max(Convert.ToDecimal(fSysRes),
+					numericResolution.Minimum), numericResolution.Maximum);
 				numericResolution.Enabled = false;
 			}
 			else
@@ -100,8 +100,9 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             PreferenceKeg.LineWeightsOn = checkPenWidth.Checked;
 			
 			PreferenceKeg.PageDimPercent = Decimal.ToInt32(numericPageDimmer.Value);
-			// This cast requires an item to be selected; a null SelectedItem throws here.
-			PreferenceKeg.PrintingMaxDPI = (int)comboRenderDPI.SelectedItem;
+			// With nothing selected the stored value is kept.
+			if (comboRenderDPI.SelectedItem != null)
+				PreferenceKeg.PrintingMaxDPI = (int)comboRenderDPI.SelectedItem;
 			
 			// Zero is stored as the marker for system resolution and is read back by the under-50
 			// test in LoadSettings.
