@@ -198,8 +198,8 @@ namespace Mirilix.Redline.Dialogs
 		private void OnPenPanelPaint(object pSender, PaintEventArgs pArgs)
 		{
 			Rectangle lOutterRect = new Rectangle(0, 0, panelPenInput.Width - 1, panelPenInput.Height - 1);
-			LinearGradientBrush lBrush = new LinearGradientBrush(new Point(0, 0), new Point(panelPenInput.Width, 0), SystemColors.Window, SystemColors.Highlight);
-			pArgs.Graphics.FillRectangle(lBrush, lOutterRect);
+			using(LinearGradientBrush lBrush = new LinearGradientBrush(new Point(0, 0), new Point(panelPenInput.Width, 0), SystemColors.Window, SystemColors.Highlight))
+				pArgs.Graphics.FillRectangle(lBrush, lOutterRect);
 			pArgs.Graphics.DrawRectangle(SystemPens.ControlDark, lOutterRect);
 		}
 		
@@ -213,6 +213,7 @@ namespace Mirilix.Redline.Dialogs
 			// The ink collector is disabled before Dispose so that no stroke events arrive while
 			// it is being released.
 			PreferenceKeg.TabletPenInputCAPS = toolStripButtonCapsLock.Checked;
+			m_oTryToRecognizeTimer.Enabled = false;
 			m_oInkCollector.Enabled = false;
 			m_oInkCollector.Dispose();
 			
@@ -404,6 +405,9 @@ namespace Mirilix.Redline.Dialogs
 				{
 					components.Dispose();
 				}
+				if(m_oTryToRecognizeTimer != null) m_oTryToRecognizeTimer.Dispose();
+				if(m_oFocusRichTextTimer != null) m_oFocusRichTextTimer.Dispose();
+				if(m_oRecognizerContext != null) m_oRecognizerContext.Dispose();
 			}
 			base.Dispose(disposing);
 		}
