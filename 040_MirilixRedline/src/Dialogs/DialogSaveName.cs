@@ -113,10 +113,12 @@ namespace Mirilix.Redline.Dialogs
 
 		private void buttonOK_Click(object sender, System.EventArgs e)
 		{
-			// A failed check keeps the dialog open, but the duplicate check below still runs on
-			// the trimmed, stripped text.
+			// A failed check keeps the dialog open and skips the duplicate check below.
 			if (!SaveSettings(true))
+			{
 				DialogResult = DialogResult.None;
+				return;
+			}
 
 			// Keeping the original name skips the duplicate check. List.Contains compares
 			// case-sensitively, so "Plan" and "plan" are not duplicates.
