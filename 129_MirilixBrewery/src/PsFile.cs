@@ -51,9 +51,10 @@ namespace Mirilix.Brewery
 		public bool AppendPostScript(StreamWriter TargetPsSW)
 		{
 			string line = null;
+			StreamReader srSource = null;
 			try
 			{
-				StreamReader srSource = new StreamReader(FileName, Encoding.ASCII);
+				srSource = new StreamReader(FileName, Encoding.ASCII);
 				if (srSource == null)
 				{
 					return false;
@@ -106,6 +107,8 @@ namespace Mirilix.Brewery
 				// catch any exception
 				// may be locked, whatever
 				PsDoc.Log.Err("", null, ex);
+				if (srSource != null)
+					srSource.Close();
 			}
 
 			return false;
