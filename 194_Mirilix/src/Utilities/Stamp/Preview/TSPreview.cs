@@ -58,12 +58,11 @@ namespace Mirilix.Utilities.Stamp.Preview
 
 		public Single Rotation
 		{
-			get { return this.mDegree; }
+			get { return -this.mDegree; }
 			set 
 			{ 
-				// The stored angle is the negated input, so the getter returns the negation of the
-				// last value set. A positive GDI+ angle turns clockwise, so negating it turns the
-				// stamp counter clockwise.
+				// The stored angle is the negated input, and the getter negates it back. A positive
+				// GDI+ angle turns clockwise, so negating it turns the stamp counter clockwise.
 				this.mDegree = -value;
 				this.calculateRectangle_c();
 				this.mOutterPanel.Invalidate();
