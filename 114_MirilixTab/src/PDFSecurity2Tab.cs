@@ -279,6 +279,7 @@ namespace Mirilix.Tab
 			{
 				this.textBoxOpenPassword1.Text = this.textBoxOpenPassword2.Text = "";
 				this.textBoxOpenPassword1.Enabled = this.textBoxOpenPassword2.Enabled = false;
+				m_bOpenPwCached = false;
 			}
 
 			if (this.checkBoxEnablePermissions.Checked && !this.checkBoxPromptAtCreation.Checked)
@@ -289,6 +290,7 @@ namespace Mirilix.Tab
 			{
 				this.textBoxMasterPassword1.Text = this.textBoxMasterPassword2.Text = "";
 				this.textBoxMasterPassword1.Enabled = this.textBoxMasterPassword2.Enabled = false;
+				m_bMasterPwCached = false;
 			}
 
 			this.groupBoxSetPermissions.Enabled = this.checkBoxEnablePermissions.Checked;
@@ -387,6 +389,7 @@ namespace Mirilix.Tab
 								// saved, so the registry and the document keep their previous
 								// values.
 								FindForm().DialogResult = DialogResult.None;
+								epw.Dispose();
 								return;
 							}
 
@@ -398,6 +401,7 @@ namespace Mirilix.Tab
 							{
 								textBoxMasterPassword1.Text = textBoxMasterPassword2.Text = epw.PermissionsPassword;
 							}
+							epw.Dispose();
 						}
 					}
 
@@ -576,6 +580,7 @@ namespace Mirilix.Tab
 							{
 								this.SetSetting("Owner", false);
 							}
+							epwForm.Dispose();
 						}
 						catch (Exception ex)
 						{
