@@ -662,6 +662,7 @@ namespace Mirilix.Tab
 						SetValue("Permissions", "0");
 						SetValue("OwnerPW", "");
 						SetValue("PermissionsPW", "");
+						foEnterPassword.Dispose();
 						return;
 					}
                     
@@ -674,6 +675,7 @@ namespace Mirilix.Tab
 					{
 						textBoxPermissionsConfirm.Text = textBoxPermissionsPassword.Text = foEnterPassword.PermissionsPassword;	
 					}
+					foEnterPassword.Dispose();
 				}
 				// Now reset the registry for the final time.
 				SetValue("Prompt", "0");
@@ -759,6 +761,7 @@ namespace Mirilix.Tab
 							{
 								SetValue("Owner", "0");
 							}
+							foEnterPassword.Dispose();
 						}
 						catch (Exception ex)
 						{
