@@ -790,7 +790,7 @@ namespace FTPClientApp
 		{
 			try
 			{
-				RegistryKey regKey = Registry.CurrentUser.CreateSubKey("Software\\Mirilix Software\\Pushbutton PDF\\FTP");
+				using RegistryKey regKey = Registry.CurrentUser.CreateSubKey("Software\\Mirilix Software\\Pushbutton PDF\\FTP");
 				if (regKey != null)
 				{
 					// Each flag is stored as the string "1" or "0". A missing value falls back to
@@ -857,7 +857,7 @@ namespace FTPClientApp
 		{
 			try
 			{
-				RegistryKey regKey = Registry.CurrentUser.CreateSubKey("Software\\Mirilix Software\\Pushbutton PDF\\FTP");
+				using RegistryKey regKey = Registry.CurrentUser.CreateSubKey("Software\\Mirilix Software\\Pushbutton PDF\\FTP");
 				if (regKey != null)
 				{
 					regKey.SetValue("LocalAddressBar"	, menuItemViewLocalAddressBar.Checked		? "1" : "0");
@@ -1079,13 +1079,15 @@ namespace FTPClientApp
 				Rectangle rNow = e.Bounds;
 				SolidBrush brush = new SolidBrush(e.ForeColor);
 				rNow.Width = statusNow;
-				e.Graphics.FillRegion(brush, new Region(rNow));
+				using (Region rgNow = new Region(rNow))
+					e.Graphics.FillRegion(brush, rgNow);
           
 				// At zero the percentage label is skipped, so an idle bar stays blank.
 				if (statusPercent != 0)
 				{
 					string s = ((int)(statusPercent * 100.0)).ToString() + "%";
 
+					brush.Dispose();
 					brush = new SolidBrush(Color.White);
 					e.Graphics.DrawString(s, e.Font, brush, rNow.Left, rNow.Top);
 				}

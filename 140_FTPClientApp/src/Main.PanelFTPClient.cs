@@ -873,8 +873,7 @@ namespace FTPClientApp
                   if( File.Exists( sPath ) )							// regular files
                   {
                      // The overwrite prompt compares against the currently displayed remote
-                     // listing by name, ignoring case. Inside a subfolder upload that listing is
-                     // whatever was last loaded.
+                     // listing by name, ignoring case.
                      FTPClientItem bbFTPClientItem = GetRemoteFileItem( Path.GetFileName( sPath ) );
 
                      if( m_formPromptOverwrite.ShowDialog( ParentForm, sPath, bbFTPClientItem, true ) == DialogResult.Yes )
@@ -912,6 +911,7 @@ namespace FTPClientApp
 
                      if( bChanged )
                      {
+                        ReloadItems();
                         // Files are uploaded before subfolders. Each recursion changes into its
                         // own folder and returns to `sPathOrig` when done.
                         UploadFiles( Directory.GetFiles( sPath ), false );
@@ -1010,9 +1010,7 @@ namespace FTPClientApp
          }
          finally
          {
-            // This invokes the event directly, unlike DisplayProgress, so it needs at least one
-            // subscriber.
-            OnFTPProgressChanged( 1, 0 ); // 100% Complete
+            DisplayProgress( 1, 0 ); // 100% Complete
          }
       }
 
@@ -1054,6 +1052,8 @@ namespace FTPClientApp
                   Directory.CreateDirectory( szLocalPath );
 
                SetCurrentFolder( pRemotePath );
+               if( m_bbFTPClient.RemotePath == sPathOrig )
+                  return;
 
                // Subfolder names are collected first and recursed into afterwards. Each recursion
                // reloads `listViewRemote.Items`, which would break the enumeration in progress.
@@ -1341,6 +1341,8 @@ namespace FTPClientApp
                   // After this call the list view shows the folder's contents, and the loop below
                   // works from that listing.
                   SetCurrentFolder( pDir );   // cd into directory to erase
+                  if( m_bbFTPClient.RemotePath == sPathOrig )
+                     return;
 
                   // Subfolders are gathered before recursing, because each recursion reloads the
                   // list view being enumerated.
@@ -1663,11 +1665,12 @@ namespace FTPClientApp
       }
 
       /// <summary>
-      /// Same flow as DownloadFiles, but it takes the current selection and does not reset the
-      /// overwrite prompt or set a wait cursor.
+      /// Same flow as DownloadFiles, but it takes the current selection and does not set a wait
+      /// cursor.
       /// </summary>
       private void menuItemDownload_Click( object sender, EventArgs e )
       {
+         m_formPromptOverwrite.Reset();
          try
          {
             if( OnBeforeDownload != null )
