@@ -163,10 +163,15 @@ namespace Mirilix.Utilities.Collaboration
                 }
                 else
                 {
-                    if (iBytesRead == 0 && !pHandler.Connected && m_bIsServer)
+                    if (!m_bIsServer)
+                    {
+                        RaiseDisconnectedEvent(new System.IO.IOException("Connection closed by remote host"));
+                    }
+                    else
                     {
                         DoError(pHandler, Properties.Resources.Error_UnhandledInLibrary + "Closing this client");
                     }
+                    return;
                 }
 
                 // Don't set up another read if the socket is closing.
