@@ -23,6 +23,7 @@ namespace Mirilix.Utilities.Collaboration
         private Int32 m_iTimeout;
         private volatile Boolean m_bIsClosed;
         private EndPoint m_pEndPoint;
+        private readonly Object m_pCloseLock = new Object();
 
         #endregion
 
@@ -141,14 +142,17 @@ namespace Mirilix.Utilities.Collaboration
 
         public IAsyncResult BeginSend(Byte[] buffer, Int32 offset, Int32 size, SocketFlags socketFlags, AsyncCallback callback, Object state)
         {
-            if (m_bIsClosed)
+            lock (m_pCloseLock)
             {
-                return null;
-            }
+                if (m_bIsClosed)
+                {
+                    return null;
+                }
 
-            // Blocks until the previous write's EndSend, because SslStream does not allow
-            // overlapping writes.
-            m_pSendWaitHandle.WaitOne();
+                // Blocks until the previous write's EndSend, because SslStream does not allow
+                // overlapping writes.
+                m_pSendWaitHandle.WaitOne();
+            }
 
             try
             {
@@ -183,11 +187,14 @@ namespace Mirilix.Utilities.Collaboration
 
         public void Close()
         {
-            if (m_bIsClosed)
+            lock (m_pCloseLock)
             {
-                return;
+                if (m_bIsClosed)
+                {
+                    return;
+                }
+                m_bIsClosed = true;
             }
-            m_bIsClosed = true;
 
             // Waits for any write in flight to finish before the stream is torn down.
             m_pSendWaitHandle.WaitOne();
