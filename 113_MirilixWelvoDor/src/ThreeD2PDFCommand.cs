@@ -92,9 +92,12 @@ namespace Mirilix.WelvoDor
             // negative numbers, hence the cast from a negative int.
             collector.OfCategory((BuiltInCategory)(- 2000278));
             foreach (var e in collector) {
-                // get_BoundingBox can return null for an element with no box in this view, which
-                // would make the next call fail on box.Min.
+                // get_BoundingBox can return null for an element with no box in this view; such
+                // elements are skipped.
                 BoundingBoxXYZ box = e.get_BoundingBox(view);
+                if (box == null) {
+                    continue;
+                }
                 CreateRectangle2(view, box.Min, box.Max);
             }
         }
@@ -105,14 +108,15 @@ namespace Mirilix.WelvoDor
             // lines empty, so nothing is drawn.
             XYZ viewDirection = view.ViewDirection;
             var lines = new System.Collections.Generic.List<Curve>();
-            // Top or bottom view: the rectangle lies in the XY plane at min.Z, so max must share
-            // min.Z for the last corner to close the loop.
+            // Top or bottom view: the rectangle lies in the XY plane at min.Z, so the far corner
+            // is projected onto min.Z to close the loop.
             if (viewDirection.IsAlmostEqualTo(XYZ.BasisZ) || viewDirection.IsAlmostEqualTo(-XYZ.BasisZ)) {
                 var pt2 = new XYZ(min.X, max.Y, min.Z);
                 var pt3 = new XYZ(max.X, min.Y, min.Z);
+                var ptMax = new XYZ(max.X, max.Y, min.Z);
                 lines.Add(Line.CreateBound(min, pt2));
-                lines.Add(Line.CreateBound(pt2, max));
-                lines.Add(Line.CreateBound(max, pt3));
+                lines.Add(Line.CreateBound(pt2, ptMax));
+                lines.Add(Line.CreateBound(ptMax, pt3));
                 lines.Add(Line.CreateBound(pt3, min));
             }
             else if (viewDirection.IsAlmostEqualTo(XYZ.BasisX) || viewDirection.IsAlmostEqualTo(-XYZ.BasisX)) {
