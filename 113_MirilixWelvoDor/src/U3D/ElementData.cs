@@ -1010,7 +1010,7 @@ namespace Mirilix.WelvoDor.U3D
             // Moves the section box into the object's local space, so clipping can run on
             // untransformed vertices. This changes the transform of the box that GetSectionBox
             // returned.
-            viewSectionBox.Transform = viewSectionBox.Transform.Multiply(inverseTrasform);
+            viewSectionBox.Transform = inverseTrasform.Multiply(viewSectionBox.Transform);
             if (_useSectionBox &&
                 viewSectionBox != null &&
                 viewSectionBox.Enabled &&
@@ -1690,8 +1690,8 @@ namespace Mirilix.WelvoDor.U3D
             {
                 if (o is Mesh childMesh)
                 {
-                    // The matrix is not passed on. Meshes found here take the one-argument
-                    // overload with an identity transform.
+                    // The symbol geometry is already placed by the instance transform, so
+                    // meshes found here take the one-argument overload with an identity transform.
                     parentObject = Add3DObject(element, childMesh, u3D, geoObject, parentObject);
                 }
                 else if (o is GeometryInstance)
@@ -1700,8 +1700,8 @@ namespace Mirilix.WelvoDor.U3D
                 }
                 else if (o is Solid)
                 {
-                    // Returns null if ProcessParts inserted the object itself, and later
-                    // iterations then create no new parent.
+                    // Returns the current parent, also when ProcessParts inserted the object
+                    // itself.
                     parentObject = Add3DObject(element, o, u3D, geoObject, parentObject);
                 }
             }
