@@ -54,7 +54,7 @@ namespace Mirilix.WelvoDor.ExternalCommands
 
         /// <summary>
         /// Returns true only when the dialog result is neither Cancel nor negative. _context is
-        /// read after ProgressShow returns, so it relies on ExportModel having run.
+        /// set by ExportModel; if that never ran, there is nothing to convert.
         /// </summary>
         public bool Export()
         {
@@ -66,7 +66,7 @@ namespace Mirilix.WelvoDor.ExternalCommands
 
             // Conversion runs only if requested, the context's ExportResult is not 2, and the
             // progress run did not end in Error; a failed conversion fails the export.
-            if (_convertToPdf && _context.ExportResult != 2 && dlg.Result != (int)ConversionProgressConstants.Error && !_context.Convert())
+            if (_convertToPdf && _context != null && _context.ExportResult != 2 && dlg.Result != (int)ConversionProgressConstants.Error && !_context.Convert())
                 return false;
 
             return (dlg.Result != (int)ConversionProgressConstants.Cancel) && (dlg.Result >= 0);
