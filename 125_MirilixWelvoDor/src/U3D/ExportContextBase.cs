@@ -99,13 +99,8 @@ namespace Mirilix.WelvoDor.U3D
         }
 
         public ExportContextBase(UIDocument doc, string fileName, bool convertToPdf)
+            : this(doc, fileName, convertToPdf, null)
         {
-            _exportedDocument = doc;
-            _fileName = fileName;
-            _convertToPdf = convertToPdf;
-            _isCanceled = false;
-            _progressPercent = 0;
-            ExportResult = 1;
         }
 
         public void ProcessViewNode()
@@ -258,7 +253,7 @@ namespace Mirilix.WelvoDor.U3D
             var itemsCounter = 0;
 
             ChangeTitle(ExportLoc.StrCreateU3DFile);
-            _callback.Begin(0, _u3DData.Count);
+            _callback?.Begin(0, _u3DData.Count);
             foreach (ElementData elementData in _u3DData.Values)
             {
                 if (itemsCounter % 5 == 0)
@@ -469,7 +464,7 @@ namespace Mirilix.WelvoDor.U3D
 
                 _progressPercent = _progressPercent == 100 ? 0 : _progressPercent + 10;
 
-                _callback.StepTo(_progressPercent);
+                _callback?.StepTo(_progressPercent);
 
                 Application.DoEvents();
             }
@@ -538,8 +533,7 @@ namespace Mirilix.WelvoDor.U3D
 
             if (element.Category?.Name != null)
             {
-                // This compares the displayed category name against a literal English text.
-                elementData.IsGenericModel = element.Category.Name.Equals("Generic Models");
+                elementData.IsGenericModel = element.Category.Id.Equals(new ElementId(BuiltInCategory.OST_GenericModel));
             }
 
             foreach (GeometryObject geoObject in geometryElement)
