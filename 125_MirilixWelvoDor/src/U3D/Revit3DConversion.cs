@@ -156,7 +156,14 @@ namespace Mirilix.WelvoDor.U3D
             Process p = new Process();
             p.StartInfo.FileName = outputFileName;
             p.StartInfo.UseShellExecute = true;
-            p.Start();        
+            try
+            {
+                p.Start();
+            }
+            catch (Exception e)
+            {
+                PushbuttonPub.log.Err("OpenPDFFile", e.Message, e);
+            }
         }
 
         public bool ConvertU3D2PDF()
