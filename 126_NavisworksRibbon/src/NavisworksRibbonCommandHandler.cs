@@ -475,7 +475,7 @@ namespace NavisworksRibbon
 
 
         // Wait till the converter process exits
-        while (!m_oU3D2PDFProcess.HasExited && i < 10000)
+        while (!m_oU3D2PDFProcess.HasExited && i < 30)
         {
           // Reset the flag that checks for response status
           m_bResponding = false;
