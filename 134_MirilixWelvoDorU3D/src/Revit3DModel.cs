@@ -859,7 +859,8 @@ namespace Mirilix.WelvoDor.U3D
             // Enable section box to export only needed data
             Parameter param = this.m_oActiveView.get_Parameter("Section Box");
             // Turning on the section box changes the view in the document, and the camera code
-            // below reads the section box, which can be null when it is not active.
+            // below reads the section box, which can be null when it is not active; the camera
+            // then stays at the eye position.
             if (param != null)
             {
                 param.Set(1);
@@ -867,11 +868,15 @@ namespace Mirilix.WelvoDor.U3D
 
             // Need to get distance from this.m_oActiveView.Origin and Section Box Transform origin
             BoundingBoxXYZ activeViewSectionBox = m_oActiveView.SectionBox;
-            XYZ xyzSectionBoxTransformOrigin = activeViewSectionBox.Transform.Origin;
-            // The eye distance to the section box origin sets how far along the view direction the
-            // LookAt position is moved.
-            double doubleDistanceFromViewOriginToSectionBoxTransfromOrigin = xyzSectionBoxTransformOrigin.DistanceTo(this.m_oActiveView.EyePosition);
-            float EyeDistance =  (float)doubleDistanceFromViewOriginToSectionBoxTransfromOrigin;
+            float EyeDistance = 0;
+            if (activeViewSectionBox != null)
+            {
+                XYZ xyzSectionBoxTransformOrigin = activeViewSectionBox.Transform.Origin;
+                // The eye distance to the section box origin sets how far along the view
+                // direction the LookAt position is moved.
+                double doubleDistanceFromViewOriginToSectionBoxTransfromOrigin = xyzSectionBoxTransformOrigin.DistanceTo(this.m_oActiveView.EyePosition);
+                EyeDistance =  (float)doubleDistanceFromViewOriginToSectionBoxTransfromOrigin;
+            }
             
             BBVector3 vCameraPosition = new BBVector3(this.m_oActiveView.EyePosition.X, this.m_oActiveView.EyePosition.Y, this.m_oActiveView.EyePosition.Z);
             // Moving one unit back along the view direction gives the LookAt target a point
@@ -1071,6 +1076,7 @@ namespace Mirilix.WelvoDor.U3D
             }
             catch (Mirilix.NORTEVEX.BBException)
             {
+                return false;
             }
             return true;
         }
