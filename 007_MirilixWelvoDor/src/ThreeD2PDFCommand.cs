@@ -107,8 +107,12 @@ namespace Mirilix.WelvoDor
             sectionBoxes.OfCategory(BuiltInCategory.OST_SectionBox);
             foreach (Element element in sectionBoxes)
             {
-                // get_BoundingBox can return null for an element, and bb.Min would then throw.
+                // get_BoundingBox can return null for an element; such elements are skipped.
                 BoundingBoxXYZ bb = element.get_BoundingBox(view);
+                if (bb == null)
+                {
+                    continue;
+                }
                 CreateRectangle2(view, bb.Min, bb.Max);
             }
         }
@@ -127,7 +131,7 @@ namespace Mirilix.WelvoDor
                 // The four corners use min.Z, so the rectangle is drawn in the plane of the box's
                 // lower face.
                 XYZ topLeft = new XYZ(min.X, max.Y, min.Z);
-                XYZ topRight = max;
+                XYZ topRight = new XYZ(max.X, max.Y, min.Z);
                 XYZ bottomRight = new XYZ(max.X, min.Y, min.Z);
 
                 curveList.Add(Line.CreateBound(bottomLeft, topLeft));

@@ -93,14 +93,18 @@ namespace Mirilix.WelvoDor
             foreach (Autodesk.Revit.DB.Element el in filteredElementCollector)
             {
                 Autodesk.Revit.DB.BoundingBoxXYZ boundingBoxXYZ = el.get_BoundingBox(view);
+                if (boundingBoxXYZ == null)
+                {
+                    continue;
+                }
                 CreateRectangle2(view, boundingBoxXYZ.Min, boundingBoxXYZ.Max);
             }
 
         }
 
         /// <summary>
-        /// Draws a closed four-line loop through min, p1, max and p2, in that order. The corner
-        /// pair depends on which axis the view looks along.
+        /// Draws a closed four-line loop through min, p1, the far corner and p2, in that order.
+        /// The corner pair depends on which axis the view looks along.
         /// </summary>
         private void CreateRectangle2(Autodesk.Revit.DB.View view, Autodesk.Revit.DB.XYZ min, Autodesk.Revit.DB.XYZ max)
         {
@@ -114,9 +118,10 @@ namespace Mirilix.WelvoDor
             {
                 Autodesk.Revit.DB.XYZ p1 = new Autodesk.Revit.DB.XYZ(min.X, max.Y, min.Z);
                 Autodesk.Revit.DB.XYZ p2 = new Autodesk.Revit.DB.XYZ(max.X, min.Y, min.Z);
+                Autodesk.Revit.DB.XYZ pMax = new Autodesk.Revit.DB.XYZ(max.X, max.Y, min.Z);
                 lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(min, p1));
-                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(p1, max));
-                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(max, p2));
+                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(p1, pMax));
+                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(pMax, p2));
                 lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(p2, min));
             }
             else if (viewDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisX) || viewDirection.IsAlmostEqualTo(-Autodesk.Revit.DB.XYZ.BasisX))

@@ -106,9 +106,11 @@ namespace Mirilix.WelvoDor
 
 			foreach (Element e in collector)
 			{
-				// get_BoundingBox can return null for an element with no box in this view, so
-				// bb.Min would then throw.
+				// get_BoundingBox can return null for an element with no box in this view; such
+				// elements are skipped.
 				BoundingBoxXYZ bb = e.get_BoundingBox(view); 
+				if (bb == null)
+					continue;
 				CreateRectangle2(view, bb.Min, bb.Max);
 			}
 
@@ -124,13 +126,14 @@ namespace Mirilix.WelvoDor
     if (vecDir.IsAlmostEqualTo(XYZ.BasisZ) ||     
             vecDir.IsAlmostEqualTo(-XYZ.BasisZ)) 
     { 
-            // The four corners are min, pt2, max, pt3 in turn, so the lines close the loop. For
-            // min (0,0,0) and max (2,3,0) the corners are (0,0), (0,3), (2,3), (2,0).
+            // The four corners are min, pt2, ptMax, pt3 in turn, all at min.Z, so the lines close
+            // the loop. For min (0,0,0) and max (2,3,1) the corners are (0,0), (0,3), (2,3), (2,0).
             XYZ pt2 = new XYZ(min.X, max.Y, min.Z);  
             XYZ pt3 = new XYZ(max.X, min.Y, min.Z);
+            XYZ ptMax = new XYZ(max.X, max.Y, min.Z);
             rectangle.Add(Line.CreateBound(min, pt2));
-            rectangle.Add(Line.CreateBound(pt2, max));  
-            rectangle.Add(Line.CreateBound(max, pt3));  
+            rectangle.Add(Line.CreateBound(pt2, ptMax));  
+            rectangle.Add(Line.CreateBound(ptMax, pt3));  
             rectangle.Add(Line.CreateBound(pt3, min));
     } 
     else if (vecDir.IsAlmostEqualTo(XYZ.BasisX) ||     
