@@ -194,13 +194,13 @@ namespace NavisworksExportBIM.Metadata
 			var elementIfcType = element3D.ObjectId;
 			// Encoding.ASCII turns non-ASCII characters into '?', so every byte is 0-127 and fits
 			// an sbyte.
-			sbyte[] byteEntityType = Array.ConvertAll(Encoding.ASCII.GetBytes(elementIfcType), q => Convert.ToSByte(q));
+			sbyte[] byteEntityType = Array.ConvertAll(Encoding.ASCII.GetBytes(elementIfcType + "\0"), q => Convert.ToSByte(q));
 			sbyte[] byteEntityCategory = Array.ConvertAll(Encoding.ASCII.GetBytes(elementCategory), q => Convert.ToSByte(q));
 
 			// A fresh id per 3D object links the SaveGeometry and SaveEntityGeometryId calls for
 			// that object only.
 			string entityId = CreateGuid();
-			sbyte[] byteEntityId = Array.ConvertAll(Encoding.ASCII.GetBytes(entityId), q => Convert.ToSByte(q));
+			sbyte[] byteEntityId = Array.ConvertAll(Encoding.ASCII.GetBytes(entityId + "\0"), q => Convert.ToSByte(q));
 
 			// Make geometry section
 			unsafe

@@ -118,7 +118,7 @@ namespace CalvoNia.Utils
             this.gltffilename = filename;
             // ASCII encoding turns non-ASCII characters into '?', and every byte is below 128, so
             // ToSByte cannot overflow. SetGltfWriter must have run first.
-            sbyte[] sb_filename = Array.ConvertAll(Encoding.ASCII.GetBytes(gltffilename), q => Convert.ToSByte(q));
+            sbyte[] sb_filename = Array.ConvertAll(Encoding.ASCII.GetBytes(gltffilename + "\0"), q => Convert.ToSByte(q));
             unsafe
             {
                 // The pointer is valid only inside the fixed block.
@@ -1030,7 +1030,7 @@ namespace CalvoNia.Utils
 
         unsafe void AddRoom(string id)
         {
-            sbyte[] sb_id = Array.ConvertAll(Encoding.ASCII.GetBytes(id), q => Convert.ToSByte(q));
+            sbyte[] sb_id = Array.ConvertAll(Encoding.ASCII.GetBytes(id + "\0"), q => Convert.ToSByte(q));
             fixed (sbyte* p_id = sb_id)
             {
                 gltfwriter.AddRoom(p_id);
@@ -1041,7 +1041,7 @@ namespace CalvoNia.Utils
         unsafe int MakegltfEntityandGeom_SymbolGeom(string entityguid, string ifctype, string rvttype, 
             Element elem, int symbolid, List<RvtGeom> geoms)
         {
-            sbyte[] sb_entityguid = Array.ConvertAll(Encoding.ASCII.GetBytes(entityguid), q => Convert.ToSByte(q));
+            sbyte[] sb_entityguid = Array.ConvertAll(Encoding.ASCII.GetBytes(entityguid + "\0"), q => Convert.ToSByte(q));
             
             // Symbol id seen before: its meshes and materials were already written, so only
             // entity-to-geometry links carrying this instance's matrix are sent.
@@ -1055,7 +1055,7 @@ namespace CalvoNia.Utils
                     // when the ids were made.
                     RvtGeom geom = geoms[i];
                     string geomid = geomids[i];
-                    sbyte[] sb_geomid = Array.ConvertAll(Encoding.ASCII.GetBytes(geomid), q => Convert.ToSByte(q));
+                    sbyte[] sb_geomid = Array.ConvertAll(Encoding.ASCII.GetBytes(geomid + "\0"), q => Convert.ToSByte(q));
 
                     if (geom.points.Count < 1)
                     {

@@ -21,8 +21,8 @@ namespace CalvoNia.Utils
             }
 
             float[] points = geom.points.ToArray();
-            sbyte[] sb_geomid = Array.ConvertAll(Encoding.ASCII.GetBytes(geomid), q => Convert.ToSByte(q));
-            sbyte[] sb_entityguid = Array.ConvertAll(Encoding.ASCII.GetBytes(entityguid), q => Convert.ToSByte(q));
+            sbyte[] sb_geomid = Array.ConvertAll(Encoding.ASCII.GetBytes(geomid + "\0"), q => Convert.ToSByte(q));
+            sbyte[] sb_entityguid = Array.ConvertAll(Encoding.ASCII.GetBytes(entityguid + "\0"), q => Convert.ToSByte(q));
 
             List<float> matrix = new List<float>();
             GetMatrix(geom, ref matrix);

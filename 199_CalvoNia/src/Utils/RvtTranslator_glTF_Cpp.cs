@@ -52,7 +52,7 @@ namespace CalvoNia.Utils
             {
                 // ASCII encoding turns any non-ASCII character into '?', so every byte is at most
                 // 127 and ToSByte cannot overflow.
-                sbyte[] _sFileName = Array.ConvertAll(System.Text.Encoding.ASCII.GetBytes(gltffilename), q => Convert.ToSByte(q));
+                sbyte[] _sFileName = Array.ConvertAll(System.Text.Encoding.ASCII.GetBytes(gltffilename + "\0"), q => Convert.ToSByte(q));
                 // The buffer stays pinned only inside this block.
                 fixed (sbyte* filenameptr = _sFileName)
                 {
@@ -69,7 +69,7 @@ namespace CalvoNia.Utils
         {
             unsafe
             {
-                sbyte[] _sRepGuid = Array.ConvertAll(System.Text.Encoding.ASCII.GetBytes(geomguid), q => Convert.ToSByte(q));
+                sbyte[] _sRepGuid = Array.ConvertAll(System.Text.Encoding.ASCII.GetBytes(geomguid + "\0"), q => Convert.ToSByte(q));
                 fixed (sbyte* repguidptr = _sRepGuid)
                 {
                     fixed (float* ptptr = points)
