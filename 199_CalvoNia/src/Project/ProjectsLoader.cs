@@ -14,21 +14,26 @@ namespace CalvoNia.Project
         {
             List<Project> projects = new List<Project>();
 
-            HttpClient client = new HttpClient {
+            string result;
+            using (HttpClient client = new HttpClient {
                 DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue("Bearer", accessToken) }
-            };
-
-            Task<HttpResponseMessage> task = client.GetAsync(projectListURL);
-
-            // Result blocks until the response arrives. A 401 becomes UnauthorizedAccessException;
-            // other failure statuses throw from EnsureSuccessStatusCode.
-            if (task.Result.StatusCode == HttpStatusCode.Unauthorized)
+            })
             {
-                throw new UnauthorizedAccessException("Unauthorized access to a server resource.");
-            }
-            else task.Result.EnsureSuccessStatusCode();
+                Task<HttpResponseMessage> task = client.GetAsync(projectListURL);
 
-            var result = task.Result.Content.ReadAsStringAsync().Result;
+                // Result blocks until the response arrives. A 401 becomes UnauthorizedAccessException;
+                // other failure statuses throw from EnsureSuccessStatusCode.
+                using (HttpResponseMessage response = task.Result)
+                {
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
+                    {
+                        throw new UnauthorizedAccessException("Unauthorized access to a server resource.");
+                    }
+                    else response.EnsureSuccessStatusCode();
+
+                    result = response.Content.ReadAsStringAsync().Result;
+                }
+            }
             // The prompt entry with id "-1" is always first, so real projects start at index 1.
             projects.Add(new Project("-1", "Please, select a project", new List<Model>()));
             projects.AddRange(JsonConvert.DeserializeObject<List<Project>>(result));

@@ -15,18 +15,22 @@ namespace CalvoNia.Sheet
         /// </summary>
         public static List<RevitSheet> LoadRevitSheets(string projectId, string revitSheetsListURL, string accessToken)
         {
-            var httpClient = new HttpClient();
-            httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
-            var uriStr = revitSheetsListURL + "?projectId=" + projectId;
-
-            var result = httpClient.GetAsync(uriStr);
-            if (result.Result.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+            using (var httpClient = new HttpClient())
             {
-                throw new UnauthorizedAccessException("Unauthorized access to a server resource.");
+                httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+                var uriStr = revitSheetsListURL + "?projectId=" + projectId;
+
+                using (var response = httpClient.GetAsync(uriStr).Result)
+                {
+                    if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        throw new UnauthorizedAccessException("Unauthorized access to a server resource.");
+                    }
+                    response.EnsureSuccessStatusCode();
+                    var jsonString = response.Content.ReadAsStringAsync().Result;
+                    return JsonConvert.DeserializeObject<List<RevitSheet>>(jsonString);
+                }
             }
-            result.Result.EnsureSuccessStatusCode();
-            var jsonString = result.Result.Content.ReadAsStringAsync().Result;
-            return JsonConvert.DeserializeObject<List<RevitSheet>>(jsonString);
         }
     }
 }
