@@ -64,9 +64,9 @@ namespace Mirilix.WelvoDor.ExternalCommands
                 new WaitCallback(DoProcessGenerateU3DFile),
                 UtilitiesFactory.Worker.GetBrand().ProductNameShort);
 
-            // _context is only set once ExportModel has run. If the callback is missing or fails
-            // before that point, this line throws.
-            if (_convertToPdf && _context.ExportResult != (int)PluginResult.Cancelled)
+            // _context is only set once ExportModel has run; without it there is nothing to
+            // convert.
+            if (_convertToPdf && _context != null && _context.ExportResult != (int)PluginResult.Cancelled)
             {
                 if (formProgress.Result != -1)
                 {
