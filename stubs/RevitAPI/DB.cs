@@ -38,6 +38,7 @@ namespace Autodesk.Revit.DB
         OST_TextNotes = -2000300,
         OST_SectionBoxContext = -2000302,
         OST_Viewers = -2000278,
+        OST_GenericModel = -2000151,
     }
 
     public class XYZ

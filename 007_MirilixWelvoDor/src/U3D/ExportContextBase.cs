@@ -68,17 +68,11 @@ namespace Mirilix.WelvoDor.U3D
         }
 
         /// <summary>
-        /// This overload never assigns _u3DFile or _callback. Finish and ApplySunSettings
-        /// dereference _u3DFile directly, so only the other constructor supports a full export.
+        /// Export without a progress callback.
         /// </summary>
         public ExportContextBase(UIDocument doc, string fileName, bool convertToPdf)
+            : this(doc, fileName, convertToPdf, null)
         {
-            _exportedDocument = doc;
-            _fileName = fileName;
-            _convertToPdf = convertToPdf;
-            _isCanceled = false;
-            _progressPercent = 0;
-            ExportResult = 1;
         }
 
         /// <summary>
@@ -582,7 +576,7 @@ namespace Mirilix.WelvoDor.U3D
 
             if (element.Category?.Name != null)
             {
-                elementData.IsGenericModel = element.Category.Name.Equals("Generic Models"); // Generic Models
+                elementData.IsGenericModel = element.Category.Id.Equals(new ElementId(BuiltInCategory.OST_GenericModel));
             }
 
             // The shared name, material and type tables are copied into elementData before each
