@@ -172,7 +172,14 @@ namespace Mirilix.WelvoDor.U3D
         {
             Process proc = new Process();
             proc.StartInfo.FileName = outputFileName;
-            proc.Start();
+            try
+            {
+                proc.Start();
+            }
+            catch (Exception ex)
+            {
+                PushbuttonPub.log.Err("OpenPDFFile", ex.Message, ex);
+            }
         }
 
         public bool ConvertU3D2PDF()
