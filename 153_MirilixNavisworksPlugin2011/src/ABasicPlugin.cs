@@ -306,7 +306,7 @@ namespace Mirilix.NavisworksPlugin2011
 
                 int tries = 0;
 
-                while (!this.m_oU3D2PDFProcess.HasExited && tries < 10000)
+                while (!this.m_oU3D2PDFProcess.HasExited && tries < 30)
                 {
                     this.m_bResponding = false;
                     // Each wait lasts up to 10 seconds. A wait with output resets tries to 0, and

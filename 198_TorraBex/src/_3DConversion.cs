@@ -158,10 +158,9 @@ namespace TorraBex
                 t.Start(m_oU3D2PDFProcess.StandardOutput);
 
                 // queries counts consecutive 10-second waits with no output line read; any output
-                // or exit resets it. The loop stops once the process exits or the count reaches
-                // 10000.
+                // or exit resets it. The loop stops once the process exits or the count reaches 30.
                 int queries = 0;
-                while (!m_oU3D2PDFProcess.HasExited && queries < 10000)
+                while (!m_oU3D2PDFProcess.HasExited && queries < 30)
                 {
                     m_bResponding = false;
                     m_oU3D2PDFProcess.WaitForExit(10000);
@@ -175,7 +174,7 @@ namespace TorraBex
                     }
                 }
 
-                // The loop only leaves a running process after 10000 silent waits, so queries is
+                // The loop only leaves a running process after 30 silent waits, so queries is
                 // at least 30 here and the process is killed, giving false rather than an exit
                 // code.
                 if (!m_oU3D2PDFProcess.HasExited)

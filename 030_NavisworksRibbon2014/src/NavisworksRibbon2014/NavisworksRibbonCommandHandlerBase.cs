@@ -664,10 +664,10 @@ namespace NavisworksRibbon2014
                 proctRead.Start(m_oU3D2PDFProcess.StandardOutput);
 
                 // Each 10-second wait with no output and no exit adds to iCount. Any output resets
-                // it to 0. The loop only stops on exit or at 10000 silent waits, so the kill check
-                // below (30 or more) only fires after about 10000 × 10 s.
+                // it to 0. The loop stops on exit or at 30 silent waits in a row, when the process
+                // is killed below.
                 int iCount = 0;
-                while (!m_oU3D2PDFProcess.HasExited && iCount < 10000)
+                while (!m_oU3D2PDFProcess.HasExited && iCount < 30)
                 {
                     m_bResponding = false;
                     m_oU3D2PDFProcess.WaitForExit(10000);
@@ -686,8 +686,7 @@ namespace NavisworksRibbon2014
                     return false;
                 }
 
-                // Read only after the loop ends. It is reached only if the process has exited, or
-                // if it is still running with iCount under 30.
+                // Read only after the loop ends, when the process has exited.
                 int iExitCode = m_oU3D2PDFProcess.ExitCode;
 
                 switch (iExitCode)

@@ -589,7 +589,7 @@ namespace NavisworksRibbon2014
 				int notRespondingCount = 0;
 				// Each pass waits up to 10 s. The counter resets whenever output arrived or the
 				// process exited, and it rises only over silent 10 s windows.
-				while (!m_oU3D2PDFProcess.HasExited && notRespondingCount < 10000)
+				while (!m_oU3D2PDFProcess.HasExited && notRespondingCount < 30)
 				{
 					m_bResponding = false;
 					m_oU3D2PDFProcess.WaitForExit(10000);
@@ -604,7 +604,7 @@ namespace NavisworksRibbon2014
 				}
 
 				// Reached only after the loop ends with the process still running, i.e.
-				// notRespondingCount has reached 10000.
+				// notRespondingCount has reached 30.
 				if (!m_oU3D2PDFProcess.HasExited && notRespondingCount >= 30)
 				{
 					m_oU3D2PDFProcess.Kill();
