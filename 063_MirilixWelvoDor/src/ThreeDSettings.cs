@@ -128,12 +128,12 @@ namespace Mirilix.WelvoDor
                 int color;
                 buf = (string)key.GetValue("3DBackground", "0");
                 // If parsing fails, TryParse sets color to 0, so a missing or bad value gives
-                // black, not the light blue field default.
+                // the light blue field default.
                 int.TryParse(buf, out color);
                 if (color != 0)
                     Background = System.Drawing.Color.FromArgb(color);
                 else
-                    Background = System.Drawing.Color.FromArgb(0, 0, 0);
+                    Background = System.Drawing.Color.FromArgb(153, 204, 255);
 
                 buf = (string)key.GetValue("3DRenderMode", "Solid");
                 // IsDefined is case-sensitive while Parse ignores case, so "solid" falls to None

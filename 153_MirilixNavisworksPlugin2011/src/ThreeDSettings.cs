@@ -150,9 +150,9 @@ namespace Mirilix.NavisworksPlugin2011
                 }
                 else
                 {
-                    // Stored 0 would be fully transparent black, so it is replaced with opaque
-                    // black.
-                    this.Background = Color.FromArgb(0, 0, 0);
+                    // Nothing stored, or unreadable text, gives the field's light-blue initial
+                    // value.
+                    this.Background = Color.FromArgb(153, 204, 255);
                 }
 
                 sValue = (string)oPBPDFNavisworksSettingsKey.GetValue("3DRenderMode", "Solid");

@@ -40,8 +40,8 @@ namespace TorraBex
     protected bool m_bRemoveCharacters = false;
     protected View3DAddType m_eView3DAddType = View3DAddType.Front_Orthoginal;
     /// <summary>
-    /// This field default is replaced by Load. A missing or zero 3DBackground value gives black,
-    /// not this colour.
+    /// This field default is replaced by Load. A missing or zero 3DBackground value gives this
+    /// colour too.
     /// </summary>
     protected System.Drawing.Color m_oBackground = System.Drawing.Color.FromArgb(153, 204, 255);
     /// <summary>
@@ -90,17 +90,16 @@ namespace TorraBex
 
         int iVal = 0;
         str = (string)key.GetValue("3DBackground", "0");
-        // If TryParse fails, iVal becomes 0, which falls into the black branch below.
+        // If TryParse fails, iVal becomes 0, which falls into the default branch below.
         int.TryParse(str, out iVal);
-        // A stored ARGB of 0 is read as unset. Since FromArgb(0, 0, 0) is opaque black, a saved
-        // transparent black turns into opaque black.
+        // A stored ARGB of 0 is read as unset and gives the field's light-blue initial value.
         if (iVal != 0)
         {
           Background = System.Drawing.Color.FromArgb(iVal);
         }
         else
         {
-          Background = System.Drawing.Color.FromArgb(0, 0, 0);
+          Background = System.Drawing.Color.FromArgb(153, 204, 255);
         }
 
         str = (string)key.GetValue("3DRenderMode", RenderModeEnum.Solid.ToString());
