@@ -96,7 +96,7 @@ namespace NavisworksRibbon2014.U3D
         /// Runs the export in fixed phases: collect the elements, create category group nodes,
         /// create the geometry, then write the file. Category names must exist before the geometry
         /// is added, because objects refer to them as parent names. Returns false on cancel, on an
-        /// empty result or on low memory.
+        /// empty result, on low memory or when the PDF is not made.
         /// </summary>
         public bool GenerateU3DFile(string fileName, int postprocessing)
         {
@@ -205,7 +205,10 @@ namespace NavisworksRibbon2014.U3D
                 // "C:\out\model.u3d" becomes "C:\out\model".
                 string outputPDFFileName = System.IO.Path.GetDirectoryName(fileName) + "\\" + System.IO.Path.GetFileNameWithoutExtension(fileName);
 
-                this.GeneratePDFFromU3D(outputPDFFileName, fileName);
+                if (!this.GeneratePDFFromU3D(outputPDFFileName, fileName))
+                {
+                    return false;
+                }
 
                 // A failed delete is ignored, so an export whose PDF was saved still reports
                 // success.
@@ -238,8 +241,7 @@ namespace NavisworksRibbon2014.U3D
 
         /// <summary>
         /// Builds a one-page PDF with a 3D annotation that fills the page, then adds the views
-        /// chosen in the settings. Any exception is reported and gives false. Note that
-        /// GenerateU3DFile does not check the value this returns.
+        /// chosen in the settings. Any exception is reported and gives false.
         /// </summary>
         public bool GeneratePDFFromU3D(string outputPDFFileName, string inputU3DFileName)
         {

@@ -259,7 +259,10 @@ namespace NavisworksRibbon2014.U3D
                 // The PDF path is the U3D path without its extension. SaveAs receives that path
                 // with no extension added here.
                 string outputPDFFileName = Path.GetDirectoryName(fileName) + @"\" + Path.GetFileNameWithoutExtension(fileName);
-                this.GeneratePDFFromU3D(outputPDFFileName, fileName);
+                if (!this.GeneratePDFFromU3D(outputPDFFileName, fileName))
+                {
+                    return false;
+                }
                 try
                 {
                     // The intermediate U3D file is removed after the PDF is written. A failed
