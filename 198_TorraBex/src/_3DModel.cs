@@ -78,6 +78,7 @@ namespace TorraBex
 
 		List<string> m_oComponentsToDisplay = new List<string>();
 		Stack<string> m_oGroupTransformStack = new Stack<string>();
+		Stack<bool> m_oGroupPushedStack = new Stack<bool>();
 		Stack<string> m_sModelTreeParentGroupNodeNames = new Stack<string>();
 		String m_sCamera = String.Empty;
 		String m_sGroupTransform = String.Empty;
@@ -966,6 +967,7 @@ namespace TorraBex
 				m_bHiddenGroup = pIsHidden;
 			}
 			m_sGroupTransform = pStrTransformation;
+			m_oGroupPushedStack.Push(!String.IsNullOrEmpty(pStrTransformation));
 			if (!String.IsNullOrEmpty(pStrTransformation))
 			{
 				m_oGroupTransforms.Add(pStrTransformation);
@@ -983,7 +985,9 @@ namespace TorraBex
 			// After a group ends, nothing is recorded as the current group transform, even if an
 			// outer group is still open. Later faces then get index -1.
 			m_sGroupTransform = String.Empty;
-			if (m_oGroupTransformStack.Count > 0)
+			// Pops only what this group pushed; a group with an empty transform pushed nothing.
+			bool pushed = m_oGroupPushedStack.Count > 0 && m_oGroupPushedStack.Pop();
+			if (pushed && m_oGroupTransformStack.Count > 0)
 			{
 				m_oGroupTransformStack.Pop();
 			}
@@ -1317,9 +1321,8 @@ namespace TorraBex
 			{
 				ThreeD2PDFCommand.GeneratePDFFile(m_sFilename, pConversionType);
 			}
-			// All per-model state is reset so the next model starts empty. Materials used for
-			// shaders in m_oMatterialDescription and m_oComponentInstanceTransforms are not
-			// cleared.
+			// All per-model state is reset so the next model starts empty.
+			// m_oComponentInstanceTransforms is not cleared.
 			m_oFaces.Clear();
 			m_oEdges.Clear();
 			m_oComponents.Clear();
@@ -1331,9 +1334,11 @@ namespace TorraBex
 			m_sModelTreeParentGroupNodeNames.Clear();
 			m_oU3DParentNodes.Clear();
 			m_oGroupTransformStack.Clear();
+			m_oGroupPushedStack.Clear();
 			m_oMaterials.Clear();
 			m_oBlockClodMeshNames.Clear();
 			m_oModelNodeNames.Clear();
+			m_oMatterialDescription.Clear();
 		}
 
 		public string GetFlags()
