@@ -36,6 +36,19 @@ namespace Mirilix.Tests.XFAPictureClause
         }
 
         [Fact]
+        public void WeeksHourlessTimesDateTimesAndExponents()
+        {
+            // 30 December 2024 is a Monday of ISO week 1 of 2025
+            Assert.Equal("01", new PictureClauseParser("date{WW}").OutputFormat("2024-12-30"));
+            // a time without an hour is in hour 0
+            Assert.Equal("00:30:15.000", new PictureClauseParser("time{MM:SS}").InputParse("30:15"));
+            // a date and a time, each with its locale, read one after the other
+            Assert.Equal("2009-01-02T10:30:00.000", new PictureClauseParser("date(en_US){MM/DD/YYYY} time(en_US){HH:MM}").InputParse("01/02/2009 10:30"));
+            // the sign is no digit of the mantissa
+            Assert.Equal("-1.23E+4", new PictureClauseParser("num{9.99E}").OutputFormat("-12345"));
+        }
+
+        [Fact]
         public void ValuesThatDoNotFitThePictureAreRefused()
         {
             var date = new PictureClauseParser("DD/MM/YYYY");

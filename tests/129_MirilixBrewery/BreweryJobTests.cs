@@ -38,7 +38,7 @@ namespace Mirilix.Tests.Brewery
         {
             string path = Write("Standard Document.joboptions",
                 "%HeightValue 1100\r\n%WidthValue 850.5\r\n%ImageCompression 1\r\n%DownSampleResolution 150\r\n" +
-                "%LineMergeOn 1\r\n%LineMergeBlendAlpha 0.25\r\n%\r\n/ColorConversionStrategy /LeaveColorUnchanged\r\n/AutoRotatePages /None\r\n");
+                "%LineMergeOn 1\r\n%LineMergeBlendAlpha 0.25\r\n%\r\n/ColorConversionStrategy /LeaveColorUnchanged\r\n% note\r\n/AutoRotatePages /None\r\n");
 
             JobOptions jo = JobOptions.Load(path);
             Assert.Equal("Standard Document.joboptions", jo.Name);
@@ -55,6 +55,8 @@ namespace Mirilix.Tests.Brewery
             string saved = File.ReadAllText(path);
             Assert.Equal(1, CountOf(saved, "%DownSampleResolution"));
             Assert.Equal(1, CountOf(saved, "/AutoRotatePages /None"));
+            // a "%" comment in the body is no header end: the lines before it are kept
+            Assert.Equal(1, CountOf(saved, "/ColorConversionStrategy /LeaveColorUnchanged\r\n% note\r\n"));
 
             JobOptions again = JobOptions.Load(path);
             Assert.Equal(300, again.ImageResolution);

@@ -95,5 +95,29 @@ namespace Mirilix.Tests.Part129
                 back.Close();
             }
         }
+
+        // A colour that is no whole fraction of 255 reads back unchanged from the saved stamp.
+        [Fact]
+        public void LineAndEllipseColoursReadBackUnchanged()
+        {
+            Color c = Color.FromArgb(7, 2, 200);
+            TSAnnotation stamp = new TSAnnotation(new RectangleF(0, 0, 50, 50));
+            stamp.AddObject(new TSLine(stamp.NextAvailableIndex, new PointF(5, 5), new PointF(45, 5), 1, 0, 0, 0, 0) { LineColor = c });
+            stamp.AddObject(new TSEllipse(stamp.NextAvailableIndex, new PointF(25, 25), 10, 10, 0, 4, true) { StrokeColor = c, FillColor = c });
+            Assert.True(stamp.SaveToFile(m_sFile));
+
+            TSAnnotation back = TSAnnotation.LoadFromFile(m_sFile);
+            try
+            {
+                Assert.Equal(c.ToArgb(), back.TSObjects.OfType<TSLine>().Single().LineColor.ToArgb());
+                TSEllipse ellipse = back.TSObjects.OfType<TSEllipse>().Single();
+                Assert.Equal(c.ToArgb(), ellipse.StrokeColor.ToArgb());
+                Assert.Equal(c.ToArgb(), ellipse.FillColor.ToArgb());
+            }
+            finally
+            {
+                back.Close();
+            }
+        }
     }
 }

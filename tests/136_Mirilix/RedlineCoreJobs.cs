@@ -62,6 +62,18 @@ namespace Mirilix.Tests.Framework
             });
         }
 
+        // A choice's number is shown in the edit dialog and read back as it was stored.
+        [Fact]
+        public void A_choice_number_reads_back_with_its_cents()
+        {
+            using (var dlg = new Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice.DialogManageChoice(new System.Collections.Generic.HashSet<string>()))
+            {
+                dlg.NumericValue = "123456.78";
+                Assert.Equal("123456.78", dlg.NumericValue);
+                Internals.Call(dlg, "DialogManageChoice_FormClosing", null, null);
+            }
+        }
+
         [Fact]
         public void A_PDF_opens_into_a_document_context_on_its_first_page()
         {
