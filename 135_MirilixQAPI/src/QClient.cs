@@ -927,6 +927,9 @@ namespace Mirilix.Q.API {
 
     public List<string> GetMarkupIdList(string fileName, GetMarkupListOptions getMarkupListOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓝᓛᓒᓎᓟᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓕᓒᓜᓝ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, getMarkupListOptions));
@@ -961,6 +964,9 @@ namespace Mirilix.Q.API {
       Markup markup = null;
 
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓝᓛᓒᓎᓟᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᒐ") + getMarkupOptions.MarkupId + StringEncryptor.ᐁ("ᒐ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, getMarkupOptions));
@@ -1069,6 +1075,9 @@ namespace Mirilix.Q.API {
 
     public void DeletePage(string fileName, DeletePageOptions deletePageOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓍᓎᓕᓎᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒣᒉ") + deletePageOptions.PageRange);
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, deletePageOptions));
@@ -1097,6 +1106,9 @@ namespace Mirilix.Q.API {
 
     public void InsertBlankPages(string fileName, InsertBlankPagesOptions insertBlankPagesOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓗᓜᓎᓛᓝᓒᓗᓐᒉᓋᓕᓊᓗᓔᒉᓙᓊᓐᓎᓜᒉᓊᓝᒉᓙᓊᓐᓎᒉᓒᓗᓍᓎᓡᒣᒉ") + insertBlankPagesOptions.PageIndex);
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, insertBlankPagesOptions));
@@ -1123,6 +1135,9 @@ namespace Mirilix.Q.API {
 
     public int PageCount(string fileName, OperationOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓙᓊᓐᓎᓌᓘᓞᓗᓝᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1154,6 +1169,9 @@ namespace Mirilix.Q.API {
 
     public PageSize PageSize(string fileName, PageSizeOptions pageSizeOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓙᓊᓐᓎᒉᓜᓒᓣᓎᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, pageSizeOptions));
@@ -1183,6 +1201,9 @@ namespace Mirilix.Q.API {
 
     public string GetUserName(string fileName, OperationOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓞᓜᓎᓛᒉᓗᓊᓖᓎᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1217,6 +1238,9 @@ namespace Mirilix.Q.API {
 
     public void SetUserName(string fileName, SetUserNameOptions setUserNameOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓞᓜᓎᓛᒉᓗᓊᓖᓎᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, setUserNameOptions));
@@ -1243,6 +1267,9 @@ namespace Mirilix.Q.API {
 
     public void Unflatten(string fileName, UnflattenOptions unflattenOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓞᓗᓏᓕᓊᓝᓝᓎᓗᓒᓗᓐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, unflattenOptions));
@@ -1267,6 +1294,9 @@ namespace Mirilix.Q.API {
 
     public void Flatten(string fileName, FlattenOptions flattenOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓏᓕᓊᓝᓝᓎᓗᓒᓗᓐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, flattenOptions));
@@ -1294,6 +1324,9 @@ namespace Mirilix.Q.API {
 
     public void PageExtract(string fileName, PageExtractOptions pageExtractOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓏᓕᓊᓝᓝᓎᓗᓒᓗᓐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, pageExtractOptions));
@@ -1318,6 +1351,9 @@ namespace Mirilix.Q.API {
 
     public void Repair(string fileName, RepairOptions repairOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓙᓊᓒᓛᓒᓗᓐᒉᓙᓍᓏᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, repairOptions));
@@ -1342,6 +1378,9 @@ namespace Mirilix.Q.API {
 
     public void RotatePage(string fileName, RotatePageOptions rotatePageOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓘᓝᓊᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, rotatePageOptions));
@@ -1366,6 +1405,9 @@ namespace Mirilix.Q.API {
 
     public void ReversePages(string fileName, OperationOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓟᓎᓛᓜᓒᓗᓐᒉᓙᓊᓐᓎᓜᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1392,6 +1434,9 @@ namespace Mirilix.Q.API {
 
     public int GetPageRotation(string fileName, GetPageRotationOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓞᓜᓎᓛᒉᓗᓊᓖᓎᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1422,6 +1467,9 @@ namespace Mirilix.Q.API {
 
     public string GetFileProperty(string fileName, GetFilePropertyOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓟᓊᓕᓞᓎᒉᓏᓘᓛᒉᓝᓑᓎᒉᓏᓒᓕᓎᒉᓙᓛᓘᓙᓎᓛᓝᓢᒉᒐ") + options.FilePropertyName + StringEncryptor.ᐁ("ᒐ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1454,6 +1502,9 @@ namespace Mirilix.Q.API {
 
     public void SetFileProperty(string fileName, SetFilePropertyOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓏᓒᓕᓎᒉᓙᓛᓘᓙᓎᓛᓝᓢᒉᒐ") + options.FilePropertyName + StringEncryptor.ᐁ("ᒐᒉᓝᓘᒉᓟᓊᓕᓞᓎᒉᒐ") + options.FilePropertyValue + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1478,6 +1529,9 @@ namespace Mirilix.Q.API {
 
     public List<string> GetFilePropertyList(string fileName, OperationOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓏᓒᓕᓎᒉᓙᓛᓘᓙᓎᓛᓝᓒᓎᓜ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1509,6 +1563,9 @@ namespace Mirilix.Q.API {
 
     public void SplitPages(string fileName, SplitPagesOptions splitPagesOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓙᓕᓒᓝᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓝᓘᒉᓝᓑᓎᒉᓏᓘᓕᓍᓎᓛᒉᒐ") + splitPagesOptions.OutputFolder + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, splitPagesOptions));
@@ -1533,6 +1590,9 @@ namespace Mirilix.Q.API {
 
     public void InsertPages(string fileName, InsertPagesOptions insertPagesOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓗᓜᓎᓛᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + insertPagesOptions.FileNameToInsert + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, insertPagesOptions));
@@ -1561,6 +1621,9 @@ namespace Mirilix.Q.API {
 
     public void CreateThumbnails(string fileName, CreateThumbnailOptions createThumbnailOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓝᓑᓞᓖᓋᓗᓊᓒᓕᓜᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, createThumbnailOptions));
@@ -1589,6 +1652,9 @@ namespace Mirilix.Q.API {
 
     public void CreateMarkupThumbnails(string fileName, CreateMarkupThumbnailOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓝᓑᓞᓖᓋᓗᓊᓒᓕᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1617,6 +1683,9 @@ namespace Mirilix.Q.API {
 
     public void SaveAsPDFA(string fileName, SaveAsPDFAOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓊᓟᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᓊᓜᒉᒹᒭᒯᒪᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1641,6 +1710,9 @@ namespace Mirilix.Q.API {
 
     public void SetOpenPassword(string fileName, SetOpenPasswordOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓊᓟᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᓊᓜᒉᒹᒭᒯᒪᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1660,6 +1732,9 @@ namespace Mirilix.Q.API {
 
     public void CreatePDFAReport(string inputFileName, string reportFileName) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᒹᒭᒯᒪᒉᓛᓎᓙᓘᓛᓝᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       var createPDFAReportOptions = new CreatePDFAReportOptions() {
@@ -1689,6 +1764,9 @@ namespace Mirilix.Q.API {
 
     public void ProcessColors(string inputFileName, ProcessColorsOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓙᓛᓘᓌᓎᓜᓜᓒᓗᓐᒉᓌᓘᓕᓘᓛᓜᒉᓒᓗᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1715,6 +1793,9 @@ namespace Mirilix.Q.API {
 
     public void ColumnsExport(string inputFileName, ColumnsExportOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓡᓙᓘᓛᓝᓒᓗᓐᒉᓌᓘᓕᓞᓖᓗᓜᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1739,6 +1820,9 @@ namespace Mirilix.Q.API {
 
     public void ColumnsImport(string inputFileName, ColumnsImportOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓖᓙᓘᓛᓝᓒᓗᓐᒉᓌᓘᓕᓞᓖᓗᓜᒉᓒᓗᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1758,6 +1842,9 @@ namespace Mirilix.Q.API {
 
     public void DeleteFile(string fileName) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓍᓎᓕᓎᓝᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       // No Open task is added. The file is named only in the delete options, and InputFilePath is
@@ -1784,6 +1871,9 @@ namespace Mirilix.Q.API {
 
     public void ExportFormData(string inputFileName, ExportFormDataOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓡᓙᓘᓛᓝᓒᓗᓐᒉᓏᓘᓛᓖᒉᓍᓊᓝᓊᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1808,6 +1898,9 @@ namespace Mirilix.Q.API {
 
     public void ImportFormData(string inputFileName, ImportFormDataOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓖᓙᓘᓛᓝᓒᓗᓐᒉᓏᓘᓛᓖᒉᓍᓊᓝᓊᒉᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1834,6 +1927,9 @@ namespace Mirilix.Q.API {
 
     public void ExportMarkups(string inputFileName, ExportMarkupsOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓡᓙᓘᓛᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᓜᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1865,6 +1961,9 @@ namespace Mirilix.Q.API {
 
     public void ImportMarkups(string inputFileName, ImportMarkupsOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓖᓙᓘᓛᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᓜᒉᓒᓗᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1894,6 +1993,9 @@ namespace Mirilix.Q.API {
 
     public void PasteMarkups(string inputFileName, PasteMarkupsOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓙᓊᓜᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᓜᒉᓒᓗᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1924,6 +2026,9 @@ namespace Mirilix.Q.API {
     /// </summary>
     public void New(string fileName, NewOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
 
       QTask openTask = Operations.Script.New(options);
       job.AddTask(openTask);
@@ -1951,6 +2056,9 @@ namespace Mirilix.Q.API {
 
     public void EmbedJavascript(string fileName, EmbedJavascriptOptions embedJavascriptOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓖᓋᓎᓍᓒᓗᓐᒉᓓᓊᓟᓊᓜᓌᓛᓒᓙᓝᒉᓒᓗᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, embedJavascriptOptions));
@@ -1975,6 +2083,9 @@ namespace Mirilix.Q.API {
 
     public void ReduceFileSize(string fileName, ReduceFileSizeOptions reduceFileSizeOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓍᓞᓌᓒᓗᓐᒉᓏᓒᓕᓎᒉᓜᓒᓣᓎᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, reduceFileSizeOptions));
@@ -2002,6 +2113,9 @@ namespace Mirilix.Q.API {
 
     public void SetPDFSecurity(string fileName, SetPDFSecurityOptions setPDFSecurityOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᒹᒭᒯᒉᓜᓎᓌᓞᓛᓒᓝᓢᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, setPDFSecurityOptions));
@@ -2028,6 +2142,9 @@ namespace Mirilix.Q.API {
 
     public void RunScriptFile(string pdfFileName, RunScriptFileOptions runScriptFileOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓞᓗᓗᓒᓗᓐᒉᓜᓌᓛᓒᓙᓝᒉᓏᓒᓕᓎᒉᒐ") + runScriptFileOptions.ScriptFileName + StringEncryptor.ᐁ("ᒐᒉᓘᓗᒉᓏᓒᓕᓎᒉᒐ") + pdfFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = pdfFileName;
 
       // Only the script task is added, with the input file attached to it through InputFilePath.
@@ -2053,6 +2170,9 @@ namespace Mirilix.Q.API {
 
     public void ReplacePages(string inputFileName, ReplacePagesOptions replacePagesOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓙᓕᓊᓌᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓒᓗᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, replacePagesOptions));
@@ -2082,6 +2202,9 @@ namespace Mirilix.Q.API {
       // No Open task is added. CombineFiles builds the document from its inputs and Save writes it
       // to OutputFileName.
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓖᓋᓒᓗᓒᓗᓐᒉᓏᓒᓕᓎᓜᒉᓒᓗᓝᓘᒉᒉᒐ") + combineFilesOptions.OutputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
 
       var saveOptions = new SaveOptions() {
         FileName = combineFilesOptions.OutputFileName
@@ -2102,6 +2225,9 @@ namespace Mirilix.Q.API {
 
     public void ApplyHeaderAndFooter(string inputFileName, ApplyHeaderAndFooterOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓊᓙᓙᓕᓢᓒᓗᓐᒉᓑᓎᓊᓍᓎᓛᒉᓊᓗᓍᒉᓏᓘᓘᓝᓎᓛᒉᓒᓗᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -2142,6 +2268,9 @@ namespace Mirilix.Q.API {
 
     public void BalancePages(string inputFileName, BalancePagesOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓋᓊᓕᓊᓗᓌᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -2168,6 +2297,9 @@ namespace Mirilix.Q.API {
 
     public void ConvertImagesToPDF(ConvertImagesToPDFOptions options, string outputFileName) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓗᓟᓎᓛᓝᓒᓗᓐᒉᓒᓖᓊᓐᓎᓜᒉᓝᓘᒉᒹᒭᒯᒗ"));
+      }
       // Only OutputFilePath is set, so the single conversion task receives the output name and
       // directory and no input path.
       job.OutputFilePath = outputFileName;
@@ -2184,6 +2316,9 @@ namespace Mirilix.Q.API {
 
     public void MergeFormDataToFile(MergeFormDataToFileOptions options) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓖᓎᓛᓐᓒᓗᓐᒉᓏᓘᓛᓖᒉᓍᓊᓝᓊᒉᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + options.OutputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
 
       // No input or output path is set on the job; the options alone describe the files.
       QTask MergeFormDataToFileTask = Operations.Script.MergeFormDataToFile(options);
@@ -2200,6 +2335,9 @@ namespace Mirilix.Q.API {
       // InputFilePath is not set here, so the job adds no input path to the first task. The file
       // name reaches the server only through the Open options.
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓝᓊᓖᓙᓒᓗᓐᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, stampOptions));
       job.AddTask(openTask);
@@ -2238,6 +2376,9 @@ namespace Mirilix.Q.API {
 
     public void ConvertPs2Pdf(string inputFile, string outputFile, Ps2PdfOptions ps2PdfOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓗᓟᓎᓛᓝᓒᓗᓐᒉᒐ") + inputFile + StringEncryptor.ᐁ("ᒐᒉᒐ") + outputFile + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       // OutputFilePath fills the conversion task's output fields only where the task left them
       // null.
       job.OutputFilePath = outputFile;
@@ -2259,6 +2400,9 @@ namespace Mirilix.Q.API {
 
     public void ConvertDwg2Pdf(string inputFile, string outputFile, Dwg2PdfOptions dwg2PdfOptions) {
       Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓗᓟᓎᓛᓝᓒᓗᓐᒉᒐ") + inputFile + StringEncryptor.ᐁ("ᒐᒉᒐ") + outputFile + StringEncryptor.ᐁ("ᒐᒗ"));
+      }
       job.OutputFilePath = outputFile;
       QTask dwg2PdfTask = Operations.Conversion.Dwg2Pdf(inputFile, outputFile, dwg2PdfOptions);
       job.AddTask(dwg2PdfTask);
