@@ -331,7 +331,6 @@ namespace Mirilix.Tab
 					{
 						bOwnerDiff = false;
 						bPermissionDiff = false;
-						EnterPassword epw;
 
 						// A requirement of PDF tools is that owner and permissions passwords differ when both are present.	
 						if (!m_bOpenPwCached && this.checkBoxRequireOpenPassword.Checked)
@@ -380,7 +379,7 @@ namespace Mirilix.Tab
 						}
 						else
 						{
-							epw = new EnterPassword(bPermissionDiff, bOwnerDiff, permissionPW, ownerPW, false);
+							using EnterPassword epw = new EnterPassword(bPermissionDiff, bOwnerDiff, permissionPW, ownerPW, false);
 							epw.Text = errorMessage;
 							DialogResult result = epw.ShowDialog(new WinWrapper(this.m_oPlugin.Hwnd));
 							if (result == DialogResult.Cancel)
@@ -389,7 +388,6 @@ namespace Mirilix.Tab
 								// saved, so the registry and the document keep their previous
 								// values.
 								FindForm().DialogResult = DialogResult.None;
-								epw.Dispose();
 								return;
 							}
 
@@ -401,7 +399,6 @@ namespace Mirilix.Tab
 							{
 								textBoxMasterPassword1.Text = textBoxMasterPassword2.Text = epw.PermissionsPassword;
 							}
-							epw.Dispose();
 						}
 					}
 
@@ -551,7 +548,7 @@ namespace Mirilix.Tab
 					{
 						try
 						{
-							EnterPassword epwForm = new EnterPassword(bPermissions, bOwner, "", "", true);
+							using EnterPassword epwForm = new EnterPassword(bPermissions, bOwner, "", "", true);
 							DialogResult result = epwForm.ShowDialog(new WinWrapper(this.m_oPlugin.Hwnd));
 							// Cancel stores both flags as off, so later loads and saves see them
 							// off.
@@ -580,7 +577,6 @@ namespace Mirilix.Tab
 							{
 								this.SetSetting("Owner", false);
 							}
-							epwForm.Dispose();
 						}
 						catch (Exception ex)
 						{

@@ -1018,18 +1018,15 @@ namespace FTPClientApp
 				this.colorSize = (int)(this.progress * sbdevent.Panel.Width);
 
 				Rectangle r = sbdevent.Bounds;
-				SolidBrush b = new SolidBrush(sbdevent.ForeColor);
 				r.Width = this.colorSize;
+				using (SolidBrush b = new SolidBrush(sbdevent.ForeColor))
 				using (Region rg = new Region(r))
 					sbdevent.Graphics.FillRegion(b, rg);
 				if (this.progress != 0)
 				{
 					string s = ((int)(this.progress * 100)).ToString() + "%";
-					b.Dispose();
-					b = new SolidBrush(Color.White);
-					sbdevent.Graphics.DrawString(s, sbdevent.Font, b, r.Left, r.Top);
+					sbdevent.Graphics.DrawString(s, sbdevent.Font, Brushes.White, r.Left, r.Top);
 				}
-				b.Dispose();
 			}
 		}
 		#endregion

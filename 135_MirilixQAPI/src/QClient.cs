@@ -300,6 +300,18 @@ namespace Mirilix.Q.API {
     }
 
     /// <summary>
+    /// Create a new Job object, or throw a QException with the last request's error code and the
+    /// given message when the server creates none. The message is built only on failure.
+    /// </summary>
+    private Job NewJobOrThrow(Func<string> errorMessage) {
+      Job job = NewJob();
+      if (job == null) {
+        throw new QException(LastRequestResult.ErrorCode, errorMessage());
+      }
+      return job;
+    }
+
+    /// <summary>
     /// Send the job's workflow to the server, execute it and optionally wait for the result.
     /// </summary>
     /// <param name="job"></param>
@@ -884,10 +896,7 @@ namespace Mirilix.Q.API {
     public List<Markup> GetMarkupList(string fileName, GetMarkupListOptions getMarkupListOptions) {
       var markupsList = new List<Markup>();
 
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓝᓛᓒᓎᓟᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓕᓒᓜᓝ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓝᓛᓒᓎᓟᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓕᓒᓜᓝ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, getMarkupListOptions));
@@ -926,10 +935,7 @@ namespace Mirilix.Q.API {
     }
 
     public List<string> GetMarkupIdList(string fileName, GetMarkupListOptions getMarkupListOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓝᓛᓒᓎᓟᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓕᓒᓜᓝ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓝᓛᓒᓎᓟᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓕᓒᓜᓝ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, getMarkupListOptions));
@@ -963,10 +969,7 @@ namespace Mirilix.Q.API {
     public Markup GetMarkup(string fileName, GetMarkupOptions getMarkupOptions) {
       Markup markup = null;
 
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓝᓛᓒᓎᓟᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᒐ") + getMarkupOptions.MarkupId + StringEncryptor.ᐁ("ᒐ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓝᓛᓒᓎᓟᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᒐ") + getMarkupOptions.MarkupId + StringEncryptor.ᐁ("ᒐ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, getMarkupOptions));
@@ -1074,10 +1077,7 @@ namespace Mirilix.Q.API {
     }
 
     public void DeletePage(string fileName, DeletePageOptions deletePageOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓍᓎᓕᓎᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒣᒉ") + deletePageOptions.PageRange);
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓍᓎᓕᓎᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒣᒉ") + deletePageOptions.PageRange);
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, deletePageOptions));
@@ -1105,10 +1105,7 @@ namespace Mirilix.Q.API {
     }
 
     public void InsertBlankPages(string fileName, InsertBlankPagesOptions insertBlankPagesOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓗᓜᓎᓛᓝᓒᓗᓐᒉᓋᓕᓊᓗᓔᒉᓙᓊᓐᓎᓜᒉᓊᓝᒉᓙᓊᓐᓎᒉᓒᓗᓍᓎᓡᒣᒉ") + insertBlankPagesOptions.PageIndex);
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓗᓜᓎᓛᓝᓒᓗᓐᒉᓋᓕᓊᓗᓔᒉᓙᓊᓐᓎᓜᒉᓊᓝᒉᓙᓊᓐᓎᒉᓒᓗᓍᓎᓡᒣᒉ") + insertBlankPagesOptions.PageIndex);
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, insertBlankPagesOptions));
@@ -1134,10 +1131,7 @@ namespace Mirilix.Q.API {
     }
 
     public int PageCount(string fileName, OperationOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓙᓊᓐᓎᓌᓘᓞᓗᓝᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓙᓊᓐᓎᓌᓘᓞᓗᓝᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1168,10 +1162,7 @@ namespace Mirilix.Q.API {
     }
 
     public PageSize PageSize(string fileName, PageSizeOptions pageSizeOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓙᓊᓐᓎᒉᓜᓒᓣᓎᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓙᓊᓐᓎᒉᓜᓒᓣᓎᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, pageSizeOptions));
@@ -1200,10 +1191,7 @@ namespace Mirilix.Q.API {
     }
 
     public string GetUserName(string fileName, OperationOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓞᓜᓎᓛᒉᓗᓊᓖᓎᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓞᓜᓎᓛᒉᓗᓊᓖᓎᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1237,10 +1225,7 @@ namespace Mirilix.Q.API {
     }
 
     public void SetUserName(string fileName, SetUserNameOptions setUserNameOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓞᓜᓎᓛᒉᓗᓊᓖᓎᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓞᓜᓎᓛᒉᓗᓊᓖᓎᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, setUserNameOptions));
@@ -1266,10 +1251,7 @@ namespace Mirilix.Q.API {
     }
 
     public void Unflatten(string fileName, UnflattenOptions unflattenOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓞᓗᓏᓕᓊᓝᓝᓎᓗᓒᓗᓐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓞᓗᓏᓕᓊᓝᓝᓎᓗᓒᓗᓐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, unflattenOptions));
@@ -1293,10 +1275,7 @@ namespace Mirilix.Q.API {
     }
 
     public void Flatten(string fileName, FlattenOptions flattenOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓏᓕᓊᓝᓝᓎᓗᓒᓗᓐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓏᓕᓊᓝᓝᓎᓗᓒᓗᓐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, flattenOptions));
@@ -1323,10 +1302,7 @@ namespace Mirilix.Q.API {
     }
 
     public void PageExtract(string fileName, PageExtractOptions pageExtractOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓏᓕᓊᓝᓝᓎᓗᓒᓗᓐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓏᓕᓊᓝᓝᓎᓗᓒᓗᓐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, pageExtractOptions));
@@ -1350,10 +1326,7 @@ namespace Mirilix.Q.API {
     }
 
     public void Repair(string fileName, RepairOptions repairOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓙᓊᓒᓛᓒᓗᓐᒉᓙᓍᓏᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓙᓊᓒᓛᓒᓗᓐᒉᓙᓍᓏᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, repairOptions));
@@ -1377,10 +1350,7 @@ namespace Mirilix.Q.API {
     }
 
     public void RotatePage(string fileName, RotatePageOptions rotatePageOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓘᓝᓊᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓘᓝᓊᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, rotatePageOptions));
@@ -1404,10 +1374,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ReversePages(string fileName, OperationOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓟᓎᓛᓜᓒᓗᓐᒉᓙᓊᓐᓎᓜᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓟᓎᓛᓜᓒᓗᓐᒉᓙᓊᓐᓎᓜᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1433,10 +1400,7 @@ namespace Mirilix.Q.API {
     }
 
     public int GetPageRotation(string fileName, GetPageRotationOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓞᓜᓎᓛᒉᓗᓊᓖᓎᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓞᓜᓎᓛᒉᓗᓊᓖᓎᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1466,10 +1430,7 @@ namespace Mirilix.Q.API {
     }
 
     public string GetFileProperty(string fileName, GetFilePropertyOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓟᓊᓕᓞᓎᒉᓏᓘᓛᒉᓝᓑᓎᒉᓏᓒᓕᓎᒉᓙᓛᓘᓙᓎᓛᓝᓢᒉᒐ") + options.FilePropertyName + StringEncryptor.ᐁ("ᒐ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓟᓊᓕᓞᓎᒉᓏᓘᓛᒉᓝᓑᓎᒉᓏᓒᓕᓎᒉᓙᓛᓘᓙᓎᓛᓝᓢᒉᒐ") + options.FilePropertyName + StringEncryptor.ᐁ("ᒐ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1501,10 +1462,7 @@ namespace Mirilix.Q.API {
     }
 
     public void SetFileProperty(string fileName, SetFilePropertyOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓏᓒᓕᓎᒉᓙᓛᓘᓙᓎᓛᓝᓢᒉᒐ") + options.FilePropertyName + StringEncryptor.ᐁ("ᒐᒉᓝᓘᒉᓟᓊᓕᓞᓎᒉᒐ") + options.FilePropertyValue + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᓏᓒᓕᓎᒉᓙᓛᓘᓙᓎᓛᓝᓢᒉᒐ") + options.FilePropertyName + StringEncryptor.ᐁ("ᒐᒉᓝᓘᒉᓟᓊᓕᓞᓎᒉᒐ") + options.FilePropertyValue + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1528,10 +1486,7 @@ namespace Mirilix.Q.API {
     }
 
     public List<string> GetFilePropertyList(string fileName, OperationOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓏᓒᓕᓎᒉᓙᓛᓘᓙᓎᓛᓝᓒᓎᓜ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓐᓎᓝᓝᓒᓗᓐᒉᓏᓒᓕᓎᒉᓙᓛᓘᓙᓎᓛᓝᓒᓎᓜ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1562,10 +1517,7 @@ namespace Mirilix.Q.API {
     }
 
     public void SplitPages(string fileName, SplitPagesOptions splitPagesOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓙᓕᓒᓝᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓝᓘᒉᓝᓑᓎᒉᓏᓘᓕᓍᓎᓛᒉᒐ") + splitPagesOptions.OutputFolder + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓙᓕᓒᓝᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓝᓘᒉᓝᓑᓎᒉᓏᓘᓕᓍᓎᓛᒉᒐ") + splitPagesOptions.OutputFolder + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, splitPagesOptions));
@@ -1589,10 +1541,7 @@ namespace Mirilix.Q.API {
     }
 
     public void InsertPages(string fileName, InsertPagesOptions insertPagesOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓗᓜᓎᓛᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + insertPagesOptions.FileNameToInsert + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓗᓜᓎᓛᓝᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + insertPagesOptions.FileNameToInsert + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, insertPagesOptions));
@@ -1620,10 +1569,7 @@ namespace Mirilix.Q.API {
     }
 
     public void CreateThumbnails(string fileName, CreateThumbnailOptions createThumbnailOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓝᓑᓞᓖᓋᓗᓊᓒᓕᓜᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓝᓑᓞᓖᓋᓗᓊᓒᓕᓜᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, createThumbnailOptions));
@@ -1651,10 +1597,7 @@ namespace Mirilix.Q.API {
     }
 
     public void CreateMarkupThumbnails(string fileName, CreateMarkupThumbnailOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓝᓑᓞᓖᓋᓗᓊᓒᓕᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓝᓑᓞᓖᓋᓗᓊᓒᓕᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1682,10 +1625,7 @@ namespace Mirilix.Q.API {
     }
 
     public void SaveAsPDFA(string fileName, SaveAsPDFAOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓊᓟᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᓊᓜᒉᒹᒭᒯᒪᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓊᓟᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᓊᓜᒉᒹᒭᒯᒪᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1709,10 +1649,7 @@ namespace Mirilix.Q.API {
     }
 
     public void SetOpenPassword(string fileName, SetOpenPasswordOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓊᓟᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᓊᓜᒉᒹᒭᒯᒪᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓊᓟᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᓊᓜᒉᒹᒭᒯᒪᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, options));
@@ -1731,10 +1668,7 @@ namespace Mirilix.Q.API {
     }
 
     public void CreatePDFAReport(string inputFileName, string reportFileName) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᒹᒭᒯᒪᒉᓛᓎᓙᓘᓛᓝᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᒹᒭᒯᒪᒉᓛᓎᓙᓘᓛᓝᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       var createPDFAReportOptions = new CreatePDFAReportOptions() {
@@ -1763,10 +1697,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ProcessColors(string inputFileName, ProcessColorsOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓙᓛᓘᓌᓎᓜᓜᓒᓗᓐᒉᓌᓘᓕᓘᓛᓜᒉᓒᓗᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓙᓛᓘᓌᓎᓜᓜᓒᓗᓐᒉᓌᓘᓕᓘᓛᓜᒉᓒᓗᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1792,10 +1723,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ColumnsExport(string inputFileName, ColumnsExportOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓡᓙᓘᓛᓝᓒᓗᓐᒉᓌᓘᓕᓞᓖᓗᓜᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓡᓙᓘᓛᓝᓒᓗᓐᒉᓌᓘᓕᓞᓖᓗᓜᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1819,10 +1747,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ColumnsImport(string inputFileName, ColumnsImportOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓖᓙᓘᓛᓝᓒᓗᓐᒉᓌᓘᓕᓞᓖᓗᓜᒉᓒᓗᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓖᓙᓘᓛᓝᓒᓗᓐᒉᓌᓘᓕᓞᓖᓗᓜᒉᓒᓗᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1841,10 +1766,7 @@ namespace Mirilix.Q.API {
     }
 
     public void DeleteFile(string fileName) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓍᓎᓕᓎᓝᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓍᓎᓕᓎᓝᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = fileName;
 
       // No Open task is added. The file is named only in the delete options, and InputFilePath is
@@ -1870,10 +1792,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ExportFormData(string inputFileName, ExportFormDataOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓡᓙᓘᓛᓝᓒᓗᓐᒉᓏᓘᓛᓖᒉᓍᓊᓝᓊᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓡᓙᓘᓛᓝᓒᓗᓐᒉᓏᓘᓛᓖᒉᓍᓊᓝᓊᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1897,10 +1816,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ImportFormData(string inputFileName, ImportFormDataOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓖᓙᓘᓛᓝᓒᓗᓐᒉᓏᓘᓛᓖᒉᓍᓊᓝᓊᒉᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓖᓙᓘᓛᓝᓒᓗᓐᒉᓏᓘᓛᓖᒉᓍᓊᓝᓊᒉᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1926,10 +1842,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ExportMarkups(string inputFileName, ExportMarkupsOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓡᓙᓘᓛᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᓜᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓡᓙᓘᓛᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᓜᒉᓏᓛᓘᓖᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1960,10 +1873,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ImportMarkups(string inputFileName, ImportMarkupsOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓖᓙᓘᓛᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᓜᒉᓒᓗᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓒᓖᓙᓘᓛᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᓜᒉᓒᓗᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -1992,10 +1902,7 @@ namespace Mirilix.Q.API {
     }
 
     public void PasteMarkups(string inputFileName, PasteMarkupsOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓙᓊᓜᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᓜᒉᓒᓗᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓙᓊᓜᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᓜᒉᓒᓗᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -2025,10 +1932,7 @@ namespace Mirilix.Q.API {
     /// No InputFilePath is set. The New task creates the document and Save writes it to fileName.
     /// </summary>
     public void New(string fileName, NewOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓛᓎᓊᓝᓒᓗᓐᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
 
       QTask openTask = Operations.Script.New(options);
       job.AddTask(openTask);
@@ -2055,10 +1959,7 @@ namespace Mirilix.Q.API {
     }
 
     public void EmbedJavascript(string fileName, EmbedJavascriptOptions embedJavascriptOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓖᓋᓎᓍᓒᓗᓐᒉᓓᓊᓟᓊᓜᓌᓛᓒᓙᓝᒉᓒᓗᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓎᓖᓋᓎᓍᓒᓗᓐᒉᓓᓊᓟᓊᓜᓌᓛᓒᓙᓝᒉᓒᓗᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, embedJavascriptOptions));
@@ -2082,10 +1983,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ReduceFileSize(string fileName, ReduceFileSizeOptions reduceFileSizeOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓍᓞᓌᓒᓗᓐᒉᓏᓒᓕᓎᒉᓜᓒᓣᓎᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓍᓞᓌᓒᓗᓐᒉᓏᓒᓕᓎᒉᓜᓒᓣᓎᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, reduceFileSizeOptions));
@@ -2112,10 +2010,7 @@ namespace Mirilix.Q.API {
     }
 
     public void SetPDFSecurity(string fileName, SetPDFSecurityOptions setPDFSecurityOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᒹᒭᒯᒉᓜᓎᓌᓞᓛᓒᓝᓢᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓝᓑᓎᒉᒹᒭᒯᒉᓜᓎᓌᓞᓛᓒᓝᓢᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒐ") + fileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = fileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(fileName, setPDFSecurityOptions));
@@ -2141,10 +2036,7 @@ namespace Mirilix.Q.API {
     }
 
     public void RunScriptFile(string pdfFileName, RunScriptFileOptions runScriptFileOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓞᓗᓗᓒᓗᓐᒉᓜᓌᓛᓒᓙᓝᒉᓏᓒᓕᓎᒉᒐ") + runScriptFileOptions.ScriptFileName + StringEncryptor.ᐁ("ᒐᒉᓘᓗᒉᓏᓒᓕᓎᒉᒐ") + pdfFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓞᓗᓗᓒᓗᓐᒉᓜᓌᓛᓒᓙᓝᒉᓏᓒᓕᓎᒉᒐ") + runScriptFileOptions.ScriptFileName + StringEncryptor.ᐁ("ᒐᒉᓘᓗᒉᓏᓒᓕᓎᒉᒐ") + pdfFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = pdfFileName;
 
       // Only the script task is added, with the input file attached to it through InputFilePath.
@@ -2169,10 +2061,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ReplacePages(string inputFileName, ReplacePagesOptions replacePagesOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓙᓕᓊᓌᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓒᓗᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓛᓎᓙᓕᓊᓌᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓒᓗᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, replacePagesOptions));
@@ -2201,10 +2090,7 @@ namespace Mirilix.Q.API {
     public void CombineFiles(CombineFilesOptions combineFilesOptions) {
       // No Open task is added. CombineFiles builds the document from its inputs and Save writes it
       // to OutputFileName.
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓖᓋᓒᓗᓒᓗᓐᒉᓏᓒᓕᓎᓜᒉᓒᓗᓝᓘᒉᒉᒐ") + combineFilesOptions.OutputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓖᓋᓒᓗᓒᓗᓐᒉᓏᓒᓕᓎᓜᒉᓒᓗᓝᓘᒉᒉᒐ") + combineFilesOptions.OutputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
 
       var saveOptions = new SaveOptions() {
         FileName = combineFilesOptions.OutputFileName
@@ -2224,10 +2110,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ApplyHeaderAndFooter(string inputFileName, ApplyHeaderAndFooterOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓊᓙᓙᓕᓢᓒᓗᓐᒉᓑᓎᓊᓍᓎᓛᒉᓊᓗᓍᒉᓏᓘᓘᓝᓎᓛᒉᓒᓗᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓊᓙᓙᓕᓢᓒᓗᓐᒉᓑᓎᓊᓍᓎᓛᒉᓊᓗᓍᒉᓏᓘᓘᓝᓎᓛᒉᓒᓗᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -2267,10 +2150,7 @@ namespace Mirilix.Q.API {
     }
 
     public void BalancePages(string inputFileName, BalancePagesOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓋᓊᓕᓊᓗᓌᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓋᓊᓕᓊᓗᓌᓒᓗᓐᒉᓙᓊᓐᓎᓜᒉᓏᓘᓛᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
       job.InputFilePath = inputFileName;
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, options));
@@ -2296,10 +2176,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ConvertImagesToPDF(ConvertImagesToPDFOptions options, string outputFileName) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓗᓟᓎᓛᓝᓒᓗᓐᒉᓒᓖᓊᓐᓎᓜᒉᓝᓘᒉᒹᒭᒯᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓗᓟᓎᓛᓝᓒᓗᓐᒉᓒᓖᓊᓐᓎᓜᒉᓝᓘᒉᒹᒭᒯᒗ"));
       // Only OutputFilePath is set, so the single conversion task receives the output name and
       // directory and no input path.
       job.OutputFilePath = outputFileName;
@@ -2315,10 +2192,7 @@ namespace Mirilix.Q.API {
     }
 
     public void MergeFormDataToFile(MergeFormDataToFileOptions options) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓖᓎᓛᓐᓒᓗᓐᒉᓏᓘᓛᓖᒉᓍᓊᓝᓊᒉᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + options.OutputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓖᓎᓛᓐᓒᓗᓐᒉᓏᓘᓛᓖᒉᓍᓊᓝᓊᒉᓝᓘᒉᓏᓒᓕᓎᒉᒐ") + options.OutputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
 
       // No input or output path is set on the job; the options alone describe the files.
       QTask MergeFormDataToFileTask = Operations.Script.MergeFormDataToFile(options);
@@ -2334,10 +2208,7 @@ namespace Mirilix.Q.API {
     public void Stamp(string inputFileName, StampOptions stampOptions) {
       // InputFilePath is not set here, so the job adds no input path to the first task. The file
       // name reaches the server only through the Open options.
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓝᓊᓖᓙᓒᓗᓐᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓝᓊᓖᓙᓒᓗᓐᒉᓏᓒᓕᓎᒉᒉᒐ") + inputFileName + StringEncryptor.ᐁ("ᒐᒗ"));
 
       QTask openTask = Operations.Script.Open(GenerateOpenOptions(inputFileName, stampOptions));
       job.AddTask(openTask);
@@ -2375,10 +2246,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ConvertPs2Pdf(string inputFile, string outputFile, Ps2PdfOptions ps2PdfOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓗᓟᓎᓛᓝᓒᓗᓐᒉᒐ") + inputFile + StringEncryptor.ᐁ("ᒐᒉᒐ") + outputFile + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓗᓟᓎᓛᓝᓒᓗᓐᒉᒐ") + inputFile + StringEncryptor.ᐁ("ᒐᒉᒐ") + outputFile + StringEncryptor.ᐁ("ᒐᒗ"));
       // OutputFilePath fills the conversion task's output fields only where the task left them
       // null.
       job.OutputFilePath = outputFile;
@@ -2399,10 +2267,7 @@ namespace Mirilix.Q.API {
     }
 
     public void ConvertDwg2Pdf(string inputFile, string outputFile, Dwg2PdfOptions dwg2PdfOptions) {
-      Job job = NewJob();
-      if (job == null) {
-        throw new QException(LastRequestResult.ErrorCode, StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓗᓟᓎᓛᓝᓒᓗᓐᒉᒐ") + inputFile + StringEncryptor.ᐁ("ᒐᒉᒐ") + outputFile + StringEncryptor.ᐁ("ᒐᒗ"));
-      }
+      Job job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓌᓘᓗᓟᓎᓛᓝᓒᓗᓐᒉᒐ") + inputFile + StringEncryptor.ᐁ("ᒐᒉᒐ") + outputFile + StringEncryptor.ᐁ("ᒐᒗ"));
       job.OutputFilePath = outputFile;
       QTask dwg2PdfTask = Operations.Conversion.Dwg2Pdf(inputFile, outputFile, dwg2PdfOptions);
       job.AddTask(dwg2PdfTask);

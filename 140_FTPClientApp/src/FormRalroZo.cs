@@ -1077,8 +1077,8 @@ namespace FTPClientApp
 				statusNow = (int)(statusPercent * e.Panel.Width);
 				
 				Rectangle rNow = e.Bounds;
-				SolidBrush brush = new SolidBrush(e.ForeColor);
 				rNow.Width = statusNow;
+				using (SolidBrush brush = new SolidBrush(e.ForeColor))
 				using (Region rgNow = new Region(rNow))
 					e.Graphics.FillRegion(brush, rgNow);
           
@@ -1087,12 +1087,8 @@ namespace FTPClientApp
 				{
 					string s = ((int)(statusPercent * 100.0)).ToString() + "%";
 
-					brush.Dispose();
-					brush = new SolidBrush(Color.White);
-					e.Graphics.DrawString(s, e.Font, brush, rNow.Left, rNow.Top);
+					e.Graphics.DrawString(s, e.Font, Brushes.White, rNow.Left, rNow.Top);
 				}
-
-				brush.Dispose();
 			}
 		} //statusBar_DrawItem
 

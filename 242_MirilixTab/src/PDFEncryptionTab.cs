@@ -651,7 +651,7 @@ namespace Mirilix.Tab
 				if (bOwner || bPermissions)
 				{
                     // Display the password dialog.
-					EnterPassword foEnterPassword = new EnterPassword(bPermissions, bOwner, sPermissionsPassword, sOwnerPassword);
+					using EnterPassword foEnterPassword = new EnterPassword(bPermissions, bOwner, sPermissionsPassword, sOwnerPassword);
 					foEnterPassword.Text = sErrorMessage;
 					DialogResult foResult = foEnterPassword.ShowDialog(new WinWrapper(m_oPlugin.Hwnd));
 					// Cancel switches both protections off and erases both stored passwords, and
@@ -662,7 +662,6 @@ namespace Mirilix.Tab
 						SetValue("Permissions", "0");
 						SetValue("OwnerPW", "");
 						SetValue("PermissionsPW", "");
-						foEnterPassword.Dispose();
 						return;
 					}
                     
@@ -675,7 +674,6 @@ namespace Mirilix.Tab
 					{
 						textBoxPermissionsConfirm.Text = textBoxPermissionsPassword.Text = foEnterPassword.PermissionsPassword;	
 					}
-					foEnterPassword.Dispose();
 				}
 				// Now reset the registry for the final time.
 				SetValue("Prompt", "0");
@@ -729,7 +727,7 @@ namespace Mirilix.Tab
 						try
 						{
 							// Display the password dialog.
-							EnterPassword foEnterPassword = new EnterPassword(bPermissions, bOwner, "", "");
+							using EnterPassword foEnterPassword = new EnterPassword(bPermissions, bOwner, "", "");
 							DialogResult foResult = foEnterPassword.ShowDialog(new WinWrapper(m_oPlugin.Hwnd));
 							// Cancel here saves the document unprotected and also persists Owner
 							// and Permissions as "0", so later saves stay unprotected until the
@@ -761,7 +759,6 @@ namespace Mirilix.Tab
 							{
 								SetValue("Owner", "0");
 							}
-							foEnterPassword.Dispose();
 						}
 						catch (Exception ex)
 						{

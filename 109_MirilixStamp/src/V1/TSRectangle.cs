@@ -253,12 +253,7 @@ namespace Mirilix.Stamp.V1 {
 		public Color StrokeColor {
 
 			get {
-				int red, green, blue;
-
-				red = (int)Math.Round(double.Parse(m_oStrokeColor.Data[0], StampData.NFI) * 255);
-				green = (int)Math.Round(double.Parse(m_oStrokeColor.Data[1], StampData.NFI) * 255);
-				blue = (int)Math.Round(double.Parse(m_oStrokeColor.Data[2], StampData.NFI) * 255);
-				return Color.FromArgb(red, green, blue);
+				return m_oStrokeColor.GetColor(0);
 			}
 
 			set {
@@ -277,12 +272,7 @@ namespace Mirilix.Stamp.V1 {
 		public Color FillColor {
 
 			get {
-				int red, green, blue;
-
-				red = (int)Math.Round(double.Parse(m_oFillColor.Data[0], StampData.NFI) * 255);
-				green = (int)Math.Round(double.Parse(m_oFillColor.Data[1], StampData.NFI) * 255);
-				blue = (int)Math.Round(double.Parse(m_oFillColor.Data[2], StampData.NFI) * 255);
-				return Color.FromArgb(red, green, blue);
+				return m_oFillColor.GetColor(0);
 			}
 
 			set {

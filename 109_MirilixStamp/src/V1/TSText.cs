@@ -69,12 +69,7 @@ namespace Mirilix.Stamp.V1 {
         public Color StampColor {
 
             get {
-                int red, green, blue;
-
-                red = (int)Math.Round(double.Parse(m_oColorFillCommand.Data[0], StampData.NFI) * 255);
-                green = (int)Math.Round(double.Parse(m_oColorFillCommand.Data[1], StampData.NFI) * 255);
-                blue = (int)Math.Round(double.Parse(m_oColorFillCommand.Data[2], StampData.NFI) * 255);
-				return Color.FromArgb(red, green, blue);
+                return m_oColorFillCommand.GetColor(0);
             }
 
             set {

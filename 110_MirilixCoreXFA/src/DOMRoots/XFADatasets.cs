@@ -119,13 +119,16 @@ namespace Mirilix.Core.XFA.DOMRoots
                         {
                             // The anchor must already be a direct child of the root. If it is not,
                             // the node is appended to the root instead.
-                            if (targetData != null && _xElementRoot.Elements().Contains(targetData) && !_xElementRoot.Elements().Contains(sourceData))
+                            if (!_xElementRoot.Elements().Contains(sourceData))
                             {
-                                targetData.AddBeforeSelf(sourceData);
-                            }
-                            else if (!_xElementRoot.Elements().Contains(sourceData))
-                            {
-                                _xElementRoot.Add(sourceData);
+                                if (targetData != null && _xElementRoot.Elements().Contains(targetData))
+                                {
+                                    targetData.AddBeforeSelf(sourceData);
+                                }
+                                else
+                                {
+                                    _xElementRoot.Add(sourceData);
+                                }
                             }
                             break;
                         }

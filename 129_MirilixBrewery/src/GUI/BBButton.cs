@@ -132,9 +132,6 @@ namespace Mirilix.Brewery.GUI
             set { User32.SendMessage(m_hwnd, BM_SETCHECK, (value) ? new IntPtr(BST_CHECKED) : new IntPtr(BST_UNCHECKED), IntPtr.Zero); }
         }
 
-        [DllImport("user32.dll", EntryPoint = "SetFocus")]
-        private static extern IntPtr NativeSetFocus(IntPtr hWnd);
-
         [DllImport("user32.dll", EntryPoint = "GetFocus")]
         private static extern IntPtr NativeGetFocus();
 
@@ -144,9 +141,9 @@ namespace Mirilix.Brewery.GUI
             set
             {
                 if (value == true) // Set focus
-                    NativeSetFocus(m_hwnd);
+                    SetFocus(m_hwnd);
                 else if (NativeGetFocus() == m_hwnd)
-                    NativeSetFocus(User32.GetParent(m_hwnd));
+                    SetFocus(User32.GetParent(m_hwnd));
             }
         }
 

@@ -159,7 +159,7 @@ namespace Mirilix.Brewery.GUI
         private const int RDW_NOFRAME = 0x800;
 
         [DllImport("user32.dll")]
-        private static extern IntPtr SetFocus(IntPtr hWnd);
+        protected static extern IntPtr SetFocus(IntPtr hWnd);
 
         /// <summary>
         /// The delegate is held in a field so the garbage collector cannot reclaim it while the

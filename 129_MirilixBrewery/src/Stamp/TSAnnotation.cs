@@ -56,8 +56,9 @@ namespace Mirilix.Brewery.Stamp {
                     while ((oZipEntry = oZipInputStream.GetNextEntry()) != null) {
                         // Entry paths are flattened to bare file names, so two entries with the
                         // same name in different folders overwrite each other.
-                        string dstFile = szTempPath + Path.GetFileName(oZipEntry.Name);
-                        if (Path.GetFileName(oZipEntry.Name) != string.Empty) {
+                        string szEntryFile = Path.GetFileName(oZipEntry.Name);
+                        string dstFile = szTempPath + szEntryFile;
+                        if (szEntryFile != string.Empty) {
                             using (FileStream oFileStream = File.Create(dstFile)) {
                                 int iSize = 2048;
                                 byte[] Data = new byte[2048];

@@ -102,19 +102,18 @@ namespace Mirilix.Framework.Dialogs
 			this.comboBoxDMSType.Enabled = false;
 			this.Text = Resources.StrEditDocumentManagementSystem;
 			this.iDMSConfig = pDMSConfig;
+			this.textBoxDMSSiteAlias.Text = pDMSConfig.SiteAlias;
 			if (this.iDMSConfig.DMSFactory.UsePosibleDataSources)
 			{
 				// The site text is set after the selection-changed handler has cleared and
 				// refilled the site list.
 				this.comboBoxDMSSite.Text = pDMSConfig.Site;
-				this.textBoxDMSSiteAlias.Text = pDMSConfig.SiteAlias;
 				this.comboBoxDMSSite.Visible = true;
 				this.textBoxDMSSite.Visible = false;
 			}
 			else
 			{
 				this.labelDMSDataSource.Text = Mirilix.Properties.Resources.StrSite + "*:";
-				this.textBoxDMSSiteAlias.Text = pDMSConfig.SiteAlias;
 				this.textBoxDMSSite.Text = pDMSConfig.Site;
 				this.textBoxDMSSite.Visible = true;
 				this.comboBoxDMSSite.Visible = false;

@@ -5,7 +5,6 @@ namespace Mirilix.XFA.PictureClause
     using Microsoft.FSharp.Collections;
     using System;
     using System.Collections.Generic;
-    using System.Globalization;
     
     public static class TimeFormatter
     {
@@ -23,29 +22,11 @@ namespace Mirilix.XFA.PictureClause
                 return string.Format("{0:hh:mm tt}", dateTime);
             }
             else if (tt.IsTime_md) {
-                string result = string.Format("{0:hh:mm:ss tt}", dateTime);
-                int parsedMd;
-                if (int.TryParse(result, NumberStyles.Integer, LocaleInfo.EN_US_NUMFORMAT, out parsedMd) && parsedMd == 12)
-                {
-                        return string.Format("12");
-                }
-                else
-                {
-                    return result;
-                }
+                return string.Format("{0:hh:mm:ss tt}", dateTime);
             }
             else if (tt.IsTime_mm)
             {
-                string result = string.Format("{0:hh:mm tt}", dateTime);
-                int parsedMm;
-                if (int.TryParse(result, NumberStyles.Integer, LocaleInfo.EN_US_NUMFORMAT, out parsedMm) && parsedMm == 12)
-                {
-                    return string.Format("1212");
-                }
-                else
-                {
-                    return result;
-                }
+                return string.Format("{0:hh:mm tt}", dateTime);
             }
             else if (tt.IsTime_medium)
             {
@@ -72,15 +53,8 @@ namespace Mirilix.XFA.PictureClause
             }
             else if (tt.IsTime_of_hh)
             {
-                string result = string.Format("{0:00}", dateTime.Hour);
-                if (int.Parse(result, LocaleInfo.EN_US_NUMFORMAT) == 0)
-                {
-                    return "00";
-                }
-                else
-                {
-                    return result;
-                }
+                // Two digits from 00 to 23.
+                return string.Format("{0:00}", dateTime.Hour);
             }
             else if (tt.IsTime_of_long_h)
             {

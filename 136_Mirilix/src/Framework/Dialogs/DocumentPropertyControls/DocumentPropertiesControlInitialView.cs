@@ -341,12 +341,6 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 			}
 
 			// Document tab
-			// Clearing full screen removes the catalog's page mode entry whatever it holds, so it
-			// is cleared only while it is set.
-			if (!this.checkBoxOpenInFullScreenMode.Checked && this.m_document.DocCatalog.FullScreenMode)
-			{
-				this.m_document.DocCatalog.FullScreenMode = false;
-			}
 			if (this.checkBoxOpenInFullScreenMode.Checked)
 			{
 				// In full screen, the chosen panel is stored as the page mode; index 4
@@ -371,6 +365,13 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 				}
 			}
 			else
+			{
+				// Clearing full screen removes the catalog's page mode entry whatever it holds, so it
+				// is cleared only while it is set.
+				if (this.m_document.DocCatalog.FullScreenMode)
+				{
+					this.m_document.DocCatalog.FullScreenMode = false;
+				}
 				switch (this.comboBoxDocumentShow.SelectedIndex)
 				{
 					case 0:
@@ -389,6 +390,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 						this.m_document.DocCatalog.PageMode = PageModeEnum.UseAttachments;
 						break;
 				}
+			}
 
 			// Open to page
 			int pageIndex = this.m_document.DocCatalog.Pages.FindPageIndex(this.textBoxOpenTo.Text);

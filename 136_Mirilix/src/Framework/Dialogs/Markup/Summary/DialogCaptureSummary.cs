@@ -135,6 +135,15 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 			APreferences.Keg.MarkupSummaryPageSize						= comboBoxPageSize.SelectedIndex;
             APreferences.Keg.MarkupSummaryOrientation = radioButtonPortrait.Checked ? 0 : 1;
 
+            DockTabMarkup pTab = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
+			// pTree ends up null when the Markups tab is missing or is not a DockTabMarkup, and
+			// then no summary document is made.
+			TLView pTree = (pTab != null ? pTab.TLView : null);
+			if (pTree == null)
+			{
+				return;
+			}
+
 			// Create the document that will hold the summary.
             Document pDoc			= Redline.Core.Documents.CreateNewDocument();
 			// Batch mode must end with exactly one of End or Cancel; both branches after the
@@ -145,16 +154,6 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 
             // Assemble List of annotations to summarize
             List<PDFCaptureMediaSummarizer.CaptureMediaItem> pItems = new List<PDFCaptureMediaSummarizer.CaptureMediaItem>();
-            DockTabMarkup pTab = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
-			// pTree ends up null when the Markups tab is missing or is not a DockTabMarkup, and
-			// the new document is then discarded.
-			TLView pTree = (pTab != null ? pTab.TLView : null);
-			if (pTree == null)
-			{
-				Redline.Core.BatchAnnotationManager.Cancel(pDoc);
-				Redline.Core.Documents.Close(pDoc, false);
-				return;
-			}
 			// Only nodes one level under the top level are examined; each child's Tag must be an
 			// AnnotationMarkup with at least one attachment.
 			foreach( TLNode pItem in pTree.Nodes ) 

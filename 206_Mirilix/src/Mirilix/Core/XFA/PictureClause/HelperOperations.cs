@@ -844,7 +844,7 @@ namespace Mirilix.Core.XFA.PictureClause
 
 		/// <summary>
 		/// Joins the first character of each element's string form; an element whose string is
-		/// empty throws IndexOutOfRangeException.
+		/// empty is skipped.
 		/// </summary>
 		public static string abbreviatePhraseRecur<a>(FSharpList<a> strings)
 		{
