@@ -1038,7 +1038,7 @@ namespace Mirilix.Q.API {
       Job job;
 
       if (!(StringEncryptor.ᐁ("ᓤᓦ").Equals(setMarkupCommandOptions.NormalPropertiesToChange)) || !(StringEncryptor.ᐁ("ᓤᓦ").Equals(setColumnDataOptions.ExtendedPropertiesToChange))) {
-        job = NewJob();
+        job = NewJobOrThrow(() => StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒉᓜᓎᓝᓝᓒᓗᓐᒉᓖᓊᓛᓔᓞᓙᒉᓘᓗᒉᓙᓊᓐᓎᒉ") + setColumnDataOptions.PageIndex);
         job.InputFilePath = fileName;
       } else {
         return;
