@@ -274,6 +274,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             dialogCategories.TemplateName = GetTemplateNameFromComboBox();
 
             DialogResult dialogResult = dialogCategories.ShowDialog();
+            dialogCategories.Dispose();
 
             if (dialogResult == DialogResult.OK)
             {
