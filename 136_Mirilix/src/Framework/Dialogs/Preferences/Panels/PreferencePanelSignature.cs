@@ -105,7 +105,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
     private void m_buttonDigitalIDsBrowse_Click(object sender, EventArgs e)
     {
-      OpenFileDialog ofd = new OpenFileDialog();
+      using OpenFileDialog ofd = new OpenFileDialog();
 
       // Path.GetDirectoryName throws on a path with invalid characters and returns null for an
       // empty or root path.
@@ -118,7 +118,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
     private void m_buttonTrustedIdentitiesBrowse_Click(object sender, EventArgs e)
     {
-      OpenFileDialog ofd = new OpenFileDialog();
+      using OpenFileDialog ofd = new OpenFileDialog();
 
       ofd.InitialDirectory = Path.GetDirectoryName(APreferences.Keg.SignatureTrustedIdentitiesPath);
       ofd.Filter = Resources.StrFilterXML;
