@@ -58,8 +58,11 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
       }
       else
       {
-        // A stored resolution not in the list leaves nothing selected, so SaveSettings would then
-        // cast a null SelectedItem.
+        // A stored resolution not in the list is added to it, so that it can be selected.
+        if (!m_comboBoxSnapshotResolution.Items.Contains(snapRes))
+        {
+          m_comboBoxSnapshotResolution.Items.Add(snapRes);
+        }
         m_comboBoxSnapshotResolution.SelectedItem = snapRes;
       }
 
