@@ -398,7 +398,9 @@ namespace Mirilix.Framework.Dialogs.Signatures
 
                 // Any answer other than Yes, including closing the question dialog, cancels the
                 // delete.
-                if (dlg.ShowDialog(this) != DialogResult.Yes)
+                bool Confirmed = dlg.ShowDialog(this) == DialogResult.Yes;
+                dlg.Dispose();
+                if (!Confirmed)
                     return;
 
                 // The row is removed only when the manager reports that the delete succeeded, so a
@@ -657,6 +659,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
                 DialogManageAppearances dlg = new DialogManageAppearances();
                 dlg.SetID(SelectedCertDetail);
                 dlg.ShowDialog(this);
+                dlg.Dispose();
             }
         }
 
@@ -747,6 +750,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
                 {
                     LVI.SubItems[2] = new ListViewItem.ListViewSubItem(LVI, PFXCert.StatusDisplay);
                 }
+                dlg.Dispose();
             }
         }
         #endregion
