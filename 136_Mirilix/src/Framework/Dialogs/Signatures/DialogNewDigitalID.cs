@@ -329,11 +329,11 @@ namespace Mirilix.Framework.Dialogs.Signatures
                 new CountryRegionItem("ZIMBABWE", "ZW")
             };
 
-            // Key sizes offered, with 1024 as the default.
+            // Key sizes offered, with 2048 as the default.
             __algorithms = new KeyAlgorithmItem[]
             {
-                __keyAlgorithm = new KeyAlgorithmItem(1024),
-                new KeyAlgorithmItem(2048)
+                new KeyAlgorithmItem(1024),
+                __keyAlgorithm = new KeyAlgorithmItem(2048)
             };
         }
 
@@ -561,7 +561,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
         {
             try
             {
-                SaveFileDialog openFileDialog1 = new SaveFileDialog();
+                using SaveFileDialog openFileDialog1 = new SaveFileDialog();
                 // The process current directory is restored after the dialog closes.
                 openFileDialog1.RestoreDirectory = true;
                 openFileDialog1.Filter = Mirilix.Properties.Resources.StrFilterPKCS12;
