@@ -261,6 +261,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
                             this.signaturePreview.Appearance.GraphicFile = this.textBoxGraphicFile.Text;
                             this.UpdateState();
                         }
+                        dialog.Dispose();
                         break;
                     }
             }
