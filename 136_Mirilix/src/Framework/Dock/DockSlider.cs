@@ -953,8 +953,8 @@ namespace Mirilix.Framework.Dock
                 mExtender.MouseUp += OnExtenderMouseUp;
                 mExtender.MouseMove += OnExtenderMouseMove;
 
-                // Subscriptions are undone in SystemEvents_DisplaySettingsChanged before the
-                // button is closed. Any new subscription here needs a matching removal there.
+                // Subscriptions are undone in SystemEvents_DisplaySettingsChanged and Dispose before
+                // the button is closed. Any new subscription here needs a matching removal there.
                 Redline.Core.OnFullScreenToggle += OnFullScreenToggle;
                 OnCollapse += OnDockSliderCollapsed;
                 OnUncollapse += OnDockSliderUncollapsed;
@@ -968,6 +968,7 @@ namespace Mirilix.Framework.Dock
                 }
                 if (parentWindow != null)
                 {
+                    parentWindow.Move -= OnParentMove;
                     parentWindow.Move += OnParentMove;
                 }
                 else
@@ -1581,6 +1582,22 @@ namespace Mirilix.Framework.Dock
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                if (mDisplaySettingsHooked)
+                {
+                    SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
+                    mDisplaySettingsHooked = false;
+                }
+                if (mExtender != null)
+                {
+                    Redline.Core.OnFullScreenToggle -= OnFullScreenToggle;
+                    OnCollapse -= OnDockSliderCollapsed;
+                    OnUncollapse -= OnDockSliderUncollapsed;
+                    mExtender.Close();
+                    mExtender = null;
+                }
             }
             base.Dispose(disposing);
         }
