@@ -323,9 +323,9 @@ namespace Mirilix.Framework.Dock
 		// Intercept mouse wheel, so that we can pass it off to whatever DockTab is selected.
 		void OnMouseWheelPassThru(object pSender, MouseEventArgs pEvent)
 		{
-			// Events come here from the control's own MouseWheel subscription. Outside Bounds, the
-			// wheel is handed to the core InputManager so another tab can take it.
-			if (Bounds.Contains(pEvent.Location))
+			// Events come here from the control's own MouseWheel subscription. Outside the client
+			// area, the wheel is handed to the core InputManager so another tab can take it.
+			if (ClientRectangle.Contains(pEvent.Location))
 			{
 				if (m_oExtender != null && m_oExtender.InterceptMouseWheel)
 					m_oExtender.OnMouseWheel(pSender, pEvent);
@@ -400,6 +400,8 @@ namespace Mirilix.Framework.Dock
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && Redline.Core != null)
+				Redline.Core.OnColorUpdate -= OnColorUpdate;
 			if (disposing && components != null)
 				components.Dispose();
 			base.Dispose(disposing);
