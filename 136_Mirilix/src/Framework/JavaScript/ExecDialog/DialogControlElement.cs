@@ -67,7 +67,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
             else
             {
                 if (JavaScriptEngine.JSVAL_IS_STRING(objValue) == false)
-                    return JSObject.ThrowError(m_iCx, JSObject.JSErrorEnum.AllocationFailed);
+                    return JSObject.ThrowError(m_iCx, JSObject.JSErrorEnum.TypeError);
 
                 IntPtr idJSStr = JavaScriptEngine.JS_ValueToString(m_iCx, objValue);
                 m_sID = JavaScriptEngine.JS_GetStringBytes(m_iCx, idJSStr);
