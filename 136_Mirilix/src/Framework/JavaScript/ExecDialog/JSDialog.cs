@@ -113,7 +113,10 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                         IntPtr pvp = IntPtr.Zero;
                         JavaScriptEngine.JS_LookupUCProperty(cx, obj, js_str, ref pvp);
                         if (!JavaScriptEngine.JSVAL_IS_BOOLEAN(pvp))
+                        {
+                            JavaScriptEngine.JS_DestroyIdArray(cx, enum_info);
                             return false;
+                        }
 
                         var pVal = JavaScriptEngine.JSVAL_TO_BOOLEAN(pvp);
 
