@@ -205,7 +205,7 @@ namespace Mirilix.Framework.JavaScript
 				pForm = ctl.FindForm();
 				if (pForm != null)
 				{
-					Rectangle rec = pForm.RectangleToScreen(pForm.DesktopBounds);
+					Rectangle rec = pForm.Bounds;
 					BBRectangle doc_pos = rec.ToBB();
 					JSObject.RectangleToJSArray(cx, doc_pos, ref pl);
 				}
@@ -811,6 +811,10 @@ namespace Mirilix.Framework.JavaScript
 					}
 					// send
 					Mirilix.Utilities.EmailAttachment.Email(Core.ParentWindow.Handle, Mail_To, Mail_Cc, Mail_Bcc, cSubject, cMsg, tempFile);
+				}
+				else
+				{
+					return JSObject.ThrowError(cx, JSObject.JSErrorEnum.CouldNotGenerateFile);
 				}
 			}
 			catch (Exception exc)
