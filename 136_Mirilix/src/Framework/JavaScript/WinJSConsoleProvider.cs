@@ -58,6 +58,7 @@ namespace Mirilix.Framework.JavaScript
         {
             if (_dockingConsole.InvokeRequired)
             {
+                _dockingConsole.BeginInvoke(new Action<string>(PrintLine), pText);
                 return;
             }
             _dockingConsole.PrintLine(pText);
