@@ -1363,7 +1363,7 @@ namespace Mirilix.Framework.Printing
 				fProgressDialog = new RenderProgressDialog(printJobs);
 
 				fProgressDialog.SetTitle(Resources.StrPrintProgress);
-				fProgressDialog.SetTextMain2(Resources.StrPrintingDocument);
+				fProgressDialog.SetTextMain1(Resources.StrPrintingDocument);
 				fProgressDialog.SetTextMain2(Resources.StrPage);
 				fPDFPrintSetup = null;
 
@@ -1431,7 +1431,7 @@ namespace Mirilix.Framework.Printing
 						break;
 					}
 
-					fProgressPageOffset += nextjob.Document.DocCatalog.Pages.Count;
+					fProgressPageOffset += nextjob.PDFPrintSetup.Pages.Count;
 				}
 
 				sender.SetTextStage(Resources.StrDone);
@@ -2207,9 +2207,9 @@ namespace Mirilix.Framework.Printing
 
 		void ButtonApplyClick(object sender, System.EventArgs e)
 		{
-			PDFPrintSetupWrite(fPDFPrintSetup);
 			if (fPDFPrintSetup != null)
 			{
+				PDFPrintSetupWrite(fPDFPrintSetup);
 				psLastUsedPrintSetup = fPDFPrintSetup.Clone();
 			}
 			if (CurrentDocItem.PageRangeType != PageRangeEnum.SelectedPages)
