@@ -55,13 +55,19 @@ namespace Mirilix.Framework.Printing
 		private void StartWorkTimer_Elapsed(object a, ElapsedEventArgs e)
 		{
 			this.mStartWork.Enabled = false;
-			if (this.Work != null)
+			try
 			{
-				this.Work(this);
+				if (this.Work != null)
+				{
+					this.Work(this);
+				}
 			}
-			// Signalled only after Work returns. The cancel handler waits on this to know the
-			// worker has stopped.
-			this.mDoWorkDone.Set();
+			finally
+			{
+				// Signalled after Work returns or throws. The cancel handler waits on this to know
+				// the worker has stopped.
+				this.mDoWorkDone.Set();
+			}
 		}
 
 		public int ID
