@@ -352,9 +352,7 @@ namespace Mirilix.Framework
 
                             // Find PDF in page set.
                             PageSetItem pageSetItem = null;
-                            // pageSets is dereferenced here without a null check, unlike the
-                            // Launch branch above.
-                            if (pageSets.PageSetBEXFile != null)
+                            if (pageSets != null && pageSets.PageSetBEXFile != null)
                                 pageSetItem = pageSets.PageSetBEXFile.GetPageSetItem(fullPathOrURL, 0, true, null);
                             if (pageSetItem != null)
                             {
