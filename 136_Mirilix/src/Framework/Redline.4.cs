@@ -385,6 +385,7 @@ namespace Mirilix.Framework
             }
             DialogPreferences2 dialogPreferences2 = new DialogPreferences2();
             dialogPreferences2.ShowDialog(this.ParentWindow);
+            dialogPreferences2.Dispose();
         }
 
         public void ShowPreferences(string pPanelName)
@@ -405,6 +406,7 @@ namespace Mirilix.Framework
             DialogPreferences2 dialogPreferences2 = new DialogPreferences2();
             dialogPreferences2.SetActivePanel(pPanelName);
             dialogPreferences2.ShowDialog(pParent);
+            dialogPreferences2.Dispose();
         }
 
         /// <summary>
@@ -550,6 +552,7 @@ namespace Mirilix.Framework
                 Application.DoEvents();
             }
             int exitCode = process.ExitCode;
+            process.Dispose();
             // Only exit code 1 counts as success; 0 and every other code return false.
             return exitCode == 1;
         }
