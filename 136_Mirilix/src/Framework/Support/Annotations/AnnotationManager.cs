@@ -67,6 +67,10 @@ namespace Mirilix.Framework.Support.Annotations
 		{
 			this.LoadAnnotationsCancel(pDocument);
 			this.LoadAnnotationsReset(pDocument);
+			if (this.m_AttachListMap != null)
+			{
+				this.m_AttachListMap.Remove(pDocument);
+			}
 		}
 
 		/// <summary>
@@ -77,11 +81,14 @@ namespace Mirilix.Framework.Support.Annotations
 		public AnnotationManager.LoadStatus LoadAnnotationsStart(Document pDocument)
 		{
 			AnnotationManager.LoadStatus loadStatus;
-			if (!this.m_loadStatus.TryGetValue(pDocument, out loadStatus))
+			lock (this.m_loadStatus)
 			{
-				loadStatus = AnnotationManager.LoadStatus.Start;
-				this.m_loadStatus[pDocument] = loadStatus;
-				ThreadPool.QueueUserWorkItem(new WaitCallback(this.LoadAnnotationsThread), pDocument);
+				if (!this.m_loadStatus.TryGetValue(pDocument, out loadStatus))
+				{
+					loadStatus = AnnotationManager.LoadStatus.Start;
+					this.m_loadStatus[pDocument] = loadStatus;
+					ThreadPool.QueueUserWorkItem(new WaitCallback(this.LoadAnnotationsThread), pDocument);
+				}
 			}
 			return loadStatus;
 		}
@@ -89,9 +96,12 @@ namespace Mirilix.Framework.Support.Annotations
 		public AnnotationManager.LoadStatus GetLoadStatus(Document pDocument)
 		{
 			AnnotationManager.LoadStatus loadStatus;
-			if (this.m_loadStatus.TryGetValue(pDocument, out loadStatus))
+			lock (this.m_loadStatus)
 			{
-				return loadStatus;
+				if (this.m_loadStatus.TryGetValue(pDocument, out loadStatus))
+				{
+					return loadStatus;
+				}
 			}
 			return AnnotationManager.LoadStatus.None;
 		}
@@ -105,10 +115,8 @@ namespace Mirilix.Framework.Support.Annotations
 			try
 			{
 				Document document = a as Document;
-				AnnotationManager.LoadStatus loadStatus;
-				if (document != null && this.m_loadStatus.TryGetValue(document, out loadStatus) && loadStatus == AnnotationManager.LoadStatus.Start)
+				if (document != null && this.TrySetLoadStatus(document, AnnotationManager.LoadStatus.Start, AnnotationManager.LoadStatus.Loading))
 				{
-					this.m_loadStatus[document] = AnnotationManager.LoadStatus.Loading;
 					List<AnnotationFileAttachment> fileAttachments = new List<AnnotationFileAttachment>();
 					Pages pages = document.DocCatalog.Pages;
 					int i = 0;
@@ -117,9 +125,8 @@ namespace Mirilix.Framework.Support.Annotations
 						Page page = pages[i];
 						// Cancellation is checked once per page, before the lock; the switch to
 						// Canceled is what releases the wait loop in LoadAnnotationsCancel.
-						if (this.m_loadStatus.TryGetValue(document, out loadStatus) && loadStatus == AnnotationManager.LoadStatus.Canceling)
+						if (this.TrySetLoadStatus(document, AnnotationManager.LoadStatus.Canceling, AnnotationManager.LoadStatus.Canceled))
 						{
-							this.m_loadStatus[document] = AnnotationManager.LoadStatus.Canceled;
 							return;
 						}
 						// The page index only advances inside this delegate, so if the lock
@@ -140,7 +147,11 @@ namespace Mirilix.Framework.Support.Annotations
 					}
 					// Complete is set before the list is stored, so ReloadFileAttachments may
 					// already run while the notification is still being raised.
-					this.m_loadStatus[document] = AnnotationManager.LoadStatus.Complete;
+					if (!this.TrySetLoadStatus(document, AnnotationManager.LoadStatus.Loading, AnnotationManager.LoadStatus.Complete))
+					{
+						this.TrySetLoadStatus(document, AnnotationManager.LoadStatus.Canceling, AnnotationManager.LoadStatus.Canceled);
+						return;
+					}
 					this.HandleFileAttachmentLoad(document, fileAttachments);
 					document.LegendCollection.Reload(document, NofityAutomaticLegendRebuildOnLoad);
 					Redline.Core.DoAnnotationsLoaded(document);
@@ -149,6 +160,11 @@ namespace Mirilix.Framework.Support.Annotations
 			catch (Exception ex)
 			{
 				PDFUtil.Report.Err(ex);
+				Document failedDocument = a as Document;
+				if (failedDocument != null && !this.TrySetLoadStatus(failedDocument, AnnotationManager.LoadStatus.Loading, AnnotationManager.LoadStatus.Complete))
+				{
+					this.TrySetLoadStatus(failedDocument, AnnotationManager.LoadStatus.Canceling, AnnotationManager.LoadStatus.Canceled);
+				}
 			}
 		}
 
@@ -158,8 +174,7 @@ namespace Mirilix.Framework.Support.Annotations
 		/// </summary>
 		public void ReloadFileAttachments(Document pDocument)
 		{
-			AnnotationManager.LoadStatus loadStatus;
-			if (pDocument != null && this.m_loadStatus.TryGetValue(pDocument, out loadStatus) && loadStatus == AnnotationManager.LoadStatus.Complete)
+			if (pDocument != null && this.GetLoadStatus(pDocument) == AnnotationManager.LoadStatus.Complete)
 			{
 				List<AnnotationFileAttachment> list = new List<AnnotationFileAttachment>();
 				Pages pages = pDocument.DocCatalog.Pages;
@@ -189,7 +204,7 @@ namespace Mirilix.Framework.Support.Annotations
 		{
 			AnnotationManager.LoadStatus loadStatus = AnnotationManager.LoadStatus.None;
 			int num = 0;
-			if (this.m_loadStatus.TryGetValue(pDocument, out loadStatus))
+			if ((loadStatus = this.GetLoadStatus(pDocument)) != AnnotationManager.LoadStatus.None)
 			{
 				AnnotationManager.LoadStatus loadStatus2 = loadStatus;
 				if (loadStatus2 != AnnotationManager.LoadStatus.None)
@@ -197,16 +212,21 @@ namespace Mirilix.Framework.Support.Annotations
 					switch (loadStatus2)
 					{
 					case AnnotationManager.LoadStatus.Start:
+						if (this.TrySetLoadStatus(pDocument, AnnotationManager.LoadStatus.Start, AnnotationManager.LoadStatus.Canceled))
+						{
+							return true;
+						}
+						goto case AnnotationManager.LoadStatus.Loading;
 					case AnnotationManager.LoadStatus.Loading:
 					case AnnotationManager.LoadStatus.Canceling:
-						this.m_loadStatus[pDocument] = AnnotationManager.LoadStatus.Canceling;
+						this.TrySetLoadStatus(pDocument, AnnotationManager.LoadStatus.Loading, AnnotationManager.LoadStatus.Canceling);
 						// Blocks the calling thread for up to 100 polls of 100 ms, about 10
 						// seconds. The loop also ends if the entry is removed meanwhile.
-						while (this.m_loadStatus.ContainsKey(pDocument) && this.m_loadStatus[pDocument] == AnnotationManager.LoadStatus.Canceling && num++ < 100)
+						while (this.GetLoadStatus(pDocument) == AnnotationManager.LoadStatus.Canceling && num++ < 100)
 						{
 							Thread.Sleep(100);
 						}
-						if (num >= 100)
+						if (this.GetLoadStatus(pDocument) == AnnotationManager.LoadStatus.Canceling)
 						{
 							return false;
 						}
@@ -226,7 +246,24 @@ namespace Mirilix.Framework.Support.Annotations
 
 		public void LoadAnnotationsReset(Document pDocument)
 		{
-			this.m_loadStatus.Remove(pDocument);
+			lock (this.m_loadStatus)
+			{
+				this.m_loadStatus.Remove(pDocument);
+			}
+		}
+
+		private bool TrySetLoadStatus(Document pDocument, AnnotationManager.LoadStatus pExpected, AnnotationManager.LoadStatus pValue)
+		{
+			lock (this.m_loadStatus)
+			{
+				AnnotationManager.LoadStatus loadStatus;
+				if (!this.m_loadStatus.TryGetValue(pDocument, out loadStatus) || loadStatus != pExpected)
+				{
+					return false;
+				}
+				this.m_loadStatus[pDocument] = pValue;
+				return true;
+			}
 		}
 
 		/// <summary>
