@@ -214,14 +214,14 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         }
 
         /// <summary>
-        /// Escape closes the popup without setting ForcedClose. RichTextControl.IsInputKey refuses
+        /// Escape closes the popup and sets ForcedClose. RichTextControl.IsInputKey refuses
         /// Escape, so this handler sees the key.
         /// </summary>
         void richTextControl_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {
-                PrivateClosePopup();
+                PrivateForceClosePopup();
             }
         }
 
