@@ -306,14 +306,15 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     vScrollBar.Minimum = 0;
                     vScrollBar.Maximum = lHeight;
                     // One page equals the control height. The stored offset is clamped so the last
-                    // page stays filled. That clamp can go negative when the content is shorter
+                    // page stays filled. That clamp stops at 0 when the content is shorter
                     // than the view.
                     vScrollBar.LargeChange = this.Height;
                     vScrollBar.SmallChange = 9;
 
                     if ( mVScrollValue > lHeight - vScrollBar.LargeChange )
                     {
-                        mVScrollValue = lHeight - vScrollBar.LargeChange;
+                        mVScrollValue = Math.Max(lHeight - vScrollBar.LargeChange, 0);
+                        vScrollBar.Value = mVScrollValue;
                     }
                 }
             }
