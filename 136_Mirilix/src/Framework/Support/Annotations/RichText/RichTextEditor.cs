@@ -3446,9 +3446,9 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             }
             else
             {
-                List<AElement> elements = this.ActiveElements;
-                // Empty text has no active elements, so the body's font is used. This adds to the
-                // shared ActiveElements list itself.
+                List<AElement> elements = new List<AElement>(this.ActiveElements);
+                // Empty text has no active elements, so the body's font is used. This adds to a
+                // copy, not the shared ActiveElements list.
                 if (myRichText.Count == 0)
                 {
                     elements.Add(myRichText.Body);
