@@ -120,12 +120,14 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             _source = (ITfSource)tInputProcessProfiles;
 
             uint tID;
-            Guid tGuid2 = TextFrameworkDeclarations.GUID_TFCAT_TIP_KEYBOARD;
+            Guid tGuid2 = typeof(ITfLanguageProfileNotifySink).GUID;
             _source.AdviseSink(ref tGuid2, this, out tID);
+            _languageSinkCookie = tID;
 
-            // _source holds the same COM object, so this only drops the extra reference from
-            // CreateInstance, assuming the cast shares the wrapper.
-            Marshal.ReleaseComObject(tInputProcessProfiles);
+            // _source holds the same COM object; the reference from CreateInstance is dropped only
+            // if the cast produced a separate wrapper.
+            if (!ReferenceEquals(tInputProcessProfiles, _source))
+                Marshal.ReleaseComObject(tInputProcessProfiles);
 
             _threadMgr.CreateDocumentMgr(out _documentMgr);
 
@@ -246,6 +248,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             _sinkServices = null;
             if (_source != null)
             {
+                _source.UnadviseSink(_languageSinkCookie);
+                _languageSinkCookie = 0;
                 Marshal.FinalReleaseComObject(_source);
                 _source = null;
             }
@@ -285,6 +289,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         private ITextStoreACPServices _sinkServices;
         private IntPtr _connPoint;
         private ITfSource _source;
+        private uint _languageSinkCookie;
         private bool _documentLocked;
         private TS_LF _lockFlags;
         private bool _wantExclusiveLock;
@@ -332,14 +337,13 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
         /// <summary>
         /// Accepts one sink: the same object again only updates the mask, a different one fails
-        /// with CONNECT_E_ADVISELIMIT, and only ITextStoreACPServices may be the first.
+        /// with CONNECT_E_ADVISELIMIT, and only ITextStoreACPSink may be the first.
         /// </summary>
         public void AdviseSink(ref Guid riid, object punk, TS_AS dwMask)
         {
             DoDebug("AdviseSink");
             IntPtr tIntPtr = Marshal.GetIUnknownForObject(punk);
 
-            Guid tIIDITextStoreACPServices = new Guid(TextFrameworkDeclarations.IID_ITextStoreACPServices);
             Win32Error tValue = Win32Error.E_INVALIDARG;
 
             // The comparison uses the raw IUnknown pointer because COM identity is defined by it.
@@ -352,7 +356,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             {
                 tValue = Win32Error.CONNECT_E_ADVISELIMIT;
             }
-            else if (riid.CompareTo(tIIDITextStoreACPServices) == 0)
+            else if (riid.CompareTo(typeof(ITextStoreACPSink).GUID) == 0)
             {
                 _adviseMask = (uint)dwMask;
                 _adviseUnk = tIntPtr;
@@ -381,6 +385,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
             if (tIntPtr == _adviseUnk)
             {
+                _adviseUnk = IntPtr.Zero;
+                _adviseMask = 0;
                 if (_sink != null)
                 {
                     Marshal.FinalReleaseComObject(_sink);
@@ -498,7 +504,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 // The cursor is the active end; if the anchor lies after it the cursor is the
                 // start, otherwise the end. Example: anchor 7, cursor 3 gives 3..7 with the start
                 // active.
-                tSelEnd = (tSelectionPos > pCursorPos) ? TsActiveSelEnd.TS_AE_END : TsActiveSelEnd.TS_AE_START;
+                tSelEnd = (tSelectionPos > pCursorPos) ? TsActiveSelEnd.TS_AE_START : TsActiveSelEnd.TS_AE_END;
                 if (tSelectionPos > pCursorPos)
                 {
                     int tTemp = tSelectionPos;
@@ -525,9 +531,9 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             DoDebug("SetSelection start: " + pSelection.acpStart.ToString() + " end:" + pSelection.acpEnd.ToString() + " AE:" + pSelection.style.ase.ToString());
             int tSelectionPos = pSelection.acpStart;
             int tCursorPos = pSelection.acpEnd;
-            // The editor keeps the active end as the cursor, so when the text service says the end
-            // is active the two ends are swapped.
-            if (pSelection.style.ase == TsActiveSelEnd.TS_AE_END)
+            // The editor keeps the active end as the cursor, so when the text service says the
+            // start is active the two ends are swapped.
+            if (pSelection.style.ase == TsActiveSelEnd.TS_AE_START)
             {
                 int tTemp = tSelectionPos;
                 tSelectionPos = tCursorPos;
@@ -685,7 +691,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             PDFRichText tRichText = _editor.RichText;
             bool tHasAttributes = false;
 
-            if (_editor.StyleQueue.Count > 0)
+            if (_editor.StyleQueue.Count > 0 && tInput.Length > 0)
             {
                 AElement tElement = null;
 
@@ -1454,6 +1460,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                                 _displayAttributeMgr.GetDisplayAttributeInfo(ref tGuid, out tDisplayAttributeInfo, out tGuidInfo);
                                 TF_DISPLAYATTRIBUTE tDisplayAttribute;
                                 tDisplayAttributeInfo.GetAttributeInfo(out tDisplayAttribute);
+                                Marshal.ReleaseComObject(tDisplayAttributeInfo);
                                 ITfRangeACP tRangeACP = (ITfRangeACP)tRange;
                                 int tStart;
                                 int tLength;
@@ -1466,9 +1473,11 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     }
 
                     Marshal.ReleaseComObject(tPropertyValues);
+                    Marshal.ReleaseComObject(tRange);
                 }
                 Marshal.ReleaseComObject(tRanges);
                 Marshal.ReleaseComObject(tCompositionRange);
+                Marshal.ReleaseComObject(tProperty);
             }
             return tAttributes;
         }
