@@ -127,7 +127,7 @@ namespace Mirilix.Framework.Support.AutoComplete
 
         internal void ShowManageAutocomplete()
         {
-            DialogManageAutoComplete dlg = new DialogManageAutoComplete();
+            using DialogManageAutoComplete dlg = new DialogManageAutoComplete();
             dlg.ShowDialog();
         }
 
