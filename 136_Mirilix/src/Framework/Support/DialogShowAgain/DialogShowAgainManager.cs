@@ -204,6 +204,7 @@ namespace Mirilix.Framework.Support.DialogShowAgain
                 bool showAgainUpdated = true;
                 if (dialogResult != DialogResult.Cancel)
                     showAgainUpdated = !dialog.CheckBoxValue;
+                dialog.Dispose();
 
                 // The result is stored even when the prompt stays visible, so a later suppression
                 // can reuse it.
