@@ -19,6 +19,9 @@ namespace Mirilix.Framework.Support.Frame
     internal static int CAPTION_BUTTON_GLYPH_CONTENT_WIDTH = 12;
     internal static int CAPTION_BUTTON_GLYPH_CONTENT_HEIGHT = 16;
     internal static int CAPTION_BUTTON_HIGHLIGHT_HEIGHT = 3;
+
+    // The static sizes above are scaled once for the process, not per instance.
+    private static bool s_dpiScaled;
     // Space between the buttons and the frame's right edge while the frame is restored: its border.
     internal static int _captionRightOffsetY = 3;
 
@@ -43,10 +46,14 @@ namespace Mirilix.Framework.Support.Frame
       // The scale is horizontal DPI over 96. At 144 DPI it is 1.5, so 72x16 becomes 108x24; the
       // casts truncate.
       float dpiScaleValue = dpiSize.Width / 96f;
-      CAPTION_BUTTON_WIDTH = (int)(CAPTION_BUTTON_WIDTH * dpiScaleValue);
-      CAPTION_BUTTON_HEIGHT = (int)(CAPTION_BUTTON_HEIGHT * dpiScaleValue);
-      CAPTION_BUTTON_GLYPH_CONTENT_WIDTH = (int)(CAPTION_BUTTON_GLYPH_CONTENT_WIDTH * dpiScaleValue);
-      CAPTION_BUTTON_GLYPH_CONTENT_HEIGHT = (int)(CAPTION_BUTTON_GLYPH_CONTENT_HEIGHT * dpiScaleValue);
+      if (!s_dpiScaled)
+      {
+        s_dpiScaled = true;
+        CAPTION_BUTTON_WIDTH = (int)(CAPTION_BUTTON_WIDTH * dpiScaleValue);
+        CAPTION_BUTTON_HEIGHT = (int)(CAPTION_BUTTON_HEIGHT * dpiScaleValue);
+        CAPTION_BUTTON_GLYPH_CONTENT_WIDTH = (int)(CAPTION_BUTTON_GLYPH_CONTENT_WIDTH * dpiScaleValue);
+        CAPTION_BUTTON_GLYPH_CONTENT_HEIGHT = (int)(CAPTION_BUTTON_GLYPH_CONTENT_HEIGHT * dpiScaleValue);
+      }
 
       // reset button states
       m_hoverButton = ButtonStateEnum.None;
