@@ -471,7 +471,8 @@ namespace Mirilix.Framework.Support.Frame
 
 			// Alpha 254 rather than 255; the bottom line is the row covered by the one-pixel DWM
 			// margin.
-			e.Graphics.DrawLine(new Pen(Color.FromArgb(254, color)), 0, Height - 1, Width - 1, Height - 1);
+			using Pen pen = new Pen(Color.FromArgb(254, color));
+			e.Graphics.DrawLine(pen, 0, Height - 1, Width - 1, Height - 1);
 
 			Color fade = FadeColor;
 			// The caption gradient is drawn only when FadeColor differs from BorderColor.
@@ -486,7 +487,7 @@ namespace Mirilix.Framework.Support.Frame
 
 				if (infobar > 0)
 				{
-					LinearGradientBrush brush3 = new LinearGradientBrush(new Point(0, 0), new Point(0, infobar), fade, color);
+					using LinearGradientBrush brush3 = new LinearGradientBrush(new Point(0, 0), new Point(0, infobar), fade, color);
 					e.Graphics.FillRectangle(brush3, new Rectangle(0, 0, Width, infobar));
 				}
 			}
@@ -586,10 +587,16 @@ namespace Mirilix.Framework.Support.Frame
 											switch (dockLoc)
 											{
 												case FormCustomFrame.TaskBarDock.Left:
+													deltaX = taskbarWidth;
+													deltaW = -taskbarWidth;
+													break;
 												case FormCustomFrame.TaskBarDock.Right:
 													deltaW = -taskbarWidth;
 													break;
 												case FormCustomFrame.TaskBarDock.Top:
+													deltaY = taskbarWidth;
+													deltaH = -taskbarWidth;
+													break;
 												case FormCustomFrame.TaskBarDock.Bottom:
 													deltaH = -taskbarWidth;
 													break;
