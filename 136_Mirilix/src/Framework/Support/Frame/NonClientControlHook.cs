@@ -75,7 +75,7 @@ namespace Mirilix.Framework.Support.Frame
 										short num = (short)(lParam2 & 65535);
 										short num2 = (short)(lParam2 >> 16 & 65535);
 										Rectangle rectangle = this.control.Bounds;
-										rectangle = this.control.RectangleToScreen(rectangle);
+										rectangle = this.control.Parent != null ? this.control.Parent.RectangleToScreen(rectangle) : rectangle;
 										// Transparent only in the 16x16 square at the bottom-right
 										// corner of the control, so the form can resize from
 										// there.
