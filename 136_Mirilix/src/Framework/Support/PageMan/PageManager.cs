@@ -237,8 +237,11 @@ namespace Mirilix.Framework.Support.PageMan
             Redline.Core.Documents.DoDebug("PMC GC Time", gcTime.TotalMilliseconds.ToString());
             Redline.Core.Documents.DoDebug("PMC TotalPages", pageItems.Keys.Count.ToString());
             Redline.Core.Documents.DoDebug("PMC LoadedPages", loadedPageCount + ShowPages(stillAttached));
-            Redline.Core.Documents.DoDebug("PMC pro Thumb", protectedThumbnailPages.Count + ShowPages(protectedThumbnailPages));
-            Redline.Core.Documents.DoDebug("PMC pro Search", searchResultPages.Count + ShowPages(searchResultPages));
+            lock (syncRoot)
+            {
+                Redline.Core.Documents.DoDebug("PMC pro Thumb", protectedThumbnailPages.Count + ShowPages(protectedThumbnailPages));
+                Redline.Core.Documents.DoDebug("PMC pro Search", searchResultPages.Count + ShowPages(searchResultPages));
+            }
             // hitCount counts calls to PageCollection and is used only in this debug output.
             Redline.Core.Documents.DoDebug("PMC HitCount", (++hitCount).ToString());
         }
@@ -254,6 +257,12 @@ namespace Mirilix.Framework.Support.PageMan
             {
                 var thumbnailSpace = 0;
                 var thumbnailPages = new List<Page>();
+                List<Page> protectedPages;
+
+                lock (syncRoot)
+                {
+                    protectedPages = new List<Page>(protectedThumbnailPages);
+                }
 
                 foreach (Document document in Redline.Core.Documents)
                 {
@@ -262,7 +271,7 @@ namespace Mirilix.Framework.Support.PageMan
                         foreach (Page page in document.DocCatalog.Pages)
                         {
                             if (page.HasCachedImage(PageCachedImageType.Thumbnail) &&
-                                !protectedThumbnailPages.Contains(page))
+                                !protectedPages.Contains(page))
                             {
                                 BBSize thumbnailSize = page.ThumbnailSize;
                                 // Example: a 200x260 thumbnail counts 200*260*4 = 208,000 bytes.
@@ -455,6 +464,7 @@ namespace Mirilix.Framework.Support.PageMan
             // Process PagedMemorySize64 is used as the measure of memory pressure. Above
             // 400,000,000 bytes the collection is forced with the memory flag set.
             var allocatedPageBytes = currentProcess.PagedMemorySize64; // current process size in bytes
+            currentProcess.Dispose();
 
             // The check uses the global count across all items, so it includes pages of every
             // document.
@@ -599,19 +609,22 @@ namespace Mirilix.Framework.Support.PageMan
 
             List<Page> pageList = null;
 
-            if (!viewedPages.TryGetValue(pDocumentView, out pageList))
+            lock (syncRoot)
             {
-                pageList = new List<Page>();
-                viewedPages[pDocumentView] = pageList;
-            }
-
-            pageList.Clear();
-
-            if (pPageViewList != null)
-            {
-                foreach (PageView pageView in pPageViewList)
+                if (!viewedPages.TryGetValue(pDocumentView, out pageList))
                 {
-                    pageList.Add(pageView.Page);
+                    pageList = new List<Page>();
+                    viewedPages[pDocumentView] = pageList;
+                }
+
+                pageList.Clear();
+
+                if (pPageViewList != null)
+                {
+                    foreach (PageView pageView in pPageViewList)
+                    {
+                        pageList.Add(pageView.Page);
+                    }
                 }
             }
 
@@ -622,14 +635,17 @@ namespace Mirilix.Framework.Support.PageMan
         {
             collectionTimer.Stop();
 
-            if (pPageList != null)
+            lock (syncRoot)
             {
-                // The caller's list is kept by reference rather than copied.
-                protectedThumbnailPages = pPageList;
-            }
-            else
-            {
-                protectedThumbnailPages.Clear();
+                if (pPageList != null)
+                {
+                    // The caller's list is kept by reference rather than copied.
+                    protectedThumbnailPages = pPageList;
+                }
+                else
+                {
+                    protectedThumbnailPages.Clear();
+                }
             }
 
             collectionTimer.Start();
@@ -639,13 +655,16 @@ namespace Mirilix.Framework.Support.PageMan
         {
             collectionTimer.Stop();
 
-            if (pPageList != null)
+            lock (syncRoot)
             {
-                searchResultPages = pPageList;
-            }
-            else
-            {
-                searchResultPages.Clear();
+                if (pPageList != null)
+                {
+                    searchResultPages = pPageList;
+                }
+                else
+                {
+                    searchResultPages.Clear();
+                }
             }
 
             collectionTimer.Start();
