@@ -3,6 +3,7 @@ namespace Mirilix.Framework.Support.PageMan
     #region
 
     using System;
+    using System.Threading;
 
     using DradeZa;
 
@@ -10,7 +11,7 @@ namespace Mirilix.Framework.Support.PageMan
 
     /// <summary>
     /// Tracks one page's loaded state and when it was last activated. LOADED_PAGES is a
-    /// process-wide count of items marked loaded, and it is not updated atomically.
+    /// process-wide count of items marked loaded, and it is updated atomically.
     /// </summary>
     internal class PageManagerItem
     {
@@ -43,7 +44,7 @@ namespace Mirilix.Framework.Support.PageMan
             activatedTime = DateTime.Now;
             viewTime = pTimeSpan;
             loaded = true;
-            LOADED_PAGES++;
+            Interlocked.Increment(ref LOADED_PAGES);
         }
 
         /// <summary>
@@ -54,7 +55,7 @@ namespace Mirilix.Framework.Support.PageMan
         {
             if (loaded)
             {
-                loaded = false;  LOADED_PAGES--;
+                loaded = false;  Interlocked.Decrement(ref LOADED_PAGES);
             }
         }
 
@@ -80,8 +81,8 @@ namespace Mirilix.Framework.Support.PageMan
         /// Both methods do nothing if the item is already in that state, so the count is never
         /// changed twice.
         /// </summary>
-        internal void MarkUnloaded() { if (!loaded) return; loaded = false; LOADED_PAGES--; }
-        internal void MarkLoaded() { if (loaded) return; LOADED_PAGES++; loaded = true; }
+        internal void MarkUnloaded() { if (!loaded) return; loaded = false; Interlocked.Decrement(ref LOADED_PAGES); }
+        internal void MarkLoaded() { if (loaded) return; Interlocked.Increment(ref LOADED_PAGES); loaded = true; }
         internal void Activate()
         {
             activatedTime = DateTime.Now;
