@@ -292,16 +292,19 @@ namespace Mirilix.Framework.Support.Preferences
                 PDFUtil.Report.Err(error, Properties.Resources.StrErrorLoadingUserPreferences);
 
                 // Recovery deletes the broken file and promotes the backup, then loads again; if
-                // no backup exists, Deploy copies the default file again on the retry. The empty
-                // catch keeps recovery failures from escaping.
+                // no backup exists, Deploy copies the default file again on the retry, unless the
+                // failed file was itself that default copy. The empty catch keeps recovery
+                // failures from escaping.
                 try {
+                    bool retry = File.Exists(PreferenceCan.PREFERENCE_LOCATION_BACKUP) || (File.Exists(PreferenceCan.PREFERENCE_LOCATION) && !mFirstLaunch);
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION))
                         File.Delete(PreferenceCan.PREFERENCE_LOCATION);
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION_BACKUP))
                         File.Move(PreferenceCan.PREFERENCE_LOCATION_BACKUP, PreferenceCan.PREFERENCE_LOCATION);
 
                     // try loading the data again
-                    Load();
+                    if (retry)
+                        Load();
                 } catch {
                 }
             }
@@ -349,6 +352,7 @@ namespace Mirilix.Framework.Support.Preferences
 
         public void Save()
         {
+            FileStream stream = null;
             try {
                 // make sure the file directory exists, if not then create it
                 if (!Directory.Exists(Path.GetDirectoryName(PreferenceCan.PREFERENCE_LOCATION)))
@@ -356,17 +360,17 @@ namespace Mirilix.Framework.Support.Preferences
 
                 // make a copy of the preference file
                 try {
-                    // The current file is moved to the backup before writing, so a failed write
+                    // The current file is copied to the backup before writing, so a failed write
                     // still leaves the previous settings in the backup for Load to recover.
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION)) {
                         if (File.Exists(PreferenceCan.PREFERENCE_LOCATION_BACKUP))
                             File.Delete(PreferenceCan.PREFERENCE_LOCATION_BACKUP);
-                        File.Move(PreferenceCan.PREFERENCE_LOCATION, PreferenceCan.PREFERENCE_LOCATION_BACKUP);
+                        File.Copy(PreferenceCan.PREFERENCE_LOCATION, PreferenceCan.PREFERENCE_LOCATION_BACKUP, true);
                     }
                 } catch { }
 
                 // create a temp file
-                FileStream stream = new FileStream(PreferenceCan.PREFERENCE_LOCATION_TEMP, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                stream = new FileStream(PreferenceCan.PREFERENCE_LOCATION_TEMP, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                 XmlTextWriter writer = new XmlTextWriter(stream, System.Text.Encoding.UTF8);
                 writer.Formatting = Formatting.Indented;
                 writer.Indentation = 2;
@@ -415,6 +419,8 @@ namespace Mirilix.Framework.Support.Preferences
             // try to delete the file
             try {
                 // Runs even after a failed save so a partial temp file does not remain.
+                if (stream != null)
+                    stream.Close();
                 if (File.Exists(PreferenceCan.PREFERENCE_LOCATION_TEMP))
                     File.Delete(PreferenceCan.PREFERENCE_LOCATION_TEMP);
             } catch { }
