@@ -546,8 +546,9 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                                 }
 
                                 pProcDialog.Message = string.Format(Properties.Resources.StrReducingFileSize, Path.GetFileName(lDocument.FileName));
-                                // A false result, or a cancel, makes the finally block roll back
-                                // the transaction and stop the batch afterwards.
+                                // A false result, a cancel or a throw from Apply makes the finally
+                                // block roll back the transaction and stop the batch afterwards.
+                                this.cFReduced = false;
                                 this.cFReduced = docData.Apply(ref this.cFDialogCanceled, ReduceFileSizeController.cFProgressID);
 
                             }
