@@ -284,8 +284,8 @@ namespace Mirilix.Framework.Support.Search
 					try
 					{
 						// Pages are entered 1-based and stored 0-based, so "page 3 in a.pdf" gives
-						// index 2. Input such as "0" or "-4" parses without error and gives a
-						// negative index.
+						// index 2. Input such as "0" or "-4" gives a negative index and is
+						// rejected below.
 						page2 = int.Parse(tempPage) - 1;
 					}
 					catch (Exception e)
@@ -295,6 +295,12 @@ namespace Mirilix.Framework.Support.Search
 						else
                             this.tooltipPath = Properties.Resources.StrInvalidSyntax + " -> page [#] in [filename]";
 
+						return false;
+					}
+
+					if (page2 < 0)
+					{
+                        this.tooltipPath = Properties.Resources.StrInvalidSyntax + " -> page [#] in [filename]";
 						return false;
 					}
 
