@@ -23,7 +23,7 @@ namespace Mirilix.Framework.Support.Search
 
 		public PropertyComparer(PropertyDescriptor property, ListSortDirection direction)
 		{
-			this.property = property;
+			this.SetProperty(property);
 			Type type = typeof(Comparer<>).MakeGenericType(new Type[]
 			{
 				property.PropertyType
