@@ -78,13 +78,11 @@ namespace Mirilix.Framework.Support.Search
                         else if ((this.document.DocSecurityFlags.HasRestrictions || this.document.DocCatalog.PDFArchiveFormatIsLocked) && !this.document.DocSecurityFlags.CanEdit)
                         {
                             // restricted
+                            this.document.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
 
                             if (this.document.Documents == pTempDocuments)
                             {
-                                // The checkout is released only for documents in the temporary
-                                // collection; otherwise a checkout just taken stays in place.
-                                this.document.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
-
+                                // Only documents in the temporary collection are closed here.
                                 pTempDocuments.Close(this.document);
                             }
                             return null;
