@@ -52,6 +52,7 @@ namespace Mirilix.Framework.Support.Search
             try
             {
                 DradeZa.Documents.DocumentOpenResultEnu result;
+                bool checkoutStarted = false;
                 this.alreadyOpen = true;
 
                 // A document already loaded by the editor is reused, so its open state and unsaved
@@ -103,6 +104,7 @@ namespace Mirilix.Framework.Support.Search
                             // Checkout runs through the invoker, and its result is not checked
                             // here.
                             Redline.Core.Container.GetInvoker().Invoke(new Handler(this.StartCheckout));
+                            checkoutStarted = true;
                         }
                         else
                         {
@@ -129,6 +131,11 @@ namespace Mirilix.Framework.Support.Search
                     sb.AppendFormat(Properties.Resources.StrTheFileIsProtectedBatch,
                         Path.GetFileName(this.document.FileName),
                         Properties.Resources.StrBatchLink);
+
+                    if (checkoutStarted)
+                    {
+                        this.document.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
+                    }
 
                     // Only documents opened into the temporary collection are closed; a document
                     // the user has open stays open.
