@@ -22,7 +22,8 @@ namespace Mirilix.Framework.Support.SpellCheck {
 
             /// <summary>
             /// Begin is the index of the word's first character in the rich text; End is the index
-            /// of the terminating space, CR or punctuation, so the word covers [Begin, End).
+            /// of the terminating space, CR or punctuation, or of a dropped trailing apostrophe, so
+            /// the word covers [Begin, End).
             /// </summary>
             public RichTextSpellingWord(string pWord, int pBegin, int pEnd)
                 : base(pWord) {
@@ -431,12 +432,13 @@ namespace Mirilix.Framework.Support.SpellCheck {
                         foundChar = true;
 
                     string word = charBuilder.ToString();
+                    int endPosition = n;
 
                     // A trailing apostrophe is dropped, e.g. a possessive "dogs'" is checked as
                     // "dogs".
                     if (word.EndsWith("'")) {
                         word = word.Substring(0, word.Length - 1);
-                        startPosition--;
+                        endPosition--;
                     }
 
                     if (!foundChar) {
@@ -445,7 +447,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
                         // not reported.
                         if ((pSkipPosition == -1 || pSkipPosition < startPosition || pSkipPosition >= n)
                             && !Redline.Core.SpellManager.Checker.IsCorrect(word)) {
-                            pWords.Add(new SpellChecker.RichTextSpellingWord(word, startPosition, n));
+                            pWords.Add(new SpellChecker.RichTextSpellingWord(word, startPosition, endPosition));
                         }
                     }
 
