@@ -56,8 +56,13 @@ namespace Mirilix.Framework.Support.SpellCheck {
         /// </summary>
         public SpellDictionary ImportDictionary(string pFileName) {
             try {
-                if (this.mo_LocalDictionaries == null)
-                    loadLocalDictionaries();
+                if (this.mo_LocalDictionaries == null) {
+                    try {
+                        loadLocalDictionaries();
+                    } catch (Exception ex) {
+                        PDFUtil.Report.Err(ex);
+                    }
+                }
 
                 if (!File.Exists(pFileName))
                     return null;
@@ -107,8 +112,8 @@ namespace Mirilix.Framework.Support.SpellCheck {
                 Directory.CreateDirectory(directory);
 
                 // Setup Input Stream
-                FileStream instream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-                ICSharpCode.SharpZipLib.Zip.ZipInputStream zipinstream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(instream);
+                using FileStream instream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                using ICSharpCode.SharpZipLib.Zip.ZipInputStream zipinstream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(instream);
 
                 // For each file in the zip archive
                 ICSharpCode.SharpZipLib.Zip.ZipEntry theEntry;
@@ -119,7 +124,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
                     string fileName = Path.GetFileName(theEntry.Name);
                     string destPath = directory + "\\" + fileName;
                     if (!String.IsNullOrEmpty(fileName)) {
-                        FileStream outstream = new FileStream(destPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                        using FileStream outstream = new FileStream(destPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
 
                         int size = 4096;
                         byte[] data = new byte[4096];
