@@ -59,11 +59,11 @@ namespace Mirilix.Framework.Support.TSF
 		void GetAppProperty([In] ref Guid guidProp,[MarshalAs(UnmanagedType.Interface)] out ITfReadOnlyProperty ppProp);
 
 		/// <summary>
-		/// Only prgProp carries LPArray marshalling; each count argument must equal the length of
-		/// its own array.
+		/// Both prgProp and prgAppProp carry LPArray marshalling; each count argument must equal
+		/// the length of its own array.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-		void TrackProperties([In][MarshalAs(UnmanagedType.LPArray)] ref Guid[] prgProp,[In] uint cProp,[In] ref Guid[] prgAppProp,[In] uint cAppProp,[MarshalAs(UnmanagedType.Interface)] out ITfReadOnlyProperty ppProperty);
+		void TrackProperties([In][MarshalAs(UnmanagedType.LPArray)] ref Guid[] prgProp,[In] uint cProp,[In][MarshalAs(UnmanagedType.LPArray)] ref Guid[] prgAppProp,[In] uint cAppProp,[MarshalAs(UnmanagedType.Interface)] out ITfReadOnlyProperty ppProperty);
 
 		[MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
 		void EnumProperties([MarshalAs(UnmanagedType.Interface)] out IEnumTfProperties ppEnum);
