@@ -99,15 +99,14 @@ public interface ITfInputProcessorProfilesEx : ITfInputProcessorProfiles
         [MarshalAs(UnmanagedType.Bool)] out bool pfEnable);
 
     /// <summary>
-    /// Despite the verb in its name, this declaration reports the flag through an out bool. It sets
-    /// nothing.
+    /// The flag is passed by value and sets whether the profile is enabled by default.
     /// </summary>
     [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
     void EnableLanguageProfileByDefault(
         [In] ref Guid rclsid,
         [In] LanguageID langid,
         [In] ref Guid guidProfile,
-        [MarshalAs(UnmanagedType.Bool)] out bool fEnable);
+        [In] [MarshalAs(UnmanagedType.Bool)] bool fEnable);
 
     /// <summary>
     /// The keyboard layout handle is passed as a 32-bit uint.
