@@ -45,7 +45,7 @@ namespace Mirilix.Framework.Support.TSF
         TS_E_SYNCHRONOUS = 0x00040208,
 
         /// <summary>Lock was granted. Operation will occur asynchronously.</summary>
-        TS_S_ASYNC = 0x01,
+        TS_S_ASYNC = 0x00040300,
     }
 
     /// <summary>
