@@ -293,7 +293,7 @@ namespace Mirilix.Framework.Support
             }
 
             Page page = context.ActivePage;
-            PDFTextData pTDA = page.TextData;
+            PDFTextData pTDA = page != null ? page.TextData : null;
 
             if (pTDA != null)
             {
@@ -350,7 +350,11 @@ namespace Mirilix.Framework.Support
         /// </summary>
         public void CopyText()
         {
-            Clipboard.SetData(DataFormats.Text, this.SelectedText);
+            string text = this.SelectedText;
+            if (text != null)
+            {
+                Clipboard.SetData(DataFormats.Text, text);
+            }
         }
 
         public bool IsTextSelected()
