@@ -292,6 +292,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 							}
 							catch ( Exception pEx )
 							{
+                                pLogsValid = false;
                                 PDFUtil.Report.Err(pEx);
 							}
 						}
