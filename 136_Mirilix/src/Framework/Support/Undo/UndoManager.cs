@@ -465,7 +465,7 @@ namespace Mirilix.Framework.Support.Undo
 
 			UndoDocument doc;
 			// A document with no entry gives false rather than throwing.
-			return m_pDictionary.TryGetValue(pDoc, out doc) && doc.Undo();
+			return pDoc != null && m_pDictionary.TryGetValue(pDoc, out doc) && doc.Undo();
 		}
 
 		public bool Redo()
@@ -483,7 +483,7 @@ namespace Mirilix.Framework.Support.Undo
 			if (interception) return interception;
 
 			UndoDocument doc;
-			return m_pDictionary.TryGetValue(pDoc, out doc) && doc.Redo();
+			return pDoc != null && m_pDictionary.TryGetValue(pDoc, out doc) && doc.Redo();
 		}
 
 		public void BuildUndoMenuItems(Document pDoc, ToolStripDropDownItem pToolStripButton)
