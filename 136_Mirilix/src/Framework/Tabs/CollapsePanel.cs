@@ -44,6 +44,7 @@ namespace Mirilix.Framework.Tabs {
             HeaderPaddingOffset = 8;
 
             ControlAdded += new ControlEventHandler(CollapsePanel_ControlAdded);
+            ControlRemoved += new ControlEventHandler(CollapsePanel_ControlRemoved);
             HandleCreated += new EventHandler(CollapsePanel_HandleCreated);
             SkipSuspendResumeOnCollapseChange = false;
 
@@ -138,6 +139,10 @@ namespace Mirilix.Framework.Tabs {
         }
         private void CollapsePanel_ControlAdded(Object pSender, ControlEventArgs pArgs) {
             pArgs.Control.EnabledChanged += new EventHandler(pAddedControl_EnabledChanged);
+        }
+
+        private void CollapsePanel_ControlRemoved(Object pSender, ControlEventArgs pArgs) {
+            pArgs.Control.EnabledChanged -= new EventHandler(pAddedControl_EnabledChanged);
         }
 
         /// <summary>
