@@ -192,6 +192,8 @@ namespace Mirilix.Framework.Tabs
         {
             // Entering the console ends an active rich text edit so typed keys go to the console
             // and not to the document.
+            if (Redline.Core == null)
+                return;
             AEditRichText lEdit = Redline.Core.InputManager.CurrentInteraction as AEditRichText;
             if (lEdit != null)
             {
@@ -205,6 +207,14 @@ namespace Mirilix.Framework.Tabs
         /// <param name="disposing">Flag to indicate whether this was called from user code.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                JavaScriptContext.OnError -= JavaScriptContext_OnError;
+                if (Redline.Core != null)
+                {
+                    Redline.Core.OnColorUpdate -= Core_OnColorUpdate;
+                }
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
