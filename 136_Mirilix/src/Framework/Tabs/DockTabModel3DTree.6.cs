@@ -24,6 +24,7 @@ namespace Mirilix.Framework.Tabs
             dialog.Message = Resources.StrProcessing;
             dialog.OnProgressProcess += CopyViewsProcess;
             dialog.ShowDialog();
+            dialog.Dispose();
 
             BB3DControl displayControl = GetActive3DControl();
             // apy and apz stay null when no scene was available, in which case nothing is copied.
