@@ -82,9 +82,9 @@ namespace Mirilix.Framework.Tabs
         #region Event Handlers
         void OnBeforeCheckInDMS(ADMSDocument pDocument)
         {
-            // BeginInvoke queues the DMS save check on the UI thread and returns at once, so the
-            // check-in does not wait for it.
-            Redline.Core.GetInvoker().BeginInvoke(new HandlerADMSDocument(pageSetView.PageSetBEXFile.CheckSaveDMS), new object[] { pDocument });
+            // Invoke runs the DMS save check on the UI thread and blocks, so the check-in waits
+            // for it.
+            Redline.Core.GetInvoker().Invoke(new HandlerADMSDocument(pageSetView.PageSetBEXFile.CheckSaveDMS), new object[] { pDocument });
         }
 
         void OnBeforeUndoDMSCheckout(ADMSDocument pDocument)
@@ -202,11 +202,14 @@ namespace Mirilix.Framework.Tabs
         private void OnDocClosed(DradeZa.Document pDocument, bool bCanceled)
         {
             // When called off the UI thread, the set file is updated through a queued call; on the
-            // UI thread, PageSetBEXFile.OnDocClosed is not called from here and only the view is
-            // repainted.
+            // UI thread, PageSetBEXFile.OnDocClosed is called directly.
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(new HandlerDocument(pageSetView.PageSetBEXFile.OnDocClosed), new object[] { pDocument });
+            }
+            else
+            {
+                pageSetView.PageSetBEXFile.OnDocClosed(pDocument);
             }
             pageSetView.Invalidate();
         }
@@ -1273,8 +1276,8 @@ namespace Mirilix.Framework.Tabs
                     refocusItems = pageSetView.GetPageSetItemsView();
                     // The first right-click item is still visible after the refresh, so the view
                     // is left where it is; the top level is reset only when that item has dropped
-                    // out of the visible list.
-                    if (refocusItems.IndexOf(itemList[0]) < 0)
+                    // out of the visible list and was a top-level item.
+                    if (refocusItems.IndexOf(itemList[0]) < 0 && anchorIndex >= 0)
                     {
                         // refocus on the item.
                         pageSetView.VerifyPageVisible(pageSetView.PageSetBEXFile.PageSetList[anchorIndex]);
