@@ -208,6 +208,7 @@ namespace Mirilix.Framework.Tabs.Layers
                         {
                             case LayerSelectionType.None:
                                 pictureBoxCheck.Visible = true;
+                                pictureBoxCheck.Image = Mirilix.Properties.Resources.checkmark;
                                 break;
                             case LayerSelectionType.Both:
                                 pictureBoxCheck.Visible = true;
