@@ -51,6 +51,8 @@ namespace Mirilix.Framework.Tabs.Layers
     private int m_iHeight = -1;
     ///<summary>Indicates whether this is the active layer</summary>
     private Boolean m_bActive = false;
+    ///<summary>Read-only state requested by the caller, before the group's lock is applied</summary>
+    private Boolean m_bRequestedReadOnly = false;
     ///<summary>The type of mark to display for Layers</summary>
     private LayerDragTargetEnum m_oDragTarget = LayerDragTargetEnum.None;
     ///<summary>Text offset set to 4</summary>
@@ -63,6 +65,7 @@ namespace Mirilix.Framework.Tabs.Layers
 		{
 			m_oOCOrder = pOCOrder;
 			m_oAnnotation = null;
+			m_bRequestedReadOnly = pReadOnly;
 			m_oOCGroup = pOCOrder != null ? pOCOrder.OCGroup : null; 
 
 			m_bCheckMarkSimple = true;
@@ -91,6 +94,7 @@ namespace Mirilix.Framework.Tabs.Layers
 
 			m_oAnnotation = pAnnotation;
 			m_oOCOrder = null;
+			m_bRequestedReadOnly = pReadOnly;
 			if (m_oAnnotation != null)
 			{
 				// An annotation without a group leaves the item unchecked and with no group.
@@ -139,7 +143,9 @@ namespace Mirilix.Framework.Tabs.Layers
 				{
 					// This getter also writes m_bReadOnly, so reading Locked refreshes the
 					// read-only state.
-					return m_bReadOnly = ((OCGroup)m_oOCGroup).Locked;
+					Boolean bLocked = ((OCGroup)m_oOCGroup).Locked;
+					m_bReadOnly = m_bRequestedReadOnly || bLocked;
+					return bLocked;
 				}
 				return false;
 			}
@@ -554,7 +560,7 @@ namespace Mirilix.Framework.Tabs.Layers
 
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return OCGroup == null ? 0 : OCGroup.GetHashCode();
     }
 
     public override ATLSubItem Clone()
@@ -562,11 +568,11 @@ namespace Mirilix.Framework.Tabs.Layers
       TLSubItemLayer clone = null;
       if (m_oAnnotation != null)
       {
-        clone = new TLSubItemLayer(m_oAnnotation, m_bHasCheckMark, m_bReadOnly, m_iHeight);
+        clone = new TLSubItemLayer(m_oAnnotation, m_bHasCheckMark, m_bRequestedReadOnly, m_iHeight);
       }
       else
       {
-        clone = new TLSubItemLayer(m_oOCOrder, m_bHasCheckMark, m_bReadOnly, m_iHeight);
+        clone = new TLSubItemLayer(m_oOCOrder, m_bHasCheckMark, m_bRequestedReadOnly, m_iHeight);
       }
 
       clone.m_oTLView = this.m_oTLView;
