@@ -899,7 +899,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			int count = pTotalsHeader.Count;
 			if (count > 0)
 			{
-				num += FontRenderer.MeasureStringWidth(font2.Font, " ", 10) * 10f * (float)count - 1f;
+				num += FontRenderer.MeasureStringWidth(font2.Font, " ", 10) * 10f * (float)(count - 1);
 				PDFContentBuilder pCB = m_oReportBuilder.PCB;
 				pCB.BeginText();
 				pCB.TextStartLine(m_fWidth - m_fMarginRight - num, pHeaderOffset);
@@ -977,7 +977,14 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				{
 					float pHeaderOffset = 0f;
 					int pLevel2 = pLevel + 1;
-					ProcessNode(pTLView, child, ref pIndex, pLevel2, pFirstNode: false, 0f, ref pHeaderOffset);
+					if (m_bUseInternationalVersion)
+					{
+						ProcessNodeInternationalized(pTLView, child, ref pIndex, pLevel2, pFirstNode: false, 0f, ref pHeaderOffset);
+					}
+					else
+					{
+						ProcessNode(pTLView, child, ref pIndex, pLevel2, pFirstNode: false, 0f, ref pHeaderOffset);
+					}
 					int num;
 					// After each child, anchors deeper than that child are dropped, so a sibling's
 					// connector attaches to the right parent.
