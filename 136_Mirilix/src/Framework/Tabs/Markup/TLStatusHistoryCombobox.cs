@@ -286,6 +286,8 @@ namespace Mirilix.Framework.Tabs.Markup
                     //offlinemode... don't be afraid..just retrieve the default state model.
                     string sDefaultStateModelKey = APreferences.Keg.DefaultStateModel;
                     AStateModel assDef = m_pAnnMarkup.Document.StateModels[sDefaultStateModelKey];
+                    if (assDef == null)
+                        assDef = m_pAnnMarkup.Document.StateModels[APreferences.Keg.DefaultStateModel_Default];
                     string sText = assDef != null ? assDef.LookupUIText(assDef.DefaultState) : string.Empty;
                     return sText;
                 }
@@ -330,7 +332,7 @@ namespace Mirilix.Framework.Tabs.Markup
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return StateLatest.GetHashCode();
         }
 
         /// <summary>
