@@ -129,9 +129,9 @@ namespace Mirilix.Framework.Tabs.Markup
                 pPDFGraphics.ScaleTransform(Redline.BaseScaleX, Redline.BaseScaleY);
 
                 m_renderer.WordWrapMode = m_oTLView.WordWrap ? ARTRenderer.WordWrapModeEnu.Normal : ARTRenderer.WordWrapModeEnu.LineReturnsOnly;
-                // m_iReferenceHeight is already in unscaled units, so dividing it by the Y scale
-                // again shrinks the layout height whenever the scale is not 1.
-                m_renderer.RectangleF = new BBRectangleF(0, 0, Width / Redline.BaseScaleX, m_iReferenceHeight / Redline.BaseScaleY);
+                // m_iReferenceHeight is already in unscaled units, so it is used as the layout
+                // height directly.
+                m_renderer.RectangleF = new BBRectangleF(0, 0, Width / Redline.BaseScaleX, m_iReferenceHeight);
                 m_renderer.Render(pPDFGraphics, pActive ? ARTRenderer.RenderModeEnu.Selected : ARTRenderer.RenderModeEnu.Normal);
 
                 pPDFGraphics.SmoothingMode = PDFSmoothingMode.None;
