@@ -107,7 +107,7 @@ namespace Mirilix.Framework.Tabs.Model3D
 			int l_iWidth = TextRenderer.MeasureText( g, m_strText2, m_oParent.Font,
 				l_oMaxdSize, l_iFlags ).Width;
 
-			l_oTextRect = new Rectangle( l_oTextRect.X, l_oTextRect.Y, l_iWidth, l_oTextRect.Height );
+			l_oTextRect = new Rectangle( l_oTextRect.X, l_oTextRect.Y, Math.Min( l_iWidth, l_oTextRect.Width ), l_oTextRect.Height );
 			TextRenderer.DrawText( g, m_strText2, m_oParent.Font,
 				l_oTextRect, pForeColor, l_iFlags );
 		}
