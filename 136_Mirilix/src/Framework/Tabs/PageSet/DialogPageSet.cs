@@ -484,7 +484,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
         /// <summary>
         /// Shows the DMS file picker. Retry means fall back to the local open file dialog. In the
-        /// DMS path, a cancelled category prompt does not stop the add. In the local path it does.
+        /// DMS path and in the local path, a cancelled category prompt stops the add.
         /// The last opened folder is remembered only when it still exists.
         /// </summary>
         private void DoAddFromOpenFiles()
@@ -496,9 +496,8 @@ namespace Mirilix.Framework.Tabs.PageSet
             switch (dlgResult)
             {
                 case DialogResult.OK:
-                    if (sFileNames != null)
+                    if (sFileNames != null && DoCategorySelectionOnly())
                     {
-                        DoCategorySelectionOnly();
                         AddInFilesToFilesList(sFileNames);
                     }
                     break;
@@ -1271,7 +1270,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     continue;
 
                 string itemCategory = item.SubItems[1].Text;
-                if (!string.IsNullOrEmpty(sharedCategory) && itemCategory != sharedCategory)
+                if (!string.IsNullOrEmpty(sharedCategory) && !string.IsNullOrEmpty(itemCategory) && itemCategory != sharedCategory)
                 {
                     // The selection has mixed categories.
                     sharedCategory = string.Empty;
