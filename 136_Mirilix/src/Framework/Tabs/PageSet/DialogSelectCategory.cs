@@ -95,7 +95,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 DataRow emptyDataRow = null;
                 foreach (DataRow dataRow in m_oDataset.Tables[0].Rows)
                 {
-                    if (dataRow.ItemArray[0] == (object)String.Empty && dataRow.ItemArray[1] == (object)String.Empty)
+                    if (String.Empty.Equals(dataRow.ItemArray[0]) && String.Empty.Equals(dataRow.ItemArray[1]))
                     {
                         emptyDataRow = dataRow;
                         break;
