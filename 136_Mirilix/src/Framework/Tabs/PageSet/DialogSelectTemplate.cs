@@ -33,6 +33,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 PageSetUtilities.AddTemplatesToComboBox(comboBoxTemplate);
                 comboBoxTemplate.SelectedItem = PageSetUtilities.GetDisplayTemplateName(dlg.TemplateName);
             }
+            dlg.Dispose();
         }
 
         private void buttonOK_Click(object sender, EventArgs e)
