@@ -20,6 +20,8 @@ namespace Mirilix.Framework.Tabs.PageSet
         {
             keyPhrase = KeyPhrase.None;
 
+            decimalSeparator = System.Windows.Forms.Application.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+
             addendumString = pAddendumKey;
 
             string wcText = pAddendumKey;
@@ -46,8 +48,6 @@ namespace Mirilix.Framework.Tabs.PageSet
                 // keyPhrase records which side held the wildcard.
                 splitRegex = new Regex(ExtractKeyPhrase(wcText));
             }
-
-            decimalSeparator = System.Windows.Forms.Application.CurrentCulture.NumberFormat.NumberDecimalSeparator;
         }
 
         private string ExtractKeyPhrase(string wcText)
