@@ -290,7 +290,10 @@ namespace Mirilix.Framework.Tabs.PageSet
 		{
 			lock(m_Lock)
 			{
-				m_Status = PageSetRenderStatus.Stopping;
+				if(m_Status != PageSetRenderStatus.Stopped)
+				{
+					m_Status = PageSetRenderStatus.Stopping;
+				}
 			}
 		}
 
@@ -360,23 +363,29 @@ namespace Mirilix.Framework.Tabs.PageSet
 							// Documents are marked as not closable while their pages are being
 							// rendered.
 							SetCanClose(false, PSIList);
-							foreach(PageSetItem pPSI in PSIList)
+							try
 							{
-								//Go through the images
-								if (!(Forced &= pPSI.ImageCache.IsRendered())) break;
-							}
-							foreach(PageSetItem pPSI in PSIList)
-							{
-								// Only the first item that draws anything is rendered each pass,
-								// then the loop checks status again, so Stop takes effect between
-								// items.
-								if(pPSI.ImageCache.Render())
+								foreach(PageSetItem pPSI in PSIList)
 								{
-									m_View.BeginInvoke(new Handler(m_View.Invalidate));
-									break;
+									//Go through the images
+									if (!(Forced &= pPSI.ImageCache.IsRendered())) break;
+								}
+								foreach(PageSetItem pPSI in PSIList)
+								{
+									// Only the first item that draws anything is rendered each pass,
+									// then the loop checks status again, so Stop takes effect between
+									// items.
+									if(pPSI.ImageCache.Render())
+									{
+										m_View.BeginInvoke(new Handler(m_View.Invalidate));
+										break;
+									}
 								}
 							}
-							SetCanClose(true, PSIList);
+							finally
+							{
+								SetCanClose(true, PSIList);
+							}
 						}
 					}
 				}
