@@ -1086,7 +1086,11 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 
 		internal string GetThumbnailHint(BBPoint location)
 		{
-			int i = this.GetDropIndex(location, false);
+			int i = Math.Max(0, (this.mOffset + location.Y) / this.VertPadding * this.mColumnCount);
+			while (i < this.mPageItems.Count && !this.mPageItems[i].BBoxWithLabel.Contains(location))
+			{
+				i++;
+			}
 			if (i >= 0 && i < this.mPageItems.Count)
 			{
 				ThumbnailItem2 item = this.mPageItems[i];
