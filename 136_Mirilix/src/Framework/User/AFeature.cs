@@ -533,10 +533,12 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
         public virtual bool Free(ToolStripItem pItem) {
             ToolStripMenuItem lItem = pItem as ToolStripMenuItem;
             if ((null != lItem) && (null != m_lMenuItems) && m_lMenuItems.Contains(lItem)) {
-                // The item is removed only from m_lMenuItems. If it was built as allow-invisible,
-                // it stays in m_lInvisibleMenuItems and keeps receiving visibility, icon and text
-                // updates.
+                // The item is removed from m_lMenuItems and, if it was built as allow-invisible,
+                // from m_lInvisibleMenuItems too, so it no longer receives any updates.
                 m_lMenuItems.Remove(lItem);
+                if (null != m_lInvisibleMenuItems) {
+                    m_lInvisibleMenuItems.Remove(lItem);
+                }
                 return true;
             }
             return false;
