@@ -878,7 +878,8 @@ namespace Mirilix.Framework.User
       ToolStripSplitButton toolStripSplitButton = this.BuildToolStripSplitButton(
         pCheckable);
       // The cast is needed to pick the AddRange overload that takes an array.
-      toolStripSplitButton.DropDownItems.AddRange((ToolStripItem[])pMenuItems);
+      if (pMenuItems != null)
+        toolStripSplitButton.DropDownItems.AddRange((ToolStripItem[])pMenuItems);
       return toolStripSplitButton;
     }
 
