@@ -66,6 +66,14 @@ namespace Mirilix.Framework.View
         m_PDFGraphicsDX_2D.Dispose();
       }
       m_PDFGraphicsDX_2D = null;
+      lock( objectLock )
+      {
+        if( m_PDFBitmapGDI != null )
+        {
+          m_PDFBitmapGDI.Dispose();
+        }
+        m_PDFBitmapGDI = null;
+      }
     }
 
     /// <summary>
@@ -151,6 +159,7 @@ namespace Mirilix.Framework.View
 
     protected override void OnSizeChanged( System.EventArgs e )
     {
+      base.OnSizeChanged( e );
       try
       {
         if( m_PDFGraphicsDX_2D != null )
