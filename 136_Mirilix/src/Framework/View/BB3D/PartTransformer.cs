@@ -42,15 +42,18 @@ namespace Mirilix.Framework.View.BB3D
 
             List<SceneNode> selectedParts = new List<SceneNode>(leafSet.Count);
 
-            // The parent of each leaf is what gets moved; siblings share one parent, and a parent
-            // can appear more than once in the list.
+            // The parent of each leaf is what gets moved; siblings share one parent, which is
+            // added to the list only once.
             foreach (APart3D part in leafSet)
             {
                 // the transformer is not aware of the children if an object
                 // has a parent, so set the parent to be what actually gets transformed
                 if (part.Parent != null)
                 {
-                    selectedParts.Add(part.Parent);
+                    if (!selectedParts.Contains(part.Parent))
+                    {
+                        selectedParts.Add(part.Parent);
+                    }
                 }
             }
 
