@@ -169,7 +169,7 @@ namespace Mirilix.Framework.View
             ( m_RenderState_LoadState != m_BB3DControl.Renderer.LoadStatus ) ||
             ( rs.Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic && m_RenderState_Scale != rs.Projection.OrthographicBindingScale ) ||
             ( CompareCrossSection( rs.CrossSectionManager ) ) ||
-            !CompareSelectedParts( m_BB3DControl.Scene.PartGroup.GetSelectedParts() ) )
+            ( m_BB3DControl.Scene.PartGroup != null && !CompareSelectedParts( m_BB3DControl.Scene.PartGroup.GetSelectedParts() ) ) )
         {
           InvalidateImage();
         }
