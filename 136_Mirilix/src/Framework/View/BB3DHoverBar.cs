@@ -1282,7 +1282,7 @@ namespace Mirilix.Framework.View
             // Transformer button
             //
             {
-               if (m_BB3DControl.CommandCenter.TransformerEnabled)
+               if (m_BB3DControl.CommandCenter != null && m_BB3DControl.CommandCenter.TransformerEnabled)
                {
                   BBtransform.Image = Resources._3d_transformer_off;
                }
