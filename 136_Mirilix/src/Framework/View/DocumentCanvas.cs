@@ -55,7 +55,6 @@ namespace Mirilix.Framework.View
 		private DocumentContext mDocumentContext = null;
 		private DocumentView mDocumentView = null;
 
-		private delegate void OnPaintHandler(PaintEventArgs e);
 		private Dictionary<Annotation3D, BB3DControl> m3DControls = null;
 		private bool mRefreshSuspended = false;
 		private bool mRefreshSizePending = false;
@@ -172,8 +171,8 @@ namespace Mirilix.Framework.View
 		}
 
 		/// <summary>
-		/// Detach removes the Core subscriptions made in the constructor, but not the input
-		/// manager, preferences or own-control handlers.
+		/// Detach removes the Core, input manager and preferences subscriptions made in the
+		/// constructor, but not the own-control handlers.
 		/// </summary>
 		public void	Detach()
 		{
@@ -186,6 +185,8 @@ namespace Mirilix.Framework.View
 				Redline.Core.Documents.OnAnnotationDelete -= new HandlerAnnotation(OnAnnotationDelete);
 				Redline.Core.OnRedlineClosing -= new Handler(OnRedlineClosing);
 				Redline.Core.OnAnnotationsLoaded -= new HandlerDocument(OnAnnotationsLoaded);
+				Redline.Core.InputManager.MouseMoveEvent -= new MouseEventHandler(OnCrosshairsMouseMove);
+				APreferences.Keg.OnPreferencesUpdated -= new Handler(OnPreferenceUpdated);
 			}
 		}
 		#endregion
@@ -1469,6 +1470,7 @@ namespace Mirilix.Framework.View
 				{
 					case ZoomFitEnu.Page:
 					case ZoomFitEnu.Width:
+					case ZoomFitEnu.Height:
 					{
 						BBPointF offset = pDocumentContext.Offset;
 						// With keepOffset, vertical scroll is scaled by new over old scale so the
@@ -1626,7 +1628,15 @@ namespace Mirilix.Framework.View
 
 			if (repaintCanvas)
 			{
-				BeginInvoke(new OnPaintHandler(OnPaint), new object[] { new PaintEventArgs(CreateGraphics(), Rectangle.Empty) });
+				BeginInvoke(new MethodInvoker(RepaintCanvas));
+			}
+		}
+
+		private void RepaintCanvas()
+		{
+			using (Graphics g = CreateGraphics())
+			{
+				OnPaint(new PaintEventArgs(g, Rectangle.Empty));
 			}
 		}
 
@@ -1881,7 +1891,7 @@ namespace Mirilix.Framework.View
 
 		private void OnAnnotationDelete(Annotation pAnnotation)
 		{
-			if (pAnnotation is Annotation3D && pAnnotation.Document == mDocumentContext.Document) 
+			if (pAnnotation is Annotation3D && mDocumentContext != null && pAnnotation.Document == mDocumentContext.Document) 
 			{
 				Unload3DControl(pAnnotation as Annotation3D);
 			}
@@ -3345,6 +3355,10 @@ namespace Mirilix.Framework.View
 		#region Component Designer generated code
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				Detach();
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
