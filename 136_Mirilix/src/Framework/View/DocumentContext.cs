@@ -1584,6 +1584,8 @@ namespace Mirilix.Framework.View
 			}
 
 			ZoomFitEnu enumZoomFitEnu = m_enZoomType;
+			float fEarlierScale = m_fScale;
+			BBPointF pointEarlierOffset = m_pointOffset;
 			// Otherwise, recalculate with our new scale measurement AFTER
 			if (pScale > 0) {
 				SetScale(pScale, ZoomFitEnu.Custom, false);
@@ -1637,8 +1639,9 @@ namespace Mirilix.Framework.View
 						SetOffset(pointOffset, pRefresh);
 						return true;
 					}
+					m_pointOffset = pointEarlierOffset;
 					if (pScale > 0) {
-						SetScale(pScale, enumZoomFitEnu, true);
+						SetScale(fEarlierScale, enumZoomFitEnu, true);
 					}
 					return false;
 				}
