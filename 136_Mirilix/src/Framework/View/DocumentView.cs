@@ -475,8 +475,10 @@ namespace Mirilix.Framework.View
                         int i = this.panelRulerFrame.Controls.IndexOf(this.panelRulerTop);
                         this.panelRulerFrame.Controls.SetChildIndex(this.rulerLeft, i);
                     }
-                    // Each set to true adds another pair of mouse-move handlers. Each set to false
-                    // removes one pair.
+                    // Any existing pair of mouse-move handlers is removed before adding, so at most
+                    // one pair is attached. Each set to false removes that pair.
+                    Redline.Core.InputManager.MouseMoveEvent -= new MouseEventHandler(this.rulerLeft.OnMouseMove);
+                    Redline.Core.InputManager.MouseMoveEvent -= new MouseEventHandler(this.rulerTop.OnMouseMove);
                     Redline.Core.InputManager.MouseMoveEvent += new MouseEventHandler(this.rulerLeft.OnMouseMove);
                     Redline.Core.InputManager.MouseMoveEvent += new MouseEventHandler(this.rulerTop.OnMouseMove);
                 }
@@ -628,9 +630,8 @@ namespace Mirilix.Framework.View
                     {
                         this.hScrollBar.Value = xOffset;
                     }
-                    // The horizontal page step is the width of the whole view, not the canvas
-                    // width.
-                    this.hScrollBar.LargeChange = this.Width;
+                    // The horizontal page step is the width of the canvas.
+                    this.hScrollBar.LargeChange = this.documentCanvas.Width;
                     this.hScrollBar.SmallChange = 36;
                     this.hScrollBar.Enabled = this.hScrollBar.LargeChange < this.hScrollBar.Maximum;
                 }
@@ -1461,6 +1462,20 @@ namespace Mirilix.Framework.View
                     // The tooltip belongs to this container and is disposed with it. The scroll
                     // timer is not added to it.
                     this.components.Dispose();
+                }
+                if (this.scrollTimer != null)
+                {
+                    this.scrollTimer.Stop();
+                    this.scrollTimer.Tick -= new EventHandler(PnDisplay_Tick);
+                    this.scrollTimer.Dispose();
+                }
+                if (Redline.Core != null)
+                {
+                    Redline.Core.OnViewRefresh -= new HandlerDocumentView(this.OnViewRefresh);
+                    Redline.Core.OnColorUpdate -= new DradeZa.Handler(this.OnColorsChanged);
+                    Redline.Core.PreferenceManager.OnLoaded -= new HandlerDouble(this.OnVersionUIstabilized);
+                    Redline.Core.InputManager.MouseMoveEvent -= new MouseEventHandler(this.rulerLeft.OnMouseMove);
+                    Redline.Core.InputManager.MouseMoveEvent -= new MouseEventHandler(this.rulerTop.OnMouseMove);
                 }
             }
             base.Dispose(disposing);
