@@ -291,9 +291,17 @@ namespace Mirilix.Framework.View
         {
             docView = pView;
 
+            UnhookCoreEvents();
             Redline.Core.OnDocumentContextPageSwitch += new HandlerDocumentContext(OnDocumentContextPageSwitch);
             Redline.Core.OnViewRefresh += new HandlerDocumentView(OnViewRefresh);
             Redline.Core.Documents.OnDocSaved += new HandlerDocument(OnDocSaved);
+        }
+
+        private void UnhookCoreEvents()
+        {
+            Redline.Core.OnDocumentContextPageSwitch -= new HandlerDocumentContext(OnDocumentContextPageSwitch);
+            Redline.Core.OnViewRefresh -= new HandlerDocumentView(OnViewRefresh);
+            Redline.Core.Documents.OnDocSaved -= new HandlerDocument(OnDocSaved);
         }
 
         void detachButtonDelayTimer_Tick(object sender, EventArgs e)
@@ -1389,6 +1397,10 @@ namespace Mirilix.Framework.View
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && Redline.Core != null)
+            {
+                UnhookCoreEvents();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
