@@ -337,6 +337,10 @@ namespace Mirilix.Framework.View.Input.Edit
             UpdateVerticalScrollMaximum();
 
             // Test if this field should support context menus. 
+            if (m_oModifiedXFAField != null)
+            {
+                m_oModifiedXFAField.ShowContextMenu -= new EventHandler(m_oModifiedXFAField_ShowContextMenu);
+            }
             m_oModifiedXFAField = m_pWidget.FormField as PDFXFAFormFieldText;
             // Only XFA text fields raise ShowContextMenu. For any other field the calendar menu is
             // never shown.
