@@ -166,6 +166,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                     if (annotation != null && HasButtons(annotation) && buffer.IsMarkupVisible(annotation))
                     {
                         bool needs_update = false;
+                        bool claimed = false;
                         try
                         {
                             MarkupButtonState state = annotation.GetComponent<MarkupButtonState>();
@@ -205,13 +206,14 @@ namespace Mirilix.Framework.View.MarkupButtons
                                     {
                                         Redline.Core.InputManager.SetDocumentViewCursor(button.Cursor);
                                         rtn = true;
+                                        claimed = true;
                                     }
                                 }
                             }
 
                             // Nothing here claimed the mouse, so any leftover hover or press state
                             // is cleared and the buttons are repainted as Normal.
-                            if (!rtn  && state != null)
+                            if (!claimed && state != null)
                             {
                                 if (state.ActiveButton!= null || state.ButtonState != ButtonStateEnu.Normal)
                                 {
