@@ -142,9 +142,8 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
 
                 try
                 {
-                    // Image.Save with only a path picks the format from the image itself, not from
-                    // the .jpg extension.
-                    pImage.Save(file_path);
+                    // The image is saved explicitly as JPEG to match the .jpg extension.
+                    pImage.Save(file_path, System.Drawing.Imaging.ImageFormat.Jpeg);
 
                     try
                     {
