@@ -87,7 +87,10 @@ namespace Mirilix.Framework.View.PackageView
         {
             // Properties not editable if the document is not editable
             if (!m_pDocument.DocSecurityFlags.CanEdit)
+            {
                 DialogResult = DialogResult.Cancel;
+                return;
+            }
 
             // DialogResult None keeps the dialog open so the user can correct the name.
             if (!Validate(true))
