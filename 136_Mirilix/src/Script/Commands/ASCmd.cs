@@ -116,6 +116,15 @@ namespace Mirilix.Script.Commands
 		/// <returns>The new ASCmd.</returns>
 		public static ASCmd Create(ScriptEngine pScriptEngine, string pCmd, List<string> pParms)
 		{
+			// An external handler is asked first, so it can supply new commands or replace a
+			// built-in one; returning null falls back to the built-in commands.
+			if (OnCreateCommand != null)
+			{
+				ASCmd oCmd = OnCreateCommand(pScriptEngine, pCmd, pParms);
+				if (oCmd != null)
+					return oCmd;
+			}
+
 			// The name is lowercased before matching, so each CmdName constant has to be lower
 			// case or its case can never match.
 			switch (pCmd.ToLower())
@@ -246,11 +255,8 @@ namespace Mirilix.Script.Commands
              return new SCmdAddMarkupFromDictionary(pScriptEngine, pCmd, pParms);
         case SCmdAddMarkupResource.CmdName:
               return new SCmdAddMarkupResource(pScriptEngine, pCmd, pParms);
-            // Only names that match no built-in command reach the event, so a handler cannot
-            // replace a built-in command here.
+            // The event has already been asked for every name before the switch.
             default:
-					if (OnCreateCommand != null)
-						return OnCreateCommand(pScriptEngine, pCmd, pParms);
 					break;
 			}
 			// An unknown name with no handler, or one the handler declines, gives null; the caller
