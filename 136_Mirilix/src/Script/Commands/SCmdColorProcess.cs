@@ -94,9 +94,11 @@ namespace Mirilix.Script.Commands
 
             if (m_oParameters.Count >= 3)
             {
-                // A value that does not parse makes TryParse set false rather than keep the true
-                // default. For example, "yes" turns scaling off.
-                bool.TryParse(m_oParameters[2], out blScale);
+                // A value that does not parse keeps the true default.
+                if (!bool.TryParse(m_oParameters[2], out blScale))
+                {
+                    blScale = true;
+                }
             }
 
             bool blProcessImages = true;
