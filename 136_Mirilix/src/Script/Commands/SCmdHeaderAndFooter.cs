@@ -184,9 +184,13 @@ These are additional special codes:\r
             if (m_oParameters.Count >= 12)
             {
                 // If parsing fails, TryParse sets its out value to 0 or false, not to the default
-                // assigned above. This applies to the size, the style flags, fit-to-content and
-                // the Bates offset.
-                Single.TryParse(m_oParameters[11], out fSize);
+                // assigned above. This applies to the style flags, fit-to-content and the Bates
+                // offset. A size that does not parse keeps the default.
+                Single fParsedSize;
+                if (Single.TryParse(m_oParameters[11], out fParsedSize))
+                {
+                    fSize = fParsedSize;
+                }
             }
             Boolean bBold = false;
             if (m_oParameters.Count >= 13)
