@@ -126,7 +126,7 @@ namespace Mirilix.Script.Commands
 				includeAllMarkups = bool.Parse(m_oParameters[7]);
 
             // Create a bitmap and a graphic context
-            var bitmap = Factory.Worker.CreatePDFBitmap(width, height, PDFGraphicsTypes.PDFPixelFormat.Bgra32, 1.0f);
+            using var bitmap = Factory.Worker.CreatePDFBitmap(width, height, PDFGraphicsTypes.PDFPixelFormat.Bgra32, 1.0f);
             // The graphics context draws into the bitmap; it is disposed before the bitmap is
             // saved.
             var gr = APDFGraphics.FromImage(bitmap, APDFGraphicsType.BestImageQuality);
@@ -221,36 +221,41 @@ namespace Mirilix.Script.Commands
             // changes the transform.
             var transform = gr.Transform;
 
-            if (includePageGround)
+            try
             {
-                page.Draw(gr, BBRectangleF.Empty, -1, 0, scale, 1, false, false, false, false);
-                gr.Transform = transform;
-            }
-
-            // Draw the markup
-            if (includeAllMarkups)
-            {
-                foreach (Annotation annot in page.Annotations)
+                if (includePageGround)
                 {
-                    if (!annot.Hidden)
+                    page.Draw(gr, BBRectangleF.Empty, -1, 0, scale, 1, false, false, false, false);
+                    gr.Transform = transform;
+                }
+
+                // Draw the markup
+                if (includeAllMarkups)
+                {
+                    foreach (Annotation annot in page.Annotations)
                     {
-                        // Hidden annotations are skipped only in this branch; markups chosen by ID
-                        // are drawn even when hidden.
+                        if (!annot.Hidden)
+                        {
+                            // Hidden annotations are skipped only in this branch; markups chosen
+                            // by ID are drawn even when hidden.
+                            page.DrawAnnotation(gr, BBRectangleF.Empty, 0, scale, 1, annot, false);
+                            gr.Transform = transform;
+                        }
+                    }
+                }
+                else
+                {
+                    foreach (var annot in annotsToRender)
+                    {
                         page.DrawAnnotation(gr, BBRectangleF.Empty, 0, scale, 1, annot, false);
                         gr.Transform = transform;
                     }
                 }
             }
-            else
+            finally
             {
-                foreach (var annot in annotsToRender)
-                {
-                    page.DrawAnnotation(gr, BBRectangleF.Empty, 0, scale, 1, annot, false);
-                    gr.Transform = transform;
-                }
+                gr.Dispose();
             }
-            
-            gr.Dispose();
 
             // set output format based on extension
             PDFGraphicsTypes.PDFImageFormat imageOuputFormat = PDFGraphicsTypes.PDFImageFormat.PNG;
@@ -274,11 +279,9 @@ namespace Mirilix.Script.Commands
             }
 
             // FileMode.Create overwrites any existing file with this name.
-            var fsout = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+            using var fsout = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
             bitmap.Save(fsout, imageOuputFormat);
             fsout.Flush();
-            fsout.Close();
-            bitmap.Dispose();
 
             return true;
         }
