@@ -117,7 +117,19 @@ are required, all 9 parameters must be specified.");
             {
                 case 0:
                     // Just Print with Default Parameters
-                    PDFPrintJob.Print((IMainThreadInvoker)null, aDoc, null);
+                    if (pPrintToFile)
+                    {
+                        for (nIndex = 0; nIndex < nPageCount; nIndex++)
+                        {
+                            aPDFPrintSetup.Pages.Add(nIndex);
+                        }
+
+                        PDFPrintJob.Print(aPDFPrintSetup, null, aDoc);
+                    }
+                    else
+                    {
+                        PDFPrintJob.Print((IMainThreadInvoker)null, aDoc, null);
+                    }
                     break;
                 case 1:
                     // Check if we have a printer name
