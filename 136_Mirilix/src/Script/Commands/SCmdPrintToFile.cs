@@ -72,11 +72,10 @@ are required, all 10 parameters must be specified.");
                 throw new Exception("Missing file name to print to");
             }
 
-            // The file name is taken from the last position, not the first as the help and
-            // examples show, and is removed so the remaining 0, 1 or 9 parameters line up with
-            // Print's indexes. With ten parameters the first one is treated as the printer name.
-            String sPrintFileName = m_oParameters[m_oParameters.Count - 1];
-            m_oParameters.RemoveAt(m_oParameters.Count - 1);
+            // The file name is taken from the first position, as the help and examples show, and
+            // is removed so the remaining 0, 1 or 9 parameters line up with Print's indexes.
+            String sPrintFileName = m_oParameters[0];
+            m_oParameters.RemoveAt(0);
 
             ProcessParams(true, sPrintFileName);
 
