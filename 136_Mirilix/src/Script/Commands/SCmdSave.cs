@@ -50,14 +50,17 @@ will save the file to the specified file location without changing the source fi
             ReportRun();
 
             // With no file name the document is saved over itself in Publish mode; one parameter
-            // is used as a path without the directory check applied below.
+            // is used as a path, and a directory keeps the original file name.
             if (m_oParameters.Count == 0)
             {
                 m_oScriptEngine.Save(Document.SaveTypeEnum.Publish);
             }
             else if (m_oParameters.Count == 1)
             {
-                m_oScriptEngine.Save(m_oParameters[0], Document.SaveTypeEnum.Publish);
+                String sFilePath = m_oParameters[0];
+                if (Directory.Exists(sFilePath))
+                    sFilePath = Path.Combine(sFilePath, Path.GetFileName(m_oScriptEngine.ActiveDocument.FileName));
+                m_oScriptEngine.Save(sFilePath, Document.SaveTypeEnum.Publish);
             }
             else if (m_oParameters.Count == 2)
             {
