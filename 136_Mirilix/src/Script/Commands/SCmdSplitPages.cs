@@ -169,14 +169,19 @@ namespace Mirilix.Script.Commands
                 // Each page goes into its own new document, which is saved and closed before the
                 // next one is created.
                 oExtractedPage = m_oScriptEngine.GetDocuments().CreateNewDocument(oFileName, true);
+                try
+                {
+                    // Document data is copied before the page is inserted at index 0 of the empty
+                    // document.
+                    oExtractedPage.CopyDocDataForExtract(pDoc, false);
+                    oExtractedPage.DocCatalog.Pages.Insert(0, pDoc, oSinglePage, false, false, false, false, false);
 
-                // Document data is copied before the page is inserted at index 0 of the empty
-                // document.
-                oExtractedPage.CopyDocDataForExtract(pDoc, false);
-                oExtractedPage.DocCatalog.Pages.Insert(0, pDoc, oSinglePage, false, false, false, false, false);
-
-                oExtractedPage.Save(APreferences.Keg.DocumentSaveMode);
-                m_oScriptEngine.GetDocuments().Close(oExtractedPage, false);
+                    oExtractedPage.Save(APreferences.Keg.DocumentSaveMode);
+                }
+                finally
+                {
+                    m_oScriptEngine.GetDocuments().Close(oExtractedPage, false);
+                }
             }
 
             return true;
