@@ -60,10 +60,10 @@ namespace Mirilix.Script.Commands
             throw new Exception("Invalid Thumbnail Parameters");
          }
 
-         // int.Parse throws on fractional input such as "100.5", even though help declares these
-         // as floats.
-         int iWidth = int.Parse(m_oParameters[0]);
-         int iHeight = int.Parse(m_oParameters[1]);
+         // Help declares these as floats, so fractional input such as "100.5" is accepted and
+         // truncated to whole pixels.
+         int iWidth = (int) float.Parse(m_oParameters[0], PDFUtil.NFI);
+         int iHeight = (int) float.Parse(m_oParameters[1], PDFUtil.NFI);
 
          ValidateImageSize(iWidth, iHeight);
 
