@@ -42,7 +42,8 @@ namespace Mirilix.Script
             // listView_DrawSubItem.
             listView.DrawSubItem += listView_DrawSubItem;
 
-            toolTipDescription = new ToolTip();
+            components = new System.ComponentModel.Container();
+            toolTipDescription = new ToolTip(components);
             toolTipDescription.OwnerDraw = true;
             toolTipDescription.Draw += toolTipDescription_Draw;
             toolTipDescription.UseAnimation = false;
@@ -53,7 +54,7 @@ namespace Mirilix.Script
             toolTipDescription.AutomaticDelay = 0;
             toolTipDescription.AutoPopDelay = 0;
 
-            m_TooltipTimer = new Timer();
+            m_TooltipTimer = new Timer(components);
             // The tooltip appears 500 ms after the last selection change. SelectItem restarts the
             // timer, so fast arrowing shows a tip only for the item where it stops.
             m_TooltipTimer.Interval = 500;
