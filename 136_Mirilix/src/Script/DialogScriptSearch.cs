@@ -115,7 +115,7 @@ namespace Mirilix.Script
                     string sourceString = m_oScriptEditBox.Text;
 
                     // Searches backward from the start of the current selection.
-                    int nextInstance = sourceString.LastIndexOf(pattern, selStart, checkBoxMatchCase.Checked ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
+                    int nextInstance = sourceString.LastIndexOf(pattern, selStart - 1, checkBoxMatchCase.Checked ? StringComparison.CurrentCulture : StringComparison.CurrentCultureIgnoreCase);
 
                     while (nextInstance != -1 && checkBoxMatchWholeWord.Checked &&
                         ((nextInstance > 0 && Char.IsLetterOrDigit(sourceString[nextInstance - 1])) ||
