@@ -155,15 +155,16 @@ namespace Mirilix.Script
 					if (_openFileDialog.ShowDialog(_form) == DialogResult.OK)
 					{
 						string fileName = _openFileDialog.FileName;
-						var sr = new StreamReader(fileName, Encoding.UTF8);
-						_textBox.Text = sr.ReadToEnd();
+						using (var sr = new StreamReader(fileName, Encoding.UTF8))
+						{
+							_textBox.Text = sr.ReadToEnd();
+						}
 						// The caret is moved to the start so a newly loaded file opens at its
 						// first line.
 						_textBox.SelectionStart = 0;
 						_fileName = fileName;
 						_textBox.ResetDirty();
 						_textBox.ResetUndoRedo();
-						sr.Close();
 
 						var handler = OnTextChange;
 						if (handler != null)
@@ -180,10 +181,11 @@ namespace Mirilix.Script
 					// than an error. The dirty state and undo history are still reset.
 					if (File.Exists(_fileName))
 					{
-						var sr = new StreamReader(_fileName, Encoding.UTF8);
-						_textBox.Text = sr.ReadToEnd();
-						_textBox.SelectionStart = 0;
-						sr.Close();
+						using (var sr = new StreamReader(_fileName, Encoding.UTF8))
+						{
+							_textBox.Text = sr.ReadToEnd();
+							_textBox.SelectionStart = 0;
+						}
 					}
 					else
 						_textBox.Text = String.Empty;
@@ -232,9 +234,10 @@ namespace Mirilix.Script
 				// The file is overwritten (not appended) as UTF-8. The dirty flag is cleared only
 				// after the write succeeds, so a failed save leaves the document still marked as
 				// changed.
-				var sw = new StreamWriter(_fileName, false, Encoding.UTF8);
-				sw.Write(_textBox.Text);
-				sw.Close();
+				using (var sw = new StreamWriter(_fileName, false, Encoding.UTF8))
+				{
+					sw.Write(_textBox.Text);
+				}
 				_textBox.ResetDirty();
 
 				var handler = OnTextChange;
@@ -361,6 +364,7 @@ namespace Mirilix.Script
 		/// <param name="pEventArgs"></param>
 		protected override void OnPrintPage(PrintPageEventArgs pEventArgs)
 		{
+			Font printFont = null;
 			try
 			{
 				// OnPrintPage is called once per printed page and lays out the whole text from the
@@ -377,7 +381,7 @@ namespace Mirilix.Script
 				float scaleX = pEventArgs.Graphics.DpiX / 100f;
 				float scaleY = pEventArgs.Graphics.DpiY / 100f;
 				float fontSize = 8f * scaleX;
-				Font printFont = new Font(FontFamily.GenericMonospace, fontSize, FontStyle.Regular, GraphicsUnit.Point);
+				printFont = new Font(FontFamily.GenericMonospace, fontSize, FontStyle.Regular, GraphicsUnit.Point);
 				Color Color = System.Drawing.Color.FromArgb(0, 0, 0);
 				TextFormatFlags flags = TextFormatFlags.HorizontalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform;
 				// The title band is three font heights tall and sits directly above the top
@@ -430,6 +434,8 @@ namespace Mirilix.Script
 								Color = System.Drawing.Color.FromArgb(0, 0, 0);
 							}
 						}
+						else
+							Color = isInQuote ? System.Drawing.Color.FromArgb(128, 0, 0) : System.Drawing.Color.FromArgb(0, 0, 0);
 					}
 					else if (c == "\n")
 					{
@@ -491,6 +497,11 @@ namespace Mirilix.Script
 				// false at the start, so printing stops after a failed page.
 				DialogMessage mb = new DialogMessage(DialogMessage.DialogMessageEnum.Err, ex.Message);
 				mb.ShowDialog(_form);
+			}
+			finally
+			{
+				if (printFont != null)
+					printFont.Dispose();
 			}
 
 		}
