@@ -456,9 +456,9 @@ namespace Mirilix.Script
             {
                numPages++;
                yOffset = _PageHeight - 72;
-               // Extra headroom is also taken off the real offset per overflow. The simulated
+               // The first line on the new page is also taken off, as in WriteSection. The simulated
                // count must match what WriteSection does, or printed page numbers will be off.
-               _Offset -= 13.8f;
+               yOffset -= 13.8f;
             }
          }
 
@@ -731,9 +731,6 @@ namespace Mirilix.Script
 
       private void WriteSubTitle(string pSubTitle)
       {
-         _PCB.BeginText();
-         _PCB.SetTextFont(_FontBoldRes, 16);
-
          // Leaves two 16-point lines (2 * 18.4), so there is a blank line above each chapter
          // title.
          _Offset -= 36.8f;
@@ -745,6 +742,9 @@ namespace Mirilix.Script
 
             _Offset -= 18.4f;
          }
+
+         _PCB.BeginText();
+         _PCB.SetTextFont(_FontBoldRes, 16);
 
          // Each subtitle becomes a top-level contents entry and the parent for the headers that
          // follow. The stored y is the top of the text line, 18.4 above the baseline.
@@ -927,13 +927,13 @@ namespace Mirilix.Script
 
                _PCB.BeginText();
                _PCB.SetTextFont(_FontRegularRes, pFontSize);
-               _PCB.TextStartLine(54, _Offset);
+               _PCB.TextStartLine(54 + (formatWidth > 0 ? 9 : 0), _Offset);
             }
 
             _PCB.TextShow(CharCatalog.EncodeStringWinAnsi(text));
 
             // Moves down one line and applies the hanging indent once. Indent is reset to zero
-            // after the first line, so the token x for later lines uses zero.
+            // after the first line, so the token x for later lines adds the hanging indent itself.
             _PCB.TextStartLine(indent, -(pFontSize * 1.15f));
             indent = 0;
 
@@ -951,7 +951,7 @@ namespace Mirilix.Script
                   }
                   else
                   {
-                     x = w.X + 54 + indent;
+                     x = w.X + 54 + (formatWidth > 0 ? 9 : 0);
                   }
 
                   float y = _Offset + descent;
