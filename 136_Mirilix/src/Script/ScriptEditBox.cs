@@ -514,7 +514,7 @@ namespace Mirilix.Script
             //Loop through each character of the string and check if the character is "special".
             foreach (char sCurrChar in sText)
             {
-                if (sCurrChar == '"')
+                if (sCurrChar == '"' && sInComment == false)
                 {
                     // A quote toggles string state, so an unmatched quote makes all the text after
                     // it count as string.
@@ -848,7 +848,7 @@ namespace Mirilix.Script
             return GetEndOfWordFromPos(this.SelectionStart, true);
         }
         /// <summary>
-        /// Moves right to the end of a word and stops at '(', ')', ',' or a newline. Near the end
+        /// Moves right to the end of a word and stops at '(', ')', ',' or a newline. At the end
         /// of the text it returns pCursorPos as it is, so indexing never goes past the last
         /// character.
         /// </summary>
@@ -857,14 +857,18 @@ namespace Mirilix.Script
             //get the position of the end of a token
             String sText = Text;
             Int32 sCount = pCursorPos;
-            if (sCount >= sText.Length - 2)
+            if (sCount >= sText.Length)
             {
                 return sCount;
             }
             Char sChar = sText[sCount];
-            while (sCount < sText.Length - 1 && ((Char.IsWhiteSpace(sChar) == false || pIncludeSpace == true) && sChar != '(' && sChar != ')' && sChar != ',' && sChar != '\n'))
+            while (sCount < sText.Length && ((Char.IsWhiteSpace(sChar) == false || pIncludeSpace == true) && sChar != '(' && sChar != ')' && sChar != ',' && sChar != '\n'))
             {
                 sCount += 1;
+                if (sCount == sText.Length)
+                {
+                    return sCount; //got to the end
+                }
                 sChar = sText[sCount];
             }
             return sCount;
@@ -913,6 +917,7 @@ namespace Mirilix.Script
                     case Keys.Control | Keys.Space:
                         this.mmHelpListForm.FastSearchForString(ParsedTextFromPos(true, '\0'));
                         e.Handled = true;
+                        e.SuppressKeyPress = true;
                         return;
                     case Keys.Control | Keys.Shift | Keys.Space:
                         this.ShowSpTt();
@@ -1058,7 +1063,6 @@ namespace Mirilix.Script
                             break;
                     }
                 }
-                base.OnKeyDown(e);
                 base.OnKeyUp(e);
             }
             finally
@@ -1188,18 +1192,18 @@ namespace Mirilix.Script
 
         #region Form Script Characters
         /// <summary>
-        /// Inserts a character at the caret and then runs the same popup logic as typing. That
-        /// logic expects the character to be not yet in the text, so it is checked one character
-        /// ahead.
+        /// Inserts a character at the caret and runs the same popup logic as typing. That
+        /// logic expects the character to be not yet in the text, so it runs before the
+        /// character is added.
         /// </summary>
         internal void InsertTextAtCursor(KeyPressEventArgs pArgs)
         {
             String sText = this.Text;
             Int32 sPos = this.SelectionStart;
+            this.OnKeyPress(pArgs);
             this.Text = sText.Substring(0, sPos) + pArgs.KeyChar.ToString() + sText.Substring(sPos);
             this.SelectionStart = sPos + 1;
            
-            this.OnKeyPress(pArgs);
             this.Focus();
         }
         internal void InsertKeyDownAtCursor(KeyEventArgs pArgs)
@@ -1544,7 +1548,31 @@ namespace Mirilix.Script
 
         void pmContextMenu_Closed(object sender, ToolStripDropDownClosedEventArgs e)
         {
+            ContextMenuStrip sMenu = sender as ContextMenuStrip;
+            if (sMenu != null)
+            {
+                if (this.IsHandleCreated)
+                {
+                    this.BeginInvoke(new MethodInvoker(delegate { DisposeContextMenu(sMenu); }));
+                }
+                else
+                {
+                    DisposeContextMenu(sMenu);
+                }
+            }
             this.pmContextMenu = null;
+        }
+
+        private void DisposeContextMenu(ContextMenuStrip pMenu)
+        {
+            foreach (ToolStripItem sItem in pMenu.Items)
+            {
+                if (sItem.Image != null)
+                {
+                    sItem.Image.Dispose();
+                }
+            }
+            pMenu.Dispose();
         }
 
         private void Control_ContextMenuStrip_Cut_Click(object sender, EventArgs e)
@@ -1662,7 +1690,7 @@ namespace Mirilix.Script
         /// </summary>
         private void CommandHasChanged()
         {
-            if (!mmRecording && !Char.IsLetterOrDigit((Char)this.mmLastKeys))
+            if (!mmRecording && ((this.mmLastKeys & (Keys.Control | Keys.Alt)) != Keys.None || !Char.IsLetterOrDigit((Char)(this.mmLastKeys & Keys.KeyCode))))
             {
                 this.pmRedoList.Clear();
                 this.pmUndoList.Push(this.mmTextPosition);
