@@ -80,15 +80,15 @@ namespace Mirilix.Script
          // script text.
          int iMax = Math.Min(pArgs.Length, 2);
 
-         for (int i = 0; i < iMax; i++)
+         for (int i = 0; i < iMax && i == iParamsUsed; i++)
          {
             switch (pArgs[i].ToLower())
             {
                case "-d":
                   {
                      m_bDebug = true;
-                     // Counts recognised flags so CreateScript skips them; a flag after non-flag
-                     // text at index 0 is still counted and the wrong argument is skipped.
+                     // Counts recognised flags so CreateScript skips them; scanning stops at the
+                     // first argument that is not a flag.
                      iParamsUsed++;
                   }
                   break;
@@ -206,9 +206,9 @@ namespace Mirilix.Script
                }
                else if (double.TryParse(param, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out number))
                {
-                  // Appending a double uses the current culture, so a comma decimal separator
-                  // would be read as an argument separator.
-                  builder.Append(number);
+                  // The number is written with PDFUtil.NFI so the decimal separator never clashes
+                  // with the argument separator.
+                  builder.Append(number.ToString(PDFUtil.NFI));
                }
                else
                {
@@ -280,9 +280,8 @@ namespace Mirilix.Script
                while (true)
                {
                   string command = In.ReadLine();
-                  // ReadLine returns null at end of input, so this throws, which the outer catch
-                  // turns into ScriptExceptionThrown.
-                  if (command.ToLower() == "exit")
+                  // ReadLine returns null at end of input, which ends the loop like "exit".
+                  if (command == null || command.ToLower() == "exit")
                   {
                      return (int) ScriptErrorType.NoError;
                   }
@@ -458,9 +457,8 @@ namespace Mirilix.Script
                      {
                         ASCmd failedCmd = commandsToRun[result.CmdFailedIndex];
 
-                        // Line numbers are counted in m_strScript, not scriptText, so they are
-                        // only right when the two are the same text.
-                        result.ErrorLine = CountNewlinesBefore(failedCmd.LocationInScript) + 1;
+                        // Line numbers are counted in scriptText, the text that was parsed.
+                        result.ErrorLine = CountNewlinesBefore(scriptText, failedCmd.LocationInScript) + 1;
                         result.ErrorMessage = Properties.Resources.StrFailed + " Ln " + result.ErrorLine + " : " + failedCmd;
                      }
                   }
@@ -499,11 +497,16 @@ namespace Mirilix.Script
       /// </summary>
       private int CountNewlinesBefore(int indexInFile)
       {
+         return CountNewlinesBefore(m_strScript, indexInFile);
+      }
+
+      private static int CountNewlinesBefore(string text, int indexInFile)
+      {
          int newlineCount = 0;
          // Offset 0 or negative means the first line, giving zero newlines.
          if (indexInFile > 0)
          {
-            foreach (char c in m_strScript)
+            foreach (char c in text)
             {
                indexInFile--;
 
