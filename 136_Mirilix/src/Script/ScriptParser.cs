@@ -301,8 +301,8 @@ namespace Mirilix.Script
                                     // command "mycmd".
                                     command = byteStore.ToString();
                                     // For "ab(" at the start of the script, cmdCol is 2 here and
-                                    // the command is 2 long, so cmdRow becomes -1.
-                                    cmdRow = cmdCol - command.Length - 1;
+                                    // the command is 2 long, so cmdRow becomes 0.
+                                    cmdRow = cmdCol - command.Length;
 
                                     if (string.IsNullOrEmpty(command))
                                     {
