@@ -75,7 +75,8 @@ namespace Mirilix.Script
         /// <returns></returns>
         public static string EncodeDictionary(Dictionary<string, string> pDictionary)
         {
-            // Keys escape only '. Values also escape " and |. A null value throws here.
+            // Keys and values escape ', " and |. Values also encode line breaks. A null value
+            // throws here.
             StringBuilder sb = new StringBuilder();
             sb.Append('{');
             foreach (string key in pDictionary.Keys)
@@ -93,7 +94,7 @@ namespace Mirilix.Script
                 sb.Append('\'');
                 foreach (char c in key)
                 {
-                    if (c == '\'')
+                    if (c == '\'' || c == '"' || c == '|')
                     {
                         sb.Append('|');
                     }
@@ -221,7 +222,10 @@ namespace Mirilix.Script
                             // The first unquoted '}' ends parsing, and anything after it is never
                             // read.
                             string value = sb.ToString();
-                            dict[propName] = value;
+                            if (propName != null)
+                            {
+                                dict[propName] = value;
+                            }
                             propName = null;
                             sb.Length = 0;
                             // end of string
