@@ -554,10 +554,12 @@ namespace Mirilix.Tab
                 {
                     layouts.Add(doc.GetSheetName(index));
                 }
-                FileAttachForm fileAttachForm = new FileAttachForm(pFileAttach, m_oPlugin, layouts, m_oUnits);
-                dialogResult = fileAttachForm.ShowDialog(this);
-                // Read even on Cancel; it is the same object that was passed in.
-                m_otempFileAttachment = fileAttachForm.File;
+                using (FileAttachForm fileAttachForm = new FileAttachForm(pFileAttach, m_oPlugin, layouts, m_oUnits))
+                {
+                    dialogResult = fileAttachForm.ShowDialog(this);
+                    // Read even on Cancel; it is the same object that was passed in.
+                    m_otempFileAttachment = fileAttachForm.File;
+                }
             }
             catch (Exception exception)
             {
