@@ -120,14 +120,14 @@ namespace Mirilix.Studio.WebControls
             #region Render main table
             if (ChartWidth != 0)
             {
-                writer.AddAttribute(HtmlTextWriterAttribute.Width, ChartWidth + "px");
+                writer.AddStyleAttribute(HtmlTextWriterStyle.Width, ChartWidth + "px");
             }
             else
             {
-                writer.AddAttribute(HtmlTextWriterAttribute.Width, "100%");
+                writer.AddStyleAttribute(HtmlTextWriterStyle.Width, "100%");
             }
 
-            writer.AddAttribute(HtmlTextWriterAttribute.Bgcolor, System.Drawing.ColorTranslator.ToHtml(this._backgroundColor));
+            writer.AddStyleAttribute(HtmlTextWriterStyle.BackgroundColor, System.Drawing.ColorTranslator.ToHtml(this._backgroundColor));
             writer.RenderBeginTag(HtmlTextWriterTag.Div);
 
 
@@ -223,7 +223,7 @@ namespace Mirilix.Studio.WebControls
                 double barWidth = barWidthRatio / (maxValue + 1);
 
 
-                writer.AddStyleAttribute(HtmlTextWriterStyle.Width, barWidth + "%");
+                writer.AddStyleAttribute(HtmlTextWriterStyle.Width, barWidth.ToString(CultureInfo.InvariantCulture) + "%");
                 writer.AddStyleAttribute(HtmlTextWriterStyle.BackgroundColor, System.Drawing.ColorTranslator.ToHtml(this._barColor));
                 writer.AddStyleAttribute(HtmlTextWriterStyle.Height, this._barWidth + "px");
 
