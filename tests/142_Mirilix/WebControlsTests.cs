@@ -33,7 +33,7 @@ namespace Mirilix.Tests.StudioWebControls
             panel.AddTab("Files", "/files.aspx", "files");
             panel.AddTab("Users", "/users.aspx");
             string html = Render(panel);
-            Assert.Contains("#tp .tableOuter", html);
+            Assert.Contains("#tp .tptableOuter", html);
             Assert.Contains("Files", html);
             Assert.Contains("/users.aspx", html);
         }

@@ -53,10 +53,18 @@ function TabbedPanelAction(uniqueID, tabID)
 
 		if (window.TabbedPanelActiveTab[uniqueID] != null)
 		{
-			document.getElementById(window.TabbedPanelActiveTab[uniqueID]).className = uniqueID + ""Unclicked"";
+			document.getElementById(window.TabbedPanelActiveTab[uniqueID]).parentNode.className = uniqueID + ""Unclicked"";
 			window.TabbedPanels[uniqueID][window.TabbedPanelActiveTab[uniqueID]].style.display = ""none"";
 		}
-		document.getElementById(tabID).className = uniqueID + ""Clicked"";
+		else
+		{
+			var divs = document.getElementById(uniqueID + ""tableOuter"").getElementsByTagName(""div"");
+			for (var i = 0; i < divs.length; i++)
+			{
+				if (divs[i].className == uniqueID + ""Clicked"") { divs[i].className = uniqueID + ""Unclicked""; }
+			}
+		}
+		document.getElementById(tabID).parentNode.className = uniqueID + ""Clicked"";
 		window.TabbedPanels[uniqueID][tabID].style.display = ""block"";
 		window.TabbedPanelActiveTab[uniqueID] = tabID;
 	}
@@ -144,7 +152,7 @@ function TabbedPanelAction(uniqueID, tabID)
 			// Every selector is prefixed with ClientID, so several panels on one page keep
 			// separate styles. The ids written in Render and RenderContent must match these names
 			// exactly.
-			e.WriteLine(@"#{0} .tableOuter
+			e.WriteLine(@"#{0} .{0}tableOuter
 {{
 	height: {1};
 }}", ClientID, Height.ToString());
