@@ -67,7 +67,7 @@ namespace Mirilix.Admin
                 {
                     // ENTER will be the OK button                        
                     case (char)13:                        
-                        this.DialogResult = DialogResult.OK;
+                        this.buttonOk.PerformClick();
                         break;
 
                     // Valid charactors pass through
