@@ -988,6 +988,7 @@ namespace Mirilix.Framework.View
 						handleRectangle.Inflate(pPad, pPad);
 						selectableRegionFromLine.Union(handleRectangle);
 						region.Union(selectableRegionFromLine);
+						selectableRegionFromLine.Dispose();
 					}
 				}
 			}
@@ -1001,6 +1002,7 @@ namespace Mirilix.Framework.View
 			{
 				mDocumentCanvas.Invalidate(region);
 			}
+			region.Dispose();
 		}
 
 		internal bool IsMarkupVisible(AnnotationMarkup pMarkup)
@@ -1742,6 +1744,10 @@ namespace Mirilix.Framework.View
 							}
 							else
 							{
+								if (bitmap != null)
+								{
+									bitmap.Dispose();
+								}
 								mPagesFailed++;
 							}
 						}
