@@ -246,7 +246,10 @@ using Mirilix.Properties;
                     {
                         foreach (KeyValuePair<string, string> pair in consumedDocument.DocumentInfo.GetCustomInfo())
                         {
-                            SetPair(pair);
+                            if (filter == null || !filter.Contains(pair.Key))
+                            {
+                                SetPair(pair);
+                            }
                         }
                     }
                     // With no document the grid stays editable; only a document that forbids
