@@ -933,6 +933,7 @@ namespace Mirilix.Framework.View.Input
 									{
 										// Launch embedded pdf files directly!
 										lDialog.OpenFile();
+										lDialog.Dispose();
 									}
 									else
 									{
