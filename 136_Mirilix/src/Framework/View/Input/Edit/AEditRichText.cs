@@ -492,13 +492,14 @@ namespace Mirilix.Framework.View.Input.Edit
                 float iBuffer = SelectionBuffer;
 
                 oScreenRect.Inflate(iBuffer, iBuffer);
-                Region oRegion = new Region(oScreenRect.ToGDI());
+                using Region oRegion = new Region(oScreenRect.ToGDI());
                 Annotation pDocumentAnnotation = RichText.Host as Annotation;
                 if (pDocumentAnnotation != null)
                 {
                     // The host annotation's selectable region is added, so clicks on its visible
                     // body also stay in the editor.
-                    oRegion.Union(oDocumentContext.GetAnnotationSelectableRegion(pDocumentAnnotation));
+                    using Region oSelectableRegion = oDocumentContext.GetAnnotationSelectableRegion(pDocumentAnnotation);
+                    oRegion.Union(oSelectableRegion);
                 }
                 
                 // ForceContainsOnMouseDown makes every click count as inside. A click reported on
@@ -611,7 +612,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 int iCursorPos = m_oRichTextEditor.CursorPos;
                 int iSelectionPos = m_oRichTextEditor.SelectionPos;
 
-                Dialogs.DialogPenInput oDialog = new Dialogs.DialogPenInput(oRichText, TransformText, SupporRichTextTransform, iCursorPos, iSelectionPos);
+                using Dialogs.DialogPenInput oDialog = new Dialogs.DialogPenInput(oRichText, TransformText, SupporRichTextTransform, iCursorPos, iSelectionPos);
                 if (oDialog.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
                 {
                     // On OK, the cursor is placed at the end of the text, whose length may have
