@@ -749,7 +749,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
 							acb.SelectedIndex = hit;
 
-							string text = acb.Options[hit].Option;
+							string text = nextText;
 
 							this.m_oRichTextEditor.UpdateCursor(0, -1, true);
 							this.RichText.LoadFlatText(text);
