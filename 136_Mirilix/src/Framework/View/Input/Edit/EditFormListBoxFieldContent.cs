@@ -92,9 +92,9 @@ namespace Mirilix.Framework.View.Input.Edit
             // Init stored items.
             _selectedIndices.Clear();
             _hasCommittedOnce = false;
-            // IndexOf returns -1 for a selected item that is not found among the options, so -1
-            // can enter the list.
-            foreach (AcroFormFieldChoice.ChoiceOptionItem selectedItem in field.SelectedItems) { _selectedIndices.Add(field.Options.IndexOf(selectedItem)); }
+            // IndexOf returns -1 for a selected item that is not found among the options; such
+            // items are skipped.
+            foreach (AcroFormFieldChoice.ChoiceOptionItem selectedItem in field.SelectedItems) { int selectedIndex = field.Options.IndexOf(selectedItem); if (selectedIndex >= 0) { _selectedIndices.Add(selectedIndex); } }
 
             // The anchor and focus start at the first and last selected entries. Shift-extends are
             // measured from this anchor.
@@ -196,7 +196,10 @@ namespace Mirilix.Framework.View.Input.Edit
             DocumentCanvas canvas = ActiveDocumentCanvas;
             BBRectangleF rect = canvas.PDFToScreen(_Bounds);
             rect.Inflate(8, 8);
-            canvas.Invalidate(new Region(rect.ToGDI()));
+            using (Region region = new Region(rect.ToGDI()))
+            {
+                canvas.Invalidate(region);
+            }
         }
 
         internal override void OnBeforeLightRefresh()
@@ -459,7 +462,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 {
                     if (_findEndIndex >= 0)
                     {
-                        if (_selectedIndices.Contains(_findEndIndex)) { _selectedIndices.Remove(_findEndIndex); }
+                        if (_selectedIndices.Contains(_findEndIndex)) { _selectedIndices.RemoveAll(x => x == _findEndIndex); }
                         else { _selectedIndices.Add(_findEndIndex); }
                         _selectedIndices.Sort();
                     }
@@ -585,7 +588,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 {
                     if (_NormalFunction == false || _findEndIndex < 0) { return true; }
                     _hasCommittedOnce = false;
-                    if (_selectedIndices.Contains(_findEndIndex)) { _selectedIndices.Remove(_findEndIndex); }
+                    if (_selectedIndices.Contains(_findEndIndex)) { _selectedIndices.RemoveAll(x => x == _findEndIndex); }
                     else { _selectedIndices.Add(_findEndIndex); _selectedIndices.Sort(); }
                     break;
                 }
