@@ -1843,6 +1843,12 @@ namespace Mirilix.Redline.View
 		/// <param name="disposing">disposing</param>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && _Redline != null)
+			{
+				_Redline.OnDocumentTabPageSwitch -= new Redline.DocumentTabHandler(this.EventDocumentTabSwitch);
+				_Redline.OnViewRefresh -= new Redline.ViewHandler(this.EventViewRefreshNecessary);
+				_Redline.Documents.OnDocSaved -= new DradeZa.Documents.DocumentHandler(this.EventViewingDocSaved);
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
