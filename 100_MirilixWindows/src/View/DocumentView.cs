@@ -467,7 +467,7 @@ namespace Mirilix.Windows.View
 				{
 					hScrollBar.Value = newValue;
 				}
-				hScrollBar.LargeChange = Width;
+				hScrollBar.LargeChange = DocumentCanvas.Width;
 				hScrollBar.SmallChange = 36;
 				hScrollBar.Enabled = hScrollBar.LargeChange < hScrollBar.Maximum;
 			}
