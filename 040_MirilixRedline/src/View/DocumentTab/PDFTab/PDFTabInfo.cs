@@ -998,9 +998,10 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
 				return true;
 			}
 
-			// Kept so the zoom type can be restored if the point cannot be shown at the temporary
-			// custom scale.
+			// Kept so the zoom type and scale can be restored if the point cannot be shown at the
+			// temporary custom scale.
 			ZoomFitEnu eCachedType = this.eScaleType;
+			float fCachedScale = this.nScale;
 
 			if (pScale > 0)
 			{
@@ -1039,7 +1040,7 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
 					RectangleF pDisplayRectF = this.rDocumentTab.ParentManager.DocumentView.PDFToScreen(this.CurrentPage.CropBox);
 					// The accepted area is the page grown by half its size on each side, so the
 					// crop box is doubled in both directions. A point outside that is refused and
-					// the original zoom type is restored.
+					// the original scale and zoom type are restored.
 					pDisplayRectF.Inflate(pDisplayRectF.Width/2, pDisplayRectF.Height/2);
 
 					if (pDisplayRectF.Contains(pNewScreenPoint))
@@ -1051,7 +1052,7 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
 					{
 						if (pScale > 0)
 						{
-							this.SetScale(pScale, eCachedType, true);
+							this.SetScale(fCachedScale, eCachedType, true);
 						}
 						
 						return false;
