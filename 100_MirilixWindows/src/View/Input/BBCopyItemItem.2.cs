@@ -317,8 +317,22 @@ namespace Mirilix.Windows.View.Input
 			m_sData = pItem.Annotation.GetData();
 			m_sType = pItem.Annotation.GetType().ToString();
 			m_bIsFlag = pItem.Annotation.IsFlag;
+			m_sFieldType = pItem.m_sFieldType;
+			m_bRadioButton = pItem.m_bRadioButton;
 
-            m_oAnnotation = pPage.Annotations.Add(m_sType, m_sData, true, false);
+            // Form fields are rebuilt through a fresh AcroForm, as in the widget constructor,
+            // because a widget needs its field; its field data is kept for Paste.
+            if (pItem.Annotation is AnnotationWidget tWidget)
+            {
+                AcroForm tNewAcroForm = pPage.Document.DocCatalog.CreateAcroForm();
+                tNewAcroForm.EnsureFields();
+                m_sData = tWidget.FormField.GetData();
+                m_oAnnotation = ProcessApplyFormFieldData(tNewAcroForm, pPage, m_sFieldType, m_sData);
+            }
+            else
+            {
+                m_oAnnotation = pPage.Annotations.Add(m_sType, m_sData, true, false);
+            }
 			m_oAnnotation.Rebuild();
 
 			m_oGlobalResList = m_oAnnotation.GlobalResList;

@@ -369,8 +369,23 @@ namespace Mirilix.Windows.View.Input
             m_sData = pItem.Annotation.GetData();
             m_sType = pItem.Annotation.GetType().ToString();
             m_bIsFlag = pItem.Annotation.IsFlag;
+            m_sFieldType = pItem.m_sFieldType;
+            m_bRadioButton = pItem.m_bRadioButton;
+            m_sOriginalName = pItem.m_sOriginalName;
+            m_sOriginalExportValue = pItem.m_sOriginalExportValue;
 
-            m_oAnnotation = pPage.Annotations.Add(m_sType, m_sData, true, false);
+            if (pItem.Annotation is AnnotationWidget widget)
+            {
+                //We cant just add the pAnnotation to our page because that will turn it into a widget.
+                var oAcroForm = pPage.Document.DocCatalog.CreateAcroForm();
+                oAcroForm.EnsureFields();
+                m_sData = widget.FormField.GetData();
+                m_oAnnotation = ProcessApplyFormFieldData(oAcroForm, pPage, m_sFieldType, m_sData);
+            }
+            else
+            {
+                m_oAnnotation = pPage.Annotations.Add(m_sType, m_sData, true, false);
+            }
             m_oAnnotation.Rebuild();
 
             m_oGlobalResList = m_oAnnotation.GlobalResList;

@@ -160,7 +160,21 @@ namespace Mirilix.Framework.View.Input
             this.m_oParent = pParent;
             this.m_sData = pItem.Annotation.GetData();
             this.m_sType = pItem.Annotation.GetType().ToString();
-            this.m_oAnnotation = pItem.Annotation.Page.AddAnnotation(this.m_sType, this.m_sData, true, false);
+            this.m_sFieldType = pItem.m_sFieldType;
+            this.m_bRadioButton = pItem.m_bRadioButton;
+            // A widget cannot be added from raw data. It is rebuilt as a form field from its field
+            // data, as in the widget constructor, and that data is kept for Paste.
+            if (pItem.Annotation is AnnotationWidget)
+            {
+                AcroForm acroForm = pItem.Annotation.Page.Document.DocCatalog.CreateAcroForm();
+                acroForm.EnsureFields();
+                this.m_sData = ((AnnotationWidget)pItem.Annotation).FormField.GetData();
+                this.m_oAnnotation = this.CreateWidget(acroForm, pItem.Annotation.Page, this.m_sFieldType, this.m_sData);
+            }
+            else
+            {
+                this.m_oAnnotation = pItem.Annotation.Page.AddAnnotation(this.m_sType, this.m_sData, true, false);
+            }
             this.m_oAnnotation.Rebuild();
             this.m_oGlobalResList = this.m_oAnnotation.GlobalResList;
             this.m_oOffset = pItem.m_oOffset;
