@@ -669,6 +669,7 @@ namespace Mirilix.Redline.View.DocumentTab
             rect.Inflate(margin, margin);
             lineRegion.Union(rect);
             region.Union(lineRegion);
+            lineRegion.Dispose();
           }
         }
       }
@@ -680,9 +681,11 @@ namespace Mirilix.Redline.View.DocumentTab
         {
           region
         });
+        region.Dispose();
         return;
       }
       m_DocumentView.Invalidate(region);
+      region.Dispose();
     }
 
     /// <summary>

@@ -722,6 +722,7 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
                         rotationBall.Inflate(margin, margin);
                         lineRegion.Union(rotationBall);
                         invalidRegion.Union(lineRegion);
+                        lineRegion.Dispose();
                     }
                 }
             }
@@ -731,9 +732,11 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
             if (this.mDocumentView.InvokeRequired)
             {
                 this.mDocumentView.Invoke(new DocumentView.InvalidateHandler(this.mDocumentView.Invalidate), new object[] { invalidRegion });
+                invalidRegion.Dispose();
                 return;
             }
             this.mDocumentView.Invalidate(invalidRegion);
+            invalidRegion.Dispose();
         }
 
         private RectangleF GetAnnotationScreenRectangle(Annotation annotation)
