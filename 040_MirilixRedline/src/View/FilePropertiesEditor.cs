@@ -294,7 +294,10 @@ namespace Mirilix.Redline.View
                     {
                         foreach( KeyValuePair<string, string> pair in doc.DocumentInfo.GetCustomInfo() )
                         {
-                            SetPair( pair );
+                            if( filter == null || !filter.Contains( pair.Key ) )
+                            {
+                                SetPair( pair );
+                            }
                         }
                     }
 
