@@ -736,6 +736,7 @@ namespace Mirilix.Windows.View.Input
 								if (flag)
 								{
 									dialogFileExtract.OpenFile();
+									dialogFileExtract.Dispose();
 								}
 								else
 								{
