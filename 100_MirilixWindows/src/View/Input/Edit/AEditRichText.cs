@@ -417,7 +417,7 @@ namespace Mirilix.Windows.View.Input.Edit
             BBRectangleF screenArea = ActiveDocumentCanvas.ScreenToPDF(ScreenTextArea);
             screenArea.Inflate(SelectionBuffer, SelectionBuffer);
 
-            HitTestRegionCluster hitarea = new HitTestRegionCluster(screenArea.ToGDI());
+            using HitTestRegionCluster hitarea = new HitTestRegionCluster(screenArea.ToGDI());
             Annotation pOwnerAnnot = RichText.Host as Annotation;
             if (pOwnerAnnot != null) hitarea.Union(context.GetAnnotationSelectableRegion(pOwnerAnnot));
 
@@ -538,7 +538,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 var rt = m_oRichTextEditor.RichText;
                 Int32 cursorPos = m_oRichTextEditor.CursorPos;
                 Int32 selectionPos = m_oRichTextEditor.SelectionPos;
-                DialogPenInput tabletInput = new DialogPenInput(rt, TransformText, SupporRichTextTransform, cursorPos, selectionPos);
+                using DialogPenInput tabletInput = new DialogPenInput(rt, TransformText, SupporRichTextTransform, cursorPos, selectionPos);
                 if (tabletInput.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
                 {
                     m_oRichTextEditor.UpdateCursor(rt.Count, -1, true);
