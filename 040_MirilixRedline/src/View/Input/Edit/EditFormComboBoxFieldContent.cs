@@ -236,7 +236,10 @@ namespace Mirilix.Redline.View.Input.Edit
 			RectangleF oRect = oDocumentView.PDFToScreen(DropDownRect);
 			oRect.Inflate(8, 8);
 
-			this.ActiveDocumentView.Invalidate(new Region(oRect));
+			using (Region oRegion = new Region(oRect))
+			{
+				this.ActiveDocumentView.Invalidate(oRegion);
+			}
 		}
 
 		internal override void OnBeforeLightRefresh()

@@ -626,7 +626,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
 								oComboBoxField.SelectedIndex = iIndex;
 
-								String sTemp = oComboBoxField.Options[iIndex].Option;
+								String sTemp = sOption;
 
 								m_oRichTextEditor.UpdateCursor(0, -1, true);
 
