@@ -130,8 +130,12 @@ namespace Mirilix.Redline.View.Input.Edit
          
          foreach ( AcroFormFieldChoice.ChoiceOptionItem oItem in oListBox.SelectedItems )
          {
-            // An item that is not in Options adds -1 here.
-            m_iSelectedIndices.Add ( oListBox.Options.IndexOf(oItem) );
+            // An item that is not in Options (index -1) is skipped.
+            int iIndex = oListBox.Options.IndexOf(oItem);
+            if ( iIndex >= 0 )
+            {
+               m_iSelectedIndices.Add ( iIndex );
+            }
          }
 
          if ( m_iSelectedIndices.Count > 0 )
@@ -264,7 +268,10 @@ namespace Mirilix.Redline.View.Input.Edit
          RectangleF                                                oScreenRect                                                  = oDocumentView.PDFToScreen ( this.GetFieldRect () );
 
          oScreenRect.Inflate ( 8f, 8f );
-         oDocumentView.Invalidate ( new Region(oScreenRect) );
+         using ( Region oRegion = new Region(oScreenRect) )
+         {
+            oDocumentView.Invalidate ( oRegion );
+         }
       }
 
       internal override void OnBeforeLightRefresh()
@@ -536,7 +543,7 @@ namespace Mirilix.Redline.View.Input.Edit
                {
                   if ( m_iSelectedIndices.Contains(m_iEndHighlightPoint) )
                   {
-                     m_iSelectedIndices.Remove ( iOption );
+                     m_iSelectedIndices.RemoveAll ( x => x == iOption );
                   }
                   else
                   {
@@ -674,7 +681,7 @@ namespace Mirilix.Redline.View.Input.Edit
 
                if ( m_iSelectedIndices.Contains(m_iEndHighlightPoint) )
                {
-                  m_iSelectedIndices.Remove ( m_iEndHighlightPoint );
+                  m_iSelectedIndices.RemoveAll ( x => x == m_iEndHighlightPoint );
                }
                else
                {

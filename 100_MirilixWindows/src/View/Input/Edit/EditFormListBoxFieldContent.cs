@@ -119,9 +119,13 @@ namespace Mirilix.Windows.View.Input.Edit
             m_bCommittedValue = false;
 			foreach (var oItem in oListBox.SelectedItems)
 			{
-				// IndexOf returns -1 for a selected item missing from Options, so the list can
-				// hold -1.
-				m_oActiveIndices.Add(oListBox.Options.IndexOf(oItem));
+				// IndexOf returns -1 for a selected item missing from Options; such items are
+				// skipped.
+				int iIndex = oListBox.Options.IndexOf(oItem);
+				if (iIndex >= 0)
+				{
+					m_oActiveIndices.Add(iIndex);
+				}
 			}
 
 			if (m_oActiveIndices.Count > 0)
@@ -251,7 +255,10 @@ namespace Mirilix.Windows.View.Input.Edit
 			var oRect = oDocumentCanvas.PDFToScreen(ListBoxRect);
 			//inflate the rect to account for 1px differences
 			oRect.Inflate(4 * 2, 4 * 2);
-			oDocumentCanvas.Invalidate(new System.Drawing.Region(oRect.ToGDI()));
+			using (var oRegion = new System.Drawing.Region(oRect.ToGDI()))
+			{
+				oDocumentCanvas.Invalidate(oRegion);
+			}
 		}
 
 		internal override void OnBeforeLightRefresh()
@@ -520,7 +527,7 @@ namespace Mirilix.Windows.View.Input.Edit
 						{
 							if (m_oActiveIndices.Contains(m_iPivotIndex))
 							{
-								m_oActiveIndices.Remove(m_iPivotIndex);
+								m_oActiveIndices.RemoveAll(x => x == m_iPivotIndex);
 							}
 							else
 							{
@@ -672,7 +679,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
 					if (m_oActiveIndices.Contains(m_iPivotIndex))
 					{
-						m_oActiveIndices.Remove(m_iPivotIndex);
+						m_oActiveIndices.RemoveAll(x => x == m_iPivotIndex);
 					}
 					else
 					{

@@ -120,7 +120,12 @@ namespace Mirilix.Framework.View.Input.Edit
             this.mCommitted = false;
             foreach (AcroFormFieldChoice.ChoiceOptionItem choiceOptionItem in acroFormFieldChoiceListBox.SelectedItems)
             {
-                this.mSelectedIndices.Add(acroFormFieldChoiceListBox.Options.IndexOf(choiceOptionItem));
+                // An item not found among the options (-1) is skipped.
+                int optionIndex = acroFormFieldChoiceListBox.Options.IndexOf(choiceOptionItem);
+                if (optionIndex >= 0)
+                {
+                    this.mSelectedIndices.Add(optionIndex);
+                }
             }
 
             if (this.mSelectedIndices.Count > 0)
@@ -239,7 +244,10 @@ namespace Mirilix.Framework.View.Input.Edit
             DocumentCanvas documentCanvas = this.ActiveDocumentCanvas;
             RectangleF rectF = documentCanvas.PDFToScreen(this.FieldRectangle);
             rectF.Inflate(8f, 8f);
-            documentCanvas.Invalidate(new Region(rectF));
+            using (Region region = new Region(rectF))
+            {
+                documentCanvas.Invalidate(region);
+            }
         }
 
         internal override void OnBeforeLightRefresh()
@@ -494,7 +502,7 @@ namespace Mirilix.Framework.View.Input.Edit
                     {
                         if (this.mSelectedIndices.Contains(this.mFocusIndex))
                         {
-                            this.mSelectedIndices.Remove(this.mFocusIndex);
+                            this.mSelectedIndices.RemoveAll(x => x == this.mFocusIndex);
                         }
                         else
                         {
@@ -636,7 +644,7 @@ namespace Mirilix.Framework.View.Input.Edit
                     this.mCommitted = false;
                     if (this.mSelectedIndices.Contains(this.mFocusIndex))
                     {
-                        this.mSelectedIndices.Remove(this.mFocusIndex);
+                        this.mSelectedIndices.RemoveAll(x => x == this.mFocusIndex);
                     }
                     else
                     {
