@@ -441,6 +441,8 @@ namespace Mirilix.Framework.Support.Search
                         return new List<ASearchItem>();
 
                     Document doc = item.GetDocument(false, true);
+                    if (doc == null)
+                        continue;
 
                     List<int> pageIndicies;
                     if (!searchCollection.TryGetValue(doc, out pageIndicies))
@@ -749,11 +751,11 @@ namespace Mirilix.Framework.Support.Search
         }
 
         /// <summary>
-        /// Writes UTF-8 with an indent of two. The writer is not closed if WriteXml throws.
+        /// Writes UTF-8 with an indent of two. The writer is closed even if WriteXml throws.
         /// </summary>
         public void ExportToXML(String pPath)
         {
-            XmlTextWriter xmlWriter = new XmlTextWriter(pPath, Encoding.UTF8);
+            using XmlTextWriter xmlWriter = new XmlTextWriter(pPath, Encoding.UTF8);
             xmlWriter.Formatting = Formatting.Indented;
             xmlWriter.Indentation = 2;
 
