@@ -7,7 +7,7 @@ namespace Mirilix.Redline.Support.PageMan
 	internal class PageManagerItem
 	{
 		/// <summary>
-		/// A count of loaded items across all instances, shared and not synchronised.
+		/// A count of loaded items across all instances, shared and updated atomically.
 		/// </summary>
 		public static int LOADED_PAGES = 0;
 
@@ -28,7 +28,7 @@ namespace Mirilix.Redline.Support.PageMan
 			timeOut = pTimeSpan;
 			loaded = true;
 
-			PageManagerItem.LOADED_PAGES++;
+			System.Threading.Interlocked.Increment(ref PageManagerItem.LOADED_PAGES);
 		}
 
 		~PageManagerItem()
@@ -37,7 +37,7 @@ namespace Mirilix.Redline.Support.PageMan
 			if (loaded)
 			{
 				loaded = false;
-				PageManagerItem.LOADED_PAGES--;
+				System.Threading.Interlocked.Decrement(ref PageManagerItem.LOADED_PAGES);
 			}
 		}
 
@@ -71,11 +71,11 @@ namespace Mirilix.Redline.Support.PageMan
 			loaded = false;
 			// Neither Unload nor Reload checks the current state, so calling either twice skews
 			// LOADED_PAGES.
-			PageManagerItem.LOADED_PAGES--;
+			System.Threading.Interlocked.Decrement(ref PageManagerItem.LOADED_PAGES);
 		}
 		internal void Reload()
 		{
-			PageManagerItem.LOADED_PAGES++;
+			System.Threading.Interlocked.Increment(ref PageManagerItem.LOADED_PAGES);
 			loaded = true;
 		}
 		internal void Touch()

@@ -25,7 +25,7 @@ namespace Mirilix.Framework.Support.PageMan
 			extraOpenTime = pTimeSpan;
 			loaded = true;
 
-			LOADED_PAGES++;
+			System.Threading.Interlocked.Increment(ref LOADED_PAGES);
 		}
 
 		/// <summary>
@@ -36,7 +36,7 @@ namespace Mirilix.Framework.Support.PageMan
 			if (loaded)
 			{
 				loaded = false;
-				LOADED_PAGES--;
+				System.Threading.Interlocked.Decrement(ref LOADED_PAGES);
 			}
 		}
 
@@ -82,12 +82,12 @@ namespace Mirilix.Framework.Support.PageMan
 		internal void PageUnloaded()
 		{
 			loaded = false;
-			LOADED_PAGES--;
+			System.Threading.Interlocked.Decrement(ref LOADED_PAGES);
 		}
 
 		internal void OpenedAgain()
 		{
-			LOADED_PAGES++;
+			System.Threading.Interlocked.Increment(ref LOADED_PAGES);
 			loaded = true;
 		}
 
