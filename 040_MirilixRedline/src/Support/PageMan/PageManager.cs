@@ -290,6 +290,7 @@ namespace Mirilix.Redline.Support.PageMan
 			Process _process = Process.GetCurrentProcess();
 
 			long _memory = _process.PagedMemorySize64;
+			_process.Dispose();
 
 			// Collection is forced when more than 40 pages are loaded or paged memory passes
 			// 400000000 bytes. It then runs at once on the thread that raised the event.
@@ -414,19 +415,22 @@ namespace Mirilix.Redline.Support.PageMan
 			_timer.Stop();
 
 			List<Page>	_list = null;
-			if ( !_userMap.TryGetValue(pViewManager, out _list) )
+			lock ( _pageHistoryLock )
 			{
-				_list = new List<Page>();
-				_userMap[pViewManager] = _list;
-			}
-			// Each refresh replaces that view's page set. A null list clears it, so the view no
-			// longer protects any pages.
-			_list.Clear();
-			if ( pPageViews != null )
-				foreach ( PageView _view in pPageViews )
+				if ( !_userMap.TryGetValue(pViewManager, out _list) )
 				{
-					_list.Add(_view.Page);
+					_list = new List<Page>();
+					_userMap[pViewManager] = _list;
 				}
+				// Each refresh replaces that view's page set. A null list clears it, so the view no
+				// longer protects any pages.
+				_list.Clear();
+				if ( pPageViews != null )
+					foreach ( PageView _view in pPageViews )
+					{
+						_list.Add(_view.Page);
+					}
+			}
 			_timer.Start();
 		}
 
@@ -438,10 +442,13 @@ namespace Mirilix.Redline.Support.PageMan
 		{
 			_timer.Stop();
 
-			if ( pPageList != null )
-                _thmbUserList = pPageList;
-			else
-				_thmbUserList.Clear();
+			lock ( _pageHistoryLock )
+			{
+				if ( pPageList != null )
+					_thmbUserList = pPageList;
+				else
+					_thmbUserList.Clear();
+			}
 
 			_timer.Start();
 		}
@@ -454,10 +461,13 @@ namespace Mirilix.Redline.Support.PageMan
 		{
 			_timer.Stop();
 
-			if ( pPageList != null )
-				_srchUserList = pPageList;
-			else
-				_srchUserList.Clear();
+			lock ( _pageHistoryLock )
+			{
+				if ( pPageList != null )
+					_srchUserList = pPageList;
+				else
+					_srchUserList.Clear();
+			}
 			
 			_timer.Start();
 		}

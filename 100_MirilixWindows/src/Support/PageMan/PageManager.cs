@@ -262,7 +262,10 @@ namespace Mirilix.Windows.Support.PageMan
             }
             Redline.Core.Documents.DoDebug("PMC TotalPages", _pageManDict.Keys.Count.ToString());
             Redline.Core.Documents.DoDebug("PMC LoadedPages", (iLoadedPages.ToString() + PageListToString(loaded)));
-            Redline.Core.Documents.DoDebug("PMC pro Search", (_protectedSearchResults.Count.ToString() + PageListToString(_protectedSearchResults)));
+            lock (_syncRoot)
+            {
+                Redline.Core.Documents.DoDebug("PMC pro Search", (_protectedSearchResults.Count.ToString() + PageListToString(_protectedSearchResults)));
+            }
             Redline.Core.Documents.DoDebug("PMC HitCount", (++m_iHitCount).ToString());
         }
 
@@ -504,7 +507,8 @@ namespace Mirilix.Windows.Support.PageMan
             {
                 RefreshPagesDictionary(pPage, pTimeSpan);
 
-                long nPagedMemorySize64 = Process.GetCurrentProcess().PagedMemorySize64;
+                using Process curProcess = Process.GetCurrentProcess();
+                long nPagedMemorySize64 = curProcess.PagedMemorySize64;
                 if (nPagedMemorySize64 > MAX_PAGED_MEMORY)
                 {
                     // The page being loaded is passed in so that it is never picked for unloading
@@ -671,21 +675,24 @@ namespace Mirilix.Windows.Support.PageMan
             _pageCollector.Stop();
 
             List<Page> pageList;
-            if (!_protectedPagesDictionary.TryGetValue(pDocumentView, out pageList))
+            lock (_syncRoot)
             {
-                pageList = new List<Page>();
-                _protectedPagesDictionary[pDocumentView] = pageList;
-            }
-
-            // Replaces this view's protected set with the pages it now shows. Null means the view
-            // shows no pages.
-            pageList.Clear();
-
-            if (pPageViews != null)
-            {
-                foreach (PageView pageView in pPageViews)
+                if (!_protectedPagesDictionary.TryGetValue(pDocumentView, out pageList))
                 {
-                    pageList.Add(pageView.Page);
+                    pageList = new List<Page>();
+                    _protectedPagesDictionary[pDocumentView] = pageList;
+                }
+
+                // Replaces this view's protected set with the pages it now shows. Null means the view
+                // shows no pages.
+                pageList.Clear();
+
+                if (pPageViews != null)
+                {
+                    foreach (PageView pageView in pPageViews)
+                    {
+                        pageList.Add(pageView.Page);
+                    }
                 }
             }
 
@@ -696,15 +703,18 @@ namespace Mirilix.Windows.Support.PageMan
         {
             _pageCollector.Stop();
 
-            if (pPageList != null)
+            lock (_syncRoot)
             {
-                // Keeps a reference to the caller's list, not a copy. Later changes the caller
-                // makes to it affect what stays protected.
-                _protectedSearchResults = pPageList;
-            }
-            else
-            {
-                _protectedSearchResults.Clear();
+                if (pPageList != null)
+                {
+                    // Keeps a reference to the caller's list, not a copy. Later changes the caller
+                    // makes to it affect what stays protected.
+                    _protectedSearchResults = pPageList;
+                }
+                else
+                {
+                    _protectedSearchResults.Clear();
+                }
             }
 
             _pageCollector.Start();

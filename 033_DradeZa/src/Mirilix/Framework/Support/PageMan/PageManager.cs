@@ -182,8 +182,11 @@ namespace Mirilix.Framework.Support.PageMan
 			Redline.Core.Documents.SetRenderDebugText("PMC GC Time", gcDuration.TotalMilliseconds.ToString());
 			Redline.Core.Documents.SetRenderDebugText("PMC TotalPages", pages.Keys.Count.ToString());
 			Redline.Core.Documents.SetRenderDebugText("PMC LoadedPages", loadedCount.ToString() + ToStringPages(pageList));
-			Redline.Core.Documents.SetRenderDebugText("PMC pro Thumb", thumbnails.Count.ToString() + ToStringPages(thumbnails));
-			Redline.Core.Documents.SetRenderDebugText("PMC pro Search", search.Count.ToString() + ToStringPages(search));
+			lock (lockObject)
+			{
+				Redline.Core.Documents.SetRenderDebugText("PMC pro Thumb", thumbnails.Count.ToString() + ToStringPages(thumbnails));
+				Redline.Core.Documents.SetRenderDebugText("PMC pro Search", search.Count.ToString() + ToStringPages(search));
+			}
 
 			Redline.Core.Documents.SetRenderDebugText("PMC HitCount", (++hitCount).ToString());
 		}
@@ -199,13 +202,18 @@ namespace Mirilix.Framework.Support.PageMan
 			{
 				int total = 0;
 				List<Page> thumbs = new List<Page>();
+				List<Page> shown;
+				lock (lockObject)
+				{
+					shown = new List<Page>(thumbnails);
+				}
 				foreach (Document doc in Redline.Core.Documents)
 				{
 					if (doc.DocCatalog != null)
 					{
 						foreach (Page page in doc.DocCatalog.Pages)
 						{
-							if (page.HasCachedImage(PageCachedImageType.Thumb) && (thumbnails.Contains(page) == false))
+							if (page.HasCachedImage(PageCachedImageType.Thumb) && (shown.Contains(page) == false))
 							{
 								Size size = page.ThumbnailSize;
 								total += size.Height * size.Width * 4;
@@ -365,6 +373,7 @@ namespace Mirilix.Framework.Support.PageMan
 
 			Process me = Process.GetCurrentProcess();
 			long mem = me.PagedMemorySize64;
+			me.Dispose();
 
 			// A forced collection runs right away on this thread when more than 40 pages are
 			// counted loaded or paged memory exceeds 400,000,000 bytes. The memory case also lifts
@@ -513,18 +522,21 @@ namespace Mirilix.Framework.Support.PageMan
 			timer.Stop();
 
 			List<Page> dict = null;
-			if (visible.TryGetValue(pView, out dict) == false)
+			lock (lockObject)
 			{
-				dict = new List<Page>();
-				visible[pView] = dict;
-			}
-			dict.Clear();
-
-			if (pVisiblePages != null)
-			{
-				foreach (PageView page in pVisiblePages)
+				if (visible.TryGetValue(pView, out dict) == false)
 				{
-					dict.Add(page.Page);
+					dict = new List<Page>();
+					visible[pView] = dict;
+				}
+				dict.Clear();
+
+				if (pVisiblePages != null)
+				{
+					foreach (PageView page in pVisiblePages)
+					{
+						dict.Add(page.Page);
+					}
 				}
 			}
 
@@ -538,13 +550,16 @@ namespace Mirilix.Framework.Support.PageMan
 		internal void SetThumbnailsVisible(List<Page> pList)
 		{
 			timer.Stop();
-			if (pList != null)
+			lock (lockObject)
 			{
-				thumbnails = pList;
-			}
-			else
-			{
-				thumbnails.Clear();
+				if (pList != null)
+				{
+					thumbnails = pList;
+				}
+				else
+				{
+					thumbnails.Clear();
+				}
 			}
 			timer.Start();
 		}
@@ -553,13 +568,16 @@ namespace Mirilix.Framework.Support.PageMan
 		{
 			timer.Stop();
 
-			if (pPageList != null)
+			lock (lockObject)
 			{
-				search = pPageList;
-			}
-			else
-			{
-				search.Clear();
+				if (pPageList != null)
+				{
+					search = pPageList;
+				}
+				else
+				{
+					search.Clear();
+				}
 			}
 
 			timer.Start();
