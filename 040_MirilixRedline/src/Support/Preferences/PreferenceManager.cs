@@ -231,19 +231,20 @@ namespace Mirilix.Redline.Support.Preferences
                 PDFUtil.Report.Err(ex, Properties.Resources._1012_LOAD_PREFERENCE_FILE);
 
                 // Recovery drops the broken file, promotes the backup made by Save and loads
-                // again. If there is no backup, the next Load copies the default file. The nested
-                // catch stops a second failure from escaping.
+                // again. If there is no backup, the next Load copies the default file, unless the
+                // broken file was that default copy. The nested catch stops a second failure from
+                // escaping.
                 try
                 {
+                    bool retry = File.Exists(PreferenceCan.PREFERENCE_LOCATION_BACKUP) || (File.Exists(PreferenceCan.PREFERENCE_LOCATION) && !_firstUse);
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION))
                         File.Delete(PreferenceCan.PREFERENCE_LOCATION);
 
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION_BACKUP))
                         File.Move(PreferenceCan.PREFERENCE_LOCATION_BACKUP, PreferenceCan.PREFERENCE_LOCATION);
 
-                    // Each failed pass deletes the file it read, and a backup is moved only once,
-                    // so this recursion ends after a few passes.
-                    Load();
+                    if (retry)
+                        Load();
                 }
                 catch { }
             }
@@ -289,13 +290,14 @@ namespace Mirilix.Redline.Support.Preferences
         /// </summary>
         public void Save()
         {
+            FileStream stream = null;
             try
             {
                 if (!Directory.Exists(Path.GetDirectoryName(PreferenceCan.PREFERENCE_LOCATION)))
                     Directory.CreateDirectory(Path.GetDirectoryName(PreferenceCan.PREFERENCE_LOCATION));
 
-                // The current file becomes the backup before writing, so Load can restore it if
-                // this save leaves a broken file. A failure here is ignored and the save still
+                // The current file is copied to the backup before writing, so Load can restore it
+                // if this save leaves a broken file. A failure here is ignored and the save still
                 // goes ahead.
                 try
                 {
@@ -310,7 +312,7 @@ namespace Mirilix.Redline.Support.Preferences
                         {
                             File.Delete(PreferenceCan.PREFERENCE_LOCATION_BACKUP);
                         }
-                        File.Move(PreferenceCan.PREFERENCE_LOCATION, PreferenceCan.PREFERENCE_LOCATION_BACKUP);
+                        File.Copy(PreferenceCan.PREFERENCE_LOCATION, PreferenceCan.PREFERENCE_LOCATION_BACKUP, true);
                     }
                 }
                 catch { }
@@ -319,7 +321,7 @@ namespace Mirilix.Redline.Support.Preferences
 
                 // Writing goes to a temp file first, so the live file is replaced only after the
                 // whole document was written.
-                FileStream stream = new FileStream(PreferenceCan.PREFERENCE_LOCATION_TEMP, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                stream = new FileStream(PreferenceCan.PREFERENCE_LOCATION_TEMP, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                 XmlTextWriter writer = new XmlTextWriter(stream, Encoding.UTF8);
 
                 writer.Formatting = Formatting.Indented;
@@ -367,6 +369,8 @@ namespace Mirilix.Redline.Support.Preferences
                 // A temp file left by a failed write is removed, so the next save starts fresh.
                 try
                 {
+                    if (stream != null)
+                        stream.Close();
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION_TEMP))
                         File.Delete(PreferenceCan.PREFERENCE_LOCATION_TEMP);
                 }

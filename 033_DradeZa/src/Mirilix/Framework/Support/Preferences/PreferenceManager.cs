@@ -337,6 +337,7 @@ namespace Mirilix.Framework.Support.Preferences
                 PDFUtil.Report.Err(ex, Resources.StrErrorLoadingUserPreferences);
                 try
                 {
+                    bool retry = File.Exists(PreferenceCan.PREFERENCE_LOCATION_BACKUP) || (File.Exists(PreferenceCan.PREFERENCE_LOCATION) && !preferencesInitialized);
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION))
                     {
                         File.Delete(PreferenceCan.PREFERENCE_LOCATION);
@@ -345,10 +346,14 @@ namespace Mirilix.Framework.Support.Preferences
                     {
                         File.Move(PreferenceCan.PREFERENCE_LOCATION_BACKUP, PreferenceCan.PREFERENCE_LOCATION);
                     }
-                    // The backup file is moved into place and Load is called again; mLoaded stays
-                    // true, so registration is still closed during the retry, and any exception
-                    // from the retry is swallowed.
-                    Load();
+                    // The backup file is moved into place and Load is called again, unless there
+                    // is no backup and the failed file was the default just deployed; mLoaded
+                    // stays true, so registration is still closed during the retry, and any
+                    // exception from the retry is swallowed.
+                    if (retry)
+                    {
+                        Load();
+                    }
                 }
                 catch { }
             }
@@ -387,6 +392,7 @@ namespace Mirilix.Framework.Support.Preferences
         /// </summary>
         public void Save()
         {
+            FileStream fs = null;
             try
             {
                 // If the directory for the prefs file doesn't exist, create it
@@ -395,7 +401,7 @@ namespace Mirilix.Framework.Support.Preferences
                     Directory.CreateDirectory(SysPath.GetDirectoryName(PreferenceCan.PREFERENCE_LOCATION));
                 }
 
-                // Save a backup, and delete the existing file
+                // Save a backup of the existing file
                 try
                 {
                     if (File.Exists(PreferenceCan.PREFERENCE_LOCATION))
@@ -404,9 +410,9 @@ namespace Mirilix.Framework.Support.Preferences
                         {
                             File.Delete(PreferenceCan.PREFERENCE_LOCATION_BACKUP);
                         }
-                        // The current file is renamed to the backup before the new file is
+                        // The current file is copied to the backup before the new file is
                         // written, so Load can fall back to it if the new file turns out bad.
-                        File.Move(PreferenceCan.PREFERENCE_LOCATION, PreferenceCan.PREFERENCE_LOCATION_BACKUP);
+                        File.Copy(PreferenceCan.PREFERENCE_LOCATION, PreferenceCan.PREFERENCE_LOCATION_BACKUP, true);
                     }
                 }
                 catch { }
@@ -416,7 +422,7 @@ namespace Mirilix.Framework.Support.Preferences
 
                 // Everything is written to the temporary file first; the real file is replaced
                 // only after the document has been closed.
-                FileStream fs = new FileStream(PreferenceCan.PREFERENCE_LOCATION_TEMP, FileMode.Create,
+                fs = new FileStream(PreferenceCan.PREFERENCE_LOCATION_TEMP, FileMode.Create,
                     FileAccess.ReadWrite, FileShare.Read);
                 XmlTextWriter xmlw = new XmlTextWriter(fs, Encoding.UTF8);
                 xmlw.Formatting = Formatting.Indented;
@@ -461,6 +467,10 @@ namespace Mirilix.Framework.Support.Preferences
             {
                 // A temporary file left behind by a failed write is removed, whether or not the
                 // save succeeded.
+                if (fs != null)
+                {
+                    fs.Close();
+                }
                 if (File.Exists(PreferenceCan.PREFERENCE_LOCATION_TEMP))
                 {
                     File.Delete(PreferenceCan.PREFERENCE_LOCATION_TEMP);
