@@ -333,6 +333,7 @@ namespace Mirilix.Windows.Support.ReduceFileSize
                                         m_eProcessType = ProgressType.BatchReducing;
                                     }
                                     pDialogProgress.Message = string.Format(CoreLoc.Translated.StrReducingFileSize, Path.GetFileName(doc.FileName));
+                                    m_bSuccess = false;
                                     m_bSuccess = rfsData.Apply(ref m_bUserCancel, REDUCE_ID);
                                 }
                                 finally

@@ -398,6 +398,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                                     m_oProgress.Message = string.Format(Resources.StrReducingFileSize, Path.GetFileName(doc.FileName));
                                     // The state switches to Reducing before Apply, so progress
                                     // events map onto the second half of the step.
+                                    m_bJobSuccess = false;
                                     m_bJobSuccess = rfs.Apply(ref m_bCancelled, m_iProgressID);
                                 }
                                 finally
