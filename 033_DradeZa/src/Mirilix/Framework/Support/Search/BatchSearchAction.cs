@@ -85,6 +85,11 @@ namespace Mirilix.Framework.Support.Search
             this.m_strFullPath = Resources.StrInvalidSyntax + " -> page [#] in [filename]";
           return false;
         }
+        if (iPageNumber < 0)
+        {
+          this.m_strFullPath = Resources.StrInvalidSyntax + " -> page [#] in [filename]";
+          return false;
+        }
         if (!(strAction.StartsWith("in ", StringComparison.OrdinalIgnoreCase)))
         {
           this.m_strFullPath = Resources.StrInvalidSyntax + " -> page [#] in [filename]";
