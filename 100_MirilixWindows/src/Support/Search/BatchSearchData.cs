@@ -717,7 +717,7 @@ namespace Mirilix.Windows.Support.Search
 		
 		public void ExportToXML(string pPath)
 		{
-			XmlTextWriter xmlTextWriter = new XmlTextWriter(pPath, System.Text.Encoding.UTF8);
+			using XmlTextWriter xmlTextWriter = new XmlTextWriter(pPath, System.Text.Encoding.UTF8);
 			xmlTextWriter.Formatting = System.Xml.Formatting.Indented;
 			xmlTextWriter.Indentation = 2;
 			xmlTextWriter.WriteStartDocument();

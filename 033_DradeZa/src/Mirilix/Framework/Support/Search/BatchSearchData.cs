@@ -141,10 +141,9 @@ namespace Mirilix.Framework.Support.Search
             {
                 copy.SearchLocations.Add(item.Clone());
             }
-            // A new list is assigned here, and the constructor's ListChanged handler is attached
-            // to the list that this replaces. The copy's uniqueness map is therefore not filled
-            // from these actions.
+            // A new list is assigned here, so the ListChanged handler is attached to it as well.
             copy.SearchActions = new SortableBindingList<BatchSearchAction>();
+            copy.SearchActions.ListChanged += new ListChangedEventHandler(copy.SearchActionsListChanged);
             foreach (var item in this.SearchActions)
             {
                 copy.SearchActions.Add(item.Clone());
@@ -771,9 +770,7 @@ namespace Mirilix.Framework.Support.Search
         /// <param name="pPath">The XML file to which to export the batch search data to</param>
         public void ExportToXML(string pPath)
         {
-            // The writer is not in a using block, so an exception thrown during the export leaves
-            // the file handle open.
-            var tw = new XmlTextWriter(pPath, Encoding.UTF8);
+            using var tw = new XmlTextWriter(pPath, Encoding.UTF8);
             tw.Formatting = Formatting.Indented;
             tw.Indentation = 2;
 
