@@ -90,12 +90,9 @@ namespace Mirilix.Windows.Support.Search
 					{
 						if(!m_oDocument.DocSecurityFlags.CanComment)
 						{
-							// The checkout is released only for documents in the temporary
-							// collection; otherwise the file is reported while its checkout stays
-							// in place.
+							m_oDocument.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
 							if (m_oDocument.Documents == pTempDocuments)
 							{
-                                m_oDocument.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
 								pTempDocuments.Close(m_oDocument, false, false, false);
 							}
 

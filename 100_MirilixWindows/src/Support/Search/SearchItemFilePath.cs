@@ -148,6 +148,12 @@ namespace Mirilix.Windows.Support.Search
 						System.Text.StringBuilder addMenu = new System.Text.StringBuilder();
 						addMenu.AppendFormat(CoreLoc.Translated.StrTheFileIsProtectedBatch, Path.GetFileName(m_oDocument.FileName), CoreLoc.Translated.StrBatchLink);
 						
+						// Releases the checkout taken above for this run.
+						if (m_oDocument.DMSDocument != null && pForEdit && !m_bWasCheckedOutToMe)
+						{
+							m_oDocument.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
+						}
+
 						if (m_oDocument.Documents == pTempDocuments)
 						{
 							pTempDocuments.Close(m_oDocument, false, false, false);
