@@ -39,7 +39,8 @@ namespace Mirilix.Redline.Support.SpellCheck
             /* Fields */
             private Int32 m_iBegin;
             /// <summary>
-            /// End is exclusive: it is the index of the character that broke the word.
+            /// End is exclusive: it is the index of the character that broke the word, or of a
+            /// dropped trailing apostrophe.
             /// </summary>
             private Int32 m_iEnd;
 
@@ -300,12 +301,13 @@ namespace Mirilix.Redline.Support.SpellCheck
                     }
 
                     String sCurrentWord = sbCurrentWord.ToString();
+                    Int32 iWordEndPos = i;
                     if (sCurrentWord.EndsWith("\'"))
                     {
                         // A trailing apostrophe is cut off before checking, e.g. "dogs'" is
                         // checked as "dogs".
                         sCurrentWord = sCurrentWord.Substring(0, sCurrentWord.Length - 1);
-                        iTextBeginPos -= 1;
+                        iWordEndPos -= 1;
                     }
 
                     if (!bHasDigit)
@@ -316,7 +318,7 @@ namespace Mirilix.Redline.Support.SpellCheck
                         {
                             if (!pRedline.ActiveTextEditor.Checker.IsCorrect(sCurrentWord))
                             {
-                                RichTextSpellingWord oWord = new RichTextSpellingWord(sCurrentWord, iTextBeginPos, i);
+                                RichTextSpellingWord oWord = new RichTextSpellingWord(sCurrentWord, iTextBeginPos, iWordEndPos);
                                 pSpellingWords.Add(oWord); //Don't spellcheck the word if the cursor is inside it
                             }
                         }
