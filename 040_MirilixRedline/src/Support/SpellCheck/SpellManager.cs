@@ -88,7 +88,16 @@ namespace Mirilix.Redline.Support.SpellCheck
             {
                 //If we don't have a dictionary list, load it.
                 if (m_oDictionaryList == null)
-                    LoadDictionaries();
+                {
+                    try
+                    {
+                        LoadDictionaries();
+                    }
+                    catch (Exception leException)
+                    {
+                        PDFUtil.Report.Err(leException);
+                    }
+                }
 
                 if (!File.Exists(pFileName))
                     return null;
@@ -151,7 +160,7 @@ namespace Mirilix.Redline.Support.SpellCheck
                 Directory.CreateDirectory(lsDictionaryPath);
 
                 //Create stream
-                System.IO.FileStream lFileStream = new System.IO.FileStream(pFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+                using System.IO.FileStream lFileStream = new System.IO.FileStream(pFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 using (ZipInputStream lZipStream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(lFileStream))
                 {
                     //Unzip the various dictionary files
@@ -165,7 +174,7 @@ namespace Mirilix.Redline.Support.SpellCheck
                         // create a file for the zip file. 
                         if (!string.IsNullOrEmpty(lsOutId))
                         {
-                            System.IO.FileStream lStream = new System.IO.FileStream(lsOutId, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
+                            using System.IO.FileStream lStream = new System.IO.FileStream(lsOutId, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
                             int lSize = 4096;
                             byte[] baData = new byte[4096];
                             while (true)
