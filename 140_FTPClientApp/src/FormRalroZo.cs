@@ -1050,9 +1050,9 @@ namespace FTPClientApp
 		//---------------------------------
 		private bool panelFTPClient_OnFTPProgressChanged(long pTotal, long pCurrent)
 		{
-			// A zero total gives NaN or infinity here. The comparison and the drawing below then
-			// work on that value.
-			float percentDone = (float)pCurrent / (float)pTotal;
+			// A zero total is treated as no progress, so the comparison and the drawing below
+			// work on zero.
+			float percentDone = (pTotal != 0) ? (float)pCurrent / (float)pTotal : 0;
 
 			// Repaints only when the whole percentage changes. For example, going from 0.412 to
 			// 0.418 stays at 41 and causes no redraw, which keeps a fast transfer from flooding
