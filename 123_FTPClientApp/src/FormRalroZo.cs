@@ -997,9 +997,9 @@ namespace FTPClientApp
 		private bool panelFTPClient_OnFTPProgressChanged(long total, long transfered)
 		{
 			// Fraction in 0..1; the bar is repainted only when the whole percent changes, e.g. 512
-			// of 2048 bytes gives 0.25 and one repaint at 25%. A total of zero gives NaN or
-			// infinity here. Always returns true.
-			float prog = (float)transfered / (float)total;
+			// of 2048 bytes gives 0.25 and one repaint at 25%. A total of zero counts as no
+			// progress. Always returns true.
+			float prog = (total != 0) ? (float)transfered / (float)total : 0;
 			if ((int)(this.progress * 100) != (int)(prog * 100))
 			{
 				this.progress = prog;
