@@ -141,25 +141,31 @@ namespace Mirilix.Script.Commands
                 // create a new document without one page insertion
                 cSearchPDF = this.m_oScriptEngine.Documents.CreateNewDocument(rNewFile, true);
 
-                // make sure we copy all document preferences (such as PDF/A info)
-                cSearchPDF.CopyDocDataForExtract(pDoc, false);  
+                try
+                {
+                    // make sure we copy all document preferences (such as PDF/A info)
+                    cSearchPDF.CopyDocDataForExtract(pDoc, false);  
 
-                // insert the pages to this document
-                cSearchPDF.DocCatalog.Pages.Insert(0, pDoc, 
-                                                   tmpPages, 
-                                                   /*All Links*/         false, 
-                                                   /*Preserve Title*/    false, 
-                                                   /*All Bookmarks*/     false, 
-                                                   /*Crop From orig*/    false,
-                                                   /*Destinations*/      false,
-                                                   /*Insert into page*/  -1,
-                                                   /*Insert U3d Redact*/ true);
+                    // insert the pages to this document
+                    cSearchPDF.DocCatalog.Pages.Insert(0, pDoc, 
+                                                       tmpPages, 
+                                                       /*All Links*/         false, 
+                                                       /*Preserve Title*/    false, 
+                                                       /*All Bookmarks*/     false, 
+                                                       /*Crop From orig*/    false,
+                                                       /*Destinations*/      false,
+                                                       /*Insert into page*/  -1,
+                                                       /*Insert U3d Redact*/ true);
 
-                // save the new document and close it.
-                cSearchPDF.Save( Keg.DocumentSaveMode, -1);
-                // Each new document is closed right after saving, so only one output document is
-                // open at a time.
-                this.m_oScriptEngine.Documents.Close(cSearchPDF, false, false, false);
+                    // save the new document and close it.
+                    cSearchPDF.Save( Keg.DocumentSaveMode, -1);
+                }
+                finally
+                {
+                    // Each new document is closed after saving, or when a step above fails, so only
+                    // one output document is open at a time.
+                    this.m_oScriptEngine.Documents.Close(cSearchPDF, false, false, false);
+                }
             }
 
             // return 

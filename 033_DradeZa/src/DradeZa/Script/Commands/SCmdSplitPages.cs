@@ -131,10 +131,16 @@ namespace DradeZa.Script.Commands
 				System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
 				list.Add(pages[i]);
 				Document document = this.m_oScriptEngine.GetDocuments().CreateNewDocument(pNewFileName, true);
-				document.CopyDocDataForExtract(pDoc);
-				document.DocCatalog.PageInsert(0, pDoc, list, false, false, false, false, false, -1);
-				document.Save(PreferenceKeg.DocumentSaveMode, -1);
-				this.m_oScriptEngine.GetDocuments().Close(document, false);
+				try
+				{
+					document.CopyDocDataForExtract(pDoc);
+					document.DocCatalog.PageInsert(0, pDoc, list, false, false, false, false, false, -1);
+					document.Save(PreferenceKeg.DocumentSaveMode, -1);
+				}
+				finally
+				{
+					this.m_oScriptEngine.GetDocuments().Close(document, false);
+				}
 			}
 			return true;
 		}
