@@ -60,10 +60,10 @@ namespace Mirilix.Script.Commands
             }
 
             // get all required 
-            int cWidth = Int32.Parse(m_oParameters[0]);
-            // Width and height are parsed as integers, so "100.5" throws even though the help text
-            // lists them as floats.
-            int cHeight = Int32.Parse(m_oParameters[1]);
+            // The help text lists width and height as floats, so "100.5" is accepted and cut to
+            // whole pixels.
+            int cWidth = (int)Single.Parse(m_oParameters[0], PDFUtil.NFI);
+            int cHeight = (int)Single.Parse(m_oParameters[1], PDFUtil.NFI);
             ValidateImageSize( cWidth, cHeight );
             string rFilename = m_oParameters[2];
                        

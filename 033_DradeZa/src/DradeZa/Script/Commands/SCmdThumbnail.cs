@@ -81,11 +81,9 @@ namespace DradeZa.Script.Commands
             }
 
             // get the desired height and width
-            int iWidth = int.Parse(m_oParameters[0]);
-            int iHeight = int.Parse(m_oParameters[1]);
+            int iWidth = (int)float.Parse(m_oParameters[0], PDFUtil.NFI);
+            int iHeight = (int)float.Parse(m_oParameters[1], PDFUtil.NFI);
 
-            // Width and height are parsed with int.Parse even though help lists them as floats, so
-            // "320.5" throws a FormatException here.
             ValidateImageSize(iWidth, iHeight);
 
             string sFileName = m_oParameters[2];
