@@ -28,7 +28,8 @@ namespace Mirilix.Script
             listView.OwnerDraw = true;
             listView.DrawSubItem += new DrawListViewSubItemEventHandler(listView_DrawSubItem);
 
-            m_oToolTip = new System.Windows.Forms.ToolTip();
+            components = new System.ComponentModel.Container();
+            m_oToolTip = new System.Windows.Forms.ToolTip(components);
             m_oToolTip.OwnerDraw = true;
             m_oToolTip.Draw += new System.Windows.Forms.DrawToolTipEventHandler(ToolTip_Draw);
             m_oToolTip.UseAnimation = false;
@@ -37,7 +38,7 @@ namespace Mirilix.Script
             m_oToolTip.AutomaticDelay = 0;
             m_oToolTip.AutoPopDelay = 0;
 
-            m_oToolTipTimer = new System.Windows.Forms.Timer();
+            m_oToolTipTimer = new System.Windows.Forms.Timer(components);
             m_oToolTipTimer.Interval = 500; // 0.5秒
             m_oToolTipTimer.Tick += new System.EventHandler(ToolTipTimer_Tick);
         }
