@@ -84,9 +84,9 @@ namespace Mirilix.Script
                 {
                     int nStart = m_oScriptEditBox.SelectionStart;
                     string buf = m_oScriptEditBox.Text;
-                    // This searches backward from the start of the selection. The selected match
-                    // itself is not found again unless the pattern is one character long.
-                    int nMatch = buf.LastIndexOf(pattern, nStart, checkBoxMatchCase.Checked ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
+                    // This searches backward from just before the selection, so the selected
+                    // match itself is not found again.
+                    int nMatch = buf.LastIndexOf(pattern, nStart - 1, checkBoxMatchCase.Checked ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
                     while (nMatch != -1 && checkBoxMatchWholeWord.Checked && ((nMatch > 0 && Char.IsLetterOrDigit(buf[nMatch - 1])) || (nMatch + pattern.Length < buf.Length && Char.IsLetterOrDigit(buf[nMatch + pattern.Length]))))
                     {
                         nMatch = buf.LastIndexOf(pattern, nMatch - 1, checkBoxMatchCase.Checked ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
