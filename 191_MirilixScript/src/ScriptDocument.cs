@@ -168,7 +168,7 @@ namespace Mirilix.Script
             String sFileName = m_oOpenFileDialog.FileName;
 
             // Read as UTF-8 to match the encoding used when saving.
-            StreamReader oReader = new StreamReader( sFileName , Encoding.UTF8 );
+            using StreamReader oReader = new StreamReader( sFileName , Encoding.UTF8 );
             m_oScriptEditBox.Text = oReader.ReadToEnd();
             // Moves the caret to the top so the new file is shown from its first line.
             m_oScriptEditBox.SelectionStart = 0;
@@ -177,7 +177,6 @@ namespace Mirilix.Script
             m_sFileName = sFileName;
             m_oScriptEditBox.ResetDirty();
             m_oScriptEditBox.ResetUndoRedo();
-            oReader.Close();
 
             // Update lines count
             //-----------------
@@ -191,10 +190,9 @@ namespace Mirilix.Script
           //------------------
           if ( File.Exists( m_sFileName ) )
           {
-            StreamReader oReader = new StreamReader( m_sFileName , Encoding.UTF8 );
+            using StreamReader oReader = new StreamReader( m_sFileName , Encoding.UTF8 );
             m_oScriptEditBox.Text = oReader.ReadToEnd();
             m_oScriptEditBox.SelectionStart = 0;
-            oReader.Close();
           }
           else
             m_oScriptEditBox.Text = String.Empty;
@@ -252,9 +250,8 @@ namespace Mirilix.Script
 
         // Save the file
         //-----------------
-        StreamWriter oWriter = new StreamWriter( m_sFileName , false , Encoding.UTF8 );
-        oWriter.Write( m_oScriptEditBox.Text );
-        oWriter.Close();
+        using ( StreamWriter oWriter = new StreamWriter( m_sFileName , false , Encoding.UTF8 ) )
+          oWriter.Write( m_oScriptEditBox.Text );
 
         // Update lines count
         //-----------------
@@ -422,7 +419,7 @@ namespace Mirilix.Script
         // Create font to use and color
         //-------------------
         Single fFontSize = ( 8 * fDpiScaleX );
-        Font oRegularFont = new Font( FontFamily.GenericMonospace , fFontSize , FontStyle.Regular , GraphicsUnit.Point );
+        using Font oRegularFont = new Font( FontFamily.GenericMonospace , fFontSize , FontStyle.Regular , GraphicsUnit.Point );
         Color oColor = Color.FromArgb( 0 , 0 , 0 );
         TextFormatFlags fFlags = TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding | TextFormatFlags.HorizontalCenter;
 
@@ -479,6 +476,8 @@ namespace Mirilix.Script
                 oColor = Color.FromArgb( 0 , 0 , 0 );
               }
             }
+            else
+              oColor = bInQuotes ? Color.FromArgb( 128 , 0 , 0 ) : Color.FromArgb( 0 , 0 , 0 );
           }
 
           else
