@@ -395,7 +395,7 @@ namespace Mirilix.Script
                     fYOffset = this.m_fHeight - MARGIN_TOP;
                     // This matches the extra line that ProcessTOCItem drops after each page break,
                     // keeping both computations in step.
-                    this.m_fCurrentYOffset -= (12f * 1.15f);
+                    fYOffset -= (12f * 1.15f);
                 }
             }
 
@@ -795,9 +795,6 @@ namespace Mirilix.Script
 
         void DrawSectionHeader(string pHeader)
         {
-            this.m_oPCB.BeginText();
-            this.m_oPCB.SetTextFont(this.m_sFontBoldResource, 16f);
-            
             // Reserves two line heights so there is a blank line above each header. After a page
             // break only one line is dropped, so a header that starts a page sits at its top.
             this.m_fCurrentYOffset -= 16f * 1.15f * 2f;
@@ -808,6 +805,9 @@ namespace Mirilix.Script
                 
                 this.m_fCurrentYOffset -= 16f * 1.15f;
             }
+
+            this.m_oPCB.BeginText();
+            this.m_oPCB.SetTextFont(this.m_sFontBoldResource, 16f);
             
             // The jump target is one line above the baseline so the header itself is visible after
             // a FitH jump.
@@ -1007,7 +1007,7 @@ namespace Mirilix.Script
                         }
                         else
                         {
-                            fXOffset = oToken.X + MARGIN_LEFT + fTabOffset;
+                            fXOffset = oToken.X + MARGIN_LEFT + (fLineHeaderWidth > 0f ? 9f : 0f);
                         }
 
                         // The link box spans from the descent below the baseline up one line

@@ -537,7 +537,7 @@ namespace Mirilix.Script
         {
           lNoTOCCount += 1;
           lTOCSpace = mPageHeight - 72;
-          mY -= 12 * 1.15f;
+          lTOCSpace -= 12 * 1.15f;
         }
       }
 
@@ -962,7 +962,7 @@ namespace Mirilix.Script
             }
             else
             {
-              lStart = lToken.X + 54 + lLineIndent;
+              lStart = lToken.X + 54 + (lWidth > 0 ? 9 : 0);
             }
 
             float lY = mY + lDescent;
