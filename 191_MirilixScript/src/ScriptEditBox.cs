@@ -639,7 +639,7 @@ namespace Mirilix.Script
 
             foreach (char c in sText)
             { 
-                if (c == '\"')
+                if (c == '\"' && !bCommentCalled)
                 {
                     bQuoteCalled = !bQuoteCalled;
 
@@ -951,14 +951,18 @@ namespace Mirilix.Script
             string sText = Text;
             int iSelectionStart = pIndex;
 
-            if (iSelectionStart >= sText.Length - 2)
+            if (iSelectionStart >= sText.Length)
                 return iSelectionStart;
 
             Char cStart = sText[iSelectionStart];
 
-            while (iSelectionStart < sText.Length - 1 && (Char.IsWhiteSpace(cStart) == false || pAllowWhiteSpace && cStart != '(' && cStart != ')' && cStart != ',' && cStart != '\n'))
+            while (iSelectionStart < sText.Length && (Char.IsWhiteSpace(cStart) == false || pAllowWhiteSpace && cStart != '(' && cStart != ')' && cStart != ',' && cStart != '\n'))
             {
                 iSelectionStart++;
+
+                if (iSelectionStart == sText.Length)
+                    return iSelectionStart;
+
                 cStart = sText[iSelectionStart];
             }
 
@@ -1014,6 +1018,7 @@ namespace Mirilix.Script
                     case Keys.Space | Keys.Control:
                         m_oDialogHelpList.SelecItem(GetCurrentWord(true,'\0'));
                         e.Handled = true;
+                        e.SuppressKeyPress = true;
                         return;
                     case Keys.Space | Keys.Control | Keys.Shift :
                         ToolTipFunctionShow();
@@ -1152,7 +1157,6 @@ namespace Mirilix.Script
                     }
                 }
 
-                base.OnKeyDown(e);
                 base.OnKeyUp( e );
             }
             finally
@@ -1288,19 +1292,20 @@ namespace Mirilix.Script
         }
 
         /// <summary>
-        /// Inserts the character at the caret and moves the caret past it, then runs the key-press
-        /// handling and gives focus back to the editor.
+        /// Runs the key-press handling, which expects the character not yet in the text, then
+        /// inserts the character at the caret, moves the caret past it and gives focus back to the
+        /// editor.
         /// </summary>
         internal void SendKeyPress(System.Windows.Forms.KeyPressEventArgs e)
         {
             string sText = Text;
             int iPosition = SelectionStart;
 
+            OnKeyPress(e);
+
             Text = sText.Substring( 0, iPosition ) + e.KeyChar.ToString() + sText.Substring( iPosition );
 
             SelectionStart = iPosition + 1;
-
-            OnKeyPress(e);
 
             Focus();
         }
@@ -1676,6 +1681,8 @@ namespace Mirilix.Script
 
         private void ContextMenu_Closed(object sender, ToolStripDropDownClosedEventArgs e)
         {
+            // Disposed once the click that closed the menu has been handled.
+            BeginInvoke(new MethodInvoker(((ToolStripDropDown)sender).Dispose));
             m_oContextMenu = null;
         }
 
@@ -1935,16 +1942,15 @@ namespace Mirilix.Script
         /// <summary>
         /// m_oCurrentUndoRedo holds the state after the last recorded step. Letter and digit keys
         /// are not recorded, so a typed word is undone together with the next non-letter edit.
-        /// Casting KeyData to char keeps only the low 16 bits, so modifier flags drop out: Shift+A
-        /// (0x10041) becomes 'A'. Outside a key press m_eCurrentKey is None, so a paste from the
-        /// menu is recorded.
+        /// Keys held with Ctrl or Alt, such as Ctrl+V, are recorded. Outside a key press
+        /// m_eCurrentKey is None, so a paste from the menu is recorded.
         /// </summary>
         private void AddUndo()
         {
             if (m_bUndoRedoLock == false )
             {
                 // Only add on a key not making a char
-                if (char.IsLetterOrDigit((char)m_eCurrentKey) == false )
+                if ((m_eCurrentKey & (Keys.Control | Keys.Alt)) != Keys.None || char.IsLetterOrDigit((char)(m_eCurrentKey & Keys.KeyCode)) == false )
                 {
                     // A new edit discards any redo history.
                     m_oStackRedo.Clear();
