@@ -75,9 +75,9 @@ namespace Mirilix.Script
             m_bInteractive = false;
             int iStartIndex = 0;
             // Only the first two arguments are checked for "-d" and "-i", in either order; a flag
-            // placed later is kept as script text.
+            // placed later, or after script text, is kept as script text.
             int iMaxCheck = System.Math.Min(pArgs.Length, 2);
-            for (int i = 0; i < iMaxCheck; i++)
+            for (int i = 0; i < iMaxCheck && i == iStartIndex; i++)
             {
                 // An unknown leading argument does not move iStartIndex, so it stays in the
                 // script. A repeated flag such as "-d -d" moves it twice and both are skipped.
@@ -245,7 +245,7 @@ namespace Mirilix.Script
                     }
                     else if (double.TryParse(arg, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out dValue))
                     {
-                        oSb.Append(dValue.ToString());
+                        oSb.Append(dValue.ToString(PDFUtil.NFI));
                     }
                     else
                     {
@@ -328,16 +328,14 @@ namespace Mirilix.Script
                 if (m_bInteractive)
                 {
                     this.Out.WriteLine("Ready");
-                    // The only way out of this loop is the line "exit", in any case, or an
+                    // The loop ends on the line "exit", in any case, at the end of input, or on an
                     // exception.
                     while (true)
                     {
-                        // ReadLine returns null at end of input, and the ToLower call then throws.
-                        // The outer catch turns that into ERROR_EXCEPTION, and the finally block
-                        // still closes every document.
+                        // ReadLine returns null at end of input, which ends the loop like "exit".
                         string sLine = this.In.ReadLine();
                         //Stop if need be
-                        if (sLine.ToLower() == "exit")
+                        if (sLine == null || sLine.ToLower() == "exit")
                         {
                             return ScriptParser.SUCCESS;
                         }
@@ -538,9 +536,8 @@ namespace Mirilix.Script
                         else if(result.CmdFailedIndex > -1 && result.CmdFailedIndex < oCommands.Count)
                         {
                             ASCmd oCmd = oCommands[result.CmdFailedIndex];
-                            // The line comes from m_sScript and not from scriptText, so it is only
-                            // right when both hold the same text.
-                            result.ErrorLine = GetLineFromCharIndex(oCmd.StartIndex) + 1;
+                            // The line is counted in scriptText, the text that was parsed.
+                            result.ErrorLine = GetLineFromCharIndex(scriptText, oCmd.StartIndex) + 1;
 
                             result.ErrorMessage = $"{Properties.Resources.StrFailed} Ln {result.ErrorLine} : {oCmd}";
                         }
@@ -573,13 +570,18 @@ namespace Mirilix.Script
         /// <returns></returns>
         private int GetLineFromCharIndex(int pCharIndex)
         {
+            return GetLineFromCharIndex(m_sScript, pCharIndex);
+        }
+
+        private static int GetLineFromCharIndex(string pText, int pCharIndex)
+        {
             int iLn = 0;
             // Index 0 and any negative index give line 0 without scanning.
             if (pCharIndex > 0)
             {
                 // For the text "A()\nB()" and index 5, the loop counts five characters including
-                // the newline, so it returns 1. A null m_sScript throws here.
-                foreach (var c in m_sScript)
+                // the newline, so it returns 1. A null pText throws here.
+                foreach (var c in pText)
                 {
                     --pCharIndex;
                     if (c == '\n')

@@ -71,9 +71,9 @@ namespace DradeZa.Script
 			this.mm = false;
 
 			int args = 0;
-			// Only the first two arguments are checked for -d and -i. args counts the matches, and
-			// the script text starts after them.
-			for (int i = 0; i < Math.Min(pArgs.Length, 2); ++i)
+			// Only the first two arguments are checked for -d and -i, up to the first that is
+			// neither. args counts the matches, and the script text starts after them.
+			for (int i = 0; i < Math.Min(pArgs.Length, 2) && i == args; ++i)
 			{
 				switch (pArgs[i].ToLower())
 				{
@@ -245,7 +245,7 @@ namespace DradeZa.Script
 					while (true)
 					{
 						string line = this.In.ReadLine();
-						if (line.ToLower() == "exit")
+						if (line == null || line.ToLower() == "exit")
 						{
 							return 0;
 						}
