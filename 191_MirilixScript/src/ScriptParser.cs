@@ -300,10 +300,8 @@ namespace Mirilix.Script
                                 {
                                     sCommand = oSb.ToString();
                                     // For "Open(" starting at index 0, '(' is at index 4, so the
-                                    // start is 4 - 4 - 1 = -1. The start is one character before
-                                    // the name, and the line lookup treats a value of 0 or less as
-                                    // line 0.
-                                    iStartIndex = iCharIndex - sCommand.Length - 1;
+                                    // start is 4 - 4 = 0, the index of the name's first character.
+                                    iStartIndex = iCharIndex - sCommand.Length;
 
                                     //Must have command string
                                     if (string.IsNullOrEmpty(sCommand))

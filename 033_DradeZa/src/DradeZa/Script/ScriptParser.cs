@@ -189,7 +189,7 @@ namespace DradeZa.Script
                                 if (brCnt == 0)
                                 {
                                     cn = cs.ToString();
-									scStart = charCount - cn.Length - 1;
+									scStart = charCount - cn.Length;
                                     if (string.IsNullOrEmpty(cn))
                                     {
                                         pError = this.LogPrefix(line, col) + "Empty Command";
