@@ -72,11 +72,10 @@ namespace Mirilix.Script
                 // example, "a\r\nb" is encoded as 'a|rb' and decodes to "a\rb".
                 v = v.Replace("\r\n", "\r");
                 sb.Append('\'');
-                // Keys escape only the single quote, while values also escape '"' and '|'. A key
-                // that contains '|' or '"' is written unescaped.
+                // Keys and values both escape '\'', '"' and '|'.
                 foreach (char c in key)
                 {
-                    if (c == '\'')
+                    if (c == '\'' || c == '"' || c == '|')
                         sb.Append('|');
                     sb.Append(c);
                 }

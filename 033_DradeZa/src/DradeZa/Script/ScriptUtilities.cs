@@ -18,8 +18,8 @@ namespace DradeZa.Script
 
         /// <summary>
         /// Writes {'key':'value',...}. In values, quotes and | are prefixed with |, and CR or LF
-        /// becomes |r. For example, key a with value x'y gives {'a':'x|'y'}. Keys escape only the
-        /// single quote.
+        /// becomes |r. For example, key a with value x'y gives {'a':'x|'y'}. Keys escape quotes and
+        /// | too.
         /// </summary>
         public static string EncodeDictionary(Dictionary<string, string> pDictionary)
         {
@@ -49,7 +49,7 @@ namespace DradeZa.Script
                 // Encode Key
                 foreach (var c in key)
                 {
-                    if (c == '\'')
+                    if (c == '\'' || c == '"' || c == '|')
                     {
                         sb.Append('|');
                     }
