@@ -524,7 +524,7 @@ namespace Mirilix.Tab
 			DialogResult dlgResult = DialogResult.None ;
 			try
 			{
-				SwFileAttachForm oForm = new SwFileAttachForm(pFileAttach, m_oFileTypes, m_oPlugin);
+				using SwFileAttachForm oForm = new SwFileAttachForm(pFileAttach, m_oFileTypes, m_oPlugin);
 				dlgResult = oForm.ShowDialog( FindForm() ) ;   // modal = true
 
                 // The edited FileAttachment becomes m_oTempFileAttachment; it is used by OnGetPoint and the preview.
