@@ -68,7 +68,7 @@ namespace Mirilix.Tab
 			Init();
 			m_sLayout = "";
 			m_sDisplayLayout = "";
-			SubItems.Add(m_sLayout);
+			SubItems[4].Text = m_sLayout;
 		}
 
 		public TextStampItem(string pLayout)
@@ -76,7 +76,7 @@ namespace Mirilix.Tab
 			Init();
 			m_sLayout = pLayout;
 			m_sDisplayLayout = LocalizationUtil.GetLocalizedKeyword(pLayout);
-			SubItems.Add(m_sDisplayLayout);
+			SubItems[4].Text = m_sDisplayLayout;
 		}
 
 		private void Init()
