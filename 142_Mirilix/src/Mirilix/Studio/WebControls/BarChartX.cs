@@ -141,14 +141,14 @@ namespace Mirilix.Studio.WebControls
             // width.
             if (ChartWidth != 0)
             {
-                writer.AddAttribute(HtmlTextWriterAttribute.Width, ChartWidth + "px");
+                writer.AddStyleAttribute(HtmlTextWriterStyle.Width, ChartWidth + "px");
             }
             else
             {
-                writer.AddAttribute(HtmlTextWriterAttribute.Width, "100%");
+                writer.AddStyleAttribute(HtmlTextWriterStyle.Width, "100%");
             }
 
-            writer.AddAttribute(HtmlTextWriterAttribute.Bgcolor, System.Drawing.ColorTranslator.ToHtml(this._backgroundColor));
+            writer.AddStyleAttribute(HtmlTextWriterStyle.BackgroundColor, System.Drawing.ColorTranslator.ToHtml(this._backgroundColor));
             writer.RenderBeginTag(HtmlTextWriterTag.Div);
 
 
