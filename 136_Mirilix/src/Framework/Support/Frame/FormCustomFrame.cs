@@ -910,7 +910,8 @@ namespace Mirilix.Framework.Support.Frame
 
             if (!bMaximized)
             {
-                e.Graphics.DrawLine(new Pen(Color.FromArgb(254, ColorUtil.BB_BLUE10)), 0, Height - 1, Width - 1, Height - 1);
+                using Pen pen = new Pen(Color.FromArgb(254, ColorUtil.BB_BLUE10));
+                e.Graphics.DrawLine(pen, 0, Height - 1, Width - 1, Height - 1);
             }
 
             e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
