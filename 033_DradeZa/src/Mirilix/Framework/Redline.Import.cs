@@ -968,6 +968,11 @@ namespace Mirilix.Framework
                     {
                         PDFUtil.Report.Err(t);
                         DoErrorMessage(Resources.StrTheFileCouldNotBeSaved + " " + t.Message);
+                        try
+                        {
+                            File.Delete(tmpFile);
+                        }
+                        catch { }
                         return false;
                     }
 
@@ -1015,6 +1020,8 @@ namespace Mirilix.Framework
                     }
 
                     int returnValue = rc.ExitCode;
+                    rc.WaitForExit();
+                    rc.Dispose();
 
                     // Only an exit code of 1 counts as success. Every other code, including 0,
                     // returns false.
