@@ -963,7 +963,7 @@ namespace Mirilix.Windows.Support.Frame
 						// or shows the system menu at the cursor.
 						if (m.WParam.ToInt32() == User32.HTCAPTION)
 						{
-							iLongCoords = m.LParam.ToInt32();
+							iLongCoords = unchecked((int)m.LParam.ToInt64());
 							iXPos = (short)(iLongCoords & 0xFFFF);
 							iYPos = (short)(((iLongCoords >> 16) & 0xFFFF));
 							if (this.m_oTopToolStripPanel != null)
