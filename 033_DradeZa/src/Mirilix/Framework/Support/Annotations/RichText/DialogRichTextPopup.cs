@@ -47,9 +47,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             // Register the dialog for focus leave so we can close cleanly
             richTextControl.RichText = pRichText;
             richTextControl.OnBeforeFocusJump += this.SetActiveWindow;
-            // Escape closes without setting the cancel flag. Whether the text is saved then
-            // depends only on the editor's dirty state.
-            richTextControl.KeyDown += delegate(object sender, KeyEventArgs e) { if (e.KeyCode == Keys.Escape) ClosePopup_Internal(); };
+            // Escape closes with the cancel flag set, so the text is discarded.
+            richTextControl.KeyDown += delegate(object sender, KeyEventArgs e) { if (e.KeyCode == Keys.Escape) ForceClosePopup_Internal(); };
 
             // setup inital variables
             mCanceled = false;
