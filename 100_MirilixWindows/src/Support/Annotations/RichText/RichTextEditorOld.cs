@@ -3831,11 +3831,11 @@ namespace Mirilix.Windows.Support.Annotations.RichText
             }
             else
             {
-                List<AElement> aeList = this.ActiveElements;
+                List<AElement> aeList = new List<AElement>(this.ActiveElements);
                 if (m_oRichText.Count == 0)
                 {
-                    // With empty text, the body's font is tried as well. The body is added to the
-                    // list returned by ActiveElements itself.
+                    // With empty text, the body's font is tried as well. The body is added to a
+                    // copy, not the list returned by ActiveElements.
                     aeList.Add(this.m_oRichText.Body);
                 }
                 foreach (AElement ae in aeList)
