@@ -77,7 +77,7 @@ namespace Mirilix.Redline.Support.DialogShowAgain
 
             if (showAgain)
             {
-                DialogMessageShowAgain2 dialog = new DialogMessageShowAgain2(_redline, pType, pTitle, pMsg);
+                using DialogMessageShowAgain2 dialog = new DialogMessageShowAgain2(_redline, pType, pTitle, pMsg);
                 dialog.EnableCancel = pEnableCancel;
                 if (pCustomImage != null)
                     dialog.CustomImage = pCustomImage;

@@ -179,7 +179,7 @@ namespace Mirilix.Windows.Support.AutoComplete
 
     internal void Manage()
     {
-      var oDlg = new DialogManageAutoComplete();
+      using var oDlg = new DialogManageAutoComplete();
       oDlg.ShowDialog();
     }
 

@@ -170,7 +170,7 @@ namespace Mirilix.Windows.Support.DialogShowAgain
       {
         // Clears pending input flags before the modal dialog takes focus.
         _inputManager.ClearInputFlags();
-        var questionDialog = new DialogQuestion();
+        using var questionDialog = new DialogQuestion();
         questionDialog.DiaglogMsgType = pType;
         questionDialog.SetupQuestion(pTitle, pMsg, pButtons);
         questionDialog.CheckBoxVisible = true;

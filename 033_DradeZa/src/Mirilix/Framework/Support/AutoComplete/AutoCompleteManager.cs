@@ -108,7 +108,7 @@ namespace Mirilix.Framework.Support.AutoComplete
 
     internal void ShowManageDialog()
     {
-      DialogManageAutoComplete dlg = new DialogManageAutoComplete();
+      using DialogManageAutoComplete dlg = new DialogManageAutoComplete();
       dlg.ShowDialog();
     }
 

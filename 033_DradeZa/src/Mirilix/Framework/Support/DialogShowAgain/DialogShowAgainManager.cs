@@ -154,7 +154,7 @@ namespace Mirilix.Framework.Support.DialogShowAgain
         // Input flags are cleared before the modal dialog opens.
         Core.InputManager.ClearInputFlags();
 
-        DialogQuestion oDialog = new DialogQuestion();
+        using DialogQuestion oDialog = new DialogQuestion();
         oDialog.SetupQuestion(pTitle, pMsg, pButtons);
         oDialog.DiaglogMsgType = pType;
 
