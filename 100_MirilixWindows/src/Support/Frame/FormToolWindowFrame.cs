@@ -662,6 +662,10 @@ namespace Mirilix.Windows.Support.Frame
                                     switch (dock)
                                     {
                                         case FormCustomFrame.TaskBarDock.Left:
+                                            posOffsetX = thickness;
+                                            sizeOffsetX = -thickness;
+                                            break;
+
                                         case FormCustomFrame.TaskBarDock.Right:
                                             // Example: a 40 pixel taskbar on the left or right
                                             // makes the maximized width 40 pixels narrower than
@@ -670,6 +674,10 @@ namespace Mirilix.Windows.Support.Frame
                                             break;
 
                                         case FormCustomFrame.TaskBarDock.Top:
+                                            posOffsetY = thickness;
+                                            sizeOffsetY = -thickness;
+                                            break;
+
                                         case FormCustomFrame.TaskBarDock.Bottom:
                                             sizeOffsetY = -thickness;
                                             break;
