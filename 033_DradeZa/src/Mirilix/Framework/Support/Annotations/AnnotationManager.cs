@@ -24,8 +24,8 @@ namespace Mirilix.Framework.Support.Annotations
 		#region Private members
 
 		/// <summary>
-		/// The background worker and the UI-thread handlers share this dictionary without a lock;
-		/// status changes pass between them only through these values.
+		/// The background worker and the UI-thread handlers share this dictionary; every read and
+		/// write takes a lock on it.
 		/// </summary>
 		private Dictionary<Document, LoadStatus> AnnotationLoadStatus;
 		private bool mbBatchMode;
@@ -89,6 +89,8 @@ namespace Mirilix.Framework.Support.Annotations
         {
             LoadAnnotationsCancel(pDocument);
             LoadAnnotationsReset(pDocument);
+            if (mFileAttachments != null)
+                mFileAttachments.Remove(pDocument);
         }
 
         /// <summary>
@@ -114,11 +116,14 @@ namespace Mirilix.Framework.Support.Annotations
             LoadStatus status = LoadStatus.None;
             // A document that already has an entry, in any state including Canceled or Complete,
             // is not queued again; only LoadAnnotationsReset allows a reload.
-            if (!AnnotationLoadStatus.TryGetValue(pDocument, out status))
+            lock (AnnotationLoadStatus)
             {
-                status = LoadStatus.Start;
-                AnnotationLoadStatus[pDocument] = status;
-                ThreadPool.QueueUserWorkItem(LoadAnnotationsCallback, pDocument);
+                if (!AnnotationLoadStatus.TryGetValue(pDocument, out status))
+                {
+                    status = LoadStatus.Start;
+                    AnnotationLoadStatus[pDocument] = status;
+                    ThreadPool.QueueUserWorkItem(LoadAnnotationsCallback, pDocument);
+                }
             }
             return status;
         }
@@ -127,10 +132,13 @@ namespace Mirilix.Framework.Support.Annotations
         public LoadStatus GetLoadStatus(Document pDocument)
         {
             LoadStatus status;
-            if (AnnotationLoadStatus.TryGetValue(pDocument, out status))
-                return status;
-            else
-                return LoadStatus.None;
+            lock (AnnotationLoadStatus)
+            {
+                if (AnnotationLoadStatus.TryGetValue(pDocument, out status))
+                    return status;
+                else
+                    return LoadStatus.None;
+            }
         }
 
         void LoadAnnotationsCallback(object state)
@@ -138,12 +146,10 @@ namespace Mirilix.Framework.Support.Annotations
             try
             {
                 Document pDocument = state as Document;
-                LoadStatus status;
                 // The worker only proceeds from Start; if the entry was cancelled or removed
                 // before it ran, it does nothing.
-                if ((pDocument != null) && AnnotationLoadStatus.TryGetValue(pDocument, out status) && (status == LoadStatus.Start))
+                if ((pDocument != null) && TrySetLoadStatus(pDocument, LoadStatus.Start, LoadStatus.Loading))
                 {
-                    AnnotationLoadStatus[pDocument] = LoadStatus.Loading;
                     List<AnnotationFileAttachment> fileAttachments = new List<AnnotationFileAttachment>();
                     Pages pages = pDocument.DocCatalog.Pages;
 
@@ -157,9 +163,8 @@ namespace Mirilix.Framework.Support.Annotations
                         try
                         {
                             // Stop if loading was cancelled
-                            if (AnnotationLoadStatus.TryGetValue(pDocument, out status) && (status == LoadStatus.Canceling))
+                            if (TrySetLoadStatus(pDocument, LoadStatus.Canceling, LoadStatus.Canceled))
                             {
-                                AnnotationLoadStatus[pDocument] = LoadStatus.Canceled;
                                 return;
                             }
 
@@ -195,7 +200,11 @@ namespace Mirilix.Framework.Support.Annotations
                     }
                     // Complete is set before the attachment list is published, so
                     // ReloadFileAttachments called from the event it raises will rebuild the list.
-                    AnnotationLoadStatus[pDocument] = LoadStatus.Complete;
+                    if (!TrySetLoadStatus(pDocument, LoadStatus.Loading, LoadStatus.Complete))
+                    {
+                        TrySetLoadStatus(pDocument, LoadStatus.Canceling, LoadStatus.Canceled);
+                        return;
+                    }
                     UpdateFileAttachments(pDocument, fileAttachments);
 
                     Redline.Core.OnWidgetLoad(pDocument);
@@ -203,9 +212,12 @@ namespace Mirilix.Framework.Support.Annotations
             }
             catch (Exception ex)
             {
-                // Any failure is reported and the status stays at Loading, so this document is not
-                // loaded again until reset.
+                // Any failure is reported and the load ends as Complete, or Canceled when a cancel
+                // waits for it.
                 PDFUtil.Report.Err(ex);
+                Document failedDocument = state as Document;
+                if ((failedDocument != null) && !TrySetLoadStatus(failedDocument, LoadStatus.Loading, LoadStatus.Complete))
+                    TrySetLoadStatus(failedDocument, LoadStatus.Canceling, LoadStatus.Canceled);
             }
         }
 
@@ -215,10 +227,9 @@ namespace Mirilix.Framework.Support.Annotations
         /// <param name="pDocument">The document.</param>
         public void ReloadFileAttachments(Document pDocument)
         {
-            LoadStatus status;
             // Reloads only after a full background load; in any other state it does nothing, so
             // the loader's own list is not overwritten.
-            if ((pDocument != null) && AnnotationLoadStatus.TryGetValue(pDocument, out status) && (status == LoadStatus.Complete))
+            if ((pDocument != null) && (GetLoadStatus(pDocument) == LoadStatus.Complete))
             {
                 List<AnnotationFileAttachment> fileAttachments = new List<AnnotationFileAttachment>();
                 Pages pages = pDocument.DocCatalog.Pages;
@@ -250,7 +261,7 @@ namespace Mirilix.Framework.Support.Annotations
         {
             LoadStatus status = LoadStatus.None;
             int tries = 0;
-            if (AnnotationLoadStatus.TryGetValue(pDocument, out status))
+            if ((status = GetLoadStatus(pDocument)) != LoadStatus.None)
             {
                 switch (status)
                 {
@@ -258,20 +269,23 @@ namespace Mirilix.Framework.Support.Annotations
                         break;
 
                     case LoadStatus.Start:
+                        // A load whose worker has not begun is cancelled at once.
+                        if (TrySetLoadStatus(pDocument, LoadStatus.Start, LoadStatus.Canceled))
+                            break;
+                        goto case LoadStatus.Loading;
                     case LoadStatus.Loading:
                     // Canceling is included so that a second caller also waits for the same
                     // worker.
                     case LoadStatus.Canceling:
                         {
-                            AnnotationLoadStatus[pDocument] = LoadStatus.Canceling;
+                            TrySetLoadStatus(pDocument, LoadStatus.Loading, LoadStatus.Canceling);
                             // The loop also ends if the entry is removed or becomes Canceled, as
                             // well as on timeout.
-                            while (AnnotationLoadStatus.ContainsKey(pDocument) && (AnnotationLoadStatus[pDocument] == LoadStatus.Canceling)
-                                && (tries++ < 100))
+                            while ((GetLoadStatus(pDocument) == LoadStatus.Canceling) && (tries++ < 100))
                             {
                                 Thread.Sleep(100);
                             }
-                            if (tries >= 100)
+                            if (GetLoadStatus(pDocument) == LoadStatus.Canceling)
                             {
                                 return false;
                             }
@@ -291,7 +305,22 @@ namespace Mirilix.Framework.Support.Annotations
 
         public void LoadAnnotationsReset(Document pDocument)
         {
-            AnnotationLoadStatus.Remove(pDocument);
+            lock (AnnotationLoadStatus)
+            {
+                AnnotationLoadStatus.Remove(pDocument);
+            }
+        }
+
+        private bool TrySetLoadStatus(Document pDocument, LoadStatus pExpected, LoadStatus pValue)
+        {
+            lock (AnnotationLoadStatus)
+            {
+                LoadStatus status;
+                if (!AnnotationLoadStatus.TryGetValue(pDocument, out status) || (status != pExpected))
+                    return false;
+                AnnotationLoadStatus[pDocument] = pValue;
+                return true;
+            }
         }
 
         /// <summary>
