@@ -455,6 +455,10 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                             {
                                 pSelected = vTreeNode;
                             }
+                            else if (val > 0)
+                            {
+                                vTreeNode.Tag = -val;
+                            }
                             pNodes.Add(vTreeNode);
                         }
                         // check if object
@@ -464,6 +468,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                             List<TreeNode> vList;
                             if (!ParseNode(pGroup, out vList, ref pSelected))
                             {
+                                JavaScriptEngine.JS_DestroyIdArray(m_iCx, pEnum);
                                 return false;
                             }
                             TreeNode vTreeNode = new TreeNode(sIndex, vList.ToArray());
@@ -473,6 +478,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                         {
                             // Any property that is neither an int nor an object fails the whole
                             // load; nodes collected so far are discarded by the caller.
+                            JavaScriptEngine.JS_DestroyIdArray(m_iCx, pEnum);
                             return false;
                         }
                     }
@@ -483,6 +489,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                 }
             }
 
+            JavaScriptEngine.JS_DestroyIdArray(m_iCx, pEnum);
             return true;
         }
 
@@ -563,7 +570,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
         internal override bool Load(IntPtr pVal)
         {
             IntPtr pObj = JavaScriptEngine.JSVAL_TO_OBJECT(pVal);
-            if (!JavaScriptEngine.JSVAL_IS_OBJECT(pObj))
+            if (!JavaScriptEngine.JSVAL_IS_OBJECT(pVal))
             {
                 return JSObject.ThrowError(m_iCx, JSObject.JSErrorEnum.kInvalidObjectError);
             }
@@ -592,9 +599,10 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                 return JSObject.ThrowError(m_iCx, JSObject.JSErrorEnum.kInvalidObjectError);
             }
 
-            // Negative sizes are rejected before the byte count is computed, since a negative
-            // width times a negative height would give a positive count.
-            if (vWidth < 0 || vHeight < 0)
+            // Sizes below one are rejected before the byte count is computed, since a bitmap
+            // cannot have a zero side and a negative width times a negative height would give a
+            // positive count.
+            if (vWidth <= 0 || vHeight <= 0)
             {
                 return JSObject.ThrowError(m_iCx, JSObject.JSErrorEnum.kInvalidObjectError);
             }
@@ -617,6 +625,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
             JavaScriptEngine.JS_CallFunctionValue(m_iCx, pObj, pProp, 1, pNumBytes, pStr);
             if (!JavaScriptEngine.JSVAL_IS_STRING(pStr))
             {
+                Marshal.FreeHGlobal(pStr);
                 return JSObject.ThrowError(m_iCx, JSObject.JSErrorEnum.kInvalidObjectError);
             }
 
@@ -631,16 +640,9 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                 return false;
             }
 
-            // The old bitmap is released only once the new data has passed every check, so a
-            // failed load leaves the last valid picture on screen.
-            if (m_objBitmap != null)
-            {
-                m_objBitmap.Dispose();
-                m_objBitmap = null;
-            }
-
-            m_objBitmap = new Bitmap(vWidth, vHeight, PixelFormat.Format32bppArgb);
-            BitmapData vData = m_objBitmap.LockBits(new Rectangle(0, 0, vWidth, vHeight), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            Bitmap vNewBitmap = new Bitmap(vWidth, vHeight, PixelFormat.Format32bppArgb);
+            BitmapData vData = vNewBitmap.LockBits(new Rectangle(0, 0, vWidth, vHeight), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            bool vValid = true;
             try
             {
                 unsafe
@@ -673,10 +675,32 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                     }
                 }
             }
+            catch (FormatException)
+            {
+                vValid = false;
+            }
+            catch (ArgumentException)
+            {
+                vValid = false;
+            }
             finally
             {
-                m_objBitmap.UnlockBits(vData);
+                vNewBitmap.UnlockBits(vData);
             }
+            if (!vValid)
+            {
+                vNewBitmap.Dispose();
+                return false;
+            }
+
+            // The old bitmap is released only once the new data has passed every check, so a
+            // failed load leaves the last valid picture on screen.
+            if (m_objBitmap != null)
+            {
+                m_objBitmap.Dispose();
+                m_objBitmap = null;
+            }
+            m_objBitmap = vNewBitmap;
 
             return true;
         }
@@ -780,6 +804,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                         if (!JavaScriptEngine.JSVAL_IS_INT(pValItem))
                         {
                             vCtrl.EndUpdate();
+                            JavaScriptEngine.JS_DestroyIdArray(m_iCx, pEnum);
                             return false;
                         }
                         int vIndex = JavaScriptEngine.JSVAL_TO_INT(pValItem);
@@ -941,6 +966,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                         if (!JavaScriptEngine.JSVAL_IS_INT(pValItem))
                         {
                             vCtrl.EndUpdate();
+                            JavaScriptEngine.JS_DestroyIdArray(m_iCx, pEnum);
                             return false;
                         }
                         int vIndex = JavaScriptEngine.JSVAL_TO_INT(pValItem);
