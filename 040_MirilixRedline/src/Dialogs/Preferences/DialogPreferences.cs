@@ -119,13 +119,17 @@ namespace Mirilix.Redline.Dialogs.Preferences
             comboBoxSnapshotResolution.Items.Add(300);
             Int32 nSelectedItem = m_oRedline.PreferencesDictionary.GetInt("Snapshot", "SnapshotResolution", 96);
             // A negative stored resolution selects the string entry. Any other value is matched by
-            // boxed-int equality, so a number not in the list leaves nothing selected.
+            // boxed-int equality; a number not in the list is added to it so it can be selected.
             if (nSelectedItem < 0)
             {
                 comboBoxSnapshotResolution.SelectedIndex = 0;
             }
             else
             {
+                if (!comboBoxSnapshotResolution.Items.Contains(nSelectedItem))
+                {
+                    comboBoxSnapshotResolution.Items.Add(nSelectedItem);
+                }
                 comboBoxSnapshotResolution.SelectedItem = nSelectedItem;
             }
 

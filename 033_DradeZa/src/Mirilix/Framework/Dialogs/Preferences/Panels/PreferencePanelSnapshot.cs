@@ -49,8 +49,11 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 			}
 			else
 			{
-				// Only an int equal to one of the listed values is matched; any other number
-				// leaves nothing selected.
+				// A stored resolution not in the list is added to it, so that it can be selected.
+				if (!comboResolution.Items.Contains(snapshotResolution))
+				{
+					comboResolution.Items.Add(snapshotResolution);
+				}
 				comboResolution.SelectedItem = snapshotResolution;
 			}
 
@@ -66,7 +69,6 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 			}
 			else
 			{
-				// With nothing selected, SelectedItem is null and this unboxing cast throws.
 				PreferenceKeg.SnapshotResolution = (int)comboResolution.SelectedItem;
 			}
 
