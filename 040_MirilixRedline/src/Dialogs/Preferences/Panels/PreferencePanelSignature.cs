@@ -87,7 +87,7 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
         /// <param name="e"></param>
         private void buttonDigitalIDsBrowse_Click(object sender, EventArgs e)
         {
-            OpenFileDialog dialog = new OpenFileDialog();
+            using OpenFileDialog dialog = new OpenFileDialog();
             dialog.InitialDirectory = Path.GetDirectoryName(PreferenceKeg.SignatureDigitalIDsPath);
             dialog.Filter = Properties.Resources.FilterDigitalIDFiles;
             if (dialog.ShowDialog(this) == DialogResult.OK)
@@ -105,7 +105,7 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
         {
             // This handler is wired to buttonTrustedIdentitiesBrowse and fills the trusted
             // identities box.
-            OpenFileDialog dialog = new OpenFileDialog();
+            using OpenFileDialog dialog = new OpenFileDialog();
             dialog.InitialDirectory = Path.GetDirectoryName(PreferenceKeg.SignatureTrustedIdentitiesPath);
             dialog.Filter = Properties.Resources.FilterDigitalIDFiles;
             if (dialog.ShowDialog(this) == DialogResult.OK)

@@ -80,7 +80,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
 		private void buttonDigitalIDsBrowse_Click(object sender, EventArgs e)
 		{
-			OpenFileDialog ofdDigitalID = new OpenFileDialog();
+			using OpenFileDialog ofdDigitalID = new OpenFileDialog();
 			// GetDirectoryName throws on a path with invalid characters and returns null for a
 			// root or empty path.
 			ofdDigitalID.InitialDirectory = Path.GetDirectoryName(PreferenceKeg.SignatureDigitalIDsPath);
@@ -94,7 +94,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
 		private void buttonTrustedIdentitiesBrowse_Click(object sender, EventArgs e)
 		{
-			OpenFileDialog ofdTrustedIdentity = new OpenFileDialog();
+			using OpenFileDialog ofdTrustedIdentity = new OpenFileDialog();
 			ofdTrustedIdentity.InitialDirectory = Path.GetDirectoryName(PreferenceKeg.SignatureTrustedIdentitiesPath);
 			ofdTrustedIdentity.Filter = Properties.Resources.StrFilterXML;
 			
