@@ -440,7 +440,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
 			Mirilix.Redline.Support.Security.DigitalIDManager.ADigitalID theId = this.GetSelectedDigitalID();
 			if (theId != null)
 			{
-				DialogQuestion question = new DialogQuestion();
+				using DialogQuestion question = new DialogQuestion();
 				question.SetRedline(base.m_oRedline);
 				question.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
 				question.SetupQuestion(Mirilix.Redline.Properties.Resources.ᔏ(), string.Format(Mirilix.Redline.Properties.Resources.ᑠ(), theId.Subject.CommonName), DialogQuestion.DialogQuestionEnum.Yes_No);
@@ -585,7 +585,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
 			Mirilix.Redline.Support.Security.DigitalIDManager.ADigitalID aDigitalID = this.GetSelectedDigitalID();
 			if (aDigitalID != null)
 			{
-				DialogManageAppearances appearances = new DialogManageAppearances(aDigitalID);
+				using DialogManageAppearances appearances = new DialogManageAppearances(aDigitalID);
 				appearances.SetRedline(base.m_oRedline);
 				appearances.ShowDialog(this);
 			}
@@ -653,7 +653,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
 					id.Logout();
 					tag.SubItems[2] = new ListViewItem.ListViewSubItem(tag, id.StatusDisplay);
 				}
-				DialogChangePFXPassword password = new DialogChangePFXPassword(id);
+				using DialogChangePFXPassword password = new DialogChangePFXPassword(id);
 				password.SetRedline(base.m_oRedline);
 				if (password.ShowDialog(this) == DialogResult.OK)
 				{
