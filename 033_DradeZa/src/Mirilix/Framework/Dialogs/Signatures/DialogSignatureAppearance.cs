@@ -285,6 +285,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
                         signaturePreview.Appearance.GraphicFile = textBoxGraphicFile.Text;
                         SyncStateOfUI();
                     }
+                    desktopOpenFileDialog.Dispose();
                     break;
                 case DialogResult.Cancel:
                 case DialogResult.Abort:
