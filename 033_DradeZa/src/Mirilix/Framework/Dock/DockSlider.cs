@@ -305,7 +305,10 @@ namespace Mirilix.Framework.Dock
         }
 
         if (pForm != null)
+        {
+          pForm.Move -= new EventHandler(OnHookedFormMove);
           pForm.Move += new EventHandler(OnHookedFormMove);
+        }
         else
         {
           m_bWaitingThreadSwitch = true;
@@ -1237,6 +1240,19 @@ namespace Mirilix.Framework.Dock
     {
       if (disposing && components != null)
         components.Dispose();
+      if (disposing)
+      {
+        if (m_bHookedDisplaySettingsChanged)
+        {
+          SystemEvents.DisplaySettingsChanged -= new EventHandler(OnSystemDisplaySettingsChanged);
+          m_bHookedDisplaySettingsChanged = false;
+        }
+        if (m_extender != null)
+        {
+          m_extender.Close();
+          m_extender = null;
+        }
+      }
       base.Dispose(disposing);
     }
 
