@@ -334,9 +334,9 @@ namespace Mirilix.Redline.Dock
 
 		private void OnDockTabMouseWheel(object sender, MouseEventArgs e)
 		{
-			// Wheel input inside the tab's bounds goes to the overridable handler; any other wheel
-			// input is passed to the active view.
-			if (this.Bounds.Contains(e.Location))
+			// Wheel input inside the tab's client area goes to the overridable handler; any other
+			// wheel input is passed to the active view.
+			if (this.ClientRectangle.Contains(e.Location))
 			{
 				this.OnMouseWheel(sender, e);
 				return;
