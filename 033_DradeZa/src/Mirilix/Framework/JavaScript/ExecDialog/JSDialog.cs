@@ -139,10 +139,11 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 
                 BB.JS_LookupUCProperty(ctx, objItems, name, ref lpid);
 
-                // A single non-boolean value makes the whole call return false before
-                // DestroyIdArray runs, and no item is enabled or disabled.
+                // A single non-boolean value makes the whole call return false, and no item is
+                // enabled or disabled.
                 if (!BB.JSVAL_IS_BOOLEAN(lpid))
                 {
+                    BB.JS_DestroyIdArray(ctx, ida);
                     return false;
                 }
 
