@@ -430,11 +430,15 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 						TreeNode node = new TreeNode(key);
 						node.Tag = value;
 						// Only the first positive value in enumeration order, including values
-						// inside nested objects, is selected; later positive values keep their
-						// sign until a selection change flips them.
+						// inside nested objects, is selected; later positive values are made
+						// negative.
 						if (selectedNode == null && value > 0)
 						{
 							selectedNode = node;
+						}
+						else if (value > 0)
+						{
+							node.Tag = -value;
 						}
 						pNodes.Add(node);
 					}
@@ -449,6 +453,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 						}
 						else
 						{
+							JavaScriptEngine.JS_DestroyIdArray(m_iCx, iEnum);
 							return false;
 						}
 					}
@@ -456,11 +461,13 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 					{
 						// A value that is neither an int nor an object fails the whole load, and
 						// the nodes read so far are dropped.
+						JavaScriptEngine.JS_DestroyIdArray(m_iCx, iEnum);
 						return false;
 					}
 				}
 			}
 
+			JavaScriptEngine.JS_DestroyIdArray(m_iCx, iEnum);
 			return true;
 		}
 		internal override bool TryStore(out IntPtr pVal)
@@ -532,7 +539,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 		internal override bool Load(IntPtr pVal)
 		{
 			IntPtr o = JavaScriptEngine.JSVAL_TO_OBJECT(pVal);
-			if(JavaScriptEngine.JSVAL_IS_OBJECT(o) == false)
+			if(JavaScriptEngine.JSVAL_IS_OBJECT(pVal) == false)
 			{
 				return JSObject.ThrowError(m_iCx, JSObject.JSErrorEnum.TypeError);
 			}
@@ -552,6 +559,11 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 				return JSObject.ThrowError(m_iCx, JSObject.JSErrorEnum.TypeError);
 			}
 			h = JavaScriptEngine.JSVAL_TO_INT(v);
+			// A bitmap cannot have a side below one.
+			if (w <= 0 || h <= 0)
+			{
+				return JSObject.ThrowError(m_iCx, JSObject.JSErrorEnum.TypeError);
+			}
 
 			JavaScriptEngine.JS_LookupUCProperty(m_iCx, o, "read", ref v);
 			if (JavaScriptEngine.JSVAL_IS_OBJECT(v) == false)
@@ -582,17 +594,10 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 			}
 			//m_oBitmap.SetPixel(); is too slow, so lets try Bitmap.LockBits()
 
-			if (m_oBitmap != null)
-			{
-				m_oBitmap.Dispose();
-				m_oBitmap = null;
-			}
+			Bitmap newBitmap = new Bitmap(w, h, PixelFormat.Format32bppArgb);
+			bool valid = true;
 
-			// The previous bitmap is disposed first, so only one bitmap per element is held; the
-			// form's Disposed handler frees the last one.
-			m_oBitmap = new Bitmap(w, h, PixelFormat.Format32bppArgb);
-
-			System.Drawing.Imaging.BitmapData bmpData = m_oBitmap.LockBits(new Rectangle(0, 0, w, h), System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			System.Drawing.Imaging.BitmapData bmpData = newBitmap.LockBits(new Rectangle(0, 0, w, h), System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
 			try
 			{
@@ -632,10 +637,31 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 					}
 				}
 			}
+			catch (FormatException)
+			{
+				valid = false;
+			}
+			catch (ArgumentException)
+			{
+				valid = false;
+			}
 			finally
 			{
-				m_oBitmap.UnlockBits(bmpData);
+				newBitmap.UnlockBits(bmpData);
 			}
+			if (!valid)
+			{
+				newBitmap.Dispose();
+				return false;
+			}
+
+			// The previous bitmap is disposed only once the new one is filled, so only one bitmap
+			// per element is held; the form's Disposed handler frees the last one.
+			if (m_oBitmap != null)
+			{
+				m_oBitmap.Dispose();
+			}
+			m_oBitmap = newBitmap;
 			return true;
 		}
 		private void m_oControl_Paint(object sender, PaintEventArgs e)
@@ -728,6 +754,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 					if (!JavaScriptEngine.JSVAL_IS_INT(pVal2))
 					{
 						lb.EndUpdate();
+						JavaScriptEngine.JS_DestroyIdArray(m_iCx, iEnum);
 						return false;
 					}
 					int index = JavaScriptEngine.JSVAL_TO_INT(pVal2);
@@ -876,6 +903,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 					JavaScriptEngine.JS_LookupUCProperty(m_iCx, obj, key, ref pVal2); if (!JavaScriptEngine.JSVAL_IS_INT(pVal2))
 					{
 						cb.EndUpdate();
+						JavaScriptEngine.JS_DestroyIdArray(m_iCx, iEnum);
 						return false;
 					}
 
