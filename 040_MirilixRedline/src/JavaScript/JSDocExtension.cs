@@ -209,10 +209,7 @@ namespace Mirilix.Redline.JavaScript
 		bool AppWindowSetter(nint pContext, nint pObj, int pID, ref int pVP)
 		{
 			Form lForm = m_Redline.FindForm();
-			// DesktopBounds is already in desktop coordinates, and RectangleToScreen offsets it
-			// again by the form's client origin, so the result is shifted from the form's real
-			// position.
-			Rectangle lRect = lForm.RectangleToScreen(lForm.DesktopBounds);
+			Rectangle lRect = lForm.Bounds;
 			pVP = JSObject.RectangleToJSArray(pContext, lRect);
 			return true;
 		}
@@ -950,13 +947,13 @@ namespace Mirilix.Redline.JavaScript
 
 				string lTempFile = PDFUtil.GetTempFile(lDoc.FullFileName);
 
-				// When the temp save fails, no mail is sent but the call still reports success.
 				if (lDoc.SaveAsTempFile(lTempFile, Document.SaveTypeEnum.PDFDocument))
 				{
 					EmailAttachment.Email(m_Redline.Handle, lTo, lSubject, lMessage, lTempFile);
+					return true;
 				}
 
-				return true;
+				return JSObject.ThrowError(pContext, JSObject.JSErrorEnum.Base64Encode);
 			}
 			catch (Exception e)
 			{

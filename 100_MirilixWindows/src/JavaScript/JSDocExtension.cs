@@ -73,7 +73,7 @@ namespace Mirilix.Windows.JavaScript
 					form = ctrl.FindForm();
 					if (form != null)
 					{
-						var rect = form.RectangleToScreen(form.DesktopBounds).ToBB();
+						var rect = form.Bounds.ToBB();
 						return m_oJSDoc.CreateArrayWrapper(new object[] { rect.Left, rect.Top, rect.Right, rect.Bottom });
 					}
 				}
@@ -733,6 +733,7 @@ namespace Mirilix.Windows.JavaScript
 						bcc = EmailAttachment.NormalizeEmail(cBcc);
 					}
 					EmailAttachment.Email(Redline.Core.ParentWindow.Handle, to, cc, bcc, cSubject, cMsg, tempName);
+					return;
 				}
 
 			}
@@ -740,6 +741,7 @@ namespace Mirilix.Windows.JavaScript
 			{
 				PDFUtil.Report.Err(ex);
 			}
+			throw new JSError(JSErrorEnum.GeneralError);
 		}
 
 		public void mailForm(ScriptObject so)

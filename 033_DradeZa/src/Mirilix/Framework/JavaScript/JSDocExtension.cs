@@ -155,7 +155,7 @@ namespace Mirilix.Framework.JavaScript
     private Boolean outerAppWindowRect_p(IntPtr cx, IntPtr obj, IntPtr name, ref IntPtr val)
     {
       Form main = Core.ParentControl.FindForm();
-      Rectangle rect = main.RectangleToScreen(main.DesktopBounds);
+      Rectangle rect = main.Bounds;
       val = JSObject.RectangleToJSArray(cx, rect);
       return true;
     }
@@ -869,8 +869,9 @@ namespace Mirilix.Framework.JavaScript
             lBcc = EmailAttachment.NormalizeEmail(bcc);
           }
           EmailAttachment.Email(Core.ParentControl.Handle, lTo, lCC, lBcc, subject, body, tempFullPath);
+          return true;
         }
-        return true;
+        return JSObject.ThrowError(cx, JSObject.JSErrorEnum.RaiseError);
       }
       catch (Exception e)
       {
