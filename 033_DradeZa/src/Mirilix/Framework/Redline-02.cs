@@ -233,7 +233,7 @@ namespace Mirilix.Framework
                         }
 
                         Mirilix.Framework.Tabs.PageSet.PageSetItem lPSI = null;
-                        if (lDockTabPageSet.PageSetBEXFile != null)
+                        if (lDockTabPageSet != null && lDockTabPageSet.PageSetBEXFile != null)
                         {
                             lPSI = lDockTabPageSet.PageSetBEXFile.GetPageSetItem(lPath, 0, true);
                         }
