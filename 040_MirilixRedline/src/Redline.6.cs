@@ -564,6 +564,7 @@ namespace Mirilix.Redline {
             }
             DialogPreferences2 p = new DialogPreferences2(this);
             p.ShowDialog(this);
+            p.Dispose();
         }
 
         /// <summary>
