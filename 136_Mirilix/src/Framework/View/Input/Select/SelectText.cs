@@ -1998,8 +1998,6 @@ namespace Mirilix.Framework.View.Input.Select
 			bool shouldSwitchToTextFlow = false;
 			if (!isOverFlowCommand)
 			{
-				// Test point with a wider border as well in the X direction
-				BBRectangleF testRectPDF = new BBRectangleF(mousePointPDF.X - 18, mousePointPDF.Y - 18, 36, 36);
 				m_oMouseHoverCommand = null;
 				DocumentContext pDocumentContext = pDocumentCanvas.DocumentContext;
 				if (pDocumentContext != null)
@@ -2009,6 +2007,8 @@ namespace Mirilix.Framework.View.Input.Select
 					if (pDocumentContext.TryFindPage(mousePointPDF, out oPageContext, out mousePointPDF))
 					{
 						PDFTextData oPageTextData = oPageContext.TextData;
+						// Test point with a wider border as well in the X direction
+						BBRectangleF testRectPDF = new BBRectangleF(mousePointPDF.X - 18, mousePointPDF.Y - 18, 36, 36);
 						for (var oCommand = oPageTextData.FirstCommand; oCommand != null; oCommand = oCommand.Next)
 						{
 							BBPointF pointToCount;
@@ -2731,6 +2731,7 @@ namespace Mirilix.Framework.View.Input.Select
 		protected virtual void OnRefreshSettler()
 		{
 			DocumentContext c = this.ActiveDocumentCanvas.DocumentContext;
+			if (c == null) return;
 			var arr = Redline.Core.Container.GetDocumentContexts(c.Document);
 			// With more than one view of the document, only the other views are refreshed. This
 			// view was already invalidated during the selection.
