@@ -388,8 +388,11 @@ namespace Mirilix.Framework.View.PackageView
                     break;
             }
 
-            // Negating the whole result reverses every tie-breaker as well as the main key.
-            if (m_sortdesc)
+            // Negating the result reverses every tie-breaker as well as the main key; the
+            // folder-first order is kept.
+            bool folderFirst = m_sorton != FAColumnSort.modified && m_sorton != FAColumnSort.none &&
+                               ((fa1.IsPackageFolder && fa2.IsFileAttachment) || (fa1.IsFileAttachment && fa2.IsPackageFolder));
+            if (m_sortdesc && !folderFirst)
                 return result * -1;
             return result;
         }
