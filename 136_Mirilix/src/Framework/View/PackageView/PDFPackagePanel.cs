@@ -769,9 +769,9 @@ namespace Mirilix.Framework.View.PackageView
 				// The table is refreshed after each item so that progress shows in the view as
 				// well as in the progress dialog.
 				this.Invoke(new RefreshTableHandler(RefreshTable), new object[] { true });
-				if (mProgressDialog != null)
+				if (mProgressDialog != null && File.Exists(aFileName))
 				{
-					// Progress counts each top-level path as one step. A directory path also
+					// Progress counts each top-level file as one step. A directory path instead
 					// advances the counter once per file it contains inside AddFolder, matching
 					// the recursive total from GetTotalCountOfFilesFromFolders.
 					mProgressDialog.Progress = (float)(++mAddFilesDone) / (float)mAddFilesTotal;
@@ -1292,8 +1292,8 @@ namespace Mirilix.Framework.View.PackageView
 					// clicked row is always selected.
 					pRow.Selected = !mControlPressed || !pRow.Selected;
 					// The anchor for shift-range selection moves to the clicked row unless Shift
-					// is held and an anchor already exists.
-					if (mSelectFromIndex == -1 || !mShiftPressed)
+					// is held and a valid anchor already exists.
+					if (mSelectFromIndex == -1 || !mShiftPressed || mSelectFromIndex >= mRows.Count)
 					{
 						mSelectFromIndex = pRow.Index;
 						aSelectFrom = true;
@@ -1719,7 +1719,7 @@ namespace Mirilix.Framework.View.PackageView
 
 		private void PDFPackagePanel_MouseWheel(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-            if (this.Bounds.Contains(e.Location))
+            if (this.ClientRectangle.Contains(e.Location))
             {
                 // One standard wheel notch has a Delta of 120, so each notch scrolls 30 pixels. A
                 // positive Delta (wheel turned away from the user) lowers Value and scrolls toward
@@ -2272,6 +2272,12 @@ namespace Mirilix.Framework.View.PackageView
 				Redline.Core.Documents.OnDocSave -= new HandlerDocument(this.Documents_OnDocSave);
 				Redline.Core.Documents.OnDocSaved -= new HandlerDocument(this.Documents_OnDocSaved);
 				Redline.Core.OnColorUpdate -= new Handler(this.RefreshDisplay);
+			}
+			if (disposing)
+			{
+				mTitleFont.Dispose();
+				mButtonFont.Dispose();
+				mTextFont.Dispose();
 			}
 			base.Dispose(disposing);
 		}
