@@ -2146,12 +2146,6 @@ namespace Mirilix.Windows.View.Input.Select
                     float fWidth = 36;
                     float fHeight = 36;
 
-                    BBRectangleF oSearchRect = new BBRectangleF(
-                        ptPDFMouse.X - fWidth / 2f,
-                        ptPDFMouse.Y - fHeight / 2f,
-                        fWidth,
-                        fHeight);
-
                     m_oCachedMouseOverCommand = null;
                     DocumentContext oContext = pDocumentCanvas.DocumentContext;
                     if (oContext != null)
@@ -2159,6 +2153,11 @@ namespace Mirilix.Windows.View.Input.Select
                         Page oPage;
                         if (oContext.TryFindPage(ptPDFMouse, out oPage, out ptPDFMouse))
                         {
+                            BBRectangleF oSearchRect = new BBRectangleF(
+                                ptPDFMouse.X - fWidth / 2f,
+                                ptPDFMouse.Y - fHeight / 2f,
+                                fWidth,
+                                fHeight);
                             for (APDFTextCommand oCurrent = oPage.TextData.FirstCommand; oCurrent != null; oCurrent = oCurrent.Next)
                             {
                                 BBPointF ptPoint;
