@@ -140,6 +140,7 @@ namespace Mirilix.Framework.View.MarkupButtons
         public static bool ProcessMouseMove(DocumentCanvas pDocumentCanvas, Page pPage, Point pMousePoint)
         {
             var drawBuffer = pDocumentCanvas.DrawBuffer;
+            bool bHandled = false;
 
             // TryEnter rather than Enter: if another thread holds the annotation lock the event is
             // skipped and reported as unhandled instead of blocking the UI thread.
@@ -154,6 +155,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                         if (aMarkup != null && HasButtons(aMarkup) && drawBuffer.IsInView(aMarkup))
                         {
                             bool bInvalidate = false;
+                            bool bClaimed = false;
 
                             try
                             {
@@ -199,10 +201,9 @@ namespace Mirilix.Framework.View.MarkupButtons
                                         if (bInBox)
                                         {
                                             InputManager.SetDocumentViewCursor(aMarkupButton.Cursor);
-                                            // Returning here leaves bInvalidate to the finally
-                                            // block, so the repaint still happens before the lock
-                                            // is released.
-                                            return true;
+                                            bHandled = true;
+                                            bClaimed = true;
+                                            break;
                                         }
                                     }
                                 }
@@ -211,7 +212,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                                 // The mouse is over none of this markup's buttons, so any leftover
                                 // hover or press state is cleared and the buttons repainted back
                                 // to normal.
-                                if (mbs != null)
+                                if (!bClaimed && mbs != null)
                                 {
                                     if (mbs.ActiveButton != null || mbs.ButtonState != ButtonStateEnu.Normal)
                                     {
@@ -252,7 +253,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                 }
             }
 
-            return false;
+            return bHandled;
         }
 
         /// <summary>
