@@ -198,6 +198,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
             if (this.m_pDocument.DocSecurityFlags.CanComment == false)
             {
                 this.DialogResult = DialogResult.Cancel;
+                return;
             }
 
             if (!CheckFileName(true))

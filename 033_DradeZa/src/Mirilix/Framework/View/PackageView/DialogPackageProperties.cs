@@ -92,6 +92,7 @@ namespace Mirilix.Framework.View.PackageView
             if (!m_cDocument.DocSecurityFlags.CanEdit)
             {
                 this.DialogResult = DialogResult.Cancel;
+                return;
             }
 
             // DialogResult None keeps the dialog open after an invalid name; its characters have
