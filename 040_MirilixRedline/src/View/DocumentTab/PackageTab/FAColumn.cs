@@ -253,7 +253,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                     break;
                 case FAColumnSort.filename:
                     // Package folders always come before file attachments, and only items of the
-                    // same kind compare by name. Reversing the sort at the end also reverses this
+                    // same kind compare by name. Reversing the sort at the end keeps this
                     // grouping.
                     if (fa1.IsPackageFolder && fa2.IsFileAttachment) k = -1;
                     else if (fa1.IsFileAttachment && fa2.IsPackageFolder) k = 1;
@@ -286,8 +286,11 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                     break;
             }
 
-            // A reversed sort negates the whole comparison, including the tie-breakers.
-            if (!aReverseSort) return k;
+            // A reversed sort negates the whole comparison, including the tie-breakers, but
+            // keeps package folders before file attachments.
+            bool folderFirst = aSort != FAColumnSort.modified && aSort != FAColumnSort.none &&
+                               ((fa1.IsPackageFolder && fa2.IsFileAttachment) || (fa1.IsFileAttachment && fa2.IsPackageFolder));
+            if (!aReverseSort || folderFirst) return k;
             else return k * -1;
         }
 

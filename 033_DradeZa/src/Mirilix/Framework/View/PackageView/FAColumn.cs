@@ -509,10 +509,11 @@ namespace Mirilix.Framework.View.PackageView
                     break;
             }
 
-            if (sColumnSortureDown)
+            // Package folders stay before file attachments in a reversed sort too.
+            bool bFolderFirst = sColumnSortUsed != FAColumnSort.modified && sColumnSortUsed != FAColumnSort.none &&
+                                ((fa1.IsPackageFolder && fa2.IsFileAttachment) || (fa1.IsFileAttachment && fa2.IsPackageFolder));
+            if (sColumnSortureDown && !bFolderFirst)
             {
-                // A folder's size is -1 and a file's is at least 0, so folders come before files
-                // by size as well.
                 return lReturnVal * -1;
             }
 
