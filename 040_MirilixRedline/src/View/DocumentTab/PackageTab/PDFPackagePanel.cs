@@ -116,6 +116,12 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                 m_redline.Documents.OnDocSaved -= new Documents.DocumentHandler(Documents_OnDocSaved);
                 m_redline.OnColorUpdate -= new Redline.RedlineHandler(Documents_OnColorUpdate);
             }
+            if (disposing)
+            {
+                m_titleFont.Dispose();
+                m_headerFont.Dispose();
+                m_regularFont.Dispose();
+            }
             base.Dispose(disposing);
         }
         #endregion
@@ -1102,10 +1108,9 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                     //force a refresh of the UI
                     this.Invoke(new RefreshTableHandler(SetTable), new object[] { true });
 
-                    // The count goes up once per top-level path, while progressMax counts each
-                    // file inside the folders. The bar can therefore stay below 1 when folders are
-                    // inserted.
-                    if (m_dialogProgress != null)
+                    // The count goes up once per top-level file; ThreadFolderInsert counts each
+                    // file inside a folder, as progressMax does.
+                    if (m_dialogProgress != null && File.Exists(path))
                         m_dialogProgress.Progress = (++progressCurrent) / (float)progressMax;
                 }
             }
@@ -1758,7 +1763,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                     pRow.Selected = !m_ctrlDown || !pRow.Selected;
                     // The shift anchor is the last row clicked without Shift, or the first row
                     // clicked. ret is true only when the anchor moves.
-                    if (m_shiftSelectStart == -1 || !m_shiftDown)
+                    if (m_shiftSelectStart == -1 || !m_shiftDown || m_shiftSelectStart >= m_rows.Count)
                     {
                         m_shiftSelectStart = pRow.Index;
                         ret = true;
@@ -2296,7 +2301,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
         /// </summary>
         private void Panel_MouseScroll(object sender, MouseEventArgs e)
         {
-            if (this.Bounds.Contains(e.Location))
+            if (this.ClientRectangle.Contains(e.Location))
             {
                 // One wheel notch, a Delta of 120, scrolls 30 pixels. A positive Delta, with the
                 // wheel turned away from the user, moves the view up.

@@ -709,7 +709,8 @@ namespace Mirilix.Framework.View.PackageView
                     // Refreshes the visible list after every item so the user sees entries appear
                     // during a long add.
                     base.Invoke(new RefreshTableHandler(this.SetAttachmentList), new object[] { true });
-                    if (this._progressDialog != null) {
+                    // A folder's files are counted inside AddMultiPackageFolderAttachments.
+                    if (this._progressDialog != null && File.Exists(str)) {
                         // For example, with 8 files total and 3 done, the progress is 0.375.
                         this._progressDialog.Progress = ((float) (++this._workingInt)) / ((float) this._progressMax);
                     }
@@ -1163,7 +1164,7 @@ namespace Mirilix.Framework.View.PackageView
                     pSelectRow.Selected = !this._maintainSelection || !pSelectRow.Selected;
                     // The anchor moves only on a click without Shift, or when no anchor exists
                     // yet, so repeated Shift clicks all extend from the same starting row.
-                    if (this._shiftIndexStart == -1 || !this._isShiftDown){
+                    if (this._shiftIndexStart == -1 || !this._isShiftDown || this._shiftIndexStart >= this._farowlist.Count){
                         this._shiftIndexStart = pSelectRow.Index;
                         flag = true;
                     }
@@ -1563,7 +1564,7 @@ namespace Mirilix.Framework.View.PackageView
 
         private void OnMouseWheel(object sender, MouseEventArgs e)
         {
-            if (this.Bounds.Contains(e.Location))
+            if (this.ClientRectangle.Contains(e.Location))
             {
                 // One wheel notch with a delta of 120 scrolls 30 pixels; a positive delta scrolls
                 // up.
@@ -2024,6 +2025,12 @@ namespace Mirilix.Framework.View.PackageView
                 Redline.Core.Documents.OnDocSave -= new HandlerDocument(this.OnDocumentSaving);
                 Redline.Core.Documents.OnDocSaved -= new HandlerDocument(this.OnDocumentSaved);
                 Redline.Core.OnColorUpdate -= new Handler(this.RefreshColors);
+            }
+            if (disposing)
+            {
+                this._titleFont.Dispose();
+                this._attachFont.Dispose();
+                this._labelFont.Dispose();
             }
             base.Dispose(disposing);
         }
