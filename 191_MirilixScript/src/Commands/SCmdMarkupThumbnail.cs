@@ -96,7 +96,7 @@ namespace Mirilix.Script.Commands
 			if (m_oParameters.Count == 8)
 				markupOnlyThumbnail = bool.Parse(m_oParameters[7]);
 
-			var img = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(iWidth, iHeight);
+			using var img = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(iWidth, iHeight);
 
 			var g = APDFGraphics.FromImage(img, APDFGraphicsType.Normal, 1); // the built APDFGraphicsType has no SoftwareRendered
 			g.Clear(BBColor.Transparent);
@@ -184,20 +184,25 @@ namespace Mirilix.Script.Commands
 			else
 				oDrawParams.AnnotationsToDraw = annsToDraw;
 
-			// With no render service the image is still saved, but it stays fully transparent.
-			if (m_oScriptEngine.RenderService != null)
+			try
 			{
-				var renderRequest = new RenderServiceRequest(pg)
+				// With no render service the image is still saved, but it stays fully transparent.
+				if (m_oScriptEngine.RenderService != null)
 				{
-					Graphics = g,
-					Scale = fScale,
-					DrawParams = oDrawParams
-				};
-				m_oScriptEngine.RenderService.ProcessRenderRequest(renderRequest);
+					var renderRequest = new RenderServiceRequest(pg)
+					{
+						Graphics = g,
+						Scale = fScale,
+						DrawParams = oDrawParams
+					};
+					m_oScriptEngine.RenderService.ProcessRenderRequest(renderRequest);
+				}
 			}
-
-			// Graphics are disposed before saving so that drawing is finished on the surface.
-			g.Dispose();
+			finally
+			{
+				// Graphics are disposed before saving so that drawing is finished on the surface.
+				g.Dispose();
+			}
 
 			// Unknown extensions are saved as PNG whatever the file name says.
 			var format = PDFImageFormat.Png;
@@ -215,11 +220,9 @@ namespace Mirilix.Script.Commands
 					break;
 			}
 			// FileMode.Create overwrites an existing file.
-			var fsTmp = new FileStream(sFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+			using var fsTmp = new FileStream(sFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
 			img.Save(fsTmp, format);
 			fsTmp.Flush();
-			fsTmp.Close();
-			img.Dispose();
 
 			return true;
 		}

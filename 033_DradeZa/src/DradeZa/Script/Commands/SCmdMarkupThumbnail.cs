@@ -97,7 +97,7 @@ namespace DradeZa.Script.Commands
             Single nPercentage = Single.Parse(m_oParameters[4], PDFUtil.NFI);
             Boolean bIncludePage = Boolean.Parse(m_oParameters[5]);
             String strFile = m_oParameters[6];
-            Bitmap bitmap = new Bitmap(nWidth, nHeight);
+            using Bitmap bitmap = new Bitmap(nWidth, nHeight);
 
             APDFGraphics gfx = APDFGraphics.FromImage(bitmap, APDFGraphicsType.Thumbnail);
             gfx.Clear(Color.Transparent);
@@ -158,21 +158,26 @@ namespace DradeZa.Script.Commands
 
             Matrix matrix = gfx.Transform;
 
-            if (bIncludePage)
+            try
             {
-                oPage.Draw(gfx, RectangleF.Empty, -1, 0, nScale, 1, false, false, false, false);
-                gfx.Transform = matrix;
-            }
+                if (bIncludePage)
+                {
+                    oPage.Draw(gfx, RectangleF.Empty, -1, 0, nScale, 1, false, false, false, false);
+                    gfx.Transform = matrix;
+                }
 
-            foreach (Annotation anno in orderedChildren)
+                foreach (Annotation anno in orderedChildren)
+                {
+                    oPage.DrawAnnotation(gfx, RectangleF.Empty, 0, nScale, 1, anno, false);
+
+                    gfx.Transform = matrix;
+                }
+            }
+            finally
             {
-                oPage.DrawAnnotation(gfx, RectangleF.Empty, 0, nScale, 1, anno, false);
-
-                gfx.Transform = matrix;
+                matrix.Dispose();
+                gfx.Dispose();
             }
-
-            matrix.Dispose();
-            gfx.Dispose();
 
             // Save as supported image type
             ImageFormat eExportFormat = System.Drawing.Imaging.ImageFormat.Png;
@@ -188,11 +193,9 @@ namespace DradeZa.Script.Commands
             }
 
             // headless server does not allow Image.Save(fileName), so write to stream first
-            FileStream outputStream = new System.IO.FileStream(strFile, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+            using FileStream outputStream = new System.IO.FileStream(strFile, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
             bitmap.Save(outputStream, eExportFormat);
             outputStream.Flush();
-            outputStream.Close();
-            bitmap.Dispose();
 
             return true;
         }
