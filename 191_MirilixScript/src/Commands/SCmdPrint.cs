@@ -122,9 +122,20 @@ namespace Mirilix.Script.Commands
             // process each parameter against the settings
             switch (m_oParameters.Count)
             {
-                // With no parameters a null setup is passed, so none of the defaults set above are
-                // used.
+                // With no parameters a plain print passes a null setup, so none of the defaults set
+                // above are used; a print to file keeps them.
                 case 0:
+                    if (pPrintToFile)
+                    {
+                        for (int i = 0; i < iPageCount; i++)
+                        {
+                            pdfPrintSetup.Pages.Add(i);
+                        }
+
+                        Task.Run(() => { PDFPrintJob.Print(pdfPrintSetup, null, doc, annotSaveData); }).Wait();
+                        break;
+                    }
+
                     // Just a straight print use default settings
                     Task.Run(() => { PDFPrintJob.Print(null, doc, null, annotSaveData); }).Wait();
                     break;

@@ -124,8 +124,16 @@ are required, all 9 parameters must be specified.");
       {
         case 0:
           {
-            // With no parameters the setup built above is not used at all; the document prints
-            // through its own default path.
+            // With no parameters a plain print does not use the setup built above; the document
+            // prints through its own default path. A print to file keeps the setup.
+            if (pPrintToFile)
+            {
+              for(int ii = 0; ii < pageCount; ii++ )
+                printSetup.Pages.Add(ii);
+
+              doc.Print(printSetup, null);
+              break;
+            }
             doc.Print((System.Windows.Forms.Control)null, (String)null);
           } break;
         case 1:
