@@ -59,7 +59,11 @@ namespace Mirilix.Script.Commands
 					}
 				case 1:
 					{
-						m_oScriptEngine.Save(m_oParameters[0], Document.SaveTypeEnum.Publish);
+						// A directory keeps the active document's file name, as with a mode.
+						string filePath = m_oParameters[0];
+						if (Directory.Exists(filePath))
+							filePath = Path.Combine(filePath, Path.GetFileName(m_oScriptEngine.ActiveDocument.FileName));
+						m_oScriptEngine.Save(filePath, Document.SaveTypeEnum.Publish);
 						break;
 					}
 				case 2:

@@ -69,7 +69,11 @@ will save the file to the specified file location without changing the source fi
           m_oScriptEngine.Save(Document.SaveTypeEnum.Publish);
           break;
         case 1:
-          m_oScriptEngine.Save(m_oParameters[0], Document.SaveTypeEnum.Publish);
+          // A directory keeps the source file name, as with a mode.
+          string savePath = m_oParameters[0];
+          if( Directory.Exists(savePath) )
+            savePath = Path.Combine( savePath, Path.GetFileName(m_oScriptEngine.ActiveDocument.FileName) );
+          m_oScriptEngine.Save(savePath, Document.SaveTypeEnum.Publish);
           break;
         case 2:
           string fileName = m_oParameters[0];
