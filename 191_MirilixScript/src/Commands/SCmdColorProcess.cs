@@ -48,8 +48,9 @@ namespace Mirilix.Script.Commands
             BBColor _pStartColor = ScriptUtilities.DecodeColor(this.m_oParameters[0]).ToBBColor();
             BBColor _pEndColor = ScriptUtilities.DecodeColor(this.m_oParameters[1]).ToBBColor();
             bool scale = true;
-            if (this.m_oParameters.Count >= 3)
-                bool.TryParse(this.m_oParameters[2], out scale);
+            // A scale flag that does not parse keeps the true default.
+            if (this.m_oParameters.Count >= 3 && !bool.TryParse(this.m_oParameters[2], out scale))
+                scale = true;
             bool processImages = true;
             if (this.m_oParameters.Count >= 4)
                 bool.TryParse(this.m_oParameters[3], out processImages);

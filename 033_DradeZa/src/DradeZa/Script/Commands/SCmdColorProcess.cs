@@ -52,13 +52,12 @@ namespace DradeZa.Script.Commands
             Color l_oEnd = ScriptUtilities.DecodeColor(m_oParameters[1]);
 
             bool l_bScale = true;
-            // TryParse sets the flag to false when the text does not parse, so an unreadable value
-            // turns scaling off instead of keeping the default true.
-            if (m_oParameters.Count >= 3)
-                bool.TryParse(m_oParameters[2], out l_bScale);
+            // An unreadable value keeps the default true.
+            if (m_oParameters.Count >= 3 && !bool.TryParse(m_oParameters[2], out l_bScale))
+                l_bScale = true;
 
             bool l_bProcessImagesWhenScaled = true;
-            // As with scale, an unparsable value turns image processing off.
+            // An unparsable value turns image processing off.
             if (m_oParameters.Count >= 4)
                 bool.TryParse(m_oParameters[3], out l_bProcessImagesWhenScaled);
 
