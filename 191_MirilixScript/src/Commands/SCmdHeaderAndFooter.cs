@@ -169,7 +169,7 @@ namespace Mirilix.Script.Commands
 
 
             // These defaults apply when the matching parameter is absent. TryParse writes false or
-            // 0 on failure, so a present but unreadable size or flag gives 0 or false rather than
+            // 0 on failure, so a present but unreadable flag gives false; an unreadable size keeps
             // the default.
             string fontname = "Helvetica";
             float fontsize = 8.0f;
@@ -183,7 +183,10 @@ namespace Mirilix.Script.Commands
             }
             if (base.m_oParameters.Count >= 12)
             {
-                float.TryParse(base.m_oParameters[11], out fontsize);
+                if (float.TryParse(base.m_oParameters[11], out float size))
+                {
+                    fontsize = size;
+                }
             }
             if (base.m_oParameters.Count >= 13)
             {

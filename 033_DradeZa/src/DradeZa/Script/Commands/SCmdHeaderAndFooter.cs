@@ -158,9 +158,10 @@ namespace DradeZa.Script.Commands
 					if (m_oParameters.Count >= 11)
 						strFontName = m_oParameters[10];
 					// If a parse fails, TryParse sets its output to the type default, so a bad
-					// size becomes 0 and a bad bool becomes false, not the defaults set above.
-					if (m_oParameters.Count >= 12)
-						Single.TryParse(m_oParameters[11], out fFontSize);
+					// bool becomes false; a bad size keeps the default set above.
+					Single fParsedSize;
+					if (m_oParameters.Count >= 12 && Single.TryParse(m_oParameters[11], out fParsedSize))
+						fFontSize = fParsedSize;
 					if (m_oParameters.Count >= 13)
 						Boolean.TryParse(m_oParameters[12], out bFontBold);
 					if (m_oParameters.Count >= 14)
