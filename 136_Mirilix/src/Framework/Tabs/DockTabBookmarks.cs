@@ -418,11 +418,14 @@ namespace Mirilix.Framework.Tabs
                 TLNode vNode = pNode.Parent;
                 // Every collapsed ancestor is expanded, and locations are rebuilt once afterwards,
                 // so the node can be scrolled into view.
-                while (vNode != null && vNode.Collapsed)
+                while (vNode != null)
                 {
-                    vNode.SetCollapse(false);
+                    if (vNode.Collapsed)
+                    {
+                        vNode.SetCollapse(false);
+                        vNeedsRebuild = true;
+                    }
                     vNode = vNode.Parent;
-                    vNeedsRebuild = true;
                 }
                 if (vNeedsRebuild)
                 {
