@@ -51,7 +51,9 @@ namespace Mirilix.Framework.Tabs {
     }
     // Clears the active annotation so part selection and annotation selection are not both active
     // at once.
-    Redline.Core.ActiveDocumentContext.ActiveAnnotation = null;
+    if (context != null) {
+     context.ActiveAnnotation = null;
+    }
     Redline.Core.DoPart3DSelected(part, list);
     UpdateAll3D();
    }
@@ -170,6 +172,7 @@ namespace Mirilix.Framework.Tabs {
      } else {
       this.aqk.ClearManualNodes(false);
      }
+     this.aqc.ClearManualNodes(false);
      if (annotation.Views.Count > 0) {
       string internalName = null;
       if (scene.RenderState.CurrentView != null) {
@@ -178,7 +181,6 @@ namespace Mirilix.Framework.Tabs {
         internalName = scene.RenderState.CurrentView.ExternalName;
        }
       }
-      this.aqc.ClearManualNodes(false);
       foreach (View3D item in annotation.Views) {
        TLNode node = new TLNode();
        if (item.HasMarkups()) {
@@ -228,7 +230,7 @@ namespace Mirilix.Framework.Tabs {
      } else {
       // A focused view passed by the caller wins over the scene's current view when choosing which
       // node to select.
-      string str = (pViewFocused != null) ? pViewFocused.InternalName : scene.RenderState.CurrentView.InternalName;
+      string str = (pViewFocused != null) ? pViewFocused.InternalName : ((scene.RenderState.CurrentView != null) ? scene.RenderState.CurrentView.InternalName : null);
       this.aqc.ClearManualNodes(false);
       foreach (View3D local2 in local1.Views) {
        TLNode node2 = new TLNode();
