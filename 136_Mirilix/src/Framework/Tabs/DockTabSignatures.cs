@@ -77,7 +77,7 @@ namespace Mirilix.Framework.Tabs
             tlViewSignatures.PostPaint = true;
             tlViewSignatures.UpdateUITheme();
 
-            // These handlers stay subscribed for the panel's whole life. Any of them can fire from
+            // These handlers stay subscribed until the panel is disposed. Any of them can fire from
             // another thread, and RefreshDocument marshals to the UI thread.
             Redline.Core.OnDocumentContextSwitch += RedlineCore_OnDocumentContextSwitch;
             Redline.Core.OnBeforeDocumentContextClose += RedlineCore_OnBeforeDocumentContextClose;
@@ -184,10 +184,10 @@ namespace Mirilix.Framework.Tabs
         {
             // If over the toolstrip, then return to the main area.
             Point ptScreen = tlViewSignatures.PointToScreen(e.Location);
-            // ptLocal is in this control's client space, so it is tested against the client area;
+            // ptLocal and the signatures panel's bounds are both in this control's client space;
             // the test decides whether the list scrolls itself or the canvas gets the wheel.
             Point ptLocal = PointToClient(ptScreen);
-            if (ClientRectangle.Contains(ptLocal))
+            if (collapsePanelSignatures.Bounds.Contains(ptLocal))
             {
                 return true;
             }
@@ -655,6 +655,16 @@ namespace Mirilix.Framework.Tabs
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Redline.Core.OnDocumentContextSwitch -= RedlineCore_OnDocumentContextSwitch;
+                Redline.Core.OnBeforeDocumentContextClose -= RedlineCore_OnBeforeDocumentContextClose;
+                Redline.Core.OnPackageDocumentSwitch -= RedlineCore_OnPackageDocumentSwitch;
+                Redline.Core.OnFocusedAnnotationSwitch -= RedlineCore_OnFocusedAnnotationSwitch;
+                Redline.Core.Documents.OnDocSaved -= Documents_OnDocSaved;
+                Redline.Core.Documents.OnAcroFormValidate -= Documents_OnAcroFormValidate;
+                Redline.Core.Documents.OnAcroFormInvalidate -= Documents_OnAcroFormInvalidate;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
