@@ -950,8 +950,7 @@ namespace Mirilix.Framework.Tabs
 
         private TLTree FindParentTLTree(Space pSpace)
         {
-            // A root space has a null parent, so null comes back here and the node is moved to no
-            // parent.
+            // A root space has a null parent, so null comes back here.
             if (pSpace == null)
             {
                 return null;
@@ -985,7 +984,8 @@ namespace Mirilix.Framework.Tabs
 
         /// <summary>
         /// The node is detached from its old parent and reattached under the node of the new
-        /// parent. When the new parent has no node, the node stays detached.
+        /// parent, or under its page tree for a top-level space. When the new parent has no node,
+        /// the node stays detached.
         /// </summary>
         private void OnSpaceParentUpdated(Space pSpace)
         {
@@ -1000,6 +1000,10 @@ namespace Mirilix.Framework.Tabs
             if (oRefSpace != null)
             {
                 oRefSpace.AddChild(oSpace);
+            }
+            else if (pSpace.Parent == null && oTLTree != null)
+            {
+                oTLTree.AddChild(oSpace);
             }
 
             tlView.RebuildLocations(true);
@@ -1241,10 +1245,23 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            // Only the designer container is disposed here.
+            // The designer container is disposed and the core handlers are detached here.
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && Redline.Core != null)
+            {
+                Redline.Core.OnDocumentContextSwitch -= new HandlerDocumentContext(OnCoreDocContextSwitch);
+                Redline.Core.OnBeforeDocumentContextClose -= new HandlerDocumentContext(OnCoreBeforeDocumentContextClose);
+                Redline.Core.OnBeforeDocumentContextSwitch -= new HandlerDocumentContext2(OnCoreBeforeDocContextSwitch);
+                Redline.Core.Documents.OnDocRebuild -= new DradeZa.HandlerDocument(OnRebuild);
+                Redline.Core.Documents.OnDocSaved -= new DradeZa.HandlerDocument(OnDocSaved);
+                Redline.Core.Documents.OnSpaceAdded -= new HandlerSpace(OnSpaceAdded);
+                Redline.Core.Documents.OnSpaceDeleted -= new HandlerSpace(OnSpaceDeleted);
+                Redline.Core.Documents.OnSpaceEdited -= new HandlerSpace(OnSpaceEdited);
+                Redline.Core.Documents.OnSpaceParentUpdated -= new HandlerSpace(OnSpaceParentUpdated);
+                Redline.Core.OnSpacesUpdate -= new DradeZa.HandlerDocument(OnSpacesUpdate);
             }
             base.Dispose(disposing);
         }
