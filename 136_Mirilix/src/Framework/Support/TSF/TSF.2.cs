@@ -6,8 +6,8 @@ namespace Mirilix.Framework.Support.TSF
 
     /// <summary>
     /// Members are HRESULTs. Values with the high bit set need unchecked to fit an int, so raw int
-    /// results can be compared directly. TS_E_SYNCHRONOUS and TS_S_ASYNC have the high bit clear,
-    /// so they are success-class codes.
+    /// results can be compared directly. TS_S_ASYNC has the high bit clear, so it is a
+    /// success-class code.
     /// </summary>
     public enum TextStoreReturnValues
     {
@@ -42,7 +42,7 @@ namespace Mirilix.Framework.Support.TSF
         TS_E_READONLY = unchecked((int)0x80040209),
 
         /// <summary>Can not call the requested item synchronously right now. Try calling it asynchronously.</summary>
-        TS_E_SYNCHRONOUS = 0x00040208,
+        TS_E_SYNCHRONOUS = unchecked((int)0x80040208),
 
         /// <summary>Lock was granted. Operation will occur asynchronously.</summary>
         TS_S_ASYNC = 0x00040300,
