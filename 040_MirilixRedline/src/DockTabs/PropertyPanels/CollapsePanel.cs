@@ -27,11 +27,17 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 			this.Padding = new Padding(0, this.mHeaderHeight + 8, 0, 0);
 			this.mIgnoreEnabledChanged = false;
 			this.ControlAdded += this.ControlAdded_EventHandler;
+			this.ControlRemoved += this.ControlRemoved_EventHandler;
 		}
 
 		private void ControlAdded_EventHandler(object s, ControlEventArgs e)
 		{
 			e.Control.EnabledChanged += this.ControlEnabledChanged_EventHandler;
+		}
+
+		private void ControlRemoved_EventHandler(object s, ControlEventArgs e)
+		{
+			e.Control.EnabledChanged -= this.ControlEnabledChanged_EventHandler;
 		}
 
 		/// <summary>

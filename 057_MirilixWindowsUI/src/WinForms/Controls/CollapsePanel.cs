@@ -72,6 +72,7 @@ public class CollapsePanel : Panel
         m_oAnchorBottomControls = new Dictionary<Control, Point>();
 
         ControlAdded += CollapsePanel_ControlAdded;
+        ControlRemoved += CollapsePanel_ControlRemoved;
 
         m_bDelaySetCollapsed = false;
 		m_bDelayCollapsed = false;
@@ -252,6 +253,11 @@ public class CollapsePanel : Panel
 	void CollapsePanel_ControlAdded(object sender, ControlEventArgs e)
 	{
 		e.Control.EnabledChanged += HandleEnabledChanged;
+	}
+
+	void CollapsePanel_ControlRemoved(object sender, ControlEventArgs e)
+	{
+		e.Control.EnabledChanged -= HandleEnabledChanged;
 	}
 
 	void HandleEnabledChanged(object pSender, EventArgs e)
