@@ -551,7 +551,7 @@ namespace Mirilix.Redline.DockTabs
 		{
 			Point pntScreen = m_oTreeView.PointToScreen(e.Location);
 			pntScreen = this.PointToClient(pntScreen);
-			if (this.Bounds.Contains(pntScreen)) // Mouse wheel was over Bookmarks dock tab, give TLView first crack at it
+			if (this.ClientRectangle.Contains(pntScreen)) // Mouse wheel was over Bookmarks dock tab, give TLView first crack at it
 				return true;
 
 			m_oRedline.GetActiveViewer().MouseWheel(m_oTreeView, e);
@@ -1171,11 +1171,14 @@ namespace Mirilix.Redline.DockTabs
 			{
 				bool bExpanded = false;
 				TLNode parent = pNode.Parent;
-				while (parent != null && parent.Collapsed)
+				while (parent != null)
 				{
-					parent.SetCollapse(false);
+					if (parent.Collapsed)
+					{
+						parent.SetCollapse(false);
+						bExpanded = true;
+					}
 					parent = parent.Parent;
-					bExpanded = true;
 				}
 
 				if (bExpanded)
