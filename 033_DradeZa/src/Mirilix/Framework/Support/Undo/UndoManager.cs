@@ -557,8 +557,8 @@ namespace Mirilix.Framework.Support.Undo
 
             UndoDocument pUndo;
             // pDoc is used directly as the key; the parameterless overloads pass the active
-            // document straight through.
-            if (_pUndoDocs.TryGetValue(pDoc, out pUndo))
+            // document straight through, which is null when no document is open.
+            if (pDoc != null && _pUndoDocs.TryGetValue(pDoc, out pUndo))
             {
                 return pUndo.Undo();
             }
@@ -589,7 +589,7 @@ namespace Mirilix.Framework.Support.Undo
                 return true;
 
             UndoDocument pUndo;
-            if (_pUndoDocs.TryGetValue(pDoc, out pUndo))
+            if (pDoc != null && _pUndoDocs.TryGetValue(pDoc, out pUndo))
                 return pUndo.Redo();
 
             return false; // no undo doc for this document
