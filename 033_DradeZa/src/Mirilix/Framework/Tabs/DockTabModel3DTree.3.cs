@@ -70,7 +70,10 @@ namespace Mirilix.Framework.Tabs
 
 
                 //select properties for first part
-                Redline.Core.ActiveDocumentContext.ActiveAnnotation = null;
+                if (currentDoc != null)
+                {
+                    currentDoc.ActiveAnnotation = null;
+                }
                 Redline.Core.SetPropertiesForPart3D(firstPart, vecSelected);
 
                 RefreshButtens();
@@ -243,6 +246,7 @@ namespace Mirilix.Framework.Tabs
                         ait.ClearManualNodes(false);
                     }
 
+                    ail.ClearManualNodes(false);
                     if (ann.Views.Count > 0)
                     {
                         string sActiveViewInternalName = null;
@@ -257,7 +261,6 @@ namespace Mirilix.Framework.Tabs
                             }
                         }
 
-                        ail.ClearManualNodes(false);
                         foreach (View3D view in ann.Views)
                         {
                             TLNode node = new TLNode();
@@ -339,9 +342,8 @@ namespace Mirilix.Framework.Tabs
                 else
                 {
                     // Picks the view to reselect: the caller's preferred view if given, else the
-                    // annotation's current view. This reads CurrentView without a null check,
-                    // unlike OnAnnSelChanged.
-                    string sPreferredViewInternalName = (preferredView != null) ? preferredView.InternalName : ann3D.CommandCenter.RenderState.CurrentView.InternalName;
+                    // annotation's current view, if it has one.
+                    string sPreferredViewInternalName = (preferredView != null) ? preferredView.InternalName : ((ann3D.CommandCenter.RenderState.CurrentView != null) ? ann3D.CommandCenter.RenderState.CurrentView.InternalName : null);
 
                     //update views
                     ail.ClearManualNodes(false);
@@ -814,9 +816,8 @@ namespace Mirilix.Framework.Tabs
             }
             else if (e.KeyCode == Keys.Escape)
             {
-                // Escape goes through the same save path, so a changed name is kept rather than
-                // discarded.
-                SaveEditTextBox(false);
+                // Escape discards the typed name.
+                SaveEditTextBox(true);
             }
         }
 
@@ -949,9 +950,10 @@ namespace Mirilix.Framework.Tabs
                 }
             }
 
-            // The box is always hidden and cleared, whether or not the name was saved.
-            ajj.Visible = false;
+            // The box is always hidden and cleared, whether or not the name was saved. Tag is
+            // cleared first, so the LostFocus raised by hiding the box saves nothing.
             ajj.Tag = null;
+            ajj.Visible = false;
             ajj.Text = "";
         }
         #endregion
