@@ -214,6 +214,15 @@ namespace Mirilix.Redline.Support.Undo.Recovery
 
 		private void Write(bool pIsClosed)
 		{
+			Document doc = m_UndoDocument.PDFDocument;
+			// A name too long for the 260-char field is not logged at all, so no slot is claimed
+			// for it and the fixed record layout holds.
+			if ((m_lPositionFile == -1 || !pIsClosed)
+				&& (doc.IsNew ? kNewDocument.Length : 0) + doc.FullFileName.Length > kMaxPath)
+			{
+				return;
+			}
+
 			if (m_lPositionFile == -1)
 			{
 				// Go to the end of the m_s_FileStream and remember out position
@@ -232,7 +241,6 @@ namespace Mirilix.Redline.Support.Undo.Recovery
 			// Write the document information
 			if (!pIsClosed)
 			{
-				Document doc = m_UndoDocument.PDFDocument;
 				if (doc.IsNew)
 				{
 					m_eStatus = RecoverDocumentStatus.New;
@@ -244,8 +252,7 @@ namespace Mirilix.Redline.Support.Undo.Recovery
 					sb.Append(doc.FullFileName);
 
 					bw.Write(sb.ToString().ToCharArray());
-					// Pads the name to exactly 260 chars; a prefix plus name longer than 260 gives
-					// a negative size and throws.
+					// Pads the name to exactly 260 chars.
 					char[] cFill = new char[kMaxPath - kNewDocument.Length - doc.FullFileName.Length];
 					bw.Write(cFill);
 				}
