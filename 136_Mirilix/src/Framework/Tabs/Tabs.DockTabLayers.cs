@@ -428,7 +428,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void Documents_OnAnnotationDelete(DradeZa.Annotations.Annotation pAnnotation)
 		{
-			if (!Redline.Core.BatchAnnotationManager.AnyQueing && (pAnnotation != null || pAnnotation.Page == Redline.Core.ActivePage))
+			if (!Redline.Core.BatchAnnotationManager.AnyQueing && pAnnotation != null && pAnnotation.Page == Redline.Core.ActivePage)
 			{
 				RefreshLayerState();
 				RefreshDisplay();
@@ -776,15 +776,13 @@ namespace Mirilix.Framework.Tabs
 			OCProperties oCProperties = ((activeDocument != null && activeDocument.DocCatalog != null) ? activeDocument.DocCatalog.OCProperties : null);
 			if (oCProperties != null)
 			{
-				// This value is overwritten a few lines below, so in practice the picker stays
-				// enabled whenever properties exist.
+				// The picker is enabled only while no view override is in force.
 				comboBoxConfigs.Enabled = oCProperties.Override == OCOverrideEnum.None;
 				menuItemShowPrintLayers.Checked = oCProperties.Override == OCOverrideEnum.Print;
 				menuItemShowExportLayers.Checked = oCProperties.Override == OCOverrideEnum.Export;
 				menuItemShowAllLayers.Checked = oCProperties.Override == OCOverrideEnum.All;
 				menuItemLayersOnPageOnly.Checked = APreferences.Keg.LayersOnPageOnly;
 				menuItemSortAlphabetically.Checked = APreferences.Keg.LayersSortAlphabetically;
-				comboBoxConfigs.Enabled = true;
 				dropDownOptions.Enabled = true;
 			}
 			else
