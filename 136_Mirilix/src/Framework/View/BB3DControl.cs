@@ -205,9 +205,9 @@ namespace Mirilix.Framework.View
 			if (LoadStatus == A3DRenderer.Load3DStatus.Loading || LoadStatus == A3DRenderer.Load3DStatus.Start) {
 				LoadStatus = A3DRenderer.Load3DStatus.Canceled;
 			}
-			// The Disposed status guards against a second disposal. It is set first, so a
-			// re-entrant call skips this block.
-			if (disposing && LoadStatus != A3DRenderer.Load3DStatus.Disposed) {
+			// The Disposed status, or IsDisposed when there is no renderer, guards against a
+			// second disposal. It is set first, so a re-entrant call skips this block.
+			if (disposing && (LoadStatus != A3DRenderer.Load3DStatus.Disposed || (renderer == null && !IsDisposed))) {
 				try {
 					LoadStatus = A3DRenderer.Load3DStatus.Disposed;
 
@@ -222,6 +222,9 @@ namespace Mirilix.Framework.View
 					// The base control is disposed before the scene graphics and renderer are
 					// released.
 					base.Dispose(disposing);
+					if (toolTip != null) {
+						toolTip.Dispose();
+					}
 
 					if (selectedNodes != null) {
 						selectedNodes.Clear();
@@ -229,7 +232,12 @@ namespace Mirilix.Framework.View
 					selectedNodes = null;
 
 					if (scene != null) {
-						scene.ReleaseGraphics(renderer, true);
+						try {
+							scene.ReleaseGraphics(renderer, true);
+						}
+						catch (Exception e) {
+							PDFUtil.Report.Err(e);
+						}
 					}
 					if (renderer != null && !renderer.Disposed) {
 						renderer.Dispose();
@@ -391,9 +399,11 @@ namespace Mirilix.Framework.View
 				#endregion
 			}
 
-			// The base handler always runs. The result is set to 1 afterwards so it is not
-			// overwritten for handled gesture messages.
-			base.WndProc(ref m);
+			// The base handler runs for every message except a handled gesture, whose handle is
+			// already closed. The result is set to 1 afterwards so it is not overwritten for
+			// handled gesture messages.
+			if (!(handled && m.Msg == WM_GESTURE))
+				base.WndProc(ref m);
 			if (handled)
 				m.Result = (IntPtr)1;
 		}
@@ -719,6 +729,7 @@ namespace Mirilix.Framework.View
 			base.OnKeyDown(e);
 
 			if ((e.KeyCode == Keys.Escape
+				|| e.KeyCode == Keys.Home
 				|| e.KeyCode == Keys.Left
 				|| e.KeyCode == Keys.Up
 				|| e.KeyCode == Keys.Right
@@ -742,12 +753,8 @@ namespace Mirilix.Framework.View
 			// These characters pair with the keys consumed in OnPreviewKeyDown, so the character
 			// events for those keys are not forwarded either.
 			if ((e.KeyChar == '\x1B'
-				|| e.KeyChar == '%'
-				|| e.KeyChar == '&'
-				|| e.KeyChar == '\'' 
-				|| e.KeyChar == '('
-				|| e.KeyChar == 'k' 
-				|| e.KeyChar == '»')) {
+				|| e.KeyChar == '+'
+				|| e.KeyChar == '=')) {
 				return;
 			}
 			else {
@@ -760,6 +767,7 @@ namespace Mirilix.Framework.View
 			base.OnKeyUp(e);
 
 			if ((e.KeyCode == Keys.Escape
+				|| e.KeyCode == Keys.Home
 				|| e.KeyCode == Keys.Left
 				|| e.KeyCode == Keys.Up
 				|| e.KeyCode == Keys.Right
@@ -952,10 +960,11 @@ namespace Mirilix.Framework.View
 
 		private void OnAnnotation3DModelLoaded(Annotation3D pAnnotation3D, A3DRenderer pRenderer)
 		{
-			if (requested3DPosition != null) {
-				Apply3DPosition(requested3DPosition, requested3DPositionAnimate);
-				// The pending position is applied only once.
+			if (pAnnotation3D == annotation3D && requested3DPosition != null) {
+				string position = requested3DPosition;
+				// The pending position is cleared before it is applied, so a re-queue keeps it.
 				requested3DPosition = null;
+				Apply3DPosition(position, requested3DPositionAnimate);
 			}
 		}
 		#endregion
@@ -1130,6 +1139,7 @@ namespace Mirilix.Framework.View
 
 				if (image != null) {
 					Clipboard.SetImage(image);
+					image.Dispose();
 				}
 			}
 			catch (Exception e) {
