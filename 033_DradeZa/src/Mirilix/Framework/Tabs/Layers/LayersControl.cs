@@ -198,6 +198,7 @@ namespace Mirilix.Framework.Tabs.Layers
                         {
                             case LayerSelectionType.None:
                                 pictureBoxCheck.Visible = true;
+                                pictureBoxCheck.Image = Properties.Resources.checkmark;
                                 break;
                             case LayerSelectionType.Both:
                                 pictureBoxCheck.Visible = true;
