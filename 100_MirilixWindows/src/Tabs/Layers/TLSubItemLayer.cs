@@ -47,6 +47,7 @@ namespace Mirilix.Windows.Tabs.Layers
         private Boolean m_bCheckMark;
         private Boolean m_bHasCheckMark;
         private Boolean m_bCheckMarkSimple;
+        private Boolean m_bRequestedReadOnly;
 
         /// <summary>
         /// Used for the drop indicator
@@ -68,6 +69,7 @@ namespace Mirilix.Windows.Tabs.Layers
         {
             m_oOCOrder = pOCOrder;
             m_oAnnotation = null;
+            m_bRequestedReadOnly = pReadOnly;
             m_oIOCGroup = pOCOrder?.OCGroup;
 
             m_bCheckMarkSimple = true;
@@ -105,6 +107,7 @@ namespace Mirilix.Windows.Tabs.Layers
             m_eDragTarget = LayerDragTargetEnum.None;
             m_oAnnotation = pAnnotation;
             m_oOCOrder = null;
+            m_bRequestedReadOnly = pReadOnly;
 
             if (m_oAnnotation != null)
             {
@@ -164,10 +167,11 @@ namespace Mirilix.Windows.Tabs.Layers
             {
                 if (m_oIOCGroup is OCGroup)
                 {
-                    // Reading Locked also overwrites m_bReadOnly with the group's lock state, so a
-                    // group unlocked after construction becomes editable again even if the
-                    // constructor was told read-only.
-                    return (m_bReadOnly = (m_oIOCGroup as OCGroup).Locked);
+                    // Reading Locked also refreshes m_bReadOnly from the group's lock state; a row
+                    // the constructor was told is read-only stays read-only.
+                    Boolean bLocked = (m_oIOCGroup as OCGroup).Locked;
+                    m_bReadOnly = m_bRequestedReadOnly || bLocked;
+                    return bLocked;
                 }
 
                 return false;
@@ -587,9 +591,7 @@ namespace Mirilix.Windows.Tabs.Layers
                 return false;
             }
 
-            // Rows compare equal by group, and two rows without a group compare equal too;
-            // GetHashCode still uses the base hash, so equal rows may hash differently in hashed
-            // collections.
+            // Rows compare equal by group, and two rows without a group compare equal too.
             if (oSubItem.OCGroup != null && m_oIOCGroup != null)
             {
                 return oSubItem.OCGroup.Equals(m_oIOCGroup);
@@ -604,7 +606,7 @@ namespace Mirilix.Windows.Tabs.Layers
 
         public override Int32 GetHashCode()
         {
-            return base.GetHashCode();
+            return OCGroup == null ? 0 : OCGroup.GetHashCode();
         }
 
         #endregion Equatable

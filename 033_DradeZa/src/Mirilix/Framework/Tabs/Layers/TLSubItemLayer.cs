@@ -33,6 +33,7 @@ namespace Mirilix.Framework.Tabs.Layers
         private static readonly Image checkmarkImage = Mirilix.Properties.Resources.checkmark;
         private static readonly Image markerImage = Mirilix.Properties.Resources.orange_dot;
         private bool m_bHasCheckMarkEntry;
+        private bool m_bRequestedReadOnly;
         private static readonly int TEXT_X_OFFSET = 4.ScaleUIHiRes();
         private LayerDragTargetEnum mDragTarget;
 
@@ -43,6 +44,7 @@ namespace Mirilix.Framework.Tabs.Layers
         {
             this.m_oOCOrder = pOCOrder;
             this.m_oAnnotation = null;
+            this.m_bRequestedReadOnly = pReadOnly;
             this.m_oItem = (pOCOrder != null) ? pOCOrder.OCGroup : null;
             this.single_line_list = true;
             this.m_iRowHeight = pRowHeight;
@@ -66,6 +68,7 @@ namespace Mirilix.Framework.Tabs.Layers
             this.mDragTarget = LayerDragTargetEnum.None;
             this.m_oAnnotation = pAnnotation;
             this.m_oOCOrder = null;
+            this.m_bRequestedReadOnly = pReadOnly;
             if (this.m_oAnnotation != null)
             {
                 // The group is read again from the annotation in Text, GetCheckRect, DoPaint and
@@ -114,8 +117,11 @@ namespace Mirilix.Framework.Tabs.Layers
                 if (this.m_oItem is OCGroup)
                 {
                     // Reading this property also updates m_bReadOnly to match the group's current
-                    // lock state, so a lock added after construction makes the row read-only here.
-                    return (this.m_bReadOnly = (this.m_oItem as OCGroup).Locked);
+                    // lock state, so a lock added after construction makes the row read-only here;
+                    // a row built read-only stays so.
+                    bool bLocked = (this.m_oItem as OCGroup).Locked;
+                    this.m_bReadOnly = this.m_bRequestedReadOnly || bLocked;
+                    return bLocked;
                 }
                 return false;
             }
@@ -419,8 +425,7 @@ namespace Mirilix.Framework.Tabs.Layers
         }
 
         /// <summary>
-        /// Rows are equal when they refer to equal groups, or when both have none. Note that
-        /// GetHashCode still uses the base identity.
+        /// Rows are equal when they refer to equal groups, or when both have none.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -442,7 +447,7 @@ namespace Mirilix.Framework.Tabs.Layers
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.OCGroup == null) ? 0 : this.OCGroup.GetHashCode();
         }
 
         public override ATLSubItem Clone()
