@@ -1574,7 +1574,10 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
 					{
 						float nodeHeight = 0; // dummy
 						int nLvl = pLevel + 1; // initial level for child nodes
-						ProcessNode(model, childNode, ref pIndex, nLvl, false, 0, 0, ref nodeHeight);
+						if (m_bUseInternationalVersion)
+							ProcessNodeInternationalized(model, childNode, ref pIndex, nLvl, false, 0, 0, ref nodeHeight);
+						else
+							ProcessNode(model, childNode, ref pIndex, nLvl, false, 0, 0, ref nodeHeight);
 						int nLevel;
 						// Removes the reply-line points deeper than this level after each child,
 						// so the next child connects to this node's line.
