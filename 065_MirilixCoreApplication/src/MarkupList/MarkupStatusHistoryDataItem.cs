@@ -152,8 +152,8 @@ namespace Mirilix.Core.Application.MarkupList
         }
 
         /// <summary>
-        /// Unlike the history text, this falls back only to the preferred default model, never to
-        /// the built-in default key.
+        /// Like the history text, this falls back to the preferred default model, then to the
+        /// built-in default key.
         /// </summary>
         public string StateLatest
         {
@@ -165,6 +165,8 @@ namespace Mirilix.Core.Application.MarkupList
                 {
                     string     defaultModelKey = APreferences.Keg.DefaultStateModel;
                     AStateModel pModel = pMarkup.Document.StateModels[defaultModelKey];
+                    if (pModel == null)
+                        pModel = pMarkup.Document.StateModels[APreferences.Keg.DefaultStateModel_Default];
                     if (pModel == null)
                         return string.Empty;
 
@@ -193,6 +195,8 @@ namespace Mirilix.Core.Application.MarkupList
                 {
                     string     defaultModelKey = APreferences.Keg.DefaultStateModel;
                     AStateModel pModel = pMarkup.Document.StateModels[defaultModelKey];
+                    if (pModel == null)
+                        pModel = pMarkup.Document.StateModels[APreferences.Keg.DefaultStateModel_Default];
                     string      model  = pModel != null ? pModel.LookupUIText(pModel.DefaultState) : string.Empty;
                     returnString.Append(model);
                 }
@@ -244,7 +248,7 @@ namespace Mirilix.Core.Application.MarkupList
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return StateLatest.GetHashCode();
         }
     }
 }

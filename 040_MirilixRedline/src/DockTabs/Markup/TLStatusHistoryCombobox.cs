@@ -105,12 +105,9 @@ namespace Mirilix.Redline.DockTabs.Markup
             return GetString().CompareTo(comb.GetString());
         }
 
-        /// <summary>
-        /// Kept on the base hash, so equal cells may hash differently.
-        /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return GetString().GetHashCode();
         }
 
     }
