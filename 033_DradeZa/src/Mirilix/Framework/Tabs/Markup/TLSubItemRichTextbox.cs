@@ -141,9 +141,8 @@ public class TLSubItemRichTextbox : ATLSubItem
       g2.ScaleTransform(Redline.BaseScaleX, Redline.BaseScaleY);
 
       _renderer.WordWrapMode = (m_oTLView.WordWrap ? ARTRenderer.WordWrapModeEnu.Normal : ARTRenderer.WordWrapModeEnu.LineReturnsOnly);
-      // The cached height is divided by the scale again, even though it is already in unscaled
-      // units.
-      _renderer.RectangleF = new RectangleF(0, 0, this.Width/Redline.BaseScaleX, _preferredHeight/Redline.BaseScaleY);
+      // The cached height is already in unscaled units, so it is used as it is.
+      _renderer.RectangleF = new RectangleF(0, 0, this.Width/Redline.BaseScaleX, _preferredHeight);
 
       _renderer.Render(g2, pActive ? ARTRenderer.RenderModeEnu.Selected : ARTRenderer.RenderModeEnu.Editing);
 
