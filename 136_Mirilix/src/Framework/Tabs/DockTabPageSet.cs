@@ -890,7 +890,7 @@ namespace Mirilix.Framework.Tabs
                 return DialogResult.OK;
             }
 
-            DialogSelectTemplate dlg = new DialogSelectTemplate();
+            using DialogSelectTemplate dlg = new DialogSelectTemplate();
             bool bManualCategory = pageSetView.PageSetBEXFile.GetCategoryType() == PageSetBEXFile.CategoryType.Manual;
             dlg.ButtonSkipText = bManualCategory ? Resources.StrSkip : Resources.StrCancel;
             bDialogResult = dlg.ShowDialog();

@@ -1114,7 +1114,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 return DialogResult.OK;
             }
 
-            DialogSelectTemplate dlg = new DialogSelectTemplate();
+            using DialogSelectTemplate dlg = new DialogSelectTemplate();
             dlg.ButtonSkipText = comboBoxCategories.SelectedIndex == 1 ? Mirilix.Properties.Resources.StrSkip : Mirilix.Properties.Resources.StrCancel;
             result = dlg.ShowDialog();
             if (result == DialogResult.OK)
