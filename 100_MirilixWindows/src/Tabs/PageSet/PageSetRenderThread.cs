@@ -270,8 +270,9 @@ namespace Mirilix.Windows.Tabs.PageSet
             lock (m_oSyncRoot)
             {
                 // This only sets a request; the worker sees it at the top of its next pass and
-                // then sets Stopped itself.
-                m_ePageSetRenderStatus = PageSetRenderStatus.Stopping;
+                // then sets Stopped itself. With no worker running the state stays Stopped.
+                if (m_ePageSetRenderStatus != PageSetRenderStatus.Stopped)
+                    m_ePageSetRenderStatus = PageSetRenderStatus.Stopping;
             }
         }
 
@@ -345,6 +346,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                                 UpdatePageSetItemsCanClose(true, oHeldPSIList.FindAll(oPSI => !oVisiblePSIList.Contains(oPSI)));
                             // Conversion of ClearAllCanClose from PageSetThumbnail
                             UpdatePageSetItemsCanClose(false, oVisiblePSIList);
+                            oHeldPSIList = oVisiblePSIList;
                             // Conversion of BuildAllCachedPage and CheckAllBuilt from PageSetThumbnail
                             foreach (PageSetItem oPSI in oVisiblePSIList)
                             {

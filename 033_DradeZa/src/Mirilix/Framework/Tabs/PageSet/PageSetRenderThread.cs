@@ -269,7 +269,8 @@ namespace Mirilix.Framework.Tabs.PageSet
       try
       {
           Monitor.Enter(locker, ref acquired);
-        renderStatus = PageSetRenderStatus.Stopping;
+        if (renderStatus != PageSetRenderStatus.Stopped)
+          renderStatus = PageSetRenderStatus.Stopping;
       }
       finally
       {
