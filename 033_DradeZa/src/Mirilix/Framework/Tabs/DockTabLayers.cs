@@ -392,7 +392,7 @@ namespace Mirilix.Framework.Tabs
             oMousePos = PointToClient(oMousePos);
 
             // Check to see if we are within the bounds of this control.
-            if (Bounds.Contains(oMousePos))
+            if (ClientRectangle.Contains(oMousePos))
             {
                 // We are, scroll ourselves.
                 return true;
@@ -969,14 +969,13 @@ namespace Mirilix.Framework.Tabs
 
             if (oOCProperties != null)
             {
-                // This Enabled value is set again a few lines below.
+                // The picker is enabled only while no view override is in force.
                 m_oToolStripComboConfigurations.Enabled = (oOCProperties.Override == OCOverrideEnum.None);
                 m_oToolStripMenuShowOnlyPrintLayers.Checked = (oOCProperties.Override == OCOverrideEnum.Print);
                 m_oToolStripMenuShowOnlyExportLayers.Checked = (oOCProperties.Override == OCOverrideEnum.Export);
                 m_oToolStripMenuShowAllLayers.Checked = (oOCProperties.Override == OCOverrideEnum.All);
                 m_oToolStripMenuShowOnlyLayersonpage.Checked = PreferenceKeg.LayersOnPageOnly;
                 m_oToolStripMenuSortAlphabetically.Checked = PreferenceKeg.LayersSortAlphabetically;
-                m_oToolStripComboConfigurations.Enabled = true;
                 m_oDropDownButtonOptions.Enabled = true;
             }
             else
