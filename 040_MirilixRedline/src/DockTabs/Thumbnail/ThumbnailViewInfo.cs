@@ -750,8 +750,9 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
 
 		internal string GetHover(Point pPoint)
 		{
-			int highlightIndex = GetHighlightIndex(pPoint, pCalcPointLocation: false);
-			if (highlightIndex >= 0 && highlightIndex < m_cThumbs.Count)
+			int column = pPoint.X / GetItemWidthWithMargin();
+			int highlightIndex = column + (m_iYBoxOffset + pPoint.Y) / GetItemHeightWithMargin() * m_iItemsWide;
+			if (column < m_iItemsWide && highlightIndex >= 0 && highlightIndex < m_cThumbs.Count)
 			{
 				ThumbnailItem2 thumbnailItem = m_cThumbs[highlightIndex];
 				return thumbnailItem.GetToolTip(pPoint);

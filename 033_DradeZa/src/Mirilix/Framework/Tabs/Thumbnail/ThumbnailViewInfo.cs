@@ -1135,9 +1135,13 @@ namespace Mirilix.Framework.Tabs.Thumbnail {
 
         internal string GetThumbnailToolTipAt(Point pMousePos)
         {
-            // The insertion index is used as a hit test. It gives the hovered item only for the
-            // before half of a cell, and the next item for the after half.
-            int index = GetInsertionIndex(pMousePos, false);
+            // Starts at the first page of the hovered row and scans forward to the item whose
+            // label-inclusive box contains the point.
+            int index = Math.Max(0, (m_iScrollbarOffset + pMousePos.Y) / GetCurrentHeight() * m_iColumnCount);
+            while (index < m_oPages.Count && !m_oPages[index].BBoxWithLabel.Contains(pMousePos))
+            {
+                index++;
+            }
             if (index >= 0 && index < m_oPages.Count)
             {
                 ThumbnailItem2 item = m_oPages[index];
