@@ -48,9 +48,12 @@ namespace DradeZa.PDFGraphics3D
 			foreach (APart3D p in vGroupLeaves)
 			{
 				// Each leaf is replaced by its direct parent only. Deeper ancestors are not
-				// reached, and siblings add the same parent more than once.
+				// reached, and siblings add their shared parent once.
 				if (p.Parent != null)
-					vTopmostParts.Add(p.Parent);
+				{
+					if (!vTopmostParts.Contains(p.Parent))
+						vTopmostParts.Add(p.Parent);
+				}
 
 				else
 					vTopmostParts.Add(p);
@@ -78,8 +81,7 @@ namespace DradeZa.PDFGraphics3D
 			foreach (APart3D p in vTopmostParts)
 				vCenter += p.Center;
 
-			// The center is the plain mean of the part centers, counted once per list entry, so a
-			// parent added twice weighs twice.
+			// The center is the plain mean of the part centers.
 			vCenter /= vTopmostParts.Count;
 
 			// Create the transform
