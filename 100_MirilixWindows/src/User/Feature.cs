@@ -617,8 +617,9 @@ namespace Mirilix.Windows.User
             ToolStripSplitButton ret = BuildToolStripSplitButton(pCheckable);
 
             // The dropdown items are added after the setup callbacks have already run on the bare
-            // split button. A null array makes AddRange throw.
-            ret.DropDownItems.AddRange(pMenuItems);
+            // split button. A null array adds none.
+            if (pMenuItems != null)
+                ret.DropDownItems.AddRange(pMenuItems);
 
             return ret;
         }
