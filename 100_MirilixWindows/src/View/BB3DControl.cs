@@ -342,6 +342,7 @@ namespace Mirilix.Windows.View
             {
                 _bb3DHoverBar?.Dispose();
                 _bb3DHoverBar = null;
+                m_oToolTip?.Dispose();
 
                 m_oPartTransformer?.ReleaseParts();
 
@@ -603,7 +604,9 @@ namespace Mirilix.Windows.View
                     break;
             }
 
-            base.WndProc(ref m);
+            // A handled gesture is not passed on, as its handle is already closed.
+            if (!(handled && m.Msg == User32.WM_GESTURE))
+                base.WndProc(ref m);
 
             // The result is set after base.WndProc so the base cannot overwrite it. It marks the
             // gesture message as handled.
@@ -1129,6 +1132,7 @@ namespace Mirilix.Windows.View
                     case Keys.Left:
                     case Keys.Right:
                     case Keys.Escape:
+                    case Keys.Home:
                     case Keys.Add:
                     case Keys.Oemplus:
                         // Do not pass up these keystrokes
@@ -1150,12 +1154,8 @@ namespace Mirilix.Windows.View
             {
                 // These characters are kept from the input manager's key-press handling.
                 case (char)Keys.Escape:
-                case '%':
-                case '&':
-                case '\'':
-                case '(':
-                case 'k':
-                case '»':
+                case '+':
+                case '=':
                     // Do not pass up these keystrokes
                     break;
                 default:
@@ -1177,6 +1177,7 @@ namespace Mirilix.Windows.View
                     case Keys.Left:
                     case Keys.Right:
                     case Keys.Escape:
+                    case Keys.Home:
                     case Keys.Add:
                     case Keys.Oemplus:
                         // Do not pass up these keystrokes
@@ -1303,8 +1304,10 @@ namespace Mirilix.Windows.View
                 {
                     if (cached3DPosition != null)
                     {
-                        Apply3DPosition(cached3DPosition, cached3DAnimate);
+                        // Cleared before it is applied, so a re-queue keeps it.
+                        string position = cached3DPosition;
                         cached3DPosition = null;
+                        Apply3DPosition(position, cached3DAnimate);
                     }
                 });
         }

@@ -2657,8 +2657,8 @@ namespace Mirilix.Windows.View
                                     break;
                             }
                             // The gesture info handle is closed only when GetGestureInfo
-                            // succeeded. The result is set to 1 for eaten messages, but
-                            // base.WndProc is still called afterwards.
+                            // succeeded. The result is set to 1 for eaten messages, and
+                            // base.WndProc is then skipped for this gesture.
                             User32.CloseGestureInfoHandle(m.LParam);
                         }
                     }
@@ -2668,7 +2668,8 @@ namespace Mirilix.Windows.View
             if (eaten)
                 m.Result = (IntPtr)1;
 
-            base.WndProc(ref m);
+            if (!(eaten && m.Msg == 0x0119)) // WM_GESTURE
+                base.WndProc(ref m);
         }
 
         /// <summary>

@@ -2653,11 +2653,13 @@ namespace Mirilix.Framework.View
             }
 
             // Result 1 marks the message as handled, but the base procedure is still called, so
-            // default processing also sees every message.
+            // default processing also sees every message except a handled gesture, whose handle
+            // is already closed.
             if (processed)
                 m.Result = (IntPtr)1;
 
-            base.WndProc(ref m);
+            if (!(processed && m.Msg == WM_GESTURE))
+                base.WndProc(ref m);
         }
 
 
