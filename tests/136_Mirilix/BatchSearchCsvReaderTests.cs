@@ -6,7 +6,8 @@ using Xunit;
 namespace Mirilix.Tests.Framework
 {
     // 136's CSV reader read with another separator (the punch key import passes the culture's list separator):
-    // rows split on that separator only, a quoted separator stays inside its field.
+    // rows split on that separator only, a quoted separator stays inside its field. The batch search's
+    // actions: a page action's number and the order of the action rows.
     public class BatchSearchCsvReaderTests
     {
         [Fact]
@@ -28,6 +29,32 @@ namespace Mirilix.Tests.Framework
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void A_page_action_starts_at_page_1()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                var action = new BatchSearchAction("q", "page 0 in " + path);
+                Assert.False(action.ParseAction(new BatchSearchLocation[0]));
+                Assert.False(action.HasSkeleton);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void Rows_sorted_by_query_are_ordered_by_their_unique_flag_first()
+        {
+            var query = System.ComponentModel.TypeDescriptor.GetProperties(typeof(BatchSearchAction))["Query"];
+            var comparer = new PropertyComparer<BatchSearchAction>(query, System.ComponentModel.ListSortDirection.Ascending);
+            var b = new BatchSearchAction("b", null) { IsUnique = false };
+            var a = new BatchSearchAction("a", null) { IsUnique = true };
+            Assert.True(comparer.Compare(b, a) < 0);
         }
     }
 }

@@ -59,5 +59,18 @@ namespace Mirilix.Tests.Framework
             Assert.Equal(300f, ctx.ActivePageHeight);
             Assert.Equal(ctx.ActivePageWidth * ctx.Scale * Mirilix.Framework.Redline.BaseScaleX, ctx.GetScaledWidth());
         }
+
+        [Fact]
+        public void A_point_the_view_refuses_to_show_leaves_its_scale_and_offset()
+        {
+            DocumentContext ctx = m_oHost.Load(WriteSample());
+            ctx.SetScale(1f, ZoomFitEnu.Custom, false);
+            ctx.SetPixelOffset(new BBPointF(12, 34));
+
+            // Far outside the page: refused at the asked scale of 2, the view stays as it was.
+            Assert.False(ctx.PageShowPoint(new BBPointF(100000, 100000), 2f, false));
+            Assert.Equal(1f, ctx.Scale);
+            Assert.Equal(new BBPointF(12, 34), ctx.Offset);
+        }
     }
 }

@@ -4,10 +4,13 @@ using System.IO;
 using System.Windows.Forms;
 using DradeZa;
 using DradeZa.Annotations;
+using DradeZa.Forms;
+using Mirilix.Core.Graphics;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework;
 using Mirilix.Framework.Tabs.Thumbnail;
 using Mirilix.Framework.View;
+using Mirilix.Framework.View.PackageView;
 using Xunit;
 
 namespace Mirilix.Tests.Framework
@@ -153,6 +156,86 @@ namespace Mirilix.Tests.Framework
             rereadPage.Annotations.Load(false, true);
             Assert.Equal(2, rereadPage.Annotations.Count);
             Assert.Equal("changed note", rereadPage.Annotations[1].Contents);
+        }
+
+        // A copied text field, cloned as the tool chest clones copy items, pastes as a text field.
+        [Fact]
+        public void A_cloned_copy_of_a_text_field_pastes_a_text_field()
+        {
+            DocumentContext ctx = m_oHost.Load(WriteSample());
+            m_oHost.Activate(ctx);
+            Page page = ctx.Document.Pages[0];
+            AcroForm form = ctx.Document.DocCatalog.CreateAcroForm();
+            form.EnsureFields();
+            AnnotationWidget widget = ((AcroFormField) form.AddField(FormFieldTypeEnu.Text, page)).Widget;
+            var copy = new Mirilix.Framework.View.Input.BBCopyItem(page, ((Annotation) widget).Rect);
+            copy.AddItem(widget, ((Annotation) widget).Rect);
+
+            Annotation pasted = copy.Clone().CopyItemItems[0].Paste(page, new BBPointF(50, 50));
+
+            Assert.IsType<AcroFormFieldText>(Assert.IsType<AnnotationWidget>(pasted).FormField);
+        }
+
+        [Fact]
+        public void Undo_and_redo_without_a_document_do_nothing()
+        {
+            Assert.Null(Redline.Core.ActiveDocument);
+            Assert.False(Redline.Core.UndoManager.Undo());
+            Assert.False(Redline.Core.UndoManager.Redo());
+        }
+
+        [Fact]
+        public void The_custom_properties_editor_leaves_out_the_filtered_keys_of_a_document_set_after_the_filter()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "info.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Reserved (a) /Other (b) >>",
+            }, 0, " /Info 4 0 R");
+            DocumentContext ctx = m_oHost.Load(path);
+            using (var editor = new FilePropertiesEditor())
+            {
+                editor.Filter = new System.Collections.Generic.List<string> { "Reserved" };
+                editor.Document = ctx.Document;
+                Assert.Equal(1, editor.Count);
+                Assert.Equal("Other", editor.GetPair(0).Key);
+            }
+        }
+
+        [Fact]
+        public void A_descending_sort_by_name_keeps_the_package_folders_first()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "package.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /Collection << /Type /Collection >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+            });
+            string attached = Path.Combine(m_sDir, "a.txt");
+            File.WriteAllText(attached, "a");
+            PackageFolder root = m_oHost.Load(path).Document.DocCatalog.PackageFolderRoot;
+            var folder = new FARow(root.AddSubFolder("Z"));
+            var file = new FARow(root.AddFileAtachment(attached));
+
+            // The package view's second click on the name column: by name, descending.
+            var sortOn = typeof(FAColumn).GetField("m_sorton", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            var sortDesc = typeof(FAColumn).GetField("m_sortdesc", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object on = sortOn.GetValue(null), desc = sortDesc.GetValue(null);
+            sortOn.SetValue(null, FAColumnSort.filename);
+            sortDesc.SetValue(null, true);
+            try
+            {
+                var rows = new System.Collections.Generic.List<FARow> { file, folder };
+                rows.Sort(FAColumn.Compare);
+                Assert.Equal(new[] { folder, file }, rows);
+            }
+            finally
+            {
+                sortOn.SetValue(null, on);
+                sortDesc.SetValue(null, desc);
+            }
         }
 
         [Fact]

@@ -65,6 +65,15 @@ namespace Mirilix.Tests.FileAttachTab
             Assert.Equal(new[] { "Plan|283.46|566.93|/tmp/c.txt" }, attached.Calls);
         }
 
+        [Fact]
+        public void ACopyShowsItsLayoutInTheTabColumn()
+        {
+            // The tab's Modify edits a copy; its fifth column is the layout, not a leftover "0".
+            var copy = new FileAttachment("Model").copy();
+            Assert.Equal(5, copy.SubItems.Count);
+            Assert.Equal("Model", copy.SubItems[4].Text);
+        }
+
         // The distillery documents of a PDF being made; the primary one notes each attachment.
         class Attachments : IDistilleryDocuments, IDistilleryDoc
         {

@@ -26,6 +26,27 @@ namespace Mirilix.Tests.StudioWebControls
         }
 
         [Fact]
+        public void BarChartYWritesItsWidthsAsStylesWithAPointInAnyCulture()
+        {
+            var chart = new BarChartY { ChartWidth = 300, Values = new List<double> { 1, 2 } };
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            string html;
+            try
+            {
+                html = Render(chart);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Contains("width:300px;", html);
+            Assert.DoesNotContain("width=\"300px\"", html);
+            Assert.Contains("width:26.66", html); // 80 * 1 / (2 + 1) percent
+            Assert.DoesNotContain("26,66", html);
+        }
+
+        [Fact]
         public void TabbedPanelWritesStylesAndTabsForItsClientId()
         {
             var panel = new TabbedPanel { ID = "tp" };

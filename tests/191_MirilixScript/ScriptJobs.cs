@@ -132,6 +132,73 @@ namespace Mirilix.Tests.Script
         }
 
         [Fact]
+        public void SaveToAFolderKeepsTheFileNameAndAFailedCommandGivesItsOwnLine()
+        {
+            string sample = OnePagePdf("sample.pdf");
+            string folder = Directory.CreateDirectory(Path.Combine(m_sDir, "out")).FullName;
+            var engine = new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService());
+
+            ScriptResult result = engine.ExecuteScript("Open(\"" + sample + "\")\r\nSave(\"" + folder + "\")");
+            Assert.Equal("Success", result.ErrorMessage);
+            Assert.True(File.Exists(Path.Combine(folder, "sample.pdf")));
+
+            // Script() of a missing file returns false: the run stops on line 2, where that command starts.
+            result = engine.ExecuteScript("Open(\"" + sample + "\")\nScript(\"" + Path.Combine(m_sDir, "missing.bci") + "\")");
+            Assert.Equal(-2, result.Error); // ERROR_CMD_FAILED
+            Assert.Equal(2, result.ErrorLine);
+        }
+
+        [Fact]
+        public void AThumbnailSizeWithAFractionIsCutToWholePixelsInAnyCulture()
+        {
+            string sample = OnePagePdf("sample.pdf");
+            var engine = new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService());
+
+            ScriptResult result = engine.ExecuteScript("Open(\"" + sample + "\")\r\nThumbnail(100.5, 50, \"" + Path.Combine(m_sDir, "a.png") + "\")\r\n");
+            Assert.Equal("Success", result.ErrorMessage);
+
+            // A command handed over as values writes its numbers with a '.', whatever the culture.
+            var provider = new ScriptDocumentsProviderDefault();
+            engine = new ScriptEngine(provider, new RenderService());
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                engine.ExecuteCommand("Open", new[] { sample }, out _, out int error, out string message);
+                engine.ExecuteCommand("Thumbnail", new[] { "100.5", "50", Path.Combine(m_sDir, "b.png") }, out _, out error, out message);
+                Assert.Equal(0, error);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                provider.CloseAll();
+            }
+            foreach (string name in new[] { "a*.png", "b*.png" })
+            {
+                using (var bitmap = new Bitmap(Assert.Single(Directory.GetFiles(m_sDir, name))))
+                {
+                    Assert.Equal(new Size(100, 50), bitmap.Size);
+                }
+            }
+        }
+
+        [Fact]
+        public void InteractiveInputEndsAtItsEndAndAFlagAfterTheScriptIsScriptText()
+        {
+            TextReader input = Console.In;
+            Console.SetIn(new StringReader(""));
+            try
+            {
+                Assert.Equal(0, new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService(), "-i").Execute());
+            }
+            finally
+            {
+                Console.SetIn(input);
+            }
+            Assert.False(new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService(), "Open(\"a.pdf\")", "-d").Debug);
+        }
+
+        [Fact]
         public void NewOpenSaveAndCloseAsTheScriptCommandsDo()
         {
             string sample = SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
@@ -199,6 +266,9 @@ namespace Mirilix.Tests.Script
             Assert.Equal("Missing }", Assert.Throws<Exception>(() => ScriptUtilities.DecodeDictionary("{'a':'b'")).Message);
             Assert.Equal("Missing Key", Assert.Throws<Exception>(() => ScriptUtilities.DecodeDictionary("{:'b'}")).Message);
             Assert.Equal("Invalid Token: x", Assert.Throws<Exception>(() => ScriptUtilities.DecodeDictionary("{x}")).Message);
+
+            // Keys escape quotes and bars as values do.
+            Assert.Equal("v", ScriptUtilities.DecodeDictionary(ScriptUtilities.EncodeDictionary(new Dictionary<string, string> { { "a\"b|c", "v" } }))["a\"b|c"]);
 
             Assert.Equal("#FF8000", ScriptUtilities.EncodeColor(Color.FromArgb(128, 255, 128, 0)));
             Assert.Equal("transparent", ScriptUtilities.EncodeColor(Color.Transparent));

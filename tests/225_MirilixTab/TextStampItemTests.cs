@@ -28,5 +28,14 @@ namespace Mirilix.Tests.PluginTabs
             Assert.Equal(@"C:\Stamps\Draft.brx", row.SubItems[1].Text);   // the list columns follow the values
             Assert.Equal("5", row.SubItems[2].Text);
         }
+
+        [Fact]
+        public void ACopyShowsItsLayoutInTheTabColumn()
+        {
+            // The tab's Modify edits a copy; its fifth column is the layout, not a leftover "0".
+            var copy = new TextStampItem("Model").copy();
+            Assert.Equal(5, copy.SubItems.Count);
+            Assert.Equal("Model", copy.SubItems[4].Text);
+        }
     }
 }
