@@ -982,7 +982,7 @@ namespace Mirilix.Script
                     this.m_fCurrentYOffset -= pFontSize * 1.15f;
                     this.m_oPCB.BeginText();
                     this.m_oPCB.SetTextFont(this.m_sFontResource, pFontSize);
-                    this.m_oPCB.TextStartLine(MARGIN_LEFT, this.m_fCurrentYOffset);
+                    this.m_oPCB.TextStartLine(MARGIN_LEFT + (i > 0 && fLineHeaderWidth > 0f ? 9f : 0f), this.m_fCurrentYOffset);
                 }
 
                 this.m_oPCB.TextShow(Mirilix.Fonts.CharCatalog.EncodeStringWinAnsi(word));

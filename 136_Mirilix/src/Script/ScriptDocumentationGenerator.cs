@@ -927,7 +927,7 @@ namespace Mirilix.Script
 
                _PCB.BeginText();
                _PCB.SetTextFont(_FontRegularRes, pFontSize);
-               _PCB.TextStartLine(54 + (formatWidth > 0 ? 9 : 0), _Offset);
+               _PCB.TextStartLine(54 + (i > 0 && formatWidth > 0 ? 9 : 0), _Offset);
             }
 
             _PCB.TextShow(CharCatalog.EncodeStringWinAnsi(text));

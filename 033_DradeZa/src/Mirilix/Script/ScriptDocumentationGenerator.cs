@@ -938,7 +938,7 @@ namespace Mirilix.Script
           mBuilder.BeginText();
 
           mBuilder.SetTextFont(mNormalFontName, pSize);
-          mBuilder.TextStartLine(54, mY);
+          mBuilder.TextStartLine(54 + (lIndex > 0 && lWidth > 0 ? 9 : 0), mY);
         }
 
         mBuilder.TextShow(CharCatalog.EncodeStringWinAnsi(lLine));
