@@ -617,13 +617,13 @@ namespace Mirilix.Windows.Tabs.Layers
 
             if (m_oAnnotation != null)
             {
-                // Rebuilds from the same source as the original; m_bReadOnly passed here may
-                // already include the lock state.
-                oClone = new TLSubItemLayer(m_oAnnotation, m_bHasCheckMark, m_bReadOnly, m_iRowHeight);
+                // Rebuilds from the same source as the original, with the read-only state it was
+                // asked for; the lock state is added again from the layer.
+                oClone = new TLSubItemLayer(m_oAnnotation, m_bHasCheckMark, m_bRequestedReadOnly, m_iRowHeight);
             }
             else
             {
-                oClone = new TLSubItemLayer(m_oOCOrder, m_bHasCheckMark, m_bReadOnly, m_iRowHeight);
+                oClone = new TLSubItemLayer(m_oOCOrder, m_bHasCheckMark, m_bRequestedReadOnly, m_iRowHeight);
             }
             oClone.m_oTLView = m_oTLView;
             // The clone is detached from the tree and must be given a parent before PostPaint,

@@ -455,11 +455,11 @@ namespace Mirilix.Framework.Tabs.Layers
             TLSubItemLayer layer = null;
             if (this.m_oAnnotation != null)
             {
-                layer = new TLSubItemLayer(this.m_oAnnotation, this.m_bHasCheckMarkEntry, this.m_bReadOnly, this.m_iRowHeight);
+                layer = new TLSubItemLayer(this.m_oAnnotation, this.m_bHasCheckMarkEntry, this.m_bRequestedReadOnly, this.m_iRowHeight);
             }
             else
             {
-                layer = new TLSubItemLayer(this.m_oOCOrder, this.m_bHasCheckMarkEntry, this.m_bReadOnly, this.m_iRowHeight);
+                layer = new TLSubItemLayer(this.m_oOCOrder, this.m_bHasCheckMarkEntry, this.m_bRequestedReadOnly, this.m_iRowHeight);
             }
             // The parent is cleared so the clone can be attached elsewhere. View, location, width
             // and column are copied.
