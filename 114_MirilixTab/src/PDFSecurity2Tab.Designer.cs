@@ -348,7 +348,7 @@ namespace Mirilix.Tab
 						{
 							//We need to show the dlg.
 
-							EnterPassword dlgPassword = new EnterPassword(bMasterErr, bOpenErr, sMasterPw, sOpenPw, false);
+							using EnterPassword dlgPassword = new EnterPassword(bMasterErr, bOpenErr, sMasterPw, sOpenPw, false);
 							dlgPassword.Text = sErrTitle;
 							System.Windows.Forms.DialogResult dr = dlgPassword.ShowDialog(
 								new WinWrapper(m_oPlugin.Hwnd));
@@ -357,7 +357,6 @@ namespace Mirilix.Tab
 								//We don't want to cancel the parent dialog, so we explicitly
 								//change the result state.
 								base.FindForm().DialogResult = System.Windows.Forms.DialogResult.None;
-								dlgPassword.Dispose();
 								return;
 							}
 
@@ -365,7 +364,6 @@ namespace Mirilix.Tab
 								textBoxOpenPassword1.Text = textBoxOpenPassword2.Text = dlgPassword.OwnerPassword;
 							if (bMasterErr)
 								textBoxMasterPassword1.Text = textBoxMasterPassword2.Text = dlgPassword.PermissionsPassword;
-							dlgPassword.Dispose();
 						}
 
 					} //while
@@ -515,7 +513,7 @@ namespace Mirilix.Tab
 					{
 						try
 						{
-							EnterPassword	dlgPassword = new EnterPassword(bUsePermissions, bUseOpen, "", "", true);
+							using EnterPassword	dlgPassword = new EnterPassword(bUsePermissions, bUseOpen, "", "", true);
 							DialogResult	dr			= dlgPassword.ShowDialog(
 								new WinWrapper(m_oPlugin.Hwnd));
 							if (DialogResult.Cancel == dr)
@@ -544,7 +542,6 @@ namespace Mirilix.Tab
 							}
 							else
 								SetSetting("Owner",		false);
-							dlgPassword.Dispose();
 						}
 						catch(Exception ex)
 						{

@@ -127,10 +127,7 @@ namespace Mirilix.Script.Commands
                 case 0:
                     if (pPrintToFile)
                     {
-                        for (int i = 0; i < iPageCount; i++)
-                        {
-                            pdfPrintSetup.Pages.Add(i);
-                        }
+                        AllPages(doc, pdfPrintSetup.Pages);
 
                         Task.Run(() => { PDFPrintJob.Print(pdfPrintSetup, null, doc, annotSaveData); }).Wait();
                         break;

@@ -1020,6 +1020,8 @@ namespace Mirilix.Framework
                     }
 
                     int returnValue = rc.ExitCode;
+                    // Waiting once more lets the Exited handler run before the handles are
+                    // released.
                     rc.WaitForExit();
                     rc.Dispose();
 

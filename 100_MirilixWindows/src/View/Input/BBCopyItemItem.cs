@@ -366,7 +366,6 @@ namespace Mirilix.Windows.View.Input
         private BBCopyItemItem(BBCopyItemItem pItem, BBCopyItem pParent, Page pPage)
         {
             m_oParent = pParent;
-            m_sData = pItem.Annotation.GetData();
             m_sType = pItem.Annotation.GetType().ToString();
             m_bIsFlag = pItem.Annotation.IsFlag;
             m_sFieldType = pItem.m_sFieldType;
@@ -384,6 +383,7 @@ namespace Mirilix.Windows.View.Input
             }
             else
             {
+                m_sData = pItem.Annotation.GetData();
                 m_oAnnotation = pPage.Annotations.Add(m_sType, m_sData, true, false);
             }
             m_oAnnotation.Rebuild();

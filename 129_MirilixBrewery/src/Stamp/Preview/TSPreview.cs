@@ -332,11 +332,11 @@ namespace Mirilix.Brewery.Stamp.Preview
     {
         try
         {
+            disposeImage();
             if (m_Annotation != null)           // We actually have an annotation to preview
             {
                 // The bitmap has exactly the annotation's size, and the source rectangle covers
                 // all of it.
-                disposeImage();
                 m_Image = new Bitmap(m_Annotation.Size.Width, m_Annotation.Size.Height);
                 m_RectPreview = new Rectangle(0, 0, m_Annotation.Size.Width, m_Annotation.Size.Height);
 
@@ -350,8 +350,7 @@ namespace Mirilix.Brewery.Stamp.Preview
             }
             else
             { // Re-draw empty
-                // With no annotation, the panel is cleared to white and the cached image dropped.
-                disposeImage();
+                // With no annotation, the panel is cleared to white.
                 Graphics aG = m_pnlDisplay.CreateGraphics();
                 aG.Clear(System.Drawing.Color.White);
                 aG.Dispose();

@@ -953,8 +953,8 @@ namespace Mirilix.Framework.Dock
                 mExtender.MouseUp += OnExtenderMouseUp;
                 mExtender.MouseMove += OnExtenderMouseMove;
 
-                // Subscriptions are undone in SystemEvents_DisplaySettingsChanged and Dispose before
-                // the button is closed. Any new subscription here needs a matching removal there.
+                // Subscriptions are undone in CloseExtender before the button is closed. Any new
+                // subscription here needs a matching removal there.
                 Redline.Core.OnFullScreenToggle += OnFullScreenToggle;
                 OnCollapse += OnDockSliderCollapsed;
                 OnUncollapse += OnDockSliderUncollapsed;
@@ -1096,6 +1096,19 @@ namespace Mirilix.Framework.Dock
         /// </summary>
         private void SystemEvents_DisplaySettingsChanged(Object sender, EventArgs e)
         {
+            CloseExtender();
+
+            Timer delayTimer = new Timer();
+            delayTimer.Interval = 10;
+            delayTimer.Tick += DelayedSetupButton;
+            delayTimer.Start();
+        }
+
+        /// <summary>
+        /// Undoes the subscriptions made with the extender button and closes it.
+        /// </summary>
+        private void CloseExtender()
+        {
             if (mExtender != null)
             {
                 mExtender.MouseDown -= OnExtenderMouseDown;
@@ -1108,11 +1121,6 @@ namespace Mirilix.Framework.Dock
                 mExtender.Close();
                 mExtender = null;
             }
-
-            Timer delayTimer = new Timer();
-            delayTimer.Interval = 10;
-            delayTimer.Tick += DelayedSetupButton;
-            delayTimer.Start();
         }
         private void DelayedSetupButton(Object sender, EventArgs e)
         {
@@ -1590,14 +1598,7 @@ namespace Mirilix.Framework.Dock
                     SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
                     mDisplaySettingsHooked = false;
                 }
-                if (mExtender != null)
-                {
-                    Redline.Core.OnFullScreenToggle -= OnFullScreenToggle;
-                    OnCollapse -= OnDockSliderCollapsed;
-                    OnUncollapse -= OnDockSliderUncollapsed;
-                    mExtender.Close();
-                    mExtender = null;
-                }
+                CloseExtender();
             }
             base.Dispose(disposing);
         }

@@ -255,9 +255,6 @@ namespace Mirilix.Script.Commands
              return new SCmdAddMarkupFromDictionary(pScriptEngine, pCmd, pParms);
         case SCmdAddMarkupResource.CmdName:
               return new SCmdAddMarkupResource(pScriptEngine, pCmd, pParms);
-            // The event has already been asked for every name before the switch.
-            default:
-					break;
 			}
 			// An unknown name with no handler, or one the handler declines, gives null; the caller
 			// must check for it.

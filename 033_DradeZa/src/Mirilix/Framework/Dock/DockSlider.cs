@@ -1182,6 +1182,16 @@ namespace Mirilix.Framework.Dock
     /// </summary>
     void OnSystemDisplaySettingsChanged(object sender, EventArgs e)
     {
+      CloseExtender();
+
+      Timer t = new Timer();
+      t.Interval = 10;
+      t.Tick += new EventHandler(OnSystemDisplaySettingsChangedTimer);
+      t.Start();
+    }
+
+    private void CloseExtender()
+    {
       if (m_extender != null)
       {
         m_extender.MouseDown -= new MouseEventHandler(OnExtenderMouseDown);
@@ -1191,11 +1201,6 @@ namespace Mirilix.Framework.Dock
         m_extender.Close();
         m_extender = null;
       }
-
-      Timer t = new Timer();
-      t.Interval = 10;
-      t.Tick += new EventHandler(OnSystemDisplaySettingsChangedTimer);
-      t.Start();
     }
 
     private void OnSystemDisplaySettingsChangedTimer(object sender, EventArgs e)
@@ -1247,11 +1252,7 @@ namespace Mirilix.Framework.Dock
           SystemEvents.DisplaySettingsChanged -= new EventHandler(OnSystemDisplaySettingsChanged);
           m_bHookedDisplaySettingsChanged = false;
         }
-        if (m_extender != null)
-        {
-          m_extender.Close();
-          m_extender = null;
-        }
+        CloseExtender();
       }
       base.Dispose(disposing);
     }

@@ -13,19 +13,12 @@ namespace Mirilix.XFA.PictureClause
         /// should already be in local time.
         /// </summary>
         public static string outputFormatTimeToken<a>(timeToken tt, string timeZoneID, a input, DateTime dateTime) {
-            if (tt.IsTime_full) {
+            if (tt.IsTime_full || tt.IsTime_md) {
                 // The "hh" and "tt" specifiers give a 12-hour clock with an AM/PM designator, e.g.
                 // 14:05:09 becomes "02:05:09 PM" under an English culture.
                 return string.Format("{0:hh:mm:ss tt}", dateTime);
             }
-            else if (tt.IsTime_short) {
-                return string.Format("{0:hh:mm tt}", dateTime);
-            }
-            else if (tt.IsTime_md) {
-                return string.Format("{0:hh:mm:ss tt}", dateTime);
-            }
-            else if (tt.IsTime_mm)
-            {
+            else if (tt.IsTime_short || tt.IsTime_mm) {
                 return string.Format("{0:hh:mm tt}", dateTime);
             }
             else if (tt.IsTime_medium)

@@ -868,22 +868,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 		{
 			bool selectionwChanged = false;
 
-			// ignore x
-			int row = (this.mOffset + pLocation.Y) / this.VertPadding;
-			int index = row * this.mColumnCount;
-			if (index < 0)
-			{
-				index = 0;
-			}
-
-			for (; index < this.mPageItems.Count; index++)
-			{
-				if (mPageItems[index].BBoxWithLabel.Contains(pLocation))
-				{
-					break;
-				}
-			}
-
+			int index = FindItemIndex(pLocation);
 			if (index < this.mPageItems.Count)
 			{
 				this.mMouseDownPage = index;
@@ -1084,14 +1069,34 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 			}
 		}
 
+		/// <summary>
+		/// Index of the first item, from the row under the point on, whose box with label holds
+		/// the point; the item count when there is none.
+		/// </summary>
+		private int FindItemIndex(BBPoint pLocation)
+		{
+			// ignore x
+			int row = (this.mOffset + pLocation.Y) / this.VertPadding;
+			int index = row * this.mColumnCount;
+			if (index < 0)
+			{
+				index = 0;
+			}
+
+			for (; index < this.mPageItems.Count; index++)
+			{
+				if (mPageItems[index].BBoxWithLabel.Contains(pLocation))
+				{
+					break;
+				}
+			}
+			return index;
+		}
+
 		internal string GetThumbnailHint(BBPoint location)
 		{
-			int i = Math.Max(0, (this.mOffset + location.Y) / this.VertPadding * this.mColumnCount);
-			while (i < this.mPageItems.Count && !this.mPageItems[i].BBoxWithLabel.Contains(location))
-			{
-				i++;
-			}
-			if (i >= 0 && i < this.mPageItems.Count)
+			int i = FindItemIndex(location);
+			if (i < this.mPageItems.Count)
 			{
 				ThumbnailItem2 item = this.mPageItems[i];
 				return item.GetToolTip(location);

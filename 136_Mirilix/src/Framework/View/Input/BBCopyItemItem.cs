@@ -246,7 +246,6 @@ namespace Mirilix.Framework.View.Input
     private BBCopyItemItem(BBCopyItemItem pItem, BBCopyItem pParent)
     {
       this.m_oParent = pParent;
-      this.m_sData = pItem.Annotation.GetData();
       this.m_sType = pItem.Annotation.GetType().ToString();
       this.m_sFieldType = pItem.m_sFieldType;
       this.m_bRadioButton = pItem.m_bRadioButton;
@@ -261,7 +260,10 @@ namespace Mirilix.Framework.View.Input
         this.m_oAnnotation = (Annotation) this.CreateWidget(acroForm, page, this.m_sFieldType, this.m_sData);
       }
       else
+      {
+        this.m_sData = pItem.Annotation.GetData();
         this.m_oAnnotation = page.Annotations.Add(this.m_sType, this.m_sData, true, false);
+      }
       this.m_oAnnotation.Rebuild();
       this.m_lResNames = this.m_oAnnotation.GlobalResList;
       this.m_oOffset = pItem.m_oOffset;

@@ -397,7 +397,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                                         m_eInitialState = ProgressType.BatchReducing;
                                     m_oProgress.Message = string.Format(Resources.StrReducingFileSize, Path.GetFileName(doc.FileName));
                                     // The state switches to Reducing before Apply, so progress
-                                    // events map onto the second half of the step.
+                                    // events map onto the second half of the step. A throw from
+                                    // Apply leaves false, so the finally block rolls back.
                                     m_bJobSuccess = false;
                                     m_bJobSuccess = rfs.Apply(ref m_bCancelled, m_iProgressID);
                                 }

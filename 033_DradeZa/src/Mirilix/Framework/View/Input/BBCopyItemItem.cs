@@ -158,7 +158,6 @@ namespace Mirilix.Framework.View.Input
         private BBCopyItemItem(BBCopyItemItem pItem, BBCopyItem pParent)
         {
             this.m_oParent = pParent;
-            this.m_sData = pItem.Annotation.GetData();
             this.m_sType = pItem.Annotation.GetType().ToString();
             this.m_sFieldType = pItem.m_sFieldType;
             this.m_bRadioButton = pItem.m_bRadioButton;
@@ -173,6 +172,7 @@ namespace Mirilix.Framework.View.Input
             }
             else
             {
+                this.m_sData = pItem.Annotation.GetData();
                 this.m_oAnnotation = pItem.Annotation.Page.AddAnnotation(this.m_sType, this.m_sData, true, false);
             }
             this.m_oAnnotation.Rebuild();
