@@ -168,7 +168,7 @@ namespace Mirilix.Tests.Framework
             AcroForm form = ctx.Document.DocCatalog.CreateAcroForm();
             form.EnsureFields();
             AnnotationWidget widget = ((AcroFormField) form.AddField(FormFieldTypeEnu.Text, page)).Widget;
-            var copy = new Mirilix.Framework.View.Input.BBCopyItem(page, ((Annotation) widget).Rect);
+            var copy = new Mirilix.Framework.View.Input.BBCopyItem(page, ((Annotation) widget).Rect, new Mirilix.Windows.View.Input.BBCopyItemContext(ctx.Document));
             copy.AddItem(widget, ((Annotation) widget).Rect);
 
             Annotation pasted = copy.Clone().CopyItemItems[0].Paste(page, new BBPointF(50, 50));
