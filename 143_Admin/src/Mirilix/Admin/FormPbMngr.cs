@@ -676,6 +676,7 @@ namespace Mirilix.Admin
 			// 
 			resources.ApplyResources(this.checkBoxAutoCheckoutSP, "checkBoxAutoCheckoutSP");
 			this.checkBoxAutoCheckoutSP.Name = "checkBoxAutoCheckoutSP";
+			this.checkBoxAutoCheckoutSP.CheckedChanged += new System.EventHandler(this.checkBoxAutoCheckoutSP_CheckedChanged);
 			// 
 			// label1
 			// 
@@ -1921,6 +1922,7 @@ namespace Mirilix.Admin
 			if (hKey != null)
 			{
 				string sFile = (string)hKey.GetValue("HelpFile");
+				hKey.Close();
 				// A missing HelpFile value gives File.Exists(null), which is false, so the menu
 				// item stays hidden.
 				return File.Exists(sFile);
@@ -2975,6 +2977,7 @@ namespace Mirilix.Admin
 				if (hKey != null)
 				{
 					string sFile = (string)hKey.GetValue("HelpFile");
+					hKey.Close();
 					if (File.Exists(sFile))
 					{
 						// A topic id opens the compiled help at that topic; -1 opens the file with
