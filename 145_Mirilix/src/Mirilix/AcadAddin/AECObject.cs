@@ -68,7 +68,7 @@ namespace Mirilix.AcadAddin
             // This must stay after ColorValue is taken from the entity colour, because
             // GetMaterialName may overwrite ColorValue with the display override's body colour.
             MaterialName = GetMaterialName(materialId);
-            MaterialId = entity.MaterialId;
+            MaterialId = materialId;
             TriangleFacesInfo = tirangleFacesInfo;
         }
 
