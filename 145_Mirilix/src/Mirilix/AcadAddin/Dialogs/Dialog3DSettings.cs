@@ -143,8 +143,8 @@ namespace Mirilix.AcadAddin.Dialogs
             radioButtonPortraitAcad.Checked = !threeDSettings.Landscape;
             checkboxExportPolyLines.Checked = threeDSettings.ExportPolyLines;
 
-            textboxWidth.Text = threeDSettings.Width.ToString();
-            textboxHeight.Text = threeDSettings.Height.ToString();
+            textboxWidth.Text = (_currentUnits == Enums.UnitsEnu.CM ? threeDSettings.Width * 2.54f : threeDSettings.Width).ToString();
+            textboxHeight.Text = (_currentUnits == Enums.UnitsEnu.CM ? threeDSettings.Height * 2.54f : threeDSettings.Height).ToString();
 
             // Rebuilding the list selects the custom entry at index 0. Updates are switched back
             // on before the loop below, so selecting the matching paper runs the page-size handler
@@ -538,6 +538,11 @@ namespace Mirilix.AcadAddin.Dialogs
                             float.TryParse(textboxHeight.Text, out _height);
                             float.TryParse(textboxWidth.Text, out _width);
                         }
+                        if (_currentUnits == Enums.UnitsEnu.CM)
+                        {
+                            _width /= 2.54f;
+                            _height /= 2.54f;
+                        }
                     }
                     else
                     {
@@ -569,6 +574,11 @@ namespace Mirilix.AcadAddin.Dialogs
                         {
                             float.TryParse(textboxHeight.Text, out _height);
                             float.TryParse(textboxWidth.Text, out _width);
+                        }
+                        if (_currentUnits == Enums.UnitsEnu.CM)
+                        {
+                            _width /= 2.54f;
+                            _height /= 2.54f;
                         }
                     }
                     else
