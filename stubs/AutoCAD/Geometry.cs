@@ -101,6 +101,22 @@ namespace Autodesk.AutoCAD.Geometry
                 m[r * 4 + 3] = (r == 0 ? center.X : r == 1 ? center.Y : center.Z) - (m[r * 4] * center.X + m[r * 4 + 1] * center.Y + m[r * 4 + 2] * center.Z);
             return new Matrix3d(m);
         }
+        /// <summary>The plane's coordinate system in world terms: the normal is its Z axis, its X axis the arbitrary axis rule's.</summary>
+        public static Matrix3d PlaneToWorld(Vector3d normal)
+        {
+            var z = normal.GetNormal();
+            var x = z.GetPerpendicularVector();
+            return AlignCoordinateSystem(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis, Vector3d.ZAxis, Point3d.Origin, x, z.CrossProduct(x), z);
+        }
+        /// <summary>The product: the right matrix acts first.</summary>
+        public static Matrix3d operator *(Matrix3d a, Matrix3d b)
+        {
+            var m = new double[16];
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    for (int k = 0; k < 4; k++) m[r * 4 + c] += a[r, k] * b[k, c];
+            return new Matrix3d(m);
+        }
         private static double Axis(Vector3d v, int i) => i == 0 ? v.X : i == 1 ? v.Y : v.Z;
         /// <summary>The matrix's coordinate system: the origin is its translation column, the axes its first three columns.</summary>
         public CoordinateSystem3d CoordinateSystem3d => new CoordinateSystem3d(new Point3d(this[0, 3], this[1, 3], this[2, 3]),

@@ -34,6 +34,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d Target { get; set; }
         public Point2d CenterPoint { get; set; }
         public double Height { get; set; } = 1.0;
+        /// <summary>The view's turn about its direction, in radians.</summary>
+        public double ViewTwist { get; set; }
         public CoordinateSystem3d Ucs { get; set; } = new CoordinateSystem3d(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis);
     }
 

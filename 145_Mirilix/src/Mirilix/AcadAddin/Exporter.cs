@@ -300,6 +300,7 @@ namespace Mirilix.AcadAddin
 			var view = _editor.GetCurrentView();
 			// The matrix that specifies the current view, match the shading model with it.
 			var view_CoordinateSystem3d = view.Ucs;
+			view.Dispose();
 			
 			Entity entity;
 			foreach (Entity ent in _modelSpaceEntities)
@@ -1029,7 +1030,7 @@ namespace Mirilix.AcadAddin
 			using (Transaction transaction = this._db.TransactionManager.StartOpenCloseTransaction())
 			{
 				var viewTableRec = transaction.GetObject(_editor.ActiveViewportId, OpenMode.ForRead) as ViewportTableRecord;
-				if (viewTableRec.DefaultLightingOn)
+				if (viewTableRec != null && viewTableRec.DefaultLightingOn)
 				{
 					this.AddDistantLights(u3d, viewTableRec);
 
@@ -1333,7 +1334,10 @@ namespace Mirilix.AcadAddin
 			string viewNodeName = viewRecord.Name;
 
 			// Gets the unit vector of the "Up" direction for this view.
-			BBVector3 upvector = new BBVector3(viewRecord.CenterPoint.X, viewRecord.CenterPoint.Y, viewRecord.Height);
+			Vector3d up = Vector3d.YAxis.TransformBy(
+				Matrix3d.Rotation(-viewRecord.ViewTwist, viewRecord.ViewDirection, viewRecord.Target) *
+				Matrix3d.PlaneToWorld(viewRecord.ViewDirection));
+			BBVector3 upvector = new BBVector3(up.X, up.Y, up.Z);
 
 			// Gets the center of the view on the drawing.
 			BBVector3 target = new BBVector3(viewRecord.Target.X, viewRecord.Target.Y, viewRecord.Target.Z);
@@ -1822,7 +1826,7 @@ namespace Mirilix.AcadAddin
 				targetStream.Close();
 			}
 			// The joined file replaces or becomes the output only at the end. Errors in this step
-			// are swallowed.
+			// are passed on to the caller.
 			try
 			{
 				if (File.Exists(fileName))
@@ -1837,6 +1841,11 @@ namespace Mirilix.AcadAddin
 			}
 			catch
 			{
+				if (File.Exists(tempFileName))
+				{
+					File.Delete(tempFileName);
+				}
+				throw;
 			}
 		}
 
