@@ -40,8 +40,13 @@ namespace Mirilix.AcadAddin
                 foreach (DBObject dbo in objList)
                 {
                     List<Point3d> points = FromEntity((Entity)dbo);
+                    if (linePoints.Count == 0 && !points[0].Equals(poly.GetPoint3dAt(0)))
+                    {
+                        points.Reverse();
+                    }
                     // The exploded pieces are joined end to end into one point chain.
                     AddPointsToList(points, linePoints);
+                    dbo.Dispose();
                 }
             }
             else
