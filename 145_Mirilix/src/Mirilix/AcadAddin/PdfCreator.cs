@@ -92,6 +92,7 @@ namespace Mirilix.AcadAddin
                     // When the key or value is missing the path stays empty, Process.Start throws,
                     // and the catch below returns false.
                     U3DPDFConverter = (string)reg_key.GetValue(U3D2PDF_CONVERTER);
+                    reg_key.Close();
                 }
 
                 var process = Process.GetCurrentProcess();
@@ -112,8 +113,8 @@ namespace Mirilix.AcadAddin
 
                 var param = sb.ToString();
 
-                // Standard output is redirected but never read, so a converter that writes a lot
-                // of output can block on a full pipe.
+                // Standard output is redirected and drained asynchronously, and standard input is
+                // closed, so the converter cannot block on either pipe.
                 var processStartInfo = new ProcessStartInfo(U3DPDFConverter, param)
                 {
                     RedirectStandardOutput = true,
@@ -124,6 +125,8 @@ namespace Mirilix.AcadAddin
 
                 _u3D2PdfProcess = new Process { StartInfo = processStartInfo };
                 _u3D2PdfProcess.Start();
+                _u3D2PdfProcess.StandardInput.Close();
+                _u3D2PdfProcess.BeginOutputReadLine();
 
                 var isAvailableMemoryEnough = true;
                 // Busy-polls memory with no delay until the converter exits or memory drops below
@@ -132,6 +135,8 @@ namespace Mirilix.AcadAddin
                 {
                     isAvailableMemoryEnough = CheckIfAvailableRAMIsEnough(_u3D2PdfProcess);
                 }
+
+                DeleteFile(argumentList);
 
                 // 0 and 1 count as success and -5 as failure; any other code throws and is logged,
                 // ending as false.
