@@ -122,9 +122,9 @@ namespace Mirilix.AcadAddin
             //the view direction cannot be one of the text plane's normal
             Vector3d viewDirection = _editor.GetCurrentView().ViewDirection;
             Vector3d normalizedViewDirection = viewDirection.GetNormal();
-            // Compared against the world Z axis, so any view not looking straight down Z gets a
-            // plan view first.
-            bool isXYPlaneView = normalizedViewDirection.IsEqualTo(Vector3d.ZAxis);
+            // Compared against the text normal, so any view not looking straight down onto the
+            // text plane gets a plan view first.
+            bool isXYPlaneView = normalizedViewDirection.IsEqualTo(textNormal.GetNormal());
 
             if (isXYPlaneView == false)
             {
