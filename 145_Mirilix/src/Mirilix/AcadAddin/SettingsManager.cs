@@ -9,7 +9,7 @@ namespace Mirilix.AcadAddin
         /// </summary>
         public bool Set3DSettings()
         {
-            Dialog3DSettings dial = new Dialog3DSettings();
+            using Dialog3DSettings dial = new Dialog3DSettings();
             ThreeDSettings threeDSettings = new ThreeDSettings();
             threeDSettings.Load();
             dial.Init(threeDSettings);
