@@ -54,6 +54,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         public void UpgradeOpen() { }
         public void DowngradeOpen() { }
+        /// <summary>A copy outside the drawing, as AutoCAD's RXObject.Clone gives.</summary>
+        public virtual object Clone() { var copy = (DBObject)MemberwiseClone(); copy.ObjectId = ObjectId.Null; return copy; }
         /// <summary>The object's COM wrapper: AutoCAD's COM server is absent here.</summary>
         public object AcadObject => throw new InvalidOperationException("AutoCAD's COM server is not running");
     }
@@ -98,7 +100,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return copy;
         }
         /// <summary>A copy outside the drawing, as AutoCAD's RXObject.Clone gives.</summary>
-        public object Clone() => GetTransformedCopy(Autodesk.AutoCAD.Geometry.Matrix3d.Identity);
+        public override object Clone() => GetTransformedCopy(Autodesk.AutoCAD.Geometry.Matrix3d.Identity);
         /// <summary>Gives a memberwise copy its own point lists.</summary>
         protected virtual void CopyGeometry() { }
         /// <summary>Adds the pieces the entity breaks into; one that cannot be broken up is eInvalidInput.</summary>

@@ -604,7 +604,7 @@ namespace Mirilix.AcadAddin
 		private MaterialInfo SetMaterialResource(U3DFile u3d, int objectCounter, Entity entity, TextureGenerator textureGen, U3DBlockModelNode modelNode)
 		{
 			// A Texture Definition data structure holds the name and explicit definition of a Texture in a material.
-			Material material = textureGen.GetMaterialFromLayer(entity);
+			using Material material = textureGen.GetMaterialFromLayer(entity);
 
 			// Block references and proxies get no metadata on their node. Every other entity gets
 			// it.
@@ -783,7 +783,7 @@ namespace Mirilix.AcadAddin
 				this.GenerateModelNode(modelNode, aecObject.LayerName, u3d, false, modelNodeName);
 				TextureGenerator textureGen = new TextureGenerator(_db);
 
-				Material material = textureGen.GetMaterialFromAECObject(aecObject);
+				using Material material = textureGen.GetMaterialFromAECObject(aecObject);
 
 				var materialInfo = SetMaterialResourceForAEC(u3d, objectCounter, _materials, aecObject, modelNode, ref _shadersList, false,
 					ref _hasTexture, material);
@@ -877,7 +877,7 @@ namespace Mirilix.AcadAddin
 			this.GenerateModelNode(modelNode, child.LayerName, u3d, isChild, aecObjectName);
 			TextureGenerator textureGen = new TextureGenerator(_db);
 
-			Material material = textureGen.GetMaterialFromAECObject(child);
+			using Material material = textureGen.GetMaterialFromAECObject(child);
 
 			var materialInfo = SetMaterialResourceForAEC(u3d, objectCounter, _materials, child, modelNode, ref _shadersList, false,
 				ref _hasTexture, material);

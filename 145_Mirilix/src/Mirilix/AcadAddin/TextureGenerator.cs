@@ -81,6 +81,7 @@ namespace Mirilix.AcadAddin
                         transaction.GetObject(aecObject.LayerId, OpenMode.ForRead) as LayerTableRecord;
                     material = transaction.GetObject(layerTableRecord.MaterialId, OpenMode.ForRead) as Material;
                 }
+                material = material?.Clone() as Material;
             }
             return material;
         }
@@ -271,6 +272,7 @@ namespace Mirilix.AcadAddin
                     // Open material of a layer
                     material = transaction.GetObject(layerTableRecord.MaterialId, OpenMode.ForRead) as Material;
                 }
+                material = material?.Clone() as Material;
             }
             return material;
         }
@@ -562,8 +564,8 @@ namespace Mirilix.AcadAddin
 
                     if (entityColorTextureSourceColor.IsByAci)
                     {
-                        // For ACI colours the index is taken from TrueColor and cast to short.
-                        color = Color.FromColorIndex(entityColorTextureSourceColor.ColorMethod, (short)entityColorTextureSourceColor.TrueColor);
+                        // For ACI colours the index is taken from ColorIndex.
+                        color = Color.FromColorIndex(entityColorTextureSourceColor.ColorMethod, entityColorTextureSourceColor.ColorIndex);
                     }
                     else
                     {
@@ -596,7 +598,7 @@ namespace Mirilix.AcadAddin
             // TRANSPARENCYDISPLAY system variable is 1.
             if (Convert.ToInt32(Application.GetSystemVariable(TRANSPARENCY_DISPLAY)) == 1)
             {
-                var entityLayer = GetCurrentLayer(layerId);
+                using var entityLayer = GetCurrentLayer(layerId);
 
                 if (entityLayer.Transparency.IsByAlpha)
                 {
@@ -614,7 +616,7 @@ namespace Mirilix.AcadAddin
             // to the working database.
             using (var transaction = HostApplicationServices.WorkingDatabase.TransactionManager.StartOpenCloseTransaction())
             {
-                record = transaction.GetObject(layerId, OpenMode.ForRead) as LayerTableRecord;
+                record = transaction.GetObject(layerId, OpenMode.ForRead).Clone() as LayerTableRecord;
             }
 
             return record;
