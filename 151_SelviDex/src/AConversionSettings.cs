@@ -403,18 +403,17 @@ namespace SelviDex
         }
         /// <summary>
         /// Blanks every bool key whose value differs between the two settings, so a merged view
-        /// shows "mixed" as null. Every key must hold a non-null value in both objects, because
-        /// GetType on a null value throws. That includes a key already set to null by an earlier
-        /// intersection.
+        /// shows "mixed" as null. A key holding null in either object, including one already set
+        /// to null by an earlier intersection, is left as it is.
         /// </summary>
         public void IntersectWith(AConversionSettings settings)
         {
             foreach (string key in Keys)
             {
                 object otherValue = settings.Get(key);
-                Type otherType = otherValue.GetType();
+                Type otherType = otherValue == null ? null : otherValue.GetType();
                 object value = this.Get(key);
-                Type valueType = value.GetType();
+                Type valueType = value == null ? null : value.GetType();
                 if (valueType == otherType && valueType == typeof(bool) && !Equals(value, otherValue))
                 {
                     Set(key, null);
