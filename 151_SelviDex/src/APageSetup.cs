@@ -152,6 +152,7 @@ namespace SelviDex
 						m_sConfigFolder = pPath;
 						subKey.SetValue(KEY_GLOBAL_SETUP, m_sConfigFolder);
 					}					
+					subKey.Close();
 				}
 			}
 			catch (Exception ex)
@@ -333,7 +334,7 @@ namespace SelviDex
 
         public static bool IsDefaultGlobalWritable(string pAppName)
         {
-            string sPath = System.IO.Path.Combine(GetGlobalFolder(), pAppName + ".xml");
+            string sPath = System.IO.Path.Combine(GetDefaultGlobalFolder(), pAppName + ".xml");
             BBFileAccessResult result = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sPath, false).CheckFileAccess();
             return result == BBFileAccessResult.FileReadWrite;
         }
@@ -668,8 +669,9 @@ namespace SelviDex
 
 				return pNameList;
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				PushbuttonPub.log.Err("SelviDex.APageSetup.GetPageSetupItems", null, ex);
 			}
 			finally
 			{
@@ -776,7 +778,7 @@ namespace SelviDex
 			{
 				string sPath = GetConfigFile();
 				String sAppName = GetAppName(pNativeDoc);
-                if (!IsGlobalWritable(sAppName))
+                if (UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sPath, false).CheckFileAccess() != BBFileAccessResult.FileReadWrite)
                 {
                     PushbuttonPub.log.Debug("APageSetup.SaveGlobalPageSetups()", "XML File Read-only");
                     return false;
