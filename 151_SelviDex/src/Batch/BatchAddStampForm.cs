@@ -84,6 +84,8 @@ namespace SelviDex.Batch
 			m_oFileWatcher = new FileSystemWatcher();
 			// Only name changes are watched, so create, delete and rename drive the list refresh.
 			m_oFileWatcher.NotifyFilter = NotifyFilters.FileName;
+			// Events are marshalled to the form's UI thread so the handlers can touch controls.
+			m_oFileWatcher.SynchronizingObject = this;
             m_sCachedStamp = null;
 
 			// Add event handlers.
@@ -106,6 +108,12 @@ namespace SelviDex.Batch
 				if (components != null)
 				{
 					components.Dispose();
+				}
+				if (m_oFileWatcher != null)
+				{
+					m_oFileWatcher.EnableRaisingEvents = false;
+					m_oFileWatcher.Dispose();
+					m_oFileWatcher = null;
 				}
 			}
 
@@ -549,7 +557,7 @@ namespace SelviDex.Batch
 
 				numericUpDownScale.Value = m_oBatchStampData.Scale;
 
-				UpdateControlState(false);
+				UpdateControlState(comboBoxStamps.Text != "");
 			}
 			catch { }
 		}
