@@ -159,6 +159,7 @@ namespace SelviDex.Batch {
             if ( fdt.ShowDialog( this ) == DialogResult.OK ) {
                 m_sDynamicText = fdt.DynamicText;
             }
+            fdt.Dispose();
         }
 
         private void fdt_OnHelp () {
