@@ -131,6 +131,7 @@ namespace SelviDex.Batch
 			{
 				m_sDynamicText = fdt.DynamicText;
 			}
+			fdt.Dispose();
 		}
 
 		private void fdt_OnHelp()
