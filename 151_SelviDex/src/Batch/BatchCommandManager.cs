@@ -470,12 +470,12 @@ namespace SelviDex.Batch
                             }
                         }
                     }
-                    // If the command is still in CMD_PROCESSING here, it is marked with the
-                    // missing-dependency message. Its state is never left at CMD_PROCESSING once
+                    // If the command is still in CMD_PROCESSING here, every sheet plotted and it
+                    // is marked finished. Its state is never left at CMD_PROCESSING once
                     // this handler ends.
                     if (m_Command.CommandState == BatchCommandState.CMD_PROCESSING)
                     {
-                        m_Command.SetErrorState(l_doc.EnumToString(AddToPubDocResultEnu.pbWarnMissingDependency));
+                        m_Command.CommandState = BatchCommandState.CMD_FINISH;
                     }
                 }
                 catch (Exception Ex)
@@ -525,6 +525,11 @@ namespace SelviDex.Batch
                         l_doc.CloseDoc(false);
                     // Open the file to be plot.
                     l_doc = openDocX(m_Command.FileName, m_Command.BFlag);
+                    if (l_doc == null)
+                    {
+                        m_Command.SetErrorState(String.Format(Properties.Resources.BatchErrMsgCouldNotOpenFile, m_Command.FileName));
+                        return false;
+                    }
                     // By this point the event handler has finished the plot during the open, so
                     // the drawing can be closed again without saving.
                     l_doc.CloseDoc(false);
@@ -643,7 +648,10 @@ namespace SelviDex.Batch
             try
             {
                 if (m_PubDoc == null)
+                {
+                    m_Command.SetErrorState(String.Format(Properties.Resources.BatchErrMsgCouldNotBeginSaveOfFile, m_Command.FileName));
                     return false;
+                }
 
                 // Load the parameters from the batch command.
                 string l_sName = m_Command.FileName;
@@ -684,6 +692,7 @@ namespace SelviDex.Batch
             catch (Exception ex)
             {
                 PushbuttonPub.log.Err(CLASS_NAME + "processSave_End", null, ex);
+                m_Command.SetErrorState(String.Format(Properties.Resources.BatchErrMsgException, ex.Message));
                 return false;
             }
             finally
@@ -740,12 +749,14 @@ namespace SelviDex.Batch
                 List<string> l_noSaveFiles = m_PushbuttonPub.Plugin.GetUnsavedFileList();
                 if (l_noSaveFiles != null && l_noSaveFiles.Count > 0)
                 {
-                    FormWarnBatch lsaveWarn = new FormWarnBatch(l_noSaveFiles);
-                    DialogResult result = lsaveWarn.ShowDialog();
-                    // If the select cancel we are out of here.
-                    if (result == DialogResult.Cancel)
+                    using (FormWarnBatch lsaveWarn = new FormWarnBatch(l_noSaveFiles))
                     {
-                        return false;
+                        DialogResult result = lsaveWarn.ShowDialog();
+                        // If the select cancel we are out of here.
+                        if (result == DialogResult.Cancel)
+                        {
+                            return false;
+                        }
                     }
                 }
 
@@ -784,6 +795,7 @@ namespace SelviDex.Batch
                             // Each pass processes the commands queued by that pass.
                             do
                             {
+                                l_ret = DialogResult.Cancel;
                                 if(batchPlotForm.ProcessBatchWizard(true))
                                 {
                                     if (m_iHwnd.ToInt32() == -1)
