@@ -206,7 +206,7 @@ namespace SelviDex.Batch
         private bool processOpen()
         {
             ANativeDoc oADoc = openDocX(m_oCommand.FileName, m_oCommand.BFlag);
-            return true;
+            return oADoc != null;
         }
 
 
@@ -429,6 +429,7 @@ namespace SelviDex.Batch
             }
             catch (Exception oEx)
             {
+                m_oCommand.SetErrorState(String.Format(CoreLoc.Translated.BatchErrMsgException, oEx.Message));
                 PushbuttonPub.log.Err(CLASS_NAME + "processPlotDoc()", null, oEx);
             }
             return false;
@@ -574,6 +575,7 @@ namespace SelviDex.Batch
             }
             catch (Exception oEx)
             {
+                m_oCommand.SetErrorState(String.Format(CoreLoc.Translated.BatchErrMsgException, oEx.Message));
                 PushbuttonPub.log.Err(CLASS_NAME + "processSave_End", null, oEx);
                 return false;
             }
@@ -1087,7 +1089,10 @@ namespace SelviDex.Batch
             if (m_oCommand.Param != null && m_oCommand.Param is CADDrawingData)
             {
                 var cadDrawingData = m_oCommand.Param as CADDrawingData;
-                ret.AddRange(cadDrawingData.Stamps);
+                if (cadDrawingData.Stamps != null)
+                {
+                    ret.AddRange(cadDrawingData.Stamps);
+                }
             }
             if (m_oStamps != null)
             {
@@ -1142,10 +1147,12 @@ namespace SelviDex.Batch
                 List<string> m_oFileNames = m_PushbuttonPub.Plugin.GetUnsavedFileList();
                 if (m_oFileNames != null && m_oFileNames.Count > 0)
                 {
-                    FormWarnBatch oWarnForm = new FormWarnBatch(m_oFileNames);
-                    if (oWarnForm.ShowDialog() == DialogResult.Cancel)
+                    using (FormWarnBatch oWarnForm = new FormWarnBatch(m_oFileNames))
                     {
-                        return false;
+                        if (oWarnForm.ShowDialog() == DialogResult.Cancel)
+                        {
+                            return false;
+                        }
                     }
                 }
 
