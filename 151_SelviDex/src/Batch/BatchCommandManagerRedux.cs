@@ -243,7 +243,7 @@ namespace SelviDex.Batch
         private bool processOpen()
         {
             ANativeDoc doc = openDocX(m_oCommand.FileName, m_oCommand.BFlag);
-            return true;
+            return doc != null;
         }
 
         private void Plugin_OnDocActivate(string pFileName)
@@ -453,6 +453,7 @@ namespace SelviDex.Batch
             }
             catch (Exception e)
             {
+                m_oCommand.SetErrorState(string.Format(CoreLoc.Translated.BatchErrMsgException, e.Message));
                 PushbuttonPub.log.Err(CLASS_NAME + "processPlotDoc()", null, e);
             }
             return false;
@@ -554,6 +555,7 @@ namespace SelviDex.Batch
             {
                 if(m_oPubDoc == null)
                 {
+                    m_oCommand.SetErrorState(string.Format(CoreLoc.Translated.BatchErrMsgCouldNotBeginSaveOfFile, m_oCommand.FileName));
                     return false;
                 }
 
@@ -607,6 +609,7 @@ namespace SelviDex.Batch
             }
             catch (Exception e)
             {
+                m_oCommand.SetErrorState(string.Format(CoreLoc.Translated.BatchErrMsgException, e.Message));
                 PushbuttonPub.log.Err(CLASS_NAME + "processSave_End", null, e);
             }
             finally
@@ -736,6 +739,8 @@ namespace SelviDex.Batch
                     // commands that will run.
                     m_oBatchProcessForm.ShowStatus(m_oCmdQueue);
                 }
+
+                PreProcessCommands();
 
                 // The loop ends only when the queue is empty. ProcessCommand dequeues on every
                 // call, including after the user has cancelled.
@@ -1110,7 +1115,7 @@ namespace SelviDex.Batch
                 // stays open.
                 if (docIsOpen)
                 {
-                    this.closeDocX();
+                    doc.CloseDoc(false);
                 }
 
                 return true;
@@ -1171,7 +1176,10 @@ namespace SelviDex.Batch
             if (m_oCommand.Param != null && m_oCommand.Param is CADDrawingData)
             {
                 CADDrawingData cad = m_oCommand.Param as CADDrawingData;
-                stamps.AddRange(cad.Stamps);
+                if (cad.Stamps != null)
+                {
+                    stamps.AddRange(cad.Stamps);
+                }
             }
 
             if (m_oStamps != null)
