@@ -91,8 +91,11 @@ namespace SelviDex.Batch
 		/// <param name="pGlobalConvSet">A cached copy of the global conversion settings.</param>
 		public BatchData(string pFileName, AConversionSettings pGlobalConvSet)
 		{
-			m_oPlotFiles = null;
-			m_oStamps = null;
+			m_sFileName = "";
+			m_oJournalLog = new BatchLog();
+			m_oErrorLog = new BatchLog();
+			m_oPlotFiles = new List<PlotFileData>();
+			m_oStamps = new HashSet<BatchStampData>(new BatchStampDataComparer());
             m_oBookmarksData = new BatchBookmarksData();
 
 			m_oPlotFileTable = new Dictionary<uint, PlotFileData>();
@@ -109,9 +112,10 @@ namespace SelviDex.Batch
 		/// <returns></returns>
 		public bool Read(string pFileName, bool pAppend, AConversionSettings pGlobalConvSet)
 		{
+			TextReader oTReader = null;
 			try
 			{
-				TextReader oTReader = new StreamReader(pFileName, Encoding.UTF8);
+				oTReader = new StreamReader(pFileName, Encoding.UTF8);
 				XmlTextReader oXmlReader = new XmlTextReader(oTReader);
 				// With no resolver set, external entities and DTD references in the batch file are
 				// not fetched while loading.
@@ -194,6 +198,10 @@ namespace SelviDex.Batch
 				{
 					m_oStamps = new HashSet<BatchStampData>(new BatchStampDataComparer());
 				}
+				else if (!pAppend)
+				{
+					m_oStamps.Clear();
+				}
 
 				// Stamps are optional
 				nodeList = oXN.SelectNodes("BatchStamp");
@@ -217,8 +225,7 @@ namespace SelviDex.Batch
                     m_oBookmarksData = new BatchBookmarksData(oBookmarksNode);
                 }
 
-				// This close is skipped when an exception is thrown above, so the reader is not
-				// closed on the failure path.
+				// When an exception is thrown above, the reader is closed in the finally block.
 				oXmlReader.Close();
 				return true;
 			}
@@ -226,6 +233,11 @@ namespace SelviDex.Batch
 			{
 				System.Windows.Forms.MessageBox.Show(ex.ToString());
 				return false;
+			}
+			finally
+			{
+				if (oTReader != null)
+					oTReader.Close();
 			}
 		}
 
@@ -246,6 +258,7 @@ namespace SelviDex.Batch
 		/// <returns></returns>
 		public bool Save()
 		{
+			XmlTextWriter xWriter = null;
 			try
 			{
 				// Without a file name there is nowhere to write, so nothing is saved and false is
@@ -253,7 +266,7 @@ namespace SelviDex.Batch
 				if (m_sFileName.Length == 0)
 					return false;
 
-				XmlTextWriter xWriter = new XmlTextWriter( m_sFileName, Encoding.UTF8 );
+				xWriter = new XmlTextWriter( m_sFileName, Encoding.UTF8 );
 				// The element order written below matches the order Read looks for elements:
 				// header values, then logs, plot files, stamps and bookmarks.
 				xWriter.Formatting = Formatting.Indented;
@@ -293,7 +306,7 @@ namespace SelviDex.Batch
 				xWriter.WriteEndElement();
 				xWriter.WriteEndDocument();
 
-				// If an exception is thrown before this point, the writer is left open and false
+				// If an exception is thrown before this point, the writer is closed below and false
 				// is returned. The target file may already have been truncated or only partly
 				// written.
 				xWriter.Close();
@@ -301,6 +314,11 @@ namespace SelviDex.Batch
 			catch(Exception)
 			{
 				return false;
+			}
+			finally
+			{
+				if (xWriter != null)
+					xWriter.Close();
 			}
 
 			return true;
