@@ -90,7 +90,7 @@ namespace SelviDex.Batch {
 			// checkBoxFileNameBookmarks
 			// 
 			resources.ApplyResources(this.checkBoxFileNameBookmarks, "checkBoxFileNameBookmarks");
-			this.checkBoxShowOverwrite.Name = "checkBoxFileNameBookmarks";
+			this.checkBoxFileNameBookmarks.Name = "checkBoxFileNameBookmarks";
 			// 
 			// groupBoxAddDrawingDefaults
 			// 
