@@ -304,6 +304,7 @@ namespace SelviDex.Batch
 			    case '<':
 			    case '>':
 			    case '?':
+			    case '|':
 				    e.Handled = true;
 				    break;
 
@@ -561,7 +562,7 @@ namespace SelviDex.Batch
 				    m_oEndBatchCmd.FileName = pFileName;
 			    ProcessDisplay( prefix, suffix, pCommit );
 			    if( pCommit )
-				    ((PlotFileData)m_oStartBatchCmd.Param).SetFileName( pFileName );
+				    ((PlotFileData)m_oStartBatchCmd.Param).SetFileName( m_sFileName );
 		    }
 	    }
 
