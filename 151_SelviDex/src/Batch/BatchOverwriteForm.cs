@@ -565,7 +565,7 @@ namespace SelviDex.Batch
                 if (pCommit)
                 {
                     PlotFileData pPlotFileData = (PlotFileData)m_oStartBatchCmd.Param;
-                    pPlotFileData.SetFileName(pFileName);
+                    pPlotFileData.SetFileName(m_sFileName);
                 }
             }
         }
