@@ -367,8 +367,12 @@ namespace SelviDex.Batch
 		{
 			if (listViewRecent.SelectedItems.Count>0)
 			{
-				// Only enables OK. A later deselection leaves it enabled.
+				// Enables OK while a file is selected; a later deselection disables it again.
 				buttonOK.Enabled = true;
+			}
+			else
+			{
+				buttonOK.Enabled = false;
 			}
 		}
 
@@ -409,9 +413,8 @@ namespace SelviDex.Batch
 			try
 			{
 				Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(BatchConst.PLUGINS_BATCH_SETTINGS_KEY);
-				// DeleteValue throws if the value is absent. The catch then leaves the list and
-				// the OK button unchanged.
-				regKey.DeleteValue("RecentFiles");
+				// An absent value is ignored, so the key is still closed and the list cleared.
+				regKey.DeleteValue("RecentFiles", false);
 				regKey.Close();
 				listViewRecent.Items.Clear();
 				buttonOK.Enabled = false;
