@@ -810,7 +810,15 @@ namespace SelviDex.Batch
 
                         if(m_BatchCmdMan.PbPub.Plugin.IsComplexFileType(fileExt))
                         {
-                            fileList = m_BatchCmdMan.PbPub.Plugin.ProcessComplexFileType(file);
+                            try
+                            {
+                                fileList = m_BatchCmdMan.PbPub.Plugin.ProcessComplexFileType(file);
+                            }
+                            catch (Exception ex)
+                            {
+                                PushbuttonPub.log.Err(CLASS_NAME + "ProcessFileBufferList()", null, ex);
+                                continue;
+                            }
                         }
                         else
                         {
@@ -829,6 +837,7 @@ namespace SelviDex.Batch
                         foreach (ComplexFileData filteredFile in filteredFiles)
                         {
                             AddListViewItemAtIndex(index_file, filteredFile);
+                            index_file++;
                         }
 					}
 				}
@@ -1175,11 +1184,11 @@ namespace SelviDex.Batch
                 // while "D:\pdf" needs the "\" added to give "D:\pdf\out.pdf".
                 if (System.IO.Directory.GetDirectoryRoot(textBoxPDFDir.Text) == textBoxPDFDir.Text)
                 {
-                    destFile = textBoxPDFDir.Text + textBoxPDFFile.Text;
+                    destFile = textBoxPDFDir.Text + Path.GetFileNameWithoutExtension(textBoxPDFFile.Text) + m_oConvSet.GetString("DefaultFileType");
                 }
                 else
                 {
-                    destFile = textBoxPDFDir.Text + "\\" + textBoxPDFFile.Text;
+                    destFile = textBoxPDFDir.Text + "\\" + Path.GetFileNameWithoutExtension(textBoxPDFFile.Text) + m_oConvSet.GetString("DefaultFileType");
                 }
 
 				// If the user cancels the overwrite warning, validation fails and the dialog stays
@@ -1368,7 +1377,7 @@ namespace SelviDex.Batch
 
                 foreach (string subDir in dirs )
 				{
-					string stripBaseDir	= Path.GetFileNameWithoutExtension( subDir );
+					string stripBaseDir	= Path.GetFileName( subDir );
 					// recurse
 					ProcessDirectory(subDir + "\\", pSubDir + "\\" + stripBaseDir );
 				}
@@ -1405,7 +1414,10 @@ namespace SelviDex.Batch
                     IBBRegistryKey key = BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(BatchConst.PLUGINS_BATCH_SETTINGS_KEY);
                     
                     if (key != null)
+                    {
 						key.SetValue("DestFolder", textBoxPDFDir.Text);
+						key.Close();
+                    }
 				}
 				catch(Exception) { }
 			}
@@ -1523,7 +1535,7 @@ namespace SelviDex.Batch
 			if (frm.ShowDialog() == DialogResult.OK)
 			{
 				// only get the filename if it is not a placeholder text
-				if (textBoxPDFFile.Text != CoreLoc.Translated.StrParensOnePerFilename && textBoxPDFFile.Text != CoreLoc.Translated.StrParensOnePerSheet)
+				if (radioButtonOnePDF.Checked)
 					m_sFileName = textBoxPDFFile.Text;
 				
 				// The settings are updated first so that the new DefaultFileType is used. For
