@@ -821,35 +821,42 @@ namespace SelviDex.Batch
 					int insertIndex = listViewSource.Items.Count;
 					foreach(string file in m_sFileBufferList)
 					{
-						string ext = Path.GetExtension(file).ToLower();
+						try
+						{
+							string ext = Path.GetExtension(file).ToLower();
 
-						List<ComplexFileData> fileList = null;
-						if(m_BatchCmdMan.PbPub.Plugin.IsComplexFileType(ext))
-						{
-							fileList = m_BatchCmdMan.PbPub.Plugin.ProcessComplexFileType(file);
-						}
-						else
-						{
-							fileList = new List<ComplexFileData>();
-							ComplexFileData fileData = new ComplexFileData()
+							List<ComplexFileData> fileList = null;
+							if(m_BatchCmdMan.PbPub.Plugin.IsComplexFileType(ext))
 							{
-								Filename = file,
-								Origin = m_BatchCmdMan.PbPub.Plugin.FileOrigin,
-								PageSetupFile = file,
-							};
-							fileList.Add(fileData);
+								fileList = m_BatchCmdMan.PbPub.Plugin.ProcessComplexFileType(file);
+							}
+							else
+							{
+								fileList = new List<ComplexFileData>();
+								ComplexFileData fileData = new ComplexFileData()
+								{
+									Filename = file,
+									Origin = m_BatchCmdMan.PbPub.Plugin.FileOrigin,
+									PageSetupFile = file,
+								};
+								fileList.Add(fileData);
+							}
+
+							// A complex file may expand into several entries. Only entries whose own
+							// extension is supported are added.
+							var filteredList = fileList.Where(file =>
+							{
+								return extensionList.Contains(Path.GetExtension(file.Filename).ToLower());
+							});
+
+							foreach (ComplexFileData complexFile in filteredList)
+							{
+								AddListViewItemAtIndex(insertIndex++, complexFile);
+							}
 						}
-
-						// A complex file may expand into several entries. Only entries whose own
-						// extension is supported are added.
-						var filteredList = fileList.Where(file =>
+						catch(Exception exp)
 						{
-							return extensionList.Contains(Path.GetExtension(file.Filename).ToLower());
-						});
-
-						foreach (ComplexFileData complexFile in filteredList)
-						{
-							AddListViewItemAtIndex(insertIndex, complexFile);
+							PushbuttonPub.log.Err(CLASS_NAME + "ProcessFileBufferList()", null, exp);
 						}
 					}
 				}
@@ -1369,7 +1376,7 @@ namespace SelviDex.Batch
 				string [] dirs = Directory.GetDirectories(dirname);
 				foreach(string dir in dirs)
 				{
-					string subDir = Path.GetFileNameWithoutExtension(dir);
+					string subDir = Path.GetFileName(dir);
 					// The relative subtree grows one level per recursion. A null pSubDir
 					// concatenates as empty, so the levels become "\A", then "\A\B", and this is
 					// appended to the destination when the copy-tree option is set.
@@ -1422,6 +1429,11 @@ namespace SelviDex.Batch
 				catch(Exception ) 
 				{
 					// pretend nothing happened...
+				}
+				finally
+				{
+					if (hKey != null)
+						hKey.Close();
 				}
 				
 			}
@@ -1550,8 +1562,7 @@ namespace SelviDex.Batch
 			{
 				// if there is a list of files in the list view control, then create the file name
 				// based on defaults otherwise keep the filename they entered
-				if ((textBoxPDFFile.Text != Mirilix.Plugin.Localization.CoreLoc.Translated.StrParensOnePerFilename)
-					&& (textBoxPDFFile.Text != Mirilix.Plugin.Localization.CoreLoc.Translated.StrParensOnePerSheet))
+				if (radioButtonOnePDF.Checked)
 				{ 
 					m_sFileName = textBoxPDFFile.Text;
 				}
@@ -1763,7 +1774,7 @@ namespace SelviDex.Batch
 				{
 					// The page setup list is reloaded from the selected file's page setup source
 					// each time the selection changes.
-					LoadPageSetups(m_BatchCmdMan.GetDefaultPageSetup(), tag.PageSetupFile);
+					LoadPageSetups(m_BatchCmdMan.GetDefaultPageSetup(), tag != null ? tag.PageSetupFile : null);
 				}
 				catch(Exception )
 				{
