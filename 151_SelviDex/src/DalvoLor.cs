@@ -66,8 +66,12 @@ namespace SelviDex
 				if (subKeyObj != null) {
 					// A registered path that fails to load raises an exception, which is logged
 					// and gives false. A missing value gives null.
-					objAssembly = Assembly.LoadFrom((string)subKeyObj.GetValue(pAppKey));
-					subKeyObj.Close();
+					try {
+						objAssembly = Assembly.LoadFrom((string)subKeyObj.GetValue(pAppKey));
+					}
+					finally {
+						subKeyObj.Close();
+					}
 				}
 				return (objAssembly != null);
 			}
@@ -136,8 +140,13 @@ namespace SelviDex
 				PushbuttonPub.log.Begin($"{ "SDK"}.{"APlugin"}.CreatePlugin()");
 				IBBRegistryKey subKeyObj = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(PLUGINS_PLUGIN_REG_KEY);
 				if (subKeyObj != null) {
-					string pluginPath = (string)subKeyObj.GetValue(pAppKey);
-					objAssembly = Assembly.LoadFrom(pluginPath);
+					try {
+						string pluginPath = (string)subKeyObj.GetValue(pAppKey);
+						objAssembly = Assembly.LoadFrom(pluginPath);
+					}
+					finally {
+						subKeyObj.Close();
+					}
 				}
 
 				// only load AutoCAD 2012..whose app key is the Revision number
@@ -1223,7 +1232,15 @@ namespace SelviDex
 						IBBRegistryKey subKeyObj = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(REVU_INSTALL_KEY);
 						// A missing install key makes subKeyObj null. The exception is logged and
 						// null is returned, which leaves resolution to other handlers.
-						string revuPath = Path.Combine(string.Format("{0}", subKeyObj.GetValue(INSTALL_FOLDER)), REVU_SUB_FOLDER);
+						string revuPath;
+						try
+						{
+							revuPath = Path.Combine(string.Format("{0}", subKeyObj.GetValue(INSTALL_FOLDER)), REVU_SUB_FOLDER);
+						}
+						finally
+						{
+							subKeyObj?.Close();
+						}
 
 						var fileFullPath = Path.Combine(revuPath, fileNamePlusExtension);
 						assemb = File.Exists(fileFullPath) ? Assembly.LoadFrom(fileFullPath) : null;
@@ -1247,8 +1264,8 @@ namespace SelviDex
 				// The owner is matched through WMI by process ID. A failure or missing owner gives
 				// "NO OWNER", which never equals a real account name.
 				string query = "Select * From Win32_Process Where ProcessID = " + processId;
-				ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-				ManagementObjectCollection processList = searcher.Get();
+				using ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+				using ManagementObjectCollection processList = searcher.Get();
 
 				foreach (ManagementObject obj in processList)
 				{
