@@ -152,9 +152,17 @@ namespace SelviDex
             }
             else
             {
-                // A stored double or other non-int type throws InvalidCastException here, because
-                // this branch is outside the try block.
-                result = (int)o;
+                // A stored double or other non-int type is converted; a value that cannot be
+                // converted is logged and gives 0.
+                try
+                {
+                    result = Convert.ToInt32(o);
+                }
+                catch (Exception ex)
+                {
+                    PushbuttonPub.log.Err("SDK.DataHash.GetInt()", "key = " + key, ex);
+                    result = 0;
+                }
             }
 
             return result;
@@ -201,9 +209,16 @@ namespace SelviDex
             }
             else
             {
-                // A boxed int cannot be unboxed as double, so a stored int throws here, outside
-                // the try block.
-                result = (double)o;
+                // A stored int or other numeric type is converted; a value that cannot be
+                // converted is logged and gives 0.0.
+                try
+                {
+                    result = Convert.ToDouble(o);
+                }
+                catch (Exception ex)
+                {
+                    PushbuttonPub.log.Err("SDK.DataHash.GetDouble()", "key = " + key, ex);
+                }
             }
 
             return result;
@@ -460,8 +475,7 @@ namespace SelviDex
                 XmlNode index = pXmlNode.Attributes.GetNamedItem("Index");
                 string i = index.Value;
 
-                // "Index" is added first, so a child element also named "Index" makes the later
-                // Add throw, which aborts the read.
+                // "Index" is added first; a child element also named "Index" replaces it.
                 m_oSettings.Add("Index", i);
 
                 foreach (XmlNode n in pXmlNode.ChildNodes)
@@ -470,8 +484,7 @@ namespace SelviDex
                     // and every value is stored as a string.
                     if (n != null && n.Name != null && n.Name.Length > 0 && n.FirstChild != null)
                     {
-                        // OK because of uniquness of keys.
-                        m_oSettings.Add(n.Name, n.FirstChild.Value);
+                        m_oSettings[n.Name] = n.FirstChild.Value;
                     }
                 }
 
