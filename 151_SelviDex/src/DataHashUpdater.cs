@@ -111,9 +111,8 @@ namespace SelviDex
             // from the snapshot.
             object prev = m_oData.Get(key);
             Func<object, object, bool> comparer = CompareUtilities.GetComparer(newValue);
-            // comparer is null for types without a comparer and throws here; the method relies on
-            // only comparable types being passed.
-            bool changed = !comparer(prev, newValue);
+            // comparer is null for types without a comparer; such values are always written.
+            bool changed = comparer == null || !comparer(prev, newValue);
 
             // Check to see if we should update.
             if ((prev == null && newValue != null) || changed)
