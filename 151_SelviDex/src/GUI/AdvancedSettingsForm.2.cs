@@ -995,7 +995,7 @@ namespace SelviDex.GUI
 				comboBoxImageAliasGraphics.SelectedIndex = 2;
 
 				checkBoxLineMerge.Checked = false;
-				comboBoxBlendMode.Text = "Darken";
+				comboBoxBlendMode.Text = CoreLoc.Translated.BlendMode4Darken;
 				comboBoxBlendAlpha.SelectedIndex = 9;
 			}
 			catch (Exception ex)
@@ -1143,9 +1143,9 @@ namespace SelviDex.GUI
 					}
 				}
 			}
-			// With no matching ID the first depth is selected. This relies on the combo holding at
+			// With no matching ID the first depth is selected, provided the combo holds at
 			// least one depth.
-			if (comboBoxColorSettings.Text.Length == 0)
+			if (comboBoxColorSettings.Text.Length == 0 && comboBoxColorSettings.Items.Count > 0)
 			{
 				comboBoxColorSettings.SelectedIndex = 0;
 			}
