@@ -973,7 +973,7 @@ namespace SelviDex.GUI
                 comboBoxImageAliasText.SelectedIndex = 2;
                 comboBoxImageAliasGraphics.SelectedIndex = 2;
                 checkBoxLineMerge.Checked = false;
-                comboBoxBlendMode.Text = "Darken";
+                comboBoxBlendMode.SelectedIndex = 4;
                 // Index 9 is stored as alpha 1.0.
                 comboBoxBlendAlpha.SelectedIndex = 9;
             }
