@@ -204,6 +204,14 @@ namespace SelviDex.GUI.Express
                     return;
                 }
 
+                int iSmtpPort;
+                if (!int.TryParse(this.textBoxPort.Text, out iSmtpPort) || iSmtpPort < 1 || iSmtpPort > 65535)
+                {
+                    this.DialogResult = DialogResult.None;
+                    PushbuttonPub.MsgBox(this.Handle, CoreLoc.Translated.MSG_ERR_SMTP_SETTINGS);
+                    return;
+                }
+
                 if (this.checkBoxRequiresAuthentication.Checked && (this.textBoxUser.Text == "" || this.textBoxPassword.Text == ""))
                 {
                     this.DialogResult = DialogResult.None;
@@ -218,8 +226,8 @@ namespace SelviDex.GUI.Express
             this.m_sMailServer = this.textBoxServer.Text;
             int iPort;
             // The box accepts only digits, so parsing fails only on empty or overflowing text,
-            // such as "99999999999". The previous port is then kept. No range check is made, so
-            // "70000" is accepted.
+            // such as "99999999999". The previous port is then kept. Outside SMTP mode no range
+            // check is made, so "70000" is accepted.
             if (int.TryParse(this.textBoxPort.Text, out iPort))
                 this.m_iPort = iPort;
             this.m_bAuthenticate = this.checkBoxRequiresAuthentication.Checked;
