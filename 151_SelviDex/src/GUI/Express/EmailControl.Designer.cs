@@ -503,9 +503,11 @@ namespace SelviDex.GUI.Express
 
         private void EmailThruSMTP()
         {
+            MailMessage m = null;
+            SmtpClient client = null;
             try
             {
-                MailMessage m = new MailMessage(m_oConfigEmail.Email, FormatEmailBox(textBoxTo).Replace(';', ','),
+                m = new MailMessage(m_oConfigEmail.Email, FormatEmailBox(textBoxTo).Replace(';', ','),
                     textBoxSubject.Text, textBoxMessage.Text);
                 string cc = FormatEmailBox(textBoxCc).Replace(';', ',');
                 if (cc.Length > 0)
@@ -528,7 +530,7 @@ namespace SelviDex.GUI.Express
                     disposition.ReadDate = System.IO.File.GetLastWriteTime(file);
                     m.Attachments.Add(att);
                 }
-                SmtpClient client = new SmtpClient(m_oConfigEmail.MailServer, m_oConfigEmail.Port);
+                client = new SmtpClient(m_oConfigEmail.MailServer, m_oConfigEmail.Port);
                 if (m_oConfigEmail.AuthenticationRequired)
                 {
                     client.UseDefaultCredentials = false;
@@ -544,6 +546,15 @@ namespace SelviDex.GUI.Express
             catch (Exception aOOM)
             {
                 PushbuttonPub.log.Err("GUI.EmailControl.EmailThruSMTP", null, aOOM);
+                throw;
+            }
+            finally
+            {
+                if (m != null)
+                    m.Dispose();
+                IDisposable oClient = client as IDisposable;
+                if (oClient != null)
+                    oClient.Dispose();
             }
         }
 
@@ -794,24 +805,28 @@ namespace SelviDex.GUI.Express
             {
                 string[] filenames = (string[])m_oAttachments.ToArray(typeof(string));
 
-                ICSharpCode.SharpZipLib.Zip.ZipOutputStream oZipOut = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(
-                    File.Create(pZipFile));
-                oZipOut.SetLevel(9);
-                foreach (string filename in filenames)
+                using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream oZipOut = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(
+                    File.Create(pZipFile)))
                 {
-                    FileStream oFs = File.OpenRead(filename);
-                    byte[] buffer = new byte[oFs.Length];
-                    oFs.Read(buffer, 0, buffer.Length);
-                    ICSharpCode.SharpZipLib.Zip.ZipEntry oEntry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(
-                        Path.GetFileName(filename));
-                    oEntry.DateTime = DateTime.Now;
+                    oZipOut.SetLevel(9);
+                    foreach (string filename in filenames)
+                    {
+                        using (FileStream oFs = File.OpenRead(filename))
+                        {
+                            byte[] buffer = new byte[oFs.Length];
+                            oFs.Read(buffer, 0, buffer.Length);
+                            ICSharpCode.SharpZipLib.Zip.ZipEntry oEntry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(
+                                Path.GetFileName(filename));
+                            oEntry.DateTime = DateTime.Now;
 
-                    oFs.Close();
-                    oZipOut.PutNextEntry(oEntry);
-                    oZipOut.Write(buffer, 0, buffer.Length);
+                            oFs.Close();
+                            oZipOut.PutNextEntry(oEntry);
+                            oZipOut.Write(buffer, 0, buffer.Length);
+                        }
+                    }
+                    oZipOut.Finish();
+                    oZipOut.Close();
                 }
-                oZipOut.Finish();
-                oZipOut.Close();
             }
             catch (Exception aZIP)
             {
@@ -1301,8 +1316,6 @@ namespace SelviDex.GUI.Express
                     if (m_sZipName != null)
                     {
                         MakeZip(m_sZipName);
-                        m_oAttachments.Clear();
-                        m_oAttachments.Add(m_sZipName);
                     }
                 }
 
@@ -1318,7 +1331,15 @@ namespace SelviDex.GUI.Express
                     m_oIpc = null;
                 }
             }
-            catch (Exception) { }
+            catch (Exception aOS)
+            {
+                PushbuttonPub.log.Err("GUI.EmailControl.OnSubmit", null, aOS);
+                if (m_oIpc != null)
+                {
+                    m_oIpc.End();
+                    m_oIpc = null;
+                }
+            }
         }
 
         public bool Cancel(System.IntPtr pHwnd, bool pError)
