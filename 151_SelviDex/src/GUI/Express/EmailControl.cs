@@ -6,6 +6,7 @@ using System.Drawing;
 using System.IO;
 using System.Net.Mail;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -414,7 +415,7 @@ public class EmailControl : UserControl, IBbExpressPanel
     {
         try
         {
-            MailMessage email = new MailMessage(m_oConfigEmail.Email, FormatEmailBox(textBoxTo).Replace(';', ','), textBoxSubject.Text, textBoxMessage.Text);
+            using MailMessage email = new MailMessage(m_oConfigEmail.Email, FormatEmailBox(textBoxTo).Replace(';', ','), textBoxSubject.Text, textBoxMessage.Text);
 
             // cc
             string ccConcat = FormatEmailBox(textBoxCc).Replace(';', ',');
@@ -456,7 +457,7 @@ public class EmailControl : UserControl, IBbExpressPanel
             }
 
             // set the smtp server
-            SmtpMail mailer = new SmtpMail(m_oConfigEmail.MailServer, m_oConfigEmail.Port);
+            using SmtpMail mailer = new SmtpMail(m_oConfigEmail.MailServer, m_oConfigEmail.Port);
 
             if (m_oConfigEmail.AuthenticationRequired)
             {
@@ -683,6 +684,13 @@ public class EmailControl : UserControl, IBbExpressPanel
         }
         finally
         {
+            ReleaseCom(attachment);
+            ReleaseCom(attachments);
+            ReleaseCom(recipient);
+            ReleaseCom(recpts);
+            ReleaseCom(newOutlookMsg);
+            ReleaseCom(nameSpace);
+            ReleaseCom(outlookApp);
             // no more init values.. reinit in case of required re-run
             attachment = null;
             attachments = null;
@@ -691,6 +699,14 @@ public class EmailControl : UserControl, IBbExpressPanel
             newOutlookMsg = null;
             recpts = null;
             recipient = null;
+        }
+    }
+
+    private static void ReleaseCom(object o)
+    {
+        if (o != null && Marshal.IsComObject(o))
+        {
+            Marshal.ReleaseComObject(o);
         }
     }
 
@@ -715,14 +731,14 @@ public class EmailControl : UserControl, IBbExpressPanel
         {
             string[] aryFile = (string[])m_oAttachments.ToArray(typeof(string));
 
-            ZipOutputStream pack = new ZipOutputStream(File.Create(pZipFile));
+            using ZipOutputStream pack = new ZipOutputStream(File.Create(pZipFile));
             // Level 9 is the highest compression level. Entries take the current time, not the
             // file's time.
             pack.SetLevel(9);
 
             foreach (string szFile in aryFile)
             {
-                FileStream fin = File.OpenRead(szFile);
+                using FileStream fin = File.OpenRead(szFile);
                 byte[] buffer = new byte[fin.Length];
                 fin.Read(buffer, 0, buffer.Length);
 
@@ -966,7 +982,7 @@ public class EmailControl : UserControl, IBbExpressPanel
                 File.Delete(szOut);
             }
 
-            XmlTextWriter xmlOut = new XmlTextWriter(new StreamWriter(szOut, false, Encoding.UTF8));
+            using XmlTextWriter xmlOut = new XmlTextWriter(new StreamWriter(szOut, false, Encoding.UTF8));
             xmlOut.Formatting = Formatting.Indented;
             xmlOut.Indentation = 2;
             xmlOut.WriteStartDocument();
@@ -1311,6 +1327,7 @@ public class EmailControl : UserControl, IBbExpressPanel
 
     public bool Submit(IntPtr pHwnd)
     {
+        m_sZipName = null;
         if (this.checkBoxZip.Checked)
         {
             // A zip name is asked for only when there are user attachments or plot output to pack.
@@ -1348,6 +1365,7 @@ public class EmailControl : UserControl, IBbExpressPanel
     public void OnSubmit(Object status)
     {
         m_oIpc = (IProgressCallback)status;
+        ArrayList userAttachments = new ArrayList(m_oAttachments);
         try
         {
             m_oIpc.Begin(0, 100);
@@ -1371,8 +1389,6 @@ public class EmailControl : UserControl, IBbExpressPanel
                 if (this.m_sZipName != null)
                 {
                     MakeZip(this.m_sZipName);
-                    m_oAttachments.Clear();
-                    m_oAttachments.Add(m_sZipName);
                 }
             }
 
@@ -1390,8 +1406,18 @@ public class EmailControl : UserControl, IBbExpressPanel
                 m_oIpc = null;
             }
         }
-        catch (Exception)
+        catch (Exception pinched)
         {
+            PushbuttonPub.log.Err("GUI.EmailControl.OnSubmit", null, pinched);
+            if (m_oIpc != null)
+            {
+                m_oIpc.End();
+                m_oIpc = null;
+            }
+        }
+        finally
+        {
+            m_oAttachments = userAttachments;
         }
     }
 
