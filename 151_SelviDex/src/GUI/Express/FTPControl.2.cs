@@ -360,14 +360,16 @@ namespace SelviDex.GUI.Express
 
         private void SerializeIn()
         {
+            TextReader _TextReader = null;
             try
             {
                 treeViewFTP.Nodes.Clear();
+                comboBoxServerName.Items.Clear();
                 string[] sServerFiles = Directory.GetFiles(m_sTemplateFolder, "*.xml");
 
                 foreach (string sServerFile in sServerFiles)
                 {
-                    TextReader _TextReader = new StreamReader(sServerFile, Encoding.UTF8);
+                    _TextReader = new StreamReader(sServerFile, Encoding.UTF8);
                     XmlTextReader _XmlTextReader = new XmlTextReader(_TextReader);
                     // With no resolver, a DTD or external entity named in a server file is not
                     // fetched while loading.
@@ -390,8 +392,6 @@ namespace SelviDex.GUI.Express
                         // which writes it unencoded. Project fields are URL-encoded on write and
                         // decoded here.
                         pServerNode.Name = (pNode != null && pNode.FirstChild != null) ? pNode.FirstChild.Value : "";
-
-                        comboBoxServerName.Items.Add(pServerNode);
 
                         // Each server file must be named after the server's name element.
                         // SerializeOut and the delete paths build the path from that name, so a
@@ -454,6 +454,7 @@ namespace SelviDex.GUI.Express
 
                             pServerNode.Nodes.Add(pProject);
                         }
+                        comboBoxServerName.Items.Add(pServerNode);
                         treeViewFTP.Nodes.Add(pServerNode);
                     }
 
@@ -469,6 +470,10 @@ namespace SelviDex.GUI.Express
             }
             catch (Exception e)
             {
+                if (_TextReader != null)
+                {
+                    _TextReader.Close();
+                }
                 m_oLog.Err("GUI.FTPControl.SerializeIn", null, e);
             }
         }
@@ -825,8 +830,8 @@ namespace SelviDex.GUI.Express
                                 m_bProcessingLogic = false;
                                 return;                                
                             }
-                            treeViewFTP_AfterSelect(null, null);
                             m_bProcessingLogic = false;
+                            treeViewFTP_AfterSelect(null, null);
                             return;                            
                         }
                         break;
@@ -846,6 +851,7 @@ namespace SelviDex.GUI.Express
                                 // send to New Project mode
                                 m_oState = FTPStateMachine.NewProject;
                                 FTPLogic();
+                                SerializeOut();
                                 m_bProcessingLogic = false;
                                 return;                                
                             }
@@ -1163,6 +1169,7 @@ namespace SelviDex.GUI.Express
                     if ((comboBoxProjectName.Text != null) && (comboBoxProjectName.Text != ""))
                     {
                         m_oCurrentProject.Name = comboBoxProjectName.Text;
+                        m_oCurrentServer.Modified = true;
                     }
                     comboBoxProjectName.Items.Add(m_oCurrentProject);
                 }
@@ -1788,6 +1795,7 @@ namespace SelviDex.GUI.Express
                     // is stored per user under CurrentUser.
                     IBBRegistryKey key = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(sKey);
                     String pFTPMonitor  = (String)key.GetValue(KEY_FTP_CLIENT);
+                    key.Close();
 
                     Process p = new Process();
                     p.StartInfo.FileName = pFTPMonitor;
@@ -1961,6 +1969,7 @@ namespace SelviDex.GUI.Express
                 if (pItem.Name == pServerName)
                 {
                     m_oCurrentServer = pItem;
+                    m_oCurrentProject = null;
                     m_oState = FTPStateMachine.SelectServer;
                     FTPLogic();
                     return pItem;
