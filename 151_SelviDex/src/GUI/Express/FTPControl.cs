@@ -256,12 +256,13 @@ namespace SelviDex.GUI.Express
 			try
 			{
 				treeViewFTP.Nodes.Clear();
+				comboBoxServerName.Items.Clear();
 
 				string[] pFiles = Directory.GetFiles(m_sTemplateFolder, "*.xml");
 				foreach( string pFile in pFiles )
 				{
 					TextReader oTr = new StreamReader(pFile, Encoding.UTF8);
-					XmlTextReader oReader = new XmlTextReader(oTr);
+					using XmlTextReader oReader = new XmlTextReader(oTr);
 					// DTDs are refused. A template with a DOCTYPE throws while loading and ends
 					// the loop through the outer catch.
 					oReader.DtdProcessing = DtdProcessing.Prohibit;
@@ -279,7 +280,6 @@ namespace SelviDex.GUI.Express
 						
 						oNode = oRootNode.SelectSingleNode("name");
 						oServer.Name = (oNode != null ? oNode.FirstChild != null ? oNode.FirstChild.Value : "" : "");
-						comboBoxServerName.Items.Add(oServer);
 
 						//validate file and server name
 						if(oServer.Name != Path.GetFileNameWithoutExtension(pFile))
@@ -342,6 +342,7 @@ namespace SelviDex.GUI.Express
 							
 							oServer.Nodes.Add(oNewProject);
 						}
+						comboBoxServerName.Items.Add(oServer);
 						treeViewFTP.Nodes.Add(oServer);
 					}
 					oReader.Close();
@@ -379,7 +380,7 @@ namespace SelviDex.GUI.Express
 							File.Delete(sFileName);
 						}
 
-						XmlTextWriter oWriter = new XmlTextWriter(sFileName, Encoding.UTF8);
+						using XmlTextWriter oWriter = new XmlTextWriter(sFileName, Encoding.UTF8);
 						oWriter.Formatting = System.Xml.Formatting.Indented;
 						oWriter.Indentation = 2;
 						
@@ -548,7 +549,8 @@ namespace SelviDex.GUI.Express
 					treeViewFTP.SelectedNode	= null;
 					treeViewFTP.TabStop			= true;
 
-					OnButtonValid(true);
+					if(OnButtonValid != null)
+						OnButtonValid(true);
 					break;
 				}
 				case FTPStateMachine.SelectServer:
@@ -694,7 +696,10 @@ namespace SelviDex.GUI.Express
 						}
 						else
 						{
-							treeViewFTP_AfterSelect(null, null);
+							m_oCurrentServer = (Server)treeViewFTP.Nodes[0];
+							m_oCurrentProject = null;
+							m_oState = FTPStateMachine.SelectServer;
+							FTPLogic();
 							this.m_bProcessingLogic = false;
 						}
 					}
@@ -711,6 +716,7 @@ namespace SelviDex.GUI.Express
 						{
 							m_oState = FTPStateMachine.NewProject;
 							FTPLogic();
+							SerializeOut();
 							this.m_bProcessingLogic = false;
 						}
 						else
@@ -890,6 +896,13 @@ namespace SelviDex.GUI.Express
 				return;
 			}
 
+			int iPort;
+			if(!int.TryParse(textBoxPort.Text, out iPort))
+			{
+				PushbuttonPub.MsgBox(this.ParentForm.Handle, CoreLoc.Translated.MSG_ERR_FTP_INVALID_SERVER_INFO);
+				return;
+			}
+
 			string sValidateName = comboBoxServerName.Text;
 			// These characters cannot appear in a Windows file name, and the server name becomes
 			// the template file name.
@@ -967,11 +980,9 @@ namespace SelviDex.GUI.Express
 				m_oCurrentServer.Modified = true;
 			}
 
-			// The KeyPress filter lets only digits and backspace through, and the empty case is
-			// rejected above.
-			if(m_oCurrentServer.Port != int.Parse(textBoxPort.Text))
+			if(m_oCurrentServer.Port != iPort)
 			{
-				m_oCurrentServer.Port = int.Parse(textBoxPort.Text);
+				m_oCurrentServer.Port = iPort;
 				m_oCurrentServer.Modified = true;
 			}
 
@@ -1216,8 +1227,9 @@ namespace SelviDex.GUI.Express
 						
 						if(oResult == DialogResult.Yes)
 						{
-							// DeleteServer acts on m_oCurrentServer, which AfterSelect set when
-							// this node was selected.
+							// DeleteServer acts on m_oCurrentServer, which is set here to the
+							// selected node.
+							m_oCurrentServer = oServer;
 							m_oState = FTPStateMachine.DeleteServer;
 							FTPLogic();
 						}
@@ -1231,8 +1243,10 @@ namespace SelviDex.GUI.Express
 						DialogResult oResult = MessageBox.Show(this, string.Format(CoreLoc.Translated.FTPQuestionAreYouSurePermDelete, oProject.Name, oServer.Name), CoreLoc.Translated.FTPQuestionDeleteTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 						if(oResult == DialogResult.Yes)
 						{
-							// DeleteProject acts on the current project and server set by the
-							// earlier selection.
+							// DeleteProject acts on the current project and server, which are set
+							// here to the selected node and its parent.
+							m_oCurrentProject = oProject;
+							m_oCurrentServer = oServer;
 							m_oState = FTPStateMachine.DeleteProject;
 							FTPLogic();
 						}
@@ -1528,7 +1542,7 @@ namespace SelviDex.GUI.Express
 			buttonProjectSave_Click(null, null);
 			if(m_oCurrentServer == null || m_oCurrentProject == null)
 			{
-				((System.Windows.Forms.Form)this.Parent).DialogResult = System.Windows.Forms.DialogResult.None;
+				this.ParentForm.DialogResult = System.Windows.Forms.DialogResult.None;
 			}
 		}
 
@@ -1652,6 +1666,7 @@ namespace SelviDex.GUI.Express
 					// absent, the exception that follows is caught below and false is returned.
 					IBBRegistryKey rk = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(strRegistry);
 					String strFTPTransferApp = (String)rk.GetValue(KEY_FTP_CLIENT);
+					rk.Close();
 
 					System.Diagnostics.Process proc = new System.Diagnostics.Process();
 					proc.StartInfo.FileName = strFTPTransferApp;
@@ -1812,6 +1827,8 @@ namespace SelviDex.GUI.Express
 				if(oServer.Name == pServerName)
 				{
 					m_oCurrentServer = oServer;
+					if(m_oCurrentProject != null && m_oCurrentProject.Parent != oServer)
+						m_oCurrentProject = null;
 					m_oState = FTPStateMachine.SelectServer;
 					FTPLogic();
 					return oServer;
