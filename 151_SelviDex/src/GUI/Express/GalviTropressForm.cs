@@ -205,16 +205,16 @@ public class GalviTropressForm : Form
                                 + System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss");
 
                             if (!Directory.Exists(dir)) Directory.CreateDirectory(dir);
-                            ZipInputStream zfin = new ZipInputStream(File.OpenRead(s));
+                            using ZipInputStream zfin = new ZipInputStream(File.OpenRead(s));
                             ZipEntry entry;
                             while ((entry = zfin.GetNextEntry()) != null)
                             {
                                 // Folder parts of entry names are dropped, so same-named entries
                                 // from different folders overwrite each other.
                                 string outpath = Path.Combine(dir, Path.GetFileName(entry.Name));
-                                if (outpath != string.Empty)
+                                if (Path.GetFileName(entry.Name) != string.Empty)
                                 {
-                                    FileStream fout = File.Create(outpath);
+                                    using FileStream fout = File.Create(outpath);
                                     int size = 2048;
                                     byte[] data = new byte[2048];
                                     // Copies the current entry in 2048-byte chunks until Read
@@ -255,10 +255,12 @@ public class GalviTropressForm : Form
 
                             // load image
                             FileStream fs = new FileStream(image, FileMode.Open, FileAccess.Read, FileShare.Read);
-                            Image a = Image.FromStream(fs);
+                            Image a;
+                            try { a = Image.FromStream(fs); }
+                            catch { fs.Close(); throw; }
                             // Image.FromStream needs its stream for the image's lifetime; the
                             // clone does not, so the stream can be closed and the file deleted.
-                            this.LoadButton((Image)a.Clone(), pIndex);
+                            Image icon = (Image)a.Clone();
                             a.Dispose(); a = null;
                             fs.Close(); fs = null;
 
@@ -280,13 +282,14 @@ public class GalviTropressForm : Form
                             custon.Description = description;
                             custon.OnButtonValid += new OnButtonValidDelegate(OnButtonValid);
                             custon.OnSend += new OnSendDelegate(OnSend);
+                            this.LoadButton(icon, pIndex);
                             m_oPanelList.Add(custon);
-                            File.Delete(image);
-                            File.Delete(manifest);
-                            Directory.Delete(dir);
                             // Advanced only after the panel is appended, so the next icon's Tag
                             // matches the next list position.
                             pIndex++;
+                            File.Delete(image);
+                            File.Delete(manifest);
+                            Directory.Delete(dir);
                         }
                         catch (Exception ex)
                         {
