@@ -279,6 +279,7 @@ namespace SelviDex.GUI
                                     else
                                     {
                                         bShouldShowDefaults = true;
+                                        iresult = DialogResult.Retry;
                                     }
                                 }
                             }
