@@ -333,7 +333,7 @@ namespace SelviDex.GUI
         lock (log)
         {
 
-          Process p = new Process();
+          using Process p = new Process();
           p.StartInfo.FileName = "notepad.exe";
           p.StartInfo.Arguments = log.OpenLogFilePath;
           p.StartInfo.UseShellExecute = true;
