@@ -394,6 +394,8 @@ namespace SelviDex.GUI
                     // they can appear off of the bottom of the form if the GUI
                     // is shrunk.
                     this.buttonCreatePDF.Top = (int)(this.buttonCreatePDF.Top * dHeightRatio);
+                    this.buttonImport.Top = (int)(this.buttonImport.Top * dHeightRatio);
+                    this.buttonExport.Top = (int)(this.buttonExport.Top * dHeightRatio);
                     this.buttonOK.Top = (int)(this.buttonOK.Top * dHeightRatio);
                     this.buttonCancel.Top = (int)(this.buttonCancel.Top * dHeightRatio);
                     this.buttonHelp.Top = (int)(this.buttonHelp.Top * dHeightRatio);
