@@ -304,7 +304,7 @@ namespace SelviDex.GUI
 				this.buttonCancel.Top = this.m_oResizedButtonTop + (this.tabControl1.RowCount - 1) * ROW_HEIGHT;
 				this.buttonHelp.Top = this.m_oResizedButtonTop + (this.tabControl1.RowCount - 1) * ROW_HEIGHT;
 
-				this.m_bSelfTriggeredRefresh = true;
+				this.m_bSelfTriggeredRefresh = false;
 			}
 			SetHelpContextID();
 		}
@@ -341,14 +341,14 @@ namespace SelviDex.GUI
 			int oldW = tabControl1.Width;
 			int oldH = tabControl1.Height;
 
-			tabControl1.Width = (int)(this.tabControl1.Width * fWidthRatio);
-			tabControl1.Height = (int)(this.tabControl1.Height * fHeightRatio);
+			tabControl1.Width = (int)(this.m_oOriginalTabSize.Width * fWidthRatio);
+			tabControl1.Height = (int)(this.m_oOriginalTabSize.Height * fHeightRatio);
 			if (this.tabControl1.RowCount > 1)
 			{
-				buttonCreatePDF.Top = (int)(buttonCreatePDF.Top * fHeightRatio);
-				buttonOK.Top = (int)(buttonOK.Top * fHeightRatio);
-				buttonCancel.Top = (int)(buttonCancel.Top * fHeightRatio);
-				buttonHelp.Top = (int)(buttonHelp.Top * fHeightRatio);
+				buttonCreatePDF.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
+				buttonOK.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
+				buttonCancel.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
+				buttonHelp.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
 				this.m_oResizedWindowSize = Size;
 				this.m_oResizedTabSize = tabControl1.Size;
 				this.m_oResizedButtonTop = buttonCreatePDF.Top;
