@@ -99,7 +99,7 @@ namespace SelviDex.GUI
 
             // Only in single-document mode is the chosen name also applied to the active
             // document's own page setup.
-            if (m_oPlugin.IntersectedPageSetup == null)
+            if (m_oPlugin.IntersectedPageSetup == null && pComboBox.SelectedIndex != -1)
             {
                 ANativeDoc oActiveDoc = m_oPlugin.GetActiveDoc();
                 oActiveDoc.PageSetup.Update(oActiveDoc, ((PageSetupListItem)pComboBox.SelectedItem).Name);
@@ -350,9 +350,9 @@ namespace SelviDex.GUI
                         oIntersectedPageSetup.Intersect(oActiveDoc.PageSetup);
 
                         PageSetup = oIntersectedPageSetup;
-                        PageSetup.PageSetupInfo = pageSetupInfo;
-
                         m_oPlugin.IntersectedPageSetup = oIntersectedPageSetup;
+
+                        PageSetup.PageSetupInfo = pageSetupInfo;
                     }
                 }
                 else
