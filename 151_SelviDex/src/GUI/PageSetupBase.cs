@@ -92,7 +92,7 @@ namespace SelviDex.GUI
             }
 
             // Only in single-document mode is the active document's page setup updated by name.
-            if (m_oPlugin.IntersectedPageSetup == null)
+            if (m_oPlugin.IntersectedPageSetup == null && pComboBox.SelectedIndex != -1)
             {
                 var nativeDoc = this.m_oPlugin.GetActiveDoc();
                 nativeDoc.PageSetup.Update(nativeDoc, ((PageSetupListItem)pComboBox.SelectedItem).Name);
@@ -297,7 +297,7 @@ namespace SelviDex.GUI
                     {
                         oPageSetup.Intersect(nativeDoc.PageSetup);
                         this.PageSetup = oPageSetup;
-                        PageSetup.PageSetupInfo = pageSetupInfo;
+                        oPageSetup.PageSetupInfo = pageSetupInfo;
                         m_oPlugin.IntersectedPageSetup = oPageSetup;
                     }
                 }
