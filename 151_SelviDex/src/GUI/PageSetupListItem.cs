@@ -93,7 +93,7 @@ namespace SelviDex.GUI
 
 		public override int GetHashCode()
 		{	
-			return base.GetHashCode();
+			return (null != m_sName) ? m_sName.GetHashCode() : 0;
 		}
 
 		public override string ToString()
