@@ -446,7 +446,11 @@ namespace SelviDex.GUI
 				
 				// Only global presets are removed, so the two fixed rows keep rows 0 and 1.
 				if( selItem.PageSetupType == pbPageSetupTypeEnu.pbGlobalPageSetup)
+				{
 					listBoxPageSetups.Items.Remove( selItem);
+					for( int i=2; i<listBoxPageSetups.Items.Count; i++)
+						((PageSetupListItem)listBoxPageSetups.Items[i]).Index = i - 2;
+				}
 			}
 			catch(Exception ex)
 			{
@@ -503,6 +507,9 @@ namespace SelviDex.GUI
 		/// </summary>
 		private bool ValidateNameDuplicate ( string pName)
 		{
+			if( pName.ToLower() == "native")
+				return false;
+
 			foreach( PageSetupListItem item in listBoxPageSetups.Items)
 			{
 				if( item.Name.ToLower() == pName.ToLower())
