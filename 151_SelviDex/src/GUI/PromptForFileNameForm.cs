@@ -163,9 +163,12 @@ namespace SelviDex.GUI
 				{
 					// The file is created and deleted at once, only to prove the name works in
 					// this folder.
-					System.IO.FileStream oFS = System.IO.File.Create(fname);
-					oFS.Close();
-					System.IO.File.Delete(fname);
+					if(!System.IO.File.Exists(fname))
+					{
+						System.IO.FileStream oFS = System.IO.File.Create(fname);
+						oFS.Close();
+						System.IO.File.Delete(fname);
+					}
 				}
 				else
 				{
