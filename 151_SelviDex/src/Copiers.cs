@@ -56,7 +56,7 @@ namespace SelviDex
         static Copiers()
         {
             // This table is the only place that decides which reference types survive a deep copy;
-            // HashSet is not registered, so neutral-key sets copy as null.
+            // HashSet is not registered, so a HashSet copies as null.
             m_oCopiers.Add(typeof(SupportedFileType), CopySupportedFileType);
             m_oCopiers.Add(typeof(SupporedColorDepth), CopySupportedColorDepth);
             m_oCopiers.Add(typeof(string), CopyString);

@@ -39,8 +39,7 @@ namespace SelviDex
         public HashSet<string> NeutralSettings
         {
             get { return m_oNeutralSettings; }
-            // A null value makes IsNeutral throw; DeepCopy from the base copiers can produce one
-            // because HashSet is not registered.
+            // A null value makes IsNeutral throw.
             set { m_oNeutralSettings = value; }
         }
 
@@ -175,9 +174,9 @@ namespace SelviDex
         public new IntersectedDataHash DeepCopy()
         {
             IntersectedDataHash deepCopy = new IntersectedDataHash();
-            // HashSet has no registered copier, so the copied neutral set is null and IsNeutral on
-            // the copy throws.
-            deepCopy.m_oNeutralSettings = CopyUtilities.DeepCopy(this.m_oNeutralSettings);
+            // HashSet has no registered copier, so the neutral set is copied directly with its comparer.
+            deepCopy.m_oNeutralSettings = this.m_oNeutralSettings == null ? null
+                : new HashSet<string>(this.m_oNeutralSettings, this.m_oNeutralSettings.Comparer);
             deepCopy.m_oSettings = CopyUtilities.DeepCopy(this.m_oSettings);
 
             return deepCopy;
