@@ -92,6 +92,7 @@ namespace SelviDex
                 Set(PAPER_WIDTH, pMedia.Width);
                 Set(LOCALE_MEDIA_NAME, pMedia.LocalName);
                 Set(CANONICAL_MEDIA_NAME, pMedia.MediaName);
+                Media = pMedia;
             }
         }
 
