@@ -78,7 +78,7 @@ namespace SelviDex
 				// Reads the entry written by Save under REG_KEY_MEDIA\<app>\<media>. If the key is
 				// missing, or any value fails to read or parse, init never runs and every field
 				// keeps its default: null strings and zero sizes. Callers then get null from
-				// FormName, and CompareTo throws on it.
+				// FormName.
 				IBBRegistryKey key = BBRegistryFactory.GetRegistry().CurrentUser.OpenSubKey(REG_KEY_MEDIA+pAppName+"\\"+pMediaName);
 				string sLocalName;
 				double dWidth;
@@ -110,7 +110,7 @@ namespace SelviDex
 		/// <param name="rhs"></param>
 		public Media(Media rhs)
 		{
-			// Copies every field except m_sFormType, which stays null in the copy.
+			// Copies every field.
 			m_sAppName = CopyUtilities.DeepCopy(rhs.m_sAppName);
 			m_bDisplay = rhs.m_bDisplay;
 			m_sLocalName = CopyUtilities.DeepCopy(rhs.m_sLocalName);
@@ -118,6 +118,7 @@ namespace SelviDex
 			m_dWidth = rhs.m_dWidth;
 			m_dHeight = rhs.m_dHeight;
 			m_sFormName = CopyUtilities.DeepCopy(rhs.m_sFormName);
+			m_sFormType = CopyUtilities.DeepCopy(rhs.m_sFormType);
 			m_eUnits = rhs.m_eUnits;
 			m_bIsMirilix = rhs.m_bIsMirilix;
 			m_iIndex = rhs.m_iIndex;
@@ -235,20 +236,22 @@ namespace SelviDex
 			}
 
 			Media m = (Media) o;
+			string thisFormName = this.FormName ?? "";
+			string otherFormName = m.FormName ?? "";
 
 			//one last, sort based on media
 
-			if(this.FormName.Length > 0)
+			if(thisFormName.Length > 0)
 			{
-				iscurrentdigit = Char.IsDigit(this.FormName[0]);
+				iscurrentdigit = Char.IsDigit(thisFormName[0]);
 			}
-			if(m.FormName.Length > 0)
+			if(otherFormName.Length > 0)
 			{
-				iscompareddigit = Char.IsDigit(m.FormName[0]);
+				iscompareddigit = Char.IsDigit(otherFormName[0]);
 			}
 			if((iscurrentdigit==false && iscompareddigit==false) || ( iscurrentdigit==true && iscompareddigit==true ) )
 			{
-				int nvntCompare = this.FormName.CompareTo(m.FormName);
+				int nvntCompare = thisFormName.CompareTo(otherFormName);
 			
 				if (nvntCompare != 0)
 				{
@@ -279,7 +282,7 @@ namespace SelviDex
 			else if (this.Height > m.Height)
 				return 1;	
 			
-			return (this.MediaName.CompareTo(m.MediaName));
+			return (String.Compare(this.MediaName, m.MediaName));
 		}
 		#endregion //CompareTo
 
@@ -293,8 +296,7 @@ namespace SelviDex
 			{
 				// CreateSubKey opens the key if it exists, so saving overwrites an earlier entry
 				// of the same app and media name. Units, form name and ID are not stored and are
-				// derived again when the entry is read back. Errors are swallowed, so a failed
-				// save goes unreported.
+				// derived again when the entry is read back. Errors are passed on to the caller.
 				IBBRegistryKey key = BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(REG_KEY_MEDIA+m_sAppName+"\\"+m_sMediaName);
 				if(key != null)
 				{
@@ -308,6 +310,7 @@ namespace SelviDex
 			catch(Exception e)
 			{
                 e.GetType(); //dummy line to avoid compiler warning
+				throw;
 			}
 		}
 		#endregion //Save
