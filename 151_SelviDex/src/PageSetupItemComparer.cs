@@ -19,9 +19,11 @@ namespace SelviDex
 
         public int GetHashCode(PageSetupItem obj)
         {
-            // The hash uses culture-sensitive case, so names that differ only by case can hash
-            // differently and be kept as separate items in hashed collections.
-            return StringComparer.InvariantCulture.GetHashCode(obj.PageSetup + obj.PageSetupFileName);
+            // The hash uses the same comparisons as Equals, so items that Equals reports equal
+            // hash alike in hashed collections.
+            int pageSetupHash = obj.PageSetup == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(obj.PageSetup);
+            int fileNameHash = obj.PageSetupFileName == null ? 0 : StringComparer.CurrentCulture.GetHashCode(obj.PageSetupFileName);
+            return unchecked((pageSetupHash * 31) ^ fileNameHash);
         }
     }
 
