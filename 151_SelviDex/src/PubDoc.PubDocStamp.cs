@@ -57,6 +57,7 @@ namespace SelviDex
 		/// <returns><c>true</c> if successful, otherwise <c>false</c>.</returns>
 		public bool LoadStamp(String pFileName)
 		{
+			Close();
 			m_Stamp = TSAnnotation.LoadFromFile(pFileName);
 			if (m_Stamp == null)
 				return false;
@@ -66,10 +67,10 @@ namespace SelviDex
 			m_Stamp.Location = new Point(0, 0);
 
 			String name = Name;
-			if (!String.IsNullOrEmpty(name))
+			if (!String.IsNullOrEmpty(name) && m_Annotation != null)
 			{
-				// m_Annotation must be set through SetAnnotation before a stamp with a name is
-				// loaded; with the default constructor it is still null here.
+				// The name is copied only when m_Annotation has been set through SetAnnotation;
+				// with the default constructor it is still null here.
 				m_Annotation.SetSubject(name);
 				m_Annotation.SetName(name);
 			}
