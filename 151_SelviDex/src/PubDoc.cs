@@ -266,10 +266,9 @@ namespace SelviDex
                 WinWrapper winWrapper = new WinWrapper(pHWnd);
                 PushbuttonPub.log.Begin("SDK.PubDoc.SaveAs()");
                 // For a bare file name such as "out.pdf", GetDirectoryName returns an empty
-                // string, and CreateDirectory throws on it. The catch below then returns the
-                // initial result without saving.
+                // string, and no directory is created.
                 var targetDir = Path.GetDirectoryName(pFileName);
-                if (!Directory.Exists(targetDir))
+                if (!string.IsNullOrEmpty(targetDir) && !Directory.Exists(targetDir))
                     Directory.CreateDirectory(targetDir);
                 // Once DistilleryDocs is set, saving goes entirely through it, and the engine
                 // document is bypassed for the write.
