@@ -511,6 +511,7 @@ namespace SelviDex
             catch (Exception e)
             {
                 log.Err(null, null, e);
+                ret = pbResult.pbCreateNativeAppPluginFailed;
             }
             finally
             {
@@ -766,6 +767,7 @@ namespace SelviDex
             {
                 IBBRegistryKey regKey = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(PLUGINS_REG_KEY);
                 string installFolder = (string)regKey.GetValue("InstallFolder");
+                regKey.Close();
                 return installFolder;
             }
             catch (Exception)
