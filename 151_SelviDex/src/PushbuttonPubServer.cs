@@ -70,7 +70,15 @@ namespace SelviDex
                 }
                 catch (Exception e)
                 {
-                    e.ToString();
+                    PushbuttonPub.log.Err(CLASSNAME, "CreateServer", e);
+                    if (httpChannel == null)
+                        return;
+                    // A channel of that name is already registered (an earlier call in this
+                    // process): the new one stops listening and the registered one is published.
+                    httpChannel.StopListening(null);
+                    httpChannel = ChannelServices.GetChannel(httpChannel.ChannelName) as HttpChannel;
+                    if (httpChannel == null)
+                        return;
                 }
 
                 RemotingConfiguration.RegisterWellKnownServiceType
@@ -103,6 +111,7 @@ namespace SelviDex
                 {
                     //This prevents the sta client side remoting error (WSAENOTSOCK) for apps with multiple pbpub children (like Maya/Max)
                     PushbuttonPub.log.Log("PushbuttonPubServer.BroadcastPub", "No Remoting.");
+                    regKey.Close();
                     return;
                 }
                 //Remove registry entry so no more messing messages would be sent to this app.
@@ -124,6 +133,7 @@ namespace SelviDex
                 catch (RemotingException)
                 {
                     //Probably means that the channel is already registered.
+                    ((HttpChannel)httpChannel).StopListening(null);
                 }
 
                 if (pPubServer == null)
