@@ -56,7 +56,8 @@ namespace SelviDex
 
         public X509Store X509StoreInstance { get; private set; }
 
-        public X509Certificate2Collection Certificates { get; set; }
+        private X509Certificate2Collection _certificates;
+        public X509Certificate2Collection Certificates { get { return _certificates ?? X509StoreInstance.Certificates; } set { _certificates = value; } }
         public StoreLocation Location { get { return X509StoreInstance.Location; } }
         public IntPtr StoreHandle { get { return X509StoreInstance.StoreHandle; } }
         public string Name { get { return X509StoreInstance.Name; } }
