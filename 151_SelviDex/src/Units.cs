@@ -65,8 +65,8 @@ namespace SelviDex
                 if (m_eUnit != value)
                 {
                     // The event is raised before the field changes, so handlers still see the old
-                    // unit; with no handler attached this throws a NullReferenceException.
-                    OnUnitsChanged(value);
+                    // unit; with no handler attached no event is raised.
+                    if (OnUnitsChanged != null) OnUnitsChanged(value);
                     m_eUnit = value;
                 }
             }
