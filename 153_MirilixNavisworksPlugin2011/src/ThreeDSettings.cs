@@ -244,6 +244,13 @@ namespace Mirilix.NavisworksPlugin2011
                 oPBPDFNavisworksSettingsKey.SetValue("3DLandscape", sValue);
 
                 sValue = "0";
+                if (this.RemoveCharacters)
+                {
+                    sValue = "1";
+                }
+                oPBPDFNavisworksSettingsKey.SetValue("3DRemoveCharacters", sValue);
+
+                sValue = "0";
                 if (this.ShowInViewer)
                 {
                     sValue = "1";
