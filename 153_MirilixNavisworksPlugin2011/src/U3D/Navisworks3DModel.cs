@@ -156,7 +156,10 @@ namespace Mirilix.NavisworksPlugin2011.U3D
                 file.NodePalette.Add(category.Name, group);
             }
 
-            ((FormProgress)m_oCallback).SetText(Mirilix.NavisworksPlugin2011.Properties.Resources.strAllCategoriesGenerated);
+            if (m_oCallback != null)
+            {
+                ((FormProgress)m_oCallback).SetText(Mirilix.NavisworksPlugin2011.Properties.Resources.strAllCategoriesGenerated);
+            }
             
             result = Generate3DObjects(file, validElements);
             if (!result)
@@ -164,7 +167,10 @@ namespace Mirilix.NavisworksPlugin2011.U3D
                 return false;
             }
 
-            ((FormProgress)m_oCallback).SetText(Mirilix.NavisworksPlugin2011.Properties.Resources.strAllElementsGenerated);
+            if (m_oCallback != null)
+            {
+                ((FormProgress)m_oCallback).SetText(Mirilix.NavisworksPlugin2011.Properties.Resources.strAllElementsGenerated);
+            }
 
             if (m_oCallback != null)
             {
