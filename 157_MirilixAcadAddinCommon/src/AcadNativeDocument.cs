@@ -165,12 +165,14 @@ namespace Mirilix.AcadAddin.Common
         }
 
         /// <summary>
-        /// Assumes a document was opened; with no prior OpenDoc or Process the monitor is null
-        /// here.
+        /// Does nothing when no document was opened by OpenDoc or Process.
         /// </summary>
         public override void Dispose()
         {
-            m_oDatabaseMonitor.Dispose();
+            if ( m_oDatabaseMonitor != null )
+            {
+                m_oDatabaseMonitor.Dispose();
+            }
         }
 
         //---------------------------------------
