@@ -257,7 +257,8 @@ namespace Mirilix.AcadAddin.Common
 										if (viewport.Number > 1)
 										{
 											ViewportData data = AnalyzeViewport(l_oAcadDoc, viewport);
-											viewportCoords.Add(data);
+											if (data != null)
+												viewportCoords.Add(data);
 										}
 										// Returns the document to paper space after each viewport,
 										// since AnalyzeViewport switches it to model space.
@@ -303,11 +304,10 @@ namespace Mirilix.AcadAddin.Common
 					try
 					{
 						// Making this viewport active lets the coordinate translation below run
-						// through it; a failure is ignored, and the previously active viewport is
-						// then used.
+						// through it; on failure the viewport is skipped.
 						acadDoc.ActivePViewport = Mirilix.Interop.acad.Utilities.As<Mirilix.Interop.acad.AcadPViewport>(vp.AcadObject);
 					}
-					catch { };
+					catch { return null; };
 
 					// The paper-space-to-display step needs model space active inside the
 					// viewport.
@@ -372,6 +372,7 @@ namespace Mirilix.AcadAddin.Common
 				{
 					foreach (T entity in Entities)
 					{
+						bool l_bLayoutAdded = false;
 						foreach (ViewportData data in viewportCoords)
 						{
 							// Model-space entities that overlap a viewport are clipped to it, and
@@ -386,16 +387,18 @@ namespace Mirilix.AcadAddin.Common
 							}
 							else
 							{
-								// Entities that lie on this layout are kept unclipped; this branch
-								// runs once for each viewport, so with no viewports nothing is
-								// returned.
-								if (string.Compare(entity.Layout, layoutName, true) == 0)
+								// Entities that lie on this layout are kept unclipped and added
+								// only once.
+								if (!l_bLayoutAdded && string.Compare(entity.Layout, layoutName, true) == 0)
 								{
 									entity.ViewportRotation = data.Rotation;
 									resultSet.Add(entity);
+									l_bLayoutAdded = true;
 								}
 							}
 						}
+						if (viewportCoords.Count == 0 && string.Compare(entity.Layout, layoutName, true) == 0)
+							resultSet.Add(entity);
 					}
 				}
 				catch (Exception l_oErr)
