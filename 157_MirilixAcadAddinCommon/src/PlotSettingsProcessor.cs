@@ -38,7 +38,7 @@ namespace Mirilix.AcadAddin.Common
                 // only copied values, so it outlives the database.
                 using ( DatabaseMonitor monitor = new DatabaseMonitor( pFileName ) )
                 {
-                    Autodesk.AutoCAD.DatabaseServices.PlotSettings autoCADPlotSetting = GetPlotSetting( pPlotSetup, monitor.Database );
+                    using Autodesk.AutoCAD.DatabaseServices.PlotSettings autoCADPlotSetting = GetPlotSetting( pPlotSetup, monitor.Database );
                     // If the setup name is absent GetPlotSetting returns null and the conversion
                     // throws; the catch then logs it and null is returned.
                     return ConvertToPSD( autoCADPlotSetting, pFileName );
@@ -180,8 +180,8 @@ namespace Mirilix.AcadAddin.Common
         }
 
         /// <summary>
-        /// The object is returned after its transaction ends and is read afterwards, so its
-        /// properties are accessed outside the transaction.
+        /// A copy of the object is returned, detached from the database, so its properties can
+        /// be read after the transaction ends.
         /// </summary>
         private Autodesk.AutoCAD.DatabaseServices.PlotSettings GetPlotSetting( string pPlotSetup, Database pDatabase )
         {
@@ -192,7 +192,11 @@ namespace Mirilix.AcadAddin.Common
                 {
                     ObjectId plotSettingsId = plotSettingsDictionary.GetAt( pPlotSetup );
                     Autodesk.AutoCAD.DatabaseServices.PlotSettings dbObject = transaction.GetObject( plotSettingsId, OpenMode.ForRead ) as Autodesk.AutoCAD.DatabaseServices.PlotSettings;
-                    return dbObject;
+                    if ( dbObject == null )
+                        return null;
+                    Autodesk.AutoCAD.DatabaseServices.PlotSettings copy = new Autodesk.AutoCAD.DatabaseServices.PlotSettings( dbObject.ModelType );
+                    copy.CopyFrom( dbObject );
+                    return copy;
                 }
             }
 
