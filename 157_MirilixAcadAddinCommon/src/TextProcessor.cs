@@ -197,7 +197,7 @@ namespace Mirilix.AcadAddin.Common
 							string fontFile = textStyleTableRecord.FileName;
 							if (!String.IsNullOrEmpty(text.Text) && text.Text != " ")
 							{
-								if (fontFile.IndexOf(".") == -1 || fontFile.EndsWith(SHX_EXTENSION))
+								if (fontFile.IndexOf(".") == -1 || fontFile.EndsWith(SHX_EXTENSION, StringComparison.OrdinalIgnoreCase))
 								{
 									data = this.ProcessSHXText(text.AcadEntity, text.Text, text.TextHeight, fontFile, db);
 								}
@@ -299,7 +299,7 @@ namespace Mirilix.AcadAddin.Common
                 data.FileName = String.Empty;
                 return;
             }
-            if (!fontFile.EndsWith(SHX_EXTENSION))
+            if (!fontFile.EndsWith(SHX_EXTENSION, StringComparison.OrdinalIgnoreCase))
             {
                 fontFile += SHX_EXTENSION;
             }
