@@ -62,9 +62,17 @@ namespace Mirilix.AcadAddin.Common
             if (db == null)
             {
                 db = new Database(false, false);
-                using (DwgCheckVariableMonitor dwgCheckMonitor = new DwgCheckVariableMonitor())
+                try
                 {
-                    db.ReadDwgFile(pFileName, System.IO.FileShare.ReadWrite, true, String.Empty);
+                    using (DwgCheckVariableMonitor dwgCheckMonitor = new DwgCheckVariableMonitor())
+                    {
+                        db.ReadDwgFile(pFileName, System.IO.FileShare.ReadWrite, true, String.Empty);
+                    }
+                }
+                catch
+                {
+                    db.Dispose();
+                    throw;
                 }
                 pNeedToClose = true;
             }
@@ -258,6 +266,10 @@ namespace Mirilix.AcadAddin.Common
                         {
                             if (entry.TypeCode == 1001 && foundReg == true)
                             {
+                                while (pSettings != null && dataCount < pSettings.Count)
+                                {
+                                    newBuf.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, pSettings[dataCount++]));
+                                }
                                 foundReg = false;
                             }
                             string item = entry.Value as string;
@@ -286,6 +298,10 @@ namespace Mirilix.AcadAddin.Common
                             {
                                 newBuf.Add(entry);
                             }
+                        }
+                        while (foundReg && pSettings != null && dataCount < pSettings.Count)
+                        {
+                            newBuf.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, pSettings[dataCount++]));
                         }
                     }
                     if (!keyFound)
