@@ -254,11 +254,19 @@ namespace Mirilix.Viewer
             if (m_oDockTabs.Contains(pDockTab))
             {
                 DockTabHeaderLt oHeader = pDockTab.Header as DockTabHeaderLt;
-                oHeader.Click -= HeaderPanel_Click;
-                oHeader.ClearToolTip();
+                if (oHeader != null)
+                {
+                    oHeader.Click -= HeaderPanel_Click;
+                    oHeader.ClearToolTip();
+                }
                 int nIndex = m_oDockTabs.IndexOf(pDockTab);
                 pDockTab.SetIndex(0);
                 m_oDockTabs.Remove(pDockTab);
+
+                for (int i = nIndex; i < m_oDockTabs.Count; i++)
+                {
+                    m_oDockTabs[i].SetIndex(i);
+                }
                 bool bUpdatedHeaders = false;
 
                 // The ActiveTab setter already calls UpdateHeaders, so the flag skips a second
