@@ -246,11 +246,11 @@ namespace Mirilix.Viewer
                 UpdateToolTip();
                 Size oImageSize = FormsUtil.ImageScalingSize;
 
-				// Requests below the image height plus both borders are raised to that floor, even
-				// when there is no image.
-				if (pLength < oImageSize.Height + (2 * (DockTabHeaderLt.BORDER_OFFSET)))
+				// Requests below both borders, plus the image height when an image is set, are
+				// raised to that floor.
+				if (pLength < (m_oImage != null ? oImageSize.Height : 0) + (2 * (DockTabHeaderLt.BORDER_OFFSET)))
 				{
-					this.Height = oImageSize.Height + (2 * (DockTabHeaderLt.BORDER_OFFSET));
+					this.Height = (m_oImage != null ? oImageSize.Height : 0) + (2 * (DockTabHeaderLt.BORDER_OFFSET));
 				}
 				else
 				{
