@@ -118,6 +118,27 @@ namespace Mirilix.Viewer
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                if (Redline.Core != null)
+                {
+                    Redline.Core.OnAnnotationsSwitch -= m_oRedline_OnAnnotationsSwitch;
+                    Redline.Core.OnViewRefresh -= m_oRedline_OnViewRefresh;
+                    Redline.Core.OnDocumentPropertiesUpdate -= m_oRedline_OnDocumentPropertiesUpdate;
+                    Redline.Core.Documents.OnDocClosed -= Documents_OnDocClosed;
+                    Redline.Core.InputManager.OnBeforeInteractionModeSwitch -= m_oRedline_OnBeforeInteractionModeSwitch;
+                    Redline.Core.InputManager.OnAfterInteractionModeSwitch -= m_oRedline_OnAfterInteractionModeSwitch;
+                    Redline.Core.OnSuspendRefresh -= m_oRedline_OnSuspendRefresh;
+                    Redline.Core.OnResumeRefresh -= m_oRedline_OnResumeRefresh;
+                    Redline.Core.OnColorUpdate -= m_oRedline_OnColorUpdate;
+                    Redline.Core.OnDocumentContextSwitch -= Core_OnDocumentContextSwitch;
+                    Redline.Core.OnBeforeDocumentContextClose -= Core_OnBeforeDocumentContextClose;
+                    Redline.Core.OnPackageDocumentSwitch -= Core_OnPackageDocumentSwitch;
+                    Redline.Core.OnBeforePackageDocumentClose -= Core_OnBeforePackageDocumentClose;
+                    Redline.Core.OnDocumentCustomColumnsUpdated -= Core_OnDocumentCustomColumnsUpdated;
+                }
+                APreferences.Keg.OnUnitsChanged -= UnitsManager_OnUnitsChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
