@@ -158,7 +158,7 @@ namespace Mirilix.Viewer
             Point pt = tlView.PointToScreen(e.Location);
             pt = this.PointToClient(pt);
 
-            if (this.Bounds.Contains(pt))
+            if (this.ClientRectangle.Contains(pt))
                 return true;
             else
                 Redline.Core.InputManager.MouseWheel(tlView, e);
