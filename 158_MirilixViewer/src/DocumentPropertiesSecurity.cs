@@ -104,8 +104,8 @@ namespace Mirilix.Viewer
                     case 0:
                         break;
                     // This level reads only the copy, commenting, modify and print flags. The
-                    // modify flag alone grants changing, assembly and, outside XFA documents, form
-                    // filling and signing.
+                    // modify flag grants changing, assembly and, outside XFA documents, form
+                    // filling and signing, when the document may be edited.
                     case 1:
                         if (docSecurityFlags.FlagCopyFrom)
                         {
@@ -116,7 +116,7 @@ namespace Mirilix.Viewer
                         {
                             this.labelCommentingValue.Text = Viewer.Properties.Resources.StrAllowed;
                         }
-                        if (docSecurityFlags.FlagModifyDoc)
+                        if (docSecurityFlags.FlagModifyDoc && editor)
                         {
                             this.labelChangeTheDocumentValue.Text = Viewer.Properties.Resources.StrAllowed;
                             this.labelDocumentAssemblyValue.Text = Viewer.Properties.Resources.StrAllowed;
@@ -191,7 +191,7 @@ namespace Mirilix.Viewer
                                 this.labelCreationOfTemplatePagesValue.Text = Viewer.Properties.Resources.StrAllowed;
                             }
                         }
-                        if (docSecurityFlags.FlagModifyDoc)
+                        if (docSecurityFlags.FlagModifyDoc && editor)
                         {
                             this.labelChangeTheDocumentValue.Text = Viewer.Properties.Resources.StrAllowed;
                             this.labelDocumentAssemblyValue.Text = Viewer.Properties.Resources.StrAllowed;
