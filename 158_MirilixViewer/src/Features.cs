@@ -351,6 +351,10 @@ namespace Mirilix.Viewer
 			if (saveFileDialog.ShowDialog() == DialogResult.OK)
 			{
 				string fullFileName = Mirilix.Framework.Redline.Core.ActiveDocument.FullFileName;
+				if (string.Equals(Path.GetFullPath(saveFileDialog.FileName), Path.GetFullPath(fullFileName), StringComparison.OrdinalIgnoreCase))
+				{
+					return;
+				}
 				if (File.Exists(saveFileDialog.FileName))
 				{
 					try
@@ -367,8 +371,10 @@ namespace Mirilix.Viewer
 				{
 					File.Copy(fullFileName, saveFileDialog.FileName);
 				}
-				catch
+				catch (Exception ex)
 				{
+					PDFUtil.Report.ErrSilent(ex);
+					MessageBox.Show(ex.Message, Mirilix.Viewer.Properties.Resources.StrFeatureSaveAs, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
 		}
@@ -462,10 +468,20 @@ namespace Mirilix.Viewer
 				// The document is copied to a temp file first, and the browser moves that copy to
 				// the chosen place.
 				string tempFileName = Path.GetTempFileName();
-				File.Copy(activeDocument.FullFileName, tempFileName, overwrite: true);
-				if (IEFrame.IESaveFile(zero, tempFileName) != 0)
+				try
 				{
-					IEFrame.IECancelSaveFile(zero);
+					File.Copy(activeDocument.FullFileName, tempFileName, overwrite: true);
+					if (IEFrame.IESaveFile(zero, tempFileName) != 0)
+					{
+						IEFrame.IECancelSaveFile(zero);
+					}
+				}
+				finally
+				{
+					if (File.Exists(tempFileName))
+					{
+						File.Delete(tempFileName);
+					}
 				}
 				zero = IntPtr.Zero;
 			}
@@ -603,17 +619,22 @@ namespace Mirilix.Viewer
 				try
 				{
 					// The read-only flag is cleared so an existing target can be replaced; errors
-					// are swallowed silently.
-					if (File.Exists(saveFileDialog.FileName))
+					// are logged and shown to the user.
+					if (!string.Equals(Path.GetFullPath(saveFileDialog.FileName), Path.GetFullPath(activeDocument.FullFileName), StringComparison.OrdinalIgnoreCase))
 					{
-						FileInfo fileInfo = new FileInfo(saveFileDialog.FileName);
-						fileInfo.IsReadOnly = false;
-						File.Delete(saveFileDialog.FileName);
+						if (File.Exists(saveFileDialog.FileName))
+						{
+							FileInfo fileInfo = new FileInfo(saveFileDialog.FileName);
+							fileInfo.IsReadOnly = false;
+							File.Delete(saveFileDialog.FileName);
+						}
+						File.Copy(activeDocument.FullFileName, saveFileDialog.FileName);
 					}
-					File.Copy(activeDocument.FullFileName, saveFileDialog.FileName);
 				}
-				catch
+				catch (Exception ex)
 				{
+					PDFUtil.Report.ErrSilent(ex);
+					MessageBox.Show(ex.Message, Mirilix.Viewer.Properties.Resources.StrFeatureSaveAs, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 				RefreshDisplay();
 				break;
