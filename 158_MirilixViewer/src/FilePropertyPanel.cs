@@ -230,7 +230,10 @@ namespace Mirilix.Viewer
 
 			collapsePanelFileProperties.SuspendLayout();
 			// All rows are rebuilt from scratch on each refresh.
+			Control[] oOldControls = new Control[this.panelMain.Controls.Count];
+			this.panelMain.Controls.CopyTo( oOldControls, 0 );
 			this.panelMain.Controls.Clear();
+			foreach( Control oOld in oOldControls ) { oOld.Dispose(); }
 
 			foreach( string sItem in Items )
 			{
