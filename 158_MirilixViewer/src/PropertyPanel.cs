@@ -49,6 +49,10 @@ namespace Mirilix.Viewer
 
 		protected override void Dispose( bool disposing )
 		{
+			if( disposing && Redline.Core != null )
+			{
+				Redline.Core.OnColorUpdate -= OnColorUpdate;
+			}
 			if( disposing && ( components != null ) )
 			{
 				components.Dispose();
