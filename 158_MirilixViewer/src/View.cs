@@ -1673,9 +1673,9 @@ namespace Mirilix.Viewer
         }
 
         /// <summary>
-        /// On Return the first run of digits, with at most one '.', is taken as the percentage,
-        /// e.g. "zoom 125.5%x" gives 125.5. The value is clamped to 1..12000 percent. Text with no
-        /// digits throws and falls back to actual size at 100%.
+        /// On Return the first run of digits, with at most one decimal separator, is taken as the
+        /// percentage, e.g. "zoom 125.5%x" gives 125.5 in en-US. The value is clamped to 1..12000
+        /// percent. Text with no digits throws and falls back to actual size at 100%.
         /// </summary>
         private void m_oComboBoxScale_KeyUp(object sender, KeyEventArgs e)
         {
@@ -1703,7 +1703,7 @@ namespace Mirilix.Viewer
                             }
                             else
                             {
-                                if (c != '.' || pHasDecimal)
+                                if (c.ToString() != Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator || pHasDecimal)
                                     break;
 
                                 pNumber.Append(c);
