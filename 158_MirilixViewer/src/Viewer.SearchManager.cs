@@ -371,6 +371,7 @@ namespace Mirilix.Viewer
     private bool m_bSearchComments;
     private bool m_bSearchFormFields;
     private bool m_bSearchFileProperties;
+    private bool m_bSearchFilenames;
 
     private bool m_bSuppressObsoleteChecking;
 
@@ -467,8 +468,10 @@ namespace Mirilix.Viewer
       m_bSearchComments = pSearchComments;
       m_bSearchFormFields = pSearchFormFields;
       m_bSearchFileProperties = pSearchFileProperties;
+      m_bSearchFilenames = pSearchFilenames;
 
       m_bCancelSearch = false;
+      m_bSearching = true;
       // The thread is a background thread, so it does not keep the process alive on exit.
       // Below-normal priority keeps the UI responsive.
       Thread thread = new Thread(SearchThread);
@@ -512,6 +515,13 @@ namespace Mirilix.Viewer
             string fileName = null;
 
             SearchResultDoc resultDoc = m_oResults[i];
+
+            if (m_bSearchFilenames)
+            {
+              string name = Path.GetFileName(resultDoc.FileName);
+              if (PDFTextData.StringContains(name, m_sTerms, m_bCaseSensitive, m_bWholeWordsOnly))
+                fileName = name;
+            }
             
             //fileName can be null, we also need to search for file properties.
             bool isPagesSearching = m_bSearchPages || m_bSearchComments || m_bSearchFormFields;
@@ -711,6 +721,9 @@ namespace Mirilix.Viewer
                 catch (Exception e)
                 {
                   PDFUtil.Report.Err(e);
+
+                  if (resultDoc.Document == null)
+                    resultDoc.Document = doc;
                 }
               }
             }
