@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Microsoft.FSharp.Collections;
 using FSharp.Text.Lexing;
 
@@ -112,9 +113,9 @@ namespace Mirilix.FormCalc
                     case 11:
                         return Parser.token.NULLLITERAL;
                     case 12:
-                        // Double.Parse also uses the current culture, so the decimal separator
-                        // follows the thread's settings.
-                        return Parser.token.NewNUMBERLITERAL(Double.Parse(LexBuffer<Char>.LexemeString(lexbuf)));
+                        // Double.Parse uses the invariant culture, so the decimal separator
+                        // is always a period regardless of the thread's settings.
+                        return Parser.token.NewNUMBERLITERAL(Double.Parse(LexBuffer<Char>.LexemeString(lexbuf), CultureInfo.InvariantCulture));
                     case 13:
                         return unaryOperators[LexBuffer<Char>.LexemeString(lexbuf)];
                     case 14:
