@@ -9,7 +9,7 @@ namespace Mirilix.FormCalc.Startup
         /// Fixed en-US culture, so anything formatted with it does not depend on the machine's
         /// culture.
         /// </summary>
-        internal static readonly CultureInfo EnglishCulture = new CultureInfo("en-US");
+        internal static readonly CultureInfo EnglishCulture = new CultureInfo("en-US", false);
 
         internal static readonly Dictionary<string, LinkedList<global::Mirilix.FormCalc.SymbolTable.symbolValue>> Symbols =
             new Dictionary<string, LinkedList<global::Mirilix.FormCalc.SymbolTable.symbolValue>>();
