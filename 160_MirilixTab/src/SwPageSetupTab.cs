@@ -783,7 +783,7 @@ namespace Mirilix.Tab
 				if (pageSetupManagementForm.ShowDialog(this) == DialogResult.OK)
 				{
 					this.m_bDisableCombBoxSelectEvent = true;
-					string savedSelection = this.comboBoxPageSetup.SelectedItem.ToString();
+					string savedSelection = this.comboBoxPageSetup.SelectedItem != null ? this.comboBoxPageSetup.SelectedItem.ToString() : null;
 					string savedDefault = base.PageSetup.DefaultPageSetup;
 					LoadPageSetups();
 					bool foundSelection = false;
