@@ -1234,7 +1234,7 @@ namespace Mirilix.Tab
                 this.textBoxWidth.Enabled =
                     this.textBoxHeight.Enabled = false;
             }
-            else if (this.comboBoxPageSetup.SelectedIndex > 0)
+            else if (this.comboBoxPageSetup.SelectedIndex > 0 && this.comboBoxPaperSize.SelectedIndex > 0)
             {
                 radioButtonPortrait.Enabled =
                     radioButtonLandscape.Enabled = true;
@@ -1476,11 +1476,11 @@ namespace Mirilix.Tab
         /// <returns>true if the margins are within the page size, false otherwise.</returns>
         public bool AreMarginsCorrect()
         {
-            // All values are compared in inches. With the Default paper item, the stored size in
-            // points is divided by 72. Otherwise the selected Media is used, converted from
+            // All values are compared in inches. With the Default paper item or none, the stored
+            // size in points is divided by 72. Otherwise the selected Media is used, converted from
             // millimetres if needed.
             double pageWidth, pageHeight;
-            if (this.comboBoxPaperSize.SelectedIndex == 0)
+            if (this.comboBoxPaperSize.SelectedIndex <= 0)
             {
                 pageWidth = this.PageSetup.GetDouble(PAPER_WIDTH) / 72.0;
                 pageHeight = this.PageSetup.GetDouble(PAPER_HEIGHT) / 72.0;
