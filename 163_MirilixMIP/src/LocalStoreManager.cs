@@ -206,7 +206,7 @@ namespace Mirilix.MIP
                 {
                     using (var jsonInputSource = new MemoryStream())
                     {
-                        using (var writer = new StreamWriter(jsonInputSource, System.Text.Encoding.ASCII))
+                        using (var writer = new StreamWriter(jsonInputSource, new System.Text.UTF8Encoding(false)))
                         {
                             using (JsonWriter jw = new JsonTextWriter(writer))
                             {
@@ -271,7 +271,7 @@ namespace Mirilix.MIP
 
                 using (var jsonInputSource = new MemoryStream(encrBuffer))
                 {
-                    using (var reader = new StreamReader(jsonInputSource, System.Text.Encoding.ASCII))
+                    using (var reader = new StreamReader(jsonInputSource, System.Text.Encoding.UTF8))
                     {
                         JsonSerializer jsonserializer = new JsonSerializer();
                         resultDetails = (ProtectionActions.ProtectionDetails)jsonserializer.Deserialize(reader, typeof(ProtectionActions.ProtectionDetails));
@@ -352,7 +352,7 @@ namespace Mirilix.MIP
                 // The decrypted input is locked with a new password only after the encrypted copy
                 // has been written.
                 openPassword = SecureDecryptedLocalCopy(inputFileName);
-                return true;
+                return !String.IsNullOrEmpty(openPassword);
             }
             catch (CryptographicException ex)
             {
@@ -440,28 +440,34 @@ namespace Mirilix.MIP
                     DocumentOpenResultEnu docOpenResult;
                     var doc = m_oProtDocs.Documents.Open(decryptedFilePath, true, out docOpenResult, null, new CancellationToken(), true, false, true);
 
-                    byte[] tokenBuffer = new byte[16];
-                    rng.GetBytes(tokenBuffer);
-                    // 16 random bytes become a 47-character string such as "3F-A0-...-7C". The
-                    // owner password used below is this string with "-lock" appended.
-                    DocUnlockPassword = BitConverter.ToString(tokenBuffer);
+                    try
+                    {
+                        byte[] tokenBuffer = new byte[16];
+                        rng.GetBytes(tokenBuffer);
+                        // 16 random bytes become a 47-character string such as "3F-A0-...-7C". The
+                        // owner password used below is this string with "-lock" appended.
+                        DocUnlockPassword = BitConverter.ToString(tokenBuffer);
 
-                    doc.TransactionStart("secure the document");
+                        doc.TransactionStart("secure the document");
 
-                    doc.SetSecurityPrivilegeFlags(PDF.Security.EncryptionLevelEnum.Secure256Bit, DocUnlockPassword + "-lock", DocUnlockPassword, unchecked((PDF.Security.PrivilegesFlags)0xfffff140));
+                        doc.SetSecurityPrivilegeFlags(PDF.Security.EncryptionLevelEnum.Secure256Bit, DocUnlockPassword + "-lock", DocUnlockPassword, unchecked((PDF.Security.PrivilegesFlags)0xfffff140));
 
-                    doc.TransactionEnd();
+                        doc.TransactionEnd();
 
-                    doc.Save(PDF.Document.SaveTypeEnum.FullSave);
+                        doc.Save(PDF.Document.SaveTypeEnum.FullSave);
+                    }
+                    finally
+                    {
+                        doc.SetDMSDocument(m_oProtDocs.Document.DMSDocument);//to avoid removal of references to original DMS doc;
 
-                    doc.SetDMSDocument(m_oProtDocs.Document.DMSDocument);//to avoid removal of references to original DMS doc;
-
-                    //close the document ;for active one we avoid the remove from recently opend maner
-                    doc.Documents.Close(doc, false, false);
+                        //close the document ;for active one we avoid the remove from recently opend maner
+                        doc.Documents.Close(doc, false, false);
+                    }
                     doc = null;
                 }
                 catch (Exception ex)
                 {
+                    DocUnlockPassword = "";
                     _logger?.Err($"{nameof(ProtectedDocuments)}.{GetCallerName()}", "Error on secure uprotected document", ex);
                 }
                 rng.Dispose();
@@ -516,8 +522,7 @@ namespace Mirilix.MIP
         public bool CheckCachedDataIntegration(string pFileName)
         {
             var cacheFileName = GenerateTempDocumentName(pFileName);
-            var fileRealName = Path.GetFileNameWithoutExtension(pFileName);
-            var realFileName = m_oProtDocs.RemoveProtFileAppend(fileRealName);
+            var cacheKey = GenerateCacheKeyFromFullDocumentName(pFileName);
             var cachedPdfFileName = Path.Combine(m_oProtDocs.GlobalCachePath, Path.GetFileNameWithoutExtension(cacheFileName) + ".pdf");
             var cachedDetailsFile = Path.Combine(m_oProtDocs.GlobalCachePath, Path.GetFileNameWithoutExtension(cacheFileName) + ".json");
 
@@ -526,9 +531,9 @@ namespace Mirilix.MIP
             if (File.Exists(cachedDetailsFile) == false)
             {
                 //remove details reference
-                if (_fileNameCacheDict.ContainsKey(realFileName))
+                if (_fileNameCacheDict.ContainsKey(cacheKey))
                 {
-                    _fileNameCacheDict.Remove(realFileName);
+                    _fileNameCacheDict.Remove(cacheKey);
                 }
                 //closing file
                 var doc = m_oProtDocs?.Document?.Documents[pFileName];
