@@ -4,11 +4,11 @@ namespace Mirilix.Studio.Services.FilingCabinet.DtoModels
 {
     /// <summary>
     /// Immutable by design. Json.NET reads the getter-only properties through the constructor,
-    /// matching parameter names without the "p" prefix.
+    /// matching the JSON names set on its parameters.
     /// </summary>
     public class DocumentsToDrawingsDto
     {
-        public DocumentsToDrawingsDto(string pId, string pName, string pRevisionId, string pParentFolderId)
+        public DocumentsToDrawingsDto([JsonProperty("documentId")] string pId, [JsonProperty("documentName")] string pName, [JsonProperty("documentRevisionId")] string pRevisionId, [JsonProperty("parentFolderId")] string pParentFolderId)
         {
             Id = pId;
             Name = pName;
