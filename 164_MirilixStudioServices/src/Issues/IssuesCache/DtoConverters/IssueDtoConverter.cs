@@ -22,15 +22,15 @@ namespace Mirilix.Studio.Services.Issues.IssuesCache.DtoConverters
             var issueCacheObject = new IssueCacheObject
             {
                 Id = issue.Id,
-                CreatedUtcTicks = DateTimeOffsetStringConverter.FromString(issue.Created)?.Ticks,
+                CreatedUtcTicks = DateTimeOffsetStringConverter.FromString(issue.Created)?.UtcTicks,
                 CreatedBy = issue.CreatedBy,
                 Description = issue.Description,
-                ModifiedUtcTicks = DateTimeOffsetStringConverter.FromString(issue.Modified)?.Ticks,
+                ModifiedUtcTicks = DateTimeOffsetStringConverter.FromString(issue.Modified)?.UtcTicks,
                 ModifiedBy = issue.ModifiedBy,
                 Title = issue.Title,
                 Number = issue.Number,
                 NumberInt = issue.NumberInt,
-                DueOnUtcTicks = DateTimeOffsetStringConverter.FromString(issue.DueOn)?.Ticks,
+                DueOnUtcTicks = DateTimeOffsetStringConverter.FromString(issue.DueOn)?.UtcTicks,
                 User = issue.User,
                 AssignedTo = issue.AssignedTo,
                 Location = issue.Location,
