@@ -102,7 +102,7 @@ namespace Mirilix.Studio.Services.MarkupCache.DtoConverters
                 FontType = clientMarkupDto.fontType,
                 FontStyles = clientMarkupDto.fontStyles,
                 BoundingBox = JsonConvert.SerializeObject(clientMarkupDto.bBox),
-                CheckpointUtcTicks = clientMarkupDto.checkpoint.Value.Ticks,
+                CheckpointUtcTicks = clientMarkupDto.checkpoint?.Ticks,
             };
         }
     }
