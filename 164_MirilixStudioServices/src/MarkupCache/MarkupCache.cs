@@ -2,6 +2,7 @@ namespace Mirilix.Studio.Services.MarkupCache
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using System.Threading.Tasks;
     using Mirilix.Core.Utilities;
@@ -91,7 +92,7 @@ namespace Mirilix.Studio.Services.MarkupCache
                         // full fetch. Otherwise only markups changed since the newest stored
                         // checkpoint are requested.
                         var latestCheckpointUtcTicks = unitOfWork.Markups.GetLatestCheckpointUtcTicks();
-                        updatedSinceString = latestCheckpointUtcTicks.HasValue ? new DateTime(latestCheckpointUtcTicks.Value).ToString() : null;
+                        updatedSinceString = latestCheckpointUtcTicks.HasValue ? new DateTime(latestCheckpointUtcTicks.Value, DateTimeKind.Utc).ToString("G", new CultureInfo("en-US")) : null;
                         unitOfWork.Complete();
                     }
                 }
@@ -194,7 +195,9 @@ namespace Mirilix.Studio.Services.MarkupCache
 
         private void OnUpdated()
         {
-            updateLastUpdatedTimestamp(DateTimeOffset.UtcNow);
+            var now = DateTimeOffset.UtcNow;
+            updateLastUpdatedTimestamp(now);
+            LastUpdated = now;
             Updated?.Invoke(this, null);
         }
 
