@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Mirilix.Studio.Services.MarkupCache.StringConverters
 {
@@ -22,7 +23,7 @@ namespace Mirilix.Studio.Services.MarkupCache.StringConverters
         /// </summary>
         public static string ToString(DateTimeOffset? dateTimeOffset)
         {
-            return dateTimeOffset.ToString();
+            return dateTimeOffset?.ToString("O", CultureInfo.InvariantCulture) ?? string.Empty;
         }
     }
 }
