@@ -14,8 +14,7 @@ namespace Mirilix.Studio.Services
   {
     public IMarkup CreateMarkup(MarkupDto dto)
     {
-      // Whether a bounding box is built depends on dto.created, not on dto.bBox; a null created
-      // leaves BoundingBox null.
+      // Whether a bounding box is built depends on dto.bBox; a null bBox leaves BoundingBox null.
       var markup = new MutableMarkup
       {
         Id = dto.id,
@@ -27,7 +26,7 @@ namespace Mirilix.Studio.Services
         CreatedBy = dto.createdBy,
         Modified = dto.modified == null ? null : (DateTimeOffset?)CreateDateTimeOffset(dto.modified),
         ModifiedBy = dto.modifiedBy,
-        BoundingBox = dto.created != null ? CreateBoundingBox(dto.bBox) : null,
+        BoundingBox = dto.bBox != null ? CreateBoundingBox(dto.bBox) : null,
         Links = dto.links?.Select(l => CreateMarkupLink(l)).ToArray(),
         FillColor = dto.fillColor,
       };
