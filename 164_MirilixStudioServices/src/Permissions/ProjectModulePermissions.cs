@@ -197,8 +197,7 @@ namespace Mirilix.Studio.Services.Permissions
         }
 
         /// <summary>
-        /// Compares only the id and the first eight flags, so two objects that differ in the issue,
-        /// markup, file or package flags still compare equal.
+        /// Compares the id and every permission flag.
         /// </summary>
         public bool Equals(IProjectModulePermissions other)
         {
@@ -214,7 +213,38 @@ namespace Mirilix.Studio.Services.Permissions
                 Delete == other.Delete &&
                 Export == other.Export &&
                 ViewDrawingLog == other.ViewDrawingLog &&
-                ExportDrawingLog == other.ExportDrawingLog);
+                ExportDrawingLog == other.ExportDrawingLog &&
+                PublishSheetVersion == other.PublishSheetVersion &&
+                DocumentsToDrawings == other.DocumentsToDrawings &&
+                ViewDiscipline == other.ViewDiscipline &&
+                DeleteIssueComment == other.DeleteIssueComment &&
+                DeleteOwnIssueComment == other.DeleteOwnIssueComment &&
+                AddIssueComment == other.AddIssueComment &&
+                DeleteIssuePhoto == other.DeleteIssuePhoto &&
+                DeleteOwnIssuePhoto == other.DeleteOwnIssuePhoto &&
+                UploadIssuePhoto == other.UploadIssuePhoto &&
+                RemoveDrawingIssueLink == other.RemoveDrawingIssueLink &&
+                AddDrawingIssueLink == other.AddDrawingIssueLink &&
+                RemoveIssueLink == other.RemoveIssueLink &&
+                AddIssueLink == other.AddIssueLink &&
+                RemoveIssueTag == other.RemoveIssueTag &&
+                AddIssueTag == other.AddIssueTag &&
+                EditIssueDescription == other.EditIssueDescription &&
+                EditIssueAssigneee == other.EditIssueAssigneee &&
+                EditIssueDueDate == other.EditIssueDueDate &&
+                EditIssuePriority == other.EditIssuePriority &&
+                CloseIssue == other.CloseIssue &&
+                EditIssueStatus == other.EditIssueStatus &&
+                EditIssueTitle == other.EditIssueTitle &&
+                CreateIssue == other.CreateIssue &&
+                ViewIssues == other.ViewIssues &&
+                ViewMarkup == other.ViewMarkup &&
+                DeleteMarkup == other.DeleteMarkup &&
+                EditMarkup == other.EditMarkup &&
+                CreateMarkup == other.CreateMarkup &&
+                ViewProject == other.ViewProject &&
+                ViewFiles == other.ViewFiles &&
+                DownloadPackages == other.DownloadPackages);
         }
     }
 }
