@@ -150,7 +150,8 @@ namespace Mirilix.Studio.Services
                     _timerCancel = new CancellationTokenSource();
 
                     _thread = Task.Run(ThreadWork);
-                    _thread.ContinueWith(_ => ThreadCompleted(_timerCancel.Token));
+                    var timerToken = _timerCancel.Token;
+                    _thread.ContinueWith(_ => ThreadCompleted(timerToken));
                 }
             }
         }
