@@ -78,25 +78,28 @@ namespace Mirilix.Studio.Services.SqliteCache
         {
             lock (_repositoryLock)
             {
-                Connection.InsertAll(_inserted, false);
-                foreach (TEntity entity in _insertOrUpdated)
+                Connection.RunInTransaction(() =>
                 {
-                    if (entity != null)
+                    Connection.InsertAll(_inserted, false);
+                    foreach (TEntity entity in _insertOrUpdated)
                     {
-                        Connection.Insert(entity, "or replace");
+                        if (entity != null)
+                        {
+                            Connection.Insert(entity, "or replace");
+                        }
                     }
-                }
-                foreach (TEntity entity in _deleted)
-                {
-                    if (entity != null)
+                    foreach (TEntity entity in _deleted)
                     {
-                        Connection.Delete(entity);
+                        if (entity != null)
+                        {
+                            Connection.Delete(entity);
+                        }
                     }
-                }
-                foreach (TEntity entity in _updated)
-                {
-                    Connection.Update(entity);
-                }
+                    foreach (TEntity entity in _updated)
+                    {
+                        Connection.Update(entity);
+                    }
+                });
 
                 _inserted.Clear();
                 _insertOrUpdated.Clear();
