@@ -554,7 +554,7 @@ namespace Mirilix.Acad17Addin
         {
             // The value is written only when the subkey already exists; a missing key is not
             // created.
-            using (Microsoft.Win32.RegistryKey key = pRootKey.OpenSubKey(pSubKey))
+            using (Microsoft.Win32.RegistryKey key = pRootKey.OpenSubKey(pSubKey, true))
             {
                 if (key != null)
                 {
