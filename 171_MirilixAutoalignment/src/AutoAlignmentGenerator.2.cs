@@ -304,6 +304,8 @@ namespace Mirilix.Autoalignment
 				inputDocs[docNum] = NativeInterface.CreateInputDoc(doc.docName, doc.docName.Length, doc.pages.Count);
 				if (inputDocs[docNum] == IntPtr.Zero)
 				{
+					for (int i = 0; i < docNum; i++)
+						NativeInterface.DeleteInputDoc(inputDocs[i]);
 					return null;
 				}
 
