@@ -206,8 +206,11 @@ namespace Mirilix.Autoalignment
             foreach (var doc in docs) {
                 var nativeDocPtr = NativeInterface.CreateInputDoc(doc.docName, doc.docName.Length, doc.pages.Count);
                 nativeDocs[documentIndex] = nativeDocPtr;
-                if (nativeDocs[documentIndex] == IntPtr.Zero)
+                if (nativeDocs[documentIndex] == IntPtr.Zero) {
+                    for (int i = 0; i < documentIndex; i++)
+                        NativeInterface.DeleteInputDoc(nativeDocs[i]);
                     return null;
+                }
 
                 int pageNum = 0;
                 foreach (var pageInfo in doc.pages) {
