@@ -433,7 +433,7 @@ namespace Mirilix.Windows.Deployment.Models
         {
             var category = AnalyticsCategory.ConfigurationEditor;
 
-            if (string.IsNullOrEmpty(MstPath))
+            if (!string.IsNullOrEmpty(MstPath))
             {
                 analytics.EventTrack(category, "MstPathIsSet");
             }
@@ -468,7 +468,7 @@ namespace Mirilix.Windows.Deployment.Models
                 analytics.EventTrack(category, "EnableWelcomePageIsOff");
             }
 
-            if (RevuDesktopShortcut)
+            if (!RevuDesktopShortcut)
             {
                 analytics.EventTrack(category, "RevuDesktopShortcutIsOff");
             }
