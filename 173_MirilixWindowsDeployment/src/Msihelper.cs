@@ -197,7 +197,7 @@ namespace Mirilix.Windows.Deployment
         ///     Read the MSI property as a boolean value
         /// </summary>
         /// <param name="propertyName">The boolean to read</param>
-        /// <returns>Property value, or false if the value cannot be parsed</returns>
+        /// <returns>Property value, or defaultValue if the value cannot be parsed</returns>
         public bool GetBooleanProperty(string propertyName, bool defaultValue = false)
         {
             var propVal = GetProperty(propertyName);
@@ -206,8 +206,8 @@ namespace Mirilix.Windows.Deployment
                 // property is int value
                 propBool = Convert.ToBoolean(propInt);
             else
-                // try parsing a boolean
-                bool.TryParse(propVal, out propBool);
+                // try parsing a boolean; a stored "0" comes back as null and stays false
+                if (!bool.TryParse(propVal, out propBool) && propVal != null) propBool = defaultValue;
 
             return propBool;
         }
@@ -296,6 +296,7 @@ namespace Mirilix.Windows.Deployment
             IDictionary<string, string> replacements)
         {
             var newMsiHandle = IntPtr.Zero;
+            var baseMsiHandle = IntPtr.Zero;
             var view = IntPtr.Zero;
 
             // current object may not be used to access this in case it has
@@ -306,12 +307,19 @@ namespace Mirilix.Windows.Deployment
             File.Copy(msiPath, tempFile);
             try
             {
-                // make sure we already have an open base msi, we depend on _msiHandle later
-                if (_msiHandle == IntPtr.Zero) OpenAndValidateMSI(msiPath);
+                // open the base msi on its own handle, since _msiHandle may hold another package
+                // or have had transforms applied
+                var err = MsiOpenDatabase(msiPath, IntPtr.Zero, out baseMsiHandle);
+                if (ERROR_SUCCESS != err)
+                {
+                    baseMsiHandle = IntPtr.Zero;
+                    throw new Exception(string.Format("CreateTransform error {0}, Failed to open MSI at '{1}'",
+                        err, msiPath));
+                }
 
                 // Despite the constant's name, this mode value opens the copy for direct
                 // read-write, which lets the view changes below take effect in it.
-                var err = MsiOpenDatabase(tempFile, (IntPtr) MSIDBOPEN_READONLY, out newMsiHandle);
+                err = MsiOpenDatabase(tempFile, (IntPtr) MSIDBOPEN_READONLY, out newMsiHandle);
                 if (ERROR_SUCCESS != err)
                 {
                     throw new Exception(string.Format("CreateTransform error {0}, Failed to open copy of MSI at '{1}'",
@@ -373,14 +381,14 @@ namespace Mirilix.Windows.Deployment
                 // Generate Diff and save to an MST file
                 // - MST will contain all properties changed between the
                 // new db and the old db.
-                err = MsiDatabaseGenerateTransform(newMsiHandle, _msiHandle, mstPath, 0, 0);
+                err = MsiDatabaseGenerateTransform(newMsiHandle, baseMsiHandle, mstPath, 0, 0);
                 if (ERROR_SUCCESS != err)
                 {
                     throw new MissingFieldException(string.Format("CreateTransform error {0}, Failed to generate transform", err));
                 }
 
                 // Update the MST summary info
-                err = MsiCreateTransformSummaryInfo(newMsiHandle, _msiHandle, mstPath, 0, 0);
+                err = MsiCreateTransformSummaryInfo(newMsiHandle, baseMsiHandle, mstPath, 0, 0);
                 if (ERROR_SUCCESS != err)
                 {
                     throw new MissingFieldException(string.Format("CreateTransform error {0}, Failed to create transform summary", err));
@@ -391,6 +399,7 @@ namespace Mirilix.Windows.Deployment
                 // The copy's handle must be closed before the temporary file is deleted, otherwise
                 // the delete can fail while the file is still in use.
                 if (newMsiHandle != IntPtr.Zero) MsiCloseHandle(newMsiHandle);
+                if (baseMsiHandle != IntPtr.Zero) MsiCloseHandle(baseMsiHandle);
                 if (view != IntPtr.Zero) MsiCloseHandle(view);
                 File.Delete(tempFile);
             }
