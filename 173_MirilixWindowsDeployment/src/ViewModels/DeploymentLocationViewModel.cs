@@ -294,9 +294,10 @@ namespace Mirilix.Windows.Deployment.ViewModels
         private void AddMstPath(object folderPath)
         {
             string filePath;
-            // Path.GetDirectoryName throws on an empty string, so this expects an installer to be
-            // chosen first.
-            if (Utilities.OpenFile(".mst", Resources.StrMSTFilter, out filePath, Path.GetDirectoryName(MsiPath)))
+            // The file dialog starts in the current installer's folder, or in Downloads when none
+            // is chosen.
+            if (Utilities.OpenFile(".mst", Resources.StrMSTFilter, out filePath,
+                (!String.IsNullOrEmpty(MsiPath) ? Path.GetDirectoryName(MsiPath) : Utilities.GetDownloadsPath())))
             {
                 MstPath = filePath;
             }
