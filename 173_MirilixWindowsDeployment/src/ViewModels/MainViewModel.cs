@@ -427,7 +427,7 @@ namespace Mirilix.Windows.Deployment.ViewModels
 
         /// <summary>
         /// Create is disabled and the in-progress flag is raised for the whole run. Create is
-        /// re-enabled only when a script path was chosen.
+        /// re-enabled only when a script path was chosen or generating the files failed.
         /// </summary>
         private async Task CreateScript(object obj)
         {
@@ -447,7 +447,17 @@ namespace Mirilix.Windows.Deployment.ViewModels
                 // reaches this branch.
                 var model = (IDeploymentModel) _model;
                 // File generation runs off the UI thread so the window stays responsive.
-                await Task.Run(() => model.GenerateDeploymentFiles());
+                try
+                {
+                    await Task.Run(() => model.GenerateDeploymentFiles());
+                }
+                catch
+                {
+                    MessageBox.Show(Resources.StrUnableToWriteFileToFolder, Resources.StrMirilixRevuConfigurationEditor, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    IsProgressSpinnerEnabled = true;
+                    IsCreationInProgress = false;
+                    return;
+                }
                 scriptFile = Path.Combine(_model.DeploymentFolderPath, Resources.StrConfigurationEditorScript + ".txt");
                 createPackageVm.Instructions = Resources.StrYourCustomizedDeploymentPackageIsReady + " " + Resources.StrDeploymentScriptIsGeneratedBelow;
 
