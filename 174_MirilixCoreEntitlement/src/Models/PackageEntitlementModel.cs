@@ -92,7 +92,7 @@ namespace Mirilix.Core.Entitlement.Models
             if (IsLicenseValid != pModel.IsLicenseValid) { return false; }
             if (SubscriptionExpiration != pModel.SubscriptionExpiration) { return false; }
 
-            return FeatureFlags.CompareMatch(pModel.FeatureFlags as PackageFeaturesModel);
+            return FeatureFlags?.CompareMatch(pModel.FeatureFlags as PackageFeaturesModel) == true;
         }
 
         [JsonProperty("ReleaseSeatEndpoint")]
