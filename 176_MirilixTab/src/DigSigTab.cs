@@ -605,7 +605,7 @@ namespace Mirilix.Tab
             this.m_sLayout = pLayout;
             // The raw layout is kept for matching and saving. The column shows its localized form.
             this.m_sDisplayLayout = LocalizationUtil.GetLocalizedKeyword(pLayout);
-            this.SubItems.Add(this.m_sDisplayLayout);
+            this.SubItems[6].Text = this.m_sDisplayLayout;
         }
 
         private void Init()
