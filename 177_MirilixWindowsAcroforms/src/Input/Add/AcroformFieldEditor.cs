@@ -71,7 +71,7 @@ namespace Mirilix.Windows.Acroforms.Input.Add
         {
             // Unlike AllowEditMode, this ignores the lock and the security flags, so locked fields
             // can still be selected but not edited.
-            return ((pAnn is AnnotationWidget) && (pAnn as AnnotationWidget).FormField.AllowEditing);
+            return ((pAnn is AnnotationWidget) && null != (pAnn as AnnotationWidget).FormField && (pAnn as AnnotationWidget).FormField.AllowEditing);
         }
 
 		protected override bool AllowEditMode(Annotation pAnn)
