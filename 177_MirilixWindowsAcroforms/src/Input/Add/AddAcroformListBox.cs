@@ -128,6 +128,7 @@ namespace Mirilix.Windows.Acroforms.Input.Add
                 }
                 else
                 {
+                    widget.Orientation = page.Rotate;
                     widget.Rebuild();
                 }
             }
