@@ -1040,6 +1040,11 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				// the system beep. Hiding the box moves focus away, and the Leave handler ends the
 				// edit.
 				e.SuppressKeyPress = true;
+				if (e.KeyCode == Keys.Escape)
+				{
+					// Escape drops the edit, so the Leave handler finds no node to rename.
+					m_oTextBoxPhantom.Tag = null;
+				}
 				m_oTextBoxPhantom.Visible = false;
 				e.Handled = true;
 			}
@@ -1510,6 +1515,49 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 		#region treelist
 
+		private bool CanDeleteSelectedNodes()
+		{
+			AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
+			if (!(oInteraction is AddField) && !(oInteraction is EditField))
+			{
+				return false;
+			}
+			PDF.Document oDocument = Redline.Core.ActiveDocument;
+			if (oDocument == null || tlView.SelectedNodes == null)
+			{
+				return false;
+			}
+			bool bCanSign = tlView.SelectedNodes.Count > 0;
+			foreach (TLNode oNode in tlView.SelectedNodes)
+			{
+				AnnotationWidget oWidget = oNode.Tag as AnnotationWidget;
+				if (oWidget == null)
+				{
+					bCanSign = false;
+					continue;
+				}
+				if (oWidget.Locked)
+				{
+					return false;
+				}
+				AcroFormFieldSignature signField = oWidget.FormField as AcroFormFieldSignature;
+				if (signField == null)
+				{
+					bCanSign = false;
+				}
+				else if (signField.Signature != null)
+				{
+					return false;
+				}
+			}
+			DocSecurityFlags oFlags = oDocument.DocSecurityFlags;
+			if (bCanSign)
+			{
+				return oFlags.CanAddSignatureFields && oFlags.CanSaveRemote;
+			}
+			return oFlags.CanEdit && oFlags.CanSaveRemote;
+		} /* CanDeleteSelectedNodes */
+
 		private void tlView_OnKeyUpExtra(object sender, KeyEventArgs e)
 		{
 			Redline.Core.InputManager.KeyUp(e);
@@ -1518,7 +1566,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 		private void tlView_OnKeyDownExtra(object sender, KeyEventArgs e)
 		{
 			// delete key
-			if (e.KeyValue == 46)
+			if (e.KeyValue == 46 && CanDeleteSelectedNodes())
 			{
 				// Delete multiple fields;
 				if (tlView.SelectedNodes.Count > 1) //If multiple fields selected
@@ -1947,8 +1995,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			Dictionary<string, bool> nodeCollapseStates = new Dictionary<string, bool>(); //Capture the collapsed state of each TLNode by name
 			foreach (TLNode fNode in tlView.Nodes)
 			{
-				if (!nodeCollapseStates.ContainsKey(fNode.ToString())) //apparently they do have duplicate names
-					nodeCollapseStates.Add(fNode.ToString(), fNode.Collapsed);
+				CaptureCollapseStates(fNode, nodeCollapseStates);
 			}
 
 			// The tree is cleared even for a null context, so closing a document leaves the panel
@@ -1991,9 +2038,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				}
 				foreach (TLNode oNode in tlView.Nodes)
 				{
-					bool collapseState;
-					if (nodeCollapseStates.TryGetValue(oNode.ToString(), out collapseState))
-						oNode.Collapsed = collapseState;
+					ApplyCollapseStates(oNode, nodeCollapseStates);
 				}
 			}
 			finally
@@ -2001,6 +2046,27 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				tlView.RebuildLocations(true);
 			}
 		} /* BuildTree */
+
+		private void CaptureCollapseStates(TLNode pNode, Dictionary<string, bool> pStates)
+		{
+			if (!pStates.ContainsKey(pNode.ToString())) //apparently they do have duplicate names
+				pStates.Add(pNode.ToString(), pNode.Collapsed);
+			foreach (TLNode oChild in pNode.Children)
+			{
+				CaptureCollapseStates(oChild, pStates);
+			}
+		} /* CaptureCollapseStates */
+
+		private void ApplyCollapseStates(TLNode pNode, Dictionary<string, bool> pStates)
+		{
+			bool collapseState;
+			if (pStates.TryGetValue(pNode.ToString(), out collapseState))
+				pNode.Collapsed = collapseState;
+			foreach (TLNode oChild in pNode.Children)
+			{
+				ApplyCollapseStates(oChild, pStates);
+			}
+		} /* ApplyCollapseStates */
 
 		protected bool PageHasWidgets(PDF.Page page)
 		{
@@ -2196,7 +2262,14 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					// An on-state name that is not a number leaves the index at 0, so the first
 					// option is shown.
 					int.TryParse(oCheckBox.Widget.GetASONValue(), out iOptionIndex);
-					oNode.AddSubItem(new TLSubItemAnnotationWidget(pAnnotation, oCheckBox.Options[iOptionIndex]));
+					if (iOptionIndex >= 0 && iOptionIndex < oCheckBox.Options.Count)
+					{
+						oNode.AddSubItem(new TLSubItemAnnotationWidget(pAnnotation, oCheckBox.Options[iOptionIndex]));
+					}
+					else
+					{
+						oNode.AddSubItem(new TLSubItemAnnotationWidget(pAnnotation, oCheckBox.Widget.ExportValue));
+					}
 				}
 			}
 			oNode.Tag = pAnnotation;
@@ -2393,6 +2466,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 		void tlView_DragLeave(object sender, EventArgs e)
 		{
+			m_oAutoScrollTimer.Enabled = false;
 			// on mouse exit, make sure the dragtarget graph is still drawn on the tl item you are hovering off of
 			// it's the only way to get removed
 			if (m_oDropTargetNode != null)
@@ -2682,6 +2756,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				m_bMouseDown = false;
 				m_oDropTargetNode = null;
 				tlView.PostPaint = false;
+				m_oAutoScrollTimer.Enabled = false;
 			}
 		}/* tlView_DragDrop */
 
@@ -2779,9 +2854,9 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			switch (pMousePosition)
 			{
 				case TLView.MouseNodePositionEnum.Bottom:
-					return pNode.PrevNode;
-				case TLView.MouseNodePositionEnum.Top:
 					return pNode;
+				case TLView.MouseNodePositionEnum.Top:
+					return pNode.PrevNode;
 			}
 
 			return null;
