@@ -55,7 +55,6 @@ namespace ZenneTra
 
 		private void buttonCancel_Click(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess();
 			Program.ExitCode = 1; // user cancel
 			if (ocrModuleConfiguration != null && ocrModuleConfiguration.XMLFile != null)
 			{
@@ -68,9 +67,9 @@ namespace ZenneTra
 				}
 				System.IO.File.CreateText(exitFilePath);
 			}
-			// Kill ends the process at once, so nothing after it runs, including RunProcess's
-			// finally block and its "end" line.
-			process.Kill();
+			// Environment.Exit ends the process with the user-cancel code, so nothing after it runs,
+			// including RunProcess's finally block and its "end" line.
+			Environment.Exit(1);
 		}
 
 		private void MainForm_Load(object sender, System.EventArgs e)
@@ -123,11 +122,12 @@ namespace ZenneTra
 			}
 
 
+			FinereaderOCR ocr = null;
 			try
 			{
 				ZenneTraPlugin ocrPlugin = new ZenneTraPlugin("Finereader");
 				currentPercentage = 0;
-				FinereaderOCR ocr = (FinereaderOCR)ocrPlugin.OCREngine;
+				ocr = (FinereaderOCR)ocrPlugin.OCREngine;
 				// The handlers are hooked only when the dialog is shown, because they call
 				// Control.Invoke, which throws while the form has no handle.
 				if (!silent)
@@ -175,7 +175,6 @@ namespace ZenneTra
 					lg.Err("start processing", ocr.StoredException.Message, ocr.StoredException);
 					lg.Close();
 				}
-				ocr.UnloadEngine();
 			}
 			catch (Exception ex)
 			{
@@ -187,6 +186,10 @@ namespace ZenneTra
 			}
 			finally
 			{
+				if (ocr != null)
+				{
+					ocr.UnloadEngine();
+				}
 				workerThread = null;
 			}
 			Application.Exit();
