@@ -122,6 +122,7 @@ namespace Mirilix.ZenroRel
                         return false;
 
                     String[] subkeynames = oRegKey.GetSubKeyNames();
+                    oRegKey.Close();
                     bool bFound = false;
                     foreach (string subkeyname in subkeynames)
                         if (subkeyname.StartsWith("R16."))
@@ -351,7 +352,7 @@ namespace Mirilix.ZenroRel
 
 		            // Start by making sure the active document and layout is still valid.
 		            if (!ValidateActiveDoc())
-			            return bRes;
+			            return false;
 
                     oAcadNativeDoc = (AcadNativeDoc)GetActiveDoc();
                     oAcadDoc = oAcadNativeDoc.AcadDoc;
@@ -366,8 +367,7 @@ namespace Mirilix.ZenroRel
                     oPubDoc = new PubDoc();
 
                     // All-views mode needs at least one saved view. The check runs after SetVar,
-                    // and this early return skips ResetVar, so the changed variables are not
-                    // restored.
+                    // and the changed variables are restored in the finally block.
                     if ((m_oGlobalConversionSettings.GetInt("WhatToPlot") == (int)WhatToPlotEnum.AllViews)
                         && oAcadNativeDoc.AcadDoc.Views.Count == 0)
                     {
@@ -568,11 +568,13 @@ namespace Mirilix.ZenroRel
                         if (eSaveRes == pbSaveAsResultEnu.PDF_ERR_READER_NOT_INSTALLED)
                         {
                             PushbuttonPub.log.Err(null, "ERROR: READER NOT INSTALLED", null);
+                            bRes = false;
                             MsgBox("MSG_ERR_READER_NOT_INSTALLED", Path.GetExtension(sOutputFile));
                         }
                         else if (eSaveRes < 0)
                         {
                             PushbuttonPub.log.Err(null, "ERROR SAVING PDF FILE: " + (int)eSaveRes + " : " + eSaveRes.ToString() + ", " + oPubDoc.ConverterErrorDescription, null);
+                            bRes = false;
                             
                             if (MsgBox("MSG_ERR_UNKNOWN_ERROR", BrandManager.ErrorUnknown) == DialogResult.Yes)
                             {
@@ -594,10 +596,6 @@ namespace Mirilix.ZenroRel
                     }
                     oAcadDoc.Regen(AcRegenType.acAllViewports);
 
-                    ResetVar(oAcadDoc, KEY_BACKGROUNDPLOT, m_iBackgroundPlotOld);
-                    ResetVar(oAcadDoc, KEY_UPDATETHUMBNAIL, m_iUpdateThumbNailOld);
-                    ResetVar(oAcadDoc, KEY_ACADLSPASDOC, m_iAcadLsPasDocOld);
-
                     m_oGlobalConversionSettings.Update();
                 }
             }
@@ -615,6 +613,12 @@ namespace Mirilix.ZenroRel
             {
                 // The DWF flag is cleared on every exit so the next run defaults to PDF printers.
                 m_bEnableDWF = false;
+                if (oAcadDoc != null)
+                {
+                    ResetVar(oAcadDoc, KEY_BACKGROUNDPLOT, m_iBackgroundPlotOld);
+                    ResetVar(oAcadDoc, KEY_UPDATETHUMBNAIL, m_iUpdateThumbNailOld);
+                    ResetVar(oAcadDoc, KEY_ACADLSPASDOC, m_iAcadLsPasDocOld);
+                }
                 PushbuttonPub.log.Log(null, "------------------------------");
                 PushbuttonPub.log.Log(null, "-- End PDF Creation         --");
                 PushbuttonPub.log.Log(null, "------------------------------");
