@@ -1519,7 +1519,10 @@ namespace Mirilix.Windows.BatchHyperlink
         }
       });
 
-      ClearChangedLocations();
+      if (!m_bCanceled)
+      {
+        ClearChangedLocations();
+      }
     }
 
     internal void ClearChangedLocations()
