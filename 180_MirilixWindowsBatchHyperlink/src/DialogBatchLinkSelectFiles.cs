@@ -373,7 +373,7 @@ namespace Mirilix.Windows.BatchHyperlink
                     if( checkBoxIncludeSubfolders.Checked )
                         {
                         // Adds every subfolder that directly holds PDFs as its own location.
-                        foreach( string sPath in Directory.EnumerateDirectories( dialog.SelectedPath, "*", SearchOption.AllDirectories ) )
+                        foreach( string sPath in dialog.SelectedPaths.SelectMany( sRoot => Directory.EnumerateDirectories( sRoot, "*", SearchOption.AllDirectories ) ) )
                             {
                             string[] arFiles = Directory.GetFiles( sPath, "*.pdf", SearchOption.TopDirectoryOnly );
 
@@ -496,8 +496,6 @@ namespace Mirilix.Windows.BatchHyperlink
 
                 if( cell.Value != null )
                     {
-                    Brush bkgrndBrush = cell.Selected ? new SolidBrush( Color.White ) : new SolidBrush( Color.Black );
-
                     TextRenderer.DrawText(
                             e.Graphics,
                             cell.Value.ToString(),
