@@ -53,8 +53,10 @@ namespace Mirilix.Windows.BatchHyperlink
         {
             // The report text is rebuilt from the summary on every click and shown modally at a
             // fixed 800 by 600 size.
-            DialogRichTextBox oRTB = new DialogRichTextBox(Resources.StrBatchSearchSummary, m_oSummary.GetString(), true) { Size = new System.Drawing.Size(800, 600) };
-            oRTB.ShowDialog();
+            using (DialogRichTextBox oRTB = new DialogRichTextBox(Resources.StrBatchSearchSummary, m_oSummary.GetString(), true) { Size = new System.Drawing.Size(800, 600) })
+            {
+                oRTB.ShowDialog();
+            }
         }
 
         /// <summary>
