@@ -36,6 +36,10 @@ namespace Mirilix.Windows.BatchHyperlink
             /// </summary>
             public override System.Windows.Forms.DataObject GetClipboardContent()
             {
+                if (CurrentCell == null || CurrentCell.Value == null)
+                {
+                    return null;
+                }
                 return new DataObject(CurrentCell.Value.ToString());
             }
         }
@@ -44,6 +48,7 @@ namespace Mirilix.Windows.BatchHyperlink
         private String m_sImportDirectory;
         private String m_sImportFile;
         private DialogAutoScan m_oDialogAutoScan;
+        private System.Drawing.Font m_oExampleFont;
         private IShowMessage m_oMessageManager;
 
         private int m_iClickedRow;      //!< tracks the clicked row in the datagridview so we can properly react to right click actions
@@ -230,20 +235,31 @@ namespace Mirilix.Windows.BatchHyperlink
 
             if (string.IsNullOrEmpty(sExample))
             {
-                this.labelExampleString.Font = new System.Drawing.Font(this.labelExampleString.Font, System.Drawing.FontStyle.Italic);
+                this.SetExampleStringFontStyle(System.Drawing.FontStyle.Italic);
                 this.labelExampleString.ForeColor = System.Drawing.Color.Gray;
                 this.labelExampleString.Text = Mirilix.Core.Localization.Properties.Resources.StrNoResultsFound;
                 this.labelFilteredString.Text = "";
                 return;
             }
 
-            this.labelExampleString.Font = new System.Drawing.Font(this.labelExampleString.Font, System.Drawing.FontStyle.Regular);
+            this.SetExampleStringFontStyle(System.Drawing.FontStyle.Regular);
             this.labelExampleString.ForeColor = System.Drawing.Color.Black;
 
             string sFiltered = this.m_oController.FilterString(sExample);
 
             this.labelExampleString.Text = "\"" + sExample + "\"";
             this.labelFilteredString.Text = "\"" + sFiltered + "\"";
+        }
+
+        private void SetExampleStringFontStyle(System.Drawing.FontStyle pStyle)
+        {
+            System.Drawing.Font oOldFont = this.m_oExampleFont;
+            this.m_oExampleFont = new System.Drawing.Font(this.labelExampleString.Font, pStyle);
+            this.labelExampleString.Font = this.m_oExampleFont;
+            if (oOldFont != null)
+            {
+                oOldFont.Dispose();
+            }
         }
 
         void OnHighlightColorSelected(System.Drawing.Color pColor)
@@ -695,11 +711,16 @@ namespace Mirilix.Windows.BatchHyperlink
                 if (!dr.IsNewRow)
                 {
                     BatchSearchAction ParentAction = dr.DataBoundItem as BatchSearchAction;
-                    ParentAction.DoAction = true;
+                    if (ParentAction != null && !ParentAction.DoAction)
+                    {
+                        ParentAction.DoAction = true;
+                        this.m_oController.AddAndCheckQueryUniqueness(ParentAction);
+                    }
                 }
             }
 
             this.dataGridViewSearchActions.Invalidate();
+            this.UpdateButtonStates(false);
         }
 
         private void uncheckToolStripMenuItemSearchActions_Click(object sender, EventArgs e)
@@ -709,10 +730,15 @@ namespace Mirilix.Windows.BatchHyperlink
                 if (!dr.IsNewRow)
                 {
                     BatchSearchAction ParentAction = dr.DataBoundItem as BatchSearchAction;
-                    ParentAction.DoAction = false;
+                    if (ParentAction != null && ParentAction.DoAction)
+                    {
+                        ParentAction.DoAction = false;
+                        this.m_oController.RemoveQueryUniqueness(ParentAction);
+                    }
                 }
             }
             this.dataGridViewSearchActions.Invalidate();
+            this.UpdateButtonStates(false);
         }
 
         private void removeToolStripMenuItemSearchActions_Click(object sender, EventArgs e)
@@ -727,6 +753,7 @@ namespace Mirilix.Windows.BatchHyperlink
             }
 
             this.dataGridViewSearchActions.Invalidate();
+            this.UpdateButtonStates(false);
         }
 
         /// <summary>
@@ -846,6 +873,7 @@ namespace Mirilix.Windows.BatchHyperlink
             DialogLinkOptions Dialog = new DialogLinkOptions(this.m_oController);
 
             Dialog.ShowDialog();
+            Dialog.Dispose();
         }
 
         private void dataGridViewSearchActions_KeyDown(object sender, KeyEventArgs e)
