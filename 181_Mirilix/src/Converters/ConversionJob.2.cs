@@ -431,27 +431,28 @@ namespace Mirilix.Converters
 
         public void StartingStage(JobStageEnum stage)
         {
-            // Raised with no null check, so calling this with no handler attached throws a
-            // NullReferenceException; EndingStage below behaves the same way.
-            BeforeStageStart(this, stage);
+            // Raised only when a handler is attached; EndingStage below behaves the same way.
+            if (BeforeStageStart != null)
+                BeforeStageStart(this, stage);
         }
 
         public void EndingStage(JobStageEnum stage)
         {
-            AfterStageEnd(this, stage);
+            if (AfterStageEnd != null)
+                AfterStageEnd(this, stage);
         }
 
         #region API serialization
 
 
         /// <summary>
-        /// OutputFileType[0] throws when there are no output file names. The option keys are
+        /// An empty file type is written when there are no output file names. The option keys are
         /// written only when JobOptions exists.
         /// </summary>
         public void ToDataHash(SelviDex.DataHash dh)
         {
             // The stored value is the extension with its leading dot, for example ".pdf".
-            dh.Set("DefaultFileType", OutputFileType[0]);
+            dh.Set("DefaultFileType", OutputFileType.Count > 0 ? OutputFileType[0] : "");
             dh.Set("ColorDepth", ColorDepth);
             if (JobOptions != null)
             {
@@ -503,10 +504,10 @@ namespace Mirilix.Converters
             if (JobOptions == null && dh.Count > 2)
                 JobOptions = JobOptions.Load("Printer Driver", "Standard Document");
 
-            if (JobOptions != null)
+            if (JobOptions != null && dh.Count > 2)
             {
-                // Unlike JPEG quality, these are assigned even when the key holds zero, so a
-                // missing key overwrites the current value with 0 or false.
+                // Unlike JPEG quality, these are assigned even when the key holds zero; they are
+                // read only when options were stored.
                 JobOptions.ImageCompression = (ConverterImageCompression)dh.GetInt("ImageCompType");
                 v = dh.GetInt("ImageJpegQuality");
                 if (v != 0)
