@@ -53,10 +53,10 @@ namespace Mirilix.Converters
                 IBBRegistryKey key = BBRegistryFactory.GetRegistry().ClassesRoot.OpenSubKey(pKey);
                 if (key == null)
                     return false;
-                // A missing value comes back null while the method still returns true.
+                // A missing value comes back null and the method then returns false.
                 pResult = (string)key.GetValue(pValue);
                 key.Close();
-                return true;
+                return pResult != null;
             }
             catch (Exception e)
             {
@@ -101,8 +101,8 @@ namespace Mirilix.Converters
                     }
 
                 // Takes the executable from the command line. A quoted path runs up to the closing
-                // quote; an unquoted one runs up to the first space, and with no space Substring
-                // throws and falls to the catch below.
+                // quote; an unquoted one runs up to the first space, and with no space the whole
+                // command is the path.
                 if (command[0] == 0x22)
                 {
                     int k = command.IndexOf((char)0x22, 1);
@@ -111,7 +111,8 @@ namespace Mirilix.Converters
                 else
                 {
                     int k = command.IndexOf((char)0x20/*Space*/, 0);
-                    command = command.Substring(0, k);
+                    if (k >= 0)
+                        command = command.Substring(0, k);
                 }
 
                 ret.exename = command;
