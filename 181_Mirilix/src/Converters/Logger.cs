@@ -33,7 +33,7 @@ namespace Mirilix.Converters
                }
           }
 
-	     public void WriteLine(string message) { WriteLine(message, new string[] { }); }
+	     public void WriteLine(string message) { WriteLine("{0}", message); }
 	     public void WriteLine(string format, params object[] args)
 	     {
 		     string message = String.Format(format, args);
