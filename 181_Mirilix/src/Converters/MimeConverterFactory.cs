@@ -141,10 +141,10 @@ namespace Mirilix.Converters
             catch(System.IO.IOException e)
             {
                 Logger.SysLog.Error("MimeInternals", "savePSToFile", e);
+                return false;
             }
 
-            // True means an output file was received, even when the move failed and was only
-            // logged.
+            // True means an output file was received and moved to the output path.
             return true;
         }
 
@@ -168,7 +168,7 @@ namespace Mirilix.Converters
         {
             // Counted here and decremented only when output is pushed, so a conversion that times
             // out stays counted.
-            parent.m_iMimeCount++;
+            Interlocked.Increment(ref parent.m_iMimeCount);
             this.inputFileName = inputFileName;
             this.outputFileName = outputFileName;
             this.job = job;
@@ -292,7 +292,7 @@ namespace Mirilix.Converters
 				}
 				// Balances the increment made in PreConvert, so MimeCount is the number of
 				// conversions still waiting for output.
-				m_iMimeCount--;
+				Interlocked.Decrement(ref m_iMimeCount);
 				m_oNeeds.Enqueue(filename);
 				// PulseAll wakes every waiter; each one rechecks the count under the lock, and
 				// those that find nothing wait again with their own remaining time.
