@@ -53,6 +53,7 @@ namespace Mirilix.Converters
 
             //Set value for MicroBrewFile
             microBrewFilePath = (string)key.GetValue("MicroBrewFile");
+            key.Close();
 
             int disableCount = 0;
 
@@ -163,6 +164,7 @@ namespace Mirilix.Converters
                                 bu.Printer.Install();
                                 break;
                             case 1:
+                                regCurrentVersionDevices.Close();
                                 return null;
                         }
                     }
@@ -182,6 +184,7 @@ namespace Mirilix.Converters
 
                     //Set the value for default printer
                     regCurrentVersionDevices.SetValue("Device", bu.Printer.Name + "," + printerRunningPort);
+                    regCurrentVersionDevices.Close();
                 }
                 else //No registry key, return
                 {
@@ -208,7 +211,10 @@ namespace Mirilix.Converters
 
                 //Check we got the key
                 if (regCurrentVersionWindows != null)
+                {
                     regCurrentVersionWindows.SetValue("Device", defaultPrinter);
+                    regCurrentVersionWindows.Close();
+                }
             }
             catch (Exception)
             {
