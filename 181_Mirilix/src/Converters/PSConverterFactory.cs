@@ -134,7 +134,11 @@ namespace Mirilix.Converters
                 silent = false;
             }
 
-            m_sCreator = iConfig.GetString("Creator");
+            string creator = iConfig.GetString("Creator");
+            if (!string.IsNullOrEmpty(creator))
+            {
+                m_sCreator = creator;
+            }
             return true;
         }
         #endregion
