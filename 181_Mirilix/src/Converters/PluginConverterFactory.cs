@@ -57,11 +57,10 @@ namespace Mirilix.Converters
 				subKey = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey("SOFTWARE\\Mirilix Software\\Server");
 
 				if(subKey != null) {
-					// Both flags stay false unless the key exists and holds an integer. A missing
-					// value makes the cast throw, and the empty catch swallows that, so a later
-					// flag can be skipped once an earlier read fails.
-					bRestartFactoryIfAppCrashed = (int)subKey.GetValue("restartpluginconverteroncrash") == 1;
-					bRestartBBServicePluginIfAppCrashed = (int)subKey.GetValue("restartbbserviceoncrash") == 1;
+					// Both flags stay false unless the key exists and holds an integer. Each value
+					// is read on its own, so a missing value leaves only its own flag false.
+					bRestartFactoryIfAppCrashed = subKey.GetValue("restartpluginconverteroncrash") is int iRestartFactory && iRestartFactory == 1;
+					bRestartBBServicePluginIfAppCrashed = subKey.GetValue("restartbbserviceoncrash") is int iRestartService && iRestartService == 1;
 				}
 			} catch {
 
@@ -222,6 +221,8 @@ namespace Mirilix.Converters
 		/// performing conversions.
 		/// </summary>
 		public void Dispose() {
+			Application.ApplicationExit -= new EventHandler(Application_ApplicationExit);
+			Application.ThreadExit -= new EventHandler(Application_ApplicationExit);
 			// Only the most recently created converter is disposed. Converters created before it
 			// are not tracked by the factory.
 			if(m_oLastUsedConverter != null) {
