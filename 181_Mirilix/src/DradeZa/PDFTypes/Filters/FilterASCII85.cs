@@ -170,9 +170,9 @@ namespace DradeZa.PDFTypes.Filters
 
                 switch (iByte)
                 {
-                    // At end of input without "~>", the stream is returned at its current
-                    // position, not rewound to zero.
+                    // At end of input without "~>", the stream is rewound to zero and returned.
                     case -1:
+                        oPackedStream.Position = 0;
                         return oPackedStream;
 
                     // Whitespace and control bytes between digits are skipped and do not count
@@ -218,6 +218,7 @@ namespace DradeZa.PDFTypes.Filters
                             return oPackedStream;
                         }
 
+                        oPackedStream.Position = 0;
                         return oPackedStream;
                 }
 
