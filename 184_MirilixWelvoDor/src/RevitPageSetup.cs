@@ -124,6 +124,7 @@ namespace Mirilix.WelvoDor
             }
             else
             {
+              m_epbPageSetupType = pbPageSetupTypeEnu.Native;
               m_bIsInitialed = GetNativePageSetup((RevitNativeDoc)pNativeDoc);
               Set("UsePageSetup", "0");
             }
@@ -712,10 +713,17 @@ namespace Mirilix.WelvoDor
       Set(HIDDEN_LINE_VIEWS, stringValue);
       stringValue = "0";
       pRevitNativeDoc.Unit();
-      // The user-defined margins are always stored as "0.000" from this path, whatever the
-      // document holds.
-      string xPlotMarginOffsetString = "0.000";
-      string yPlotMarginOffsetString = "0.000";
+      // The user-defined margins are stored from the document, in millimetres for metric
+      // documents, matching what SetPageSetup reads back.
+      double xPlotMarginOffset = printParams.UserDefinedMarginX;
+      double yPlotMarginOffset = printParams.UserDefinedMarginY;
+      if (pRevitNativeDoc.RevitDoc.DisplayUnitSystem == Autodesk.Revit.Enums.DisplayUnit.Metric)
+      {
+        xPlotMarginOffset *= 25.4;
+        yPlotMarginOffset *= 25.4;
+      }
+      string xPlotMarginOffsetString = xPlotMarginOffset.ToString("0.000", PushbuttonPub.NFI);
+      string yPlotMarginOffsetString = yPlotMarginOffset.ToString("0.000", PushbuttonPub.NFI);
       Autodesk.Revit.Enums.PaperPlacementType paperPlacement = printParams.PaperPlacement;
       if (paperPlacement == Autodesk.Revit.Enums.PaperPlacementType.Margin)
       {
