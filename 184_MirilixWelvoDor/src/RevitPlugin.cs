@@ -176,9 +176,14 @@ namespace Mirilix.WelvoDor
         /// </summary>
         private void DocumentClosing(object obj, Autodesk.Revit.Events.DocumentClosingEventArgs ev)
         {
-            // The lookup uses PathName, the key GetActiveDoc uses for saved documents. The entry
-            // is dropped so a later document with the same name starts fresh.
-            ANativeDoc doc = GetDocByName(ev.Document.PathName, false);
+            // The lookup uses the same key as GetActiveDoc: PathName, or the title when the path
+            // is empty. The entry is dropped so a later document with the same name starts fresh.
+            string docName = ev.Document.PathName;
+            if (string.IsNullOrEmpty(docName))
+            {
+                docName = ev.Document.Title;
+            }
+            ANativeDoc doc = GetDocByName(docName, false);
             if (doc != null)
             {
                 m_oNativeDocs.Remove(doc);
@@ -233,8 +238,8 @@ namespace Mirilix.WelvoDor
             string newAssocFileName = ev.Document.PathName + ".bvl";
             if (File.Exists(oldAssocFilename))
             {
-                // File.Copy without overwrite throws if the target ".bvl" already exists.
-                File.Copy(oldAssocFilename, newAssocFileName);
+                // An existing target ".bvl" is overwritten.
+                File.Copy(oldAssocFilename, newAssocFileName, true);
             }
         }
 
@@ -428,10 +433,9 @@ namespace Mirilix.WelvoDor
                         log.Log(null, "PLUGIN STARTING PDF FILE: " + pdfFilename);
 
                         FormProgress oFormProgress = FormProgress.ProgressShow(new WinWrapper(pHwnd), new WaitCallback(DoProcessPlotSheets), Resources.ProgressPlotProgress);
-                        // A negative result means the plot failed. This includes the value 1 that
-                        // DoProcessPlotSheets sets on an exception, which is not negative. A
-                        // separate CANCEL code means the user stopped it. In both cases nothing is
-                        // saved.
+                        // A negative result means the plot failed. This includes the value -1 that
+                        // DoProcessPlotSheets sets on an exception. A separate CANCEL code means the
+                        // user stopped it. In both cases nothing is saved.
                         if (oFormProgress.Result < 0) // plot was aborted do not save file
                         {
                             log.Err(null, "PlotLayoutToPubDoc Failure Code: " + oFormProgress.Result.ToString(), null);
@@ -955,7 +959,7 @@ namespace Mirilix.WelvoDor
             }
             catch (System.Exception e)
             {
-                oCallback.Result = 1;
+                oCallback.Result = -1;
                 log.Err("WelvoDor.RevitPlugin.DoProcessPlotSheets", null, e);
             }
             finally
