@@ -66,6 +66,7 @@ namespace Mirilix.AcadAddin.Common
                 catch (System.Exception x)
                 {
                     PushbuttonPub.log.Err(null, null, x);
+                    throw;
                 }
             }
         }
