@@ -258,7 +258,10 @@ namespace Mirilix.AcadAddin.Common
                                             if (viewport.Number > 1)
                                             {
                                                 ViewportData viewPort = AnalyzeViewport(acadDoc, viewport);
-                                                viewPortRect.Add(viewPort);
+                                                if (viewPort != null)
+                                                {
+                                                    viewPortRect.Add(viewPort);
+                                                }
                                             }
                                             // AnalyzeViewport switches the document into model
                                             // space; this switches it back after each viewport.
@@ -303,11 +306,13 @@ namespace Mirilix.AcadAddin.Common
                     try
                     {
                         // The viewport must be made active before coordinate translation so the
-                        // display system refers to this viewport; a failure here is ignored.
+                        // display system refers to this viewport; if that fails, no data is returned.
                         acadDoc.ActivePViewport = Interop.acad.Utilities.As<AcadPViewport>(vp.AcadObject);
                     }
-                    catch
+                    catch (System.Exception x)
                     {
+                        PushbuttonPub.log.Err(null, null, x);
+                        return null;
                     }
 
                     acadDoc.MSpace = true;
@@ -377,7 +382,7 @@ namespace Mirilix.AcadAddin.Common
                     {
 
                         // With no viewports, an entity on this layout is added once and the loop
-                        // moves on; all other entities still reach the final add below.
+                        // moves on.
                         if (viewPortsRects.Count == 0)
                         {
                             if ((string.Compare(entity.Layout, layoutName, true)) == 0)
@@ -388,6 +393,7 @@ namespace Mirilix.AcadAddin.Common
                         }
                         // One entity may overlap several viewports; each overlap clips it again,
                         // so the last viewport's rotation is the one that remains.
+                        bool include = (string.Compare(entity.Layout, layoutName, true)) == 0;
                         foreach (ViewportData viewPort in viewPortsRects)
                         {
                             if (viewPort.BoundingBox.IntersectsWith(entity.BoundingBox) && entity.IsOnModelSpace)
@@ -396,15 +402,19 @@ namespace Mirilix.AcadAddin.Common
                                 
                                 entity.ViewportRotation = viewPort.Rotation;
                                 this.UpdateEntity(entity, viewPort);
+                                include = true;
                             }
                             else if ((string.Compare(entity.Layout, layoutName, true)) == 0)
                             {
                                 entity.ViewportRotation = viewPort.Rotation;
                             }
                         }
-                        // Every entity is added whatever the viewport test found, so the result
-                        // holds all collected entities.
-                        result.Add(entity);
+                        // Only entities on this layout or overlapping one of its viewports are
+                        // added.
+                        if (include)
+                        {
+                            result.Add(entity);
+                        }
                     }
                 }
                 catch (System.Exception x)
