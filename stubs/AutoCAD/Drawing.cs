@@ -50,6 +50,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId BlockTableRecord { get; set; }
         public string Name { get; set; }
         public Point3d Position { get; set; }
+        public Matrix3d BlockTransform { get; set; } = Matrix3d.Identity;
     }
 
     public struct DBDictionaryEntry

@@ -146,8 +146,20 @@ namespace Autodesk.AutoCAD.Geometry
     public struct Extents3d
     {
         public Extents3d(Point3d min, Point3d max) { MinPoint = min; MaxPoint = max; }
-        public Point3d MinPoint { get; }
-        public Point3d MaxPoint { get; }
+        public Point3d MinPoint { get; private set; }
+        public Point3d MaxPoint { get; private set; }
+        /// <summary>Becomes the box around its eight corners moved by the matrix.</summary>
+        public void TransformBy(Matrix3d m)
+        {
+            double[] lo = { double.MaxValue, double.MaxValue, double.MaxValue }, hi = { double.MinValue, double.MinValue, double.MinValue };
+            for (int i = 0; i < 8; i++)
+            {
+                double[] p = new Point3d((i & 1) == 0 ? MinPoint.X : MaxPoint.X, (i & 2) == 0 ? MinPoint.Y : MaxPoint.Y, (i & 4) == 0 ? MinPoint.Z : MaxPoint.Z).TransformBy(m).ToArray();
+                for (int k = 0; k < 3; k++) { lo[k] = Math.Min(lo[k], p[k]); hi[k] = Math.Max(hi[k], p[k]); }
+            }
+            MinPoint = new Point3d(lo[0], lo[1], lo[2]);
+            MaxPoint = new Point3d(hi[0], hi[1], hi[2]);
+        }
     }
 
     public struct Extents2d

@@ -51,18 +51,19 @@ namespace Mirilix.AcadAddin.Common
                         if (block != null)
                         {
                             // Entities inside block definitions are read in the definition's own
-                            // coordinates.
+                            // coordinates, so their extents are mapped through the reference
+                            // transform; the reference's own extents are already in place.
                             this.ProcessBlockReference(block, tr, db, (t, d, entity) =>
                                 {
                                     
-                                    this.HyperLinkAction(t, d, entity);
+                                    this.HyperLinkAction(t, d, entity, entity == block ? Matrix3d.Identity : block.BlockTransform);
                                 });
                         }
                         else
                         {
                             if (this.IsConvertable(ent, tr, db))
                             {
-                                this.ProcessHyperLinks(ent);
+                                this.ProcessHyperLinks(ent, Matrix3d.Identity);
                             }
                         }
                     }
@@ -75,13 +76,13 @@ namespace Mirilix.AcadAddin.Common
             }
         }
 
-        private void HyperLinkAction(Transaction pTransaction, Database pDatabase, Entity pEntity)
+        private void HyperLinkAction(Transaction pTransaction, Database pDatabase, Entity pEntity, Matrix3d pTransform)
         {   
             if (pEntity != null)
             {
                 if (this.IsValidEntity(pEntity))
                 {
-                    this.ProcessHyperLinks(pEntity);
+                    this.ProcessHyperLinks(pEntity, pTransform);
                 }
             }
         }
@@ -90,9 +91,10 @@ namespace Mirilix.AcadAddin.Common
         /// Each hyperlink becomes one record covering the entity's geometric extents. Entities
         /// without extents throw here and are logged by the caller's catch.
         /// </summary>
-        private void ProcessHyperLinks(Entity ent)
+        private void ProcessHyperLinks(Entity ent, Matrix3d pTransform)
         {
             Extents3d extents = ent.GeometricExtents;
+            extents.TransformBy(pTransform);
             foreach (HyperLink hl in ent.Hyperlinks)
             {
                 // Keeps the UI responsive during long scans; it lets other window messages run
