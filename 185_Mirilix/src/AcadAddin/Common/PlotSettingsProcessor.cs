@@ -47,7 +47,7 @@ namespace Mirilix.AcadAddin.Common
                 {
                     // GetPlotSetting returns null when the name is absent, and the conversion then
                     // throws; the catch logs it and the method returns null.
-                    var plotSetting = GetPlotSetting(pPlotSetup, dMonitor.Database);
+                    using var plotSetting = GetPlotSetting(pPlotSetup, dMonitor.Database);
                     return ConvertToPSD(plotSetting, pFileName);
                 }
             }
@@ -163,9 +163,8 @@ namespace Mirilix.AcadAddin.Common
                     plotSettingsData.AddRange(GetApplicationPlotSettings());
                     foreach (PlotSettingsData data in plotSettingsData) //only look for the settings that match those in the custom plot boxes
                     {
-                        // This is a prefix match: the first setup whose name begins the requested
-                        // name is used. An empty setup name matches any request.
-                        if (pageSetupName.StartsWith(data.PlotConfigName))
+                        // Only a setup whose name equals the requested name is used.
+                        if (pageSetupName == data.PlotConfigName)
                         {
                             plotTransparency = data.PlotTransparency;
                             settionFind = true;
@@ -263,7 +262,7 @@ namespace Mirilix.AcadAddin.Common
                 // A match updates only the cached data object, not the drawing database.
                 foreach (PlotSettingsData data in plotSettingsData) //only look for the settings that match those in the custom plot boxes
                 {
-                    if (pageSetupName.StartsWith(data.PlotConfigName))
+                    if (pageSetupName == data.PlotConfigName)
                     {
                         data.PlotTransparency = value;
                         settionFind = true;
@@ -371,8 +370,8 @@ namespace Mirilix.AcadAddin.Common
         /// </summary>
         private PlotSettings GetPlotSetting(string pPlotSetup, Database pDatabase)
         {
-            // The returned PlotSettings was opened in this transaction and is still used after the
-            // transaction is disposed.
+            // A copy of the PlotSettings opened in this transaction is returned, so it stays usable
+            // after the transaction is disposed.
             using (Transaction tr = pDatabase.TransactionManager.StartTransaction())
             {
                 var dbDict = (DBDictionary)tr.GetObject(pDatabase.PlotSettingsDictionaryId, OpenMode.ForRead);
@@ -380,7 +379,10 @@ namespace Mirilix.AcadAddin.Common
                 {
                     var id = dbDict.GetAt(pPlotSetup);
                     var psMatch = tr.GetObject(id, OpenMode.ForRead) as PlotSettings;
-                    return psMatch;
+                    var psCopy = new PlotSettings(psMatch.ModelType);
+                    psCopy.CopyFrom(psMatch);
+                    psCopy.PlotSettingsName = psMatch.PlotSettingsName;
+                    return psCopy;
                 }
             }
             return null;
