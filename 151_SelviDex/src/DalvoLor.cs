@@ -356,9 +356,9 @@ namespace SelviDex
 					if (subKeyObj != null)
 					{
 						string InstallFolder = (string)subKeyObj.GetValue("InstallFolder");
+						subKeyObj.Close();
 
 						string fileName = Path.Combine(InstallFolder, BB_PRINT_MON_EXE);
-						subKeyObj.Close();
 						Process process = new Process();
 						process.StartInfo.FileName = fileName;
 						process.StartInfo.Arguments = "-r";
