@@ -985,7 +985,8 @@ namespace SelviDex.GUI
 			try
 			{
 				comboBoxSaveAsType.SelectedIndex = 0;
-				comboBoxColorSettings.SelectedIndex = 0;
+				if (comboBoxColorSettings.Items.Count > 0)
+					comboBoxColorSettings.SelectedIndex = 0;
 				radioButtonImageCompGraphics.Checked = true;
 				// Index 3 is the High quality entry.
 				comboBoxJPEGQuality.SelectedIndex = 3;

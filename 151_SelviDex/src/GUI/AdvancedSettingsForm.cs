@@ -960,10 +960,12 @@ namespace SelviDex.GUI
             try
             {
                 // Setting the file type first refills the color depth combo through its handler,
-                // so the color index has to be set after it. If any list is empty the assignment
-                // throws and the later defaults are not applied.
+                // so the color index has to be set after it, when the type has a depth. If the
+                // file type list is empty the assignment throws and the later defaults are not
+                // applied.
                 comboBoxSaveAsType.SelectedIndex = 0;
-                comboBoxColorSettings.SelectedIndex = 0;
+                if (comboBoxColorSettings.Items.Count > 0)
+                    comboBoxColorSettings.SelectedIndex = 0;
 
                 radioButtonImageCompGraphics.Checked = true;
 
