@@ -478,6 +478,7 @@ public class EmailControl : UserControl, IBbExpressPanel
         catch (Exception pinched)
         {
             PushbuttonPub.log.Err("GUI.EmailControl.EmailThruSMTP", null, pinched);
+            throw;
         }
     }
 
