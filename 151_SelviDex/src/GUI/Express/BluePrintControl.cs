@@ -639,14 +639,14 @@ namespace SelviDex.GUI.Express
 				string[] arrFiles = System.IO.Directory.GetFiles( pSrcPath );
 
 				// open a file to receive our big zip data and set our compression level
-				ZipOutputStream zipStream = new ZipOutputStream( System.IO.File.Create( pDstPath ) );
+				using ZipOutputStream zipStream = new ZipOutputStream( System.IO.File.Create( pDstPath ) );
 				zipStream.SetLevel( 9 );
 
 				// loop through all files that we got
 				foreach( string strFile in arrFiles )
 				{
 					// create a file stream to read data back down
-					System.IO.FileStream fStream = System.IO.File.OpenRead( strFile );
+					using System.IO.FileStream fStream = System.IO.File.OpenRead( strFile );
 
 					// read all of the file's data
 					byte[] arrData = new byte[ fStream.Length ];

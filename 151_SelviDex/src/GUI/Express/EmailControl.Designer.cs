@@ -783,6 +783,13 @@ namespace SelviDex.GUI.Express
             finally
             {
                 // Cleanup.
+                ReleaseCom(objAttach);
+                ReleaseCom(oAttachments);
+                ReleaseCom(myOutlookRecip);
+                ReleaseCom(oRecipient);
+                ReleaseCom(oMailItem);
+                ReleaseCom(oSession);
+                ReleaseCom(oApp);
                 objAttach = null;
                 oAttachments = null;
                 oRecipient = null;
@@ -791,6 +798,12 @@ namespace SelviDex.GUI.Express
                 oSession = null;
                 oApp = null;
             }
+        }
+
+        private static void ReleaseCom(object o)
+        {
+            if (o != null && System.Runtime.InteropServices.Marshal.IsComObject(o))
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(o);
         }
 
         private void buttonConfigure_Click(object sender, System.EventArgs e)
@@ -999,7 +1012,7 @@ namespace SelviDex.GUI.Express
                 }
                 if (File.Exists(pathname))
                     File.Delete(pathname);
-                System.Xml.XmlTextWriter oXW = new System.Xml.XmlTextWriter(
+                using System.Xml.XmlTextWriter oXW = new System.Xml.XmlTextWriter(
                     new System.IO.StreamWriter(pathname, false, System.Text.Encoding.UTF8));
                 oXW.Formatting = System.Xml.Formatting.Indented;
                 oXW.Indentation = 2;
@@ -1270,7 +1283,7 @@ namespace SelviDex.GUI.Express
 
         public bool Submit(System.IntPtr pHwnd)
         {
-
+            m_sZipName = null;
             if (checkBoxZip.Checked == true)
             {
                 if (m_oAttachments.Count > 0 || checkBoxIncludePlot.Checked)
@@ -1300,6 +1313,7 @@ namespace SelviDex.GUI.Express
         public void OnSubmit(object status)
         { 
             m_oIpc = ((IProgressCallback)status);
+            ArrayList userAttachments = new ArrayList(m_oAttachments);
             try
             {
                 m_oIpc.Begin(0, 100);
@@ -1339,6 +1353,10 @@ namespace SelviDex.GUI.Express
                     m_oIpc.End();
                     m_oIpc = null;
                 }
+            }
+            finally
+            {
+                m_oAttachments = userAttachments;
             }
         }
 
