@@ -497,7 +497,7 @@ namespace SelviDex.GUI.Express
                             File.Delete(sFileName);
                         }
 
-                        XmlTextWriter _XmlTextWriter = new XmlTextWriter(sFileName, Encoding.UTF8);
+                        using XmlTextWriter _XmlTextWriter = new XmlTextWriter(sFileName, Encoding.UTF8);
                         _XmlTextWriter.Formatting = Formatting.Indented;
                         _XmlTextWriter.Indentation = 2;
 
@@ -671,7 +671,10 @@ namespace SelviDex.GUI.Express
                         // is set.
                         treeViewFTP.SelectedNode = null;
                         treeViewFTP.TabStop = true;
-                        OnButtonValid(true);
+                        if (OnButtonValid != null)
+                        {
+                            OnButtonValid(true);
+                        }
 
                         break;
                     }
@@ -1033,6 +1036,13 @@ namespace SelviDex.GUI.Express
                 return;
             }
 
+            int iPort;
+            if (!int.TryParse(textBoxPort.Text, out iPort))
+            {
+                PushbuttonPub.MsgBox(this.ParentForm.Handle, CoreLoc.Translated.MSG_ERR_FTP_INVALID_SERVER_INFO);
+                return;
+            }
+
             // Check to ensure the file name is valid
             if (comboBoxServerName.Text.IndexOfAny(new char[] { '\\', '/', '*', '?', '"', '<', '>', '|' }) > -1)
             {
@@ -1108,11 +1118,9 @@ namespace SelviDex.GUI.Express
                 m_oCurrentServer.Modified = true;
             }
 
-            // The port box accepts only digits and was checked for emptiness above, so a parse
-            // failure here comes only from a value too large for an int.
-            if (m_oCurrentServer.Port != int.Parse(textBoxPort.Text))
+            if (m_oCurrentServer.Port != iPort)
             {
-                m_oCurrentServer.Port = int.Parse(textBoxPort.Text);
+                m_oCurrentServer.Port = iPort;
                 m_oCurrentServer.Modified = true;
             }
 
@@ -1357,6 +1365,7 @@ namespace SelviDex.GUI.Express
 
                         if (diaRes == DialogResult.Yes)
                         {
+                            m_oCurrentServer = pServer;
                             m_oState = FTPStateMachine.DeleteServer;
                             FTPLogic();
                             return;
@@ -1376,6 +1385,8 @@ namespace SelviDex.GUI.Express
 
                         if (diaRes == DialogResult.Yes)
                         {
+                            m_oCurrentProject = pProject;
+                            m_oCurrentServer = pServer;
                             m_oState = FTPStateMachine.DeleteProject;
                             FTPLogic();
                             return;
@@ -1669,7 +1680,7 @@ namespace SelviDex.GUI.Express
             buttonProjectSave_Click(null, null);
             if (m_oCurrentServer == null || m_oCurrentProject == null)
             {
-                Form expressWizard = (Form)this.Parent;
+                Form expressWizard = this.ParentForm;
                 expressWizard.DialogResult = DialogResult.None;
                 return;
             }
