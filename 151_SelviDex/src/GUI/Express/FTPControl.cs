@@ -1038,7 +1038,10 @@ namespace SelviDex.GUI.Express
 						//modify project name
 						comboBoxProjectName.Items.Remove(m_oCurrentProject);
 						if(comboBoxProjectName.Text != null && comboBoxProjectName.Text != "")
+						{
 							m_oCurrentProject.Name = comboBoxProjectName.Text;
+							m_oCurrentServer.Modified = true;
+						}
 						comboBoxProjectName.Items.Add(m_oCurrentProject);
 					}
 				}
