@@ -332,10 +332,10 @@ namespace SelviDex.Batch
         /// <returns>True if it worked false otherwise.</returns>
         private bool processOpen()
         {
-            // Always reports success. A failed open is only logged by openDocX.
+            // A failed open is logged by openDocX and reported by returning false.
             ANativeDoc l_doc = openDocX(m_Command.FileName, m_Command.BFlag);
 
-            return true;
+            return l_doc != null;
         }
 
         /// <summary>
@@ -538,6 +538,7 @@ namespace SelviDex.Batch
             }
             catch (Exception Ex)
             {
+                m_Command.SetErrorState(String.Format(Properties.Resources.BatchErrMsgException, Ex.Message));
                 PushbuttonPub.log.Err(CLASS_NAME + "processPlotDoc()", null, Ex);
             }
 

@@ -527,6 +527,7 @@ namespace SelviDex.Batch
                 // processSave_Begin threw.
                 if (m_oPubDoc == null)
                 {
+                    m_oCommand.SetErrorState(String.Format(CoreLoc.Translated.BatchErrMsgCouldNotBeginSaveOfFile, m_oCommand.FileName));
                     return false;
                 }
 
@@ -678,6 +679,8 @@ namespace SelviDex.Batch
                 {
                     m_oBatchProcessForm.ShowStatus(m_oCmdQueue);
                 }
+
+                PreProcessCommands();
 
                 while (m_oCmdQueue.Count > 0)
                 {
@@ -1026,7 +1029,7 @@ namespace SelviDex.Batch
                 }
 
                 if (fIsHeadless)
-                    closeDocX();
+                    cad.CloseDoc(false);
                 
                 return true;
             }
