@@ -1223,6 +1223,10 @@ namespace SelviDex.Batch
                                             result = m_oBatchPlotForm.ShowDialog(w32w);
                                         }
                                     }
+                                    else
+                                    {
+                                        result = DialogResult.Cancel;
+                                    }
 
                                     m_eDialogResult = result;
 

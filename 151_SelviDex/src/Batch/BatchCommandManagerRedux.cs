@@ -1246,7 +1246,7 @@ namespace SelviDex.Batch
                 List<string> unsavedFileList = m_PushbuttonPub.Plugin.GetUnsavedFileList();
                 if (unsavedFileList != null && unsavedFileList.Count > 0)
                 {
-                    FormWarnBatch warnBatch = new FormWarnBatch(unsavedFileList);
+                    using FormWarnBatch warnBatch = new FormWarnBatch(unsavedFileList);
                     if (warnBatch.ShowDialog() == DialogResult.Cancel)
                     {
                         return false;
@@ -1312,6 +1312,10 @@ namespace SelviDex.Batch
                                     {
                                         batchFormResult = m_oBatchPlotForm.ShowDialog(appWrapper);
                                     }
+                                }
+                                else
+                                {
+                                    batchFormResult = DialogResult.Cancel;
                                 }
 
                                 m_eDialogResult = batchFormResult;
