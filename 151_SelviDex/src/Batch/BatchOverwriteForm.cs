@@ -308,6 +308,7 @@ namespace SelviDex.Batch
                 case '<':
                 case '>':
                 case '?':
+                case '|':
                     e.Handled = true;
                     break;
 
