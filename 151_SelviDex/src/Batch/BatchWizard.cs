@@ -1185,9 +1185,9 @@ namespace SelviDex.Batch
 				// added. For example "C:\" + "out.pdf" gives "C:\out.pdf", while "C:\Jobs" gives
 				// "C:\Jobs\out.pdf".
 				if (Directory.GetDirectoryRoot(textBoxPDFDir.Text) == textBoxPDFDir.Text)
-					destFile = textBoxPDFDir.Text + textBoxPDFFile.Text;
+					destFile = textBoxPDFDir.Text + Path.GetFileNameWithoutExtension(textBoxPDFFile.Text) + m_oConvSet.GetString("DefaultFileType");
 				else
-					destFile = textBoxPDFDir.Text + "\\" + textBoxPDFFile.Text;
+					destFile = textBoxPDFDir.Text + "\\" + Path.GetFileNameWithoutExtension(textBoxPDFFile.Text) + m_oConvSet.GetString("DefaultFileType");
 
 				// check if the file already exists
 				if (File.Exists(destFile))
