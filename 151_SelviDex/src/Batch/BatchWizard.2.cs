@@ -1747,8 +1747,8 @@ namespace SelviDex.Batch
 				try
 				{
 					// The list is reloaded from the selected file's own setups. Folder rows have
-					// no Tag, so this throws and the previous list is kept.
-					LoadPageSetups(m_BatchCmdMan.GetDefaultPageSetup(), data.PageSetupFile);
+					// no Tag and get the list without a file's own setups.
+					LoadPageSetups(m_BatchCmdMan.GetDefaultPageSetup(), data != null ? data.PageSetupFile : null);
 				}
 				catch (Exception)
 				{
