@@ -1594,7 +1594,7 @@ namespace Mirilix.Tab
 		
 		private void buttonEditDynamic_Click(object sender, EventArgs e)
 		{
-			FormDynamicText text = new FormDynamicText();
+			using FormDynamicText text = new FormDynamicText();
 			if(!string.IsNullOrEmpty(m_sDyanamicText)) 
 			{
 				text.DynamicText = m_sDyanamicText;

@@ -1915,7 +1915,7 @@ namespace Mirilix.Tab
 
         private void buttonEditDynamic_Click(object sender, EventArgs e)
         {
-            FormDynamicText fdt = new FormDynamicText();
+            using FormDynamicText fdt = new FormDynamicText();
 
             // An empty or null template leaves the dialog's own default in place.
             if (!string.IsNullOrEmpty(m_sDyanamicText))

@@ -1525,7 +1525,7 @@ namespace Mirilix.Tab
         
         private void buttonEditDynamic_Click(object sender, EventArgs e)
         {
-            var fdt = new FormDynamicText();
+            using var fdt = new FormDynamicText();
             if (!string.IsNullOrEmpty(m_sDyanamicText))
             {
                 fdt.DynamicText = m_sDyanamicText;

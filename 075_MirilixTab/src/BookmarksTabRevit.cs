@@ -1398,7 +1398,7 @@ namespace Mirilix.Tab
 
         private void buttonEditDynamic_Click(object sender, EventArgs e)
         {
-            FormDynamicText fdt = new FormDynamicText();
+            using FormDynamicText fdt = new FormDynamicText();
             // An empty text is not passed on, so the dialog keeps its own initial value.
             if (!string.IsNullOrEmpty(m_sDyanamicText))
             {
