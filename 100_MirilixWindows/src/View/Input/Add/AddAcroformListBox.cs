@@ -137,6 +137,7 @@ namespace Mirilix.Windows.View.Input.Add
                     }
                     else
                     {
+                        widget.Orientation = page.Rotate;
                         widget.Rebuild();
                     }
                 }

@@ -103,6 +103,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
                 }
                 else
                 {
+                    fieldWidget.Orientation = page.Rotate;
                     fieldWidget.Rebuild();
                 }
 			}
