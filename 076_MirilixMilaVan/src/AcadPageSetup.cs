@@ -181,6 +181,8 @@ namespace Mirilix.MilaVan {
 						Set("GlobalPageSetupSelected", sGlobal);
 						Set("UsePageSetup", "2");
 					} else {
+						m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
+						Set(PLOT_STYLES, BuildPlotStyleList((AcadNativeDoc)pNativeDoc));
 						m_bIsInitialed = GetNativePageSetup((AcadNativeDoc)pNativeDoc);
 						Set("UsePageSetup", "0");
 					}
@@ -1029,7 +1031,7 @@ namespace Mirilix.MilaVan {
 						Set(CONFIG_NAME, pAcadNativeDoc.AcadPluginPtr.GetMirilixPrinter());
 						PushbuttonPub.ResetPrinterPageSize();
 						if (!SetLayoutPlotterName(layout, pAcadNativeDoc.AcadPluginPtr.GetAutocadVersion())) {
-							return null;
+							throw new InvalidOperationException("Plotter name could not be set on the model layout.");
 						}
 						System.Windows.Forms.Application.DoEvents();
 						PushbuttonPub.log.Log(null, "Read media values from PC3 file!");
@@ -1391,7 +1393,8 @@ namespace Mirilix.MilaVan {
 					if (!bFound || sConfigName == "None") {
 						PushbuttonPub.log.Log(null, "ConfigName: [Missing: " + sConfigName +	" - Cannot set using Acad2000 ActiveX Interface]");
 						PushbuttonPub.log.Log(null, "[Use Alternative ConfigName: " +	sPrinterNames[sPrinterNames.Length-1] + "]");
-						Set(CONFIG_NAME, sPrinterNames[sPrinterNames.Length-1]);
+						sConfigName = sPrinterNames[sPrinterNames.Length-1];
+						Set(CONFIG_NAME, sConfigName);
 						Set(CANONICAL_MEDIA_NAME, pLayout.CanonicalMediaName);
 						Set(PLOT_ROTATION, pLayout.PlotRotation);
 						bFound = true;

@@ -187,6 +187,8 @@ namespace Mirilix.GalveVo
 					}
 					else
 					{
+						m_epbPageSetupType = pbPageSetupTypeEnu.Native;
+						Set(PLOT_STYLES,	BuildPlotStyleList((AcadNativeDoc) pNativeDoc));
 						m_bIsInitialed = GetNativePageSetup((AcadNativeDoc) pNativeDoc);
 						Set("UsePageSetup", "0");
 					}
@@ -1277,10 +1279,7 @@ namespace Mirilix.GalveVo
 
 						if (SetLayoutPlotterName(modelLayout, pAcadNativeDoc.AcadPluginPtr.GetAutocadVersion()) == false)
 						{
-							// This return happens before mediaList is filled, so the caller gets
-							// null and nothing is saved. Later steps that read MEDIAS must cope
-							// with a null list.
-							return null;
+							throw new InvalidOperationException("Plotter name could not be set on the model layout.");
 						}
 						Application.DoEvents();
 						
@@ -1743,14 +1742,14 @@ namespace Mirilix.GalveVo
                 }
 
                 // With version 15 a missing device is replaced by the last name in the list. The
-                // media name and rotation are then taken from the layout. The layout is still set
-                // to the name looked up earlier, not to the replacement.
+                // media name and rotation are then taken from the layout.
                 if ((version == 15) && ((bNameFound == false) || (sConfigName == "None")))
 			    {
 				    PushbuttonPub.log.Log(null, "ConfigName: [Missing: " + sConfigName + " - Cannot set using Acad2000 ActiveX Interface]");
 
 				    PushbuttonPub.log.Log(null, "[Use Alternative ConfigName: " + configNames.GetValue(configNames.Length - 1) + "]");								
-				    Set(CONFIG_NAME, (string) configNames.GetValue(configNames.Length - 1));
+				    sConfigName = (string) configNames.GetValue(configNames.Length - 1);
+				    Set(CONFIG_NAME, sConfigName);
 				    Set(CANONICAL_MEDIA_NAME, pLayout.CanonicalMediaName);
 				    Set(PLOT_ROTATION, pLayout.PlotRotation);
 
