@@ -187,6 +187,7 @@ namespace Mirilix.MilaVan
                         return false;
 
                     String[] subkeynames = oRegKey.GetSubKeyNames();
+                    oRegKey.Close();
                     bool bFound = false;
                     foreach (string subkeyname in subkeynames)
                         if (subkeyname.StartsWith(RevisionPrefix))
@@ -372,7 +373,7 @@ namespace Mirilix.MilaVan
 
 		            // Start by making sure the active document and layout is still valid.
 		            if (!ValidateActiveDoc())
-			            return bRes;
+			            return false;
 
                     oAcadNativeDoc = (AcadNativeDoc)GetActiveDoc();
                     oAcadDoc = oAcadNativeDoc.AcadDoc;
@@ -387,8 +388,7 @@ namespace Mirilix.MilaVan
                     oPubDoc = new PubDoc();
 
                     // All-views mode needs at least one saved view. The check runs after SetVar,
-                    // and this early return skips ResetVar, so the changed variables are not
-                    // restored.
+                    // and the changed variables are restored in the finally block.
                     if ((m_oGlobalConversionSettings.GetInt("WhatToPlot") == (int)WhatToPlotEnum.AllViews)
                         && oAcadNativeDoc.AcadDoc.Views.Count == 0)
                     {
@@ -589,11 +589,13 @@ namespace Mirilix.MilaVan
                         if (eSaveRes == PbSaveAsResultEnu.ViewerNotInstalled)
                         {
                             PushbuttonPub.log.Err(null, "ERROR: READER NOT INSTALLED", null);
+                            bRes = false;
                             MsgBox(CoreLoc.Translated.MSG_ERR_READER_NOT_INSTALLED, Path.GetExtension(sOutputFile));
                         }
                         else if (eSaveRes < 0)
                         {
                             PushbuttonPub.log.Err(null, "ERROR SAVING PDF FILE: " + (int)eSaveRes + " : " + eSaveRes.ToString() + ", " + oPubDoc.ConverterErrorDescription, null);
+                            bRes = false;
                             
                             if (MsgBox(CoreLoc.Translated.MSG_ERR_UNKNOWN_ERROR_PbPDFDynamicAcad, string.Format(CoreLoc.Translated.ErrorUnknown, CoreLoc.Translated.SupportEmail)) == DialogResult.Yes)
                             {
@@ -615,10 +617,6 @@ namespace Mirilix.MilaVan
                     }
                     oAcadDoc.Regen(AcRegenType.acAllViewports);
 
-                    ResetVar(oAcadDoc, KEY_BACKGROUNDPLOT, m_iBackgroundPlotOld);
-                    ResetVar(oAcadDoc, KEY_UPDATETHUMBNAIL, m_iUpdateThumbNailOld);
-                    ResetVar(oAcadDoc, KEY_ACADLSPASDOC, m_iAcadLsPasDocOld);
-
                     m_oGlobalConversionSettings.Update();
                 }
             }
@@ -636,6 +634,12 @@ namespace Mirilix.MilaVan
             {
                 // The DWF flag is cleared on every exit so the next run defaults to PDF printers.
                 m_bEnableDWF = false;
+                if (oAcadDoc != null)
+                {
+                    ResetVar(oAcadDoc, KEY_BACKGROUNDPLOT, m_iBackgroundPlotOld);
+                    ResetVar(oAcadDoc, KEY_UPDATETHUMBNAIL, m_iUpdateThumbNailOld);
+                    ResetVar(oAcadDoc, KEY_ACADLSPASDOC, m_iAcadLsPasDocOld);
+                }
                 PushbuttonPub.log.Log(null, "------------------------------");
                 PushbuttonPub.log.Log(null, "-- End PDF Creation         --");
                 PushbuttonPub.log.Log(null, "------------------------------");
