@@ -1468,7 +1468,8 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 
             // Skeletons are updated in parallel, one task per action. Progress is updated under a
             // lock because several workers add to it at once. The added and removed location lists
-            // are only read here and are cleared after every task is done.
+            // are only read here and are cleared after every task is done, unless the run was
+            // cancelled.
             Parallel.ForEach(Data.SearchActions, bsa =>
             {
                 if (WasCanceled)
@@ -1481,7 +1482,10 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                     pProgress.Progress = (float)progress;
                 }
             });
-            ClearChangedLocations();
+            if (!WasCanceled)
+            {
+                ClearChangedLocations();
+            }
         }
 
         
