@@ -247,7 +247,8 @@ namespace Mirilix.AcadAddin.Common
     {
       // Dispose, CloseDoc and ReleaseDoc all dispose the same monitor but leave the field set, so
       // FullName and Name still read from it afterwards.
-      m_oDatabaseMonitor.Dispose();
+      if (m_oDatabaseMonitor != null)
+        m_oDatabaseMonitor.Dispose();
     }
 
     /// <summary>

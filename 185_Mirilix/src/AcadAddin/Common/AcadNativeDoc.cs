@@ -286,7 +286,8 @@ namespace Mirilix.AcadAddin.Common
 
         public override void Dispose()
         {
-            m_oDatabaseMonitor.Dispose();
+            if(m_oDatabaseMonitor != null)
+                m_oDatabaseMonitor.Dispose();
         }
         
         public override bool Initialize(object pCadDoc)
