@@ -262,7 +262,8 @@ namespace Mirilix.AcadAddin.Common
                                         if (vp.Number > 1)
                                         {
                                             ViewportData vpData = AnalyzeViewport(acadDoc, vp);
-                                            viewports.Add(vpData);
+                                            if (vpData != null)
+                                                viewports.Add(vpData);
                                         }
 
                                         // Switches back to paper space after each viewport,
@@ -306,10 +307,10 @@ namespace Mirilix.AcadAddin.Common
                     try
                     {
                         // The viewport must be active for the coordinate translation below to use
-                        // its view; failures to activate it are ignored.
+                        // its view; if it cannot be activated, the viewport is skipped.
                         acadDoc.ActivePViewport = Interop.acad.Utilities.As<AcadPViewport>(vp.AcadObject);
                     }
-                    catch { }
+                    catch { return null; }
 
                     acadDoc.MSpace = true;
 
@@ -356,7 +357,7 @@ namespace Mirilix.AcadAddin.Common
                 }
             }
 
-            // Reached only after an exception; callers then add a null entry to the viewport list.
+            // Reached only after an exception; callers then leave the viewport out.
             return null;
         }
 
@@ -372,8 +373,8 @@ namespace Mirilix.AcadAddin.Common
 
         /// <summary>
         /// Returns the entities that belong on the named layout's page. With no viewports, entities
-        /// whose layout name matches are kept. Otherwise each viewport is tested, so one entity can
-        /// be added once per viewport.
+        /// whose layout name matches are kept. Otherwise each viewport is tested, so one model-space
+        /// entity can be added once per viewport it overlaps; an entity on the layout is added once.
         /// </summary>
         public IList<T> IntersectsWith(string layoutName)
         {
@@ -395,6 +396,7 @@ namespace Mirilix.AcadAddin.Common
                         else
                         {
                             // if there are viewports
+                            bool layoutAdded = false;
                             foreach (ViewportData viewport in viewports)
                             {
                                 // if this entity is on viewport
@@ -409,10 +411,11 @@ namespace Mirilix.AcadAddin.Common
                                     UpdateEntity(entity, viewport);
                                     intersectingEntities.Add(entity);
                                 }
-                                else if(String.Compare(entity.Layout, layoutName, true) == 0)
+                                else if(!layoutAdded && String.Compare(entity.Layout, layoutName, true) == 0)
                                 {
                                     entity.ViewportRotation = viewport.Rotation;
                                     intersectingEntities.Add(entity);
+                                    layoutAdded = true;
                                 }
                             }
                         }

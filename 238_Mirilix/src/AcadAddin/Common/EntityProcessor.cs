@@ -239,10 +239,10 @@ namespace Mirilix.AcadAddin.Common
                                         // report 0 or less and are skipped too.
                                         if (vp.Number > 1)
                                         {
-                                            // A failed analysis returns null, and that null is
-                                            // added to the list as is.
+                                            // A failed analysis returns null and is left out.
                                             ViewportData vData = AnalyzeViewport(acadDoc, vp);
-                                            viewportCollection.Add(vData);
+                                            if (vData != null)
+                                                viewportCollection.Add(vData);
                                         }
 
                                         // Leave the viewport for every viewport, whatever the result
@@ -291,13 +291,12 @@ namespace Mirilix.AcadAddin.Common
                         scale = 1 / vp.CustomScale;
                     }
 
-                    // Activation failures are ignored; the translation below then uses whatever
-                    // viewport is current.
+                    // If the viewport cannot be activated, it is skipped.
                     try
                     {
                         acadDoc.ActivePViewport = Interop.acad.Utilities.As<AcadPViewport>(vp.AcadObject);
                     }
-                    catch { }
+                    catch { return null; }
 
                     // Set the current viewport
                     acadDoc.MSpace = true;
