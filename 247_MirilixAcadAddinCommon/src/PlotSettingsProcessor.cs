@@ -44,7 +44,7 @@ namespace Mirilix.AcadAddin.Common
         // into PlotSettingsData first.
         using (var database = new DatabaseMonitor(pFileName))
         {
-          var plotSettings = GetPlotSetting(pPlotSetup, database.Database);
+          using var plotSettings = GetPlotSetting(pPlotSetup, database.Database);
 
           // If the setup name is not in the dictionary, GetPlotSetting returns null, ConvertToPSD
           // throws, and this method returns null through the catch.
@@ -364,9 +364,13 @@ namespace Mirilix.AcadAddin.Common
 
           var plotSettings = tr.GetObject(id, OpenMode.ForRead) as PlotSettings;
 
-          // The object is returned after its transaction has already been disposed, and callers
-          // keep reading it.
-          return plotSettings;
+          // A copy detached from the database is returned, so callers can read it after the
+          // transaction ends.
+          if (plotSettings == null)
+            return null;
+          var copy = new PlotSettings(plotSettings.ModelType);
+          copy.CopyFrom(plotSettings);
+          return copy;
         }
       }
       return null;
