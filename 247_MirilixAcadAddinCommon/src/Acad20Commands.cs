@@ -257,7 +257,7 @@ namespace Mirilix.AcadAddin.Common
                             // Only SHX fonts are handled: a file name with no dot, or one ending
                             // in ".shx". For example, "txt" and "romans.shx" qualify, but a ".ttf"
                             // font is never collected.
-                            if (fontFile.IndexOf(".") == -1 || fontFile.EndsWith(SHX_EXTENSION))
+                            if (fontFile.IndexOf(".") == -1 || fontFile.EndsWith(SHX_EXTENSION, StringComparison.OrdinalIgnoreCase))
                             {
                                 txtData = ProcessSHXText(text.AcadEntity, text.Text, text.TextHeight, fontFile, db);
                                 if (txtData != null)
@@ -356,7 +356,7 @@ namespace Mirilix.AcadAddin.Common
                 return;
             }
 
-            if (!fontFile.EndsWith(SHX_EXTENSION))
+            if (!fontFile.EndsWith(SHX_EXTENSION, StringComparison.OrdinalIgnoreCase))
             {
                 fontFile = fontFile + SHX_EXTENSION;
             }

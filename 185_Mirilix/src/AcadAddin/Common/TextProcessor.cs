@@ -251,10 +251,9 @@ namespace Mirilix.AcadAddin.Common
                             // A single space counts as empty and is skipped.
                             if (!String.IsNullOrEmpty(text.Text) && text.Text != " ")
                             {
-                                // Only style files with no extension or ending in .shx are
-                                // handled, so other font files are skipped. The check is case
-                                // sensitive.
-                                if (filename.IndexOf(".") == -1 || filename.EndsWith(SHX_EXTENSION))
+                                // Only style files with no extension or ending in .shx, in any
+                                // letter case, are handled, so other font files are skipped.
+                                if (filename.IndexOf(".") == -1 || filename.EndsWith(SHX_EXTENSION, StringComparison.OrdinalIgnoreCase))
                                 {
                                     data = ProcessSHXText(text.AcadEntity, text.Text, text.TextHeight, filename, db);
 
@@ -349,9 +348,9 @@ namespace Mirilix.AcadAddin.Common
                 return;
             }
 
-            // ".shx" is added when missing, so "txt" is looked up as "txt.shx". The check is case
-            // sensitive.
-            if (!fontFile.EndsWith(SHX_EXTENSION))
+            // ".shx" is added when missing, so "txt" is looked up as "txt.shx". The check ignores
+            // letter case.
+            if (!fontFile.EndsWith(SHX_EXTENSION, StringComparison.OrdinalIgnoreCase))
             {
                 fontFile += SHX_EXTENSION;
             }
