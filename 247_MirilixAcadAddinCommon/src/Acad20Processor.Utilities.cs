@@ -65,10 +65,18 @@ namespace Mirilix.AcadAddin.Common
                 database = new AcDatabaseServices.Database(false, false);
 
                 // DWGCHECK is restored after the read, even if ReadDwgFile throws.
-                using (new DwgCheckVariableMonitor())
+                try
                 {
-                    // FileShare.ReadWrite lets the file be read while another process has it open.
-                    database.ReadDwgFile(pFileName, FileShare.ReadWrite, true, string.Empty);
+                    using (new DwgCheckVariableMonitor())
+                    {
+                        // FileShare.ReadWrite lets the file be read while another process has it open.
+                        database.ReadDwgFile(pFileName, FileShare.ReadWrite, true, string.Empty);
+                    }
+                }
+                catch
+                {
+                    database.Dispose();
+                    throw;
                 }
                 
                 pNeedToClose = true;
@@ -259,6 +267,8 @@ namespace Mirilix.AcadAddin.Common
                             if (value.TypeCode == 1001 & foundCustom)
                             {
                                 // RegApp code detected - stop modifying buffer
+                                while (pSettings != null && i < pSettings.Count)
+                                    newBuf.Add(new AcDatabaseServices.TypedValue(1000, pSettings[i++]));
                                 foundCustom = false;
                             }
 
@@ -287,6 +297,8 @@ namespace Mirilix.AcadAddin.Common
                                     newBuf.Add(value);
                             }
                         }
+                        while (foundCustom && pSettings != null && i < pSettings.Count)
+                            newBuf.Add(new AcDatabaseServices.TypedValue(1000, pSettings[i++]));
                     }
 
                     // A new group is appended only when no group for pRegName existed. The RegApp

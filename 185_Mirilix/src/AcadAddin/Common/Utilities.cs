@@ -67,11 +67,19 @@ namespace Mirilix.AcadAddin.Common
                 db = new Autodesk.AutoCAD.DatabaseServices.Database(false, false);
                 // DWGCHECK is saved here and restored when the monitor is disposed, so the setting
                 // is put back even if the read throws.
-                using (DwgCheckVariableMonitor oMonitor = new DwgCheckVariableMonitor())
+                try
                 {
-                    // The file is opened with read-write sharing, so a file that another process
-                    // holds open can still be read.
-                    db.ReadDwgFile(pFileName, FileShare.ReadWrite, true, String.Empty);
+                    using (DwgCheckVariableMonitor oMonitor = new DwgCheckVariableMonitor())
+                    {
+                        // The file is opened with read-write sharing, so a file that another process
+                        // holds open can still be read.
+                        db.ReadDwgFile(pFileName, FileShare.ReadWrite, true, String.Empty);
+                    }
+                }
+                catch
+                {
+                    db.Dispose();
+                    throw;
                 }
                 pNeedToClose = true;
             }
@@ -252,6 +260,10 @@ namespace Mirilix.AcadAddin.Common
                             // Another registered application name ends the group being replaced.
                             if (item.TypeCode == (int)Autodesk.AutoCAD.DatabaseServices.DxfCode.ExtendedDataRegAppName && bMatch)
                             {
+                                while (pSettings != null && i < pSettings.Count)
+                                {
+                                    newBuf.Add(new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.ExtendedDataAsciiString, pSettings[i++]));
+                                }
                                 bMatch = false;
                             }
 
@@ -280,6 +292,10 @@ namespace Mirilix.AcadAddin.Common
                             {
                                 newBuf.Add(item);
                             }
+                        }
+                        while (bMatch && pSettings != null && i < pSettings.Count)
+                        {
+                            newBuf.Add(new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)Autodesk.AutoCAD.DatabaseServices.DxfCode.ExtendedDataAsciiString, pSettings[i++]));
                         }
                     }
 
