@@ -381,6 +381,10 @@ namespace Mirilix.Redline.Dock
 				int iIndexActive = m_aTabs.IndexOf(pDockTab);
 				pDockTab.SetIndex(0);
 				m_aTabs.Remove(pDockTab);
+				for (int i = iIndexActive; i < m_aTabs.Count; i++)
+				{
+					m_aTabs[i].SetIndex(i);
+				}
 
 				bool bActiveTabChanged = false;
 				if (pDockTab == m_oTabActive && m_aTabs.Count > 0)
