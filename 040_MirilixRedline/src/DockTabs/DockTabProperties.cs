@@ -375,6 +375,21 @@ namespace Mirilix.Redline.DockTabs
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && m_oRedline != null)
+            {
+                m_oRedline.OnDocumentContextSwitch -= Redline_OnDocumentTabSwitch;
+                m_oRedline.OnBeforeDocumentContextClose -= Redline_OnBeforeDocumentTabClose;
+                m_oRedline.OnAnnotationsSwitch -= Redline_OnActiveAnnotationsSwitch;
+                m_oRedline.OnViewRefresh -= Redline_OnViewTabSwitch;
+                m_oRedline.OnDocumentPropertiesUpdate -= Redline_OnDocumentPropertiesUpdate;
+                m_oRedline.OnDocumentCustomColumnsUpdated -= Redline_OnDocumentCustomColumnsUpdated;
+                m_oRedline.Documents.OnDocClosed -= Documents_OnDocClosed;
+                m_oRedline.InputManager.OnAfterInteractionModeSwitch -= Redline_OnInteractionModeSwitch;
+                m_oRedline.OnSuspendRefresh -= Redline_OnSuspendRefresh;
+                m_oRedline.OnResumeRefresh -= Redline_OnResumeRefresh;
+                APreferences.Keg.OnUnitsChanged -= PreferenceKeg_OnUnitsChanged;
+                m_oRedline.OnColorUpdate -= Redline_OnColorUpdate;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
