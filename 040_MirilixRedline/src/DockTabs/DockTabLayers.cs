@@ -109,7 +109,7 @@ namespace Mirilix.Redline.DockTabs
 		{
 			Point location = this.tlView.PointToScreen(e.Location);
 			location = this.PointToClient(location);
-			if (!this.Bounds.Contains(location))
+			if (!this.ClientRectangle.Contains(location))
 			{
 				this.m_oRedline.getPDFCanvas().MouseWheel(this.tlView, e);
 				return false;

@@ -279,7 +279,7 @@ namespace Mirilix.Redline.DockTabs
             // forward the event if it originally came from outside our DockTabMarkup
             Point ptScreenCoords = tlView.PointToScreen(e.Location);
             ptScreenCoords = this.PointToClient(ptScreenCoords);
-            if (this.Bounds.Contains(ptScreenCoords))
+            if (this.ClientRectangle.Contains(ptScreenCoords))
             {
                 return true;
             }

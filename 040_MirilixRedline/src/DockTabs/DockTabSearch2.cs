@@ -144,7 +144,7 @@ namespace Mirilix.Redline.DockTabs
             Point p = m_oTreeListView.PointToScreen(e.Location);
             p = this.PointToClient(p);
 
-            if (Bounds.Contains(p))
+            if (ClientRectangle.Contains(p))
             {
                 //Mouse is within the bounds of the PDFTab. Swallow the event without doing anything.
                 return true;

@@ -716,7 +716,7 @@ namespace Mirilix.Windows.Tabs
             pointInScreenCoordinates = this.PointToClient(pointInScreenCoordinates);
 
             // If our mouse coordinates are inside this control but outside of the TLView, we don't actually want to be under the mouse...
-            if (Bounds.Contains(pointInScreenCoordinates))
+            if (ClientRectangle.Contains(pointInScreenCoordinates))
             {
                 return true;
             }

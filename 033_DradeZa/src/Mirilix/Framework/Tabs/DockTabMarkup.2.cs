@@ -140,7 +140,7 @@ namespace Mirilix.Framework.Tabs
             Point loc = pView.PointToScreen(e.Location);
             loc = PointToClient(loc);
             // check if we are inside of the markup window - if not try to send mouse wheel event to the canvas since reference bug #33897
-            if (Bounds.Contains(loc))
+            if (ClientRectangle.Contains(loc))
             {
                 return true;
             }

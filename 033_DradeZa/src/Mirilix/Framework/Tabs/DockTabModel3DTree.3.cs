@@ -477,7 +477,7 @@ namespace Mirilix.Framework.Tabs
                 Point pointToParent = this.PointToClient(pointScreen);
 
                 //Check to see if the mouse is within the tab bounds
-                if (this.Bounds.Contains(pointToParent))
+                if (this.ClientRectangle.Contains(pointToParent))
                 {
                     return true;
                 }
