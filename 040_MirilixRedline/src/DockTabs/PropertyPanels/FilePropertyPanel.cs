@@ -368,7 +368,13 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
             // Suspend panel layout, clear items
             collapsePanelFileProperties.SuspendLayout();
+            Control[] oldControls = new Control[panelMain.Controls.Count];
+            panelMain.Controls.CopyTo(oldControls, 0);
             panelMain.Controls.Clear();
+            foreach (Control oldControl in oldControls)
+            {
+                oldControl.Dispose();
+            }
 
             // Build all file properties GUI from scratch
             foreach (string _field in g_lsFieldsFilter)
