@@ -16,6 +16,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && m_oRedline != null)
+            {
+                m_oRedline.OnColorUpdate -= RebuildColorMenus;
+            }
             if (disposing && components != null)
             {
                 components.Dispose();
