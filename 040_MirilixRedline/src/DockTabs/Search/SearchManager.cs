@@ -313,8 +313,8 @@ namespace Mirilix.Redline.DockTabs.Search {
         /// <param name="pSearchComments">Search comments</param>
         /// <param name="pSearchFormFields">Search form fields</param>
         public void Search(SearchModeItem pMode, string pTerms, bool pCaseSensitive, bool pWholeWordsOnly, bool pSearchPages, bool pSearchComments, bool pSearchFormFields) {
-            // The mSearching check and ResetResults run on the caller's thread, while the new
-            // search thread sets mSearching only once it holds mSearchLock.
+            // The mSearching check and ResetResults run on the caller's thread, and mSearching is
+            // set before the search thread starts, so a second call returns here.
             if (mSearching) {
                 return;
             }
@@ -330,6 +330,7 @@ namespace Mirilix.Redline.DockTabs.Search {
             mSearchComments = pSearchComments;
             mSearchFormFields = pSearchFormFields;
             mCancel = false;
+            mSearching = true;
             // The thread is a background thread, so it does not keep the process alive on exit. It
             // runs at below normal priority to leave the UI responsive.
             new Thread(new ThreadStart(SearchThread)){ 
