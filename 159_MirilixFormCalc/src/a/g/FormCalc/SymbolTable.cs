@@ -12,7 +12,7 @@ namespace a.g.FormCalc
         /// <summary>
         /// A fixed culture keeps number text the same whatever the machine's regional settings are.
         /// </summary>
-        internal static readonly CultureInfo Culture = new CultureInfo("en-US");
+        internal static readonly CultureInfo Culture = new CultureInfo("en-US", false);
         internal static readonly Dictionary<string, LinkedList<Mirilix.FormCalc.SymbolTable.symbolValue>> Symbols = new Dictionary<string, LinkedList<Mirilix.FormCalc.SymbolTable.symbolValue>>();
         internal static Stack<string> NameStack = new Stack<string>();
         internal static readonly Stack<Stack<string>> ScopeStack = new Stack<Stack<string>>();
