@@ -1544,7 +1544,7 @@ namespace Mirilix.Tab
 
                     // The current selection is remembered by its display text, because the list is
                     // reloaded and items are compared by ToString.
-                    string strSelection = this.comboBoxPageSetup.SelectedItem.ToString();
+                    string strSelection = this.comboBoxPageSetup.SelectedItem != null ? this.comboBoxPageSetup.SelectedItem.ToString() : null;
                     // The default setup's name is captured before the reload. A matching item is
                     // used as the fallback when the previous selection is gone.
                     string strDefault = PageSetup.DefaultPageSetup;

@@ -1200,7 +1200,7 @@ namespace Mirilix.Tab
                     // previous choice is found again.
                     m_bDisableComboBoxSelect = true;
                     // Match is by display text, since the reload creates new items.
-                    string sPrevSelected = comboBoxPageSetup.SelectedItem.ToString();
+                    string sPrevSelected = comboBoxPageSetup.SelectedItem != null ? comboBoxPageSetup.SelectedItem.ToString() : null;
                     string sDefaultChoice = PageSetup.DefaultPageSetup;
                     LoadPageSetups();
                     bool bFound = false;
