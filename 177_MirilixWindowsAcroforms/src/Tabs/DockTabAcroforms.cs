@@ -1123,7 +1123,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			// A wheel event over this panel is left to the tree. Anywhere else it is forwarded to
 			// the input manager, so the page under the pointer scrolls.
 			Point oSelfPoint = this.PointToClient(oScreenPoint);
-			if (this.Bounds.Contains(oSelfPoint))
+			if (this.ClientRectangle.Contains(oSelfPoint))
 			{
 				return true;
 			}
