@@ -24,16 +24,17 @@ namespace Mirilix.Configuration
         /// </summary>
         public static IConfiguration CreateFromStream(Stream fileStream, Stream schemaStream)
         {
-            XmlReader xr = XmlReader.Create(fileStream);
+            XmlReaderSettings xrs = new XmlReaderSettings();
 
             if (schemaStream != null)
             {
                 // XmlResolver is null so the schema cannot pull in external resources.
                 XmlReader xro = new XmlTextReader(schemaStream) { XmlResolver = null };
-                // The settings come from an already created reader, so the added schema may not
-                // affect validation.
-                xr.Settings.Schemas.Add("", xro);
+                xrs.Schemas.Add("", xro);
+                xrs.ValidationType = ValidationType.Schema;
             }
+
+            XmlReader xr = XmlReader.Create(fileStream, xrs);
 
             if (xr == null) return null;
 
@@ -92,12 +93,18 @@ namespace Mirilix.Configuration
         {
             XmlReader xr = null;
 
+            XmlReaderSettings xrs = new XmlReaderSettings { CloseInput = true, ValidationType = ValidationType.Schema };
+            using (XmlReader xsr = new XmlTextReader(schema) { XmlResolver = null })
+            {
+                xrs.Schemas.Add("", xsr);
+            }
+
             for (int j = 0; j < 6; j++)
             {
                 try
                 {
                     // The reader closes the opened file stream when it is closed below.
-                    xr = XmlReader.Create(System.IO.File.OpenRead(filename), new XmlReaderSettings { CloseInput = true });
+                    xr = XmlReader.Create(System.IO.File.OpenRead(filename), xrs);
                 }
                 catch (Exception e)
                 {
@@ -111,8 +118,6 @@ namespace Mirilix.Configuration
 
             try
             {
-                xr.Settings.Schemas.Add("", new XmlTextReader(schema) { XmlResolver = null });
-
                 XmlDocument SettingsDocument = new XmlDocument();
                 SettingsDocument.Load(xr);
 
@@ -201,6 +206,7 @@ namespace Mirilix.Configuration
 
         public int GetInteger(string name)
         {
+            if (self.Attributes == null) return int.MaxValue;
             XmlAttribute att = self.Attributes[name];
             // int.MaxValue is the result when the attribute is missing. Parsing uses the current
             // culture, so values written under a different culture may fail to parse.
