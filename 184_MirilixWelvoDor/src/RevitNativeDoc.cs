@@ -463,6 +463,7 @@ namespace Mirilix.WelvoDor
                 PushbuttonPub.log.Err(CLASS_NAME + "SetNativeData2XML()",
                     "Failure On Key: " + pKey,
                     exception);
+                return false;
             }
 
             return true;
@@ -744,7 +745,7 @@ namespace Mirilix.WelvoDor
                         retVal = PlotLayoutToPubDoc(pubDoc, currentSheetName, pJobOptions, pSilent, pPlotByView, pXw);
                         if (retVal != AddToPubDocResultEnu.ADD_SUCCESS_OK)
                         {
-                            return retVal;
+                            break;
                         }
                         if (m_oCallback != null)
                         {
@@ -756,7 +757,8 @@ namespace Mirilix.WelvoDor
                             // running.
                             if (m_oCallback.IsAborting)
                             {
-                                return AddToPubDocResultEnu.ADD_USER_ABORTED;
+                                retVal = AddToPubDocResultEnu.ADD_USER_ABORTED;
+                                break;
                             }
 
                             nextStep += oneStep;
