@@ -1437,7 +1437,7 @@ namespace Mirilix.WelvoDor
         {
             // Opens the sort menu beside the button, offset up by twice its height.
             contextMenuStripSort.Show(
-                buttonSort.PointToScreen(new Point(
+                buttonSort.Parent.PointToScreen(new Point(
                     buttonSort.Location.X + buttonSort.Size.Width, 
                     buttonSort.Location.Y - (2 * buttonSort.Size.Height))));
         }
