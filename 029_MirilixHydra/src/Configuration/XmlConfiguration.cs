@@ -143,6 +143,7 @@ namespace Mirilix.Hydra.Configuration {
         /// culture, and text that does not parse throws.
         /// </summary>
         public int GetInteger(string name) {
+            if (self.Attributes == null) return Int32.MaxValue;
             XmlAttribute node = self.Attributes[name];
             if (node == null) return Int32.MaxValue;
             return Int32.Parse(node.Value, NumberFormatInfo.CurrentInfo);
