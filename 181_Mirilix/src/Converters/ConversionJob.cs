@@ -627,9 +627,10 @@ namespace Mirilix.Converters
 		/// <param name="stage">The stage that has started</param>
 		public void StartingStage(JobStageEnum stage)
 		{
-			// Raises the event directly without a null test, so at least one handler must be
-			// attached before a stage is reported.
-			this.BeforeStageStart(this, stage);
+			if (this.BeforeStageStart != null)
+			{
+				this.BeforeStageStart(this, stage);
+			}
 		}
 
 		/// <summary class="method">
@@ -638,7 +639,10 @@ namespace Mirilix.Converters
 		/// <param name="stage">The stage that has ended</param>
 		public void EndingStage(JobStageEnum stage)
 		{
-			this.AfterStageEnd(this, stage);
+			if (this.AfterStageEnd != null)
+			{
+				this.AfterStageEnd(this, stage);
+			}
 		}
 
 		/// <summary class="method">
@@ -671,9 +675,9 @@ namespace Mirilix.Converters
 		/// <param name="dh"></param>
 		public void ToDataHash(SelviDex.DataHash dh)
 		{
-			// Requires at least one output file name, because the first one's extension is stored.
+			// The first output file name's extension is stored, or an empty type when there is none.
 			// The stored value includes the dot, e.g. ".pdf".
-			dh.Set("DefaultFileType", OutputFileType[0]);
+			dh.Set("DefaultFileType", OutputFileType.Count > 0 ? OutputFileType[0] : "");
 			dh.Set("ColorDepth", ColorDepth);
 
 			// Without options only the two entries above are written. FromDataHash relies on this
@@ -731,7 +735,7 @@ namespace Mirilix.Converters
                 this.JobOptions = JobOptions.Load("Printer Driver", "Standard Document");
 			}
 
-			if (this.JobOptions != null)
+			if (this.JobOptions != null && dh.Count > 2)
 			{
 				this.JobOptions.ImageCompression = (ConverterImageCompression)dh.GetInt("ImageCompType");
 				// A JPEG quality of zero keeps the current value. The other option values are
