@@ -414,8 +414,11 @@ namespace Mirilix.Converters
                 return new ConvertCommand() { Error = $"{nameof(MimeConverterFactory)}, GetCommand : Not supported files of type " + inputExtension };
             }
             string sFileProgId = RegistryConfiguration.Open("." + inputExtension, RegistryConfiguration.RegistryHive.ClassesRoot).DefaultString;
-            IConfiguration iConfigCommand = RegistryConfiguration.Open(sFileProgId + "\\shell\\print\\command", RegistryConfiguration.RegistryHive.ClassesRoot)
-                ?? RegistryConfiguration.Open(sFileProgId + "\\shell\\printto\\command", RegistryConfiguration.RegistryHive.ClassesRoot);
+            IConfiguration iConfigCommand = RegistryConfiguration.Open(sFileProgId + "\\shell\\print\\command", RegistryConfiguration.RegistryHive.ClassesRoot);
+            if (iConfigCommand == null || iConfigCommand.DefaultString == null)
+            {
+                iConfigCommand = RegistryConfiguration.Open(sFileProgId + "\\shell\\printto\\command", RegistryConfiguration.RegistryHive.ClassesRoot);
+            }
             // A quoted program path ends at its closing quote, an unquoted one at the first space.
             string sCommand = iConfigCommand.DefaultString.Trim();
             int iSplit = sCommand.StartsWith("\"") ? sCommand.IndexOf('"', 1) + 1 : sCommand.IndexOf(' ');
