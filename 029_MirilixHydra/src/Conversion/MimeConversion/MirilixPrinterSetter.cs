@@ -49,6 +49,7 @@ namespace Mirilix.Hydra.Conversion.MimeConversion
         {
             RegistryKey spoolerKey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\Mirilix Spooler\Parameters");
             string spoolDir = (string)spoolerKey.GetValue("SpoolPath");
+            spoolerKey.Close();
 
             int level = 0;    // No Debug mode
             // The existing file is overwritten each time this runs.
@@ -165,6 +166,7 @@ namespace Mirilix.Hydra.Conversion.MimeConversion
                             utils.Printer.Install();
                             break;
                         default:
+                            oKey.Close();
                             return null;
                     }
                 }
@@ -183,6 +185,7 @@ namespace Mirilix.Hydra.Conversion.MimeConversion
                     defaultPrinter = (string)oKey.GetValue("device");
                     // The "device" value is written as "name,path".
                     oKey.SetValue("device", utils.Printer.Name + "," + printerPathName);
+                    oKey.Close();
                 }
                 else
                 {
@@ -214,6 +217,7 @@ namespace Mirilix.Hydra.Conversion.MimeConversion
                 {
 
                     oKey.SetValue("device", defaultPrinter);
+                    oKey.Close();
                 }
             }
             catch (System.Exception)
