@@ -26,13 +26,15 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
 		{
 			pbPubLock = new object();
 			// Both events are hooked so the native app is released even if Dispose is never
-			// called; the handlers keep this factory reachable until the application ends.
+			// called; the handlers keep this factory reachable until it is disposed.
 			System.Windows.Forms.Application.ApplicationExit += new EventHandler(this.Application_ApplicationExit);
 			System.Windows.Forms.Application.ThreadExit += new EventHandler(Application_ApplicationExit);
 		}
 		
 		public void Dispose()
 		{
+			System.Windows.Forms.Application.ApplicationExit -= new EventHandler(this.Application_ApplicationExit);
+			System.Windows.Forms.Application.ThreadExit -= new EventHandler(Application_ApplicationExit);
 			if(pbPub != null)
 			{
 				pbPub.ReleaseNativeApp();
