@@ -393,7 +393,7 @@ namespace Mirilix.WelvoDor
 		/// <summary>
 		/// A null pData removes the key, and if the key was not stored, nothing is written at all.
 		/// Unsaved models use a file named after the title in the program-data page-setup folder.
-		/// The method returns true even after an exception has been logged.
+		/// The method returns false after an exception has been logged.
 		/// </summary>
 		private bool SetNativeData2XML(string pKey, string[] pData)
 		{
@@ -457,6 +457,7 @@ namespace Mirilix.WelvoDor
 			catch (Exception e)
 			{
 				pb.log.Err("WelvoDor.RevitNativeDoc.SetNativeData2XML()", "Failure On Key: " + pKey, e);
+				return false;
 			}
 
 			return true;

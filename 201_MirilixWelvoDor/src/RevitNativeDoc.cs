@@ -388,7 +388,7 @@ namespace Mirilix.WelvoDor
         /// is set, else the document's BVL path, else a .bvl file named after the document title in
         /// the temp page setup folder. Any existing file is read in full and updated, so other keys
         /// survive. Null data removes the key, and if the key is absent as well nothing is written.
-        /// Errors are only logged, and the method still returns true.
+        /// Errors are logged, and the method then returns false.
         /// </summary>
         private bool SetNativeData2Xml(string pKey, string[] pData)
         {
@@ -470,6 +470,7 @@ namespace Mirilix.WelvoDor
             catch (System.Exception e)
             {
                 PushbuttonPub.log.Err("WelvoDor.RevitNativeDoc.SetNativeData2XML()", "Failure On Key: " + pKey, e);
+                return false;
             }
 
             return true;

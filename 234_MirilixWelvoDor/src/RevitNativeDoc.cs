@@ -430,8 +430,8 @@ namespace Mirilix.WelvoDor
             }
             catch (Exception e)
             {
-                // Errors are only logged, and the method still returns true.
                 PushbuttonPub.log.Err(CLASS_NAME + "SetNativeData2XML()", "Failure On Key: " + pKey, e);
+                return false;
             }
             return (true);
         }
