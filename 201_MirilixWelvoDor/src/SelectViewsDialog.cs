@@ -1478,7 +1478,7 @@ namespace Mirilix.WelvoDor
         {
             // The menu is shown relative to the button, offset to its right edge and raised by two
             // button heights.
-            contextMenuStripSort.Show(buttonSort.PointToScreen(new Point(buttonSort.Location.X + buttonSort.Size.Width, buttonSort.Location.Y - 2 * buttonSort.Size.Height)));
+            contextMenuStripSort.Show(buttonSort.Parent.PointToScreen(new Point(buttonSort.Location.X + buttonSort.Size.Width, buttonSort.Location.Y - 2 * buttonSort.Size.Height)));
         }
 
         private void setCheckedItemsToTheTopToolStripMenuItem_Click(object sender, EventArgs e)
