@@ -261,6 +261,7 @@ namespace Mirilix.WelvoDor
                         {
                             // When the global setup cannot be loaded, the native settings are used
                             // and the stored choice becomes native ("0").
+                            m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                             m_bIsInitialed = GetNativePageSetup( ( RevitNativeDoc )pNativeDoc );
                             Set("UsePageSetup", "0");
                         }
@@ -963,8 +964,17 @@ namespace Mirilix.WelvoDor
             configStr = "0";
             pRevitNativeDoc.Unit();
 
-            String userMarginX = "0.000";
-            String userMarginY = "0.000";
+            // User margins are stored in millimetres for metric documents, as SetPageSetup reads
+            // them back.
+            Double userMarginXValue = printParameters.UserDefinedMarginX;
+            Double userMarginYValue = printParameters.UserDefinedMarginY;
+            if( pRevitNativeDoc.RevitDoc.DisplayUnitSystem == DisplayUnit.METRIC )
+            {
+                userMarginXValue *= 25.4;
+                userMarginYValue *= 25.4;
+            }
+            String userMarginX = userMarginXValue.ToString( "0.000", PushbuttonPub.NFI );
+            String userMarginY = userMarginYValue.ToString( "0.000", PushbuttonPub.NFI );
             if( printParameters.PaperPlacement == PaperPlacementType.Margins )
             {
                 configStr = "1";
