@@ -105,11 +105,14 @@ namespace Mirilix.WelvoDor {
               
                 /// <summary>
                 /// Drops the cached native document for the closing project so a later document
-                /// with the same path gets a new one.
+                /// with the same path, or title when unsaved, gets a new one.
                 /// </summary>
                 private void DocumentClosing(object obj, DocumentClosingEventArgs ev) 
                 {
-                        ANativeDoc pNativeDoc = GetDocByName(ev.Document.PathName, false);
+                        string sVarForLookup = ev.Document.PathName;
+                        if (string.IsNullOrEmpty(sVarForLookup))
+                          sVarForLookup = ev.Document.Title;
+                        ANativeDoc pNativeDoc = GetDocByName(sVarForLookup, false);
                         if (pNativeDoc != null) 
                         {
                             m_oNativeDocs.Remove(pNativeDoc);
@@ -148,7 +151,7 @@ namespace Mirilix.WelvoDor {
 
                         
                             // An unchanged path or an empty original path means there is nothing
-                            // to copy. File.Copy throws if the target .bvl already exists.
+                            // to copy. An existing target .bvl is overwritten.
                             if (ev.OriginalPath == ev.Document.PathName)
                             {
                                 return;// user did save as to the same place
@@ -161,7 +164,7 @@ namespace Mirilix.WelvoDor {
                             var bvlFileName = ev.Document.PathName + ".bvl";
                             if (File.Exists(tempbvlFile))
                             {
-                                File.Copy(tempbvlFile, bvlFileName);
+                                File.Copy(tempbvlFile, bvlFileName, true);
                             }
                 
 
