@@ -61,6 +61,7 @@ namespace Mirilix.AcadAddin.Common
 				catch (Exception l_oErr)
 				{
 					PushbuttonPub.log.Err(null, null, l_oErr);
+					throw;
 				}
 			}
 		}

@@ -58,6 +58,7 @@ namespace Mirilix.AcadAddin.Common
                 catch (Exception e)
                 {
                     PushbuttonPub.log.Err(null, null, e);
+                    throw;
                 }
             }
         }

@@ -58,6 +58,7 @@ namespace Mirilix.AcadAddin.Common
                 catch (Exception ex)
                 {
                     PushbuttonPub.log.Err(null, null, ex);
+                    throw;
                 }
             }
         }
