@@ -39,16 +39,18 @@ namespace Mirilix.AcadAddin.Common
                             BlockReference br = ent as BlockReference;
                             if (br != null)
                             {
+                                // The block's parts are in its own coordinates and are mapped
+                                // through the reference transform.
                                 ProcessBlockReference(br, tr, db, (t, d, entity) =>
                                 {
-                                    HyperLinkAction(t, d, entity);
+                                    HyperLinkAction(t, d, entity, entity == br ? Matrix3d.Identity : br.BlockTransform);
                                 });
                             }
                             else
                             {
                                 if (IsConvertable(ent, tr, db))
                                 {
-                                    ProcessHyperLinks(ent);
+                                    ProcessHyperLinks(ent, Matrix3d.Identity);
                                 }
                             }
                         }
@@ -58,19 +60,20 @@ namespace Mirilix.AcadAddin.Common
             }
         }
 
-        private void HyperLinkAction(Transaction pTransaction, Database pDatabase, Entity pEntity)
+        private void HyperLinkAction(Transaction pTransaction, Database pDatabase, Entity pEntity, Matrix3d pTransform)
         {
             if (pEntity != null && 
                 IsValidEntity(pEntity))
             {
-                ProcessHyperLinks(pEntity);
+                ProcessHyperLinks(pEntity, pTransform);
             }
         }
 
-        private void ProcessHyperLinks(Entity ent)
+        private void ProcessHyperLinks(Entity ent, Matrix3d pTransform)
         {
             // Every link on an entity shares the entity's full extents as its clickable rectangle.
             Extents3d RectBounds = ent.GeometricExtents;
+            RectBounds.TransformBy(pTransform);
             
             foreach (HyperLink link in ent.Hyperlinks)
             {   

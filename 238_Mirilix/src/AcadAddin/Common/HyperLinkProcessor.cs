@@ -27,16 +27,17 @@ namespace Mirilix.AcadAddin.Common
                     if (tr.GetObject(btrObjId, OpenMode.ForRead) is Entity ent && IsValidEntity(ent))
                     {
                         // Block references go down the nested-block path, which applies its own
-                        // layer check to each part.
+                        // layer check to each part. The parts are in the block's own coordinates
+                        // and are mapped through the reference transform.
                         if (ent is BlockReference br)
                         {
-                            ProcessBlockReference(br, tr, db, HyperLinkAction);
+                            ProcessBlockReference(br, tr, db, (t, d, e) => HyperLinkAction(t, d, e, e == br ? Matrix3d.Identity : br.BlockTransform));
                             continue;
                         }
 
                         if(IsConvertable(ent, tr, db))
                             // Get Hyperlinks                           
-                            ProcessHyperLinks(ent, tr);
+                            ProcessHyperLinks(ent, tr, Matrix3d.Identity);
                     }
                 }
                 catch (Exception ex)
@@ -46,12 +47,12 @@ namespace Mirilix.AcadAddin.Common
             }
         }
 
-        private void HyperLinkAction(Transaction pTransaction, Database pDatabase, Entity pEntity)
+        private void HyperLinkAction(Transaction pTransaction, Database pDatabase, Entity pEntity, Matrix3d pTransform)
         {
             if (pEntity != null && IsValidEntity(pEntity))
             {
                 // Get Hyperlinks                           
-                ProcessHyperLinks(pEntity, pTransaction);
+                ProcessHyperLinks(pEntity, pTransaction, pTransform);
             }
         }
 
@@ -59,10 +60,11 @@ namespace Mirilix.AcadAddin.Common
         /// Links on the entity all share its full geometric extents; links inside MText fields get
         /// boxes of their own.
         /// </summary>
-        private void ProcessHyperLinks(Entity ent, Transaction tr)
+        private void ProcessHyperLinks(Entity ent, Transaction tr, Matrix3d pTransform)
         {
             // Get hyperlink 
             Extents3d extents = ent.GeometricExtents;
+            extents.TransformBy(pTransform);
 
             foreach (HyperLink hyperLink in ent.Hyperlinks)
             {
