@@ -181,9 +181,8 @@ namespace Mirilix.AcadAddin.Common
           var plotSettings = GetAllData();
 
           foreach (var plotSetting in plotSettings) {
-            // Matching is by prefix and the first match wins, so a name that begins with a shorter
-            // setup's name can pick up that setup's value.
-            if (pageSetupName.StartsWith(plotSetting.PlotConfigName)) {
+            // Only a setup whose name equals the requested name is used.
+            if (pageSetupName == plotSetting.PlotConfigName) {
               result = plotSetting.PlotTransparency;
               found = true;
               break;
@@ -269,7 +268,7 @@ namespace Mirilix.AcadAddin.Common
         var plotSettings = GetAllData();
 
         foreach (var plotSetting in plotSettings) {
-          if (pageSetupName.StartsWith(plotSetting.PlotConfigName)) {
+          if (pageSetupName == plotSetting.PlotConfigName) {
             // Only the cached PlotSettingsData entry is changed; the drawing itself is changed
             // only in the layout fallback.
             plotSetting.PlotTransparency = value;
