@@ -488,7 +488,7 @@ namespace SelviDex.GUI
                 // Guard against the log deadlocking.
                 lock (log)
                 {
-                    System.Diagnostics.Process p = new System.Diagnostics.Process();
+                    using System.Diagnostics.Process p = new System.Diagnostics.Process();
                     // notepad.exe is started with the path as its only argument. The call does not
                     // wait for it to exit.
                     p.StartInfo.FileName = "notepad.exe";

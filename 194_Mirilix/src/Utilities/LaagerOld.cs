@@ -433,7 +433,7 @@ namespace Mirilix.Utilities
                         bool flag = false;
                         if (!flag)
                         {
-                            Process process = new Process();
+                            using Process process = new Process();
                             process.StartInfo.FileName = "notepad.exe";
                             // The path is quoted so spaces in the temp folder do not split the
                             // argument.

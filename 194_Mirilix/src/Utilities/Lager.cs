@@ -296,7 +296,7 @@ namespace Mirilix.Utilities
 						// file exists.
 						if (!Running)
 						{
-							System.Diagnostics.Process p = new System.Diagnostics.Process();
+							using System.Diagnostics.Process p = new System.Diagnostics.Process();
 							p.StartInfo.FileName = "notepad";
 							p.StartInfo.Arguments = FilePath;
 							p.Start();
