@@ -346,6 +346,8 @@ namespace SelviDex.GUI
 			if (this.tabControl1.RowCount > 1)
 			{
 				buttonCreatePDF.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
+				buttonImport.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
+				buttonExport.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
 				buttonOK.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
 				buttonCancel.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
 				buttonHelp.Top = (int)(this.m_oOriginalButtonTop * fHeightRatio);
