@@ -385,20 +385,20 @@ namespace SelviDex.GUI
                 int iOriginalHeight = tabControl1.Height;
 
                 // Apply the resizing ratios to the tab form.
-                this.tabControl1.Width = (int)(this.tabControl1.Width * dWidthRatio);
-                this.tabControl1.Height = (int)(this.tabControl1.Height * dHeightRatio);
+                this.tabControl1.Width = (int)(this.m_oOriginalTabSize.Width * dWidthRatio);
+                this.tabControl1.Height = (int)(this.m_oOriginalTabSize.Height * dHeightRatio);
 
                 if( this.tabControl1.RowCount > 1 )
                 {
                     // Apply those same ratios to the button's positions since
                     // they can appear off of the bottom of the form if the GUI
                     // is shrunk.
-                    this.buttonCreatePDF.Top = (int)(this.buttonCreatePDF.Top * dHeightRatio);
-                    this.buttonImport.Top = (int)(this.buttonImport.Top * dHeightRatio);
-                    this.buttonExport.Top = (int)(this.buttonExport.Top * dHeightRatio);
-                    this.buttonOK.Top = (int)(this.buttonOK.Top * dHeightRatio);
-                    this.buttonCancel.Top = (int)(this.buttonCancel.Top * dHeightRatio);
-                    this.buttonHelp.Top = (int)(this.buttonHelp.Top * dHeightRatio);
+                    this.buttonCreatePDF.Top = (int)(this.m_oOriginalButtonTop * dHeightRatio);
+                    this.buttonImport.Top = (int)(this.m_oOriginalButtonTop * dHeightRatio);
+                    this.buttonExport.Top = (int)(this.m_oOriginalButtonTop * dHeightRatio);
+                    this.buttonOK.Top = (int)(this.m_oOriginalButtonTop * dHeightRatio);
+                    this.buttonCancel.Top = (int)(this.m_oOriginalButtonTop * dHeightRatio);
+                    this.buttonHelp.Top = (int)(this.m_oOriginalButtonTop * dHeightRatio);
 
                     // Save the resized sizes.
                     this.m_oResizedWindowSize = this.Size;
