@@ -400,7 +400,7 @@ namespace SelviDex.GUI
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (m_sName != null) ? m_sName.GetHashCode() : 0;
         }
 
         public override string ToString()
