@@ -63,7 +63,8 @@ namespace SelviDex
             // and DidRestore are reset.
             IntersectedPageSetup deepCopy = new IntersectedPageSetup();
             deepCopy.m_oSettings = CopyUtilities.DeepCopy(this.m_oSettings);
-            deepCopy.NeutralSettings = CopyUtilities.DeepCopy(this.NeutralSettings);
+            deepCopy.NeutralSettings = this.NeutralSettings == null ? null
+                : new HashSet<string>(this.NeutralSettings, this.NeutralSettings.Comparer);
             deepCopy.CurrentPageType = CopyUtilities.DeepCopy(this.CurrentPageType);
 
             return deepCopy;
