@@ -79,8 +79,7 @@ namespace Mirilix.Admin.Library
             {
                 this._registry = BBRegistryFactory.GetRegistry();
                 // If the key is missing or a value fails to parse, init never runs and every field
-                // stays at its default, including a null FormName, which CompareTo then
-                // dereferences.
+                // stays at its default, including a null FormName.
                 IBBRegistryKey mediaKey = _registry.CurrentUser.OpenSubKey(REG_KEY_MEDIA + pAppName + "\\" + pMediaName);
                 if (mediaKey != null)
                 {
@@ -190,22 +189,24 @@ namespace Mirilix.Admin.Library
                 throw new ArgumentException();
             }
             Media media = (Media)o;
+            string formName = FormName ?? "";
+            string otherFormName = media.FormName ?? "";
             //does this named media starts with a digit eg:"0 A0 Mirilix"
-            if (FormName.Length > 0)
+            if (formName.Length > 0)
             {
-                thisBodNumber = Char.IsDigit(FormName[0]);
+                thisBodNumber = Char.IsDigit(formName[0]);
             }
             //does passed Media object named media starts with a digit
-            if (media.FormName.Length > 0)
+            if (otherFormName.Length > 0)
             {
-                testBodNumber = Char.IsDigit(media.FormName[0]);
+                testBodNumber = Char.IsDigit(otherFormName[0]);
             }
 
             // Names that both start, or both do not start, with a digit compare by text; otherwise
             // the digit-led name sorts after.
             if (!thisBodNumber && !testBodNumber || thisBodNumber && testBodNumber)
             {
-                int lFormNameComp = FormName.CompareTo(media.FormName);
+                int lFormNameComp = formName.CompareTo(otherFormName);
                 if (lFormNameComp != 0)
                 {
                     return lFormNameComp;	// first sort alphabetically
@@ -237,7 +238,7 @@ namespace Mirilix.Admin.Library
             {
                 return 1;
             }
-            return MediaName.CompareTo(media.MediaName);
+            return String.Compare(MediaName, media.MediaName);
         }
 
 
@@ -265,6 +266,7 @@ namespace Mirilix.Admin.Library
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

@@ -132,14 +132,16 @@ namespace Mirilix.PbMngr5
         throw new ArgumentException();
 
       Media media = (Media)o;
+      string formName = FormName ?? "";
+      string otherFormName = media.FormName ?? "";
 
       // Names starting with a digit sort after all other names; ties fall back to width, then
       // height, then media name.
-      if (FormName.Length > 0) bIsNumber1 = Char.IsDigit(this.FormName[0]);
-      if (media.FormName.Length > 0) bIsNumber2 = Char.IsDigit(media.FormName[0]);
+      if (formName.Length > 0) bIsNumber1 = Char.IsDigit(formName[0]);
+      if (otherFormName.Length > 0) bIsNumber2 = Char.IsDigit(otherFormName[0]);
       if ((!bIsNumber1 && !bIsNumber2) || (bIsNumber1 && bIsNumber2))
       {
-        int iComp = this.FormName.CompareTo(media.FormName);
+        int iComp = formName.CompareTo(otherFormName);
         if (iComp != 0) return iComp;
       }
       else
@@ -154,7 +156,7 @@ namespace Mirilix.PbMngr5
       if (this.Height < media.Height) return -1;
       if (this.Height > media.Height) return 1;
 
-      return this.MediaName.CompareTo(media.MediaName);
+      return String.Compare(this.MediaName, media.MediaName);
     }
 
     public void Save()
@@ -172,7 +174,7 @@ namespace Mirilix.PbMngr5
           hKeyApp.Close();
         }
       }
-      catch (Exception) { }
+      catch (Exception) { throw; }
     }
 
     // Properties
