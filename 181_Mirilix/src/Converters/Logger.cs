@@ -101,7 +101,7 @@ namespace Mirilix.Converters
 
                if (System.IO.File.Exists(filePath))
                {
-                    System.Diagnostics.Process p = new System.Diagnostics.Process();
+                    using System.Diagnostics.Process p = new System.Diagnostics.Process();
                     p.StartInfo.FileName = "notepad.exe";
                     p.StartInfo.Arguments = filePath;
                     p.Start();
