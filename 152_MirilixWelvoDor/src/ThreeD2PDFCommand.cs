@@ -141,9 +141,10 @@ namespace Mirilix.WelvoDor
     { 
             XYZ pt2 = new XYZ(min.X, min.Y, max.Z);  
             XYZ pt3 = new XYZ(min.X, max.Y, min.Z);
+            XYZ ptMax = new XYZ(min.X, max.Y, max.Z);
             rectangle.Add(Line.CreateBound(min, pt2));
-            rectangle.Add(Line.CreateBound(pt2, max));  
-            rectangle.Add(Line.CreateBound(max, pt3));  
+            rectangle.Add(Line.CreateBound(pt2, ptMax));  
+            rectangle.Add(Line.CreateBound(ptMax, pt3));  
             rectangle.Add(Line.CreateBound(pt3, min));
     } 
     else if (vecDir.IsAlmostEqualTo(XYZ.BasisY) ||     
@@ -151,9 +152,10 @@ namespace Mirilix.WelvoDor
     { 
             XYZ pt2 = new XYZ(min.X, min.Y, max.Z);  
             XYZ pt3 = new XYZ(max.X, min.Y, min.Z);
+            XYZ ptMax = new XYZ(max.X, min.Y, max.Z);
             rectangle.Add(Line.CreateBound(min, pt2));
-            rectangle.Add(Line.CreateBound(pt2, max));  
-            rectangle.Add(Line.CreateBound(max, pt3));  
+            rectangle.Add(Line.CreateBound(pt2, ptMax));  
+            rectangle.Add(Line.CreateBound(ptMax, pt3));  
             rectangle.Add(Line.CreateBound(pt3, min));
     } 
     foreach (Curve curve in rectangle) 
