@@ -256,6 +256,7 @@ namespace Mirilix.NavisworksPlugin2011
             
             this.Logger.Log("Start U3D to PDF");
             this.Logger.Log("Input: " + inputU3DFileName + ", Output: " + outputPDFFileName);
+            string argsFile = null;
             try
             {
                 // Get the Exe from the registry
@@ -264,10 +265,11 @@ namespace Mirilix.NavisworksPlugin2011
                 if (key != null)
                 {
                     u3deExe = (string)key.GetValue(U3D2PDF_CONVERTER);
+                    key.Close();
                 }
 
                 // Save the args to an xml file
-                string argsFile = this.SaveInput2XML(inputU3DFileName, outputPDFFileName);
+                argsFile = this.SaveInput2XML(inputU3DFileName, outputPDFFileName);
 
 
                 // Any output line from the converter sets m_bResponding. The wait loop clears it
@@ -358,6 +360,7 @@ namespace Mirilix.NavisworksPlugin2011
             }
             finally
             {
+                this.DeleteFile(argsFile);
                 this.Logger.Log("Done U3D to PDF");
             }
 
