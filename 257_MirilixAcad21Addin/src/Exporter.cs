@@ -484,9 +484,9 @@ namespace Mirilix.Acad21Addin
 		{
 			using (Transaction trans = _db.TransactionManager.StartOpenCloseTransaction())
 			{
-				ViewportTableRecord viewRecord = (ViewportTableRecord)trans.GetObject(_editor.ActiveViewportId, OpenMode.ForRead);
+				ViewportTableRecord viewRecord = trans.GetObject(_editor.ActiveViewportId, OpenMode.ForRead) as ViewportTableRecord;
 
-				if (viewRecord.DefaultLightingOn)
+				if (viewRecord != null && viewRecord.DefaultLightingOn)
 				{
 					AddDistantLights(u3d, viewRecord);
 					return true;
@@ -778,9 +778,10 @@ namespace Mirilix.Acad21Addin
 		{
 			string viewNodeName = viewRecord.Name;
 
-			// The X and Y of the up vector come from the view centre and its Z from the view
-			// height. They do not come from a direction.
-			BBVector3 upVector = new BBVector3(viewRecord.CenterPoint.X, viewRecord.CenterPoint.Y, viewRecord.Height);
+			Vector3d up = Vector3d.YAxis.TransformBy(
+				Matrix3d.Rotation(-viewRecord.ViewTwist, viewRecord.ViewDirection, viewRecord.Target) *
+				Matrix3d.PlaneToWorld(viewRecord.ViewDirection));
+			BBVector3 upVector = new BBVector3(up.X, up.Y, up.Z);
 			BBVector3 targetVector = new BBVector3(viewRecord.Target.X, viewRecord.Target.Y, viewRecord.Target.Z);
 
 			Vector3d viewDirectionNormalized = viewRecord.ViewDirection.GetNormal();

@@ -774,7 +774,7 @@ namespace Mirilix.Acad22Addin
 
                 // Returns true when default lighting is on, which tells the caller to ignore the
                 // sun and the drawing lights.
-                if (viewportRecord.DefaultLightingOn) { AddDistantLights(u3d, viewportRecord); return true; }
+                if (viewportRecord != null && viewportRecord.DefaultLightingOn) { AddDistantLights(u3d, viewportRecord); return true; }
                 else { return false; }
             }
         }
@@ -1004,7 +1004,10 @@ namespace Mirilix.Acad22Addin
         private void AddViewNode(U3DFile u3d, ViewTableRecord viewRecord)
         {
             var viewNodeName = viewRecord.Name;
-            var up = new BBVector3(viewRecord.CenterPoint.X, viewRecord.CenterPoint.Y, viewRecord.Height);
+            var upDirection = Vector3d.YAxis.TransformBy(
+                Matrix3d.Rotation(-viewRecord.ViewTwist, viewRecord.ViewDirection, viewRecord.Target) *
+                Matrix3d.PlaneToWorld(viewRecord.ViewDirection));
+            var up = new BBVector3(upDirection.X, upDirection.Y, upDirection.Z);
             var target = new BBVector3(viewRecord.Target.X, viewRecord.Target.Y, viewRecord.Target.Z);
             var vd = viewRecord.ViewDirection.GetNormal();
 
