@@ -88,6 +88,7 @@ namespace Mirilix.Acad21Addin
                 if (u3DDll != null)
                 {
                     converterPath = (string)u3DDll.GetValue(U3D2PDF_CONVERTER);
+                    u3DDll.Close();
                 }
 
                 var currentProcess = Process.GetCurrentProcess();
@@ -113,11 +114,15 @@ namespace Mirilix.Acad21Addin
 
                 this._u3D2PdfProcess = new Process { StartInfo = procStartInfo };
                 this._u3D2PdfProcess.Start();
+                this._u3D2PdfProcess.StandardInput.Close();
+                this._u3D2PdfProcess.BeginOutputReadLine();
                 // This busy-polls free memory until the converter exits. It also stops once the
                 // check returns false, which has already killed the process.
                 for (bool check = true; !this._u3D2PdfProcess.HasExited && check; check = this.CheckIfAvailableRAMIsEnough(this._u3D2PdfProcess))
                 {
                 }
+
+                this.DeleteFile(appPath);
 
                 // Exit codes 0 and 1 count as success and -5 as a plain failure. Any other code
                 // throws, and the catch logs it and returns false.
