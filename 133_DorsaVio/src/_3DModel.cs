@@ -1739,7 +1739,7 @@ namespace DorsaVio
 
         public void Set3DSettings()
         {
-            Dialog3DSettings dlg = new Dialog3DSettings();
+            using Dialog3DSettings dlg = new Dialog3DSettings();
             ThreeDSettings settings = new ThreeDSettings();
             settings.Load();
 

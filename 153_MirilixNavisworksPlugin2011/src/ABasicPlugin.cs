@@ -152,7 +152,7 @@ namespace Mirilix.NavisworksPlugin2011
             ThreeDSettings settings = new ThreeDSettings();
             settings.Load();
 
-            Dialog3DSettings dialog3DSettings = new Dialog3DSettings();
+            using Dialog3DSettings dialog3DSettings = new Dialog3DSettings();
             dialog3DSettings.Init(settings);
             if (dialog3DSettings.ShowDialog() == DialogResult.Cancel)
             {

@@ -818,7 +818,7 @@ namespace TorraBex
 
         protected virtual void ButtonDefinition_ShowSettings(NameValueMap context)
         {
-            var dlg = new Dialog3DSettings();
+            using var dlg = new Dialog3DSettings();
             var ts = new ThreeDSettings();
             ts.Load();
             dlg.Init(ts);

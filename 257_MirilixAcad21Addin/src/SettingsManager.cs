@@ -11,7 +11,7 @@ namespace Mirilix.Acad21Addin
 
         public bool Set3DSettings()
         {
-            var dialog = new Dialog3DSettings();
+            using var dialog = new Dialog3DSettings();
             var setting3D = new ThreeDSettings();
             // Stored values are loaded first so the dialog opens with them.
             setting3D.Load();

@@ -53,7 +53,7 @@ namespace Mirilix.WelvoDor.U3D
 
         public bool Set3DSettings()
         {
-            Dialog3DSettings sDlg = new Dialog3DSettings();
+            using Dialog3DSettings sDlg = new Dialog3DSettings();
             ThreeDSettings settings = new ThreeDSettings();
 
             settings.Load();
