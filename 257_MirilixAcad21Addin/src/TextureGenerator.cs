@@ -58,7 +58,6 @@ namespace Mirilix.Acad21Addin
 												ref Dictionary<string, string> shadersList,
 												ref U3DMetaData metaData)
 		{
-			Material material = null;
 			Mapper mapper = null;
 			MaterialTexture imageTexture = null;
 			Projection projection = Projection.InheritProjection;
@@ -66,7 +65,7 @@ namespace Mirilix.Acad21Addin
 
 			// Resolves a "ByLayer" material to the layer's material; the result is dereferenced
 			// below, so the entity's material must resolve to a Material.
-			material = GetMaterialFromLayer(entity, material);
+			using Material material = GetMaterialFromLayer(entity, null);
             
             // Block references and proxy entities get no property metadata, only a shader.
             if (!(entity is BlockReference) && !(entity is ProxyEntity))
@@ -237,6 +236,7 @@ namespace Mirilix.Acad21Addin
 					LayerTableRecord layer = entityMaterialIdTran.GetObject(entity.LayerId, OpenMode.ForRead) as LayerTableRecord;
 					material = entityMaterialIdTran.GetObject(layer.MaterialId, OpenMode.ForRead) as Material;
 				}
+				material = material?.Clone() as Material;
 			}
 			return material;
 		}
