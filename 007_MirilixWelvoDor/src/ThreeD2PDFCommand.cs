@@ -146,7 +146,7 @@ namespace Mirilix.WelvoDor
                 // Corners are built in the YZ plane at min.X, e.g. min (0,0,0) and max (1,2,3)
                 // give (0,0,3) and (0,2,0).
                 XYZ front_Top = new XYZ(min.X, min.Y, max.Z);
-                XYZ back_Top = max;
+                XYZ back_Top = new XYZ(min.X, max.Y, max.Z);
                 XYZ back_Bottom = new XYZ(min.X, max.Y, min.Z);
 
                 curveList.Add(Line.CreateBound(front_Bottom, front_Top));
@@ -158,9 +158,8 @@ namespace Mirilix.WelvoDor
             {
                 XYZ front_Bottom = min;
                 XYZ front_Top = new XYZ(min.X, min.Y, max.Z);
-                XYZ back_Top = max;
-                // Corners are built in the XZ plane at min.Y, but back_Top is max, which also
-                // carries max.Y.
+                XYZ back_Top = new XYZ(max.X, min.Y, max.Z);
+                // Corners are built in the XZ plane at min.Y.
                 XYZ back_Bottom = new XYZ(max.X, min.Y, min.Z);
 
                 curveList.Add(Line.CreateBound(front_Bottom, front_Top));

@@ -122,17 +122,19 @@ namespace Mirilix.WelvoDor
             else if (viewDirection.IsAlmostEqualTo(XYZ.BasisX) || viewDirection.IsAlmostEqualTo(-XYZ.BasisX)) {
                 var pt2 = new XYZ(min.X, min.Y, max.Z);
                 var pt3 = new XYZ(min.X, max.Y, min.Z);
+                var ptMax = new XYZ(min.X, max.Y, max.Z);
                 lines.Add(Line.CreateBound(min, pt2));
-                lines.Add(Line.CreateBound(pt2, max));
-                lines.Add(Line.CreateBound(max, pt3));
+                lines.Add(Line.CreateBound(pt2, ptMax));
+                lines.Add(Line.CreateBound(ptMax, pt3));
                 lines.Add(Line.CreateBound(pt3, min));
             }
             else if (viewDirection.IsAlmostEqualTo(XYZ.BasisY) || viewDirection.IsAlmostEqualTo(-XYZ.BasisY)) {
                 var pt2 = new XYZ(min.X, min.Y, max.Z);
                 var pt3 = new XYZ(max.X, min.Y, min.Z);
+                var ptMax = new XYZ(max.X, min.Y, max.Z);
                 lines.Add(Line.CreateBound(min, pt2));
-                lines.Add(Line.CreateBound(pt2, max));
-                lines.Add(Line.CreateBound(max, pt3));
+                lines.Add(Line.CreateBound(pt2, ptMax));
+                lines.Add(Line.CreateBound(ptMax, pt3));
                 lines.Add(Line.CreateBound(pt3, min));
             }
             foreach (var l in lines) {

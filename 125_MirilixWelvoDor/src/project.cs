@@ -128,18 +128,20 @@ namespace Mirilix.WelvoDor
             {
                 Autodesk.Revit.DB.XYZ p1 = new Autodesk.Revit.DB.XYZ(min.X, min.Y, max.Z);
                 Autodesk.Revit.DB.XYZ p2 = new Autodesk.Revit.DB.XYZ(min.X, max.Y, min.Z);
+                Autodesk.Revit.DB.XYZ pMax = new Autodesk.Revit.DB.XYZ(min.X, max.Y, max.Z);
                 lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(min, p1));
-                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(p1, max));
-                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(max, p2));
+                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(p1, pMax));
+                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(pMax, p2));
                 lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(p2, min));
             }
             else if (viewDirection.IsAlmostEqualTo(Autodesk.Revit.DB.XYZ.BasisY) || viewDirection.IsAlmostEqualTo(-Autodesk.Revit.DB.XYZ.BasisY))
             {
                 Autodesk.Revit.DB.XYZ p1 = new Autodesk.Revit.DB.XYZ(min.X, min.Y, max.Z);
                 Autodesk.Revit.DB.XYZ p2 = new Autodesk.Revit.DB.XYZ(max.X, min.Y, min.Z);
+                Autodesk.Revit.DB.XYZ pMax = new Autodesk.Revit.DB.XYZ(max.X, min.Y, max.Z);
                 lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(min, p1));
-                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(p1, max));
-                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(max, p2));
+                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(p1, pMax));
+                lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(pMax, p2));
                 lineCollector.Add(Autodesk.Revit.DB.Line.CreateBound(p2, min));
             }
 
