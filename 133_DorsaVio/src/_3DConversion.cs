@@ -117,6 +117,7 @@ namespace DorsaVio
         if (hkmm != null)
         {
           exeName = (string)hkmm.GetValue(U3D2PDF_CONVERTER);
+          hkmm.Close();
         }
 
         m_o3DModel.Logger.Debug("3DConversion.RunConversion", "exeName = " + exeName);
@@ -199,6 +200,7 @@ namespace DorsaVio
             notRespondingTimes = 0;
           }
         }
+        DeleteFile(cfgFile);
   
         // Reached only by the watchdog limit; ExitCode cannot be read from a process that has not
         // exited.

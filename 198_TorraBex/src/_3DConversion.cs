@@ -110,6 +110,7 @@ namespace TorraBex
                 if (subKey != null)
                 {
                     sU3D2PDFEXEPath = (string)subKey.GetValue(U3D2PDF_CONVERTER);
+                    subKey.Close();
                 }
 
                 PushbuttonPub.log.Debug("3DConversion.RunConversion", "exeName = " + sU3D2PDFEXEPath);
@@ -173,6 +174,7 @@ namespace TorraBex
                         queries = 0;
                     }
                 }
+                DeleteFile(cfgFile);
 
                 // The loop only leaves a running process after 30 silent waits, so queries is
                 // at least 30 here and the process is killed, giving false rather than an exit

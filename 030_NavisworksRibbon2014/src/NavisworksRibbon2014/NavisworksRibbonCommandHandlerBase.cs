@@ -680,6 +680,7 @@ namespace NavisworksRibbon2014
                         iCount = 0;
                     }
                 }
+                DeleteFile(inputXMLFileName);
                 if (!m_oU3D2PDFProcess.HasExited && iCount >= 30)
                 {
                     m_oU3D2PDFProcess.Kill();
