@@ -178,7 +178,10 @@ namespace NavisworksRibbon2014.U3D
                 u3DFile.NodePalette.Add(cat.Name, l);
             }
 
-           (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).SetText(NavisworksRibbon.Properties.Resources.strAllCategoriesGenerated);
+            if (this.m_oCallback != null)
+            {
+                (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).SetText(NavisworksRibbon.Properties.Resources.strAllCategoriesGenerated);
+            }
             
             // Each element is checked for Cancel and for available memory. On false, nothing is
             // written to disk.
@@ -187,8 +190,11 @@ namespace NavisworksRibbon2014.U3D
                 return false;
             }
 
-            (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).SetText(NavisworksRibbon.Properties.Resources.strSavingU3DFile);
-            (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Text = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductNameShort;
+            if (this.m_oCallback != null)
+            {
+                (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).SetText(NavisworksRibbon.Properties.Resources.strSavingU3DFile);
+                (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Text = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductNameShort;
+            }
             System.Windows.Forms.Application.DoEvents();
 
             // The 3D file is written first because the PDF step reads it back from disk.
@@ -198,7 +204,10 @@ namespace NavisworksRibbon2014.U3D
             // PDF and then deleted. Any other value keeps the 3D file as the result.
             if (postprocessing == 1)
             {
-                (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Text = "Saving PDF file...";
+                if (this.m_oCallback != null)
+                {
+                    (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Text = "Saving PDF file...";
+                }
                 System.Windows.Forms.Application.DoEvents();
 
                 // The PDF path is the 3D file path without its extension. Example:
