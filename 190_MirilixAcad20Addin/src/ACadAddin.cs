@@ -993,8 +993,7 @@ namespace Mirilix.Acad20Addin
         /// <param name="pValue">The p value.</param>
         private void SetRegString(RegistryKey pRootKey, String pSubKey, String pKeyName, String pValue)
         {
-            // OpenSubKey with one argument opens the key read-only, so this SetValue call throws.
-            RegistryKey oRootKey = pRootKey.OpenSubKey(pSubKey);
+            RegistryKey oRootKey = pRootKey.OpenSubKey(pSubKey, true);
             if (oRootKey != null)
             {
                 oRootKey.SetValue(pKeyName, pValue);

@@ -885,7 +885,7 @@ namespace Mirilix.AcadAddin
         /// </summary>
         private void SetRegString(RegistryKey pRootKey, string pSubKey, string pKeyName, string pValue)
         {
-            RegistryKey oSubKey = pRootKey.OpenSubKey(pSubKey);
+            RegistryKey oSubKey = pRootKey.OpenSubKey(pSubKey, true);
             if (null != oSubKey)
             {
                 oSubKey.SetValue(pKeyName, pValue);

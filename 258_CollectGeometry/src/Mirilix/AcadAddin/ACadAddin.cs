@@ -823,7 +823,7 @@ namespace Mirilix.AcadAddin {
         /// </summary>
         private void SetRegString(RegistryKey pRootKey, string pSubKey, string pKeyName, string pValue)
         {
-            RegistryKey key = pRootKey.OpenSubKey(pSubKey);
+            RegistryKey key = pRootKey.OpenSubKey(pSubKey, true);
 
             if (key != null)
             {
