@@ -108,7 +108,7 @@ namespace Mirilix.Core.Entitlement
             if (IsLicenseValid != model.IsLicenseValid) { return false; }
             if (SubscriptionExpiration != model.SubscriptionExpiration) { return false; }
 
-            return FeatureFlags.CompareMatch(model.FeatureFlags as PackageFeaturesModelJwt);
+            return FeatureFlags?.CompareMatch(model.FeatureFlags as PackageFeaturesModelJwt) == true;
         }
     }
 }

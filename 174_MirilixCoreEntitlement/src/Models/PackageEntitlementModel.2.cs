@@ -83,8 +83,8 @@ namespace Mirilix.Core.Entitlement.Models
             if (IsLicenseValid != pModel.IsLicenseValid) return false;
             if (SubscriptionExpiration != pModel.SubscriptionExpiration) return false;
             // A non-package model casts to null, which the features comparison treats as a
-            // mismatch; a null FeatureFlags here throws.
-            return FeatureFlags.CompareMatch(pModel.FeatureFlags as PackageFeaturesModel);
+            // mismatch, and so is a null FeatureFlags here.
+            return FeatureFlags?.CompareMatch(pModel.FeatureFlags as PackageFeaturesModel) == true;
         }
 
 
