@@ -437,6 +437,7 @@ namespace SelviDex.GUI
                                         else
                                         {
                                             bShouldShowDefaults = true;
+                                            iresult = DialogResult.Retry;
                                         }
                                     }
                                 }
