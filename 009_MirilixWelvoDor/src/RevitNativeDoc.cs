@@ -688,14 +688,17 @@ namespace Mirilix.WelvoDor
 					retVal = PlotLayoutToPubDoc(pubDoc, sheet, pJobOptions, pSilent, pPlotByView, pXw);
 
 					if(retVal != 0)
-						return retVal;
+						break;
 					if (m_oCallback != null)
 						System.Windows.Forms.Application.DoEvents();
 
 					if (m_oCallback != null)
 					{
 						if (m_oCallback.IsAborting)
-							return (sdk.AddToPubDocResultEnu)(AddToExcelPdfResultEnu.ResShAbortUser);
+						{
+							retVal = (sdk.AddToPubDocResultEnu)(AddToExcelPdfResultEnu.ResShAbortUser);
+							break;
+						}
 
 						ratioLimit += ratio;
 						System.Windows.Forms.Application.DoEvents();
@@ -707,8 +710,7 @@ namespace Mirilix.WelvoDor
 
 			printMgr = revitDoc.PrintManager;
 
-			// This restore runs even after a user abort only if the loop finishes, because an
-			// abort or error returns before it.
+			// The native setting is restored after an error or a user abort too.
 			try
 			{
 				using (Transaction t = new Transaction(revitDoc))

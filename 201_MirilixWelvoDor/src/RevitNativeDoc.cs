@@ -782,7 +782,8 @@ namespace Mirilix.WelvoDor
                         {
                             if (_formProgressCancelClicked || _callback.IsAborting)
                             {
-                                return (AddToPubDocResultEnu)FailedConvertError.ErrorAborting;
+                                ok = (AddToPubDocResultEnu)FailedConvertError.ErrorAborting;
+                                break;
                             }
                             progress += percentageBarFill;
                             Application.DoEvents();

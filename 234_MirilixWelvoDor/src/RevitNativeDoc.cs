@@ -650,10 +650,10 @@ namespace Mirilix.WelvoDor
                                                          pPlotByView,
                                                          pXw);
                     // The first non-zero result stops the whole run. The remaining sheets are not
-                    // printed, and the native print setting is not restored.
+                    // printed.
                     if (pubDocAddResult != 0)
                     {
-                        return (pubDocAddResult);
+                        break;
                     }
                    if (_callback != null)
                         Application.DoEvents();
@@ -662,7 +662,10 @@ namespace Mirilix.WelvoDor
                    {
                        // Cancelling is checked only after a sheet has finished, never during one.
                        if (_callback.IsAborting)
-                           return AddToPubDocResultEnu.ADD_TO_PUBDOC_RC_ERROR_CANCEL;
+                       {
+                           pubDocAddResult = AddToPubDocResultEnu.ADD_TO_PUBDOC_RC_ERROR_CANCEL;
+                           break;
+                       }
                        stepTo += stepSize;
                        Application.DoEvents();
                    }
