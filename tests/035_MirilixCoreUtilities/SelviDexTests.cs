@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -15,7 +16,7 @@ namespace Mirilix.Tests.CoreUtilities
 {
     // Jobs of 151_SelviDex (the plug-in framework, namespace SelviDex) that run without the PDF
     // engine: its registry wrappers (here against Mono's registry), measurement units, the batch
-    // queue's steps and the warning shown before a batch run.
+    // queue's steps, the warning shown before a batch run and the batch window's start dialog.
     public class SelviDexTests
     {
         // Plug-ins keep their settings under HKCU through BBRegistryFactory's registry and the
@@ -142,6 +143,45 @@ namespace Mirilix.Tests.CoreUtilities
 
                 form.Shown += (s, e) => continueButton.PerformClick();
                 Assert.Equal(DialogResult.OK, form.ShowDialog());
+            }
+        }
+
+        // The batch window's start dialog lists the recent batch lists, and OK opens the one
+        // selected: it is offered only while one is.
+        [Fact]
+        public void TheBatchStartDialogOffersOkOnlyWhileARecentListIsSelected()
+        {
+            string list = Path.GetTempFileName();
+            // the batch's settings key (BatchConst is the framework's own)
+            string settings = (string)typeof(BatchStartupForm).Assembly.GetType("SelviDex.Batch.BatchConst")
+                .GetField("PLUGINS_BATCH_SETTINGS_KEY").GetValue(null);
+            bool whileSelected = false, afterDeselect = true;
+            try
+            {
+                using (var key = Registry.CurrentUser.CreateSubKey(settings))
+                    key.SetValue("RecentFiles", list);
+                using (var form = new BatchStartupForm())
+                {
+                    form.Shown += (s, e) =>
+                    {
+                        var recent = (ListView)form.Controls.Find("listViewRecent", true)[0];
+                        var ok = (Button)form.Controls.Find("buttonOK", true)[0];
+                        recent.Items[0].Selected = true;
+                        whileSelected = ok.Enabled;
+                        recent.Items[0].Selected = false;
+                        afterDeselect = ok.Enabled;
+                        form.Close();
+                    };
+                    form.ShowDialog();
+                }
+                Assert.True(whileSelected);
+                Assert.False(afterDeselect);
+            }
+            finally
+            {
+                File.Delete(list);
+                using (var key = Registry.CurrentUser.CreateSubKey(settings))
+                    key.DeleteValue("RecentFiles", false);
             }
         }
     }

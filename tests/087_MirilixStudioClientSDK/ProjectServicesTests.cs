@@ -61,6 +61,7 @@ namespace Mirilix.Tests.StudioClientSDK
 
         private readonly string dir = Path.Combine(Path.GetTempPath(), "sdk-services-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> requests = new List<string>();
+        private volatile string permissions = "[{\"Action\":\"viewSheetVersion\",\"Effect\":false},{\"Action\":\"viewIssues\",\"Effect\":false},{\"Action\":\"createIssue\",\"Effect\":true}]";
 
         public ProjectServicesTests()
         {
@@ -97,7 +98,7 @@ namespace Mirilix.Tests.StudioClientSDK
                     if (path == "/discovery/api")
                         body = Mirilix.Tests.StudioClientSDK.LoopbackProjectServices.Discovery(root);
                     else if (path == "/permissions/projects/Tw7Kq/user/permissions")
-                        body = "[{\"Action\":\"viewSheetVersion\",\"Effect\":false},{\"Action\":\"viewIssues\",\"Effect\":false},{\"Action\":\"createIssue\",\"Effect\":true}]";
+                        body = permissions;
                     else if (path == "/drawings/licenseLimits" && !limitsForbidden)
                         body = "{\"MaxSheets\":100,\"SheetsUsed\":90,\"SheetLimitStatus\":1}";
                     else if (path == "/issues/projects/Tw7Kq/issues")
@@ -197,6 +198,24 @@ namespace Mirilix.Tests.StudioClientSDK
             var reopened = Project(url);
             Assert.True(reopened.ProjectModulePermissionsProvider.DrawingPermissions.ViewDrawings);
             Assert.False(reopened.ProjectModulePermissionsProvider.IssuePermissions.CreateIssue);
+        }
+
+        // Issue rights granted while the project is open reach it with the next update, though its drawing rights stay.
+        [Fact]
+        public void An_update_that_changes_only_issue_rights_reaches_the_project()
+        {
+            permissions = "[{\"Action\":\"viewSheetVersion\",\"Effect\":false}]";
+            using (Serve(out string url, false))
+            {
+                var project = Project(url);
+                Assert.Equal(UpdateResult.Ok, project.ServicesUpdater.RequestUpdateAsync(this).Result);
+                Assert.True(project.ProjectModulePermissionsProvider.DrawingPermissions.ViewDrawings);
+                Assert.False(project.ProjectModulePermissionsProvider.IssuePermissions.ViewIssues);
+
+                permissions = "[{\"Action\":\"viewSheetVersion\",\"Effect\":false},{\"Action\":\"viewIssues\",\"Effect\":false}]";
+                Assert.Equal(UpdateResult.Ok, project.ServicesUpdater.RequestUpdateAsync(this).Result);
+                Assert.True(project.ProjectModulePermissionsProvider.IssuePermissions.ViewIssues);
+            }
         }
     }
 }

@@ -132,5 +132,42 @@ namespace Mirilix.Tests.SelviDexPlugIns
             Assert.Equal(9, target.GetInt("Index"));
             Assert.Equal("x", target.GetString("Only"));
         }
+
+        // A plug-in without a persistent list (APageSetup's default) saves every key of its global
+        // page setups, the Index that orders them among them; the file reads back whole.
+        [Fact]
+        public void AGlobalPageSetupSavedWithAllItsKeysReadsBack()
+        {
+            var settings = new DataHash();
+            settings.Set("Index", 2);
+            settings.Set("PaperWidth", 8.5);
+
+            var text = new StringWriter();
+            using (var xml = new XmlTextWriter(text))
+                settings.WriteXml(xml, "Plans", null);
+
+            var doc = new XmlDocument();
+            doc.LoadXml(text.ToString());
+            var read = new DataHash();
+            Assert.Equal("Plans", read.ReadXml(doc.DocumentElement));
+            Assert.Equal(2, read.GetInt("Index"));
+            Assert.Equal(8.5, read.GetDouble("PaperWidth"));
+        }
+
+        // A tab's updater keeps a snapshot of the selected files' intersection to compare against;
+        // the snapshot still knows which keys differ between the files.
+        [Fact]
+        public void TheSnapshotOfSelectedFilesSettingsKeepsTheirNeutralKeys()
+        {
+            var first = new DataHash(); first.Set("Dpi", 300); first.Set("Color", "Gray");
+            var second = new DataHash(); second.Set("Dpi", 600); second.Set("Color", "Gray");
+            var merged = new IntersectedDataHash();
+            merged.Intersect(first);
+            merged.Intersect(second);
+
+            var updater = new DataHashUpdater(merged);
+            Assert.True(updater.Snapshot.IsNeutral("Dpi"));
+            Assert.False(updater.Snapshot.IsNeutral("Color"));
+        }
     }
 }

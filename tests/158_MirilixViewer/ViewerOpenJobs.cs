@@ -58,5 +58,27 @@ namespace Mirilix.Tests.Part158
             Assert.Same(ctx.Document, found.Document);
             Assert.Equal("(File) (Title) Hello viewer world", Assert.Single(found.Results).ResultString);
         }
+
+        // Searching file names: the open PDF's own name holds the word.
+        [Fact]
+        public void The_viewer_finds_a_word_in_the_open_PDFs_file_name()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "tower-plans.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 100] >>",
+            });
+            m_oHost.Activate(m_oHost.Load(path));
+
+            SearchManager search = new SearchManager();
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            search.OnSearchComplete += done.Set;
+            search.Search(new SearchManager.SearchModeItem(SearchManager.SearchModeItem.SearchModeEnum.CurrentFile),
+                "plans", false, false, false, false, false, true, false);
+
+            Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal("(File) tower-plans.pdf", Assert.Single(Assert.Single(search.Results).Results).ResultString);
+        }
     }
 }

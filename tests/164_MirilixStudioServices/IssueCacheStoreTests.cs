@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using Mirilix.Studio.Services.Issues.DtoModels;
 using Mirilix.Studio.Services.Issues.IssuesCache.CacheObjects;
+using Mirilix.Studio.Services.Issues.IssuesCache.DtoConverters;
 using Mirilix.Studio.Services.IssuesCache;
 using Mirilix.Studio.Services.IssuesCache.CacheObjects;
 using SQLite;
@@ -85,6 +87,24 @@ namespace Mirilix.Tests.StudioServices
                 Assert.Equal("Open", uow.Statuses.GetEntity(2).Name);
                 // the queue is not cleared: a second Complete fails the same way
                 Assert.ThrowsAny<SQLiteException>(() => uow.Complete());
+            }
+        }
+
+        [Fact]
+        public void An_issue_time_sent_with_an_offset_is_cached_as_the_same_instant()
+        {
+            // SaveIssuesToDatabase, then GetIssues: the service's times carry the author's offset
+            var issue = new IssueDto { Id = "i-2", Title = "Stair rail", Created = "2024-05-01T10:00:00+02:00", Status = new StatusDto { Id = 1 }, Priority = new PriorityDto { Id = 1 } };
+            using (var c = Open())
+            {
+                var uow = new IssueCacheUnitOfWork(c);
+                uow.Issues.InsertOrUpdate(IssueDtoConverter.ToIssueCacheObject(issue));
+                uow.Complete();
+            }
+            using (var c = Open())
+            {
+                var read = IssueDtoConverter.ToIssue(new IssueCacheUnitOfWork(c).Issues.GetEntity("i-2"));
+                Assert.Equal(new DateTimeOffset(2024, 5, 1, 8, 0, 0, TimeSpan.Zero), read.Created.Value);
             }
         }
     }

@@ -121,5 +121,17 @@ namespace Mirilix.Tests.StudioServices
                 Assert.Empty(Read(c, "sv-other", null));
             }
         }
+
+        [Fact]
+        public void A_markup_the_service_sends_without_a_checkpoint_is_cached()
+        {
+            var markup = Markup("m-3", default(DateTime));
+            markup.checkpoint = null;
+            using (var c = Open())
+            {
+                Save(c, new[] { markup });
+                Assert.Null(Assert.Single(new MarkupCacheUnitOfWork(c).Markups.GetAll()).CheckpointUtcTicks);
+            }
+        }
     }
 }

@@ -59,5 +59,20 @@ namespace Mirilix.Tests.Converters
             new SingleConversion(job).JobOptions = untouched;  // nothing pending: the options keep theirs
             Assert.Equal(ApBlendModeEnum.Darken, untouched.BlendMode);
         }
+
+        // A job sent before its output is named and without engine options leaves the receiver's
+        // options as they are.
+        [Fact]
+        public void AJobWithoutOutputOrOptionsKeepsTheReceiversOptions()
+        {
+            var hash = new DataHash();
+            new ConversionJob { ColorDepth = 24 }.ToDataHash(hash);
+
+            var received = new ConversionJob { JobOptions = new JobOptions { ImageResolution = 300, LineMergeOn = true } };
+            received.FromDataHash(hash);
+            Assert.Equal(24, received.ColorDepth);
+            Assert.Equal(300, received.JobOptions.ImageResolution);
+            Assert.True(received.JobOptions.LineMergeOn);
+        }
     }
 }
