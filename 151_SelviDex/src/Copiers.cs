@@ -55,8 +55,7 @@ namespace SelviDex
 
         static Copiers()
         {
-            // This table is the only place that decides which reference types survive a deep copy;
-            // HashSet is not registered, so a HashSet copies as null.
+            // This table is the only place that decides which reference types survive a deep copy.
             m_oCopiers.Add(typeof(SupportedFileType), CopySupportedFileType);
             m_oCopiers.Add(typeof(SupporedColorDepth), CopySupportedColorDepth);
             m_oCopiers.Add(typeof(string), CopyString);
@@ -68,6 +67,7 @@ namespace SelviDex
             m_oCopiers.Add(typeof(List<SupporedColorDepth>), CopyList);
             m_oCopiers.Add(typeof(List<string>), CopyList);
             m_oCopiers.Add(typeof(Media), CopyMedia);
+            m_oCopiers.Add(typeof(HashSet<string>), CopyHashSet);
         }
 
         public static object CopySupportedFileType(object supportedFileType)
@@ -195,7 +195,7 @@ namespace SelviDex
         }
 
         /// <summary>
-        /// Not registered in the table, so DeepCopy never reaches it.
+        /// A set of any element type other than string gives null.
         /// </summary>
         public static object CopyHashSet(object hashSet)
         {
@@ -217,8 +217,8 @@ namespace SelviDex
         private static HashSet<T> CopyHashSetItems<T>(HashSet<T> hashSet)
         {
             HashSet<T> hs = hashSet;
-            // The copy uses the default comparer, so a case-insensitive set loses its comparer.
-            HashSet<T> deepCopy = new HashSet<T>();
+            // The copy keeps the source's comparer, so a case-insensitive set stays case-insensitive.
+            HashSet<T> deepCopy = new HashSet<T>(hs.Comparer);
 
             foreach (T item in hs)
             {

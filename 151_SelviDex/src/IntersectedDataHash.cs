@@ -174,9 +174,7 @@ namespace SelviDex
         public new IntersectedDataHash DeepCopy()
         {
             IntersectedDataHash deepCopy = new IntersectedDataHash();
-            // HashSet has no registered copier, so the neutral set is copied directly with its comparer.
-            deepCopy.m_oNeutralSettings = this.m_oNeutralSettings == null ? null
-                : new HashSet<string>(this.m_oNeutralSettings, this.m_oNeutralSettings.Comparer);
+            deepCopy.m_oNeutralSettings = CopyUtilities.DeepCopy(this.m_oNeutralSettings);
             deepCopy.m_oSettings = CopyUtilities.DeepCopy(this.m_oSettings);
 
             return deepCopy;

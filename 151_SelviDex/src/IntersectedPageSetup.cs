@@ -63,8 +63,7 @@ namespace SelviDex
             // and DidRestore are reset.
             IntersectedPageSetup deepCopy = new IntersectedPageSetup();
             deepCopy.m_oSettings = CopyUtilities.DeepCopy(this.m_oSettings);
-            deepCopy.NeutralSettings = this.NeutralSettings == null ? null
-                : new HashSet<string>(this.NeutralSettings, this.NeutralSettings.Comparer);
+            deepCopy.NeutralSettings = CopyUtilities.DeepCopy(this.NeutralSettings);
             deepCopy.CurrentPageType = CopyUtilities.DeepCopy(this.CurrentPageType);
 
             return deepCopy;
