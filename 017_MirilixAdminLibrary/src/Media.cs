@@ -250,23 +250,16 @@ namespace Mirilix.Admin.Library
 
         public void Save()
         {
-            try
+            IBBRegistryKey mediaKey = _registry.CurrentUser.CreateSubKey(REG_KEY_MEDIA + m_sAppName + "\\" + m_sMediaName);
+            if (mediaKey != null)
             {
-                IBBRegistryKey mediaKey = _registry.CurrentUser.CreateSubKey(REG_KEY_MEDIA + m_sAppName + "\\" + m_sMediaName);
-                if (mediaKey != null)
-                {
-                    mediaKey.SetValue("LocalName", m_sLocalName);
-                    // Sizes are written with the same invariant format the registry constructor
-                    // parses with.
-                    mediaKey.SetValue("Width", m_dWidth.ToString(NFI));
-                    mediaKey.SetValue("Height", m_dHeight.ToString(NFI));
-                    mediaKey.SetValue("Display", (m_bDisplay ? "1" : "0"));
-                    mediaKey.Close();
-                }
-            }
-            catch (Exception)
-            {
-                throw;
+                mediaKey.SetValue("LocalName", m_sLocalName);
+                // Sizes are written with the same invariant format the registry constructor
+                // parses with.
+                mediaKey.SetValue("Width", m_dWidth.ToString(NFI));
+                mediaKey.SetValue("Height", m_dHeight.ToString(NFI));
+                mediaKey.SetValue("Display", (m_bDisplay ? "1" : "0"));
+                mediaKey.Close();
             }
         }
 

@@ -62,16 +62,11 @@ namespace SelviDex
 			try {
 				PushbuttonPub.log.Begin($"{"SDK"}.{"APlugin"}.IsPluginINstalled()");
 				Assembly objAssembly = null;
-				IBBRegistryKey subKeyObj = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(PLUGINS_PLUGIN_REG_KEY);
+				using IBBRegistryKey subKeyObj = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(PLUGINS_PLUGIN_REG_KEY);
 				if (subKeyObj != null) {
 					// A registered path that fails to load raises an exception, which is logged
 					// and gives false. A missing value gives null.
-					try {
-						objAssembly = Assembly.LoadFrom((string)subKeyObj.GetValue(pAppKey));
-					}
-					finally {
-						subKeyObj.Close();
-					}
+					objAssembly = Assembly.LoadFrom((string)subKeyObj.GetValue(pAppKey));
 				}
 				return (objAssembly != null);
 			}
@@ -138,14 +133,10 @@ namespace SelviDex
 				LogCallStack("CreatePlugin");
 
 				PushbuttonPub.log.Begin($"{ "SDK"}.{"APlugin"}.CreatePlugin()");
-				IBBRegistryKey subKeyObj = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(PLUGINS_PLUGIN_REG_KEY);
-				if (subKeyObj != null) {
-					try {
+				using (IBBRegistryKey subKeyObj = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(PLUGINS_PLUGIN_REG_KEY)) {
+					if (subKeyObj != null) {
 						string pluginPath = (string)subKeyObj.GetValue(pAppKey);
 						objAssembly = Assembly.LoadFrom(pluginPath);
-					}
-					finally {
-						subKeyObj.Close();
 					}
 				}
 
@@ -1229,17 +1220,12 @@ namespace SelviDex
 
 					try
 					{
-						IBBRegistryKey subKeyObj = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(REVU_INSTALL_KEY);
-						// A missing install key makes subKeyObj null. The exception is logged and
-						// null is returned, which leaves resolution to other handlers.
 						string revuPath;
-						try
+						using (IBBRegistryKey subKeyObj = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(REVU_INSTALL_KEY))
 						{
+							// A missing install key makes subKeyObj null. The exception is logged and
+							// null is returned, which leaves resolution to other handlers.
 							revuPath = Path.Combine(string.Format("{0}", subKeyObj.GetValue(INSTALL_FOLDER)), REVU_SUB_FOLDER);
-						}
-						finally
-						{
-							subKeyObj?.Close();
 						}
 
 						var fileFullPath = Path.Combine(revuPath, fileNamePlusExtension);

@@ -292,25 +292,17 @@ namespace SelviDex
 		/// </summary>
 		public void Save()
 		{
-			try
+			// CreateSubKey opens the key if it exists, so saving overwrites an earlier entry
+			// of the same app and media name. Units, form name and ID are not stored and are
+			// derived again when the entry is read back. Errors are passed on to the caller.
+			IBBRegistryKey key = BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(REG_KEY_MEDIA+m_sAppName+"\\"+m_sMediaName);
+			if(key != null)
 			{
-				// CreateSubKey opens the key if it exists, so saving overwrites an earlier entry
-				// of the same app and media name. Units, form name and ID are not stored and are
-				// derived again when the entry is read back. Errors are passed on to the caller.
-				IBBRegistryKey key = BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(REG_KEY_MEDIA+m_sAppName+"\\"+m_sMediaName);
-				if(key != null)
-				{
-					key.SetValue("LocalName", m_sLocalName);
-					key.SetValue("Width", m_dWidth.ToString(PushbuttonPub.NFI));
-					key.SetValue("Height", m_dHeight.ToString(PushbuttonPub.NFI));
-					key.SetValue("Display", m_bDisplay?"1":"0");
-					key.Close();
-				}
-			}
-			catch(Exception e)
-			{
-                e.GetType(); //dummy line to avoid compiler warning
-				throw;
+				key.SetValue("LocalName", m_sLocalName);
+				key.SetValue("Width", m_dWidth.ToString(PushbuttonPub.NFI));
+				key.SetValue("Height", m_dHeight.ToString(PushbuttonPub.NFI));
+				key.SetValue("Display", m_bDisplay?"1":"0");
+				key.Close();
 			}
 		}
 		#endregion //Save

@@ -372,6 +372,7 @@ namespace Mirilix.AcadAddin.Common
 				{
 					foreach (T entity in Entities)
 					{
+						bool l_bOnLayout = string.Compare(entity.Layout, layoutName, true) == 0;
 						bool l_bLayoutAdded = false;
 						foreach (ViewportData data in viewportCoords)
 						{
@@ -389,7 +390,7 @@ namespace Mirilix.AcadAddin.Common
 							{
 								// Entities that lie on this layout are kept unclipped and added
 								// only once.
-								if (!l_bLayoutAdded && string.Compare(entity.Layout, layoutName, true) == 0)
+								if (!l_bLayoutAdded && l_bOnLayout)
 								{
 									entity.ViewportRotation = data.Rotation;
 									resultSet.Add(entity);
@@ -397,7 +398,7 @@ namespace Mirilix.AcadAddin.Common
 								}
 							}
 						}
-						if (viewportCoords.Count == 0 && string.Compare(entity.Layout, layoutName, true) == 0)
+						if (viewportCoords.Count == 0 && l_bOnLayout)
 							resultSet.Add(entity);
 					}
 				}

@@ -247,15 +247,8 @@ namespace Mirilix.Viewer
                 Size oImageSize = FormsUtil.ImageScalingSize;
 
 				// Requests below both borders, plus the image height when an image is set, are
-				// raised to that floor.
-				if (pLength < (m_oImage != null ? oImageSize.Height : 0) + (2 * (DockTabHeaderLt.BORDER_OFFSET)))
-				{
-					this.Height = (m_oImage != null ? oImageSize.Height : 0) + (2 * (DockTabHeaderLt.BORDER_OFFSET));
-				}
-				else
-				{
-					this.Height = pLength;
-				}
+				// raised to that floor, which is GetMaxSize.
+				this.Height = iMaxSize;
 
 
 				int iCurrentHeaderLength = this.Height - (2* (DockTabHeaderLt.BORDER_OFFSET));

@@ -491,8 +491,6 @@ namespace Mirilix.Viewer
         // the same time.
         lock (m_oSyncRoot)
         {
-          m_bSearching = true;
-
           SearchModeItem.SearchModeEnum eSearchMode = m_oMode.Mode;
 
           if (eSearchMode == SearchModeItem.SearchModeEnum.CurrentFile)

@@ -109,10 +109,7 @@ namespace Mirilix.WelvoDor {
                 /// </summary>
                 private void DocumentClosing(object obj, DocumentClosingEventArgs ev) 
                 {
-                        string sVarForLookup = ev.Document.PathName;
-                        if (string.IsNullOrEmpty(sVarForLookup))
-                          sVarForLookup = ev.Document.Title;
-                        ANativeDoc pNativeDoc = GetDocByName(sVarForLookup, false);
+                        ANativeDoc pNativeDoc = GetDocByName(RevitNativeDoc.GetTheDocName(ev.Document), false);
                         if (pNativeDoc != null) 
                         {
                             m_oNativeDocs.Remove(pNativeDoc);

@@ -111,7 +111,6 @@ namespace SelviDex.Batch
 				}
 				if (m_oFileWatcher != null)
 				{
-					m_oFileWatcher.EnableRaisingEvents = false;
 					m_oFileWatcher.Dispose();
 					m_oFileWatcher = null;
 				}

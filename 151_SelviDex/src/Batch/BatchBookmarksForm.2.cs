@@ -145,7 +145,7 @@ namespace SelviDex.Batch {
 
         private void buttonEditDynamic_Click ( object sender, System.EventArgs e ) {
 
-            SelviDex.GUI.FormDynamicText fdt = new SelviDex.GUI.FormDynamicText();
+            using SelviDex.GUI.FormDynamicText fdt = new SelviDex.GUI.FormDynamicText();
 
             fdt.Multiline = false;
             fdt.OnHelp += new SelviDex.GUI.FormDynamicText.DynamicTextHandler( fdt_OnHelp );
@@ -159,7 +159,6 @@ namespace SelviDex.Batch {
             if ( fdt.ShowDialog( this ) == DialogResult.OK ) {
                 m_sDynamicText = fdt.DynamicText;
             }
-            fdt.Dispose();
         }
 
         private void fdt_OnHelp () {

@@ -118,7 +118,7 @@ namespace SelviDex.Batch
 
 		private void buttonEditDynamic_Click(object sender, System.EventArgs e)
 		{
-			var fdt = new FormDynamicText();
+			using var fdt = new FormDynamicText();
 			fdt.Multiline = false;
 			fdt.OnHelp += this.fdt_OnHelp;
 			// With no stored text the editor keeps its own initial content.
@@ -131,7 +131,6 @@ namespace SelviDex.Batch
 			{
 				m_sDynamicText = fdt.DynamicText;
 			}
-			fdt.Dispose();
 		}
 
 		private void fdt_OnHelp()

@@ -750,14 +750,12 @@ namespace SelviDex.Batch
                 List<string> l_noSaveFiles = m_PushbuttonPub.Plugin.GetUnsavedFileList();
                 if (l_noSaveFiles != null && l_noSaveFiles.Count > 0)
                 {
-                    using (FormWarnBatch lsaveWarn = new FormWarnBatch(l_noSaveFiles))
+                    using FormWarnBatch lsaveWarn = new FormWarnBatch(l_noSaveFiles);
+                    DialogResult result = lsaveWarn.ShowDialog();
+                    // If the select cancel we are out of here.
+                    if (result == DialogResult.Cancel)
                     {
-                        DialogResult result = lsaveWarn.ShowDialog();
-                        // If the select cancel we are out of here.
-                        if (result == DialogResult.Cancel)
-                        {
-                            return false;
-                        }
+                        return false;
                     }
                 }
 

@@ -1150,12 +1150,10 @@ namespace SelviDex.Batch
                 List<string> m_oFileNames = m_PushbuttonPub.Plugin.GetUnsavedFileList();
                 if (m_oFileNames != null && m_oFileNames.Count > 0)
                 {
-                    using (FormWarnBatch oWarnForm = new FormWarnBatch(m_oFileNames))
+                    using FormWarnBatch oWarnForm = new FormWarnBatch(m_oFileNames);
+                    if (oWarnForm.ShowDialog() == DialogResult.Cancel)
                     {
-                        if (oWarnForm.ShowDialog() == DialogResult.Cancel)
-                        {
-                            return false;
-                        }
+                        return false;
                     }
                 }
 

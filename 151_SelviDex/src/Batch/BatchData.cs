@@ -89,16 +89,8 @@ namespace SelviDex.Batch
 		/// </summary>
 		/// <param name="pFileName">The fully qualified name of the .BATCH file to open.</param>
 		/// <param name="pGlobalConvSet">A cached copy of the global conversion settings.</param>
-		public BatchData(string pFileName, AConversionSettings pGlobalConvSet)
+		public BatchData(string pFileName, AConversionSettings pGlobalConvSet) : this()
 		{
-			m_sFileName = "";
-			m_oJournalLog = new BatchLog();
-			m_oErrorLog = new BatchLog();
-			m_oPlotFiles = new List<PlotFileData>();
-			m_oStamps = new HashSet<BatchStampData>(new BatchStampDataComparer());
-            m_oBookmarksData = new BatchBookmarksData();
-
-			m_oPlotFileTable = new Dictionary<uint, PlotFileData>();
 			Read(pFileName, false, pGlobalConvSet);
 		}
 

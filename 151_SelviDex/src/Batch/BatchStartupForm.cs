@@ -365,15 +365,8 @@ namespace SelviDex.Batch
 		//*****************************
 		private void listViewRecent_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if (listViewRecent.SelectedItems.Count>0)
-			{
-				// Enables OK while a file is selected; a later deselection disables it again.
-				buttonOK.Enabled = true;
-			}
-			else
-			{
-				buttonOK.Enabled = false;
-			}
+			// Enables OK while a file is selected; a later deselection disables it again.
+			buttonOK.Enabled = listViewRecent.SelectedItems.Count > 0;
 		}
 
 		//*****************************

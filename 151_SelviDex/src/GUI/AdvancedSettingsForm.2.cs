@@ -996,7 +996,7 @@ namespace SelviDex.GUI
 				comboBoxImageAliasGraphics.SelectedIndex = 2;
 
 				checkBoxLineMerge.Checked = false;
-				comboBoxBlendMode.Text = CoreLoc.Translated.BlendMode4Darken;
+				comboBoxBlendMode.SelectedIndex = 4;
 				comboBoxBlendAlpha.SelectedIndex = 9;
 			}
 			catch (Exception ex)

@@ -350,9 +350,9 @@ namespace SelviDex.GUI
                         oIntersectedPageSetup.Intersect(oActiveDoc.PageSetup);
 
                         PageSetup = oIntersectedPageSetup;
-                        m_oPlugin.IntersectedPageSetup = oIntersectedPageSetup;
+                        oIntersectedPageSetup.PageSetupInfo = pageSetupInfo;
 
-                        PageSetup.PageSetupInfo = pageSetupInfo;
+                        m_oPlugin.IntersectedPageSetup = oIntersectedPageSetup;
                     }
                 }
                 else

@@ -170,10 +170,6 @@ namespace Mirilix.NavisworksPlugin2011.U3D
             if (m_oCallback != null)
             {
                 ((FormProgress)m_oCallback).SetText(Mirilix.NavisworksPlugin2011.Properties.Resources.strAllElementsGenerated);
-            }
-
-            if (m_oCallback != null)
-            {
                 ((FormProgress)m_oCallback).Text = Mirilix.NavisworksPlugin2011.Properties.Resources.strSavingU3DFile;
                 System.Windows.Forms.Application.DoEvents();
             }

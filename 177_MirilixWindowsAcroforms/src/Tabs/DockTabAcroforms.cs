@@ -1993,9 +1993,10 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			// Collapse states are keyed by display text. When names repeat, the first node's state
 			// is kept and is applied to every node with that text.
 			Dictionary<string, bool> nodeCollapseStates = new Dictionary<string, bool>(); //Capture the collapsed state of each TLNode by name
-			foreach (TLNode fNode in tlView.Nodes)
+			foreach (TLNode fNode in tlView.Nodes.SelectMany(oRoot => tlView.GetChildNodesRecursive(oRoot, true)))
 			{
-				CaptureCollapseStates(fNode, nodeCollapseStates);
+				if (!nodeCollapseStates.ContainsKey(fNode.ToString())) //apparently they do have duplicate names
+					nodeCollapseStates.Add(fNode.ToString(), fNode.Collapsed);
 			}
 
 			// The tree is cleared even for a null context, so closing a document leaves the panel
@@ -2036,9 +2037,11 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					}
 					oFormFields.ScrollOffset = tlView.VScrollOffset;
 				}
-				foreach (TLNode oNode in tlView.Nodes)
+				foreach (TLNode oNode in tlView.Nodes.SelectMany(oRoot => tlView.GetChildNodesRecursive(oRoot, true)))
 				{
-					ApplyCollapseStates(oNode, nodeCollapseStates);
+					bool collapseState;
+					if (nodeCollapseStates.TryGetValue(oNode.ToString(), out collapseState))
+						oNode.Collapsed = collapseState;
 				}
 			}
 			finally
@@ -2046,27 +2049,6 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				tlView.RebuildLocations(true);
 			}
 		} /* BuildTree */
-
-		private void CaptureCollapseStates(TLNode pNode, Dictionary<string, bool> pStates)
-		{
-			if (!pStates.ContainsKey(pNode.ToString())) //apparently they do have duplicate names
-				pStates.Add(pNode.ToString(), pNode.Collapsed);
-			foreach (TLNode oChild in pNode.Children)
-			{
-				CaptureCollapseStates(oChild, pStates);
-			}
-		} /* CaptureCollapseStates */
-
-		private void ApplyCollapseStates(TLNode pNode, Dictionary<string, bool> pStates)
-		{
-			bool collapseState;
-			if (pStates.TryGetValue(pNode.ToString(), out collapseState))
-				pNode.Collapsed = collapseState;
-			foreach (TLNode oChild in pNode.Children)
-			{
-				ApplyCollapseStates(oChild, pStates);
-			}
-		} /* ApplyCollapseStates */
 
 		protected bool PageHasWidgets(PDF.Page page)
 		{

@@ -161,20 +161,16 @@ namespace Mirilix.PbMngr5
 
     public void Save()
     {
-      try
+      RegistryKey hKeyApp = Registry.CurrentUser.CreateSubKey(REG_KEY_MEDIA + m_sAppName + "\\" + m_sMediaName);
+      if (hKeyApp != null)
       {
-        RegistryKey hKeyApp = Registry.CurrentUser.CreateSubKey(REG_KEY_MEDIA + m_sAppName + "\\" + m_sMediaName);
-        if (hKeyApp != null)
-        {
 
-          hKeyApp.SetValue("LocalName", m_sLocalName);
-          hKeyApp.SetValue("Width",     m_dWidth.ToString(NFI));
-          hKeyApp.SetValue("Height",    m_dHeight.ToString(NFI));
-          hKeyApp.SetValue("Display",   (m_bDisplay == true ? "1" : "0"));
-          hKeyApp.Close();
-        }
+        hKeyApp.SetValue("LocalName", m_sLocalName);
+        hKeyApp.SetValue("Width",     m_dWidth.ToString(NFI));
+        hKeyApp.SetValue("Height",    m_dHeight.ToString(NFI));
+        hKeyApp.SetValue("Display",   (m_bDisplay == true ? "1" : "0"));
+        hKeyApp.Close();
       }
-      catch (Exception) { throw; }
     }
 
     // Properties

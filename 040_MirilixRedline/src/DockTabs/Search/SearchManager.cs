@@ -344,7 +344,6 @@ namespace Mirilix.Redline.DockTabs.Search {
 
             try {
                 lock (mSearchLock) {
-                    mSearching = true;
                     switch (mMode.Mode) {
                         case SearchModeItem.SearchModeEnum.CurrentFile:
                             mResultDocs.Add(new SearchResultDoc(mRedline.ActiveDocument));

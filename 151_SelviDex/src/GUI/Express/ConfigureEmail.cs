@@ -195,18 +195,11 @@ namespace SelviDex.GUI.Express
             this.m_oMode = (EmailMode)this.comboBoxMode.SelectedIndex;
             if (this.m_oMode == EmailMode.SMTP)
             {
-                if (this.textBoxEmail.Text == "" || this.textBoxServer.Text == "" || this.textBoxPort.Text == "")
+                if (this.textBoxEmail.Text == "" || this.textBoxServer.Text == "" || this.textBoxPort.Text == ""
+                    || !int.TryParse(this.textBoxPort.Text, out int iSmtpPort) || iSmtpPort < 1 || iSmtpPort > 65535)
                 {
                     // buttonOk has DialogResult.OK, which would close the form after this handler.
                     // Resetting it to None keeps the dialog open.
-                    this.DialogResult = DialogResult.None;
-                    PushbuttonPub.MsgBox(this.Handle, CoreLoc.Translated.MSG_ERR_SMTP_SETTINGS);
-                    return;
-                }
-
-                int iSmtpPort;
-                if (!int.TryParse(this.textBoxPort.Text, out iSmtpPort) || iSmtpPort < 1 || iSmtpPort > 65535)
-                {
                     this.DialogResult = DialogResult.None;
                     PushbuttonPub.MsgBox(this.Handle, CoreLoc.Translated.MSG_ERR_SMTP_SETTINGS);
                     return;

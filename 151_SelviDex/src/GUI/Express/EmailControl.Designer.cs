@@ -503,11 +503,9 @@ namespace SelviDex.GUI.Express
 
         private void EmailThruSMTP()
         {
-            MailMessage m = null;
-            SmtpClient client = null;
             try
             {
-                m = new MailMessage(m_oConfigEmail.Email, FormatEmailBox(textBoxTo).Replace(';', ','),
+                using MailMessage m = new MailMessage(m_oConfigEmail.Email, FormatEmailBox(textBoxTo).Replace(';', ','),
                     textBoxSubject.Text, textBoxMessage.Text);
                 string cc = FormatEmailBox(textBoxCc).Replace(';', ',');
                 if (cc.Length > 0)
@@ -530,7 +528,7 @@ namespace SelviDex.GUI.Express
                     disposition.ReadDate = System.IO.File.GetLastWriteTime(file);
                     m.Attachments.Add(att);
                 }
-                client = new SmtpClient(m_oConfigEmail.MailServer, m_oConfigEmail.Port);
+                using SmtpClient client = new SmtpClient(m_oConfigEmail.MailServer, m_oConfigEmail.Port);
                 if (m_oConfigEmail.AuthenticationRequired)
                 {
                     client.UseDefaultCredentials = false;
@@ -547,14 +545,6 @@ namespace SelviDex.GUI.Express
             {
                 PushbuttonPub.log.Err("GUI.EmailControl.EmailThruSMTP", null, aOOM);
                 throw;
-            }
-            finally
-            {
-                if (m != null)
-                    m.Dispose();
-                IDisposable oClient = client as IDisposable;
-                if (oClient != null)
-                    oClient.Dispose();
             }
         }
 
@@ -818,28 +808,24 @@ namespace SelviDex.GUI.Express
             {
                 string[] filenames = (string[])m_oAttachments.ToArray(typeof(string));
 
-                using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream oZipOut = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(
-                    File.Create(pZipFile)))
+                using ICSharpCode.SharpZipLib.Zip.ZipOutputStream oZipOut = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(
+                    File.Create(pZipFile));
+                oZipOut.SetLevel(9);
+                foreach (string filename in filenames)
                 {
-                    oZipOut.SetLevel(9);
-                    foreach (string filename in filenames)
-                    {
-                        using (FileStream oFs = File.OpenRead(filename))
-                        {
-                            byte[] buffer = new byte[oFs.Length];
-                            oFs.Read(buffer, 0, buffer.Length);
-                            ICSharpCode.SharpZipLib.Zip.ZipEntry oEntry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(
-                                Path.GetFileName(filename));
-                            oEntry.DateTime = DateTime.Now;
+                    using FileStream oFs = File.OpenRead(filename);
+                    byte[] buffer = new byte[oFs.Length];
+                    oFs.Read(buffer, 0, buffer.Length);
+                    ICSharpCode.SharpZipLib.Zip.ZipEntry oEntry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(
+                        Path.GetFileName(filename));
+                    oEntry.DateTime = DateTime.Now;
 
-                            oFs.Close();
-                            oZipOut.PutNextEntry(oEntry);
-                            oZipOut.Write(buffer, 0, buffer.Length);
-                        }
-                    }
-                    oZipOut.Finish();
-                    oZipOut.Close();
+                    oFs.Close();
+                    oZipOut.PutNextEntry(oEntry);
+                    oZipOut.Write(buffer, 0, buffer.Length);
                 }
+                oZipOut.Finish();
+                oZipOut.Close();
             }
             catch (Exception aZIP)
             {

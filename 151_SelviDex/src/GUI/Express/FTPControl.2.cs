@@ -360,7 +360,6 @@ namespace SelviDex.GUI.Express
 
         private void SerializeIn()
         {
-            TextReader _TextReader = null;
             try
             {
                 treeViewFTP.Nodes.Clear();
@@ -369,8 +368,8 @@ namespace SelviDex.GUI.Express
 
                 foreach (string sServerFile in sServerFiles)
                 {
-                    _TextReader = new StreamReader(sServerFile, Encoding.UTF8);
-                    XmlTextReader _XmlTextReader = new XmlTextReader(_TextReader);
+                    TextReader _TextReader = new StreamReader(sServerFile, Encoding.UTF8);
+                    using XmlTextReader _XmlTextReader = new XmlTextReader(_TextReader);
                     // With no resolver, a DTD or external entity named in a server file is not
                     // fetched while loading.
                     _XmlTextReader.XmlResolver = null;
@@ -470,10 +469,6 @@ namespace SelviDex.GUI.Express
             }
             catch (Exception e)
             {
-                if (_TextReader != null)
-                {
-                    _TextReader.Close();
-                }
                 m_oLog.Err("GUI.FTPControl.SerializeIn", null, e);
             }
         }
@@ -1030,14 +1025,8 @@ namespace SelviDex.GUI.Express
         {
             // check to ensure all information exists
 
-            if ((comboBoxServerName.Text == "") || (textBoxURL.Text == "") || (textBoxPort.Text == ""))
-            {
-                PushbuttonPub.MsgBox(this.ParentForm.Handle, CoreLoc.Translated.MSG_ERR_FTP_INVALID_SERVER_INFO);
-                return;
-            }
-
-            int iPort;
-            if (!int.TryParse(textBoxPort.Text, out iPort))
+            if ((comboBoxServerName.Text == "") || (textBoxURL.Text == "") || (textBoxPort.Text == "")
+                || !int.TryParse(textBoxPort.Text, out int iPort))
             {
                 PushbuttonPub.MsgBox(this.ParentForm.Handle, CoreLoc.Translated.MSG_ERR_FTP_INVALID_SERVER_INFO);
                 return;

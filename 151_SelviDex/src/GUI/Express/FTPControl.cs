@@ -890,14 +890,8 @@ namespace SelviDex.GUI.Express
 		private void buttonServerSave_Click(object sender, System.EventArgs e)
 		{
 			//edit box is empty
-			if(comboBoxServerName.Text == "" ||	textBoxURL.Text == "" || textBoxPort.Text == "")
-			{
-				PushbuttonPub.MsgBox(this.ParentForm.Handle, CoreLoc.Translated.MSG_ERR_FTP_INVALID_SERVER_INFO);
-				return;
-			}
-
-			int iPort;
-			if(!int.TryParse(textBoxPort.Text, out iPort))
+			if(comboBoxServerName.Text == "" ||	textBoxURL.Text == "" || textBoxPort.Text == ""
+				|| !int.TryParse(textBoxPort.Text, out int iPort))
 			{
 				PushbuttonPub.MsgBox(this.ParentForm.Handle, CoreLoc.Translated.MSG_ERR_FTP_INVALID_SERVER_INFO);
 				return;

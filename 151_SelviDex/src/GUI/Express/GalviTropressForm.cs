@@ -211,8 +211,9 @@ public class GalviTropressForm : Form
                             {
                                 // Folder parts of entry names are dropped, so same-named entries
                                 // from different folders overwrite each other.
-                                string outpath = Path.Combine(dir, Path.GetFileName(entry.Name));
-                                if (Path.GetFileName(entry.Name) != string.Empty)
+                                string fileName = Path.GetFileName(entry.Name);
+                                string outpath = Path.Combine(dir, fileName);
+                                if (fileName != string.Empty)
                                 {
                                     using FileStream fout = File.Create(outpath);
                                     int size = 2048;
