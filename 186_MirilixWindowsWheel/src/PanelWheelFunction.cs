@@ -125,7 +125,12 @@ namespace Mirilix.Windows.Wheel
             // Closes the menu when the mode ends so it is not left open after another mode takes
             // over.
             if (_panelDropDown != null)
+            {
                 _panelDropDown.Close();
+                _panelDropDown.Dispose();
+                _panelDropDown = null;
+            }
+            _selectedItem = null;
         }
     }
 }
