@@ -321,13 +321,14 @@ namespace Mirilix.Windows.Wheel
         }
 
         /// <summary>
-        /// Unlike the menu handlers, this replaces _function without calling Exit on the previous
-        /// one. A null tab leaves the current function in place.
+        /// Like the menu handlers, this calls Exit on the previous function before replacing
+        /// _function. A null tab leaves the current function in place.
         /// </summary>
         private void SelectDockTab(DockTab dockTab)
         {
             if (dockTab is not null)
             {
+                ReleaseFunction();
                 if (dockTab is DockTabToolChest)
                 {
                     _function = new ToolchestWheelFunction(_radialController, _onScreen, _screenPos, _screenBounds, _defaultResolution);
