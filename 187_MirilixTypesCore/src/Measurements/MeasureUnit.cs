@@ -43,7 +43,7 @@ namespace Mirilix.Types.Core.Measurements
 
         public override int GetHashCode()
         {
-            return 397 * Display.GetHashCode() ^ 397 * Precision.GetHashCode() ^ 397 * PrecisionDecimalAlternate.GetHashCode();
+            return Display.GetHashCode();
         }
     }
 
