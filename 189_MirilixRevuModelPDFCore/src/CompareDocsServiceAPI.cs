@@ -499,7 +499,7 @@ namespace Mirilix.Revu.Model.PDF.Core
 						// Saving here ensures that the file is actully on disk.
 						var success = SaveFile(destDoc.FullFileName);
 
-						retVal = destDoc.FullFileName;
+						retVal = success ? destDoc.FullFileName : null;
 					}
 				});
 
