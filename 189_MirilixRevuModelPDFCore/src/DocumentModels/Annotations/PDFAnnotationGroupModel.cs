@@ -169,9 +169,9 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
             set
             {
                 var pdfAnnot = (GroupParentMarkup as PDFAnnotationMarkupModel).AnnotationMarkup;
-                // Compares against the annotation's own subject even when the nesting node subject
-                // is what gets changed.
-                if (pdfAnnot != null && pdfAnnot.Subject != value)
+                // Compares against the subject that gets changed: the nesting node subject when
+                // there is one, else the annotation's own subject.
+                if (pdfAnnot != null && (pdfAnnot.GroupNesting != null ? pdfAnnot.GroupNesting.NodeSubject : pdfAnnot.Subject) != value)
                 {
                     try
                     {
@@ -228,8 +228,9 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                 }
                 catch (Exception e)
                 {
-                    // After a cancel, EndEdit below still runs on the already cancelled batch.
+                    // A cancel closes the batch, so EndEdit below is skipped.
                     CancelEdit(e, nameof(IAnnotationModel.Layer));
+                    return;
                 }
                 EndEdit(nameof(IAnnotationModel.Layer));
             }
@@ -286,7 +287,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                 }
                 if (groupModel != null)
                 {
-                    if (!CheckStructure(pGroupNestedNode?.ChildNodes[i]))
+                    if (!groupModel.CheckStructure(pGroupNestedNode?.ChildNodes[i]))
                         return false;
                 }
             }
