@@ -158,7 +158,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         }
                     }
 
-                    NotifyPropertyChanged(nameof(IAnnotationLegendModel.Layer));
+                    ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.Layer));
                 }
             }
         }
