@@ -306,7 +306,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     {
                         // NOTE: only first unit is important, the rest are assumed to be equal to it
                         // See GetCulturallyInvariantDepthUnit()
-                        AreaMeasurement.DepthUnit = AreaMeasurement.Measure.CreateNumberFormatChain(value.FirstMeasureUnit.Conversion, value.FirstMeasureUnit.Unit, 100);
+                        AreaMeasurement.DepthUnit = value is null ? null : AreaMeasurement.Measure.CreateNumberFormatChain(value.FirstMeasureUnit.Conversion, value.FirstMeasureUnit.Unit, 100);
                         AreaMeasurement.ReformatMeasure(false, false);
                     }
                     finally
