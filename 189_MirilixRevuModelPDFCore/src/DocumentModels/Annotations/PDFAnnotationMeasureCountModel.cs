@@ -287,7 +287,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     {
                         // The depth unit is built as a number format chain from the first unit's
                         // conversion and unit only, with a precision of 100.
-                        AnnotationMeasureCount.DepthUnit = AnnotationMeasureCount.Measure.CreateNumberFormatChain(value.FirstMeasureUnit.Conversion, value.FirstMeasureUnit.Unit, 100);
+                        AnnotationMeasureCount.DepthUnit = value == null ? null : AnnotationMeasureCount.Measure.CreateNumberFormatChain(value.FirstMeasureUnit.Conversion, value.FirstMeasureUnit.Unit, 100);
                         AnnotationMeasureCount.ReformatMeasure();
                     }
                     finally
