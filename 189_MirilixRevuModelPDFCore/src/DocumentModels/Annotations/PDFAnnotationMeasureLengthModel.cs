@@ -90,16 +90,13 @@ public class PDFAnnotationMeasureLengthModel : PDFAnnotationDimensionModel, IAnn
     {
         get 
         {
-            // Each area format's conversion is multiplied in, so two formats with factors 12 and
-            // 0.5 scale the wall area by 6; with no Measure the raw scaled value is returned.
+            // Only the first area format's conversion is applied, as for Length; with no Measure
+            // the raw scaled value is returned.
             var wallArea = LengthMeasurement.GetWallAreaScaled();
             
             if (LengthMeasurement.Measure != null)
             {
-                foreach(var format in LengthMeasurement.Measure.AreaFormat)
-                {
-                    wallArea *= format.Conversion;
-                }
+                wallArea *= LengthMeasurement.Measure.AreaFormat[0].Conversion;
             }
 
             return wallArea;
