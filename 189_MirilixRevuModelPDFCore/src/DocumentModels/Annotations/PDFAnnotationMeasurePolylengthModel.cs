@@ -55,7 +55,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
             }
             set
             {
-                if (!AnnotationMeasurePolylength.RiseDrop.Equals(value))
+                if (!RiseDrop.Equals(value))
                 {
                     // Without a Measure or distance format, the setter stores nothing, because
                     // there is no conversion to undo.
