@@ -180,8 +180,8 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 			get
 			{
 				var measure = AnnotationMeasureRadius.GetAnnotationMeasure();
-				// Precision is read with the Area precision type.
-				return MeasureScaleHelper.TranslateMeasurePrecisionToAPrecision(measure, PrecisionType.Area);
+				// Precision is read with the Distance precision type.
+				return MeasureScaleHelper.TranslateMeasurePrecisionToAPrecision(measure, PrecisionType.Distance);
 			}
 		}
 
