@@ -1065,10 +1065,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                 {
                     RTLine rtlPrev = wordWrappedLines[i - 1];
                     // iSumLines is the first index of line i. Without a selection the match is one
-                    // before that index; with one, it is the collapsed start itself. Example: for
-                    // a soft-wrapped first line of 5 chars, cursor 4 with no selection gives 3,
+                    // after that index; with one, it is the collapsed start itself. Example: for
+                    // a soft-wrapped first line of 5 chars, cursor 6 with no selection gives 5,
                     // and a selection starting at 5 collapses to 5. Both set the next-line flag.
-                    int iCursorPos2 = bHasSelection ? iSumLines : iSumLines - 1;
+                    int iCursorPos2 = bHasSelection ? iSumLines : iSumLines + 1;
                     int iCursorPos3 = bHasSelection ? iCursorPos : iCursorPos - 1;
 
                     if (
