@@ -111,13 +111,13 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Layers
                             {
                                 (lLayerModel as PDFLayerTreeNodeBase).ResyncModel(lOrder);
 
+                                lExistingModels.Remove(lOrder.Key);
                                 _children.Add(lLayerModel);
                             }
                         }
                     }
 
-                    // Every existing child is disposed, including children that were reused and
-                    // re-added above.
+                    // Every existing child that was not reused and re-added above is disposed.
                     foreach (string lKey in lExistingModels.Keys)
                     {
                         lExistingModels[lKey].Dispose();
