@@ -162,11 +162,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Layers
                             _layersConfigCollections.Add(lConfigModel);
                         }
 
-                        // Every model left over is disposed, including models that were just
+                        // Every model left over is disposed, except models that were just
                         // re-added to the collection.
                         foreach (string lKey in lExistingModels.Keys)
                         {
-                            lExistingModels[lKey].Dispose();
+                            if (!_layersConfigCollections.Contains(lExistingModels[lKey]))
+                            {
+                                lExistingModels[lKey].Dispose();
+                            }
                         }
 
                         lExistingModels.Clear();
