@@ -64,7 +64,10 @@ public class PDFPageAnnotationsCollection : BasePDFModel, IAnnotationsCollection
 							{
 								// Removing before inserting keeps the count unchanged, so index i
 								// still lines up with the page annotation.
-								_annotations.Remove(annotationModel);
+								if (!_annotations.Remove(annotationModel))
+								{
+									_annotations.RemoveAt(i);
+								}
 								_annotations.Insert(i, annotationModel);
 								flag = true;
 							}
