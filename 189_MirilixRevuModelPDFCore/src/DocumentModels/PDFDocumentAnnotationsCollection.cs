@@ -36,7 +36,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 			switch (e.Action)
 			{
 				case NotifyCollectionChangedAction.Add:
-					CollectionChanged?.Invoke(sender,
+					CollectionChanged?.Invoke(this,
 						new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems, offset + e.NewStartingIndex));
 					NotifyPropertyChanged(nameof(Count));
 					break;
@@ -75,15 +75,18 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 				case NotifyCollectionChangedAction.Add:
 					var newAnnots = new List<IAnnotationModel>();
 					foreach (IPageModel newPageModel in e.NewItems)
+					{
 						newAnnots.AddRange(newPageModel.Annotations);
+						newPageModel.Annotations.CollectionChanged += Annotations_CollectionChanged;
+					}
 
 					if (newAnnots.Count > 0)
 					{
 						// The offset is taken from the first added page, so the added pages are
 						// assumed to be contiguous.
 						var offset = AnnotationCountOffset(e.NewItems[0] as IPageModel);
-						CollectionChanged?.Invoke(sender,
-							new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newAnnots, offset + e.NewStartingIndex));
+						CollectionChanged?.Invoke(this,
+							new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newAnnots, offset));
 						NotifyPropertyChanged(nameof(Count));
 					}
 
@@ -92,7 +95,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 				case NotifyCollectionChangedAction.Remove:
 					var missingAnnots = new List<IAnnotationModel>();
 					foreach (IPageModel missingPageModel in e.OldItems)
+					{
 						missingAnnots.AddRange(missingPageModel.Annotations);
+						missingPageModel.Annotations.CollectionChanged -= Annotations_CollectionChanged;
+					}
 
 					CollectionChanged?.Invoke(this,
 						new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, missingAnnots));
@@ -106,6 +112,11 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 				// Page moves would shift every later index, so they are reported as a full Reset.
 				case NotifyCollectionChangedAction.Move:
 				case NotifyCollectionChangedAction.Reset:
+					foreach (var page in DocumentModel.Pages)
+					{
+						page.Annotations.CollectionChanged -= Annotations_CollectionChanged;
+						page.Annotations.CollectionChanged += Annotations_CollectionChanged;
+					}
 					CollectionChanged?.Invoke(this,
 						new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
 					NotifyPropertyChanged(nameof(Count));
