@@ -169,13 +169,12 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                 ModelCheckErr(null,"Document");               
                 return;
             }
-            // A count mismatch is reported, but the loop below still runs up to the model's count,
-            // so it can index past the Document's pages when the model has more.
+            // A count mismatch is reported, and the loop below only checks pages present in both.
             if (Pages.Count!=_document.Pages.Count)
             {
                 ModelCheckErr(_document.Documents,"Pages Count");
             }
-            for (int i = 0; i < Pages.Count; i++)
+            for (int i = 0; i < Pages.Count && i < _document.Pages.Count; i++)
             {
                 (Pages[i] as PDFPageModel)?.ModelSyncCheck(_document.Pages[i]);
             }
