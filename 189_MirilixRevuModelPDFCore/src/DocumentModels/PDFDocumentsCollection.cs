@@ -122,10 +122,11 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
         {
             var pDocumentModel = Find(pDocument) ?? GetNewDocumentModel(pDocument);
             _sync.EnterWriteLock();
-            // An already listed inactive model is not checked for, so a repeated unactivated open
-            // adds it again.
+            // An unactivated open can repeat for the same document, so the Contains check keeps it
+            // from being listed twice.
             ActiveDocuments.Remove(pDocumentModel);
-            InactiveDocuments.Add(pDocumentModel);
+            if (!InactiveDocuments.Contains(pDocumentModel))
+                InactiveDocuments.Add(pDocumentModel);
             _sync.ExitWriteLock();
         }
        
@@ -234,12 +235,11 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                 _sync.EnterReadLock();
                 if (TempDocument != null)
                 {
-                    if ((TempDocument as PDFDocumentModel)?.Key?.Equals(pKey) ?? false)
+                    if ((TempDocument as PDFDocumentModel)?.Key?.Equals(pKey, StringComparison.OrdinalIgnoreCase) ?? false)
                         return TempDocument;
                 }
-                // Active keys are compared case-sensitively and inactive keys without regard to
-                // case, so the same key can match in one list and not the other.
-                var returnDocument = ActiveDocuments.FirstOrDefault(x => (x != null && x.Key.Equals(pKey)));
+                // Temp, active and inactive keys are all compared without regard to case.
+                var returnDocument = ActiveDocuments.FirstOrDefault(x => (x != null && x.Key.Equals(pKey, StringComparison.OrdinalIgnoreCase)));
                 if (returnDocument == null)
                 {
                     returnDocument = InactiveDocuments.FirstOrDefault(x => (x != null && x.Key.Equals(pKey, StringComparison.OrdinalIgnoreCase)));
@@ -283,7 +283,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                 return (pBaseModel as PDFViewportModel)?.DocumentModel;
 
             if (pBaseModel is PDFLayerModel)
-                return (pBaseModel as PDFLayersModel).DocumentModel;
+                return (pBaseModel as PDFLayerModel)?.DocumentModel;
             if (pBaseModel is PDFLayersModel)
                 return (pBaseModel as PDFLayersModel)?.DocumentModel;
             if (pBaseModel is PDFLayerTreeNode)
@@ -383,6 +383,13 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
         public override void Dispose()
         {
             base.Dispose();
+            _documents.OnDocOpen -= Documents_OnDocOpen;
+            _documents.OnDocClosed -= Documents_OnDocClosed;
+            _documents.OnDocDirty -= Documents_OnDocDirty;
+            _documents.OnDocRebuild -= Documents_OnDocRebuild;
+            _documents.OnDocSaved -= Documents_OnDocSaved;
+            _documents.OnDocUnactivatedOpen -= Documents_OnDocUnactivatedOpen;
+            _documents.OnDocUnactivatedClosed -= Documents_OnDocUnactivatedClosed;
             EventDispatcher?.Dispose();
         }
     }

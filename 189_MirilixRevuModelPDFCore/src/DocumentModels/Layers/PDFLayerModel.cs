@@ -47,5 +47,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Layers
         public bool Locked => _ocGroup.Locked;
 
         public OCGroup OCGroup => _ocGroup;
+
+        internal PDFDocumentModel DocumentModel => _layersModel.DocumentModel;
     }
 }
