@@ -140,8 +140,12 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                 if ((pAnnotation as AnnotationMarkup)?.IsGroupedParent == true)
                 {
                     // If the page is not a PDFPageModel or the key is not found, the result is
-                    // null, and the next line then throws.
+                    // null, and nothing is updated or raised.
                     var pdfAnnotationMarkupModel = documentModel.Pages[pAnnotation.Page.Index] is PDFPageModel pdfPageModel ? (pdfPageModel.Annotations).Find(pAnnotation.Key) as PDFAnnotationMarkupModel : null;
+                    if (pdfAnnotationMarkupModel == null)
+                    {
+                        return;
+                    }
                     pdfAnnotationMarkupModel.UpdateGroupParent();
                     OnAnnotationModelGroup?.Invoke(pdfAnnotationMarkupModel);
                 }
@@ -376,6 +380,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
             
             _documentsCollection.Documents.OnAnnotationAddTransactionEnd -= DocumentsOnAnnotationUpdateTransactionEnd;
             _documentsCollection.Documents.OnAnnotationUpdateTransactionEnd-= DocumentsOnAnnotationUpdateTransactionEnd;
+            _documentsCollection.Documents.OnAnnotationIntentionChanged -= Documents_OnAnnotationIntentionChanged;
             DocSecurityFlags.IsInViewModeChanged -= DocSecurityFlagsOnIsInViewModeChanged;
             _documentsCollection.Documents.OnOptionalContentAdded -= DocumentsOnOptionalContentAdded;
             _documentsCollection.Documents.OnOptionalContentChanged -= DocumentsOnOptionalContentChanged;
