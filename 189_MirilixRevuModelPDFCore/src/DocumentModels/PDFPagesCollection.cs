@@ -117,8 +117,8 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                 lock (_pages)
                 {
                     Pages vDocPages = DocumentModel.GetInternalDocument().Pages;
-                    // This snapshot is taken before any edits, so every existing model can still
-                    // be found by key after it is removed or moved below.
+                    // This snapshot is taken before any edits, so every existing model that is not
+                    // disposed can still be found by key after it is removed or moved below.
                     Dictionary<string, IPageModel> vTmpPages = _pages.ToDictionary();
                     _pages.SuspendNotification();
                     if (vDocPages.Count == _pages.Count)
@@ -145,6 +145,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                                     // disposed and replaced.
                                     vCurr = new PDFPageModel(vNew, DocumentModel);
                                     //Dispose of current page model
+                                    vTmpPages.Remove(_pages[i].Key);
                                     _pages[i].Dispose();
                                     _pages.RemoveAt(i);
                                     _pages.Insert(i, vCurr);
@@ -157,7 +158,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                     else
                     {
                         // Cleared models are not disposed here. Matching ones are re-added by key,
-                        // so only models whose page is gone are left out.
+                        // and models whose page is gone are disposed afterwards.
                         _pages.Clear();
                         vNeedRefresh = true;
                         // Since we are dumping the collection, it would be more efficient to just populate it first and then add all
@@ -167,6 +168,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                             IPageModel vCurr = null;
                             if (vTmpPages.TryGetValue(vNew.Key, out vCurr))
                             {
+                                vTmpPages.Remove(vNew.Key);
                                 (vCurr as PDFPageModel)?.ReSyncModel(vNew, pResyncOptions);
                             }
                             else
@@ -174,6 +176,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                                 vCurr = new PDFPageModel(vNew, DocumentModel);
                             }
                             _pages.Add(vCurr);
+                        }
+                        foreach (IPageModel vOld in vTmpPages.Values)
+                        {
+                            vOld.Dispose();
                         }
                     }
                     vTmpPages.Clear();
@@ -225,6 +231,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                         // descending-index order used above.
                         CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, vDeleted));
                         NotifyPropertyChanged(nameof(Count));
+                    }
+                    foreach (IPageModel vModel in vDeleted)
+                    {
+                        vModel.Dispose();
                     }
                 }
             }
