@@ -97,8 +97,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
         private void _drawingRemoteDoc_OnVersionInfoUpdate(object sender, EventArgs e)
         {
-            // Version, Id and the project properties are not raised here, so bindings to them do
+            // The project properties are not raised here, so bindings to them do
             // not refresh on this event.
+            NotifyPropertyChanged(nameof(Version));
+            NotifyPropertyChanged(nameof(Id));
             NotifyPropertyChanged(nameof(DrawingNumber));
             NotifyPropertyChanged(nameof(Discipline));
             NotifyPropertyChanged(nameof(Title));
