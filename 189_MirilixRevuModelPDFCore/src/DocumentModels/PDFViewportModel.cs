@@ -199,10 +199,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                     {
                         _viewport.Document.TransactionStart(CoreLoc.Translated.StrStoreScale, DradeZa.DocTransRebuildEnum.Redraw);
 
-                        // Unrotated pages keep the current precision. On rotated pages the new
-                        // vertical value is stored first, with the precision that may have been
-                        // reset.
-                        if (_rotation == 0 || _rotation == 180)
+                        // Unrotated pages, or a cleared vertical scale, keep the current precision.
+                        // Otherwise on rotated pages the new vertical value is stored first, with
+                        // the precision that may have been reset.
+                        if (_rotation == 0 || _rotation == 180 || value == null)
                             Measure.PopulateMeasure(_viewport.Measure, MeasureParser.MeasureDefinitionFromScale(XScale, Precision), MeasureParser.MeasureDefinitionFromScale(value, Precision), null, null, null);
                         else
                             Measure.PopulateMeasure(_viewport.Measure, MeasureParser.MeasureDefinitionFromScale(value, pPrecision), MeasureParser.MeasureDefinitionFromScale(XScale, Precision), null, null, null);
