@@ -61,7 +61,7 @@ namespace Mirilix.Core.PDF.Adapter.Models
         {
             // The transparency flag is captured once when subscribing and is passed unchanged to
             // every progress callback until the next subscribe.
-            _removeTransparencyBeforePaint = _pageDrawInfo.RemoveTransparencyBeforePaint;
+            _removeTransparencyBeforePaint = _pageDrawInfo?.RemoveTransparencyBeforePaint ?? false;
             _pageOnDrawProgressingHandler = pageOnDrawProgressing;
             _page.DrawProgressing += PageOnDrawProgressing;
         }
@@ -108,12 +108,15 @@ namespace Mirilix.Core.PDF.Adapter.Models
             {
                 // Linking the frame's token with the caller's token lets either the page aborting
                 // the frame or the caller cancel the background draw.
-                cancel = CancellationTokenSource.CreateLinkedTokenSource(drawFrame.Cancel, cancel).Token;
-	            // The background pass receives the foreground list, so it can tell which markups
-	            // the foreground pass draws.
-	            var annotations = _foregroundAnnotations;
-				_pageDrawInfo?.DrawBackgroundAnnotations(graphics, pdfClip, cancel, progressId, rotation, currentScale, baseScale,
-                    drawSpaces,  annotations);
+                using (var linkedCancel = CancellationTokenSource.CreateLinkedTokenSource(drawFrame.Cancel, cancel))
+                {
+                    cancel = linkedCancel.Token;
+                    // The background pass receives the foreground list, so it can tell which markups
+                    // the foreground pass draws.
+                    var annotations = _foregroundAnnotations;
+                    _pageDrawInfo?.DrawBackgroundAnnotations(graphics, pdfClip, cancel, progressId, rotation, currentScale, baseScale,
+                        drawSpaces,  annotations);
+                }
             }
         }
 	    
@@ -129,10 +132,13 @@ namespace Mirilix.Core.PDF.Adapter.Models
             {
                 // The same linking applies here, so page content drawing stops on either
                 // cancellation.
-                cancel = CancellationTokenSource.CreateLinkedTokenSource(drawFrame.Cancel, cancel).Token;
-                // Returns false when the draw info has not loaded yet, so the caller sees that no
-                // content was drawn.
-                return _pageDrawInfo?.DrawPageContent(graphics, pdfClip, cancel, progressId, rotation, currentScale, baseScale, dim) ?? false;
+                using (var linkedCancel = CancellationTokenSource.CreateLinkedTokenSource(drawFrame.Cancel, cancel))
+                {
+                    cancel = linkedCancel.Token;
+                    // Returns false when the draw info has not loaded yet, so the caller sees that no
+                    // content was drawn.
+                    return _pageDrawInfo?.DrawPageContent(graphics, pdfClip, cancel, progressId, rotation, currentScale, baseScale, dim) ?? false;
+                }
             }
         }
 
@@ -169,7 +175,7 @@ namespace Mirilix.Core.PDF.Adapter.Models
 		    // The document lock is waited on only while the first draw of this page's draw info
 		    // has not completed, and the caller learns from the result whether it must release the
 		    // lock afterwards.
-		    if (!_pageDrawInfo.FirstDrawComplete)
+		    if (_pageDrawInfo?.FirstDrawComplete != true)
 		    {
 			    _page.Document.DrawSync.Wait();
 			    return true;
@@ -184,7 +190,7 @@ namespace Mirilix.Core.PDF.Adapter.Models
 		/// <returns>true if we grabbed the draw lock, false otherwise</returns>
 	    public bool TryGetDocumentDrawLockIfNecessary(out bool isValid)
 	    {
-		    if (_pageDrawInfo.FirstDrawComplete)
+		    if (_pageDrawInfo?.FirstDrawComplete != true)
 		    {
 				// A zero timeout makes this a non-blocking attempt, so the result shows at once
 				// whether the lock was free.
