@@ -54,8 +54,9 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
 				if(!ReferenceEquals(_currentMeasure, value))
 				{
 					_currentMeasure = value;
-					// Only "CurrentFormatter" is raised, never "CurrentMeasure", so listeners
-					// bound to CurrentMeasure are not told of the change.
+					// Both "CurrentMeasure" and "CurrentFormatter" are raised, so listeners
+					// bound to either property are told of the change.
+					RaisePropertyChanged("CurrentMeasure");
 					RaisePropertyChanged("CurrentFormatter");
 				}
 			}
