@@ -23,7 +23,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
         /// </summary>
         private PageDrawInfo _pageDrawInfo;
         /// <summary>
-        /// Rotation, text data and hidden-state changes take this monitor instead of _drawInfoLock,
+        /// Rotation and text data changes take this monitor instead of _drawInfoLock,
         /// so they do not exclude readers or annotation tasks using the reader/writer lock.
         /// </summary>
         private object _drawInfoSyncRoot = new object();
@@ -354,8 +354,9 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
         /// </summary>
         private void RefreshHiddenState()
         {
-            lock (_drawInfoSyncRoot)
+            try
             {
+                _drawInfoLock.EnterReadLock();
                 if (_pageDrawInfo != null)
                 {
                     foreach (var ann in _pageDrawInfo.AnnotationsDrawInfo.AnnotationsToDraw)
@@ -363,6 +364,10 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
                 }
                 else
                     throw new InvalidOperationException("we don't have any pagedrawinfo to update annotations on :(");
+            }
+            finally
+            {
+                _drawInfoLock.ExitReadLock();
             }
         }
 
@@ -374,7 +379,16 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
             _page.ReleasePDFContentAndAnnotationInfos(_graphicsFactory.GetStringKey());
             // The new draw info is built outside the write lock; readers keep drawing the old
             // instance until the swap below, which is the only step that needs exclusive access.
-            PageDrawInfo temp = await _page.LoadPDFContentAndAnnotationsForDraw(_graphicsFactory, _progressID);
+            PageDrawInfo temp;
+            try
+            {
+                temp = await _page.LoadPDFContentAndAnnotationsForDraw(_graphicsFactory, _progressID);
+            }
+            catch
+            {
+                _isReloadingDrawInfo = false;
+                throw;
+            }
             try
             {
                 _drawInfoLock.EnterWriteLock();
@@ -451,6 +465,12 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
                 {
                     // when the drawinfo is invalidated (released) then the content becomes disposed by the render thread meaning we need to reload.
                     // we invoke reload here because it's possible that this draw happens before the render thread disposes.
+                    lock (_drawInfoSyncRoot)
+                    {
+                        if (_isReloadingDrawInfo)
+                            return false;
+                        _isReloadingDrawInfo = true;
+                    }
                     Task.Run(new Func<Task>(ReloadDrawInfo));
                     return false;
                 }
