@@ -38,7 +38,7 @@ namespace Mirilix.Revu.Model.PDF.Core
         {
             // The stamp file is named after the subject, so a second stamp with the same subject
             // gets the same path.
-            string path = Path.Combine(_stampDir, pSubject + ".pdf");
+            string path = Path.Combine(_stampDir, string.Join("_", pSubject.Split(Path.GetInvalidFileNameChars())) + ".pdf");
             Document doc = _docs.CreateNewDocument(path, true);
             doc.IsStamp = true;
 
