@@ -99,11 +99,12 @@ namespace Mirilix.Revu.Model.PDF.Core
                         return;
                     }
 
-                    // pStartIndex is advanced per insert, so by the time the event is raised it
-                    // points past the inserted block rather than at its first item.
+                    // A separate index is advanced per insert, so pStartIndex still points at the
+                    // first inserted item when the event is raised.
+                    int insertIndex = pStartIndex;
                     foreach (PDFViewportModel newViewport in newViewports)
                     {
-                        _viewports.Insert(pStartIndex++, newViewport);
+                        _viewports.Insert(insertIndex++, newViewport);
                     }
                 }
             }
@@ -285,7 +286,10 @@ namespace Mirilix.Revu.Model.PDF.Core
                                 if (viewportModels.TryGetValue(sourceViewport.Key, out viewportModel))
                                 {
                                     // We already have the correct model, so move it to the right index
-                                    _viewports.Remove(viewportModel);
+                                    if (!_viewports.Remove(viewportModel))
+                                    {
+                                        _viewports.RemoveAt(i);
+                                    }
                                     // Removing first and then inserting at i shifts the later
                                     // items, while positions before i are already correct.
                                     _viewports.Insert(i, viewportModel);
@@ -694,14 +698,13 @@ namespace Mirilix.Revu.Model.PDF.Core
         }
 
         /// <summary>
-        /// Fills the whole array from _viewports starting at start, so the array length must not
-        /// exceed Count minus start.
+        /// Copies every model from _viewports into the array, beginning at array index start.
         /// </summary>
         public void CopyTo(IViewportModel[] array, int start)
         {
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < _viewports.Count; i++)
             {
-                array[i] = _viewports[i + start];
+                array[start + i] = _viewports[i];
             }
         }
 
