@@ -36,6 +36,7 @@ namespace Mirilix.Revu.Model.PDF.Core.PageRenderCaching.Background
         private int _threadDelay = BASE_THREAD_DELAY;
         private bool _isDrawingOnThread;
         private readonly Object _syncRoot = new Object();
+        private readonly Object _drawLock = new Object();
         /// <summary>
         /// Scales closer than this are treated as equal, so rounding noise in the zoom does not
         /// force a redraw.
@@ -63,13 +64,13 @@ namespace Mirilix.Revu.Model.PDF.Core.PageRenderCaching.Background
         {
             lock(_syncRoot)
             {
+                // Cancels any in-flight background draw so it stops before the layers are
+                // disposed.
+                _drawCancellationTokenSource.Cancel();
                 _frontBufferCache.Dispose();
                 _backBufferCache.Dispose();
                 _settleTimer?.Dispose();
                 _pageContentRenderLayer.Dispose();
-                // Cancels any in-flight background draw so it stops drawing with the disposed
-                // layers.
-                _drawCancellationTokenSource.Cancel();
             }
         }
 
@@ -180,8 +181,10 @@ namespace Mirilix.Revu.Model.PDF.Core.PageRenderCaching.Background
         /// </summary>
         private void TaskDraw(IPageContentRenderLayer pageContentRenderLayer, Viewport viewport, BBRectangle clipRect, RefreshFlags flags)
         {
+            bool drawLockTaken = false;
             try
             {
+                Monitor.Enter(_drawLock, ref drawLockTaken);
                 _isDrawingOnThread = true;
                 CancellationToken token = _drawCancellationTokenSource.Token;
                 InactiveScreenCache bufferCache;
@@ -195,6 +198,11 @@ namespace Mirilix.Revu.Model.PDF.Core.PageRenderCaching.Background
                     bufferCache.CreateNewSurface(viewport.ScreenBounds.Width, viewport.ScreenBounds.Height);
                 }
                 bufferCache.Draw(bufferCache.Graphics, pageContentRenderLayer, token, viewport, clipRect, flags, true);
+                if (token.IsCancellationRequested)
+                {
+                    if (bufferCache != _backBufferCache) bufferCache.Dispose();
+                    return;
+                }
 
                 lock(_syncRoot)
                 {
@@ -212,6 +220,7 @@ namespace Mirilix.Revu.Model.PDF.Core.PageRenderCaching.Background
                 // Cleared even when the draw throws or is cancelled, so later requests do not
                 // cancel a draw that is no longer running.
                 _isDrawingOnThread = false;
+                if (drawLockTaken) Monitor.Exit(_drawLock);
             }
         }
     }
