@@ -1127,6 +1127,10 @@ namespace Mirilix.Acad20Addin
         private void Remove3dShortcutCommands(AcadApplication acadApp)
         {
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
+            if (doc == null)
+            {
+                return;
+            }
             // Each string ends with a space, which acts as Enter and submits the command. The
             // leading underscore and dot choose the built-in, non-localized UNDEFINE even if it
             // has been redefined. The strings are queued and run only after this method returns,
@@ -1248,6 +1252,7 @@ namespace Mirilix.Acad20Addin
         {
             Process proc = Process.GetCurrentProcess();
             IntPtr hwndAcad = proc.MainWindowHandle;
+            proc.Dispose();
             // ProgressShow runs DoProcessGenerateU3DFile, which sets _isCancelled. The empty using
             // block only disposes the executor, so the flag is read after the progress dialog has
             // finished.
