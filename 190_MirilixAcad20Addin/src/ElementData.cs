@@ -50,6 +50,14 @@ namespace Mirilix.Acad20Addin
                     }
                 }
             }
+            catch (ArgumentException)
+            {
+                throw;
+            }
+            catch (XmlException)
+            {
+                throw;
+            }
             catch (Exception)
             {
             }
@@ -60,8 +68,8 @@ namespace Mirilix.Acad20Addin
         /// </summary>
         private Int32 GenerateInstance(XmlWriter xmlWriter, int objectCount)
         {
-            // A failure partway through returns the count so far; items already written stay in
-            // the output.
+            // A key or value that the writer rejects is passed to the caller; any other failure
+            // partway through returns the count so far; items already written stay in the output.
             try
             {
                 foreach (KeyValuePair<String, String> child in Properties)
@@ -77,6 +85,14 @@ namespace Mirilix.Acad20Addin
                         objectCount++;
                     }
                 }
+            }
+            catch (ArgumentException)
+            {
+                throw;
+            }
+            catch (XmlException)
+            {
+                throw;
             }
             catch
             {
