@@ -38,19 +38,25 @@ namespace Mirilix.Script.Commands
             BSIColumns bsiColumns = this.m_oScriptEngine.ActiveDocument.DocCatalog.BSIColumns;
             // FileMode.Create overwrites any existing file at this path.
             XmlTextWriter xmlTextWriter = new XmlTextWriter((Stream)new FileStream(this.m_oParameters[0], FileMode.Create, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8);
-            xmlTextWriter.Formatting = System.Xml.Formatting.Indented;
-            xmlTextWriter.Indentation = 2;
-            xmlTextWriter.WriteStartDocument();
-            // The root element name must match what ColumnsImport looks for, so both commands have
-            // to change together.
-            xmlTextWriter.WriteStartElement("MirilixUserDefinedColumns");
-            // A document without columns still produces a valid file containing an empty root
-            // element.
-            if (bsiColumns != null)
-                bsiColumns.SaveToXml((System.Xml.XmlWriter)xmlTextWriter);
-            xmlTextWriter.WriteEndElement();
-            xmlTextWriter.WriteEndDocument();
-            xmlTextWriter.Close();
+            try
+            {
+                xmlTextWriter.Formatting = System.Xml.Formatting.Indented;
+                xmlTextWriter.Indentation = 2;
+                xmlTextWriter.WriteStartDocument();
+                // The root element name must match what ColumnsImport looks for, so both commands have
+                // to change together.
+                xmlTextWriter.WriteStartElement("MirilixUserDefinedColumns");
+                // A document without columns still produces a valid file containing an empty root
+                // element.
+                if (bsiColumns != null)
+                    bsiColumns.SaveToXml((System.Xml.XmlWriter)xmlTextWriter);
+                xmlTextWriter.WriteEndElement();
+                xmlTextWriter.WriteEndDocument();
+            }
+            finally
+            {
+                xmlTextWriter.Close();
+            }
             return true;
         }
     }
