@@ -113,9 +113,12 @@ namespace Mirilix.Script.Commands
                 // flag is true. A path that is neither a file nor a directory aborts the whole
                 // merge before anything is opened.
                 if (Directory.Exists(path))
-                    FilesToMerge.AddRange(Directory.GetFiles(path, "*.pdf", bSubFolders ? System.IO.SearchOption.AllDirectories : System.IO.SearchOption.TopDirectoryOnly));
+                {
+                    foreach (string f in Directory.GetFiles(path, "*.pdf", bSubFolders ? System.IO.SearchOption.AllDirectories : System.IO.SearchOption.TopDirectoryOnly))
+                        AddUnique(FilesToMerge, f);
+                }
                 else if (File.Exists(path))
-                    FilesToMerge.Add(path);
+                    AddUnique(FilesToMerge, path);
                 else
                     throw new Exception("File or Directory does not exist: " + path);
             }
@@ -165,6 +168,17 @@ namespace Mirilix.Script.Commands
             }
 
             return result;
+        }
+
+        private static void AddUnique(List<string> pFiles, string pFile)
+        {
+            string strFull = Path.GetFullPath(pFile);
+            foreach (string f in pFiles)
+            {
+                if (string.Equals(Path.GetFullPath(f), strFull, StringComparison.OrdinalIgnoreCase))
+                    return;
+            }
+            pFiles.Add(pFile);
         }
 	}
 }
