@@ -221,17 +221,22 @@ namespace Mirilix.Script.Commands
             // The new document is closed at the end, so it never stays on the document stack and
             // the source remains active.
             oExtractedPagesFileDoc = m_oScriptEngine.Documents.CreateNewDocument(filename, true);
-            // Initialize new document...copy attributes from source
-            oExtractedPagesFileDoc.CopyDocDataForExtract(pDoc, false);
+            try
+            {
+                // Initialize new document...copy attributes from source
+                oExtractedPagesFileDoc.CopyDocDataForExtract(pDoc, false);
 
-            // Add the extracted pages to the new file document
-            oExtractedPagesFileDoc.DocCatalog.Pages.Insert(0, pDoc, pages, false, false, false, false, false, -1, true);
+                // Add the extracted pages to the new file document
+                oExtractedPagesFileDoc.DocCatalog.Pages.Insert(0, pDoc, pages, false, false, false, false, false, -1, true);
 
-            // Save the new file
-            oExtractedPagesFileDoc.Save(DradeZa.APreferences.Keg.DocumentSaveMode, -1);
-
-            // Don't close the original document
-            m_oScriptEngine.Documents.Close(oExtractedPagesFileDoc, false, false, false);
+                // Save the new file
+                oExtractedPagesFileDoc.Save(DradeZa.APreferences.Keg.DocumentSaveMode, -1);
+            }
+            finally
+            {
+                // Don't close the original document
+                m_oScriptEngine.Documents.Close(oExtractedPagesFileDoc, false, false, false);
+            }
 
             return true;
         }
