@@ -62,26 +62,32 @@ namespace Mirilix.Script.Commands
 
 			m_oScriptEngine.PushScriptName(scriptPath);
 
-			FileStream fileStream = new FileStream(scriptPath, FileMode.Open, FileAccess.Read, FileShare.Read);
-			StreamReader sr = new StreamReader(fileStream);
-			string sScript = sr.ReadToEnd();
-			fileStream.Close();
-
-			// Parameter 1 becomes arg0, so the arguments are shifted down by one from the
-			// command's own parameters.
-			List<string> scriptArgs = new List<string>(m_oParameters.Count - 1);
-			for (int i = 1; i < m_oParameters.Count; ++i)
+			int nRetVal;
+			try
 			{
-				scriptArgs.Add(m_oParameters[i]);
+				FileStream fileStream = new FileStream(scriptPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+				StreamReader sr = new StreamReader(fileStream);
+				string sScript = sr.ReadToEnd();
+				fileStream.Close();
+
+				// Parameter 1 becomes arg0, so the arguments are shifted down by one from the
+				// command's own parameters.
+				List<string> scriptArgs = new List<string>(m_oParameters.Count - 1);
+				for (int i = 1; i < m_oParameters.Count; ++i)
+				{
+					scriptArgs.Add(m_oParameters[i]);
+				}
+
+				ScriptParser sp = new ScriptParser(m_oScriptEngine, scriptArgs);
+
+				// Push and Pop must stay paired, so the pop runs even if Execute or reading the
+				// file throws.
+				nRetVal = sp.Execute(sScript);
 			}
-
-			ScriptParser sp = new ScriptParser(m_oScriptEngine, scriptArgs);
-
-			// Push and Pop must stay paired. If Execute or reading the file throws, the pop is
-			// skipped and the script name stays on the stack.
-			int nRetVal = sp.Execute(sScript);
-
-			m_oScriptEngine.PopScriptName();
+			finally
+			{
+				m_oScriptEngine.PopScriptName();
+			}
 
 			// Any nonzero parser result counts as failure.
 			if (nRetVal != 0)
