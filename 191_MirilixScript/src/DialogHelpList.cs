@@ -342,6 +342,13 @@ namespace Mirilix.Script
                     break;
 
                 case Keys.Enter:
+                    if (listView.Items.Count == 0)
+                    {
+                        Hide();
+                        e.Handled = true;
+                        break;
+                    }
+
                     if (listView.SelectedIndices.Count == 0)
                     {
                         listView.Items[0].Selected = true;
