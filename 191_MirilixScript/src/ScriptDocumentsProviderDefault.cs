@@ -292,14 +292,14 @@ namespace Mirilix.Script
       bool bLocked = pDocument.DocCatalog.PDFArchiveFormatIsLocked;
 
       // Unlocking is attempted only for a document that has an archive format and is locked; in
-      // every other case the result is false.
+      // every other case there is nothing to unlock and the result is true.
       if (bPDFA && bLocked)
       {
         bResult = pDocument.PDFAUnlock();
       }
       else
       {
-        bResult = false;
+        bResult = true;
       }
 
       return bResult;
