@@ -130,8 +130,8 @@ namespace Mirilix.Core.Utilities.Analytics
                 {
                     // The file holds only three octets, so ".0" is appended here.
                     ip = file.ReadAllText() + ".0";
-                    // Creation time is used for the age check, so the entry expires 30 days after
-                    // the file was first created.
+                    // Creation time is used for the age check; writing the cache resets it, so the
+                    // entry expires 30 days after it was last written.
                     if ((DateTime.Now - file.GetCreationTime()).TotalDays < 30)
                     {
                         return true;
@@ -166,9 +166,15 @@ namespace Mirilix.Core.Utilities.Analytics
                         anon = octets[0] + "." + octets[1] + "." + octets[2] + ".0";
                     }
                 }
+                _fileFactory.Create(_cacheFilePath, false).SetCreationTime(DateTime.Now);
             }
             catch
             {
+                var parts = ip.Split('.');
+                if (parts.Length >= 3)
+                {
+                    anon = parts[0] + "." + parts[1] + "." + parts[2] + ".0";
+                }
             }
             return anon;
         }
