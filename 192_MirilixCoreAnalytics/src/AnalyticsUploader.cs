@@ -157,7 +157,7 @@ namespace Mirilix.Core.Analytics
                 int numTries = 3;
                 WebUtil.Response response = null;
 
-                byte[] eventBytes = Encoding.ASCII.GetBytes(batchedEvents);
+                byte[] eventBytes = Encoding.UTF8.GetBytes(batchedEvents);
                 Uri uri = new(SPLUNK_IP_ADDR);
                 do
                 {
