@@ -67,16 +67,20 @@ namespace Mirilix.Core.Utilities.Analytics
                 return false;
             }
 
-            // Keeps the first 9998 characters and appends a closing quote and brace, so a
-            // 12000-character line becomes exactly 10000.
+            // Keeps the first 9998 characters and appends a closing quote, brace and newline, so a
+            // 12000-character line becomes exactly 10000 before its newline.
             if (eventData.Length > MAX_CHAR_PER_EVENT)
             {
                 //truncate event
-                eventData = eventData.Substring(0, MAX_CHAR_PER_EVENT - 2) + "\"}";
+                eventData = eventData.Substring(0, MAX_CHAR_PER_EVENT - 2) + "\"}" + Environment.NewLine;
             }
 
             lock (_logFileLock)
             {
+                if (_writer == null)
+                {
+                    return false;
+                }
                 _writer.Write(eventData);
                 // Flushes on every event so the file on disk holds all events written so far.
                 _writer.Flush();
@@ -154,10 +158,20 @@ namespace Mirilix.Core.Utilities.Analytics
             {
                 // Disposes and clears the writer even when the flush throws, so a later CreateLog
                 // can open a fresh file.
-                _writer.Dispose();
-                _writer = null;
-                _activeLogFilename = null;
-                Monitor.Exit(_logFileLock);
+                try
+                {
+                    _writer.Dispose();
+                }
+                catch (Exception e)
+                {
+                    _logger?.Log(nameof(AnalyticsWriter) + ".CloseLog", e.ToString());
+                }
+                finally
+                {
+                    _writer = null;
+                    _activeLogFilename = null;
+                    Monitor.Exit(_logFileLock);
+                }
             }
         }
 
