@@ -111,7 +111,7 @@ namespace Mirilix.Core.Analytics
         /// </summary>
         private static async Task UploadFile(ISplunkClient client, IFileSource fileSource)
         {
-            using (var stream = fileSource.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.None))
+            using (var stream = fileSource.OpenFile(BBFileMode.Open, BBFileAccess.ReadWrite, BBFileShare.None))
             using (var reader = new StreamReader(stream))
             {
                 var text = reader.ReadToEnd();
