@@ -210,6 +210,22 @@ namespace Mirilix.Plugin.Localization
             {
                 return CURRENT_SHEET;
             }
+            if (pLocalizedKeyWord == CoreLoc.Translated.StrAllLayouts)
+            {
+                return ALL_LAYOUTS;
+            }
+            if (pLocalizedKeyWord == CoreLoc.Translated.StrAllLayoutsByName)
+            {
+                return ALL_LAYOUTS_BY_NAME;
+            }
+            if (pLocalizedKeyWord == CoreLoc.Translated.StrAllViews)
+            {
+                return ALL_VIEWS;
+            }
+            if (pLocalizedKeyWord == CoreLoc.Translated.StrAllViewsByName)
+            {
+                return ALL_VIEWS_BY_NAME;
+            }
             if (pLocalizedKeyWord == CoreLoc.Translated.StrAllPages)
             {
                 return ALL_PAGES;
