@@ -527,6 +527,7 @@ namespace Mirilix.Core.Utilities
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     finally
                     {
@@ -547,7 +548,7 @@ namespace Mirilix.Core.Utilities
 
                     // The response body is not read. Reaching this line without an exception
                     // counts as success.
-                    webRequest.GetResponse();
+                    webRequest.GetResponse().Close();
 
                     bSuccess = true;
                 }
@@ -924,8 +925,16 @@ namespace Mirilix.Core.Utilities
             StringBuilder result = new StringBuilder();
 
             // loop over each character of the url.
+            int charIndex = -1;
+            bool skipNext = false;
             foreach (char charToEncode in pUrl)
             {
+                charIndex++;
+                if (skipNext)
+                {
+                    skipNext = false;
+                    continue;
+                }
                 // if the character is a "safe" character then just add the character
                 // to the end of the output without escaping it.
                 if (SafeCharacters.IndexOf(charToEncode) > -1)
@@ -941,10 +950,15 @@ namespace Mirilix.Core.Utilities
                 // must be escaped.
                 else
                 {
-                    // Works on UTF-16 code units. A char is at most 0xFFFF, so the four-byte
-                    // branch below is never reached, and each surrogate half is encoded on its own
-                    // as three bytes.
+                    // Works on UTF-16 code units. A surrogate pair is combined into one code
+                    // point and uses the four-byte branch below. A lone surrogate half is encoded
+                    // on its own as three bytes.
                     int encodeValue = (int)charToEncode;
+                    if (char.IsSurrogatePair(pUrl, charIndex))
+                    {
+                        encodeValue = char.ConvertToUtf32(pUrl, charIndex);
+                        skipNext = true;
+                    }
                     if (encodeValue < 0x80)
                     {
                         AppendHex(result, (byte)encodeValue);
@@ -1168,9 +1182,21 @@ namespace Mirilix.Core.Utilities
                                         {
                                             if ((iTemp3 > 127) && (iTemp3 < 192))
                                             {
-                                                // The combined value can exceed 0xFFFF, and the cast
-                                                // to Char keeps only the low 16 bits.
-                                                result.Append((Char)((((((iTemp0 & 0x7) << 18) | ((iTemp1 & 0x3f) << 12)) | ((iTemp2 & 0x3f) << 6)) | (iTemp3 & 0x3f))));
+                                                // A value above 0xFFFF is appended as a surrogate pair. Values above
+                                                // 0x10FFFF get replacement characters.
+                                                int iCodePoint = (((((iTemp0 & 0x7) << 18) | ((iTemp1 & 0x3f) << 12)) | ((iTemp2 & 0x3f) << 6)) | (iTemp3 & 0x3f));
+                                                if (iCodePoint <= 0xFFFF)
+                                                {
+                                                    result.Append((Char)iCodePoint);
+                                                }
+                                                else if (iCodePoint <= 0x10FFFF)
+                                                {
+                                                    result.Append(char.ConvertFromUtf32(iCodePoint));
+                                                }
+                                                else
+                                                {
+                                                    nExpectedReplacementChars = 4;
+                                                }
 
                                             }
                                             else
