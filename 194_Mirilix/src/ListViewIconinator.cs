@@ -23,8 +23,8 @@ internal class FolderListViewItem : ListViewItem
 	private bool _IsFolder;
     FolderKind _itemType;
 	/// <summary>
-	/// Any exception while building the row is swallowed, leaving a row that may be missing
-	/// subitems or its icon.
+	/// Any exception while building the row is swallowed; missing subitems are added empty and a
+	/// missing name or type is cached as the row text or empty, but the icon may be missing.
 	/// </summary>
 	public FolderListViewItem(Interop.Shell32.FolderItem pFolderItem, SpecialFolderEnum pSpecialFolder)
 	{
@@ -99,6 +99,9 @@ internal class FolderListViewItem : ListViewItem
         }
         catch (Exception)
         {
+            if (_Name == null) _Name = this.Text;
+            if (_Type == null) _Type = "";
+            while (this.SubItems.Count < 4) this.SubItems.Add("");
         }
 	}
  
