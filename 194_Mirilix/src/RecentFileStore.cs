@@ -110,9 +110,8 @@ internal class RecentFileStore<T> where T : RecentDbItem, new()
 	{
 		if (fnInsert != null)
 		{
-			// Reads items only when a callback is supplied; the version checked here is always 1,
-			// not pVersion.
-			List<T> items = ReadItems(pPath, 1, db);
+			// Reads items only when a callback is supplied; the version checked here is pVersion.
+			List<T> items = ReadItems(pPath, (int)pVersion, db);
 			fnInsert(items);
 		}
 	}
@@ -185,7 +184,8 @@ internal class RecentFileStore<T> where T : RecentDbItem, new()
 	public void WriteAll(List<T> pItems)
 	{
 		uint count;
-		// New items are written at offset 16, after the count, not at the end of the file.
+		// New items are written at the end of the file, after any existing items: each item's
+		// Write appends once its file position is cleared.
 		BinaryWriter writer = OpenWriterAtCount(out count);
 		foreach (T item in pItems)
 		{
