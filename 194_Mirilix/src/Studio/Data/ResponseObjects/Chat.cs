@@ -26,7 +26,7 @@ namespace Mirilix.Studio.Data.ResponseObjects
 			}
 			set
 			{
-				this.ChatText = value.ToString();
+				this.ChatText = value.Value;
 			}
 		}
 
