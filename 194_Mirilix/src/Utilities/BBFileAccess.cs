@@ -285,7 +285,7 @@ namespace Mirilix.Utilities
                 {
                     return exists.EndInvoke(result);
                 }
-                exists.EndInvoke(result);
+                System.Threading.ThreadPool.QueueUserWorkItem(_ => { try { exists.EndInvoke(result); } catch { } });
             }
             catch
             {
@@ -308,9 +308,10 @@ namespace Mirilix.Utilities
                 return false;
 
             FileStream fs1 = new FileStream(pPath1, FileMode.Open, FileAccess.Read, FileShare.Read);
-            FileStream fs2 = new FileStream(pPath2, FileMode.Open, FileAccess.Read, FileShare.Read);
+            FileStream fs2 = null;
             try
             {
+                fs2 = new FileStream(pPath2, FileMode.Open, FileAccess.Read, FileShare.Read);
                 // Unless the UTF-8 header is being ignored, files of different lengths can never
                 // be equal, so this returns before any byte is read.
                 if (!pAccountForUTF8 && fs1.Length != fs2.Length)
@@ -363,7 +364,7 @@ namespace Mirilix.Utilities
             finally
             {
                 fs1.Close();
-                fs2.Close();
+                fs2?.Close();
             }
         }
     }
