@@ -42,6 +42,7 @@ namespace Mirilix.Utilities
             uint algFlags = (uint)KeyFlags.CRYPT_EXPORTABLE | (pKeyBitLength << 16);
             if (!AdvApi32.CryptGenKey(hCryptProv, AlgorithmTypes.AT_KEYEXCHANGE, algFlags, out hCryptKey))
             {
+                AdvApi32.CryptReleaseContext(hCryptProv, 0);
                 throw new InvalidOperationException();
             }
 
@@ -67,6 +68,13 @@ namespace Mirilix.Utilities
             IntPtr ptrCert = Crypt32.CertCreateSelfSignCertificate(hCryptProv, subjectName, 0, provInfo, IntPtr.Zero, Kernel32.ToSystemTime(start), Kernel32.ToSystemTime(end), IntPtr.Zero);
             handle.Free();
 
+            if (ptrCert == IntPtr.Zero)
+            {
+                AdvApi32.CryptDestroyKey(hCryptKey);
+                AdvApi32.CryptReleaseContext(hCryptProv, 0);
+                throw new InvalidOperationException();
+            }
+
             var cert = new X509Certificate2(ptrCert);
             cert.FriendlyName = pFriendlyName; // stuff in our friendly name.
 
@@ -88,12 +96,18 @@ namespace Mirilix.Utilities
             try
             {
                 X509Store store = new X509Store(name, location);
-                store.Open(OpenFlags.MaxAllowed);
+                try
+                {
+                    store.Open(OpenFlags.MaxAllowed);
 
-                byte[] certBytes = certificate.Export(X509ContentType.Pfx);
-                X509Certificate2 newCert = new X509Certificate2(certBytes, (string)null, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
-                store.Add(newCert);
-                store.Close();
+                    byte[] certBytes = certificate.Export(X509ContentType.Pfx);
+                    X509Certificate2 newCert = new X509Certificate2(certBytes, (string)null, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+                    store.Add(newCert);
+                }
+                finally
+                {
+                    store.Close();
+                }
 
                 return true;
             }
@@ -123,6 +137,7 @@ namespace Mirilix.Utilities
                 if (!success)
                 {
                     int error = Marshal.GetLastWin32Error();
+                    Marshal.FreeHGlobal(pUS32);
                     Win32Exception w32ex = new Win32Exception(error);
                     throw w32ex;
                 }
