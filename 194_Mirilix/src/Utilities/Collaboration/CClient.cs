@@ -188,7 +188,12 @@ namespace Mirilix.Utilities.Collaboration
 
                 // Wait for connection timeout
                 //
-                m_oConnectWaiter.WaitOne(m_iTimeout);
+                if (!m_oConnectWaiter.WaitOne(m_iTimeout))
+                {
+                    m_bClosing = true;
+                    pClient.Close();
+                    m_bConnected = false;
+                }
 
                 Boolean oResult = this.Connected;              
                 if (oResult)
@@ -316,6 +321,7 @@ namespace Mirilix.Utilities.Collaboration
                 //
                 if (m_bClosing)
                 {
+                    oClient.Close();
                     return;
                 }
 
@@ -355,6 +361,7 @@ namespace Mirilix.Utilities.Collaboration
                 m_oConnectWaiter.Set();
 
                 RaiseDisconnectedEvent(e);
+                oClient.Close();
                 return;
             }
             catch (Exception e)
@@ -366,6 +373,7 @@ namespace Mirilix.Utilities.Collaboration
                 m_oConnectWaiter.Set();
 
                 DoError(m_pSocket, Properties.Resources.Error_UnhandledInLibraryConnect + "CSslSocket.OnConnect(): " + e.ToString());
+                oClient.Close();
                 return;
             }
 
