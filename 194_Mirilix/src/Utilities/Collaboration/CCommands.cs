@@ -656,7 +656,7 @@ namespace Mirilix.Utilities.Collaboration
 
 					int intKey;
 					double doubleVal;
-					if ( Int32.TryParse( key, out intKey ) && Double.TryParse( val, System.Globalization.NumberStyles.Number, TSAnnotation.NFI, out doubleVal ) )
+					if ( Int32.TryParse( key, out intKey ) && Double.TryParse( val, System.Globalization.NumberStyles.Number | System.Globalization.NumberStyles.AllowExponent, TSAnnotation.NFI, out doubleVal ) )
 					{
 						dict[intKey] = doubleVal;
 					}
