@@ -130,11 +130,19 @@ namespace Mirilix.Utilities.Collaboration
                         writer.Flush();
 
                     }
-
-                    Close();
                 }
                 catch     // file might be locked by vista (and windows in general)... shouldn't stop the app
                 {
+                }
+                finally
+                {
+                    try
+                    {
+                        Close();
+                    }
+                    catch
+                    {
+                    }
                 }
             }
         }
