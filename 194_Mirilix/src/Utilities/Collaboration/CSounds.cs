@@ -39,6 +39,10 @@ namespace Mirilix.Utilities.Collaboration
                     key.Close();
                     schemesKey.Close();
                 }
+                else
+                {
+                    key.Close();
+                }
             }
             catch {}
 
@@ -94,7 +98,7 @@ namespace Mirilix.Utilities.Collaboration
                         break;
                 }
 
-                string sRegKey = string.Format(_sRegBase, sKey);
+                string sRegKey = string.Format(_sRegBase, sKey) + @"\Chat";
 
                 try
                 {
