@@ -117,7 +117,7 @@ namespace Mirilix.Utilities.Collaboration
 
 		public string GetString(string key, string defaultVal = "")
 		{
-			return GetParam(key);
+			return GetParam(key) ?? defaultVal;
 		}
 
 		/// <summary>
