@@ -71,7 +71,7 @@ namespace Mirilix.Utilities.DirectShow
         /// Masks collect each family's bits; PALMask also includes PAL_N_COMBO at 0x00100000.
         /// </summary>
         NTSCMask = 0x00000007,
-        PALMask = 0x001006B0,
+        PALMask = 0x00100FF0,
         SECAMMask = 0x000FF000
     }
 
