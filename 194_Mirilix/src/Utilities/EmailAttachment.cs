@@ -160,37 +160,38 @@ namespace Mirilix.Utilities
 
             // GetTempFileName creates an empty file, so the path exists before the helper starts.
             string filename = Path.GetTempFileName();
-            args.Append('\"');
-            args.Append(filename);
-            args.Append('\"');
-
-            if (!string.IsNullOrEmpty(pExchangeDomain))
+            Process proc = null;
+            try
             {
-                args.Append(' ');
-                args.Append(pExchangeDomain);
-            }
+                args.Append('\"');
+                args.Append(filename);
+                args.Append('\"');
+
+                if (!string.IsNullOrEmpty(pExchangeDomain))
+                {
+                    args.Append(' ');
+                    args.Append(pExchangeDomain);
+                }
                 
 
 
-            ProcessStartInfo startInfo = new ProcessStartInfo(appPath, args.ToString());
-            startInfo.UseShellExecute = false;
+                ProcessStartInfo startInfo = new ProcessStartInfo(appPath, args.ToString());
+                startInfo.UseShellExecute = false;
 
-            Process proc = new Process();
-            proc.StartInfo = startInfo;
-            proc.EnableRaisingEvents = true;
+                proc = new Process();
+                proc.StartInfo = startInfo;
+                proc.EnableRaisingEvents = true;
 
-            proc.Start();
+                proc.Start();
 
-            // DoEvents keeps the caller's window pumping messages while the helper runs.
-            while (!proc.HasExited)
-            {
-                proc.WaitForExit(100);
-                Application.DoEvents();
-            }
+                // DoEvents keeps the caller's window pumping messages while the helper runs.
+                while (!proc.HasExited)
+                {
+                    proc.WaitForExit(100);
+                    Application.DoEvents();
+                }
 
 
-            try
-            {
                 int exitCode = proc.ExitCode;
 
                 // Only exit code 1 means addresses were picked. Any other code returns null, and
@@ -215,6 +216,8 @@ namespace Mirilix.Utilities
             }
             finally
             {
+                if (proc != null)
+                    proc.Dispose();
                 try
                 {
                     File.Delete(filename);
