@@ -172,12 +172,14 @@ namespace Mirilix.Utilities.GUI
 
 		/// <summary>
 		/// Any exception in the reflective path sets m_vistaDialog to false for good, so this call
-		/// and every later one fall back to FolderBrowserDialog.
+		/// and every later one fall back to FolderBrowserDialog, which gets the path, description,
+		/// root folder and button setting; a result the user already gave is returned as it is.
 		/// </summary>
 		public DialogResult ShowDialog(IWin32Window pOwner)
 		{
 			if (this.m_vistaDialog)
 			{
+				int result = -1;
 				try
 				{
 					// A start path under the browser cache or the temp folder is replaced with the
@@ -241,7 +243,6 @@ namespace Mirilix.Utilities.GUI
 
 					uint cookie = (uint)array[1];
 
-					int result = -1;
 					try
 					{
 						// A null owner passes IntPtr.Zero, which shows the dialog without an owner
@@ -271,6 +272,19 @@ namespace Mirilix.Utilities.GUI
 				catch
 				{
 					this.m_vistaDialog = false;
+					string path = this.m_fileDialog.FileName;
+					if (string.IsNullOrEmpty(path))
+					{
+						path = this.m_fileDialog.InitialDirectory;
+					}
+					this.m_folderDialog.RootFolder = this.m_rootFolder;
+					this.m_folderDialog.ShowNewFolderButton = this.m_showNewFolderButton;
+					this.m_folderDialog.SelectedPath = path;
+					this.m_folderDialog.Description = this.m_fileDialog.Title;
+					if (result != -1)
+					{
+						return result == 0 ? DialogResult.OK : DialogResult.Cancel;
+					}
 				}
 			}
 			return this.m_folderDialog.ShowDialog(pOwner);
