@@ -51,7 +51,7 @@ namespace Mirilix.Utilities.GUI
 			String strTemp = this.m_oResourceManager.GetString(pErrorId);
 			// At most 10 fields are split off, so delimiters after the ninth stay inside the last
 			// field. Fewer than 2 fields means the entry is unusable and nothing is shown.
-			string[] items = strTemp.Split(s_Delimiters, 10);
+			string[] items = (strTemp == null) ? new string[0] : strTemp.Split(s_Delimiters, 10);
 			
 			if (items.Length >= 2)
 			{
@@ -73,6 +73,8 @@ namespace Mirilix.Utilities.GUI
 			int left = 0;
 			// The help button takes one extra slot only when a help file was given.
 			int helpNull = (m_sHelpFile == null) ? 0 : 1;
+			this.button2.Visible = true;
+			this.button3.Visible = true;
 
 			switch (this.m_mbb)
 			{
