@@ -697,7 +697,7 @@ namespace Mirilix.Utilities.GUI.Bar
 					{
 						if (m_ToolTip == null)
 						{
-							m_ToolTip = new ToolTip();
+							m_ToolTip = new ToolTip(this.components);
 						}
 
 						Point pt = m_ToolTipLocation;
