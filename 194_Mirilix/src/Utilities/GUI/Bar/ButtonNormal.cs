@@ -128,7 +128,7 @@ namespace Mirilix.Utilities.GUI.Bar
 			get { return m_bEnabled; }
 		}
 
-		private Pen oActivePen = new Pen(ColorUtil.BB_BLUE10, 1);
+		private static readonly Pen oActivePen = new Pen(ColorUtil.BB_BLUE10, 1);
 
 		protected virtual Pen ActivePen
 		{
