@@ -259,8 +259,8 @@ namespace Mirilix.Utilities.GUI.Bar
 							insideBar.MouseUp += _HandleMouseRightClick;
 							insideBar.PreviewKeyDown += ButtonBar_PreviewKeyDown;
 							insideBar.KeyDown += ButtonBar_KeyDown;
-							m_ButtonBar.KeyUp += ButtonBar_KeyUp;
-							m_ButtonBar.KeyPress += ButtonBar_KeyPress;
+							insideBar.KeyUp += ButtonBar_KeyUp;
+							insideBar.KeyPress += ButtonBar_KeyPress;
 							insideBar.LostFocus += ButtonBar_LostFocus;
 
 							// Subscribers that wired handlers onto the original bar are told about
@@ -903,6 +903,14 @@ namespace Mirilix.Utilities.GUI.Bar
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
+				if (m_DockWindow != null)
+					m_DockWindow.Dispose();
+				if (m_context != null)
+					m_context.Dispose();
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
