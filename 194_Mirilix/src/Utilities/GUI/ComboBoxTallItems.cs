@@ -70,9 +70,17 @@ namespace Mirilix.Utilities.GUI
         {
             // Snapshot of the parent, shown in an overlay while the list is open, so the
             // surroundings keep their look while this box moves and its items grow.
-            Bitmap bmp = new Bitmap(_parent.Width, _parent.Height);
+            User32.RECT windowBounds = new User32.RECT();
+            User32.GetWindowRect(_parent.Handle, ref windowBounds);
+            Point clientOrigin = _parent.PointToScreen(Point.Empty);
+            Rectangle clientArea = new Rectangle(clientOrigin.X - windowBounds.left, clientOrigin.Y - windowBounds.top, _parent.ClientSize.Width, _parent.ClientSize.Height);
 
-            _parent.DrawToBitmap(bmp, new Rectangle(0, 0, _parent.Width, _parent.Height));
+            Bitmap bmp;
+            using (Bitmap full = new Bitmap(_parent.Width, _parent.Height))
+            {
+                _parent.DrawToBitmap(full, new Rectangle(0, 0, _parent.Width, _parent.Height));
+                bmp = full.Clone(clientArea, full.PixelFormat);
+            }
 
             _hackControl.SetBitmap(bmp);
             _hackControl.Bounds = _parent.ClientRectangle;
@@ -105,6 +113,20 @@ namespace Mirilix.Utilities.GUI
         }
 
         /// <summary>
+        /// Releases the overlay together with this box.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _hackControl != null)
+            {
+                _hackControl.Dispose();
+                _hackControl = null;
+            }
+
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Handles the measuring of an item.
         /// </summary>
         private void DoMeasureItem(object sender, MeasureItemEventArgs e)
@@ -131,6 +153,20 @@ namespace Mirilix.Utilities.GUI
                 _background = null;
                 // Double buffering avoids flicker when the snapshot is repainted.
                 this.DoubleBuffered = true;
+            }
+
+            /// <summary>
+            /// Releases the background bitmap.
+            /// </summary>
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing && _background != null)
+                {
+                    _background.Dispose();
+                    _background = null;
+                }
+
+                base.Dispose(disposing);
             }
 
             /// <summary>
