@@ -79,7 +79,10 @@ namespace Mirilix.Utilities.GUI
         private string GetCompanyName()
         {
             RegistryKey registry = Registry.LocalMachine;
-            return (string)registry.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion").GetValue("RegisteredOrganization");
+            using (RegistryKey key = registry.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
+            {
+                return (string)key.GetValue("RegisteredOrganization");
+            }
         }
 
         /// <summary>
@@ -98,14 +101,14 @@ namespace Mirilix.Utilities.GUI
         }
 
         /// <summary>
-        /// Returns the first parenthesised run of word characters. For "Bolivia (Plurinational
-        /// State of) (BOL)" the first parenthesis contains spaces, so it fails \w+ and "BOL" is
+        /// Returns the parenthesised run of word characters that ends the entry. For "Bolivia
+        /// (Plurinational State of) (BOL)" only the trailing parenthesis is considered, so "BOL" is
         /// returned.
         /// </summary>
         private string GetSelectedCountryCode()
         {
             string option = m_uxCountry.SelectedItem as string;
-            Regex r = new Regex("\\((\\w+)\\)");
+            Regex r = new Regex("\\((\\w+)\\)$");
             return r.Match(option).Groups[1].ToString();
         }
 
