@@ -310,18 +310,21 @@ namespace Mirilix.Utilities.GUI.DropDown
       public static void AttachButton(Button pButton, bool pTransparentAllowed, bool pCustomAllowed,
          bool pEyeDropperAllowed, Color[] pColors, ColorDropDownControl.ColorHandler pOnSelection)
       {
-         // Attaching the same button again replaces its stored options, but it also adds a second
-         // Click handler.
+         // Attaching the same button again replaces its stored options.
          ButtonOptions tracker = new ButtonOptions(pButton, pTransparentAllowed, pCustomAllowed, pEyeDropperAllowed, pColors, pOnSelection);
          iButtonTracker[pButton] = tracker;
 
+         pButton.Click -= HandleClick;
          pButton.Click += HandleClick;
+         pButton.Disposed -= HandleButtonDisposed;
+         pButton.Disposed += HandleButtonDisposed;
 
          // If transparent is turned off, that is a safe state and we never hear the call back.
          if (pTransparentAllowed)
          {
             // The BackColorChanged handler is added only when transparency is allowed, so the
             // slash image follows later color changes only in that case.
+            pButton.BackColorChanged -= HandleBackColorChanged;
             pButton.BackColorChanged += HandleBackColorChanged;
 
             // Force it to set whatever it got created with.
@@ -342,7 +345,20 @@ namespace Mirilix.Utilities.GUI.DropDown
             tracker.TransparentAllowed = pTransparentAllowed;
             tracker.CustomAllowed2 = pCustomAllowed;
             tracker.EyeDropperAllowed2 = pEyeDropperAllowed;
+
+            if (pTransparentAllowed)
+            {
+               pButton.BackColorChanged -= HandleBackColorChanged;
+               pButton.BackColorChanged += HandleBackColorChanged;
+               SetTransparentButtonStyle(pButton);
+            }
          }
+      }
+
+      /// <summary> Removes the tracker entry of a button that has been disposed. </summary> 
+      private static void HandleButtonDisposed(object sender, System.EventArgs e)
+      {
+         iButtonTracker.Remove((Button)sender);
       }
 
       /// <summary> Updates the fixed colors for the button. </summary> 
