@@ -54,13 +54,15 @@ namespace Mirilix.Utilities.GUI.Histogram
 
         public void Draw(Graphics g)
         {
-            // The pen is created on every Draw and is not disposed here. Color defaults to the
-            // empty Color until set.
-            Pen myPen = new Pen(this.Color, 1);
-            // Screen Y grows downwards, so the vertical axis ends at Origin.Y - Height; origin
-            // (10, 200) with height 150 reaches (10, 50).
-            g.DrawLine(myPen, this.Origin, new Point(this.Origin.X, this.Origin.Y - this.Height));
-            g.DrawLine(myPen, this.Origin, new Point(this.Origin.X + this.Width, this.Origin.Y));
+            // The pen is created on every Draw and is disposed when drawing ends. Color defaults to
+            // the empty Color until set.
+            using (Pen myPen = new Pen(this.Color, 1))
+            {
+                // Screen Y grows downwards, so the vertical axis ends at Origin.Y - Height; origin
+                // (10, 200) with height 150 reaches (10, 50).
+                g.DrawLine(myPen, this.Origin, new Point(this.Origin.X, this.Origin.Y - this.Height));
+                g.DrawLine(myPen, this.Origin, new Point(this.Origin.X + this.Width, this.Origin.Y));
+            }
         }
 
         #endregion
