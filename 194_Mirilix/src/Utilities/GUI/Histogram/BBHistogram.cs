@@ -208,8 +208,10 @@ namespace Mirilix.Utilities.GUI.Histogram
       {
         selection = Color.DarkGray;
       }
-      SolidBrush brush = new SolidBrush(selection);
-      g.FillRectangle(brush, new Rectangle(left, 0, right - left + 1, y));
+      using (SolidBrush brush = new SolidBrush(selection))
+      {
+        g.FillRectangle(brush, new Rectangle(left, 0, right - left + 1, y));
+      }
     }
 
     /// <summary>
@@ -220,8 +222,10 @@ namespace Mirilix.Utilities.GUI.Histogram
       try
       {
         Graphics g = e.Graphics;
-        SolidBrush brush = new SolidBrush(this.BackColor);
-        g.FillRectangle(brush, new Rectangle(0, 0, this.Width, this.Height));
+        using (SolidBrush brush = new SolidBrush(this.BackColor))
+        {
+          g.FillRectangle(brush, new Rectangle(0, 0, this.Width, this.Height));
+        }
 
         axis.Origin = new Point(XOffset, Height - YOffset);
         axis.Width = Width - XOffset;
