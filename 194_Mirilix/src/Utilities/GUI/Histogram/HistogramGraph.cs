@@ -74,16 +74,17 @@ namespace Mirilix.Utilities.GUI.Histogram
       // a float so rounding does not drift across many columns.
       float widthStep = (float)(Width - 2) / (float)valuesLength;
       float widthStepAccumulate = 0;
+      Pen pen = new Pen(Color);
       for (int i = 0; i < valuesLength; ++i)
       {
         int x = Origin.X + 1 + (int)widthStepAccumulate;
-        Pen pen = new Pen(Color);
         Point p1 = new Point(x, Origin.Y - 1);
-        int currentHeight = Values[i] * Height / max;
+        int currentHeight = (int)((long)Values[i] * Height / max);
         Point p2 = new Point(x, Origin.Y - 1 - currentHeight);
         g.DrawLine(pen, p1, p2);
         widthStepAccumulate += widthStep;
       }
+      pen.Dispose();
     }
 
     /// <summary>
