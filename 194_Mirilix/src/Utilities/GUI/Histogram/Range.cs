@@ -96,6 +96,9 @@ namespace Mirilix.Utilities.GUI.Histogram
       g.DrawString(IndexLeft.ToString(), font, brush, pLeft);
       Point pRight = new Point(p2.X + 2, Height);
       g.DrawString(IndexRight.ToString(), font, brush, pRight);
+      brush.Dispose();
+      font.Dispose();
+      pen.Dispose();
     }
   }
 }
