@@ -54,9 +54,11 @@ namespace Mirilix.Utilities.GUI.Histogram
 
     public void Draw(Graphics g)
     {
-      SolidBrush brush = new SolidBrush(Color);
-      Pen pen = new Pen(brush, 1.0F);
-      g.DrawLine(pen, Origin, new Point(Origin.X + Width, Origin.Y));
+      using (SolidBrush brush = new SolidBrush(Color))
+      using (Pen pen = new Pen(brush, 1.0F))
+      {
+        g.DrawLine(pen, Origin, new Point(Origin.X + Width, Origin.Y));
+      }
       LeftKnob.Draw(g);
       RightKnob.Draw(g);
     }
