@@ -75,6 +75,9 @@ namespace Mirilix.Utilities.GUI.Histogram
         new Point(BoundingBox.X + BoundingBox.Width / 2 - 1, BoundingBox.Y + BoundingBox.Height - 2));
       g.DrawLine(p2, new Point(BoundingBox.X + BoundingBox.Width / 2 + 1, BoundingBox.Y + 2),
         new Point(BoundingBox.X + BoundingBox.Width / 2 + 1, BoundingBox.Y + BoundingBox.Height - 2));
+      p2.Dispose();
+      pen.Dispose();
+      brush.Dispose();
     }
 
     public bool ContainsPoint(Point point)
