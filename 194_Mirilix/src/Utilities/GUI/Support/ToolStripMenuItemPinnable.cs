@@ -293,6 +293,8 @@ namespace Mirilix.Utilities.GUI.Support
         {
             base.OnMouseDown(e);
 
+            m_isMouseDownPinned = false;
+
             if (m_isHoverPinned)
             {
                 if (this.PinRectangle.Contains(e.Location))
