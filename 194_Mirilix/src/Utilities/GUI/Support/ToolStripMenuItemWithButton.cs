@@ -196,6 +196,7 @@ namespace Mirilix.Utilities.GUI.Support
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			base.OnMouseDown(e);
+			buttonPressed = false;
 			if (this.mouseInside)
 			{
 				if (ButtonRectangle.Contains(e.Location))
@@ -215,7 +216,7 @@ namespace Mirilix.Utilities.GUI.Support
 			{
 				if (ButtonRectangle.Contains(e.Location))
 				{
-					if (autoCloseParent)
+					if (autoCloseParent && parentDropDown != null)
 					{
 						parentDropDown.Close(ToolStripDropDownCloseReason.CloseCalled);
 					}
@@ -231,8 +232,8 @@ namespace Mirilix.Utilities.GUI.Support
 
 		protected override void OnClick(EventArgs e)
 		{
-			// buttonPressed is only cleared on mouse leave, so the item's Click stays suppressed
-			// until the pointer leaves.
+			// buttonPressed is cleared on the next press or on mouse leave, so the item's Click is
+			// suppressed only for a press that started on the button.
 			if (!buttonPressed)
 			{
 				base.OnClick(e);
