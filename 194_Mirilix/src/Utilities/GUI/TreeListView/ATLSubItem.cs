@@ -386,7 +386,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			string sText = ToString();
+			return sText == null ? 0 : sText.GetHashCode();
 		}
 
 		/// <summary>
