@@ -269,12 +269,12 @@ namespace Mirilix.Utilities.GUI.TreeListView
         }
 
         /// <summary>
-        /// Returns the base hash code of this object.
+        /// Returns a hash code based on the checked state, consistent with Equals.
         /// </summary>
-        /// <returns>The base hash code of this object.</returns>
+        /// <returns>The hash code of this object.</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_bChecked.GetHashCode();
         }
 
         /// <summary>
