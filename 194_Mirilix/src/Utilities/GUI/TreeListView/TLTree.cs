@@ -303,22 +303,24 @@ namespace Mirilix.Utilities.GUI.TreeListView
                 return;
             }
 
-            // Each child's cell is a dictionary key, so two children whose cells hash alike and
-            // compare equal throw on Add.
-            var pIndexMap = new Dictionary<ATLSubItem, int>();
+            // Children without a cell in the column come first; the others are sorted by their
+            // cells, so children whose cells compare equal are kept too.
+            var pWithSubItem = new List<TLNode>();
+            var pNoSubItem = new List<TLNode>();
             for (int i = 0; i < m_oChildren.Count; i++)
             {
-                pIndexMap.Add(m_oChildren[i].GetSubItem(pColumn), i);
+                ATLSubItem pSubItem = m_oChildren[i].GetSubItem(pColumn);
+                if (pSubItem == null)
+                {
+                    pNoSubItem.Add(m_oChildren[i]);
+                    continue;
+                }
+                pWithSubItem.Add(m_oChildren[i]);
             }
-            var pNewSubItemsOrder = new List<ATLSubItem>(pIndexMap.Keys);
-            // List.Sort uses the cells' own comparison, so ATLSubItem must define an ordering or
-            // Sort throws.
-            pNewSubItemsOrder.Sort();
-            var pNewChildren = new List<TLNode>();
-            foreach (ATLSubItem cSubItem in pNewSubItemsOrder)
-            {
-                pNewChildren.Add(m_oChildren[pIndexMap[cSubItem]]);
-            }
+            // The cells' own comparison orders the children.
+            pWithSubItem.Sort((x, y) => x.GetSubItem(pColumn).CompareTo(y.GetSubItem(pColumn)));
+            var pNewChildren = new List<TLNode>(pNoSubItem);
+            pNewChildren.AddRange(pWithSubItem);
             if (!pAsc)
             {
                 // A descending order is the ascending result reversed, so equal cells also come
