@@ -107,6 +107,7 @@ public partial class IconExtraction
             graphics.Flush();
 
             graphics.Dispose();
+            brush.Dispose();
             largeIcon.Dispose();
 
             return result;
@@ -138,7 +139,10 @@ public partial class IconExtraction
             Bitmap result = new Bitmap(32, 32);
             Graphics graphics = Graphics.FromImage(result);
 
-            graphics.DrawImage(AlphaBitmapFromIcon(largeIcon), 0, 0);
+            using (Bitmap alphaBitmap = AlphaBitmapFromIcon(largeIcon))
+            {
+                graphics.DrawImage(alphaBitmap, 0, 0);
+            }
             graphics.Flush();
 
             graphics.Dispose();
@@ -184,8 +188,11 @@ public partial class IconExtraction
         var bitmapData = bitmapOriginal.LockBits(new Rectangle(0, 0, bitmapOriginal.Width, bitmapOriginal.Height), ImageLockMode.ReadOnly, bitmapOriginal.PixelFormat);
         // The Bitmap is built over the locked pixel memory of bitmapOriginal and reinterprets
         // those 32-bit pixels as ARGB so the icon's alpha channel is kept.
-        var final = new Bitmap(bitmapData.Width, bitmapData.Height, bitmapData.Stride, PixelFormat.Format32bppArgb, bitmapData.Scan0);
+        var wrapper = new Bitmap(bitmapData.Width, bitmapData.Height, bitmapData.Stride, PixelFormat.Format32bppArgb, bitmapData.Scan0);
+        var final = wrapper.Clone(new Rectangle(0, 0, wrapper.Width, wrapper.Height), PixelFormat.Format32bppArgb);
+        wrapper.Dispose();
         bitmapOriginal.UnlockBits(bitmapData);
+        bitmapOriginal.Dispose();
         // GetIconInfo hands ownership of the color and mask bitmaps to the caller, so both are
         // deleted on every path that got past it.
         DeleteObject(ip.hbmColor);
