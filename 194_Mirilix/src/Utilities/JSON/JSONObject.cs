@@ -47,11 +47,21 @@ namespace Mirilix.Utilities.JSON
                         {
                             bBraceOpen = true;
 
+                            int bPeek = bIndex + 1;
+                            while( bPeek < pData.Length && ( pData[bPeek] == ' ' || pData[bPeek] == '\r' ) )
+                            {
+                                bPeek++;
+                            }
+                            if( bPeek < pData.Length && pData[bPeek] == '}' )
+                            {
+                                pEnd = bPeek;
+                                return;
+                            }
+
                             int bParseIndex;
                             // The text after the opening brace is read as the first key; the
-                            // string parser skips leading spaces, so "{ \"a\"" works, but an empty
-                            // object "{}" throws because the closing brace is not a valid string
-                            // start.
+                            // string parser skips leading spaces, so "{ \"a\"" works, and an empty
+                            // object "{}" ends at its closing brace above.
                             bKey = new JSONString( pData, bIndex + 1, out bParseIndex );
                             bIndex = bParseIndex;
                         }
