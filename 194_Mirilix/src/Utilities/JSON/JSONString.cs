@@ -13,7 +13,7 @@ namespace Mirilix.Utilities.JSON
         public string Value
         {
             get{ return mValue; }
-            private set{ mValue = kRegex.Replace(value, ReplaceUnicodeInput ); }
+            private set{ mValue = value; }
         }
         
         public override string ToString()
@@ -23,8 +23,8 @@ namespace Mirilix.Utilities.JSON
 
         static string ReplaceUnicodeInput( Match match )
         {
-            string charString = match.Value.Substring( 2, 2 );
-            int hexValue = int.Parse( charString );
+            string charString = match.Value.Substring( 2, 4 );
+            int hexValue = Convert.ToInt32( charString, 16 );
             return new string( (char)hexValue, 1 );
         }
 
