@@ -255,8 +255,15 @@ namespace Mirilix.Utilities.MediaFoundation
                     list.Clear();
                 }
             }
-            // Only the count is used; the monikers added on success are left in the list and not
-            // released here.
+            // Only the count is used; the monikers added on success are released before returning.
+            foreach (System.Runtime.InteropServices.ComTypes.IMoniker m in list)
+            {
+                if (m != null)
+                {
+                    Marshal.ReleaseComObject(m);
+                }
+            }
+            Marshal.ReleaseComObject(c);
             return list.Count;
         }
 
