@@ -311,7 +311,7 @@ namespace Mirilix.Utilities.MediaFoundation
 
                 // A release counts as a click only if the pointer moved less than 4 px between
                 // press and release.
-                clickHandled = Math.Abs(ptClient.X - mMouseDownPoint.X) < 4 || Math.Abs(e.Location.Y - mMouseDownPoint.Y) < 4;
+                clickHandled = Math.Abs(ptClient.X - mMouseDownPoint.X) < 4 && Math.Abs(e.Location.Y - mMouseDownPoint.Y) < 4;
 
                 mVolControl.MouseUp(e, clickHandled);
             }
@@ -456,6 +456,12 @@ namespace Mirilix.Utilities.MediaFoundation
             {
                 mCamera.Dispose();
                 mCamera = null;
+            }
+
+            if (disposing && mShadeTimer != null)
+            {
+                mShadeTimer.Stop();
+                mShadeTimer.Dispose();
             }
 
             base.Dispose(disposing);
