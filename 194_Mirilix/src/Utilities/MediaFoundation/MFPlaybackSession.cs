@@ -116,8 +116,18 @@ namespace Mirilix.Utilities.MediaFoundation
 
         public void Dispose()
         {
-            // Only two of the four handler pairs are cleared here, and the native side still holds
-            // the pointers until ClearHandlers runs in Close.
+            this.m_UpdateSessionTimer.Stop();
+            this.m_UpdateSessionTimer.Dispose();
+
+            // The native side releases all handler pointers first; only two of the four managed
+            // handler pairs are cleared here.
+            try
+            {
+                MFCameraAPI.ClearHandlers();
+            }
+            catch
+            {
+            }
             this.m_spSessionStartedHandler = IntPtr.Zero;
             this.m_spSessionStartedHandler_Delegate = null;
 
@@ -200,9 +210,15 @@ namespace Mirilix.Utilities.MediaFoundation
             IntPtr pBits = Marshal.AllocCoTaskMem(pBufferLen * pHeight);
             RtlMoveMemory(pBits, pBuffer, (pBufferLen * pHeight));
 
-            // The bitmap wraps pBits directly, so that memory has to outlive the bitmap; it is
-            // never freed here.
-            m_spPreviewFrame = new System.Drawing.Bitmap(pWidth, pHeight, pBufferLen, System.Drawing.Imaging.PixelFormat.Format24bppRgb, pBits);
+            // The wrapping bitmap only borrows pBits, so the frame is copied into a bitmap that
+            // owns its pixels and pBits is freed afterwards.
+            using (System.Drawing.Bitmap wrapped = new System.Drawing.Bitmap(pWidth, pHeight, pBufferLen, System.Drawing.Imaging.PixelFormat.Format24bppRgb, pBits))
+            {
+                if (m_spPreviewFrame != null)
+                    m_spPreviewFrame.Dispose();
+                m_spPreviewFrame = new System.Drawing.Bitmap(wrapped);
+            }
+            Marshal.FreeCoTaskMem(pBits);
 
             // Only 90, 180 and 270 rotate; any other value leaves the frame as delivered.
             switch (pRotation)
@@ -242,12 +258,13 @@ namespace Mirilix.Utilities.MediaFoundation
         }
 
         /// <summary>
-        /// Sets Paused without recording a pause time, unlike Pause.
+        /// Sets Paused and records the pause time, like Pause.
         /// </summary>
         public void WeirdPause() // when the video is initiated, a pause occurs automatically. This seems to call it in advance, allowing us to skip the play/pause icon step
         {
             MFCameraAPI.PausePlayback();
             this.m_PlaybackState = MFPlaybackState.Paused;
+            this.m_PlaybackPauseTime = DateTime.Now;
         }
 
         /// <summary>Resume the playback session and update the PlaybackState.
