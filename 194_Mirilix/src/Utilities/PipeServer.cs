@@ -77,7 +77,18 @@ namespace Mirilix.Utilities
         private void WaitForClient_callback(IAsyncResult pResult)
         {
             NamedPipeServerStream pServer = pResult.AsyncState as NamedPipeServerStream;
-            pServer.EndWaitForConnection(pResult);
+            try
+            {
+                pServer.EndWaitForConnection(pResult);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
             PipeReadObj pRead = new PipeReadObj(pServer);
             pServer.BeginRead(pRead.Buffer, 0, pRead.Buffer.Length, new AsyncCallback(PipeRead_callback), pRead);
             // Needs the invoke control to have a created handle, or BeginInvoke throws and no
@@ -90,7 +101,15 @@ namespace Mirilix.Utilities
             PipeReadObj pRead = pResult.AsyncState as PipeReadObj;
 
             // Zero bytes means the peer closed the pipe, which leads to cleanup below.
-            int bytesRead = pRead.Pipe.EndRead(pResult);
+            int bytesRead;
+            try
+            {
+                bytesRead = pRead.Pipe.EndRead(pResult);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
 
             if (bytesRead > 0)
             {
@@ -104,7 +123,10 @@ namespace Mirilix.Utilities
                     case PipeReadObj.PipeReadStatus.ClientConnect:
                         // Once the peer names itself, replies to that ID go back over this same
                         // server pipe instead of a new client pipe.
-                        pClientServers[pRead.ID] = pRead.Pipe as NamedPipeServerStream;
+                        lock (pClientServers)
+                        {
+                            pClientServers[pRead.ID] = pRead.Pipe as NamedPipeServerStream;
+                        }
                         break;
                 }
 
@@ -206,6 +228,29 @@ namespace Mirilix.Utilities
                 try
                 {
                     pClient.Close();
+                }
+                catch { }
+            }
+
+            List<NamedPipeServerStream> pServersCopy;
+
+            lock (this.pServers)
+            {
+                pServersCopy = new List<NamedPipeServerStream>(this.pServers);
+                this.pServers.Clear();
+            }
+
+            lock (this.pClientServers)
+            {
+                pServersCopy.AddRange(this.pClientServers.Values);
+                this.pClientServers.Clear();
+            }
+
+            foreach (NamedPipeServerStream pServer in pServersCopy)
+            {
+                try
+                {
+                    pServer.Close();
                 }
                 catch { }
             }
