@@ -42,11 +42,19 @@ namespace Mirilix.Utilities.Plugin
                     return "1";
                 return "0";
             }
-            // Only doubles use the fixed format; float and decimal fall through to ToString in the
-            // current culture.
+            // Doubles, floats and decimals use the fixed format; other types fall through to
+            // ToString in the current culture.
             if (value.GetType() == typeof(double))
             {
                 return ((double)value).ToString(NumberFormat);
+            }
+            if (value.GetType() == typeof(float))
+            {
+                return ((float)value).ToString(NumberFormat);
+            }
+            if (value.GetType() == typeof(decimal))
+            {
+                return ((decimal)value).ToString(NumberFormat);
             }
             return value.ToString();
         }
