@@ -194,7 +194,7 @@ namespace Mirilix.Utilities.Redline
             string sAPPDATA = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             if (pReader)
             {
-                s_sPREFERENCE_LOCATION_PATH = sAPPDATA + s_sPREFERENCE_LOCATION_SUFFIX0;
+                s_sPREFERENCE_LOCATION_PATH = sAPPDATA + @"\" + s_sPREFERENCE_LOCATION_SUFFIX0;
             }
             else
             {
@@ -321,10 +321,8 @@ namespace Mirilix.Utilities.Redline
                 {
                     string sFACTORSUFFIX = pReader ? @"\Mirilix Software\Mirilix Revu\15\" : @"\Mirilix Software\Mirilix Revu\revu15\";
                     string sAPPDATA = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                    // The search folder is built differently from the one Initialize copies from,
-                    // because it inserts an extra "\Mirilix Software\Mirilix Revu" before
-                    // sFACTORSUFFIX.
-                    string sFolder = sAPPDATA + @"\Mirilix Software\Mirilix Revu" + sFACTORSUFFIX + i.ToString() + "\\";
+                    // The search folder is built the same way as the one Initialize copies from.
+                    string sFolder = sAPPDATA + sFACTORSUFFIX + i.ToString() + "\\";
                     if (Win32Util.ComparePaths(pSource, sFolder))
                     {
                         return s_sPREFERENCE_LOCATION_PATH;
@@ -518,7 +516,7 @@ namespace Mirilix.Utilities.Redline
                     }
                     foreach (XmlNode cn in list)
                     {
-                        XmlNode keyNode = cn.SelectSingleNode(@"Key");
+                        XmlNode keyNode = cn.SelectSingleNode(@"@Key");
                         // Records whose Key starts with "Common Settings" are replaced wholesale
                         // by the common file's records rather than merged one by one.
                         if (keyNode != null && keyNode.FirstChild.Value.StartsWith("Common Settings"))
@@ -530,9 +528,15 @@ namespace Mirilix.Utilities.Redline
                     XmlNodeList nlCommon = oCommon.SelectNodes(@"Record");
                     foreach (XmlNode cn in nlCommon)
                     {
-                        // Only the element name and inner XML are carried over. Attributes of the
-                        // common Record, such as Key, are not copied onto the new node.
+                        // The element name, attributes such as Key, and inner XML are carried over.
                         XmlNode newNode = doc.CreateNode(cn.NodeType, cn.Name, cn.NamespaceURI);
+                        if (cn.Attributes != null)
+                        {
+                            foreach (XmlAttribute att in cn.Attributes)
+                            {
+                                newNode.Attributes.Append((XmlAttribute)doc.ImportNode(att, true));
+                            }
+                        }
 
                         newNode.InnerXml = cn.InnerXml;
 
