@@ -227,9 +227,9 @@ namespace Mirilix.Utilities.Redline.RecentFiles
 		{
 			if (fnInsert != null)
 			{
-				// Always checks against version 1, not pVersion; without fnInsert the file is
+				// Checks against pVersion; without fnInsert the file is
 				// never read and LastCleaningTime stays at its default.
-				List<T> items = this.loadData(pFullpath, 1, db);
+				List<T> items = this.loadData(pFullpath, (int)pVersion, db);
 				fnInsert(items);
 			}
 		}
