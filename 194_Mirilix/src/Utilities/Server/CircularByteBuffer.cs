@@ -197,7 +197,9 @@ namespace Mirilix.Utilities.Server
                 {
                     // The lock is held across the count and the dequeue so usedBytes cannot shrink
                     // in between. Because length never exceeds usedBytes, DequeueBytes never
-                    // blocks here. When the buffer is empty, Read returns 0 at once.
+                    // blocks here. When the buffer is empty, Read waits until a byte arrives.
+                    if (pCount > 0)
+                        this.self.WaitForUsed(1);
                     int length = Math.Min(this.self.usedBytes, pCount);
                     this.self.DequeueBytes(pBuffer, pOffset, length);
                     return length;
