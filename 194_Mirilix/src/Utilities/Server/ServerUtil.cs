@@ -167,6 +167,7 @@ namespace Mirilix.Utilities.Server
 					}
 					catch
 					{
+						bbStartMenuPath = "";
 						return null;
 					}
 				}
