@@ -54,13 +54,14 @@ namespace Mirilix.Utilities.Stamp
                     key.Close();
                 }
                 string commonApp = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                string folder;
                 if (oemed)
                 {
-                    defaultStampFolder = Path.Combine(commonApp, @"Mirilix\Mirilix PDF\Settings");
+                    folder = Path.Combine(commonApp, @"Mirilix\Mirilix PDF\Settings");
                 }
                 else
                 {
-                    defaultStampFolder = Path.Combine(commonApp, @"Mirilix\Mirilix\Settings");
+                    folder = Path.Combine(commonApp, @"Mirilix\Mirilix\Settings");
                 }
                 if (LocalizationUtil.IsInternational)
                 {
@@ -79,9 +80,10 @@ namespace Mirilix.Utilities.Stamp
                     if (ld != "en")
                     {
                         // Request is for a non-English localization.
-                        defaultStampFolder = Path.Combine(defaultStampFolder, ld);
+                        folder = Path.Combine(folder, ld);
                     }
                 }
+                defaultStampFolder = folder;
             }
 
             return defaultStampFolder;
@@ -426,7 +428,16 @@ namespace Mirilix.Utilities.Stamp
                     migrationProcess.StartInfo = startInfo;
                     // Null out the process field when it exits so it gets respawned
                     migrationProcess.Exited += new EventHandler(OnMigrationProcessExited);
-                    migrationProcess.Start();
+                    try
+                    {
+                        migrationProcess.Start();
+                    }
+                    catch
+                    {
+                        migrationProcess.Dispose();
+                        migrationProcess = null;
+                        throw;
+                    }
                     // get the first stdout line as it should be READY, this probably isn't needed
                     string st = migrationProcess.StandardOutput.ReadLine();
                 }
@@ -466,6 +477,11 @@ namespace Mirilix.Utilities.Stamp
             lock (migrationLock)
             {
                 migrationProcess = null;
+            }
+            Process exited = pSender as Process;
+            if (exited != null)
+            {
+                exited.Dispose();
             }
         }
 
