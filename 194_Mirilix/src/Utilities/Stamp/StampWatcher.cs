@@ -182,13 +182,16 @@ namespace Mirilix.Utilities.Stamp
         {
             // This returns null until the background pass has drawn this path. Callers can wait
             // for OnImageCacheUpdate instead. This read does not take mCacheLock.
-            if (mStampImages.ContainsKey(pPath))
+            lock (mStampImages)
             {
-                return mStampImages[pPath];
-            }
-            else
-            {
-                return null;
+                if (mStampImages.ContainsKey(pPath))
+                {
+                    return mStampImages[pPath];
+                }
+                else
+                {
+                    return null;
+                }
             }
         }
 
@@ -200,16 +203,20 @@ namespace Mirilix.Utilities.Stamp
         private void RefreshStampImageCache()
         {
             // Only one background thread can be running the cacheing cache
-            if (mEnabled && !mCachingThumbnail)
+            lock (mStampImages)
             {
-                // The thumbnail thread is a low-priority background thread, so it never keeps the
-                // process alive on exit. Only one is started while mCachingThumbnail is set;
-                // nothing runs while the watcher is disabled.
-                Thread cacheHandler = new Thread(new ThreadStart(this.RefreshStampImageCacheHandler));
-                cacheHandler.IsBackground = true;
-                cacheHandler.Name = "Mirilix Cache thumb";
-                cacheHandler.Priority = ThreadPriority.Lowest;
-                cacheHandler.Start();
+                if (mEnabled && !mCachingThumbnail)
+                {
+                    // The thumbnail thread is a low-priority background thread, so it never keeps the
+                    // process alive on exit. Only one is started while mCachingThumbnail is set;
+                    // nothing runs while the watcher is disabled.
+                    Thread cacheHandler = new Thread(new ThreadStart(this.RefreshStampImageCacheHandler));
+                    cacheHandler.IsBackground = true;
+                    cacheHandler.Name = "Mirilix Cache thumb";
+                    cacheHandler.Priority = ThreadPriority.Lowest;
+                    mCachingThumbnail = true;
+                    cacheHandler.Start();
+                }
             }
         }
 
@@ -227,71 +234,102 @@ namespace Mirilix.Utilities.Stamp
                 // Fill in missing cache entries
                 lock (mCacheLock)
                 {
-                    // lets get all the files.
-                    // we have to do this again because we may create files while running
-                    String[] stampPaths = Directory.GetFiles(mStampFolder, "*.pdf");
-
-                    // Only files missing from the cache are drawn, so a rerun after one removal
-                    // redraws just that stamp. An empty folder leaves the cache untouched.
-                    if (stampPaths != null && stampPaths.Length > 0)
+                    try
                     {
-                        foreach (String lPath in stampPaths)
+                        // lets get all the files.
+                        // we have to do this again because we may create files while running
+                        String[] stampPaths = Directory.GetFiles(mStampFolder, "*.pdf");
+
+                        // Only files missing from the cache are drawn, so a rerun after one removal
+                        // redraws just that stamp. An empty folder leaves the cache untouched.
+                        if (stampPaths != null && stampPaths.Length > 0)
                         {
-                            // only create thumbnails if needed
-                            if (!mStampImages.ContainsKey(lPath))
+                            foreach (String lPath in stampPaths)
                             {
-                                // create an image to draw on
-                                Bitmap lBitmap = new Bitmap(PREVIEW_WIDTH, PREVIEW_HEIGHT);
+                                // only create thumbnails if needed
+                                if (!mStampImages.ContainsKey(lPath))
+                                {
+                                    // create an image to draw on
+                                    Bitmap lBitmap = new Bitmap(PREVIEW_WIDTH, PREVIEW_HEIGHT);
+                                    Graphics lGraphics = null;
+                                    TSAnnotation lAnnot = null;
 
-                                // The bitmap stays transparent outside the rounded white card.
-                                Graphics lGraphics = Graphics.FromImage((Image)lBitmap);
-                                lGraphics.SmoothingMode = SmoothingMode.HighQuality;
+                                    try
+                                    {
+                                        // The bitmap stays transparent outside the rounded white card.
+                                        lGraphics = Graphics.FromImage((Image)lBitmap);
+                                        lGraphics.SmoothingMode = SmoothingMode.HighQuality;
 
-                                // build a wht bgOffet rounded rect path
-                                RectangleF lFormRect = new RectangleF(0.0f, 0.0f, PREVIEW_WIDTH - 1.0f, PREVIEW_HEIGHT - 1.0f);
-                                // The rectangle is one pixel smaller than the bitmap so the right
-                                // and bottom edges of the path fall on pixels inside the 48x24
-                                // image.
-                                GraphicsPath lRectPath = DrawingUtil.BuildRoundedRectangle(lFormRect, 3);
+                                        // build a wht bgOffet rounded rect path
+                                        RectangleF lFormRect = new RectangleF(0.0f, 0.0f, PREVIEW_WIDTH - 1.0f, PREVIEW_HEIGHT - 1.0f);
+                                        // The rectangle is one pixel smaller than the bitmap so the right
+                                        // and bottom edges of the path fall on pixels inside the 48x24
+                                        // image.
+                                        GraphicsPath lRectPath = DrawingUtil.BuildRoundedRectangle(lFormRect, 3);
 
-                                // fill in with white bgOffet
-                                lGraphics.FillPath(Brushes.White, lRectPath);
-                                lRectPath.Dispose();
+                                        // fill in with white bgOffet
+                                        lGraphics.FillPath(Brushes.White, lRectPath);
+                                        lRectPath.Dispose();
 
-                                TSAnnotation lAnnot = TSAnnotation.LoadFromFile(lPath);
+                                        lAnnot = TSAnnotation.LoadFromFile(lPath);
 
-                                // Calculate scaling to fit 48x24
-                                float lScaleX = PREVIEW_WIDTH / lAnnot.Size.Width;
-                                float lScaleY = PREVIEW_HEIGHT / lAnnot.Size.Height;
-                                // Taking the smaller factor keeps the aspect ratio and fits both
-                                // sides. For a 96x24 stamp, X gives 0.5 and Y gives 1, so the
-                                // scale is 0.5 and the stamp is drawn at 48x12.
-                                float lScale = Math.Min(lScaleX, lScaleY);
-                                // Translate to CENTER off annotation on img
-                                lGraphics.TranslateTransform((48.0f - lAnnot.Size.Width * lScale) / 2, (24.0f - lAnnot.Size.Height * lScale) / 2);
-                                // The scale is applied after the translation, so the offset stays
-                                // in bitmap pixels and is not scaled.
-                                lGraphics.ScaleTransform(lScale, lScale);
+                                        // Calculate scaling to fit 48x24
+                                        float lScaleX = PREVIEW_WIDTH / lAnnot.Size.Width;
+                                        float lScaleY = PREVIEW_HEIGHT / lAnnot.Size.Height;
+                                        // Taking the smaller factor keeps the aspect ratio and fits both
+                                        // sides. For a 96x24 stamp, X gives 0.5 and Y gives 1, so the
+                                        // scale is 0.5 and the stamp is drawn at 48x12.
+                                        float lScale = Math.Min(lScaleX, lScaleY);
+                                        // Translate to CENTER off annotation on img
+                                        lGraphics.TranslateTransform((48.0f - lAnnot.Size.Width * lScale) / 2, (24.0f - lAnnot.Size.Height * lScale) / 2);
+                                        // The scale is applied after the translation, so the offset stays
+                                        // in bitmap pixels and is not scaled.
+                                        lGraphics.ScaleTransform(lScale, lScale);
 
-                                // scale down in order to stay within 48 by 24 bounds.
-                                // write it out to the graphics 
-                                TSGDIChannel lGDIChannel = new TSGDIChannel(lGraphics);
-                                lAnnot.TSChannelWrite(lGDIChannel);
+                                        // scale down in order to stay within 48 by 24 bounds.
+                                        // write it out to the graphics 
+                                        TSGDIChannel lGDIChannel = new TSGDIChannel(lGraphics);
+                                        lAnnot.TSChannelWrite(lGDIChannel);
+                                    }
+                                    catch (Exception lEx)
+                                    {
+                                        System.Diagnostics.Trace.WriteLine("Stamp preview not built for " + lPath + ": " + lEx.Message);
+                                        lBitmap.Dispose();
+                                        lBitmap = null;
+                                    }
+                                    finally
+                                    {
+                                        // clean up
+                                        if (lGraphics != null)
+                                            lGraphics.Dispose();
+                                        // The annotation is closed once drawing is done, before the bitmap
+                                        // is stored.
+                                        if (lAnnot != null)
+                                            lAnnot.Close();
+                                    }
 
-                                // clean up
-                                lGraphics.Dispose();
-                                // The annotation is closed once drawing is done, before the bitmap
-                                // is stored.
-                                lAnnot.Close();
+                                    // a stamp that could not be drawn gets no preview; the rest still do
+                                    if (lBitmap == null)
+                                        continue;
 
-                                // save it out
-                                mStampImages[lPath] = (Image)lBitmap;
+                                    // save it out
+                                    lock (mStampImages)
+                                    {
+                                        mStampImages[lPath] = (Image)lBitmap;
+                                    }
 
-                                // raise the event to allow anyone who uses it
-                                if (OnImageCacheUpdate != null)
-                                    OnImageCacheUpdate(lPath, lBitmap);
+                                    // raise the event to allow anyone who uses it
+                                    if (OnImageCacheUpdate != null)
+                                        OnImageCacheUpdate(lPath, lBitmap);
+                                }
                             }
                         }
+                    }
+                    finally
+                    {
+                        // The flag is reset before the lock is released, even after an exception,
+                        // so a change made once the pass is over starts a new pass.
+                        mCachingThumbnail = false;
                     }
                 }
             }
@@ -299,12 +337,6 @@ namespace Mirilix.Utilities.Stamp
             // just be empty or incomplete
             catch (Exception)
             {
-            }
-            finally
-            {
-                // The flag is reset even after an exception. A failure on one file ends the pass,
-                // but previews already built stay cached.
-                mCachingThumbnail = false;
             }
         }
 
@@ -320,7 +352,10 @@ namespace Mirilix.Utilities.Stamp
                 {
                     if (mStampImages.ContainsKey(path))
                     {
-                        mStampImages.Remove(path);
+                        lock (mStampImages)
+                        {
+                            mStampImages.Remove(path);
+                        }
                     }
                 }
                 // The refresh happens outside the lock. If a pass is already running, it is
@@ -343,7 +378,10 @@ namespace Mirilix.Utilities.Stamp
             {
                 lock (mCacheLock)
                 {
-                    mStampImages.Clear();
+                    lock (mStampImages)
+                    {
+                        mStampImages.Clear();
+                    }
                 }
                 this.RefreshStampImageCache();
             }
