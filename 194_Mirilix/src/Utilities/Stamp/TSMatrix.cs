@@ -18,8 +18,8 @@ namespace Mirilix.Utilities.Stamp
         public TSMatrix(int pIndex)
             : base(pIndex)
         {
-            // Default is six values: 0, 1, 1, 0, 0, 0.
-            m_Matrix = new TSCommand("Matrix", "0.0,1.0,1.0,0.0,0.0,0.0", 0);
+            // Default is six values: 1, 0, 0, 1, 0, 0.
+            m_Matrix = new TSCommand("Matrix", "1.0,0.0,0.0,1.0,0.0,0.0", 0);
         }
 
         /// <summary>
