@@ -181,19 +181,20 @@ namespace Mirilix.Utilities.Stamp
         /// </summary>
         public override bool TSChannelWrite(ATSChannel pChannel, CommandState pCommandState)
         {
+            bool bRet = true;
             if (m_PenWidth != null)
             {
-                m_PenWidth.TSChannelWrite(pChannel, pCommandState);
+                bRet &= m_PenWidth.TSChannelWrite(pChannel, pCommandState);
             }
             if (m_LineCap != null)
             {
-                m_LineCap.TSChannelWrite(pChannel, pCommandState);
+                bRet &= m_LineCap.TSChannelWrite(pChannel, pCommandState);
             }
             if (m_LineJoin != null)
             {
-                m_LineJoin.TSChannelWrite(pChannel, pCommandState);
+                bRet &= m_LineJoin.TSChannelWrite(pChannel, pCommandState);
             }
-            return true;
+            return bRet;
         }
         #endregion
     }
