@@ -82,6 +82,11 @@ namespace Mirilix.Utilities.Threading
 
         private WaitCallback CreateWatchDogMethod()
         {
+            lock ( mQuitEvent )
+            {
+                mIsJobFinished = false;
+            }
+
             return WatchDogMethod;
         }
 
