@@ -20,9 +20,10 @@ public static class WebUtilInfo {
 	}
     public static bool CheckProxyRequired()
     {
+        RegistryKey key = null;
         try
         {
-            RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Mirilix\Studio\5.0\HTTPProxy");
+            key = Registry.CurrentUser.OpenSubKey(@"Software\Mirilix\Studio\5.0\HTTPProxy");
             if (key != null)
             {
                 bool hasPassword = false;
@@ -39,7 +40,11 @@ public static class WebUtilInfo {
                 return enabled != 0 || hasPassword;
             }
         }
-        catch { }
+        catch
+        {
+            if (key != null)
+                key.Close();
+        }
         return false;	
     }
     public static string GetUNCPath(string pOriginalPath)
