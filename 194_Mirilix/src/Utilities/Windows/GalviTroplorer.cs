@@ -127,6 +127,12 @@ namespace Mirilix.Utilities.Windows
 				{
 					components.Dispose();
 				}
+				if(m_systemWatcher != null)
+				{
+					m_systemWatcher.EnableRaisingEvents = false;
+					m_systemWatcher.Dispose();
+					m_systemWatcher = null;
+				}
 			}
 			base.Dispose(disposing);
 		}
@@ -468,6 +474,7 @@ namespace Mirilix.Utilities.Windows
 					{
 						tvExplorer.Nodes.Clear();
 						Initialize();
+						selNode = (ShellFolderNode)tvExplorer.SelectedNode;
 					}
 					else
 					{ 
