@@ -966,6 +966,7 @@ namespace Mirilix.Utilities.Redline.RecentFiles
                 m_strPinnedItemsTableV2FilePath = PinnedItemsV2TableFilePath(path);
 
                 m_dictRecentFiles = new Dictionary<long, RecentFileDbItem>();
+                m_listSortedRecents = null;
                 // ReverseComparer keeps the access history in descending id order, newest first.
                 m_dictSortedFileAccessHistory = new SortedDictionary<long, FileAccessDbItem>(new ReverseComparer<long>());
 
@@ -1188,6 +1189,7 @@ namespace Mirilix.Utilities.Redline.RecentFiles
         }
 
         static long lastId = -1;
+        static readonly object s_idLock = new object();
 
         /// <summary>
         /// For internal use, to generate the next available id
@@ -1197,17 +1199,20 @@ namespace Mirilix.Utilities.Redline.RecentFiles
         {
             // Ids are tick based and strictly increasing: if the clock has not advanced past the
             // last id, the last id plus one is used. lastId is static and shared by all instances,
-            // without a lock of its own.
-            long tmpId = DateTime.Now.Ticks;
-            if ((tmpId) <= lastId)
+            // guarded by a static lock.
+            lock (s_idLock)
             {
-                lastId++;
-                return lastId;
-            }
-            else
-            {
-                lastId = tmpId;
-                return lastId;
+                long tmpId = DateTime.Now.Ticks;
+                if ((tmpId) <= lastId)
+                {
+                    lastId++;
+                    return lastId;
+                }
+                else
+                {
+                    lastId = tmpId;
+                    return lastId;
+                }
             }
         }
         #endregion
