@@ -216,8 +216,8 @@ namespace Mirilix.Utilities.Server
 		public void Close()
 		{
 			keepRunning = false;
-			// Wakes the worker so it sees keepRunning false and leaves its loop; callers still
-			// waiting in Execute are not released.
+			// Wakes the worker so it sees keepRunning false and leaves its loop; the worker
+			// releases a caller whose command it has not yet picked up.
 			resetEvent.Set();
 		}
 
@@ -246,12 +246,13 @@ namespace Mirilix.Utilities.Server
 				// if an early exit was scheduled, do it!
 				if ( !keepRunning )
 				{
+					runCompleteEvent.Set();
 					break;
 				}
 
-				// CallDirectly switched on between signal and wake-up would skip the handler, so
-				// runCompleteEvent would never be set and the caller would hang.
-				if ( !CallDirectly )
+				// The pending handler runs even if CallDirectly was switched on between signal
+				// and wake-up, so runCompleteEvent is always set for the waiting caller.
+				if ( currentHandler != null )
 				{
 					try
 					{
