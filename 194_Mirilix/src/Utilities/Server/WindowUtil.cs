@@ -32,26 +32,36 @@ namespace Mirilix.Utilities.Server
 			// A return of 0 means an invalid window; the empty string is returned then.
 			if ( User32.GetWindowThreadProcessId( hwnd, ref pid ) > 0 )
 			{
-				using ( System.Diagnostics.Process p = System.Diagnostics.Process.GetProcessById( pid ) )
+				// The process may exit after the lookup; the empty string is returned then.
+				try
 				{
-					// MainModule can throw for protected processes or across 32/64-bit boundaries;
-					// the process name is used then.
-					string path = "";
-					try
+					using ( System.Diagnostics.Process p = System.Diagnostics.Process.GetProcessById( pid ) )
 					{
-						path = p.MainModule.FileName;
+						// MainModule can throw for protected processes or across 32/64-bit boundaries;
+						// the process name is used then.
+						string path = "";
+						try
+						{
+							path = p.MainModule.FileName;
+						}
+						catch ( System.ComponentModel.Win32Exception )
+						{
+						}
+						if ( path.Length > 0 )
+						{
+							return Path.GetFileName( path );
+						}
+						else
+						{
+							return p.ProcessName + ".exe";
+						}
 					}
-					catch ( System.ComponentModel.Win32Exception )
-					{
-					}
-					if ( path.Length > 0 )
-					{
-						return Path.GetFileName( path );
-					}
-					else
-					{
-						return p.ProcessName + ".exe";
-					}
+				}
+				catch ( ArgumentException )
+				{
+				}
+				catch ( InvalidOperationException )
+				{
 				}
 			}
 			return "";
