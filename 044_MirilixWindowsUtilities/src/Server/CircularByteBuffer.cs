@@ -203,7 +203,10 @@ namespace Mirilix.Windows.Utilities.Server
                 lock (self.m_oSync)
                 {
                     // Holding the lock across the count and the dequeue keeps another reader from
-                    // taking bytes in between, so DequeueBytes never waits here.
+                    // taking bytes in between, so DequeueBytes never waits here. When the buffer is
+                    // empty, Read waits until a byte arrives.
+                    if (pCount > 0)
+                        self.WaitForUsed(1);
                     int iByteCountToDequeue = Math.Min(self.m_iUsed, pCount);
                     self.DequeueBytes(pBuffer, pOffset, iByteCountToDequeue);
                     return iByteCountToDequeue;
