@@ -163,6 +163,7 @@ namespace Mirilix.Core.Utilities.Server
                     }
                     catch
                     {
+                        m_sBbStartMenuPath = "";
                         return null;
                     }
                 }

@@ -132,7 +132,7 @@ namespace Mirilix.Windows.Utilities.Server
             get
             {
                 // The path is cached before its folder is created. After a creation failure this
-                // call returns null, but later calls return the cached path.
+                // call returns null and clears the cache, so later calls try again.
                 if (m_sBbStartMenuPath == "")
                 {
                     string sFriendly = "";
@@ -175,6 +175,7 @@ namespace Mirilix.Windows.Utilities.Server
                         }
                         catch
                         {
+                            m_sBbStartMenuPath = "";
                             return null;
                         }
                     }
