@@ -180,7 +180,7 @@ namespace Mirilix.Windows.Utilities.Server
         public void Close()
         {
             // Clear the flag first, then wake the worker so it can see the flag and leave its
-            // loop.
+            // loop; the worker releases a caller whose command it has not yet picked up.
             m_bActive = false;
             m_oExecuteTrigger.Set();
         }
@@ -198,10 +198,12 @@ namespace Mirilix.Windows.Utilities.Server
                 // Close also sets the execute trigger, so check again after waking.
                 if(m_bActive == false)
                 {
+                    m_oFinishTrigger.Set();
                     break;
                 }
 
-                if(CallDirectly == false)
+                // A pending command runs even if CallDirectly was switched on after it was signalled.
+                if(m_oCurrentCommand != null)
                 {
                     try { m_oCurrentRetVal = m_oCurrentCommand.Invoke(m_oCurrentParameters); }
                     catch(Exception ex) { m_oCurrentException = ex; }

@@ -177,7 +177,8 @@ namespace Mirilix.Core.Utilities.Server
         public void Close()
         {
             m_bActive = false;
-            // Wakes the worker so it sees the inactive flag and leaves its loop.
+            // Wakes the worker so it sees the inactive flag and leaves its loop; the worker
+            // releases a caller whose command it has not yet picked up.
             m_oExecuteTrigger.Set();
         }
 
@@ -188,11 +189,12 @@ namespace Mirilix.Core.Utilities.Server
                 m_oExecuteTrigger.WaitOne();
                 if(m_bActive == false)
                 {
+                    m_oFinishTrigger.Set();
                     break;
                 }
 
-                // We only wait for execute for non direct calls
-                if (m_bCallDirectly == false)
+                // A pending command runs even if CallDirectly was switched on after it was signalled
+                if (m_oCurrentCommand != null)
                 {
                     try
                     {
