@@ -150,26 +150,35 @@ namespace Mirilix.Core.Utilities.Server
             // A return of zero means the handle did not resolve to a thread.
             if (User32.GetWindowThreadProcessId(hwnd, ref processId) > 0)
             {
-                // Process.GetProcessById throws if the process has exited. When MainModule cannot
+                // If the process has exited, an empty string is returned. When MainModule cannot
                 // be read for a process this one cannot inspect, the process name is used.
-                using (Process process = Process.GetProcessById(processId))
+                try
                 {
-                    String path = "";
-                    try
+                    using (Process process = Process.GetProcessById(processId))
                     {
-                        path = process.MainModule.FileName;
+                        String path = "";
+                        try
+                        {
+                            path = process.MainModule.FileName;
+                        }
+                        catch (System.ComponentModel.Win32Exception)
+                        {
+                        }
+                        if (path.Length > 0)
+                        {
+                            return System.IO.Path.GetFileName(path);
+                        }
+                        else
+                        {
+                            return process.ProcessName + ".exe";
+                        }
                     }
-                    catch (System.ComponentModel.Win32Exception)
-                    {
-                    }
-                    if (path.Length > 0)
-                    {
-                        return System.IO.Path.GetFileName(path);
-                    }
-                    else
-                    {
-                        return process.ProcessName + ".exe";
-                    }
+                }
+                catch (ArgumentException)
+                {
+                }
+                catch (InvalidOperationException)
+                {
                 }
             }
 
