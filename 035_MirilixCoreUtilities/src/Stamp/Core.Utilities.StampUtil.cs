@@ -48,7 +48,7 @@ namespace Mirilix.Core.Utilities.Stamp
                     revuKey.Close();
                 }
 
-                DEFAULT_PATH = System.IO.Path.Combine(
+                string strFolder = System.IO.Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
                     string.Format("Mirilix Software\\Mirilix Revu\\{0}\\Stamps", UtilitiesFactory.Worker.GetBrand().ProductYear));
 
@@ -57,8 +57,9 @@ namespace Mirilix.Core.Utilities.Stamp
                 // subfolder, for example "...\Stamps\de".
                 if (strLanguageCode != "en")
                 {
-                    DEFAULT_PATH = Path.Combine(DEFAULT_PATH, strLanguageCode);
+                    strFolder = Path.Combine(strFolder, strLanguageCode);
                 }
+                DEFAULT_PATH = strFolder;
             }
 
             return DEFAULT_PATH;

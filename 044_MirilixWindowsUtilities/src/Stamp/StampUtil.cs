@@ -38,15 +38,16 @@ namespace Mirilix.Windows.Utilities.Stamp
                     oCompanyKey.Close();
                 }
                
-                DEFAULT_PATH = Path.Combine(
+                string sFolder = Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
                     string.Format("Mirilix Software\\Mirilix Revu\\{0}\\Stamps", "2019"));
 
                 string sLang = LocalizationUtil.GetLanguageCode();
                 if (sLang != "en")
                 {
-                    DEFAULT_PATH = Path.Combine(DEFAULT_PATH, sLang);
+                    sFolder = Path.Combine(sFolder, sLang);
                 }
+                DEFAULT_PATH = sFolder;
             }
             return DEFAULT_PATH;
         }

@@ -212,13 +212,14 @@ namespace DradeZa.Util
             {
                 // Same caching and language rule as the summary template folder: English uses the
                 // base folder and other languages use a code subfolder.
-                DEFAULT_PATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format(@"Mirilix Software\Mirilix Revu\{0}\Stamps", UtilitiesFactory.Worker.GetBrand().ProductYear));
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format(@"Mirilix Software\Mirilix Revu\{0}\Stamps", UtilitiesFactory.Worker.GetBrand().ProductYear));
 
                 string code = LocalizationUtil.GetLanguageCode();
                 if (code != "en")
                 { // Don't add "localized/xx" to english version
-                    DEFAULT_PATH = Path.Combine(DEFAULT_PATH, code);
+                    folder = Path.Combine(folder, code);
                 }
+                DEFAULT_PATH = folder;
             }
             return DEFAULT_PATH;
         }

@@ -65,13 +65,14 @@ namespace Mirilix.Core.Utilities.Stamp
                     revuKey.Close();
                 }
 
-                DEFAULT_PATH = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), $@"Mirilix Software\Mirilix Revu\{UtilitiesFactory.Worker.GetBrand().ProductYear}\Stamps");
+                string folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), $@"Mirilix Software\Mirilix Revu\{UtilitiesFactory.Worker.GetBrand().ProductYear}\Stamps");
 
                 string langCode = LocalizationUtil.GetLanguageCode();
                 if (langCode != "en")
                 {
-                    DEFAULT_PATH = System.IO.Path.Combine(DEFAULT_PATH, langCode);
+                    folder = System.IO.Path.Combine(folder, langCode);
                 }
+                DEFAULT_PATH = folder;
             }
 
             return DEFAULT_PATH;
