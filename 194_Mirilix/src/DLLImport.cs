@@ -61,6 +61,9 @@ internal interface ISensor
     int SupportsDataField(PropertyKey pKey, out bool pIsSupported);
 
     [PreserveSig]
+    int GetState(out int pState);
+
+    [PreserveSig]
     int GetData(out ISensorDataReport pDataReport);
 
     [PreserveSig]
@@ -202,7 +205,7 @@ internal interface IDeviceValues
     int GetCount(out int pCelt);
 
     [PreserveSig]
-    int GetAt(int pIndex, PropertyKey pKey, out object pValue);
+    int GetAt(int pIndex, out PropertyKey pKey, out object pValue);
 
     [PreserveSig]
     int SetValue(PropertyKey pKey, object pValue);
