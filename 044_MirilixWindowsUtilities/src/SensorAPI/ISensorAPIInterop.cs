@@ -84,7 +84,7 @@ namespace Mirilix.Windows.Utilities.SensorAPI
     [PreserveSig]
     int GetCount([Out] out int pCelt);
     [PreserveSig]
-    int GetAt([In] int pIndex, [In] PropertyKey pKey, [Out] out object pValue);
+    int GetAt([In] int pIndex, [Out] out PropertyKey pKey, [Out] out object pValue);
     [PreserveSig]
     int SetValue([In] PropertyKey pKey, [In] object pValue);
     [PreserveSig]
