@@ -88,6 +88,13 @@ namespace Mirilix.Core.Utilities
                     // refers to the caller's name buffer.
                     gcDistName.Free();
 
+                    if (pCert == IntPtr.Zero)
+                    {
+                        AdvApi32.CryptDestroyKey(hKey);
+                        AdvApi32.CryptReleaseContext(hProv, 0);
+                        throw new InvalidOperationException();
+                    }
+
                     // Create the managed class
                     X509Certificate2 managedCert = new X509Certificate2(pCert);
 
@@ -100,6 +107,7 @@ namespace Mirilix.Core.Utilities
                     return managedCert;
                 }
 
+                AdvApi32.CryptReleaseContext(hProv, 0);
                 throw new InvalidOperationException();
             }
 
@@ -121,16 +129,22 @@ namespace Mirilix.Core.Utilities
                 X509Store store = new X509Store(name, location);
                 // MaxAllowed opens the store with the highest access the caller is granted. Any
                 // failure, such as lacking rights to LocalMachine, makes the method return false.
-                store.Open(OpenFlags.MaxAllowed);
+                try
+                {
+                    store.Open(OpenFlags.MaxAllowed);
 
-                // A PFX round trip with a null password re-imports the key into a persisted
-                // machine key set, so the private key stays with the stored certificate.
-                var importedCertificate = new X509Certificate2(certificate.Export(X509ContentType.Pfx, (string)null),
-                                       (string)null,
-                                       X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+                    // A PFX round trip with a null password re-imports the key into a persisted
+                    // machine key set, so the private key stays with the stored certificate.
+                    var importedCertificate = new X509Certificate2(certificate.Export(X509ContentType.Pfx, (string)null),
+                                           (string)null,
+                                           X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
 
-                store.Add(importedCertificate);
-                store.Close();
+                    store.Add(importedCertificate);
+                }
+                finally
+                {
+                    store.Close();
+                }
 
                 return true;
             }
@@ -172,7 +186,9 @@ namespace Mirilix.Core.Utilities
                 if (!AdvApi32.CryptAcquireContext(
                     out cryptSvcProvHandle, providerName, null, ProviderTypes.PROV_RSA_AES, CryptAcquireContextFlags.CRYPT_NEWKEYSET))
                 {
-                    throw new Win32Exception(Marshal.GetLastWin32Error());
+                    int error = Marshal.GetLastWin32Error();
+                    Marshal.FreeHGlobal(unmanagedPointer);
+                    throw new Win32Exception(error);
                 }
             }
 

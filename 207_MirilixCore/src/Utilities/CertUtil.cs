@@ -141,6 +141,13 @@ namespace Mirilix.Core.Utilities
                     // the pinned buffer.
                     pbDN.Free();
 
+                    if (certContext == IntPtr.Zero)
+                    {
+                        AdvApi32.CryptDestroyKey(hKeyExchange);
+                        AdvApi32.CryptReleaseContext(hProv, 0);
+                        throw new InvalidOperationException();
+                    }
+
                     // The certificate is built from the context before that context is freed
                     // below.
                     var cert = new X509Certificate2(certContext);
@@ -160,6 +167,7 @@ namespace Mirilix.Core.Utilities
                 }
                 else
                 {
+                    AdvApi32.CryptReleaseContext(hProv, 0);
                     throw new InvalidOperationException();
                 }
             }
@@ -182,14 +190,20 @@ namespace Mirilix.Core.Utilities
             {
                 //we export and import the certificate to avoid handle acquisitions from the cert, the inital CreateCertificate method always produced key exchange failures for any signing/verification tasks
                 X509Store store = new X509Store(name, location);
-                store.Open(OpenFlags.MaxAllowed);
-                // Re-importing from a PFX export gives a certificate that owns its key, stored in
-                // the machine key set and persisted so it outlives this process.
-                X509Certificate2 newCertificate = new X509Certificate2(certificate.Export(X509ContentType.Pfx), (string)null, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
-                store.Add(newCertificate);
-                // store is not closed if Open, Export or Add throws; the failure is reported only
-                // as false.
-                store.Close();
+                try
+                {
+                    store.Open(OpenFlags.MaxAllowed);
+                    // Re-importing from a PFX export gives a certificate that owns its key, stored in
+                    // the machine key set and persisted so it outlives this process.
+                    X509Certificate2 newCertificate = new X509Certificate2(certificate.Export(X509ContentType.Pfx), (string)null, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+                    store.Add(newCertificate);
+                }
+                finally
+                {
+                    // store is closed even if Open, Export or Add throws; the failure is reported
+                    // only as false.
+                    store.Close();
+                }
 
                 return true;
             }
@@ -226,7 +240,9 @@ namespace Mirilix.Core.Utilities
                     !AdvApi32.CryptAcquireContext(out hProv, pszKeyContainer, null, ProviderTypes.PROV_RSA_AES,
                         CryptAcquireContextFlags.CRYPT_NEWKEYSET))
                 {
-                    throw new Win32Exception(Marshal.GetLastWin32Error());
+                    int error = Marshal.GetLastWin32Error();
+                    Marshal.FreeHGlobal(dataPtr);
+                    throw new Win32Exception(error);
                 }
             }
 
