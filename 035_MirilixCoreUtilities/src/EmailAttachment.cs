@@ -256,32 +256,33 @@ namespace Mirilix.Core.Utilities
       sPars.Append(pWindowHandle.ToInt64());
       sPars.Append(' ');
       string outFile = System.IO.Path.GetTempFileName();
-      sPars.Append('\"');
-      sPars.Append(outFile);
-      sPars.Append('\"');
-      if (!string.IsNullOrEmpty(pExchangeDomain))
-      {
-        sPars.Append(' ');
-        sPars.Append('\"');
-        sPars.Append(pExchangeDomain.Replace("\"", string.Empty).TrimEnd('\\'));
-        sPars.Append('\"');
-      }
-      ProcessStartInfo proc= new ProcessStartInfo(launch32,sPars.ToString());
-      proc.UseShellExecute = false;
-      
-      Process d = new Process();
-      d.StartInfo = proc;
-      d.EnableRaisingEvents = true;
-      d.Start();
-      // Polling every 100 ms with DoEvents keeps the calling UI thread pumping messages while the
-      // launcher, which may show its own dialogs, is running.
-      while (!d.HasExited)
-      {
-        d.WaitForExit(100);
-        System.Windows.Forms.Application.DoEvents();
-      }
+      Process d = null;
       try
       {
+        sPars.Append('\"');
+        sPars.Append(outFile);
+        sPars.Append('\"');
+        if (!string.IsNullOrEmpty(pExchangeDomain))
+        {
+          sPars.Append(' ');
+          sPars.Append('\"');
+          sPars.Append(pExchangeDomain.Replace("\"", string.Empty).TrimEnd('\\'));
+          sPars.Append('\"');
+        }
+        ProcessStartInfo proc= new ProcessStartInfo(launch32,sPars.ToString());
+        proc.UseShellExecute = false;
+      
+        d = new Process();
+        d.StartInfo = proc;
+        d.EnableRaisingEvents = true;
+        d.Start();
+        // Polling every 100 ms with DoEvents keeps the calling UI thread pumping messages while the
+        // launcher, which may show its own dialogs, is running.
+        while (!d.HasExited)
+        {
+          d.WaitForExit(100);
+          System.Windows.Forms.Application.DoEvents();
+        }
         // Any exit code other than Done returns null, and the output file is still removed in
         // finally.
         if (d.ExitCode != (int)MapiLaunchStatus.Done) // error
@@ -311,6 +312,8 @@ namespace Mirilix.Core.Utilities
       }
       finally
       {
+        if (d != null)
+          d.Dispose();
         try
         {
           // The temp file was created by GetTempFileName, so it must be removed here on every
