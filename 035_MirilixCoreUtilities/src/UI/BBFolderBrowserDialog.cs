@@ -291,6 +291,7 @@ namespace Mirilix.Core.Utilities.UI
 #pragma warning disable 0168
             if (this.m_bUseVista)
             {
+                int iDialogResult = -1;
                 try
                 {
                     // A start path under the Internet cache or the temp folder is replaced with
@@ -356,7 +357,6 @@ namespace Mirilix.Core.Utilities.UI
 
                     // The cookie is needed by Unadvise in the finally block.
                     uint iOnSelectedFolderChangeCookie = (uint)aOnSelectedFolderChangeArgs[1];
-                    int iDialogResult = -1;
                      
                     try
                     {
@@ -379,8 +379,18 @@ namespace Mirilix.Core.Utilities.UI
                 }
                 catch
                 {
-                    // in the off chance anything goes wrong then fall back to the BackupFolderDialog
+                    // in the off chance anything goes wrong then fall back to the BackupFolderDialog,
+                    // with the values set through the properties
                     this.m_bUseVista = false;
+                    string sPath = String.IsNullOrEmpty(this.m_oOpenFileDialog.FileName) ? this.m_oOpenFileDialog.InitialDirectory : this.m_oOpenFileDialog.FileName;
+                    this.m_oBackupFolderDialog.RootFolder = this.m_eRootFolder;
+                    this.m_oBackupFolderDialog.ShowNewFolderButton = this.m_bShowNewFolder;
+                    this.m_oBackupFolderDialog.SelectedPath = sPath;
+                    this.m_oBackupFolderDialog.Description = this.m_oOpenFileDialog.Title;
+                    if (iDialogResult != -1)
+                    {
+                        return (iDialogResult == 0) ? DialogResult.OK : DialogResult.Cancel;
+                    }
                 } // catch
             } // if
 #pragma warning restore 0168

@@ -260,6 +260,7 @@ namespace Mirilix.Core.Utilities.UI
             // Sanity check!  If we are on Vista, try the Vista interface; otherwise, go with our standard one, as well as on any failure
             if( m_bUseVista )
             {
+                int retVal = -1;
                 // Retract what we know are non-working paths and point to My Documents.
                 try
                 {
@@ -317,7 +318,6 @@ namespace Mirilix.Core.Utilities.UI
                     uint eventCookie = (uint)parameters[1];
 
                     // Show the dialog
-                    int retVal = -1;
                     // Unadvise runs in finally, so the event sink is detached even if Show throws.
                     try
                     {
@@ -337,14 +337,23 @@ namespace Mirilix.Core.Utilities.UI
                 }
                 catch
                 {
-                    // Nothing to do.  Fall back on our own folder dialog.
+                    // Fall back on our own folder dialog, with the values set through the properties.
                     m_bUseVista = false;
+                    string path = String.IsNullOrEmpty( m_oOpenFileDialog.FileName ) ? m_oOpenFileDialog.InitialDirectory : m_oOpenFileDialog.FileName;
+                    m_oBackupFolderDialog.RootFolder = m_eRootFolder;
+                    m_oBackupFolderDialog.ShowNewFolderButton = m_bShowNewFolder;
+                    m_oBackupFolderDialog.SelectedPath = path;
+                    m_oBackupFolderDialog.Description = m_oOpenFileDialog.Title;
+                    if( retVal != -1 )
+                    {
+                        return retVal == 0 ? DialogResult.OK : DialogResult.Cancel;
+                    }
                 }
             }
 
             // This line runs when Vista isn't in use or after any failure above. Such a failure
             // sets m_bUseVista to false for the rest of this instance's life. Values set earlier
-            // through the properties went to the OpenFileDialog and are not copied here.
+            // through the properties went to the OpenFileDialog and are copied over in the catch.
             return m_oBackupFolderDialog.ShowDialog( pOwner );
         }
 
