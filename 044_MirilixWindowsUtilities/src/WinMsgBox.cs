@@ -204,7 +204,7 @@ namespace Mirilix.Windows.Utilities
 			// Needs a resource constructor. With the default constructor m_oResourceManager is
 			// null.
 			string sReturn = m_oResourceManager.GetString(pErrorId);
-			string[] tokens = sReturn.Split(s_Delimiters, 10);
+			string[] tokens = (sReturn == null) ? new string[0] : sReturn.Split(s_Delimiters, 10);
 			if (tokens.Length >= 2)
 			{
 				MsgBoxHelper(tokens, pParams);
@@ -218,7 +218,7 @@ namespace Mirilix.Windows.Utilities
 					return (BBDialogResult)this.ShowDialog(owner);
 			}
 
-			// Text without a '+' is not shown, and the caller gets the zero value.
+			// A missing id or text without a '+' is not shown, and the caller gets the zero value.
 			return 0;
 		}
 
@@ -401,6 +401,8 @@ namespace Mirilix.Windows.Utilities
 			int nHorzPixel = 0;
 
 			// do some layout magic
+			button2.Visible = true;
+			button3.Visible = true;
 			switch (m_mbb)
 			{
 				case BBMessageBoxButtons.AbortRetryIgnore:

@@ -353,6 +353,8 @@ namespace Mirilix.Core.Utilities.UI
             if (m_sHelpFile != null)
                 iHelp = 1;
             
+            button2.Visible = true;
+            button3.Visible = true;
             switch (this.m_mbb)
             {
                 case BBMessageBoxButtons.AbortRetryIgnore:
@@ -632,6 +634,8 @@ namespace Mirilix.Core.Utilities.UI
             if (m_sHelpFile != null)
                 iHelp = 1;
 
+            button2.Visible = true;
+            button3.Visible = true;
             switch (this.m_mbb)
             {
                 case BBMessageBoxButtons.AbortRetryIgnore:

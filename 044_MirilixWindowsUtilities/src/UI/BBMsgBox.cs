@@ -324,6 +324,8 @@ namespace Mirilix.Windows.Utilities.UI
             // its visibility set in the constructor.
             int cButtons = ((m_sHelpFile == null) ? 0 : 1); //Started with 1 for the help button only shown if exists
 
+            button2.Visible = true;
+            button3.Visible = true;
             switch (m_mbb)
             {
                 case BBMessageBoxButtons.AbortRetryIgnore:

@@ -397,6 +397,8 @@ namespace Mirilix.Core.Utilities.UI
             // the constructors set both from the same argument.
             int nHelp = (m_sHelpFile == null) ? 0 : 1;
 
+            button2.Visible = true;
+            button3.Visible = true;
             switch (m_mbb)
             {
                 case BBMessageBoxButtons.OK:
