@@ -617,6 +617,8 @@ namespace Mirilix.Utilities.GUI.Breadcrumb
                     {
                         this.startDrawingFromBreadcrumb = i + 1;
 
+                        aggregateDownArrowSize += (this.shouldDisplayDownArrow ? 0 : 30) - breadcrumb.BreadcrumbSize.Width - breadcrumb.DownArrowSize.Width;
+
                         break;
                     }
                 }
