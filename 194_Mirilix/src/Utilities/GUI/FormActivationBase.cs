@@ -90,7 +90,7 @@ namespace Mirilix.Utilities.GUI
             {
                 case WM_NCHITTEST:
                     {
-                        int intLParam = m.LParam.ToInt32();
+                        int intLParam = unchecked((int)m.LParam.ToInt64());
                         // The Y screen coordinate is the signed high word of LParam; the short
                         // cast keeps negative values on multi-monitor layouts, for example 0xFFF6
                         // becomes -10.
