@@ -87,8 +87,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
         }
         /// <summary>
         /// Clone copies the subtree without its parent or view. Sub-items are cloned, while Tag and
-        /// Image are shared with the source. The paint index is kept, so the clone sorts where the
-        /// original did.
+        /// both images are shared with the source. The paint index is kept, so the clone sorts where
+        /// the original did.
         /// </summary>
         private TLNode(TLNode pCloneSource)
         {
@@ -100,6 +100,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
             m_oTag = pCloneSource.Tag;
             m_iIndent = pCloneSource.m_iIndent;
             m_oImage = pCloneSource.Image;
+            m_imageSelected = pCloneSource.m_imageSelected;
             m_imageSize = pCloneSource.m_imageSize;
             m_iPaintIndex = pCloneSource.GetRowIndex();
             m_imageLocation = pCloneSource.m_imageLocation;
