@@ -141,6 +141,14 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 			_parent.Controls.Remove(_placeHolder);
 			Visible = true;
 		}	
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				_placeHolder.Dispose();
+			base.Dispose(disposing);
+		}
+
 		///<summary>
 		/// Draws element UX.
 		///</summary>
@@ -170,6 +178,13 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 			{
 				_bitmap      = null;
 				DoubleBuffered = true;
+			}
+
+			protected override void Dispose(bool disposing)
+			{
+				if (disposing && _bitmap != null)
+					_bitmap.Dispose();
+				base.Dispose(disposing);
 			}
 
 			/// <summary>
