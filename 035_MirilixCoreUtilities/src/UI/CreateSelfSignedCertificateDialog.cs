@@ -70,8 +70,10 @@ namespace Mirilix.Core.Utilities.UI
     {
       // A missing RegisteredOrganization value gives null, which leaves the Company box empty.
       // Empty passes Company validation.
-      return (string)Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion")
-                                          .GetValue(@"RegisteredOrganization");
+      using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
+      {
+        return (string)key.GetValue(@"RegisteredOrganization");
+      }
     }
 
     private void CreateSelfSignedCertificateDialog_Load(object sender, EventArgs e)
