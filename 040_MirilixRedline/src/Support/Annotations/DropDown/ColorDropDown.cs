@@ -16,8 +16,7 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
     {
         /// <summary>
         /// Static map from each attached button to its options. A button attached a second time
-        /// replaces its entry, but it also gets a second Click handler, so one click opens the
-        /// drop-down twice.
+        /// replaces its entry; a disposed button leaves the map.
         /// </summary>
         private static Dictionary<Button, ColorDropDownOptions> g_oDropDownPreferences = new Dictionary<Button, ColorDropDownOptions>();
         private ColorDropDownControl.ColorHandler m_delgOnSelection;
@@ -80,7 +79,15 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
         {
             ColorDropDownOptions options = new ColorDropDownOptions(pButton, pTransparentAllowed, pCustomAllowed, pColors, pOnSelection);
             g_oDropDownPreferences[pButton] = options;
+            pButton.Click -= pButton_Click;
             pButton.Click += pButton_Click;
+            pButton.Disposed -= pButton_Disposed;
+            pButton.Disposed += pButton_Disposed;
+        }
+
+        private static void pButton_Disposed(object sender, EventArgs e)
+        {
+            g_oDropDownPreferences.Remove((Button)sender);
         }
 
         private void ColorDropDown_Opening(object sender, CancelEventArgs e)

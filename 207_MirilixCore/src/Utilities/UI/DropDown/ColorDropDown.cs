@@ -239,10 +239,14 @@ namespace Mirilix.Core.Utilities.UI.DropDown
 			var pOption = new ColorDropDownOptions(pButton, pTransparentAllowed, pCustomAllowed, pEyeDropperAllowed, pColors, pOnSelection);
 			// Attaching the same button again replaces its stored options.
 			BUTTON_REGISTRY[pButton] = pOption;
+			pButton.Click -= pButton_Click;
 			pButton.Click += pButton_Click;
+			pButton.Disposed -= pButton_Disposed;
+			pButton.Disposed += pButton_Disposed;
 
 			if (pTransparentAllowed)
 			{
+				pButton.BackColorChanged -= pButton_BackColorChanged;
 				pButton.BackColorChanged += pButton_BackColorChanged;
 				// Called once now so the button's starting BackColor already gets the slash if it
 				// is transparent.
@@ -250,6 +254,11 @@ namespace Mirilix.Core.Utilities.UI.DropDown
 			}
 		}
 
+
+		private static void pButton_Disposed(object sender, EventArgs e)
+		{
+			BUTTON_REGISTRY.Remove((Button)sender);
+		}
 
 		private static void pButton_BackColorChanged(object sender, EventArgs e)
 		{
@@ -294,12 +303,19 @@ namespace Mirilix.Core.Utilities.UI.DropDown
 		{
 			ColorDropDownOptions pOptions;
 			// Unregistered buttons are ignored. Changes take effect the next time the button is
-			// clicked.
+			// clicked; enabling transparency hooks the slash image at once.
 			if (BUTTON_REGISTRY.TryGetValue(pButton, out pOptions) && pOptions != null)
 			{
 				pOptions.TransparentAllowed = pTransparentAllowed;
 				pOptions.CustomAllowed = pCustomAllowed;
 				pOptions.EyeDropperAllowed = pEyeDropperAllowed;
+
+				if (pTransparentAllowed)
+				{
+					pButton.BackColorChanged -= pButton_BackColorChanged;
+					pButton.BackColorChanged += pButton_BackColorChanged;
+					UpdateButtonTransparentImage(pButton);
+				}
 			}
 		}
 
