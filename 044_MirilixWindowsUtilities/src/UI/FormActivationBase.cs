@@ -42,7 +42,7 @@ namespace Mirilix.Windows.Utilities.UI
 
                     // Will determine if it was on our prohibited area
                     // If so, the result will not be passed to the window proc, so no action will be performed
-                    var nYPos = (short)(m.LParam.ToInt32() >> 16 & 0xffff);
+                    var nYPos = (short)(unchecked((int)m.LParam.ToInt64()) >> 16 & 0xffff);
                     // Bounds are in the parent's client coordinates, or already in screen
                     // coordinates when the control has no parent.
                     var screen_area = pContol.Parent == null ? pContol.Bounds : pContol.Parent.RectangleToScreen(pContol.Bounds);

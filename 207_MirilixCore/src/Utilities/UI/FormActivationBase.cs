@@ -52,7 +52,7 @@ namespace Mirilix.Core.Utilities.UI
 
 			if (m.Msg == WM_NCHITTEST)
 			{
-				short yPos = (short)((m.LParam.ToInt32() >> 0x10) & 0xffff);
+				short yPos = (short)((unchecked((int)m.LParam.ToInt64()) >> 0x10) & 0xffff);
 				Rectangle screenRect = control.Parent == null ? control.Bounds : control.Parent.RectangleToScreen(control.Bounds);
 
 				if (yPos < screenRect.Y + BORDER_WIDTH)
