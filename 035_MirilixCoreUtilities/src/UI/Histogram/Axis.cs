@@ -29,6 +29,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             System.Drawing.Pen pen = new Pen(this.Color, 1);
             g.DrawLine(pen, this.Origin, new Point(this.Origin.X, this.Origin.Y - this.Height));
             g.DrawLine(pen, this.Origin, new Point(this.Origin.X + this.Width, this.Origin.Y));
+            pen.Dispose();
         }
     }
     #endregion

@@ -143,6 +143,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             SolidBrush brush = new SolidBrush(color);
             Rectangle rectangle = new Rectangle(left, 0, right - left + 1, y);
             g.FillRectangle(brush, rectangle);
+            brush.Dispose();
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -153,6 +154,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
                 SolidBrush brush = new SolidBrush(this.BackColor);
 
                 g.FillRectangle(brush, new Rectangle(0, 0, this.Width, this.Height));
+                brush.Dispose();
 
                 this.Axis.Origin = new Point(this.XOffset, this.Height - this.YOffset);
                 this.Axis.Width = this.Width - this.XOffset;

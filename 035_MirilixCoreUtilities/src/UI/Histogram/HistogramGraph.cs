@@ -49,20 +49,21 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             float horizontalOffset = ((float)this.Width - 2) / length;
             // use the offset to calculate the next horizontal position
             float startPosition = 0f;
+            Pen pen = new Pen(this.Color);
             for (int i = 0; i < length; i++)
             {
                 // calculate the horizontal position
                 int horizontalPosition = this.Origin.X + 1 + (int)(startPosition);
-                Pen pen = new Pen(this.Color);
                 Point from = new Point(horizontalPosition, this.Origin.Y - 1);
 
                 // calculate the vertical position  which is the vertical value = values[i] * this.Height / this.maxVerticalValue
-                int verticalValue = this.Values[i] * this.Height / maxVerticalValue;
+                int verticalValue = (int)((long)this.Values[i] * this.Height / maxVerticalValue);
                 Point to = new Point(horizontalPosition, this.Origin.Y - 1 - verticalValue);
 
                 g.DrawLine(pen, @from, to);
                 startPosition += horizontalOffset;//set the next horizontal start pos
             }
+            pen.Dispose();
         }
 
         protected int Max()

@@ -53,6 +53,9 @@ namespace Mirilix.Core.Utilities.UI.Histogram
 
             stringLocation = new Point(point_right.X + 2, this.Height);
             g.DrawString(this.IndexRight.ToString(), oFont, oBrush, stringLocation);
+            oBrush.Dispose();
+            oFont.Dispose();
+            pen.Dispose();
         }
     }
 }

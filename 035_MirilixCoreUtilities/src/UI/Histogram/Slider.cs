@@ -25,8 +25,11 @@ namespace Mirilix.Core.Utilities.UI.Histogram
 
         public void Draw(System.Drawing.Graphics g)
         {
-            Pen pen = new Pen(new SolidBrush(this.Color), 1);
-            g.DrawLine(pen, this.Origin, new Point(this.Origin.X + this.Width, this.Origin.Y));
+            using (SolidBrush brush = new SolidBrush(this.Color))
+            using (Pen pen = new Pen(brush, 1))
+            {
+                g.DrawLine(pen, this.Origin, new Point(this.Origin.X + this.Width, this.Origin.Y));
+            }
             // The knobs are drawn after the track so they cover it.
             this.LeftKnob.Draw(g);
             this.RightKnob.Draw(g);

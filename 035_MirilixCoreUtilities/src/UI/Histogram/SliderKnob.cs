@@ -56,6 +56,9 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             g.DrawLine(linePen, new Point(this.BoundingBox.X + this.BoundingBox.Width / 2 + 1,
                     this.BoundingBox.Y + 2), new Point(this.BoundingBox.X + this.BoundingBox.Width / 2 + 1,
                                                  this.BoundingBox.Y + this.BoundingBox.Height - 2));
+            linePen.Dispose();
+            pen.Dispose();
+            brush.Dispose();
         }
 
         public bool ContainsPoint(Point point)

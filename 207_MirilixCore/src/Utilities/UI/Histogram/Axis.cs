@@ -34,6 +34,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
 
             //  Draw horizontal
             g.DrawLine(origPen, Origin, new Point(Origin.X + Width, Origin.Y));
+            origPen.Dispose();
         }
     }
 }

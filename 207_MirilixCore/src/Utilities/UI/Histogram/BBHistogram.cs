@@ -131,6 +131,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             var rect = new Rectangle(left, 0, (right - left) + 1, y);
 
             g.FillRectangle(brush, rect);
+            brush.Dispose();
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -141,6 +142,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
 
                 var backBrush = new SolidBrush(BackColor);
                 g.FillRectangle(backBrush, new Rectangle(0, 0, Width, Height));
+                backBrush.Dispose();
 
                 Axis.Origin = new Point(XOffset, Height - YOffset);
                 Axis.Width = Width - XOffset;

@@ -52,20 +52,21 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             // Two pixels are kept free, and one of them is the one-pixel gap right of the axis.
             var step = (float) (Width - 2) / count;
             var X = 0f;
+            var graphPen = new Pen(Color);
 
             for (var i = 0; i < count; ++i)
             {
                 var x1 = Origin.X + 1 + (int) X;
-                var graphPen = new Pen(Color);
                 var top = new Point(x1, Origin.Y - 1);
                 // Example: Height 100, max 50 and value 25 give 50 pixels. A maximum of zero draws
                 // every bar flat.
-                var height = max == 0 ? 0 : (Values[i] * Height) / max;
+                var height = max == 0 ? 0 : (int) ((long) Values[i] * Height / max);
                 var bottom = new Point(x1, Origin.Y - 1 - height);
 
                 g.DrawLine(graphPen, top, bottom);
                 X = X + step;
             }
+            graphPen.Dispose();
         }
 
         /// <summary>
