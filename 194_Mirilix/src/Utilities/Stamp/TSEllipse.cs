@@ -231,19 +231,19 @@ namespace Mirilix.Utilities.Stamp
 
         try
         {
-            p1.X = float.Parse(m_Gradient.Data[0]);
-            p1.Y = float.Parse(m_Gradient.Data[1]);
-            p2.X = float.Parse(m_Gradient.Data[2]);
-            p2.Y = float.Parse(m_Gradient.Data[3]);
+            p1.X = float.Parse(m_Gradient.Data[0], TSAnnotation.NFI);
+            p1.Y = float.Parse(m_Gradient.Data[1], TSAnnotation.NFI);
+            p2.X = float.Parse(m_Gradient.Data[2], TSAnnotation.NFI);
+            p2.Y = float.Parse(m_Gradient.Data[3], TSAnnotation.NFI);
 
-            int c1r = (int)(double.Parse(m_Gradient.Data[4]) * 255);
-            int c1g = (int)(double.Parse(m_Gradient.Data[5]) * 255);
-            int c1b = (int)(double.Parse(m_Gradient.Data[6]) * 255);
+            int c1r = (int)(double.Parse(m_Gradient.Data[4], TSAnnotation.NFI) * 255);
+            int c1g = (int)(double.Parse(m_Gradient.Data[5], TSAnnotation.NFI) * 255);
+            int c1b = (int)(double.Parse(m_Gradient.Data[6], TSAnnotation.NFI) * 255);
             c1 = Color.FromArgb(c1r, c1g, c1b);
 
-            int c2r = (int)(double.Parse(m_Gradient.Data[7]) * 255);
-            int c2g = (int)(double.Parse(m_Gradient.Data[8]) * 255);
-            int c2b = (int)(double.Parse(m_Gradient.Data[9]) * 255);
+            int c2r = (int)(double.Parse(m_Gradient.Data[7], TSAnnotation.NFI) * 255);
+            int c2g = (int)(double.Parse(m_Gradient.Data[8], TSAnnotation.NFI) * 255);
+            int c2b = (int)(double.Parse(m_Gradient.Data[9], TSAnnotation.NFI) * 255);
             c2 = Color.FromArgb(c2r, c2g, c2b);
 
         }
