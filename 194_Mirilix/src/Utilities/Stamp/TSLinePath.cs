@@ -26,7 +26,7 @@ namespace Mirilix.Utilities.Stamp
             List<PointF> pointList = new List<PointF>();
             foreach (XYC xyc in m_AL)
             {
-                PointF pointXYC = new PointF(Single.Parse(xyc.m_Specifier.Data[0]), Single.Parse(xyc.m_Specifier.Data[1]));
+                PointF pointXYC = new PointF(Single.Parse(xyc.m_Specifier.Data[0], NFI), Single.Parse(xyc.m_Specifier.Data[1], NFI));
                 pointList.Add(pointXYC);
             }
             return pointList;
@@ -105,7 +105,7 @@ namespace Mirilix.Utilities.Stamp
             // Ten gradient values: start X and Y, end X and Y, then the start color and end color
             // as RGB fractions.
             m_Gradient = new TSCommand("Gradient", "0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000", 5);
-            m_StartPoint = new TSCommand("StartPoint", pX.ToString() + "," + pY.ToString(), 6);
+            m_StartPoint = new TSCommand("StartPoint", pX.ToString(NFI) + "," + pY.ToString(NFI), 6);
             m_iCommand = 7;
             m_fill = false;
             m_close = false;
@@ -170,29 +170,29 @@ namespace Mirilix.Utilities.Stamp
             
             try
             {
-               p1.X = (float)Single.Parse(m_Gradient.Data[0]);
+               p1.X = (float)Single.Parse(m_Gradient.Data[0], NFI);
 
-                p1.Y = (float)Single.Parse(m_Gradient.Data[1]);
+                p1.Y = (float)Single.Parse(m_Gradient.Data[1], NFI);
                 
-                p2.X = (float)Single.Parse(m_Gradient.Data[2]);
+                p2.X = (float)Single.Parse(m_Gradient.Data[2], NFI);
 
-                p2.Y = (float)Single.Parse(m_Gradient.Data[3]);
+                p2.Y = (float)Single.Parse(m_Gradient.Data[3], NFI);
 
                 int r, g, b;
                 // Fractions are scaled by 255 and truncated, not rounded. For example 0.501961 *
                 // 255 = 128.00006 gives 128.
-                r = (int)(Double.Parse(m_Gradient.Data[4]) * 255);
-                g = (int)(Double.Parse(m_Gradient.Data[5]) * 255);
-                b = (int)(Double.Parse(m_Gradient.Data[6]) * 255);
+                r = (int)(Double.Parse(m_Gradient.Data[4], NFI) * 255);
+                g = (int)(Double.Parse(m_Gradient.Data[5], NFI) * 255);
+                b = (int)(Double.Parse(m_Gradient.Data[6], NFI) * 255);
                 // FromArgb throws for a channel outside 0 to 255, and the catch turns that into
                 // false.
                 c1 = Color.FromArgb(r, g, b);
 
 
                 int r1, g1, b1;
-                r1 = (int)(Double.Parse(m_Gradient.Data[7]) * 255);
-                g1 = (int)(Double.Parse(m_Gradient.Data[8]) * 255);
-                b1 = (int)(Double.Parse(m_Gradient.Data[9]) * 255);
+                r1 = (int)(Double.Parse(m_Gradient.Data[7], NFI) * 255);
+                g1 = (int)(Double.Parse(m_Gradient.Data[8], NFI) * 255);
+                b1 = (int)(Double.Parse(m_Gradient.Data[9], NFI) * 255);
                 c2 = Color.FromArgb(r1, g1, b1); 
                 
             }
@@ -251,7 +251,7 @@ namespace Mirilix.Utilities.Stamp
             get
             {
                 // The count comes from the command counter, not from the length of the point list.
-                return (m_iCommand - 5).ToString() + " Points ";
+                return (m_iCommand - 7).ToString() + " Points ";
             }
         }
         public override string TSType
@@ -265,8 +265,8 @@ namespace Mirilix.Utilities.Stamp
         {
             get
             {
-                float x = Single.Parse(m_StartPoint.Data[0]);
-                float y = Single.Parse(m_StartPoint.Data[1]);
+                float x = Single.Parse(m_StartPoint.Data[0], NFI);
+                float y = Single.Parse(m_StartPoint.Data[1], NFI);
                 return new PointF(x, y);
             }
         }
