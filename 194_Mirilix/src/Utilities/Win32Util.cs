@@ -95,7 +95,7 @@ namespace Mirilix.Utilities
                 // convert to file-system path
                 string lRet = WebUtil.BBUrlDecode(lRelativeUri.OriginalString.Replace('/', '\\'));
 
-                if (lRet.ToLower().StartsWith(".." + Path.DirectorySeparatorChar))
+                if (lRet.ToLower().StartsWith("file:" + Path.DirectorySeparatorChar))
                     lRet = lRet.Substring(5);
 
                 return lRet;
@@ -240,7 +240,7 @@ namespace Mirilix.Utilities
             if (Path.IsPathRooted(pFileName))
             {
                 // on windows "c:a.txt"
-                if (pFileName.Length > 2 && pFileName[1] == ':' && pFileName[2] != '\\')
+                if (pFileName.Length > 2 && pFileName[1] == ':' && pFileName[2] != '\\' && pFileName[2] != '/')
                 {
                     return true;
                 }
