@@ -55,7 +55,7 @@ namespace Mirilix.Brewery.Stamp {
             // Default gradient data: two endpoints and two colours, all zero, until SetGradient
             // fills them in, and the outline flag that Outline sets.
             m_cPath5 = new TSCommand("FillColor1", "0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,True", CommandType.Path5);
-            m_cPath6 = new TSCommand("Position", pX.ToString() + "," + pY.ToString(), CommandType.Path6);
+            m_cPath6 = new TSCommand("Position", pX.ToString(NFI) + "," + pY.ToString(NFI), CommandType.Path6);
             m_iArrayIndex = 7;
             m_Fill = false;
             m_bClosePath = false;
@@ -143,7 +143,7 @@ namespace Mirilix.Brewery.Stamp {
 
         public override string Description {
             get {
-                return (m_iArrayIndex - 5).ToString() + " Points";
+                return (m_iArrayIndex - 7).ToString() + " Points";
             }
         }
 
