@@ -69,8 +69,9 @@ namespace Mirilix.Stamp.V1
 
         public override bool TSChannelWrite(ATSChannel pChannel, CommandState pCommandState)
         {
-            foreach (TSCommand oCommand in m_aCommands) oCommand.TSChannelWrite(pChannel, pCommandState);
-            return true;
+            bool bRet = true;
+            foreach (TSCommand oCommand in m_aCommands) bRet &= oCommand.TSChannelWrite(pChannel, pCommandState);
+            return bRet;
         }
     }
 }

@@ -170,35 +170,37 @@ namespace Mirilix.Brewery.Stamp
 		/// </summary>
 		public override bool GDIWrite(Graphics pGraphics, CommandState pCommandState)
 		{
+			bool bRet = true;
 			if (m_cPenStyle != null)
 			{
-				m_cPenStyle.GDIWrite(pGraphics, pCommandState);
+				bRet &= m_cPenStyle.GDIWrite(pGraphics, pCommandState);
 			}
 			if (m_caLineCap != null)
 			{
-				m_caLineCap.GDIWrite(pGraphics, pCommandState);
+				bRet &= m_caLineCap.GDIWrite(pGraphics, pCommandState);
 			}
 			if (m_cjLineJoin != null)
 			{
-				m_cjLineJoin.GDIWrite(pGraphics, pCommandState);
+				bRet &= m_cjLineJoin.GDIWrite(pGraphics, pCommandState);
 			}
-			return true;
+			return bRet;
 		}
 		public override bool PDFWriter(AppearanceStream pApStream, CommandState pCommandState)
 		{
+			bool bRet = true;
 			if (m_cPenStyle != null)
 			{
-				m_cPenStyle.PDFWriter(pApStream, pCommandState);
+				bRet &= m_cPenStyle.PDFWriter(pApStream, pCommandState);
 			}
 			if (m_caLineCap != null)
 			{
-				m_caLineCap.PDFWriter(pApStream, pCommandState);
+				bRet &= m_caLineCap.PDFWriter(pApStream, pCommandState);
 			}
 			if (m_cjLineJoin != null)
 			{
-				m_cjLineJoin.PDFWriter(pApStream, pCommandState);
+				bRet &= m_cjLineJoin.PDFWriter(pApStream, pCommandState);
 			}
-			return true;
+			return bRet;
 		}
 	}
 }
