@@ -54,11 +54,12 @@ namespace Mirilix.Core.Utilities
 		{
 			// Assume no proxy settings
 			//
+			RegistryKey registry = null;
 			try
 			{
 				// Open the key where all proxy configuration is stored
 				//
-				RegistryKey registry = Registry.CurrentUser.OpenSubKey(REGISTRY_KEY);
+				registry = Registry.CurrentUser.OpenSubKey(REGISTRY_KEY);
 
 				// A missing key, or any failure while reading it, ends in the final return false.
 				if (registry != null)
@@ -88,7 +89,11 @@ namespace Mirilix.Core.Utilities
 					return manualConfig != 0 || autoConfig;
 				}
 			}
-			catch {}
+			catch
+			{
+				if (registry != null)
+					registry.Close();
+			}
 
 			return false;
 		}
