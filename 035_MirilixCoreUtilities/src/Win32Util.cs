@@ -414,7 +414,7 @@ namespace Mirilix.Core.Utilities
             {
                 // "C:foo" is rooted but relative to that drive's current folder, so it counts as
                 // relative; "C:\foo" does not.
-                if ((pFileName.Length > 2) && (pFileName[1] == ':') && (pFileName[2] != '\\')) return true;
+                if ((pFileName.Length > 2) && (pFileName[1] == ':') && (pFileName[2] != '\\') && (pFileName[2] != '/')) return true;
 
                 return false;
             }

@@ -413,7 +413,7 @@ namespace Mirilix.Windows.Utilities
                 {
                     if (pFileName[driveLetterPos] == ':')
                     {
-                        if (pFileName[slashPos] != '\\')
+                        if (pFileName[slashPos] != '\\' && pFileName[slashPos] != '/')
                         {
                             return true;
                         }

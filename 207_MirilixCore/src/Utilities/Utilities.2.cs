@@ -516,7 +516,7 @@ namespace Mirilix.Core.Utilities
             {
                 // Drive-relative forms such as "C:file" count as rooted, but they depend on the
                 // current directory of that drive. They are reported as relative.
-                if (pFileName.Length > 2 && pFileName[1] == ':' && pFileName[2] != '\\')
+                if (pFileName.Length > 2 && pFileName[1] == ':' && pFileName[2] != '\\' && pFileName[2] != '/')
                 {
                     return true;
                 }
@@ -746,6 +746,10 @@ namespace Mirilix.Core.Utilities
                     }
                     catch (Exception)
                     {
+                    }
+                    finally
+                    {
+                        oChildProcess.Dispose();
                     }
                 }
             }

@@ -334,7 +334,7 @@ namespace Mirilix.Core.Utilities
             if (System.IO.Path.IsPathRooted(pFileName))
             {
                 //The "D:hello.txt" case
-                if (pFileName.Length > 2 && pFileName[1] == ':' && pFileName[2] != '\\')
+                if (pFileName.Length > 2 && pFileName[1] == ':' && pFileName[2] != '\\' && pFileName[2] != '/')
                     return true;
 
                 return false;
