@@ -16,6 +16,11 @@ namespace Mirilix.Windows.Utilities
 			if (disposing && (components != null)) {
 				components.Dispose();
 			}
+			if (disposing && (m_oFileWatcher != null)) {
+				m_oFileWatcher.EnableRaisingEvents = false;
+				m_oFileWatcher.Dispose();
+				m_oFileWatcher = null;
+			}
 			base.Dispose(disposing);
 		}
 

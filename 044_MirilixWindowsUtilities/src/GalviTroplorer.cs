@@ -272,6 +272,7 @@ namespace Mirilix.Windows.Utilities
 					{
 						treeViewExp.Nodes.Clear();
 						Initialize();
+						pNode = (TreeNodeExplorer)treeViewExp.SelectedNode;
 					}
 					else
 					{

@@ -197,6 +197,12 @@ namespace Mirilix.Windows
 				{
 					components.Dispose();
 				}
+				if (m_oFileWatcher != null)
+				{
+					m_oFileWatcher.EnableRaisingEvents = false;
+					m_oFileWatcher.Dispose();
+					m_oFileWatcher = null;
+				}
 			}
 			base.Dispose( disposing );
 		}
@@ -510,6 +516,7 @@ namespace Mirilix.Windows
 					{
 						treeViewExp.Nodes.Clear();
 						Initialize();
+						oTne = (TreeNodeExplorer)treeViewExp.SelectedNode;
 					}
 					else
 					{

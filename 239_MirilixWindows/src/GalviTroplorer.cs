@@ -152,6 +152,12 @@ namespace Mirilix.Windows
 			{
 				if ( components != null )
 					components.Dispose();
+				if ( m_oFileWatcher != null )
+				{
+					m_oFileWatcher.EnableRaisingEvents = false;
+					m_oFileWatcher.Dispose();
+					m_oFileWatcher = null;
+				}
 			}
 			base.Dispose( disposing );
 		}
@@ -448,6 +454,7 @@ namespace Mirilix.Windows
 						// the whole tree is rebuilt instead of refreshing one node.
 						treeViewExp.Nodes.Clear();
 						this.Initialize();
+						oTne = (TreeNodeExplorer) treeViewExp.SelectedNode;
 					}
 					else
 					{
@@ -457,7 +464,7 @@ namespace Mirilix.Windows
 				}
 				// UpdaTreeView
 				treeViewExp.Refresh();
-				// ViewChildren is given the node from before any rebuild.
+				// After a rebuild, ViewChildren is given the new Desktop node.
 				ViewChildren(oTne);
 			}
 			catch ( System.Exception ex )
