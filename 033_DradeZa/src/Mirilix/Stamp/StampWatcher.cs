@@ -109,32 +109,38 @@ namespace Mirilix.Stamp
         }
 
         /// <summary>
-        /// Reads the map without mCopyLock, so it can run while the loader thread is writing to it.
+        /// Reads the map under its own lock, not mCopyLock, so it does not wait for a loader pass.
         /// </summary>
         public Image GetCachedImage(string pPath)
         {
-            if (mCachedMap.ContainsKey(pPath))
+            lock (mCachedMap)
             {
-                return mCachedMap[pPath];
+                if (mCachedMap.ContainsKey(pPath))
+                {
+                    return mCachedMap[pPath];
+                }
+                return null;
             }
-            return null;
         }
 
         #region Cache Image
         private void UpdateImageCache()
         {
-            // The flag is set by the loader thread itself, so two calls close together can still
-            // start two loaders. mCopyLock makes the second one wait and then skip paths that are
-            // already cached.
-            if (mIsEnabled && !mIsImageCacheLoading)
+            // The flag is set before the loader starts, under the map's lock, so two calls close
+            // together start only one loader.
+            lock (mCachedMap)
             {
-                Thread mLoadingImageThread = new Thread(new ThreadStart(LoadImagesFromStampFolder));
-                mLoadingImageThread.IsBackground = true;
-                mLoadingImageThread.Name = "ProcessStampImageCache";
-                mLoadingImageThread.Priority = ThreadPriority.Lowest;
-                // Stamp rendering is done on an STA thread.
-                mLoadingImageThread.SetApartmentState(ApartmentState.STA);
-                mLoadingImageThread.Start();
+                if (mIsEnabled && !mIsImageCacheLoading)
+                {
+                    Thread mLoadingImageThread = new Thread(new ThreadStart(LoadImagesFromStampFolder));
+                    mLoadingImageThread.IsBackground = true;
+                    mLoadingImageThread.Name = "ProcessStampImageCache";
+                    mLoadingImageThread.Priority = ThreadPriority.Lowest;
+                    // Stamp rendering is done on an STA thread.
+                    mLoadingImageThread.SetApartmentState(ApartmentState.STA);
+                    mIsImageCacheLoading = true;
+                    mLoadingImageThread.Start();
+                }
             }
         }
 
@@ -142,45 +148,68 @@ namespace Mirilix.Stamp
         {
             try
             {
-                mIsImageCacheLoading = true;
                 lock (mCopyLock)
                 {
-                    var pngPaths = StampUtil.GetStampList(mStampFolderPath);
-                    if (pngPaths.Count > 0)
+                    try
                     {
-                        foreach (var path in pngPaths)
+                        var pngPaths = StampUtil.GetStampList(mStampFolderPath);
+                        if (pngPaths.Count > 0)
                         {
-                            // Only missing entries are rendered. Changed files are removed from
-                            // the map first so that they get rebuilt here.
-                            if (!mCachedMap.ContainsKey(path))
+                            foreach (var path in pngPaths)
                             {
-                                StampWrapper stampFile = new StampWrapper(path);
-                                if (stampFile.Open())
+                                // Only missing entries are rendered. Changed files are removed from
+                                // the map first so that they get rebuilt here.
+                                if (!mCachedMap.ContainsKey(path))
                                 {
-                                    Bitmap image = stampFile.GetBitmap(PREVIEW_WIDTH, PREVIEW_HEIGHT, 0, true); ;
-                                    stampFile.Close();
-                                    mCachedMap[path] = image;
-
-                                    if (OnImageCacheUpdate != null)
+                                    StampWrapper stampFile = new StampWrapper(path);
+                                    Bitmap image = null;
+                                    bool opened = false;
+                                    try
                                     {
-                                        // Raised on the loader thread, while mCopyLock is held, so
-                                        // handlers must not call back into members that take that
-                                        // lock.
-                                        OnImageCacheUpdate(path, image);
+                                        opened = stampFile.Open();
+                                        if (opened)
+                                            image = stampFile.GetBitmap(PREVIEW_WIDTH, PREVIEW_HEIGHT, 0, true);
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        // a stamp that cannot be drawn gets no preview; the rest still do
+                                        System.Diagnostics.Trace.WriteLine("Stamp preview not built for " + path + ": " + ex.Message);
+                                        opened = false;
+                                    }
+                                    finally
+                                    {
+                                        stampFile.Close();
+                                    }
+                                    if (opened)
+                                    {
+                                        lock (mCachedMap)
+                                        {
+                                            mCachedMap[path] = image;
+                                        }
+
+                                        if (OnImageCacheUpdate != null)
+                                        {
+                                            // Raised on the loader thread, while mCopyLock is held, so
+                                            // handlers must not call back into members that take that
+                                            // lock.
+                                            OnImageCacheUpdate(path, image);
+                                        }
                                     }
                                 }
                             }
                         }
+                    }
+                    finally
+                    {
+                        // Reset before mCopyLock is released, so a removal waiting for the lock
+                        // starts a new pass.
+                        mIsImageCacheLoading = false;
                     }
                 }
             }
             catch
             {
                 // Nothing we can really do here
-            }
-            finally
-            {
-                mIsImageCacheLoading = false;
             }
         }
 
@@ -193,7 +222,10 @@ namespace Mirilix.Stamp
                 {
                     if (mCachedMap.ContainsKey(pPngFilePath))
                     {
-                        mCachedMap.Remove(pPngFilePath);
+                        lock (mCachedMap)
+                        {
+                            mCachedMap.Remove(pPngFilePath);
+                        }
                     }
                 }
                 // The cache is rebuilt after the lock is released, because the loader takes the
@@ -212,7 +244,10 @@ namespace Mirilix.Stamp
             {
                 lock (mCopyLock)
                 {
-                    mCachedMap.Clear();
+                    lock (mCachedMap)
+                    {
+                        mCachedMap.Clear();
+                    }
                 }
                 UpdateImageCache();
             }
