@@ -800,6 +800,7 @@ namespace Mirilix.Acad21Addin
 		{
 			System.Diagnostics.Process proc = System.Diagnostics.Process.GetCurrentProcess();
 			IntPtr ptrAcadWinHandle = proc.MainWindowHandle;
+			proc.Dispose();
 			// ProgressShow runs DoProcessGenerateU3DFile. The empty using block only disposes the
 			// form once that work returns.
 			using (FormProgressAcad frm = FormProgressAcad.ProgressShow(new WinWrapper(ptrAcadWinHandle), this.DoProcessGenerateU3DFile,

@@ -884,6 +884,7 @@ namespace Mirilix.AcadAddin {
         {
             var p = System.Diagnostics.Process.GetCurrentProcess();
             var wnd = p.MainWindowHandle;
+            p.Dispose();
 
             IntPtr hWin32Wnd = wnd;
 
