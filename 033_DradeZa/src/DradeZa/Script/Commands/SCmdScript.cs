@@ -72,28 +72,35 @@ parameters, that functionality no longer works in order to support the new argum
       if(!File.Exists(scriptName))
         return false;
 
-      // The current script file is set before parsing and reset after; an exception from Execute
-      // skips the reset.
+      // The current script file is set before parsing and reset after, even when reading the
+      // file or Execute throws.
       m_oScriptEngine.SetCurrentScriptFile(scriptName);
 
-      // FileShare.Read lets other readers open the script while it is being read.
-      FileStream fStream = new FileStream(scriptName, FileMode.Open, FileAccess.Read, FileShare.Read);
-      StreamReader rReader = new StreamReader(fStream);
+      int errorCode;
+      try
+      {
+        // FileShare.Read lets other readers open the script while it is being read.
+        FileStream fStream = new FileStream(scriptName, FileMode.Open, FileAccess.Read, FileShare.Read);
+        StreamReader rReader = new StreamReader(fStream);
 
-      String text = rReader.ReadToEnd();
+        String text = rReader.ReadToEnd();
 
-      fStream.Close();
+        fStream.Close();
 
-      // Every parameter after the path becomes an argument in order, so parameter 1 becomes arg0
-      // and parameter 2 becomes arg1.
-      List<String> currArgs = new List<String>(m_oParameters.Count - 1);
-      for(int ii = 1; ii < m_oParameters.Count; ii++)
-        currArgs.Add(m_oParameters[ii]);
+        // Every parameter after the path becomes an argument in order, so parameter 1 becomes arg0
+        // and parameter 2 becomes arg1.
+        List<String> currArgs = new List<String>(m_oParameters.Count - 1);
+        for(int ii = 1; ii < m_oParameters.Count; ii++)
+          currArgs.Add(m_oParameters[ii]);
 
-      ScriptParser parser = new ScriptParser(m_oScriptEngine, currArgs);
-      // A nonzero error code from the nested script is reported to the caller as a false result.
-      int errorCode = parser.Execute(text);
-      m_oScriptEngine.ResetCurrentScriptFile();  // done
+        ScriptParser parser = new ScriptParser(m_oScriptEngine, currArgs);
+        // A nonzero error code from the nested script is reported to the caller as a false result.
+        errorCode = parser.Execute(text);
+      }
+      finally
+      {
+        m_oScriptEngine.ResetCurrentScriptFile();  // done
+      }
 
       if(errorCode != 0)
         return false;
