@@ -64,11 +64,12 @@ namespace DradeZa.Script.Commands
                 string l_sPathP = m_oParameters[i];
                 if (Directory.Exists(l_sPathP))
                 {
-                    l_oFilePaths.AddRange(Directory.GetFiles(l_sPathP, "*.pdf", l_bIncSubFolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly));
+                    foreach (string l_sFile in Directory.GetFiles(l_sPathP, "*.pdf", l_bIncSubFolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+                        AddUnique(l_oFilePaths, l_sFile);
                 }
                 else if (File.Exists(l_sPathP))
                 {
-                    l_oFilePaths.Add(l_sPathP);
+                    AddUnique(l_oFilePaths, l_sPathP);
                 }
                 else
                 {
@@ -122,6 +123,16 @@ namespace DradeZa.Script.Commands
             return l_bOK;
         }
 
+        private static void AddUnique(List<string> pFiles, string pFile)
+        {
+            string l_sFull = Path.GetFullPath(pFile);
+            foreach (string l_sFile in pFiles)
+            {
+                if (string.Equals(Path.GetFullPath(l_sFile), l_sFull, StringComparison.OrdinalIgnoreCase))
+                    return;
+            }
+            pFiles.Add(pFile);
+        }
 
     }
 }
