@@ -177,11 +177,17 @@ namespace Mirilix.AcadAddin.Common
         {
             var tFragment = new TextFragment();
             tFragment.Text = textFragment.Text;
-            // This overwrites data.FileName for every fragment, so the entry ends up holding the
-            // last fragment's font file.
+            // Each fragment resolves its own font file; the entry keeps the last font file that
+            // could be resolved.
+            var previousFileName = data.FileName;
+            data.FileName = String.Empty;
             BuildFontFileLocation(textFragment.ShxFont, data, m_oCurrentDatabase);
 
             tFragment.FontFile = data.FileName;
+            if (String.IsNullOrEmpty(data.FileName))
+            {
+                data.FileName = previousFileName;
+            }
             // Extents.Y is used as the fragment height and Extents.X as its width.
             tFragment.Height = (float)textFragment.Extents.Y;
             tFragment.IsBold = textFragment.Bold;
