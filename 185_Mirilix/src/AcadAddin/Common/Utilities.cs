@@ -64,7 +64,7 @@ namespace Mirilix.AcadAddin.Common
             {
                 // The arguments ask for an empty database with no document attached, ready to be
                 // filled by ReadDwgFile.
-                db = new Autodesk.AutoCAD.DatabaseServices.Database(false, false);
+                db = new Autodesk.AutoCAD.DatabaseServices.Database(false, true);
                 // DWGCHECK is saved here and restored when the monitor is disposed, so the setting
                 // is put back even if the read throws.
                 try
