@@ -128,8 +128,14 @@ namespace Mirilix.AcadAddin.Common
 		{
 			TextFragment fragment = new TextFragment();
 			fragment.Text = textFragment.Text;
+			String previousFileName = data.FileName;
+			data.FileName = String.Empty;
 			BuildFontFileLocation(textFragment.ShxFont, data, m_oCurrentDatabase);
 			fragment.FontFile = data.FileName;
+			if (String.IsNullOrEmpty(data.FileName))
+			{
+				data.FileName = previousFileName;
+			}
 			fragment.Height = (Single)textFragment.Extents.Y;
 			fragment.IsBold = textFragment.Bold;
 			fragment.IsItalics = textFragment.Italic;

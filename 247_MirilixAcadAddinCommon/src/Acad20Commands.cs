@@ -176,16 +176,21 @@ namespace Mirilix.AcadAddin.Common
         }
 
         /// <summary>
-        /// Fragment height and bounding box both come from the fragment extents. Each call resolves
-        /// the font again and overwrites data.FileName, so after the last fragment it holds that
-        /// fragment's font.
+        /// Fragment height and bounding box both come from the fragment extents. Each fragment
+        /// resolves its own font; data.FileName keeps the last font that could be resolved.
         /// </summary>
         private void CreateTextFragment(AcDatabaseServices.MTextFragment textFragment, TextData data)
         {
             TextFragment txtFrag = new TextFragment();
             txtFrag.Text = textFragment.Text;
+            string previousFileName = data.FileName;
+            data.FileName = string.Empty;
             BuildFontFileLocation(textFragment.ShxFont, data, m_oCurrentDatabase);
             txtFrag.FontFile = data.FileName;
+            if (string.IsNullOrEmpty(data.FileName))
+            {
+                data.FileName = previousFileName;
+            }
             // Extents.Y is taken as the height, while Extents.X is only used as the box width.
             txtFrag.Height = (float)textFragment.Extents.Y;
             txtFrag.IsBold = textFragment.Bold;
