@@ -61,7 +61,7 @@ namespace Mirilix.AcadAddin.Common
             Database db = GetOpenedDocumentDatabase(pFileName);
             if (db == null)
             {
-                db = new Database(false, false);
+                db = new Database(false, true);
                 try
                 {
                     using (DwgCheckVariableMonitor dwgCheckMonitor = new DwgCheckVariableMonitor())

@@ -62,7 +62,7 @@ namespace Mirilix.AcadAddin.Common
             AcDatabaseServices.Database database = GetOpenedDocumentDatabase(pFileName);
             if (database == null)
             {
-                database = new AcDatabaseServices.Database(false, false);
+                database = new AcDatabaseServices.Database(false, true);
 
                 // DWGCHECK is restored after the read, even if ReadDwgFile throws.
                 try
