@@ -305,9 +305,9 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 				StartEdit();
 				try
 				{
-					// Value must be non-null here, because its first unit supplies the conversion
-					// and unit for the new depth format chain.
-					AnnotationMeasureDiameter.DepthUnit =
+					// A null value clears the depth unit; otherwise its first unit supplies the
+					// conversion and unit for the new depth format chain.
+					AnnotationMeasureDiameter.DepthUnit = value == null ? null :
 						AnnotationMeasureDiameter.Measure.CreateNumberFormatChain(value.FirstMeasureUnit.Conversion,
 							value.FirstMeasureUnit.Unit, 100);
 					AnnotationMeasureDiameter.ReformatMeasure(false, false);

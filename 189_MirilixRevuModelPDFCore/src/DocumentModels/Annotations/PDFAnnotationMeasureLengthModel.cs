@@ -276,9 +276,8 @@ public class PDFAnnotationMeasureLengthModel : PDFAnnotationDimensionModel, IAnn
 
                 try
                 {
-                    // value is dereferenced here, so a null unit is not accepted for depth, unlike
-                    // the length and area units.
-                    LengthMeasurement.DepthUnit = LengthMeasurement.Measure.CreateNumberFormatChain(value.FirstMeasureUnit.Conversion, value.FirstMeasureUnit.Unit, 100);
+                    // A null unit clears the depth unit, like the length and area units.
+                    LengthMeasurement.DepthUnit = value == null ? null : LengthMeasurement.Measure.CreateNumberFormatChain(value.FirstMeasureUnit.Conversion, value.FirstMeasureUnit.Unit, 100);
 
                     LengthMeasurement.ReformatMeasure(false, false);
                 }

@@ -261,9 +261,9 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     StartEdit();
                     try
                     {
-                        // Here value must be non-null, because its FirstMeasureUnit supplies the
-                        // scale and label unit for the depth format chain.
-                        AnnotationMeasurePerimeter.DepthUnit =
+                        // A null value clears the depth unit; otherwise its FirstMeasureUnit
+                        // supplies the scale and label unit for the depth format chain.
+                        AnnotationMeasurePerimeter.DepthUnit = value is null ? null :
                             AnnotationMeasurePerimeter.Measure.CreateNumberFormatChain(pConversion: value.FirstMeasureUnit.Conversion, pUnit: value.FirstMeasureUnit.Unit, pPrecision: 100);
                         AnnotationMeasurePerimeter.ReformatMeasure();
                     }
