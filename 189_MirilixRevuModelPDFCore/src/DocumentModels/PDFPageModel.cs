@@ -340,9 +340,9 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
                         var vp = this._page.ViewPortWholePage ?? this._page.AddViewPortWholePage();
 
-                        // The current X scale is written back unchanged alongside the new Y value,
-                        // so both slots stay filled.
-                        if (this.Rotation == 0 || this.Rotation == 180)
+                        // The current X scale is written back unchanged alongside the new Y value;
+                        // a cleared Y value leaves the X scale alone in the first slot.
+                        if (this.Rotation == 0 || this.Rotation == 180 || value == null)
                             Measure.PopulateMeasure(vp.Measure, MeasureParser.MeasureDefinitionFromScale(this.XScale, this.Precision), MeasureParser.MeasureDefinitionFromScale(value, this.Precision));
                         else
                             Measure.PopulateMeasure(vp.Measure, MeasureParser.MeasureDefinitionFromScale(value, this.GetPrecision(this.XScale, value)), MeasureParser.MeasureDefinitionFromScale(this.XScale, this.Precision));
