@@ -202,7 +202,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
 
 		public override int GetHashCode ()
 		{
-			return base.GetHashCode();
+			return m_Color.GetHashCode();
 		}
 
 		public override string ToString()
