@@ -305,9 +305,10 @@ namespace Mirilix.Utilities.GUI.TreeListView
         public override ATLSubItem Clone()
         {
             // The selection is carried over by position; if the selected item is not in the list
-            // the index is -1 and the copy starts with no selection.
+            // the index is -1 and the copy starts with no selection, but keeps the text.
             var pNewItem = new TLSubItemCombobox(m_oAvailableItems,
                                                  Array.IndexOf(m_oAvailableItems, m_oSelectedItem), m_bAllowCustomText);
+            pNewItem.m_sText = m_sText;
             pNewItem.m_oTLView = m_oTLView;
             // The copy has no parent until it is placed in a row.
             pNewItem.m_oParent = null;
