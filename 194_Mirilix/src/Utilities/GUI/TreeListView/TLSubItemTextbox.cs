@@ -244,19 +244,19 @@ namespace Mirilix.Utilities.GUI.TreeListView
             {
                 return false;
             }
-            // Equality compares only Text, but the hash comes from the base class, so equal cells
-            // may hash differently.
+            // Equality compares only Text, and the hash also comes from Text, so equal cells
+            // hash alike.
             return other.Text == Text;
         }
 
         /// <summary>
         /// For overridden Equals function.  Any object that overrides the Equals function must also have
-        /// this function overridden.  We just call on the base object's GetHashCode.
+        /// this function overridden.  The hash is taken from the Text, which Equals compares.
         /// </summary>
         /// <returns>This object's hash code</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Text == null ? 0 : Text.GetHashCode();
         }
 
         /// <summary>
