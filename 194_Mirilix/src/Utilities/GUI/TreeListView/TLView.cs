@@ -107,8 +107,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
             m_oAutoNodes = new List<TLNode>();
             m_oNodes = new List<TLNode>();
             m_bWordWrap = true;
-            // The initial active column is 1; the paint code indexes m_oColumns with it, so this
-            // assumes at least two columns once any are added.
+            // The initial active column is 1; the paint code and ActiveColumn fall back to the
+            // last column when fewer columns exist.
             m_iActiveColumn = 1;
             m_bMouseDown = false;
             m_bResizing = false;
@@ -277,6 +277,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
 
                 DateTime t = DateTime.Now;
                 Graphics g = e.Graphics;
+                if (m_iActiveColumn >= m_oColumns.Count)
+                    m_iActiveColumn = m_oColumns.Count - 1;
                 TLColumn oActiveColumn = m_oColumns[m_iActiveColumn];
 
                 if (m_bShowHeader)
@@ -490,6 +492,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
         {
             // -1 makes StandardTextHeight measure again from the new font on its next read.
             m_iStandardTextHeight = -1;
+            m_oBoldFnt?.Dispose();
+            m_oBoldFnt = new Font(this.Font, FontStyle.Bold);
             RebuildLocations(true);
         }
 
@@ -1014,7 +1018,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
             get
             {
                 if (m_oColumns.Count == 0) return null;
-                return m_oColumns[m_iActiveColumn];
+                return m_oColumns[Math.Min(m_iActiveColumn, m_oColumns.Count - 1)];
             }
             set
             {
@@ -3062,6 +3066,12 @@ namespace Mirilix.Utilities.GUI.TreeListView
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                m_oToolTip.Dispose();
+                m_oBoldFnt.Dispose();
+                m_oScrollTimer.Dispose();
             }
             base.Dispose(disposing);
         }
