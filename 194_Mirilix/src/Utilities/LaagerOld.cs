@@ -457,9 +457,12 @@ namespace Mirilix.Utilities
 
         public bool IsAvailable()
         {
-            // Not locked; the writer can become null between the check and its use if Close runs
-            // on another thread.
-            return ((this.writer != null) && this.writer.BaseStream.CanWrite);
+            // Locked so that Close on another thread cannot clear the writer between the check
+            // and its use.
+            lock (this.LyricsSync)
+            {
+                return ((this.writer != null) && this.writer.BaseStream.CanWrite);
+            }
         }
 
         public void Warn(string pLocation, string pMessage)
