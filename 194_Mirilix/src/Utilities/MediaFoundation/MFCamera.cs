@@ -827,9 +827,10 @@ namespace Mirilix.Utilities.MediaFoundation
 				d(a);
 			}
 
-			if (micLevelPreview != null)
+			MicLevelPreview preview = micLevelPreview;
+			if (preview != null)
 			{
-				micLevelPreview.OnAudioSample(a);
+				preview.OnAudioSample(a);
 			}
 		}
 
