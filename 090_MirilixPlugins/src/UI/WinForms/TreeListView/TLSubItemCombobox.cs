@@ -357,9 +357,10 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
 		/// </summary>
 		public override ATLSubItem Clone()
 		{
-			// The index is recomputed from the selected item; custom text and supplemental items
-			// are not copied.
+			// The index is recomputed from the selected item and the text is kept; supplemental
+			// items are not copied.
 			TLSubItemCombobox oRetVal = new TLSubItemCombobox(m_oItems, Array.IndexOf(m_oItems, m_oSelectedItem), m_bAllowCustomText);
+			oRetVal.m_sText = m_sText;
 			oRetVal.m_oTLView = m_oTLView;
 			oRetVal.m_oParent = null;
 			oRetVal.m_oLocation = m_oLocation;

@@ -442,8 +442,12 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
       List<TLNode> lSort = new List<TLNode>(m_oChildren);
       lSort.Sort(delegate(TLNode x, TLNode y)
       {
-        // Every child must return a subitem for this column, or the comparison throws.
-        return x.GetSubItem(pColumn).CompareTo(y.GetSubItem(pColumn));
+        // A child without a subitem for this column sorts first.
+        ATLSubItem xItem = x.GetSubItem(pColumn);
+        ATLSubItem yItem = y.GetSubItem(pColumn);
+        if (xItem == null || yItem == null)
+          return (xItem == null ? 0 : 1) - (yItem == null ? 0 : 1);
+        return xItem.CompareTo(yItem);
       }
       );
 
