@@ -399,7 +399,10 @@ namespace Mirilix.Core.Logger
         /// <returns></returns>
         public bool IsAvailable()
         {
-            return m_oStreamWriter != null && m_oStreamWriter.BaseStream.CanWrite;
+            lock (m_oLock)
+            {
+                return m_oStreamWriter != null && m_oStreamWriter.BaseStream.CanWrite;
+            }
         }
 
         /// <summary>

@@ -463,9 +463,12 @@ namespace Mirilix.Utilities
 
 		public bool IsAvailable()
 		{
-			// Reads m_Log without taking the lock, so the answer can be out of date when another
-			// thread closes the log.
-			return (m_Log != null) && m_Log.BaseStream.CanWrite;
+			// Locked so that Close on another thread cannot clear m_Log between the check and
+			// its use.
+			lock(m_mutex)
+			{
+				return (m_Log != null) && m_Log.BaseStream.CanWrite;
+			}
 		}	// IsAvailable
 
 
