@@ -578,8 +578,9 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
             m_iLastAudioSample = pSample;
             if (OnAudioSample != null)
                 OnAudioSample(pSample);
-            if (m_oMicPreview != null)
-                m_oMicPreview.OnAudioSample(pSample);
+            MicLevelPreview oMicPreview = m_oMicPreview;
+            if (oMicPreview != null)
+                oMicPreview.OnAudioSample(pSample);
         }
 
         /// <summary>

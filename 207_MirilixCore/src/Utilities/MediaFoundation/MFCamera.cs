@@ -841,9 +841,10 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                 OnAudioSample(pSample);
             }
 
-            if (m_oMicPreview != null)
+            MicLevelPreview oMicPreview = m_oMicPreview;
+            if (oMicPreview != null)
             {
-                m_oMicPreview.OnAudioSample(pSample);
+                oMicPreview.OnAudioSample(pSample);
             }
         }
 
