@@ -283,8 +283,14 @@ namespace Mirilix.Core.Utilities.MediaFoundation
 					_devices.Clear();
 				}
 			}
-			// On success the collected monikers are left unreleased; only their number leaves this
-			// method.
+			// Only the number of monikers leaves this method; they and the creator are released
+			// before returning.
+			foreach (System.Runtime.InteropServices.ComTypes.IMoniker moniker in _devices)
+			{
+				if (moniker != null)
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(moniker);
+			}
+			System.Runtime.InteropServices.Marshal.ReleaseComObject(enumDev);
 			return _devices.Count;
 		}
 		#endregion
