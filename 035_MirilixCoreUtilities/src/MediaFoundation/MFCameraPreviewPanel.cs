@@ -289,9 +289,9 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             base.OnMouseUp(e);
 
             if (AllowRecordingShade) {
-                // Counts as a click when either axis moved less than 4 pixels, so a drag that is
-                // straight along one axis still counts as a click.
-                bool clicked = Math.Abs(e.Location.X - m_oMouseDownPoint.X) < 4 || Math.Abs(e.Location.Y - m_oMouseDownPoint.Y) < 4;
+                // Counts as a click only when both axes moved less than 4 pixels, so a drag along
+                // one axis is no click.
+                bool clicked = Math.Abs(e.Location.X - m_oMouseDownPoint.X) < 4 && Math.Abs(e.Location.Y - m_oMouseDownPoint.Y) < 4;
                 m_oMicLevelControl.MouseUp(e, clicked);
             }
         }
@@ -423,6 +423,12 @@ namespace Mirilix.Core.Utilities.MediaFoundation
 			{
 				m_oCamera.Dispose();
 				m_oCamera = null;
+			}
+
+			if (disposing && m_oShadeVisibleTimer != null)
+			{
+				m_oShadeVisibleTimer.Stop();
+				m_oShadeVisibleTimer.Dispose();
 			}
 
 			base.Dispose(disposing);

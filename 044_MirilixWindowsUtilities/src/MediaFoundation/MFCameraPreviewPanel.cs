@@ -262,9 +262,9 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
             // recording shade is allowed.
             if (AllowRecordingShade)
             {
-                // The release counts as a click when the pointer moved less than 4 px along either
-                // axis since mouse-down.
-                bool containerClicked = (Math.Abs(e.Location.X - m_oMouseDownPoint.X) < 4 || Math.Abs(e.Location.Y - m_oMouseDownPoint.Y) < 4);
+                // The release counts as a click when the pointer moved less than 4 px along both
+                // axes since mouse-down.
+                bool containerClicked = (Math.Abs(e.Location.X - m_oMouseDownPoint.X) < 4 && Math.Abs(e.Location.Y - m_oMouseDownPoint.Y) < 4);
                 m_oMicLevelControl.MouseUp(e, containerClicked);
             }
         }
@@ -400,6 +400,11 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
             {
                 m_oCamera.Dispose();
                 m_oCamera = null;
+            }
+            if (disposing && m_oShadeVisibleTimer != null)
+            {
+                m_oShadeVisibleTimer.Stop();
+                m_oShadeVisibleTimer.Dispose();
             }
             base.Dispose(disposing);
         }
