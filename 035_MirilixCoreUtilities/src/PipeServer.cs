@@ -100,8 +100,19 @@ namespace Mirilix.Core.Utilities
         {
             NamedPipeServerStream oServer = pRes.AsyncState as NamedPipeServerStream;
 
-            // Completes the wait; if the pipe was closed first this throws on the pool thread.
-            oServer.EndWaitForConnection(pRes);
+            // Completes the wait; a pipe closed by Close ends here without a new listener.
+            try
+            {
+                oServer.EndWaitForConnection(pRes);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
 
             PipeUtil.PipeReadObj oReadObj = new PipeUtil.PipeReadObj(oServer);
             oServer.BeginRead(oReadObj.Buffer, 0, oReadObj.Buffer.Length, OnRead, oReadObj);
@@ -115,7 +126,15 @@ namespace Mirilix.Core.Utilities
         {
             PipeUtil.PipeReadObj oReadObj = pRes.AsyncState as PipeUtil.PipeReadObj;
 
-            int iRead = oReadObj.Pipe.EndRead(pRes);
+            int iRead;
+            try
+            {
+                iRead = oReadObj.Pipe.EndRead(pRes);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
             // A zero-byte read means the peer closed its end.
             if (iRead > 0)
             {
@@ -132,7 +151,10 @@ namespace Mirilix.Core.Utilities
                     {
                         // CONNECT carries the peer's ID; from now on Send to that ID writes back
                         // on this pipe.
-                        this.m_oPipeServerIDMap[oReadObj.ID] = oReadObj.Pipe as NamedPipeServerStream;
+                        lock (this.m_oPipeServerIDMap)
+                        {
+                            this.m_oPipeServerIDMap[oReadObj.ID] = oReadObj.Pipe as NamedPipeServerStream;
+                        }
                     }
 
                     oReadObj.Pipe.BeginRead(oReadObj.Buffer, 0, oReadObj.Buffer.Length, OnRead, oReadObj);
@@ -201,8 +223,8 @@ namespace Mirilix.Core.Utilities
         }
 
         /// <summary>
-        /// Tells every outgoing peer END and then closes the client pipes; server pipes and the ID
-        /// map are left untouched.
+        /// Tells every outgoing peer END and then closes the client pipes, then closes the server
+        /// pipes and empties the ID map.
         /// </summary>
         public void Close()
         {
@@ -233,6 +255,29 @@ namespace Mirilix.Core.Utilities
                 try
                 {
                     oStream.Close();
+                }
+                catch { }
+            }
+
+            List<NamedPipeServerStream> oServers;
+
+            lock (this.m_oPipeServers)
+            {
+                oServers = new List<NamedPipeServerStream>(this.m_oPipeServers);
+                this.m_oPipeServers.Clear();
+            }
+
+            lock (this.m_oPipeServerIDMap)
+            {
+                oServers.AddRange(this.m_oPipeServerIDMap.Values);
+                this.m_oPipeServerIDMap.Clear();
+            }
+
+            foreach (NamedPipeServerStream oServer in oServers)
+            {
+                try
+                {
+                    oServer.Close();
                 }
                 catch { }
             }
