@@ -5,8 +5,8 @@ namespace Mirilix.Core.Utilities.Plugin
 	public class Utilities
 	{
         /// <summary>
-        /// Stays null if creating the "en-US" culture fails, and then doubles format with the
-        /// current culture.
+        /// Stays null if creating the "en-US" culture fails, and then doubles, floats and decimals
+        /// format with the current culture.
         /// </summary>
         public static System.Globalization.NumberFormatInfo NFI;
 
@@ -23,8 +23,8 @@ namespace Mirilix.Core.Utilities.Plugin
         }
 
         /// <summary>
-        /// Formats values as text: null gives "", booleans give "1" or "0", doubles use en-US
-        /// number format so the decimal point is always ".".
+        /// Formats values as text: null gives "", booleans give "1" or "0", doubles, floats and
+        /// decimals use en-US number format so the decimal point is always ".".
         /// </summary>
         public static string GetString(object value)
         {
@@ -37,6 +37,14 @@ namespace Mirilix.Core.Utilities.Plugin
             if(value.GetType() == typeof(double))
             {
                 return ((double)value).ToString(NFI);
+            }
+            if(value.GetType() == typeof(float))
+            {
+                return ((float)value).ToString(NFI);
+            }
+            if(value.GetType() == typeof(decimal))
+            {
+                return ((decimal)value).ToString(NFI);
             }
             return value.ToString();
         }

@@ -6,8 +6,8 @@ namespace Mirilix.Windows.Utilities.Plugin
 	public class Utilities
 	{
         /// <summary>
-        /// Stays null if the en-US culture cannot be created. double values then format with the
-        /// current culture.
+        /// Stays null if the en-US culture cannot be created. double, float and decimal values
+        /// then format with the current culture.
         /// </summary>
         public static NumberFormatInfo NFI;
         static Utilities()
@@ -26,10 +26,14 @@ namespace Mirilix.Windows.Utilities.Plugin
 
 			if (value.GetType() == typeof(bool))
 				return ((bool)value) ? "1" : "0";
-			// Only an exact double is formatted with NFI. float and decimal fall through to
-			// ToString and use the current culture.
+			// An exact double, float or decimal is formatted with NFI; other types fall through
+			// to ToString and use the current culture.
 			if (value.GetType() == typeof(double))
 				return ((double)value).ToString(NFI);
+			if (value.GetType() == typeof(float))
+				return ((float)value).ToString(NFI);
+			if (value.GetType() == typeof(decimal))
+				return ((decimal)value).ToString(NFI);
 
 			return value.ToString();
 		}

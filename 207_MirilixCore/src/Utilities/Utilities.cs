@@ -10,7 +10,7 @@ namespace Mirilix.Core.Utilities
 
 		/// <summary>
 		/// en-US formatting keeps '.' as the decimal separator whatever the user's locale. If
-		/// creation fails, NFI stays null and double formatting falls back to the current culture.
+		/// creation fails, NFI stays null and number formatting falls back to the current culture.
 		/// </summary>
 		static Utilities()
 		{
@@ -29,7 +29,7 @@ namespace Mirilix.Core.Utilities
 			if (value == null)
 				return "";
 
-			// Only exact bool and double get special handling; float, decimal and other types go
+			// Only exact bool, double, float and decimal get special handling; other types go
 			// through ToString() with the current culture. Booleans become "1" or "0".
 			if (value.GetType() == typeof(bool))
 			{
@@ -41,6 +41,14 @@ namespace Mirilix.Core.Utilities
 			else if (value.GetType() == typeof(double))
 			{
 				return ((double)value).ToString(NFI);
+			}
+			else if (value.GetType() == typeof(float))
+			{
+				return ((float)value).ToString(NFI);
+			}
+			else if (value.GetType() == typeof(decimal))
+			{
+				return ((decimal)value).ToString(NFI);
 			}
 			return value.ToString();
 		}
