@@ -544,7 +544,7 @@ namespace Mirilix.Script
         // drawn.
         Int32 iFooterY = (Int32)( e.MarginBounds.Bottom * fDpiScaleY + ( fFontSize * 3 ) );
         Rectangle oFooterRect = new Rectangle( iFooterX , iFooterY , (Int32)( e.PageBounds.Width * fDpiScaleX ) , (Int32)( fFontSize * 3 ) );
-        TextRenderer.DrawText( e.Graphics , Resources.StrPage + " " + m_iPrintPage.ToString() , oRegularFont , oFooterRect , oColor , fFlags );
+        TextRenderer.DrawText( e.Graphics , Resources.StrPage + " " + m_iPrintPage.ToString() , oRegularFont , oFooterRect , Color.FromArgb( 0 , 0 , 0 ) , fFlags );
       }
       catch ( Exception oException )
       {
