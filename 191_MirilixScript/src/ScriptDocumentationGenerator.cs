@@ -90,10 +90,16 @@ namespace Mirilix.Script
             // generator never owns their lifetime.
             var oDocuments = new DradeZa.Documents(null);
             var oDoc = oDocuments.CreateNewDocument();
-            var oSDG = new ScriptDocumentationGenerator(pDocumentationType, oDocuments, oDoc);
-            oSDG.Generate();
-            oDoc.SaveAs(pFileName);
-            oDocuments.Close(oDoc);
+            try
+            {
+                var oSDG = new ScriptDocumentationGenerator(pDocumentationType, oDocuments, oDoc);
+                oSDG.Generate();
+                oDoc.SaveAs(pFileName);
+            }
+            finally
+            {
+                oDocuments.Close(oDoc);
+            }
         }
 
         /// <summary>
