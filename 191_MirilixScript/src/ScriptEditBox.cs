@@ -923,7 +923,7 @@ namespace Mirilix.Script
 
             Char cStart = sText[iSelectionStart - 1];
 
-            while (iSelectionStart > 0 && (Char.IsWhiteSpace(cStart) == false || pAllowWhiteSpace && cStart != '(' && cStart != ')' && cStart != ',' && cStart != '\n'))
+            while (iSelectionStart > 0 && (pAllowWhiteSpace ? (cStart != '(' && cStart != ')' && cStart != ',' && cStart != '\n') : Char.IsWhiteSpace(cStart) == false))
             {
                 iSelectionStart--;
 
@@ -1093,7 +1093,10 @@ namespace Mirilix.Script
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             if (SelectionLength > 0)
+            {
+                base.OnKeyPress(e);
                 return;
+            }
 
             CommandContextEnum oContext = CurrentContext(e.KeyChar);
 
