@@ -502,7 +502,7 @@ namespace Mirilix.Script
                     pMessage = $"{Properties.Resources.StrScriptFailed} : {e.Message}";
                 }
                 // A parse or run exception gives ERROR_EXCEPTION here, while ExecuteScript reports
-                // an exception as ERROR_PARSE_FAILED.
+                // an exception outside a command run as ERROR_PARSE_FAILED.
                 return ScriptParser.ERROR_EXCEPTION;
             }
         }
@@ -542,6 +542,10 @@ namespace Mirilix.Script
                             result.ErrorMessage = $"{Properties.Resources.StrFailed} Ln {result.ErrorLine} : {oCmd}";
                         }
                     }
+                    catch (System.Exception e)
+                    {
+                        result = new ScriptResult { Error = ScriptParser.ERROR_EXCEPTION, ErrorLine = -1, ErrorMessage = $"{Properties.Resources.StrScriptFailed} : {e.Message}" };
+                    }
                     finally
                     {
                         this.CloseAll();
@@ -556,8 +560,7 @@ namespace Mirilix.Script
             }
             catch (System.Exception e)
             {
-                // Any exception, including one from a command while it runs, is reported as a
-                // parse failure.
+                // Any exception outside the command run is reported as a parse failure.
                 result = new ScriptResult { Error = ScriptParser.ERROR_PARSE_FAILED, ErrorLine = -1, ErrorMessage = $"{Properties.Resources.StrScriptFailed} : {e.Message}" };
             }
             return result;

@@ -125,7 +125,7 @@ namespace Mirilix.Tests.Script
 
             // A command that rejects its values while running ends the run there; the documents are closed unsaved.
             result = engine.ExecuteScript("Open(\"" + sample + "\")\r\nPageRotate(45)\r\nSave(\"" + output + "\")");
-            Assert.Equal(-1, result.Error);
+            Assert.Equal(-3, result.Error);
             Assert.Equal("The script failed : Invalid Page Rotate Angle", result.ErrorMessage);
             Assert.Null(engine.ActiveDocumentOrNull);
             Assert.False(File.Exists(output));
