@@ -99,9 +99,9 @@ internal interface IValueCollection
 	[MethodImpl(MethodImplOptions.PreserveSig)]
 	int Add(IntPtr pValue);
 	[MethodImpl(MethodImplOptions.PreserveSig)]
-	int GetType(out Guid pType);
+	int GetType(out ushort pType);
 	[MethodImpl(MethodImplOptions.PreserveSig)]
-	int ChangeType(Guid pType);
+	int ChangeType(ushort pType);
 	[MethodImpl(MethodImplOptions.PreserveSig)]
 	int Clear();
 	[MethodImpl(MethodImplOptions.PreserveSig)]
