@@ -496,8 +496,7 @@ namespace Mirilix.Windows.Utilities
 
         /// <summary>
         /// Reverses GetLocalizedKeyword by comparing with the current resource strings. The result
-        /// depends on the active UI culture. The Layout and View "All ..." forms have no reverse
-        /// case here and are returned unchanged.
+        /// depends on the active UI culture.
         /// </summary>
         public static String GetUnlocalizedKeyword(String pLocalizedKeyWord)
         {
@@ -560,6 +559,22 @@ namespace Mirilix.Windows.Utilities
             else if (pLocalizedKeyWord == Resources.StrCurrentAsterisks)
             {
                 return CURRENT_SHEET;
+            }
+            else if (pLocalizedKeyWord == Resources.StrAllLayouts)
+            {
+                return ALL_LAYOUTS;
+            }
+            else if (pLocalizedKeyWord == Resources.StrAllLayoutsByName)
+            {
+                return ALL_LAYOUTS_BY_NAME;
+            }
+            else if (pLocalizedKeyWord == Resources.StrAllViews)
+            {
+                return ALL_VIEWS;
+            }
+            else if (pLocalizedKeyWord == Resources.StrAllViewsByName)
+            {
+                return ALL_VIEWS_BY_NAME;
             }
             else if (pLocalizedKeyWord == Resources.StrAllPages)
             {

@@ -603,6 +603,22 @@ namespace Mirilix.Utilities
         {
           return CURRENT_SHEET;
         }
+        if (pLocalizedKeyWord == Mirilix.Utilities.Properties.Resources.LocalizingAllLayouts)
+        {
+          return ALL_LAYOUTS;
+        }
+        if (pLocalizedKeyWord == Mirilix.Utilities.Properties.Resources.LocalizingAllLayoutsByName)
+        {
+          return ALL_LAYOUTS_BY_NAME;
+        }
+        if (pLocalizedKeyWord == Mirilix.Utilities.Properties.Resources.LocalizingAllViews)
+        {
+          return ALL_VIEWS;
+        }
+        if (pLocalizedKeyWord == Mirilix.Utilities.Properties.Resources.LocalizingAllViewsByName)
+        {
+          return ALL_VIEWS_BY_NAME;
+        }
         if (pLocalizedKeyWord == Mirilix.Utilities.Properties.Resources.LocalizingAll)
         {
           return MyRevuConstants.ALL;
