@@ -233,9 +233,9 @@ namespace Mirilix.Windows.Utilities.SensorAPI
     /// This GetType also hides object.GetType.
     /// </summary>
     [PreserveSig]
-    int GetType(out System.Guid pType);
+    int GetType(out ushort pType);
     [PreserveSig]
-    int ChangeType(System.Guid pType);
+    int ChangeType(ushort pType);
     [PreserveSig]
     int Clear();
     [PreserveSig]
