@@ -486,10 +486,9 @@ namespace Mirilix.Script
 				//---Footer
 				flags = TextFormatFlags.HorizontalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform;
 				// The page number band is three font heights tall and is placed one band-height
-				// below the bottom margin. It uses whatever colour is current at the end of the
-				// loop, which is the quoted-text colour if a quote was left open.
+				// below the bottom margin. It is drawn in black, even if a quote was left open.
 				rect1 = new Rectangle(0, (int)(pEventArgs.MarginBounds.Bottom * scaleY + fontSize * 3), (int)(pEventArgs.PageBounds.Width * scaleX), (int)(fontSize * 3));
-				TextRenderer.DrawText(pEventArgs.Graphics, Resources.StrPage + " " + _printIndex.ToString(), printFont, rect1, Color, flags);
+				TextRenderer.DrawText(pEventArgs.Graphics, Resources.StrPage + " " + _printIndex.ToString(), printFont, rect1, System.Drawing.Color.FromArgb(0, 0, 0), flags);
 			}
 			catch (Exception ex)
 			{

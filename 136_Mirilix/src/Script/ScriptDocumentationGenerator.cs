@@ -202,13 +202,18 @@ namespace Mirilix.Script
          Documents docs = new Documents();
          Document doc = docs.CreateNewDocument();
 
-         ScriptDocumentationGenerator worker = new ScriptDocumentationGenerator(pDocumentationType, docs, doc);
+         try
+         {
+            ScriptDocumentationGenerator worker = new ScriptDocumentationGenerator(pDocumentationType, docs, doc);
 
-         worker.DoWork();
+            worker.DoWork();
 
-         doc.SaveAs(pFileName, Document.SaveTypeEnum.None, -1);
-
-         docs.Close(doc, false);
+            doc.SaveAs(pFileName, Document.SaveTypeEnum.None, -1);
+         }
+         finally
+         {
+            docs.Close(doc, false);
+         }
       }
 
       /// <summary>

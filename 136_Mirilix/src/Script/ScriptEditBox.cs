@@ -1000,6 +1000,7 @@ namespace Mirilix.Script
             if (this.SelectionLength > 0 )
             {
                 //deleting stuff
+                base.OnKeyPress(e);
                 return;
             }
 

@@ -142,11 +142,17 @@ namespace Mirilix.Script
       Documents lDocuments = new Documents();
       Document lDoc = lDocuments.CreateNewDocument();
 
-      ScriptDocumentationGenerator lGenerator = new ScriptDocumentationGenerator(pDocumentationType, lDocuments, lDoc);
-      lGenerator.Build();
+      try
+      {
+        ScriptDocumentationGenerator lGenerator = new ScriptDocumentationGenerator(pDocumentationType, lDocuments, lDoc);
+        lGenerator.Build();
 
-      lDoc.SaveAs(pFileName, Document.SaveTypeEnum.Publish, -1);
-      lDocuments.Close(lDoc, false);
+        lDoc.SaveAs(pFileName, Document.SaveTypeEnum.Publish, -1);
+      }
+      finally
+      {
+        lDocuments.Close(lDoc, false);
+      }
     }
 
     private ScriptDocumentationGenerator(ScriptDocumentationType pDocumentationType, Documents pDocuments, Document pDoc)
