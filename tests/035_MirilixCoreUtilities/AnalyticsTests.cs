@@ -127,6 +127,23 @@ namespace Mirilix.Tests.CoreAnalytics
             Assert.EndsWith("\"}", line);
         }
 
+        // The event written after a cut one starts a line of its own.
+        [Fact]
+        public void TheEventAfterATruncatedOneIsOnItsOwnLine()
+        {
+            NewAnalytics(out var writer);
+            Assert.True(writer.CreateLog());
+            Assert.True(writer.WriteEvent(DateTime.UtcNow, new[] { new KeyValuePair<string, string>("evName", new string('a', 20000)) }));
+            Assert.True(writer.WriteEvent(DateTime.UtcNow, new[] { new KeyValuePair<string, string>("evName", "Created") }));
+            writer.CloseLog();
+
+            string[] lines = LogLines();
+            Assert.Equal(2, lines.Length);
+            Assert.Equal(AnalyticsWriter.MAX_CHAR_PER_EVENT, lines[0].Length);
+            Assert.StartsWith("{\"time\":", lines[1]);
+            Assert.Contains("evName=Created", lines[1]);
+        }
+
         private sealed class RecordingUploader : IAnalyticsUploader
         {
             public readonly List<string> ActiveLogs = new List<string>();

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.PathResolvers;
 using Mirilix.Utilities;
@@ -46,6 +48,17 @@ namespace Mirilix.Tests.CoreUtilities
             Assert.Null(JSONObject.ParseJSON("[1]"));
         }
 
+        // An answer with an empty object and a string holding an escaped backslash before "u" is
+        // read as sent.
+        [Fact]
+        public void JsonEmptyObjectsAndEscapedBackslashesAreReadAsSent()
+        {
+            var response = JSONObject.ParseJSON("{\"a\": {}, \"b\": \"x\\\\u0041\"}");
+
+            Assert.Empty((JSONObject)response["a"]);
+            Assert.Equal("x\\u0041", ((JSONString)response["b"]).Value);
+        }
+
         // Links in documents: URL text is encoded for requests and decoded for display and paths.
         [Fact]
         public void WebUtilEncodesDecodesAndRecognisesAddresses()
@@ -59,6 +72,15 @@ namespace Mirilix.Tests.CoreUtilities
             Assert.False(WebUtil.IsUrl("ftp://example.com"));
             Assert.True(WebUtil.IsEmail("someone@example.com"));
             Assert.False(WebUtil.IsEmail("someone@"));
+        }
+
+        // A character outside the basic plane, such as an emoji, is sent as one four-byte UTF-8
+        // sequence and read back as the same character.
+        [Fact]
+        public void WebUtilEncodesAndDecodesCharactersBeyondTheBasicPlane()
+        {
+            Assert.Equal("a%F0%9F%98%80", WebUtil.BBUrlEncode("a\U0001F600"));
+            Assert.Equal("a\U0001F600", WebUtil.BBUrlDecode("a%F0%9F%98%80"));
         }
 
         // A hyperlink from one document to another is stored relative to the source, and read
@@ -91,6 +113,22 @@ namespace Mirilix.Tests.CoreUtilities
             Assert.Equal("efghij", Encoding.ASCII.GetString(output));
             Assert.False(buffer.WaitForUsed(3, 0));
             Assert.True(buffer.WaitForUsed(2, 0));
+        }
+
+        // The display client reads the stream before the studio has sent anything; the read waits
+        // for the bytes instead of reporting the end of the stream.
+        [Fact]
+        public void CircularByteBufferStreamWaitsForDataWhenEmpty()
+        {
+            var buffer = new CircularByteBuffer(8);
+            var output = new byte[2];
+            var reader = Task.Run(() => buffer.Stream.Read(output, 0, 2));
+            Thread.Sleep(200);
+
+            buffer.Enqueue(Encoding.ASCII.GetBytes("ab"), 0, 2);
+            Assert.True(reader.Wait(5000));
+            Assert.Equal(2, reader.Result);
+            Assert.Equal("ab", Encoding.ASCII.GetString(output));
         }
 
         // Before saving, the program asks whether a path can be written.

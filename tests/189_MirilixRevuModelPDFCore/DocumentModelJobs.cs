@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using DradeZa;
+using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
@@ -77,6 +80,44 @@ namespace Mirilix.Tests.RevuModelPDFCore
 
             Assert.Equal(new[] { AnnotationTypeEnum.Arrow, AnnotationTypeEnum.Dimension, AnnotationTypeEnum.Cloud, AnnotationTypeEnum.Polygon },
                 models.Find(doc).Pages[0].Annotations.Select(a => a.AnnotationType).ToArray());
+        }
+
+        // A page inserted after the first one: markups then added to it show up in the document's
+        // markup list, after those of the earlier page.
+        [Fact]
+        public void MarkupsAddedToAnInsertedPageAreListedDocumentWide()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "one-page.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R] >>",
+                "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /C [0 0 1] >>",
+            });
+            string inserted = SamplePdf.Write(Path.Combine(m_sDir, "inserted.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+            });
+            var documents = new Documents();
+            var models = new PDFDocumentsCollection(documents);
+            Document doc = documents.Open(path, true, out Documents.DocumentOpenResultEnu result);
+            doc.Pages[0].Annotations.Load(false);
+            IDocumentModel model = models.Find(doc);
+            var changes = new List<Tuple<object, NotifyCollectionChangedEventArgs>>();
+            model.DocumentAnnotations.CollectionChanged += (sender, e) => changes.Add(Tuple.Create(sender, e));
+
+            Assert.True(doc.Pages.Insert(1, documents.Open(inserted, true, out result), false, false, false, false, false));
+            Assert.Equal(2, model.Pages.Count);
+            doc.Pages[1].Annotations.Add(AnnotationTypeEnu.Circle, "<< /Subtype /Circle /Rect [20 20 60 60] /C [1 0 0] >>");
+
+            var added = changes.Last();
+            Assert.Same(model.DocumentAnnotations, added.Item1);
+            Assert.Equal(NotifyCollectionChangedAction.Add, added.Item2.Action);
+            Assert.Equal(1, added.Item2.NewStartingIndex);
+            Assert.Equal(new[] { AnnotationTypeEnum.Rectangle, AnnotationTypeEnum.Circle },
+                model.DocumentAnnotations.Select(a => a.AnnotationType).ToArray());
         }
     }
 }

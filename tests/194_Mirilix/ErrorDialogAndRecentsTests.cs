@@ -57,5 +57,20 @@ namespace Mirilix.Tests.Part194
             Assert.Equal(cleaned, next.TimeOfLastCleaning);
             Assert.NotEqual(default(DateTime), cleaned);
         }
+
+        // A refresh picks up files that another session added since the list was last read.
+        [Fact]
+        public void RefreshShowsFilesAddedByAnotherSession()
+        {
+            var db = new RecentFilesDb(_dir, true);
+            db.AddNewRecentFile(@"C:\plans", "a.pdf", "");
+            Assert.Single(db.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.ByDate));
+
+            new RecentFilesDb(_dir, false).AddNewRecentFile(@"C:\plans", "b.pdf", "");
+            db.Refresh();
+
+            var files = db.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.ByDate);
+            Assert.Equal(new[] { "a.pdf", "b.pdf" }, files.Select(f => f.sFileName).OrderBy(n => n));
+        }
     }
 }

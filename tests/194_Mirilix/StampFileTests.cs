@@ -1,8 +1,10 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using Mirilix.Utilities.Stamp;
 using Xunit;
 
@@ -87,6 +89,27 @@ namespace Mirilix.Tests.Part194
             TSAnnotation read = TSAnnotation.LoadFromFile(m_sFile);
             Assert.NotNull(read);
             Assert.Single(read.TSObjects.OfType<TSRectangle>());
+        }
+
+        // A path drawn with fractional coordinates on a machine whose culture writes decimal commas
+        // keeps its start point and points.
+        [Fact]
+        public void KeepsFractionalPathPointsUnderACommaDecimalCulture()
+        {
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                TSLinePath path = new TSLinePath(0, 1, 0, 0, Color.Blue, 1.5f, 2.5f);
+                path.AddPoint(30.5f, 40.25f);
+
+                Assert.Equal(new PointF(1.5f, 2.5f), path.StartPoint);
+                Assert.Equal(new[] { new PointF(30.5f, 40.25f) }, path.GetPoints());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
         }
     }
 }

@@ -132,5 +132,25 @@ namespace Mirilix.Tests.Utilities
                 Assert.False(string.IsNullOrEmpty(ex.Message));
             }
         }
+
+        // With the active column sortable, each group's rows are sorted by it; rows that share the
+        // group's caption all stay in the group.
+        [Fact]
+        public void AutoGroupsSortedByTheActiveColumnKeepEveryRow()
+        {
+            using (ClickedView view = View())
+            {
+                view.ActiveColumnIndex = 1;
+                view.AddSortableColumn(view.TLColumns[1]);
+                TLNode a = Row("A-101.pdf", "sheet");
+                TLNode b = Row("A-102.pdf", "sheet");
+                view.AddAutoNode(a);
+                view.AddAutoNode(b);
+                view.Rebuild(false);
+
+                TLTree sheets = view.Nodes.Cast<TLTree>().Single();
+                Assert.Equal(new[] { a, b }, sheets.Children.OrderBy(n => n.GetSubItem(0).ToString()).ToArray());
+            }
+        }
     }
 }
