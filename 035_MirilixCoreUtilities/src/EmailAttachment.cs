@@ -256,19 +256,19 @@ namespace Mirilix.Core.Utilities
       sPars.Append(pWindowHandle.ToInt64());
       sPars.Append(' ');
       string outFile = System.IO.Path.GetTempFileName();
+      sPars.Append('\"');
+      sPars.Append(outFile);
+      sPars.Append('\"');
+      if (!string.IsNullOrEmpty(pExchangeDomain))
+      {
+        sPars.Append(' ');
+        sPars.Append('\"');
+        sPars.Append(pExchangeDomain.Replace("\"", string.Empty).TrimEnd('\\'));
+        sPars.Append('\"');
+      }
       Process d = null;
       try
       {
-        sPars.Append('\"');
-        sPars.Append(outFile);
-        sPars.Append('\"');
-        if (!string.IsNullOrEmpty(pExchangeDomain))
-        {
-          sPars.Append(' ');
-          sPars.Append('\"');
-          sPars.Append(pExchangeDomain.Replace("\"", string.Empty).TrimEnd('\\'));
-          sPars.Append('\"');
-        }
         ProcessStartInfo proc= new ProcessStartInfo(launch32,sPars.ToString());
         proc.UseShellExecute = false;
       

@@ -407,8 +407,8 @@ namespace Mirilix.Windows.Utilities
                 // We need more explicit results, so we will include the first condition like follows:
                 const int driveLetterPos = 1;
                 const int slashPos = 2;
-                // A rooted path like "C:foo" (drive with no backslash) is drive-relative, so it
-                // counts as relative. "C:" alone, "C:\x" and "\x" count as absolute.
+                // A rooted path like "C:foo" (drive with no backslash or slash) is drive-relative,
+                // so it counts as relative. "C:" alone, "C:\x", "C:/x" and "\x" count as absolute.
                 if (pFileName.Length > slashPos)
                 {
                     if (pFileName[driveLetterPos] == ':')

@@ -145,8 +145,8 @@ namespace Mirilix.Windows.Utilities.Server
         }
 
         /// <summary>
-        /// This is a read-only view of the buffer. Read never blocks and returns only the bytes
-        /// present, possibly 0, which stream consumers usually treat as end of stream.
+        /// This is a read-only view of the buffer. Read waits until a byte arrives and returns only
+        /// the bytes present.
         /// </summary>
         private class CircularByteBufferStream : Stream
         {

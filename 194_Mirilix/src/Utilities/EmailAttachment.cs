@@ -160,21 +160,21 @@ namespace Mirilix.Utilities
 
             // GetTempFileName creates an empty file, so the path exists before the helper starts.
             string filename = Path.GetTempFileName();
-            Process proc = null;
-            try
-            {
-                args.Append('\"');
-                args.Append(filename);
-                args.Append('\"');
+            args.Append('\"');
+            args.Append(filename);
+            args.Append('\"');
 
-                if (!string.IsNullOrEmpty(pExchangeDomain))
-                {
-                    args.Append(' ');
-                    args.Append(pExchangeDomain);
-                }
+            if (!string.IsNullOrEmpty(pExchangeDomain))
+            {
+                args.Append(' ');
+                args.Append(pExchangeDomain);
+            }
                 
 
 
+            Process proc = null;
+            try
+            {
                 ProcessStartInfo startInfo = new ProcessStartInfo(appPath, args.ToString());
                 startInfo.UseShellExecute = false;
 

@@ -421,7 +421,7 @@ namespace Mirilix.Utilities.GUI.Wizard
             this.m_oWizardCancelButton.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.m_oWizardCancelButton.BackColor = System.Drawing.SystemColors.Control;
-            this.m_oWizardCancelButton.DialogResult = System.Windows.Forms.DialogResult.None;
+            this.m_oWizardCancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.m_oWizardCancelButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.m_oWizardCancelButton.Location = new System.Drawing.Point(641, 11);
             this.m_oWizardCancelButton.Name = "m_oWizardCancelButton";
