@@ -135,6 +135,24 @@ namespace Mirilix.Tests.Utilities
 
         // With the active column sortable, each group's rows are sorted by it; rows that share the
         // group's caption all stay in the group.
+        // Cells with equal text in one row each take the read-only state of their own column.
+        [Fact]
+        public void EqualCellsTakeTheReadOnlyStateOfTheirOwnColumn()
+        {
+            using (var view = new ClickedView { Size = new Size(400, 300) })
+            {
+                view.AddColumn(new TLColumn("Name", 200, true, false));
+                view.AddColumn(new TLColumn("Kind", 100, true, true));
+                view.GroupStyle = TLView.GroupStyleEnum.Manual;
+                TLNode row = Row("x", "x");
+                view.AddManualNode(row);
+                view.Rebuild(false);
+
+                Assert.False(row.GetSubItem(0).ReadOnly);
+                Assert.True(row.GetSubItem(1).ReadOnly);
+            }
+        }
+
         [Fact]
         public void AutoGroupsSortedByTheActiveColumnKeepEveryRow()
         {

@@ -598,12 +598,10 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
         /// <returns></returns>
         internal int GetIndex(ATLSubItem pSubItem)
         {
-            // Matching is by hash code, not by reference. Two subitems with equal hash codes
-            // resolve to the first one.
-            int lHash = pSubItem.GetHashCode();
+            // Matching is by reference, so subitems with equal values each keep their own index.
             for (int lIndex = 0; lIndex < m_oItems.Count; lIndex++)
             {
-                if (m_oItems[lIndex].GetHashCode() == lHash)
+                if (ReferenceEquals(m_oItems[lIndex], pSubItem))
                 {
                     return lIndex;
                 }

@@ -394,12 +394,10 @@ namespace Mirilix.Utilities.GUI.TreeListView
 
         internal int IndexOfSubItem(ATLSubItem pSubItem)
         {
-            // Matches by GetHashCode, not by reference, so two sub-items that override hashing to
-            // return equal values are seen as the same item and the first one wins.
-            int hashCode = pSubItem.GetHashCode();
+            // Matches by reference, so sub-items with equal values each keep their own column.
             for (int i = 0; i < m_oItems.Count; i++)
             {
-                if (m_oItems[i].GetHashCode() == hashCode)
+                if (ReferenceEquals(m_oItems[i], pSubItem))
                 {
                     return i;
                 }
