@@ -105,6 +105,7 @@ namespace Mirilix.Script.Commands
 
             // 3rd and etc parameters could be directory and/or file names of PDF files to be merged.
             List<string> FilesToMerge = new List<string>();
+            HashSet<string> FullPathsToMerge = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             for (int i = 2; i < m_oParameters.Count; ++i)
             {
                 string path = m_oParameters[i];
@@ -115,10 +116,10 @@ namespace Mirilix.Script.Commands
                 if (Directory.Exists(path))
                 {
                     foreach (string f in Directory.GetFiles(path, "*.pdf", bSubFolders ? System.IO.SearchOption.AllDirectories : System.IO.SearchOption.TopDirectoryOnly))
-                        AddUnique(FilesToMerge, f);
+                        AddUnique(FilesToMerge, FullPathsToMerge, f);
                 }
                 else if (File.Exists(path))
-                    AddUnique(FilesToMerge, path);
+                    AddUnique(FilesToMerge, FullPathsToMerge, path);
                 else
                     throw new Exception("File or Directory does not exist: " + path);
             }
@@ -170,15 +171,10 @@ namespace Mirilix.Script.Commands
             return result;
         }
 
-        private static void AddUnique(List<string> pFiles, string pFile)
+        private static void AddUnique(List<string> pFiles, HashSet<string> pFullPaths, string pFile)
         {
-            string strFull = Path.GetFullPath(pFile);
-            foreach (string f in pFiles)
-            {
-                if (string.Equals(Path.GetFullPath(f), strFull, StringComparison.OrdinalIgnoreCase))
-                    return;
-            }
-            pFiles.Add(pFile);
+            if (pFullPaths.Add(Path.GetFullPath(pFile)))
+                pFiles.Add(pFile);
         }
 	}
 }

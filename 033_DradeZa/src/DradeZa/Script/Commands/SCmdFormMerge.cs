@@ -56,6 +56,7 @@ namespace DradeZa.Script.Commands
 
             bool l_bIncSubFolders = bool.Parse(m_oParameters[1]);
             List<string> l_oFilePaths = new List<string>();
+            HashSet<string> l_oFullPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
             // All inputs are resolved first. A path that does not exist throws before any document
             // is opened.
@@ -65,11 +66,11 @@ namespace DradeZa.Script.Commands
                 if (Directory.Exists(l_sPathP))
                 {
                     foreach (string l_sFile in Directory.GetFiles(l_sPathP, "*.pdf", l_bIncSubFolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
-                        AddUnique(l_oFilePaths, l_sFile);
+                        AddUnique(l_oFilePaths, l_oFullPaths, l_sFile);
                 }
                 else if (File.Exists(l_sPathP))
                 {
-                    AddUnique(l_oFilePaths, l_sPathP);
+                    AddUnique(l_oFilePaths, l_oFullPaths, l_sPathP);
                 }
                 else
                 {
@@ -123,15 +124,10 @@ namespace DradeZa.Script.Commands
             return l_bOK;
         }
 
-        private static void AddUnique(List<string> pFiles, string pFile)
+        private static void AddUnique(List<string> pFiles, HashSet<string> pFullPaths, string pFile)
         {
-            string l_sFull = Path.GetFullPath(pFile);
-            foreach (string l_sFile in pFiles)
-            {
-                if (string.Equals(Path.GetFullPath(l_sFile), l_sFull, StringComparison.OrdinalIgnoreCase))
-                    return;
-            }
-            pFiles.Add(pFile);
+            if (pFullPaths.Add(Path.GetFullPath(pFile)))
+                pFiles.Add(pFile);
         }
 
     }
