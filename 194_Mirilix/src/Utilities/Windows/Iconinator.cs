@@ -42,6 +42,9 @@ namespace Mirilix.Utilities.Windows
         ImageList _ImageListLarge;
         IconIndex _DefaultIconIndex;
         Hashtable _Icons;
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
         /// <summary>
         /// Shared instance created by InitializeIconinator; FolderListViewItem reads it directly,
         /// so it must be set before any item is built.
@@ -223,7 +226,7 @@ namespace Mirilix.Utilities.Windows
                 // "largeIcon".
                 UInt32 i = Mirilix.Core.Utilities.Interop.Shell32.ExtractIconEx(Environment.SystemDirectory+"\\shell32.dll",pID,smallIconPtr,largeIconPtr,1);
 
-                if(largeIconPtr[0] == System.IntPtr.Zero) throw new System.Exception();
+                if(largeIconPtr[0] == System.IntPtr.Zero) { if (smallIconPtr[0] != IntPtr.Zero) DestroyIcon(smallIconPtr[0]); throw new System.Exception(); }
                 smallIcon = Icon.FromHandle(largeIconPtr[0]);
 
                 _ImageListSmall.Images.Add(smallIcon);
@@ -238,9 +241,6 @@ namespace Mirilix.Utilities.Windows
                     largeIcon = Icon.FromHandle(smallIconPtr[0]);
                     _ImageListLarge.Images.Add(largeIcon);
                     index.LargeIcon = _ImageListLarge.Images.Count - 1;
-                    //add the IconIndex of the new icons to the hash table so the icon
-                    //at this index can be retrieved from any file of this type.
-                    _Icons.Add(cacheKey, index);
                     largeIcon.Dispose();
                 }
                 catch (Exception)
@@ -248,7 +248,12 @@ namespace Mirilix.Utilities.Windows
                     _ImageListLarge.Images.Add(smallIcon);
                     index.LargeIcon = _ImageListLarge.Images.Count - 1;
                 }
+                //add the IconIndex of the new icons to the hash table so the icon
+                //at this index can be retrieved from any file of this type.
+                _Icons.Add(cacheKey, index);
                 smallIcon.Dispose();
+                DestroyIcon(largeIconPtr[0]);
+                if (smallIconPtr[0] != IntPtr.Zero) DestroyIcon(smallIconPtr[0]);
                 return index;
             }
             catch (Exception)
@@ -369,6 +374,7 @@ namespace Mirilix.Utilities.Windows
 
                     _ImageListLarge.Images.Add(largeIcon);
                     index.LargeIcon = _ImageListLarge.Images.Count - 1;
+                    DestroyIcon(largeIcon.Handle);
                     largeIcon.Dispose();
                 }
                 catch (Exception)
@@ -381,6 +387,7 @@ namespace Mirilix.Utilities.Windows
 
                 //add the IconIndex of the new icons to the hash table so the icon
                 //at this index can be retrieved from any file of this type.
+                DestroyIcon(smallIcon.Handle);
                 smallIcon.Dispose();
                 
                 if (fileExt == ".lnk")
@@ -494,6 +501,7 @@ namespace Mirilix.Utilities.Windows
                     largeIcon = Icon.FromHandle(shfi.hIcon);
                     _ImageListLarge.Images.Add(largeIcon);
                     index.LargeIcon = _ImageListLarge.Images.Count - 1;
+                    DestroyIcon(largeIcon.Handle);
                     largeIcon.Dispose();
                 }
                 catch (Exception)
@@ -502,6 +510,7 @@ namespace Mirilix.Utilities.Windows
                     index.LargeIcon = _ImageListLarge.Images.Count - 1;
                 }
 
+                DestroyIcon(smallIcon.Handle);
                 smallIcon.Dispose();
                 
                 //add the IconIndex of the new icons to the hash table so the icon
@@ -532,7 +541,7 @@ namespace Mirilix.Utilities.Windows
         {
 
             // An empty extension with the folder flag resolves to the "FOLDER" cache entry; pOpen
-            // is not used.
+            // selects the open small icon.
             IconIndex folderIndex = this.GetIconIndex(true, "");
 
             if (pLargeIcon) //return open/closed folder icon
@@ -541,7 +550,7 @@ namespace Mirilix.Utilities.Windows
             }
             else
             {
-                return (_ImageListSmall.Images[folderIndex.SmallIcon]);
+                return (_ImageListSmall.Images[pOpen ? folderIndex.OpenSmallIcon : folderIndex.SmallIcon]);
             }
 
         }
