@@ -195,6 +195,8 @@ namespace Mirilix.Utilities.Windows
             }
             catch (Exception)
             {
+                if (_FileName == null) _FileName = "";
+                if (_FileType == null) _FileType = "";
             }
         }
 
@@ -390,12 +392,12 @@ namespace Mirilix.Utilities.Windows
                     case 3:
                         if (itemX.ModDate < itemY.ModDate)
                         {
-                            // Returns early, so date ordering ignores the inverted flag.
-                            return -1;
+                            // Date ordering honours the inverted flag like the other columns.
+                            returnVal = -1;
                         }
                         else if (itemX.ModDate > itemY.ModDate)
                         {
-                            return 1;
+                            returnVal = 1;
                         }
                         break;
                 }
