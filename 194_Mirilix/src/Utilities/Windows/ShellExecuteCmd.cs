@@ -76,7 +76,7 @@ namespace Mirilix.Utilities.Windows
             // A value of 0x0C also takes in SEE_MASK_INVOKEIDLIST, so verbs such as "properties"
             // work through the item's context menu.
             info.fMask = 0x0C; //SEE_MASK_INVOKEIDLIST
-            info.nShow = 0;
+            info.nShow = 1; //SW_SHOWNORMAL
             info.lpFile = pPath;
             info.lpDirectory = _WorkingFolder;
             info.lpParameters = pParams;
