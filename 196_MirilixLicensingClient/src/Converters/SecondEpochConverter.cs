@@ -11,9 +11,8 @@ namespace Mirilix.Licensing.Client.Converters
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            // Writes milliseconds followed by "000", which is not the seconds format that ReadJson
-            // expects.
-            writer.WriteRawValue((((DateTimeOffset)(DateTime)value - _epoch).TotalMilliseconds) + "000");
+            // Writes whole seconds since the epoch, the format that ReadJson expects.
+            writer.WriteValue((long)((DateTimeOffset)(DateTime)value - _epoch).TotalSeconds);
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
