@@ -35,13 +35,17 @@ namespace Mirilix.Licensing.Client.TokenProviders
         }
 
         /// <summary>
-        /// This constructor sets neither a base address nor a client id, so the relative token path
-        /// cannot resolve unless the handler deals with it.
+        /// This constructor takes the base address from the authority and sets no client id.
         /// </summary>
         public JwtTokenProvider(string authority, HttpMessageHandler handler)
         {
             _authority = authority;
             _client = new HttpClient(handler);
+            Uri authorityUri;
+            if (Uri.TryCreate(authority, UriKind.Absolute, out authorityUri))
+            {
+                _client.BaseAddress = SanitizeBaseAddress(authorityUri);
+            }
         }
 
         public async Task<JwtToken> GetJwtToken()
@@ -54,18 +58,20 @@ namespace Mirilix.Licensing.Client.TokenProviders
                 ClientID = _clientId
             }), Encoding.UTF8, "application/json");
 
-            var response = await _client.PostAsync("api/v1/token/acquiretoken", content).ConfigureAwait(false);
-            if (response.IsSuccessStatusCode)
+            using (var response = await _client.PostAsync("api/v1/token/acquiretoken", content).ConfigureAwait(false))
             {
-                result = JsonConvert.DeserializeObject<JwtToken>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
-            }
-            else
-            {
-                var content_read = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                // The status code and raw body go into the exception message to help diagnose
-                // failures on the token server.
-                var exceptionContents = $"Token Server response code: {(int)response.StatusCode}. Response Content: {content_read}";
-                throw new ProviderException(AuthErrorCode.AzureFailure, $"Token retrieval failed. {exceptionContents}", null);
+                if (response.IsSuccessStatusCode)
+                {
+                    result = JsonConvert.DeserializeObject<JwtToken>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+                }
+                else
+                {
+                    var content_read = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    // The status code and raw body go into the exception message to help diagnose
+                    // failures on the token server.
+                    var exceptionContents = $"Token Server response code: {(int)response.StatusCode}. Response Content: {content_read}";
+                    throw new ProviderException(AuthErrorCode.AzureFailure, $"Token retrieval failed. {exceptionContents}", null);
+                }
             }
             return result;
         }
