@@ -32,9 +32,8 @@ namespace Mirilix.Studio.SignalRProxy
         private SignalRClientProxyFactory m_oClientProxyFactory;
 
         /// <summary>
-        /// Receiving starts before the encoder and proxy factory are created, so a message arriving
-        /// early may find them null; a failure here is only logged, leaving the object partly
-        /// built.
+        /// Receiving starts only after the encoder and proxy factory are created; a failure here is
+        /// only logged, leaving the object partly built.
         /// </summary>
         public SignalRServer(IStudioQueue pQueue, string pUdpEncryptionKey)
         {
@@ -43,12 +42,12 @@ namespace Mirilix.Studio.SignalRProxy
                 UdpEncryptionKey = pUdpEncryptionKey;
 
                 m_oStudioQueue = pQueue;
-                m_oStudioQueue.BeginReceive(DEFAULT_SIGNALRSEND_QUEUE_NAME, OnQueueReceive);
 
                 m_oTransportEncoder = new SignalRTransportEncoder();
                 // Clients are reached through the global hub context, since this object lives
                 // outside any hub call.
                 m_oClientProxyFactory = new SignalRClientProxyFactory(GlobalHost.ConnectionManager.GetHubContext<StudioServerHub>());
+                m_oStudioQueue.BeginReceive(DEFAULT_SIGNALRSEND_QUEUE_NAME, OnQueueReceive);
             }
             catch (Exception e)
             {
@@ -80,7 +79,8 @@ namespace Mirilix.Studio.SignalRProxy
                 {
                     try
                     {
-                        signalRClient.Invoke(transport.Command, new object[] { transport.Data });
+                        signalRClient.Invoke(transport.Command, new object[] { transport.Data })
+                            .ContinueWith(t => DoError(t.Exception), TaskContinuationOptions.OnlyOnFaulted);
                     }
                     catch (Exception e1)
                     {
@@ -100,7 +100,8 @@ namespace Mirilix.Studio.SignalRProxy
                 {
                     IClientProxy signalRClient = m_oClientProxyFactory.GetClientProxy(pEndPoint as SignalREndPoint);
 
-                    signalRClient.Invoke(pCommand, new object[] { pData });
+                    signalRClient.Invoke(pCommand, new object[] { pData })
+                        .ContinueWith(t => DoError(t.Exception), TaskContinuationOptions.OnlyOnFaulted);
                     return;
                 }
 
