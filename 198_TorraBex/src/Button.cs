@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using Mirilix;
@@ -365,7 +366,7 @@ namespace TorraBex
                 {
                     var partDocument = (PartDocument)InventorApplication.ActiveDocument;
                     // Reading the material name has no effect on the export but can throw for a
-                    // part without a material, which ends the conversion silently.
+                    // part without a material, which ends the conversion with an error message.
                     var name = partDocument.ComponentDefinition.Material.Name;
 
                     foreach (SurfaceBody surfaceBody in partDocument.ComponentDefinition.SurfaceBodies)
@@ -381,6 +382,8 @@ namespace TorraBex
             }
             catch (Exception exception)
             {
+                PushbuttonPub.log.Err("Button.Convert", null, exception);
+                MessageBox.Show(exception.Message);
             }
         }
 
@@ -411,6 +414,10 @@ namespace TorraBex
         {
             foreach (ComponentOccurrence subOcc in pComponentOccurrence.SubOccurrences)
             {
+                if (subOcc.Suppressed || subOcc.Visible == false)
+                {
+                    continue;
+                }
                 if (subOcc.SubOccurrences.Count == 0)
                 {
                     GetComponentOccurrenceSurfaceBodies(subOcc, pSurfaceBodies);
@@ -586,11 +593,13 @@ namespace TorraBex
             camera.GetExtents(out width, out height);
 
             // Camera string layout: eye x,y,z | target x,y,z | up x,y,z | perspective flag | angle
-            // in degrees | view height. Numbers use the current culture's formatting.
-            var cameraString = (camera.Eye.X + "," + camera.Eye.Y + "," + camera.Eye.Z) + "|" +
-                               (camera.Target.X + "," + camera.Target.Y + "," + camera.Target.Z) + "|" +
-                               (camera.UpVector.X + "," + camera.UpVector.Y + "," + camera.UpVector.Z) + "|" +
-                               camera.Perspective + "|" + angle + "|" + height;
+            // in degrees | view height. Numbers use invariant culture formatting.
+            var cameraString = String.Format(CultureInfo.InvariantCulture,
+                                             "{0},{1},{2}|{3},{4},{5}|{6},{7},{8}|{9}|{10}|{11}",
+                                             camera.Eye.X, camera.Eye.Y, camera.Eye.Z,
+                                             camera.Target.X, camera.Target.Y, camera.Target.Z,
+                                             camera.UpVector.X, camera.UpVector.Y, camera.UpVector.Z,
+                                             camera.Perspective, angle, height);
 
             // White is the fallback colour for geometry without its own colour.
             m_o3DModel.m_defaultColor = new BBColor4(1.0f, 1.0f, 1.0f);
@@ -758,6 +767,7 @@ namespace TorraBex
             // times 2.54 gives cm. A 300 px image at 150 dpi gives 2.54 * 300 / 150 = 5.08, then
             // scaled by the render style's TextureScale.
             var width = 2.54 * bitmap.Width / (bitmap.HorizontalResolution);
+            bitmap.Dispose();
             width *= pRenderStyle.TextureScale;
 
             return width;

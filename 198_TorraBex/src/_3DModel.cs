@@ -14,6 +14,7 @@ using Mirilix.Core.NORTEVEX.U3D.Blocks;
 using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using Mirilix.Utilities.Brand;
 using Mirilix.Utilities;
 using DradeZa.Util._3D;
@@ -838,9 +839,9 @@ namespace TorraBex
 		{
 			string[] stringArray = pStrVector.Split(',');
 			BBVector3 vec = new BBVector3();
-			vec.X = Convert.ToDouble(stringArray[0]);
-			vec.Y = Convert.ToDouble(stringArray[1]);
-			vec.Z = Convert.ToDouble(stringArray[2]);
+			vec.X = Convert.ToDouble(stringArray[0], CultureInfo.InvariantCulture);
+			vec.Y = Convert.ToDouble(stringArray[1], CultureInfo.InvariantCulture);
+			vec.Z = Convert.ToDouble(stringArray[2], CultureInfo.InvariantCulture);
 
 			return vec;
 		}
@@ -880,14 +881,14 @@ namespace TorraBex
 			if (values[3] == "True")
 			{
 				newViewNode.Attributes = 0;
-				newViewNode.FieldOFView = (float)Convert.ToDouble(values[4]);
+				newViewNode.FieldOFView = (float)Convert.ToDouble(values[4], CultureInfo.InvariantCulture);
 			}
 			else
 			{
 				// Attributes is 0 for perspective and 3 for orthographic; only the matching field
 				// of view or height is set.
 				newViewNode.Attributes = 3;
-				newViewNode.OrthographicHeight = (float)Convert.ToDouble(values[5]);
+				newViewNode.OrthographicHeight = (float)Convert.ToDouble(values[5], CultureInfo.InvariantCulture);
 			}
 
 			U3DParentNode pNode = new U3DParentNode("");
