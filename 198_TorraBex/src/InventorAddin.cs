@@ -122,6 +122,7 @@ namespace TorraBex
 
     private UserInterfaceEvents m_userInterfaceEvents = null;
     private RibbonPanel m_partAddinsRibbonPanel = null;
+    private RibbonPanel m_assemblyAddinsRibbonPanel = null;
 
 		public AddInServer()
 		{
@@ -134,15 +135,18 @@ namespace TorraBex
       // Add to the Part Environments Add-Ins Panel
       Ribbon oPartRibbon = m_inventorApplication.UserInterfaceManager.Ribbons["Part"];
       BuildAddinUI(oPartRibbon);
+      RibbonPanel oPartPanel = m_partAddinsRibbonPanel;
 
       // Add to the Assembly Environments Add-Ins Panel
       Ribbon oAssemblyRibbon = m_inventorApplication.UserInterfaceManager.Ribbons["Assembly"];
       BuildAddinUI(oAssemblyRibbon);
+      m_assemblyAddinsRibbonPanel = m_partAddinsRibbonPanel;
+      m_partAddinsRibbonPanel = oPartPanel;
     }
 
     /// <summary>
-    /// This runs once per ribbon and reassigns m_partAddinsRibbonPanel each time, so after
-    /// CreateRibbonUI the field holds only the Assembly panel.
+    /// This runs once per ribbon and reassigns m_partAddinsRibbonPanel each time, so
+    /// CreateRibbonUI keeps each panel in its own field.
     /// </summary>
     private void BuildAddinUI(Inventor.Ribbon pRibbon)
     {
@@ -188,9 +192,11 @@ namespace TorraBex
         UserInterfaceEventsSink_OnResetEnvironmentsEventDelegate = null;
         m_userInterfaceEvents = null;
 
-        // Only the panel last stored in the field is deleted here.
+        // Both the Part and the Assembly panels are deleted here.
         if (m_partAddinsRibbonPanel != null)
           m_partAddinsRibbonPanel.Delete();
+        if (m_assemblyAddinsRibbonPanel != null)
+          m_assemblyAddinsRibbonPanel.Delete();
 
         System.Runtime.InteropServices.Marshal.ReleaseComObject(m_inventorApplication);
         m_inventorApplication = null;
