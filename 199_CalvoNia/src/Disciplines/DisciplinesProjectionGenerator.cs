@@ -33,6 +33,9 @@ namespace CalvoNia.Disciplines
                 .Where(w => w.Name == levelName)
                 .SingleOrDefault() as Level;
 
+            if (baseLevel == null)
+                return new List<string>();
+
             ElementLevelFilter levelFilter = new ElementLevelFilter(baseLevel.Id);
 
             IList<Element> elemsInBaseLevel = new FilteredElementCollector(document)
