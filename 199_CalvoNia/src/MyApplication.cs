@@ -119,6 +119,8 @@ namespace CalvoNia
             catch (Autodesk.Revit.Exceptions.InvalidOperationException ex)
             {
                 Logger.Instance.write("ERROR", ex.Message.ToString());
+                message = ex.Message;
+                return Result.Failed;
             }
             catch (UnauthorizedAccessException uae)
             {
