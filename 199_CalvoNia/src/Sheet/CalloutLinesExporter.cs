@@ -145,7 +145,7 @@ namespace CalvoNia.Sheet
 						}
 					}
 				}
-				bmp.Save(Utils.WelvoDorSystem.Instance.PluginOutputDir + "\\sheets\\" + sheetDrawingName + "-callouts_colored.jpeg");
+				bmp.Save(Utils.WelvoDorSystem.Instance.PluginOutputDir + "\\sheets\\" + sheetDrawingName + "-callouts_colored.jpeg", System.Drawing.Imaging.ImageFormat.Jpeg);
 			}
 		}
 
