@@ -80,6 +80,10 @@ namespace CalvoNia.Sheet.Connection
 
             // Find ID of the sheet's drawing view
             DrawingView drawingView = sheetDrawingViews.Find(dv => dv.DrawingName.Equals(viewName));
+            if (drawingView == null)
+            {
+                return null;
+            }
             // The drawing view is matched by exact name; the first match wins.
             string destDrawingName = drawingView.DrawingName;
 
