@@ -106,7 +106,7 @@ namespace CalvoNia.Sheet
                         graph.DrawLine(Pens.Blue, levelSymbol.EndPosition.X, levelSymbol.EndPosition.Y, levelSymbol.CenterPosition.X, levelSymbol.CenterPosition.Y);
                     }
                 }
-                bmp.Save(Utils.WelvoDorSystem.Instance.PluginOutputDir + "\\sheets\\" + sheetDrawingName + "-levels_colored.jpeg");
+                bmp.Save(Utils.WelvoDorSystem.Instance.PluginOutputDir + "\\sheets\\" + sheetDrawingName + "-levels_colored.jpeg", System.Drawing.Imaging.ImageFormat.Jpeg);
             }
         }
     }
