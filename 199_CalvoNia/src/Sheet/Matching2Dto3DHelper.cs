@@ -70,7 +70,11 @@ namespace CalvoNia.Sheet
             // sheet-to-model, then the projection matrix.
             projectionToSheetTransDataMat.Multiply(fromImageToSheetTransDataMat);
 
+            var projectionProductMat = projectionToSheetTransDataMat;
             projectionToSheetTransDataMat = projectionToSheetTransDataMat.Clone();
+            projectionProductMat.Dispose();
+            fromImageToSheetTransDataMat.Dispose();
+            fromSheetToModelWorldTransDataMat.Dispose();
 
 
 
@@ -89,10 +93,13 @@ namespace CalvoNia.Sheet
             {
                 // A singular chain, for example one with a zero scale in a factor, gives no pair;
                 // both values come back null.
+                projectionToSheetTransDataMat.Dispose();
                 return (null, null);
             }
             var backwardTransforMatrix = new List<float>() { (float)projectionToSheetTransDataMat.Elements[0], (float)projectionToSheetTransDataMat.Elements[1], (float)projectionToSheetTransDataMat.Elements[4], (float)projectionToSheetTransDataMat.Elements[2], (float)projectionToSheetTransDataMat.Elements[3], (float)projectionToSheetTransDataMat.Elements[5] };
 
+
+            projectionToSheetTransDataMat.Dispose();
 
             // Inverse first, forward second; swapping them at a call site swaps the directions.
             return (backwardTransforMatrix, forwardTransforMatrix);
@@ -206,11 +213,13 @@ namespace CalvoNia.Sheet
 
         public double[] FindTransformationFromSheetToModel(Document doc, ViewSheet sheet, View bimView)
         {
-            // Elements 0, 2, 4 and 5 are multiplied by 304.8 mm per foot, in place on the array
+            // All six elements are multiplied by 304.8 mm per foot, in place on the array
             // returned here.
             var transformFromSheetToModelInFeets = FindTransformationFromSheetToModelInFeets(doc, sheet, bimView);
             transformFromSheetToModelInFeets[0] = transformFromSheetToModelInFeets[0] * ScaleFactorFromFeetsToMm;
+            transformFromSheetToModelInFeets[1] = transformFromSheetToModelInFeets[1] * ScaleFactorFromFeetsToMm;
             transformFromSheetToModelInFeets[2] = transformFromSheetToModelInFeets[2] * ScaleFactorFromFeetsToMm;
+            transformFromSheetToModelInFeets[3] = transformFromSheetToModelInFeets[3] * ScaleFactorFromFeetsToMm;
             transformFromSheetToModelInFeets[4] = transformFromSheetToModelInFeets[4] * ScaleFactorFromFeetsToMm;
             transformFromSheetToModelInFeets[5] = transformFromSheetToModelInFeets[5] * ScaleFactorFromFeetsToMm;
 
