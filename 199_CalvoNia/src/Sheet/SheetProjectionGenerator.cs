@@ -214,10 +214,12 @@ namespace CalvoNia.Sheet
             var imageFileName = "Projection_Image_" + imageNameFilenameEscaped + ".png";
             var imagePath = outputPath + "/" + imageFileName;
             bmp.Save(imagePath, ImageFormat.Png);
+            bmp.Dispose();
 
             var shapeImageFileName = "Shape_Image_" + imageNameFilenameEscaped + ".png";
             var shapeImagePath = outputPath + "/" + shapeImageFileName;
             shapeImageBmp.Save(shapeImagePath, ImageFormat.Png);
+            shapeImageBmp.Dispose();
 
             return new SheetProjectionData(projectionSvgImageName, shapeImageFileName, imageFileName, modelToSvgTransform, snoortTransf.SvgViewBoxList);
         }
