@@ -53,6 +53,7 @@ namespace CalvoNia.Utils
         private Dictionary<string, BoundingBox3D> bimObjects3DBoundingBoxMap = new Dictionary<string, BoundingBox3D>();
         private List<DrawingView> drawingViews = new List<DrawingView>();
         private List<SheetDrawingConnection> connections = new List<SheetDrawingConnection>();
+        private bool uploadFailed;
 
         public ExportController(string project_Id, string project_Name, string model_Id, string model_Name, List<string> disciplines_, int dbAccess_Mode, List<Sheet.Sheet> sheets_, 
             UploadType upload_Type, string local_Directory, Authentication.AuthenticationUtil authentication_Util) 
@@ -100,46 +101,54 @@ namespace CalvoNia.Utils
 
             bool hasSheets = sheets.Any();
 
-            //SETUP
-            SetUp(projectId, projectName, modelId, modelName, disciplines, hasSheets, thereAreSheetsToBeConnected);  
-
-
-            //DATA GENERATION
-            if (GenereateExportData(projectId, sheets.Select(s => s.Id).ToList(), disciplines, dbAccessMode) == Result.Succeeded)
+            try
             {
-                exportDialog.SetUploadingDrawings2BIM();
+                //SETUP
+                SetUp(projectId, projectName, modelId, modelName, disciplines, hasSheets, thereAreSheetsToBeConnected);  
 
-                //EXPORT UPLOAD
-                switch (uploadType)
+
+                //DATA GENERATION
+                if (GenereateExportData(projectId, sheets.Select(s => s.Id).ToList(), disciplines, dbAccessMode) == Result.Succeeded)
                 {
-                    case UploadType.Standard:
-                        try
-                        {
-                            HandleStandardUpload(projectId, dbAccessMode, hasSheets);
-                        }
-                        catch (UnauthorizedAccessException)
-                        {
-                            MessageBox.Show("Your session has expired. Please, login again.");
-                            handleSessionExpiredOnUploadAttempt();
-                        }
-                        break;
-                    case UploadType.External:
-                        HandleExternalUpload();
-                        break;
-                    case UploadType.Local:
-                        SaveToLocalDirectory(localDirectory);
-                        break;
-                    default:
-                        // An unknown upload type throws before the finish notice and before
-                        // CleanUp.
-                        throw new ArgumentException("Invalid upload type.");
+                    exportDialog.SetUploadingDrawings2BIM();
+
+                    //EXPORT UPLOAD
+                    switch (uploadType)
+                    {
+                        case UploadType.Standard:
+                            try
+                            {
+                                HandleStandardUpload(projectId, dbAccessMode, hasSheets);
+                            }
+                            catch (UnauthorizedAccessException)
+                            {
+                                MessageBox.Show("Your session has expired. Please, login again.");
+                                handleSessionExpiredOnUploadAttempt();
+                            }
+                            break;
+                        case UploadType.External:
+                            HandleExternalUpload();
+                            break;
+                        case UploadType.Local:
+                            SaveToLocalDirectory(localDirectory);
+                            break;
+                        default:
+                            // An unknown upload type throws before the finish notice; CleanUp
+                            // still runs.
+                            throw new ArgumentException("Invalid upload type.");
+                    }
+
+                    if (!uploadFailed)
+                    {
+                        exportDialog.SetFinishUploadDrawings2BIM();
+                    }
                 }
-
-                exportDialog.SetFinishUploadDrawings2BIM();
             }
-
-            //CleanUp.
-            CleanUp();
+            finally
+            {
+                //CleanUp.
+                CleanUp();
+            }
         }
 
         /// <summary>
@@ -348,8 +357,7 @@ namespace CalvoNia.Utils
                 }
                 Logger.Instance.write("ERROR", "Fail to process Revit Data");
                 Logger.Instance.write("ERROR", e.Message.ToString());
-                // CleanUp runs here because the rethrow below skips the CleanUp at the end of
-                // ProcessBIMData.
+                // CleanUp runs here as well as at the end of ProcessBIMData.
                 this.CleanUp();
                 exportDialog.ShowErrorMessage("Export failed!");
                 throw;
@@ -682,13 +690,25 @@ namespace CalvoNia.Utils
                 Controls.Login loginForm = new Controls.Login(pluginConfig);
                 loginForm.ShowDialog();
 
-                Authentication.AuthenticationInfo authInfo = authenticationUtil.GetAuthInfo();
-                FileUploadUtil.Upload(url, additionalPayload, "file", zipFileName, filedata, authInfo.AccessToken);
+                try
+                {
+                    Authentication.AuthenticationInfo authInfo = authenticationUtil.GetAuthInfo();
+                    FileUploadUtil.Upload(url, additionalPayload, "file", zipFileName, filedata, authInfo.AccessToken);
+                }
+                catch (Exception retryEx) when (!(retryEx is UnauthorizedAccessException))
+                {
+                    MessageBox.Show("An error occured during zip upload.\nDetails: " + retryEx.Message);
+                    exportDialog.SetUpdateDrawing2BIMFailed();
+                    uploadFailed = true;
+                    Logger.Instance.write("ERROR", retryEx.Message);
+                    Logger.Instance.write("ERROR", retryEx.StackTrace);
+                }
             }
             catch (Exception ex)
             {
                 MessageBox.Show("An error occured during zip upload.\nDetails: " + ex.Message);
                 exportDialog.SetUpdateDrawing2BIMFailed();
+                uploadFailed = true;
                 Logger.Instance.write("ERROR", ex.Message);
                 Logger.Instance.write("ERROR", ex.StackTrace);
                 Console.WriteLine(ex.Message);
@@ -722,6 +742,8 @@ namespace CalvoNia.Utils
             catch (Exception ex)
             {
                 MessageBox.Show("An error occured during zip upload.\nDetails: " + ex.Message);
+                exportDialog.SetUpdateDrawing2BIMFailed();
+                uploadFailed = true;
 
                 Logger.Instance.write("ERROR", ex.Message);
                 Logger.Instance.write("ERROR", ex.StackTrace);
