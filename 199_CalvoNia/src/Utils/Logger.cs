@@ -73,8 +73,12 @@ namespace CalvoNia.Utils
             string pathname = foldername + @"\" + loggerId + "_" + DateTime.Now.ToString("MM_dd_yy---HH_mm_ss") + "_assimilation.log";
             System.Console.WriteLine("INFO : Log file:  " + pathname);
             logfilename = pathname;
-            textWriter = new StreamWriter(pathname);
-            bIsInitialized = true;
+            lock (syncRoot)
+            {
+                if (textWriter != null) textWriter.Close();
+                textWriter = new StreamWriter(pathname);
+                bIsInitialized = true;
+            }
         }
 
         // Write message in log file
@@ -86,9 +90,13 @@ namespace CalvoNia.Utils
             sb.Append(msgType);
             sb.Append(" ---- ");
             sb.Append(msg);
-            textWriter.WriteLine(sb);
-            // Flushing every line keeps the log complete if the host process dies.
-            textWriter.Flush();
+            lock (syncRoot)
+            {
+                if (!bIsInitialized) return;
+                textWriter.WriteLine(sb);
+                // Flushing every line keeps the log complete if the host process dies.
+                textWriter.Flush();
+            }
         }
 
         // stop logging and close log file
@@ -96,13 +104,17 @@ namespace CalvoNia.Utils
         {
             // This also covers a writer that was never created: the NullReferenceException is
             // swallowed, so the finalizer never throws.
-            try
+            lock (syncRoot)
             {
-                textWriter.Flush();
-                textWriter.Close();
-            }
-            catch (Exception)
-            {
+                bIsInitialized = false;
+                try
+                {
+                    textWriter.Flush();
+                    textWriter.Close();
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 
