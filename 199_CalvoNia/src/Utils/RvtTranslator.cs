@@ -209,7 +209,7 @@ namespace CalvoNia.Utils
 
             List<float> matrix_survey = new List<float>();
             WelvoDorSystem.Instance.GetMatrixfromSharedPoint(ref matrix_survey);
-            if (matrix_survey[12] > limitDist || matrix_survey[13] > limitDist || matrix_survey[14] > limitDist)
+            if (Math.Abs(matrix_survey[12]) > limitDist || Math.Abs(matrix_survey[13]) > limitDist || Math.Abs(matrix_survey[14]) > limitDist)
             {
                 return false;
             }
@@ -563,6 +563,7 @@ namespace CalvoNia.Utils
 
                     // Symbol geometry is untransformed. The instance transform is kept as a matrix
                     // by SaveSymbolDataToGeoms rather than baked into the points.
+                    int nStart = geoms.Count;
                     GeometryElement geomIns = ginst.GetSymbolGeometry();
                     int ret = RetrievGeometryfromGeomSymbol(elem, geomIns, ref geoms);
                     if (ret == -1)
@@ -571,11 +572,12 @@ namespace CalvoNia.Utils
                     }
                     // Nothing visible came out of the symbol, so there is nothing to stamp with a
                     // transform.
-                    if (geoms.Count == 0)
+                    if (geoms.Count <= nStart)
                     {
                         continue;
                     }
-                    SaveSymbolDataToGeoms(ref ginst, ref geoms);
+                    List<RvtGeom> symGeoms = geoms.GetRange(nStart, geoms.Count - nStart);
+                    SaveSymbolDataToGeoms(ref ginst, ref symGeoms);
                     if (ret == 0)
                     {
                         return 0;
@@ -847,7 +849,7 @@ namespace CalvoNia.Utils
 
                 if (importInstances.Count > 0)
                 {
-                    int ret = this.ElementsTranslateByType(ref view3d, "Imported Data", "IfcProxy", importInstances);
+                    int ret = this.ElementsTranslateByType(ref view3d, "IfcProxy", "Imported Data", importInstances);
                     if (ret == 0)
                     {
                         return 0;
@@ -1010,7 +1012,7 @@ namespace CalvoNia.Utils
 
                 RvtGeom geom_new = geom;
                 // Colour starts black and opaque, and getColor may leave it that way.
-                float r = 0, g = 0, b = 0, a = 1.0f;
+                float r = 0, g = 0, b = 0, a = 0;
                 getColor(ifctype, ref elem, ref geom_new, ref r, ref g, ref b, ref a);
 
 
@@ -1089,6 +1091,7 @@ namespace CalvoNia.Utils
 
                     if (geom_new.points.Count < 1)
                     {
+                        geom_ids.Add(CreateGuid());
                         continue;
                     }
 
@@ -2008,7 +2011,7 @@ namespace CalvoNia.Utils
 
 
                     var prop = GetProperty(param);
-                    if (prop.Value.CompareTo("N/A") != 0)
+                    if (prop.Value != null && prop.Value.CompareTo("N/A") != 0)
                     {
                         _pset.Properties.Add(prop);
                     }
