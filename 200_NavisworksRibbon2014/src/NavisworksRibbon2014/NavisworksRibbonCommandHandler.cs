@@ -56,8 +56,13 @@ namespace NavisworksRibbon2014
 				string prog = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 				// Takes the part of the host's base directory from "\Autodesk" onward and re-roots
 				// it under the roaming AppData folder. If the base directory has no "\Autodesk",
-				// IndexOf returns -1 and Substring throws.
-				string subpath = AppDomain.CurrentDomain.BaseDirectory.Substring(AppDomain.CurrentDomain.BaseDirectory.IndexOf(@"\Autodesk"));
+				// the request is left to the runtime's normal probing.
+				int autodeskIndex = AppDomain.CurrentDomain.BaseDirectory.IndexOf(@"\Autodesk");
+				if (autodeskIndex < 0)
+				{
+					return null;
+				}
+				string subpath = AppDomain.CurrentDomain.BaseDirectory.Substring(autodeskIndex);
 				// Satellite resources are looked up per culture, e.g. a request for culture
 				// "de-DE" maps to
 				// ...\Plugins\Mirilix.NavisworksRibbon2022\de-DE\Mirilix.NavisworksRibbonImpl2022.resources.dll.
