@@ -115,6 +115,27 @@ namespace Mirilix.WelvoDor
       }
     }
 
+    private static bool AcquireLock()
+    {
+      try
+      {
+        return mutex.WaitOne();
+      }
+      catch (AbandonedMutexException)
+      {
+        return true;
+      }
+    }
+
+    private static string UnescapeRevitFileName(string value)
+    {
+      if (value == null)
+      {
+        return null;
+      }
+      return value.Replace("&lt;", "<").Replace("&gt;", ">").Replace("&quot;", "\"").Replace("&apos;", "'").Replace("&amp;", "&");
+    }
+
     private static string BvlTableFileName
     {
       get 
@@ -152,11 +173,19 @@ namespace Mirilix.WelvoDor
       // The path is escaped the same way it was stored, so a quote in it becomes an entity and the
       // filter literal stays well formed and matches the stored key.
       var filter = RVT_FILE_COLUMN + " = '" + SecurityElement.Escape(revitFileName) + "'";
-      var rows = GetBvlTable().Select(filter);
-      if (rows.Length > 0)
+      AcquireLock();
+      try
       {
-        // The second column holds only the bare file name. The folder is joined on here.
-        return Path.Combine(BVL_FOLDER_PATH, rows[0][1].ToString());
+        var rows = GetBvlTable().Select(filter);
+        if (rows.Length > 0)
+        {
+          // The second column holds only the bare file name. The folder is joined on here.
+          return Path.Combine(BVL_FOLDER_PATH, rows[0][1].ToString());
+        }
+      }
+      finally
+      {
+        mutex.ReleaseMutex();
       }
       return string.Empty;
     }
@@ -204,11 +233,20 @@ namespace Mirilix.WelvoDor
     public static string AddToBvlTable(Autodesk.Revit.DB.Document revitDocument)
     {
       var rvtFileName = GetRevitFileName(revitDocument);
-      string result = GetBvlFileNameFromBvlTable(rvtFileName);
-      if (string.IsNullOrEmpty(result))
+      string result;
+      AcquireLock();
+      try
       {
-        result = GetBvlFileName();
-        AddRecordToBvlTable(rvtFileName, result);
+        result = GetBvlFileNameFromBvlTable(rvtFileName);
+        if (string.IsNullOrEmpty(result))
+        {
+          result = GetBvlFileName();
+          AddRecordToBvlTable(rvtFileName, result);
+        }
+      }
+      finally
+      {
+        mutex.ReleaseMutex();
       }
       // The returned path always lies under the Bvl folder, whether the name is new or already
       // stored.
@@ -217,15 +255,15 @@ namespace Mirilix.WelvoDor
 
     public static void SanitizeBvlTable()
     {
-      mutex.WaitOne();
+      AcquireLock();
       try
       {
         //Get Rows where the Revit File doesn't exist
         var invalidRows = new List<Tuple<DataRow, string>>();
-        // Scans the in-memory table as it was last loaded. It is not reread from disk here.
-        foreach (DataRow row in _BvlTable.Rows)
+        // Scans the table as reread from disk while the lock is held.
+        foreach (DataRow row in GetBvlTable().Rows)
         {
-          var rvtFile = row[0] as string;
+          var rvtFile = UnescapeRevitFileName(row[0] as string);
           if (!System.IO.File.Exists(rvtFile))
           {
             invalidRows.Add(new Tuple<DataRow, string>(row, row[1] as string));
