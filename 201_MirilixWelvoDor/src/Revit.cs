@@ -148,6 +148,7 @@ namespace Mirilix.WelvoDor
                     SaveSetting("WhatToPlot");
                     SaveSetting(ADD_VIEWS_FOR_SHEETS);
                     SaveSetting(ADD_CHILD_VIEWS);
+                    SaveSetting(INCLUDE_MODEL);
                     SaveSetting(REDUCE_3DCONTENT);
                     SaveSetting(REDUCE_3DCONTENT_DPI);
                     SaveSetting(PRINT_DPI);
@@ -273,7 +274,7 @@ namespace Mirilix.WelvoDor
                 LoadSetting(REDUCE_3DCONTENT_DPI,  DEFAULT_REDUCE_3DCONTENT_DPI);
                 LoadSetting(PRINT_DPI,             DEFAULT_PRINT_DPI);
                 LoadSetting(DRAFT_DPI,             DEFAULT_DRAFT_DPI);
-                LoadSetting(USE_LAST_PDF_FOLDER, DEFAULT_LAST_PDF_FOLDER);
+                LoadSetting(USE_LAST_PDF_FOLDER, DEFAULT_USE_LAST_PDF_FOLDER);
                 LoadSetting(LAST_PDF_FOLDER, DEFAULT_LAST_PDF_FOLDER);
                 LoadSetting("ProjectsFolder", AConversionSettings.DEFAULT_PROJECTS_FOLDER);
                 LoadSetting(INCLUDE_MODEL,  DEFAULT_INCLUDE_MODEL);
