@@ -124,117 +124,123 @@ namespace Mirilix.WelvoDor
                 intersectionSolid = CreateLevelSolid(minx, maxx, miny, maxy, elevation, 0.1);
             }
 
-            foreach (var room in rooms)
+            try
             {
-                // This is a cheap XY bounding-box test, run before any solid geometry is computed.
-                if (IsElementCompletelyOutsideCropBox(room, view))
-                    continue;
-
-                // Rooms with zero area are not placed in the view's phase and have no geometry to
-                // trace.
-                if (room.Area == 0) //dont add unplaced rooms
-                    continue; // room not at correct phase
-
-                Solid roomGeometry = calculator.CalculateSpatialElementGeometry(room).GetGeometry();
-
-                double levelElevation;
-                Solid intersectionSolidCut = null;
-
-                //use different mechanism if we are not associated to some genlevel, but the intrinsic room regions.
-                if (view.GenLevel == null)
+                foreach (var room in rooms)
                 {
-                    levelElevation = room.Level.ProjectElevation;
-                    intersectionSolidCut = CreateLevelSolid(minx, maxx, miny, maxy, levelElevation, 0.1);
-                }
-                else
-                {
-                    levelElevation = view.GenLevel.ProjectElevation;
-                    intersectionSolidCut = intersectionSolid;
-                }
+                    // This is a cheap XY bounding-box test, run before any solid geometry is computed.
+                    if (IsElementCompletelyOutsideCropBox(room, view))
+                        continue;
 
-                Solid solidIntersection;
-                try
-                {
-                    // Intersecting with the thin slab keeps only the part of the room at the
-                    // level's elevation.
-                    solidIntersection = BooleanOperationsUtils.ExecuteBooleanOperation(roomGeometry, intersectionSolidCut, BooleanOperationsType.Intersect);
-                }
-                catch (Autodesk.Revit.Exceptions.InvalidOperationException)
-                {
-                    /* This code is being used here because there are rooms in the model to which
-                     * Revit plugin hangs because of the Intersection operation being a point. With wide open
-                     * source of Revit plugins and NO error handling due to design, this seems to be the only
-                     * way to error handle. Catch the error and the use the previous method of generating geometry
-                     * if that method doesnt work then flag the failure and skip the room.
-                     */
+                    // Rooms with zero area are not placed in the view's phase and have no geometry to
+                    // trace.
+                    if (room.Area == 0) //dont add unplaced rooms
+                        continue; // room not at correct phase
+
+                    Solid roomGeometry = calculator.CalculateSpatialElementGeometry(room).GetGeometry();
+
+                    double levelElevation;
+                    Solid intersectionSolidCut = null;
+
+                    //use different mechanism if we are not associated to some genlevel, but the intrinsic room regions.
+                    if (view.GenLevel == null)
+                    {
+                        levelElevation = room.Level.ProjectElevation;
+                        intersectionSolidCut = CreateLevelSolid(minx, maxx, miny, maxy, levelElevation, 0.1);
+                    }
+                    else
+                    {
+                        levelElevation = view.GenLevel.ProjectElevation;
+                        intersectionSolidCut = intersectionSolid;
+                    }
+
+                    Solid solidIntersection;
                     try
                     {
-                        // As a fallback, the room is cut by the view's sketch plane instead of the
-                        // slab.
-                        var levelPlane = view.SketchPlane.GetPlane();
-                        solidIntersection = BooleanOperationsUtils
-                          .CutWithHalfSpace(
-                            roomGeometry,
-                            levelPlane
-                          );
+                        // Intersecting with the thin slab keeps only the part of the room at the
+                        // level's elevation.
+                        solidIntersection = BooleanOperationsUtils.ExecuteBooleanOperation(roomGeometry, intersectionSolidCut, BooleanOperationsType.Intersect);
                     }
-                    catch
+                    catch (Autodesk.Revit.Exceptions.InvalidOperationException)
                     {
-                        // A failed room is skipped, and the flag tells the caller that the export
-                        // is incomplete.
-                        RoomsExportFailed = true;
-                        PushbuttonPub.log.Err(null, "Problem with room geometry: Room " + room.Name + " in view " + view.Title, null);
-                        continue; // skip to next room
-                    }
-                }
-
-                // The slab starts at levelElevation and extends upward, so the cut face of the
-                // room lies exactly at the level. This picks the face whose edges all start at
-                // that height. If no such face exists, the room is skipped silently.
-                Face f = GetFaceAtElevation(solidIntersection.Faces, levelElevation);
-
-                if (f != null)
-                {
-                    var roomPoints = new List<PointF>();
-                    var markupPoints = new List<PointF>();
-                    if (ProcessFace(f, roomPoints, markupPoints, collectHoles, view, viewPortRotation))
-                    {
-                        string roomName = string.Empty;
-                        // When this face overlaps one that was already collected, the earlier room
-                        // is removed from the result and this room is not added either. It is
-                        // still recorded, with an empty name, so that later overlaps with it
-                        // remove nothing.
-                        if (!HasRoomIntersections(roomsFaces, f, viewRooms))
+                        /* This code is being used here because there are rooms in the model to which
+                         * Revit plugin hangs because of the Intersection operation being a point. With wide open
+                         * source of Revit plugins and NO error handling due to design, this seems to be the only
+                         * way to error handle. Catch the error and the use the previous method of generating geometry
+                         * if that method doesnt work then flag the failure and skip the room.
+                         */
+                        try
                         {
-                            roomName = room.Name;
-                            var pair = new KeyValuePair<List<PointF>, List<PointF>>(roomPoints, markupPoints);
-                            string oldRoomName = roomName;
-                            // CheckRoomName returns the unique name through ref, and its return
-                            // value is not used. "*Cut*" is appended only after this uniqueness
-                            // check.
-                            CheckRoomName(viewRooms, ref roomName, oldRoomName, 1);
-                            if (includeRoomArea)
-                            {
-                                // The partial test uses the same crop-box-local bounding box as
-                                // the full test, with a tolerance so that an edge lying on the
-                                // crop boundary does not count as cut.
-                                if (IsElementPartiallyOutsideCropBox(room, view))
-                                {
-                                    roomName += "*Cut*";
-                                }
-                            }
-
-                            viewRooms.Add(roomName, pair);
+                            // As a fallback, the room is cut by the view's sketch plane instead of the
+                            // slab.
+                            var levelPlane = view.SketchPlane.GetPlane();
+                            solidIntersection = BooleanOperationsUtils
+                              .CutWithHalfSpace(
+                                roomGeometry,
+                                levelPlane
+                              );
                         }
-                        // Faces are recorded even when they are not exported, so that later rooms
-                        // are still tested against them.
-                        roomsFaces.Add(f, roomName);
+                        catch
+                        {
+                            // A failed room is skipped, and the flag tells the caller that the export
+                            // is incomplete.
+                            RoomsExportFailed = true;
+                            PushbuttonPub.log.Err(null, "Problem with room geometry: Room " + room.Name + " in view " + view.Title, null);
+                            continue; // skip to next room
+                        }
+                    }
+
+                    // The slab starts at levelElevation and extends upward, so the cut face of the
+                    // room lies exactly at the level. This picks the face whose edges all start at
+                    // that height. If no such face exists, the room is skipped silently.
+                    Face f = GetFaceAtElevation(solidIntersection.Faces, levelElevation);
+
+                    if (f != null)
+                    {
+                        var roomPoints = new List<PointF>();
+                        var markupPoints = new List<PointF>();
+                        if (ProcessFace(f, roomPoints, markupPoints, collectHoles, view, viewPortRotation))
+                        {
+                            string roomName = string.Empty;
+                            // When this face overlaps one that was already collected, the earlier room
+                            // is removed from the result and this room is not added either. It is
+                            // still recorded, with an empty name, so that later overlaps with it
+                            // remove nothing.
+                            if (!HasRoomIntersections(roomsFaces, f, viewRooms))
+                            {
+                                roomName = room.Name;
+                                var pair = new KeyValuePair<List<PointF>, List<PointF>>(roomPoints, markupPoints);
+                                string oldRoomName = roomName;
+                                // CheckRoomName returns the unique name through ref, and its return
+                                // value is not used. "*Cut*" is appended after this uniqueness
+                                // check, and the suffixed name is then checked again.
+                                CheckRoomName(viewRooms, ref roomName, oldRoomName, 1);
+                                if (includeRoomArea)
+                                {
+                                    // The partial test uses the same crop-box-local bounding box as
+                                    // the full test, with a tolerance so that an edge lying on the
+                                    // crop boundary does not count as cut.
+                                    if (IsElementPartiallyOutsideCropBox(room, view))
+                                    {
+                                        roomName += "*Cut*";
+                                        CheckRoomName(viewRooms, ref roomName, roomName, 1);
+                                    }
+                                }
+
+                                viewRooms.Add(roomName, pair);
+                            }
+                            // Faces are recorded even when they are not exported, so that later rooms
+                            // are still tested against them.
+                            roomsFaces.Add(f, roomName);
+                        }
                     }
                 }
             }
-            // The calculator is disposed only on this path. An exception thrown from the loop
-            // would skip this call.
-            calculator.Dispose();
+            finally
+            {
+                // The calculator is disposed whether or not the loop throws.
+                calculator.Dispose();
+            }
 
             return viewRooms;
         }
@@ -403,6 +409,8 @@ namespace Mirilix.WelvoDor
                     if (!(curve is Line))
                     {
                         IList<XYZ> tesselatedPoints = curve.Tessellate();
+                        if (tesselatedPoints.Count > 1 && xyzPt.DistanceTo(tesselatedPoints[0]) > xyzPt.DistanceTo(tesselatedPoints[tesselatedPoints.Count - 1]))
+                            tesselatedPoints = tesselatedPoints.Reverse().ToList();
                         List<XYZ> rawConvCurvePoints = new List<XYZ>();
                         foreach (XYZ pt in tesselatedPoints)
                         {
