@@ -298,7 +298,7 @@ namespace Mirilix.WelvoDor
 					CopyPasteOptions cpOpt = new CopyPasteOptions();
 					cpOpt.SetDuplicateTypeNamesHandler(new CopyPasteRoomsHandler());
 
-					using (transaction = new Transaction(_nativeDoc.RevitDoc, "Copy linked rooms"))
+					using (transaction = new Transaction(pHostDoc, "Copy linked rooms"))
 					{
 						transaction.Start();
 						ElementTransformUtils.CopyElements(linkedDoc, roomIds, pHostDoc, null, cpOpt);
@@ -328,10 +328,13 @@ namespace Mirilix.WelvoDor
 			var failures = fa.GetFailureMessages().ToList();
 			foreach (FailureMessageAccessor failure in failures)
 			{
-				// Every failure message is removed so copying is not halted by warnings from the
+				// Every warning message is removed so copying is not halted by warnings from the
 				// pasted rooms.
-				fa.DeleteWarning(failure);
-				changed = true;
+				if (failure.GetSeverity() == FailureSeverity.Warning)
+				{
+					fa.DeleteWarning(failure);
+					changed = true;
+				}
 			}
 
 			if (changed == true)

@@ -232,7 +232,13 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class FailureMessageAccessor { }
+    public enum FailureSeverity { None, Warning, Error, DocumentCorruption }
+
+    public class FailureMessageAccessor
+    {
+        public FailureSeverity Severity { get; set; } = FailureSeverity.Warning;
+        public FailureSeverity GetSeverity() => Severity;
+    }
 
     public class FailuresAccessor
     {
