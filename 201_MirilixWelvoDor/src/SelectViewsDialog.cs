@@ -477,7 +477,6 @@ namespace Mirilix.WelvoDor
                         // is shown in the warning.
                         var correctedSelectedName = m_revitNativeDoc.LocalizeSheetName(loopViewName);
                         strMissingViews += correctedSelectedName + "\n";
-                        break;
                     }
                 }
             }
@@ -866,6 +865,7 @@ namespace Mirilix.WelvoDor
             comboBoxSets.Text = newName;
 
             // remove the old set
+            bool wasOriginalSelection = oldName == m_originalSelection;
             DeleteSet(oldName, newName);
 
             // always need to do this after rename because the set name list in Revit is a pipe delimited list
@@ -873,7 +873,7 @@ namespace Mirilix.WelvoDor
 
             // If the active set is the one being renamed, the stored active-set name is updated as
             // well. Otherwise the next session would look for a name that no longer exists.
-            if (oldName == m_originalSelection)
+            if (wasOriginalSelection)
             {
                 // the renamed set was the original active selection set so we need to update this
                 m_originalSelection = newName;
@@ -1697,9 +1697,11 @@ namespace Mirilix.WelvoDor
             ArrayList sortedCheckedArrayList = new ArrayList();
 
             // These are localized display names sorted alphabetically, despite the variable name.
-            // Each name is then mapped back to the first view with the same localized text.
+            // Each name is then mapped back to the first not yet placed view with the same
+            // localized text.
             var sortedViewTypeNames = SortAlphabetically(sortType);
             var viewListCount = sortedViewTypeNames.Count;
+            var placedViews = new bool[viewListCount];
 
             for (int iIter = 0; iIter < viewListCount; iIter++)
             {
@@ -1710,8 +1712,9 @@ namespace Mirilix.WelvoDor
                 // name.
                 for (var jIter = 0; jIter < viewListCount; jIter++)
                 {
-                    if (m_ViewNamesLocalized[jIter] == viewTypeName)
+                    if (!placedViews[jIter] && m_ViewNamesLocalized[jIter] == viewTypeName)
                     {
+                        placedViews[jIter] = true;
                         sortedViewList.Add(m_ViewList[jIter]);
                         sortedViewNames.Add(m_ViewNames[jIter]);
                         sortedViewIds.Add(m_ViewList[jIter].Id);
