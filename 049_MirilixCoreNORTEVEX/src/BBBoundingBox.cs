@@ -36,8 +36,7 @@ namespace Mirilix.Core.NORTEVEX {
         public BBBoundingBox(BBVector3 pMin, BBVector3 pMax) {
             this.Minimum = pMin;
             this.Maximum = pMax;
-            // Diameter is computed only here; Union changes Minimum and Maximum without updating
-            // it.
+            // Diameter is computed here and recomputed whenever Union changes Minimum and Maximum.
             Diameter = (pMax - pMin).Length();
         }
         public BBVector3 this[int i] {
@@ -94,11 +93,13 @@ namespace Mirilix.Core.NORTEVEX {
         public void Union(BBVector3 pVertex) {
             Minimum = BBVector3.Minimize(pVertex, this.Minimum);
             Maximum = BBVector3.Maximize(pVertex, this.Maximum);
+            Diameter = (Maximum - Minimum).Length();
         }
 
         public void Union(BBBoundingBox pBB) {
             Minimum = BBVector3.Minimize(pBB.Minimum, this.Minimum);
             Maximum = BBVector3.Maximize(pBB.Maximum, this.Maximum);
+            Diameter = (Maximum - Minimum).Length();
         }
 
         public BBVector3 Center {
