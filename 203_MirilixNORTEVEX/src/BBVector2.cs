@@ -48,9 +48,9 @@ namespace Mirilix.NORTEVEX
         public static bool operator ==(BBVector2 p1, BBVector2 p2) { return p1.X == p2.X && p1.Y == p2.Y; }
         public static bool operator !=(BBVector2 p1, BBVector2 p2) { return !(p1 == p2); }
         /// <summary>
-        /// The unchecked cast throws if obj is not a BBVector2, including when it is null.
+        /// Returns false if obj is not a BBVector2, including when it is null.
         /// </summary>
-        public override bool Equals(object obj) { return this == (BBVector2)obj; }
+        public override bool Equals(object obj) { return obj is BBVector2 && this == (BBVector2)obj; }
         public override int GetHashCode()
         {
             // The casting truncates, so values near each other share a hash. Symmetric vectors
