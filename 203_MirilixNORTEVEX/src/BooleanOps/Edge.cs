@@ -230,11 +230,11 @@ namespace Mirilix.NORTEVEX.BooleanOps
             double vv = BBVector3.Dot(v2 - v1, v2 - v1);
             double uu = BBVector3.Dot(u2 - u1, u2 - u1);
 
-            // denom is zero for parallel lines or a zero-length segment. For example, when a
-            // equals b, vv and v01 are 0, so denom is 0. Returning here also guards the later
-            // division by vv.
+            // denom is zero, up to rounding relative to uu * vv, for parallel lines or a
+            // zero-length segment. For example, when a equals b, vv and v01 are 0, so denom is 0.
+            // Returning here also guards the later division by vv.
             double denom = (uu * vv - v01 * v01);
-            if (Math.Abs(denom) < float.Epsilon)
+            if (Math.Abs(denom) <= 1e-12 * uu * vv)
             {
                 return false;
             }
