@@ -92,7 +92,7 @@ namespace Mirilix.NORTEVEX.BooleanOps
                     // since we know that the clone is a copy, we can copy all the face data over
                     // Need to be carefull. We may not have set the normals, for example, on an empty mesh
                     // used when keeping the intersection (which does not call FixNormals)
-                    if(!newVert.FaceNormals.ContainsKey(cloneFace)) 
+                    if(newVert.FaceNormals.ContainsKey(this) && !newVert.FaceNormals.ContainsKey(cloneFace)) 
                     {
                         // newVert must already hold entries keyed by the source face (this) for
                         // every enabled attribute, or these lookups throw; the clone then shares
