@@ -251,11 +251,14 @@ namespace Mirilix.NORTEVEX.BooleanOps
                     {
                         if ((p3Face3.m_eFaceType & FaceFlags.Interior) == FaceFlags.Interior)
                         {
-                            p3Face3.m_eFaceType &= FaceFlags.Exterior;
+                            p3Face3.m_eFaceType = FaceFlags.Exterior;
                         }
                         else
                         {
-                            p3Face3.m_eFaceType &= FaceFlags.Interior;
+                            if ((p3Face3.m_eFaceType & FaceFlags.Exterior) == FaceFlags.Exterior)
+                            {
+                                p3Face3.m_eFaceType = FaceFlags.Interior;
+                            }
                         }
                     }
 					
