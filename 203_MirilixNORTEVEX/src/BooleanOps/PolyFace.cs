@@ -161,6 +161,8 @@ namespace Mirilix.NORTEVEX.BooleanOps
             internal void RemoveCurrent(bool pAlsoRemoveAdjacency = true)
             {
                 LinkedListNode<CoEdge> oCurrent = m_oCurrent;
+                LinkedListNode<CoEdge> oPrevNode = oCurrent.Previous ?? m_oList.Last;
+                LinkedListNode<CoEdge> oNextNode = oCurrent.Next ?? m_oList.First;
                 // Steps forward before unlinking, because a removed node no longer has valid
                 // neighbours.
                 MoveNext();
@@ -182,13 +184,13 @@ namespace Mirilix.NORTEVEX.BooleanOps
                 if (pAlsoRemoveAdjacency)
                 {
                     // A vertex stays adjacent to this face if the neighbouring co-edge still meets
-                    // it. With an empty list both ends are released. Current and CircularPrevious
-                    // are read only when the list is not empty.
-                    if (m_oList.Count == 0 || CircularPrevious.Value.End != oCurrent.Value.Start)
+                    // it. With an empty list both ends are released. The neighbouring nodes are
+                    // read only when the list is not empty.
+                    if (m_oList.Count == 0 || oPrevNode.Value.End != oCurrent.Value.Start)
                     {
                         oCurrent.Value.Start.RemoveAdjacentFace(m_oFace.Polyhedron, m_oFace);
                     }
-                    if (m_oList.Count == 0 || Current.Start != oCurrent.Value.End)
+                    if (m_oList.Count == 0 || oNextNode.Value.Start != oCurrent.Value.End)
                     {
                         oCurrent.Value.End.RemoveAdjacentFace(m_oFace.Polyhedron, m_oFace);
                     }
@@ -202,7 +204,7 @@ namespace Mirilix.NORTEVEX.BooleanOps
 
             public override string ToString()
             {
-                return "Current: " + Current.ToString();
+                return "Current: " + Current;
             }
 
             internal void MoveListEndToCurrent()
