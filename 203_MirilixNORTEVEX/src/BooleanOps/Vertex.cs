@@ -150,7 +150,7 @@ namespace Mirilix.NORTEVEX.BooleanOps
         }
 
         /// <summary>
-        /// The inner loop starts at 1, so pair (0, 0) is skipped, and each parallel pair is added
+        /// The inner loop starts at 0 and skips i == j, so each parallel pair is added
         /// twice, once in each order.
         /// </summary>
         internal List<Edge> FindParallelEdges(Polyhedron pPolyhedron)
@@ -159,7 +159,7 @@ namespace Mirilix.NORTEVEX.BooleanOps
             var edges = GetAdjacentEdges(pPolyhedron).ToList();
             for (int i = 0; i < edges.Count; i++)
             {
-                for (int j = 1; j < edges.Count; j++)
+                for (int j = 0; j < edges.Count; j++)
                 {
                     if (i != j)
                     {
