@@ -467,12 +467,12 @@ namespace Mirilix.NORTEVEX.Meshing {
 			List<List<int>> trimLoops = new List<List<int>>();
 			List<int> trimLoop1 = pFace.Boundary.GetPoints(this);
 			trimLoops.Add(trimLoop1);
-			// Any exception from building or meshing the torus is swallowed, so the face may yield
+			// Any exception from building or meshing the torus is logged, and the face may yield
 			// no triangles.
 			try {
 				TorusBuilder lTorusBuilder = new TorusBuilder(pFace);
 				lTorusBuilder.AddToMesh(this, trimLoops, pStyleIndex);
-			} catch (Exception) { }
+			} catch (Exception ex) { Logging.MsgSilent("failed to mesh iso torus face: " + ex); }
 
 		}
 
@@ -523,7 +523,7 @@ namespace Mirilix.NORTEVEX.Meshing {
 					// directions.
 					lTorusBuilder.AddToMesh(this, new PRCDomain(new BBVector2(0, 0), new BBVector2(MeshBuilder.TwoPI, MeshBuilder.TwoPI)), pStyleIndex);
 				}
-			} catch (Exception) { }
+			} catch (Exception ex) { Logging.MsgSilent("failed to mesh analytic torus face: " + ex); }
 		}
 
 		private void AddAnaSphere(PRCAnaSphere pFace, int pStyleIndex) {
@@ -564,12 +564,12 @@ namespace Mirilix.NORTEVEX.Meshing {
 			}
 			trimLoops.Add(trimLoop1);
 
-			// A failure in the NURBS builder is swallowed, and the face is skipped.
+			// A failure in the NURBS builder is logged, and the face is skipped.
 			try {
 				NurbsBuilder lNurbsBuilder = new NurbsBuilder(pFace);
 
 				lNurbsBuilder.AddToMesh(this, trimLoops, pStyleIndex);
-			} catch (Exception) { }
+			} catch (Exception ex) { Logging.MsgSilent("failed to mesh iso NURBS face: " + ex); }
 		}
 
 		private void AddAnaNurbs(PRCAnaNurbs pFace, int pStyleIndex) {
@@ -605,8 +605,9 @@ namespace Mirilix.NORTEVEX.Meshing {
 					lNurbsBuilder.AddToMesh(this, trimLoops, pStyleIndex);
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Logging.MsgSilent("failed to mesh analytic NURBS face: " + ex);
 			}
 		}
 
