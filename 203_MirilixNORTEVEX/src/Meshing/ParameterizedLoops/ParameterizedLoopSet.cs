@@ -774,7 +774,7 @@ namespace Mirilix.NORTEVEX.Meshing.ParameterizedLoops
                 } else {
                     sPoint.X = (lPit.X + nxt.X) / 2;
                 }
-                if (Math.Abs(lPit.Y - nxt.Y) > Mesher.LengthV) {
+                if (Math.Abs(lPit.Y - nxt.Y) > Mesher.LengthV / 2) {
                     sPoint.Y = (lPit.Y + nxt.Y + Mesher.LengthV) / 2;
                 } else {
                     sPoint.Y = (lPit.Y + nxt.Y) / 2;
