@@ -58,7 +58,7 @@ namespace Mirilix.NORTEVEX.Meshing
         public TorusBuilder(BBVector3 pCenter, BBVector3 pMajorRadius, BBVector3 pMinorRadius, double pTolerance, bool pOutwardFacingNormals = true, bool pOuterLoopFirst = false)
             : base(true, true, false, pOutwardFacingNormals, pOuterLoopFirst, true, MeshTriangulator.FlipMode.TORUS_MODE, pTolerance)
         {
-            if (Math.Abs(BBVector3.Dot(pMajorRadius, pMinorRadius)) > .99999)
+            if (Math.Abs(BBVector3.Dot(pMajorRadius.Normalized(), pMinorRadius.Normalized())) > .99999)
                 throw new Exception("can't make torus because radii are colinear");
             this.center = pCenter;
             this.majorDir = pMajorRadius;
