@@ -99,9 +99,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
                 if (pLoadCancelled)
                     return null;
 
-                // A tessellation that fails to read is logged and skipped, and the loop moves on
-                // from wherever the stream stopped. This means fewer items than tessCount can be
-                // kept.
+                // A tessellation that fails to read is logged and the error is passed on, since
+                // the stream position is no longer reliable after a partial read.
                 try
                 {
                     tempObject.Tessellations.Add(APRCTessBase.Read(prcReader));
@@ -109,6 +108,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
                 catch (Exception e)
                 {
                     prcReader.WriteString(e.Message);
+                    throw;
                 }
                 
             }
