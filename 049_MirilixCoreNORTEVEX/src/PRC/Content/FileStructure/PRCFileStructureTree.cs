@@ -120,9 +120,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
                 if (pLoadCancelled)
                     return null;
 
-                // A product occurrence that fails to read is logged and skipped. Only end of
-                // stream stops the loop; any other failure moves on to the next index from the
-                // current stream position.
+                // A product occurrence that fails to read is logged. End of stream stops the
+                // loop; any other failure is passed on to the caller, because the stream position
+                // is no longer known.
                 try
                 {
                     prcReader.WriteString("ProductOccurrence " + i);
@@ -133,11 +133,12 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
                     Console.WriteLine("failed to read product occurrence " + i + ": " + e.Message);
                     if (e is System.IO.EndOfStreamException)
                         break;
+                    throw;
                 }
             }
 
-            // Internal data and user data are read even when occurrences were skipped; after an
-            // end of stream, these reads meet the same end.
+            // Internal data and user data are read even when an end of stream stopped the
+            // occurrences; these reads then meet the same end.
             tempObject.FileStructureInternalData = PRCFileStructureInternalData.Read(prcReader);
             tempObject.UserData = PRCUserData.Read(prcReader);
 
