@@ -52,10 +52,9 @@ namespace Mirilix.NORTEVEX.PRC.Content
             pDescription.m_uiReserved = prcReader.ReadUncompressedUnsignedInteger("Reserved");
             pDescription.m_uiSectionCount = prcReader.ReadUncompressedUnsignedInteger("SectionCount");
             var pSectCount = pDescription.m_uiSectionCount;
-            List<uint> pOffsets = null;
+            List<uint> pOffsets = new List<uint>();
             if (pSectCount > 0)
             {
-                pOffsets = new List<uint>();
                 for (uint i = 0; i < pSectCount; i++)
                 {
                     var pStartOffset = prcReader.ReadUncompressedUnsignedInteger("StartOffset[" + i + "]");
