@@ -22,6 +22,9 @@ namespace Mirilix.NORTEVEX.PRC
         {
             var pStreamWriter = new StreamWriter(pPath);
             var origPosition = m_binaryReader.BaseStream.Position;
+            var origBitsLeft = m_iBitsLeft;
+            var origByteBuffer = m_uByteBuffer;
+            m_iBitsLeft = 0;
             m_binaryReader.BaseStream.Seek(0, SeekOrigin.Begin);
 
             for (int i = 0; i < (m_binaryReader.BaseStream.Length * 8); i++)
@@ -31,6 +34,8 @@ namespace Mirilix.NORTEVEX.PRC
 
             pStreamWriter.Close();
             m_binaryReader.BaseStream.Seek(origPosition, SeekOrigin.Begin); ;
+            m_iBitsLeft = origBitsLeft;
+            m_uByteBuffer = origByteBuffer;
         }
 
         protected int m_iBitsLeft = 0;
