@@ -15,9 +15,9 @@ namespace Mirilix.NORTEVEX.PRC
 	{
 		private PRCReader m_Reader;
 
-		protected List<PRCFileStructure> m_FileStructures;
+		protected List<PRCFileStructure> m_FileStructures = new List<PRCFileStructure>();
 
-		private Dictionary<PRCUniqueId, PRCFileStructure> m_FileMap;
+		private Dictionary<PRCUniqueId, PRCFileStructure> m_FileMap = new Dictionary<PRCUniqueId, PRCFileStructure>();
 
 		private uint m_UUIDCpt;
 
@@ -93,6 +93,7 @@ namespace Mirilix.NORTEVEX.PRC
 		{
 			if (pLoadCanceled)
 			{
+				this.m_Reader.Close();
 				return;
 			}
 			try
@@ -131,9 +132,6 @@ namespace Mirilix.NORTEVEX.PRC
 				pRCReader.ReadBoolean("bit");
 				this.ModelFile = PRCModelFile.ReadModelFile(pRCReader, this);
 				pRCReader.Close();
-			}
-			catch (Exception)
-			{
 			}
 			finally
 			{
@@ -212,7 +210,7 @@ namespace Mirilix.NORTEVEX.PRC
 			pRCWriter2.Close();
 			byte[] array2 = output.ToArray();
 			this.FileHeader = new PRCFileHeader(this, list, array2.Length, array.Length, this.FileHeader);
-			PRCWriter pRCWriter3 = new PRCWriter(File.Create("C:\\Coyote\\PRCout\\" + pFilename));
+			PRCWriter pRCWriter3 = new PRCWriter(File.Create(pFilename));
 			this.FileHeader.Write(pRCWriter3);
 			pRCWriter3.WriteBytes(array2);
 			pRCWriter3.WriteBytes(array);
