@@ -61,9 +61,9 @@ namespace Mirilix.NORTEVEX.PRC.Types.ASM
             // EntityCount must equal the length of Entities, since the reader reads back exactly
             // that many references.
             pWriter.WriteUnsignedInteger(EntityCount);
-            // Entities is null after the default constructor, so this loop throws unless Read has
-            // filled it.
-            foreach (PRCEntityReference item in Entities)
+            // Entities is null after the default constructor, so an empty array stands in for it
+            // unless Read has filled it.
+            foreach (PRCEntityReference item in Entities ?? new PRCEntityReference[0])
             {
                 item.Write(pWriter);
             }
