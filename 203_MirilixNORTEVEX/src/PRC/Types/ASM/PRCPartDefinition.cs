@@ -97,8 +97,8 @@ namespace Mirilix.NORTEVEX.PRC.Types.ASM
 			uint count = prcReader.ReadUnsignedInteger("RepresentationItemCount");
 			int i = (int)count;
 			pd.RepresentationItems = new List<APRCRepresentationItem>();
-			// A failing representation item is logged and skipped, so the list can be shorter than
-			// the stored count and the stream position after it is undefined.
+			// A failing representation item is logged and rethrown, since the stream position after
+			// it would be undefined.
 			for (int ri = 0; ri < i; ri++)
 			{
 				try
@@ -108,11 +108,12 @@ namespace Mirilix.NORTEVEX.PRC.Types.ASM
 				catch (Exception e)
 				{
 					Console.WriteLine("Exception! PartDef.RepItem[" + ri + "]: " + e.Message);
+					throw;
 				}
 			}
 
-			// Markup, views and user data share one catch; a failure leaves the remaining
-			// properties null, which Write would then dereference.
+			// Markup, views and user data share one catch; a failure is logged and rethrown
+			// rather than returning an object with null properties.
 			try
 			{
 				pd.MarkupData = PRCMarkupData.Read(prcReader);
@@ -130,6 +131,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.ASM
 			catch (Exception e)
 			{
 				Console.WriteLine(e.Message);
+				throw;
 			}
 
 			prcReader.Dedent("PartDefinition");
