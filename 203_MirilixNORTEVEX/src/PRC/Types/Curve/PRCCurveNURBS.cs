@@ -1096,11 +1096,11 @@ namespace Mirilix.NORTEVEX.PRC.Types.Curve
                 else
                 {
                     // On a straight stretch the curvature is zero, so the step is the gap
-                    // projected onto the unit tangent.
+                    // projected onto the unit tangent, divided by the tangent's length.
                     BBVector3 unit = firstTangent;
                     unit.Normalize();
                     BBVector3 gap = pPoint - closestKnownPoint;
-                    adjustment = BBVector3.Dot(unit, gap);
+                    adjustment = BBVector3.Dot(unit, gap) / firstLength;
                 }
 
                 t += adjustment;
