@@ -79,12 +79,15 @@ namespace Mirilix.NORTEVEX.PRC.Types.Misc
             // PRCAttributeKeyValue : KeyValuePairs[KeyValuePairCount]
 
             prcReader.Indent("Attribute");
-            // Indent is called before the type check, so the early null return below exits without
+            // Indent is called before the type check, so the early null return below also calls
             // the matching Dedent.
             PRCAttribute tAttribute = new PRCAttribute();
             tAttribute.Type = prcReader.ReadUnsignedInteger("Type");
             if (tAttribute.Type != 201u)
+            {
+                prcReader.Dedent("Attribute");
                 return null;
+            }
             tAttribute.Title = PRCAttributeEntry.Read(prcReader);
             // The count is cast to int below, so a value above int.MaxValue becomes negative and
             // no pairs are read.
@@ -166,7 +169,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Misc
             // PRCAttributeEntry    : Title
             this.Title.Write(pPRCWriter);
             // Unsigned Integer     : KeyValuePairCount
-            pPRCWriter.WriteUnsignedInteger(m_uiKeyValuePairCount);
+            pPRCWriter.WriteUnsignedInteger(KeyValuePairs == null ? m_uiKeyValuePairCount : (uint)KeyValuePairs.Count);
             // PRCAttributeKeyValue : KeyValuePairs[KeyValuePairCount]
             if (KeyValuePairs == null)
                 return;
