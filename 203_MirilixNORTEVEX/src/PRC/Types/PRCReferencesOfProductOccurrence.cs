@@ -22,7 +22,7 @@ namespace Mirilix.NORTEVEX.PRC.Types
 
 
         /// <summary>
-        /// IndexPrototype starts at -1 (none), but IndexPart and IndexExternalData start at 0,
+        /// IndexPrototype and IndexExternalData start at -1 (none), but IndexPart starts at 0,
         /// which Write stores as 1.
         /// </summary>
         public PRCReferencesOfProductOccurrence()
@@ -32,7 +32,7 @@ namespace Mirilix.NORTEVEX.PRC.Types
             PrototypeInSameFileStructure = false;
             m_oPrototypeUUID = null;
 
-            IndexExternalData = 0;
+            IndexExternalData = -1;
             ExternalDataInSameFileStructure = false;
             m_oExternalDataUUID = null;
 
