@@ -414,6 +414,10 @@ namespace Mirilix.NORTEVEX.PRC.Types.Surface
 
         internal override BBVector3 GetPoint(double pU, double pV)
         {
+            //rail2VParamCurve is built last, so it is null when curve construction failed
+            if (rail2VParamCurve == null)
+                return BBVector3.Zero;
+
             BBVector2 uv = UVParameterization.Project(new BBVector2(pU, pV));
 
             BBVector3 Qv = rail2Curve.GetPoint(uv.X);
