@@ -964,7 +964,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Surface
             while (pntU.LengthSquared() == 0.0 && pV + epsilonU < 1.0)
             {
                 // numerical loss of the last digits may leave no usable direction -> step further
-                pntU = PointOfDirCurveV(pU, pV + epsilonU);
+                pntU = PointOfDirCurve(pU, pV + epsilonU);
                 epsilonU *= 2;
             }
 
