@@ -1174,7 +1174,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
                 prcTess3DCompressed.PointReferences = prcReader.ReadCompressedIndiceArrayCompressedOverride(prcTess3DCompressed.ReferencedPointCount > 3);
             }
             catch (System.Exception ex)
-            { prcReader.WriteString(ex.Message); }
+            { prcReader.WriteString(ex.Message); throw; }
 
 
             int vNumberOfFaces = 0;
@@ -1303,6 +1303,16 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
                     pWriter.Write(this.NormalIsReversed[i]);
                 pWriter.Write(this.m_dNormalAngle);
                 pWriter.WriteByte(0);
+            }
+            else
+            {
+                pWriter.WriteByte(this.NormalAngleBitCount);
+                pWriter.WriteUnsignedInteger(this.NormalBinaryDataCount);
+                for (int i = 0; i < this.NormalBinaryDataCount; i++)
+                    pWriter.Write(this.NormalBinaryData[i]);
+                pWriter.Write(this.NormalAngles, this.NormalAngleBitCount);
+                for (int i = 0; i < this.IsFacePlanar.Length; i++)
+                    pWriter.Write(this.IsFacePlanar[i]);
             }
 
             pWriter.Write(IsPointColor);
