@@ -8,8 +8,6 @@ using PRCVertexColors = Mirilix.NORTEVEX.PRC.Content.Data.PRCVertexColors;
 
 namespace Mirilix.NORTEVEX.PRC.Types.Tess {
 	public class PRCTessFace : PRCDataType {
-		private static uint s_LastWorkingPosition;
-
 		public uint LineAttributeCount { get; private set; }
 		public int[] LineAttributes { get; private set; }
 		public uint WireDataStart { get; private set; }
@@ -122,9 +120,6 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess {
 
 			bool readSuccessfully = true;
 			uint workingPosition = tessFace.TriangulatedDataStart; // index in triangulated indices
-			if (workingPosition != 0) {
-				workingPosition = s_LastWorkingPosition;
-			}
 
 			// The triangulation data corresponds actually to several tesslation schemes.
 			// These schemes are organized in the same order as the the usedEntities field.
@@ -132,7 +127,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess {
 			// quads, triangle fans and triangle stripes in a same data set.
 			// Current implementation expects only triangles, by the writer's default.
 			for (int i = 0; i < tessFace.TriangulatedDataCount; ++i) {
-				if ((tessFace.UsedEntitiesFlag & usedEntities.Peek()) > 0) {
+				if (usedEntities.Count > 0 && (tessFace.UsedEntitiesFlag & usedEntities.Peek()) > 0) {
 					switch (usedEntities.Dequeue()) {
 						case PRC_FACETESSDATA_Polyface:
 						case PRC_FACETESSDATA_TriangleOneNormal:
@@ -210,7 +205,6 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess {
 			if (!readSuccessfully) {
 				prcReader.WriteString("messed up in tess face");
 			}
-			s_LastWorkingPosition = workingPosition;
 
 			if (tessFace.HasVertexColors) {
 				tessFace.VertexColorData = PRCVertexColors.Read(prcReader, resultingTriangleCount);
