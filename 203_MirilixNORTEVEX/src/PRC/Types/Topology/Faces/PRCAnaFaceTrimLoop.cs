@@ -110,8 +110,8 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
         }
         /// <summary>
         /// Reads curves until the chain closes and the next flags say no further curve follows,
-        /// then reads the loop's entity type. On a read exception the curves gathered so far are
-        /// returned without Type or vertex-loop detection.
+        /// then reads the loop's entity type. A read exception is logged and passed on to the
+        /// caller.
         /// </summary>
         internal static PRCAnaFaceTrimLoop Read(PRCReader pPrcReader, TopoBodyData pBodyData, bool pHasStartEnd)
         {
@@ -213,8 +213,8 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
                 catch (System.Exception e)
                 {
                     pPrcReader.WriteString("anafacetrimloop: " + e.Message);
-                    prcAnaFaceTrimLoop.Curves = new List<APRCCompressedCurve>(loopCurves);
-                    return prcAnaFaceTrimLoop;
+                    pPrcReader.Dedent("AnaFaceTrimLoop");
+                    throw;
                 }
             }
 
