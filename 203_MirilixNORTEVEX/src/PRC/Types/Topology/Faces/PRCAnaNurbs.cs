@@ -72,9 +72,8 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
             prcAnaNurbs.m_iCount = nurbscount;
             nurbscount++;
             prcAnaNurbs.Boundary = PRCContentCompressedAnaFace.Read(pPrcReader, pShell.CyrariaData.BodyData, false);
-            // A failed surface read is only written to the console. The face is still returned
-            // with Surface null, and the stream position after the failure is wherever the reader
-            // stopped.
+            // A failed surface read is written to the console and the exception is passed on
+            // to the caller.
             try
             {
                 prcAnaNurbs.Surface = PRCCompressedNurbs.Read(pPrcReader, pShell.CyrariaData, false);
@@ -82,6 +81,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
             catch (System.Exception e)
             {
                 Console.WriteLine("ananurbs: " + e.Message);
+                throw;
             }
 
              pPrcReader.Dedent("AnaNurbs "+ prcAnaNurbs.m_iCount);
