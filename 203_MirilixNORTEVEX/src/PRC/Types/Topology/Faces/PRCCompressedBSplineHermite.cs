@@ -55,6 +55,12 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
             m_oStartEndData = new PRCStartEndData(m_oBSplineCurve.ControlPoints[0].ToBBVector(), m_oBSplineCurve.ControlPoints[m_oBSplineCurve.ControlPointCount - 1].ToBBVector());
 
             NumberPoints = m_oBSplineCurve.ControlPointCount;
+
+            int last = (int)m_oBSplineCurve.ControlPointCount - 1;
+            m_oStartTangent = m_oBSplineCurve.ControlPoints[1].ToBBVector() - m_oBSplineCurve.ControlPoints[0].ToBBVector();
+            m_oEndTangent = m_oBSplineCurve.ControlPoints[last].ToBBVector() - m_oBSplineCurve.ControlPoints[last - 1].ToBBVector();
+            m_oStartTangent.Normalize();
+            m_oEndTangent.Normalize();
         }
 
 
