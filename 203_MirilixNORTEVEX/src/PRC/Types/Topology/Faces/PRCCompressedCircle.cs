@@ -304,12 +304,15 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
             if (m_dAngle == 0)
             {
                 List<BBVector3> toReturn = new List<BBVector3>(2) { m_oStartEndData.Start, m_oStartEndData.End };
+                if (pReverse) toReturn.Reverse();
                 return toReturn;
             }
 
             AdaptiveCurveEvaluator eval = new AdaptiveCurveEvaluator(this.EvaluateValue, 0, 1, m_dTolerance);
 
-            return eval.EvaluateToValueList(RecursedCircleEvaluationFunction);
+            List<BBVector3> points = eval.EvaluateToValueList(RecursedCircleEvaluationFunction);
+            if (pReverse) points.Reverse();
+            return points;
         }
 
         /// <summary>
