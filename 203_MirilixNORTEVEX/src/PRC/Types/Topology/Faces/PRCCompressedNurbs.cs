@@ -359,6 +359,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
             catch
             {
                 read.WriteString("problem with weight calculations");
+                throw;
             }
         }
 
