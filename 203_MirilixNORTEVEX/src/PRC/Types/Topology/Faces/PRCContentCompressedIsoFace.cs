@@ -744,7 +744,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
                         }
                         if (scurve.IsParticularCircle && !scurve.IsFullCircle)
                         {
-                            oneMoreCenterMaybe = scurve.Center + BBVector3.RotationBetween(((BBVector3)scurve.MiddlePoint - scurve.Center), maj.Normal, changeVector.X);
+                            oneMoreCenterMaybe = scurve.Center + BBVector3.RotationBetween(((BBVector3)scurve.MiddlePoint - scurve.Center), maj.Normal, -changeVector.X);
                         }
                     }
                     else
