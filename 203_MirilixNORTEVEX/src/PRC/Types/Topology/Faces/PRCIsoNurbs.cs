@@ -87,6 +87,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
 			catch (System.Exception ex)
 			{
 				pContent.WriteString(ex.Message);
+				throw;
 			}
 
 			// create points where there wasn't one specified
