@@ -1,4 +1,3 @@
-using System.Threading;
 using Mirilix.NORTEVEX.PRC.Utility;
 
 namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
@@ -15,8 +14,6 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
 		public BBVector3 Normal;
 
 		public PRCContentCompressedIsoFace Boundary { get; private set; }
-
-		private ManualResetEvent _resetEvent = new ManualResetEvent(false);
 
 		public PRCIsoPlane(PRCCompressedShell pShell)
 			: base(2, pShell)
