@@ -43,6 +43,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology
 				{
                     System.Console.WriteLine("compressedshell.facecount > 100000");
                     shell.FaceCount = 0;
+                    pContent.Dedent("CompressedShell");
                     return shell;
 
 				}
