@@ -40,7 +40,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology
                 catch (System.Exception ex)
                 {
 					System.Console.WriteLine("compressedMultipleConnex: " + ex.Message);
-					break;
+					throw;
                 }
 			}
 			multCon.CompressedConnexEntities = connexEntities.ToArray();
