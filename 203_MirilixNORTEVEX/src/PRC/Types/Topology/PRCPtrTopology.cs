@@ -36,7 +36,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology
 				pTopo.ActualEntity = APRCTopo.ReadFile(pContent, pTopoContext);
                 if (pTopo.ActualEntity == null) 
                 {
-	                pTopoContext.TopoReferenceDictionary.Remove(id);
+	                pTopoContext.TopoReferenceDictionary[id] = null;
                 } 
                 else 
 				{
