@@ -23,7 +23,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology
 
         internal static PRCTopoLoop Read(PRCReader reader, PRCTopoContext ctx, bool bCheckType = true)
         {
-            if (bCheckType && reader.ReadUnsignedInteger("loop type") != 147)
+            if (bCheckType && reader.ReadUnsignedInteger("loop type") != 148)
             {
                 return null;
             }
