@@ -73,12 +73,16 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology {
         internal Mirilix.Core.Utilities.BBVector3 GetStartPoint() {
             if (this.Curve == null)
                 return new Mirilix.Core.Utilities.BBVector3(0, 0, 0);
-            // Uses the curve's own start, not IntervalMin, even when the edge is trimmed.
+            // Uses IntervalMin when the edge is trimmed, otherwise the curve's own start.
+            if (this.CurveTrimInterval)
+                return this.Curve.GetPoint(this.IntervalMin);
             return this.Curve.GetStartPoint();
         }
         internal Mirilix.Core.Utilities.BBVector3 GetEndPoint() {
             if (this.Curve == null)
                 return new Mirilix.Core.Utilities.BBVector3(0, 0, 0);
+            if (this.CurveTrimInterval)
+                return this.Curve.GetPoint(this.IntervalMax);
             return this.Curve.GetEndPoint();
         }
     }
