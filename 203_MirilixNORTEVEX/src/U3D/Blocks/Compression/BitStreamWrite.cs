@@ -126,6 +126,9 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.Compression {
             for (int i = 0; i < (UInt32)tGoodOldBlocks; i++) {
                 tBW.Write(mData[i]);
             }
+            for (int i = 0; i < (int)(tTotalBytesInData % 4); i++) {
+                tBW.Write((byte)(mData[tGoodOldBlocks] >> (8 * i)));
+            }
             tBW.Close();
             return tByteArray;
         }
