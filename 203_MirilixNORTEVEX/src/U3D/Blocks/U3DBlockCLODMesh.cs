@@ -130,6 +130,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
 			MeshDescription.Write(this);
 			m_oCLODDescription.Write(this);
 			ResourceDescription.Write(this);
+			m_oBaseMeshSkeletonDescription.Write(this);
 		}
 
 		#endregion

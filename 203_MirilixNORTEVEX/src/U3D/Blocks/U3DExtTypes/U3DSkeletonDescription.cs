@@ -32,5 +32,9 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
 			// Four bytes, the size of a single U32 count.
 			return 4;
 		}
+		public void Write(IU3DWriter writer)
+		{
+			writer.WriteU32((uint)this.Bones.Count);
+		}
 	}
 }
