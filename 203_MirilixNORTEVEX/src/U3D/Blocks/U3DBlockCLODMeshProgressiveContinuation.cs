@@ -260,6 +260,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
 			else
 			{
 				Logging.DoMessageDebug( "Invalid CLODMeshDeclaration" );
+				return;
 			}
 
 			U3DMeshDescription desc = CLODMesh.MeshDescription;
