@@ -225,6 +225,10 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
       this.WriteU32(value);
       this.WriteU32(value2);
       this.WriteU32(value3);
+      if (this.skeletonDescription != null)
+      {
+        this.skeletonDescription.Write(this);
+      }
     }
 
     public override string ToString()
