@@ -26,7 +26,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
         private Mirilix.NORTEVEX.U3D.Blocks.U3DBlockModifierChain.AttributeBoundingType mAttributes;
         private U3DBoundingSphere mSphere;
         private U3DBoundingBox mBox;
-        private List<U3DBlock> mModifierDeclarationList;
+        private List<U3DBlock> mModifierDeclarationList = new List<U3DBlock>();
 
         public List<U3DBlock> U3DModifierDeclarationList
         {
