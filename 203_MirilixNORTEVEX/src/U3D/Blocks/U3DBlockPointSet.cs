@@ -152,6 +152,9 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
             WriteU32(aIndexCount);
             WriteU32(aContinuationIndex);
             WriteU32(aSlowContinuationIndex);
+
+            //Skeleton Description
+            mSkeletonDescription.Write(this);
         }
 
         public override String ToString()
