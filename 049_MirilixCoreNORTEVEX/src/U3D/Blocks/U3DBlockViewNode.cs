@@ -174,7 +174,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
                 WriteF32(FieldOFView);
             }
 
-            if((Attributes & ATTRIB_ORTHOGRAPHIC_PROJECTION) == ATTRIB_ORTHOGRAPHIC_PROJECTION)
+            if((Attributes & ATTRIB_ONE_POINT_PERSPECTIVE) == ATTRIB_ORTHOGRAPHIC_PROJECTION)
             {
                 WriteF32(OrthographicHeight);
             }
@@ -209,7 +209,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
                 FieldOFView = (float)ReadF32();
             }
 
-            if((Attributes & ATTRIB_ORTHOGRAPHIC_PROJECTION) == ATTRIB_ORTHOGRAPHIC_PROJECTION)
+            if((Attributes & ATTRIB_ONE_POINT_PERSPECTIVE) == ATTRIB_ORTHOGRAPHIC_PROJECTION)
             {
                 OrthographicHeight = (float)ReadF32();
             }
@@ -276,7 +276,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             {
                 dataSize += 4; // Perspective data
             }
-            if ((Attributes & ATTRIB_ORTHOGRAPHIC_PROJECTION) == ATTRIB_ORTHOGRAPHIC_PROJECTION)
+            if ((Attributes & ATTRIB_ONE_POINT_PERSPECTIVE) == ATTRIB_ORTHOGRAPHIC_PROJECTION)
             {
                 dataSize += 4; // Orthographic data
             }
