@@ -36,8 +36,8 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
             rNew.NormalIndex = NormalIndex;
             rNew.DiffuseColorIndex = DiffuseColorIndex;
             rNew.SpecularColorIndex = SpecularColorIndex;
-            rNew.TextureCoordIndex = new uint[TextureCoordIndex.Length];
-            for (int i = 0; i < TextureCoordIndex.Length; i++)
+            rNew.TextureCoordIndex = TextureCoordIndex == null ? null : new uint[TextureCoordIndex.Length];
+            for (int i = 0; TextureCoordIndex != null && i < TextureCoordIndex.Length; i++)
             {
                 rNew.TextureCoordIndex[i] = TextureCoordIndex[i];
             }
@@ -93,8 +93,11 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
         {
             U3DBaseMeshDescription baseMesh = pU3DBlockCLODBaseMeshContinuation.MeshDescription;
             pU3DBlockCLODBaseMeshContinuation.WriteCompressedStaticU32(baseMesh.PositionCount, PositionIndex);
-            // CLODMesh is used here before the null check further down, so this path needs a CLOD
-            // mesh.
+            // Without a CLOD mesh only the position index is written, matching the reader.
+            if (pU3DBlockCLODBaseMeshContinuation.CLODMesh == null)
+            {
+                return;
+            }
             if (pU3DBlockCLODBaseMeshContinuation.CLODMesh.MeshDescription.Attributes == 0)
             {
                 pU3DBlockCLODBaseMeshContinuation.WriteCompressedStaticU32(baseMesh.NormalCount, NormalIndex);
