@@ -11,6 +11,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
         private uint imageDataByteCount;
         private uint imageURLCount;
         private string imageURL;
+        private string[] imageURLs;
 
         public ImageDecodeType CompressionType
         {
@@ -67,7 +68,11 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
             else if (this.ImageAttributes == 1)
             {
                 this.ImageURLCount = pU3DBlock.ReadU32();
-                this.ImageURL = pU3DBlock.ReadString();
+                this.imageURLs = new string[this.ImageURLCount];
+                for (uint i = 0; i < this.ImageURLCount; i++)
+                    this.imageURLs[i] = pU3DBlock.ReadString();
+                if (this.ImageURLCount > 0)
+                    this.ImageURL = this.imageURLs[0];
             }
         }
 
@@ -84,7 +89,8 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
             else if (ImageAttributes == 1)
             {
                 writer.WriteU32(this.ImageURLCount);
-                writer.WriteString(this.ImageURL);
+                for (uint i = 0; i < this.ImageURLCount; i++)
+                    writer.WriteString(this.imageURLs[i]);
             }
         }
 
