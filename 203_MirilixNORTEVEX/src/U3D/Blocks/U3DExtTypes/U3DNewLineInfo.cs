@@ -63,7 +63,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
                     {
                         pU3DBlock.WriteCompressedU8(U3DContexts.cVertColorDupType, 0);
 
-                        BBColor4 oReferenceColor = new BBColor4(0, 0, 0);
+                        BBColor4 oReferenceColor = pU3DBlock.CalculatePredictedColorAtSplitPos(true, pCurPos, pSplitPosIndex);
                         U3DColor.WriteRGBA(pU3DBlock,
                                            pU3DBlock.CurrentLineSet.DiffuseColors[DiffuseColorIndices[ii]], oReferenceColor, pU3DBlock.CurrentLineSet.InverseQuantizationValues.DiffuseColorInverseQuant,
                                                 U3DContexts.cNormalDiffSigns,
