@@ -129,6 +129,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
                     {
                         split = current.DiffuseColors[current.Points[pSplitPosition].DiffuseIndex]; //just use RGB
                     }
+                    DiffuseIndex = current.DiffuseCount;
                     current.DiffuseColors[current.DiffuseCount++] = U3DColor.ReadRGBA(pU3DBlock, split, current.InverseQuantizationValues.DiffuseColorInverseQuant,
                         U3DContexts.cNormalDiffSigns, U3DContexts.cVertexColorDiffMagR, U3DContexts.cVertexColorDiffMagG, U3DContexts.cVertexColorDiffMagB,
                         U3DContexts.cVertexColorDiffMagA);
@@ -150,6 +151,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
                     {
                         split = current.SpecularColors[current.Points[pSplitPosition].SpecularIndex]; //just use RGB
                     }
+                    SpecularIndex = current.SpecularCount;
                     current.SpecularColors[current.SpecularCount++] = U3DColor.ReadRGBA(pU3DBlock, split, current.InverseQuantizationValues.SpecularColorInverseQuant,
                         U3DContexts.cNormalDiffSigns, U3DContexts.cVertexColorDiffMagR, U3DContexts.cVertexColorDiffMagG, U3DContexts.cVertexColorDiffMagB,
                         U3DContexts.cVertexColorDiffMagA);
