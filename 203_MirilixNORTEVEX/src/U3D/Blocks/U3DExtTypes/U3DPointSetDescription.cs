@@ -35,6 +35,8 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
 
         public U3DPointSetDescription(U3DBlock pU3DBlock)
         {
+            _shaderDictionary = new Dictionary<uint, int>();
+
             //Read in the U3DPointSetDescription
             PointSetReserved = pU3DBlock.ReadU32();
             PointCount = pU3DBlock.ReadU32();
@@ -83,7 +85,8 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
                 int idx = 0;
                 if (!_shaderDictionary.TryGetValue(pTimeIndex, out idx))
                 {
-                    _shaderDictionary.Add(pTimeIndex, _shaderDictionary.Count);
+                    idx = pTimeIndex < (uint)ShadingDescriptions.Count ? (int)pTimeIndex : 0;
+                    _shaderDictionary.Add(pTimeIndex, idx);
 
                 }
                 if (idx < ShadingDescriptions.Count)
