@@ -71,8 +71,8 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
 			this.J = pU3DBlock.InverseQuantization(0.0, (byte)((signs & 4) >> 2), diffJ, pInverseQuant);
 			this.K = pU3DBlock.InverseQuantization(0.0, (byte)((signs & 8) >> 3), diffK, pInverseQuant);
 			// The real part is not stored; it is rebuilt from unit length, e.g. I=0.6, J=0, K=0
-			// gives Real = ±sqrt(1 − 0.36) = ±0.8. A sum of squares above 1 makes Sqrt return NaN.
-			this.Real = (float)((1 - 2 * (signs & 1)) * System.Math.Sqrt(1.0 - (this.I * this.I + this.J * this.J + this.K * this.K)));
+			// gives Real = ±sqrt(1 − 0.36) = ±0.8. A sum of squares above 1 gives a real part of 0.
+			this.Real = (float)((1 - 2 * (signs & 1)) * System.Math.Sqrt(System.Math.Max(0.0, 1.0 - (this.I * this.I + this.J * this.J + this.K * this.K))));
 		}
 		public override string ToString()
 		{
