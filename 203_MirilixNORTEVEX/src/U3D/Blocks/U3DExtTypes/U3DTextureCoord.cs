@@ -132,12 +132,12 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
 				diffT *= -1f;
 			}
 			pU3DBlock.WriteCompressedU8(pCxSign, signs);
-			// Casting to uint drops the fraction, e.g. 2.5 is stored as 2, so decoding gives 1.0 +
-			// 2 × 0.1 = 1.2 instead of 1.25.
-			pU3DBlock.WriteCompressedU32(pCxU, (uint)diffU);
-			pU3DBlock.WriteCompressedU32(pCxV, (uint)diffV);
-			pU3DBlock.WriteCompressedU32(pCxS, (uint)diffS);
-			pU3DBlock.WriteCompressedU32(pCxT, (uint)diffT);
+			// Adding 0.5 before the cast to uint rounds to the nearest step, e.g. 2.5 is stored as 3,
+			// so decoding stays within half a step of the original value.
+			pU3DBlock.WriteCompressedU32(pCxU, (uint)(diffU + 0.5f));
+			pU3DBlock.WriteCompressedU32(pCxV, (uint)(diffV + 0.5f));
+			pU3DBlock.WriteCompressedU32(pCxS, (uint)(diffS + 0.5f));
+			pU3DBlock.WriteCompressedU32(pCxT, (uint)(diffT + 0.5f));
 		}
 		/// <summary>
 		/// Returns a String representation of the U3DTextureCoord
@@ -204,7 +204,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
 		{
 			// The hash sums the exact component hashes, so two coordinates that are equal within
 			// the tolerance can still hash differently.
-			return this.U.GetHashCode() + this.V.GetHashCode() + this.S.GetHashCode() + this.T.GetHashCode();
+			return obj.U.GetHashCode() + obj.V.GetHashCode() + obj.S.GetHashCode() + obj.T.GetHashCode();
 		}
 	}
 }
