@@ -98,11 +98,10 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
 				diffZ *= -1f;
 			}
 			pU3DBlock.WriteCompressedU8(pCxSign, signs);
-			// The cast to uint truncates toward zero, so any part of a step below the factor is
-			// lost.
-			pU3DBlock.WriteCompressedU32(pCxPosX, (uint)diffX);
-			pU3DBlock.WriteCompressedU32(pCxPosY, (uint)diffY);
-			pU3DBlock.WriteCompressedU32(pCxPosZ, (uint)diffZ);
+			// The magnitude is rounded to the nearest whole step before the cast to uint.
+			pU3DBlock.WriteCompressedU32(pCxPosX, (uint)(diffX + 0.5f));
+			pU3DBlock.WriteCompressedU32(pCxPosY, (uint)(diffY + 0.5f));
+			pU3DBlock.WriteCompressedU32(pCxPosZ, (uint)(diffZ + 0.5f));
 		}
 		/// <summary>
 		/// Reads a compressed vector from the U3DBlock
