@@ -112,8 +112,14 @@ namespace Mirilix.NORTEVEX.U3D
             FileStream FS = System.IO.File.Open(_FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
             _Reader = new BinaryReader(FS, UnicodeEncoding.UTF8);
-            privLoad();
-            _Reader.Close();
+            try
+            {
+                privLoad();
+            }
+            finally
+            {
+                _Reader.Close();
+            }
         }
 
         /// <summary>
@@ -150,8 +156,14 @@ namespace Mirilix.NORTEVEX.U3D
         {
             FileStream FS = System.IO.File.Open(pFileName, FileMode.Create, FileAccess.Write, FileShare.Write);
             _Writer = new BinaryWriter(FS, UnicodeEncoding.UTF8);
-            privWrite();
-            _Writer.Close();
+            try
+            {
+                privWrite();
+            }
+            finally
+            {
+                _Writer.Close();
+            }
         }
 
         /// <summary>
@@ -160,9 +172,11 @@ namespace Mirilix.NORTEVEX.U3D
         /// <param name="pStream">the output U3D Stream</param>
         public void WriteToStream(System.IO.Stream pStream)
         {
-            BBMemoryStream MS = BBMemoryStream.ToBBMemoryStream(pStream);
+            MemoryStream MS = new MemoryStream();
             _Writer = new BinaryWriter(MS, UnicodeEncoding.UTF8);
             privWrite();
+            _Writer.Flush();
+            MS.WriteTo(pStream);
             _Writer.Close();
         }
 
@@ -678,7 +692,7 @@ namespace Mirilix.NORTEVEX.U3D
             { 
                 // Always set an encoding otherwise it is likely that a default
                 // encoder will be used that alters the string in an irrevsible way
-                return new string(_Reader.ReadChars(StringLength));
+                return Encoding.UTF8.GetString(_Reader.ReadBytes(StringLength));
             }
             return string.Empty;
         }
@@ -687,7 +701,7 @@ namespace Mirilix.NORTEVEX.U3D
         {
             pLength = ReadU16();
             if (pLength > 0)
-            { return new string(_Reader.ReadChars(pLength)); }
+            { return Encoding.UTF8.GetString(_Reader.ReadBytes(pLength)); }
             return string.Empty;
         }
 
@@ -823,11 +837,15 @@ namespace Mirilix.NORTEVEX.U3D
         public virtual void WriteString(string inputString)
         {
             UInt16 StringLength = 0;
+            byte[] StringBytes = null;
             if (!string.IsNullOrEmpty(inputString))
-            { StringLength = (UInt16)inputString.Length; }
+            {
+                StringBytes = Encoding.UTF8.GetBytes(inputString);
+                StringLength = (UInt16)StringBytes.Length;
+            }
             WriteU16(StringLength);
             if (StringLength > 0)
-            { _Writer.Write(inputString.ToCharArray()); }
+            { _Writer.Write(StringBytes); }
         }
 
         public virtual void WriteAlignTo4Byte()
