@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -833,6 +834,7 @@ namespace Mirilix.Studio.Installer.CustomBA
             }
             catch (Exception ex)
             {
+                exit_code = Marshal.GetHRForException(ex);
                 this.Log("Fatal Installer Error:\n{0}", new object[]
 						{
 								ex.ToString()
