@@ -503,6 +503,7 @@ namespace Mirilix.Studio.Installer.CustomBA.Model
             set
             {
                 this.SetNumericVariable("INTEGRATEDSECURITY", value ? 1 : 0);
+                this.UpdateConnectionStrings();
             }
         }
 
@@ -955,13 +956,19 @@ namespace Mirilix.Studio.Installer.CustomBA.Model
         {
             if (this.CancelToken.IsCancellationRequested)
             {
+                this.Cancel();
                 return;
             }
             // Apply starts only for a plan with a non-negative status and no pending cancel.
-            // Otherwise nothing further happens here, and no state change follows.
+            // A pending cancel moves to Canceled, and a negative status moves to Failed.
             if (e.Status >= 0)
             {
                 this.bootstrapper.Engine.Apply(this.Handle);
+            }
+            else
+            {
+                this.ReturnCode = e.Status;
+                this.Fail();
             }
         }
 
@@ -1006,9 +1013,7 @@ namespace Mirilix.Studio.Installer.CustomBA.Model
 
         /// <summary>
         /// Rebuilds the STUDIODATABASE and STUDIOCACHE variables from the current SQL settings.
-        /// Every setter that affects credentials or the host calls it. IntegratedSecurity's setter
-        /// does not, so the strings keep the old mode until another SQL field changes or this runs
-        /// again.
+        /// Every setter that affects credentials, the host or the authentication mode calls it.
         /// </summary>
         protected void UpdateConnectionStrings()
         {
