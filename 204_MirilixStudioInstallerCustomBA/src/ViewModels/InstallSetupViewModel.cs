@@ -517,12 +517,17 @@ namespace Mirilix.Studio.Installer.CustomBA.ViewModels
 				// Under Windows mode the SQL credentials are filled from the current Windows
 				// identity and a fixed password, and then locked, so the SQL checks in the context
 				// see non-empty values.
-				this.SqlUserName = WindowsIdentity.GetCurrent().Name;
+				string currentIdentityName;
+				using (var currentIdentity = WindowsIdentity.GetCurrent())
+				{
+					currentIdentityName = currentIdentity.Name;
+				}
+				this.SqlUserName = currentIdentityName;
 				this.SqlPassword = "fakepassword";
 				this.SqlUserNameIsEnabled = false;
 				this.SqlPasswordIsEnabled = false;
 
-				this.ServiceAccountName = WindowsIdentity.GetCurrent().Name;
+				this.ServiceAccountName = currentIdentityName;
 				this.ServiceAccountPassword = string.Empty;
 				this.ServiceAccountNameIsEnabled = true;
 				this.ServiceAccountPasswordIsEnabled = true;
