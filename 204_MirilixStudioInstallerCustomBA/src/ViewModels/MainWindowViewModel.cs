@@ -363,9 +363,10 @@ namespace Mirilix.Studio.Installer.CustomBA.ViewModels
             }
             else
             {
-                // No existing database was found. This only informs the user, since the defaults
-                // on the context are left to drive a new deployment.
+                // No existing database was found. The user is informed and a new deployment is
+                // requested on the context.
                 this.DialogService.ShowNewDatabaseRequiredMessage();
+                this.Context.DatabaseDeploymentRequired = true;
             }
         }
 
@@ -739,13 +740,22 @@ namespace Mirilix.Studio.Installer.CustomBA.ViewModels
 
         /// <summary>
         /// Callback for the asynchronous FinishMethod call. EndInvoke rethrows any exception from
-        /// FinishMethod, so if launching fails, Context.RequestFinish is not reached.
+        /// FinishMethod; if launching fails, the error is logged and Context.RequestFinish still
+        /// runs.
         /// </summary>
         public void EndFinish(IAsyncResult ar)
         {
             AsyncResult asyncResult = (AsyncResult)ar;
             Action caller = (Action)asyncResult.AsyncDelegate;
-            caller.EndInvoke(asyncResult);
+            try
+            {
+                caller.EndInvoke(asyncResult);
+            }
+            catch (Exception ex)
+            {
+                this.Context.Log("Unable to launch the portal or administration tool: " + ex.ToString());
+            }
+
             this.Context.RequestFinish();
         }
 
