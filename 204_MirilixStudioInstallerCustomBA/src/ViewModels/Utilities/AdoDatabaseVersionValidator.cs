@@ -364,11 +364,11 @@ namespace Mirilix.Studio.Installer.CustomBA.ViewModels.Utilities
 
 					using ( var oCommand = oConnection.CreateCommand() )
 					{
-						oCommand.CommandText = "select count(*) as AdminUserCount from T_User join T_UserRole on T_User.UserID = T_UserRole.UserID;";
+						oCommand.CommandText = "select count(distinct T_User.UserID) as AdminUserCount from T_User join T_UserRole on T_User.UserID = T_UserRole.UserID;";
 
 						object oResult = oCommand.ExecuteScalar();
 
-						// COUNT(*) returns int, so the non-int branch acts only as a fallback.
+						// COUNT returns int, so the non-int branch acts only as a fallback.
 						if ( oResult is int )
 						{
 							if ( (int)oResult > 0 )
