@@ -74,8 +74,7 @@ namespace Mirilix.Studio.Installer.CustomBA.ViewModels.Utilities
 
 		/// <summary>
 		/// Puts the exception message on a new line after the formatted text. The combined text is
-		/// then passed as a format with no args, so any braces in the exception message make
-		/// string.Format throw.
+		/// then passed as an argument rather than as a format, so braces in it are kept as they are.
 		/// </summary>
 		public static CheckResult Unclear( Exception error, string format, params object[] args )
 		{
@@ -84,7 +83,7 @@ namespace Mirilix.Studio.Installer.CustomBA.ViewModels.Utilities
 			oMessageBuilder.AppendLine();
 			oMessageBuilder.Append( error.Message );
 
-			return new CheckResult( CheckResultType.Unclear, oMessageBuilder.ToString() );
+			return new CheckResult( CheckResultType.Unclear, "{0}", oMessageBuilder.ToString() );
 		}
 	}
 }
