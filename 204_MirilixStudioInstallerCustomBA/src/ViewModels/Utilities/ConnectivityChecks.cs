@@ -75,7 +75,7 @@ namespace Mirilix.Studio.Installer.CustomBA.ViewModels.Utilities
 					{
 						var version = new Version( productVersion );
 
-						if ( version.Major >= 10 )
+						if ( version >= new Version( 10, 50 ) )
 						{
 							return CheckResult.Pass( "Successfully connected to '{0}'.", this.DataSource );
 						}
