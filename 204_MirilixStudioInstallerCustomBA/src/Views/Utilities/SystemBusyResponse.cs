@@ -17,9 +17,9 @@ namespace Mirilix.Studio.Installer.CustomBA.Views.Utilities
 
         public void Dispose()
         {
-            // Sets Arrow rather than restoring an earlier override, so nested instances end the
+            // Clears the override rather than restoring an earlier one, so nested instances end the
             // wait cursor at the first Dispose.
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
     }
 }
