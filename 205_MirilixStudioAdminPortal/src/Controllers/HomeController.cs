@@ -564,7 +564,15 @@ namespace Mirilix.Studio.AdminPortal.Controllers
             string language = "EN";
             string[] userLanguages = this.HttpContext.Request.UserLanguages;
             if (userLanguages != null && userLanguages.Length > 0)
-                language = new CultureInfo(userLanguages[0]).TwoLetterISOLanguageName.ToUpper();
+            {
+                try
+                {
+                    language = new CultureInfo(userLanguages[0].Split(';')[0].Trim()).TwoLetterISOLanguageName.ToUpper();
+                }
+                catch (CultureNotFoundException)   // a wildcard or unknown tag keeps the default language
+                {
+                }
+            }
             return language;
         }
 
@@ -617,7 +625,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                 if (usersForRemapping.Count > 0)
                     UserAccountManager.BatchRemapUsers(usersForRemapping);
 
-                if (userGridModel.MappedUsers.Count() > 1)  // this case is for when the admin user passes a temporary user grid model of all users
+                if (userGridModel.MappedUsers.Count() != 1)  // this case is for when the admin user passes a temporary user grid model of all users
                 {
                     return GetUserGrid(userGridModel, false);
                 }
