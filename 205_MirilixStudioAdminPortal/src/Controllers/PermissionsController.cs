@@ -140,11 +140,10 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                     {
                         log.Error(caught);
 
-                        // This reply has result true although the update failed; the message alone
-                        // reports the error.
+                        // This reply has result false; the message reports the error.
                         return Json(new
                         {
-                            result = true,
+                            result = false,
                             expired = false,
                             message = "Permission failed to update. An error was encountered, please check the error log."
                         });
@@ -198,21 +197,20 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                 {
                     log.Error(caught);
 
-                    // As in UpdatePermission, a failure still returns result true; only the
-                    // message differs.
+                    // As in UpdatePermission, a failure returns result false with an error
+                    // message.
                     return Json(new
                     {
-                        result = true,
+                        result = false,
                         expired = false,
                         message = "Permission failed to update. An error was encountered, please check the Admin Portal error log."
                     });
                 }
             }
-            // Unlike UpdatePermission, the expired reply here sets expired false and result true,
-            // so the client sees only the message.
+            // As in UpdatePermission, the expired reply sets expired true and result false.
             return bExpired ? Json(new {
-                expired = false,
-                result = true,
+                expired = true,
+                result = false,
                 message = "<p><span class='glyphicon glyphicon-exclamation-sign' style='color: indianred;' title='Session Expired'></span> Your session has expired. Click <a href='javascript:if (self != top) { window.parent.__doPostBack(\"lnkLogout\",\"\"); }'>here</a> to log in.</p>"
             }) : Json(new {
                 expired = false,
