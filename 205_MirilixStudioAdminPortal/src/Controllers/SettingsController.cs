@@ -330,6 +330,10 @@ namespace Mirilix.Studio.AdminPortal.Controllers
         /// </summary>
         public PartialViewResult GetAutoMapPartialView()
         {
+            bool expired;
+            if (!IsAdmin(out expired))
+                return expired ? PartialView("_SessionTimedOut") : PartialView("_UnauthorizedAccess");
+
             SettingsManager settingsManager = new SettingsManager();
 
             bool triggerCacheReset = false;
@@ -797,9 +801,10 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                 {
                     try
                     {
-                        var domainContext = new PrincipalContext(ContextType.Domain, domainName, username, dbSettings.PrincipalPassword);
-
-                        isValid = !string.IsNullOrEmpty(domainContext.ConnectedServer);
+                        using (var domainContext = new PrincipalContext(ContextType.Domain, domainName, username, dbSettings.PrincipalPassword))
+                        {
+                            isValid = !string.IsNullOrEmpty(domainContext.ConnectedServer);
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -814,9 +819,10 @@ namespace Mirilix.Studio.AdminPortal.Controllers
             {
                 try
                 {
-                    var domainContext = new PrincipalContext(ContextType.Domain, domainName, username, password);
-
-                    isValid = !string.IsNullOrEmpty(domainContext.ConnectedServer);
+                    using (var domainContext = new PrincipalContext(ContextType.Domain, domainName, username, password))
+                    {
+                        isValid = !string.IsNullOrEmpty(domainContext.ConnectedServer);
+                    }
                 }
                 catch (Exception ex)
                 {
