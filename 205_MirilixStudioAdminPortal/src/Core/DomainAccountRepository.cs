@@ -674,7 +674,7 @@ namespace Mirilix.Studio.AdminPortal.Core
         public DirectoryEntryDto FindUserByEmail(String userEmail)
         {
             var directoryEntry = default(DirectoryEntryDto);
-            var filter = this.ConstructUserSearchFilter(userEmail);
+            var filter = String.Format("({0}={1})", this.EmailField, EscapeLdapFilterValue(userEmail));
             var propertiesToLoad = new String[] { "objectGuid", "objectSid", "mail", "displayName", "sAMAccountName", "userPrincipalName" };
 
             using (var root = new DirectoryEntry(this.LdapProvider, this.SecurityPrincipal, this.SecurityCredentials))
@@ -685,9 +685,8 @@ namespace Mirilix.Studio.AdminPortal.Core
                                             true,
                                             this.DisplayNameField))
             {
-                // FindOne returns only the first match in display name order. The search is a
-                // prefix match on all name fields, so a value that is a prefix of another entry's
-                // name can return that entry. The result is null when nothing matches.
+                // FindOne returns only the first match in display name order. The search is an
+                // exact match on the email field. The result is null when nothing matches.
                 var result = searcher.FindOne();
 
                 directoryEntry = this.WindowsIdentityResolver.ConvertToEntryDto(result);
