@@ -539,9 +539,8 @@ namespace Mirilix.Studio.AdminPortal.Core
                     // name.
                     AuthenticationModeEnu authEnum = (AuthenticationModeEnu)Enum.Parse(typeof(AuthenticationModeEnu), authMode);
 
-                    // Groups from every configuration are included here, not only those of the
-                    // removed group's configuration.
-                    var groups = _dbContext.DomainGroups.Where(g => g.Guid != group.Guid).ToList();
+                    // Only the other groups of the removed group's configuration are included here.
+                    var groups = _dbContext.DomainGroups.Where(g => g.Guid != group.Guid && g.ConfigID == groupConfigId).ToList();
 
                     //ATTENTION: Groups are used for filtering AD profiles - so config is usually required too, see WindowsIdentityResolver
                     DomainConfiguration groupConfig = _dbContext.DomainConfigurations.FirstOrDefault(dc => dc.ConfigID == groupConfigId);
@@ -572,9 +571,9 @@ namespace Mirilix.Studio.AdminPortal.Core
                     if (result)
                         _dbContext.DomainGroups.Remove(group);
 
-                    // This runs whatever the access check decided. When no other group exists, the
+                    // This runs only when the group was removed. When no other group exists, the
                     // configuration stops filtering by groups.
-                    if (!groups.Any())
+                    if (result && !groups.Any())
                     {
                         groupConfig.UseGroups = false;
                     }
