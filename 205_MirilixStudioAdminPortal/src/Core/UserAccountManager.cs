@@ -270,9 +270,9 @@ namespace Mirilix.Studio.AdminPortal.Core
 						reportModel.RemainingDomainUsers.Add(domainUserDto.DomainEmail);
 					}
 				}
-				// The next read starts pageSize further on even though entries on this page were
-				// just mapped. The page read that follows filters mapped GUIDs out again.
-				startingOffset += pageSize;
+				// The next read starts at the first unmapped entry after this page. The page read
+				// that follows filters mapped GUIDs out again.
+				startingOffset = domainUserPage.NextOffset;
 				domainUserPage = GetUnmappedDomainUsersByOffset(
 					startingOffset, pageSize, pageToSortBy, propertyToSortBy, sortAscending);
 			}
@@ -423,10 +423,10 @@ namespace Mirilix.Studio.AdminPortal.Core
 
 				topOffsetPageDto.TotalCount = userPage.TotalCount;
 				topOffsetPageDto.NextOffset = unmappedUsers[topOfNextPageEntry].Offset;
-				// When exactly pageSize unmapped users were found, there is no following entry.
+				// When no more than pageSize unmapped users were found, there is no following entry.
 				// The Math.Min above then points at the last entry of the page itself, and adding
 				// 1 moves NextOffset past it.
-				if (unmappedUsers.Count == pageSize)
+				if (unmappedUsers.Count <= pageSize)
 					topOffsetPageDto.NextOffset += 1;
 
 				topOffsetPageDto.PreviousOffset = offset;
