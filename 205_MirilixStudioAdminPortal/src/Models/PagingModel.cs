@@ -63,14 +63,14 @@ namespace Mirilix.Studio.AdminPortal.Models
 
         /// <summary>
         /// For example, with PageNumber 0 and PageSize 10, nextPage is 11, so this is true only
-        /// when ApproximateTotal exceeds 11.
+        /// when ApproximateTotal is at least 11.
         /// </summary>
         public virtual bool HasNext
         {
             get
             {
                 int nextPage = (NextPageNumber) * PageSize + 1;
-                return nextPage < ApproximateTotal;
+                return nextPage <= ApproximateTotal;
             }
         }
 
