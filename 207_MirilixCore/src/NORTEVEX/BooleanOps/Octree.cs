@@ -144,6 +144,10 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                             oOctree.Insert(pItem);
                         }
                     }
+                    if (!bFound)
+                    {
+                        m_oItems.Add(pItem);
+                    }
                     break;
                 case NodeType.Leaf:
                     m_oItems.Add(pItem);
@@ -190,6 +194,13 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                     }
                     break;
                 case NodeType.Group:
+                    foreach (T oItem in m_oItems)
+                    {
+                        if (m_fInQuery(oItem, pCenter, pRadius))
+                        {
+                            pCollection.Add(oItem);
+                        }
+                    }
                     foreach (Octree<T> oOctree in m_oChildren)
                     {
                         oOctree.GetItems(pCollection, pCenter, pRadius);
@@ -222,9 +233,9 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
         private void Split()
         {
             // m_oItems is cleared before reinserting because the node is now a Group. Insert then
-            // passes each item to the children, and group nodes hold no items of their own.
+            // passes each item to the children, and a group node keeps only items that fit no child.
             List<T> oItems = m_oItems;
-            m_oItems = null;
+            m_oItems = new List<T>();
             m_eType = NodeType.Group;
             foreach (T oItem in oItems)
             {
