@@ -376,6 +376,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
 
         internal override BBVector3 GetPoint(double pU, double pV)
         {
+            if (m_oRail_1 == null || m_oRail_2 == null || m_oCenterCurve == null || m_oAnglesVCurve == null)
+            {
+                return BBVector3.Zero;
+            }
             var uvs = UVParameterization.EvaluateImplicitParameters(new BBVector2(pU, pV));
             BBVector3 rail1 = m_oRail_1.GetPoint(uvs.X);
             BBVector3 rail2 = m_oRail_2.GetPoint(uvs.X);
