@@ -51,7 +51,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
                 List<int> startIndexesU = new List<int>(KnotsU.Length);
                 for (int i = 1; i < KnotsU.Length; i++)
                 {
-                    if (KnotsU[i] != KnotsU[i - 1])
+                    if (KnotsU[i] != KnotsU[i - 1] && i - 1 >= (int)DegreeU)
                     {
                         startIndexesU.Add(i - 1);
                         m_oKnotSpanTranslatorU[i - 1] = uSpanCount;
@@ -140,7 +140,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
                 List<int> startIndexesV = new List<int>(KnotsV.Length);
                 for (int i = 1; i < KnotsV.Length; i++)
                 {
-                    if (KnotsV[i] != KnotsV[i - 1])
+                    if (KnotsV[i] != KnotsV[i - 1] && i - 1 >= (int)DegreeV)
                     {
                         startIndexesV.Add(i - 1);
                         m_oKnotSpanTranslatorV[i - 1] = vSpanCount;
