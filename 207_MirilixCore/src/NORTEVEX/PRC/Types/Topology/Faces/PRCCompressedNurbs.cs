@@ -385,6 +385,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
             catch
             {
                 prcReader.WriteString("problem with weight calculations");
+                throw;
             }
         }
 
