@@ -126,9 +126,8 @@ namespace TorraBex
 
 		bool IsDefaultPinkLayerColor(BBColor4 pColor)
 		{
-			// Checks for the fallback pink, red 1 with green and blue near 0.33. Only upper bounds
-			// are checked, so any green or blue above about 0.32 also passes.
-			return (pColor.Red == 1.0f && (0.33 - pColor.Green) < 0.01 && (0.33 - pColor.Blue) < 0.01);
+			// Checks for the fallback pink, red 1 with green and blue within 0.01 of 0.33.
+			return (pColor.Red == 1.0f && Math.Abs(0.33 - pColor.Green) < 0.01 && Math.Abs(0.33 - pColor.Blue) < 0.01);
 		}
 
 		internal delegate bool GenerateU3DDelegate(string outputFileName, int postprocessing);
@@ -168,17 +167,17 @@ namespace TorraBex
 		{
 			U3DBlockMaterialResource block = U3DBlockMaterialResource.GetDefault(null);
 			
-			// Edges take black RGB but keep the geometry's alpha. UpdateColor can still replace
-			// both from a material or layer with a matching key.
+			// Edges take black RGB and keep the geometry's alpha, or are opaque without geometry
+			// info. UpdateColor can still replace both from a material or layer with a matching key.
 			float fRed = (pIsEdge) ? 0 : (float)pGeometryInfo.m_oColor.Red;
 			float fGreen = (pIsEdge) ? 0 : (float)pGeometryInfo.m_oColor.Green;
 			float fBlue = (pIsEdge) ? 0 : (float)pGeometryInfo.m_oColor.Blue;
 			// The material key is normally the color's ARGB value as text, so faces with the same
 			// color share one material and shader. A texture file name replaces it, so textured
 			// faces are keyed by file name.
-			string materialKey = pGeometryInfo.m_oColor.ToArgb().ToString();
+			string materialKey = (pGeometryInfo != null) ? pGeometryInfo.m_oColor.ToArgb().ToString() : String.Empty;
 
-			if (!String.IsNullOrEmpty(pGeometryInfo.m_sTextureFileName))
+			if (pGeometryInfo != null && !String.IsNullOrEmpty(pGeometryInfo.m_sTextureFileName))
 			{
 				materialKey = Path.GetFileName(pGeometryInfo.m_sTextureFileName);
 			}
@@ -198,7 +197,7 @@ namespace TorraBex
 				}
 			}
 
-			BBColor4 color = new BBColor4((float)pGeometryInfo.m_oColor.Alpha, fRed, fGreen, fBlue);
+			BBColor4 color = (pGeometryInfo != null) ? new BBColor4((float)pGeometryInfo.m_oColor.Alpha, fRed, fGreen, fBlue) : new BBColor4(fRed, fGreen, fBlue);
 			UpdateColor(materialKey, ref color);
 
 			block.DiffuseColor = new BBColor4(color.Red, color.Green, color.Blue);
@@ -251,11 +250,13 @@ namespace TorraBex
 			string textureName = "texture_" + pFile.TextureResourcePalette.Count;
 			U3DBlockTextureResource block = U3DBlockTextureResource.GetDefault(pFile);
 			block.SetName(textureName);
-			Bitmap bitmap = new Bitmap(pGeometryInfo.m_sTextureFileName);
 			MemoryStream memStream = new MemoryStream();
-			// The texture is always re-encoded as PNG bytes, whatever format the source file was
-			// in.
-			bitmap.Save(memStream, ImageFormat.Png);
+			using (Bitmap bitmap = new Bitmap(pGeometryInfo.m_sTextureFileName))
+			{
+				// The texture is always re-encoded as PNG bytes, whatever format the source file was
+				// in.
+				bitmap.Save(memStream, ImageFormat.Png);
+			}
 			byte[] contData = memStream.ToArray();
 			memStream.Close();
 
@@ -591,7 +592,7 @@ namespace TorraBex
 			newTransform = m_oTransformMatrix;
 
 			bool nativeComponent = !String.IsNullOrEmpty(pEdges[0].m_sComponentName);
-			newModelNode = AddNewModelNode(u3d, pEdges[0].m_sComponentName, mangledEdgeName, modelTreeGroupName, pComponentTransform, nativeComponent);
+			newModelNode = AddNewModelNode(u3d, mangledEdgeName, mangledEdgeName, modelTreeGroupName, pComponentTransform, nativeComponent);
 
 			BBColor4 diffuseColor;
 			int matIndex = DoAttachShaderModifier(u3d, newModelNode, true, null, pComponentInfo, out diffuseColor);
