@@ -85,14 +85,23 @@ namespace TorraBex
             StreamReader reader = pObject as StreamReader;
             if (reader != null)
             {
-                string text = String.Empty;
-                while (text != null && text.CompareTo("end") != 0)
+                try
                 {
-                    text = reader.ReadLine();
-                    // Each line read marks the converter as alive, which resets the silent-wait
-                    // count in RunConversion. Reading stops at a line equal to "end" or at end of
-                    // stream.
-                    m_bResponding = true;
+                    string text = String.Empty;
+                    while (text != null && text.CompareTo("end") != 0)
+                    {
+                        text = reader.ReadLine();
+                        // Each line read marks the converter as alive, which resets the silent-wait
+                        // count in RunConversion. Reading stops at a line equal to "end" or at end of
+                        // stream.
+                        m_bResponding = true;
+                    }
+                }
+                catch (IOException)
+                {
+                }
+                catch (ObjectDisposedException)
+                {
                 }
             }
         }
@@ -208,6 +217,14 @@ namespace TorraBex
                 MessageBox.Show(Resource.StrConversionErrorMessage, Resource.StrConversionError, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 PushbuttonPub.log.Err("-> U3D to PDF conversion error:", null, ex);
             }
+            finally
+            {
+                if (m_oU3D2PDFProcess != null)
+                {
+                    m_oU3D2PDFProcess.Dispose();
+                    m_oU3D2PDFProcess = null;
+                }
+            }
             return bRetVal;
         }
 
@@ -301,7 +318,9 @@ namespace TorraBex
             }
             else if (m_eConversionType == ConversionType.CopyToClipboard)
             {
-                sRetVal = System.IO.Path.GetTempFileName() + ".u3d";
+                string sTmpName = System.IO.Path.GetTempFileName();
+                DeleteFile(sTmpName);
+                sRetVal = sTmpName + ".u3d";
             }
             return sRetVal;
         }
