@@ -602,6 +602,7 @@ namespace NavisworksRibbon2014
 						notRespondingCount = 0;
 					}
 				}
+				DeleteFile(xml);
 
 				// Reached only after the loop ends with the process still running, i.e.
 				// notRespondingCount has reached 30.
