@@ -493,6 +493,7 @@ namespace NavisworksRibbon
             i = 0;
           }
         }
+        DeleteFile(sTempPDFFileName);
 
 
         // If process does not exit and the converter stops responding, kill the process

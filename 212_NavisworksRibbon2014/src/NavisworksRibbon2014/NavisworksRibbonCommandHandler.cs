@@ -681,6 +681,7 @@ namespace NavisworksRibbon2014
                     else
                         hangCounter = 0;
                 }
+                DeleteFile(inputXMLFile);
 
                 // check if the process was not terminated
                 if (!m_oU3D2PDFProcess.HasExited && hangCounter >= 30)
