@@ -433,6 +433,7 @@ namespace NavisworksRibbon
         if (oRegistryKey != null)
         {
           sConversionApp = (string) oRegistryKey.GetValue(U3D2PDF_CONVERTER);
+          oRegistryKey.Close();
         }
 
         string sTempPDFFileName = SaveInput2XML(inputU3DFileName, outputPDFFileName);
@@ -462,6 +463,7 @@ namespace NavisworksRibbon
         // Output redirection only works with UseShellExecute off.
         oStartInfo.UseShellExecute = false; // Needed for redirection
 
+        m_oU3D2PDFProcess?.Dispose();
         m_oU3D2PDFProcess = new Process();
         m_oU3D2PDFProcess.StartInfo = oStartInfo;
 

@@ -89,13 +89,22 @@ namespace DorsaVio
 			StreamReader reader = pObject as StreamReader;
 			if(reader != null)
 			{
-        string line = string.Empty;
-        // Reads until the converter prints "end" or closes stdout (ReadLine returns null); every
-        // line read marks the process as alive for the watchdog loop.
-        while (line != null && line.CompareTo("end") != 0)
+        try
         {
-          line = reader.ReadLine();
-          m_bResponding = true;
+          string line = string.Empty;
+          // Reads until the converter prints "end" or closes stdout (ReadLine returns null); every
+          // line read marks the process as alive for the watchdog loop.
+          while (line != null && line.CompareTo("end") != 0)
+          {
+            line = reader.ReadLine();
+            m_bResponding = true;
+          }
+        }
+        catch (IOException)
+        {
+        }
+        catch (ObjectDisposedException)
+        {
         }
       }
 		}
@@ -236,6 +245,11 @@ namespace DorsaVio
       {
         // Runs on every path, including success, cancel, kill and error.
         PushbuttonPub.ReleaseLicense();
+        if (m_oU3D2PDFProcess != null)
+        {
+          m_oU3D2PDFProcess.Dispose();
+          m_oU3D2PDFProcess = null;
+        }
       }
       return false;
     }

@@ -294,6 +294,7 @@ namespace Mirilix.NavisworksPlugin2011
                 startInfo.CreateNoWindow = true;
                 startInfo.UseShellExecute = false;
 
+                this.m_oU3D2PDFProcess?.Dispose();
                 this.m_oU3D2PDFProcess = new Process();
 
 

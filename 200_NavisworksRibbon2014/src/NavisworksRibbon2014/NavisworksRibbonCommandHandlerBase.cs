@@ -554,6 +554,7 @@ namespace NavisworksRibbon2014
 					// Converter executable path from HKLM; if the key or value is missing, the
 					// path stays empty or null and Start fails into the catch below.
 					u3DPath = (string)regKey2.GetValue(U3D2PDF_CONVERTER);
+					regKey2.Close();
 				}
 
 				string xml = SaveInput2XML(inputU3DFileName, outputPDFFileName);
@@ -576,6 +577,7 @@ namespace NavisworksRibbon2014
 				StartInfo.CreateNoWindow = true;
 				StartInfo.UseShellExecute = false;
 
+				m_oU3D2PDFProcess?.Dispose();
 				m_oU3D2PDFProcess = new Process();
 				m_oU3D2PDFProcess.StartInfo = StartInfo;
 				m_oU3D2PDFProcess.Start();

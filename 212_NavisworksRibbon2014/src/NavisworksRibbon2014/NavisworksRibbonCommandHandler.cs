@@ -623,6 +623,7 @@ namespace NavisworksRibbon2014
                 if (pdfRegKey != null)
                 {
                     pdfAppPath = (String)pdfRegKey.GetValue(U3D2PDF_CONVERTER);
+                    pdfRegKey.Close();
                 }
 
                 string inputXMLFile = SaveInput2XML(inputU3DFileName, outputPDFFileName);
@@ -648,6 +649,7 @@ namespace NavisworksRibbon2014
                 startInfo.CreateNoWindow = true;
                 startInfo.UseShellExecute = false;
 
+                m_oU3D2PDFProcess?.Dispose();
                 m_oU3D2PDFProcess = new Process();
                 m_oU3D2PDFProcess.StartInfo = startInfo;
                 m_oU3D2PDFProcess.Start();
