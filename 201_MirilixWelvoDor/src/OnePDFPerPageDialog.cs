@@ -425,6 +425,8 @@ namespace Mirilix.WelvoDor
 
         private void OnePDFPerPageDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
+            this.m_oTimer.Stop();
+            m_Index = this.m_FileNames.Count;
             if (m_openInViewer)
             {
                 m_revitPlugin.GlobalConversionSettings.Set("OpenInViewer", "1");
