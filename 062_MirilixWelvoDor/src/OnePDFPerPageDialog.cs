@@ -494,6 +494,8 @@ namespace Mirilix.WelvoDor
 
 		private void OnePDFPerPageDialog_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			m_oTimer.Stop();
+			m_Index = m_FileNames.Count;
 			if (m_openInViewer)
 			{
 				m_revitPlugin.GlobalConversionSettings.Set("OpenInViewer", "1");
