@@ -1638,7 +1638,7 @@ namespace Mirilix.WelvoDor
 
                 List<Double> currentbookmarksPoints = PubDoc.pubDocCustomBookmarks[customBookmarks.Key];
 
-                if (theView.GetType().Name.ToString() == type.ToString())
+                if (theView.GetType().Name.ToString() == type)
                 {
                     //coordinates list of bookmarks wrt view size
                     PointF[] rtran = transformCalculator.TransformPointsOfSnapshot(currentbookmarksPoints);
