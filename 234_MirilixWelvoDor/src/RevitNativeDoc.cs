@@ -1293,7 +1293,7 @@ namespace Mirilix.WelvoDor
                         else
                             viewBookmarkKey = "ViewPlan";
                 var bookmarkCoordinates = PubDoc.pubDocCustomBookmarks[kvp.Key];
-                if (viewToPrint.GetType().Name.ToString() == viewBookmarkKey.ToString())
+                if (viewToPrint.GetType().Name.ToString() == viewBookmarkKey)
                 {
                     PointF[] coordPoints = transformCalculator.TransformPointsOfSnapshot(bookmarkCoordinates);
                     
