@@ -157,7 +157,7 @@ namespace Mirilix.WelvoDor {
                             {
                                 return; // user selected save as but cancelled the dialog
                             }
-                            var tempbvlFile = BvlFileHelper.GetBvlFilePath(ev.Document);
+                            var tempbvlFile = ev.OriginalPath + ".bvl";
                             var bvlFileName = ev.Document.PathName + ".bvl";
                             if (File.Exists(tempbvlFile))
                             {
