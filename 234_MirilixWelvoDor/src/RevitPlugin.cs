@@ -97,9 +97,9 @@ namespace Mirilix.WelvoDor
 
     private void DocumentClosing( Object obj, DocumentClosingEventArgs ev )
     {
-      // Forgets the cached native doc so a document reopened later under the same path gets a
-      // fresh wrapper from GetActiveDoc.
-      RevitNativeDoc doc = GetDocByName( ev.Document.PathName, false ) as RevitNativeDoc;
+      // Forgets the cached native doc so a document reopened later under the same path, or title
+      // when unsaved, gets a fresh wrapper from GetActiveDoc.
+      RevitNativeDoc doc = GetDocByName( RevitNativeDoc.GetTheDocName( ev.Document ), false ) as RevitNativeDoc;
       if (null != doc)
       {
         m_oNativeDocs.Remove( doc );
