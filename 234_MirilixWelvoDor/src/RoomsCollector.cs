@@ -232,6 +232,8 @@ namespace Mirilix.WelvoDor
                     if (!(crv is Line))
                     {
                         var tessellate = crv.Tessellate();
+                        if (tessellate.Count > 1 && edgeStartPoint.DistanceTo(tessellate[0]) > edgeStartPoint.DistanceTo(tessellate[tessellate.Count - 1]))
+                            tessellate = tessellate.Reverse().ToList();
                         var transformed = new List<XYZ>();
                         foreach (var xyz in tessellate)
                         {
