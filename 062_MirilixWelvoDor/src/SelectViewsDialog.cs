@@ -912,12 +912,13 @@ namespace Mirilix.WelvoDor
 			comboBoxSets.Text = newName;
 
 			// Delete old name data
+			bool wasOriginalSelection = curName == m_originalSelection;
 			DeleteSet(curName, newName);
 
 			// Save set List
 			SaveViewSetList();
 
-			if (curName == m_originalSelection)
+			if (wasOriginalSelection)
 			{
 				m_originalSelection = newName;
 				SaveActiveViewSet();
@@ -1732,13 +1733,15 @@ namespace Mirilix.WelvoDor
 
 			int viewTypeCount = viewNames.Count;
 			int viewCount = m_ViewList.Count;
+			bool[] placedViews = new bool[viewCount];
 			for (int v = 0; v < viewTypeCount; v++)
 			{
 				string vtStr = viewNames[v];
 				for (int i = 0; i < viewCount; i++)
 				{
-					if (m_ViewNamesLocalized[i] == vtStr)
+					if (!placedViews[i] && m_ViewNamesLocalized[i] == vtStr)
 					{
+						placedViews[i] = true;
 						viewList.Add(m_ViewList[i]);
 						viewNamesList.Add(m_ViewNames[i]);
 						viewIDList.Add(m_ViewList[i].Id);

@@ -899,10 +899,11 @@ namespace Mirilix.WelvoDor
             comboBoxSets.Text = newName;
 
             // delete the old set
+            bool wasOriginalSelection = activeSetName == m_originalSelection;
             DeleteSet(activeSetName, newName);
 
             SaveViewSetList();
-            if (activeSetName == m_originalSelection)
+            if (wasOriginalSelection)
             {
                 m_originalSelection = newName;
                 SaveActiveViewSet();
@@ -1658,13 +1659,15 @@ namespace Mirilix.WelvoDor
             List<String> viewListNames = SortAlphabetically(sortType); 
 
             int nameCount = viewListNames.Count;
+            bool[] placedViews = new bool[nameCount];
             for (int i = 0; i < nameCount; i++)
             {
                 String viewName = viewListNames[i];
                 for (int j = 0; j < nameCount; j++)
                 {
-                    if (m_ViewNamesLocalized[j] == viewName)
+                    if (!placedViews[j] && m_ViewNamesLocalized[j] == viewName)
                     {
+                        placedViews[j] = true;
                         viewList.Add(m_ViewList[j]);
                         viewNames.Add(m_ViewNames[j]);
                         viewNamesLocalized.Add(m_ViewNamesLocalized[j]);
