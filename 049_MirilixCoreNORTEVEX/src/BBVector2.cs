@@ -76,8 +76,11 @@ namespace Mirilix.Core.NORTEVEX
 
         public override bool Equals( Object obj )
         {
-            // Unboxes without a type check, so a null or a non-BBVector2 argument throws instead
-            // of returning false.
+            if ( !( obj is BBVector2 ) )
+            {
+                return false;
+            }
+
             var oOther = (BBVector2)obj;
             return ( this == oOther );
         }
