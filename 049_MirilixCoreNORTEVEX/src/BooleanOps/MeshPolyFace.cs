@@ -57,9 +57,9 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
         public uint AttributeIndex { get; private set; }
 
         /// <summary>
-        /// Each cloned end vertex takes this face's attributes under the clone as key. The original
-        /// face must therefore already have every enabled attribute on those vertices, or the
-        /// indexer throws.
+        /// Each cloned end vertex takes this face's attributes under the clone as key. A vertex with
+        /// no normal for this face takes none; one with a normal must also have every other
+        /// enabled attribute, or the indexer throws.
         /// </summary>
         public override PolyFace Clone(Polyhedron pPolyhedron)
         {
@@ -91,7 +91,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                     pPolyhedron.AddVertex(pCoEdgeClone.Start);
 
                     MeshVertex oMeshVertex = pCoEdgeClone.End as MeshVertex;
-                    if (!oMeshVertex.FaceNormals.ContainsKey(oClone))
+                    if (oMeshVertex.FaceNormals.ContainsKey(this) && !oMeshVertex.FaceNormals.ContainsKey(oClone))
                     {
                         oMeshVertex.FaceNormals.Add(oClone, oMeshVertex.FaceNormals[this]);
                         if (oPolyhedron.HasDiffuseColors)

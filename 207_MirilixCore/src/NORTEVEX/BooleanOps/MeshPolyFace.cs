@@ -68,9 +68,10 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                     pPolyhedron.AddVertex(oNewCoEdge.Start);
 
                     var oMeshVertex = oNewCoEdge.End as MeshVertex;
-                    // The check keeps a vertex shared by several co-edges of the chain from being
-                    // added twice for the clone, which would make Dictionary.Add throw.
-                    if (!oMeshVertex.FaceNormals.ContainsKey(oNewFace))
+                    // A vertex with no normal for this face is skipped. The check also keeps a
+                    // vertex shared by several co-edges of the chain from being added twice for
+                    // the clone, which would make Dictionary.Add throw.
+                    if (oMeshVertex.FaceNormals.ContainsKey(this) && !oMeshVertex.FaceNormals.ContainsKey(oNewFace))
                     {
                         BBVector3 oNormal = oMeshVertex.FaceNormals[this];
                         oMeshVertex.FaceNormals.Add(oNewFace, oNormal);
