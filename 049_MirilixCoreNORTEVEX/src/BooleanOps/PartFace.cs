@@ -159,8 +159,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
 		}
 
 		/// <summary>
-		/// Types are masked with &amp;, so Interior becomes Interior &amp; Exterior = Cut and
-		/// Exterior becomes Cut. Faces that were Normal stay Normal.
+		/// With pInvertInterior, Interior faces become Exterior and Exterior faces Interior. Faces
+		/// that were Normal or only Cut keep their type.
 		/// </summary>
 		public static void Merge(List<PartFace> pSrcFaces, bool pInterior, bool pInvertInterior, bool pReverse, List<PartFace> pDestFaces)
 		{
@@ -171,9 +171,9 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
 					if (pInvertInterior)
 					{
 						if (HasFlag(face.m_eFaceType, FaceFlags.Interior))
-							face.m_eFaceType &= FaceFlags.Exterior;
-						else
-							face.m_eFaceType &= FaceFlags.Interior;
+							face.m_eFaceType = FaceFlags.Exterior;
+						else if (HasFlag(face.m_eFaceType, FaceFlags.Exterior))
+							face.m_eFaceType = FaceFlags.Interior;
 					}
 
 					// Reversing winding flips the normal. It is used when faces of one mesh are
