@@ -121,6 +121,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             internal void RemoveCurrentAndMoveNext(bool pRemoveAdjacencies = true)
             {
                 LinkedListNode<CoEdge> lnTemp = m_oCurrentNode;
+                LinkedListNode<CoEdge> lnPrevious = lnTemp.Previous ?? m_oEdgeList.Last;
+                LinkedListNode<CoEdge> lnNext = lnTemp.Next ?? m_oEdgeList.First;
                 MoveNext();
                 // Removing the terminator moves it forward so iteration still ends after one full
                 // turn. Remove it in the wrong order and the iteration never stops.
@@ -139,9 +141,9 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                 {
                     // A vertex keeps its adjacency to this face while a remaining neighbouring
                     // coedge still uses it. An emptied list always drops both ends.
-                    bool bRemoveStart = m_oEdgeList.Count == 0 || CircularPrevious.Value.End != lnTemp.Value.Start;
+                    bool bRemoveStart = m_oEdgeList.Count == 0 || lnPrevious.Value.End != lnTemp.Value.Start;
                     if (bRemoveStart) lnTemp.Value.Start.RemoveAdjacentFace(m_oFace.Polyhedron, m_oFace);
-                    bool bRemoveEnd = m_oEdgeList.Count == 0 || Current.Start != lnTemp.Value.End;
+                    bool bRemoveEnd = m_oEdgeList.Count == 0 || lnNext.Value.Start != lnTemp.Value.End;
                     if (bRemoveEnd) lnTemp.Value.End.RemoveAdjacentFace(m_oFace.Polyhedron, m_oFace);
                 }
             }
@@ -153,7 +155,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
 
             public override string ToString()
             {
-                return "Current: " + Current.ToString();
+                return "Current: " + Current;
             }
 
             internal void SetTerminatorToCurrent()
