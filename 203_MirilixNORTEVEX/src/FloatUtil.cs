@@ -8,8 +8,7 @@ namespace Mirilix.NORTEVEX {
     */
     public static class FloatUtil {
         /// <summary>
-        /// Shared comparers; the float one reads the static Precision, which any FloatComparer
-        /// constructor overwrites for all users.
+        /// Shared comparers; each keeps the precision it was constructed with.
         /// </summary>
         private static FloatComparer Comparer = new FloatComparer();
         private static DoubleComparer DoubleComparer = new DoubleComparer();
@@ -51,9 +50,11 @@ namespace Mirilix.NORTEVEX {
     public class FloatComparer : EqualityComparer<float> {
 
         /// <summary>
-        /// Static, so each new FloatComparer resets the precision for every caller.
+        /// Default precision; each FloatComparer keeps the precision it was constructed with.
         /// </summary>
         public static float Precision = 1000000.0f;
+
+        private float PrecisionMember;
 
         /**
         * Constructor.  
@@ -61,7 +62,7 @@ namespace Mirilix.NORTEVEX {
         * @param pPrecision The precision, ex., 100000.0.
         */
         public FloatComparer(float pPrecision = 1000000f) {
-            Precision = pPrecision;
+            PrecisionMember = pPrecision;
         }
 
         /**
@@ -117,7 +118,7 @@ namespace Mirilix.NORTEVEX {
         * @param y The right value
         */
         public override bool Equals(float x, float y) {
-            return Equals(x, y, Precision);
+            return Equals(x, y, PrecisionMember);
         }
 
         /**
