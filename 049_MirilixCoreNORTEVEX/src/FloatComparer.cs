@@ -10,17 +10,20 @@ namespace Mirilix.Core.NORTEVEX
     public class FloatComparer : EqualityComparer<Single>
     {
         /// <summary>
-        /// Precision used to compute equality. Default value is 1e-6
+        /// Default precision, 1e6 (a tolerance of 1e-6). Each instance keeps its own.
         /// </summary>
         public static Single Precision = 1e6f;
+
+        /// <summary>
+        /// Precision used to compute equality, kept from the constructor.
+        /// </summary>
+        private Single m_fPrecision;
 
         #region Constructors
 
         public FloatComparer (Single pPrecision = 1e6f)
         {
-            // Precision is static, so every new instance changes the tolerance for all existing
-            // FloatComparer instances.
-            Precision = pPrecision;
+            m_fPrecision = pPrecision;
         }
 
         public static bool Equals (Single x, Single y, Single pPrecision)
@@ -49,7 +52,7 @@ namespace Mirilix.Core.NORTEVEX
 
         public override bool Equals (Single x, Single y)
         {
-            return Equals (x, y, Precision);
+            return Equals (x, y, m_fPrecision);
         }
 
         public override Int32 GetHashCode (Single obj)

@@ -13,7 +13,6 @@ namespace Mirilix.Core.NORTEVEX
 
         static FloatUtil()
         {
-            // Creating this comparer also overwrites the static FloatComparer.Precision with 1e6.
             m_oFloatComparer = new FloatComparer (1e6f);
             m_oDoubleComparer = new DoubleComparer ();
         }

@@ -10,10 +10,11 @@ namespace Mirilix.Util._3D {
     public class FloatComparer : EqualityComparer<float> {
 
         /// <summary>
-        /// Static and overwritten by every constructor call, so the most recently created comparer
-        /// sets the precision for all instances.
+        /// Default precision; each comparer keeps the precision it was constructed with.
         /// </summary>
         public static float Precision = 1000000f;
+
+        private float m_fPrecision;
 
         public static bool Equals(float x, float y, float pPrecision) {
             if ((x == y) || ( x != 0f && y != 0f && Math.Abs(x - y) < Math.Abs(x) / pPrecision ) || (Math.Abs(x - y) < (1f / pPrecision))) {
@@ -31,7 +32,7 @@ namespace Mirilix.Util._3D {
         }
 
         public override bool Equals(float x, float y) {
-            return Equals(x, y, Precision);
+            return Equals(x, y, m_fPrecision);
         }
 
         /// <summary>
@@ -57,7 +58,7 @@ namespace Mirilix.Util._3D {
         }
 
         public FloatComparer(float pPrecision = 1000000) {
-            Precision = pPrecision;
+            m_fPrecision = pPrecision;
         }
     }
 
