@@ -533,7 +533,7 @@ namespace Mirilix.NORTEVEX.Meshing
                         BBVector2 intersect;
                         // An edge touching an endpoint of the loop edge, or no longer crossing it,
                         // is dropped from the chain.
-                        if (pFlipEdge.StartIndex == pStartEdge.StartIndex || pFlipEdge.EndIndex == pStartEdge.StartIndex || pFlipEdge.EndIndex == pStartEdge.StartIndex || pFlipEdge.EndIndex == pStartEdge.EndIndex || !MeshBuilder.LinesCross(m_oVertices[pFlipEdge.StartIndex].UV, m_oVertices[pFlipEdge.EndIndex].UV, m_oVertices[pStartEdge.StartIndex].UV, m_oVertices[pStartEdge.EndIndex].UV, true, out intersect, false, true))
+                        if (pFlipEdge.StartIndex == pStartEdge.StartIndex || pFlipEdge.EndIndex == pStartEdge.StartIndex || pFlipEdge.StartIndex == pStartEdge.EndIndex || pFlipEdge.EndIndex == pStartEdge.EndIndex || !MeshBuilder.LinesCross(m_oVertices[pFlipEdge.StartIndex].UV, m_oVertices[pFlipEdge.EndIndex].UV, m_oVertices[pStartEdge.StartIndex].UV, m_oVertices[pStartEdge.EndIndex].UV, true, out intersect, false, true))
                         {
                             pChainList.Remove(pEdgeCheckNode);
                         }
