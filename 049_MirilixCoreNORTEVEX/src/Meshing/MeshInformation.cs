@@ -481,16 +481,17 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             List<List<int>> curvePoints = new List<List<int>>(1);
             List<int> boundary = pTorus.Boundary.GetPoints(this);
             curvePoints.Add(boundary);
-            // Any failure while building the torus drops this face silently, so the rest of the
-            // model can still mesh. The boundary points were already added to Points before the
-            // try, so they stay even when the face is dropped.
+            // Any failure while building the torus is logged and drops this face, so the rest of
+            // the model can still mesh. The boundary points were already added to Points before
+            // the try, so they stay even when the face is dropped.
             try
             {
                 TorusBuilder builder = new TorusBuilder(pTorus);
                 builder.AddToMesh(this, curvePoints, pShaderIndex);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logging.MsgSilent("failed to mesh iso torus face: " + ex);
             }
         }
 
@@ -563,8 +564,9 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                     builder.AddToMesh(this, new PRCDomain(new BBVector2(0, 0), new BBVector2(MeshBuilder.TwoPI, MeshBuilder.TwoPI)), pShaderIndex);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logging.MsgSilent("failed to mesh analytic torus face: " + ex);
             }
         }
 
@@ -605,14 +607,15 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                 points.AddRange(indices.GetRange(0, indices.Count - 1));
             }
             result.Add(points);
-            // Builder failures skip only this face.
+            // Builder failures are logged and skip only this face.
             try
             {
                 NurbsBuilder nurbsBuilder = new NurbsBuilder(pNurbs);
                 nurbsBuilder.AddToMesh(this, result, pShaderIndex);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logging.MsgSilent("failed to mesh iso NURBS face: " + ex);
             }
         }
 
@@ -646,8 +649,9 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                     builder.AddToMesh(this, curvePoints, pShaderIndex);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logging.MsgSilent("failed to mesh analytic NURBS face: " + ex);
             }
         }
 
