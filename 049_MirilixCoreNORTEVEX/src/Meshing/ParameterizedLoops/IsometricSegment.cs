@@ -39,7 +39,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing.ParameterizedLoops
         #region Overrides
         public override string ToString()
         {
-            return "IsometricUSegment(" + this.Value + ")[ " + this.m_oList.Count + "]<" + this.m_oList.First.Value + "-" + this.m_oList.Last.Value + ">";
+            return "IsometricUSegment(" + this.Value + ")[ " + this.m_oList.Count + "]<" + (this.m_oList.Count == 0 ? "" : this.m_oList.First.Value + "-" + this.m_oList.Last.Value) + ">";
         }
         #endregion
     }
@@ -78,7 +78,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing.ParameterizedLoops
         #region Overrides
         public override string ToString()
         {
-            return "IsometricVSegment(" + this.Value + ")[ " + this.m_oList.Count + "]<" + this.m_oList.First.Value + "-" + this.m_oList.Last.Value + ">";
+            return "IsometricVSegment(" + this.Value + ")[ " + this.m_oList.Count + "]<" + (this.m_oList.Count == 0 ? "" : this.m_oList.First.Value + "-" + this.m_oList.Last.Value) + ">";
         }
         #endregion
     }

@@ -40,7 +40,7 @@ namespace Mirilix.NORTEVEX.Meshing.ParameterizedLoops
         public override string ToString()
         {
             return "IsometricUSegment(" + this.Value + ")[ " + m_oList.Count + "]<" +
-                m_oList.First.Value + "-" + m_oList.Last.Value + ">"; ;
+                (m_oList.Count == 0 ? "" : m_oList.First.Value + "-" + m_oList.Last.Value) + ">"; ;
         }
     }
 }

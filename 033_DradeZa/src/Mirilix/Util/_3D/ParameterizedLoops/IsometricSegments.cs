@@ -45,7 +45,7 @@ namespace Mirilix.Util._3D.ParameterizedLoops
 
         public override string ToString()
         {
-            return "IsometricUSegment(" + Value + ")[ " + m_oList.Count + "]<" + m_oList.First.Value + "-" + m_oList.Last.Value + ">";
+            return "IsometricUSegment(" + Value + ")[ " + m_oList.Count + "]<" + (m_oList.Count == 0 ? "" : m_oList.First.Value + "-" + m_oList.Last.Value) + ">";
         }
     }
 
@@ -84,7 +84,7 @@ namespace Mirilix.Util._3D.ParameterizedLoops
 
         public override string ToString()
         {
-            return "IsometricVSegment(" + Value + ")[ " + m_oList.Count + "]<" + m_oList.First.Value + "-" + m_oList.Last.Value + ">";
+            return "IsometricVSegment(" + Value + ")[ " + m_oList.Count + "]<" + (m_oList.Count == 0 ? "" : m_oList.First.Value + "-" + m_oList.Last.Value) + ">";
         }
     }
 }
