@@ -124,8 +124,6 @@ namespace Mirilix.NORTEVEX.Meshing
                 return new List<int>(0);
             }
 
-            // pMaterialToLeft is not passed here, so the normal is computed with the default of
-            // false, unlike in the loop-list form.
             var norm = CalculateNormal(pVertexList, pIndexLoops[0], pMaterialToLeft);
             if (pReverseWinding) { norm = -norm; }
 
@@ -199,6 +197,7 @@ namespace Mirilix.NORTEVEX.Meshing
         /// </summary>
         public static void TriangulateExtrudedPlane(List<List<BBVector3>> pVertexLoops, BBVector3 pDirection, float pDepth, bool pMaterialToLeft, out List<BBVector3> pVertexList, out List<int> pIndexList)
         {
+            PlaneBuilder.AssertLegalCase(pVertexLoops);
             var count = 0;
             foreach (var loop in pVertexLoops)
             {
