@@ -180,6 +180,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
     /// <param name="pDirection">The direction along which to extrude. The opposite normal </param>
     public static void TriangulateExtrudedPlane(List<List<BBVector3>> pVertexLoops, BBVector3 pDirection, float pDepth, bool pMaterialToLeft, out List<BBVector3> pVertexList, out List<Int32> pIndexList)
     {
+      SetOuterLoopFirst(pVertexLoops);
       int totalVerts = 0;
       foreach (List<BBVector3> pLoop in pVertexLoops)
         totalVerts += pLoop.Count;        
