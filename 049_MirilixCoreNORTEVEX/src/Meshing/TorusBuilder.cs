@@ -56,10 +56,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             : base(true, true, false, pOutwardFacingNormals, pOuterLoopFirst, true, MeshTriangulator.FlipMode.TORUS_MODE,
                   pTolerance)
         {
-            // The dot product is taken before either vector is normalized, so the 1 - 1e-5 limit
-            // only means "colinear" when both radii are near unit length; with lengths 3 and 1
-            // even a 30 degree angle gives about 2.6 and throws.
-            if (Math.Abs(BBVector3.Dot(pMajorRadius, pMinorRadius)) > 1 - 1e-5)
+            // The radii are compared by direction: a cosine above 1 - 1e-5 counts as colinear.
+            if (Math.Abs(BBVector3.Dot(pMajorRadius.Normalized(), pMinorRadius.Normalized())) > 1 - 1e-5)
                 throw new Exception("can't make torus because radii are colinear");
             m_oCenter = pCenter;
             m_oMajorRadius = pMajorRadius;

@@ -69,9 +69,8 @@ namespace Mirilix.Util._3D
         public TorusBuilder(PRCVector3d pCenter, PRCVector3d pMajorRadius, PRCVector3d pMinorRadius, double pTolerance, bool pOutwardFacingNormals = true, bool pOuterLoopFirst = false)
             : base(true, true, false, pOutwardFacingNormals, pOuterLoopFirst, true, MeshTriangulator.FlipMode.TORUS_MODE, pTolerance)
         {
-            // The dot product is taken on unnormalized radius vectors, so the 0.99999 limit is
-            // only a true angle test when both have unit length.
-            if (Math.Abs(PRCVector3d.Dot(pMajorRadius, pMinorRadius)) > 0.99999)
+            // The radii are compared by direction: a cosine above 0.99999 counts as colinear.
+            if (Math.Abs(PRCVector3d.Dot(pMajorRadius.GetNormalized(), pMinorRadius.GetNormalized())) > 0.99999)
                 throw new Exception("can't make torus because radii are colinear");
             m_vCenter = pCenter;
             m_vXAxis = pMajorRadius;
