@@ -134,10 +134,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content
 
             uint sectionCount = description.m_uiSectionCount;
 
-            List<uint> offsets = null;
+            List<uint> offsets = new List<uint>();
             if(sectionCount > 0)
             {
-                offsets = new List<uint>();
                 for (uint i = 0; i < sectionCount; i++)
                 {
                     uint startOffset = prcReader.ReadUncompressedUnsignedInteger("StartOffset[" + i + "]");
