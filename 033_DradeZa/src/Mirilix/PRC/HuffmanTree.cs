@@ -44,7 +44,7 @@ namespace Mirilix.PRC
 				long code = pCodes[i];
 				for (int j = 1; j < len; j++)
 				{
-					long temp = (1 << len) >> j;
+					long temp = (1L << len) >> j;
 					if ((code & temp) > 0)
 					{
 						// read a 1
