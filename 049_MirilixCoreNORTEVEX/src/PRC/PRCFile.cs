@@ -21,8 +21,8 @@ namespace Mirilix.Core.NORTEVEX.PRC
 		private PRCReader m_oReader = null;
 
 		#region Variables
-		protected List<PRCFileStructure> m_FileStructures;   //!< Fileheader
-		private Dictionary<PRCUniqueId, PRCFileStructure> m_oFileStructureDictionary = null;
+		protected List<PRCFileStructure> m_FileStructures = new List<PRCFileStructure>();   //!< Fileheader
+		private Dictionary<PRCUniqueId, PRCFileStructure> m_oFileStructureDictionary = new Dictionary<PRCUniqueId, PRCFileStructure>();
 		private uint m_uUniqueFSIDCount = 0;
 
 		private uint m_uUniqueID = 0;
@@ -84,7 +84,10 @@ namespace Mirilix.Core.NORTEVEX.PRC
 		protected void Read(ref bool pLoadCanceled)
 		{
 			if (pLoadCanceled)
+			{
+				m_oReader.Close();
 				return;
+			}
 			try
 			{
 				// The shape counters are static, so they are reset per file to restart numbering
@@ -136,10 +139,6 @@ namespace Mirilix.Core.NORTEVEX.PRC
 				bool bLittleEndian = pDecompressedReader.ReadBoolean("bit");
 				ModelFile = PRCModelFile.Read(pDecompressedReader, this);
 				pDecompressedReader.Close();
-			}
-			catch (Exception)
-			{
-				// skip this
 			}
 			finally
 			{
@@ -260,7 +259,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 			this.FileHeader = new PRCFileHeader(this, pOutputFileStructureDescriptions, pOutputFileStructureData.Length, pModelFileCompressedData.Length, this.FileHeader);
 
 			// Write the new PRC file
-			var fileSource = this._fileSourceFactory.Create(@"C:\Coyote\PRCout\" + pFilename);
+			var fileSource = this._fileSourceFactory.Create(pFilename);
 			PRCWriter pOutWriter3 = new PRCWriter(fileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.Read));
 
 			this.FileHeader.Write(pOutWriter3);

@@ -31,8 +31,8 @@ namespace Mirilix.PRC
         internal static uint AuthoringVersion = 8137;
         
         private PRCReader m_Reader;
-        protected List<PRCFileStructure> m_FileStructures;
-        private Dictionary<PRCUniqueId, PRCFileStructure> m_FileStructureMap;
+        protected List<PRCFileStructure> m_FileStructures = new List<PRCFileStructure>();
+        private Dictionary<PRCUniqueId, PRCFileStructure> m_FileStructureMap = new Dictionary<PRCUniqueId, PRCFileStructure>();
         /// <summary>
         /// The all-zero id, used as the "no reference" value.
         /// </summary>
@@ -128,10 +128,13 @@ namespace Mirilix.PRC
         /// </summary>
         protected void Read(ref bool pLoadCanceled)
         {
-            // If cancellation was already requested, nothing is read and FileHeader, ModelFile and
-            // the structure lists stay null.
+            // If cancellation was already requested, nothing is read, the reader is closed and
+            // FileHeader and ModelFile stay null.
             if (pLoadCanceled)
+            {
+                this.m_Reader.Close();
                 return;
+            }
 
             try
             {
@@ -174,9 +177,6 @@ namespace Mirilix.PRC
                 reader.ReadBoolean("bit");
                 this.ModelFile = PRCModelFile.Read(reader, this);
                 reader.Close();
-            }
-            catch (Exception)
-            {                
             }
             finally
             {
@@ -317,7 +317,7 @@ namespace Mirilix.PRC
             byte[] dst = stream2.ToArray();
             // The previous header is passed in alongside the new descriptions and sizes.
             this.FileHeader = new PRCFileHeader(this, descriptions, dst.Length, src.Length, this.FileHeader);
-            PRCWriter stream = new PRCWriter(System.IO.File.Create("C:\\Coyote\\PRCout\\" + pFileName));
+            PRCWriter stream = new PRCWriter(System.IO.File.Create(pFileName));
             this.FileHeader.Write(stream);
             stream.WriteBytes(dst);
             stream.WriteBytes(src);
