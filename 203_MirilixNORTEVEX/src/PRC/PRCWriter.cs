@@ -72,6 +72,7 @@ namespace Mirilix.NORTEVEX.PRC
                 m_BinaryWriter.Write((Byte)m_CurrentByte);
                 ++ByteCount;
                 m_UsedBits = 0;
+                m_CurrentByte = 0;
             }
             m_BinaryWriter.Flush();
         }
@@ -331,7 +332,7 @@ namespace Mirilix.NORTEVEX.PRC
         /// <param name="pChar"></param>
         public void WriteCharacter(char pChar)
         {
-            // Only the low 8 bits of each UTF-16 char are written; higher bits are shifted out and
+            // Only the low 8 bits of each UTF-16 char are written; higher bits are masked off and
             // lost.
             WriteBits(pChar & 0xFFu, 8);
         }
