@@ -71,6 +71,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 				m_oBinaryWriter.Write((byte)m_uRemainder);
 				ByteCount++;
 				m_iRemainderBits = 0;
+				m_uRemainder = 0;
 			}
 			m_oBinaryWriter.Flush();
 		}
