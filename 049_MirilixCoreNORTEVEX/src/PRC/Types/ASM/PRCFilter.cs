@@ -90,7 +90,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
             // stream.
             pWriter.WriteUnsignedInteger(EntityCount);
 
-            foreach (Misc.PRCEntityReference entity in Entities)
+            foreach (Misc.PRCEntityReference entity in Entities ?? new Misc.PRCEntityReference[0])
             {
                 entity.Write(pWriter);
             }
