@@ -46,36 +46,19 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
             retVal.RepresentationItems = new List<APRCRepresentationItem>();
             for (int i = 0; i < representationItemCount; i++)
             {
-                // A representation item that throws is skipped, so RepresentationItems can hold
-                // fewer entries than the stored count.
-                try
-                {
-                    retVal.RepresentationItems.Add(APRCRepresentationItem.Read(prcReader, pFileStructure));
-                }
-                catch (Exception)
-                {
-
-                }
+                retVal.RepresentationItems.Add(APRCRepresentationItem.Read(prcReader, pFileStructure));
             }
-            // If anything here throws, MarkupData, Views or UserData stay null, and Write then
-            // fails on them.
-            try
+
+            retVal.MarkupData = PRCMarkupData.Read(prcReader);
+
+            int viewCount = (int)prcReader.ReadUnsignedInteger("ViewCount");
+            retVal.Views = new List<PRCMarkupView>();
+            for (int i = 0; i < viewCount; i++)
             {
-                retVal.MarkupData = PRCMarkupData.Read(prcReader);
-
-                int viewCount = (int)prcReader.ReadUnsignedInteger("ViewCount");
-                retVal.Views = new List<PRCMarkupView>();
-                for (int i = 0; i < viewCount; i++)
-                {
-                    retVal.Views.Add(PRCMarkupView.Read(prcReader));
-                }
-
-                retVal.UserData = PRCUserData.Read(prcReader);
+                retVal.Views.Add(PRCMarkupView.Read(prcReader));
             }
-            catch (Exception)
-            {
 
-            }
+            retVal.UserData = PRCUserData.Read(prcReader);
 
             prcReader.Dedent("PartDefinition");
             return retVal;

@@ -153,9 +153,8 @@ namespace Mirilix.PRC.Types.ASM
             UInt32 rit_dataChunkLength = prcReader.ReadUnsignedInteger("RepresentationItemCount");
             pd.RepresentationItems = new List<APRCRepresentationItem>();
 
-            // A representation item that throws is logged and skipped rather than aborting the
-            // part. RepresentationItems can therefore end up shorter than the count read from the
-            // stream.
+            // A representation item that throws is logged and rethrown, since the stream position
+            // after it would be undefined.
             for(uint i = 0; i < rit_dataChunkLength; i++)
             {
                 try
@@ -165,12 +164,12 @@ namespace Mirilix.PRC.Types.ASM
                 catch(Exception ex)
                 {
                     Console.WriteLine("Exception! PartDef.RepItem[" + i + "]: " + ex.Message);
+                    throw;
                 }
             }
 
-            // A failure anywhere in markup, views or user data is only logged. The fields not yet
-            // read keep the null set by the parameterless constructor, and Views may hold only the
-            // views read before the failure.
+            // A failure anywhere in markup, views or user data is logged and rethrown rather than
+            // returning a part whose fields not yet read stay null.
             try
             {
                 pd.MarkupData = PRCMarkupData.Read(prcReader);
@@ -188,6 +187,7 @@ namespace Mirilix.PRC.Types.ASM
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
 
             prcReader.Dedent("PartDefinition");
