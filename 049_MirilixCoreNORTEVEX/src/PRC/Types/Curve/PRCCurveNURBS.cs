@@ -979,7 +979,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 					BBVector3 diff = pPoint - newPoint;
 					var d1Normalized = d1;
 					d1Normalized.Normalize();
-					e1 = BBVector3.Dot(d1Normalized, diff);
+					e1 = BBVector3.Dot(d1Normalized, diff) / d1Length;
 				}
 
 				// update

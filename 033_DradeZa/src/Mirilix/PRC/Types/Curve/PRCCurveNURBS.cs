@@ -927,7 +927,7 @@ namespace Mirilix.PRC.Types.Curve
 					PRCVector3d parallelComponent = firstDerivative;
 					parallelComponent.Normalize();
 					PRCVector3d perpendicularComponent = pPointOnCurve - nearestPoint;
-					param0 = PRCVector3d.Dot(parallelComponent, perpendicularComponent);	
+					param0 = PRCVector3d.Dot(parallelComponent, perpendicularComponent) / firstWeight;	
 				}
 
                 param += param0;
