@@ -312,9 +312,8 @@ namespace Mirilix.NORTEVEX.PRC.Types.Markup
         }
 
         /// <summary>
-        /// Write always emits the version-dependent block that Read may skip, so a view read from
-        /// an older version writes more data than it consumed. It also iterates LinkedItemIds and
-        /// DisplayFilters, which are null in that case.
+        /// Write emits the version-dependent block only when Read consumed it, which is when
+        /// LinkedItemIds and DisplayFilters are non-null.
         /// </summary>
         internal void Write(PRCWriter pPRCWriter)
         {
