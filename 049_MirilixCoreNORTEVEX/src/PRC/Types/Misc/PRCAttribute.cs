@@ -125,7 +125,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
         {
             pWriter.WriteUnsignedInteger(PRC_TYPE_MISC_RI_ATTRIBUTE);
             this.Title.Write(pWriter);
-            pWriter.WriteUnsignedInteger(this.m_uiKeyValuePairCount);
+            pWriter.WriteUnsignedInteger((UInt32)this.KeyValuePairs.Count);
             foreach (PRCAttributeKeyValue akv in this.KeyValuePairs)
             {
                 akv.Write(pWriter);

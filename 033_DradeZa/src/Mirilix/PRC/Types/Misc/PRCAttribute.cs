@@ -167,7 +167,7 @@ namespace Mirilix.PRC.Types.Misc
         {
             prcWriter.WriteUnsignedInteger(201);
             Title.Write(prcWriter);
-            prcWriter.WriteUnsignedInteger(m_uiKeyValuePairCount);
+            prcWriter.WriteUnsignedInteger(KeyValuePairs == null ? m_uiKeyValuePairCount : (uint)KeyValuePairs.Count);
             if(KeyValuePairs == null)
                 return;
             foreach(PRCAttributeKeyValue currentItem in KeyValuePairs)
