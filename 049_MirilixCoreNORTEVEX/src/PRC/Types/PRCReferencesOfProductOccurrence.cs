@@ -26,7 +26,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types
             IndexPrototype = -1;
             PrototypeInSameFileStructure = false;
             m_oPrototypeUUID = null;
-            IndexExternalData = 0;
+            IndexExternalData = -1;
             ExternalDataInSameFileStructure = false;
             m_oExternalDataUUID = null;
             SonProductOccurrenceCount = 0;

@@ -169,8 +169,8 @@ namespace Mirilix.PRC.Types
 
         #region constructors
         /// <summary>
-        /// Here IndexPart and IndexExternalData default to 0 but IndexPrototype to -1; after an
-        /// add-one write these become 1, 1 and 0.
+        /// Here IndexPart defaults to 0 but IndexPrototype and IndexExternalData to -1; after an
+        /// add-one write these become 1, 0 and 0.
         /// </summary>
         public PRCReferencesOfProductOccurrence()
         {
@@ -178,7 +178,7 @@ namespace Mirilix.PRC.Types
             this.IndexPrototype = -1;
             this.PrototypeInSameFileStructure = false;
             this.m_oPrototypeUUID = null;
-            this.IndexExternalData = 0;
+            this.IndexExternalData = -1;
             this.ExternalDataInSameFileStructure = false;
             this.m_oExternalDataUUID = null;
             this.SonProductOccurrenceCount = 0;
