@@ -434,6 +434,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
 
         internal override BBVector3 GetPoint(double pU, double pV)
         {
+            // m_oAnglesVCurve is built last, so it is null when curve construction failed.
+            if (m_oAnglesVCurve == null)
+            {
+                return BBVector3.Zero;
+            }
             BBVector2 uv = UVParameterization.EvaluateImplicitParameters(new BBVector2(pU, pV));
             BBVector3 rail1Point = m_oRail_1.GetPoint(uv.X);
             BBVector3 rail2Point = m_oRail_2.GetPoint(uv.X);
