@@ -1055,6 +1055,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
             catch (Exception ex)
             {
                 prcReader.WriteString(ex.Message);
+                throw;
             }
 
             int maxIndex = 0;

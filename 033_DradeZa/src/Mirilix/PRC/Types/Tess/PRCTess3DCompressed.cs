@@ -148,6 +148,7 @@ namespace Mirilix.PRC.Types.Tess
             catch (Exception ex)
             {
                 prcReader.WriteString(ex.Message);
+                throw;
             }
             int numFaces = 0;
             for (int i = 0; i < tCompressed.TriangleFaces.Length; i++)
@@ -258,6 +259,16 @@ namespace Mirilix.PRC.Types.Tess
                     pWriter.Write(_normalIsReversed[i]);
                 pWriter.Write(_creaseAngle);
                 pWriter.WriteByte(0); // no special normals recaluclatin
+            }
+            else
+            {
+                pWriter.WriteByte(NormalAngleBitCount);
+                pWriter.WriteUnsignedInteger(NormalBinaryDataCount);
+                for (int i = 0; i < NormalBinaryDataCount; i++)
+                    pWriter.Write(NormalBinaryData[i]);
+                pWriter.Write(NormalAngles, NormalAngleBitCount);
+                for (int i = 0; i < IsFacePlanar.Length; i++)
+                    pWriter.Write(IsFacePlanar[i]);
             }
             pWriter.Write(IsPointColor);
             if (IsPointColor)
