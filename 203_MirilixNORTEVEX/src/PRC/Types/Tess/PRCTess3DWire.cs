@@ -189,9 +189,9 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
         }
 
         /// <summary>
-        /// Writes each strip as a count followed by indices j*3. This assumes the points were
-        /// stored consecutively in Coordinates, and no flags are ever written. The written count
-        /// covers each strip header and its indices.
+        /// Writes each strip as a count followed by indices that continue from the previous
+        /// strip. This assumes the points were stored consecutively in Coordinates, and no flags
+        /// are ever written. The written count covers each strip header and its indices.
         /// </summary>
         internal override void Write(PRCWriter pWriter)
         {
@@ -204,6 +204,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
                     wireIndexCount += (uint)strip.Count + 1;
             pWriter.WriteUnsignedInteger(wireIndexCount);
 
+            int pointOffset = 0;
             for (int i = 0; wireIndexCount > 0 && i < LineStrips.Count; i++)
             {
                 int count = LineStrips[i].Count;
@@ -211,8 +212,9 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
 
                 for (int j = 0; j < count; j++)
                 {
-                    pWriter.Write(j * 3);
+                    pWriter.Write((pointOffset + j) * 3);
                 }
+                pointOffset += count;
             }
 
             pWriter.Write(HasVertexColors);
