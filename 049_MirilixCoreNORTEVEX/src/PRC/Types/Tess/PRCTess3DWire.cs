@@ -182,8 +182,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
         }
 
         /// <summary>
-        /// Writes one index per point as i*3 restarting at 0 in each strip, so every strip
-        /// references the coordinates from the start of the array. The written count covers each
+        /// Writes one index per point, continuing from the previous strip, so the strips are
+        /// taken to lie one after another in the coordinate array. The written count covers each
         /// strip header and its indices.
         /// </summary>
         internal override void Write(PRCWriter pWriter)
@@ -196,6 +196,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
                     wireIndexCount += (uint)strip.Count + 1;
             pWriter.WriteUnsignedInteger(wireIndexCount);
 
+            int pointOffset = 0;
             for (int j = 0; wireIndexCount > 0 && j < LineStrips.Count; j++)
             {
                 var lineStripCount = LineStrips[j].Count;
@@ -203,8 +204,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
 
                 for (int i = 0; i < lineStripCount; i++)
                 {
-                    pWriter.WriteInteger(i * 3);
+                    pWriter.WriteInteger((pointOffset + i) * 3);
                 }
+                pointOffset += lineStripCount;
             }
 
             pWriter.WriteBoolean(HasVertexColors);

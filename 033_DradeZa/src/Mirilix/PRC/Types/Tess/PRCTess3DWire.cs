@@ -200,17 +200,24 @@ namespace Mirilix.PRC.Types.Tess
             pWriter.WriteUnsignedInteger((uint)TESS_OBJECT_TYPE_ID.PRC_TYPE_TESS_3D_Wire);
             WriteBase(pWriter);
 
-            pWriter.WriteUnsignedInteger(WireIndexCount);
-            for(int i = 0; i < WireIndexCount; ++i)
+            // The written count covers each strip header and its indices.
+            uint wireIndexCount = 0;
+            if(WireIndexCount > 0)
+                foreach(List<PositionColored> strip in _indices2D)
+                    wireIndexCount += (uint)strip.Count + 1;
+            pWriter.WriteUnsignedInteger(wireIndexCount);
+            int pointOffset = 0;
+            for(int i = 0; wireIndexCount > 0 && i < _indices2D.Count; ++i)
             {
                 int listCount = _indices2D[i].Count;
                 pWriter.WriteInteger(listCount);
                 for(int j = 0; j < listCount; ++j)
                 {
-                    // Indices are written as j*3 from zero in every strip, so they point at the
-                    // start of Coordinates and not at a running position across strips.
-                    pWriter.WriteInteger(j * 3);
+                    // Indices continue from the previous strip, so the strips are taken to lie
+                    // one after another in Coordinates.
+                    pWriter.WriteInteger((pointOffset + j) * 3);
                 }
+                pointOffset += listCount;
             }
 
             // Note that even if there are colors, they are not serialized
