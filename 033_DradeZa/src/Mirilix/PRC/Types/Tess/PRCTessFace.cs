@@ -7,8 +7,6 @@ namespace Mirilix.PRC.Types.Tess
 {
     public class PRCTessFace : PRCDataType
     {
-        private static uint s_TriangulatedStartIndex;
-
         public const uint PRC_FACETESSDATA_Polyface = 0x00000001;
         public const uint PRC_FACETESSDATA_Triangle = 0x00000002;
         public const uint PRC_FACETESSDATA_TriangleFan = 0x00000004;
@@ -196,7 +194,6 @@ namespace Mirilix.PRC.Types.Tess
 
             bool isPointerValid = true; // if this goes false, we messed something up and need to stop reading the face
             uint r_CurrentTriStripOffset = r_Tess.TriangulatedDataStart;
-            if (r_CurrentTriStripOffset != 0) r_CurrentTriStripOffset = s_TriangulatedStartIndex;
             
             // keep track of things...
             for (int i = 0; i < r_Tess.TriangulatedDataCount; i++)
@@ -290,9 +287,6 @@ namespace Mirilix.PRC.Types.Tess
             {
                 pPRCReader.WriteString("messed up in tess face");
             }
-
-            // this fixes a bug where multiple tess faces share them (negative image data?)
-            s_TriangulatedStartIndex = r_CurrentTriStripOffset;
 
             if (r_Tess.HasVertexColors) { r_Tess.VertexColorData = PRCVertexColors.ExtractPRCVertexColors(pPRCReader, r_TriangleCount); }
 
