@@ -102,8 +102,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                 catch (Exception e)
                 {
                     prcReader.WriteString("anafacetrimloop: " + e.Message);
-                    loop.Curves = new List<APRCCompressedCurve>(lLoop);
-                    return loop;
+                    prcReader.Dedent("AnaFaceTrimLoop");
+                    throw;
                 }
             }
             prcReader.WriteString("loop complete");

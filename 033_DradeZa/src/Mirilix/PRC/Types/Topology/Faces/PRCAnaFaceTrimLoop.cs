@@ -158,8 +158,8 @@ namespace Mirilix.PRC.Types.Topology.Faces
 				catch (Exception e)
 				{
 					pPRCReader.WriteString("anafacetrimloop: " + e.Message);
-					list.Curves = new List<APRCCompressedCurve>(curves);
-					return list;
+					pPRCReader.Dedent("AnaFaceTrimLoop");
+					throw;
 				}
 			}
 			pPRCReader.WriteString("loop complete");
