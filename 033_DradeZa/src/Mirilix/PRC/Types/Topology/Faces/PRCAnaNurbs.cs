@@ -41,9 +41,8 @@ namespace Mirilix.PRC.Types.Topology.Faces
             surface.m_iCount = nurbscount++;
 
             surface.Boundary = PRCContentCompressedAnaFace.ReadContentCompressedAnaFace(pPRCReader, pShell.CyrariaData.BodyData, false);
-            // A failure while reading the NURBS surface is only written to the console. Surface
-            // then stays null and AddToMesh skips the face. The boundary has already been read, so
-            // the stream position after the failure depends on how far the surface read got.
+            // A failure while reading the NURBS surface is written to the console and passed on to
+            // the caller, since the stream position after it would be undefined.
             try
             {
                 surface.Surface = PRCCompressedNurbs.ReadCompressedNurbs(pPRCReader, pShell.CyrariaData);
@@ -51,6 +50,7 @@ namespace Mirilix.PRC.Types.Topology.Faces
             catch (Exception e)
             {
                 Console.WriteLine("ananurbs: " + e.Message);
+                throw;
             }
             pPRCReader.Dedent("AnaNurbs " + surface.m_iCount);
             return surface;
