@@ -50,6 +50,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
             m_oNurbsRepresentation = new PRCCurveNURBS(nurbs.CompressedNurbs.GetSurface(), edge, nurbs.SenseArray[2]);
             m_oStartEndData = new PRCStartEndData(m_oNurbsRepresentation.ControlPoints[0].To3DIgnoreW(), m_oNurbsRepresentation.ControlPoints[(int)m_oNurbsRepresentation.ControlPointCount - 1].To3DIgnoreW());
             NumberPoints = m_oNurbsRepresentation.ControlPointCount;
+            int last = (int)m_oNurbsRepresentation.ControlPointCount - 1;
+            m_oStartTangent = m_oNurbsRepresentation.ControlPoints[1].To3DIgnoreW() - m_oNurbsRepresentation.ControlPoints[0].To3DIgnoreW();
+            m_oEndTangent = m_oNurbsRepresentation.ControlPoints[last].To3DIgnoreW() - m_oNurbsRepresentation.ControlPoints[last - 1].To3DIgnoreW();
+            m_oStartTangent.Normalize();
+            m_oEndTangent.Normalize();
         }
         /// <summary>
         /// Read the PRC Compressed BSplineHermite from the prcreader file using the topobodydata.

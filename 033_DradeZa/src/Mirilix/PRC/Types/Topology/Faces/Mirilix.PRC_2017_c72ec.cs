@@ -227,6 +227,11 @@ namespace Mirilix.PRC.Types.Topology.Faces
 			m_oNurbs = new Mirilix.PRC.Types.Curve.PRCCurveNURBS(nurbs.CompressedNurbs.Decompress(), edgeId, nurbs.SenseArray[2]);
 			m_oStartEndData = new PRCStartEndData(m_oNurbs.ControlPoints[0].ToPoint3d(), m_oNurbs.ControlPoints[m_oNurbs.ControlPointCount - 1].ToPoint3d());
 			NumberPoints = m_oNurbs.ControlPointCount;
+			uint last = m_oNurbs.ControlPointCount - 1;
+			m_oStartTangent = m_oNurbs.ControlPoints[1].ToPoint3d() - m_oNurbs.ControlPoints[0].ToPoint3d();
+			m_oEndTangent = m_oNurbs.ControlPoints[last].ToPoint3d() - m_oNurbs.ControlPoints[last - 1].ToPoint3d();
+			m_oStartTangent.Normalize();
+			m_oEndTangent.Normalize();
 		}
 		internal static APRCCompressedCurve Read(PRCReader pReader, TopoBodyData pTopo, bool pBounds, bool pIsNurbs, bool pOrientWithSurface)
 		{
