@@ -336,6 +336,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 					this.m_oStartEndData.Start,
 					this.m_oStartEndData.End
 				};
+				if (pReverse)
+					result.Reverse();
 				return result;
 			}
 

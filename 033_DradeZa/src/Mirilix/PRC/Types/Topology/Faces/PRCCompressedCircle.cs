@@ -273,13 +273,21 @@ namespace Mirilix.PRC.Types.Topology.Faces
         internal List<PRCVector3d> __GetPoints(Double pSpacing, Boolean pReverse = false)
         {
             // A zero angle returns just the two end points, skipping adaptive sampling.
+            List<PRCVector3d> oPoints;
             if (this.m_dAngle == 0)
-                return new List<PRCVector3d>(2) { m_oStartEndData.Start, m_oStartEndData.End };
-
-            // The spacing and reverse arguments are not used by this sampling; only the tolerance
-            // controls density.
-            AdaptiveCurveEvaluator oEvaluator = new AdaptiveCurveEvaluator(__GetPoint, 0, 1, this.m_dTolerance);
-            return oEvaluator.EvaluateToPRCVectorList(__ShouldSubDiv);
+            {
+                oPoints = new List<PRCVector3d>(2) { m_oStartEndData.Start, m_oStartEndData.End };
+            }
+            else
+            {
+                // The spacing argument is not used by this sampling; only the tolerance controls
+                // density.
+                AdaptiveCurveEvaluator oEvaluator = new AdaptiveCurveEvaluator(__GetPoint, 0, 1, this.m_dTolerance);
+                oPoints = oEvaluator.EvaluateToPRCVectorList(__ShouldSubDiv);
+            }
+            if (pReverse)
+                oPoints.Reverse();
+            return oPoints;
         }
 
         /// <summary>
