@@ -681,7 +681,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 
                         if (secondCircle.IsParticularCircle && !secondCircle.IsFullCircle)
                         {
-                            mid = secondCircle.Center + BBVector3.RotateAxisAngle(secondCircle.MiddlePoint.Value - secondCircle.Center, majorRadiusCircle.Normal, uv.X);
+                            mid = secondCircle.Center + BBVector3.RotateAxisAngle(secondCircle.MiddlePoint.Value - secondCircle.Center, majorRadiusCircle.Normal, rotatebydthis);
                         }
                             
                         // if the third and forth trim curves are not present, we will generate our own 

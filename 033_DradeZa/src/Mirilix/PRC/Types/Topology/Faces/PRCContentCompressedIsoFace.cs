@@ -817,7 +817,7 @@ namespace Mirilix.PRC.Types.Topology.Faces
 							{
 								middlePoint = circleMinor.Center +
 									PRCVector3d.RotateAxisAngle((PRCVector3d)circleMinor.MiddlePoint - circleMinor.Center,
-																					normal, curveDifferenceUV.U);
+																					normal, -curveDifferenceUV.U);
 							}
 
 							if (middlePoint.HasValue)

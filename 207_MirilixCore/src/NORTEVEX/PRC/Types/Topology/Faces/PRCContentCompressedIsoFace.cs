@@ -734,9 +734,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 
                      if (secondCompressedCircle.IsParticularCircle && !secondCompressedCircle.IsFullCircle)
                      {
-                        // This branch rotates the middle point by +X while the center and normal
-                        // use -X.
-                        middlePoint = secondCompressedCircle.Center + BBVector3.RotateAxisAngle(secondCompressedCircle.MiddlePoint.Value - secondCompressedCircle.Center, majorCompressedCircle.Normal, vTorusTrimOffset.X);
+                        middlePoint = secondCompressedCircle.Center + BBVector3.RotateAxisAngle(secondCompressedCircle.MiddlePoint.Value - secondCompressedCircle.Center, majorCompressedCircle.Normal, -vTorusTrimOffset.X);
                      }
                   }
                   else
