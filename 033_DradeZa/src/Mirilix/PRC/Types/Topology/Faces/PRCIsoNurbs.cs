@@ -73,8 +73,8 @@ namespace Mirilix.PRC.Types.Topology.Faces
             newFace.IsReferenced = new bool[4];
             newFace.ReferenceIndex = new uint[4];
             newFace.TrimCurves = new APRCCompressedCurve[4];
-            // An exception while reading the curves is only logged. Slots not yet read stay null,
-            // and the reader continues from where it stopped.
+            // An exception while reading the curves is logged and passed on to the caller, since
+            // the slots not yet read would stay null.
             try
             {
                 for (int i = 0; i < 4; i++)
@@ -115,6 +115,7 @@ namespace Mirilix.PRC.Types.Topology.Faces
             catch (Exception ex)
             {
                 pReader.WriteString(ex.Message);
+                throw;
             }
 
             // o runs from 3 to 6, so the pairs (p, q) are (3,0), (0,1), (1,2), (2,3). Curve p

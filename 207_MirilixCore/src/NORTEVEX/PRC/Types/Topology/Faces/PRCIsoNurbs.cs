@@ -103,6 +103,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
             catch (Exception ex)
             {
                 prcReader.WriteString(ex.Message);
+                throw;
             }
             // The loop visits the corner pairs (3,0), (0,1), (1,2) and (2,3) through j % 4 and (j
             // + 1) % 4. For j = 6 this gives num = 2 and num2 = 3. A new vertex is read from the
