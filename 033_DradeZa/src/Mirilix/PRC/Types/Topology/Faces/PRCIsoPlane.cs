@@ -3,7 +3,6 @@ using Mirilix.Util._3D;
 using SlimDX;
 using System;
 using System.Collections.Generic;
-using System.Threading;
 
 namespace Mirilix.PRC.Types.Topology.Faces
 {
@@ -13,7 +12,6 @@ namespace Mirilix.PRC.Types.Topology.Faces
     public class PRCIsoPlane : APRCCompressedFace
     {        
         public static int m_iIsoPlaneCount = 0;
-        private readonly ManualResetEvent _transformComplete = new ManualResetEvent(false);
         private int __count;
 
         private double normalX;
