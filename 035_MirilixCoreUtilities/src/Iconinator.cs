@@ -62,6 +62,9 @@ namespace Mirilix.Core.Utilities
 		private IconIndex m_oBlankIcon;
 		private Hashtable m_oImageHash;
 
+		[DllImport("user32.dll")]
+		private static extern bool DestroyIcon(IntPtr hIcon);
+
 		/// <summary>
 		/// Backing field for Instance; it is a separate object from Icons, which
 		/// InitializeIconinator creates, so the two can hold separate image lists.
@@ -225,7 +228,11 @@ namespace Mirilix.Core.Utilities
 				// Sets the largeicon and smallicon IntPtr pointer to the resources in Shell32
 				Interop.Shell32.ExtractIconEx(System.Environment.SystemDirectory + "\\shell32.dll", pID, arrLargeIcon, arrSmallIcon, 1);
 				if (arrSmallIcon[0] == IntPtr.Zero)
+				{
+					if (arrLargeIcon[0] != IntPtr.Zero)
+						DestroyIcon(arrLargeIcon[0]);
 					throw new Exception();
+				}
 
 				// Gets the small icon
 				oSmallIcon = Icon.FromHandle(arrSmallIcon[0]);
@@ -245,7 +252,6 @@ namespace Mirilix.Core.Utilities
 					oIconIndex.LargeIcon = m_oImageListLarge.Images.Count-1;
        
 					// release the icon after Icon object closes
-                    m_oImageHash.Add(oSpecialHashKey, oIconIndex);
 					oLargeIcon.Dispose();
 				}
 				catch(Exception)
@@ -254,9 +260,13 @@ namespace Mirilix.Core.Utilities
 					m_oImageListLarge.Images.Add(oSmallIcon);
 					oIconIndex.LargeIcon = m_oImageListLarge.Images.Count-1;
 				}
+				m_oImageHash.Add(oSpecialHashKey, oIconIndex);
 				
 				// Releases system resources
 				oSmallIcon.Dispose();
+				DestroyIcon(arrSmallIcon[0]);
+				if (arrLargeIcon[0] != IntPtr.Zero)
+					DestroyIcon(arrLargeIcon[0]);
 				return oIconIndex;
 			}
 			catch(Exception )
@@ -371,6 +381,7 @@ namespace Mirilix.Core.Utilities
 					oIconIndex.LargeIcon = m_oImageListLarge.Images.Count-1;
 
 					// release the icon after Icon object closes
+					DestroyIcon(oLargeIcon.Handle);
 					oLargeIcon.Dispose();
 				
 				}
@@ -381,6 +392,7 @@ namespace Mirilix.Core.Utilities
 				}
 				
 				// release the icon after Icon object closes
+				DestroyIcon(oSmallIcon.Handle);
 				oSmallIcon.Dispose();
 
 				// Add throws if the key is already there, and that lands in the catch, so a race
@@ -489,6 +501,7 @@ namespace Mirilix.Core.Utilities
 					
 					m_oImageListLarge.Images.Add(oLargeIcon);
 					oIconIndex.LargeIcon = m_oImageListLarge.Images.Count-1;
+					DestroyIcon(oLargeIcon.Handle);
 					oLargeIcon.Dispose();
 				
 				}
@@ -497,6 +510,7 @@ namespace Mirilix.Core.Utilities
 					m_oImageListLarge.Images.Add(oSmallIcon);
 					oIconIndex.LargeIcon = m_oImageListLarge.Images.Count-1;
 				}
+				DestroyIcon(oSmallIcon.Handle);
 				oSmallIcon.Dispose();
 				// Throws on an existing key; the catch then returns the blank icon.
 				m_oImageHash.Add(oFileExt, oIconIndex);
@@ -518,13 +532,14 @@ namespace Mirilix.Core.Utilities
 		/// <returns>Image for the desired icon</returns>
 		public Image GetFolderIcon(bool pOpen, bool pLargeIcon)
 		{
-			// The folder key never uses the path, so an empty string is enough; pOpen is not used.
+			// The folder key never uses the path, so an empty string is enough; pOpen selects the
+			// open small icon.
 			IconIndex oIconIndex = GetIconIndex(true, "");
 
 			if(pLargeIcon)
 				return m_oImageListLarge.Images[oIconIndex.LargeIcon];
 				
-			return m_oImageListSmall.Images[oIconIndex.SmallIcon];
+			return m_oImageListSmall.Images[pOpen ? oIconIndex.OpenSmallIcon : oIconIndex.SmallIcon];
 		}
 
 		/// <summary>

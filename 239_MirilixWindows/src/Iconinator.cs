@@ -121,6 +121,9 @@ namespace Mirilix.Windows
 				int nIconIndex, IntPtr[] phiconLarge,
 				IntPtr[] phiconSmall,
 				uint nIcons);
+
+		[DllImport("user32.dll")]
+		private static extern bool DestroyIcon(IntPtr hIcon);
 		#endregion
 
 		private ImageList m_oImageListSmall;
@@ -226,6 +229,10 @@ namespace Mirilix.Windows
 				// Make sure we have a valid small icon
 				if(arSmallIcon[0] == System.IntPtr.Zero)
 				{
+					if(arLargeIcon[0] != System.IntPtr.Zero)
+					{
+						DestroyIcon(arLargeIcon[0]);
+					}
 					throw new Exception();
 				}
 				  
@@ -247,7 +254,6 @@ namespace Mirilix.Windows
 					oIcon2 = System.Drawing.Icon.FromHandle(arLargeIcon[0]);
 					m_oImageListLarge.Images.Add(oIcon2);
 					oImageIndex.LargeIcon = m_oImageListLarge.Images.Count - 1;
-					m_oImageHash.Add(sKey, oImageIndex);
 				}
 				catch(Exception e)
 				{
@@ -256,7 +262,13 @@ namespace Mirilix.Windows
 					m_oImageListLarge.Images.Add(oIcon1);
 					oImageIndex.LargeIcon = m_oImageListLarge.Images.Count - 1;
 				}
+				m_oImageHash.Add(sKey, oImageIndex);
 
+				DestroyIcon(arSmallIcon[0]);
+				if(arLargeIcon[0] != System.IntPtr.Zero)
+				{
+					DestroyIcon(arLargeIcon[0]);
+				}
 				return oImageIndex;
 			}
 			catch(Exception e)
@@ -351,6 +363,7 @@ namespace Mirilix.Windows
 					oIcon2 = System.Drawing.Icon.FromHandle(shFileInfo.hIcon);
 					m_oImageListLarge.Images.Add(oIcon2);
 					oImageIndex.LargeIcon = m_oImageListLarge.Images.Count - 1;
+					DestroyIcon(oIcon2.Handle);
 				}
 				catch(Exception e)
 				{
@@ -359,6 +372,7 @@ namespace Mirilix.Windows
 					oImageIndex.LargeIcon = m_oImageListLarge.Images.Count - 1;
 				}
 
+				DestroyIcon(oIcon1.Handle);
 				m_oImageHash.Add(sExt, oImageIndex);
 				return oImageIndex;
 			}
@@ -480,6 +494,7 @@ namespace Mirilix.Windows
 					oIcon2 = System.Drawing.Icon.FromHandle(shFileInfo.hIcon);
 					m_oImageListLarge.Images.Add(oIcon2);
 					oImageIndex.LargeIcon = m_oImageListLarge.Images.Count - 1;
+					DestroyIcon(oIcon2.Handle);
 				}
 				catch(Exception e)
 				{
@@ -489,6 +504,7 @@ namespace Mirilix.Windows
 					oImageIndex.LargeIcon = m_oImageListLarge.Images.Count - 1;
 				}
 
+				DestroyIcon(oIcon1.Handle);
 				m_oImageHash.Add(sExt, oImageIndex);
 				return oImageIndex;
 			}
