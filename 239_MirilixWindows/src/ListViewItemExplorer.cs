@@ -90,14 +90,17 @@ namespace Mirilix.Windows
 					m_eItemType = ExplorerItemType.FILE;
 				}
 
-				// RefreshIcon also fills the sort fields. If an earlier step throws, those fields
-				// keep their defaults and the row may have fewer sub-items.
+				// RefreshIcon also fills the sort fields. If an earlier step throws, the row may have
+				// fewer sub-items and those fields keep their defaults, but for the name and type,
+				// which the catch sets to empty strings.
 				RefreshIcon();
 			}
 			catch(Exception oException)
 			{
 				oException = null;
 				// Failed to get folder item info
+				if(m_sName == null) m_sName = "";
+				if(m_sType == null) m_sType = "";
 			}
 		}
 
