@@ -42,8 +42,8 @@ namespace Mirilix.Core.Utilities
             // 12 is SEE_MASK_INVOKEIDLIST in the enum below (8 | 4, which includes
             // SEE_MASK_IDLIST). If either value changes, change both.
             structure.fMask = 12;
-            // nShow is passed on to the launched program; 0 is SW_HIDE.
-            structure.nShow = 0;
+            // nShow is passed on to the launched program; 1 is SW_SHOWNORMAL.
+            structure.nShow = 1;
             structure.lpFile = pPath;
             structure.lpDirectory = this.WorkingFolder;
             structure.lpParameters = pParams;
