@@ -104,8 +104,8 @@ namespace Mirilix.PRC.Content.FileStructure
                 {
                     return null;
                 }
-                // A tessellation that throws is logged to the reader output and left out, so later
-                // entries move up one index.
+                // A tessellation that throws is logged to the reader output and the error is passed
+                // on, since the stream position is no longer reliable after a partial read.
                 try
                 {
                     retr.Tessellations.Add(APRCTessBase.ReadFile(prcReader));
@@ -113,6 +113,7 @@ namespace Mirilix.PRC.Content.FileStructure
                 catch (Exception e)
                 {
                     prcReader.WriteString(e.Message);
+                    throw;
                 }
             }
 
