@@ -120,6 +120,7 @@ namespace Mirilix.PRC.Content.FileStructure
 				{
 					Console.WriteLine("failed to read product occurrence " + i + ": " + e.Message);
 					if (e is System.IO.EndOfStreamException) break;	// we reached the end of the stream
+					throw;
 				}
 			}
 
