@@ -37,6 +37,7 @@ namespace Mirilix.U3D.Blocks
             :base(0xFFFFFF45u)
         {
             Name = name;
+            m_eAttributes = ShaderAttribFlags.Mesh | ShaderAttribFlags.Line | ShaderAttribFlags.Point | ShaderAttribFlags.Glyph;
 
             Shaders = new List<List<string>>();
             List<string> shaderLayer = new List<string>();
