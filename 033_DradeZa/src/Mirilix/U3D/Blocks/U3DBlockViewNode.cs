@@ -99,7 +99,7 @@ namespace Mirilix.U3D.Blocks
             {
                 WriteF32(FieldOFView);
             }
-            if ((Attributes & 2u) == 2u)
+            if ((Attributes & 6u) == 2u)
             {
                 WriteF32(OrthographicHeight);
             }
@@ -123,7 +123,7 @@ namespace Mirilix.U3D.Blocks
             {
                 FieldOFView = ReadF32();
             }
-            if ((Attributes & 2u) == 2u)
+            if ((Attributes & 6u) == 2u)
             {
                 OrthographicHeight = ReadF32();
             }
@@ -158,7 +158,7 @@ namespace Mirilix.U3D.Blocks
             if (Attributes == 0) {
                 size += 4;
             }
-            if ((Attributes & 2u) == 2u) {
+            if ((Attributes & 6u) == 2u) {
                 size += 4;
             }
             if((Attributes & 4u) == 4u
