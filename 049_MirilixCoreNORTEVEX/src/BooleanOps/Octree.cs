@@ -123,7 +123,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                         Boolean lbFits = false;
 
                         // Every fitting child receives the item, not only the first; an item that
-                        // fits no child is not stored anywhere.
+                        // fits no child stays in this node.
                         foreach (Octree<T> loOctree in m_oChildren)
                         {
                             if (m_fFits(pItem, loOctree.m_oBoundingBox))
@@ -131,6 +131,11 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                                 lbFits = true;
                                 loOctree.Insert(pItem);
                             }
+                        }
+
+                        if (!lbFits)
+                        {
+                            m_oItems.Add(pItem);
                         }
                     }
                     break;
@@ -178,6 +183,14 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                     break;
                 case NodeType.Group:
                     {
+                        foreach (T loItem in m_oItems)
+                        {
+                            if (m_fInQuery(loItem, pCenter, pRadius))
+                            {
+                                pCollection.Add(loItem);
+                            }
+                        }
+
                         foreach (Octree<T> loNode in m_oChildren)
                         {
                             loNode.GetItems(pCollection, pCenter, pRadius);
@@ -215,12 +228,12 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
 
         /// <summary>
         /// The items are cleared and the node type changed before reinserting, so Insert passes
-        /// them down to the new children.
+        /// them down to the new children; the node keeps only items that fit no child.
         /// </summary>
         private void Split()
         {
             List<T> loItems = m_oItems;
-            m_oItems = null;
+            m_oItems = new List<T>();
             m_eType = NodeType.Group;
 
             foreach (T loItem in loItems)

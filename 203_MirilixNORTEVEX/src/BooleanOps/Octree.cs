@@ -150,9 +150,9 @@ namespace Mirilix.NORTEVEX.BooleanOps
 		private void LeafSplit()
 		{
 			// The type switches to Group before reinserting, so Insert sends each held item down
-			// to the children instead of back into this list.
+			// to the children; only an item that fits no child comes back into this list.
 			List<T> tmpList = this.mItems;
-			this.mItems = null;
+			this.mItems = new List<T>();
 			this.mType = NodeType.Group;
 			foreach (T item in tmpList)
 				this.Insert(item);
@@ -183,14 +183,18 @@ namespace Mirilix.NORTEVEX.BooleanOps
 						this.Subdivide();
 					// An item is added to every child whose box it fits, so it may be stored
 					// several times; GetItems collects into a HashSet so each is reported once.
+					bool found = false;
 					foreach (Octree<T> item in this.mNodes)
 					{
-						// An item that fits no child is dropped from the tree entirely.
 						if (this.mFits(pItem, item.mBoundingBox))
 						{
+							found = true;
 							item.Insert(pItem);
 						}
 					}
+					// An item that fits no child stays in this node.
+					if (!found)
+						this.mItems.Add(pItem);
 					break;
 			}
 		}
@@ -228,6 +232,11 @@ namespace Mirilix.NORTEVEX.BooleanOps
 			}
 			else
 			{
+				foreach (T item in this.mItems)
+				{
+					if (this.mInQuery(item, pCenter, pRadius))
+						pSet.Add(item);
+				}
 				foreach (Octree<T> item in this.mNodes)
 					item.GetItems(pSet, pCenter, pRadius);
 			}
