@@ -473,6 +473,8 @@ namespace Mirilix.PRC.Types.Surface
 
         internal override PRCVector3d GetPoint(double pU, double pV)
         {
+            if (mShapeBottom == null || mShapeTop == null || mShapeRail == null || mShapeKVN == null)
+                return PRCVector3d.Zero;
             UVPair oPair = this.UVParameterization.Re_Parameterize(new UVPair(pU, pV));
             PRCVector3d oPoint2 = mShapeTop.GetPoint(oPair.U);
             PRCVector3d oPoint3 = mShapeRail.GetPoint(oPair.U);
