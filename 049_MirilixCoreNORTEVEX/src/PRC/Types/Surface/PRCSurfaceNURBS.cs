@@ -49,7 +49,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             List<int> knotspans = new List<int>(KnotsU.Length);
             for (int i = 1; i < KnotsU.Length; i++)
             {
-                if (KnotsU[i] != KnotsU[i - 1])
+                if (KnotsU[i] != KnotsU[i - 1] && i - 1 >= (int)DegreeU)
                 {
                     knotspans.Add(i-1);
                     m_oKnotSpanTranslatorU[i - 1] = l;
@@ -169,7 +169,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             knotspans = new List<int>(KnotsV.Length);
             for (int i = 1; i < KnotsV.Length; i++)
             {
-                if (KnotsV[i] != KnotsV[i - 1])
+                if (KnotsV[i] != KnotsV[i - 1] && i - 1 >= (int)DegreeV)
                 {
                     knotspans.Add(i - 1);
                     m_oKnotSpanTranslatorV[i - 1] = l;

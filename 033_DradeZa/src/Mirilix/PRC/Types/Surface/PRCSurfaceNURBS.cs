@@ -235,7 +235,7 @@ namespace Mirilix.PRC.Types.Surface
 			List<int> list = new List<int>(this.KnotsU.Length);
 			for (int i = 1; i < this.KnotsU.Length; i++)
 			{
-				if (this.KnotsU[i] != this.KnotsU[i - 1])
+				if (this.KnotsU[i] != this.KnotsU[i - 1] && i - 1 >= (int)this.DegreeU)
 				{
 					list.Add(i - 1);
 					this.spanIndexU[i - 1] = num4;
@@ -335,7 +335,7 @@ namespace Mirilix.PRC.Types.Surface
 			list = new List<int>(this.KnotsV.Length);
 			for (int i = 1; i < this.KnotsV.Length; i++)
 			{
-				if (this.KnotsV[i] != this.KnotsV[i - 1])
+				if (this.KnotsV[i] != this.KnotsV[i - 1] && i - 1 >= (int)this.DegreeV)
 				{
 					list.Add(i - 1);
 					this.spanIndexV[i - 1] = num4;
