@@ -268,6 +268,7 @@ namespace Mirilix.PRC.Types.Topology.Faces {
                 }
             } catch {
                 reader.WriteString(@"problem with weight calculations");
+                throw;
             }
         }
         #endregion
