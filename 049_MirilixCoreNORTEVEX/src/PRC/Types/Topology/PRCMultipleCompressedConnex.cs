@@ -34,16 +34,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology
 
             for (int i = 0; i < currentType.ConnexEntityCount; i++)
             {
-                try
-                {
-                    PRCCompressedConnex oTemp = PRCCompressedConnex.Read(prcReader, pCyrariaData);
-                    connexEntities.Add(oTemp);
-                    currentType.TotalFaceCount += oTemp.TotalFaceCount;
-                }
-                catch (Exception)
-                {
-                    break;
-                }
+                PRCCompressedConnex oTemp = PRCCompressedConnex.Read(prcReader, pCyrariaData);
+                connexEntities.Add(oTemp);
+                currentType.TotalFaceCount += oTemp.TotalFaceCount;
             }
             currentType.CompressedConnexEntities = connexEntities.ToArray();
             prcReader.WriteString("TotalFaceCount: " + currentType.TotalFaceCount);
