@@ -42,7 +42,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology
                 currentType.ActualEntity = APRCTopo.Read(prcReader, pContext);
                 if (currentType.ActualEntity == null)
                 {
-                    pContext.TopoReferenceDictionary.Remove(uiIndex);
+                    pContext.TopoReferenceDictionary[uiIndex] = null;
                 } 
                 else
                 {

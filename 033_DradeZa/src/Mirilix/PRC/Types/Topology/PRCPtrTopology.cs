@@ -76,7 +76,7 @@ namespace Mirilix.PRC.Types.Topology
 
                 if (pTopo.ActualEntity == null)
                     {
-                    pContext.TopoReferenceDictionary.Remove(pEntityId);
+                    pContext.TopoReferenceDictionary[pEntityId] = null;
                     }
                 else
                     {
