@@ -34,7 +34,7 @@ using Mirilix.Core.NORTEVEX.PRC.Types.Surface;
             if (pReadType)
             {
                 uint type = prcReader.ReadUnsignedInteger("loop type");
-                if (0x93 != type)
+                if (0x94 != type)
                 {
                     return null;
                 }

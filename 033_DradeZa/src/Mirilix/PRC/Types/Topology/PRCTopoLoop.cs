@@ -74,7 +74,7 @@ namespace Mirilix.PRC.Types.Topology
 
 		internal static PRCTopoLoop ReadPRCTopoLoop(PRCReader pReader, PRCTopoContext pContext, bool readtype = true)
 		{
-			if(readtype && pReader.ReadUnsignedInteger("loop type") != PRCConstants.PRC_TYPE_TOPO_CoEdge)
+			if(readtype && pReader.ReadUnsignedInteger("loop type") != PRCConstants.PRC_TYPE_TOPO_Loop)
 				return null;
 
 			// Base Access
