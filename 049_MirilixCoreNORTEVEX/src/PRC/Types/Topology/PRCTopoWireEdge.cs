@@ -87,6 +87,10 @@ using Mirilix.Core.NORTEVEX.PRC.Types.Curve;
             {
                 return BBVector3.Zero;
             }
+            if (this.CurveTrimInterval)
+            {
+                return this.Curve.GetPoint(this.IntervalMin);
+            }
             return this.Curve.GetStartPoint();
         }
 
@@ -95,6 +99,10 @@ using Mirilix.Core.NORTEVEX.PRC.Types.Curve;
             if (this.Curve == null)
             {
                 return BBVector3.Zero;
+            }
+            if (this.CurveTrimInterval)
+            {
+                return this.Curve.GetPoint(this.IntervalMax);
             }
             return this.Curve.GetEndPoint();
         }
