@@ -105,6 +105,7 @@ namespace Mirilix.U3D.Blocks
             MeshDescription.Write(this);
             clodDescription.Write(this);
             ResourceDescription.Write(this);
+            skeletonDescription.Write(this);
         }
         #endregion //Methods
 

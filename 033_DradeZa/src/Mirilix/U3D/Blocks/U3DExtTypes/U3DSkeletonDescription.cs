@@ -23,5 +23,10 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
         {
             return 4;
         }
+
+        public void Write(IU3DWriter writer)
+        {
+            writer.WriteU32((uint)this.Bones.Count);
+        }
     }
 }
