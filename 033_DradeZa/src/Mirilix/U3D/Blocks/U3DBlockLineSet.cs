@@ -278,6 +278,11 @@ namespace Mirilix.U3D.Blocks
 			WriteU32(iFinalDataSize);
 			WriteU32(iFinalDataResourceIndex);
 			WriteU32(iSkeletonResourceIndex);
+
+			if (m_SkeletonDescription != null)
+			{
+				m_SkeletonDescription.Write(this);
+			}
 		}
 
 		/// <summary>
