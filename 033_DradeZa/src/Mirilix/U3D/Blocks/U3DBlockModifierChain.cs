@@ -26,7 +26,7 @@ namespace Mirilix.U3D.Blocks
         private U3DExtTypes.U3DBoundingSphere m_oBoundingSphere;
         private U3DExtTypes.U3DBoundingBox m_oBoundingBox;
 		
-		private List<U3DBlock> u3dModifierDeclarationList;
+		private List<U3DBlock> u3dModifierDeclarationList = new List<U3DBlock>();
 		
 		public List<U3DBlock> U3DModifierDeclarationList {
 			get {
