@@ -71,8 +71,8 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
         /// </summary>
         private const ushort IMAGE_ATTRIBUTE_DEFAULT  = 0x0000;
         /// <summary>
-        /// With attribute 1 the image is external, and a URL count and a URL string follow in place
-        /// of the byte count.
+        /// With attribute 1 the image is external, and a URL count and that many URL strings follow
+        /// in place of the byte count.
         /// </summary>
         private const ushort IMAGE_ATTRIBUTE_EXTERNAL = 0x0001;
         #endregion
@@ -109,6 +109,8 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
         /// </summary>
         /// <value>The image URL.</value>
         public string ImageURL { get; private set; }
+
+        private string[] m_aImageURLs;
         #endregion
         #region Constructor
         /// <summary>
@@ -154,7 +156,15 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                     break;
                 case IMAGE_ATTRIBUTE_EXTERNAL:
                     this.ImageURLCount = pU3DBlock.ReadU32();
-                    this.ImageURL = pU3DBlock.ReadString();
+                    m_aImageURLs = new string[ this.ImageURLCount ];
+                    for ( int i = 0; i < m_aImageURLs.Length; i++ )
+                    {
+                        m_aImageURLs[ i ] = pU3DBlock.ReadString();
+                    }
+                    if ( m_aImageURLs.Length > 0 )
+                    {
+                        this.ImageURL = m_aImageURLs[ 0 ];
+                    }
                     break;
             }
         }
@@ -178,7 +188,17 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                     break;
                 case IMAGE_ATTRIBUTE_EXTERNAL:
                     writer.WriteU32( this.ImageURLCount );
-                    writer.WriteString( this.ImageURL );
+                    if ( m_aImageURLs != null )
+                    {
+                        foreach ( string url in m_aImageURLs )
+                        {
+                            writer.WriteString( url );
+                        }
+                    }
+                    else
+                    {
+                        writer.WriteString( this.ImageURL );
+                    }
                     break;
             }
         }

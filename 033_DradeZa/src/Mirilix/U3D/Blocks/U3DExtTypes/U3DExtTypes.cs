@@ -288,6 +288,7 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
         public uint ImageDataByteCount { get; private set; }
         public uint ImageURLCount { get; private set; }
         public string ImageURL { get; private set; }
+        private string[] imageURLs;
 
         public enum ImageDecodeType : byte
         {
@@ -328,7 +329,11 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
 
                 case 1:
                     this.ImageURLCount = pU3DBlock.ReadU32();
-                    this.ImageURL = pU3DBlock.ReadString();
+                    this.imageURLs = new string[this.ImageURLCount];
+                    for (uint i = 0; i < this.ImageURLCount; i++)
+                        this.imageURLs[i] = pU3DBlock.ReadString();
+                    if (this.ImageURLCount > 0)
+                        this.ImageURL = this.imageURLs[0];
                     break;
             }
         }
@@ -347,7 +352,8 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
 
                 case 1:
                     writer.WriteU32(this.ImageURLCount);
-                    writer.WriteString(this.ImageURL);
+                    for (uint i = 0; i < this.ImageURLCount; i++)
+                        writer.WriteString(this.imageURLs[i]);
                     break;
             }
         }
