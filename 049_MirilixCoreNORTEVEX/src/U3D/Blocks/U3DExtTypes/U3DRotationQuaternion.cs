@@ -42,7 +42,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 
 			// Bit 0 set gives factor -1, clear gives +1. Example: I=0.6, J=0.0, K=0.0 gives Real =
 			// ±0.8.
-			Real = ( float )( ( 1 - 2 * ( signs & 0x1 ) ) * ( Math.Sqrt( 1.0 - ( ( ( I * I + J * J + K * K ) ) ) ) ) );
+			Real = ( float )( ( 1 - 2 * ( signs & 0x1 ) ) * ( Math.Sqrt( Math.Max( 0.0, 1.0 - ( ( ( I * I + J * J + K * K ) ) ) ) ) ) );
 		}
 
 		public override string ToString()

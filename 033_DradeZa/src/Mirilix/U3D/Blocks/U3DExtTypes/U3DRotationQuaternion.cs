@@ -63,7 +63,7 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
 
             this.K = pU3DBlock.InverseQuantization(0, (byte)((sign & 0x08) >> 3), kDiff, pInverseQuant);
 
-            this.Real = (float)((1 - (2 * (sign & 0x01))) * Math.Sqrt(1 - ((this.I * this.I) + (this.J * this.J) + (this.K * this.K))));
+            this.Real = (float)((1 - (2 * (sign & 0x01))) * Math.Sqrt(Math.Max(0.0, 1 - ((this.I * this.I) + (this.J * this.J) + (this.K * this.K)))));
         }
 
         /// <summary>
