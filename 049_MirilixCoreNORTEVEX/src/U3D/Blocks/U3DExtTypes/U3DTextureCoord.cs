@@ -103,11 +103,11 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 			}
 
 			pU3DBlock.WriteCompressedU8(pCxSign, signs);
-			// The cast truncates toward zero, so the fractional part of each magnitude is lost.
-			pU3DBlock.WriteCompressedU32(pCxU, (uint)dU);
-			pU3DBlock.WriteCompressedU32(pCxV, (uint)dV);
-			pU3DBlock.WriteCompressedU32(pCxS, (uint)dS);
-			pU3DBlock.WriteCompressedU32(pCxT, (uint)dT);
+			// Adding 0.5 before the cast rounds each magnitude to the nearest step.
+			pU3DBlock.WriteCompressedU32(pCxU, (uint)(dU + 0.5f));
+			pU3DBlock.WriteCompressedU32(pCxV, (uint)(dV + 0.5f));
+			pU3DBlock.WriteCompressedU32(pCxS, (uint)(dS + 0.5f));
+			pU3DBlock.WriteCompressedU32(pCxT, (uint)(dT + 0.5f));
 		}
 
 		public override string ToString()
@@ -171,10 +171,10 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 
 		public int GetHashCode( U3DTextureCoord obj )
 		{
-			return U.GetHashCode()
-				+ V.GetHashCode()
-				+ S.GetHashCode()
-				+ T.GetHashCode();
+			return obj.U.GetHashCode()
+				+ obj.V.GetHashCode()
+				+ obj.S.GetHashCode()
+				+ obj.T.GetHashCode();
 		}
 	}
 }
