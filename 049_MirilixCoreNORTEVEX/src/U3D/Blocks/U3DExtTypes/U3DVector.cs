@@ -68,10 +68,10 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 			}
 
 			pU3DBlock.WriteCompressedU8( pCxSign, signs );
-			// The unsigned cast truncates the fractional part of each magnitude.
-			pU3DBlock.WriteCompressedU32( pCxPosX, ( uint )dX );
-			pU3DBlock.WriteCompressedU32( pCxPosY, ( uint )dY );
-			pU3DBlock.WriteCompressedU32( pCxPosZ, ( uint )dZ );
+			// Adding 0.5 before the unsigned cast rounds each magnitude to the nearest step.
+			pU3DBlock.WriteCompressedU32( pCxPosX, ( uint )( dX + 0.5f ) );
+			pU3DBlock.WriteCompressedU32( pCxPosY, ( uint )( dY + 0.5f ) );
+			pU3DBlock.WriteCompressedU32( pCxPosZ, ( uint )( dZ + 0.5f ) );
 		}
 
 		/// <summary>

@@ -63,11 +63,11 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
             //write positions
             pU3DBlock.WriteCompressedU8(pCxSign, lSign);
 
-            pU3DBlock.WriteCompressedU32(pCxPosX, (uint)lDiffPosX);
+            pU3DBlock.WriteCompressedU32(pCxPosX, (uint)(lDiffPosX + 0.5f));
 
-            pU3DBlock.WriteCompressedU32(pCxPosY, (uint)lDiffPosY);
+            pU3DBlock.WriteCompressedU32(pCxPosY, (uint)(lDiffPosY + 0.5f));
 
-            pU3DBlock.WriteCompressedU32(pCxPosZ, (uint)lDiffPosZ);
+            pU3DBlock.WriteCompressedU32(pCxPosZ, (uint)(lDiffPosZ + 0.5f));
         }
 
         public static Vector3 ReadVector3(U3DBlock pU3DBlock, Vector3 pPrediction, float pInverseQuant, U3DContexts pContextSign, U3DContexts pContextsPosition)
