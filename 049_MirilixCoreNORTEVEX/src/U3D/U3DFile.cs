@@ -171,8 +171,14 @@ namespace Mirilix.Core.NORTEVEX.U3D
         {
             var fileStream = _fileSourceFactory.Create(pFileName).OpenFile(BBFileMode.Create);
             m_oBinaryWriter = new BinaryWriter(fileStream, Encoding.UTF8);
-            Serialize();
-            m_oBinaryWriter.Dispose();
+            try
+            {
+                Serialize();
+            }
+            finally
+            {
+                m_oBinaryWriter.Dispose();
+            }
         }
 
         /// <summary>
@@ -183,8 +189,14 @@ namespace Mirilix.Core.NORTEVEX.U3D
         {
             var fileStream = _fileSourceFactory.Create(pFileName).OpenFile(BBFileMode.Create);
             m_oBinaryWriter = new BinaryWriter(fileStream, Encoding.UTF8);
-            Serialize(callback, incrementValue);
-            m_oBinaryWriter.Dispose();
+            try
+            {
+                Serialize(callback, incrementValue);
+            }
+            finally
+            {
+                m_oBinaryWriter.Dispose();
+            }
         }
 
         public void WriteToStream(Stream pStream)

@@ -93,9 +93,14 @@ namespace Mirilix.U3D
             FileStream lfileStream = File.Open(_filename, FileMode.Open, FileAccess.Read, FileShare.Read);
             _reader = new BinaryReader(lfileStream, UnicodeEncoding.UTF8);
 
-            this.Parse();
-
-            _reader.Close();
+            try
+            {
+                this.Parse();
+            }
+            finally
+            {
+                _reader.Close();
+            }
         }
 
         public U3DFile(Stream pStream, ref bool pLoadCanceled)
@@ -124,15 +129,23 @@ namespace Mirilix.U3D
         {
             FileStream lfileStream = File.Open(pFileName, FileMode.Create, FileAccess.Write, FileShare.Write);
             _writer = new BinaryWriter(lfileStream, UnicodeEncoding.UTF8);
-            this.Write();
-            _writer.Close();
+            try
+            {
+                this.Write();
+            }
+            finally
+            {
+                _writer.Close();
+            }
         }
 
         public void WriteToStream(Stream pStream)
         {
-            BBMemoryStream lStream = BBMemoryStream.ToBBMemoryStream(pStream);
+            MemoryStream lStream = new MemoryStream();
             _writer = new BinaryWriter(lStream, UnicodeEncoding.UTF8);
             this.Write();
+            _writer.Flush();
+            lStream.WriteTo(pStream);
             _writer.Close();
         }
         #endregion
@@ -589,7 +602,7 @@ namespace Mirilix.U3D
         {
             ushort vCount = ReadU16();
             if (vCount > 0)
-                return new string(_reader.ReadChars(vCount));
+                return Encoding.UTF8.GetString(_reader.ReadBytes(vCount));
             else
                 return string.Empty;
         }
@@ -598,7 +611,7 @@ namespace Mirilix.U3D
         {
             pLength = ReadU16();
             if (pLength > 0)
-                return new string(_reader.ReadChars(pLength));
+                return Encoding.UTF8.GetString(_reader.ReadBytes(pLength));
             else
                 return string.Empty;
         }
@@ -792,15 +805,17 @@ namespace Mirilix.U3D
         {
             //Write 16Bit count
             ushort length = 0;
+            byte[] bytes = null;
             if (!string.IsNullOrEmpty(inputString))
             {
-                length = (ushort)inputString.Length;
+                bytes = Encoding.UTF8.GetBytes(inputString);
+                length = (ushort)bytes.Length;
             }
             WriteU16(length);
-            //write the 8Bit char array
+            //write the UTF-8 bytes
             if (length > 0)
             {
-                _writer.Write(inputString.ToCharArray());
+                _writer.Write(bytes);
             }
 
         }
