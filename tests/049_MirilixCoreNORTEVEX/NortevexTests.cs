@@ -170,6 +170,11 @@ namespace Mirilix.Tests.Nortevex
 
             Assert.Contains(original, text);
             Assert.Contains("name=\"Layer\" value=\"Red\"", text);
+
+            // The file reads back from its header on, nodes included.
+            bool cancel = false;
+            var read = new U3DFile(new MemoryStream(ms.ToArray()), ref cancel);
+            Assert.True(read.NodePalette.ContainsKey("Solids"));
         }
 
         // Rule: a cancelled load reads nothing and leaves the scene without palettes.

@@ -20,7 +20,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             Back = 2,
             FrontAndBack = 3
         }
-        protected const UInt32 BLOCK_HEADER = 0x00444133;
+        protected const UInt32 BLOCK_HEADER = 0x00443355;
         protected const UInt32 BLOCK_FILE_REFERENCE = 0xFFFFFF12;
         protected const UInt32 BLOCK_MODIFIER_CHAIN = 0xFFFFFF14;
         protected const UInt32 BLOCK_PRIORITY_UPDATE = 0xFFFFFF15;
