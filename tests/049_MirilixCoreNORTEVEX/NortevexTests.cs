@@ -198,6 +198,17 @@ namespace Mirilix.Tests.Nortevex
             Assert.False(BBPlane.Intersects(plane, new BBVector3(0, 0, 0), new BBVector3(1, 0, 0), out _));
         }
 
+        // Job: compare floats at a chosen tolerance: a coarse comparer made for one caller does not
+        // loosen the shared comparison every other caller uses.
+        [Fact]
+        public void FloatComparer_EachKeepsItsOwnPrecision()
+        {
+            Assert.False(FloatUtil.Equals(1f, 1.5f));
+            var coarse = new FloatComparer(1f);
+            Assert.True(coarse.Equals(1f, 1.5f));
+            Assert.False(FloatUtil.Equals(1f, 1.5f));
+        }
+
         private static double Volume(IList<BBVector3> v, IList<int> idx)
         {
             double sum = 0;
@@ -206,6 +217,20 @@ namespace Mirilix.Tests.Nortevex
                 sum += BBVector3.Dot(v[idx[i]], BBVector3.Cross(v[idx[i + 1]], v[idx[i + 2]]));
             }
             return sum / 6;
+        }
+
+        // Job: extrude a profile with a hole (IFC extruded solids): a 3 by 3 outline with a 1 by 1
+        // hole, extruded by 1, encloses 8, also when the hole is listed before the outline.
+        [Fact]
+        public void PlaneBuilder_ExtrudedProfileWithItsHoleListedFirst()
+        {
+            BBVector3 V(double x, double y, double z) => new BBVector3(x, y, z);
+            var hole = new List<BBVector3> { V(1, 2, 0), V(2, 2, 0), V(2, 1, 0), V(1, 1, 0) };
+            var outline = new List<BBVector3> { V(0, 0, 0), V(3, 0, 0), V(3, 3, 0), V(0, 3, 0) };
+
+            PlaneBuilder.TriangulateExtrudedPlane(new List<List<BBVector3>> { hole, outline }, V(0, 0, 1), 1f, false, out var verts, out var idx);
+
+            Assert.InRange(Volume(verts, idx), 8 - 1e-6, 8 + 1e-6);
         }
 
         // Job: cross-section a model (the 3D view's cut, Part3DMesh): the boolean operations cut a

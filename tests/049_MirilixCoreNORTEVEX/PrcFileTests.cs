@@ -69,16 +69,18 @@ namespace Mirilix.Tests.Nortevex
             }
         }
 
-        // Writes to a folder of its own whatever path PRCFile.Write names.
+        // Writes to a folder of its own whatever path PRCFile.Write names, and keeps that path.
         private sealed class FolderFileSourceFactory : IFileSourceFactory
         {
             private readonly string m_sFolder;
+            public string AskedPath;
             public string LastPath;
 
             public FolderFileSourceFactory(string pFolder) { m_sFolder = pFolder; }
 
             public IFileSource Create(string pFilePath, bool pGetFullPath = false)
             {
+                AskedPath = pFilePath;
                 LastPath = Path.Combine(m_sFolder, pFilePath.Split('\\', '/').Last());
                 return new FileSource(LastPath);
             }
@@ -90,7 +92,8 @@ namespace Mirilix.Tests.Nortevex
 
         // Job: PRCWriter writes each double through the format's table of frequent doubles: a
         // tessellation of 0, 1, -1, 0.5, 25.4, -1234.5678 and 1e-7 is added to mesh.prc's file
-        // structure, the file is written by PRCFile.Write and read back with both tessellations.
+        // structure, the file is written by PRCFile.Write under the name asked and read back with
+        // both tessellations.
         [Fact]
         public void Write_DoublesAndFileReadBack()
         {
@@ -108,6 +111,7 @@ namespace Mirilix.Tests.Nortevex
                 var written = new PRCFile(factory);
                 written.FileStructures.AddRange(read.FileStructures);
                 written.Write("out.prc");
+                Assert.Equal("out.prc", factory.AskedPath);
 
                 PRCFile back = Read(new MemoryStream(File.ReadAllBytes(factory.LastPath)));
                 Assert.Equal(read.FileStructures.Count, back.FileStructures.Count);
@@ -217,6 +221,8 @@ namespace Mirilix.Tests.Nortevex
 
             PRCTess3DWire back = ReadWire(written.ToArray());
             Assert.Equal(new[] { 2, 2 }, back.LineStrips.Select(s => s.Count));
+            // the second strip keeps its own points, (6, 7, 8) and (9, 10, 11)
+            Assert.Equal(new[] { 6.0, 9.0 }, back.LineStrips[1].Select(p => p.Position.X));
         }
     }
 }

@@ -205,6 +205,20 @@ namespace Mirilix.Tests.LicensingClient
             }
         }
 
+        // A token provider made from an authority and a message handler asks the authority's host
+        // for the token (the authority's path is dropped) and reads its refusal.
+        [Fact]
+        public void ATokenProviderMadeFromAnAuthorityAsksThatHost()
+        {
+            using (var server = new RefusingServer(401, "{\"Message\":\"unknown client\"}"))
+            {
+                var tokens = new JwtTokenProvider(new Uri(server.BaseUri, "tenant/x").ToString(), new System.Net.Http.HttpClientHandler());
+                var ex = Assert.Throws<ProviderException>(() => tokens.GetJwtToken().GetAwaiter().GetResult());
+                Assert.Contains("401", ex.Message);
+                Assert.Equal("/api/v1/token/acquiretoken", Next(server).Path);
+            }
+        }
+
         [Fact]
         public void ACachedTokenIsUsedUntilFiveMinutesBeforeItExpires()
         {

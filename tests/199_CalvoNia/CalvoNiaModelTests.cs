@@ -48,6 +48,16 @@ namespace Mirilix.Tests.CalvoNia
             Assert.Equal("60f91daf-3dd7-4283-a86d-24137b721c84", WelvoDorSystem.Instance.GetGuidFromUniqueId(level.UniqueId).ToString());
         }
 
+        // A level name that names no level (names match by case) gives no objects.
+        [Fact]
+        public void ALevelNameThatNamesNoLevelGivesNoObjects()
+        {
+            var doc = new Document();
+            Add(doc, new Level { Name = "Level 1", Elevation = 10 }, 1, "Levels");
+
+            Assert.Empty(new DisciplinesProjectionGenerator(doc).GetObjectIdsForProjectionMap(new List<string> { "WALL" }, "level 1"));
+        }
+
         static string Guid(int id)
         {
             string last = (0x7b73f3da ^ id).ToString("x8");

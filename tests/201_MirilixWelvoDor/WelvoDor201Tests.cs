@@ -109,6 +109,30 @@ namespace Mirilix.Tests.WelvoDor201
             }
         }
 
+        // The Revit plug-in's settings: "use the last PDF folder" starts as "1" (on), and a changed
+        // "include model" is saved for the next settings object to read.
+        [Fact]
+        public void RevitSettingsStartWithTheLastPdfFolderOnAndSaveIncludeModel()
+        {
+            string jobOptions = InstallJobOptions(out string createdRoot);
+            try
+            {
+                var settings = new P.RevitConversionSettings();
+                Assert.Equal("1", settings.GetString(P.RevitConversionSettings.USE_LAST_PDF_FOLDER));
+                settings.Set(P.RevitConversionSettings.INCLUDE_MODEL, "0");
+                Assert.Equal(0, settings.Update());
+                Assert.False(new P.RevitConversionSettings().GetBool(P.RevitConversionSettings.INCLUDE_MODEL));
+                settings.Set(P.RevitConversionSettings.INCLUDE_MODEL, "1");
+                settings.Update();
+            }
+            finally
+            {
+                System.IO.File.Delete(jobOptions);
+                if (createdRoot != null)
+                    System.IO.Directory.Delete(createdRoot, true);
+            }
+        }
+
         // The page setup's stored codes become the host's print parameters; user margins typed in
         // a metric project are millimetres, which Revit takes in inches.
         [Fact]

@@ -44,6 +44,8 @@ namespace Mirilix.Tests.StudioInstallerCustomBA
             Assert.Throws<ArgumentNullException>(() => CheckResult.Pass(""));
             var unclear = CheckResult.Unclear(new InvalidOperationException("boom"), "Checking {0}", "db01");
             Assert.Equal("Checking db01" + Environment.NewLine + "boom", unclear.Message);
+            // Braces in the exception's message are kept as they are.
+            Assert.Equal("Checking db01" + Environment.NewLine + "bad {x}", CheckResult.Unclear(new InvalidOperationException("bad {x}"), "Checking {0}", "db01").Message);
 
             var mixed = new[] { CheckResult.Pass("ok"), CheckResult.Fail("no {0}", "access"), unclear };
             Assert.True(mixed.SomeFail());

@@ -53,6 +53,12 @@ namespace Mirilix.Tests.StudioInstallerCustomBA
             // The engine keeps ';' doubled; the getter gives the plain string back, password intact.
             Assert.Contains(";;", ctx.Strings["STUDIODATABASE"]);
             Assert.Equal("p;w=1", studio.Password);
+            // Switching the same context to Windows authentication rebuilds both strings.
+            ctx.IntegratedSecurity = true;
+            studio = new SqlConnectionStringBuilder(ctx.MirilixStudioConnectionString);
+            Assert.True(studio.IntegratedSecurity);
+            Assert.Equal(string.Empty, studio.UserID);
+            Assert.True(new SqlConnectionStringBuilder(ctx.MirilixCacheConnectionString).IntegratedSecurity);
 
             // Windows authentication from the installed settings: no SQL user in the string.
             var win = new TestContext(new DefaultSQLServerInfo("db02", null, null, true), new DefaultServiceInfo(), "AB12", "web01");
