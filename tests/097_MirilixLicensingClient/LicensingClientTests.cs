@@ -231,6 +231,13 @@ namespace Mirilix.Tests.LicensingClient
             Assert.Equal(new DateTimeOffset(1970, 1, 1, 0, 0, 0, TimeSpan.Zero).AddSeconds(secs), token.Expiration);
             Assert.True(token.IsTokenValid());
 
+            // Written out, the expiry is the same whole seconds and reads back the same.
+            var json = JsonConvert.SerializeObject(jwt);
+            Assert.Contains("\"expires_on\":" + secs, json);
+            var copy = new Token();
+            copy.SetToken(JsonConvert.DeserializeObject<JwtToken>(json));
+            Assert.Equal(token.Expiration, copy.Expiration);
+
             Assert.False(CachedToken("a", TimeSpan.FromMinutes(4)).IsTokenValid());
             Assert.False(CachedToken(" ", TimeSpan.FromHours(1)).IsTokenValid());
 

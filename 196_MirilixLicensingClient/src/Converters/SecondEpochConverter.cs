@@ -12,7 +12,8 @@ namespace Mirilix.Licensing.Client.Converters
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             // Writes whole seconds since the epoch, the format that ReadJson expects.
-            writer.WriteValue((long)((DateTimeOffset)(DateTime)value - _epoch).TotalSeconds);
+            var date = value is DateTimeOffset ? (DateTimeOffset)value : (DateTime)value;
+            writer.WriteValue((long)(date - _epoch).TotalSeconds);
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
