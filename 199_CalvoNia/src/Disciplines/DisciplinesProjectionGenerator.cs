@@ -26,8 +26,8 @@ namespace CalvoNia.Disciplines
         public List<string> GetObjectIdsForProjectionMap(List<string> disciplineCategories, string levelName)
         {
 
-            // levelName must equal exactly one level name, with case. Two levels with that name
-            // make SingleOrDefault throw.
+            // levelName is matched exactly, with case; a name that names no level gives an empty
+            // list. Two levels with that name make SingleOrDefault throw.
             Level baseLevel = new FilteredElementCollector(document)
                 .OfClass(typeof(Level))
                 .Where(w => w.Name == levelName)

@@ -70,9 +70,6 @@ namespace CalvoNia.Sheet
             // sheet-to-model, then the projection matrix.
             projectionToSheetTransDataMat.Multiply(fromImageToSheetTransDataMat);
 
-            var projectionProductMat = projectionToSheetTransDataMat;
-            projectionToSheetTransDataMat = projectionToSheetTransDataMat.Clone();
-            projectionProductMat.Dispose();
             fromImageToSheetTransDataMat.Dispose();
             fromSheetToModelWorldTransDataMat.Dispose();
 

@@ -94,9 +94,9 @@ namespace Mirilix.NORTEVEX.BooleanOps
                     // used when keeping the intersection (which does not call FixNormals)
                     if(newVert.FaceNormals.ContainsKey(this) && !newVert.FaceNormals.ContainsKey(cloneFace)) 
                     {
-                        // newVert must already hold entries keyed by the source face (this) for
-                        // every enabled attribute, or these lookups throw; the clone then shares
-                        // those same values under its own key.
+                        // newVert has a normal keyed by the source face (this), and must hold
+                        // entries for every other enabled attribute too, or these lookups throw;
+                        // the clone then shares those same values under its own key.
                         newVert.FaceNormals.Add(cloneFace, newVert.FaceNormals[this]);
                         if (meshPolyhedron.HasDiffuseColors)
                         {

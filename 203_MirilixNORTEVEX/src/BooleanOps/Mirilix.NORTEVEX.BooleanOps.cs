@@ -253,12 +253,9 @@ namespace Mirilix.NORTEVEX.BooleanOps
                         {
                             p3Face3.m_eFaceType = FaceFlags.Exterior;
                         }
-                        else
+                        else if ((p3Face3.m_eFaceType & FaceFlags.Exterior) == FaceFlags.Exterior)
                         {
-                            if ((p3Face3.m_eFaceType & FaceFlags.Exterior) == FaceFlags.Exterior)
-                            {
-                                p3Face3.m_eFaceType = FaceFlags.Interior;
-                            }
+                            p3Face3.m_eFaceType = FaceFlags.Interior;
                         }
                     }
 					

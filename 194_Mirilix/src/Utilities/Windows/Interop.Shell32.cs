@@ -392,7 +392,6 @@ namespace Mirilix.Utilities.Windows
                     case 3:
                         if (itemX.ModDate < itemY.ModDate)
                         {
-                            // Date ordering honours the inverted flag like the other columns.
                             returnVal = -1;
                         }
                         else if (itemX.ModDate > itemY.ModDate)

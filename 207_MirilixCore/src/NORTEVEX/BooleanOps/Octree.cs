@@ -233,7 +233,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
         private void Split()
         {
             // m_oItems is cleared before reinserting because the node is now a Group. Insert then
-            // passes each item to the children, and a group node keeps only items that fit no child.
+            // passes each item to the children, and a group node keeps only items that fit no
+            // child.
             List<T> oItems = m_oItems;
             m_oItems = new List<T>();
             m_eType = NodeType.Group;

@@ -2,7 +2,6 @@ using Mirilix.Core.NORTEVEX.PRC.Content;
 using Mirilix.Core.NORTEVEX.PRC.Content.FileStructure;
 using Mirilix.Core.NORTEVEX.PRC.Types.Markup;
 using Mirilix.Core.NORTEVEX.PRC.Types.RI;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 

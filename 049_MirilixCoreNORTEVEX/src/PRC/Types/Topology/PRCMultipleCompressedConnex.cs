@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology

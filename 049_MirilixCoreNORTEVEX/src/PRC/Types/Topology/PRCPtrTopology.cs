@@ -40,14 +40,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology
 
                 // read actual entity
                 currentType.ActualEntity = APRCTopo.Read(prcReader, pContext);
-                if (currentType.ActualEntity == null)
-                {
-                    pContext.TopoReferenceDictionary[uiIndex] = null;
-                } 
-                else
-                {
-                    pContext.TopoReferenceDictionary[uiIndex] = currentType.ActualEntity;
-                }
+                pContext.TopoReferenceDictionary[uiIndex] = currentType.ActualEntity;
             }
             else
             {

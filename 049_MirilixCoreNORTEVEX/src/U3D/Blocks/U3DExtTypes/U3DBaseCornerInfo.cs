@@ -115,16 +115,12 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                 pU3DBlockCLODBaseMeshContinuation.WriteCompressedStaticU32(baseMesh.SpecularColorCount, SpecularColorIndex);
             }
 
-            U3DBlockCLODMesh cLODMesh = pU3DBlockCLODBaseMeshContinuation.CLODMesh;
-            if (cLODMesh != null)
+            int tempInt5 = shading.TextureCoordDimensions.Count;
+            for (int i = 0; i < tempInt5; i++)
             {
-                int tempInt5 = shading.TextureCoordDimensions.Count;
-                for (int i = 0; i < tempInt5; i++)
-                {
-                    // TextureCoordIndex must hold at least as many entries as the shading's
-                    // texture layers, or indexing fails.
-                    pU3DBlockCLODBaseMeshContinuation.WriteCompressedStaticU32(baseMesh.TextureCoordCount, TextureCoordIndex[i]);
-                }
+                // TextureCoordIndex must hold at least as many entries as the shading's
+                // texture layers, or indexing fails.
+                pU3DBlockCLODBaseMeshContinuation.WriteCompressedStaticU32(baseMesh.TextureCoordCount, TextureCoordIndex[i]);
             }
         }
 

@@ -34,14 +34,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology
 				pTopoContext.TopoReferenceDictionary[id] = null;
 				pContent.WriteString("id: " + id);
 				pTopo.ActualEntity = APRCTopo.ReadFile(pContent, pTopoContext);
-                if (pTopo.ActualEntity == null) 
-                {
-	                pTopoContext.TopoReferenceDictionary[id] = null;
-                } 
-                else 
-				{
-					pTopoContext.TopoReferenceDictionary[id] = pTopo.ActualEntity;
-                }
+				pTopoContext.TopoReferenceDictionary[id] = pTopo.ActualEntity;
 			}
 			else
 			{

@@ -74,14 +74,7 @@ namespace Mirilix.PRC.Types.Topology
 
                 pTopo.ActualEntity = APRCTopo.Read(pReader, pContext);
 
-                if (pTopo.ActualEntity == null)
-                    {
-                    pContext.TopoReferenceDictionary[pEntityId] = null;
-                    }
-                else
-                    {
-                    pContext.TopoReferenceDictionary[pEntityId] = pTopo.ActualEntity;
-                    }
+                pContext.TopoReferenceDictionary[pEntityId] = pTopo.ActualEntity;
                 }
             else
                 {
