@@ -65,7 +65,7 @@ namespace Mirilix.Core.Utilities
             // check for proxy
             try
             {
-                RegistryKey oProxyKey = Registry.CurrentUser.OpenSubKey(REGISTRY_KEY);
+                using RegistryKey oProxyKey = Registry.CurrentUser.OpenSubKey(REGISTRY_KEY);
                 if (oProxyKey != null)
                 {
                     bool bConfigFileFound = false;
@@ -77,7 +77,6 @@ namespace Mirilix.Core.Utilities
                         //only check for config file if proxy enable key is set to 0 (1 overrides file)
                         bConfigFileFound = !string.IsNullOrEmpty(oProxyKey.GetValue(PROXY_CONFIG_FILE_KEY) as string);
                     }
-                    oProxyKey.Close();
                     // Non-short-circuit OR. Both operands are plain bools, so the result is the
                     // same as with ||.
                     return iEnable != 0 | bConfigFileFound;
