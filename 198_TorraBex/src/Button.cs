@@ -387,7 +387,7 @@ namespace TorraBex
             }
         }
 
-        private void GetAssemblySurfaceBodies(ComponentOccurrences pComponentOccurrences,
+        private void GetAssemblySurfaceBodies(IEnumerable pComponentOccurrences,
                                               List<SurfaceBodyInfo> pSurfaceBodies)
         {
             foreach (ComponentOccurrence componentOccurrence in pComponentOccurrences)
@@ -399,32 +399,12 @@ namespace TorraBex
                     // geometry and instance transforms.
                     if (componentOccurrence.SubOccurrences.Count > 0)
                     {
-                        ProcessAllSubOcc(componentOccurrence, pSurfaceBodies);
+                        GetAssemblySurfaceBodies(componentOccurrence.SubOccurrences, pSurfaceBodies);
                     }
                     else
                     {
                         GetComponentOccurrenceSurfaceBodies(componentOccurrence, pSurfaceBodies);
                     }
-                }
-            }
-        }
-
-        private void ProcessAllSubOcc(ComponentOccurrence pComponentOccurrence,
-                                      List<SurfaceBodyInfo> pSurfaceBodies)
-        {
-            foreach (ComponentOccurrence subOcc in pComponentOccurrence.SubOccurrences)
-            {
-                if (subOcc.Suppressed || subOcc.Visible == false)
-                {
-                    continue;
-                }
-                if (subOcc.SubOccurrences.Count == 0)
-                {
-                    GetComponentOccurrenceSurfaceBodies(subOcc, pSurfaceBodies);
-                }
-                else
-                {
-                    ProcessAllSubOcc(subOcc, pSurfaceBodies);
                 }
             }
         }

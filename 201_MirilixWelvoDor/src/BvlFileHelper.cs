@@ -83,16 +83,7 @@ namespace Mirilix.WelvoDor
     //add a record to the table and add it to the XML file
     private static void AddRecordToBvlTable(string revitFileName, string bvlFileName)
     {   
-      var acquiredLock = false;
-
-      try
-      {
-        acquiredLock = mutex.WaitOne();
-      }
-      catch(AbandonedMutexException)
-      {
-        acquiredLock = true;
-      }
+      var acquiredLock = AcquireLock();
 
       try
       {

@@ -168,35 +168,20 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             if (BBVector3.Distance(loClosestPoint, pCenter) > pRadius)
                 return;
 
-            switch (m_eType)
+            foreach (T loItem in m_oItems)
             {
-                case NodeType.Leaf:
-                    {
-                        foreach (T loItem in m_oItems)
-                        {
-                            if (m_fInQuery(loItem, pCenter, pRadius))
-                            {
-                                pCollection.Add(loItem);
-                            }
-                        }
-                    }
-                    break;
-                case NodeType.Group:
-                    {
-                        foreach (T loItem in m_oItems)
-                        {
-                            if (m_fInQuery(loItem, pCenter, pRadius))
-                            {
-                                pCollection.Add(loItem);
-                            }
-                        }
+                if (m_fInQuery(loItem, pCenter, pRadius))
+                {
+                    pCollection.Add(loItem);
+                }
+            }
 
-                        foreach (Octree<T> loNode in m_oChildren)
-                        {
-                            loNode.GetItems(pCollection, pCenter, pRadius);
-                        }
-                    }
-                    break;
+            if (m_eType == NodeType.Group)
+            {
+                foreach (Octree<T> loNode in m_oChildren)
+                {
+                    loNode.GetItems(pCollection, pCenter, pRadius);
+                }
             }
         }
 

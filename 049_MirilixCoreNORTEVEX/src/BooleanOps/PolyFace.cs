@@ -121,8 +121,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             internal void RemoveCurrentAndMoveNext(bool pRemoveAdjacencies = true)
             {
                 LinkedListNode<CoEdge> lnTemp = m_oCurrentNode;
-                LinkedListNode<CoEdge> lnPrevious = lnTemp.Previous ?? m_oEdgeList.Last;
-                LinkedListNode<CoEdge> lnNext = lnTemp.Next ?? m_oEdgeList.First;
+                LinkedListNode<CoEdge> lnPrevious = CircularPrevious;
+                LinkedListNode<CoEdge> lnNext = CircularNext;
                 MoveNext();
                 // Removing the terminator moves it forward so iteration still ends after one full
                 // turn. Remove it in the wrong order and the iteration never stops.

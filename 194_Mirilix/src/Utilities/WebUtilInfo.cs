@@ -20,31 +20,28 @@ public static class WebUtilInfo {
 	}
     public static bool CheckProxyRequired()
     {
-        RegistryKey key = null;
         try
         {
-            key = Registry.CurrentUser.OpenSubKey(@"Software\Mirilix\Studio\5.0\HTTPProxy");
-            if (key != null)
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Mirilix\Studio\5.0\HTTPProxy"))
             {
-                bool hasPassword = false;
-                // A missing ProxyEnabled makes the unboxing throw; the catch then returns false.
-                int enabled = (int)key.GetValue("ProxyEnabled");
-                // A proxy counts as required when it is enabled, or when it is disabled but a
-                // proxy user id is stored.
-                if (enabled == 0)
+                if (key != null)
                 {
-                    string enablePasswordAuth = key.GetValue("proxyuid") as string;
-                    hasPassword = !string.IsNullOrEmpty(enablePasswordAuth);
+                    bool hasPassword = false;
+                    // A missing ProxyEnabled makes the unboxing throw; the catch then returns
+                    // false.
+                    int enabled = (int)key.GetValue("ProxyEnabled");
+                    // A proxy counts as required when it is enabled, or when it is disabled but a
+                    // proxy user id is stored.
+                    if (enabled == 0)
+                    {
+                        string enablePasswordAuth = key.GetValue("proxyuid") as string;
+                        hasPassword = !string.IsNullOrEmpty(enablePasswordAuth);
+                    }
+                    return enabled != 0 || hasPassword;
                 }
-                key.Close();
-                return enabled != 0 || hasPassword;
             }
         }
-        catch
-        {
-            if (key != null)
-                key.Close();
-        }
+        catch { }
         return false;	
     }
     public static string GetUNCPath(string pOriginalPath)

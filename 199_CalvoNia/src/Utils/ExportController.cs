@@ -242,7 +242,7 @@ namespace CalvoNia.Utils
 
                 exportDialog.SetStartProcess3DModel();
                 // A zero result from the translator ends the export as Cancelled after rolling
-                // back and cleaning up.
+                // back; ProcessBIMData cleans up.
                 if (translator.TranslateDocument() == 0)
                 {
                     trans.RollBack();
@@ -697,20 +697,12 @@ namespace CalvoNia.Utils
                 }
                 catch (Exception retryEx) when (!(retryEx is UnauthorizedAccessException))
                 {
-                    MessageBox.Show("An error occured during zip upload.\nDetails: " + retryEx.Message);
-                    exportDialog.SetUpdateDrawing2BIMFailed();
-                    uploadFailed = true;
-                    Logger.Instance.write("ERROR", retryEx.Message);
-                    Logger.Instance.write("ERROR", retryEx.StackTrace);
+                    ReportUploadFailure(retryEx);
                 }
             }
             catch (Exception ex)
             {
-                MessageBox.Show("An error occured during zip upload.\nDetails: " + ex.Message);
-                exportDialog.SetUpdateDrawing2BIMFailed();
-                uploadFailed = true;
-                Logger.Instance.write("ERROR", ex.Message);
-                Logger.Instance.write("ERROR", ex.StackTrace);
+                ReportUploadFailure(ex);
                 Console.WriteLine(ex.Message);
                 Console.WriteLine(ex.StackTrace);
             }
@@ -741,15 +733,23 @@ namespace CalvoNia.Utils
             }
             catch (Exception ex)
             {
-                MessageBox.Show("An error occured during zip upload.\nDetails: " + ex.Message);
-                exportDialog.SetUpdateDrawing2BIMFailed();
-                uploadFailed = true;
-
-                Logger.Instance.write("ERROR", ex.Message);
-                Logger.Instance.write("ERROR", ex.StackTrace);
+                ReportUploadFailure(ex);
                 Console.WriteLine(ex.Message);
                 Console.WriteLine(ex.StackTrace);
             }
+        }
+
+        /// <summary>
+        /// Shows and logs a failed zip upload and marks the upload step as failed, so
+        /// ProcessBIMData gives no finish notice.
+        /// </summary>
+        private void ReportUploadFailure(Exception ex)
+        {
+            MessageBox.Show("An error occured during zip upload.\nDetails: " + ex.Message);
+            exportDialog.SetUpdateDrawing2BIMFailed();
+            uploadFailed = true;
+            Logger.Instance.write("ERROR", ex.Message);
+            Logger.Instance.write("ERROR", ex.StackTrace);
         }
 
         private void SaveToLocalDirectory(string outputDir)

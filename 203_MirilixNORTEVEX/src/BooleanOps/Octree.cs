@@ -221,22 +221,14 @@ namespace Mirilix.NORTEVEX.BooleanOps
 			if (BBVector3.Distance(vec, pCenter) > pRadius)
 				return;
 
-			if (this.mType == NodeType.Leaf)
+			foreach (T item in this.mItems)
 			{
-				foreach (T item in this.mItems)
-				{
-					// Narrow Phase
-					if (this.mInQuery(item, pCenter, pRadius))
-						pSet.Add(item);
-				}
+				// Narrow Phase
+				if (this.mInQuery(item, pCenter, pRadius))
+					pSet.Add(item);
 			}
-			else
+			if (this.mType == NodeType.Group)
 			{
-				foreach (T item in this.mItems)
-				{
-					if (this.mInQuery(item, pCenter, pRadius))
-						pSet.Add(item);
-				}
 				foreach (Octree<T> item in this.mNodes)
 					item.GetItems(pSet, pCenter, pRadius);
 			}

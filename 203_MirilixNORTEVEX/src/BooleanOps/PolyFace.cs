@@ -161,8 +161,8 @@ namespace Mirilix.NORTEVEX.BooleanOps
             internal void RemoveCurrent(bool pAlsoRemoveAdjacency = true)
             {
                 LinkedListNode<CoEdge> oCurrent = m_oCurrent;
-                LinkedListNode<CoEdge> oPrevNode = oCurrent.Previous ?? m_oList.Last;
-                LinkedListNode<CoEdge> oNextNode = oCurrent.Next ?? m_oList.First;
+                LinkedListNode<CoEdge> oPrevNode = CircularPrevious;
+                LinkedListNode<CoEdge> oNextNode = CircularNext;
                 // Steps forward before unlinking, because a removed node no longer has valid
                 // neighbours.
                 MoveNext();

@@ -54,12 +54,11 @@ namespace Mirilix.Core.Utilities
 		{
 			// Assume no proxy settings
 			//
-			RegistryKey registry = null;
 			try
 			{
 				// Open the key where all proxy configuration is stored
 				//
-				registry = Registry.CurrentUser.OpenSubKey(REGISTRY_KEY);
+				using RegistryKey registry = Registry.CurrentUser.OpenSubKey(REGISTRY_KEY);
 
 				// A missing key, or any failure while reading it, ends in the final return false.
 				if (registry != null)
@@ -82,18 +81,12 @@ namespace Mirilix.Core.Utilities
 							registry.GetValue(PROXY_CONFIG_FILE_KEY) as string);
 					}
 
-					registry.Close();
-
 					// Signal if some proxy settings are on
 					//
 					return manualConfig != 0 || autoConfig;
 				}
 			}
-			catch
-			{
-				if (registry != null)
-					registry.Close();
-			}
+			catch {}
 
 			return false;
 		}

@@ -164,8 +164,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls
                 // The low and high words of LParam are signed screen coordinates, so monitors left
                 // of or above the primary give negative values. The x value is cast through short
                 // to keep its sign.
-                int x = (int) (short) (unchecked((int)m.LParam.ToInt64()) & 0xFFFF);
-                int y = (int) (unchecked((int)m.LParam.ToInt64()) & 0xFFFF0000)>>16;
+                int lParam = unchecked((int)m.LParam.ToInt64());
+                int x = (int) (short) (lParam & 0xFFFF);
+                int y = (int) (lParam & 0xFFFF0000)>>16;
                 Point point = PointToClient(new Point(x, y));
 
                 // Inside the tab strip, only the segments are client area. The gaps beside them

@@ -525,10 +525,6 @@ namespace Mirilix.Core.Utilities
 
                         } while (nBytesRead != 0);
                     }
-                    catch (Exception)
-                    {
-                        throw;
-                    }
                     finally
                     {
                         // Flushing and closing the writer completes the request body. It must
@@ -925,16 +921,9 @@ namespace Mirilix.Core.Utilities
             StringBuilder result = new StringBuilder();
 
             // loop over each character of the url.
-            int charIndex = -1;
-            bool skipNext = false;
-            foreach (char charToEncode in pUrl)
+            for (int charIndex = 0; charIndex < pUrl.Length; charIndex++)
             {
-                charIndex++;
-                if (skipNext)
-                {
-                    skipNext = false;
-                    continue;
-                }
+                char charToEncode = pUrl[charIndex];
                 // if the character is a "safe" character then just add the character
                 // to the end of the output without escaping it.
                 if (SafeCharacters.IndexOf(charToEncode) > -1)
@@ -957,7 +946,7 @@ namespace Mirilix.Core.Utilities
                     if (char.IsSurrogatePair(pUrl, charIndex))
                     {
                         encodeValue = char.ConvertToUtf32(pUrl, charIndex);
-                        skipNext = true;
+                        charIndex++;
                     }
                     if (encodeValue < 0x80)
                     {

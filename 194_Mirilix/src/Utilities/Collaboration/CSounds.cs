@@ -36,13 +36,9 @@ namespace Mirilix.Utilities.Collaboration
                     CreateScheme(key, schemesKey, "Online");
                     CreateScheme(key, schemesKey, "Offline");
 
-                    key.Close();
                     schemesKey.Close();
                 }
-                else
-                {
-                    key.Close();
-                }
+                key.Close();
             }
             catch {}
 

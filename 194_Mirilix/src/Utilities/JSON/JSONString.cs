@@ -1,14 +1,11 @@
 using System;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 
 namespace Mirilix.Utilities.JSON
 {
     public class JSONString : JSONBase
     {
-        private static Regex kRegex = new Regex( @"\\u[0-9a-fA-F]{4}", RegexOptions.Compiled );
-
         string mValue;
         public string Value
         {
@@ -19,13 +16,6 @@ namespace Mirilix.Utilities.JSON
         public override string ToString()
         {
             return Value;
-        }
-
-        static string ReplaceUnicodeInput( Match match )
-        {
-            string charString = match.Value.Substring( 2, 4 );
-            int hexValue = Convert.ToInt32( charString, 16 );
-            return new string( (char)hexValue, 1 );
         }
 
         internal JSONString( string pData, int pStart, out int pEnd ) : base( pData, pStart, out pEnd ) { }

@@ -55,7 +55,6 @@ namespace Mirilix.Utilities.Redline
         public static string PREFERENCE_LOCATION_BACKUP;
         public static string PREFERENCE_LOCATION_TEMP;
         private static readonly string s_sPREFERENCE_LOCATION_SUFFIX;
-        private static readonly string s_sPREFERENCE_LOCATION_SUFFIX0;
 
         public static string s_sPREFERENCE_LOCATION_PATH;
         /// <summary>
@@ -88,7 +87,6 @@ namespace Mirilix.Utilities.Redline
             // The version number 15 is built into the folder names, so every settings path depends
             // on it.
             s_sPREFERENCE_LOCATION_SUFFIX = @"\Mirilix Software\Mirilix Revu\" + 15.ToString() + "\\";
-            s_sPREFERENCE_LOCATION_SUFFIX0 = @"Mirilix Software\Mirilix Revu\" + 15.ToString() + "\\";
 
             Initialized = false;
 
@@ -183,7 +181,7 @@ namespace Mirilix.Utilities.Redline
         /// Resets all display options to their defaults and then reloads them. It must run before
         /// PREFERENCE_LOCATION and the COMMON_FILES_LOCATION fields are used, because they are only
         /// assigned here. pReader selects the alternate folder layout, "15" instead of "revu15",
-        /// throughout.
+        /// for every folder but the settings folder, which is ...\Mirilix Revu\15\ either way.
         /// </summary>
         public static XmlNode Initialize(bool pReader )
         {
@@ -192,14 +190,7 @@ namespace Mirilix.Utilities.Redline
             Initialized = true;
 
             string sAPPDATA = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            if (pReader)
-            {
-                s_sPREFERENCE_LOCATION_PATH = sAPPDATA + @"\" + s_sPREFERENCE_LOCATION_SUFFIX0;
-            }
-            else
-            {
-                s_sPREFERENCE_LOCATION_PATH = sAPPDATA + s_sPREFERENCE_LOCATION_SUFFIX;
-            }
+            s_sPREFERENCE_LOCATION_PATH = sAPPDATA + s_sPREFERENCE_LOCATION_SUFFIX;
 
             string sCOMMONAPPDATA = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
             COMMON_FILES_LOCATION = null;

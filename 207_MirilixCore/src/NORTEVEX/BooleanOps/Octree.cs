@@ -182,30 +182,19 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             {
                 return;
             }
-            switch (m_eType)
+            foreach (T oItem in m_oItems)
             {
-                case NodeType.Leaf:
-                    foreach (T oItem in m_oItems)
-                    {
-                        if (m_fInQuery(oItem, pCenter, pRadius))
-                        {
-                            pCollection.Add(oItem);
-                        }
-                    }
-                    break;
-                case NodeType.Group:
-                    foreach (T oItem in m_oItems)
-                    {
-                        if (m_fInQuery(oItem, pCenter, pRadius))
-                        {
-                            pCollection.Add(oItem);
-                        }
-                    }
-                    foreach (Octree<T> oOctree in m_oChildren)
-                    {
-                        oOctree.GetItems(pCollection, pCenter, pRadius);
-                    }
-                    break;
+                if (m_fInQuery(oItem, pCenter, pRadius))
+                {
+                    pCollection.Add(oItem);
+                }
+            }
+            if (m_eType == NodeType.Group)
+            {
+                foreach (Octree<T> oOctree in m_oChildren)
+                {
+                    oOctree.GetItems(pCollection, pCenter, pRadius);
+                }
             }
         }
 

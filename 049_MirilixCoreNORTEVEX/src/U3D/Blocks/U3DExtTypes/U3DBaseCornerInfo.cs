@@ -26,8 +26,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
         }
 
         /// <summary>
-        /// Copies the texture index array element by element so the clone does not share it with
-        /// the original.
+        /// Copies the texture index array so the clone does not share it with the original.
         /// </summary>
         internal U3DBaseCornerInfo Clone()
         {
@@ -36,11 +35,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
             rNew.NormalIndex = NormalIndex;
             rNew.DiffuseColorIndex = DiffuseColorIndex;
             rNew.SpecularColorIndex = SpecularColorIndex;
-            rNew.TextureCoordIndex = TextureCoordIndex == null ? null : new uint[TextureCoordIndex.Length];
-            for (int i = 0; TextureCoordIndex != null && i < TextureCoordIndex.Length; i++)
-            {
-                rNew.TextureCoordIndex[i] = TextureCoordIndex[i];
-            }
+            rNew.TextureCoordIndex = (uint[])TextureCoordIndex?.Clone();
             return rNew;
         }
 

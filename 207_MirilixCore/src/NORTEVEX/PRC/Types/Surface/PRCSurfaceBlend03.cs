@@ -376,7 +376,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
 
         internal override BBVector3 GetPoint(double pU, double pV)
         {
-            if (m_oRail_1 == null || m_oRail_2 == null || m_oCenterCurve == null || m_oAnglesVCurve == null)
+            // m_oAnglesVCurve is built last, so it is null when curve construction failed.
+            if (m_oAnglesVCurve == null)
             {
                 return BBVector3.Zero;
             }
