@@ -13,9 +13,9 @@ namespace Mirilix.Core.Utilities.Authenticators
             try
             {
                 using var httpClient = UtilitiesFactory.Worker.GetHttpClientFactory().Create();
-                // A non-success status does not throw here; the response body is still read and
+                // A non-success status throws here; only a successful response body is read and
                 // passed to translation.
-                var res = await (await httpClient.GetAsync(configAddress)).Content.ReadAsStringAsync();
+                var res = await (await httpClient.GetAsync(configAddress)).EnsureSuccessStatusCode().Content.ReadAsStringAsync();
                 return DeserializeOldConfigStream.TranlsateOldConfig(res);
             }
             catch (Exception e)
