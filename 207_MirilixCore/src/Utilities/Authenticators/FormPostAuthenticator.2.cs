@@ -147,7 +147,7 @@ namespace Mirilix.Core.Utilities.Authenticators
             {
                // Reload the config to ensure the token endpoint is not a previous endpoint that is not accepting the token anymore
                // e.g. Remote Host may have been switched between requests.
-               _ = await TryRefreshConfig(hostnameProvider, Config);
+               _ = await TryRefreshConfig(hostnameProvider, null);
             }
             // The verifier is null here because the one used at sign-in is not cached; only the
             // code is.
