@@ -301,10 +301,12 @@ namespace Mirilix.Core.Utilities.Authenticators
                                     // No refresh request is sent without a refresh token
                                     if (string.IsNullOrWhiteSpace(RefreshToken))
                                     {
-                                        // No request is sent. The expired token is returned below
-                                        // rather than prompting.
+                                        // No request is sent. A token that is not yet due is
+                                        // returned; a due one falls through to interactive sign-in.
                                         Logger?.Info(
                                             "Refresh token is null, unable to send a refresh request");
+                                        if (TokenResult.ExpiresOn > NtpClock.UtcNowOffset(REFRESH_GRACE_PERIOD))
+                                            return TokenResult;
                                     }
                                     else
                                     {
@@ -314,9 +316,8 @@ namespace Mirilix.Core.Utilities.Authenticators
                                         // The save result is ignored, so a failed write still
                                         // returns the new token.
                                         SaveCachedToken();
+                                        return TokenResult;
                                     }
-
-                                    return TokenResult;
                                 }
                                 catch (Exception exc) when (exc.Contains<WebException>() && pContainRefreshTokenExceptions)
                                 {
