@@ -99,7 +99,7 @@ namespace Mirilix.Core.Utilities.Authenticators
                     var json = JsonConvert.SerializeObject(tokenCache);
                     // If Protect fails it returns null, WriteAllBytes then throws, and the catch
                     // reports false.
-                    var encryptedBytes = Protect(Encoding.ASCII.GetBytes(json));
+                    var encryptedBytes = Protect(Encoding.UTF8.GetBytes(json));
                     File.WriteAllBytes(_cachePathFull, encryptedBytes);
                     return true;
                 }
@@ -132,7 +132,7 @@ namespace Mirilix.Core.Utilities.Authenticators
                 if (File.Exists(_cachePathFull))
                 {
                     var encryptedBytes = File.ReadAllBytes(_cachePathFull);
-                    var json = Encoding.ASCII.GetString(Unprotect(encryptedBytes));
+                    var json = Encoding.UTF8.GetString(Unprotect(encryptedBytes));
                     tokenCache = JsonConvert.DeserializeObject<UserTokenCache>(json);
                     // A cache that does not pass the integrity check is deleted, so it is not
                     // offered again.
