@@ -46,6 +46,8 @@ namespace Mirilix.Core.Utilities.Client.Handlers
                     {
                         break;
                     }
+
+                    response.Dispose();
                 }
                 catch (HttpRequestException)
                 {
