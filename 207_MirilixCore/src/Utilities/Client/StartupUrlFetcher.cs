@@ -113,11 +113,17 @@ namespace Mirilix.Core.Utilities.Client
             // Wait for this task to finish in case everything happens synchronously
             _initialize = Task.Run(() =>
             {
-                foreach (var url in GetCachedStartupUrls())
+                try
                 {
-                    // The file time is not renewed here, so warming the cache at startup does not
-                    // extend a URL's expiry.
-                    _urlFetchTasks[url] = Get(url, updateFileTime: false, urlsFetchedSoFar: new List<string>());
+                    foreach (var url in GetCachedStartupUrls())
+                    {
+                        // The file time is not renewed here, so warming the cache at startup does not
+                        // extend a URL's expiry.
+                        _urlFetchTasks[url] = Get(url, updateFileTime: false, urlsFetchedSoFar: new List<string>());
+                    }
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
                 }
             });
         }
@@ -196,10 +202,10 @@ namespace Mirilix.Core.Utilities.Client
                     if (response.StatusCode >= System.Net.HttpStatusCode.MultipleChoices
                         && response.StatusCode < System.Net.HttpStatusCode.BadRequest)
                     {
-                        // We're using .Headers.Location.AbsoluteUri instead of .RequestMessage.RequestUri.AbsoluteUri
+                        // We're resolving .Headers.Location against .RequestMessage.RequestUri instead of using .RequestMessage.RequestUri.AbsoluteUri
                         // so that we're using the redirected-to URL instead of the real URL (because the Location header can be a relative path).
 
-                        return await FetchPreserveUrls(response.Headers.Location.AbsoluteUri, updateFileTime, urlsFetchedSoFar); // This checks the cache and also resets last modified time;
+                        return await FetchPreserveUrls(new Uri(response.RequestMessage.RequestUri, response.Headers.Location).AbsoluteUri, updateFileTime, urlsFetchedSoFar); // This checks the cache and also resets last modified time;
                     }
 
                     response.EnsureSuccessStatusCode();
