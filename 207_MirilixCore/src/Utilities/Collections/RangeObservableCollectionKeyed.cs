@@ -110,7 +110,15 @@ namespace Mirilix.Core.Utilities.Collections
          // The old key is removed first so an item can be replaced by one with the same key. The
          // new key must not belong to any other item.
          _dictionary.Remove(tmpItem.Key);
-         _dictionary.Add(item.Key, item);
+         try
+         {
+            _dictionary.Add(item.Key, item);
+         }
+         catch
+         {
+            _dictionary[tmpItem.Key] = tmpItem;
+            throw;
+         }
          base.SetItem(index, item);
       }
 
