@@ -90,8 +90,8 @@ namespace Mirilix.Core.Utilities.Cryptography
 					aesAlg.Key = cryptoKey.GetBytes(aesAlg.KeySize / 8);
 
 					aesAlg.IV = ReadByteArray(inputMemStream);
-					// do not need padding
-					aesAlg.Padding = PaddingMode.None;
+					// padding matches the PKCS7 padding used when encrypting
+					aesAlg.Padding = PaddingMode.PKCS7;
 					// Create a decrytor
 					ICryptoTransform decryptor = aesAlg.CreateDecryptor(aesAlg.Key, aesAlg.IV);
 
@@ -100,7 +100,13 @@ namespace Mirilix.Core.Utilities.Cryptography
 					{
 						using (BinaryReader decryptReader = new BinaryReader(cs))
 						{
-							decryptReader.Read(decryptedText, 0, decryptedText.Length);
+							int total = 0;
+							int read;
+							while ((read = decryptReader.Read(decryptedText, total, decryptedText.Length - total)) > 0)
+							{
+								total += read;
+							}
+							Array.Resize(ref decryptedText, total);
 						}
 					}
 				}
