@@ -13,8 +13,7 @@ namespace Mirilix.Core.Utilities
         private const string QUOTE = "\"";
         private const string ESCAPED_QUOTE = "\"\"";
         /// <summary>
-        /// A field with any of these characters is wrapped in quotes; the separator passed in is
-        /// not checked, so a separator other than a comma is not quoted.
+        /// A field with any of these characters, or with the separator passed in, is wrapped in quotes.
         /// </summary>
         private static char[] CHARACTERS_TO_ESCAPE = new[] { ',', '\"', '\n', '\r' };
         private StringBuilder _content;
@@ -36,7 +35,7 @@ namespace Mirilix.Core.Utilities
             {
                 foreach (KeyValuePair<TKey, TValue> _item in pDict)
                 {
-                    _content.AppendLine(String.Join(_seperator, ObjectToCsvString(_item.Key), ObjectToCsvString(_item.Value)));
+                    _content.AppendLine(String.Join(_seperator, ObjectToCsvField(_item.Key), ObjectToCsvField(_item.Value)));
                 }
             }
         }
@@ -57,9 +56,21 @@ namespace Mirilix.Core.Utilities
                 }
                 else
                 {
-                    _content.AppendLine(String.Join(_seperator, pList.Select(x => { return ObjectToCsvString(x); }).ToArray()));
+                    _content.AppendLine(String.Join(_seperator, pList.Select(x => { return ObjectToCsvField(x); }).ToArray()));
                 }
             }
+        }
+
+        private String ObjectToCsvField(Object value)
+        {
+            var _str = ObjectToCsvString(value);
+
+            if (!String.IsNullOrEmpty(_seperator) && !_str.StartsWith(QUOTE) && _str.Contains(_seperator))
+            {
+                _str = QUOTE + _str + QUOTE;
+            }
+
+            return _str;
         }
 
         private static String ObjectToCsvString(Object value)
