@@ -77,9 +77,8 @@ namespace Mirilix.Core.Utilities.Dependencies
         public bool IsRegistered<T>()
         {
             Type key = typeof(T);
-            // Only type registrations count. A type registered only through RegisterInstance
-            // reports false, even though Resolve returns it.
-            return _typeCreators.ContainsKey(key);
+            // Both instance and type registrations count.
+            return _instanceMap.ContainsKey(key) || _typeCreators.ContainsKey(key);
         }
 
         /// <summary>
