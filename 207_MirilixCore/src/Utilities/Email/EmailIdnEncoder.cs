@@ -15,7 +15,7 @@ namespace Mirilix.Core.Utilities.Email
         /// Encodes an email address
         /// </summary>
         /// <param name="pEmailAddress">The email address to encode.</param>
-        /// <returns>The unicode version of the email address</returns>
+        /// <returns>The ASCII version of the email address</returns>
         public static string Encode(string pEmailAddress)
         {
             // Input that is null, empty or not exactly one '@' away from two parts comes back
@@ -68,7 +68,7 @@ namespace Mirilix.Core.Utilities.Email
         /// Encodes a part of the email address according to RFC3490
         /// </summary>
         /// <param name="pEmailAddressPart">The part of the email address to be encoded</param>
-        /// <returns>The unicode representation of the input</returns>
+        /// <returns>The ASCII representation of the input</returns>
         private static string EncodeEmailPart(string pEmailAddressPart)
         {
             // Each dot-separated label is mapped on its own. IdnMapping throws ArgumentException
@@ -78,7 +78,7 @@ namespace Mirilix.Core.Utilities.Email
 
             foreach (var emailPart in emailParts)
             {
-                sb.Append(new IdnMapping().GetUnicode(emailPart));
+                sb.Append(new IdnMapping().GetAscii(emailPart));
                 sb.Append('.');
             }
 
