@@ -73,14 +73,14 @@ namespace Mirilix.Core.Utilities
 			// Both arrays need at least two elements: index 0 is X and index 1 is Y.
 			HyperLinkData hyperLink = new HyperLinkData();
 
-			// Abs keeps width and height non-negative when the corners arrive swapped, but the box
-			// origin stays at lowerLeft. Example: lowerLeft (5, 8) and upperRight (2, 3) give a
-			// box at (5, 8) of size 3 by 5.
+			// Abs keeps width and height non-negative when the corners arrive swapped, and the box
+			// origin is taken at the smaller coordinates. Example: lowerLeft (5, 8) and upperRight
+			// (2, 3) give a box at (2, 3) of size 3 by 5.
 			float height = (float)System.Math.Abs(upperRight[1] - lowerLeft[1]);
 			float width = (float)System.Math.Abs(upperRight[0] - lowerLeft[0]);
 			// Coordinates are narrowed from double to float, which keeps about seven significant
 			// digits, so large drawing coordinates lose precision.
-			hyperLink.BoundingBox = new RectangleF((float)lowerLeft[0], (float)lowerLeft[1], width, height);
+			hyperLink.BoundingBox = new RectangleF((float)System.Math.Min(lowerLeft[0], upperRight[0]), (float)System.Math.Min(lowerLeft[1], upperRight[1]), width, height);
 			hyperLink.LowerLeft = new PointF((float)lowerLeft[0], (float)lowerLeft[1]);
 			hyperLink.UpperRight = new PointF((float)upperRight[0], (float)upperRight[1]);
 			hyperLink.URL = link;
