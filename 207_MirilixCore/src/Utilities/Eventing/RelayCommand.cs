@@ -33,7 +33,7 @@ namespace Mirilix.Core.Utilities.Eventing
                 // on the calling thread.
                 pInvoker.BeginInvoke((Action) (() =>
                                                    {
-                                                       CanExecuteChanged(this, EventArgs.Empty);
+                                                       CanExecuteChanged?.Invoke(this, EventArgs.Empty);
                                                    }));
             }
         }
