@@ -35,7 +35,7 @@ namespace Mirilix.Core.Utilities.Eventing
             if (this.CanExecuteChanged != null)
             {
                 // The event is raised later on the invoker's thread rather than synchronously.
-                pInvoker.BeginInvoke((Action) (() => this.CanExecuteChanged(this, EventArgs.Empty)));
+                pInvoker.BeginInvoke((Action) (() => this.CanExecuteChanged?.Invoke(this, EventArgs.Empty)));
             }
         }
 
