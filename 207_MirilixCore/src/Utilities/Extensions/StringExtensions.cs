@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.IO;
 using System.IO;
@@ -156,7 +157,7 @@ namespace Mirilix.Core.Utilities.Extensions
             // backslashes here, before the ".\" replacement, so that replacement also sees "./"
             // written with either slash.
             value = LONG_PATH_PREFIX + value.Replace('/', '\\');
-            return value.Replace(@".\", @"\");
+            return Regex.Replace(value, @"(?<!\.)\.\\", @"\");
         }
 
         /// <summary>
@@ -179,7 +180,7 @@ namespace Mirilix.Core.Utilities.Extensions
         /// <returns>True if the path is considered a long path and false if not.</returns>
         public static bool IsLongPath(this string filePath)
         {
-            // Any exception from the path API makes the path count as short.
+            // A too-long exception from the path API makes the path count as long; any other makes it short.
             try
             {
                 var directory = System.IO.Path.GetDirectoryName(filePath);
@@ -188,6 +189,10 @@ namespace Mirilix.Core.Utilities.Extensions
                 // through the folder test alone. A null path gives false, because both lengths are
                 // null.
                 return (filePath?.Length >= MAX_PATH || directory?.Length >= MAX_DIR_PATH);
+            }
+            catch (PathTooLongException)
+            {
+                return true;
             }
             catch
             {
