@@ -111,7 +111,7 @@ namespace Mirilix.Core.Utilities.Features
 		///////////////////////////////////////////////////////////////////////////////
 		private static FeatureSafe Create(FeatureSafeCreateModeEnu pMode, string pKey)
 		{
-			if (FEATURE_SAFE == null)
+			if (FEATURE_SAFE == null || FEATURE_SAFE.m_eMode != pMode)
 			{
 				FEATURE_SAFE = new FeatureSafe(pMode, pKey);
 			}
@@ -241,7 +241,7 @@ namespace Mirilix.Core.Utilities.Features
 					oWriter.WriteElementString(KEY_APP_VERSION, m_sAppVersion);
 
 				m_oDate = DateTime.Now;
-				oWriter.WriteElementString(KEY_DATE, m_oDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ", CultureInfo.InvariantCulture));
+				oWriter.WriteElementString(KEY_DATE, m_oDate.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ", CultureInfo.InvariantCulture));
 
 				m_sMachineName = Environment.MachineName;
 				if (!string.IsNullOrEmpty(m_sMachineName))
@@ -306,20 +306,18 @@ namespace Mirilix.Core.Utilities.Features
 
 				if (ZipConstants.DefaultCodePage == 1 /* CP_ACP */) // PRI-96169 - SharpZipLib issue with 'MIME Charset Name of Default System CodePage'
 					ZipConstants.DefaultCodePage = US_CODEPAGE;
-				ZipInputStream oZis = new ZipInputStream(new FileStream(sFileLocation, FileMode.Open, FileAccess.Read, FileShare.None));
-
-				oZis.Password = pKey; oZis.GetNextEntry();
 				byte[] pByte = new byte[4096];
-
 				MemoryStream oMem = new MemoryStream();
-				int rb = -1;
-				while (rb != 0)
+				using (ZipInputStream oZis = new ZipInputStream(new FileStream(sFileLocation, FileMode.Open, FileAccess.Read, FileShare.None)))
 				{
-					rb = oZis.Read(pByte, 0, 4096);
-					oMem.Write(pByte, 0, rb);
+					oZis.Password = pKey; oZis.GetNextEntry();
+					int rb = -1;
+					while (rb != 0)
+					{
+						rb = oZis.Read(pByte, 0, 4096);
+						oMem.Write(pByte, 0, rb);
+					}
 				}
-
-				oZis.Close();
 
 				pByte = oMem.ToArray();
 
