@@ -49,7 +49,7 @@ namespace Mirilix.Core.Utilities
 					{
 						//Get language pref from HKLM if not set in HKCU - This method copies HKLM pref to HKCU
 						langPrefValue = (string)Registry.GetValue(StringConstants.REG_KEY_HKLM_BB_CURRENT,
-							REG_VALUE_LANGUAGE_SHORTCODE, langShortCode);
+							REG_VALUE_LANGUAGE_SHORTCODE, langShortCode) ?? langShortCode;
 
 						// Copying the resolved value into HKCU means later reads take the HKCU
 						// branch, so later changes to the HKLM value are no longer seen for this
