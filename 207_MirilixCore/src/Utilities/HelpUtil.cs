@@ -218,8 +218,8 @@ namespace Mirilix.Core.Utilities
 
 				if ((helpFilePath != null) && System.IO.File.Exists(helpFilePath))
 				{
-					// Opens the file's index tab with "1" as the keyword, with no owner window.
-					Help.ShowHelp(null, helpFilePath, HelpNavigator.Index, "1");
+					// Opens the file at topic ID 1, with no owner window.
+					Help.ShowHelp(null, helpFilePath, HelpNavigator.TopicId, "1");
 				}
 			}
 			catch
