@@ -43,7 +43,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
   
         private void m_oPeakTimer_Tick(object sender, System.EventArgs e)
         {
-            m_iRecentP2P = m_iRecentMax - m_iRecentMin;
+            m_iRecentP2P = m_iRecentMax >= m_iRecentMin ? m_iRecentMax - m_iRecentMin : 0;
             m_iRecentMax = int.MinValue;
             m_iRecentMin = int.MaxValue;
 
