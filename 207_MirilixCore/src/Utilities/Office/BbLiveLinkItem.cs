@@ -76,7 +76,11 @@ namespace Mirilix.Core.Utilities.Office
                                  Dictionary<string, string> filters, bool pFormatting, bool pShowUnits, bool pShowQuantities)
         {
             //Just update the display properties of the link item. The Cell coordinates and file set guid will remain the same
+            _pdfPath = pdfPath;
+            _pdfPaths = GetFileListFromMultiString(_pdfPath);
+            _cellName = cellName;
             _measureType = measureType;
+            _linkBroken = String.IsNullOrEmpty(MeasureType);
             _filters = filters;
             _bbFormatting = pFormatting;
             _showUnits = pShowUnits;
