@@ -212,8 +212,9 @@ namespace Mirilix.Core.Utilities.RDF
                 if (bEncode)
                 {
                     StringBuilder sb = new StringBuilder();
-                    foreach (char c in pText)
+                    for (int i = 0; i < pText.Length; i++)
                     {
+                        char c = pText[i];
                         switch (c)
                         {
                             case '<':
@@ -229,7 +230,12 @@ namespace Mirilix.Core.Utilities.RDF
                                 sb.Append("&quot;");
                                 break;
                             default:
-                                if (c < ' ' || c > 128)
+                                if (char.IsHighSurrogate(c) && i + 1 < pText.Length && char.IsLowSurrogate(pText[i + 1]))
+                                {
+                                    sb.Append(String.Format("&#x{0:x};", char.ConvertToUtf32(c, pText[i + 1])));
+                                    i++;
+                                }
+                                else if (c < ' ' || c > 128)
                                 {
                                     sb.Append("&#x");
                                     // Lowercase hex without padding, e.g. a tab (9) becomes
@@ -276,8 +282,9 @@ namespace Mirilix.Core.Utilities.RDF
                     {
                         case '&':
                             // A new '&' flushes whatever was buffered since the last entity start,
-                            // so a stray '&' without a following ';' keeps its trailing text but
-                            // loses the '&' itself.
+                            // so a stray '&' without a following ';' is kept with its trailing text.
+                            if (bStart)
+                                sb.Append('&');
                             sb.Append(sbEnc.ToString());
                             sbEnc.Length = 0;
                             bStart = true;
@@ -300,22 +307,37 @@ namespace Mirilix.Core.Utilities.RDF
                                     case "quot":
                                         sb.Append('"');
                                         break;
+                                    case "apos":
+                                        sb.Append('\'');
+                                        break;
                                     default:
-                                        // Unrecognised named entities and decimal references such
-                                        // as "&#65;" are dropped from the output entirely.
-                                        if (!String.IsNullOrEmpty(t) && t.Length > 2)
+                                        // Unrecognised named entities are dropped from the output
+                                        // entirely.
+                                        if (!String.IsNullOrEmpty(t) && t.Length > 1)
                                         {
-                                            if (t.StartsWith("#x") || t.StartsWith("#X"))
+                                            if (t.Length > 2 && (t.StartsWith("#x") || t.StartsWith("#X")))
                                             {
                                                 string hex = t.Substring(2);
-                                                // Convert.ToInt16 throws on hex that is not valid or
-                                                // exceeds 0x7FFF, so a malformed reference aborts
-                                                // decoding.
-                                                char val = (char)Convert.ToInt16(hex, 16);
+                                                // Convert.ToInt32 throws on hex that is not valid,
+                                                // so a malformed reference aborts decoding.
+                                                int val = Convert.ToInt32(hex, 16);
                                                 // A decoded value of zero is skipped rather than
                                                 // appended as a NUL character.
-                                                if (val > 0)
-                                                    sb.Append(val);
+                                                if (val > 0xFFFF)
+                                                    sb.Append(char.ConvertFromUtf32(val));
+                                                else if (val > 0)
+                                                    sb.Append((char)val);
+                                            }
+                                            else if (t[0] == '#')
+                                            {
+                                                int dec;
+                                                if (Int32.TryParse(t.Substring(1), out dec) && dec > 0)
+                                                {
+                                                    if (dec > 0xFFFF)
+                                                        sb.Append(char.ConvertFromUtf32(dec));
+                                                    else
+                                                        sb.Append((char)dec);
+                                                }
                                             }
                                         }
                                         break;
@@ -338,7 +360,9 @@ namespace Mirilix.Core.Utilities.RDF
                 }
 
                 // Flushes the text after the last entity; an unterminated reference such as "a&b"
-                // ends up as "ab".
+                // keeps its '&'.
+                if (bStart)
+                    sb.Append('&');
                 sb.Append(sbEnc.ToString());
                 return sb.ToString();
             }
