@@ -188,7 +188,7 @@ namespace Mirilix.Core.Utilities.RDF
                     !this.ParseCheck(RDFTokenType.eof))
                 {
                     // Text is taken as a raw slice of the source from the first token to the last
-                    // one before "</", so whitespace and markup characters inside it are kept
+                    // one before "<" or "</", so whitespace and markup characters inside it are kept
                     // verbatim.
                     int startIndex = m_oLookahead.StartIndex;
                     int endIndex = m_oLookahead.EndIndex;
@@ -196,6 +196,7 @@ namespace Mirilix.Core.Utilities.RDF
                     // No whitespace skipping here, so inner spaces stay part of the text and the
                     // slice spans them.
                     while (!this.ParseCheckNoWSCheck(RDFTokenType.lessThanSlash) &&
+                        !this.ParseCheckNoWSCheck(RDFTokenType.lessThan) &&
                         !this.ParseCheckNoWSCheck(RDFTokenType.eof))
                     {
                         endIndex = GetNextToken().EndIndex;
