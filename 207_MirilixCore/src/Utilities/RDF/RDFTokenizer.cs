@@ -336,6 +336,7 @@ namespace Mirilix.Core.Utilities.RDF
 
             // Assume end of input.
             lookahead.type = RDFTokenType.eof;
+            lookahead.EndIndex = m_iCurrPosition;
             return lookahead;
         }
 
