@@ -392,8 +392,8 @@ namespace Mirilix.Core.Utilities.Redline {
         lXmlDest.Load(pProfilePath);
 
         var lbChanged = false;
-        if (lRedlineNodeSource != null) {
-          var lRedlineNodeDest = FindRedlineNode(lXmlDest);
+        var lRedlineNodeDest = FindRedlineNode(lXmlDest);
+        if (lRedlineNodeSource != null && lRedlineNodeDest != null) {
           // Marked changed as soon as a base profile exists, so the file is rewritten even if the
           // merged content is identical.
           lbChanged = true;
