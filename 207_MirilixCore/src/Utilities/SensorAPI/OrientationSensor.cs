@@ -138,7 +138,7 @@ namespace Mirilix.Core.Utilities.SensorAPI
                 {
                     // Get the sensor report
                     ISensorDataReport oReport;
-                    m_oSensor.GetData(out oReport);
+                    Marshal.ThrowExceptionForHR(m_oSensor.GetData(out oReport));
 
                     // Get the value from the system
                     PropVariant oVariant = new PropVariant();
