@@ -306,9 +306,9 @@ namespace Mirilix.Core.Utilities.Stamp
             {
                 RegistryKey key = Registry.CurrentUser.CreateSubKey(REG_TEXT_STAMP);
                 if (key != null)
+                using (key)
                 {
                     key.SetValue(KEY_TEMPLATE_FOLDER, pFolder);
-                    key.Close();
                 }
 
                 if (OnStampDirectoryChange != null)
