@@ -142,7 +142,7 @@ namespace Mirilix.Core.Utilities.UI
 		/// </summary>
 		void UpdateStatusText()
 		{
-			Text = m_sTitleRoot + " - " + string.Format("{0:0.0}% " + CoreLoc.Translated.MsgComplete, ((Double)progressBar.Value * 100) / (progressBar.Maximum - progressBar.Minimum) );
+			Text = m_sTitleRoot + " - " + string.Format("{0:0.0}% " + CoreLoc.Translated.MsgComplete, ((Double)(progressBar.Value - progressBar.Minimum) * 100) / (progressBar.Maximum - progressBar.Minimum) );
 		}
 
 		/// <summary>
