@@ -290,21 +290,21 @@ namespace Mirilix.Core.Utilities.UI.Support {
                     rFontLookup = new Dictionary<string, int>();
                     s_oWordWrapLookup[pFont] = rFontLookup;
                 }
-                if (!rFontLookup.TryGetValue(pString, out int lMeasure)) {
-                    lMeasure = TextRenderer.MeasureText(pString, pFont).Width;
+                if (!rFontLookup.TryGetValue(lStart[0], out int lMeasure)) {
+                    lMeasure = TextRenderer.MeasureText(lStart[0], pFont).Width;
                     // Only strings under 128 characters are cached, to keep long paragraphs out of
                     // the per-font table.
-                    if (pString.Length < 128) {
-                        rFontLookup[pString] = lMeasure;
+                    if (lStart[0].Length < 128) {
+                        rFontLookup[lStart[0]] = lMeasure;
                     }
                 }
                 if (pRecursiveIndex == 0) {
                     if (lMeasure < pWidth - pFirstLineOffset) {
-                        return new string[] { pString };
+                        return new string[] { lStart[0] };
                     }
                 } else {
                     if (lMeasure < pWidth) {
-                        return new string[] { pString };
+                        return new string[] { lStart[0] };
                     }
                 }
                 string[] lElements = lStart[0].Split((char)' ');
