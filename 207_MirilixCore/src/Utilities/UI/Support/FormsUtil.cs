@@ -207,7 +207,7 @@ namespace Mirilix.Core.Utilities.UI.Support
         {
             get
             {
-                return FormsUtil.ScaleFactorHiRes >= 1;
+                return FormsUtil.ScaleFactorHiRes > 1;
             }
         }
 
