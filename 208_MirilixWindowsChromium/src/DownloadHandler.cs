@@ -82,7 +82,7 @@ namespace Mirilix.Windows.Chromium
         {
             if (_progressShown == false)
             {
-                if (downloadItem.PercentComplete > 0 && downloadItem.PercentComplete < 100 && !new Uri(downloadItem.Url).IsFile)
+                if (downloadItem.PercentComplete > 0 && downloadItem.PercentComplete < 100 && !downloadItem.IsCancelled && !new Uri(downloadItem.Url).IsFile)
                 {
                     _progressVm = _progressDel();
                     _progressShown = true;
@@ -97,6 +97,7 @@ namespace Mirilix.Windows.Chromium
                     if (_progressShown)
                     {
                         _progressVm.CloseProgress();
+                        _progressShown = false;
                     }
                     return;
                 }
