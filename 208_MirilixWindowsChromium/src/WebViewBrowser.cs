@@ -161,7 +161,7 @@ namespace Mirilix.Windows.Chromium
             {
                 return false;
             }
-            bool hasProtocol = Uri.IsWellFormedUriString(oUri, UriKind.Absolute) || oUri.StartsWith("http", System.StringComparison.OrdinalIgnoreCase) || oUri.Contains("://");
+            bool hasProtocol = Uri.IsWellFormedUriString(oUri, UriKind.Absolute) || oUri.StartsWith("http:", System.StringComparison.OrdinalIgnoreCase) || oUri.StartsWith("https:", System.StringComparison.OrdinalIgnoreCase) || oUri.Contains("://");
             if (!hasProtocol)
             {
                 oUri = $"https://{oUri}";
@@ -197,10 +197,8 @@ namespace Mirilix.Windows.Chromium
             }
 
             CoreWebView2WebResourceRequest request = null;
-            using (Stream stream = new MemoryStream(postData))
-            {
-                request = _webView.CoreWebView2?.Environment?.CreateWebResourceRequest(wellFormedUri, "POST", stream, contentType);
-            }
+            Stream stream = new MemoryStream(postData);
+            request = _webView.CoreWebView2?.Environment?.CreateWebResourceRequest(wellFormedUri, "POST", stream, contentType);
 
             _webView.CoreWebView2?.NavigateWithWebResourceRequest(request);
         }
