@@ -153,7 +153,7 @@ namespace Mirilix.DIContainer
 
             public virtual bool IsRegistered(Type pType, string pName)
             {
-                return pType == typeof(T);
+                return pName == null && pType == typeof(T);
             }
         }
 
