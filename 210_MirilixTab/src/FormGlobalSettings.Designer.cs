@@ -145,6 +145,8 @@ namespace Mirilix.Tab
                     checkBoxDefaultDrawing.Checked = bool.Parse((string)key.GetValue(KEY_DRAWING_ENABLED, "False"));
                     checkBoxDefaultPart.Checked = bool.Parse((string)key.GetValue(KEY_PART_ENABLED, "False"));
                     checkBoxDefaultAssembly.Checked = bool.Parse((string)key.GetValue(KEY_ASSEMBLY_ENABLED, "False"));
+
+                    key.Close();
                 }
             }
             catch (Exception ex)
