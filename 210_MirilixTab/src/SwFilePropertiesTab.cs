@@ -678,6 +678,7 @@ namespace Mirilix.Tab
 		{
 			if( disposing )
 			{
+				AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler(CurrentDomain_AssemblyResolve);
 				if(components != null)
 				{
 					components.Dispose();
@@ -858,7 +859,7 @@ namespace Mirilix.Tab
             if (assemblyRequested.Name == "AltaTiaPlugin")
             {
                 IBBRegistryKey key = BBRegistryFactory.GetRegistry().LocalMachine.OpenSubKey(REVU_INSTALL_KEY);
-                string revuInstallLocation = (string)key.GetValue(INSTALL_FOLDER);
+                string revuInstallLocation = key != null ? (string)key.GetValue(INSTALL_FOLDER) : null;
 
                 if (string.IsNullOrEmpty(revuInstallLocation))
                 {
@@ -915,6 +916,7 @@ namespace Mirilix.Tab
 					m_bUseDefaultDrawing = bool.Parse((string)filePropertiesKey.GetValue("DrawingEnabled", "False"));
 					m_bUseDefaultPart = bool.Parse((string)filePropertiesKey.GetValue("PartEnabled", "False"));
 					m_bUseDefaultAssembly = bool.Parse((string)filePropertiesKey.GetValue("AssemblyEnabled", "False"));
+					filePropertiesKey.Close();
 				}
 			}
 			catch(Exception e)
@@ -977,15 +979,16 @@ namespace Mirilix.Tab
 				string[] config = m_oPlugin.GetActiveDoc().GetNativeData("FileProperties");
 				if(config != null && config.Length > 1)
 				{
+					bFailAllChance = !(LoadTemplate(config[0]));
 					try
 					{
-						comboBoxConfiguration.SelectedItem = config[1];
+						if(!bFailAllChance)
+							comboBoxConfiguration.SelectedItem = config[1];
 					}
 					catch(Exception e)
 					{
 						PushbuttonPub.log.Err("","",e);
 					}
-					bFailAllChance = !(LoadTemplate(config[0]));
 				}
 				else if(m_bEnableGlobalSettings)
 				{
@@ -1036,6 +1039,10 @@ namespace Mirilix.Tab
 			}
 			catch(Exception e)
 			{
+				PushbuttonPub.log.Err("","",e);
+				panelMain.Controls.Clear();
+				labelErrMessage.Text = CoreLoc.Translated.ErrTemplateCountNotBeFound;
+				panelMain.Controls.Add(labelErrMessage);
 				return false;
 			}
 			finally
@@ -1193,6 +1200,7 @@ namespace Mirilix.Tab
 				// panel and backups.
 				m_bLoading = true;
 				comboBoxConfiguration.SelectedIndex = 0;
+				m_iOldConfig = 0;
 				m_bLoading = false;
 
 				ArrayList template = FormCustomizeFileProperties.LoadTemplate(pFileName);
