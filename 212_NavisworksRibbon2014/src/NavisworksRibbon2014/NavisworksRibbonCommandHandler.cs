@@ -600,6 +600,7 @@ namespace NavisworksRibbon2014
                 Process launch = new Process();
                 launch.StartInfo.FileName = openFileDialog.FileName;
                 launch.Start();
+                launch.Dispose();
             }
             Logger.Log("Done CreatePDF");
         }
@@ -614,6 +615,7 @@ namespace NavisworksRibbon2014
         {
             Logger.Log("Start U3D to PDF");
             Logger.Log("Input: " + inputU3DFileName + ", Output: " + outputPDFFileName);
+            string inputXMLFile = null;
             try
             {
                 string pdfAppPath = string.Empty;
@@ -626,7 +628,7 @@ namespace NavisworksRibbon2014
                     pdfRegKey.Close();
                 }
 
-                string inputXMLFile = SaveInput2XML(inputU3DFileName, outputPDFFileName);
+                inputXMLFile = SaveInput2XML(inputU3DFileName, outputPDFFileName);
 
                 m_bResponding = true;
 
@@ -683,7 +685,6 @@ namespace NavisworksRibbon2014
                     else
                         hangCounter = 0;
                 }
-                DeleteFile(inputXMLFile);
 
                 // check if the process was not terminated
                 if (!m_oU3D2PDFProcess.HasExited && hangCounter >= 30)
@@ -694,15 +695,15 @@ namespace NavisworksRibbon2014
                 }
                 int exitCode = m_oU3D2PDFProcess.ExitCode;
 
-                // Canceled is treated like Succeeded, so the caller may open a PDF the converter
+                // Canceled is treated like Failed, so the caller does not open a PDF the converter
                 // never wrote. Any code outside the three known results throws, which the catch
                 // below turns into the conversion error dialog and a false return.
                 switch (exitCode)
                 {
                     case (int)ConversionResult.Succeeded:
-                    case (int)ConversionResult.Canceled:
                         break;
 
+                    case (int)ConversionResult.Canceled:
                     case (int)ConversionResult.Failed:
                         return false;
                     default:
@@ -721,6 +722,10 @@ namespace NavisworksRibbon2014
                 }
                 Logger.Log("Exception: " + strMessage);
                 MessageBox.Show(NavisworksRibbon2016.Properties.Resources.StrConversionErrorMessage, NavisworksRibbon2016.Properties.Resources.StrConversionError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                DeleteFile(inputXMLFile);
             }
             Logger.Log("Done U3D to PDF");
             return false;
