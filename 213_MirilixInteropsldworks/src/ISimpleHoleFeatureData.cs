@@ -5,13 +5,13 @@ using System.Runtime.InteropServices;
 namespace Mirilix.Interop.sldworks
 {
     /// <summary>
-    /// Declared as IUnknown-only, so callers bind through the vtable; the member order below must
+    /// Declared as dual, so early-bound callers use the vtable; the member order below must
     /// match the COM interface exactly or calls land on the wrong slot.
     /// </summary>
     [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual)]
     [Guid("1D06FD54-96DD-11D3-AEAA-00C04F683CBA")]
     [ComImport]
-    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface ISimpleHoleFeatureData
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
