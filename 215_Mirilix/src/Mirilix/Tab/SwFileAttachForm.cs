@@ -599,8 +599,8 @@ public class SwFileAttachForm : Form
 
 	private void buttonBrowse_Click(object sender, System.EventArgs e)
 	{
-		openFileDialog.ShowDialog(this);
-		textBoxFileName.Text = openFileDialog.FileName;
+		if (openFileDialog.ShowDialog(this) == DialogResult.OK)
+			textBoxFileName.Text = openFileDialog.FileName;
 	}
 
 	private void comboBoxModel_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -609,6 +609,12 @@ public class SwFileAttachForm : Form
 		if (oDepend.Configurations.Count == 0)
 		{
 			LoadConfigurations();
+		}
+		else
+		{
+			comboBoxConfiguration.Items.Clear();
+			comboBoxConfiguration.Items.AddRange(oDepend.Configurations.ToArray());
+			comboBoxConfiguration.SelectedIndex = 0;
 		}
 	}
 
@@ -636,7 +642,9 @@ public class SwFileAttachForm : Form
 		    case SwFileAttachTab.FileAttachmentMode.Model:
 			    m_oFileAttach.Model = comboBoxModel.Text;
 			    m_oFileAttach.Configuration = comboBoxConfiguration.Text;
-                m_oFileAttach.Path = ((Dependancy)comboBoxModel.SelectedItem).Path;
+                int nModel = comboBoxModel.SelectedIndex >= 0 ? comboBoxModel.SelectedIndex : comboBoxModel.FindStringExact(comboBoxModel.Text);
+                if (nModel >= 0)
+                    m_oFileAttach.Path = ((Dependancy)comboBoxModel.Items[nModel]).Path;
                 // For example, model "Bracket" with configuration "Default" gives "Bracket \
                 // Default".
                 m_oFileAttach.Title = m_oFileAttach.Model + " \\ " + m_oFileAttach.Configuration;
