@@ -375,7 +375,8 @@ namespace Mirilix.Tab
                                 if (IsFileLocked(sFilename))
                                 {
                                     sFilename = CopyFile(sFilename);
-                                    m_oDeleteList.Add(sFilename);
+                                    if (sFilename != "")
+                                        m_oDeleteList.Add(sFilename);
                                 }
 
                                 // An empty name means CopyFile failed, so this attachment is
@@ -716,10 +717,10 @@ namespace Mirilix.Tab
 		{
             try
             {
-                // File.Copy does not create the folder, so a missing subfolder makes the copy fail
-                // and return "". Two attachments with the same file name share one temp path, so
-                // the later copy overwrites the earlier one.
+                // The subfolder is created first when it is missing. Two attachments with the same
+                // file name share one temp path, so the later copy overwrites the earlier one.
                 string tempFilePath = Path.GetTempPath() + @"Mirilix Software\" + Path.GetFileName(pFile);
+                Directory.CreateDirectory(Path.GetDirectoryName(tempFilePath));
                 File.Copy(pFile, tempFilePath, true);  // true: overwite file
                 return tempFilePath;
             }
