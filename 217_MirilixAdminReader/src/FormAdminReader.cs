@@ -447,15 +447,17 @@ namespace Mirilix.Admin.Reader
                 // A missing key, or a missing "HelpFile" value, does nothing because File.Exists
                 // returns false for null. A value that is not a string throws on the cast and is
                 // logged.
-                RegistryKey regKey = Registry.LocalMachine.OpenSubKey(pHelpKey);
-                if (regKey != null)
+                using (RegistryKey regKey = Registry.LocalMachine.OpenSubKey(pHelpKey))
                 {
-                    string CHMFile = (string)regKey.GetValue("HelpFile");
-                    if (File.Exists(CHMFile))
+                    if (regKey != null)
                     {
-                        Process CHMProc = new Process();
-                        CHMProc.StartInfo.FileName = CHMFile;
-                        CHMProc.Start();
+                        string CHMFile = (string)regKey.GetValue("HelpFile");
+                        if (File.Exists(CHMFile))
+                        {
+                            Process CHMProc = new Process();
+                            CHMProc.StartInfo.FileName = CHMFile;
+                            CHMProc.Start();
+                        }
                     }
                 }
             }
