@@ -524,8 +524,8 @@ namespace Mirilix.Acad19Addin
         /// <param name="pValue">value to set</param>
         void SetRegString(RegistryKey pRootKey, string pSubKey, string pKeyName, string pValue)
         {
-            // OpenSubKey without the writable flag opens read-only, so SetValue here can throw.
-            RegistryKey lKey = pRootKey.OpenSubKey(pSubKey);
+            // OpenSubKey with the writable flag opens the key for writing, so SetValue can store the value.
+            RegistryKey lKey = pRootKey.OpenSubKey(pSubKey, true);
             if (lKey != null)
             {
                 lKey.SetValue(pKeyName, pValue);
