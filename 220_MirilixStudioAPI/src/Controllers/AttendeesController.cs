@@ -112,8 +112,11 @@ namespace Mirilix.Studio.API.Controllers
 
         private IHttpActionResult UpdateAttendeeAccess(string sessionID, string id, SessionAttendeeUpdateDto value)
         {
-            // value.AttendeeAccess is nullable and read with .Value, so a body without
-            // AttendeeAccess throws InvalidOperationException.
+            // value.AttendeeAccess is nullable, so a body without AttendeeAccess is rejected
+            // before .Value is read.
+            if (!value.AttendeeAccess.HasValue)
+                return BadRequest("AttendeeAccess is required");
+
             var attendeeAccess = (RestrictedUserStatus)value.AttendeeAccess.Value;
 
             int attendeeID;
