@@ -196,7 +196,7 @@ namespace Mirilix.Studio.API.Controllers
 			else
 			{
 				// Just one
-				return Ok(Post(documentID));
+				return Ok(await Post(documentID));
 			}
 
 		}
