@@ -502,28 +502,25 @@ namespace Mirilix.MireVia{
         }
 
         /// <summary>
-        /// Returns the first footer's starting page number, or 1 if none is found or it is 0.
+        /// Returns the first footer's starting page number, or pStart if none is found or it is 0
+        /// (a section that continues the numbering of the one before has no starting number).
         /// </summary>
-        private int GetStartOfSec(Microsoft.Office.Interop.Word.Section pSection) {
+        private int GetStartOfSec(Microsoft.Office.Interop.Word.Section pSection, int pStart) {
             // Reads the starting page number from the page numbers in the section's footers.
-            // Falls back to 1 if no starting number is found.
-            int start = 1;
+            // Falls back to pStart if no starting number is found.
+            int start = pStart;
             if (pSection.Footers.Count > 0)
             {
                 foreach (Microsoft.Office.Interop.Word.HeaderFooter footer in pSection.Footers)
                 {
                     Microsoft.Office.Interop.Word.PageNumbers nums = footer.PageNumbers;
-                    if (nums != null)
+                    if (nums != null && nums.StartingNumber != 0)
                     {
                         start = nums.StartingNumber;
                         break;
                     }
                 }
 
-            }
-            if (start == 0)
-            {
-                start = 1;
             }
             return start;
         }
@@ -536,11 +533,11 @@ namespace Mirilix.MireVia{
             int start = DoGetStartOfSection(pSection, pRelative);
             try
             {
-                // The footer value is read but not used; the returned start always comes from
-                // DoGetStartOfSection.
+                // When footers are inspected, the footer's starting number replaces the start
+                // from DoGetStartOfSection.
                 if (m_bInspectFooters && start != 0)
                 {
-                    GetStartOfSec(pSection);
+                    start = GetStartOfSec(pSection, start);
                 }
             }
             catch
