@@ -287,9 +287,12 @@ namespace Mirilix.MireVia
                     m_oWordPlugin.OnDocOpenStub(pFileName);
                     m_oWordPlugin.OnDocActivateStub(pFileName);
                 }
-                // Success is reported even if the document was already initialized or Open
-                // returned null.
-                bSuccess = true;
+                else
+                {
+                    // Success is reported when the document was already initialized and Open
+                    // returned a document.
+                    bSuccess = oWordDoc != null;
+                }
             }
             catch (System.Exception e)
             {
@@ -368,7 +371,9 @@ namespace Mirilix.MireVia
                         if (pProgressCallback.IsAborting)
                             return AddToPubDocResultEnu.pbUserCancelled;
                     }
-                    PlotLayoutToPubDocWord(pubDoc, pSec, oRange, pJobOptions.Copy(), pSilent, pPlotByView, pXw);
+                    AddToPubDocResultEnu secResult = PlotLayoutToPubDocWord(pubDoc, pSec, oRange, pJobOptions.Copy(), pSilent, pPlotByView, pXw);
+                    if (secResult != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
+                        return secResult;
                     if (pXw != null)
                     {
                         foreach (string s in oRange.PageNames)
@@ -504,7 +509,7 @@ namespace Mirilix.MireVia
                         {WdSaveFormat.wdFormatTextLineBreaks,"txt"},
                         {WdSaveFormat.wdFormatDOSText,"txt"}, //DOS Text
                         {WdSaveFormat.wdFormatDOSTextLineBreaks,"txt"}, //DOS Text with Line Breaks
-                        {WdSaveFormat.wdFormatOpenDocumentText,"txt"},
+                        {WdSaveFormat.wdFormatOpenDocumentText,"odt"},
                         {WdSaveFormat.wdFormatRTF,"rtf"}, //Rich Text Format
                         {WdSaveFormat.wdFormatUnicodeText,"txt"}, //Unicode Text
                         {WdSaveFormat.wdFormatHTML,"htm"},
@@ -521,7 +526,7 @@ namespace Mirilix.MireVia
                         {WdSaveFormat.wdFormatFlatXML,"docx"},
                         {WdSaveFormat.wdFormatFlatXMLMacroEnabled,"docm"},
                         {WdSaveFormat.wdFormatFlatXMLTemplate,"dotx"},
-                        {WdSaveFormat.wdFormatFlatXMLTemplateMacroEnabled,"docm"}
+                        {WdSaveFormat.wdFormatFlatXMLTemplateMacroEnabled,"dotm"}
                     };
                 }
                 // Save formats not in the table give an empty extension, which CreateTempFile
@@ -623,7 +628,7 @@ namespace Mirilix.MireVia
         private static float GetVersion(Microsoft.Office.Interop.Word.Application app)
         {
             float version;
-            if (!float.TryParse(app.Version, out version))
+            if (!float.TryParse(app.Version, System.Globalization.NumberStyles.Float, PushbuttonPub.NFI, out version))
                 version = float.MaxValue;
             return version;
         }
@@ -699,7 +704,7 @@ namespace Mirilix.MireVia
                     }
                 }
                 double dWordVersion;
-                if (double.TryParse(m_oWordPlugin.WordVersion, out dWordVersion))
+                if (double.TryParse(m_oWordPlugin.WordVersion, System.Globalization.NumberStyles.Float, PushbuttonPub.NFI, out dWordVersion))
                 {
                     // Background printing is turned off for Word versions below 11.5 and when the
                     // version cannot be read.
@@ -728,6 +733,7 @@ namespace Mirilix.MireVia
 
                 oSelectedPageSetup.Section = pSection;
                 oNativePageSetup.Section = pSection;
+                string strOldPrinter = null;
 
                 try
                 {
@@ -748,7 +754,7 @@ namespace Mirilix.MireVia
                         oSelectedPageSetup = oNativePageSetup;
 
                     //changes the default printer
-					string strOldPrinter = m_oWordDoc.Application.ActivePrinter;
+					strOldPrinter = m_oWordDoc.Application.ActivePrinter;
 					// The print setup dialog is used with DoNotSetAsSysDefault so the printer
 					// changes only for Word, not for the whole system.
 					object IDlg = m_oWordDoc.Application.Dialogs.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, m_oWordDoc.Application.Dialogs, new object[] { WdWordDialog.wdDialogFilePrintSetup });
@@ -896,6 +902,20 @@ namespace Mirilix.MireVia
                 }
                 finally
                 {
+                    if (strOldPrinter != null && m_oWordDoc.Application.ActivePrinter != strOldPrinter)
+                    {
+                        try
+                        {
+                            object oDlg = m_oWordDoc.Application.Dialogs.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, m_oWordDoc.Application.Dialogs, new object[] { WdWordDialog.wdDialogFilePrintSetup });
+                            oDlg.GetType().InvokeMember("Printer", BindingFlags.SetProperty, null, oDlg, new object[] { strOldPrinter });
+                            oDlg.GetType().InvokeMember("DoNotSetAsSysDefault", BindingFlags.SetProperty, null, oDlg, new object[] { true });
+                            oDlg.GetType().InvokeMember("Execute", BindingFlags.InvokeMethod, null, oDlg, null);
+                        }
+                        catch (Exception exc)
+                        {
+                            PushbuttonPub.log.Err(null, exc.Message, null);
+                        }
+                    }
                     int err = 0;
                     // The document's own page setup is written back after every print, even on
                     // failure, once it was read.
@@ -1293,6 +1313,7 @@ namespace Mirilix.MireVia
                                 // Moves the end back one character before collapsing so the
                                 // measured point is on the last character of the link, not after
                                 // it.
+                                range = pRange.Duplicate;
                                 range.End = range.End - 1;
                                 Object oCollapseEnd = WdCollapseDirection.wdCollapseEnd;
                                 range.Collapse(ref oCollapseEnd);
@@ -1501,6 +1522,7 @@ namespace Mirilix.MireVia
                                         oFont = new System.Drawing.Font(@"Arial", pRange.Font.Size, System.Drawing.FontStyle.Regular);
                                         oSize = TextRenderer.MeasureText(oBookmark.Range.Text, oFont);
                                     }
+                                    oFont.Dispose();
                                     // The measured screen text width is scaled to the font size in
                                     // points, plus 10 percent, and capped at the right text edge.
                                     float fHack = 1.1f;
