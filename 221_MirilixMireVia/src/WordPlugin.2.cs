@@ -614,7 +614,8 @@ namespace Mirilix.MireVia
         try
         {
           //re establish protection state.
-          if (((int) wordActiveWordDocument.WordDoc.ProtectionType == -1) &&
+          if (wordActiveWordDocument != null &&
+              ((int) wordActiveWordDocument.WordDoc.ProtectionType == -1) &&
               ((int) protectionType != -1))
           {
             object oMissing = null;
@@ -1410,7 +1411,7 @@ namespace Mirilix.MireVia
     public override void ClearPageHandler()
     {
       WordNativeDoc doc = (WordNativeDoc)GetActiveDoc();
-      doc.ResetPageHandler();
+      doc?.ResetPageHandler();
     }
 
     public WdMeasurementUnits MeasurementUnits
