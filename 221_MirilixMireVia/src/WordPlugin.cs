@@ -203,7 +203,7 @@ namespace Mirilix.MireVia
             double version = -1.0;
             // The active document's full name is taken before anything else so the finally block
             // can tell whether the conversion switched to another document.
-            string activeDocName = m_oWordApp.ActiveDocument.FullName;
+            string activeDocName = GetActiveDocFromWord(m_oWordApp)?.FullName;
             try
             {
                 _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.OfficeWord, "ConvertToPDF");
@@ -1499,7 +1499,7 @@ namespace Mirilix.MireVia
             // An active Word document of that name is passed to the overload above.
             if (doc != null && string.Equals(doc.FullName, filenameWord, StringComparison.OrdinalIgnoreCase))
             {
-                AddDistilleryDoc(doc, pages, stamps, settings, jobOptions);
+                AddDistilleryDoc(doc, pages, stamps, settings, jobOptions, isFilenameBookmarks);
                 return;
             }
             WordPageSetup wordPageSettings = !string.IsNullOrEmpty(settings) ? new WordPageSetup(settings, pbPageSetupTypeEnu.pbApplicationCustomPageSetup) : null;
