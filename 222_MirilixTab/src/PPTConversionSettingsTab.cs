@@ -577,6 +577,7 @@ namespace Mirilix.Tab
 				} 
 				catch (Exception) {}
 			}
+			oForm.Dispose();
 		}
 
         private void pictureBoxGraphic_Click(object sender, System.EventArgs e)
