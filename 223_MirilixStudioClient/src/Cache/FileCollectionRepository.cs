@@ -99,6 +99,9 @@ namespace Mirilix.Studio.Client.Cache
         /// <param name="path"></param>
         private void SaveCollection(IEnumerable<TMetadata> metadata, string path)
         {
+            // The collection is read into memory first, since it may be a lazy read of this same
+            // folder.
+            var items = metadata.ToList();
             // The write lock makes clearing the folder and rewriting it one step for any reader of
             // this instance.
             _lockSlim.EnterWriteLock();
@@ -116,9 +119,9 @@ namespace Mirilix.Studio.Client.Cache
                     }
                 }
 
-                // If metadata is lazy and throws partway, the folder is left holding only the
+                // If saving an element throws partway, the folder is left holding only the
                 // elements saved so far.
-                foreach(var item in metadata)
+                foreach(var item in items)
                     SaveElement(item, path);
             }
             finally { _lockSlim.ExitWriteLock(); }
