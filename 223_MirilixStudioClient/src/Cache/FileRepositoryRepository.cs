@@ -112,6 +112,7 @@ namespace Mirilix.Studio.Client.Cache
         private void SaveCollection(TCollectionKey key, IEnumerable<TMetadata> metadata)
         {
             string path = _directoryPathProvider.GetPath(key);
+            var items = new List<TMetadata>(metadata);
             _lockSlim.EnterWriteLock();
 
             try
@@ -127,7 +128,7 @@ namespace Mirilix.Studio.Client.Cache
                     }
                 }
 
-                foreach (var item in metadata)
+                foreach (var item in items)
                 {
                     // Passes false because this method already holds the write lock.
                     SaveElement(GetProperPath(key, _elementToElementNameFunc(item)), item, false);
