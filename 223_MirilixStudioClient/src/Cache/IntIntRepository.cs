@@ -140,7 +140,7 @@ namespace Mirilix.Studio.Client.Cache
             else
             {
                 // Written as ,"1":"2"; the quoted value still reads back as an int. The leading
-                // comma would give {,...} when appended to a file holding an empty map.
+                // comma is dropped when appended to a file holding an empty map.
                 string result = string.Format(",\"{0}\":\"{1}\"", newItem.Item1, newItem.Item2);
                 //using concurrent clients in a server scenario isn't a use case that this was created for,  this is just to makesure we don't have problems if we use it in a server/enterprise scenario.
                 _lockSlim.EnterWriteLock();
@@ -148,7 +148,7 @@ namespace Mirilix.Studio.Client.Cache
                 {
                     using (StreamWriter sw = File.AppendText(path))
                     {
-                        sw.Write(result);
+                        sw.Write(sw.BaseStream.Length == 0 ? result.Substring(1) : result);
                     }
                 }
                 finally
