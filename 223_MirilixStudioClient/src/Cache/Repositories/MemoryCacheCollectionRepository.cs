@@ -62,22 +62,26 @@ namespace Mirilix.Studio.Client.Cache.Repositories
         public void Add(TKey key, TMetadata metadata)
         {
             _repository.Add(key, metadata);
-            // The indexer throws for keys never created or retrieved through this cache, after the
-            // inner store has changed.
-            _data[key].Add(metadata);
+            // Keys never created or retrieved through this cache are loaded from the inner
+            // store on the next Retrieve.
+            List<TMetadata> cached;
+            if (_data.TryGetValue(key, out cached))
+                cached.Add(metadata);
         }
 
         public void Remove(TKey key, TMetadata metadata)
         {
             _repository.Remove(key, metadata);
             // List.Remove uses TMetadata's equality, by reference unless overridden.
-            _data[key].Remove(metadata);
+            List<TMetadata> cached;
+            if (_data.TryGetValue(key, out cached))
+                cached.Remove(metadata);
         }
 
         public void RemoveWhere(TKey key, Func<IEnumerable<TMetadata>, TMetadata> metadata)
         {
             // Copy so the callback sees a snapshot while Remove changes the list.
-            var defensiveCopy = _data[key].ToList();
+            var defensiveCopy = ((IRepository<TKey, IEnumerable<TMetadata>>)this).Retrieve(key).ToList();
             var toBeRemoved = metadata(defensiveCopy);
 
             Remove(key, toBeRemoved);
@@ -85,7 +89,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 
         public void RemoveWhere(TKey key, Func<IEnumerable<TMetadata>, IEnumerable<TMetadata>> metadata)
         {
-            var defensiveCopy = _data[key].ToList();
+            var defensiveCopy = ((IRepository<TKey, IEnumerable<TMetadata>>)this).Retrieve(key).ToList();
             var toBeRemoved = metadata(defensiveCopy);
 
             foreach (var item in toBeRemoved)
