@@ -197,15 +197,23 @@ namespace Mirilix.Studio.Client.Cache.Services
             if (File.Exists(m_oPathProvider.GetPath()))
             {
                 var userCodeList = LoadFromDisk(m_oPathProvider.GetPath());
+                var cachedUserCodes = m_oUserCodes.ToList();
 
-                // The file is the source of truth: the in-memory cache is replaced, not merged, so
-                // codes added by other processes are picked up.
+                // The file is the source of truth for the pairs it holds, so codes added by other
+                // processes are picked up; pairs held only in memory are kept.
                 m_oUserCodes.Clear();
                 foreach (UserCodeMetadata userCodeMetadata in userCodeList)
                 {
                     // Add throws ArgumentException if the file holds two entries whose keys
                     // compare equal. HasUserCodeFor instead lets the last entry win.
                     m_oUserCodes.Add(new UserCodeKey(userCodeMetadata.ServerHostname, userCodeMetadata.UserEmail), userCodeMetadata);
+                }
+                foreach (var cachedUserCode in cachedUserCodes)
+                {
+                    if (!m_oUserCodes.ContainsKey(cachedUserCode.Key))
+                    {
+                        m_oUserCodes.Add(cachedUserCode.Key, cachedUserCode.Value);
+                    }
                 }
 
                 if (m_oUserCodes.ContainsKey(userCodeKey))
@@ -264,6 +272,7 @@ namespace Mirilix.Studio.Client.Cache.Services
             {
 
                 var userCodeList = LoadFromDisk(m_oPathProvider.GetPath());
+                var cachedUserCodes = m_oUserCodes.ToList();
 
                 m_oUserCodes.Clear();
                 foreach (UserCodeMetadata userCodeMetadata in userCodeList)
@@ -271,6 +280,13 @@ namespace Mirilix.Studio.Client.Cache.Services
                     // The indexer overwrites duplicates instead of throwing, unlike
                     // GetUserCodeFor.
                     m_oUserCodes[new UserCodeKey(userCodeMetadata.ServerHostname, userCodeMetadata.UserEmail)] = userCodeMetadata;
+                }
+                foreach (var cachedUserCode in cachedUserCodes)
+                {
+                    if (!m_oUserCodes.ContainsKey(cachedUserCode.Key))
+                    {
+                        m_oUserCodes.Add(cachedUserCode.Key, cachedUserCode.Value);
+                    }
                 }
 
                 if (m_oUserCodes.ContainsKey(userCodeKey))
