@@ -328,8 +328,9 @@ namespace Mirilix.Studio.Client.Cache.Services
 			var savedDocuments = documentsRepository.Retrieve(key) ?? new List<FileProperty>();
 
 			// getPendingDocumentDeletions must be supplied through SetPendingSource before this
-			// runs. The hidePendingDeleted flag is not consulted here, so documents awaiting
-			// deletion are always filtered out.
+			// runs. When hidePendingDeleted is set, documents awaiting deletion are filtered out.
+			if (!hidePendingDeleted)
+				return savedDocuments;
 			var pendingDeletions = getPendingDocumentDeletions.Invoke();
 			// The filter is lazy: pendingDeletions is the list captured at this call, but the
 			// saved documents are only filtered when the result is enumerated.
