@@ -74,11 +74,18 @@ namespace Mirilix.Studio.Client.Cache
                 active.DisconnectedEvent += value;
             }
 
-            // Removal goes to the service active now. A handler added before a switch is not
-            // detached from the service it was added to.
+            // Removal goes to both services, so a handler added before a switch is detached from
+            // the service it was added to.
             remove
             {
-                active.DisconnectedEvent -= value;
+                if (writer != null)
+                {
+                    writer.DisconnectedEvent -= value;
+                }
+                if (reader != null)
+                {
+                    reader.DisconnectedEvent -= value;
+                }
             }
         }
 
