@@ -794,6 +794,10 @@ namespace Mirilix.Studio.Client.Cache
             {
                 throw new LegacyStudioException(LegacyError.InvalidSID);
             }
+            catch (LegacyStudioException)
+            {
+                throw;
+            }
             catch
             {
                 throw new LegacyStudioException(LegacyError.UnknownError);
