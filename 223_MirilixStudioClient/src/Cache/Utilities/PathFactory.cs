@@ -31,9 +31,11 @@ namespace Mirilix.Studio.Client.Cache.Utilities
         {
             var bytes = Encoding.Unicode.GetBytes(userEmail);
 
-            var cryptoTransformSha1 = new SHA256Cng();
-
-            var hash = cryptoTransformSha1.ComputeHash(bytes);
+            byte[] hash;
+            using (var cryptoTransformSha1 = new SHA256Cng())
+            {
+                hash = cryptoTransformSha1.ComputeHash(bytes);
+            }
 
             var resultBuilder = new StringBuilder();
 
@@ -252,10 +254,18 @@ namespace Mirilix.Studio.Client.Cache.Utilities
                 {
                     try
                     {
-                        // Copy failures are swallowed, so the returned v2 path may not exist yet.
+                        // Copy failures are rethrown after any partial v2 file is removed, so a
+                        // later call copies again.
                         File.Copy(oldDbPath, newDbPath);
                     }
-                    catch { }
+                    catch
+                    {
+                        if (File.Exists(newDbPath))
+                        {
+                            File.Delete(newDbPath);
+                        }
+                        throw;
+                    }
                 }
             }
 
