@@ -43,7 +43,7 @@ namespace Mirilix.Studio.Client.Cache
                         // FileMode.Create truncates an existing file. FileShare.None makes other
                         // openers fail while the write is in progress. Unlike the JSON version, no
                         // folder is created here, so a missing folder fails on all three attempts.
-                        using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
+                        using (MemoryStream buffer = new MemoryStream())
                         {
                             XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
                             // An empty prefix and namespace keep the default xsi and xsd
@@ -56,13 +56,18 @@ namespace Mirilix.Studio.Client.Cache
                                 IndentChars = "    "
                             };
                             
-                            using (XmlWriter xmlWriter = XmlWriter.Create(stream, settings))
+                            using (XmlWriter xmlWriter = XmlWriter.Create(buffer, settings))
                             {
                                 xmlSerializer.Serialize(xmlWriter, metadata, ns);
-                                // Returning inside both using blocks disposes the writer and then
-                                // the stream, which flushes the XML before the lock is released.
-                                return;
                             }
+
+                            // The XML is fully built in memory before the file is opened, and the
+                            // stream is disposed before the lock is released.
+                            using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
+                            {
+                                buffer.WriteTo(stream);
+                            }
+                            return;
                         }
                     }
                     catch
