@@ -50,7 +50,15 @@ namespace Mirilix.Studio.Client
             client.Endpoint.Behaviors.Add(behavior);
             // Opening here means a failure to reach or authenticate against the endpoint surfaces
             // inside CreateClient, which is what lets the public overload fall back on it.
-            client.Open();
+            try
+            {
+                client.Open();
+            }
+            catch
+            {
+                client.Abort();
+                throw;
+            }
 
             return client;
         }
