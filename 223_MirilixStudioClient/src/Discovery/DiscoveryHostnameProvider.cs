@@ -194,7 +194,7 @@ namespace Mirilix.Studio.Client.Discovery
             List<Api> result;
             try
             {
-                result = await _client.GetApisAsync();
+                result = await _client.GetApisAsync() ?? new List<Api>();
             }
             catch (Exception ex)
             {
