@@ -45,7 +45,12 @@ namespace Mirilix.Studio.Client
 		public override object ConvertTo(ITypeDescriptorContext pContext, CultureInfo pCulture, object pValue, Type pToType)
 		{
 			// get the field for the current value (whatever it might be)
-			System.Reflection.FieldInfo oFieldInfo = CachedEnumType.GetField(Enum.GetName(CachedEnumType, pValue));
+			string sName = Enum.GetName(CachedEnumType, pValue);
+			if (sName == null)
+			{
+				return pValue.ToString();
+			}
+			System.Reflection.FieldInfo oFieldInfo = CachedEnumType.GetField(sName);
 
 			// get the description attribute of the specified field
 			DescriptionAttribute oDescriptionAttribute = System.Attribute.GetCustomAttribute(oFieldInfo, typeof(DescriptionAttribute)) as DescriptionAttribute;
