@@ -102,7 +102,7 @@ namespace Mirilix.Studio.Client
                 // The policy key is read from the local machine hive, so one setting applies to
                 // every user on the computer. Any failure while reading it, including a value that
                 // is not an int, is swallowed and leaves Windows sign-in optional.
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false);
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false))
                 if (key != null)
                 {
                     object regValue = key.GetValue("WindowsAuthenticationOnly");
@@ -238,7 +238,7 @@ namespace Mirilix.Studio.Client
         /// </summary>
         public virtual void ChangeActiveServer(string pNewServerURL)
         {
-            _previouslyActive = m_oServerConfigs.active;
+            var previous = _previouslyActive = m_oServerConfigs.active;
             // This compares URLs ignoring case; a null argument throws here. The matched list
             // entry becomes the active server itself.
             m_oServerConfigs.active = m_oServerConfigs.servers.FirstOrDefault(a => a.ServerURL.ToLower() == pNewServerURL.ToLower());
@@ -247,7 +247,10 @@ namespace Mirilix.Studio.Client
             TempPassword = null;
 
             if (m_oServerConfigs.active == null)
+            {
                 ActivateNewServer(pNewServerURL);
+                _previouslyActive = previous;
+            }
             OnServersChanged();
         }
 
