@@ -268,8 +268,10 @@ namespace Mirilix.Studio.Client
 				            sessionDoc.SessionMarkups.AddMyMarkupOrUpdate(MarkupConvertUtilities.toServerMarkup(request.Markup), originalMarkupID);
 				        }
 				    }
-				    catch ( Exception )
+				    catch ( Exception ex )
 				    {
+				        StudioContainer.Instance.Log("Error: Pending Markup Batch uploaded but applying server IDs failed: " + ex);
+				        return PendingUploadResult.Failed_Offer_SaveAs;
 				    }
 				}
 				catch (Core.Utilities.Collaboration.StudioException e)
