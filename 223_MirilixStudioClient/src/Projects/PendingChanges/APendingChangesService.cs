@@ -57,20 +57,29 @@ namespace Mirilix.Studio.Client.Projects.PendingChanges
 
         /// <summary>
         /// ToList fixes the set of affected entries before the cache is written inside the loop.
-        /// Replace swaps every occurrence of the old folder path in the URI.
+        /// Only the leading old folder path in the URI is swapped.
         /// </summary>
         private void m_oProjectContext_RenamedFolderEvent(object sender, RenamedFolderEventArgs e)
         {
             IEnumerable<PendingChangeItemMetadata> allPendingChanges = m_oPendingChangesCache.GetAllPendingChanges(m_oProjectContext.Email, m_oProjectContext.PublicID);
-            IEnumerable<PendingChangeItemMetadata> affectedChanges = allPendingChanges.Where((PendingChangeItemMetadata item) => item.CurrentURI.StartsWith(e.OldFolderPath));
+            IEnumerable<PendingChangeItemMetadata> affectedChanges = allPendingChanges.Where((PendingChangeItemMetadata item) => IsUnderFolder(item.CurrentURI, e.OldFolderPath));
             var changesToUpdate = affectedChanges.ToList();
             foreach (PendingChangeItemMetadata affectedChange in changesToUpdate)
             {
-                String newPath = affectedChange.CurrentURI.Replace(e.OldFolderPath, e.NewFolderPath);
+                String newPath = e.NewFolderPath + affectedChange.CurrentURI.Substring(e.OldFolderPath.Length);
                 affectedChange.CurrentURI = newPath;
                 this.m_oPendingChangesCache.UpdatePendingChange(this.m_oProjectContext.Email, this.m_oProjectContext.PublicID, affectedChange);
                 RaisePendingChangeUpdatedEvent(new PendingChangeItem(affectedChange));
             }
+        }
+
+        private static bool IsUnderFolder(String uri, String folderPath)
+        {
+            if (uri == null || !uri.StartsWith(folderPath))
+            {
+                return false;
+            }
+            return folderPath.EndsWith("/") || uri.Length == folderPath.Length || uri[folderPath.Length] == '/';
         }
 
         private void m_oProjectContext_FinalizeProjectSessionFileEvent(object sender, FinalizeProjectSessionFileEventArgs e)
@@ -440,7 +449,8 @@ namespace Mirilix.Studio.Client.Projects.PendingChanges
 
             // Each call starts a new background sweep over the cache. Calling this again while a
             // sweep runs starts a second sweep rather than joining the first.
-            Task.Run(() => { SyncPendingChanges(m_oCancelSource.Token); });
+            CancellationToken token = m_oCancelSource.Token;
+            Task.Run(() => { SyncPendingChanges(token); });
         }
 
         public void StopDetectingConflicts()
@@ -475,8 +485,7 @@ namespace Mirilix.Studio.Client.Projects.PendingChanges
                     catch (Exception e)
                     {
                         // Only these two error codes mark the entry as a conflict and move on to
-                        // the next one. Any other error falls through to the detector with
-                        // whatever remoteFile holds.
+                        // the next one. Any other error is reported and the entry is skipped.
                         if(GetErrorCode(e) == 22002 || GetErrorCode(e) == 16000)
                         {
                             pendingChange.State = PendingChangeState.Conflict;
@@ -484,6 +493,8 @@ namespace Mirilix.Studio.Client.Projects.PendingChanges
                             RaisePendingChangeUpdatedEvent(new PendingChangeItem(pendingChange));
                             continue;
                         }
+                        PDFUtil.Report.Err(e);
+                        continue;
                     }
                     cancelToken.ThrowIfCancellationRequested();                   
                     IConflictDetector conflictDetector = CreateConflictDetector(pendingChange);
