@@ -214,12 +214,13 @@ namespace Mirilix.Studio.Client.Projects.Services
         }
 
         /// <summary>
-        /// Any existing file at the target is replaced; the source must exist or SetAttributes
+        /// Any other file at the target is replaced; the source must exist or SetAttributes
         /// throws.
         /// </summary>
         public void RenameFile(String pPreviousPath, String pDesiredPath)
         {
-            if(File.Exists(pDesiredPath))
+            if(File.Exists(pDesiredPath) &&
+               !String.Equals(Path.GetFullPath(pPreviousPath), Path.GetFullPath(pDesiredPath), StringComparison.OrdinalIgnoreCase))
             {
                 File.SetAttributes(pDesiredPath, FileAttributes.Normal);
 
