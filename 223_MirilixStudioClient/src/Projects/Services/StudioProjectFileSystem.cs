@@ -292,9 +292,10 @@ namespace Mirilix.Studio.Client.Projects.Services
         /// <param name="pDesiredPath">The desired path for the file after the rename.</param>
         public void RenameFile(string pPreviousPath, string pDesiredPath)
         {
-            // Any file at the destination is removed first because File.Move throws when the
+            // Any other file at the destination is removed first because File.Move throws when the
             // target exists.
-            if (File.Exists(pDesiredPath))
+            if (File.Exists(pDesiredPath)
+                && !string.Equals(Path.GetFullPath(pPreviousPath), Path.GetFullPath(pDesiredPath), StringComparison.OrdinalIgnoreCase))
             {
                 File.SetAttributes(pDesiredPath, FileAttributes.Normal);
                 File.Delete(pDesiredPath);
