@@ -253,8 +253,7 @@ namespace Mirilix.Studio.Client.Projects
             LockOwner = source.LockOwnerEmail;
             Permission = source.Permission;
 
-            // Session details are only replaced while in a session; an old Session object stays
-            // after the session ends.
+            // Session details are set while in a session and cleared otherwise.
             if(State == ProjectFileState.InSession)
             {
                 Session = new SDK.Data.Session()
@@ -263,6 +262,10 @@ namespace Mirilix.Studio.Client.Projects
                     PublicID = source.SessionID,
                     OwnerEmail = source.LockOwnerEmail
                 };
+            }
+            else
+            {
+                Session = null;
             }
 
 
