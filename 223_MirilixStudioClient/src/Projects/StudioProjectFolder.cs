@@ -70,6 +70,8 @@ namespace Mirilix.Studio.Client.Projects
         public void ClearIncludedItemsCache()
         {
             m_bHasIncludedItemsCached = false;
+
+            m_bComputeSyncStateCached = false;
         }
 
         private Boolean m_bSyncStateCached;
