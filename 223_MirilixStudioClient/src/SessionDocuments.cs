@@ -166,6 +166,7 @@ namespace Mirilix.Studio.Client
                     if (inMemDocument != null && inMemDocument.DocumentID != documentFromServer.DocumentID)
                     {
                         RemoveFromList(inMemDocument);
+                        existingFileList.Remove(inMemDocument.DocumentID);
                         inMemDocument = null;
                     }
                     
@@ -685,6 +686,7 @@ namespace Mirilix.Studio.Client
         /// </remarks> 
         private void LoadSessionCache()
         {
+            XmlTextReader r = null;
             try
             {
                 m_strActive = null;
@@ -696,7 +698,7 @@ namespace Mirilix.Studio.Client
                 outFile = Path.Combine(outFile, "SessionInfo.xml");
                 if (File.Exists(outFile))
                 {
-                    XmlTextReader r = new XmlTextReader(new StreamReader(outFile, System.Text.Encoding.UTF8));
+                    r = new XmlTextReader(new StreamReader(outFile, System.Text.Encoding.UTF8));
                     r.WhitespaceHandling = WhitespaceHandling.None;
                     r.XmlResolver = null;
 
@@ -710,7 +712,6 @@ namespace Mirilix.Studio.Client
                     if (doc.DocumentElement.Name != "Session" || doc.DocumentElement.Attributes.GetNamedItem("Version").Value != "1.0")
                     {
                         // wrong xml document or version, ignore it.
-                        r.Close();
                         return;
                     }
 
@@ -745,12 +746,16 @@ namespace Mirilix.Studio.Client
                             }
                         }
                     }
-                    r.Close();
                 }
             }
             catch (Exception ex)
             {
                 PDFUtil.Report.Err(ex);
+            }
+            finally
+            {
+                if (r != null)
+                    r.Close();
             }
         }
 
