@@ -66,7 +66,13 @@ namespace Mirilix.Studio.Client
 
 		public List<ChatEntry> ChatHistory
 		{
-			get { return _history.Values.ToList(); }
+			get
+			{
+				lock (_chatHistoryLock)
+				{
+					return _history.Values.ToList();
+				}
+			}
 		}
 
 
@@ -104,9 +110,10 @@ namespace Mirilix.Studio.Client
 		private void StudioClient_ChatReceivedEvent(object sender, ChatReceivedEventArgs e)
 		{
 			Task prevAddChat;
+			var initTask = _initializeChatHistoryTask;
 			// Chats that arrive after Destroy, or before the constructor has started the initial
 			// load, are dropped.
-			if (_initializeChatHistoryTask == null)
+			if (initTask == null)
 			{
 				return;
 			}
@@ -116,13 +123,13 @@ namespace Mirilix.Studio.Client
 				// Until the initial load finishes, received chats are chained after it and after
 				// any earlier queued chat, so they are added in arrival order and after the
 				// history.
-				if (_initializeChatHistoryTask.IsCompleted)
+				prevAddChat = StudioContainer.Instance.AddChat ?? initTask;
+				if (prevAddChat.IsCompleted)
 				{
 					AddReceivedChat(e);
 				}
 				else
 				{
-					prevAddChat = StudioContainer.Instance.AddChat ?? _initializeChatHistoryTask;
 					StudioContainer.Instance.AddChat = prevAddChat.ContinueWith(t => { AddReceivedChat(e); });
 				}
 			}
@@ -158,9 +165,10 @@ namespace Mirilix.Studio.Client
 			{
 				// Status values up to Running mean the initial load has not finished yet, so an
 				// outgoing message waits behind it and behind earlier queued messages.
-				if (_initializeChatHistoryTask.Status <= TaskStatus.Running)
+				var initTask = _initializeChatHistoryTask;
+				if (initTask != null && initTask.Status <= TaskStatus.Running)
 				{
-					prevAddChat = StudioContainer.Instance.AddChat ?? _initializeChatHistoryTask;
+					prevAddChat = StudioContainer.Instance.AddChat ?? initTask;
 					StudioContainer.Instance.AddChat =
 							prevAddChat.ContinueWith(t => { AddChat(messageEnteredEventArgs.Message); });
 				}
@@ -175,8 +183,12 @@ namespace Mirilix.Studio.Client
 		private void AddReceivedChat(ChatReceivedEventArgs e)
 		{
 			var entry = new ChatEntry(e.ChatType, e.TimeStamp, e.UserID, e.ChatID, e.Message, e.DocumentID, e.PagePosition, e.Position3D, e.MarkupIDs, e.SequenceID, e.IconType);
-			if (!_history.ContainsKey(entry.ChatID))
+			lock (_chatHistoryLock)
 			{
+				if (_history.ContainsKey(entry.ChatID))
+				{
+					return;
+				}
 				_history.Add(entry.ChatID, entry);
 			}
 
@@ -201,11 +213,14 @@ namespace Mirilix.Studio.Client
 
 		private void PrependHistory(List<ChatEntry> entries)
 		{
-			foreach (var entry in entries)
+			lock (_chatHistoryLock)
 			{
-				if (!_history.ContainsKey(entry.ChatID))
+				foreach (var entry in entries)
 				{
-					_history.Add(entry.ChatID, entry);
+					if (!_history.ContainsKey(entry.ChatID))
+					{
+						_history.Add(entry.ChatID, entry);
+					}
 				}
 			}
 
@@ -292,7 +307,8 @@ namespace Mirilix.Studio.Client
 			// same range.
 			if (entries.Count > 0)
 			{
-				_minChatId = entries.Min(otherItem => otherItem.ChatID);
+				var pageMin = entries.Min(otherItem => otherItem.ChatID);
+				_minChatId = Math.Min(pageMin, _minChatId ?? pageMin);
 			}
 
 			Loaded = true;
@@ -302,7 +318,10 @@ namespace Mirilix.Studio.Client
 
 		private void Clear()
 		{
-			_history.Clear();
+			lock (_chatHistoryLock)
+			{
+				_history.Clear();
+			}
 
 			if (OnClear != null)
 			{
