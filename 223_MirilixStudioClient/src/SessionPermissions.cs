@@ -347,14 +347,15 @@ namespace Mirilix.Studio.Client
         {
             Privileges = new SessionPrivilegesDTO();
             Permissions = pPermissions;
-            // Taken once here. Later SessionUpdated calls change Privileges.FullControl but not
-            // this flag.
+            // Taken here and again on each SessionUpdated call, so it follows
+            // Privileges.FullControl.
             m_bFullControlPermission = Privileges.FullControl;
         }
 
         override public void SessionUpdated(int pPermissions)
         {
             Permissions = pPermissions;
+            m_bFullControlPermission = Privileges.FullControl;
         }
 
         public override void RefreshSessionPrivileges()
