@@ -62,7 +62,8 @@ namespace Mirilix.Studio.Client
 			{
 				// The linked token cancels the upload if either the caller's token or the session
 				// token is cancelled.
-				DocumentID = _mWebService.UploadFile(_mSessionID, fStream, _mPdfFilename, _mSourceFullPath, icrc.ToString("x8"), TransferEvent, CancellationTokenSource.CreateLinkedTokenSource(cancelToken, _mCancelToken).Token);
+				using (CancellationTokenSource linkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancelToken, _mCancelToken))
+					DocumentID = _mWebService.UploadFile(_mSessionID, fStream, _mPdfFilename, _mSourceFullPath, icrc.ToString("x8"), TransferEvent, linkedSource.Token);
 
 				return true; //If upload didn't fail
 			}
