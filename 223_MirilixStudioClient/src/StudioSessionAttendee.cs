@@ -286,12 +286,6 @@ namespace Mirilix.Studio.Client
 						}
 					}
 
-					switch (RestrictedStatus)
-					{
-						case RestrictedStatusEnum.Pending:
-							return $"{lStatus} - {StudioContainer.Instance.Strings.StrPending}";
-					}
-
 					return lStatus;
 				}
 			}
