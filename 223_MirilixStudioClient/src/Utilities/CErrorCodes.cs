@@ -78,7 +78,9 @@ namespace Mirilix.Studio.Client.Utilities
                 pErrorCode == ERROR_C_FIRST_TIME_SIGNIN_REQUIRED ||
                 pErrorCode == ERROR_C_PROJECT_ITEM_PATH_TOO_LONG ||
                 pErrorCode == ERROR_JOIN_PENDING_HOST_OFFLINE ||
-                pErrorCode == ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE)
+                pErrorCode == ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE ||
+                pErrorCode == ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND ||
+                pErrorCode == ERROR_C_MISSING_DOMAIN_EMAIL)
             {
                 // Any code listed above is accepted, whether or not Lookup has its own case for
                 // it.
@@ -96,9 +98,6 @@ namespace Mirilix.Studio.Client.Utilities
         /// </summary>
         public static string Lookup(int pErrorCode)
         {
-            // Cases for ERROR_C_MISSING_DOMAIN_EMAIL and ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND
-            // appear here but not in IsValidErrorCode. A caller that checks validity first will
-            // not reach these two messages.
             switch (pErrorCode)
             {
                 case ERROR_C_SQL:
