@@ -88,8 +88,7 @@ namespace Mirilix.Studio.Client
         public override ServerConfig CreateNewServer(string newServerURL, string email, string password)
         {
             // The null check lets any URL through in the null-server case. The Update and
-            // ChangeActive overrides have no such check, so in that case they throw
-            // NullReferenceException.
+            // ChangeActive overrides refuse every URL in that case.
             if (whitelist != null && whitelist.All(allowedServer => allowedServer.ToLower() != newServerURL.ToLower()))
             {
                 throw new Exception("New Server URL is not allowed.");
@@ -106,7 +105,7 @@ namespace Mirilix.Studio.Client
 
         public override ServerConfig UpdateServer(string pOldServerURL, string pNewServerURL, string pServerEmail, string pServerPassword, RequestedAuthenticationMode pRequestedAuthMode)
         {
-            if (whitelist.All(allowedServer => allowedServer.ToLower() != pNewServerURL.ToLower()))
+            if (whitelist == null || whitelist.All(allowedServer => allowedServer.ToLower() != pNewServerURL.ToLower()))
             {
                 throw new Exception("New Server URL is not allowed.");
             }
@@ -116,7 +115,7 @@ namespace Mirilix.Studio.Client
 
         public override void ChangeActiveServer(string pNewServerURL)
         {
-            if (whitelist.All(allowedServer => allowedServer.ToLower() != pNewServerURL.ToLower()))
+            if (whitelist == null || whitelist.All(allowedServer => allowedServer.ToLower() != pNewServerURL.ToLower()))
             {
                 throw new Exception("New Server URL is not allowed.");
             }
