@@ -52,7 +52,15 @@ namespace Mirilix.Studio.Client
 			dataServiceClient.Endpoint.Behaviors.Add(new StudioHttpHeaderEndpointBehavior(pUserAgent, Thread.CurrentThread.CurrentUICulture.Name));
 			// Opened here so connection and authentication errors come up inside the try above and
 			// trigger the fallback.
-			dataServiceClient.Open();
+			try
+			{
+				dataServiceClient.Open();
+			}
+			catch
+			{
+				dataServiceClient.Abort();
+				throw;
+			}
 			return dataServiceClient;
 		}
 
