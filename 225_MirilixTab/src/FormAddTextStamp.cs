@@ -173,6 +173,7 @@ namespace Mirilix.Tab
 			// Only file-name changes are watched, so editing a stamp file's contents in place does
 			// not rebuild the list.
 			m_oFileWatcher.NotifyFilter = NotifyFilters.FileName;
+			m_oFileWatcher.SynchronizingObject = this;
 			m_oFileWatcher.Changed += new FileSystemEventHandler(OnFileSystemChanged);
 			m_oFileWatcher.Created += new FileSystemEventHandler(OnFileSystemChanged);
 			m_oFileWatcher.Deleted += new FileSystemEventHandler(OnFileSystemChanged);
@@ -205,6 +206,11 @@ namespace Mirilix.Tab
 				if (components != null) 
 				{
 					components.Dispose();
+				}
+				if (m_oFileWatcher != null)
+				{
+					m_oFileWatcher.EnableRaisingEvents = false;
+					m_oFileWatcher.Dispose();
 				}
 			}
 			base.Dispose( disposing );
@@ -742,7 +748,14 @@ namespace Mirilix.Tab
 				}
 			}
 			catch (Exception)
-			{ }
+			{
+				// OK keeps the dialog open; Get Point still closes with Retry, as the picked point
+				// replaces the coordinates.
+				if (this.DialogResult == DialogResult.OK)
+				{
+					this.DialogResult = DialogResult.None;
+				}
+			}
 		} //SaveStamp()
 
 		#endregion
