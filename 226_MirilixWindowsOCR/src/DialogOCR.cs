@@ -87,6 +87,7 @@ namespace Mirilix.Windows.OCR
 
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             var activeDoc = Mirilix.Framework.Redline.Core.ActiveDocument;
             if (activeDoc != null)
             {
@@ -181,7 +182,8 @@ namespace Mirilix.Windows.OCR
             bool detectTextInPictures;
             bool flagSpacesAsCharacters;
 
-
+            if (key != null)
+                key.Close();
             key = Registry.CurrentUser.OpenSubKey(REG_FINEREADER);
             // When the FINEREADER key is missing, the settings stay null and are passed to
             // FrConfig that way.
@@ -397,13 +399,13 @@ namespace Mirilix.Windows.OCR
             }
 
             // Walks the selected indices from the highest down so each RemoveAt leaves the lower
-            // indices still pointing at the same rows. The same index is removed from
-            // TextLanguages, which assumes the list view rows and TextLanguages stay in the same
-            // order and count; a language dropped by PopulateLanguageList would shift them apart.
+            // indices still pointing at the same rows. The row's language key is removed from
+            // TextLanguages by value, so a language dropped by PopulateLanguageList does not
+            // shift them apart.
             for (int i = deleteIndices.Count - 1; i >= 0; i-- )
             {
+                this.TextLanguages.Remove(((LanguageItem)listViewLanguages.Items[deleteIndices[i]]).LangKey);
                 listViewLanguages.Items.RemoveAt(deleteIndices[i]);
-                this.TextLanguages.RemoveAt(deleteIndices[i]);
             }
         }
         #endregion
@@ -591,7 +593,7 @@ namespace Mirilix.Windows.OCR
                     }
 
                     radioButtonPickCustom.Checked = true;
-                    textBoxOutputFolder.Text = APreferences.Keg.ExportBookmarksOutputPath = folderBrowser.SelectedPath;
+                    textBoxOutputFolder.Text = APreferences.Keg.OverlayPagesBatchOutputPath = folderBrowser.SelectedPath;
                     break;
 
                 case DialogResult.Cancel:
@@ -618,15 +620,17 @@ namespace Mirilix.Windows.OCR
 
         private void buttonAddLang_Click(object sender, EventArgs e)
         {
-            DialogSelectRecognitionLanguages2 dialogLanguageSel = new DialogSelectRecognitionLanguages2(TextLanguages);
-            DialogResult result = dialogLanguageSel.ShowDialog();
-
-            if (result == DialogResult.OK)
+            using (DialogSelectRecognitionLanguages2 dialogLanguageSel = new DialogSelectRecognitionLanguages2(TextLanguages))
             {
-                // The language list is replaced only when the selection dialog returns OK, and the
-                // list view is then rebuilt from it.
-                TextLanguages = dialogLanguageSel.TextLanguages;
-                PopulateLanguageList();
+                DialogResult result = dialogLanguageSel.ShowDialog();
+
+                if (result == DialogResult.OK)
+                {
+                    // The language list is replaced only when the selection dialog returns OK, and the
+                    // list view is then rebuilt from it.
+                    TextLanguages = dialogLanguageSel.TextLanguages;
+                    PopulateLanguageList();
+                }
             }
         }
 
