@@ -150,8 +150,12 @@ namespace Mirilix.Windows.OCR
                 else
                     newDoc.TransactionEnd();
             }
-            // The new document is returned even on failure. In that case its insert has been
-            // cancelled.
+            // On failure the new document is closed and null is returned.
+            if (returnError)
+            {
+                Redline.Core.Documents.Close(newDoc, false);
+                return null;
+            }
             return newDoc;
         }
 
@@ -179,7 +183,7 @@ namespace Mirilix.Windows.OCR
             pDialogProgress.Progress = (double)currentDocumentIndex / (double)documentCount;
 
             _ocrToPDFProgressData.PDF = OcrToPdf(_ocrToPDFProgressData.FileName, _ocrToPDFProgressData.ImagePaths.ToArray(), _ocrToPDFProgressData.MaxDPI, false, out processCanceled, out reportItems);
-            _ocrToPDFProgressData.ProcessCanceled = processCanceled;
+            _ocrToPDFProgressData.ProcessCanceled |= processCanceled;
             _ocrToPDFProgressData.ReportItems = reportItems;
         }
 
@@ -287,6 +291,7 @@ namespace Mirilix.Windows.OCR
                 var outFilesArray = outPaths.ToArray();
 
                 Tuple<Document, string> pdfTuple;
+                List<OCRReportItem> chunkReportItems;
                 // In silent mode the recognition runs inside a progress dialog task. The results
                 // come back through _ocrToPDFProgressData, which the dialog callbacks fill in
                 // before RunProgressTask returns.
@@ -302,13 +307,15 @@ namespace Mirilix.Windows.OCR
                     _dialogProgress.RunProgressTask(false);
 
                     processCanceled = _ocrToPDFProgressData.ProcessCanceled;
-                    reportItems = _ocrToPDFProgressData.ReportItems;
+                    chunkReportItems = _ocrToPDFProgressData.ReportItems;
                     pdfTuple = _ocrToPDFProgressData.PDF;
                 }
                 else
                 {
-                    pdfTuple = OcrToPdf(document.FileName, outFilesArray, maxDPI, false, out processCanceled, out reportItems);
+                    pdfTuple = OcrToPdf(document.FileName, outFilesArray, maxDPI, false, out processCanceled, out chunkReportItems);
                 }
+                if (chunkReportItems != null)
+                    reportItems.AddRange(chunkReportItems);
 
                 DradeZa.Document ocredDoc = pdfTuple?.Item1;
                 string xmlName = pdfTuple?.Item2;
@@ -332,7 +339,11 @@ namespace Mirilix.Windows.OCR
                 // A cancel or a missing result stops the remaining chunks. Pages from earlier
                 // chunks stay replaced.
                 if (ocredDoc == null || processCanceled == true)
+                {
+                    if (ocredDoc != null)
+                        Redline.Core.Documents.Close(ocredDoc, false);
                     return false;
+                }
 
                 bool replaceException = false;
 
@@ -669,6 +680,7 @@ namespace Mirilix.Windows.OCR
                 ((DialogOCRReportMessage)windowForm).SetErrorReportItems(errorItems);
                  ((DialogOCRReportMessage)windowForm).SetSuccessReportItems(successItems);
                 windowForm.ShowDialog(Redline.Core.ParentWindow);
+                windowForm.Dispose();
             }
 
         }
