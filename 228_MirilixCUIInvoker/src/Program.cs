@@ -37,8 +37,9 @@ namespace Mirilix.CUIInvoker
 					vInterOpClass, new object[] { vInstall, args[1], args[2], args[3] });
 				
 			}
-			catch
+			catch (Exception ex)
 			{
+				Console.Error.WriteLine(ex);
 			}
 			finally
 			{
