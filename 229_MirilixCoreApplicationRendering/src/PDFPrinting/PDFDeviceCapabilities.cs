@@ -60,6 +60,9 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting {
 						WinSpool.DeviceCapibilitiesFlag.DC_PAPERS,
 						IntPtr.Zero,
 						m_oPrintSetup.m_oDevmode.m_pDevModePtr);
+				if (iPageSizeCount < 0) {
+					return new List<PageSize>();
+				}
 				try {
 					// Each paper-name entry takes 64 UTF-16 characters, which is 128 bytes, so the
 					// same buffer is sized for names and is also large enough for the 2-byte
