@@ -298,7 +298,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting {
 												// megapixels; a page larger than the limit is split
 												// into vertical strips of about the band size, e.g.
 												// 5100 x 6600 with a 16M band gives 3 strips.
-												int BAND_LIMIT = Math.Max(MIN_BAND_LIMIT, Math.Min(MAX_BAND_LIMIT, m_oPDFPrintSetup.ImageBandLimit)) * MAGABITE;
+												long BAND_LIMIT = (long)Math.Max(MIN_BAND_LIMIT, Math.Min(MAX_BAND_LIMIT, m_oPDFPrintSetup.ImageBandLimit)) * MAGABITE;
 												int BAND_SIZE = Math.Max(MIN_BAND_SIZE, Math.Min(MAX_BAND_SIZE, m_oPDFPrintSetup.ImageBandSize)) * MAGABITE;
 												if (height * width > BAND_LIMIT) {
 													count = (int)Math.Ceiling((double)((height * width) / BAND_SIZE));
@@ -308,6 +308,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting {
 
 												int iSliceWidth = (int) (width / count);
 												PDFBitmapGDI pdfBmpGDI = new PDFBitmapGDI(iSliceWidth, (int)height, PDFPixelFormat.RGB);
+												try {
 
 												g.ScaleTransform(100f / horzRes, 100f / vertRes);
 												g.Clip.MakeEmpty();
@@ -340,6 +341,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting {
 												// before being copied to the page.
 												for (int x = count - 1; x >= 0 && !cancel.IsCancellationRequested; x--) {
 													printGraphics = APDFGraphics.FromImage(pdfBmpGDI) as PDFGraphicsGDI;
+													try {
 													printGraphics.Clear(BBColor.White);
 
 													if (isMultipagePer) {
@@ -369,8 +371,14 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting {
 													bSuccess = result.Success;
 													bHasMorePages = result.HasMorePages;
 													g.DrawImage(pdfBmpGDI.Bitmap, iSliceWidth * x, 0, iSliceWidth, height);
-
-													printGraphics.Dispose();
+													}
+													finally {
+														printGraphics.Dispose();
+													}
+												}
+												}
+												finally {
+													pdfBmpGDI.Bitmap.Dispose();
 												}
 											}
 											else {
