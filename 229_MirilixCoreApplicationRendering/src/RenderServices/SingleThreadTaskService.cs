@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -49,7 +50,13 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                     }
                 }
 
-                task.RunSynchronously();
+                try
+                {
+                    task.RunSynchronously();
+                }
+                catch (InvalidOperationException) when (task.IsCanceled)
+                {
+                }
             }
         }
     }
