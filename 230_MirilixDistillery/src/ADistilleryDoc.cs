@@ -27,8 +27,8 @@ namespace Mirilix.Distillery
 	{
 		#region Members
 		/// <summary>
-		/// Shared by every instance. Each constructor that opens the log adds one, and each
-		/// finalizer takes one away. The log is closed only when the count reaches zero.
+		/// Shared by every instance. Each constructor that opens the log adds one, and the finalizer
+		/// of that instance takes one away. The log is closed only when the count reaches zero.
 		/// </summary>
 		public static int _log_reference_count = 0;
 		protected static ILogger _log = new DiskLogger();
@@ -42,6 +42,7 @@ namespace Mirilix.Distillery
 		protected ConversionSettings _settings;
 
 		private bool _wasWrittenToTemp;
+		private bool _countsLogReference = false;
 
 		/// <summary>
 		/// Pairs collected by subclasses. DoPostprocessing turns them into bookmarks under a
@@ -102,7 +103,8 @@ namespace Mirilix.Distillery
 				// document reopens the same log file.
 				_log.Close();
 				UtilitiesFactory.Worker.OpenLog(Log, "Brewery2.log", UtilitiesFactory.Worker.GetBrand().BrewProducer + " dll:" + Version, false);
-				_log_reference_count++;
+				System.Threading.Interlocked.Increment(ref _log_reference_count);
+				_countsLogReference = true;
 			}
 			catch (Exception) {
 			}
@@ -115,8 +117,7 @@ namespace Mirilix.Distillery
 		~ADistilleryDoc() {
 			//close the distillery log
 			try {
-				_log_reference_count--;
-				if (_log_reference_count == 0) {
+				if (_countsLogReference && System.Threading.Interlocked.Decrement(ref _log_reference_count) == 0) {
 					_log.Close();
 				}
 			}
@@ -228,6 +229,9 @@ namespace Mirilix.Distillery
 			if (!WasWrittenToTemp) {
 				// PdfHelper opens the temporary file, so it must exist before this point.
 				WriteTemporaryFile();
+				if (!WasWrittenToTemp) {
+					throw new Exception("The document could not be written to the temporary PDF file");
+				}
 			}
 
 			var pdfHelper = new PdfHelper(_pathTempFile);
