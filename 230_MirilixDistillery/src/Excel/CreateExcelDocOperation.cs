@@ -120,11 +120,22 @@ namespace Mirilix.Distillery.Excel
 				transferFormHyperlinks,
 				0);
 
-			var distilleryDoc = new DistilleryExcelDoc(pdfPath, inFile, settings, _selection, _fileName);
+			DistilleryExcelDoc distilleryDoc;
+			try
+			{
+				distilleryDoc = new DistilleryExcelDoc(pdfPath, inFile, settings, _selection, _fileName);
 
-			// Page settings must be applied before pages are counted: hiding unselected sheets
-			// changes which sheets receive page numbers.
-			distilleryDoc.ApplyPageSizes();
+				// Page settings must be applied before pages are counted: hiding unselected sheets
+				// changes which sheets receive page numbers.
+				distilleryDoc.ApplyPageSizes();
+			}
+			finally
+			{
+				if (deleteInputFile)
+				{
+					Util.Delete(inFile);
+				}
+			}
 
 			// The first converted document creates the collection; later ones are appended to it.
 			if (_pubDoc.DistilleryDocs == null)
@@ -134,11 +145,6 @@ namespace Mirilix.Distillery.Excel
 			else
 			{
 				_pubDoc.DistilleryDocs.AddDoc(distilleryDoc);
-			}
-
-			if (deleteInputFile)
-			{
-				Util.Delete(inFile);
 			}
 
 			if (callback != null)
