@@ -151,7 +151,7 @@ namespace Mirilix.Distillery.Excel
 			// cached ones.
 			_doc.CalculateFormula(); //update the values bug 15134
 			MemoryStream temp = new MemoryStream();
-			_doc.Save(temp, SaveFormat.Pdf);
+			_doc.Save(temp, opts);
 
 			return new Aspose.Pdf.Document(temp);
 		}
@@ -220,8 +220,8 @@ namespace Mirilix.Distillery.Excel
 			if (_doc.VbaProject.References.Count == 0) _doc.CalculateFormula(); //update the values
 			try
 			{
-				// Only file-format errors go to the fallback save; other Cells errors are
-				// swallowed and success is still reported.
+				// Only file-format errors go to the fallback save; other Cells errors
+				// report failure.
 				_doc.Save(pathPdf, opts);
 			}
 			catch (CellsException ex)
@@ -232,6 +232,10 @@ namespace Mirilix.Distillery.Excel
 				{
 					//update to possible most compatible settings
 					SaveToPdf(pathPdf, opts);
+				}
+				else
+				{
+					return false;
 				}
 			}
 
@@ -506,7 +510,7 @@ namespace Mirilix.Distillery.Excel
 			if (sheetsCount > 1)
 			{
 				key = " (" + sheet.Name + ")";
-				if (_settings.PageSetup.GetInt("UsePageSetup") == 0)
+				if (_settings != null && _settings.PageSetup != null && _settings.PageSetup.GetInt("UsePageSetup") == 0)
 				{
 					suffix = key;
 				}
