@@ -77,6 +77,10 @@ namespace Mirilix.Distillery.Excel
             if (passwordProtected)
             {
                 PromtForPassword(pathExcelFile, fileName);
+                if (_doc == null)
+                {
+                    throw new CellsException(ExceptionType.IncorrectPassword, "The workbook could not be opened.");
+                }
             }
 
             _sheetSelection = sheetSelection;
@@ -194,7 +198,7 @@ namespace Mirilix.Distillery.Excel
             _doc.CalculateFormula();
 
             var str = new MemoryStream();
-            _doc.Save(str, SaveFormat.Pdf);
+            _doc.Save(str, opts);
 
             return new Aspose.Pdf.Document(str);
         }        
@@ -282,6 +286,10 @@ namespace Mirilix.Distillery.Excel
                 if (ex.Code == ExceptionType.FileFormat)
                 {
                     SaveToPdf(pathPdf, opts);
+                }
+                else
+                {
+                    throw;
                 }
             }
 
@@ -508,9 +516,9 @@ namespace Mirilix.Distillery.Excel
             {
                 opts.SecurityOptions = new PdfSecurityOptions();
                 opts.SecurityOptions.OwnerPassword = _settings.PermissionsPassword;
+                opts.SecurityOptions.UserPassword = _settings.OwnerPassword;
                 if (_settings.HasPermissionsEnable)
                 {
-                    opts.SecurityOptions.UserPassword = _settings.OwnerPassword;
                     opts.SecurityOptions.AnnotationsPermission = _settings.HasAnnotationsPermission;
                     opts.SecurityOptions.ExtractContentPermission = _settings.HasCopyPermission;
                     opts.SecurityOptions.PrintPermission = _settings.HasEnablePrintingPermission;
@@ -576,7 +584,7 @@ namespace Mirilix.Distillery.Excel
                 sheetAddend = $" ({sheet.Name})";
 
                 // != 0 means to apply page settings to all worksheets
-                if (_settings.PageSetup.GetInt(CPageSetup_ExtProps.UsePageSetup) == 0)
+                if (_settings?.PageSetup != null && _settings.PageSetup.GetInt(CPageSetup_ExtProps.UsePageSetup) == 0)
                 {
                     addend = sheetAddend;
                 }

@@ -61,8 +61,14 @@ namespace Aspose.Cells
         {
         }
 
-        /// <summary>Saves the visible sheets as PDF, with the outline of options.Bookmark's sub-entries.</summary>
         public void Save(string fileName, PdfSaveOptions options)
+        {
+            using (var stream = File.Create(fileName))
+                Save(stream, options);
+        }
+
+        /// <summary>Saves the visible sheets as PDF, with the outline of options.Bookmark's sub-entries.</summary>
+        public void Save(Stream stream, PdfSaveOptions options)
         {
             var sizes = new List<PageSize>();
             var lines = new List<PlainLine>();
@@ -77,8 +83,7 @@ namespace Aspose.Cells
             var outline = new List<OutlineEntry>();
             if (options?.Bookmark?.SubEntry != null)
                 AddOutline(outline, options.Bookmark.SubEntry, 1, firstPages, layouts);
-            using (var stream = File.Create(fileName))
-                PlainPageWriter.Write(stream, sizes, lines, 0, int.MaxValue, outline);
+            PlainPageWriter.Write(stream, sizes, lines, 0, int.MaxValue, outline);
         }
 
         /// <summary>Each entry goes to the page whose cell area holds its destination cell.</summary>
