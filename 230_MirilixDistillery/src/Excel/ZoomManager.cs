@@ -98,15 +98,15 @@ namespace Mirilix.Distillery.Excel
                         double[] lBackupRowHeights = BackupRowHeights(lCells, lPrintArea);
                         try
                         {
-                            // Steps of 0.01 between 0.7 and 1.3. Each step scales the current
-                            // heights again, so the change compounds: two steps up give about
-                            // 1.0201 times the start height.
+                            // Steps of 0.01 between 0.7 and 1.3. Each step scales the backed-up
+                            // heights, so two steps up give 1.02 times the start height.
                             double lScaleFactor = 1.0;
                             // Taller rows push content onto more pages, so growing is tried while
                             // too few pages are rendered.
                             while (lAsposePageCount < lExcelPageCount && lScaleFactor < 1.3)
                             {
                                 lScaleFactor += 0.01;
+                                RestoreRowHeights(lCells, lPrintArea, lBackupRowHeights);
                                 SetRowHeights(lCells, lPrintArea, lScaleFactor);
 
                                 lAsposePageCount = GetActualVericalPageCount(pSheet, lPrintOptions);
@@ -117,6 +117,7 @@ namespace Mirilix.Distillery.Excel
                             while (lAsposePageCount > lExcelPageCount && lScaleFactor > 0.7)
                             {
                                 lScaleFactor -= 0.01;
+                                RestoreRowHeights(lCells, lPrintArea, lBackupRowHeights);
                                 SetRowHeights(lCells, lPrintArea, lScaleFactor);
 
                                 lAsposePageCount = GetActualVericalPageCount(pSheet, lPrintOptions);
@@ -162,6 +163,7 @@ namespace Mirilix.Distillery.Excel
                             while (lAsposePageCount < lExcelPageCount && lScaleFactor < 1.3)
                             {
                                 lScaleFactor += 0.01;
+                                RestoreColumnWidths(lCells, lPrintArea, lBackupColWidths);
                                 SetColumnWidths(lCells, lPrintArea, lScaleFactor);
 
                                 lAsposePageCount = GetActualHorizontalPageCount(pSheet, lPrintOptions);
@@ -170,6 +172,7 @@ namespace Mirilix.Distillery.Excel
                             while (lAsposePageCount > lExcelPageCount && lScaleFactor > 0.7)
                             {
                                 lScaleFactor -= 0.01;
+                                RestoreColumnWidths(lCells, lPrintArea, lBackupColWidths);
                                 SetColumnWidths(lCells, lPrintArea, lScaleFactor);
 
                                 lAsposePageCount = GetActualHorizontalPageCount(pSheet, lPrintOptions);
