@@ -74,7 +74,10 @@ namespace Mirilix.Distillery
 				if (_settings.AppendMode == ConverterAppendMode.Overwrite)
 				{
 					if (!Util.Delete(_targetFilename))
+					{
+						pdfs.ForEach(pdf => pdf.Dispose());
 						return DistilleryResult.UnableToOverwrite;
+					}
 				}
 				else
 				{
@@ -94,6 +97,8 @@ namespace Mirilix.Distillery
 			Util.ProgressBarInc(callback, 1);
 
 			SavePdf(concatDoc, _settings.PDFVersion, _targetFilename);
+			concatDoc.Dispose();
+			pdfs.ForEach(pdf => pdf.Dispose());
 			Util.ProgressBarInc(callback, 1);
 
 			// Temporary files are removed only after the save has succeeded.
@@ -114,6 +119,13 @@ namespace Mirilix.Distillery
 			// check.
 			if (Util.IsImageFormat(_outputFileType))
 				_numOutputFiles = concatDoc.Pages.Count;
+
+			concatDoc.Dispose();
+			docs.ForEach(doc => doc.Dispose());
+			foreach (string filename in _tempPdfFilenames)
+			{
+				Util.Delete(filename);
+			}
 
 			Util.ProgressBarInc(callback, 1);
 			return DistilleryResult.Success;
