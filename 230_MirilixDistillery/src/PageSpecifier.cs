@@ -18,8 +18,8 @@ namespace Mirilix.Distillery
 		}
 
 		/// <summary>
-		/// Builds a specifier holding only one label; the other is set to 0, which HasSection
-		/// treats as absent.
+		/// Builds a specifier holding only one label; the other is set to 0, which HasPage and
+		/// HasSection treat as absent.
 		/// </summary>
 		public PageSpecifier(int label, bool isPageLabel)
 		{
@@ -58,8 +58,8 @@ namespace Mirilix.Distillery
 
 		public bool HasPage
 		{
-			// A page label of 0 still counts as present; only negative values do not.
-			get { return _pageLabel >= 0; }
+			// Page 0 means no page was given; negative values do not count either.
+			get { return _pageLabel > 0; }
 		}
 
 		public override int GetHashCode()
