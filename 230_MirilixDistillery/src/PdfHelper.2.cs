@@ -165,6 +165,7 @@ namespace Mirilix.Distillery
             }
 
             _doc.SetSecurityPrivilegeFlags(EncryptionLevelEnum.EncryptionAES_128, settings.PermissionsPassword, settings.OwnerPassword, permissions);
+            result = true;
             return result;
         }
 
@@ -519,8 +520,7 @@ namespace Mirilix.Distillery
                     else
                     {
                         var fileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(filename, false);
-                        var fileStream = fileSource?.OpenFile(BBFileMode.ReadWrite);
-
+                        using (var fileStream = fileSource?.OpenFile(BBFileMode.ReadWrite))
                         if (fileStream != null)
                         {
                             var doc = new AsposeDoc.Document(fileStream);
