@@ -210,11 +210,13 @@ namespace Mirilix.Distillery
         {
             try
             {
-                var p = new Process();
-                // For images, only the first page's file is opened. With the .NET Framework
-                // default of shell execute, the file opens in its associated application.
-                p.StartInfo.FileName = !Util.IsImageFormat(this._outputFormat) ? filename : Util.GetFilenamesForExportedImages(filename, this._numOutputFiles).First();
-                p.Start();
+                using (var p = new Process())
+                {
+                    // For images, only the first page's file is opened. With the .NET Framework
+                    // default of shell execute, the file opens in its associated application.
+                    p.StartInfo.FileName = !Util.IsImageFormat(this._outputFormat) ? filename : Util.GetFilenamesForExportedImages(filename, this._numOutputFiles).First();
+                    p.Start();
+                }
             }
             catch (Exception)
             {
