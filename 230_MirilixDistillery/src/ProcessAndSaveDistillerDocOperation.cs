@@ -135,17 +135,19 @@ namespace Mirilix.Distillery
 		private DistilleryResult ExportToNonPdf(IProgressCallback callback)
 		{
 			Util.ProgressBarInc(callback, 1);
-			Aspose.Pdf.Document document = _doc.GenerateAsposePdf();
-			if (Util.IsImageFormat(_outputFormat))
+			using (Aspose.Pdf.Document document = _doc.GenerateAsposePdf())
 			{
-				// Image formats write one file per page; the count is used later to check and open
-				// the outputs.
-				_numOutputFiles = document.Pages.Count;
+				if (Util.IsImageFormat(_outputFormat))
+				{
+					// Image formats write one file per page; the count is used later to check and open
+					// the outputs.
+					_numOutputFiles = document.Pages.Count;
+				}
+				Util.ProgressBarInc(callback, 1);
+				DistilleryResult result = Util.ExportPdf(document, _outputFormat, _targetFilename, _settings.ImageResolution, _settings.ColorDepth);
+				Util.ProgressBarInc(callback, 1);
+				return result;
 			}
-			Util.ProgressBarInc(callback, 1);
-			DistilleryResult result = Util.ExportPdf(document, _outputFormat, _targetFilename, _settings.ImageResolution, _settings.ColorDepth);
-			Util.ProgressBarInc(callback, 1);
-			return result;
 		}
 
 		public override string LogParams => OperationName + " " + _targetFilename + ", " + _doc.TemporaryFilename + ", " + _doFinalize.ToString() + ", " + _settings.AppendMode.ToString();
