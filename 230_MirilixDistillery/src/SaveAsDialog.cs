@@ -239,9 +239,9 @@ namespace Mirilix.Distillery {
             get { return _checkOpenFile.IsChecked; }
             set {
                 _checkOpenFile.IsChecked = value;
-                // The manage button's enabled state follows this checkbox here, while the
-                // post-processing checkbox handler also sets it. The later of the two writes wins.
-                _buttonManagePostProcessing.Enabled = _checkOpenFile.IsChecked;
+                // The manage button's enabled state follows the post-processing checkbox here, as it
+                // does in that checkbox's handler.
+                _buttonManagePostProcessing.Enabled = _checkEnablePostProcessing.IsChecked;
             }
         }
 
@@ -393,7 +393,10 @@ namespace Mirilix.Distillery {
 
         public bool EnablePostProcessing {
             get { return _checkEnablePostProcessing.IsChecked; }
-            set { _checkEnablePostProcessing.IsChecked = value; }
+            set {
+                _checkEnablePostProcessing.IsChecked = value;
+                _buttonManagePostProcessing.Enabled = _checkEnablePostProcessing.IsChecked;
+            }
         }
 
         public AliasLevel TextAliasQuality {
@@ -564,6 +567,7 @@ namespace Mirilix.Distillery {
             // The user gets at most PASSWORD_RETRY_COUNT (3) tries. A password counts only when it
             // authenticates and also grants both edit and assembly rights. Pressing cancel in the
             // input box stops at once.
+            try {
             for(int iAttempt = 0; iAttempt < PASSWORD_RETRY_COUNT; iAttempt++) {
                 if(dlgInput.ShowDialog() == DialogResult.OK) {
                     if(!pDocument.Authenticate(dlgInput.Value) || !pDocument.DocSecurityFlags.CanEdit ||
@@ -590,6 +594,9 @@ namespace Mirilix.Distillery {
             // This is reached only if the loop ends without returning, which the return on the
             // last attempt above prevents.
             e.CancelLoad = true;
+            } finally {
+                dlgInput.Dispose();
+            }
         }
 
         /// <summary>
