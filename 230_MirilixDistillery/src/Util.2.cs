@@ -449,7 +449,7 @@ namespace Mirilix.Distillery
       /// </summary>
       private static Dictionary<string, ConverterFileType> GetExtensionToTypeDict()
       {
-         Dictionary<string, ConverterFileType> extensionToType = new Dictionary<string, ConverterFileType>();
+         Dictionary<string, ConverterFileType> extensionToType = new Dictionary<string, ConverterFileType>(StringComparer.OrdinalIgnoreCase);
          foreach (KeyValuePair<ConverterFileType, Tuple<string, string>> keyValuePair in Util._fileTypeDescriptions)
          {
             string[] extensions = keyValuePair.Value.Item2.Split(new char[] { ';' });
@@ -485,7 +485,7 @@ namespace Mirilix.Distillery
          }
 
          // The extension loses its dot and other symbols before lookup, for example "out.TIF"
-         // gives "TIF"; the lookup is case-sensitive, so this does not match "tif".
+         // gives "TIF"; the lookup ignores case, so this matches "tif".
          var targetExtension = StripNonAlphanumeric(Path.GetExtension(targetFilename));
          if (_extensionToFileType.ContainsKey(targetExtension))
          {
@@ -544,18 +544,24 @@ namespace Mirilix.Distillery
       private static DistilleryResult ExportAsPostscript(Aspose.Pdf.Document pdf, string filename)
       {
          var pdfViewer = new Aspose.Pdf.Facades.PdfViewer();
-         pdfViewer.BindPdf(pdf);
+         try
+         {
+            pdfViewer.BindPdf(pdf);
 
-         var printerSettings = new System.Drawing.Printing.PrinterSettings();
-         printerSettings.Copies = 1;
-         // PostScript is produced by printing to a file through the named printer with the print
-         // dialog turned off.
-         printerSettings.PrinterName = PushbuttonPub.GetPrinterName();
-         printerSettings.PrintFileName = filename;
-         printerSettings.PrintToFile = true;
-         pdfViewer.PrintPageDialog = false;
-         pdfViewer.PrintDocumentWithSettings(printerSettings);
-         pdfViewer.Close();
+            var printerSettings = new System.Drawing.Printing.PrinterSettings();
+            printerSettings.Copies = 1;
+            // PostScript is produced by printing to a file through the named printer with the print
+            // dialog turned off.
+            printerSettings.PrinterName = PushbuttonPub.GetPrinterName();
+            printerSettings.PrintFileName = filename;
+            printerSettings.PrintToFile = true;
+            pdfViewer.PrintPageDialog = false;
+            pdfViewer.PrintDocumentWithSettings(printerSettings);
+         }
+         finally
+         {
+            pdfViewer.Close();
+         }
 
          return DistilleryResult.Success;
       }
