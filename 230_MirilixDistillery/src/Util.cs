@@ -541,7 +541,10 @@ namespace Mirilix.Distillery
                 using (FileStream fileStream = new FileStream(fullImagePath, FileMode.Create))
                 {
                     tiffDevice.Process(pdf, pageNumber, pageNumber, (Stream) fileStream);
-                    var tiffImage = new Bitmap(Image.FromStream(fileStream));
+                    fileStream.Position = 0;
+                    Bitmap tiffImage;
+                    using (var sourceImage = Image.FromStream(fileStream))
+                        tiffImage = new Bitmap(sourceImage);
                     fileStream.Close();
                     if (File.Exists(fullImagePath))
                         File.Delete(fullImagePath);
@@ -551,7 +554,11 @@ namespace Mirilix.Distillery
                         convMatrix = clrRGB;
                     else if (colorDepth == ConverterColorDepth.cMonochrome)
                         convMatrix = clrGrey;
-                    ConvertTiffToOtherImageFormats(fullImagePath, tiffImage, imgFormat, convMatrix, colorDepth);
+                    try
+                    {
+                        ConvertTiffToOtherImageFormats(fullImagePath, tiffImage, imgFormat, convMatrix, colorDepth);
+                    }
+                    finally { tiffImage.Dispose(); }
                 }
                 ++pageNumber;
             }
@@ -705,7 +712,7 @@ namespace Mirilix.Distillery
             }
             else
             {
-                if (pForceOpenInRevu)
+                if (pForceOpenInRevu && !string.IsNullOrEmpty(revuPath))
                 {
                     Process.Start(revuPath, "\"" + fileName + "\"");
                 }
