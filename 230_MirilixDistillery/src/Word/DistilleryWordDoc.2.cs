@@ -76,8 +76,12 @@ namespace Mirilix.Distillery.Word
             catch (Aspose.Words.IncorrectPasswordException)
             {
                 // After a cancel or three wrong passwords this returns with no document loaded.
-                // Every step after it still uses that document.
+                // The constructor stops there, since every step after it uses that document.
                 PromtForPassword(pathWordFile, pathWordFile);
+                if (_doc == null)
+                {
+                    throw new OperationCanceledException();
+                }
             }
 
             // Has to run before FixFieldCodes in WriteAsPdf, which strips the FILENAME field
@@ -162,14 +166,17 @@ namespace Mirilix.Distillery.Word
                     MessageBox.Show(passwordForm, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
                     if (i == PASSWORD_RETRY_COUNT - 1)
                     {
+                        passwordForm.Dispose();
                         return;
                     }
                 }
                 else
                 {
+                    passwordForm.Dispose();
                     return; /* Password prompt is cancelled. */
                 }
             }
+            passwordForm.Dispose();
         }
 
         /// <summary>
@@ -416,7 +423,7 @@ namespace Mirilix.Distillery.Word
             bool continueFormatHiddenParagraphs = false;
 
             // Work with all paragraphs in the document.
-            foreach (Aspose.Words.Paragraph paragraph in doc.GetChildNodes(Aspose.Words.NodeType.Paragraph, true))
+            foreach (Aspose.Words.Paragraph paragraph in doc.GetChildNodes(Aspose.Words.NodeType.Paragraph, true).ToArray())
             {
                 // Check if this paragraph is hidden.
                 if (paragraph.ParagraphBreakFont.Hidden)
@@ -427,7 +434,7 @@ namespace Mirilix.Distillery.Word
                     if (!paragraph.IsListItem)
                     {
                         // Remove hidden text in this paragraph.
-                        foreach (Aspose.Words.Run run in paragraph.Runs)
+                        foreach (Aspose.Words.Run run in paragraph.Runs.ToArray())
                         {
                             if (run.Font.Hidden)
                             {
