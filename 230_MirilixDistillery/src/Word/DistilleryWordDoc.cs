@@ -34,6 +34,7 @@ namespace Mirilix.Distillery.Word
         private DocSectionTable _sectTable;
         private Pages _pages;
         private bool _showMarkup = true;
+        private string _bookmarkName;
         private const int PASSWORD_RETRY_COUNT = 3;
 
         protected override bool BlackAndWhite
@@ -69,6 +70,7 @@ namespace Mirilix.Distillery.Word
             if (!AdjustedAsposePagesToFitWordDoc())
             {
                 _doc = new Document(_doc.OriginalFileName, _options);
+                SetTextBoxesWrapType();
             }
 
             _doc?
@@ -90,7 +92,6 @@ namespace Mirilix.Distillery.Word
 
             if (!String.IsNullOrEmpty(filenameBookmark))
             {
-                PdfSaveOptions opts = GetAsposeOptions();
                 DocumentBuilder builder = new DocumentBuilder(_doc);
                 String name = System.IO.Path.GetFileNameWithoutExtension(filenameBookmark);
 
@@ -98,7 +99,7 @@ namespace Mirilix.Distillery.Word
                 builder.StartBookmark(name);
                 builder.EndBookmark(name);
 
-                opts.OutlineOptions.BookmarksOutlineLevels.Add(name, 0);
+                _bookmarkName = name;
             }
 
             UpdateFields(fileName);
@@ -289,6 +290,8 @@ namespace Mirilix.Distillery.Word
 
             opts.PreserveFormFields = _settings.TransferFormFields;
             opts.UseHighQualityRendering = true;
+            if (!String.IsNullOrEmpty(_bookmarkName))
+                opts.OutlineOptions.BookmarksOutlineLevels.Add(_bookmarkName, 1);
             return opts;
         }
 
@@ -475,7 +478,7 @@ namespace Mirilix.Distillery.Word
 					isListWithLabel = true;
 					if (!paragraph.IsListItem)
 					{
-						foreach (Run run in paragraph.Runs)
+						foreach (Run run in paragraph.Runs.OfType<Run>().ToList())
 						{
 							if (run.Font.Hidden)
 								run.Remove();
