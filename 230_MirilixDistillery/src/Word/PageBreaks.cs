@@ -88,6 +88,11 @@ namespace Mirilix.Distillery.Word
                         }
                         else
                         {
+                            if (paragraphs[0].ParentNode != null)
+                            {
+                                paragraphs[0].ParentNode.InsertAfter(paragraphs[1], paragraphs[0]);
+                                paragraphs[0].Remove();
+                            }
                             paragraphs[0] = paragraphs[1];
                         }
                     }
@@ -253,8 +258,9 @@ namespace Mirilix.Distillery.Word
                             }
                         }
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        PushbuttonPub.log.Debug("PageBreaks.SetPageBreaksFromWordDoc()", "Error: " + e.Message);
                         // not very likely that two bookmarks are in the same run, but somehow this bookmark was not able
                         // to add or edit its pageBreaks. Ensure that no extra PageBreaks are left over with the backup.
                         if (currentBookMarkCount < _paragraphBackups.Count)
@@ -262,7 +268,11 @@ namespace Mirilix.Distillery.Word
                             var backup = _paragraphBackups[currentBookMarkCount];
                             if (backup[1] != null)
                             {
-                                backup[0] = backup[1];
+                                backup[0].RemoveAllChildren();
+                                foreach (Node child in backup[1].GetChildNodes(NodeType.Any, false))
+                                {
+                                    backup[0].AppendChild(child.Clone(true));
+                                }
                             }
                         }
                     }

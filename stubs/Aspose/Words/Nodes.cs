@@ -136,6 +136,22 @@ namespace Aspose.Words
             return node;
         }
 
+        /// <summary>Puts the node after refChild (at the start when refChild is null).</summary>
+        public Node InsertAfter(Node node, Node refChild)
+        {
+            node.ParentNode?.Children.Remove(node);
+            node.ParentNode = this;
+            Children.Insert(refChild == null ? 0 : Children.IndexOf(refChild) + 1, node);
+            return node;
+        }
+
+        public void RemoveAllChildren()
+        {
+            foreach (Node child in Children)
+                child.ParentNode = null;
+            Children.Clear();
+        }
+
         /// <summary>The descendants (deep) or children of a node type, in document order.</summary>
         public NodeCollection GetChildNodes(NodeType nodeType, bool isDeep)
         {
