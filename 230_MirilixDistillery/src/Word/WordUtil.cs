@@ -37,7 +37,7 @@ namespace Mirilix.Distillery.Word
                 int count = 1;
                 while (enumerator.Current != footerEntity)
                 {
-                    if (enumerator.MovePreviousLogical())
+                    if (enumerator.MovePreviousLogical() && enumerator.Current != footerEntity)
                     {
                         ++count;
                     }
