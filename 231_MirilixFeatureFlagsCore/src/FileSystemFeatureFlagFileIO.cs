@@ -99,7 +99,8 @@ namespace Mirilix.FeatureFlags.Core
 
                 // FileMode.Create truncates any existing file. Other readers may open it while it
                 // is being written.
-                var xmlWriter = new XmlTextWriter(new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8);
+                using (var xmlWriter = new XmlTextWriter(new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8))
+                {
 
                 xmlWriter.Formatting = Formatting.Indented;
                 xmlWriter.Indentation = 2;
@@ -126,14 +127,14 @@ namespace Mirilix.FeatureFlags.Core
                 {
                     if (!featureFlags.ContainsKey(updatedFlag.Key))
                     {
-                        // New flags are written without Protected.
-                        WriteFeatureElement(xmlWriter, updatedFlag.Key, updatedFlag.Value.Enabled);
+                        // New flags are written with their Protected value.
+                        WriteFeatureElement(xmlWriter, updatedFlag.Key, updatedFlag.Value.Enabled, updatedFlag.Value.Protected);
                     }
                 }
 
                 xmlWriter.WriteEndElement();
                 xmlWriter.WriteEndDocument();
-                xmlWriter.Close();
+                }
 
                 return true;
             }
