@@ -62,7 +62,7 @@ namespace Mirilix.Windows.Chromium
       {
          if ( !_progressShown )
          {
-            if ( downloadItem.PercentComplete > 0 && downloadItem.PercentComplete < 100 && !new System.Uri( downloadItem.Url ).IsFile )
+            if ( downloadItem.PercentComplete > 0 && downloadItem.PercentComplete < 100 && !downloadItem.IsCancelled && !new System.Uri( downloadItem.Url ).IsFile )
             {
                _progressVm = _progressDel();
                _progressShown = true;
@@ -77,6 +77,7 @@ namespace Mirilix.Windows.Chromium
                if ( _progressShown )
                {
                   _progressVm.CloseProgress();
+                  _progressShown = false;
                }
 
                return;

@@ -19,6 +19,7 @@ namespace CefSharp
 		public long ReceivedBytes { get; set; }
 		public long TotalBytes { get; set; }
 		public bool IsComplete { get; set; }
+		public bool IsCancelled { get; set; }
 	}
 
 	/// <summary>
