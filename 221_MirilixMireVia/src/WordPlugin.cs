@@ -609,7 +609,7 @@ namespace Mirilix.MireVia
                     // Protection is restored only when the document is now unprotected and was
                     // protected on entry. Version 10 needs the older Protect2002 call; every other
                     // version uses Protect with the same password.
-                    if ((int)oDoc.WordDoc.ProtectionType == -1 && (int)protection_type != -1)
+                    if (oDoc != null && (int)oDoc.WordDoc.ProtectionType == -1 && (int)protection_type != -1)
                     {
                         object dummy_var = null;
                         object wordHWND = null;
@@ -629,7 +629,7 @@ namespace Mirilix.MireVia
                     // document is reopened and activated, and the other document's file is deleted
                     // from disk. RecentFiles is a one-based COM collection, so index 1 is the
                     // newest entry.
-                    if (!activeDocName.Equals(m_oWordApp?.ActiveDocument?.FullName))
+                    if (activeDocName != null && !activeDocName.Equals(m_oWordApp?.ActiveDocument?.FullName))
                     {
                         string currentDocName = m_oWordApp.ActiveDocument.FullName;
                         m_oWordApp.ActiveDocument.Close();
@@ -1526,9 +1526,9 @@ namespace Mirilix.MireVia
 
         public override void ClearPageHandler()
         {
-            // This needs an active Word document; with none, the reset call throws.
+            // With no active Word document there is nothing to reset.
             WordNativeDoc doc = (WordNativeDoc)GetActiveDoc();
-            doc.ResetPageHandler();
+            doc?.ResetPageHandler();
         }
 
         public WdMeasurementUnits MeasurementUnits
