@@ -370,7 +370,7 @@ namespace Mirilix.BelnoTia
 			var isOlder = true;
 			double intVersion = 0;
 
-			if (double.TryParse(m_oPPTPlugin.PPTApplication.Version, out intVersion))
+			if (double.TryParse(m_oPPTPlugin.PPTApplication.Version, System.Globalization.NumberStyles.Float, PushbuttonPub.NFI, out intVersion))
 			{
 				isOlder = intVersion <= 14;
 			}

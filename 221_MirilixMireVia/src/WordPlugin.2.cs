@@ -232,7 +232,7 @@ namespace Mirilix.MireVia
                 WordVersion = (string) wordActiveWordDocument.WordDoc.Application.GetType().InvokeMember("Version",
                     BindingFlags.GetProperty, null, wordActiveWordDocument.WordDoc.Application, null);
 
-            if (double.TryParse(WordVersion, out version))
+            if (double.TryParse(WordVersion, System.Globalization.NumberStyles.Float, PushbuttonPub.NFI, out version))
                   {
               if (version > 11.5) /*greater than word 2003*/
               {

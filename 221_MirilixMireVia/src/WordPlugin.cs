@@ -250,7 +250,7 @@ namespace Mirilix.MireVia
                                                 BindingFlags.GetProperty, null,
                                                 oDoc.WordDoc.Application, null);
                         }
-                        if (double.TryParse(WordVersion, out version))
+                        if (double.TryParse(WordVersion, System.Globalization.NumberStyles.Float, PushbuttonPub.NFI, out version))
                         {
                             // Despite its name, unprotect being true means the removal below is
                             // skipped: documents from Word versions above 11.5 are converted while
