@@ -1385,12 +1385,12 @@ namespace Mirilix.MireVia
     public override void AddDistilleryDoc(string filenameWord, string pages, List<Batch.BatchStampModel> stamps, string settings,
       JobOpts jobOptions, bool isFilenameBookmarks = false)
     {
-      // While Word has filenameWord as its active document, that document is converted; the
-      // filename bookmark flag is not passed on in that case.
+      // While Word has filenameWord as its active document, that document is converted with the
+      // same filename bookmark flag.
       WordNativeDoc doc = GetActiveDoc() as WordNativeDoc;
       if (doc != null && string.Equals(doc.FullName, filenameWord, StringComparison.OrdinalIgnoreCase))
       {
-        AddDistilleryDoc(doc, pages, stamps, settings, jobOptions);
+        AddDistilleryDoc(doc, pages, stamps, settings, jobOptions, isFilenameBookmarks);
         return;
       }
 
