@@ -415,6 +415,7 @@ namespace NavisworksRibbon
         // With default StartInfo this opens the PDF through its shell association.
         oProcess.StartInfo.FileName = oSaveFileDlg.FileName;
         oProcess.Start();
+        oProcess.Dispose();
       }
 
 

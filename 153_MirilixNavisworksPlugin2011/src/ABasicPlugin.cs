@@ -218,6 +218,7 @@ namespace Mirilix.NavisworksPlugin2011
                             // registered for the file type.
                             p.StartInfo.FileName = fileName;
                             p.Start();
+                            p.Dispose();
                         }
                     }
                     break;

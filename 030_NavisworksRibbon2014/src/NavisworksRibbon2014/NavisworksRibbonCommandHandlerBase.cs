@@ -597,6 +597,7 @@ namespace NavisworksRibbon2014
                     Process proc = new Process();
                     proc.StartInfo.FileName = saveFileDialog1.FileName;
                     proc.Start();
+                    proc.Dispose();
                 }
             }
             Logger.Log("Done CreatePDF");
