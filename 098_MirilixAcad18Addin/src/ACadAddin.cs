@@ -698,9 +698,8 @@ namespace Mirilix.Acad18Addin
         /// <param name="pValue"></param>
         private void SetRegString(Microsoft.Win32.RegistryKey pRootKey, string pSubKey, string pKeyName, string pValue)
         {
-            // The key is opened read-only here, so SetValue throws UnauthorizedAccessException
-            // whenever the key exists.
-            Microsoft.Win32.RegistryKey Key = pRootKey.OpenSubKey(pSubKey);
+            // The key is opened writable, so SetValue can store the value.
+            Microsoft.Win32.RegistryKey Key = pRootKey.OpenSubKey(pSubKey, true);
             if (null != Key)
             {
                 Key.SetValue(pKeyName, pValue);

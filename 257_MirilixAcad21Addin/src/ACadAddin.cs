@@ -742,8 +742,8 @@ namespace Mirilix.Acad21Addin
 
 		private void SetRegString(Microsoft.Win32.RegistryKey pRootKey, String pSubKey, String pKeyName, String pValue)
 		{
-			// The key is opened read-only here, so SetValue throws; callers must catch this.
-			Microsoft.Win32.RegistryKey regKey = pRootKey.OpenSubKey(pSubKey);
+			// The key is opened writable, so SetValue can store the value.
+			Microsoft.Win32.RegistryKey regKey = pRootKey.OpenSubKey(pSubKey, true);
 			if(regKey != null)
 			{
 				regKey.SetValue(pKeyName, pValue);

@@ -872,7 +872,7 @@ namespace Mirilix.AcadAddin
 
         private void SetRegString(Microsoft.Win32.RegistryKey pRootKey, string pSubKey, string pKeyName, string pValue)
         {
-            Microsoft.Win32.RegistryKey oRegKey = pRootKey.OpenSubKey(pSubKey);
+            Microsoft.Win32.RegistryKey oRegKey = pRootKey.OpenSubKey(pSubKey, true);
             if (oRegKey != null)
             {
                 oRegKey.SetValue(pKeyName, pValue);
