@@ -551,6 +551,7 @@ namespace Mirilix.Tab
 				{
 				}
 			}
+			advancedSettings.Dispose();
 		}
 
 		private void panelGraphic_Click(object sender, EventArgs e)

@@ -223,6 +223,7 @@ namespace Mirilix.Tab
                 }
                 catch (Exception) { }
             }
+            form.Dispose();
         }
 
         private void panelGraphic_Click(object sender, EventArgs e)

@@ -689,6 +689,7 @@ namespace Mirilix.Tab
 				{
 				}
 			}
+			advancedSettingsForm.Dispose();
 		}
 
 		private string GetGlobalSetting(string pKey, string pDefault)

@@ -780,6 +780,7 @@ namespace Mirilix.Tab
                 }
                 catch (Exception) { }
             }
+            advancedSettingsForm.Dispose();
         }
 
         /// <summary>

@@ -573,6 +573,7 @@ namespace Mirilix.Tab
                     PushbuttonPub.log.Err("", "", ex);
                 }
             }
+            advSettingDialog.Dispose();
         }
 
         private void buttonFolderOptions_Click(object sender, System.EventArgs e)

@@ -920,6 +920,7 @@ namespace Mirilix.Tab
                 {
                 }
             }
+            oAdvancedSettings.Dispose();
         }
 
         /// <summary>
