@@ -63,6 +63,10 @@ namespace Mirilix.Distillery.Word
             catch (IncorrectPasswordException)
             {
                 PromtForPassword(pathWordFile, pathWordFile);
+                if (_doc == null)
+                {
+                    throw new OperationCanceledException();
+                }
             }
             // False means the page-count adjustment did not reach the requested page count. The
             // file is then reloaded, which drops the breaks and scaling it added. _options still
@@ -468,7 +472,7 @@ namespace Mirilix.Distillery.Word
 
 			string outLineLevelForRunWithHiddenText = null;
 			bool isListWithLabel = false;
-			foreach (Paragraph paragraph in doc.GetChildNodes(NodeType.Paragraph, true).OfType<Paragraph>())
+			foreach (Paragraph paragraph in doc.GetChildNodes(NodeType.Paragraph, true).OfType<Paragraph>().ToList())
 			{
 				// A hidden paragraph mark records its outline level and starts watching the
 				// following list items. Hidden runs are removed only outside lists.
