@@ -73,9 +73,12 @@ namespace Mirilix.Distillery.Excel
 
 			if (isPasswordProtected)
 			{
-				// If every prompt is cancelled or fails, _doc stays null and later calls on it
-				// will throw.
+				// If every prompt is cancelled or fails, _doc stays null and the constructor stops.
 				PromtForPassword(pathExcelFile, fileName);
+				if (_doc == null)
+				{
+					throw new CellsException(ExceptionType.IncorrectPassword, "The workbook could not be opened.");
+				}
 			}
 			_sheetSelection = sheetSelection;
 			_fileName = fileName;
