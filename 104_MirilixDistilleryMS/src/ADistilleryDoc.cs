@@ -232,6 +232,7 @@ namespace Mirilix.DistilleryMS
                 try
                 {
                     authenticate(dlg.Value);                    
+                    dlg.Dispose();
                     return;
                 }
                 catch
@@ -245,6 +246,7 @@ namespace Mirilix.DistilleryMS
                 }
             }
 
+            dlg.Dispose();
             // User cancelled or they failed to authenticate, but we don't want to return a broken doc
             Close();
             // Both a user cancel and running out of tries end here. The document is closed first,

@@ -598,35 +598,42 @@ namespace Mirilix.DistilleryMS
             };
 
             //Configure a maximum number of retries before a cancellation is returned
-            for (int i = 0; i < PASSWORD_RETRY_COUNT; i++)
+            try
             {
-                if (dlg.ShowDialog() == DialogResult.OK)
+                for (int i = 0; i < PASSWORD_RETRY_COUNT; i++)
                 {
-                    if (!pDocument.Authenticate(dlg.Value) || !pDocument.DocSecurityFlags.CanEdit || !pDocument.DocSecurityFlags.CanAssembleDocument)
+                    if (dlg.ShowDialog() == DialogResult.OK)
                     {
-                        MessageBox.Show(dlg, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
-                        // On the last attempt (i == 2 for three attempts) the load is cancelled
-                        // instead of looping again.
-                        if (i == (PASSWORD_RETRY_COUNT-1))
+                        if (!pDocument.Authenticate(dlg.Value) || !pDocument.DocSecurityFlags.CanEdit || !pDocument.DocSecurityFlags.CanAssembleDocument)
                         {
-                            // Max password attempt count exceeded, cancel the load.
-                            e.CancelLoad = true;
-                            return;
+                            MessageBox.Show(dlg, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
+                            // On the last attempt (i == 2 for three attempts) the load is cancelled
+                            // instead of looping again.
+                            if (i == (PASSWORD_RETRY_COUNT-1))
+                            {
+                                // Max password attempt count exceeded, cancel the load.
+                                e.CancelLoad = true;
+                                return;
+                            }
+                            continue;
                         }
-                        continue;
+
+                        // The accepted password is kept in _userEnteredPassword.
+                        _userEnteredPassword = dlg.Value;
+                        e.CancelLoad = false;
+                        return;
                     }
-
-                    // The accepted password is kept in _userEnteredPassword.
-                    _userEnteredPassword = dlg.Value;
-                    e.CancelLoad = false;
-                    return;
+                    // Reached only when the input box is not confirmed with OK; no further attempts
+                    // are offered.
+                    break;
                 }
-                // Reached only when the input box is not confirmed with OK; no further attempts
-                // are offered.
-                break;
-            }
 
-            e.CancelLoad = true;
+                e.CancelLoad = true;
+            }
+            finally
+            {
+                dlg.Dispose();
+            }
         }
         #endregion
 

@@ -94,27 +94,34 @@ namespace Mirilix.Distillery.Excel
 
 			// The user gets PASSWORD_RETRY_COUNT tries; cancelling the dialog ends prompting at
 			// once.
-			for (int i = 0; i < PASSWORD_RETRY_COUNT; ++i)
+			try
 			{
-
-				if (dialog.ShowDialog() == DialogResult.OK)
+				for (int i = 0; i < PASSWORD_RETRY_COUNT; ++i)
 				{
-					if (Authenticate(pathExcelFile, dialog.Value))
+
+					if (dialog.ShowDialog() == DialogResult.OK)
 					{
-						break;
+						if (Authenticate(pathExcelFile, dialog.Value))
+						{
+							break;
+						}
+						else
+						{
+							// Tell the user that the password is incorrect and to verify the keyboard.
+							MessageBox.Show(dialog, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
+							// on 3rd attempt, abandon.
+							if (i == 2) return;
+						}
 					}
 					else
 					{
-						// Tell the user that the password is incorrect and to verify the keyboard.
-						MessageBox.Show(dialog, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
-						// on 3rd attempt, abandon.
-						if (i == 2) return;
+						return;
 					}
 				}
-				else
-				{
-					return;
-				}
+			}
+			finally
+			{
+				dialog.Dispose();
 			}
 		}
 

@@ -130,27 +130,34 @@ namespace Mirilix.Distillery.Excel
 
             // Allows up to PASSWORD_RETRY_COUNT tries. Cancel ends the prompt at once, and a wrong
             // password shows a message and reopens the same dialog.
-            for (int attempts = 0; attempts < PASSWORD_RETRY_COUNT; attempts++)
+            try
             {
-                if (pwDialog.ShowDialog() == DialogResult.OK)
+                for (int attempts = 0; attempts < PASSWORD_RETRY_COUNT; attempts++)
                 {
-                    if (Authenticate(pathExcelFile, pwDialog.Value))
+                    if (pwDialog.ShowDialog() == DialogResult.OK)
                     {
-                        break;
+                        if (Authenticate(pathExcelFile, pwDialog.Value))
+                        {
+                            break;
+                        }
+                        else
+                        {
+                            MessageBox.Show(pwDialog, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
+                            if (attempts == PASSWORD_RETRY_COUNT - 1)
+                            {
+                                return;
+                            }
+                        }
                     }
                     else
                     {
-                        MessageBox.Show(pwDialog, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
-                        if (attempts == PASSWORD_RETRY_COUNT - 1)
-                        {
-                            return;
-                        }
+                        return;
                     }
                 }
-                else
-                {
-                    return;
-                }
+            }
+            finally
+            {
+                pwDialog.Dispose();
             }
         }
 

@@ -226,26 +226,33 @@ namespace Mirilix.Distillery.Word
 
             // At most three tries. Cancel stops at once; a wrong password shows a message and asks
             // again until the last try.
-            for (int i = 0; i < PASSWORD_RETRY_COUNT; i++)
+            try
             {
-                if (dialog.ShowDialog() == DialogResult.OK)
+                for (int i = 0; i < PASSWORD_RETRY_COUNT; i++)
                 {
-                    if (Authenticate(pathWordFile, dialog.Value))
+                    if (dialog.ShowDialog() == DialogResult.OK)
                     {
-                        return;
+                        if (Authenticate(pathWordFile, dialog.Value))
+                        {
+                            return;
+                        }
+
+                        MessageBox.Show(dialog, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
+
+                        if (i == PASSWORD_RETRY_COUNT - 1)
+                        {
+                            return;
+                        }
                     }
-
-                    MessageBox.Show(dialog, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
-
-                    if (i == PASSWORD_RETRY_COUNT - 1)
+                    else
                     {
                         return;
                     }
                 }
-                else
-                {
-                    return;
-                }
+            }
+            finally
+            {
+                dialog.Dispose();
             }
         }
 
