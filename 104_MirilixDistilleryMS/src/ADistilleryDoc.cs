@@ -56,6 +56,7 @@ namespace Mirilix.DistilleryMS
         private string _pathTempFile;
         protected ConversionSettings _settings;
         private bool _wasWrittenToTemp;
+        private bool _countsLogReference = false;
         private List<FileAttachmentItem> _fileAttachments;
         private List<StampItem> _stamps;
         private List<DigSigItem> _signatures;
@@ -124,7 +125,8 @@ namespace Mirilix.DistilleryMS
                 _log.Close();
                 UtilitiesFactory.Worker.OpenLog(_log, "Brewery2.log",
                     UtilitiesFactory.Worker.GetBrand().BrewProducer + " dll:" + Version, false);
-                _log_reference_count++;
+                System.Threading.Interlocked.Increment(ref _log_reference_count);
+                _countsLogReference = true;
             }
             catch (Exception)
             {
@@ -135,8 +137,7 @@ namespace Mirilix.DistilleryMS
         {
             try
             {
-                _log_reference_count--;
-                if (_log_reference_count == 0)
+                if (_countsLogReference && System.Threading.Interlocked.Decrement(ref _log_reference_count) == 0)
                 {
                     _log.Close();
                 }
@@ -319,6 +320,10 @@ namespace Mirilix.DistilleryMS
             if (!WasWrittenToTemp)
             {
                 WriteTemporaryFile();
+                if (!WasWrittenToTemp)
+                {
+                    throw new Exception("The document could not be written to the temporary PDF file");
+                }
             }
 
             var outputPdf = new PdfHelper(_pathTempFile);
