@@ -25,6 +25,7 @@ namespace Mirilix.Distillery.Word
         Aspose.Words.Document _doc = null;
         DocSectionTable _sectTable = null;
         Pages _pages = null;
+        string _bookmarkName = null;
 
         const int PASSWORD_RETRY_COUNT = 3;
 
@@ -62,7 +63,6 @@ namespace Mirilix.Distillery.Word
 
                 if (!string.IsNullOrEmpty(filenameBookmark))
                 {
-                    var saveOptions = GetAsposeOptions();
                     var builder = new Aspose.Words.DocumentBuilder(_doc);
                     var bm = Path.GetFileNameWithoutExtension(filenameBookmark);
 
@@ -70,7 +70,7 @@ namespace Mirilix.Distillery.Word
                     builder.StartBookmark(bm);
                     builder.EndBookmark(bm);
 
-                    saveOptions.OutlineOptions.BookmarksOutlineLevels.Add(bm, 0);
+                    _bookmarkName = bm;
                 }
             }
             catch (Aspose.Words.IncorrectPasswordException)
@@ -224,6 +224,8 @@ namespace Mirilix.Distillery.Word
                 _settings.TransferProperties ? PdfCustomPropertiesExport.Standard : PdfCustomPropertiesExport.None;
             opts.PreserveFormFields = _settings.TransferFormFields;
             opts.UseHighQualityRendering = true;
+            if (!string.IsNullOrEmpty(_bookmarkName))
+                opts.OutlineOptions.BookmarksOutlineLevels.Add(_bookmarkName, 1);
             return opts;
         }
 
