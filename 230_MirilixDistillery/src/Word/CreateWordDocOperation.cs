@@ -120,8 +120,21 @@ namespace Mirilix.Distillery.Word
 				transferFileProperties, transferHyperlinks, transferFormFields,
 				transferBookmarks, transferWordBookmarks, transferWordHeadings, false, bookmarkHeadingLevel);
 
-			var distilleryDoc = new DistilleryWordDoc(outputFilename, docFilename, conversionSettings, _ranges, !(printMarkup == HIDE_MARKUP),
-				_filenameBookmark, _nativeDoc?.FullName);
+			DistilleryWordDoc distilleryDoc;
+			try
+			{
+				distilleryDoc = new DistilleryWordDoc(outputFilename, docFilename, conversionSettings, _ranges, !(printMarkup == HIDE_MARKUP),
+					_filenameBookmark, _nativeDoc?.FullName);
+			}
+			finally
+			{
+				if (useNative)
+				{
+					// The temp copy is deleted once DistilleryWordDoc has been built from it, also
+					// when that fails, and only when this operation created it.
+					Util.Delete(docFilename);
+				}
+			}
 			if (_pubDoc.DistilleryDocs == null)
 			{
 				// The first converted document creates the collection; later ones are appended.
@@ -130,13 +143,6 @@ namespace Mirilix.Distillery.Word
 			else
 			{
 				_pubDoc.DistilleryDocs.AddDoc(distilleryDoc);
-			}
-
-			if (useNative)
-			{
-				// The temp copy is deleted only after DistilleryWordDoc has been built from it,
-				// and only when this operation created it.
-				Util.Delete(docFilename);
 			}
 
 			if (callback != null)
