@@ -621,7 +621,7 @@ namespace Mirilix.Distillery
 					// When the path is not found as a file, the document is reached through the
 					// file source factory and saved back to that stream. A null stream skips
 					// conversion.
-					Stream stream2 = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(fullFileName)?.OpenFile(BBFileMode.Open);
+					using (Stream stream2 = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(fullFileName)?.OpenFile(BBFileMode.Open))
 					if (stream2 != null)
 					{
 						Aspose.Pdf.Document document2 = new Aspose.Pdf.Document(stream2);
