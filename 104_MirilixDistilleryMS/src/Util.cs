@@ -255,9 +255,10 @@ namespace Mirilix.DistilleryMS
 			try {
 				// The file is started by name, so it opens in the program associated with it. Any
 				// failure becomes ErrorViewingPdf.
-				System.Diagnostics.Process p = new System.Diagnostics.Process();
-				p.StartInfo.FileName = filename;
-				p.Start();
+				using (System.Diagnostics.Process p = new System.Diagnostics.Process()) {
+					p.StartInfo.FileName = filename;
+					p.Start();
+				}
 			}
 			catch (Exception ) {
 				return LogDistilleryError(log, DistilleryResult.ErrorViewingPdf);

@@ -397,16 +397,22 @@ namespace Mirilix.Distillery
         private static DistilleryResult ExportAsPostscript(Document pdf, string filename)
         {
             var viewer = new PdfViewer();
-            viewer.BindPdf(pdf);
-            var printerSettings = new PrinterSettings();
-            printerSettings.Copies = 1;
-            printerSettings.PrinterName = SelviDex.PushbuttonPub.GetPrinterName();
-            printerSettings.PrintFileName = filename;
-            printerSettings.PrintToFile = true;
+            try
+            {
+                viewer.BindPdf(pdf);
+                var printerSettings = new PrinterSettings();
+                printerSettings.Copies = 1;
+                printerSettings.PrinterName = SelviDex.PushbuttonPub.GetPrinterName();
+                printerSettings.PrintFileName = filename;
+                printerSettings.PrintToFile = true;
 
-            viewer.PrintPageDialog = false;
-            viewer.PrintDocumentWithSettings(printerSettings);
-            viewer.Close();
+                viewer.PrintPageDialog = false;
+                viewer.PrintDocumentWithSettings(printerSettings);
+            }
+            finally
+            {
+                viewer.Close();
+            }
             return DistilleryResult.Success;
         }
 
@@ -694,7 +700,7 @@ namespace Mirilix.Distillery
 
             if (!string.IsNullOrEmpty(viewerPath) && File.Exists(viewerPath))
             {
-                Process process = new Process
+                using (Process process = new Process
                 {
                     StartInfo =
                     {
@@ -703,25 +709,27 @@ namespace Mirilix.Distillery
                         UseShellExecute = false,
                         RedirectStandardOutput = true
                     }
-                };
-                process.Start();
-                // Standard output is read to the end before WaitForExit, so a full output buffer
-                // cannot block the launcher.
-                applicationOutput = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
+                })
+                {
+                    process.Start();
+                    // Standard output is read to the end before WaitForExit, so a full output buffer
+                    // cannot block the launcher.
+                    applicationOutput = process.StandardOutput.ReadToEnd();
+                    process.WaitForExit();
+                }
             }
             else
             {
                 if (pForceOpenInRevu && !string.IsNullOrEmpty(revuPath))
                 {
-                    Process.Start(revuPath, "\"" + fileName + "\"");
+                    Process.Start(revuPath, "\"" + fileName + "\"")?.Dispose();
                 }
                 else
                 {
                     // UseShellExecute defaults to true on .NET Framework, so the file opens in the
                     // app associated with its extension.
-                    Process process = new Process {StartInfo = {FileName = fileName}};
-                    process.Start();
+                    using (Process process = new Process {StartInfo = {FileName = fileName}})
+                        process.Start();
                 }
             }
             return applicationOutput;
