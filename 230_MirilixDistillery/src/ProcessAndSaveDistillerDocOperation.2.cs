@@ -162,17 +162,18 @@ namespace Mirilix.Distillery
         private DistilleryResult ExportToNonPdf(IProgressCallback callback)
         {
             Util.ProgressBarInc(callback, 1);
-            var doc = this._doc.GenerateAsposePdf();
+            using (var doc = this._doc.GenerateAsposePdf())
+            {
+                // Image formats write one file per page, so the page count decides how many files must
+                // exist and which one is opened.
+                if (Util.IsImageFormat(this._outputFormat))
+                    this._numOutputFiles = doc.Pages.Count;
 
-            // Image formats write one file per page, so the page count decides how many files must
-            // exist and which one is opened.
-            if (Util.IsImageFormat(this._outputFormat))
-                this._numOutputFiles = doc.Pages.Count;
-
-            Util.ProgressBarInc(callback, 1);
-            var result = Util.ExportPdf(doc, _outputFormat, this._targetFilename, this._settings.ImageResolution);
-            Util.ProgressBarInc(callback, 1);
-            return result;
+                Util.ProgressBarInc(callback, 1);
+                var result = Util.ExportPdf(doc, _outputFormat, this._targetFilename, this._settings.ImageResolution);
+                Util.ProgressBarInc(callback, 1);
+                return result;
+            }
         }
 
         public override string LogParams
