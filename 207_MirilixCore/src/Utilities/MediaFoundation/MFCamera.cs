@@ -421,7 +421,11 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                     {
                         // Audio-only shows a static image instead of frames; Invalidate repaints
                         // the control with it.
-                        m_oBufferImage = Properties.Resources.audio_preview_image;
+                        lock (m_oSyncRoot)
+                        {
+                            this.ReleaseBufferImage();
+                            m_oBufferImage = Properties.Resources.audio_preview_image;
+                        }
                         m_oPreviewControl.Invalidate();
                     }
 
@@ -466,6 +470,11 @@ namespace Mirilix.Core.Utilities.MediaFoundation
         {
             // Stops the preview before closing the event that ImageCallback signals.
             this.StopPreview();
+
+            lock (m_oSyncRoot)
+            {
+                this.ReleaseBufferImage();
+            }
 
             if (m_ePictureReadyEvent != null)
             {
@@ -590,7 +599,10 @@ namespace Mirilix.Core.Utilities.MediaFoundation
 
             m_bAudioOnly = pAudioOnly;
 
-            m_ePictureReadyEvent = new ManualResetEvent(false);
+            if (m_ePictureReadyEvent == null)
+            {
+                m_ePictureReadyEvent = new ManualResetEvent(false);
+            }
 
             m_oMicPreview = new MicLevelPreview();
             m_oMicPreview.NewPeakToPeakValue += m_oMicPreview_NewPeakToPeakValue;
