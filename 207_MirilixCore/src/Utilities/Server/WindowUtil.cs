@@ -87,7 +87,8 @@ namespace Mirilix.Core.Utilities.Server
                 User32.GetWindowText(Hwnd, strbTitle, 256);
                 if (strbTitle.Length > 0)
                 {
-                    iScore = GetScore(strbTitle.ToString(), m_sDocName);
+                    Int32 iMatch = GetScore(strbTitle.ToString(), m_sDocName);
+                    iScore = iMatch;
                     if (User32.IsWindowVisible(Hwnd) && User32.IsWindowEnabled(Hwnd))
                     {
                         iScore += MINIMUM_SCORE;
@@ -100,9 +101,9 @@ namespace Mirilix.Core.Utilities.Server
                     }
 
                     // Because of <=, a later window with an equal score replaces the earlier one.
-                    // The bar starts at 0, so any titled window can become the best match even if
-                    // it scores nothing.
-                    if (m_iAppLinkScore <= iScore)
+                    // Only a window whose title matches at least one word of the document can
+                    // become the best match.
+                    if ((iMatch > 0) && (m_iAppLinkScore <= iScore))
                     {
                         m_iAppLinkScore = iScore;
                         m_iAppLinkHwnd = Hwnd;
