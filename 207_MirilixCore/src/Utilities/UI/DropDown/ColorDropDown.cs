@@ -20,6 +20,8 @@ namespace Mirilix.Core.Utilities.UI.DropDown
 		//color pickers attached to buttons
 		private static Dictionary<Button, ColorDropDownOptions> BUTTON_REGISTRY = new Dictionary<Button, ColorDropDownOptions>();
 		private static Bitmap TRANSPARENT_BITMAP = null;
+		//the last pop-up built by the static helpers
+		private static ColorDropDown HELPER_DROP_DOWN = null;
 		private ColorDropDownControl m_oControl;
 		/// <summary>
 		/// When this is set, only it is called and the public OnSelection event is skipped.
@@ -58,6 +60,12 @@ namespace Mirilix.Core.Utilities.UI.DropDown
 
 		private ColorDropDown(ColorDropDownOptions pOptions, Color pActiveColor) : base()
 		{
+			// Each helper call builds a new pop-up, so the one built before is released here.
+			if (HELPER_DROP_DOWN != null)
+			{
+				HELPER_DROP_DOWN.Dispose();
+			}
+			HELPER_DROP_DOWN = this;
 			m_oControl = new ColorDropDownControl(pOptions.Colors);
 			Items.Add(new ToolStripControlHost(m_oControl));
 			m_oButton = pOptions.Button;
