@@ -222,7 +222,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
 
                     if (Slider.LeftKnob.Position.X != newValue)
                     {
-                        Slider.LeftKnob.MoveTo(e.X);
+                        Slider.LeftKnob.MoveTo(newValue);
                         // The offset is removed because GetValueIndex counts from the graph
                         // origin.
                         LeftIndex = Graph.GetValueIndex(Slider.LeftKnob.Position.X - XOffset);
