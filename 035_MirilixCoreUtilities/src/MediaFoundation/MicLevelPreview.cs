@@ -57,7 +57,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
         private void m_oPeakTimer_Tick(object sender, EventArgs e)
         {
             //Convert absolute peak-to-peak to a number in range 0 to 1
-            m_iRecentP2P = m_iRecentMax - m_iRecentMin;
+            m_iRecentP2P = m_iRecentMax >= m_iRecentMin ? m_iRecentMax - m_iRecentMin : 0;
             m_iRecentMax = Int32.MinValue;
             m_iRecentMin = Int32.MaxValue;
             if (NewPeakToPeakValue != null)

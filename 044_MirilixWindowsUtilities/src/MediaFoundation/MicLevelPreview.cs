@@ -37,10 +37,8 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
 
         void m_oPeakTimer_Tick(object sender, EventArgs e)
         {
-            // With no samples since the last tick, max minus min overflows int (MinValue -
-            // MaxValue). The unchecked result is 1, so the meter shows about 0 rather than a large
-            // value.
-            m_iRecentP2P = m_iRecentMax - m_iRecentMin;
+            // With no samples since the last tick, max is still below min and the level is 0.
+            m_iRecentP2P = m_iRecentMax >= m_iRecentMin ? m_iRecentMax - m_iRecentMin : 0;
             m_iRecentMax = int.MinValue;
             m_iRecentMin = int.MaxValue;
             if (NewPeakToPeakValue != null)

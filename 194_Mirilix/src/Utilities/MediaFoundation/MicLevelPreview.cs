@@ -51,7 +51,7 @@ namespace Mirilix.Utilities.MediaFoundation
         {
             // The span is measured over the samples since the last tick. The extremes then reset
             // so each window stands alone.
-            mPeakToPeak = mPeakMax - mPeakMin;
+            mPeakToPeak = mPeakMax >= mPeakMin ? mPeakMax - mPeakMin : 0;
 
             mPeakMax = int.MinValue;
             mPeakMin = int.MaxValue;
