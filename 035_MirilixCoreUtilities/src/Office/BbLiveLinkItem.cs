@@ -42,8 +42,7 @@ namespace Mirilix.Core.Utilities.Office
         {
 			_sheetName = sheetName;
 			_pdfPath = pdfPath;
-		  	// Paths are split once here; EditLinkItem does not change _pdfPath, so _pdfPaths stays
-		  	// consistent.
+		  	// Paths are split here and again whenever EditLinkItem changes _pdfPath.
 		  	_pdfPaths = GetFileListFromMultiString( _pdfPath );
 			_measureType = measureType;
 			// A link with no measure type counts as broken, and RefreshDisplay then shows
@@ -66,12 +65,15 @@ namespace Mirilix.Core.Utilities.Office
         }
 
         /// <summary>
-        /// pdfPath and cellName are accepted but not stored; only measure type, filters and display
-        /// flags change.
+        /// Cell coordinates and file set stay the same.
         /// </summary>
         public void EditLinkItem(string pdfPath, string measureType, string cellName, Dictionary<string, string> filters, bool pFormatting, bool pShowUnits, bool pShowQuantities)
         {
+			_pdfPath = pdfPath;
+			_pdfPaths = GetFileListFromMultiString( _pdfPath );
+			_cellName = cellName;
 			_measureType = measureType;
+			_linkBroken = String.IsNullOrEmpty(measureType);
             _filters = filters;     
             _bbFormatting = pFormatting;
             _showUnits = pShowUnits;
