@@ -68,6 +68,9 @@ namespace Mirilix.Core.Utilities.Parser
 		/// </summary>
 		public override bool ValidateOutput(List<object> results)
 		{
+			// at least one part must have been read
+			if (results[0] == null && (results.Count == 1 || results[1] == null))
+				return false;
 			return ((float)CreateReal(results)) < m_maxValue;
 		}
 
