@@ -35,8 +35,8 @@ namespace DradeZa.RDF
       }
 
       /// <summary>
-      /// Returns eof with EndIndex left at 0, so only the type marks the end of input. Repeated
-      /// calls at the end keep returning eof.
+      /// Returns eof with an empty span at the end of input. Repeated calls at the end keep
+      /// returning eof.
       /// </summary>
       internal RDFToken GetNextToken()
       {
@@ -177,6 +177,7 @@ namespace DradeZa.RDF
          }
 
          token.type = RDFTokenType.eof;
+         token.EndIndex = this.m_iCurrPosition;
          return token;
       }
 
