@@ -451,9 +451,9 @@ namespace Mirilix.Core.Utilities.Redline
 				XmlDocument docRedline = new XmlDocument();
 				docRedline.Load(pProfilePath);
 				bool bSave = false;
-				if (xeOldRedline != null)
+				XmlNode xeRedline = FindRedlineNode(docRedline);
+				if (xeOldRedline != null && xeRedline != null)
 				{
-					XmlNode xeRedline = FindRedlineNode(docRedline);
 					bSave = true;
 					// Remove all user made toolbars
 					XmlNodeList toolbarList = xeRedline.SelectNodes("ToolStrip");

@@ -589,12 +589,9 @@ namespace Mirilix.Windows.Utilities.Redline
                 XmlDocument pMigrationDoc = new XmlDocument();
                 pMigrationDoc.Load(pProfilePath);
                 bool bModified = false;
-                if (pRedlineNode != null)
+                XmlNode pMigrateRedline = FindRedlineNode(pMigrationDoc);
+                if ((pRedlineNode != null) && (pMigrateRedline != null))
                 {
-                    // This assumes the migrated file also has a Redline record whenever the
-                    // upgrade profile does. If it does not, the exception is swallowed by the
-                    // outer catch and the file is left as copied.
-                    XmlNode pMigrateRedline = FindRedlineNode(pMigrationDoc);
                     bModified = true;
 
                     // Remove old toolstrips
