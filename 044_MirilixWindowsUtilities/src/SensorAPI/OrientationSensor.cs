@@ -147,7 +147,7 @@ namespace Mirilix.Windows.Utilities.SensorAPI
                 {
                     // get the orientation state from the accelerometer, if available.
                     ISensorDataReport data;
-                    m_oSensor.GetData (out data);
+                    Marshal.ThrowExceptionForHR(m_oSensor.GetData (out data));
 
                     // get the device orientation
                     PropVariant val = new PropVariant();

@@ -54,7 +54,7 @@ namespace Mirilix.Utilities.SensorAPI
 				if (m_Sensor != null)
 				{
 					ISensorDataReport report;
-					m_Sensor.GetData(out report);
+					Marshal.ThrowExceptionForHR(m_Sensor.GetData(out report));
 
 					PropVariant value = new PropVariant();
 					Marshal.ThrowExceptionForHR(report.GetSensorValue(SensorPropertyKeys.SensorOrientationKey, ref value));
