@@ -286,9 +286,9 @@ namespace Mirilix.Windows.Utilities.Stamp
                 var oKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(REG_TEXT_STAMP);
 
                 if (oKey != null)
+                using (oKey)
                 {
                     oKey.SetValue(KEY_TEMPLATE_FOLDER, pFolder);
-                    oKey.Close();
                 }
 
                 // Let anyone interested know that the stamp directory has changed.

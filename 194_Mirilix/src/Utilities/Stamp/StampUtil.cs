@@ -228,9 +228,9 @@ namespace Mirilix.Utilities.Stamp
             {
                 RegistryKey key = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Mirilix\Mirilix PDF\DocTransfer");
                 if (key != null)
+                using (key)
                 {
                     key.SetValue("StampDir", pFolder);
-                    key.Close();
                 }
 
                 if (stampDirectoryChanged != null)
