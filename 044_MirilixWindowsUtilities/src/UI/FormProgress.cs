@@ -317,7 +317,7 @@ namespace Mirilix.Windows.Utilities.UI
 		{
 			// For example, Min 0, Max 1000 and Value 250 gives " - 25.0% ". If Max equals Min, the
 			// double division yields a non-numeric text rather than throwing.
-			Text = this.titleRoot + string.Format( " - {0:0.0}% " + msgComplete, ((double)(progressBar.Value*100)/(double)(progressBar.Maximum - progressBar.Minimum)) );
+			Text = this.titleRoot + string.Format( " - {0:0.0}% " + msgComplete, ((double)((progressBar.Value - progressBar.Minimum)*100)/(double)(progressBar.Maximum - progressBar.Minimum)) );
 		}
 
 		private void AbortWork()
