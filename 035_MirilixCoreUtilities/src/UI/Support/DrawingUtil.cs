@@ -343,12 +343,12 @@ namespace Mirilix.Core.Utilities.UI.Support
                 }
                 int iLength;
 
-                if (!oFontDict.TryGetValue(pString, out iLength))
+                if (!oFontDict.TryGetValue(arrChunks[0], out iLength))
                 {
-                    iLength = TextRenderer.MeasureText(pString, pFont).Width;
-                    if (pString.Length < 128)
+                    iLength = TextRenderer.MeasureText(arrChunks[0], pFont).Width;
+                    if (arrChunks[0].Length < 128)
                     {
-                        oFontDict[pString] = iLength;
+                        oFontDict[arrChunks[0]] = iLength;
                     }
                 }
 
@@ -358,14 +358,14 @@ namespace Mirilix.Core.Utilities.UI.Support
                 {
                     if (iLength < (pWidth - pFirstLineOffset))
                     {
-                        return new[] {pString};
+                        return new[] {arrChunks[0]};
                     }
                 }
                 else
                 {
                     if (iLength < pWidth)
                     {
-                        return new[] {pString};
+                        return new[] {arrChunks[0]};
                     }
                 }
 

@@ -999,16 +999,16 @@ namespace Mirilix.Utilities.GUI.Support
                 }
                 // Widths come from the per-font cache when present. Strings of 128 characters or
                 // more are measured every time and never stored.
-                if (!pcfonts.TryGetValue(pString, out int width))
+                if (!pcfonts.TryGetValue(lines[0], out int width))
                 {
-                    Size size = TextRenderer.MeasureText(pString, pFont);
+                    Size size = TextRenderer.MeasureText(lines[0], pFont);
                     width = size.Width;
 
                     // Don't cache strings > 128 characters because this can lead to excessive memory usage
                     // with the Searcher fuzzing tests
-                    if (pString.Length < 128)
+                    if (lines[0].Length < 128)
                     {
-                        pcfonts[pString] = width;
+                        pcfonts[lines[0]] = width;
                     }
                 }
 
@@ -1021,12 +1021,12 @@ namespace Mirilix.Utilities.GUI.Support
                     // otherwise this check uses the full pWidth without pOffset.
                     if (width < (pWidth - pFirstLineOffset))
                     {
-                        return new[] { pString };
+                        return new[] { lines[0] };
                     }
                 }
                 else if (width < pWidth)
                 {
-                    return new[] { pString };
+                    return new[] { lines[0] };
                 }
 
                 string s = lines[0];
