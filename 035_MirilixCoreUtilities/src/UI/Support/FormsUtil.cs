@@ -251,10 +251,9 @@ namespace Mirilix.Core.Utilities.UI.Support
         }
 
         /// <summary>
-        /// Always true, because the factor below is never less than 1.0, so IsHiRes holds on any
-        /// screen and does not by itself mark a high-density display.
+        /// True when the factor below is above 1.0.
         /// </summary>
-        public static bool IsHiRes => ScaleFactorHiRes >= 1.0f;
+        public static bool IsHiRes => ScaleFactorHiRes > 1.0f;
 
         /// <summary>
         /// A DPI up to the 120 cutoff keeps a factor of 1.0. Above it the factor is measured
@@ -659,7 +658,6 @@ namespace Mirilix.Core.Utilities.UI.Support
 
         public static void SetImageOnButton(Button pButton, Bitmap pBitmap)
         {
-            // Since IsHiRes is always true, the bitmap is always redrawn at the small scaled size.
             if (FormsUtil.IsHiRes)
             {
                 var newSize = FormsUtil.ImageScalingSizeSmall;

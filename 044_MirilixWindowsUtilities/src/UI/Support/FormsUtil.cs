@@ -589,8 +589,7 @@ namespace Mirilix.Windows.Utilities.UI.Support
         /// </summary>
         public static bool IsHiRes
         {
-            // The factor is always at least 1, so this always returns true.
-            get { return ScaleFactorHiRes >= 1; }
+            get { return ScaleFactorHiRes > 1; }
         }
 
         /// <summary>
@@ -649,8 +648,6 @@ namespace Mirilix.Windows.Utilities.UI.Support
         /// <param name="pBitmap">The bitmap to set.</param>
         public static void SetImageOnButton(Button pButton, Bitmap pBitmap)
         {
-            // Because IsHiRes always holds, the bitmap is always redrawn at the small scaling
-            // size.
             if (IsHiRes)
             {
                 Size scalingSize = ImageScalingSizeSmall;

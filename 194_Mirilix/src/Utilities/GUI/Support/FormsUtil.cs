@@ -270,11 +270,11 @@ namespace Mirilix.Utilities.GUI.Support
         }
 
         /// <summary>
-        /// Is Hi Res by current rules (>= 96 DPI).
+        /// Is Hi Res by current rules (scale factor above 1).
         /// </summary>
         public static bool IsHiRes
         {
-            get { return FormsUtil.ScaleFactorHiRes >= 1f; }
+            get { return FormsUtil.ScaleFactorHiRes > 1f; }
         }
 
         /// <summary>
