@@ -473,7 +473,11 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                     else
                     {
                         // In audio-only mode a fixed resource image stands in for the video frame.
-                        m_oBufferImage = Mirilix.Core.Utilities.Properties.Resources.audio_preview_image;
+                        lock (m_oSyncRoot)
+                        {
+                            ReleaseBufferImage();
+                            m_oBufferImage = Mirilix.Core.Utilities.Properties.Resources.audio_preview_image;
+                        }
                         m_oPreviewControl.Invalidate();
                     }
                     error = StartupCamera(!pAudioOnly);
@@ -507,6 +511,11 @@ namespace Mirilix.Core.Utilities.MediaFoundation
 
             // StopPreview also shuts the native session down and disposes the mic level preview.
             StopPreview();
+
+            lock (m_oSyncRoot)
+            {
+                ReleaseBufferImage();
+            }
 
             if (m_ePictureReadyEvent != null)
                 m_ePictureReadyEvent.Close();
@@ -623,7 +632,8 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             StopPreview();
 
             m_bAudioOnly = pAudioOnly;
-            m_ePictureReadyEvent = new ManualResetEvent(false);
+            if (m_ePictureReadyEvent == null)
+                m_ePictureReadyEvent = new ManualResetEvent(false);
             // Created here on the calling thread, which should be the UI thread because
             // MicLevelPreview uses a Forms timer.
             m_oMicPreview = new MicLevelPreview();
@@ -705,7 +715,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             {
                 // Keeps aspect ratio: a 1280x720 frame scaled to 640 wide gives 640 * 0.5625 = 360
                 // high.
-                float scalar = (float)m_oVideoPreviewSize.Height / (float)m_oVideoPreviewSize.Width;
+                float scalar = (float)image.Height / (float)image.Width;
 
                 int destWidth = PreferredImageWidth;
                 int destHeight = (int)(destWidth * scalar);
@@ -848,9 +858,10 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             {
                 OnAudioSample(pSample);
             }
-            if (m_oMicPreview != null)
+            MicLevelPreview oMicPreview = m_oMicPreview;
+            if (oMicPreview != null)
             {
-                m_oMicPreview.OnAudioSample(pSample);
+                oMicPreview.OnAudioSample(pSample);
             }
         }
 
@@ -872,7 +883,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             }
             //use abs in case stride is inverted
             int imageSize = Math.Abs(pStride) * pHeight;
-            if (CurrentPlayState == PlayState.Running)
+            if (CurrentPlayState == PlayState.Running && m_oVideoPreviewSize.Width > 0)
             {
                 // The native buffer is only valid during this callback, so each frame is copied
                 // into its own allocation owned by the bitmap.

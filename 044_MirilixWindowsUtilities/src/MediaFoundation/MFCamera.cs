@@ -244,7 +244,11 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
                     else
                     {
                         // Audio-only mode shows a fixed image in place of video.
-                        m_oBufferImage = Mirilix.Core.Utilities.Properties.Resources.audio_preview_image;
+                        lock (m_oSyncRoot)
+                        {
+                            ReleaseBufferImage();
+                            m_oBufferImage = Mirilix.Core.Utilities.Properties.Resources.audio_preview_image;
+                        }
                         m_oPreviewControl.Invalidate();
                     }                    
 
@@ -273,12 +277,15 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
         }
 
         /// <summary>
-        /// Stops the preview and then closes the wait handle. The buffer image is not released
-        /// here.
+        /// Stops the preview, releases the buffer image and then closes the wait handle.
         /// </summary>
         public void Dispose()
         {
             StopPreview();
+            lock (m_oSyncRoot)
+            {
+                ReleaseBufferImage();
+            }
             if (m_ePictureReadyEvent != null)
                 m_ePictureReadyEvent.Close();
         }
@@ -394,14 +401,15 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
         public bool FlipOnPortrait { set { m_bFlipOnPortrait = value; } }
 
         /// <summary>
-        /// Any running session is stopped first. A new wait handle and meter are created per start,
-        /// while GetVideoInfo runs only on success.
+        /// Any running session is stopped first. The wait handle is created on the first start and
+        /// a new meter per start, while GetVideoInfo runs only on success.
         /// </summary>
         public MFCameraAPI.BBMFError StartPreview(bool pAudioOnly)
         {
             StopPreview();
             m_bAudioOnly = pAudioOnly;
-            m_ePictureReadyEvent = new ManualResetEvent(false);
+            if (m_ePictureReadyEvent == null)
+                m_ePictureReadyEvent = new ManualResetEvent(false);
             m_oMicPreview = new MicLevelPreview();
             m_oMicPreview.NewPeakToPeakValue += new Action<float>(m_oMicPreview_NewPeakToPeakValue);
             var oMFError = InitializeInput(pAudioOnly);

@@ -597,7 +597,10 @@ namespace Mirilix.Utilities.MediaFoundation
 			StopPreview();
 			audioOnly = pAudioOnly;
 
-			snapshotEvent = new ManualResetEvent(false);
+			if (snapshotEvent == null)
+			{
+				snapshotEvent = new ManualResetEvent(false);
+			}
 
 			micLevelPreview = new MicLevelPreview();
 			micLevelPreview.NewPeakToPeakValue += OnNewPeakToPeakValue;
