@@ -53,13 +53,15 @@ namespace Mirilix.Windows.Utilities.Server
                 User32.GetWindowText(Hwnd, title, 256);
                 if (title.Length > 0)
                 {
-                    score = GetScore(title.ToString(), m_sDocName);
+                    int match = GetScore(title.ToString(), m_sDocName);
+                    score = match;
                     if ( User32.IsWindowVisible(Hwnd) && User32.IsWindowEnabled(Hwnd))
                         score += MINIMUM_SCORE;
                     if (Hwnd == User32.GetForegroundWindow())
                         score += MINIMUM_SCORE;
                     // Using <= means a later window with an equal score replaces an earlier one.
-                    if ( m_iAppLinkScore <= score )
+                    // A window whose title matches no word of the document is never chosen.
+                    if ( match > 0 && m_iAppLinkScore <= score )
                     {
                         m_iAppLinkScore = score;
                         m_iAppLinkHwnd = Hwnd;

@@ -140,12 +140,13 @@ namespace Mirilix.Utilities.Server
 
 				if ( windowName.Length > 0 )
 				{
-					matchLen = NameMatchLength( windowName.ToString(), docName );
+					int nameLen = NameMatchLength( windowName.ToString(), docName );
+					matchLen = nameLen;
 
 					if ( User32.IsWindowVisible( hwnd ) && User32.IsWindowEnabled( hwnd ) )
 					{
 						// Visible and enabled windows get a +7 bonus, and the foreground window
-						// another +7, so a window with no name match can still win.
+						// another +7.
 						matchLen += 7;
 					}
 
@@ -154,9 +155,9 @@ namespace Mirilix.Utilities.Server
 						matchLen += 7;
 					}
 
-					// <= lets later windows replace earlier ones on a tie, and any titled window
-					// beats the initial score of 0.
-					if ( bestMatch <= matchLen )
+					// <= lets later windows replace earlier ones on a tie; a window with no name
+					// match never wins.
+					if ( nameLen > 0 && bestMatch <= matchLen )
 					{
 						bestMatch = matchLen;
 						bestWindow = hwnd;

@@ -60,9 +60,10 @@ namespace Mirilix.Core.Utilities.Server
                 User32.GetWindowText(Hwnd, sb, 256);
                 if (sb.Length > 0)
                 {
-                    iScore = GetScore(sb.ToString(), m_sDocName);
-                    // Visible-and-enabled and foreground each add 7, so a window sharing no words
-                    // can still win with 14.
+                    Int32 iMatch = GetScore(sb.ToString(), m_sDocName);
+                    iScore = iMatch;
+                    // Visible-and-enabled and foreground each add 7; a window sharing no words
+                    // never wins.
                     if (User32.IsWindowVisible(Hwnd) && User32.IsWindowEnabled(Hwnd))
                         iScore += MINIMUM_SCORE;
                     if (Hwnd == User32.GetForegroundWindow())
@@ -70,7 +71,7 @@ namespace Mirilix.Core.Utilities.Server
                     // Ties go to the later enumerated window. The best score and handle persist
                     // between calls, so Reset must run before a new search or an earlier winner
                     // can be returned.
-                    if (m_iAppLinkScore <= iScore) // use later if score is 'tied'
+                    if (iMatch > 0 && m_iAppLinkScore <= iScore) // use later if score is 'tied'
                     {
                         m_iAppLinkScore = iScore;
                         m_iAppLinkHwnd = Hwnd;
