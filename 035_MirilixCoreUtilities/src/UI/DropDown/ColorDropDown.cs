@@ -96,6 +96,10 @@ namespace Mirilix.Core.Utilities.UI.DropDown
         /// whenever a button of a different client size needs it.
         /// </summary>
         private static Bitmap TRANSPARENT_BITMAP = null;
+        /// <summary>
+        /// The last drop-down built by the static helpers.
+        /// </summary>
+        private static ColorDropDown HELPER_DROP_DOWN = null;
 
         ColorDropDownControl m_oControl;
 
@@ -150,6 +154,12 @@ namespace Mirilix.Core.Utilities.UI.DropDown
 
         private ColorDropDown(ColorDropDownOptions pOptions, Color pActiveColor)
         {
+            // Each helper call builds a new drop-down, so the one built before is released here.
+            if (HELPER_DROP_DOWN != null)
+            {
+                HELPER_DROP_DOWN.Dispose();
+            }
+            HELPER_DROP_DOWN = this;
             m_oControl = new ColorDropDownControl(pOptions.Colors);
             Items.Add(new ToolStripControlHost(m_oControl));
             m_oButton = pOptions.Button;
@@ -320,9 +330,9 @@ namespace Mirilix.Core.Utilities.UI.DropDown
         public static void AttachButton(Button pButton, bool pTransparentAllowed, bool pCustomAllowed, bool pEyeDropperAllowed, Color[] pColors, ColorDropDownControl.ColorHandler pOnSelection)
         {
             ColorDropDownOptions oOptions = new ColorDropDownOptions(pButton, pTransparentAllowed, pCustomAllowed, pEyeDropperAllowed, pColors, pOnSelection);
-            // Re-attaching the same button replaces its options, but the Click handler is added
-            // again each time, so repeated calls open one drop-down per attachment.
+            // Re-attaching the same button replaces its options and keeps a single Click handler.
             BUTTON_REGISTRY[pButton] = oOptions;
+            pButton.Click -= new EventHandler(pButton_Click);
             pButton.Click += new EventHandler(pButton_Click);
             // The strike-through image is kept in step with BackColor only for buttons that allow
             // transparency.

@@ -24,6 +24,11 @@ namespace Mirilix.Redline.DropDown {
         private static ColorDropDownControl.GetColorHandler m_OnGetColor;
 
         /// <summary>
+        /// The last picker built by the static helpers.
+        /// </summary>
+        private static ColorDropDown m_HelperDropDown;
+
+        /// <summary>
         /// Private members
         /// </summary>
         private ColorDropDownControl m_Control;
@@ -89,6 +94,11 @@ namespace Mirilix.Redline.DropDown {
         /// </summary>
         private ColorDropDown(BDropDownOptions pOptions, Color pActiveColor)
             : base() {
+            // Each helper call builds a new picker, so the one built before is released here.
+            if (m_HelperDropDown != null) {
+                m_HelperDropDown.Dispose();
+            }
+            m_HelperDropDown = this;
             
             this.Renderer = ColorUtil.BB_RENDERER;
 
@@ -192,10 +202,10 @@ namespace Mirilix.Redline.DropDown {
 
         public static void AttachButton(Button pButton, bool pTransparentAllowed, bool pCustomAllowed, bool pEyeDropperAllowed, Color[] pColors, ColorDropDownControl.ColorHandler pOnSelection) {
             BDropDownOptions lOptions = new BDropDownOptions(pButton, pTransparentAllowed, pCustomAllowed, pEyeDropperAllowed, pColors, pOnSelection);
-            // A button attached again replaces its stored options, but another Click handler is
-            // added, so each click then opens one picker per attachment.
+            // A button attached again replaces its stored options and keeps a single Click handler.
             m_mDropdownOptions[pButton] = lOptions;
             //Add on-click to the control
+            pButton.Click -= new System.EventHandler(AttachClick);
             pButton.Click += new System.EventHandler(AttachClick);
         }
 

@@ -19,6 +19,10 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
         /// replaces its entry; a disposed button leaves the map.
         /// </summary>
         private static Dictionary<Button, ColorDropDownOptions> g_oDropDownPreferences = new Dictionary<Button, ColorDropDownOptions>();
+        /// <summary>
+        /// The last drop-down built by AttachButton's click or Show.
+        /// </summary>
+        private static ColorDropDown g_oHelperDropDown = null;
         private ColorDropDownControl.ColorHandler m_delgOnSelection;
         private ColorDropDownControl m_pControl;
         private ColorDropDownControl.ColorHandler m_pOnSelection;
@@ -58,6 +62,12 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
         /// </summary>
         private ColorDropDown(Redline pRedline, ColorDropDownOptions pOptions)
         {
+            // Each call builds a new drop-down, so the one built before is released here.
+            if (g_oHelperDropDown != null)
+            {
+                g_oHelperDropDown.Dispose();
+            }
+            g_oHelperDropDown = this;
             this.Renderer = ColorUtil.BB_RENDERER;
             this.m_pControl = new ColorDropDownControl(pRedline, pOptions.Colors);
             this.m_pControl.BackColor = ((ProfessionalColorTable)ColorUtil.BB_COLOR_TABLE).ToolStripDropDownBackground;

@@ -101,6 +101,9 @@ namespace Mirilix.Utilities.GUI.DropDown
       // Key to the dictionary is the associated button.
       private static Dictionary<Button, ButtonOptions> iButtonTracker = new Dictionary<Button, ButtonOptions>();
 
+      /// <summary> The last dropdown built by the static helpers. </summary>
+      private static ColorDropDown iHelperDropDown = null;
+
       /// <summary> Internal reference to the associated Pressed button. </summary>
       private Button iPressedButton = null;
 
@@ -155,6 +158,13 @@ namespace Mirilix.Utilities.GUI.DropDown
       /// <summary> The main constructor for this dropdown. </summary>
       private ColorDropDown(ButtonOptions pOptions, Color pActiveColor)
       {
+         // Each helper call builds a new dropdown, so the one built before is released here.
+         if (iHelperDropDown != null)
+         {
+            iHelperDropDown.Dispose();
+         }
+         iHelperDropDown = this;
+
          this.Renderer = ColorUtil.BB_RENDERER;
 
          // A null Colors array makes the control fall back to its default palette.
