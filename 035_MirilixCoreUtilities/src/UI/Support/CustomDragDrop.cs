@@ -71,6 +71,7 @@ namespace Mirilix.Core.Utilities.UI.Support
         public void DoDragDrop(object pData, DragDropEffects pDragEffects)
         {
             _currentlyDragging = true;
+            _firedLeave = false;
             // Every event in one drag shares this data object and effect; calling this again
             // starts a new drag.
             _dataObject = new DataObject(pData);
