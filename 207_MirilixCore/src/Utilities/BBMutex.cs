@@ -150,8 +150,8 @@ namespace Mirilix.Core.Utilities
             catch (AbandonedMutexException)
             {
                 // An abandoned mutex is owned by the caller after the exception, so it is released
-                // and waited for again, up to three more times; after that the state stays
-                // Disabled.
+                // and waited for again, up to pAbandonRetryCount more times; after that the state
+                // stays Disabled.
                 if (pAbandonRetryCount > 0)
                 {
                     m_oMutex.ReleaseMutex();
@@ -187,8 +187,8 @@ namespace Mirilix.Core.Utilities
             var mutexState = MutexState.Disabled;
             if (EnabledWaitOne)
             {
-                // pAbandonRetryCount is not passed on, so the default of three retries applies.
-                mutexState = InternalRecursiveWait(timeoutMilliseconds);
+                // pAbandonRetryCount is passed on as the number of abandon retries.
+                mutexState = InternalRecursiveWait(timeoutMilliseconds, pAbandonRetryCount);
                 //If the mutex was disabled during the wait, return MutexState.Disabled
                 if (!EnabledWaitOne)
                 {
