@@ -121,7 +121,7 @@ public static class WinSpool
     /// </summary>
     [DllImport(WINSPOOL_DRV, SetLastError = true, CharSet = CharSet.Auto)]
     [return : MarshalAs(UnmanagedType.U4)]
-    public static extern int StartDocPrinter(nint hPrinter, [MarshalAs(UnmanagedType.U4)] int Level, DOC_INFO_1 pDocInfo);
+    public static extern int StartDocPrinter(nint hPrinter, [MarshalAs(UnmanagedType.U4)] int Level, [In] ref DOC_INFO_1 pDocInfo);
 
     [DllImport(WINSPOOL_DRV, SetLastError = true)]
     public static extern bool EndDocPrinter(nint hPrinter);
