@@ -165,7 +165,7 @@ namespace Mirilix.Core.Utilities.Authenticators
                 // expiring at 10:00:00 already counts as due.
                 var now = NtpClock.UtcNowOffset(REFRESH_GRACE_PERIOD);
                 if (TokenResult.ExpiresOn <= now)
-                    await TryRefreshConfig(hostnameProvider, Config);
+                    await TryRefreshConfig(hostnameProvider, null);
                 // The verifier of the original sign-in is not part of the cache, so the refresh
                 // delegate is built without one here. After an interactive sign-in it is built
                 // with the verifier.
