@@ -280,16 +280,18 @@ namespace Mirilix.Core.Utilities.Authenticators
                               if (string.IsNullOrWhiteSpace(RefreshToken))
                               {
                                  Logger?.Info("Refresh token is null, unable to send a refresh request");
+                                 // With no refresh token a token that is not yet due is returned
+                                 // unchanged; a due one falls through to interactive sign-in.
+                                 if (TokenResult.ExpiresOn > NtpClock.UtcNowOffset(REFRESH_GRACE_PERIOD))
+                                    return TokenResult;
                               }
                               else
                               {
                                  Logger?.Info("Token is expired, requesting token refresh...");
                                  TokenResult = await RefreshTokenProc(RefreshToken);
                                  SaveCachedToken();
+                                 return TokenResult;
                               }
-                              // With no refresh token the expired token is still returned
-                              // unchanged, and nothing is saved.
-                              return TokenResult;
                            }
                            catch (Exception ex) when (ex.Contains<WebException>() && pContainRefreshTokenExceptions)
                            {
