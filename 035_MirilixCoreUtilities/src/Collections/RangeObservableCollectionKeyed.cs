@@ -104,7 +104,15 @@ namespace Mirilix.Core.Utilities.Collections
 		{
 			T originalItem = this[index];
 			_dictionary.Remove(originalItem.Key);
-			_dictionary.Add(item.Key, item);
+			try
+			{
+				_dictionary.Add(item.Key, item);
+			}
+			catch
+			{
+				_dictionary[originalItem.Key] = originalItem;
+				throw;
+			}
 			base.SetItem(index, item);
 		}
 
