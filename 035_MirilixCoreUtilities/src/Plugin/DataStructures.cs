@@ -100,13 +100,13 @@ namespace Mirilix.Core.Utilities.Plugin
         public static HyperLinkData CreateHyperLink(double[] lowerLeft, double[] upperRight, string link, string layout)
         {
             // Width and height are absolute, so corners given in either order still give a
-            // positive size, but the box origin is always lowerLeft.
+            // positive size, and the box origin is the smaller of each coordinate.
             HyperLinkData linkData = new HyperLinkData();
             // Both arrays must hold at least two values, X at index 0 and Y at index 1.
             float height = (float)Math.Abs(upperRight[1] - lowerLeft[1]);
             float width = (float)Math.Abs(upperRight[0] - lowerLeft[0]);
             // For corners (1,2) and (4,6) the box is X 1, Y 2, width 3, height 4.
-            linkData.BoundingBox = new System.Drawing.RectangleF((float)lowerLeft[0], (float)lowerLeft[1], width, height);
+            linkData.BoundingBox = new System.Drawing.RectangleF((float)Math.Min(lowerLeft[0], upperRight[0]), (float)Math.Min(lowerLeft[1], upperRight[1]), width, height);
             linkData.LowerLeft = new System.Drawing.PointF((float)lowerLeft[0], (float)lowerLeft[1]);
             linkData.UpperRight = new System.Drawing.PointF((float)upperRight[0], (float)upperRight[1]);
             linkData.URL = link;

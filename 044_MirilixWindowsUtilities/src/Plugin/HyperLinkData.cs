@@ -49,13 +49,13 @@ namespace Mirilix.Windows.Utilities.Plugin
         {
             HyperLinkData oResult = new HyperLinkData();
 
-            // Math.Abs keeps the size non-negative for either corner order, but the origin is
-            // always lowerLeft. For example, (5,8) and (2,3) give box (5,8,3,5).
+            // Math.Abs keeps the size non-negative for either corner order, and the origin is
+            // the smaller of each coordinate. For example, (5,8) and (2,3) give box (2,3,3,5).
             float dHeight = (float)Math.Abs(upperRight[1] - lowerLeft[1]);
             float dWidth = (float)Math.Abs(upperRight[0] - lowerLeft[0]);
 
             // Both arrays need at least two elements, X then Y.
-            oResult.BoundingBox = new RectangleF((float)lowerLeft[0], (float)lowerLeft[1], dWidth, dHeight);
+            oResult.BoundingBox = new RectangleF((float)Math.Min(lowerLeft[0], upperRight[0]), (float)Math.Min(lowerLeft[1], upperRight[1]), dWidth, dHeight);
             oResult.LowerLeft = new PointF((float)lowerLeft[0], (float)lowerLeft[1]);
             oResult.UpperRight = new PointF((float)upperRight[0], (float)upperRight[1]);
             oResult.URL = link;

@@ -38,12 +38,12 @@ namespace Mirilix.Utilities.Plugin
         public static HyperLinkData CreateHyperLink(double[] lowerLeft, double[] upperRight, string link, string layout)
         {
             var info = new HyperLinkData();
-            // Absolute values accept corners in any order, but the box origin is always lowerLeft,
-            // so swapped corners shift the box.
+            // Absolute values accept corners in any order, and the box origin is the smaller of
+            // each coordinate, so swapped corners give the same box.
             float height = (float)Math.Abs(upperRight[1] - lowerLeft[1]);
             float width = (float)Math.Abs(upperRight[0] - lowerLeft[0]);
             // Points (1,2) and (4,6) give a box at (1,2) of width 3 and height 4.
-            info.BoundingBox = new RectangleF((float)lowerLeft[0], (float)lowerLeft[1], width, height);
+            info.BoundingBox = new RectangleF((float)Math.Min(lowerLeft[0], upperRight[0]), (float)Math.Min(lowerLeft[1], upperRight[1]), width, height);
             info.LowerLeft = new PointF((float)lowerLeft[0], (float)lowerLeft[1]);
             info.UpperRight = new PointF((float)upperRight[0], (float)upperRight[1]);
             info.URL = link;
