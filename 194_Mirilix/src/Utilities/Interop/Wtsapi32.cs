@@ -18,7 +18,7 @@ namespace Mirilix.Utilities.Interop
       public uint SessionId;
       public uint ProcessId;
 
-      [MarshalAs(UnmanagedType.LPTStr)]
+      [MarshalAs(UnmanagedType.LPStr)]
       public string pProcessName;
 
       /// <summary>

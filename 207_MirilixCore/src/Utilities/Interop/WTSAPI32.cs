@@ -12,7 +12,7 @@ public static class WtsApi32
     {
         public uint SessionId;
         public uint ProcessId;
-        [MarshalAs(UnmanagedType.LPTStr)]
+        [MarshalAs(UnmanagedType.LPStr)]
         public string pProcessName;
         public IntPtr pUserSid;
     }
