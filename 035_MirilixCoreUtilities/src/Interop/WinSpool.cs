@@ -98,7 +98,7 @@ namespace Mirilix.Core.Utilities.Interop
 
         [DllImport(WINSPOOL_DRV, EntryPoint = "StartDocPrinter", SetLastError = true, CharSet = CharSet.Auto)]
         [return: MarshalAs(UnmanagedType.U4)]
-        public static extern int StartDocPrinter(IntPtr hPrinter, [MarshalAs(UnmanagedType.U4)] int Level, DOC_INFO_1 pDocInfo);
+        public static extern int StartDocPrinter(IntPtr hPrinter, [MarshalAs(UnmanagedType.U4)] int Level, [In] ref DOC_INFO_1 pDocInfo);
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         public struct DOC_INFO_1

@@ -82,7 +82,7 @@ namespace Mirilix.Windows.Utilities.Interop
         /// </summary>
         [DllImport(WINSPOOL_DRV, SetLastError = true, CharSet = CharSet.Auto)]
         [return: MarshalAs(UnmanagedType.U4)]
-        public static extern Int32 StartDocPrinter(IntPtr hPrinter, [MarshalAs(UnmanagedType.U4)] Int32 Level, DOC_INFO_1 pDocInfo);
+        public static extern Int32 StartDocPrinter(IntPtr hPrinter, [MarshalAs(UnmanagedType.U4)] Int32 Level, [In] ref DOC_INFO_1 pDocInfo);
 
 
         /// <summary>
