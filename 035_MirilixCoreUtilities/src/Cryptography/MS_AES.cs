@@ -129,7 +129,7 @@ namespace Mirilix.Core.Utilities.Cryptography
 
                     aesAlg.IV = ReadDecryptionData(msDecrypt);
 
-                    aesAlg.Padding = PaddingMode.None;
+                    aesAlg.Padding = PaddingMode.PKCS7;
 
                     // Create a decrytor to perform the stream transform.
                     ICryptoTransform decryptor = aesAlg.CreateDecryptor(aesAlg.Key, aesAlg.IV);
@@ -140,7 +140,13 @@ namespace Mirilix.Core.Utilities.Cryptography
                     {
                         using (BinaryReader brDecrypt = new BinaryReader(csDecrypt))
                         {
-                            brDecrypt.Read(plaintext, 0, plaintext.Length);
+                            int total = 0;
+                            int read;
+                            while ((read = brDecrypt.Read(plaintext, total, plaintext.Length - total)) > 0)
+                            {
+                                total += read;
+                            }
+                            Array.Resize(ref plaintext, total);
                         }
                     }
                 }
