@@ -37,7 +37,7 @@ namespace Mirilix.Core.Utilities
                 {
                     // Each pair becomes one row of exactly two fields: the escaped key, then the
                     // escaped value.
-                    _content.AppendLine(String.Join(_seperator, ObjectToCsvString(item.Key), ObjectToCsvString(item.Value)));
+                    _content.AppendLine(String.Join(_seperator, ObjectToCsvField(item.Key), ObjectToCsvField(item.Value)));
                 }
             }
         }
@@ -60,9 +60,21 @@ namespace Mirilix.Core.Utilities
                 }
                 else
                 {
-                    _content.AppendLine(String.Join(_seperator, pList.Select(x => ObjectToCsvString(x)).ToArray()));
+                    _content.AppendLine(String.Join(_seperator, pList.Select(x => ObjectToCsvField(x)).ToArray()));
                 }
             }
+        }
+
+        private string ObjectToCsvField(object value)
+        {
+            var result = ObjectToCsvString(value);
+
+            if (!String.IsNullOrEmpty(_seperator) && !result.StartsWith(QUOTE) && result.Contains(_seperator))
+            {
+                result = QUOTE + result + QUOTE;
+            }
+
+            return result;
         }
 
         private static string ObjectToCsvString(object value)
@@ -93,8 +105,8 @@ namespace Mirilix.Core.Utilities
                 result = result.Replace(QUOTE, ESCAPED_QUOTE);
             }
 
-            // Wrapping is triggered only by a comma, a quote or a line break, not by the
-            // configured separator when that separator differs from a comma.
+            // Wrapping here is triggered by a comma, a quote or a line break; ObjectToCsvField
+            // also wraps a value that holds the configured separator.
             if (result.IndexOfAny(CHARACTERS_TO_ESCAPE) > -1)
             {
                 result = QUOTE + result + QUOTE;
