@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Mirilix.Core.Utilities.Extensions
 {
@@ -103,7 +104,7 @@ namespace Mirilix.Core.Utilities.Extensions
 
 			value = LONG_PATH_PREFIX + value.Replace('/', '\\');
 
-			return value.Replace(@".\", @"\");
+			return Regex.Replace(value, @"(?<!\.)\.\\", @"\");
 		}
 
 		public static string FromLongPath(this string value)
@@ -123,6 +124,10 @@ namespace Mirilix.Core.Utilities.Extensions
 			{
 				var directory = Path.GetDirectoryName(filePath);
 				return filePath?.Length >= MAX_PATH || directory?.Length >= MAX_DIR_PATH;
+			}
+			catch (PathTooLongException)
+			{
+				return true;
 			}
 			catch (Exception)
 			{
