@@ -87,7 +87,7 @@ namespace Mirilix.Core.Utilities.Features
         //
         private static FeatureSafe Create(FeatureSafeCreateModeEnu pMode, string pKey)
         {
-            if (FEATURE_SAFE == null)
+            if (FEATURE_SAFE == null || FEATURE_SAFE.m_eMode != pMode)
             {
                 FEATURE_SAFE = new FeatureSafe(pMode, pKey);
             }
@@ -179,7 +179,7 @@ namespace Mirilix.Core.Utilities.Features
                         oWriter.WriteElementString(KEY_APP_VERSION, m_sAppVersion);
 
                     m_oDate = DateTime.Now;
-                    oWriter.WriteElementString(KEY_DATE, m_oDate.ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ", System.Globalization.CultureInfo.InvariantCulture));
+                    oWriter.WriteElementString(KEY_DATE, m_oDate.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ", System.Globalization.CultureInfo.InvariantCulture));
 
                     m_sMachineName = Environment.MachineName;
                     if (!string.IsNullOrEmpty(m_sMachineName))
@@ -244,7 +244,7 @@ namespace Mirilix.Core.Utilities.Features
                 if (ZipConstants.DefaultCodePage == 1)
                     ZipConstants.DefaultCodePage = US_CODEPAGE;
 
-                ZipInputStream oInputStrm = new ZipInputStream(new FileStream(sLocation, FileMode.Open, FileAccess.Read, FileShare.None));
+                using (ZipInputStream oInputStrm = new ZipInputStream(new FileStream(sLocation, FileMode.Open, FileAccess.Read, FileShare.None)))
                 {
                     oInputStrm.Password = pKey;
 
@@ -261,7 +261,6 @@ namespace Mirilix.Core.Utilities.Features
                         oStream.Write(xBuffer, 0, nBytes);
                     }
 
-                    oInputStrm.Close();
                     byte[] pBuffer = oStream.ToArray();
 
                     string enc = @"XOR_KEY_PLACEHOLDER_";
