@@ -90,7 +90,7 @@ namespace Mirilix.Core.Utilities
                     {
                         retVal = (string)Microsoft.Win32.Registry.GetValue(
                                     StringConstants.REG_KEY_HKLM_BB_CURRENT,
-                                    REG_VALUE_LANGUAGE_SHORTCODE, default_value);
+                                    REG_VALUE_LANGUAGE_SHORTCODE, default_value) ?? default_value;
 
                         // Copies the resolved language into the per-user key so later reads stop
                         // at the first lookup. This writes even when the machine key was empty and

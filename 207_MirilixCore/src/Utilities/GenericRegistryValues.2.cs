@@ -48,7 +48,7 @@ namespace Mirilix.Core.Utilities
                         // Falls back to the machine-wide setting, then to "en", and copies the
                         // result into HKCU so later reads find it per-user. If that write throws,
                         // retVal keeps the value already read and only the copy is lost.
-                        retVal = (string)Registry.GetValue(StringConstants.REG_KEY_HKLM_BB_CURRENT, REG_VALUE_LANGUAGE_SHORTCODE, def);
+                        retVal = (string)Registry.GetValue(StringConstants.REG_KEY_HKLM_BB_CURRENT, REG_VALUE_LANGUAGE_SHORTCODE, def) ?? def;
                         Registry.SetValue(StringConstants.REG_KEY_HKCU_BB_CURRENT, REG_VALUE_LANGUAGE_SHORTCODE, retVal,
                             RegistryValueKind.String);
                     }
