@@ -135,9 +135,9 @@ namespace Mirilix.Studio.Client
                 var amazonConfig = new AmazonS3Config();
                 amazonConfig.UseHttp = false;
                 // For example, a 5 MB file gives a chunk of about 512 KB; a 100 KB file gives the
-                // default buffer size; a 10-byte file is limited to 11 bytes. The (int) cast
-                // assumes size fits in an int.
-                amazonConfig.BufferSize = Math.Min((int)size + 1,
+                // default buffer size; a 10-byte file is limited to 11 bytes. The result is no
+                // larger than the 1MB cap or the default, so it fits in an int.
+                amazonConfig.BufferSize = (int)Math.Min(size + 1,
                     Math.Max(amazonConfig.BufferSize, Math.Min(1048576, (int)Math.Ceiling(size/10D))));
                 // One progress event per buffer-sized chunk.
                 amazonConfig.ProgressUpdateInterval = amazonConfig.BufferSize;
@@ -206,10 +206,23 @@ namespace Mirilix.Studio.Client
                     }
                 }
 
-                // A cancelled upload, or one made while the client is in offline mode, returns
-                // false without confirming or aborting the document.
+                // A cancelled upload aborts the document and returns false; one made while the
+                // client is in offline mode returns false without confirming or aborting the document.
                 if (canceled || StudioManager.Client.Mode == StudioClientMode.OfflineMode)
+                {
+                    if (canceled)
+                    {
+                        try
+                        {
+                            _studioWebService.AbortS3SessionDocument(_publicSessionID, DocumentID);
+                        }
+                        catch (Exception ex2)
+                        {
+                            PDFUtil.Report.Err(ex2.ToString());
+                        }
+                    }
                     return false;
+                }
 
                 // The loop exits before the window runs out only after a successful put, so that
                 // is the only case confirmed to the service.
