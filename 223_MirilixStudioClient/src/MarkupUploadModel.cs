@@ -321,6 +321,7 @@ namespace Mirilix.Studio.Client
 			if (pSessionMarkup != null)
 			{
 				markup = pSessionMarkup.GetData();
+				markup.SortKey = nullable.HasValue ? nullable.Value : (-1.0);
 			}
 			else
 			{
@@ -455,6 +456,10 @@ namespace Mirilix.Studio.Client
 		{
 			// Reads the cached file, which also refreshes the resource's CRC and Size.
 			byte[] array = GetResourceBlob(resource);
+			if (array == null)
+			{
+				return;
+			}
 			MemoryStream stream = new MemoryStream(array);
 			string crc = Mirilix.Core.Utilities.IO.CRC32.CRCString(stream);
 			int oldID = resource.MarkupResourceID;
