@@ -84,7 +84,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon.Sessions
 				long startPosition = inputStream.CanSeek ? inputStream.Position : 0;
 
 				// the target performance adjustment is to use a buffer size of 10% the file size, up to 1 mb
-				config.BufferSize = Math.Min((int)inputStream.Length + 1, Math.Max(config.BufferSize, Math.Min(1048576, (int)Math.Ceiling((double)inputStream.Length / 10))));
+				config.BufferSize = (int)Math.Min(inputStream.Length + 1, Math.Max(config.BufferSize, Math.Min(1048576, (int)Math.Ceiling((double)inputStream.Length / 10))));
 				// Progress is reported once per buffer, so larger files produce fewer events.
 				config.ProgressUpdateInterval = config.BufferSize;
 
