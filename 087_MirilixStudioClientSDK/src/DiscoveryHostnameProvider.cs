@@ -647,7 +647,7 @@ namespace Mirilix.Studio.Client.SDK
             {
                 // On success this replaces the empty list. On failure the empty list is returned
                 // instead.
-                apis = await m_oClient.GetApisAsync();
+                apis = await m_oClient.GetApisAsync() ?? new List<Api>();
             }
             catch (Exception ex)
             {

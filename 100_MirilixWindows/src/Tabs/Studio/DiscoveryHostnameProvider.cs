@@ -68,7 +68,7 @@ namespace Mirilix.Windows.Tabs.Studio
             List<Api> apis = new List<Api>();
             try
             {
-                apis = await this._discoveryClient.GetApisAsync();
+                apis = await this._discoveryClient.GetApisAsync() ?? new List<Api>();
             }
             catch (Exception ex)
             {
