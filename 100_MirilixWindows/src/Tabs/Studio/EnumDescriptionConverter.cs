@@ -27,9 +27,12 @@ namespace Mirilix.Windows.Tabs.Studio
         public override object ConvertTo(ITypeDescriptorContext pContext,
             CultureInfo pCulture, object pValue, Type pToType)
         {
-            // The field is looked up by name, so pValue must be a defined member of the enum;
-            // combined flag values have no single name.
-            FieldInfo fieldInfo = _enumType.GetField(Enum.GetName(_enumType, pValue));
+            // The field is looked up by name; a value with no single name, such as combined
+            // flags, is shown as its plain text.
+            string name = Enum.GetName(_enumType, pValue);
+            if (name == null)
+                return pValue.ToString();
+            FieldInfo fieldInfo = _enumType.GetField(name);
             DescriptionAttribute descriptionAttr =
                 Attribute.GetCustomAttribute(fieldInfo,
                 typeof(DescriptionAttribute)) as DescriptionAttribute;
