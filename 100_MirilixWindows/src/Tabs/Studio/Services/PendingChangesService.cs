@@ -59,8 +59,8 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         }
 
         /// <summary>
-        /// Any pending change whose original URI starts with the old folder path is rewritten to
-        /// use the new path, then saved and announced one at a time.
+        /// Any pending change whose original URI lies under the old folder path has that leading
+        /// path rewritten to the new one, then is saved and announced one at a time.
         /// </summary>
         private void ProjectContext_RenamedFolder(RenamedFolderEventArgs args)
         {
@@ -69,20 +69,29 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             var pendingChanges = m_PendingChangesCache.GetAllPendingChanges(m_ProjectContext.Email, m_ProjectContext.PublicID);
 
-            var affectedItems = pendingChanges.Where(item => item.OriginalURI.StartsWith(args.OldFolderPath));
+            var affectedItems = pendingChanges.Where(item => IsUnderFolder(item.OriginalURI, args.OldFolderPath));
 
             // Materialised before the loop, so the items changed below are a fixed set.
             var updatedPendingChanges = affectedItems.ToList();
 
             foreach (var item in updatedPendingChanges)
             {
-                var newOriginalURI = item.OriginalURI.Replace(args.OldFolderPath, args.NewFolderPath);
+                var newOriginalURI = args.NewFolderPath + item.OriginalURI.Substring(args.OldFolderPath.Length);
                 item.OriginalURI = newOriginalURI;
 
                 m_PendingChangesCache.UpdatePendingChange(m_ProjectContext.Email, m_ProjectContext.PublicID, item);
 
                 Raise(UpdatedPendingChangeEvent, new PendingChangeItem(item));
             }
+        }
+
+        private static bool IsUnderFolder(string uri, string folderPath)
+        {
+            if (uri == null || !uri.StartsWith(folderPath))
+            {
+                return false;
+            }
+            return folderPath.EndsWith("/") || uri.Length == folderPath.Length || uri[folderPath.Length] == '/';
         }
 
         /// <summary>
@@ -418,7 +427,8 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                 m_CancellationTokenSource = new CancellationTokenSource();
             }
 
-            var thread = ThreadFactory.CreateBackgroundThread(() => DetectConflicts());
+            var token = m_CancellationTokenSource.Token;
+            var thread = ThreadFactory.CreateBackgroundThread(() => DetectConflicts(token));
             thread.Priority = ThreadPriority.Highest;
             thread.Start();
         }
@@ -433,9 +443,9 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         /// <summary>
         /// Walks every cached pending change and asks the server for its current state. It stops
-        /// between items once the token is cancelled. A server error for one item is reported and
-        /// that item skipped; any other exception is reported and ends the pass, so later items are
-        /// not checked until the next start.
+        /// between items once the token is cancelled. A failed server call for one item is reported
+        /// and that item skipped; any other exception is reported and ends the pass, so later items
+        /// are not checked until the next start.
         /// </summary>
         private void DetectConflicts(CancellationToken pCancellationToken)
         {
@@ -468,6 +478,11 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                             Raise(UpdatedPendingChangeEvent, new PendingChangeItem(localPendingChange));
                             continue;
                         }
+                        PDFUtil.Report.Err(ex);
+                        continue;
+                    }
+                    catch (Exception ex)
+                    {
                         PDFUtil.Report.Err(ex);
                         continue;
                     }
@@ -525,14 +540,6 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             {
                 return new OfflineConflictDetector(this);
             }
-        }
-
-        /// <summary>
-        /// Reads the current token source when the thread runs, not when it was created.
-        /// </summary>
-        private void DetectConflicts()
-        {
-            DetectConflicts(m_CancellationTokenSource.Token);
         }
 
         #region Studio client's IPendingChangesService Members
