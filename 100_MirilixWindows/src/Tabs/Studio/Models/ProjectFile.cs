@@ -351,8 +351,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			LockOwner = source.LockOwnerEmail;
 			Permission = source.Permission;
 			VersionNumber = source.VersionNumber;
-			// A session's owner is taken from the lock owner field; Session is left unchanged for
-			// other states.
+			// A session's owner is taken from the lock owner field; Session is cleared for other
+			// states.
 			if (State == ProjectFileState.InSession)
 			{
 				Session = new SessionDTO
@@ -361,6 +361,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 					PublicID = source.SessionID,
 					OwnerEmail = source.LockOwnerEmail
 				};
+			}
+			else
+			{
+				Session = null;
 			}
 
 			// Unknown content locations fall back to server database storage; a null location

@@ -440,6 +440,10 @@ using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
                     OwnerEmail = source.LockOwnerEmail
                 };
             }
+            else
+            {
+                this.Session = null;
+            }
 
             // A null ContentLocation throws. Only "s3", in any letter case, means cloud storage;
             // every other value means the server database.
