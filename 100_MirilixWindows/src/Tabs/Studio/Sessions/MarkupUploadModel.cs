@@ -363,6 +363,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			if (pRemoteMarkup != null)
 			{
 				returnValue = pRemoteMarkup.GetData();
+				returnValue.SortKey = sortKey ?? -1;
 			}
 			else
 			{
