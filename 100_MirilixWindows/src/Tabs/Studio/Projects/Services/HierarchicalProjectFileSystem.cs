@@ -182,7 +182,8 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 
 		public void RenameFile(string pPreviousPath, string pDesiredPath)
 		{
-			if (File.Exists(pDesiredPath))
+			if (File.Exists(pDesiredPath)
+				&& !string.Equals(Path.GetFullPath(pPreviousPath), Path.GetFullPath(pDesiredPath), StringComparison.OrdinalIgnoreCase))
 			{
 				File.SetAttributes(pDesiredPath, FileAttributes.Normal);
 				File.Delete(pDesiredPath);

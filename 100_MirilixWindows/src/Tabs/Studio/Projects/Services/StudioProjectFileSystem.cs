@@ -233,8 +233,9 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 		/// </summary>
 		public void RenameFile(string pPreviousPath, string pDesiredPath)
 		{
-			// Delete anything currently at the desired path
-			if (File.Exists(pDesiredPath))
+			// Delete any other file currently at the desired path
+			if (File.Exists(pDesiredPath)
+				&& !string.Equals(Path.GetFullPath(pPreviousPath), Path.GetFullPath(pDesiredPath), System.StringComparison.OrdinalIgnoreCase))
 			{
 				File.SetAttributes(pDesiredPath, FileAttributes.Normal);
 				File.Delete(pDesiredPath);
