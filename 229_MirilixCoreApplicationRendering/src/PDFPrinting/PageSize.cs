@@ -127,7 +127,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting {
 		public int CompareTo(PageSize other) {
 			// A null other sorts this instance after it rather than throwing.
 			if (other == null)
-				return -1;
+				return 1;
 			return m_sName.CompareTo(other.m_sName);
 		}
 	}
