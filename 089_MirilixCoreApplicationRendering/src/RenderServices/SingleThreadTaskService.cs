@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -52,7 +53,13 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                 }
 
                 // Runs outside the lock so queuing is never blocked while a task executes.
-                task.RunSynchronously();
+                try
+                {
+                    task.RunSynchronously();
+                }
+                catch (InvalidOperationException) when (task.IsCanceled)
+                {
+                }
             }
         }
     }
