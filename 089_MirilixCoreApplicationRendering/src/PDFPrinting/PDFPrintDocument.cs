@@ -354,6 +354,8 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 	                                        GDI.PDFBitmapGDI pdfBmpGDI = new GDI.PDFBitmapGDI ( iSliceWidth, 
 	                                                														  (int)height,
                                                                                                           PDFPixelFormat.Format32bppPArgb);
+	                                        try
+	                                        {
 	
 	                                        g.ScaleTransform ( 100 / (float)horzRes,
 	                                                           100 / (float)vertRes );
@@ -387,6 +389,8 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 	                                                break;
 
                                                 gg = PDFGraphicsGDI.FromImage(pdfBmpGDI, APDFGraphicsType.Print, 1) as PDFGraphicsGDI;
+	                                            try
+	                                            {
 	                                            gg.Clear(BBColor.White);
 
                                                 // Per-sheet pass?
@@ -423,10 +427,17 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 	                                            // placed at its device-pixel x offset with its own
 	                                            // width.
 	                                            g.DrawImage (pdfBmpGDI.Bitmap, iSliceWidth * iCountDownwards, 0f, iSliceWidth, height);
-	                                            
-	                                            gg.Dispose();
+	                                            }
+	                                            finally
+	                                            {
+	                                                gg.Dispose();
+	                                            }
 	                                        }	                       
-	                                        pdfBmpGDI.Dispose();
+	                                        }
+	                                        finally
+	                                        {
+	                                            pdfBmpGDI.Dispose();
+	                                        }
 	                                    }
 	                                    else
 	                                    {

@@ -284,7 +284,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
                     // into vertical strips of about byteSizeLimit pixels each. For example, 5100 x
                     // 6600 at a 16 MB limit and a 4 MB size gives Ceiling(33.66M / 4.19M) = 9
                     // strips.
-                    var byteLimit = Math.Max(4, Math.Min(int.MaxValue, PDFPrintSetup.ImageBandLimit)) * (1024 * 1024);
+                    var byteLimit = (long)Math.Max(4, Math.Min(int.MaxValue, PDFPrintSetup.ImageBandLimit)) * (1024 * 1024);
                     var byteSizeLimit = Math.Max(2, Math.Min(16, PDFPrintSetup.ImageBandSize)) * (1024 * 1024);
                     if (pageHeight * pageWidth > byteLimit)
                     {
@@ -669,7 +669,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 
                                                     zoom = 1;
 
-                                                    var byteLimit = Math.Max(4, Math.Min(int.MaxValue, printSetup.ImageBandLimit)) * (1024 * 1024);
+                                                    var byteLimit = (long)Math.Max(4, Math.Min(int.MaxValue, printSetup.ImageBandLimit)) * (1024 * 1024);
                                                     var byteSizeLimit = Math.Max(2, Math.Min(16, printSetup.ImageBandSize)) * (1024 * 1024);
                                                     if (pageHeight * pageWidth > byteLimit)
                                                     {

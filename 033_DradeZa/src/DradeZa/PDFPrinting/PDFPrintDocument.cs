@@ -335,7 +335,7 @@ namespace DradeZa.PDFPrinting
 													// past the limit, which is at least 4 MiB. Each band
 													// holds about bandSize pixels, clamped to between 2
 													// and 16 MiB.
-													int limit = Math.Max(4, Math.Min(int.MaxValue, pPrintSetup.ImageBandLimit))*1024*1024;
+													long limit = (long)Math.Max(4, Math.Min(int.MaxValue, pPrintSetup.ImageBandLimit))*1024*1024;
 													int bandSize = Math.Max(2, Math.Min(16, pPrintSetup.ImageBandSize))*1024*1024;
 
 													if ((h*w) > limit)
