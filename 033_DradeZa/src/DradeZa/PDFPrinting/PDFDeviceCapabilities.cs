@@ -89,6 +89,10 @@ namespace DradeZa.PDFPrinting
 				// repeat operation twice, one to get the count, and a second time to save the output in an array
 				int numSizes = WinSpool.DeviceCapabilities(printSetup.PrinterName, PortName,
 					WinSpool.DeviceCapibilitiesFlag.PaperSize, IntPtr.Zero, printSetup.jac.iyz);
+				if (numSizes < 0)
+				{
+					return new List<PageSize>();
+				}
 				// Each paper name entry takes 64 bytes, which is also more than the 2-byte numbers
 				// and 8-byte size pairs need, so one buffer serves all three queries.
 				ptrPaper = Marshal.AllocHGlobal(numSizes*64);
