@@ -108,8 +108,8 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 
         public int CompareTo(PageSize other)
         {
-            // A null argument makes this instance sort first.
-            if (other == null) return -1;
+            // A null argument sorts before this instance.
+            if (other == null) return 1;
 
             return name.CompareTo(other.name);
         }

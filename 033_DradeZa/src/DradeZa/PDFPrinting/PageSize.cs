@@ -135,9 +135,17 @@ namespace DradeZa.PDFPrinting
 		/// <returns>The int32 hascode.</returns>
 		public override Int32 GetHashCode()
 		{
-			// This uses reference identity, so two equal PageSize objects can have different hash
-			// codes; do not rely on them as hashed keys.
-			return base.GetHashCode();
+			// Hashes the same values that Equals compares, so equal instances share a hash code.
+			unchecked
+			{
+				int hash = 17;
+				hash = hash * 31 + (Name == null ? 0 : Name.GetHashCode());
+				hash = hash * 31 + Number.GetHashCode();
+				hash = hash * 31 + Height.GetHashCode();
+				hash = hash * 31 + Width.GetHashCode();
+				hash = hash * 31 + Custom.GetHashCode();
+				return hash;
+			}
 		}
 
 		/// <summary>
@@ -149,7 +157,7 @@ namespace DradeZa.PDFPrinting
 		{
 			if (other == null)
 			{
-				return -1;
+				return 1;
 			}
 			// Sorting is by name only. A null argument sorts before this one, and a null paperName
 			// on this side throws.
