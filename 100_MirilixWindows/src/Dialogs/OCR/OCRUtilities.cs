@@ -409,6 +409,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                 dialogOCRReportMessage.SetErrorReportItems(errorReportItems);
                 dialogOCRReportMessage.SetSuccessReportItems(successReportItems);
                 dialogOCRReportMessage.ShowDialog(Redline.Core.ParentWindow);
+                dialogOCRReportMessage.Dispose();
             }
         }
 
