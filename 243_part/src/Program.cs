@@ -45,9 +45,10 @@ class Program
                     System.Reflection.BindingFlags.InvokeMethod, null, mainMenuCustomizationSection, null);
             }
         }
-        catch
+        catch (Exception ex)
         {
             // Exit not using an error code so that the installer can patch with the next version
+            Console.Error.WriteLine(ex);
         }
     }
 
