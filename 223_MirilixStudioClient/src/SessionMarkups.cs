@@ -267,10 +267,19 @@ namespace Mirilix.Studio.Client
 		private void ProcessMarkupQueue()
 		{
 			// Items queued while a batch is being processed are picked up by the next pass rather
-			// than dropped.
-			while (MarkupProcessingQueue.Any())
+			// than dropped. The worker clears MarkupTask under the lock once the queue is empty, so
+			// an item queued after that check starts a new worker.
+			while (true)
 			{
-				ProcessMarkups();
+				while (MarkupProcessingQueue.Any())
+				{
+					ProcessMarkups();
+				}
+
+				lock (_syncRoot)
+				{
+					if (!MarkupProcessingQueue.Any()) { MarkupTask = null; return; }
+				}
 			}
 		}
 
