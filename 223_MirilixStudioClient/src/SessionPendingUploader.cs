@@ -315,12 +315,12 @@ namespace Mirilix.Studio.Client
                     var ids = pmb.GetMarkupIDs();
                     if (ids.Contains(markup.MarkupID) || ids.Contains(GetNonPendingID(markup.MarkupID)))
                     {
-                        // Spins until the batch's upload task has been assigned or the batch stops
-                        // being the active upload; the lock on _PendingItems is still held while
-                        // sleeping.
+                        // Waits until the batch's upload task has been assigned or the batch stops
+                        // being the active upload; the lock on _PendingItems is released while
+                        // waiting.
                         while (_ActiveUploadTask == null && _ActiveUpload == pmb)
                         {
-                            Thread.Sleep(100);
+                            Monitor.Wait(_PendingItems, 100);
                         }
 
                         if (_ActiveUploadTask != null)
@@ -794,8 +794,12 @@ namespace Mirilix.Studio.Client
 
         public List<int> GetPendingDocumentDeletions()
         {
-            var pending = _PendingItems.Where(a => a is PendingDocumentDeletion).Cast<PendingDocumentDeletion>()
-                .ToList();
+            List<PendingDocumentDeletion> pending;
+            lock (_PendingItems)
+            {
+                pending = _PendingItems.Where(a => a is PendingDocumentDeletion).Cast<PendingDocumentDeletion>()
+                    .ToList();
+            }
             // Includes the item being uploaded so that callers still see a deletion that has not
             // finished.
             if (_ActiveUpload is PendingDocumentDeletion)
