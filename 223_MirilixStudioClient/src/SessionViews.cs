@@ -118,8 +118,16 @@ namespace Mirilix.Studio.Client
                 }
 
                 // The cache is updated only after the server has returned an ID, so a failed
-                // upload leaves the cached list unchanged.
-                UpdateDocument3DViews(pSession, args, szID);
+                // upload leaves the cached list unchanged. A failure here is only reported, since
+                // the server already holds the view under szID.
+                try
+                {
+                    UpdateDocument3DViews(pSession, args, szID);
+                }
+                catch (Exception exCache)
+                {
+                    PDFUtil.Report.Err(exCache.ToString());
+                }
                 
                 return szID;
             }
