@@ -1550,9 +1550,10 @@ namespace Mirilix.Studio.Client
                 this.mStudioWebService.UpdateSessionPermission(ActiveSession.SessionID, SessionPermissionType.ChangeDocumentChecked, RootPermissionSetting.Deny);
                 this.mStudioWebService.LinkSessionToProject(ActiveSession.SessionID, pPublicProjectID);
             }
-            catch
+            catch (Exception e)
             {
-               
+                // The session is already created and joined, so it is still returned.
+                PDFUtil.Report.Err(e);
             }
 
 
@@ -1932,7 +1933,7 @@ namespace Mirilix.Studio.Client
                 }
                 finally
                 {
-                    if (ActiveProject != null)
+                    if (retVal && ActiveProject != null)
                     {
                         ActiveProject.StopDetectingConflicts();
                     }
@@ -2391,6 +2392,7 @@ namespace Mirilix.Studio.Client
                     {
                         mLastError = CErrorCodes.Lookup(e.ErrorCode);
                     }
+                    return;
                 }
 
                 // After finalizing, this blocks the calling thread, polling every 200 ms until no
@@ -2708,11 +2710,18 @@ namespace Mirilix.Studio.Client
                 return;
             }
 
-            // A position update received while a join is still running is queued to run after the
-            // join. It may also run immediately below if a session is already active.
+            // A position update received while a join is still running is queued to run on the UI
+            // thread after the join, and only when the join succeeded.
             if (mStartSessionTask != null && !mStartSessionTask.IsCompleted)
             {
-                mStartSessionTask.ContinueWith(t => ProcessPositionUpdate(pData));
+                mStartSessionTask.ContinueWith(t =>
+                {
+                    if (t.Status == TaskStatus.RanToCompletion && t.Result == 0)
+                    {
+                        StudioContainer.Instance.GetInvoker().BeginInvoke(new HandlerRCommand(RCPAPU), pData);
+                    }
+                });
+                return;
             }
 
             if (!InSession)
