@@ -451,7 +451,7 @@ namespace Mirilix.Studio.Client
 
                     // The popup state is written to the remote markup before it is serialized, so
                     // GetData below carries the new open flag and rectangle.
-                    srm.UpdatePopup(pPopup.Open, pPopup.Rectangle);
+                    if (srm != null) srm.UpdatePopup(pPopup.Open, pPopup.Rectangle);
 
                     if (sm.RemoteMarkup != null)
                     {
@@ -489,7 +489,7 @@ namespace Mirilix.Studio.Client
                         StudioRemoteMarkup srm = sm.RemoteMarkup;
                         // Deleting a popup is sent as a closed popup with an empty rectangle
                         // rather than as a separate delete.
-                        srm.UpdatePopup(false, BBRectangleF.Empty);
+                        if (srm != null) srm.UpdatePopup(false, BBRectangleF.Empty);
 
                         if (sm.RemoteMarkup != null)
                         {
