@@ -596,10 +596,10 @@ namespace Mirilix.Studio.Client
             }
             finally
             {
-                // This is a safety net for every exit path, including an exception in Download or
-                // OpenDocument. Without it the status could stay at Opening, and StatusString
-                // would go on reporting the document as open.
-                if (mDocument.OpenStatus == OpenStatusEnum.Opening)
+                // This is a safety net for every exit path of the caller that holds the semaphore,
+                // including an exception in Download or OpenDocument. Without it the status could
+                // stay at Opening, and StatusString would go on reporting the document as open.
+                if (semaphoreAcquired && mDocument.OpenStatus == OpenStatusEnum.Opening)
                 {
                     mDocument.OpenStatus = OpenStatusEnum.Closed; // Just in case Opened is never set
                 }
