@@ -112,10 +112,10 @@ namespace Mirilix.Studio.Client
                 // 0x7FFFFFFF throws OverflowException, which none of the catch blocks handle.
                 var crc = Convert.ToInt32(pDocument.CRC, 16);
 
-                // A refused begin leaves the status at Uploading, unlike the failed Upload path,
-                // which goes back to Pending.
+                // A refused begin goes back to Pending, like the failed Upload path.
                 if (!upLoadOp.BeginUpload(crc, pDocument.Size))
                 {
+                    pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
                     return false;
                 }
 
@@ -174,6 +174,7 @@ namespace Mirilix.Studio.Client
                 }
                 else if (ex.ErrorCode == 30000)
                 {
+                    pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
                 	return false;//return false to keep the document in pending, cleanup and restart
                 }
                 else
