@@ -157,8 +157,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         public void ClearIncludedItemsCache()
         {
-            // Only the flag is reset; the next HasIncludedItems call asks the cache service again.
+            // Only the flags are reset; the next HasIncludedItems and ComputeSyncState calls ask
+            // the cache service again.
             _hasCachedItems = false;
+            _checkedForComputedSyncState = false;
         }
         
         public SyncState SyncState

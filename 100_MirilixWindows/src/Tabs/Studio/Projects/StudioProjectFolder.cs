@@ -219,11 +219,12 @@ using System.Linq;
         }
 
         /// <summary>
-        /// Clear the cached value that memorizes the result of the <see cref="StudioProjectFolder.HasIncludedItems()"/> method.
+        /// Clear the cached values that memorize the results of the <see cref="StudioProjectFolder.HasIncludedItems()"/> and <see cref="StudioProjectFolder.ComputeSyncState"/> methods.
         /// </summary>
         public void ClearIncludedItemsCache()
         {
             _HasIncludedItemsCacheValue = false;
+            _HasComputeCacheValue = false;
         }
 
         /// <summary>
