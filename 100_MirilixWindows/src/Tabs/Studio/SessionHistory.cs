@@ -425,14 +425,14 @@ namespace Mirilix.Windows.Tabs.Studio
 			// Ensure this happens only after we've finished downloading history.
 			lock (m_oLock)
 			{
-				// Live chats arriving while history is still loading are chained after the refresh
-				// task, and after any chat already queued, so they appear after the downloaded
-				// history and in arrival order.
-				if (StudioContainer.Instance.RefreshSessionHistory == null || StudioContainer.Instance.RefreshSessionHistory.IsCompleted)
+				// Live chats arriving while history is still loading, or while earlier queued chats
+				// are still pending, are chained after the refresh task and after any chat already
+				// queued, so they appear after the downloaded history and in arrival order.
+				Task prevAddChat = StudioContainer.Instance.AddChat ?? StudioContainer.Instance.RefreshSessionHistory;
+				if (prevAddChat == null || prevAddChat.IsCompleted)
 					AddChatOnUIThread(pArgs);
 				else
-					StudioContainer.Instance.AddChat = (StudioContainer.Instance.AddChat ?? StudioContainer.Instance.RefreshSessionHistory)
-						.ContinueWith(t => AddChatOnUIThread(pArgs));
+					StudioContainer.Instance.AddChat = prevAddChat.ContinueWith(t => AddChatOnUIThread(pArgs));
 			}
 		}
 

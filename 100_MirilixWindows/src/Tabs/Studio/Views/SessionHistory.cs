@@ -561,18 +561,19 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             //
             // As long as everything goes through the Continue with it really only matters if there is a null object for either 
             // of the RefreshSessionHistory or AddChat variables.
-            if (StudioContainer.Instance.RefreshSessionHistory == null)
+            var lRefresh = StudioContainer.Instance.RefreshSessionHistory;
+            if (lRefresh == null)
             {
                 return;
             }
             lock (m_oSessionDownloadLock)
             {
-                if (StudioContainer.Instance.RefreshSessionHistory.IsCompleted)
+                Task lWaitOn = StudioContainer.Instance.AddChat ?? lRefresh;
+                if (lWaitOn.IsCompleted)
                 {
                     client_ChatReceivedEvent(e);
                     return;
                 }
-                Task lWaitOn = StudioContainer.Instance.AddChat ?? StudioContainer.Instance.RefreshSessionHistory;
                 StudioContainer.Instance.AddChat = lWaitOn.ContinueWith(t => client_ChatReceivedEvent(e));
             }
         }
@@ -724,13 +725,14 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             // With out this section of code this would otherwise be in an odd order in studio
             lock (m_oSessionDownloadLock)
             {
-                if (StudioContainer.Instance.RefreshSessionHistory.Status > TaskStatus.Running)
+                var lRefresh = StudioContainer.Instance.RefreshSessionHistory;
+                if (lRefresh == null || lRefresh.Status > TaskStatus.Running)
                 {
                     processChatUserMsg(e.Message);
                 }
                 else
                 {
-                    Task lWaitOn = StudioContainer.Instance.AddChat ?? StudioContainer.Instance.RefreshSessionHistory;
+                    Task lWaitOn = StudioContainer.Instance.AddChat ?? lRefresh;
                     StudioContainer.Instance.AddChat = lWaitOn.ContinueWith(t => processChatUserMsg(e.Message));
                 }
             }
