@@ -1144,8 +1144,9 @@ namespace Mirilix.Windows.Tabs.Studio
                 StudioWebService.UpdateSessionPermission(ActiveSession.SessionID, Mirilix.Core.Utilities.Collaboration.SessionPermissionType.AddDocuments, RootPermissionSetting.Deny);
                 StudioWebService.LinkSessionToProject(ActiveSession.SessionID, pPublicProjectID);
             }
-            catch
+            catch (System.Exception ex)
             {
+                DradeZa.Util.PDFUtil.Report.Err(ex);
             }
             return ActiveSession.SessionID;
         }
@@ -1450,9 +1451,9 @@ namespace Mirilix.Windows.Tabs.Studio
                 }
                 finally
                 {
-                    // Conflict detection stops in every case, even when Leave returned false and
-                    // the project stays active.
-                    if (ActiveProject != null)
+                    // Conflict detection stops only when the project is left; when Leave returned
+                    // false the project stays active and keeps detecting conflicts.
+                    if (left && ActiveProject != null)
                     {
                         ActiveProject.StopDetectingConflicts();
                     }
@@ -1918,13 +1919,17 @@ namespace Mirilix.Windows.Tabs.Studio
             if (InSession && ActiveSession.HostOrFullControl)
             {
                 int errorCode = studioWebService.FinalizeSession(ActiveSession.SessionID);
-                if (errorCode != 0 && Mirilix.Core.Utilities.Collaboration.CErrorCodes.IsValidErrorCode(errorCode))
+                if (errorCode != 0)
                 {
-                    lastError = Mirilix.Core.Utilities.Collaboration.CErrorCodes.Lookup(errorCode);
+                    if (Mirilix.Core.Utilities.Collaboration.CErrorCodes.IsValidErrorCode(errorCode))
+                    {
+                        lastError = Mirilix.Core.Utilities.Collaboration.CErrorCodes.Lookup(errorCode);
+                    }
+                    return;
                 }
                 // This blocks the calling thread, polling every 200 ms, until every other attendee
-                // is offline. There is no time limit, and the wait runs even if the finalize call
-                // returned an error.
+                // is offline. There is no time limit; the wait runs only after the finalize call
+                // succeeded.
                 while (System.Linq.Enumerable.Any<Mirilix.Windows.Tabs.Studio.Sessions.IStudioSessionAttendee>(ActiveSession.SessionAttendees, a => !a.MyAttendee && a.OnLine))
                 {
                     System.Threading.Thread.Sleep(200);

@@ -1495,8 +1495,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <summary>
         /// Unlike CreateSessionAndJoin, this throws StudioException on failure, and an unknown
         /// storage location falls back to S3 instead of failing. The permission and project-link
-        /// calls after creation swallow their errors, so the session is still returned when linking
-        /// fails.
+        /// calls after creation only report their errors, so the session is still returned when
+        /// linking fails.
         /// </summary>
         public string CreateProjectSession(string pPublicProjectID, string pSessionName, bool pRestrictAttendees, bool pSessionEmailNotifications)
         {
@@ -1574,7 +1574,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 StudioWebService.LinkSessionToProject(sessionID, pPublicProjectID);
             }
-            catch { }
+            catch (Exception e)
+            {
+                PDFUtil.Report.Err(e);
+            }
 
             // Fire a JoinSessionEvent - NOTE: We must start the session via JoinSessionEvent
             Revu.Application.BeginInvoke(new Action(JoinSessionEvent_Callback));
@@ -1832,8 +1835,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         /// <summary>
         /// Returns true only when the project was actually unloaded. A project that refuses to
-        /// Leave stays active but still has conflict detection stopped. A Leave that throws counts
-        /// as left, so a broken project can always be dropped.
+        /// Leave stays active and keeps detecting conflicts. A Leave that throws counts as left, so
+        /// a broken project can always be dropped.
         /// </summary>
         public bool LeaveProject()
         {
@@ -1850,7 +1853,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 }
                 finally
                 {
-                    ActiveProject.StopDetectingConflicts();
+                    if (leave)
+                        ActiveProject.StopDetectingConflicts();
                 }
                 if (leave)
                 {
