@@ -102,9 +102,6 @@ namespace Mirilix.Core.Utilities.Collaboration
         public const int ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE = 99993;
         public const string MESSAGE_C_ACTIVE_DIRECTORY_UNREACHABLE = "Unable to reach Active Directory. Please contact your administrator or try again later.";
 
-        /// <summary>
-        /// Lookup maps this code, but IsValidErrorCode has no case for it, so it returns false.
-        /// </summary>
         public const int ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND = 99992;
         public const string MESSAGE_C_ACTIVE_DIRECTORY_USER_NOT_FOUND = "Access denied. Please check with your administrator to ensure you are part of the domain.";
         #endregion
@@ -210,9 +207,6 @@ namespace Mirilix.Core.Utilities.Collaboration
         public const int ERROR_C_INVALID_PASSWORD_RELAXED = 12014;
         public const string MESSAGE_C_INVALID_PASSWORD_RELAXED = "Invalid Password. Studio passwords must be 8 and 32 characters long.";
 
-        /// <summary>
-        /// Lookup returns resource text for this code, but IsValidErrorCode has no case for it.
-        /// </summary>
         public const int ERROR_C_MISSING_DOMAIN_EMAIL = 12015;
         public const string MESSAGE_C_MISSING_DOMAIN_EMAIL = "AD email address is empty. Please contact your Administrator.";
         #endregion
@@ -467,6 +461,8 @@ namespace Mirilix.Core.Utilities.Collaboration
                 case ERROR_C_FIRST_TIME_SIGNIN_REQUIRED:
                 case ERROR_C_PROJECT_ITEM_PATH_TOO_LONG:
                 case ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE:
+                case ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND:
+                case ERROR_C_MISSING_DOMAIN_EMAIL:
                 // These cases all fall through to one shared return. Their order has no effect.
                 case ERROR_C_SERVER_NOT_SUPPORTED_BY_CLIENT:
                     // Valid
@@ -551,7 +547,6 @@ namespace Mirilix.Core.Utilities.Collaboration
                     return Resources.Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INVALID_PASSWORD;
                 case ERROR_C_INVALID_PASSWORD_RELAXED:
                     return Resources.Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INVALID_PASSWORD_RELAXED;
-                // This code is mapped here even though IsValidErrorCode does not list it.
                 case ERROR_C_MISSING_DOMAIN_EMAIL:
                     return Resources.Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MISSING_DOMAIN_EMAIL;
                 case ERROR_C_ATTENDEE_EXISTS:
@@ -616,7 +611,6 @@ namespace Mirilix.Core.Utilities.Collaboration
                     return Resources.Core_Utilities_Collaboration_CErrorCodes_ERROR_C_FIRST_TIME_SIGNIN_REQUIRED;
                 case ERROR_C_PROJECT_ITEM_PATH_TOO_LONG:
                     return Resources.Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_ITEM_PATH_TOO_LONG;
-                // This code is mapped here even though IsValidErrorCode does not list it.
                 case ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND:
                     return Resources.Core_Utilities_Collaboration_CErrorCodes_ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND;
                 case ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE:
