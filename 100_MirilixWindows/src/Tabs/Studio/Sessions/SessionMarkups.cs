@@ -473,15 +473,23 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 
         /// <summary>
-        /// An item enqueued just after the loop sees an empty queue, while the task still reads as
-        /// Running, will wait for the next StartProcessingMarkups call.
+        /// The worker clears its task under the lock once the queue is empty, so an item enqueued
+        /// after that check starts a new worker on the next StartProcessingMarkups call.
         /// </summary>
         private void ProcessMarkups()
         {
             // End Task if there are no markups to be processed. Will be restarted if new markups are added.
-            while (MarkupProcessingQueue.Any())
+            while (true)
             {
-                DequeueMarkups();
+                while (MarkupProcessingQueue.Any())
+                {
+                    DequeueMarkups();
+                }
+
+                lock (_objDownloadingBuildMarkups)
+                {
+                    if (!MarkupProcessingQueue.Any()) { _postOpenDownloadTask = null; return; }
+                }
             }
         }
 
@@ -1314,12 +1322,15 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         }
 
         /// <summary>
-        /// Enumerates the live map without locking; a change during enumeration makes the
-        /// enumerator throw.
+        /// Enumerates a copy of the map taken under its lock, so a change made on another thread
+        /// during enumeration is not seen.
         /// </summary>
         public IEnumerator<IStudioSessionMarkup> GetEnumerator()
         {
-            return this._markups.Values.GetEnumerator();
+            lock (_markups)
+            {
+                return this._markups.Values.ToList().GetEnumerator();
+            }
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
