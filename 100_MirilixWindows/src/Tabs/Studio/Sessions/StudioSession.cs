@@ -491,7 +491,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						var remoteMarkup = sessionMarkup.RemoteMarkup;
 						// A deleted popup is sent as closed with an empty rectangle, not as a
 						// separate delete.
-						remoteMarkup.UpdatePopup(false, BBRectangleF.Empty);
+						if (remoteMarkup != null) remoteMarkup.UpdatePopup(false, BBRectangleF.Empty);
 
 						if (sessionMarkup.RemoteMarkup != null)
 							SessionUploader.UploadMarkupPopup(sessionMarkup.RemoteMarkup.GetData(), document.DocumentID, false, BBRectangleF.Empty.X, BBRectangleF.Empty.Y, BBRectangleF.Empty.Width, BBRectangleF.Empty.Height);
