@@ -132,6 +132,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				var crc = Convert.ToInt32(file.CRC, 16);
 				if (!upload.BeginUpload(crc, file.Size))
 				{
+					file.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
 					return false;
 				}
 
@@ -190,6 +191,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				// Code 30000 is treated as an ordinary failure rather than an exception.
 				if (e.ErrorCode == 30000)
 				{
+					file.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
 					return false;
 				}
 
