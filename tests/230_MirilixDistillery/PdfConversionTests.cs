@@ -144,6 +144,20 @@ namespace Mirilix.Tests.Part230
             }
         }
 
+        // Each page is rendered as TIFF into its target file, read back and rewritten as PNG.
+        [Fact]
+        public void PngExportWritesOneImagePerPage()
+        {
+            string output = Path.Combine(m_sDir, "page.png");
+            using (var pdf = new Aspose.Pdf.Document(Pdf("two.pdf", 200, 300)))
+                Assert.Equal(DistilleryResult.Success, Util.ExportPdf(pdf, Util.GetFileType(output), output, 72));
+            using (var second = new Bitmap(Path.Combine(m_sDir, "page-2.png")))
+            {
+                Assert.Equal(ImageFormat.Png.Guid, second.RawFormat.Guid);
+                Assert.Equal(300, second.Width);
+            }
+        }
+
         // The target's type comes from its extension, in any case; a name without one, or a type
         // Util cannot export, is refused.
         [Fact]

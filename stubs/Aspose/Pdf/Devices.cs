@@ -84,13 +84,21 @@ namespace Aspose.Pdf.Devices
         /// <summary>One TIFF page (directory) for each page rendered, at the settings' colour depth and compression.</summary>
         public override void Process(Document document, int fromPage, int toPage, Stream output)
         {
-            using (Tiff oTiff = Tiff.ClientOpen("page.tif", "w", output, new TiffStream()))
+            using (Tiff oTiff = Tiff.ClientOpen("page.tif", "w", output, new CallerStream()))
             {
                 for (int i = fromPage; i <= toPage; i++)
                 {
                     using (Bitmap oPage = PageRenderer.Render(document, i, m_oResolution.X))
                         WritePage(oTiff, oPage, (short)(i - fromPage), (short)(toPage - fromPage + 1));
                 }
+            }
+        }
+
+        /// <summary>Leaves the output open when the TIFF is closed: it is the caller's stream.</summary>
+        private sealed class CallerStream : TiffStream
+        {
+            public override void Close(object clientData)
+            {
             }
         }
 
