@@ -36,6 +36,17 @@ namespace Mirilix.Tests.CoreUtilities
             Assert.Contains("rdf:Other", err.Message);
         }
 
+        // Text as other programs write it: every entity is decoded, and text before a child element is read.
+        [Fact]
+        public void RDFReader_DecodesEntitiesAndReadsTextBeforeAChild()
+        {
+            Assert.Equal("it's A", new RDFReader("<dc:title>it&apos;s &#65;</dc:title>").ParseDom().RDFMain.Text);
+
+            var mixed = new RDFReader("<a>text<b>x</b></a>").ParseDom().RDFMain;
+            Assert.Equal("text", mixed.Text);
+            Assert.Single(mixed.Children);
+        }
+
         [Fact]
         public void BBMutex_WaitOneTimed_ReportsLockedOrTimedOut()
         {

@@ -34,6 +34,8 @@ namespace Mirilix.Tests.CoreUtilities
                 Assert.True(new RealParser(5, 3).Parse(state, out value));
                 Assert.Equal(7f, (float)value);
                 Assert.Equal(1, state.Position);
+
+                Assert.False(new RealParser(5, 3).Parse(new ParseState("-"), out value));
             }
             finally
             {
@@ -91,10 +93,57 @@ namespace Mirilix.Tests.CoreUtilities
             Assert.False(cipher.Skip(20).Take(plain.Length).SequenceEqual(plain));
 
             byte[] back = MS_AES.DecryptAES(cipher, "pass phrase");
-            Assert.Equal(plain, back.Take(plain.Length).ToArray());
+            Assert.Equal(plain, back);
 
             Assert.Throws<ArgumentNullException>(() => MS_AES.EncryptAES(plain, ""));
             Assert.Throws<ArgumentNullException>(() => MS_AES.DecryptAES(new byte[0], "pass phrase"));
+        }
+
+        // A table exported with the locale's list separator: a field holding that separator is quoted, so it stays one column.
+        [Fact]
+        public void CsvFieldHoldingTheSeparatorIsQuoted()
+        {
+            var csv = new Mirilix.Core.Utilities.CsvSerializer(";");
+            csv.SerializeToCsv(new[] { "a;b", "c" });
+            Assert.Equal("\"a;b\";c" + Environment.NewLine, csv.Content.ToString());
+        }
+
+        // A start page whose server redirects to a relative address is fetched from there.
+        [Fact]
+        public void StartupUrlFetcherFollowsARelativeRedirect()
+        {
+            string url = "http://127.0.0.1:" + Mirilix.Tests.Loopback.FreePort() + "/";
+            var listener = new System.Net.HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            try
+            {
+                new Thread(() =>
+                {
+                    while (listener.IsListening)
+                    {
+                        System.Net.HttpListenerContext ctx;
+                        try { ctx = listener.GetContext(); } catch { return; }
+                        if (ctx.Request.Url.AbsolutePath == "/start")
+                        {
+                            ctx.Response.StatusCode = 302;
+                            ctx.Response.Headers["Location"] = "/next";
+                        }
+                        else
+                        {
+                            var body = Encoding.UTF8.GetBytes("ok");
+                            ctx.Response.OutputStream.Write(body, 0, body.Length);
+                        }
+                        ctx.Response.Close();
+                    }
+                }) { IsBackground = true }.Start();
+
+                Assert.Equal("ok", Mirilix.Core.Utilities.Client.StartupUrlFetcher.Instance.Fetch(url + "start").Result);
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
 
         // The registry wrapper: a value written under the user's hive reads back; a missing value

@@ -40,6 +40,12 @@ namespace Mirilix.Tests.CoreUtilities
                 Assert.Equal("Error - unable to locate file set in XML files", ExcelUtil.CreateLink(workbook, stray));
                 Assert.DoesNotContain("link-2", ExcelUtil.ReadXmlForExcel(workbook));
 
+                // A broken link (no measure) given a measure in the link dialog is no longer broken.
+                var broken = new BbLiveLinkItem("Sheet1", "plan.pdf", "", "D4", "link-3", "fs-1", new Dictionary<string, string>());
+                Assert.True(broken.IsLinkBroken);
+                broken.EditLinkItem("plan.pdf", "Area", "D4", new Dictionary<string, string>(), false, false, false);
+                Assert.False(broken.IsLinkBroken);
+
                 Assert.Equal(string.Empty, ExcelUtil.DeleteLink(workbook, "link-1"));
                 Assert.DoesNotContain("link-1", ExcelUtil.ReadXmlForExcel(workbook));
             }

@@ -105,7 +105,7 @@ namespace Mirilix.Tests.FeatureFlags
             var updated = new Dictionary<FeatureFlagDefinition, FeatureFlagData>
             {
                 { FeatureFlagDefinition.Testing, new FeatureFlagData(true) },
-                { FeatureFlagDefinition.RevuStitching, new FeatureFlagData(true) },
+                { FeatureFlagDefinition.RevuStitching, new FeatureFlagData(true, true) },
             };
 
             var io = new FileSystemFeatureFlagFileIO();
@@ -118,6 +118,7 @@ namespace Mirilix.Tests.FeatureFlags
             Assert.True(read[FeatureFlagDefinition.Testing].Enabled);
             Assert.False(read[FeatureFlagDefinition.Testing].Protected);
             Assert.True(read[FeatureFlagDefinition.RevuStitching].Enabled);
+            Assert.True(read[FeatureFlagDefinition.RevuStitching].Protected);
             Assert.Null(XDocument.Load(path).Root.Elements("Feature")
                 .First(e => (string)e.Attribute("Name") == "Testing").Attribute("Protected"));
         }

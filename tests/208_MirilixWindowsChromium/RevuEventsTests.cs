@@ -53,6 +53,47 @@ namespace Mirilix.Tests.Chromium
             Assert.True(pdf.IsDisposed);
         }
 
+        // The user cancels in the progress window: the download is cancelled and the window closed once, and the
+        // cancelled download's later updates open no new window.
+        [Fact]
+        public void ACancelledDownloadIsCancelledOnceAndShowsNoNewProgress()
+        {
+            var progress = new ProgressShown();
+            int shown = 0;
+            var handler = new DownloadHandler(() => { shown++; return progress; });
+            var item = new DownloadItem { Url = "https://example.com/get?id=4", PercentComplete = 50, ReceivedBytes = 50, TotalBytes = 100 };
+            var callback = new Cancels();
+
+            handler.OnDownloadUpdated(null, null, item, callback);
+            progress.Source.Cancel();
+            handler.OnDownloadUpdated(null, null, item, callback);
+            item.IsCancelled = true;
+            handler.OnDownloadUpdated(null, null, item, callback);
+            handler.OnDownloadUpdated(null, null, item, callback);
+
+            Assert.Equal(1, callback.Count);
+            Assert.Equal(1, progress.Closed);
+            Assert.Equal(1, shown);
+        }
+
+        private class ProgressShown : Mirilix.Core.Utilities.Web.IProgressNoUIViewModel
+        {
+            public readonly System.Threading.CancellationTokenSource Source = new System.Threading.CancellationTokenSource();
+            public int Closed;
+            public double Progress { get; set; }
+            public string Message { get; set; }
+            public string SecondaryMessage { get; set; }
+            public string ProgressBarMessage { get; set; }
+            public System.Threading.CancellationToken CancellationToken => Source.Token;
+            public void CloseProgress() { Closed++; }
+        }
+
+        private class Cancels : IDownloadItemCallback
+        {
+            public int Count;
+            public void Cancel() { Count++; }
+        }
+
         private class SavedTo : IBeforeDownloadCallback
         {
             public string Path;

@@ -35,6 +35,10 @@ namespace Mirilix.Tests.DIContainer
             Assert.False(c.IsRegistered<IGreeter>());
             Assert.Same(g, c.Resolve<IGreeter>("mine"));
             Assert.Throws<NotSupportedException>(() => c.RegisterType<Hidden>());
+            // A type registered without a name is not registered under any name.
+            c.RegisterType<Greeter>();
+            Assert.True(c.IsRegistered<Greeter>());
+            Assert.False(c.IsRegistered<Greeter>("x"));
         }
     }
 }

@@ -85,7 +85,14 @@ namespace Mirilix.Tests.AltaTia
 
                 part.Of("")["Weight"] = "3";
                 SettingsDialog.ShowAndOk(plugin, typeof(Mirilix.Tab.SwFilePropertiesTab), tab =>
-                    Assert.Equal(new[] { "Bracket B", "3" }, FieldBoxes(tab).Select(b => b.Text)));
+                {
+                    Assert.Equal(new[] { "Bracket B", "3" }, FieldBoxes(tab).Select(b => b.Text));
+                    SettingsDialog.Find<ComboBox>(tab, "comboBoxConfiguration").SelectedItem = "Default";
+                });
+
+                // The configuration chosen last is the one the tab shows when it opens again.
+                SettingsDialog.ShowAndOk(plugin, typeof(Mirilix.Tab.SwFilePropertiesTab), tab =>
+                    Assert.Equal("Default", SettingsDialog.Find<ComboBox>(tab, "comboBoxConfiguration").Text));
             }
             finally
             {

@@ -1,8 +1,10 @@
 extern alias altatia;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using altatia::Mirilix.AltaTia;
+using Mirilix.Interop.sldworks;
 using Mirilix.Tab;
 using Xunit;
 
@@ -64,6 +66,56 @@ namespace Mirilix.Tests.AltaTia
 
             SettingsDialog.ShowAndOk(plugin, typeof(SwFileAttachTab), tab =>
                 Assert.Single(SettingsDialog.Find<ListView>(tab, "listView").Items));
+        }
+
+        // A drawing that refers to two models.
+        private class ModelsDrawing : StandInModel, ModelDoc2
+        {
+            public ModelsDrawing() : base("/tmp/Frame.SLDDRW", (int)swDocumentTypes_e.swDocDRAWING) { }
+            public new object GetDependencies2(bool Traverseflag, bool Searchflag, bool AddReadOnlyInfo) =>
+                new[] { "Arm", "/tmp/Arm.SLDPRT", "Base", "/tmp/Base.SLDPRT" };
+        }
+
+        // A model attachment in the tab's Add dialog: choosing the other model and then the first
+        // again lists the first model's configurations.
+        [Fact]
+        public void SwFileAttachForm_ListsTheConfigurationsOfTheModelChosenAgain()
+        {
+            using var jobOptions = new InstalledJobOptions();
+            var host = new Host();
+            var drawing = host.Add(new ModelsDrawing());
+            drawing.Sheets.Add("Sheet1");
+            drawing.CurrentSheet = "Sheet1";
+            host.Active = drawing;
+            host.Add(new StandInModel("/tmp/Arm.SLDPRT", (int)swDocumentTypes_e.swDocPART)).Configurations.Add("Long");
+            host.Add(new StandInModel("/tmp/Base.SLDPRT", (int)swDocumentTypes_e.swDocPART)).Configurations.Add("Wide");
+            var configurations = new Dictionary<string, string[]> { { "Arm", new[] { "Default", "Long" } }, { "Base", new[] { "Default", "Wide" } } };
+            var plugin = new SwPlugin();
+            Assert.True(plugin.Initialize(host));
+
+            string first = null;
+            string[] listed = null;
+            SettingsDialog.ShowAndOk(plugin, typeof(SwFileAttachTab), tab =>
+            {
+                EventHandler choose = null;
+                choose = (s, e) =>
+                {
+                    var form = Application.OpenForms.OfType<SwFileAttachForm>().FirstOrDefault(f => f.Visible);
+                    if (form == null) return;
+                    Application.Idle -= choose;
+                    SettingsDialog.Find<ComboBox>(form, "comboBoxMode").SelectedIndex = (int)SwFileAttachTab.FileAttachmentMode.Model;
+                    var models = SettingsDialog.Find<ComboBox>(form, "comboBoxModel");
+                    first = models.Text;
+                    models.SelectedIndex = 1;
+                    models.SelectedIndex = 0;
+                    listed = SettingsDialog.Find<ComboBox>(form, "comboBoxConfiguration").Items.Cast<string>().ToArray();
+                    SettingsDialog.Find<Button>(form, "buttonCancel").PerformClick();
+                };
+                Application.Idle += choose;
+                SettingsDialog.Find<Button>(tab, "buttonAdd").PerformClick();
+            });
+
+            Assert.Equal(configurations[first], listed);
         }
     }
 }

@@ -160,6 +160,13 @@ namespace Mirilix.Tests.CollabWebApi
         }
 
         [Fact]
+        public void An_attendee_access_update_without_the_access_is_refused_and_a_markup_update_that_is_not_multipart_is_unsupported()
+        {
+            Assert.Equal(HttpStatusCode.BadRequest, Send(HttpMethod.Put, "sessions/123-456-789/attendees/7", "ann@example.com", "{}").StatusCode);
+            Assert.Equal(HttpStatusCode.UnsupportedMediaType, Send(HttpMethod.Put, "documents/20/markups", "ann@example.com", "{\"Name\":\"Cloud\"}").StatusCode);
+        }
+
+        [Fact]
         public void A_project_files_content_needs_a_signed_in_caller_and_reaches_the_download_operations()
         {
             Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "projects/P-1/items/9/content", null).StatusCode);

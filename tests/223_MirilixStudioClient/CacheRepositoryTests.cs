@@ -135,5 +135,25 @@ namespace Mirilix.Tests.CollabClient
             Assert.False(File.Exists(file));
             Assert.Null(cache.Retrieve(key));
         }
+
+        [Fact]
+        public void A_file_collection_rewritten_from_a_filtered_read_of_itself_keeps_what_the_filter_kept()
+        {
+            var items = new FileRepositoryRepository<int, int, PendingChangeItemMetadata>(
+                new Named<int>(k => Path.Combine(root, k.ToString())), new Named<int>(id => id + ".spf"), i => i.ID, ".spf");
+            items.Add(1, 5, new PendingChangeItemMetadata { ID = 5, Name = "a.pdf" });
+            items.Add(1, 6, new PendingChangeItemMetadata { ID = 6, Name = "b.pdf" });
+
+            items.Update(1, items.Retrieve(1).Where(i => i.ID == 6));
+
+            Assert.Equal(new[] { "b.pdf" }, items.Retrieve(1).Select(i => i.Name));
+        }
+
+        private sealed class Named<T> : IPathProvider<T>
+        {
+            private readonly Func<T, string> path;
+            public Named(Func<T, string> path) { this.path = path; }
+            public string GetPath(T key) => path(key);
+        }
     }
 }

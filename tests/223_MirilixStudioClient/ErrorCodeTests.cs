@@ -14,6 +14,9 @@ namespace Mirilix.Tests.CollabClient
             Assert.True(CErrorCodes.IsValidErrorCode(CErrorCodes.ERROR_C_NOSESSION));
             Assert.Equal("Cannot perform studio operation the session does not exist.", CErrorCodes.Lookup(CErrorCodes.ERROR_C_NOSESSION));
 
+            Assert.True(CErrorCodes.IsValidErrorCode(CErrorCodes.ERROR_C_MISSING_DOMAIN_EMAIL));
+            Assert.True(CErrorCodes.IsValidErrorCode(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND));
+
             Assert.False(CErrorCodes.IsValidErrorCode(0));
             Assert.Equal("Unexpected error.", CErrorCodes.Lookup(0));
         }

@@ -55,10 +55,11 @@ namespace Mirilix.Tests.CollabClient
             Service(cache, null);
             cache.AddPendingChange("u@x.com", "P-1", new PendingChangeItemMetadata { ID = 5, Name = "a.pdf", OriginalURI = "/Plans/a.pdf", CurrentURI = "/Plans/a.pdf" });
             cache.AddPendingChange("u@x.com", "P-1", new PendingChangeItemMetadata { ID = 6, Name = "b.pdf", OriginalURI = "/Specs/b.pdf", CurrentURI = "/Specs/b.pdf" });
+            cache.AddPendingChange("u@x.com", "P-1", new PendingChangeItemMetadata { ID = 7, Name = "c.pdf", OriginalURI = "/Plans2/c.pdf", CurrentURI = "/Plans2/c.pdf" });
 
             renamedFolder(null, new RenamedFolderEventArgs("/Plans", "/Drawings", null));
 
-            Assert.Equal(new[] { "/Drawings/a.pdf", "/Specs/b.pdf" },
+            Assert.Equal(new[] { "/Drawings/a.pdf", "/Specs/b.pdf", "/Plans2/c.pdf" },
                 cache.GetAllPendingChanges("u@x.com", "P-1").OrderBy(i => i.ID).Select(i => i.CurrentURI));
             Assert.Equal(new[] { 5 }, updated.Select(i => i.ID));
         }

@@ -100,6 +100,11 @@ namespace Mirilix.Tests.CollabClient
             var map = m_oCache.LoadPendingIDMap(Email, SessionID);
             Assert.Equal(40, map[-2]);
             Assert.Equal(41, map[-3]);
+
+            // an entry added to a map saved empty
+            m_oCache.SavePendingIDMap(Email, SessionID, new Dictionary<int, int>());
+            m_oCache.AddPendingIDEntry(Email, SessionID, Tuple.Create(-4, 42));
+            Assert.Equal(new Dictionary<int, int> { { -4, 42 } }, m_oCache.LoadPendingIDMap(Email, SessionID));
         }
 
         [Fact]

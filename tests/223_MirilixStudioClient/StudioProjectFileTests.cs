@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Projects;
+using Mirilix.Studio.Client.Projects.Services;
 using Mirilix.Studio.Client.SDK.Data;
 using Xunit;
 using StorageLocationType = Mirilix.Studio.Client.SDK.Projects.StorageLocationType;
@@ -74,6 +76,43 @@ namespace Mirilix.Tests.CollabClient
             Assert.True(CheckFolderPermission.Check(olderProject, ProjectFolderPermissionLevel.ReadWriteDelete));
             Assert.False(CheckFolderPermission.Check(new IStudioProjectItem[] { unset, readOnly }, ProjectFolderPermissionLevel.ReadWrite));
             Assert.True(CheckFolderPermission.Check(new IStudioProjectItem[] { unset, olderProject }, ProjectFolderPermissionLevel.ReadWrite));
+        }
+
+        // A folder's sync state worked out from its items is asked of the cache again once an item in it toggles.
+        [Fact]
+        public void A_folders_computed_sync_state_is_worked_out_again_after_an_item_in_it_toggles()
+        {
+            var calls = new List<object[]>();
+            var folder = new StudioProjectFolder(Project(calls, 2), 3);
+            var file = new StudioProjectFile(Project(new List<object[]>(), 2)) { ID = 12 };
+            var search = ServiceFake<IProjectItemRepository>.Make(new List<object[]>(), new Dictionary<string, Func<object[], object>>
+            {
+                { "ParentTraversal", args => new IStudioProjectFolder[] { folder } },
+            });
+
+            folder.ComputeSyncState(search);
+            file.ToggleSyncState(search);
+            folder.ComputeSyncState(search);
+
+            Assert.Equal(2, CacheCalls(calls).Count(c => (string)c.Last() == "ComputeSyncState"));
+        }
+
+        // A file renamed to the name it has: its project copy is kept.
+        [Fact]
+        public void A_project_copy_renamed_to_its_own_path_is_kept()
+        {
+            string copy = Path.Combine(Path.GetTempPath(), "plan-" + Guid.NewGuid().ToString("N") + ".pdf");
+            try
+            {
+                File.WriteAllText(copy, "%PDF-1.4");
+                new HierarchicalProjectFileSystem(null).RenameFile(copy, copy);
+                new StudioProjectFileSystem(null).RenameFile(copy, copy);
+                Assert.Equal("%PDF-1.4", File.ReadAllText(copy));
+            }
+            finally
+            {
+                File.Delete(copy);
+            }
         }
 
         private static IEnumerable<object[]> CacheCalls(List<object[]> pCalls)

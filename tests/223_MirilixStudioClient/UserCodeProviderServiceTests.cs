@@ -31,6 +31,11 @@ namespace Mirilix.Tests.CollabClient
                 var other = new DefaultUserCodeProviderService(file);
                 Assert.True(other.HasUserCodeFor("studio.example", "b@x.com"));
                 Assert.Equal(2, other.GetUserCodeFor("other.example", "a@x.com"));
+
+                // a read-only service gives each new pair its own code, though it keeps them in memory only
+                var readOnly = new DefaultUserCodeProviderService(file) { ReadOnlyEnabled = true };
+                Assert.Equal(3, readOnly.GetUserCodeFor("studio.example", "c@x.com"));
+                Assert.Equal(4, readOnly.GetUserCodeFor("studio.example", "d@x.com"));
             }
             finally
             {

@@ -135,6 +135,11 @@ namespace Mirilix.Tests.Part230
                 Assert.Equal(new[] { 0, 1, 2 }, targets);
             });
 
+            // The file-name bookmark a batch asks for is an outline entry even when the document's own bookmarks are not transferred.
+            string named = Path.Combine(m_sDir, "named.pdf");
+            Assert.True(new DistilleryWordDoc(named, MakeDocx(), Settings(false, 1), null, false, @"C:\in\report.docx").WriteAsPdf(named));
+            Read(named, doc => Assert.Equal("report", doc.DocCatalog.Outline?.First?.Title));
+
             string plain = Path.Combine(m_sDir, "plain.pdf");
             Assert.True(new DistilleryWordDoc(plain, MakeDocx(), Settings(false, 1)).WriteAsPdf(plain));
             Read(plain, doc => Assert.Null(doc.DocCatalog.Outline?.First));

@@ -41,6 +41,9 @@ namespace Mirilix.Tests.Part230
 
                 var secondSection = new Pages(table, new PageRanges(new PageSpecifier(1, 2)));
                 Assert.Equal(new[] { 3 }, secondSection.PageRangeIndices.SelectMany(r => r.PageIndices));
+                // "s2" asks for the whole of section 2.
+                var wholeSection = new Pages(table, new PageRanges(new PageRangesParser().Parse("s2")));
+                Assert.Equal(new[] { 3 }, wholeSection.PageRangeIndices.SelectMany(r => r.PageIndices));
 
                 var all = new Pages(table, new PageRanges());
                 Assert.True(all.IsAllPages);
