@@ -598,7 +598,7 @@ namespace Mirilix.DistilleryMS
             };
 
             //Configure a maximum number of retries before a cancellation is returned
-            try
+            using (dlg)
             {
                 for (int i = 0; i < PASSWORD_RETRY_COUNT; i++)
                 {
@@ -629,10 +629,6 @@ namespace Mirilix.DistilleryMS
                 }
 
                 e.CancelLoad = true;
-            }
-            finally
-            {
-                dlg.Dispose();
             }
         }
         #endregion

@@ -208,21 +208,19 @@ namespace Mirilix.Studio.Client
 
                 // A cancelled upload aborts the document and returns false; one made while the
                 // client is in offline mode returns false without confirming or aborting the document.
-                if (canceled || StudioManager.Client.Mode == StudioClientMode.OfflineMode)
+                if (canceled)
                 {
-                    if (canceled)
+                    try
                     {
-                        try
-                        {
-                            _studioWebService.AbortS3SessionDocument(_publicSessionID, DocumentID);
-                        }
-                        catch (Exception ex2)
-                        {
-                            PDFUtil.Report.Err(ex2.ToString());
-                        }
+                        _studioWebService.AbortS3SessionDocument(_publicSessionID, DocumentID);
                     }
-                    return false;
+                    catch (Exception ex2)
+                    {
+                        PDFUtil.Report.Err(ex2.ToString());
+                    }
                 }
+                if (canceled || StudioManager.Client.Mode == StudioClientMode.OfflineMode)
+                    return false;
 
                 // The loop exits before the window runs out only after a successful put, so that
                 // is the only case confirmed to the service.

@@ -239,9 +239,6 @@ namespace Mirilix.Distillery {
             get { return _checkOpenFile.IsChecked; }
             set {
                 _checkOpenFile.IsChecked = value;
-                // The manage button's enabled state follows the post-processing checkbox here, as it
-                // does in that checkbox's handler.
-                _buttonManagePostProcessing.Enabled = _checkEnablePostProcessing.IsChecked;
             }
         }
 

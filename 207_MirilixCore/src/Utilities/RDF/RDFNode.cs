@@ -315,30 +315,22 @@ namespace Mirilix.Core.Utilities.RDF
                                         // entirely.
                                         if (!String.IsNullOrEmpty(t) && t.Length > 1)
                                         {
+                                            int val = 0;
                                             if (t.Length > 2 && (t.StartsWith("#x") || t.StartsWith("#X")))
                                             {
                                                 string hex = t.Substring(2);
                                                 // Convert.ToInt32 throws on hex that is not valid,
                                                 // so a malformed reference aborts decoding.
-                                                int val = Convert.ToInt32(hex, 16);
-                                                // A decoded value of zero is skipped rather than
-                                                // appended as a NUL character.
-                                                if (val > 0xFFFF)
-                                                    sb.Append(char.ConvertFromUtf32(val));
-                                                else if (val > 0)
-                                                    sb.Append((char)val);
+                                                val = Convert.ToInt32(hex, 16);
                                             }
                                             else if (t[0] == '#')
-                                            {
-                                                int dec;
-                                                if (Int32.TryParse(t.Substring(1), out dec) && dec > 0)
-                                                {
-                                                    if (dec > 0xFFFF)
-                                                        sb.Append(char.ConvertFromUtf32(dec));
-                                                    else
-                                                        sb.Append((char)dec);
-                                                }
-                                            }
+                                                Int32.TryParse(t.Substring(1), out val);
+                                            // A decoded value of zero is skipped rather than
+                                            // appended as a NUL character.
+                                            if (val > 0xFFFF)
+                                                sb.Append(char.ConvertFromUtf32(val));
+                                            else if (val > 0)
+                                                sb.Append((char)val);
                                         }
                                         break;
                                 }
