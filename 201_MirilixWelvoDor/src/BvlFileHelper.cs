@@ -80,41 +80,29 @@ namespace Mirilix.WelvoDor
       return _BvlTable;
     }
 
-    //add a record to the table and add it to the XML file
+    //add a record to the table and add it to the XML file; the caller holds the lock
     private static void AddRecordToBvlTable(string revitFileName, string bvlFileName)
     {   
-      var acquiredLock = AcquireLock();
+      // The table is reloaded from disk while locked, so entries other processes wrote are kept
+      // when the file is rewritten. A second row with the same model path breaks the primary key
+      // and throws.
+      GetBvlTable().Rows.Add(new object[] {
+          SecurityElement.Escape(revitFileName),
+          bvlFileName } );
 
-      try
-      {
-        // The table is reloaded from disk while locked, so entries other processes wrote are kept
-        // when the file is rewritten. A second row with the same model path breaks the primary key
-        // and throws.
-        GetBvlTable().Rows.Add(new object[] {
-            SecurityElement.Escape(revitFileName),
-            bvlFileName } );
-
-        _BvlTable.AcceptChanges();
-        _BvlTable.WriteXml(BvlTableFileName);
-      }
-      finally
-      {
-        if(acquiredLock)
-        {
-          mutex.ReleaseMutex();
-        }
-      }
+      _BvlTable.AcceptChanges();
+      _BvlTable.WriteXml(BvlTableFileName);
     }
 
-    private static bool AcquireLock()
+    private static void AcquireLock()
     {
       try
       {
-        return mutex.WaitOne();
+        mutex.WaitOne();
       }
       catch (AbandonedMutexException)
       {
-        return true;
+        // An abandoned mutex is still acquired by this thread.
       }
     }
 

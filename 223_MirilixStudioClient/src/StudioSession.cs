@@ -449,12 +449,11 @@ namespace Mirilix.Studio.Client
                 {
                     StudioRemoteMarkup srm = sm.RemoteMarkup;
 
-                    // The popup state is written to the remote markup before it is serialized, so
-                    // GetData below carries the new open flag and rectangle.
-                    if (srm != null) srm.UpdatePopup(pPopup.Open, pPopup.Rectangle);
-
                     if (sm.RemoteMarkup != null)
                     {
+                        // The popup state is written to the remote markup before it is serialized,
+                        // so GetData below carries the new open flag and rectangle.
+                        srm.UpdatePopup(pPopup.Open, pPopup.Rectangle);
                         SessionUploader.UploadMarkupPopup(sm.RemoteMarkup.GetData(), pSessionDocument.DocumentID, pPopup.Open,
                             pPopup.Rectangle.X, pPopup.Rectangle.Y, pPopup.Rectangle.Width, pPopup.Rectangle.Height);
                     }
@@ -487,12 +486,12 @@ namespace Mirilix.Studio.Client
                     if (sm != null)
                     {
                         StudioRemoteMarkup srm = sm.RemoteMarkup;
-                        // Deleting a popup is sent as a closed popup with an empty rectangle
-                        // rather than as a separate delete.
-                        if (srm != null) srm.UpdatePopup(false, BBRectangleF.Empty);
 
                         if (sm.RemoteMarkup != null)
                         {
+                            // Deleting a popup is sent as a closed popup with an empty rectangle
+                            // rather than as a separate delete.
+                            srm.UpdatePopup(false, BBRectangleF.Empty);
                             SessionUploader.UploadMarkupPopup(sm.RemoteMarkup.GetData(), doc.DocumentID, false,
                                 BBRectangleF.Empty.X, BBRectangleF.Empty.Y, BBRectangleF.Empty.Width, BBRectangleF.Empty.Height);
                         }

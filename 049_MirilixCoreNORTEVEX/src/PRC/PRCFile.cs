@@ -83,13 +83,11 @@ namespace Mirilix.Core.NORTEVEX.PRC
 		// Load a file
 		protected void Read(ref bool pLoadCanceled)
 		{
-			if (pLoadCanceled)
-			{
-				m_oReader.Close();
-				return;
-			}
 			try
 			{
+				if (pLoadCanceled)
+					return;
+
 				// The shape counters are static, so they are reset per file to restart numbering
 				// for each load.
 				InitializeCounters();
@@ -105,8 +103,6 @@ namespace Mirilix.Core.NORTEVEX.PRC
 				// Read the file structures
 				if (iFileStructCount > 0)
 				{
-					m_oFileStructureDictionary = new Dictionary<PRCUniqueId, PRCFileStructure>();
-					m_FileStructures = new List<PRCFileStructure>();
 					for (int i = 0; i < iFileStructCount; ++i)
 					{
 						if (pLoadCanceled)

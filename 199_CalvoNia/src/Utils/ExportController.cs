@@ -242,7 +242,7 @@ namespace CalvoNia.Utils
 
                 exportDialog.SetStartProcess3DModel();
                 // A zero result from the translator ends the export as Cancelled after rolling
-                // back; ProcessBIMData cleans up.
+                // back and cleaning up.
                 if (translator.TranslateDocument() == 0)
                 {
                     trans.RollBack();

@@ -135,13 +135,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content
             uint sectionCount = description.m_uiSectionCount;
 
             List<uint> offsets = new List<uint>();
-            if(sectionCount > 0)
+            for (uint i = 0; i < sectionCount; i++)
             {
-                for (uint i = 0; i < sectionCount; i++)
-                {
-                    uint startOffset = prcReader.ReadUncompressedUnsignedInteger("StartOffset[" + i + "]");
-                    offsets.Add(startOffset);
-                }
+                uint startOffset = prcReader.ReadUncompressedUnsignedInteger("StartOffset[" + i + "]");
+                offsets.Add(startOffset);
             }
             description.m_SectionsStartOffset = offsets;
 
