@@ -48,24 +48,26 @@ namespace Mirilix.Studio.JobQueue
         /// </summary>
         public void Execute()
         {
-            var databaseService = StudioUtilities.CreateStudioDbContext();
-            // The cutoff is computed once and shared by both phases, so phase 1 and phase 2 select
-            // against the same instant.
-            var expirationDate = CalculateExpirationDate(Expiration);
-            Log.InfoFormat("Expiration date determined to be: {0}", expirationDate);
-            Log.Info("Entering PURGE phase 1");
-            // Phase 1 handles documents of expired sessions on their own; phase 2 then purges the
-            // sessions and any documents they still hold.
-            var documentsToDelete = GetDocumentsToDelete(databaseService, expirationDate);
-            foreach (var document in documentsToDelete)
+            using (var databaseService = StudioUtilities.CreateStudioDbContext())
             {
-                PurgeSessionDocument(databaseService, document);
-            }
-            Log.Info("Entering PURGE phase 2");
-            var sessionsToDelete = GetSessionsToDelete(databaseService, expirationDate);
-            foreach (var session in sessionsToDelete)
-            {
-                PurgeSession(databaseService, session);
+                // The cutoff is computed once and shared by both phases, so phase 1 and phase 2 select
+                // against the same instant.
+                var expirationDate = CalculateExpirationDate(Expiration);
+                Log.InfoFormat("Expiration date determined to be: {0}", expirationDate);
+                Log.Info("Entering PURGE phase 1");
+                // Phase 1 handles documents of expired sessions on their own; phase 2 then purges the
+                // sessions and any documents they still hold.
+                var documentsToDelete = GetDocumentsToDelete(databaseService, expirationDate);
+                foreach (var document in documentsToDelete)
+                {
+                    PurgeSessionDocument(databaseService, document);
+                }
+                Log.Info("Entering PURGE phase 2");
+                var sessionsToDelete = GetSessionsToDelete(databaseService, expirationDate);
+                foreach (var session in sessionsToDelete)
+                {
+                    PurgeSession(databaseService, session);
+                }
             }
         }
 
