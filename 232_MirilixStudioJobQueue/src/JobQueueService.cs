@@ -40,6 +40,8 @@ namespace Mirilix.Studio.JobQueue
 
         private readonly Scheduler _scheduler = new Scheduler();
 
+        private readonly Random _random = new Random();
+
         #endregion
 
         #region Constructor
@@ -151,7 +153,7 @@ namespace Mirilix.Studio.JobQueue
         private Schedule CreateDeferredDeleteSchedule()
         {
             // A random 0–59 s start spreads schedules apart so they don't all publish at once.
-            var delay = TimeSpan.FromSeconds(new Random().Next(60));
+            var delay = TimeSpan.FromSeconds(_random.Next(60));
             var interval = TimeSpan.FromMinutes(GlobalSettings.JobQueueSettings.PollingIntervalMinutes);
 
             var o = new DeferredDeleteScheduledOperation();
@@ -180,7 +182,7 @@ namespace Mirilix.Studio.JobQueue
                 seconds = 10;
             }
 
-            var delay = TimeSpan.FromSeconds(new Random().Next(60));
+            var delay = TimeSpan.FromSeconds(_random.Next(60));
             var interval = TimeSpan.FromSeconds(seconds);
 
             var operation = new EmailerScheduledOperation();
@@ -232,7 +234,7 @@ namespace Mirilix.Studio.JobQueue
                 minutes = 10;
             }
 
-            var delay = TimeSpan.FromSeconds(new Random().Next(60));
+            var delay = TimeSpan.FromSeconds(_random.Next(60));
             var interval = TimeSpan.FromMinutes(minutes);
 
             var operation = new SessionChangeScheduledOperation();
@@ -254,7 +256,7 @@ namespace Mirilix.Studio.JobQueue
                 minutes = 10;
             }
 
-            var delay = TimeSpan.FromSeconds(new Random().Next(60));
+            var delay = TimeSpan.FromSeconds(_random.Next(60));
             var interval = TimeSpan.FromMinutes(minutes);
 
             var operation = new ProjectChangeScheduledOperation();
@@ -279,7 +281,7 @@ namespace Mirilix.Studio.JobQueue
             // We don't want to have every one of these fire at the same time, but this operation will result in sending batches of email messages every X minutes,
             // so we want to make it so that it's completely random, within a certain time frame, between each execution.  Otherwise we'll see spikes on the hour
             // or quarter hour.
-            var delay = TimeSpan.FromSeconds(new Random().Next(60 * minutes));
+            var delay = TimeSpan.FromSeconds(_random.Next(60 * minutes));
             // For example, with 10 minutes the first run lands anywhere from 0 to 599 s.
             var interval = TimeSpan.FromMinutes(minutes);
 
@@ -299,7 +301,7 @@ namespace Mirilix.Studio.JobQueue
             // value throws.
             var seconds = GlobalSettings.SessionManagerSettings.PollingIntervalSeconds;
 
-            var delay = TimeSpan.FromSeconds(new Random().Next(60));
+            var delay = TimeSpan.FromSeconds(_random.Next(60));
             var interval = TimeSpan.FromSeconds(seconds);
 
             IScheduledOperation operation = new SessionManagerScheduledOperation();
