@@ -73,9 +73,9 @@ namespace Mirilix.Studio.JobQueue
         {
             PropertyInfo[] properties = notification.GetType().GetProperties();
             // Keys are lower-cased property names. A property named Title becomes the key "title".
-            // ToString is called on every value, so a null property value throws. Two properties
-            // whose names differ only by case produce a duplicate key, and ToDictionary throws.
-            Dictionary<string,string> replaceValues = properties.ToDictionary(k => k.Name.ToLower(), v => v.GetValue(notification).ToString());
+            // Every value is converted to a string, and a null property value becomes an empty string. Two
+            // properties whose names differ only by case produce a duplicate key, and ToDictionary throws.
+            Dictionary<string,string> replaceValues = properties.ToDictionary(k => k.Name.ToLower(), v => Convert.ToString(v.GetValue(notification)));
             return replaceValues;
         }
     }
