@@ -80,6 +80,7 @@ namespace Mirilix.Studio.JobQueue
             {
                 data.End();
                 semaphore.Release();
+                semaphore.Dispose();
             }
         }
 
@@ -95,7 +96,7 @@ namespace Mirilix.Studio.JobQueue
             Type type = Type.GetType(queuedExecution.Type);
             if (type == null)
             {
-                var error = string.Format("The '{0}' operation of type '{1}' wasnt serialized properly.", queuedExecution.Type, queuedExecution.Name);
+                var error = string.Format("The '{0}' operation of type '{1}' wasnt serialized properly.", queuedExecution.Name, queuedExecution.Type);
                 throw new TypeLoadException(error);
             }
 
