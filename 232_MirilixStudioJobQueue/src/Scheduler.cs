@@ -56,6 +56,10 @@ namespace Mirilix.Studio.JobQueue
             {
                 WaitHandle.WaitAll(events.ToArray());
             }
+            foreach (var handle in events)
+            {
+                handle.Dispose();
+            }
         }
 
         #endregion
