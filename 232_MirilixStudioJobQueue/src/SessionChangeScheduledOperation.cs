@@ -110,7 +110,7 @@ namespace Mirilix.Studio.JobQueue
                         // The same template instance is reused for every session, so its data must
                         // be set for this session before the body is rendered.
                         additionalEmailTokens[EmailDispatcher.EMAIL_BODY_TOKEN] = emailTemplate.GetContent();
-                        additionalEmailTokens[EmailDispatcher.EMAIL_SUBJECT_TOKEN] = $"Blue{0}" + sess.Name + $"{0} has new activity";
+                        additionalEmailTokens[EmailDispatcher.EMAIL_SUBJECT_TOKEN] = "Blue " + sess.Name + " has new activity";
 
                         // watchers is a deferred query over in-memory lists. Listing the
                         // recipients runs it once here, only when info logging is on, and the send
