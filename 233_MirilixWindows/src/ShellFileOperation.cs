@@ -145,7 +145,9 @@ namespace Mirilix.Windows
 		/// <returns>True if success.</returns>
 		public bool Move(IntPtr pHwnd, string [] pSourceFiles, string [] pDestFiles)
 		{
-			return DoOperation(pHwnd, FileOperations.FO_MOVE, pSourceFiles, pDestFiles, FileOperationFlags.FOF_ALLOWUNDO);
+			return DoOperation(pHwnd, FileOperations.FO_MOVE, pSourceFiles, pDestFiles,
+				FileOperationFlags.FOF_ALLOWUNDO | (pDestFiles != null && pDestFiles.Length > 1 ?
+				FileOperationFlags.FOF_MULTIDESTFILES : (FileOperationFlags)0));
 		}
 		/// <summary>
 		/// Copy a folder or files from one place to another.
@@ -156,7 +158,9 @@ namespace Mirilix.Windows
 		/// <returns>True if success.</returns>
 		public bool Copy(IntPtr pHwnd, string [] pSourceFiles, string [] pDestFiles)
 		{
-			return DoOperation(pHwnd, FileOperations.FO_COPY, pSourceFiles, pDestFiles, FileOperationFlags.FOF_ALLOWUNDO);
+			return DoOperation(pHwnd, FileOperations.FO_COPY, pSourceFiles, pDestFiles,
+				FileOperationFlags.FOF_ALLOWUNDO | (pDestFiles != null && pDestFiles.Length > 1 ?
+				FileOperationFlags.FOF_MULTIDESTFILES : (FileOperationFlags)0));
 		}
 		/// <summary>
 		/// Delete a folder or files.
