@@ -148,8 +148,10 @@ namespace Mirilix.Windows
 				}
 				else
 				{
-					// Non-folder desktop items go to the file list, which this constructor never
-					// initialized unless the desktop item was found above.
+					// Non-folder desktop items go to the file list, which is created here if the
+					// desktop item was not found above.
+					if(m_oFileList == null)
+						m_oFileList = new ArrayList();
 					m_oFileList.Add(pFolderItem);
 				}
 			}
