@@ -147,8 +147,8 @@ namespace Mirilix.WelvoDor
       string newSavedNameExt = ev.Document.PathName + ".bvl";
       if (File.Exists( origSavedNameExt ))
       {
-        // File.Copy without overwrite throws if "<new path>.bvl" already exists.
-        File.Copy( origSavedNameExt, newSavedNameExt );
+        // Any existing "<new path>.bvl" is overwritten with the original markup.
+        File.Copy( origSavedNameExt, newSavedNameExt, true );
       }
     }
 
@@ -252,7 +252,7 @@ namespace Mirilix.WelvoDor
     public override bool ConvertToPDF( IntPtr pHwnd,
       XmlTextWriter pXw, string pOutputPath, string pOutputFilename, bool pPromtFileName )
     {
-      bool retVal = true;
+      bool retVal = false;
 
       try
       {
@@ -478,6 +478,7 @@ namespace Mirilix.WelvoDor
           else
           {
             OnSaveAsEndStub( outputFile );
+            retVal = true;
             PushbuttonPub.log.Log( null, "PDF FILE SAVED" );
 
             // Saved only after success, so UseLastPDFFolder = "1" next time points at a folder
@@ -975,9 +976,9 @@ namespace Mirilix.WelvoDor
       }
       catch (Exception e)
       {
-        // An exception on the worker is reported as 1, which ConvertToPDF treats as a user cancel,
-        // not as an error.
-        callback.Result = 1;
+        // An exception on the worker is reported as a negative result, which ConvertToPDF treats
+        // as an error.
+        callback.Result = -1;
         PushbuttonPub.log.Err( "WelvoDor.RevitPlugin.DoProcessPlotSheets", null, e );
       }
       finally
