@@ -125,7 +125,10 @@ namespace Mirilix.WelvoDor
                             roomsSolidsDictionary.Add(roomSolid, name);
                     }
                     else
+                    {
+                        viewRooms.Remove(name);
                         similarRooms.ForEach(x => viewRooms.Remove(x));
+                    }
                 }
             }
             return viewRooms;
