@@ -263,17 +263,22 @@ namespace Mirilix.DbMigrationUtil
                                                          factory.CreateFileSourceFactory());
                 
 
-                // Populate the new PDF files
-                InsertRecentFiles(dbEntities, recentFilesDbImpl);
+                try
+                {
+                    // Populate the new PDF files
+                    InsertRecentFiles(dbEntities, recentFilesDbImpl);
 
-                // Populate pinned files and folders
-                InsertPinnedFilesAndFolders(dbEntities, recentFilesDbImpl);
+                    // Populate pinned files and folders
+                    InsertPinnedFilesAndFolders(dbEntities, recentFilesDbImpl);
 
-                // Populate file access times
-                InsertFileAccesses(dbEntities, recentFilesDbImpl);
-                // Close is reached only on success; after an exception the new store is not closed
-                // here.
-                recentFilesDbImpl.Close();
+                    // Populate file access times
+                    InsertFileAccesses(dbEntities, recentFilesDbImpl);
+                }
+                finally
+                {
+                    // Close is reached on success and after an exception alike.
+                    recentFilesDbImpl.Close();
+                }
 
                 Console.WriteLine("Complete.");
 
