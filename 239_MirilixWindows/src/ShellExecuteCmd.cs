@@ -17,36 +17,36 @@ namespace Mirilix.Windows
 		{
 			public int cbSize;
 			public int fMask;
-			public int hwnd;
+			public IntPtr hwnd;
 			public string lpVerb;
 			public string lpFile;
 			public string lpParameters;
 			public string lpDirectory;
 			public int nShow;
-			public int hInstApp;
-			public int lpIDList;
+			public IntPtr hInstApp;
+			public IntPtr lpIDList;
 			public string lpClass;
-			public int hkeyClass;
+			public IntPtr hkeyClass;
 			public int dwHotKey;
-			public int hIcon;
-			public int hProcess;
+			public IntPtr hIcon;
+			public IntPtr hProcess;
 			public SHELLEXECUTEINFO()
 			{
 				cbSize = 0; 
 				fMask = 0; 
-				hwnd = 0; 
+				hwnd = IntPtr.Zero; 
 				lpVerb = null; 
 				lpFile = null; 
 				lpParameters = null; 
 				lpDirectory = null; 
 				nShow = 0; 
-				hInstApp = 0; 
-				lpIDList = 0;
+				hInstApp = IntPtr.Zero; 
+				lpIDList = IntPtr.Zero;
 				lpClass = null; 
-				hkeyClass = 0; 
+				hkeyClass = IntPtr.Zero; 
 				dwHotKey = 0; 
-				hIcon = 0; 
-				hProcess = 0; 
+				hIcon = IntPtr.Zero; 
+				hProcess = IntPtr.Zero; 
 			}
 		}
 
