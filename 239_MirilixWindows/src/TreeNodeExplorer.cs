@@ -22,7 +22,7 @@ namespace Mirilix.Windows
 		#region Member variables
 		private IconIndex m_oIconIndex;
 		private FolderItem m_oFolderItem = null;
-		private ArrayList m_oFileList = null;		
+		private ArrayList m_oFileList = new ArrayList();		
 		private SpecialFolderEnum m_eSpecialFolder;
 		#endregion
 
