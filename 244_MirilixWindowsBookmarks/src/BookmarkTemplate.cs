@@ -239,6 +239,7 @@ namespace Mirilix.Windows.Bookmarks
                         {
                             bInAttribute = !bInAttribute;
                         }
+                        bInEscape = false;
                         sb.Append( c );
                         break;
                     case '\\':
@@ -293,12 +294,13 @@ namespace Mirilix.Windows.Bookmarks
             }
 
             
+            FileStream fs = null;
             // try saving
             try
             {
                 // FileMode.Create truncates an existing file, so a failed write part way through
                 // can leave it incomplete; the catch only warns and leaves Dirty set.
-                FileStream fs = new FileStream(sFullPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                fs = new FileStream(sFullPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                 XmlTextWriter xmlTextWriter = new XmlTextWriter( fs, Encoding.UTF8 );
                 xmlTextWriter.Formatting = Formatting.Indented;
                 xmlTextWriter.Indentation = 2;
@@ -311,13 +313,20 @@ namespace Mirilix.Windows.Bookmarks
                 m_oRoot.Save( xmlTextWriter );
 
                 xmlTextWriter.WriteEndDocument();
-                xmlTextWriter.Close();
+                xmlTextWriter.Flush();
 
                 _dirty = false;
             }
             catch
             {
                 Redline.Core.DoWarningMessage( Properties.Resources.StrErrorSavingStructure );
+            }
+            finally
+            {
+                if( fs != null )
+                {
+                    fs.Close();
+                }
             }
         }
 
