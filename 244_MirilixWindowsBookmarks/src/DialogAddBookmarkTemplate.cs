@@ -26,8 +26,8 @@ namespace Mirilix.Windows.Bookmarks
         #region MEMBERS
 
         /// <summary>
-        /// m_sProfilePath is the fixed base for relative paths; m_sPath is the folder of the last
-        /// browsed file, which FullPath resolves against.
+        /// m_sProfilePath is the fixed base for relative paths, which FullPath resolves against;
+        /// m_sPath is the folder of the last browsed file.
         /// </summary>
         private String m_sProfilePath;
         private String m_sPath;
@@ -196,7 +196,7 @@ namespace Mirilix.Windows.Bookmarks
 
         public String FullPath
         {
-            get { return Win32Util.GetFullPath(m_sPath, LocationText); }
+            get { return Win32Util.GetFullPath(m_sProfilePath, LocationText); }
         }
 
         #endregion
