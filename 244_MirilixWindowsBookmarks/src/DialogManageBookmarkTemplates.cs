@@ -137,7 +137,10 @@ namespace Mirilix.Windows.Bookmarks
 
                     LoadTemplates();
                     // This scrolls to the last row, on the basis that AddTemplate appends.
-                    listViewTemplates.EnsureVisible(listViewTemplates.Items.Count - 1);
+                    if (listViewTemplates.Items.Count > 0)
+                    {
+                        listViewTemplates.EnsureVisible(listViewTemplates.Items.Count - 1);
+                    }
                 }
             }
             catch (System.Exception error)
@@ -261,6 +264,12 @@ namespace Mirilix.Windows.Bookmarks
                     if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
                     {
                         string filePathToSaveAs = saveFileDialog.FileName;
+                        // The template file already is the chosen target, so there is nothing to copy.
+                        if (Win32Util.ComparePaths(template.FullPath, filePathToSaveAs))
+                        {
+                            return;
+                        }
+
                         if (System.IO.File.Exists(filePathToSaveAs))
                         {
                             // File.Copy without the overwrite flag throws if the target exists, so
