@@ -5,7 +5,7 @@ namespace ZenvoVo
         static void Main(string[] args)
         {
             var obj = new ZenvoVo();
-            // DoUnzip catches every exception, so failures appear only in the log.
+            // DoUnzip catches every exception; a failure is logged and sets exit code 1.
             obj.DoUnzip(args);
         }
     }

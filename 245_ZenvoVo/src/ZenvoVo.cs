@@ -19,8 +19,8 @@ namespace ZenvoVo
 
         public void DoUnzip(string[] args)
         {
-            // Every exception below is caught and logged, not rethrown, so the caller never sees a
-            // failure.
+            // Every exception below is caught and logged, not rethrown; a failure sets a non-zero
+            // process exit code.
             try
             {
                 // Initialize logger
@@ -32,8 +32,9 @@ namespace ZenvoVo
 
                 // Delete the destination folder
                 _log.log("Deleting directory: " + _destinationFolder);
-                // DeleteDirectory reports no failure. If old files remain, ExtractToDirectory
-                // throws when an entry's file already exists, and that ends up in the catch below.
+                // DeleteDirectory only logs a failure outside delete-only mode. If old files remain,
+                // ExtractToDirectory throws when an entry's file already exists, and that ends up in
+                // the catch below.
                 DeleteDirectory(_destinationFolder);
 
                 // Delete-only mode stops after deletion and never recreates the folder.
@@ -54,6 +55,7 @@ namespace ZenvoVo
             {
                 _log.log("Excetion occurred: " + e.Message + "\r\n");
                 _log.log("Stack: " + e.StackTrace + "\r\n");
+                Environment.ExitCode = 1;
             }
 
         }
@@ -80,17 +82,19 @@ namespace ZenvoVo
                 }
                 catch (Exception e)
                 {
-                    // Only this HResult is retried. Any other exception ends the loop without
-                    // logging or rethrowing.
+                    // Only this HResult is retried. Any other exception, or the last failed retry,
+                    // is rethrown in delete-only mode and otherwise logged before ending the loop.
                     if ( e.HResult == -2147024751 )
                     {
                         Thread.Sleep(100);
                         retryCount--;
+                        if (retryCount > 0)
+                            continue;
                     }
-                    else
-                    {
-                        break;
-                    }
+                    if (_deleteOnly)
+                        throw;
+                    _log.log("Could not delete directory: " + e.Message);
+                    break;
                 }
             }
         }
