@@ -729,7 +729,7 @@ namespace Mirilix.Tab
         {
             // The folder dialog works on the shared settings directly and receives the key of the
             // use-last-folder option.
-            FolderOptionsForm folderOptionsForm = new FolderOptionsForm(this.m_oPlugin.GlobalConversionSettings, RevitConversionSettingsTab.USE_LAST_PDF_FOLDER);
+            using FolderOptionsForm folderOptionsForm = new FolderOptionsForm(this.m_oPlugin.GlobalConversionSettings, RevitConversionSettingsTab.USE_LAST_PDF_FOLDER);
             folderOptionsForm.ShowDialog(this);
         }
 
