@@ -428,7 +428,7 @@ namespace Mirilix.AcadAddin.Common
       {
         PushbuttonPub.log.Begin(CLASS_NAME + "GetViews(" + pPrefix + ")");
 
-        var viewProcessor = TaskFactory<ViewData>.GetTask("View" + m_sAddinVersion + "Task");
+        var viewProcessor = TaskFactory<ViewData>.GetTask("Acad" + m_sAddinVersion + "View");
 
         if (viewProcessor != null)
         {
