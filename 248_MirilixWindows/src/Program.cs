@@ -24,6 +24,7 @@ namespace Mirilix.Windows
         private const string SOLID_VERSION = "9_2_8072_1";
 
         private static Exporter s_oConverter;
+        private static readonly object s_oConverterLock = new object();
         private static string s_sSource;
         private static string s_sDest;
         private static IntPtr s_iHandle;
@@ -239,8 +240,11 @@ namespace Mirilix.Windows
         {
             // The field is null before a converter is built and after a finished conversion, so a
             // cancel at those times does nothing.
-            if (s_oConverter != null)
-                s_oConverter.Cancel();
+            lock (s_oConverterLock)
+            {
+                if (s_oConverter != null)
+                    s_oConverter.Cancel();
+            }
         }
 
         private static void dp_OnProgressProcess(DialogProgressWinforms pDialogProgress)
@@ -616,11 +620,21 @@ namespace Mirilix.Windows
                 // The source must have been added before ConvertTo. It is the only source, so the
                 // destination holds just this file.
                 s_oConverter.AddSourceFile(Program.s_sSource);
-                ConversionStatus status = s_oConverter.ConvertTo(s_sDest, bOverwrite);
-                s_oConverter.Dispose();
-                // Clearing the field after disposal makes a later cancel a no-op instead of a call
-                // on a disposed converter.
-                s_oConverter = null;
+                ConversionStatus status;
+                try
+                {
+                    status = s_oConverter.ConvertTo(s_sDest, bOverwrite);
+                }
+                finally
+                {
+                    lock (s_oConverterLock)
+                    {
+                        s_oConverter.Dispose();
+                        // Clearing the field after disposal makes a later cancel a no-op instead
+                        // of a call on a disposed converter.
+                        s_oConverter = null;
+                    }
+                }
                 m_iExitCode = status == ConversionStatus.Succeeded ? 1 : 0;
 
                 if (status != ConversionStatus.Succeeded)
