@@ -580,8 +580,8 @@ namespace Mirilix.Tab
         {
             // The dialog is given the shared settings directly; this tab doesn't read folder
             // values back.
-            FolderOptionsForm foDialog = new FolderOptionsForm(m_oPlugin.GlobalConversionSettings, USE_LAST_FOLDER);
-            foDialog.ShowDialog(this);
+            using (FolderOptionsForm foDialog = new FolderOptionsForm(m_oPlugin.GlobalConversionSettings, USE_LAST_FOLDER))
+                foDialog.ShowDialog(this);
         }
         #endregion
 
