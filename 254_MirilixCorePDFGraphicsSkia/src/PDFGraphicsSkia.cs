@@ -1124,6 +1124,7 @@ namespace Mirilix.Core.PDFGraphicsSkia
             // index outside the foreground, background or SMask buffers. An empty intersection
             // leaves both bitmaps untouched.
             pBlendRect.Intersect(new BBRectangle(0, 0, _width, _height));
+            pBlendRect.Intersect(new BBRectangle(0, 0, pBackground.Width, pBackground.Height));
             if (pBlendRect.Width == 0 || pBlendRect.Height == 0)
                 return;
 
@@ -1136,9 +1137,10 @@ namespace Mirilix.Core.PDFGraphicsSkia
             int* pFG = (int*)pForeground.GetPixels();
             // RowBytes is in bytes and each pixel is a 4-byte int, so shifting right by 2 gives
             // the row stride in pixels. For example, 4000 row bytes gives a stride of 1000 pixels.
-            // The background is indexed with this same stride, so both bitmaps must share one
-            // layout; GetSurfaceBitmap gives them the same size and color type.
+            // The background is indexed with its own stride, because its size can differ from
+            // the foreground's; GetSurfaceBitmap gives them the same color type.
             int targetRow = pForeground.RowBytes >> 2;  // Length of a row in pixels
+            int bgRow = pBackground.RowBytes >> 2;
 
             int y;
             var blendMode = BlendMode;
@@ -1148,6 +1150,7 @@ namespace Mirilix.Core.PDFGraphicsSkia
                 // when RowBytes carries padding.
                 int smaskIndex = (pBlendRect.Y + y) * m_oBackgroundRect.Width + pBlendRect.X;
                 int targetIndex = (pBlendRect.Y + y) * targetRow + pBlendRect.X;
+                int bgIndex = (pBlendRect.Y + y) * bgRow + pBlendRect.X;
 
                 for (int x = pBlendRect.Width - 1; x >= 0; x--)
                 {
@@ -1162,7 +1165,7 @@ namespace Mirilix.Core.PDFGraphicsSkia
                         // cleared below.
                         if (l > 0)
                         {
-                            pBG[pixelIndex] = ProcessColor(pBG[pixelIndex], l, color, blendMode, -1);
+                            pBG[bgIndex + x] = ProcessColor(pBG[bgIndex + x], l, color, blendMode, -1);
                         }
                         // The processed foreground pixel is zeroed so the same pixel is never
                         // applied twice.
