@@ -220,9 +220,8 @@ namespace Mirilix.Core.PDFGraphicsSkia
 		}
 		public override void DrawRenderSurfaceUnscaled(IRenderSurface pPDFBmp, BBPoint point)
 		{
-			// Only the surface's size, placed at the origin, is tested; the draw position in point
-			// does not affect the filter.
-			if ((this._filter.DrawImage == true) && (this._filter.CheckBoundsImage(new BBRectangleF(BBPointF.Empty, pPDFBmp.Size)) == true))
+			// The surface's size, placed at the draw position in point, is tested.
+			if ((this._filter.DrawImage == true) && (this._filter.CheckBoundsImage(new BBRectangleF(new BBPointF(point.X, point.Y), pPDFBmp.Size)) == true))
 				base.DrawRenderSurfaceUnscaled(pPDFBmp, point);
 		}
 		public override void DrawMask(IRenderableBitmap pPDFBmp)
