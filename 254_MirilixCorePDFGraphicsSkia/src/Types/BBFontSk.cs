@@ -61,10 +61,11 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 			{
 				_bold = value;
 				var oldTypeface = _skTypeface;
-				// Setting Bold to false still asks for a bold typeface, and the new face is
-				// derived from the current one, so an earlier Italic setting is not combined with
-				// it.
-				_skTypeface = SKTypeface.FromTypeface(oldTypeface, SKTypefaceStyle.Bold);
+				// The new face is derived from the current one with the style given by both the
+				// Bold and Italic settings.
+				_skTypeface = SKTypeface.FromTypeface(oldTypeface,
+					_bold && _italic ? SKTypefaceStyle.BoldItalic : _bold ? SKTypefaceStyle.Bold :
+					_italic ? SKTypefaceStyle.Italic : SKTypefaceStyle.Normal);
 				oldTypeface?.Dispose();
 			}
 		}
@@ -76,7 +77,9 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 			{
 				_italic = value;
 				var oldTypeface = _skTypeface;
-				_skTypeface = SKTypeface.FromTypeface(oldTypeface, SKTypefaceStyle.Italic);
+				_skTypeface = SKTypeface.FromTypeface(oldTypeface,
+					_bold && _italic ? SKTypefaceStyle.BoldItalic : _bold ? SKTypefaceStyle.Bold :
+					_italic ? SKTypefaceStyle.Italic : SKTypefaceStyle.Normal);
 				oldTypeface?.Dispose();
 			}
 		}
