@@ -53,7 +53,12 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 			InitializePosition(bitmap.DrawPoints);
 		}
 
-		private CachingBitmapSk(CachingBitmapSk bitmap) : base(bitmap) { }
+		private CachingBitmapSk(CachingBitmapSk bitmap) : base(bitmap)
+		{
+			_mipArrayLength = bitmap._mipArrayLength;
+			_bitmapInfo = bitmap._bitmapInfo;
+			_transparencyFlag = bitmap._transparencyFlag;
+		}
 
 		protected override PDFBitmapSk DefaultLoadFunc(AFileSource fileSource, BBPointF[] drawPoints)
 		{
