@@ -451,8 +451,8 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
         }
 
         /// <summary>
-        /// points must be non-empty. The closing line back to the first point is added without
-        /// Close, so the figure stays open.
+        /// points must be non-empty. The closing line back to the first point is added and the
+        /// figure is closed, so the next segment starts a new figure.
         /// </summary>
         public void AddPolygon(BBPointF[] points)
         {
@@ -463,6 +463,8 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
             }
 
             _path.LineTo(points[0].X, points[0].Y);
+            _path.Close();
+            _inFigure = false;
         }
 
         public void AddPolygon(BBPoint[] points)
@@ -474,6 +476,8 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
                 else _path.LineTo(p.X, p.Y);
             }
             _path.LineTo(points[0].X, points[0].Y);
+            _path.Close();
+            _inFigure = false;
         }
 
         public void AddRectangle(BBRectangleF rect)
@@ -530,6 +534,40 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
         public void CloseAllFigures()
         {
             this._path.Close();
+            SKPath closed = new SKPath();
+            closed.FillType = this._path.FillType;
+            using (SKPath.Iterator iterator = this._path.CreateIterator(true))
+            {
+                SKPoint[] points = new SKPoint[4];
+                SKPathVerb verb;
+                while ((verb = iterator.Next(points)) != SKPathVerb.Done)
+                {
+                    switch (verb)
+                    {
+                        case SKPathVerb.Move:
+                            closed.MoveTo(points[0]);
+                            break;
+                        case SKPathVerb.Line:
+                            closed.LineTo(points[1]);
+                            break;
+                        case SKPathVerb.Quad:
+                            closed.QuadTo(points[1], points[2]);
+                            break;
+                        case SKPathVerb.Conic:
+                            closed.ConicTo(points[1], points[2], iterator.ConicWeight());
+                            break;
+                        case SKPathVerb.Cubic:
+                            closed.CubicTo(points[1], points[2], points[3]);
+                            break;
+                        case SKPathVerb.Close:
+                            closed.Close();
+                            break;
+                    }
+                }
+            }
+            this._path.Dispose();
+            this._path = closed;
+            this._inFigure = false;
         }
 
         public void CloseFigure()
@@ -603,11 +641,13 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 
         public void Reset()
         {
-            // _inFigure is not cleared here, so the next segment after Reset does not start with a
-            // move.
+            // _inFigure is cleared here, so the next segment after Reset starts with a move.
+            SKPathFillType fillType = this._path != null ? this._path.FillType : SKPathFillType.EvenOdd;
             if (this._path != null)
                 this._path.Dispose();
             this._path = new SKPath();
+            this._path.FillType = fillType;
+            this._inFigure = false;
         }
 
         public void StartFigure()
