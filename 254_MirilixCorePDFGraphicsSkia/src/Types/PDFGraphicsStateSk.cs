@@ -577,12 +577,13 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
         public void NonDashedLineWidthRestore()
         {
             // Restore is skipped when no width was saved, and it clears the save so that it runs
-            // at most once per save. It writes the field directly, so the pen is not marked for
+            // at most once per save. It writes the field directly and marks the pen for
             // rebuild.
             if (_nonDashedLineWidth != -1)
             {
                 _strokeWidth = _nonDashedLineWidth;
                 _nonDashedLineWidth = -1;
+                _rebuildPenRequired = true;
             }
         }
 
