@@ -228,8 +228,8 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
                     break;
                 default:
                     // Solid and any other unlisted style clear the dash effect. DashPattern and
-                    // DashOffset still hold their previous values.
-                    _skPaint.PathEffect = null;
+                    // DashOffset are reset as well.
+                    SetDashPattern(null, 0);
                     break;
             }
         }
