@@ -141,9 +141,13 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 
         IRenderSurface IRenderSurface.Clone()
         {
-            // The clone shares the same SKSurface, so disposing either object disposes the surface
-            // under the other.
-            return new RenderSurfaceSk(_surface);
+            // The clone gets its own surface holding a copy of the current pixels.
+            var clone = new RenderSurfaceSk(Width, Height);
+            using (var image = _surface.Snapshot())
+            {
+                clone._surface.Canvas.DrawImage(image, 0, 0);
+            }
+            return clone;
         }
 
         public virtual void Dispose()
@@ -151,9 +155,8 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
             _surface?.Dispose();
             _surface = null;
 
-            // The texture is deleted only when the Skia surface was created over it; a texture
-            // generated but not wrapped is not deleted here.
-            if (GpuBacked)
+            // Any generated texture is deleted, whether or not the Skia surface was created over it.
+            if (_textureInt != 0)
             {
                 GL.DeleteTexture(_textureInt);
             }
@@ -165,7 +168,7 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
             {
                 // Reads back as unpremultiplied alpha so the bitmap holds straight colour values,
                 // although the surface itself is premultiplied.
-                var imageInfo = new SKImageInfo(image.Width, image.Height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul);
+                var imageInfo = new SKImageInfo(image.Width, image.Height, SKColorType.Rgba8888, SKAlphaType.Unpremul);
                 // Four bytes per pixel with rows tightly packed; e.g. 100x50 gives 20,000 bytes,
                 // matching the row stride of Width*4 passed to ReadPixels.
                 var byteArray = new byte[image.Width * 4 * image.Height];
