@@ -159,11 +159,10 @@ namespace Mirilix.Admin
 
               // /PRINTERDPI Sets the default printer DPI of the Mirilix PDF printer
               case "/printerdpi":
-                // TryParse writes 0 into dpi when it fails, so a bad value sends 0 rather than
-                // 600. The 600 holds only when no value is given.
+                // A missing or non-numeric value falls back to 600.
                 int dpi = 600;
-                if (args.Length > 1)
-                   Int32.TryParse(args[1], out dpi);
+                if (args.Length > 1 && !Int32.TryParse(args[1], out dpi))
+                   dpi = 600;
                 administratorobject1 = new AdminManager(null);
                 administratorobject1.Load();
                 administratorobject1.ManagePrinter.SetPrinterDPI(dpi);
@@ -314,9 +313,10 @@ namespace Mirilix.Admin
                       break;
                     case "/IF":
 											// The whole original argument list goes to the plugins
-											// administrator, and it can be sent again for each
-											// /IF, /QLINKON or /QLINKOFF present.
-											AdminManager.SendToMirilixPluginsAdministrator(args);
+											// administrator once, even when several of /IF,
+											// /QLINKON or /QLINKOFF are present.
+											if (!send2PtrCmd)
+												AdminManager.SendToMirilixPluginsAdministrator(args);
 											send2PtrCmd = true;
 											break;
 										case "/DPS":
@@ -345,7 +345,8 @@ namespace Mirilix.Admin
                       break;
 										case "/QLINKOFF":
 										case "/QLINKON":
-											AdminManager.SendToMirilixPluginsAdministrator(args);
+											if (!send2PtrCmd)
+												AdminManager.SendToMirilixPluginsAdministrator(args);
 											send2PtrCmd = true;
 											break;
                     case "/NOMFP":
