@@ -113,7 +113,7 @@ namespace Mirilix.PbMngr5
 					File.Copy(srcMenuFolder + BB_LT_MENU_MNU, menuDestFolder + BB_LT_MENU_MNU, true);
     
 					AddRegMenu(menuDestFolder);
-					return true;
+					return RegMenuSelected();
 				}
 			}
 			catch (Exception ex)
@@ -197,12 +197,12 @@ namespace Mirilix.PbMngr5
 
 		protected void AddRegMenu(string pMenuDestFolder)
 		{
+			RegistryKey key = null;
 			try
 			{
 				// The new group takes the next free number after the highest existing "GroupN";
 				// with Group1 and Group3 present it becomes Group4.
 				int index = 1;
-				RegistryKey key;
 				key = Registry.CurrentUser.OpenSubKey(m_sRegKeyPath + MENU_PROFILE_PATH, true);
 				string[] Names;
  
@@ -228,6 +228,10 @@ namespace Mirilix.PbMngr5
 			catch (Exception ex)
 			{
 				FormPbMngr.log.Err(ex);
+				if (key != null)
+				{
+					key.Close();
+				}
 			}
 		}
 		protected void DeleteRegMenu()
