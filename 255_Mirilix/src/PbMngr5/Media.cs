@@ -232,7 +232,7 @@ namespace Mirilix.PbMngr5
           // Unknown.
           if (eUnits == this.Units)
           {
-            string[] sz = szLocal.Split(' ');
+            string[] sz = szLocal.Trim().Split(' ');
             // Exactly three tokens are required, as in "w x h"; other forms never match.
             if (sz.Length == 3)
             {
