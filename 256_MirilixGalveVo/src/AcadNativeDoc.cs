@@ -1152,14 +1152,14 @@ namespace Mirilix.GalveVo
                     if (nPlotRotation % 2 == 0)
                     {
                         // The view's lower-left corner is its center minus half its width and
-                        // height. Under odd rotation, width and height trade places.
+                        // height. Under odd rotation, the two axes trade places.
                         dXoffset -= (oCenterPt[0] - (dW / 2)) * dScale;
                         dYoffset -= (oCenterPt[1] - (dH / 2)) * dScale;
                     }
                     else
                     {
-                        dXoffset -= (oCenterPt[0] - (dH / 2)) * dScale;
-                        dYoffset -= (oCenterPt[1] - (dW / 2)) * dScale;
+                        dXoffset -= (oCenterPt[1] - (dH / 2)) * dScale;
+                        dYoffset -= (oCenterPt[0] - (dW / 2)) * dScale;
                     }
                 }
                 else if (pLayout.PlotType == AcPlotType.acDisplay)
@@ -1324,7 +1324,9 @@ namespace Mirilix.GalveVo
                             // via DoWork. Only a Result of 1 counts as success, and any other
                             // result is returned as false, which the caller treats as a user
                             // cancel.
-                            return (Result == 1);
+                            bool bOk = (Result == 1);
+                            Dispose();
+                            return bOk;
                         }
                         else
                         {
