@@ -382,6 +382,7 @@ namespace Mirilix.Acad21Addin
 					return;
 				}
 
+				_command = Command.U3D;
 				// The clipboard export writes a U3D file into the temp folder under the drawing's
 				// name, so repeated copies overwrite the same file.
 				_fileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Path.GetFileNameWithoutExtension(AcadMgd::ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Name));
