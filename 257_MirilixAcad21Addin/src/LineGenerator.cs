@@ -42,7 +42,7 @@ namespace Mirilix.Acad21Addin
                         // Bulged segments are arcs, so the polyline is converted and sampled
                         // through its spline; without bulges the stored vertices are exact and are
                         // copied directly.
-                        var polyline2d = polyLineEntity.ConvertTo(false);
+                        using (var polyline2d = polyLineEntity.ConvertTo(false))
                         using (var spline = polyline2d.Spline)
                         { ConvertSplineToPolyline(linePoints, spline);}
                     }
@@ -51,9 +51,7 @@ namespace Mirilix.Acad21Addin
                     break;
                 case "Polyline2d":
                     var polyLine2dEntity = (Polyline2d)entity;
-                    // CurveFit changes the entity itself, so the caller's Polyline2d is left
-                    // curve-fitted after export.
-                    polyLine2dEntity.CurveFit();
+                    // The entity is only read, so the caller's Polyline2d keeps its own segments.
                     using (var spline = polyLine2dEntity.Spline)
                     { ConvertSplineToPolyline(linePoints, spline);}
                     break;
