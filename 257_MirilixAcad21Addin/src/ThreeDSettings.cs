@@ -204,9 +204,11 @@ namespace Mirilix.Acad21Addin
 			temp = "0";
 			if (this.ExportPolyLines)
 				temp = "1";
-			// UseAcadID is loaded but never saved, so it keeps its registry value or its default
-			// of true.
 			key.SetValue("3DExportPolyLines", temp);
+			temp = "0";
+			if (this.UseAcadID)
+				temp = "1";
+			key.SetValue("3DUseAcadID", temp);
 			key.Close();
 		}
 		#endregion Load
