@@ -217,8 +217,9 @@ namespace CollectGeometry
                 // Counts every face record, including those that were skipped.
                 _faceCount++;
 
-                // Moves past the count entry and its n indexes to the next face.
-                index += n + 1;
+                // Moves past the count entry and its |n| indexes to the next face; a negative
+                // count marks a hole face.
+                index += Math.Abs(n) + 1;
             }
         }
 
