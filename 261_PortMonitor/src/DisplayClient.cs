@@ -428,7 +428,7 @@ namespace PortMonitor
 				Form1.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", "Invalid converted file name: " + pdfDoc, null);
 				return;
 			}
-			RegistryKey key = Registry.LocalMachine.CreateSubKey(@"software\mirilix software\server");
+			RegistryKey key = Registry.LocalMachine.OpenSubKey(@"software\mirilix software\server");
 			if (key == null)
 			{
 				Form1.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", @"Failed to open hklm\software\mirilix software\server", null);
@@ -436,6 +436,7 @@ namespace PortMonitor
 				return;
 			}
 			string helperEXE = key.GetValue ("portMonitorHelper") as string;
+			key.Close ();
 			if (helperEXE == null || !File.Exists(helperEXE))
 			{
 				Form1.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", "Failed to find file: " + helperEXE + " as specified in portMonitorHelper reg key.", null);
