@@ -266,7 +266,9 @@ namespace PortMonitor {
                 if(key!=null) {
                     // The cast needs a string value; any other registry type throws and the server
                     // is not started.
-                    textBoxLocalPort.Text=(string)key.GetValue("portNumber","1234");
+                    object value=key.GetValue("portNumber","1234");
+                    key.Close();
+                    textBoxLocalPort.Text=(string)value;
                 }
                 StartServer(textBoxLocalPort.Text);
             } catch(Exception exp) {
@@ -275,7 +277,7 @@ namespace PortMonitor {
         }
         private void textBoxLocalPort_KeyPress(object o, KeyPressEventArgs e) {
             try {
-                if(e.KeyChar=='\r') {
+                if(e.KeyChar=='\r' && !textBoxLocalPort.ReadOnly) {
                     StartServer(textBoxLocalPort.Text);
                 }
             } catch(Exception exp) {
