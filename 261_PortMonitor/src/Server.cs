@@ -24,9 +24,6 @@ namespace PortMonitor
 		
 		public Server (int pPort)
 		{
-			listenthread = new Thread (new ThreadStart (accepter));
-			listenthread.Name = "acceptThread:Port" + pPort;
-			listenthread.IsBackground = true;
 			port = pPort;
 		}
 		
@@ -64,6 +61,9 @@ namespace PortMonitor
 			conlistener.Interval = 100;
 			conlistener.Tick += new System.EventHandler (ConHandler);
 			conlistener.Start ();
+			listenthread = new Thread (new ThreadStart (accepter));
+			listenthread.Name = "acceptThread:Port" + port;
+			listenthread.IsBackground = true;
 			listenthread.Start ();
 		}
 		
@@ -73,6 +73,14 @@ namespace PortMonitor
 			{
 				conlistener.Stop ();
 				listener.Stop ();
+				lock (connections)
+				{
+					foreach (TcpClient pending in connections)
+					{
+						pending.Close ();
+					}
+					connections.Clear ();
+				}
 				listener = null;
 				conlistener = null;
 			}
@@ -82,7 +90,7 @@ namespace PortMonitor
 		{
 			if (conlistener == null || listener == null)
 			{
-				conlistener.Stop ();
+				((System.Windows.Forms.Timer) e).Stop ();
 				return;
 			}
 			lock (connections)
