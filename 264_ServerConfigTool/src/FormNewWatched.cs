@@ -149,13 +149,14 @@ namespace Server_Config_Tool
             {
                 try
                 {
-                    if (textBoxWatchedPath.Text != "" &&
+                    if (m_sBaseWatched != null && textBoxWatchedPath.Text != "" &&
                         System.IO.Path.GetDirectoryName(textBoxWatchedPath.Text) == m_sBaseWatched)
                     {
                         /// If Base folder is agreed then no change. 
                         return System.IO.Path.GetFileName(textBoxWatchedPath.Text);
                     }
-                    else if (System.IO.Path.GetDirectoryName(textBoxWatchedPath.Text) != "" &&
+                    else if (m_sBaseWatched != null &&
+                        System.IO.Path.GetDirectoryName(textBoxWatchedPath.Text) != "" &&
                         System.IO.Path.GetDirectoryName
                         (System.IO.Path.GetDirectoryName(textBoxWatchedPath.Text)) == m_sBaseWatched)
                     {
