@@ -507,7 +507,7 @@ namespace Server_Config_Tool
                 return;
             }
 
-            RegistryKey rk;
+            RegistryKey rk = null;
 
             try
             {
@@ -531,6 +531,13 @@ namespace Server_Config_Tool
             catch
             {
                 m_sUserStampFolder = null;
+            }
+            finally
+            {
+                if (rk != null)
+                {
+                    rk.Close();
+                }
             }
         } // End CheckUserStampFolder
 
