@@ -594,9 +594,10 @@ namespace Server_Config_Tool
                         if (!Directory.Exists(actualDbDir))
                             Directory.CreateDirectory(actualDbDir);
                         m_sDatabaseLocation = actualDbDir + @"\" + FIREBIRD_DBNAME;
-                        // Collapses the doubled separator that appears when the folder already
-                        // ends in a backslash, for example "D:\" gives "D:\\" and then "D:\".
-                        m_sDatabaseLocation = m_sDatabaseLocation.Replace(@"\\", @"\");
+                        // Avoids the doubled separator that appears when the folder already
+                        // ends in a backslash, for example "D:\" gives "D:\" and not "D:\\".
+                        if (actualDbDir.EndsWith(@"\"))
+                            m_sDatabaseLocation = actualDbDir + FIREBIRD_DBNAME;
                     }
                     catch (Exception e)
                     {
