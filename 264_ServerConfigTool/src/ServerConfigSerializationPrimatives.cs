@@ -433,6 +433,8 @@ namespace Server_Config_Tool
                 String outputFrequency = "7";
                 String outputAge = "7";
 
+                IsConfigPreVersionThreeFiveZero = true;
+
                 if (filecleanup != null)
                 {
                     foreach (CleanerType item in filecleanup.cleaners)
@@ -460,8 +462,8 @@ namespace Server_Config_Tool
                             outputClean = item.clean;
                             outputFrequency = item.frequency;
                             outputAge = item.age;
-                            // This flag is static and shared by every load in the process. The
-                            // shown code only ever sets it to false, never back to true.
+                            // This flag is static and shared by every load in the process. It
+                            // is reset to true at the start of each load.
                             IsConfigPreVersionThreeFiveZero = false;
                         }                  
                     }
