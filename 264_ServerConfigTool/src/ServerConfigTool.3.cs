@@ -121,7 +121,8 @@ namespace Server_Config_Tool
 				if (textBoxArchiveDirectory.Text.Contains("[My Documents]"))
 				{
 					string sMyDocuments = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-					sDirToOpen = Path.Combine(sMyDocuments, textBoxArchiveDirectory.Text.Replace("[My Documents]", ""));
+					sDirToOpen = Path.Combine(sMyDocuments,
+						textBoxArchiveDirectory.Text.Replace("[My Documents]", "").TrimStart('\\', '/'));
 				}
 				else
 				{
