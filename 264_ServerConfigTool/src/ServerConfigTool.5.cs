@@ -197,7 +197,10 @@ namespace Server_Config_Tool
       if (pEdit)
       {
         if (listViewSet.SelectedItems.Count == 0)
+        {
+          oFormSubSet.Dispose();
           return;
+        }
 
         // Each row's Tag is the live SetType, so editing changes curWatched.sets directly without
         // a lookup.
@@ -211,7 +214,10 @@ namespace Server_Config_Tool
       DialogResult msgResult = oFormSubSet.ShowDialog(this);
 
       if (msgResult == DialogResult.Cancel)
+      {
+        oFormSubSet.Dispose();
         return;
+      }
 
       if (pEdit)
       {
@@ -240,6 +246,7 @@ namespace Server_Config_Tool
         }
       }
 
+      oFormSubSet.Dispose();
       RefreshSetDisplay();
       m_bWatchedConfigDirty = true;
     }
@@ -504,10 +511,12 @@ namespace Server_Config_Tool
       {
         foreach (ServerConfigData.WatchedDirectoryType dirConfigChild in watched.watchedDirs)
         {
-          // Contains is a plain substring test, and the slash count only makes sure the child is
-          // deeper than the parent. Two identical paths never match here because their slash
-          // counts are equal.
-          if ((dirConfigChild != dirConfigParent) && dirConfigChild.fullInputPath.Contains(dirConfigParent.fullInputPath)
+          // The child must start with the parent path followed by a separator, and the slash count
+          // only makes sure the child is deeper than the parent. Two identical paths never match
+          // here because their slash counts are equal.
+          if ((dirConfigChild != dirConfigParent)
+            && dirConfigChild.fullInputPath.StartsWith(dirConfigParent.fullInputPath.TrimEnd('\\') + "\\",
+                 StringComparison.Ordinal)
             && (SlashCount(dirConfigChild.fullInputPath) > SlashCount(dirConfigParent.fullInputPath)))
           {
             // Example: parent "C:\In" and child "C:\In\A\B" give "\A\B", which becomes "A\B" after
