@@ -207,7 +207,7 @@ namespace Server_Config_Tool
                 }
                 else
                 {
-                    pSid = WinXPGetSid(pProcId);
+                    pBuffer = pSid = WinXPGetSid(pProcId);
                 }
 
                 // Get the lengths the first time to size the buffers
@@ -230,7 +230,8 @@ namespace Server_Config_Tool
                 // Clean up any memory allocated
                 try
                 {
-                    // On the non-Win2k path, hProcess, hProcToken and pBuffer stay IntPtr.Zero.
+                    // On the non-Win2k path, hProcess and hProcToken stay IntPtr.Zero, and pBuffer
+                    // holds the copied Sid.
                     // The inner catch keeps a cleanup failure from replacing the result.
                     Kernel32.CloseHandle(hProcess);
                     Kernel32.CloseHandle(hProcToken);
@@ -294,12 +295,17 @@ namespace Server_Config_Tool
 
                         // Steps to the next entry by the size of one structure. For example, with
                         // a 16-byte entry an address of 0x1000 becomes 0x1010.
-                        structSize = (int)pHoldPtr + Marshal.SizeOf(info);
-                        pHoldPtr = (IntPtr)structSize;
+                        structSize = Marshal.SizeOf(info);
+                        pHoldPtr = new IntPtr(pHoldPtr.ToInt64() + structSize);
 
                         if (info.ProcessId == pProcID)
                         {
-                            return info.pUserSid;
+                            int sidLength = 8 + 4 * Marshal.ReadByte(info.pUserSid, 1);
+                            byte[] sidBytes = new byte[sidLength];
+                            Marshal.Copy(info.pUserSid, sidBytes, 0, sidLength);
+                            IntPtr pSidCopy = Marshal.AllocHGlobal(sidLength);
+                            Marshal.Copy(sidBytes, 0, pSidCopy, sidLength);
+                            return pSidCopy;
                         }
                     }
                 }
