@@ -498,11 +498,12 @@ namespace Server_Config_Tool
 			AppDomain.CurrentDomain.SetPrincipalPolicy(PrincipalPolicy.WindowsPrincipal);
 			WindowsPrincipal oPrincipal = (WindowsPrincipal)System.Threading.Thread.CurrentPrincipal;
 			// Application.Exit only posts a request to close the message loops and returns, so
-			// execution continues through the rest of this method after a failed check.
+			// this method returns explicitly after a failed check.
 			if (!oPrincipal.IsInRole(WindowsBuiltInRole.Administrator))
 			{
 				changeFailed("The current user does not have Administrative rights");
 				Application.Exit();
+				return;
 			}
 			// Returns null when the key is absent; in that case the mode and folder stay unset and
 			// the folder check below reports the failure.
@@ -519,10 +520,11 @@ namespace Server_Config_Tool
 			//If the path from the registry cannot be found, die a miserable death
 			if (m_sConversionServerFolder == null || !Directory.Exists(m_sConversionServerFolder))
 			{
-				// Because Application.Exit does not stop this method, the paths below are still
-				// built from whatever folder value is present, which may be null.
+				// Because Application.Exit does not stop this method, return here so the paths
+				// below are not built from a missing folder.
 				changeFailed("The registry is missing vital information.");
 				Application.Exit();
+				return;
 			}
 
 			m_sPortMonitorPath = m_sConversionServerFolder + "\\" + PORT_MONITOR;
