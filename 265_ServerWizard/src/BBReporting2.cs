@@ -63,8 +63,8 @@ namespace Server_Wizard
                     this.m_oData.LoginsHash.Clear();
                     foreach (ListViewItem item in this.listViewLogins.Items)
                     {
-                        // Add throws on a login name that appears twice; the catch below logs it
-                        // and asks the user to go back.
+                        // Add throws on a login name that appears twice; the catch below logs it,
+                        // tells the user and throws on, so the wizard stays on this page.
                         this.m_oData.LoginsHash.Add(item.Text, item.SubItems[1].Text);
                     }
                 }
@@ -73,6 +73,7 @@ namespace Server_Wizard
             {
                 SrvWizard.log.Err( "BBReporting2__UpdateData", "There is a problem with the login accounts.", e );
                 MessageBox.Show( "There is a problem with the login accounts.\nPlease return to the previous screen." );
+                throw;
             }
 		} // end UpdateData()
 
@@ -119,6 +120,7 @@ namespace Server_Wizard
                         this.listViewLogins.SelectedItems[0].Text = alf.LoginName;
                         this.listViewLogins.SelectedItems[0].SubItems[1].Text = alf.Password;
                     }
+                    alf.Dispose();
                 }
                 catch
                 {

@@ -219,8 +219,16 @@ namespace Server_Wizard
 
     private void buttonNext_Click(object sender, EventArgs e)
     {
-      // Pulls the current panel's input into m_oData before any of the checks below read it.
-      m_oCurPanel.UpdateData();
+      // Pulls the current panel's input into m_oData before any of the checks below read it. A panel
+      // whose input is refused has told the user and throws; the wizard then stays on it.
+      try
+      {
+        m_oCurPanel.UpdateData();
+      }
+      catch (ArgumentException)
+      {
+        return;
+      }
 
       if (m_oCurPanel.Name == "BBWatched1")
       {
