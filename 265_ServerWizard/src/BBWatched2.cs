@@ -276,8 +276,9 @@ namespace Server_Wizard
                     // Splits the path only when no split is pending, so switching between
                     // Subfolder and Same Folder does not split the name again. Example:
                     // "C:\In\Out" becomes cache "C:\In" and text "Out".
-                    this.m_sOutputPathCache = Path.GetDirectoryName(this.textBoxOutputFolder.Text);
-                    this.textBoxOutputFolder.Text = Path.GetFileName(this.textBoxOutputFolder.Text);
+                    this.m_sOutputPathCache = Path.GetDirectoryName(this.textBoxOutputFolder.Text) ?? "";
+                    if ( this.m_sOutputPathCache != "" )
+                        this.textBoxOutputFolder.Text = Path.GetFileName(this.textBoxOutputFolder.Text);
                 }
             }
         } // end radioButtonSubFolder_CheckedChanged()
@@ -338,8 +339,10 @@ namespace Server_Wizard
             // when the user goes back and forth between pages.
             if ( ( true == this.Visible ) && ( "" == this.textBoxOutputFolder.Text ) )
             {
+                this.m_sOutputPathCache = "";
                 this.textBoxOutputFolder.Text =
                     this.m_oData.WatchedFolderPath + this.m_oData.DEFAULT_OUTPUT_FOLDER;
+                this.radioButtonSubFolder_CheckedChanged( this, System.EventArgs.Empty );
             }
         }
 
