@@ -23,9 +23,17 @@ namespace ServerReporting.Controls
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
-            // Runs on every request, postbacks included, so the button handlers always see a fresh
-            // process list and the username.
-            UpdateProcessList();
+            // The grid is bound only on the first request, so on postbacks the row indexes still
+            // match the rendered rows; the handlers still get the process data and the username.
+            if (!IsPostBack)
+            {
+                UpdateProcessList();
+            }
+            else
+            {
+                m_oProcessList = new ProcessData();
+                m_sUsername = (string)Session["bbserveruser"];
+            }
         }
 
         /// <summary>
