@@ -17,14 +17,15 @@ namespace ServerReporting.Controls
         {
             try
             {
-                // A missing or non-integer session id throws here; the empty catch then leaves
-                // both views unbound.
+                // A missing or non-integer session id throws here; the catch then logs the error
+                // and leaves both views unbound.
                 int jobId = (int)Session[Str.SESSION_JOBID];
                 CreateDetailsTable(jobId);
                 CreateHistoryTable(jobId);
             }
-            catch
+            catch (Exception ex)
             {
+                ProcessData.LogError("JobDetails.Page_Load", null, ex);
             }
         }
         
