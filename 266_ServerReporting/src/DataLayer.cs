@@ -51,9 +51,10 @@ namespace ServerReporting
       private const string ERROR_GETTING_CLIENT_DATA = "Error getting data from CLIENTJOBS table";
 
       /// <summary>
-      /// This is one connection shared by every call. Each query method opens it and closes it
+      /// Each thread has its own connection. Each query method opens it and closes it
       /// again in finally.
       /// </summary>
+      [ThreadStatic]
       private static IDbConnection sqldb;
 
       #endregion
@@ -152,8 +153,8 @@ namespace ServerReporting
       {
          try
          {
-            // The connection object is created once from the first connect string. Later calls
-            // reuse it even if they pass a different string.
+            // The connection object is created once per thread from the first connect string. Later
+            // calls on that thread reuse it even if they pass a different string.
             if (sqldb == null) sqldb = new FbConnection(pConnectString);
             if (sqldb.State != ConnectionState.Open) sqldb.Open();
 
@@ -244,7 +245,7 @@ namespace ServerReporting
                      sql.AppendFormat("{0}updatetime<'{1}'", appendStr, sEnd);
                   }
                }
-               sql.Append(" ORDER BY updatetime");
+               sql.Append(" ORDER BY starttime");
 
 
                cmd.CommandText = sql.ToString();
@@ -682,24 +683,24 @@ namespace ServerReporting
                // Inserting at Length is the same as appending. It keeps rows with a zero or
                // negative duration out of the maximum.
                cmd.CommandText = SQL_LONGEST_CONVERSION.Insert(SQL_LONGEST_CONVERSION.Length, " AND updatetime > starttime");
-               val = (decimal)cmd.ExecuteScalar();
+               val = (cmd.ExecuteScalar() as decimal?) ?? 0;
                add[3] = ConvertDaysToSecondsString(val);
 
                // "MIN" has the same length as "MAX", so the original Length still points at the
                // end of the rewritten query.
                cmd.CommandText = SQL_LONGEST_CONVERSION.Replace("MAX", "MIN").Insert(SQL_LONGEST_CONVERSION.Length, " AND updatetime > starttime");
-               val = (decimal)cmd.ExecuteScalar();
+               val = (cmd.ExecuteScalar() as decimal?) ?? 0;
                add[4] = ConvertDaysToSecondsString(val);
 
                cmd.CommandText = SQL_AVERAGE_SUCCESS.Insert(SQL_AVERAGE_SUCCESS.Length, " AND updatetime > starttime");
-               val = (decimal)cmd.ExecuteScalar();
+               val = (cmd.ExecuteScalar() as decimal?) ?? 0;
                add[5] = ConvertDaysToSecondsString(val);
 
                // The insert offset is still the end of the text. Going from "finished" to "failed"
                // removes 2 characters and going from "stopTime" to "updatetime" adds 2, so the
                // length is unchanged.
                cmd.CommandText = SQL_AVERAGE_SUCCESS.Replace("finished", "failed").Replace("stopTime", "updatetime").Insert(SQL_AVERAGE_SUCCESS.Length, " AND updatetime > starttime");
-               val = (decimal)cmd.ExecuteScalar();
+               val = (cmd.ExecuteScalar() as decimal?) ?? 0;
                add[6] = ConvertDaysToSecondsString(val);
 
                dt.Rows.Add(add);
