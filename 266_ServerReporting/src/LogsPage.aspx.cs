@@ -104,13 +104,18 @@ namespace ServerReporting
                     // Can't read it normally - maybe the bbserver is writing to it
                     // Copy the log to a temp location, then attempt to read
                     string sTempFile = Path.GetTempFileName();
-
-                    // Overwrites whatever random name was created
-                    File.Copy(sFullPath, sTempFile, true);
-                    // Reading the copy avoids sharing conflicts with the writer; any failure here
-                    // is only logged and the text box keeps its previous content.
-                    TextBoxLog.Text = File.ReadAllText(sTempFile);
-                    File.Delete(sTempFile);
+                    try
+                    {
+                        // Overwrites whatever random name was created
+                        File.Copy(sFullPath, sTempFile, true);
+                        // Reading the copy avoids sharing conflicts with the writer; any failure here
+                        // is only logged and the text box keeps its previous content.
+                        TextBoxLog.Text = File.ReadAllText(sTempFile);
+                    }
+                    finally
+                    {
+                        File.Delete(sTempFile);
+                    }
                 }
                 catch (Exception ex)
                 {
