@@ -9,6 +9,7 @@ using System.Text;
 using System.Web;
 using System.Web.Security;
 using System.Security.Authentication;
+using System.Security.Principal;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
 using AdvApi32 = Mirilix.Core.Utilities.Interop.AdvApi32;
@@ -427,9 +428,9 @@ namespace ServerReporting
                 TimeSpan diff = pProcTimeTotal.Subtract(lastProcTime);
                 m_oProcTimes[pProcId] = pProcTimeTotal;
 
-                // Only the millisecond part (0-999) of the difference is used, so whole seconds
-                // are dropped; for example 1.25 s gives 250 / 10 = 25.
-                n = diff.Milliseconds / 10;
+                // The whole difference in milliseconds is used; for example 1.25 s gives
+                // 1250 / 10 = 125.
+                n = (Int32)(diff.TotalMilliseconds / 10);
             }
             catch (Exception e)
             {
@@ -560,7 +561,10 @@ namespace ServerReporting
 
                 // XP/2003 way of querying process owners
                 else
-                    pSid = WinXPGetSid(pProcId);
+                {
+                    pTokenInformationPointer = WinXPGetSid(pProcId);
+                    pSid = pTokenInformationPointer;
+                }
 
                 // Determine buffer size.
                 AdvApi32.LookupAccountSid(null, pSid, sbUsername, ref nUsernameSize,
@@ -616,7 +620,7 @@ namespace ServerReporting
             WtsApi32.WTSProcessInfo oProcInfo;
 
             uint nCount = 0;
-            int nIterator = 0;
+            long nIterator = 0;
 
             try
             {
@@ -641,14 +645,14 @@ namespace ServerReporting
                             typeof(WtsApi32.WTSProcessInfo));
 
                         // Get the next process info in the structure
-                        nIterator = (int)pTokenInformationPointer +
+                        nIterator = pTokenInformationPointer.ToInt64() +
                             Marshal.SizeOf(oProcInfo);
 
                         pTokenInformationPointer = new IntPtr(nIterator);
 
                         // If this is the right process, get the SID..
                         if (oProcInfo.ProcessId == pProcID)
-                            return oProcInfo.pUserSid;
+                            return CopySid(oProcInfo.pUserSid);
                     }
                 }
             }
@@ -665,6 +669,19 @@ namespace ServerReporting
 
             // Failed
             return IntPtr.Zero;
+        }
+
+        // Copies a SID into memory from AllocHGlobal, to be released with FreeHGlobal
+        private static IntPtr CopySid(IntPtr pSid)
+        {
+            if (pSid == IntPtr.Zero)
+                return IntPtr.Zero;
+            SecurityIdentifier oSid = new SecurityIdentifier(pSid);
+            byte[] abSid = new byte[oSid.BinaryLength];
+            oSid.GetBinaryForm(abSid, 0);
+            IntPtr pCopy = Marshal.AllocHGlobal(abSid.Length);
+            Marshal.Copy(abSid, 0, pCopy, abSid.Length);
+            return pCopy;
         }
 
         // Save processes that the bbserver uses for instantaneous snapshot
