@@ -919,8 +919,13 @@ namespace WindowSelector {
 			}
 			currentMacro.actions.Add(newAction);
 			// Selecting the macro node raises AfterSelect, which reloads the action list and so
-			// shows the new action.
-			treeViewApplicationMacro.SelectedNode = currentMacroTreeNode;
+			// shows the new action. A node that is already selected raises no AfterSelect, so the
+			// handler is called directly in that case.
+			if(treeViewApplicationMacro.SelectedNode == currentMacroTreeNode)
+				treeViewApplicationMacro_AfterSelect(treeViewApplicationMacro,
+					new TreeViewEventArgs(currentMacroTreeNode));
+			else
+				treeViewApplicationMacro.SelectedNode = currentMacroTreeNode;
 		}
 
 		private void FormWindowHandlerConfiguration_Load(object sender, System.EventArgs e) {
@@ -1125,6 +1130,7 @@ namespace WindowSelector {
 				// When a program node loses its last macro, that node is also taken out of the
 				// tree.
 				if(tempParent.Nodes.Count==0) {
+					config.programs.Remove(selectedProgram);
 					treeViewApplicationMacro.Nodes.Remove(tempParent);
 				}
 			}
@@ -1279,6 +1285,8 @@ namespace WindowSelector {
 		private static Font fontNotChangeable = new Font("Courier",8,FontStyle.Regular);
 		private void menuItemTreeViewEditClass_Click(object sender, System.EventArgs e) {
 			TreeNode selected = treeViewWindows.GetNodeAt(newLocationCheckt);
+			if(selected == null)
+				return;
 			WindowHandlerConfig.windowType selectedType = (WindowHandlerConfig.windowType)selected.Tag;
 			string oldClass = selectedType.className;
 			StringEditMessageBox.ShowMessageBox(this,"Class Name Editor","You can use * as a wildcard to repace text that changes.",ref oldClass);
@@ -1309,6 +1317,8 @@ namespace WindowSelector {
 
 		private void menuItemTreeViewEditText_Click(object sender, System.EventArgs e) {
 			TreeNode selected = treeViewWindows.GetNodeAt(newLocationCheckt);
+			if(selected == null)
+				return;
 			WindowHandlerConfig.windowType selectedType = (WindowHandlerConfig.windowType)selected.Tag;
 			string oldClass = selectedType.title;
 			StringEditMessageBox.ShowMessageBox(this,"Window Title Editor","You can use * as a wildcard to repace text that changes.",ref oldClass);
