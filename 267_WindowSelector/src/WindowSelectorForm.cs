@@ -155,13 +155,16 @@ internal class WindowSelectorForm : System.Windows.Forms.Form {
 
 		System.Drawing.Graphics g = e.Graphics;
         
-        g.DrawRectangle(new Pen(Color.Blue, 1), _candidate.WindowRegion);
+        using (Pen pen = new Pen(Color.Blue, 1))
+            g.DrawRectangle(pen, _candidate.WindowRegion);
 
 	}
 
 	private void pictureBox_Click( object sender, System.EventArgs e ) {
 		// The target handle is taken from the window last outlined under the mouse. All three
 		// visitors share a single depth-first walk of each top-level window.
+		if( _candidate == null )
+			return;
 		WindowSelectorForm.HwndMatchVisitor locatevisible = new WindowSelectorForm.HwndMatchVisitor( _candidate.Hwnd );
 
 		WindowSelectorForm.WindowCollectorVisitor locateChild = new WindowSelectorForm.WindowCollectorVisitor(_candidate.Hwnd);
