@@ -424,9 +424,10 @@ namespace Mirilix.WelvoDor
                     var data = pData.ToList<String>();
                     parameter.Data = data;
                 }
-                TextWriter writer = new StreamWriter(filename);
-                serializer.Serialize(writer, parameters);
-                writer.Close();
+                using (TextWriter writer = new StreamWriter(filename))
+                {
+                    serializer.Serialize(writer, parameters);
+                }
             }
             catch (Exception e)
             {
@@ -600,8 +601,8 @@ namespace Mirilix.WelvoDor
             // switch is kept so it can be restored at the end.
             PrintManager printManager = currentRevitDocument.PrintManager;
             string printer = PushbuttonPub.GetPrinterName();
-            printManager.SelectNewPrintDriver(printer);
             _nativePrintSettings = printManager.PrintSetup.CurrentPrintSetting;
+            printManager.SelectNewPrintDriver(printer);
 
             AddToPubDocResultEnu pubDocAddResult = 0;
             if (pSheetNames != null && pSheetNames.Length > 0)
@@ -1386,6 +1387,7 @@ namespace Mirilix.WelvoDor
             #endregion
             // Stops ResetViewsToPlot from clearing the selection while Revit prints.
             _printing = true;
+            bool printFailed = false;
             #region SUBMIT USING REVIT PRINT API
 
             try
@@ -1437,9 +1439,10 @@ namespace Mirilix.WelvoDor
             }
             catch (Exception exc)
             {
-                // Any other print failure is only logged, and the code goes on to add the
-                // PostScript file as a page.
+                // Any other print failure is logged, and after cleanup the sheet is not added as
+                // a page.
                 _printing = false;
+                printFailed = true;
                 PushbuttonPub.log.Err("SubmitPrint failed: " + exc.Message);
             }
 
@@ -1483,6 +1486,10 @@ namespace Mirilix.WelvoDor
             
             printManager.PrintRange = oldPrintRange;
             _printing = false;
+            if (printFailed)
+            {
+                return pubDocAddResult = AddToPubDocResultEnu.ADD_TO_PUBDOC_RC_ERROR_FORMPDF_NON_ACC_FILE;
+            }
 
             // We need to update all the windows so the vector conversions is able to execute.
             Application.DoEvents();
@@ -2030,8 +2037,7 @@ namespace Mirilix.WelvoDor
                 // plus the level name, so it can be matched against the printed sheet names.
                 if (refView.GetType() == typeof(ViewSection))
                 {
-                    bookmarkName = ((View)refView).ViewType + ": " +
-                                   ((View)refView).ViewName;
+                    bookmarkName = GetNameFromViewLocalized((View)refView);
                 }
                 else if (refView.GetType() == typeof(Level))
                 {
@@ -2045,7 +2051,7 @@ namespace Mirilix.WelvoDor
                 // only when both its own page and its target page are in this job.
                 for (int i = 0; i < SheetNames.Count(); i++)
                 {
-                    if (LocalizeSheetName(SheetNames[i]) == (view.ViewType + ": " + view.ViewName))
+                    if (LocalizeSheetName(SheetNames[i]) == GetNameFromViewLocalized(view))
                     {
                         pageIndex = i + 1;
                     }
