@@ -450,9 +450,10 @@ namespace Mirilix.WelvoDor
 					param.Data = dataList;
 				}
 
-				TextWriter tw = new StreamWriter(path);
-				serializer.Serialize(tw, parameters);
-				tw.Close();
+				using (TextWriter tw = new StreamWriter(path))
+				{
+					serializer.Serialize(tw, parameters);
+				}
 			}
 			catch (Exception e)
 			{
@@ -650,9 +651,9 @@ namespace Mirilix.WelvoDor
 			printMgr = revitDoc.PrintManager;
 			String defPrinter = sdk.PushbuttonPub.GetPrinterName();
 
-			printMgr.SelectNewPrintDriver(defPrinter);
-
 			m_oNativePrintSettings = printMgr.PrintSetup.CurrentPrintSetting;
+
+			printMgr.SelectNewPrintDriver(defPrinter);
 
 			retVal = 0;
 
@@ -1329,6 +1330,7 @@ namespace Mirilix.WelvoDor
 
 			// Guards ResetViewsToPlot while SubmitPrint runs and may pump messages.
 			m_bPrinting = true;
+			bool printFailed = false;
 
 			try
 			{
@@ -1378,6 +1380,7 @@ namespace Mirilix.WelvoDor
 			catch (Exception e)
 			{
 				m_bPrinting = false;
+				printFailed = true;
 				pb.log.Err(null, "SubmitPrint failed: " + e.Message, null);
 			}
 
@@ -1417,6 +1420,8 @@ namespace Mirilix.WelvoDor
 			
 			printMgr.PrintRange = prevRange;
 			m_bPrinting = false;
+			if (printFailed)
+				return (sdk.AddToPubDocResultEnu)(AddToExcelPdfResultEnu.ResShUnableToProduceTempPsFile);
 
 			Application.DoEvents();
 

@@ -454,9 +454,10 @@ namespace Mirilix.WelvoDor
                 }
 
                 // The whole parameter set is rewritten, including the keys that were read above.
-                TextWriter oTextWriter = new StreamWriter(filename);
-                oXmlSerializer.Serialize(oTextWriter, oBBParameters);
-                oTextWriter.Close();
+                using (TextWriter oTextWriter = new StreamWriter(filename))
+                {
+                    oXmlSerializer.Serialize(oTextWriter, oBBParameters);
+                }
             }
             catch (Exception exception)
             {
@@ -662,13 +663,13 @@ namespace Mirilix.WelvoDor
             PrintManager printManagerNative = null;
             printManagerNative = revitDocument.PrintManager;
 
+            Autodesk.Revit.Elements.PrintSetting printSettingsCurrent = printManagerNative.PrintSetup.CurrentPrintSetting;
+
             // Determine which driver to print with
             string driverToPrint = PushbuttonPub.GetPrinterName();
             printManagerNative.SelectNewPrintDriver(driverToPrint);
 
             RevitPageSetup rps = (RevitPageSetup)m_oPageSetup;
-
-            Autodesk.Revit.Elements.PrintSetting printSettingsCurrent = printManagerNative.PrintSetup.CurrentPrintSetting;
             Autodesk.Revit.Elements.PrintSetting printSettings = null;
 
             // Named print settings
@@ -1423,6 +1424,7 @@ namespace Mirilix.WelvoDor
 
             // Fast track to printing PS file on the disc
             m_bPrinting = true;
+            bool printFailed = false;
             try
             {
                 // The PostScript goes to psFileName, which is set above. PrintRange is Current so
@@ -1466,6 +1468,7 @@ namespace Mirilix.WelvoDor
             catch (Exception exc)
             {
                 m_bPrinting = false;
+                printFailed = true;
                 PushbuttonPub.log.Err(null, "SubmitPrint failed: " +
                     exc.Message, null);
             }
@@ -1488,6 +1491,10 @@ namespace Mirilix.WelvoDor
             // when printing Sheets using the native Print & Print Setup dialogs.
             // So we will switch it back here.
             printManagerNative.PrintRange = oldPrintRange;
+            if (printFailed)
+            {
+                return AddToPubDocResultEnu.ADD_FAILED_ADD_POSTSCRIPT;
+            }
 
 
             // Ping the UI

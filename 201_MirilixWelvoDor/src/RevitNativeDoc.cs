@@ -710,11 +710,11 @@ namespace Mirilix.WelvoDor
             // get the printer (driver name) from Printserver
             string theIPpDriver = PushbuttonPub.GetPrinterName();
 
-            // change the printer
-            thisPrintManager.SelectNewPrintDriver(theIPpDriver);
-
             // get current print settings
             _nativePrintSettings = thisPrintManager.PrintSetup.CurrentPrintSetting;
+
+            // change the printer
+            thisPrintManager.SelectNewPrintDriver(theIPpDriver);
 
             _formProgressCancelClicked = false;
 
