@@ -286,7 +286,7 @@ namespace Mirilix.WelvoDor
 
         public override bool ConvertToPDF(IntPtr pHwnd, XmlTextWriter pXw, string pOutputPath, string pOutputFilename, bool pPromtFileName)
         {
-            bool returnValue = true;
+            bool returnValue = false;
 
             try
             {
@@ -421,6 +421,7 @@ namespace Mirilix.WelvoDor
                         {
                             return false;
                         }
+                        returnValue = true;
                     }
 
                     else // continue with the normal process of generating one big PDF
@@ -486,6 +487,7 @@ namespace Mirilix.WelvoDor
                         else // Success
                         {
                             OnSaveAsEndStub(pdfFilename);
+                            returnValue = true;
                             log.Log(null, "PDF FILE SAVED");
                             // The folder is remembered only after a successful save.
                             // GeneratePDFFileName reads it again when UseLastPDFFolder is "1".

@@ -259,7 +259,7 @@ namespace Mirilix.WelvoDor {
           return ConvertToPDF(pHwnd, null, null, null, bPromtFileName);
         }
         public override bool ConvertToPDF(IntPtr pHwnd, XmlTextWriter pXw, string pOutputPath, string pOutputFilename, bool pPromtFileName) {
-          bool bReturn = true;
+          bool bReturn = false;
           try {
             _analytics?.EventTrack(AnalyticsCategory.Conversion, "ConvertToPDF");
             // Paired with SetPrintQuality(false) in the finally block, so the driver DPI is
@@ -441,6 +441,7 @@ namespace Mirilix.WelvoDor {
               }
               else {
                 OnSaveAsEndStub(sOutputFile);
+                bReturn = true;
                 PushbuttonPub.log.Log(null, "PDF FILE SAVED");
 
                 // The folder is remembered only after a successful save; GeneratePDFFileName reads
