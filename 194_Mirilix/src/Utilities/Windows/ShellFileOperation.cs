@@ -56,12 +56,18 @@ namespace Mirilix.Utilities.Windows
 
         public bool Move(IntPtr pHwnd, string[] pSourceFiles, string[] pDestFiles)
         {
-            return DoOperation(pHwnd, ShellFileOperation.FileOperations.FO_MOVE,pSourceFiles,pDestFiles,ShellFileOperation.FileOperationFlags.FOF_ALLOWUNDO);
+            ShellFileOperation.FileOperationFlags flags = ShellFileOperation.FileOperationFlags.FOF_ALLOWUNDO;
+            if(pDestFiles != null && pDestFiles.Length > 1)
+                flags |= ShellFileOperation.FileOperationFlags.FOF_MULTIDESTFILES;
+            return DoOperation(pHwnd, FileOperations.FO_MOVE,pSourceFiles,pDestFiles,flags);
         }
 
         public bool Copy(IntPtr pHwnd, string[] pSourceFiles, string[] pDestFiles)
         {
-            return DoOperation(pHwnd, ShellFileOperation.FileOperations.FO_COPY,pSourceFiles,pDestFiles,ShellFileOperation.FileOperationFlags.FOF_ALLOWUNDO);
+            ShellFileOperation.FileOperationFlags flags = ShellFileOperation.FileOperationFlags.FOF_ALLOWUNDO;
+            if(pDestFiles != null && pDestFiles.Length > 1)
+                flags |= ShellFileOperation.FileOperationFlags.FOF_MULTIDESTFILES;
+            return DoOperation(pHwnd, FileOperations.FO_COPY,pSourceFiles,pDestFiles,flags);
         }
 
         /// <summary>
