@@ -17,7 +17,7 @@ namespace Mirilix.Core.Utilities
         /// unloaded node only by it.
         /// </summary>
         private const string DUMMY_KEY = "DUMMY:";
-        private ArrayList m_oFileList;
+        private ArrayList m_oFileList = new ArrayList();
         private FolderItem m_oFolderItem;
         private IconIndex m_oIconIndex;
         private SpecialFolderEnum m_eSpecialFolder;

@@ -539,8 +539,10 @@ namespace Mirilix.Utilities.Windows
                 }
                 else
                 {
-                    // _FileList is only set by InitFolderItem, so this relies on the Desktop
-                    // having been matched above.
+                    // _FileList is set by InitFolderItem, or created here if the Desktop was
+                    // not matched above.
+                    if (_FileList == null)
+                        _FileList = new ArrayList();
                     _FileList.Add(item);
                 }
             }
