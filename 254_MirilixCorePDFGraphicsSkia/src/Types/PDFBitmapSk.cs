@@ -734,7 +734,8 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 
 		public PDFBitmap GetPDFBitmap()
 		{
-			return new PDFBitmap(Width, Height, PDFPixelFormat.PdfRgba, null, Bitmap.Bytes);
+			using (var rgba = Bitmap.Copy(SKColorType.Rgba8888))
+				return new PDFBitmap(Width, Height, PDFPixelFormat.PdfRgba, null, rgba.Bytes);
 		}
 
 		internal static SkiaPixelFormat ConvertPixelFormatToSkia(PDFPixelFormat pPixelFormat, int[] paletteEntries, bool pIsAlphaMask)
