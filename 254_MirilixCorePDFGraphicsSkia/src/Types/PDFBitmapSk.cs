@@ -135,6 +135,8 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 					var newLevels = GetMipLevels(Width, Height);
 					if (newLevels.Count != _mipLevels.Count)//might be asynchronization here because TaskStatus is not updated automatically
 					{
+						for (var i = 1; i < _mips.Length; i++)
+							_mips[i]?.Dispose();
 						_mipLevels = newLevels;
 						_mips = new RefCountedSKBitmap[_mipLevels.Count];
 						_mips[0] = _refCountedSKBitmap;
@@ -433,7 +435,18 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 				_refCountedSKBitmap.Dispose();
 				_refCountedSKBitmap = new RefCountedSKBitmap(newColBitmap);
 				if (_mips != null)
-					_mips[0] = _refCountedSKBitmap;
+				{
+					lock (_mipTaskSyncRoot)
+					{
+						for (var i = 1; i < _mips.Length; i++)
+							_mips[i]?.Dispose();
+						_mipLevels = GetMipLevels(targetWidth, targetHeight);
+						_mips = new RefCountedSKBitmap[_mipLevels.Count];
+						_mips[0] = _refCountedSKBitmap;
+						_mipTasks = Enumerable.Range(1, _mipLevels.Count - 1)
+							.Select(index => new Task<SKBitmap>(() => BuildMip(index, _cts.Token))).ToArray();
+					}
+				}
 				Width = newColBitmap.Width;
 				Height = newColBitmap.Height;
 				Stride = newColBitmap.RowBytes;
@@ -682,6 +695,12 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 
 				//Transform the current canvas so that a 1x1 box will be transformed to draw points
 				var scaleVector = ApplyDrawPointsTransform(pCanvas, PixelSnapMode.NoSnap);
+				if (scaleVector.X == 0 || scaleVector.Y == 0)
+				{
+					if (paint != callerPaint)
+						paint.Dispose();
+					return;
+				}
 				//Base on the scale factor select the appropriate mip level.
 
 				var bitmapToDraw = GetBitmapToDraw(scaleVector, pCancel, ref paint);
@@ -1289,8 +1308,7 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 
 			public void Dispose()
 			{
-				Interlocked.Decrement(ref _count);
-				if (_count == 0)
+				if (Interlocked.Decrement(ref _count) == 0)
 				{
 					Bitmap?.Dispose();
 				}
