@@ -1276,6 +1276,7 @@ namespace DradeZa.PDFGraphicsWin
         {
             // Make sure smask data doesn't intersect for some reason
             pBlendRect.Intersect(new BBRectangle(0, 0, _width, _height));
+            pBlendRect.Intersect(new BBRectangle(0, 0, pBackground.Width, pBackground.Height));
             if (pBlendRect.Width == 0 || pBlendRect.Height == 0) return;
             var smaskData = m_oCurrentGraphicsState.SMaskData;
             var backgroundPixels = (int*)pBackground.GetPixels();
@@ -1283,12 +1284,14 @@ namespace DradeZa.PDFGraphicsWin
             // RowBytes is in bytes; shifting by 2 turns it into a stride in 4-byte pixels for the
             // int pointer arithmetic.
             var rowBytes = pForeground.RowBytes >> 2;
+            var backgroundRowBytes = pBackground.RowBytes >> 2;
             var blendMode = BlendMode;
             for (int y = pBlendRect.Height - 1; y >= 0; y--)
             {
                 // Mask and foreground offsets both use the absolute surface row and column.
                 var smaskOffset = (pBlendRect.Y + y) * m_oBackgroundRect.Width + pBlendRect.X;
                 var foregroundOffset = (pBlendRect.Y + y) * rowBytes + pBlendRect.X;
+                var backgroundOffset = (pBlendRect.Y + y) * backgroundRowBytes + pBlendRect.X;
                 for (int x = pBlendRect.Width - 1; x >= 0; x--)
                 {
                     var foregroundIndex = foregroundOffset + x;
@@ -1303,7 +1306,7 @@ namespace DradeZa.PDFGraphicsWin
                         // as is; any other value is passed to ProcessColor as the coverage.
                         if (sm > 0)
                         {
-                            backgroundPixels[foregroundIndex] = ProcessColor(backgroundPixels[foregroundIndex], sm, c, blendMode);
+                            backgroundPixels[backgroundOffset + x] = ProcessColor(backgroundPixels[backgroundOffset + x], sm, c, blendMode);
                         }
                         // Clears the foreground pixel once consumed, whether or not it was
                         // blended, so the scratch bitmap holds no leftover colour afterward.

@@ -1375,13 +1375,14 @@ namespace DradeZa.PDFGraphicsWin
         /// <summary>
         /// Blends the foreground bitmap onto the background through the soft mask, pixel by pixel,
         /// inside pBlendRect only. Both bitmaps are read as 32-bit ints, so each must be a
-        /// 4-byte-per-pixel bitmap at least as large as the canvas.
+        /// 4-byte-per-pixel bitmap; pBlendRect is cut to the canvas and to the background.
         /// </summary>
         private unsafe void BlendImage(BBRectangle pBlendRect, SKBitmap pForeground, SKBitmap pBackground)
         {
             // Keeps the loops inside the canvas. A rect that lies wholly off the canvas ends up
             // with zero width or height and returns before any pixel is touched.
             pBlendRect.Intersect(new BBRectangle(0, 0, _width, _height));
+            pBlendRect.Intersect(new BBRectangle(0, 0, pBackground.Width, pBackground.Height));
             if (pBlendRect.Width == 0 || pBlendRect.Height == 0)
                 return;
 
@@ -1392,15 +1393,17 @@ namespace DradeZa.PDFGraphicsWin
 
             var cpuBGPixels = (int*)pBackground.GetPixels();
             var cpuFGPixels = (int*)pForeground.GetPixels();
-            // RowBytes can include padding, so the foreground row stride is taken from it in ints
+            // RowBytes can include padding, so each row stride is taken from it in ints
             // (bytes / 4) rather than from the width.
             int fgRowIntLength = pForeground.RowBytes >> 2;
+            int bgRowIntLength = pBackground.RowBytes >> 2;
 
             var bm = BlendMode; // Store for incremental performance
             for (int i = pBlendRect.Height - 1; i >= 0; i--)
             {
                 int distIndex = (pBlendRect.Y + i) * m_oBackgroundRect.Width + pBlendRect.X;
                 int distIndexFG = (pBlendRect.Y + i) * fgRowIntLength + pBlendRect.X;
+                int distIndexBG = (pBlendRect.Y + i) * bgRowIntLength + pBlendRect.X;
                 for (int j = pBlendRect.Width - 1; j >= 0; j--)
                 {
                     int distIndexFGpx = distIndexFG + j;
@@ -1414,7 +1417,7 @@ namespace DradeZa.PDFGraphicsWin
                         // value passes through ProcessColor together with the cached blend mode.
                         if (a[distIndex + j] > 0)
                         {
-                            cpuBGPixels[distIndexFGpx] = APDFGraphics.ProcessColor(cpuBGPixels[distIndexFGpx], a[distIndex + j], (int)sp, bm, DimParams.None);
+                            cpuBGPixels[distIndexBG + j] = APDFGraphics.ProcessColor(cpuBGPixels[distIndexBG + j], a[distIndex + j], (int)sp, bm, DimParams.None);
                         }
                         // The foreground pixel is zeroed once it has been handled.
                         cpuFGPixels[distIndexFGpx] = 0;
