@@ -293,9 +293,8 @@ namespace DradeZa.PDFGraphicsWin
 
         public override void DrawRenderSurfaceUnscaled(IRenderSurface pPDFBmp, BBPoint point)
         {
-            // The check uses the surface size at the origin, not at the target point, so only the
-            // size counts here.
-            if (_filter.DrawImage && _filter.CheckBoundsImage(new BBRectangleF(BBPointF.Empty, pPDFBmp.Size)))
+            // The check uses the surface size placed at the target point.
+            if (_filter.DrawImage && _filter.CheckBoundsImage(new BBRectangleF(new BBPointF(point.X, point.Y), pPDFBmp.Size)))
             {
                 base.DrawRenderSurfaceUnscaled(pPDFBmp, point);
             }
