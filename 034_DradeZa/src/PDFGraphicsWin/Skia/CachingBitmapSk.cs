@@ -63,6 +63,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
         /// </summary>
         private CachingBitmapSk(CachingBitmapSk bitmap) : base(bitmap)
         {
+            TransparencyFlags = bitmap.TransparencyFlags;
         }
 
         protected override PDFBitmapSk DefaultLoadFunc(IFileSource fileSource, BBPointF[] drawPoints)
