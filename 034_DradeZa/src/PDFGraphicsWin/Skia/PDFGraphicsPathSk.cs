@@ -762,9 +762,11 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 }
             }
 
-            // Adds a closing line back to the first point without calling Close, so the figure
-            // stays open and _inFigure stays true. An empty array throws here.
+            // Adds a closing line back to the first point and closes the figure, so the next
+            // segment starts a new figure. An empty array throws here.
             _path.LineTo(points[0].X, points[0].Y);
+            _path.Close();
+            _inFigure = false;
         }
 
         /// <summary>
@@ -786,6 +788,8 @@ namespace DradeZa.PDFGraphicsWin.Skia
             }
 
             _path.LineTo(points[0].X, points[0].Y);
+            _path.Close();
+            _inFigure = false;
         }
 
         /// <summary>
@@ -880,9 +884,42 @@ namespace DradeZa.PDFGraphicsWin.Skia
         /// </summary>
         public void CloseAllFigures()
         {
-            // Skia closes only the current contour, so earlier contours left open stay open;
-            // _inFigure is not cleared.
-            _path.Close();
+            // Skia closes only the current contour, so the path is copied through an iterator
+            // that closes every contour.
+            var closed = new SKPath();
+            closed.FillType = _path.FillType;
+            using (var iterator = _path.CreateIterator(true))
+            {
+                var points = new SKPoint[4];
+                SKPathVerb verb;
+                while ((verb = iterator.Next(points)) != SKPathVerb.Done)
+                {
+                    switch (verb)
+                    {
+                        case SKPathVerb.Move:
+                            closed.MoveTo(points[0]);
+                            break;
+                        case SKPathVerb.Line:
+                            closed.LineTo(points[1]);
+                            break;
+                        case SKPathVerb.Quad:
+                            closed.QuadTo(points[1], points[2]);
+                            break;
+                        case SKPathVerb.Conic:
+                            closed.ConicTo(points[1], points[2], iterator.ConicWeight());
+                            break;
+                        case SKPathVerb.Cubic:
+                            closed.CubicTo(points[1], points[2], points[3]);
+                            break;
+                        case SKPathVerb.Close:
+                            closed.Close();
+                            break;
+                    }
+                }
+            }
+            _path.Dispose();
+            _path = closed;
+            _inFigure = false;
         }
 
         /// <summary>
@@ -1036,11 +1073,13 @@ namespace DradeZa.PDFGraphicsWin.Skia
         /// </summary>
         public void Reset()
         {
-            // Makes a new SKPath, so the fill type goes back to Skia's default (Winding) instead
-            // of the previous FillMode. _inFigure and _isRectangle are left as they were, so the
-            // next Add* may not issue a MoveTo.
+            // Makes a new SKPath with the previous fill type. _inFigure is cleared, so the next
+            // Add* issues its own MoveTo; _isRectangle is left as it was.
+            var fillType = _path != null ? _path.FillType : SKPathFillType.EvenOdd;
             _path?.Dispose();
             _path = new SKPath();
+            _path.FillType = fillType;
+            _inFigure = false;
         }
 
         /// <summary>
