@@ -158,9 +158,8 @@ internal class PDFPenSk : IPDFPen, IDisposable
         switch (style)
         {
             case PDFDashStyle.Solid:
-                // Setting Solid clears only the path effect; the stored DashPattern and DashOffset
-                // keep their old values.
-                _skPaint.PathEffect = null;
+                // Setting Solid clears the path effect and the stored DashPattern and DashOffset.
+                SetDashPattern(null, 0f);
                 break;
             case PDFDashStyle.Dash3On3Off:
                 SetDashPattern(new float[] { 3.0f, 3.0f });
@@ -186,7 +185,7 @@ internal class PDFPenSk : IPDFPen, IDisposable
                 // through the array overload.
                 break;
             default:
-                _skPaint.PathEffect = null;
+                SetDashPattern(null, 0f);
                 break;
         }
     }

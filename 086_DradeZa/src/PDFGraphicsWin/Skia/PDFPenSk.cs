@@ -175,10 +175,9 @@ namespace DradeZa.PDFGraphicsWin.Skia
         {
             switch (style)
             {
-                // Solid and the default case clear only the paint effect, so DashPattern and
-                // DashOffset keep their previous values.
+                // Solid and the default case clear the paint effect, DashPattern and DashOffset.
                 case PDFDashStyle.Solid:
-                    _skPaint.PathEffect = null;
+                    SetDashPattern(null, 0);
                     break;
                 case PDFDashStyle.Dash3On3Off:
                     SetDashPattern(new float[] {3, 3},0);
@@ -206,7 +205,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 // GDI_Dash, GDI_DashDot and GDI_DashDotDot (and Calibration and
                 // PDFDashStyleDashDotDashDot, drawn like them) have no case here, so they draw solid.
                 default:
-                    _skPaint.PathEffect = null;
+                    SetDashPattern(null, 0);
                     break;
             }
         }
