@@ -395,6 +395,7 @@ namespace FENRATRA_Mode_Utility
             {
                 changeFailed( "The current user does not have Administrative rights" );
                 Application.Exit();
+                return;
             }
             
             // retrieve registry information
@@ -412,6 +413,7 @@ namespace FENRATRA_Mode_Utility
             {
                 changeFailed( "The registry is missing vital information." );
                 Application.Exit();
+                return;
             }
 
             m_sPortMonitorPath = m_sConversionServerFolder + "\\" + PORT_MONITOR;
