@@ -1106,50 +1106,55 @@ namespace FENRATRA_Mode_Utility
         {
             int _intFlags = 0x10000; // ADS_UF_DONT_EXPIRE_PASSWD
             string _fieldFlags = "UserFlags";
-            DirectoryEntry _entityMachine, _entityUser;
             
             try
             {
-                DirectoryEntry temp
-                     = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer");
                 // Children.Find throws when no such entry exists, and the empty catch takes that
                 // as "name is free". Only an existing account stops creation here.
-                _entityUser = temp.Children.Find(pUser);
-                if (_entityUser != null)
+                using (DirectoryEntry temp
+                     = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer"))
+                using (DirectoryEntry _entityUser = temp.Children.Find(pUser))
                 {
-                    MessageBox.Show
-                    (this, "Username already exists!");
-                    return(false);
+                    if (_entityUser != null)
+                    {
+                        MessageBox.Show
+                        (this, "Username already exists!");
+                        return(false);
+                    }
                 }
             }
             catch { }
 
             try
             {
-                _entityMachine
-                     = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer");
-                _entityUser = _entityMachine.Children.Add(pUser, "user");
-                _entityUser.Invoke("SetPassword", new object[] {pPw});
-                _entityUser.Invoke("Put", new object[] {"Description", "Mirilix Service Account"});
-                // UserFlags is OR-ed so that bits already set on the new account are kept.
-                if ( !_entityUser.Properties.Contains( _fieldFlags ) )
+                using (DirectoryEntry _entityMachine
+                     = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer"))
+                using (DirectoryEntry _entityUser = _entityMachine.Children.Add(pUser, "user"))
                 {
-                    _entityUser.Properties[_fieldFlags].Add( _intFlags );
-                }
-                else
-                {
-                    int _flagCurrentValue = (int)_entityUser.Properties[_fieldFlags].Value;
-                    _entityUser.Properties[_fieldFlags].Value = _flagCurrentValue | _intFlags;
-                }
-                _entityUser.CommitChanges();
-            
-                // The account joins the local Administrators group by its ADsPath. If the group is
-                // not found, the account is still reported as created.
-                DirectoryEntry _entityGroup = _entityMachine.Children.Find("Administrators", "group");
-                if (_entityGroup != null)
-                { _entityGroup.Invoke("Add", new object[] {_entityUser.Path.ToString()}); }
+                    _entityUser.Invoke("SetPassword", new object[] {pPw});
+                    _entityUser.Invoke("Put", new object[] {"Description", "Mirilix Service Account"});
+                    // UserFlags is OR-ed so that bits already set on the new account are kept.
+                    if ( !_entityUser.Properties.Contains( _fieldFlags ) )
+                    {
+                        _entityUser.Properties[_fieldFlags].Add( _intFlags );
+                    }
+                    else
+                    {
+                        int _flagCurrentValue = (int)_entityUser.Properties[_fieldFlags].Value;
+                        _entityUser.Properties[_fieldFlags].Value = _flagCurrentValue | _intFlags;
+                    }
+                    _entityUser.CommitChanges();
+                
+                    // The account joins the local Administrators group by its ADsPath. If the
+                    // group is not found, the account is still reported as created.
+                    using (DirectoryEntry _entityGroup = _entityMachine.Children.Find("Administrators", "group"))
+                    {
+                        if (_entityGroup != null)
+                        { _entityGroup.Invoke("Add", new object[] {_entityUser.Path.ToString()}); }
+                    }
 
-                return(true);
+                    return(true);
+                }
             }
             catch(Exception e)
             {
