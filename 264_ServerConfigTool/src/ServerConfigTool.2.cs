@@ -662,12 +662,14 @@ namespace Server_Config_Tool
 
 			try
 			{
-				DirectoryEntry dirEntry = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer");
-				DirectoryEntry existUser = dirEntry.Children.Find(pUser);
-				if ( existUser != null )
+				using ( DirectoryEntry dirEntry = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer") )
+				using ( DirectoryEntry existUser = dirEntry.Children.Find(pUser) )
 				{
-					MessageBox.Show(this,"Username already exists!");
-					return false;
+					if ( existUser != null )
+					{
+						MessageBox.Show(this,"Username already exists!");
+						return false;
+					}
 				}
 			}
 			catch
@@ -677,29 +679,33 @@ namespace Server_Config_Tool
 
 			try
 			{
-				DirectoryEntry dirEntry = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer");
-				DirectoryEntry newUser = dirEntry.Children.Add(pUser, "user");
-				newUser.Invoke("SetPassword", new object[] {pPw} );
-				newUser.Invoke("Put",new object[] {"Description", "Mirilix Service Account"} );
-				// UserFlags is set if it is missing, otherwise the never-expire bit is ORed into
-				// the flags already there.
-				if ( !newUser.Properties.Contains(propertyName) )
+				using ( DirectoryEntry dirEntry = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer") )
+				using ( DirectoryEntry newUser = dirEntry.Children.Add(pUser, "user") )
 				{
-					newUser.Properties[propertyName].Add(ADS_UF_DONT_EXPIRE_PASSWD);
-				}
-				else
-				{
-					int val = (int)newUser.Properties["UserFlags"].Value;
-					newUser.Properties["UserFlags"].Value = val | ADS_UF_DONT_EXPIRE_PASSWD;
-				}
-				newUser.CommitChanges();
+					newUser.Invoke("SetPassword", new object[] {pPw} );
+					newUser.Invoke("Put",new object[] {"Description", "Mirilix Service Account"} );
+					// UserFlags is set if it is missing, otherwise the never-expire bit is ORed into
+					// the flags already there.
+					if ( !newUser.Properties.Contains(propertyName) )
+					{
+						newUser.Properties[propertyName].Add(ADS_UF_DONT_EXPIRE_PASSWD);
+					}
+					else
+					{
+						int val = (int)newUser.Properties["UserFlags"].Value;
+						newUser.Properties["UserFlags"].Value = val | ADS_UF_DONT_EXPIRE_PASSWD;
+					}
+					newUser.CommitChanges();
 
-				DirectoryEntry grp = dirEntry.Children.Find("Administrators", "group");
-				if( grp != null )
-				{
-					grp.Invoke("Add", new object[] {newUser.Path.ToString()} );
+					using ( DirectoryEntry grp = dirEntry.Children.Find("Administrators", "group") )
+					{
+						if( grp != null )
+						{
+							grp.Invoke("Add", new object[] {newUser.Path.ToString()} );
+						}
+					}
+					return true;
 				}
-				return true;
 			}
 			catch (Exception ex)
 			{
@@ -938,7 +944,7 @@ namespace Server_Config_Tool
 					oProc.StartInfo.Arguments = "-servicename=" + pServiceName + 
 						" -displayname=" + pServiceName + 
 						" -username=.\\" + m_sSvcUser + 
-						" -password=" + m_sSvcPassword + 
+						" -password=\"" + m_sSvcPassword + "\"" + 
 						" -count=" + pCount;
 				}
 				else
@@ -958,7 +964,7 @@ namespace Server_Config_Tool
 					// The password is hidden in the logged command line only. The Replace matches
 					// on the text around it, so it still works when the password contains spaces
 					// or repeats elsewhere in the arguments.
-					sLogArgs = sLogArgs.Replace(" -password=" + m_sSvcPassword + " -count=", " -password=*** -count=");
+					sLogArgs = sLogArgs.Replace(" -password=\"" + m_sSvcPassword + "\" -count=", " -password=*** -count=");
 				}
 				
 				log.Debug("bbsxInstall","commandline:  " + oProc.StartInfo.FileName + " " + sLogArgs);
