@@ -827,7 +827,10 @@ namespace Server_Config_Tool
 			if (pEdit) // rename
 			{
 				if (treeViewFolders.SelectedNode == null)
+				{
+					dialog.Dispose();
 					return;
+				}
 				newWatched = (ServerConfigData.WatchedDirectoryType)treeViewFolders.SelectedNode.Tag;
 				dialog.WatchedPath = newWatched.inputDirectory;
 			}
@@ -855,6 +858,7 @@ namespace Server_Config_Tool
 			DialogResult result = dialog.ShowDialog(this);
 			if (result == DialogResult.Cancel)
 			{
+				dialog.Dispose();
 				return;
 			}
 
@@ -885,6 +889,7 @@ namespace Server_Config_Tool
 					AddedFirstWatchedFolder();
 				watched.watchedDirs.Add(newWatched);
 			}
+			dialog.Dispose();
 			RefreshInputsTreeviewDisplay(newWatched);
 
 			m_bWatchedConfigDirty = true;

@@ -434,6 +434,7 @@ namespace Server_Config_Tool
 			{
 				if (listViewInterval.SelectedItems.Count == 0)
 				{
+					intervalEditForm.Dispose();
 					return;
 				}
 
@@ -450,6 +451,7 @@ namespace Server_Config_Tool
 
 			if (dlgResult == DialogResult.Cancel)
 			{
+				intervalEditForm.Dispose();
 				return;
 			}
 
@@ -469,6 +471,7 @@ namespace Server_Config_Tool
 				curWatched.intervals.Add(new ServerConfigData.IntervalType(curWatched, intervalEditForm.Period, intervalEditForm.Day, intervalEditForm.Hour, intervalEditForm.Minute));
 			}
 
+			intervalEditForm.Dispose();
 			RefreshIntervalDisplay();
 			m_bWatchedConfigDirty = true;
 		}
@@ -485,6 +488,7 @@ namespace Server_Config_Tool
 			{
 				if (listViewExclude.SelectedItems.Count == 0)
 				{
+					excludeEditForm.Dispose();
 					return;
 				}
 
@@ -500,6 +504,7 @@ namespace Server_Config_Tool
 
 			if (dlgResult == DialogResult.Cancel)
 			{
+				excludeEditForm.Dispose();
 				return;
 			}
 
@@ -515,6 +520,7 @@ namespace Server_Config_Tool
 				curWatched.excludes.Add(excludeEditForm.ExcludePath);
 			}
 
+			excludeEditForm.Dispose();
 			RefreshExcludeDisplay();
 			m_bWatchedConfigDirty = true;
 		}
@@ -1039,6 +1045,7 @@ namespace Server_Config_Tool
 			{
 				if (listViewStamps.SelectedItems.Count == 0)
 				{
+					stampEditForm.Dispose();
 					return;
 				}
 
@@ -1056,6 +1063,7 @@ namespace Server_Config_Tool
 
 			if (dlgResult == DialogResult.Cancel)
 			{
+				stampEditForm.Dispose();
 				return;
 			}
 
@@ -1078,6 +1086,7 @@ namespace Server_Config_Tool
 				curWatched.stamps.Add(new ServerConfigData.StampType(curWatched, stampEditForm.Stamp, stampEditForm.StampOpacity, stampEditForm.Blendmode, stampEditForm.Rotation, stampEditForm.X, stampEditForm.Y, stampEditForm.Page));
 			}
 
+			stampEditForm.Dispose();
 			RefreshStampDisplay();
 			m_bWatchedConfigDirty = true;
 
