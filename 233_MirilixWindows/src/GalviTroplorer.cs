@@ -983,7 +983,7 @@ namespace Mirilix.Windows
 				{
 					if(m_oFileWatcher != null)
 					{
-						if(Directory.Exists(oTne.FolderPath) == true)
+						if(m_oFileWatcher.EnableRaisingEvents == true)
 						{
 							m_oFileWatcher.EnableRaisingEvents	= false;
 							m_oFileWatcher.Path					= "";
@@ -1147,6 +1147,7 @@ namespace Mirilix.Windows
 							else
 							{
 								MessageBox.Show(this, "Error: File already exists!", "Error");
+								e.CancelEdit = true;
 								// Reopens the editor so the user can choose another name.
 								oLvie.BeginEdit();
 							}
@@ -1182,6 +1183,7 @@ namespace Mirilix.Windows
 							else
 							{
 								MessageBox.Show(this, "Error: Folder already exists!", "Error");
+								e.CancelEdit = true;
 								oLvie.BeginEdit();
 							}
 						}break;
