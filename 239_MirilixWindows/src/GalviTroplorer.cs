@@ -916,7 +916,8 @@ namespace Mirilix.Windows
 				// File or Folder Identified in the Digital Ether
 				if ( System.IO.File.Exists( sAddr ) || System.IO.Directory.Exists(sAddr) )
 				{
-					SetFolderPath( sAddr );
+					SetFolderPath( System.IO.File.Exists( sAddr ) ?
+						System.IO.Path.GetDirectoryName( sAddr ) : sAddr );
 					return;
 				}
 				
@@ -1040,6 +1041,7 @@ namespace Mirilix.Windows
 							else 
 							{
 								MessageBox.Show( this, "Error: File already exists!", "Error" );
+								e.CancelEdit = true;
 								oLvi.BeginEdit();
 							}
 							break;
@@ -1064,6 +1066,7 @@ namespace Mirilix.Windows
 							else 
 							{
 								MessageBox.Show( this, "Error: Folder already exists!", "Error" );
+								e.CancelEdit = true;
 								oLvi.BeginEdit();
 							}
 							break;
