@@ -702,7 +702,7 @@ namespace Mirilix.Windows.Utilities
 						m_oFileWatcher.EnableRaisingEvents	= true;
 					}
 				}
-				else if( m_oFileWatcher != null && Directory.Exists(pTreeNode.FolderPath) )
+				else if( m_oFileWatcher != null && m_oFileWatcher.EnableRaisingEvents )
 				{
 					m_oFileWatcher.EnableRaisingEvents	= false;
 					m_oFileWatcher.Path					= "";
@@ -882,6 +882,7 @@ namespace Mirilix.Windows.Utilities
 								{
 									// oops file exists
 									MessageBox.Show(this, Mirilix.Core.Utilities.Properties.Resources.ErrMsgFileAlreadyExists, Mirilix.Core.Utilities.Properties.Resources.ErrMsg );
+									e.CancelEdit	= true;
 									item.BeginEdit();
 								}
 								break;
@@ -910,6 +911,7 @@ namespace Mirilix.Windows.Utilities
 								else
 								{
 									MessageBox.Show(this, Mirilix.Core.Utilities.Properties.Resources.ErrMsgFolderAlreadyExists, Mirilix.Core.Utilities.Properties.Resources.ErrMsg );
+									e.CancelEdit	= true;
 									item.BeginEdit();
 								}
 								break;

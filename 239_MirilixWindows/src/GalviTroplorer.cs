@@ -852,7 +852,7 @@ namespace Mirilix.Windows
 				} // if
 				else
 				{
-					if ( m_oFileWatcher != null &&System.IO.Directory.Exists(oSelectNode.FolderPath) )
+					if ( m_oFileWatcher != null && m_oFileWatcher.EnableRaisingEvents )
 					{
 						m_oFileWatcher.EnableRaisingEvents = false;
 						m_oFileWatcher.Path = "";

@@ -926,7 +926,7 @@ namespace Mirilix.Utilities.Windows
 				{
 					if(m_systemWatcher != null)
 					{
-                        if (System.IO.Directory.Exists(tn.FolderPath()) == true)
+                        if (m_systemWatcher.EnableRaisingEvents == true)
                         {
                             m_systemWatcher.EnableRaisingEvents = false;
 							m_systemWatcher.Path = "";
