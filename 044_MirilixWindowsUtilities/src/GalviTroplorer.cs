@@ -744,7 +744,7 @@ namespace Mirilix.Windows.Utilities
 
 				if( File.Exists(value) || Directory.Exists(value) )
 				{
-					SetFolderPath( value );
+					SetFolderPath( File.Exists(value) ? Path.GetDirectoryName(value) : value );
 				}
 				else
 				{

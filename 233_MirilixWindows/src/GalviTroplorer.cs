@@ -1027,7 +1027,7 @@ namespace Mirilix.Windows
 			
 				if(File.Exists(strItem) || Directory.Exists(strItem))
 				{
-					SetFolderPath(strItem);
+					SetFolderPath(File.Exists(strItem) ? Path.GetDirectoryName(strItem) : strItem);
 					return;
 				}
 				else
