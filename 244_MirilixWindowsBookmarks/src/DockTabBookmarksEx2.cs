@@ -607,6 +607,7 @@ namespace Mirilix.Windows.Bookmarks
                             {
                                 OutlineItem pOutlineItem = pTLNode.Tag as OutlineItem;
                                 pOutlineItem.Action = pAction;
+                                pOutlineItem.Color = pColor;
                             }
                         }
                         else
