@@ -710,6 +710,7 @@ namespace Mirilix.Windows.Bookmarks
               {
                 OutlineItem aOutline = (OutlineItem)aFoundNode.Tag;
                 aOutline.Action = aAction;
+                aOutline.Color = aColor;
               }
             }
             else

@@ -512,7 +512,10 @@ namespace Mirilix.Windows.Dock.eXtreme
                         if (match)
                         {
                             if (act != null)
+                            {
                                 ((OutlineItem)foundNode.Tag).Action = act;
+                                ((OutlineItem)foundNode.Tag).Color = color;
+                            }
 
                         }
                         else
@@ -553,7 +556,7 @@ namespace Mirilix.Windows.Dock.eXtreme
 
                                 olExisting.Action = act;
                                 // An existing leaf takes the template color too, which may be
-                                // null; a matched top-level leaf keeps its color.
+                                // null.
                                 olExisting.Color = color;
                             }
                         }
