@@ -141,7 +141,7 @@ namespace Mirilix.Core.Utilities.Interop
             [MarshalAs(UnmanagedType.LPTStr)] public string lpDirectory;
             public int nShow;
             public IntPtr hInstApp;
-            public int lpIDList;
+            public IntPtr lpIDList;
             [MarshalAs(UnmanagedType.LPTStr)] public string lpClass;
             public IntPtr hkeyClass;
             public int dwHotKey;
@@ -151,7 +151,7 @@ namespace Mirilix.Core.Utilities.Interop
             public SHELLEXECUTEINFO()
             {
                 this.cbSize = 0; this.fMask = 0; this.hwnd = IntPtr.Zero; this.lpVerb = null; this.lpFile = null; this.lpParameters = null;
-                this.lpDirectory = null; this.nShow = 0; this.hInstApp = IntPtr.Zero; this.lpIDList = 0; this.lpClass = null;
+                this.lpDirectory = null; this.nShow = 0; this.hInstApp = IntPtr.Zero; this.lpIDList = IntPtr.Zero; this.lpClass = null;
                 this.hkeyClass = IntPtr.Zero; this.dwHotKey = 0; this.hIcon = IntPtr.Zero; this.hProcess = IntPtr.Zero;
             }
         }

@@ -136,7 +136,7 @@ namespace Mirilix.Core.Utilities.Interop
             public String lpDirectory;
             public int nShow;
             public IntPtr hInstApp;
-            public int lpIDList;
+            public IntPtr lpIDList;
             public String lpClass;
             public IntPtr hkeyClass;
             public int dwHotKey;
@@ -158,7 +158,7 @@ namespace Mirilix.Core.Utilities.Interop
                 lpDirectory = null;
                 nShow = 0;
                 hInstApp = IntPtr.Zero;
-                lpIDList = 0;
+                lpIDList = IntPtr.Zero;
                 lpClass = null;
                 hkeyClass = IntPtr.Zero;
                 dwHotKey = 0;
