@@ -754,16 +754,16 @@ namespace ServerReporting
                add[2] = (int)cmd.ExecuteScalar();
 
                cmd.CommandText = SQL_LONGEST_CLIENTPRINT;
-               val = (long)cmd.ExecuteScalar();
+               val = (cmd.ExecuteScalar() as long?) ?? 0;
                // The scalar is read as long and narrowed to int for the formatter.
                add[3] = ConvertMillisecondsToSecondsString((int)val);
 
                cmd.CommandText = SQL_LONGEST_CLIENTPRINT.Replace("MAX", "MIN");
-               val = (long)cmd.ExecuteScalar();
+               val = (cmd.ExecuteScalar() as long?) ?? 0;
                add[4] = ConvertMillisecondsToSecondsString((int)val);
                         
                cmd.CommandText = SQL_AVERAGE_CLIENTPRINT_SUCCESS;
-               val = (long)cmd.ExecuteScalar();
+               val = (cmd.ExecuteScalar() as long?) ?? 0;
                add[5] = ConvertMillisecondsToSecondsString((int)val);
 
                dt.Rows.Add(add);
