@@ -611,6 +611,7 @@ namespace Mirilix.Tab
                 this.m_oPlugin.GlobalConversionSettings.GetBool("TransferFileProperties");
             this.checkBoxBookmarks.Checked =
                 this.m_oPlugin.GlobalConversionSettings.GetBool("TransferBookmarks");
+            this.checkBoxBookmarks_CheckedChanged(this, EventArgs.Empty);
             this.checkBoxBookmarksHeadings.Checked =
                 this.m_oPlugin.GlobalConversionSettings.GetBool("TransferWordHeadings");
             this.checkBoxWordBookmarks.Checked =
@@ -989,10 +990,12 @@ namespace Mirilix.Tab
         {
             // The dialog gets the shared settings and the key name for "use last folder". Its
             // result is ignored because any changes go straight into the shared settings.
-            FolderOptionsForm form = new FolderOptionsForm(
+            using (FolderOptionsForm form = new FolderOptionsForm(
                 this.m_oPlugin.GlobalConversionSettings,
-                USE_LAST_FOLDER);
-            form.ShowDialog(this);
+                USE_LAST_FOLDER))
+            {
+                form.ShowDialog(this);
+            }
         }
     }
 }
