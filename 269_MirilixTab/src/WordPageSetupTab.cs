@@ -735,9 +735,9 @@ namespace Mirilix.Tab
                             break;
                         }
                     }
-                    // Here orientation 2 means landscape, while ProcessPaperSize reads 1 as
-                    // landscape and SaveSettings writes 1 for landscape.
-                    if( PageSetup.GetInt( PAGE_ORIENTATION ) == 2 )
+                    // Orientation 1 means landscape, as ProcessPaperSize reads it and
+                    // SaveSettings writes it.
+                    if( PageSetup.GetInt( PAGE_ORIENTATION ) == 1 )
                         radioButtonLandscape.Checked = true;
                     else
                         radioButtonPortrait.Checked = true;
@@ -838,14 +838,14 @@ namespace Mirilix.Tab
                     double paperWidth;
                     double paperHeight;
 
-                    // Double.Parse throws on empty or non-numeric text; the outer catch then ends
-                    // the save with nothing further written and no message shown.
-                    paperWidth = Double.Parse( textBoxWidth.Text );
-                    paperHeight = Double.Parse( textBoxHeight.Text );
+                    // Empty or non-numeric text is reported the same way as an out-of-range size.
+                    bool bParsed = Double.TryParse( textBoxWidth.Text, out paperWidth );
+                    bParsed &= Double.TryParse( textBoxHeight.Text, out paperHeight );
 
                     // Custom sizes must lie between 1 and 129 inches on each side; on failure
                     // DialogResult.None keeps the dialog open.
-                    if( paperWidth < 1.0 || paperWidth > 129.0 || paperHeight < 1.0 || paperHeight > 129.0 )
+                    if( !bParsed || paperWidth < 1.0 || paperWidth > 129.0 ||
+                        paperHeight < 1.0 || paperHeight > 129.0 )
                     {
                         PushbuttonPub.MsgBox( Handle, CoreLoc.Translated.PAGE_SETUP_INVALID_CUSTOM_PAGE_SIZE );
                         FindForm().DialogResult = DialogResult.None;
