@@ -638,6 +638,7 @@ namespace Mirilix.Tab
 			// Folder options edit the shared settings directly under the last-folder key.
 			FolderOptionsForm optionsForm = new FolderOptionsForm(m_oPlugin.GlobalConversionSettings, USE_LAST_PDF_FOLDER);
 			optionsForm.ShowDialog(this);
+			optionsForm.Dispose();
 		}
 
 		private void buttonLineMergeAdvanced_Click(object sender, EventArgs e)
