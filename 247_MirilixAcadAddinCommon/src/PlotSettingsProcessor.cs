@@ -250,6 +250,23 @@ namespace Mirilix.AcadAddin.Common
       return result;
     }
 
+    private void SetNativePlotTransparency(bool value) {
+      using (var databaseMonitor = new DatabaseMonitor(string.Empty))
+      using (Transaction myT = databaseMonitor.Database.TransactionManager.StartTransaction()) {
+        var block = myT.GetObject(databaseMonitor.Database.CurrentSpaceId, OpenMode.ForRead) as BlockTableRecord;
+        if (block != null) {
+          var layout = myT.GetObject(block.LayoutId, OpenMode.ForWrite) as Layout;
+          if (layout != null) {
+            var plotSettingTemp = new PlotSettings(layout.ModelType);
+            plotSettingTemp.CopyFrom(layout);
+            plotSettingTemp.PlotTransparency = value;
+            layout.CopyFrom(plotSettingTemp);
+          }
+        }
+        myT.Commit();
+      }
+    }
+
     /// <summary>
     /// Gets and sets plot setting transparency
     /// </summary>
@@ -260,9 +277,9 @@ namespace Mirilix.AcadAddin.Common
       try {
         bool found = false;
         if (pageSetupName.StartsWith("Native")) {
-          // This changes a new object returned by GetNativePageSetup and nothing keeps it, so for
-          // "Native" names the search below still runs.
-          GetNativePageSetup(string.Empty).PlotTransparency = value;
+          // This changes the current space's layout, which GetPlotTransparency reads for
+          // "Native" names; the search below still runs.
+          SetNativePlotTransparency(value);
         }
 
         var plotSettings = GetAllData();
@@ -270,7 +287,7 @@ namespace Mirilix.AcadAddin.Common
         foreach (var plotSetting in plotSettings) {
           if (pageSetupName == plotSetting.PlotConfigName) {
             // Only the cached PlotSettingsData entry is changed; the drawing itself is changed
-            // only in the layout fallback.
+            // only for "Native" names and in the layout fallback.
             plotSetting.PlotTransparency = value;
             found = true;
             break;
