@@ -707,6 +707,7 @@ namespace Mirilix.Admin.Library
                 m_sUseLastFolder = dataHash.GetString("UseLastFolder");
                 m_sProjectsFolder = dataHash.GetString("ProjectsFolder");
             }
+            frm.Dispose();
         }
         /// <summary>
         /// This method restarts the EPS Print Monitor

@@ -566,6 +566,7 @@ namespace Mirilix.Tab
 			// settings.
 			SelviDex.GUI.FolderOptionsForm folderOptions = new SelviDex.GUI.FolderOptionsForm(m_oPlugin.GlobalConversionSettings, USE_LAST_FOLDER);
 			folderOptions.ShowDialog(this);
+			folderOptions.Dispose();
 		}
     }
 }

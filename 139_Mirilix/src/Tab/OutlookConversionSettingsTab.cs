@@ -186,6 +186,7 @@ namespace Mirilix.Tab
         {
             FolderOptionsForm form = new FolderOptionsForm(m_oPlugin.GlobalConversionSettings, USE_LAST_FOLDER);
             form.ShowDialog(this);
+            form.Dispose();
         }
 
         /// <summary>
