@@ -322,7 +322,7 @@ namespace Mirilix.AcadAddin.Common
             {
                 PushbuttonPub.log.Begin( CLASS_NAME + "GetViews(" + pPrefix + ")" );
                 IDrawingProcessor<ViewData> viewProcessor = TaskFactory<ViewData>.GetTask(
-                                                                String.Format( "View{0}Task", m_sAddinVersion ) );
+                                                                String.Format( "Acad{0}View", m_sAddinVersion ) );
                 if ( viewProcessor != null )
                 {
                     viewProcessor.Process( m_oDatabaseMonitor.Database );

@@ -499,7 +499,7 @@ namespace Mirilix.AcadAddin.Common
             try
             {
                 PushbuttonPub.log.Begin(CLASS_NAME + "GetViews(" + pPrefix + ")");
-                var oProcessor = TaskFactory<ViewData>.GetTask("View" + m_sAddinVersion + "Task");
+                var oProcessor = TaskFactory<ViewData>.GetTask("Acad" + m_sAddinVersion + "View");
                 if (oProcessor != null)
                 {
                     oProcessor.Process(m_oDatabaseMonitor.Database);
