@@ -246,6 +246,27 @@ namespace Mirilix.AcadAddin.Common
             return settingFound;
         }
 
+        private void SetNativePlotTransparency(bool value)
+        {
+            using (var dMonitor = new DatabaseMonitor(String.Empty))
+            using (Transaction tr = dMonitor.Database.TransactionManager.StartTransaction())
+            {
+                var btr = tr.GetObject(dMonitor.Database.CurrentSpaceId, OpenMode.ForRead) as BlockTableRecord;
+                if (btr != null)
+                {
+                    var layout = tr.GetObject(btr.LayoutId, OpenMode.ForWrite) as Layout;
+                    if (layout != null)
+                    {
+                        var pageSettings = new PlotSettings(layout.ModelType);
+                        pageSettings.CopyFrom(layout);
+                        pageSettings.PlotTransparency = value;
+                        layout.CopyFrom(pageSettings);
+                    }
+                }
+                tr.Commit();
+            }
+        }
+
         public void SetPlotTransparency(string pageSetupName, bool value)
         {
             try
@@ -253,10 +274,9 @@ namespace Mirilix.AcadAddin.Common
                 var settionFind = false;
                 if (pageSetupName.StartsWith("Native")) //Setup for Acad Native Config.
                 {
-                    // This sets the flag on a freshly converted object that is not kept, and the
-                    // search below still runs afterward.
-                    var native = GetNativePageSetup(String.Empty);
-                    native.PlotTransparency = value;
+                    // This sets the flag on the current space's layout, which GetPlotTransparency
+                    // reads for "Native" names, and the search below still runs afterward.
+                    SetNativePlotTransparency(value);
                 }
                 var plotSettingsData = GetAllData();
                 // A match updates only the cached data object, not the drawing database.
