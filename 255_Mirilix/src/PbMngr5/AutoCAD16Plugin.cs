@@ -117,18 +117,16 @@ namespace Mirilix.PbMngr5
 					oKey.Close();
 
 					//check the autoload setting in the machine registry, copy it to the user's registry
-					RegistryKey oLMKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Pushbutton PDF\AutoCAD\ARX16");
 					// This copies the loader entries from the machine key into the user's key, so
 					// the next Init sees matching LOADER values. If the machine key is missing,
 					// oLMKey is null and the method returns false after logging.
-					RegistryKey oCUKey = Registry.CurrentUser.CreateSubKey(m_sRegKeyPath + REG_KEY_ARX_SUBPATH);
-
-					oCUKey.SetValue("DESCRIPTION", oLMKey.GetValue("DESCRIPTION"));
-					oCUKey.SetValue("LOADCTRLS", oLMKey.GetValue("LOADCTRLS"));
-					oCUKey.SetValue("LOADER", oLMKey.GetValue("LOADER"));
-
-					oCUKey.Close();
-					oLMKey.Close();
+					using (RegistryKey oLMKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Pushbutton PDF\AutoCAD\ARX16"))
+					using (RegistryKey oCUKey = Registry.CurrentUser.CreateSubKey(m_sRegKeyPath + REG_KEY_ARX_SUBPATH))
+					{
+						oCUKey.SetValue("DESCRIPTION", oLMKey.GetValue("DESCRIPTION"));
+						oCUKey.SetValue("LOADCTRLS", oLMKey.GetValue("LOADCTRLS"));
+						oCUKey.SetValue("LOADER", oLMKey.GetValue("LOADER"));
+					}
 					
 
 					string  fromPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Mirilix Software\Pushbutton PDF\AutoCAD\");
