@@ -82,12 +82,12 @@ namespace Mirilix.PbMngr5
         FormPbMngr.log.Begin("MirilixPlugin.Update");
         bool bChecked = pList.GetItemChecked(m_index);
         // Menus change only when the checkbox differs from the current state; the state is updated
-        // before the add or delete runs, so a failure still leaves it flipped.
+        // only after the add or delete succeeds.
         if (m_bSelected != bChecked)
         {
-          m_bSelected = bChecked;
-          if (bChecked) return AddMenus();
-          return DeleteMenus();
+          bool bResult = bChecked ? AddMenus() : DeleteMenus();
+          if (bResult) m_bSelected = bChecked;
+          return bResult;
         }
       }
       catch (Exception ex)
