@@ -368,7 +368,10 @@ namespace Mirilix.GalveVo
                                 // Wait for it to spawn and then terminate
                                 proc.WaitForExit(30000);
                                 if (!proc.HasExited)
+                                {
                                     proc.Kill();
+                                    proc.WaitForExit();
+                                }
 
                                 // Return status
                                 return (proc.ExitCode == 0);
