@@ -1186,28 +1186,30 @@ namespace Mirilix.GalveVo
 							string sPluginFolderName = (pAcadNativeDoc.Plugin as AcadPlugin).GetPC3Folder(true);
 							sPluginFolderName		 = Path.Combine(sPluginFolderName, pmpFile);
 
-							Process myProcess = Process.Start(sPluginFolderName);
-							myProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-							Application.DoEvents();
-							myProcess.WaitForInputIdle(5000);
-							// 13 is the Enter key code. Both the key-down and the key-up messages
-							// are posted so the dialog acts on the key.
-							User32.PostMessage(myProcess.MainWindowHandle, User32.Message.KeyDown, new IntPtr(13), IntPtr.Zero); // Enter
-							User32.PostMessage(myProcess.MainWindowHandle, User32.Message.KeyUp,   new IntPtr(13), IntPtr.Zero); // Enter
-							myProcess.WaitForExit(200);
-							Application.DoEvents();
-							if (myProcess.HasExited == false)
+							using (Process myProcess = Process.Start(sPluginFolderName))
 							{
-								myProcess.CloseMainWindow();
-							}
-							Application.DoEvents();
+								myProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+								Application.DoEvents();
+								myProcess.WaitForInputIdle(5000);
+								// 13 is the Enter key code. Both the key-down and the key-up messages
+								// are posted so the dialog acts on the key.
+								User32.PostMessage(myProcess.MainWindowHandle, User32.Message.KeyDown, new IntPtr(13), IntPtr.Zero); // Enter
+								User32.PostMessage(myProcess.MainWindowHandle, User32.Message.KeyUp,   new IntPtr(13), IntPtr.Zero); // Enter
+								myProcess.WaitForExit(200);
+								Application.DoEvents();
+								if (myProcess.HasExited == false)
+								{
+									myProcess.CloseMainWindow();
+								}
+								Application.DoEvents();
 
-							myProcess.WaitForExit(1000);
+								myProcess.WaitForExit(1000);
 							
-							if (myProcess.HasExited == false)
-							{
-								myProcess.CloseMainWindow();
-								myProcess.Kill();
+								if (myProcess.HasExited == false)
+								{
+									myProcess.CloseMainWindow();
+									myProcess.Kill();
+								}
 							}
 						
 
