@@ -123,6 +123,7 @@ namespace Mirilix.Acad21Addin
 				catch (System.Exception e)
 				{
 					PushbuttonPub.log.Err(GetType().FullName + "." + (new StackFrame()).GetMethod().Name + "()", "Exception during U3D generation", e);
+					ClearLists(new Dictionary<string, int>());
 
 					MessageBox.Show(Resources.ERR_STR_CREATING_FILE, Resources.STR_GENERATING_U3D, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
@@ -613,11 +614,12 @@ namespace Mirilix.Acad21Addin
 				}
 			}
 
-			// The distance counts only X and Y, so height differences are ignored. For example, a
-			// light at (0,0,10) aimed at (3,4,0) gives 5.
+			// The distance counts X, Y and Z, so height differences are included. For example, a
+			// light at (0,0,12) aimed at (3,4,0) gives 13.
 			double dX = Math.Pow(light.TargetLocation.X - light.Position.X, 2);
 			double dY = Math.Pow(light.TargetLocation.Y - light.Position.Y, 2);
-			double dsSum = dX + dY;
+			double dZ = Math.Pow(light.TargetLocation.Z - light.Position.Z, 2);
+			double dsSum = dX + dY + dZ;
 			lightResource.Attenuation.Distance = (float)Math.Sqrt(dsSum);
 
 			BBMatrix44 matrix = new BBMatrix44
@@ -667,7 +669,7 @@ namespace Mirilix.Acad21Addin
 				_callback.StepTo(increment);
 			}
 
-			if (objectCounter == (int)(progressMax * multiplier * 0.01))
+			if (objectCounter == (int)(progressMax * multiplier))
 			{
 				currentStep = (int)Math.Round(objectCounter / progressMax, 0);
 				increment = currentStep + COLLECT_ENTITIES_MAX_PROGRESS + PREPARE_ENTITIES_MAX_PROGRESS;
@@ -848,12 +850,17 @@ namespace Mirilix.Acad21Addin
 				numbersDict.Add(key, current);
 			}
 
-			// The first name recorded for each object ID is kept. GenerateModelNode uses this map
+			// The first name recorded for each entity key is kept. GenerateModelNode uses this map
 			// to find the parent name of a container.
-			if (!_entityNames.ContainsKey(entityDictionary.Key.Id.ToString()))
-				_entityNames.Add(entityDictionary.Key.Id.ToString(), name);
+			if (!_entityNames.ContainsKey(GetEntityKey(entityDictionary.Key)))
+				_entityNames.Add(GetEntityKey(entityDictionary.Key), name);
 
 			return name;
+		}
+
+		private static string GetEntityKey(Entity entity)
+		{
+			return entity.Id.IsNull ? entity.UnmanagedObject.ToString() : entity.Id.ToString();
 		}
 		/// <summary>
 		/// It generates a .3D Model node and fills the necessary information
@@ -953,7 +960,7 @@ namespace Mirilix.Acad21Addin
 			}
 
 			// One progress point is added for each 1000 collected entities.
-			if (entitiesCounter == ELEMENT_STEP_TO * _multiplier)
+			if (entitiesCounter >= ELEMENT_STEP_TO * _multiplier)
 			{
 				_callback.StepTo(_multiplier);
 				_multiplier++;
@@ -1024,7 +1031,8 @@ namespace Mirilix.Acad21Addin
 					entitiesCounter++;
 					AddEntitiesFromReference(entity as Entity, ref counter, ref entitiesCounter, transaction);
 				}
-				else if (entity is MText || entity is DBText || entity is Dimension || entity is AttributeDefinition || entity is Camera)
+				else if (entity is MText || entity is DBText || entity is Dimension || entity is AttributeDefinition ||
+						 entity is Camera || (!_shouldExportPolylines && entity is Curve))
 				{
 					entity.Dispose();
 					continue;
@@ -1036,11 +1044,11 @@ namespace Mirilix.Acad21Addin
 				}
 			}
 
-			// The first relationship list recorded for a block ID is kept. Exploded copies have no
-			// database ID, so they may all share one key.
-			if (!_relationshipList.ContainsKey(block.Id.ToString()))
+			// The first relationship list recorded for a block key is kept. Exploded copies have no
+			// database ID, so they are keyed by their own object.
+			if (!_relationshipList.ContainsKey(GetEntityKey(block)))
 			{
-				_relationshipList.Add(block.Id.ToString(), internalList);
+				_relationshipList.Add(GetEntityKey(block), internalList);
 				counter++;
 			}
 
