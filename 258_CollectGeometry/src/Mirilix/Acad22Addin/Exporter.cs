@@ -315,8 +315,12 @@ namespace Mirilix.Acad22Addin
                     ++counter;
                 }
             }
-            // Only the list is emptied here. The entities themselves are still referenced as keys
-            // in _polygons and are disposed in GenerateU3D.
+            // Entities kept as keys in _polygons are disposed in GenerateU3D. Exploded parts that
+            // are not kept there are disposed here before the list is emptied.
+            foreach (var ent in _modelSpaceEntities)
+            {
+                if (!ent.IsDisposed && ent.Id.IsNull && !_polygons.ContainsKey(ent)) { ent.Dispose(); }
+            }
             _modelSpaceEntities.Clear();
         }
 
@@ -477,6 +481,7 @@ namespace Mirilix.Acad22Addin
             // A texture also sets _hasTexture, which GenerateU3DMesh reads through HasTexture when
             // it builds the mesh.
             if (entityImageTexture != null) { materialTransformMatrix = textureGen.ProcessImageTexture(u3d, entity, out _hasTexture, entityImageTexture, entityProjection, materialTransformMatrix, entityMapper, material, textureShader); }
+            else { _hasTexture = false; }
 
             return new MaterialInfo(materialName, textureShader, materialTransformMatrix);
         }
@@ -730,7 +735,7 @@ namespace Mirilix.Acad22Addin
                     // AutoCAD colour channels from 0 to 255 are scaled into the range 0 to 1. For
                     // example, 255 gives 1.0.
                     res.Color = new BBColor4(((sun.SunColor.Red / 255f)), ((sun.SunColor.Green / 255f)), ((sun.SunColor.Blue / 255f)));
-                    res.Intensity = (float)sun.SkyParameters.GlowIntensity;
+                    res.Intensity = (float)sun.Intensity;
                     // Attenuation (1, 0, 0) is constant only, so the light does not fade with
                     // distance.
                     res.Attenuation = new U3DLightAttenuation(light, 1, 0, 0);
@@ -1049,7 +1054,7 @@ namespace Mirilix.Acad22Addin
 
         /// <summary>
         /// Gives each entity a name from its type, such as "Line", "Line_2" or "Line_3". It records
-        /// the name against the entity's id so exploded parts can find their block's node name.
+        /// the name against the entity's key so exploded parts can find their block's node name.
         /// </summary>
         private string GetEntityName(KeyValuePair<Entity, List<Point3d>> entityDictionary, Dictionary<string, int> numbersDict)
         {
@@ -1061,9 +1066,9 @@ namespace Mirilix.Acad22Addin
                 returnedName = entityName + "_" + number;
             }
             else { numbersDict.Add(entityName, number); }
-            if (!_entityNames.ContainsKey(entityDictionary.Key.Id.ToString()))
+            if (!_entityNames.ContainsKey(GetRelationshipKey(entityDictionary.Key)))
             {
-                _entityNames.Add(entityDictionary.Key.Id.ToString(), returnedName);
+                _entityNames.Add(GetRelationshipKey(entityDictionary.Key), returnedName);
             }
             return returnedName;
         }
@@ -1129,7 +1134,7 @@ namespace Mirilix.Acad22Addin
                 layerName = layerRecord.Name;
             }
 
-            // The match is the block id key from _relationshipList against the id keys in
+            // The match is the block key from _relationshipList against the keys in
             // _entityNames. The block therefore has to be named by GetEntityName before its parts.
             foreach (var rel in _relationshipList
                 .Where(collection => collection.Value.Contains(entity))
@@ -1199,7 +1204,7 @@ namespace Mirilix.Acad22Addin
                 }
 
                 if (_multiplier > COLLECT_ENTITIES_MAX_PROGRESS) { _callback.StepTo(COLLECT_ENTITIES_MAX_PROGRESS); }
-                else if (entitiesCounter == ELEMENT_STEP_TO * _multiplier)
+                else if (entitiesCounter >= ELEMENT_STEP_TO * _multiplier)
                 {
                     _callback.StepTo(_multiplier); _multiplier = _multiplier + 1;
                 }
@@ -1267,16 +1272,24 @@ namespace Mirilix.Acad22Addin
                     relatedEntities.Add((Entity)obj);
                 }
             }
-            // The first set of parts recorded for an id is kept. Later ones under the same key are
+            // The first set of parts recorded for a key is kept. Later ones under the same key are
             // not stored.
-            if (!_relationshipList.ContainsKey(block.Id.ToString()))
+            if (!_relationshipList.ContainsKey(GetRelationshipKey(block)))
             {
-                _relationshipList.Add(block.Id.ToString(), relatedEntities);
+                _relationshipList.Add(GetRelationshipKey(block), relatedEntities);
                 counter = counter + 1;
             }
             // Clear only empties the collection. The exploded entities stay alive in
             // _modelSpaceEntities.
             newExplodedBlock.Clear();
+        }
+
+        /// <summary>
+        /// Exploded entities have no database id, so their native object pointer keys them instead.
+        /// </summary>
+        private static string GetRelationshipKey(DBObject obj)
+        {
+            return obj.Id.IsNull ? obj.UnmanagedObject.ToString() : obj.Id.ToString();
         }
 
         private bool ShouldIncludeObject(OpenCloseTransaction transaction, string layerName)
