@@ -520,6 +520,7 @@ namespace Mirilix.Acad20Addin
                     return;
                 }
 
+                this._command = Command.U3D;
                 // The clipboard export writes to the temp folder under the drawing's name with
                 // .u3d, and overwrites any earlier file there with that name. No dialog is shown.
                 this._fileName = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Name));

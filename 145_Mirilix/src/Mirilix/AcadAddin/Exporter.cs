@@ -699,6 +699,7 @@ namespace Mirilix.AcadAddin
 					break;
 				case Command.Pdf:
 				case Command.U3D:
+				case Command.Clipboard:
 					if (completeProcess)
 					{
 						u3d.WriteToFile(_fileName, _callback, overallProgress, UpdateProgressbar(u3d));
