@@ -26,8 +26,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public abstract class DisposableWrapper : IDisposable
     {
+        private static long s_lastObject;
         public virtual void Dispose() { IsDisposed = true; }
         public bool IsDisposed { get; private set; }
+        /// <summary>The native object behind the wrapper: a different value for each wrapper.</summary>
+        public IntPtr UnmanagedObject { get; } = new IntPtr(System.Threading.Interlocked.Increment(ref s_lastObject));
     }
 
     public enum DwgVersion { AC1027 = 29, Current = 33 }

@@ -182,6 +182,15 @@ namespace Mirilix.AcadAddin
 				catch (Exception exception)
 				{
 					PushbuttonPub.log.Err(GetType().FullName + "." + new StackFrame().GetMethod().Name + "()", "Exception during U3D generation", exception);
+					ClearLists();
+					foreach (var entity in _modelSpaceEntities)
+					{
+						if (!entity.IsDisposed)
+						{
+							entity.Dispose();
+						}
+					}
+					_modelSpaceEntities.Clear();
 					MessageBox.Show(CoreLoc.Translated.ERR_STR_CREATING_FILE, CoreLoc.Translated.STR_GENERATING_U3D, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 				finally
@@ -1153,11 +1162,12 @@ namespace Mirilix.AcadAddin
 				}
 			}
 
-			// The distance from position to target uses X and Y only, with Z ignored. For example,
-			// an offset of (3, 4, 9) gives 5.
+			// The distance from position to target uses X, Y and Z. For example, an offset of
+			// (3, 4, 12) gives 13.
 			double ctX = Math.Pow(light.TargetLocation.X - light.Position.X, 2);
 			double ctY = Math.Pow(light.TargetLocation.Y - light.Position.Y, 2);
-			double distanceSum = ctX + ctY;
+			double ctZ = Math.Pow(light.TargetLocation.Z - light.Position.Z, 2);
+			double distanceSum = ctX + ctY + ctZ;
 			lightResource.Attenuation.Distance = (float)Math.Sqrt(distanceSum);
 
 			BBMatrix44 m = default(BBMatrix44);
@@ -1201,9 +1211,9 @@ namespace Mirilix.AcadAddin
 				_callback.StepTo(increment);
 			}
 
-			// The step threshold is progressMax * multiplier / 100. For example, with progressMax
-			// 100 it is hit at object 1, then 2, and so on.
-			if (objectCounter == (int)(progressMax * multiplier * 0.01))
+			// The step threshold is progressMax * multiplier. For example, with progressMax 100 it
+			// is hit at object 100, then 200, and so on.
+			if (objectCounter == (int)(progressMax * multiplier))
 			{
 				currentStep = (int)Math.Round(objectCounter / progressMax, 0);
 				increment = currentStep + COLLECT_ENTITIES_MAX_PROGRESS + PREPARE_ENTITIES_MAX_PROGRESS;
@@ -1415,14 +1425,20 @@ namespace Mirilix.AcadAddin
 				numbersDict.Add(objectName, objectCount);
 			}
 
-			// Only the first name stored for an object id is kept. GenerateModelNode uses it to
+			// Only the first name stored for an entity key is kept. GenerateModelNode uses it to
 			// find a block's node name.
-			if (!_entityNames.ContainsKey(entityDictionary.Key.Id.ToString()))
+			if (!_entityNames.ContainsKey(GetEntityKey(entityDictionary.Key)))
 			{
-				_entityNames.Add(entityDictionary.Key.Id.ToString(), entityName);
+				_entityNames.Add(GetEntityKey(entityDictionary.Key), entityName);
 			}
 
 			return entityName;
+		}
+
+		// Exploded parts have no database id, so their native object keys them instead.
+		private static string GetEntityKey(DBObject dbObject)
+		{
+			return dbObject.Id.IsNull ? dbObject.UnmanagedObject.ToString() : dbObject.Id.ToString();
 		}
 
 		/// <summary>
@@ -1494,7 +1510,7 @@ namespace Mirilix.AcadAddin
 					 (transaction.GetObject(entity.LayerId, OpenMode.ForRead) as LayerTableRecord).Name;
 			}
 
-			// Entities exploded from a block are parented to that block's node. The block id is
+			// Entities exploded from a block are parented to that block's node. The block key is
 			// looked up in _entityNames, and the first match ends the method.
 			foreach (KeyValuePair<string, string> keyValuePair in _relationshipList.Where(collection => collection.Value.Contains(entity))
 				.SelectMany(collection => _entityNames, (collection, pair) => new { collection, pair })
@@ -1576,7 +1592,7 @@ namespace Mirilix.AcadAddin
 				{
 					_callback.StepTo(COLLECT_ENTITIES_MAX_PROGRESS);
 				}
-				else if (entitiesCounter == ELEMENT_STEP_TO * (_multiplier))
+				else if (entitiesCounter >= ELEMENT_STEP_TO * (_multiplier))
 				{
 					_callback.StepTo(_multiplier);
 					_multiplier++;
@@ -1679,7 +1695,9 @@ namespace Mirilix.AcadAddin
 					  || (entityRef is DBText)
 					  || (entityRef is Dimension)
 					  || (entityRef is AttributeDefinition)
-					  || (entityRef is Camera))
+					  || (entityRef is Camera)
+					  || (!_shouldExportPolylines && entityRef is Curve
+						  && !_AECTypes.Contains(entityRef.GetType().Namespace)))
 				{
 					entityRef.Dispose();
 
@@ -1694,10 +1712,10 @@ namespace Mirilix.AcadAddin
 			}
 
 
-			// A reference is recorded once per id. The counter rises only for new entries.
-			if (!_relationshipList.ContainsKey(block.Id.ToString()))
+			// A reference is recorded once per key. The counter rises only for new entries.
+			if (!_relationshipList.ContainsKey(GetEntityKey(block)))
 			{
-				_relationshipList.Add(block.Id.ToString(), blocks);
+				_relationshipList.Add(GetEntityKey(block), blocks);
 				counter = counter + 1;
 			}
 

@@ -879,11 +879,12 @@ namespace Mirilix.Acad22Addin
                 }
             }
 
-            // The distance uses X and Y only, so a height difference between position and target
-            // is not counted.
+            // The distance uses X, Y and Z, so a height difference between position and target
+            // is counted.
             var distSquareX = Math.Pow(light.TargetLocation.X - light.Position.X, 2);
             var distSquareY = Math.Pow(light.TargetLocation.Y - light.Position.Y, 2);
-            var distSquare = distSquareX + distSquareY;
+            var distSquareZ = Math.Pow(light.TargetLocation.Z - light.Position.Z, 2);
+            var distSquare = distSquareX + distSquareY + distSquareZ;
             res.Attenuation.Distance = (float)Math.Sqrt(distSquare);
             var transformMatrix = new BBMatrix44();
 
@@ -911,8 +912,7 @@ namespace Mirilix.Acad22Addin
         /// <summary>
         /// Updates the text for every object and steps the bar to increment. When objectCounter
         /// hits the next per-percent mark, increment becomes round(counter/progressMax) + 40. For
-        /// example, with progressMax 100 and counter 200, increment becomes 42. When progressMax *
-        /// 0.01 is below 1, no mark is ever hit and the bar stays at 40.
+        /// example, with progressMax 100 and counter 200, increment becomes 42.
         /// </summary>
         private void UpdateProgressBarStatus(ref int multiplier, ref int objectCounter, ref int position,
                                              ref int increment, ref int currentStep,
@@ -923,7 +923,7 @@ namespace Mirilix.Acad22Addin
                 _callback.SetText(string.Format(Properties.Resources.STR_PROCESSING_ELEMENT, objectCounter, modelSpaceEntitiesCount));
                 _callback.StepTo(increment);
             }
-            if (objectCounter == (int)(progressMax * multiplier * 0.01))
+            if (objectCounter == (int)(progressMax * multiplier))
             {
                 currentStep = (int)(Math.Round(objectCounter / progressMax, 0));
                 increment = currentStep + COLLECT_ENTITIES_MAX_PROGRESS + 30;
@@ -1265,7 +1265,10 @@ namespace Mirilix.Acad22Addin
                     entitiesCounter = entitiesCounter + 1;
                     AddEntitiesFromReference(ref obj, ref counter, ref entitiesCounter, transaction);
                 }
-                else if (obj is MText || obj is DBText || obj is Dimension || obj is AttributeDefinition || obj is Camera) { obj.Dispose(); }
+                else if (obj is MText || obj is DBText || obj is Dimension || obj is AttributeDefinition
+                       || obj is Camera || (!_shouldExportPolylines && obj is Curve
+                       && !_AECTypes.Contains(obj.GetType().Namespace)))
+                { obj.Dispose(); }
                 else
                 {
                     _modelSpaceEntities.Add((Entity)obj);
