@@ -444,7 +444,7 @@ namespace Mirilix.Acad21Addin
 					lightResource.LightType = U3DBlockLightResource.LightTypeEnum.Direct;
 					// The sun's 0..255 colour channels are scaled to 0..1 floats.
 					lightResource.Color = new BBColor4(sun.SunColor.Red / 255f, sun.SunColor.Green / 255f, sun.SunColor.Blue / 255f);
-					lightResource.Intensity = (float)sun.SkyParameters.GlowIntensity;
+					lightResource.Intensity = (float)sun.Intensity;
 					lightResource.Attenuation = new U3DExtTypes.U3DLightAttenuation(lightNode, 1.0f, 0.0f, 0.0f);
 
 					// Rows 1 and 2 form a partial identity, and the sun direction is placed in row

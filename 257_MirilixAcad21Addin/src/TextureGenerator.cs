@@ -98,6 +98,10 @@ namespace Mirilix.Acad21Addin
 			{
 				transform = ProcessImageTexture(u3d, entity, out hasTexture, imageTexture, projection, transform, mapper, material, textureShader);
 			}
+			else
+			{
+				hasTexture = false;
+			}
 
 			// Set shader
 			string shaderName = SetShader(u3d, shadersList, textureShader, matResName);

@@ -51,6 +51,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public bool IsOn { get; set; } = true;
         public Autodesk.AutoCAD.Colors.Color SunColor { get; set; } = Autodesk.AutoCAD.Colors.Color.FromRgb(255, 255, 255);
+        public double Intensity { get; set; } = 1.0;
         public SkyParameters SkyParameters { get; set; } = new SkyParameters();
     }
 

@@ -669,6 +669,10 @@ namespace Mirilix.AcadAddin
 				textureTransform = textureGen.ProcessImageTexture(u3d, entity, out _hasTexture, matTexture, projection,
 					 textureTransform, materialMapper, material, shader);
 			}
+			else
+			{
+				_hasTexture = false;
+			}
 
 			return new MaterialInfo(materialName, shader, textureTransform);
 		}
@@ -995,7 +999,7 @@ namespace Mirilix.AcadAddin
 						  (float)(sun.SunColor.Red / 255f),
 						  (float)(sun.SunColor.Green / 255f),
 						  (float)(sun.SunColor.Blue / 255f));
-					lightResource.Intensity = (float)sun.SkyParameters.GlowIntensity;
+					lightResource.Intensity = (float)sun.Intensity;
 					lightResource.Attenuation = new U3DLightAttenuation(lightNode, 1, 0, 0);
 
 					BBMatrix44 m = default(BBMatrix44);
