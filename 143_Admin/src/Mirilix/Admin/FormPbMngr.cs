@@ -1387,12 +1387,10 @@ namespace Mirilix.Admin
 							{
 								int iDPI = 600;
 
-								if (args.Length > 1)
+								// A missing or non-numeric value falls back to 600.
+								if (args.Length > 1 && !int.TryParse(args[1], out iDPI))
 								{
-									// int.TryParse sets iDPI to 0 when it fails, so "/printerdpi
-									// abc" passes 0 rather than 600. The 600 default only applies
-									// when no value follows the switch.
-									int.TryParse(args[1], out iDPI);
+									iDPI = 600;
 								}
 								AdminManager manager = new AdminManager((Form)null);
 								manager.Load();
