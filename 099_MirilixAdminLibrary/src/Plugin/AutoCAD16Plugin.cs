@@ -175,17 +175,15 @@ namespace Mirilix.Admin.Library.Plugin
                     acadRegKey.Close();
 
                     // Add the PDF plugins
-                    RegistryKey myKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Pushbutton PDF\AutoCAD\ARX16");
                     // Overwrites this user's loader with ours. A missing source key makes GetValue
                     // throw; the caller logs this and returns false.
-                    RegistryKey curKey = Registry.CurrentUser.CreateSubKey(m_sRegKeyPathCU + REG_KEY_ARX_SUBPATH);
-
-                    curKey.SetValue("DESCRIPTION", myKey.GetValue("DESCRIPTION"));
-                    curKey.SetValue("LOADCTRLS", myKey.GetValue("LOADCTRLS"));
-                    curKey.SetValue("LOADER", myKey.GetValue("LOADER"));
-
-                    curKey.Close();
-                    myKey.Close();
+                    using (RegistryKey myKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Pushbutton PDF\AutoCAD\ARX16"))
+                    using (RegistryKey curKey = Registry.CurrentUser.CreateSubKey(m_sRegKeyPathCU + REG_KEY_ARX_SUBPATH))
+                    {
+                        curKey.SetValue("DESCRIPTION", myKey.GetValue("DESCRIPTION"));
+                        curKey.SetValue("LOADCTRLS", myKey.GetValue("LOADCTRLS"));
+                        curKey.SetValue("LOADER", myKey.GetValue("LOADER"));
+                    }
 
                     string sSharedRoot = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Mirilix Software\Pushbutton PDF\AutoCAD");
                     string sAutoCadRoot = GetRoamableRootFolder();
