@@ -345,7 +345,7 @@ namespace Mirilix.Admin.Library.Plugin
                     AddRegMenu(sMenuDestFolder);
                     for (int i = pfKeys.IndexOf(pfKey) + 1; i < pfKeys.Count; i++)
                         pfKeys[i].Close();
-                    return true;
+                    return RegMenuSelected();
                 }
             }
             catch (Exception e)
@@ -494,9 +494,9 @@ namespace Mirilix.Admin.Library.Plugin
 
         protected void AddRegMenu(string pMenuDestFolder)
         {
+            List<IBBRegistryKey> pfKeys = new List<IBBRegistryKey>();
             try
             {
-                List<IBBRegistryKey> pfKeys = new List<IBBRegistryKey>();
                 // The next free Group number is one above the highest number found, and at least
                 // 1. For example, Group1 and Group3 give Group4.
                 int nIndex = 1;
@@ -544,6 +544,8 @@ namespace Mirilix.Admin.Library.Plugin
             catch (Exception e)
             {
                 AdminManager.log.Err(null, null, e);
+                foreach (IBBRegistryKey pfKey in pfKeys)
+                    pfKey.Close();
             }
         }
 

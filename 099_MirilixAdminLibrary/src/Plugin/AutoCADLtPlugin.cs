@@ -352,7 +352,7 @@ namespace Mirilix.Admin.Library.Plugin
                     for (int i = menuKeys.IndexOf(regKey) + 1; i < menuKeys.Count; i++)
                         menuKeys[i].Close();
 
-                    return true;
+                    return RegMenuSelected();
                 }
             }
             catch (System.Exception ex)
@@ -492,12 +492,12 @@ namespace Mirilix.Admin.Library.Plugin
 
         protected void AddRegMenu(string pMenuDestFolder)
         {
+            List<RegistryKey> menuKeys = new List<RegistryKey>();
             try
             {
                 // Find next legit group #.
                 int nGroup = 1;
 
-                List<RegistryKey> menuKeys = new List<RegistryKey>();
                 if (EnvironmentUtil.IsUserSYSTEM == true)
                 {
                     menuKeys = OpenUserSubKey(m_sRegKeyPathCU + MENU_PROFILE_PATH, true);
@@ -535,6 +535,8 @@ namespace Mirilix.Admin.Library.Plugin
             catch (System.Exception ex)
             {
                 AdminManager.log.Err(ex);
+                foreach (RegistryKey menuKey in menuKeys)
+                    menuKey.Close();
             }
 
         }
