@@ -327,8 +327,8 @@ namespace Mirilix.Admin.Library.Plugin
         }
 
         /// <summary>
-        /// The applied state is recorded before AddMenus or DeleteMenus runs, so a failed attempt
-        /// is not retried on the next Update. Returns false when nothing changed.
+        /// The applied state is recorded only after AddMenus or DeleteMenus succeeds, so a failed
+        /// attempt is retried on the next Update. Returns false when nothing changed.
         /// </summary>
         public virtual bool Update()
         {
@@ -338,12 +338,10 @@ namespace Mirilix.Admin.Library.Plugin
 
                 if (m_bInitSelected != m_bNewSelected)  // Update the plugin
                 {
-                    m_bInitSelected = m_bNewSelected;
-
-                    if (m_bNewSelected)
-                        return AddMenus();
-                    else
-                        return DeleteMenus();
+                    bool bResult = m_bNewSelected ? AddMenus() : DeleteMenus();
+                    if (bResult)
+                        m_bInitSelected = m_bNewSelected;
+                    return bResult;
                 }
 
                 return false;

@@ -294,9 +294,8 @@ namespace Mirilix.Admin.Library.Plugin
 		}
 
     /// <summary>
-    /// Runs at most once per change: the on-disk state is marked as matching before AddMenus or
-    /// DeleteMenus runs. If that call fails, the state is still marked, and the change is not
-    /// retried.
+    /// The on-disk state is marked as matching only after AddMenus or DeleteMenus succeeds. If
+    /// that call fails, the change stays pending and is retried on the next Update.
     /// </summary>
     public virtual bool Update()
     {
@@ -306,11 +305,10 @@ namespace Mirilix.Admin.Library.Plugin
 
         if (m_bInitSelected != m_bNewSelected)
         {
-          m_bInitSelected = m_bNewSelected;
-          if (m_bNewSelected)
-            return AddMenus();
-          else
-            return DeleteMenus();
+          bool bResult = m_bNewSelected ? AddMenus() : DeleteMenus();
+          if (bResult)
+            m_bInitSelected = m_bNewSelected;
+          return bResult;
         }
       }
       catch (Exception lExcept)
