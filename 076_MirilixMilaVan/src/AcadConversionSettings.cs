@@ -432,7 +432,10 @@ namespace Mirilix.MilaVan
                                 // Waits for at most 30 seconds, then kills the process.
                                 p.WaitForExit(30000);
                                 if (!p.HasExited)
+                                {
                                     p.Kill();
+                                    p.WaitForExit();
+                                }
 
                                 // After a kill, the exit code is the one set by termination, which
                                 // normally gives false here.

@@ -331,7 +331,10 @@ namespace Mirilix.ZenroRel
 							// Wait for the process to exit
 							p.WaitForExit(30 * 1000);	// 30 seconds
 							if (!p.HasExited)
+							{
 								p.Kill();
+								p.WaitForExit();
+							}
 
 							// After a kill the exit code is whatever the killed process reports, so a
 							// timeout is treated as failure unless that code happens to be 0.
