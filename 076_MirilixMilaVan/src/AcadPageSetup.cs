@@ -957,28 +957,29 @@ namespace Mirilix.MilaVan {
 						if (lPrinterSyncTicks > lPmpTicks) {
 							string sPC3Folder = ((AcadPlugin)pAcadNativeDoc.Plugin).GetPC3Folder(true);
               string BB_PDF_PC3_FILE = System.IO.Path.Combine(sPC3Folder, BB_PDF_PC3);
-              Process oProcess = Process.Start(BB_PDF_PC3_FILE);
-							oProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-							System.Windows.Forms.Application.DoEvents();
-							// The waits and DoEvents calls give the external configurator time to
-							// show its window before keys are posted. If it is still open after
-							// about 1.2 s, it is closed and then killed.
-							oProcess.WaitForInputIdle(5000);
-							const int VK_RETURN = 13;
-							const int WM_KEYDOWN = 0x0100;
-							const int WM_KEYUP = 0x0101;
-							User32.PostMessageW(oProcess.MainWindowHandle, WM_KEYDOWN, new IntPtr(VK_RETURN), IntPtr.Zero);
-							User32.PostMessageW(oProcess.MainWindowHandle, WM_KEYUP, new IntPtr(VK_RETURN), IntPtr.Zero);
-							oProcess.WaitForExit(200);
-							System.Windows.Forms.Application.DoEvents();
-							if (!oProcess.HasExited) {
-								oProcess.CloseMainWindow();
-							}
-							System.Windows.Forms.Application.DoEvents();
-							oProcess.WaitForExit(1000);
-							if (!oProcess.HasExited) {
-								oProcess.CloseMainWindow();
-								oProcess.Kill();
+              using (Process oProcess = Process.Start(BB_PDF_PC3_FILE)) {
+								oProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+								System.Windows.Forms.Application.DoEvents();
+								// The waits and DoEvents calls give the external configurator time to
+								// show its window before keys are posted. If it is still open after
+								// about 1.2 s, it is closed and then killed.
+								oProcess.WaitForInputIdle(5000);
+								const int VK_RETURN = 13;
+								const int WM_KEYDOWN = 0x0100;
+								const int WM_KEYUP = 0x0101;
+								User32.PostMessageW(oProcess.MainWindowHandle, WM_KEYDOWN, new IntPtr(VK_RETURN), IntPtr.Zero);
+								User32.PostMessageW(oProcess.MainWindowHandle, WM_KEYUP, new IntPtr(VK_RETURN), IntPtr.Zero);
+								oProcess.WaitForExit(200);
+								System.Windows.Forms.Application.DoEvents();
+								if (!oProcess.HasExited) {
+									oProcess.CloseMainWindow();
+								}
+								System.Windows.Forms.Application.DoEvents();
+								oProcess.WaitForExit(1000);
+								if (!oProcess.HasExited) {
+									oProcess.CloseMainWindow();
+									oProcess.Kill();
+								}
 							}
 							lPmpTicks = pAcadNativeDoc.AcadPluginPtr.PmpTicks(BB_PDF_PC3);
 						}

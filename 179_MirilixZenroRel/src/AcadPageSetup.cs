@@ -941,26 +941,27 @@ namespace Mirilix.ZenroRel {
 						if (lPrinterSyncTicks > lPmpTicks) {
 							string sPC3Folder = ((AcadPlugin)pAcadNativeDoc.Plugin).GetPC3Folder(true);
               string BB_PDF_PC3_FILE = System.IO.Path.Combine(sPC3Folder, BB_PDF_PC3);
-              Process oProcess = Process.Start(BB_PDF_PC3_FILE);
-							oProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-							System.Windows.Forms.Application.DoEvents();
-							// The waits and DoEvents calls give the external configurator time to
-							// show its window before keys are posted. If it is still open after
-							// about 1.2 s, it is closed and then killed.
-							oProcess.WaitForInputIdle(5000);
-							const int VK_RETURN = 13;
-							User32.PostMessage(oProcess.MainWindowHandle, User32.Message.WM_KEYDOWN, new IntPtr(VK_RETURN), IntPtr.Zero);
-							User32.PostMessage(oProcess.MainWindowHandle, User32.Message.WM_KEYUP, new IntPtr(VK_RETURN), IntPtr.Zero);
-							oProcess.WaitForExit(200);
-							System.Windows.Forms.Application.DoEvents();
-							if (!oProcess.HasExited) {
-								oProcess.CloseMainWindow();
-							}
-							System.Windows.Forms.Application.DoEvents();
-							oProcess.WaitForExit(1000);
-							if (!oProcess.HasExited) {
-								oProcess.CloseMainWindow();
-								oProcess.Kill();
+              using (Process oProcess = Process.Start(BB_PDF_PC3_FILE)) {
+								oProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+								System.Windows.Forms.Application.DoEvents();
+								// The waits and DoEvents calls give the external configurator time to
+								// show its window before keys are posted. If it is still open after
+								// about 1.2 s, it is closed and then killed.
+								oProcess.WaitForInputIdle(5000);
+								const int VK_RETURN = 13;
+								User32.PostMessage(oProcess.MainWindowHandle, User32.Message.WM_KEYDOWN, new IntPtr(VK_RETURN), IntPtr.Zero);
+								User32.PostMessage(oProcess.MainWindowHandle, User32.Message.WM_KEYUP, new IntPtr(VK_RETURN), IntPtr.Zero);
+								oProcess.WaitForExit(200);
+								System.Windows.Forms.Application.DoEvents();
+								if (!oProcess.HasExited) {
+									oProcess.CloseMainWindow();
+								}
+								System.Windows.Forms.Application.DoEvents();
+								oProcess.WaitForExit(1000);
+								if (!oProcess.HasExited) {
+									oProcess.CloseMainWindow();
+									oProcess.Kill();
+								}
 							}
 							lPmpTicks = pAcadNativeDoc.AcadPluginPtr.PmpTicks(BB_PDF_PC3);
 						}
