@@ -103,7 +103,9 @@ namespace Mirilix.MilaVan
                         System.Threading.Thread.Sleep(100);
                         // The dialog path returns here, so the silent-path calls below and the
                         // end-of-processing log line do not run for it.
-                        return Result == (int)System.Windows.Forms.DialogResult.OK;
+                        bool bOk = Result == (int)System.Windows.Forms.DialogResult.OK;
+                        this.Dispose();
+                        return bOk;
                     }
 
                     // Silent mode runs the same steps as DoWork, but on the calling thread with no

@@ -97,7 +97,9 @@ namespace Mirilix
               System.Threading.Thread.Sleep(100);
               // The dialog reports success only when Result is 1. Cancelling or failing in DoWork
               // gives false.
-              return (Result == 1);
+              bool bOk = (Result == 1);
+              Dispose();
+              return bOk;
             }
             else
             {
