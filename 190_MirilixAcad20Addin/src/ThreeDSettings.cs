@@ -127,8 +127,6 @@ namespace Mirilix.Acad20Addin
             int.TryParse(RegKeyValue, out alpha);
             this.ExportPolyLines = (alpha == 1);
 
-            // UseAcadID is read here but Save does not write it, so it keeps its stored or default
-            // value of true.
             RegKeyValue = (string)key.GetValue("3DUseAcadID", "1");
             int.TryParse(RegKeyValue, out alpha);
             this.UseAcadID = (alpha == 1);
@@ -176,6 +174,11 @@ namespace Mirilix.Acad20Addin
             if (this.ExportPolyLines)
                 RegKeyValue = "1";
             key.SetValue("3DExportPolyLines", RegKeyValue);
+
+            RegKeyValue = "0";
+            if (this.UseAcadID)
+                RegKeyValue = "1";
+            key.SetValue("3DUseAcadID", RegKeyValue);
 
             key.Close();
         }

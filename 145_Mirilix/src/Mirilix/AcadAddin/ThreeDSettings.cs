@@ -106,10 +106,11 @@ namespace Mirilix.AcadAddin
 			if (Landscape) value = "1";
 			key.SetValue("3DLandscape", value);
 			value = "0";
-			// UseAcadID is never written here, so Load returns the stored value or its default of
-			// 1.
 			if (ExportPolyLines) value = "1";
 			key.SetValue("3DExportPolyLines", value);
+			value = "0";
+			if (UseAcadID) value = "1";
+			key.SetValue("3DUseAcadID", value);
 			key.Close();
 		}
 	}
