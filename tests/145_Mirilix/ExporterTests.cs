@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -59,7 +60,7 @@ namespace Mirilix.Tests.AcadAddin
             return slab;
         }
 
-        private static bool Export(Drawing d, string fileName)
+        private static bool Export(Drawing d, string fileName, Command command = Command.U3D)
         {
             bool cancelled = true;
             using (FormProgressAcad.ProgressShow(null, state =>
@@ -68,7 +69,7 @@ namespace Mirilix.Tests.AcadAddin
                 try
                 {
                     callback.Begin(0, 100);
-                    cancelled = new Exporter(d.Db, d.Document.Editor, new Vector3d(1, 1, 1), fileName, Command.U3D, callback).Run();
+                    cancelled = new Exporter(d.Db, d.Document.Editor, new Vector3d(1, 1, 1), fileName, command, callback).Run();
                 }
                 finally
                 {
@@ -168,6 +169,105 @@ namespace Mirilix.Tests.AcadAddin
             finally
             {
                 Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+                File.Delete(fileName);
+            }
+        }
+
+        // The polyline setting holds inside blocks too: with it off, a line that a block reference explodes into is dropped.
+        [Fact]
+        public void ALineInsideABlock_IsDroppedWhenThePolylineSettingIsOff()
+        {
+            if (UtilitiesFactory.Worker == null) Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            var fileName = Path.Combine(Path.GetTempPath(), "g20-block-" + Guid.NewGuid().ToString("N") + ".u3d");
+            try
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+                new ThreeDSettings { ExportPolyLines = false }.Save();
+                var d = new Drawing();
+                var core = new BlockReference { Name = "Core", Layer = "Walls", LayerId = d.Walls, MaterialId = d.ByLayerMaterial() };
+                core.ExplodedPieces.Add(Slab(d));
+                core.ExplodedPieces.Add(new Line(new Point3d(0, 0, 0), new Point3d(0, 0, 5)) { Layer = "Walls", LayerId = d.Walls, MaterialId = d.ByLayerMaterial() });
+                d.Add(core);
+
+                Assert.False(Export(d, fileName));
+
+                var u3d = Written(fileName);
+                Assert.Contains("PolyFaceMesh", u3d);
+                Assert.DoesNotContain("Line", u3d);   // a block's parts are named by their type
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+                File.Delete(fileName);
+            }
+        }
+
+        // Two block references inside a block: each one's face is a child of its own reference's node, and none is
+        // left to a layer group of faces.
+        [Fact]
+        public void FacesOfTwoNestedBlocks_AreEachUnderTheirOwnBlock()
+        {
+            if (UtilitiesFactory.Worker == null) Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+            var fileName = Path.Combine(Path.GetTempPath(), "g20-nested-" + Guid.NewGuid().ToString("N") + ".u3d");
+            try
+            {
+                var d = new Drawing();
+                var core = new BlockReference { Name = "Core", Layer = "Walls", LayerId = d.Walls, MaterialId = d.ByLayerMaterial() };
+                foreach (var (name, z) in new[] { ("North", 0), ("South", 5) })
+                {
+                    var wing = new BlockReference { Name = name, Layer = "Walls", LayerId = d.Walls, MaterialId = d.ByLayerMaterial() };
+                    wing.ExplodedPieces.Add(new Face(new Point3d(0, 0, z), new Point3d(4, 0, z), new Point3d(4, 3, z), new Point3d(0, 3, z))
+                        { Layer = "Walls", LayerId = d.Walls, MaterialId = d.ByLayerMaterial() });
+                    core.ExplodedPieces.Add(wing);
+                }
+                d.Add(core);
+
+                Assert.False(Export(d, fileName));
+
+                var u3d = Written(fileName);
+                Assert.Contains("South Walls", u3d);
+                Assert.DoesNotContain("FACE Walls", u3d);
+            }
+            finally
+            {
+                File.Delete(fileName);
+            }
+        }
+
+        // The clipboard command exports to a U3D file that the add-in then puts on the clipboard: the file is written
+        // as for the U3D command, with no error box.
+        [Fact]
+        public void TheClipboardCommand_WritesItsU3DFile()
+        {
+            if (UtilitiesFactory.Worker == null) Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+            var fileName = Path.Combine(Path.GetTempPath(), "g20-clip-" + Guid.NewGuid().ToString("N") + ".u3d");
+            var boxes = 0;
+            var answer = new System.Windows.Forms.Timer { Interval = 200 };
+            answer.Tick += (s, e) =>
+            {
+                foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>()
+                    .Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    boxes++;
+                    box.BeginInvoke(new Action(box.Close));
+                }
+            };
+            try
+            {
+                var d = new Drawing();
+                d.Add(Slab(d));
+                answer.Start();
+                Assert.False(Export(d, fileName, Command.Clipboard));
+                answer.Stop();
+
+                Assert.Equal(0, boxes);
+                Assert.StartsWith("U3D\0", Written(fileName));
+            }
+            finally
+            {
+                answer.Dispose();
                 File.Delete(fileName);
             }
         }

@@ -99,6 +99,20 @@ namespace Mirilix.Tests.AcadAddin
             Assert.Equal(5, root.Children[1].TriangleFacesInfo.Vertices[0].Z);
         }
 
+        // A shell may mark a hole face with a negative vertex count: the hole adds no triangle, and the face after it is read.
+        [Fact]
+        public void AHoleFace_IsSkipped_AndTheFaceAfterItIsRead()
+        {
+            var (db, brick, _) = Drawing();
+            var slab = new AecDbMassElement { MaterialId = brick };
+            db.AddObject(slab);
+            slab.Bodies = new[] { (brick, Square, new[] { -3, 0, 1, 2, 3, 0, 2, 3 }) };
+
+            var obj = Capture(slab);
+
+            Assert.Equal(new[] { Square[0], Square[2], Square[3] }, obj.TriangleFacesInfo.Vertices);
+        }
+
         [Fact]
         public void Metadata_SkipsBlankValues_AndIsNullWithoutAny()
         {

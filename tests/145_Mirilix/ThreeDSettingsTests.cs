@@ -44,6 +44,16 @@ namespace Mirilix.Tests.AcadAddin
         }
 
         [Fact]
+        public void UseAcadIDTurnedOff_IsReadBackOff()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(Key, false);
+            new ThreeDSettings { UseAcadID = false }.Save();
+            var read = new ThreeDSettings();
+            read.Load();
+            Assert.False(read.UseAcadID);
+        }
+
+        [Fact]
         public void Load_ARenderModeNameOfAnotherCase_FallsBackToSolid()
         {
             Registry.CurrentUser.DeleteSubKeyTree(Key, false);

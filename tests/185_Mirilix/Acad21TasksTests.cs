@@ -82,5 +82,39 @@ namespace Mirilix.Tests.AcadAddinCommon
             reader.Process("OTHER.DWG", false);
             Assert.Equal(new[] { "Model", "A-101 Plan", "A-201 Sections" }, reader.GetAllData().Select(l => l.Name).ToArray());
         }
+
+        // The "All Model Views" sheet filter of the native document gives one entry for each named view of the drawing.
+        [Fact]
+        public void TheAllModelViewsFilterListsTheDrawingsNamedViews()
+        {
+            Mirilix.Acad21Tasks.AcadTasks.AddTasks();
+            Database db = Drawing("views.dwg");
+            var views = new ViewTable();
+            views.Records["North"] = db.AddObject(new ViewTableRecord { Name = "North" });
+            db.ViewTableId = db.AddObject(views);
+
+            var factory = (SelviDex.IDocumentFactory)TaskFactory<NativeDocumentData>.GetTask("Acad21NativeDocument");
+            using (SelviDex.ANativeDoc doc = factory.CreateNativeDocument("views.dwg", null))
+            {
+                Assert.Equal(new[] { "VIEW=North" }, doc.FilterSheets("All Model Views"));
+            }
+        }
+
+        // The Native page setup is the active drawing's current layout: its transparency is written there, where
+        // the plot and the next read find it.
+        [Fact]
+        public void NativePlotTransparencyIsWrittenToTheCurrentLayout()
+        {
+            Mirilix.Acad21Tasks.AcadTasks.AddTasks();
+            Database db = Drawing("transparent.dwg");
+            var layouts = (DBDictionary)db.LayoutDictionaryId.GetObject(OpenMode.ForRead);
+            var plan = (Layout)layouts.GetAt("A-101 Plan").GetObject(OpenMode.ForRead);
+            db.CurrentSpaceId = db.AddObject(new BlockTableRecord { Name = BlockTableRecord.PaperSpace, LayoutId = plan.ObjectId });
+
+            var reader = (IPlotSettingsReader)TaskFactory<PlotSettingsData>.GetTask("Acad21PlotSetting");
+            reader.SetPlotTransparency("Native", true);
+            Assert.True(plan.PlotTransparency);
+            Assert.True(reader.GetPlotTransparency("Native"));
+        }
     }
 }

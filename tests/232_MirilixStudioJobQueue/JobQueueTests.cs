@@ -92,5 +92,13 @@ namespace Mirilix.Tests.StudioJobQueue
                 Assert.Equal(1, queue.Length);
             }
         }
+
+        [Fact]
+        public void AQueuedExecutionOfAnUnknownTypeIsRefusedNamingItsOperationAndType()
+        {
+            var message = new Message { Body = new QueuedExecution { Name = "Nightly", Type = "No.Such.Type" } };
+            var error = Assert.Throws<TypeLoadException>(() => new ScheduledOperationWorker().ProcessWorkItem(message, CancellationToken.None));
+            Assert.Equal("The 'Nightly' operation of type 'No.Such.Type' wasnt serialized properly.", error.Message);
+        }
     }
 }

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Mirilix.Framework;
 using Mirilix.Tests.Framework;
 using Mirilix.Windows.Bookmarks;
 using Mirilix.Windows.Bookmarks.Template;
@@ -94,6 +96,39 @@ namespace Mirilix.Tests.Part244
             Assert.False(missing.Loaded);
             Assert.Null(missing.Root);
             Assert.Equal("Missing", missing.Title);
+        }
+
+        /// <summary>
+        /// A save that fails part way (here a template whose file was missing, so it has no tree) warns,
+        /// keeps the template dirty and leaves the file free for the next attempt.
+        /// </summary>
+        [Fact]
+        public void AFailedSaveWarnsAndLeavesTheFileUnlocked()
+        {
+            string relative = Path.Combine("t244", "Failed.xml");
+            string full = Path.Combine(ConfigurationPath, relative);
+            if (File.Exists(full))
+                File.Delete(full);
+            var template = new BookmarkTemplate(relative);
+            Assert.Null(template.Root);
+            template.Dirty = true;
+
+            var messages = new List<string>();
+            HandlerErrMessage intercept = (kind, text) => messages.Add(text);
+            Redline.Core.InterceptDialogMessages += intercept;
+            try
+            {
+                template.Save();
+            }
+            finally
+            {
+                Redline.Core.InterceptDialogMessages -= intercept;
+            }
+            Assert.Single(messages);
+            Assert.True(template.Dirty);
+            using (new FileStream(full, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }
         }
         private static T Field<T>(DialogEditBookmarkTemplate pDialog, string pName)
         {

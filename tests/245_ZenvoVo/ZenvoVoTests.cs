@@ -56,5 +56,23 @@ namespace Mirilix.Tests.ZenvoVo
             RunMain("/Destination:" + dest, "/Delete");
             Assert.True(Directory.Exists(dest));
         }
+
+        [Fact]
+        public void AFailedUnzipEndsWithExitCode1()
+        {
+            string work = NewDir();
+            string zip = Path.Combine(work, "help.zip");
+            File.WriteAllText(zip, "not a zip");
+            try
+            {
+                Environment.ExitCode = 0;
+                RunMain("/Source:" + zip, "/Destination:" + Path.Combine(work, "Help"));
+                Assert.Equal(1, Environment.ExitCode);
+            }
+            finally
+            {
+                Environment.ExitCode = 0;
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using DradeZa;
 using DradeZa.Dependencies;
@@ -91,6 +92,96 @@ namespace Mirilix.Tests.PDFGraphicsSkia
                 Assert.Equal(SKColors.White, bitmap.GetPixel(25, 50));            // the first gap
                 Assert.Equal(SKColors.White, bitmap.GetPixel(37, 50));            // the gap of the repeat
             }
+        }
+
+        private static readonly SKColor Red = new SKColor(255, 0, 0);
+        private static readonly SKColor Blue = new SKColor(0, 0, 255);
+
+        private static BBPointF[] Points(params float[] xy)
+        {
+            var points = new BBPointF[xy.Length / 2];
+            for (int i = 0; i < points.Length; i++)
+                points[i] = new BBPointF(xy[2 * i], xy[2 * i + 1]);
+            return points;
+        }
+
+        // Draws on a white 200x100 Skia surface and reads the colours at the given (x, y) pairs.
+        private static SKColor[] DrawAndRead(Action<APDFGraphics> draw, params int[] xy)
+        {
+            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
+            using (APDFGraphics g = APDFGraphics.FromImage(surface))
+            {
+                g.Clear(BBColor.White);
+                draw(g);
+            }
+            using (SKImage snapshot = ((RenderSurfaceSk)surface).Surface.Snapshot())
+            using (SKBitmap bitmap = SKBitmap.FromImage(snapshot))
+            {
+                var colors = new SKColor[xy.Length / 2];
+                for (int i = 0; i < colors.Length; i++)
+                    colors[i] = bitmap.GetPixel(xy[2 * i], xy[2 * i + 1]);
+                return colors;
+            }
+        }
+
+        [Fact]
+        public void APolygonIsClosedSoThatTheNextLinesStartAFigureOfTheirOwn()
+        {
+            var colors = DrawAndRead(g =>
+            {
+                IPDFGraphicsPath path = g.CreateGraphicsPath();
+                path.AddPolygon(Points(10, 10, 50, 10, 50, 50, 10, 50));
+                path.AddLines(Points(110, 10, 190, 10, 190, 90));
+                g.FillPath(g.CreateBrush(BBColor.Red), path);
+            }, 30, 30, 170, 30, 100, 20);
+            // the square, the triangle, and a point between them
+            Assert.Equal(new[] { Red, Red, SKColors.White }, colors);
+        }
+
+        [Fact]
+        public void CloseAllFiguresClosesEveryOpenFigure()
+        {
+            var colors = DrawAndRead(g =>
+            {
+                IPDFGraphicsPath path = g.CreateGraphicsPath();
+                path.AddLines(Points(10, 10, 90, 10, 90, 90));
+                path.StartFigure();
+                path.AddLines(Points(110, 10, 190, 10, 190, 90));
+                path.CloseAllFigures();
+                g.DrawPath(g.CreatePen(BBColor.Blue, 3f), path);
+            }, 50, 50, 150, 50);
+            // on the closing side of each figure
+            Assert.Equal(new[] { Blue, Blue }, colors);
+        }
+
+        [Fact]
+        public void AResetPathKeepsItsFillModeAndStartsItsNextFigureAfresh()
+        {
+            var colors = DrawAndRead(g =>
+            {
+                IPDFGraphicsPath path = g.CreateGraphicsPath();
+                path.AddLines(Points(10, 90, 20, 90));
+                path.Reset();
+                path.AddLines(Points(60, 10, 100, 10, 100, 50));
+                path.AddRectangle(new BBRectangleF(120, 10, 70, 80));
+                path.AddRectangle(new BBRectangleF(140, 30, 30, 40));
+                g.FillPath(g.CreateBrush(BBColor.Red), path);
+            }, 90, 20, 130, 50, 30, 12, 155, 50);
+            // the triangle, the frame, left of the triangle, and the frame's hole
+            Assert.Equal(new[] { Red, Red, SKColors.White, SKColors.White }, colors);
+        }
+
+        [Fact]
+        public void ASoftMaskedFillLandsInPlaceAfterTheGraphicsIsResized()
+        {
+            var colors = DrawAndRead(g =>
+            {
+                ((DradeZa.PDFGraphicsWin.PDFGraphicsSkia)g).Resize(100, 50);
+                g.SMaskData = Enumerable.Repeat((byte)255, 100 * 50).ToArray();
+                g.FillRectangle(g.CreateBrush(BBColor.Red), 10, 10, 10, 10);
+            }, 15, 15, 15, 7);
+            // inside the rectangle, and above it
+            Assert.Equal(new[] { Red, SKColors.White }, colors);
         }
     }
 }

@@ -174,5 +174,77 @@ namespace Mirilix.Tests.Part264
                 Directory.Delete(folder, true);
             }
         }
+
+        /// <summary>
+        /// A basic configuration from before 3.5 (cleaners for temp, archive and watched files only) read after a
+        /// newer one is still brought up to date: saved again, it holds the output cleaner.
+        /// </summary>
+        [Fact]
+        public void AnOlderBasicConfigurationReadAfterANewerOneGainsTheOutputCleaner()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string Config(params string[] cleaners) =>
+                "<configuration><archive directory=\"" + folder + "/archive\"/><timeout maxTime=\"300000\"/><filecleanup>" +
+                string.Concat(cleaners.Select(c => "<cleaner name=\"" + c + "\" clean=\"true\" frequency=\"24\" age=\"12\"/>")) +
+                "</filecleanup><sequencer><notifiers><item name=\"DFN\" directory=\"" + folder + "/out\" overwrite=\"true\"/></notifiers>" +
+                "<listeners><item name=\"FLSQL\" Database=\"" + folder + "/Server.fdb\"/></listeners></sequencer></configuration>";
+            string newer = Path.Combine(folder, "newer.xml"), older = Path.Combine(folder, "older.xml");
+            File.WriteAllText(newer, Config("temp", "archive", "output", "watched"));
+            File.WriteAllText(older, Config("temp", "archive", "watched"));
+            try
+            {
+                ServerConfigSerializationPrimatives.Bridge.LoadBasicConfig(newer);
+                ServerConfigData.BasicConfigData data = ServerConfigSerializationPrimatives.Bridge.LoadBasicConfig(older);
+                Assert.True(ServerConfigSerializationPrimatives.Bridge.SaveBasicConfig(data, older));
+                Assert.Contains("name=\"output\"", File.ReadAllText(older));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>With no base folder in the watched-folder file, a folder picked right under the root is kept whole.</summary>
+        [Fact]
+        public void AWatchedFolderUnderTheRootIsKeptWholeWithoutABaseFolder()
+        {
+            using (var dialog = new FormNewWatched(1f, null, false))
+            {
+                dialog.WatchedPath = "/Incoming";
+                Assert.Equal("/Incoming", dialog.WatchedPath);
+            }
+        }
+
+        /// <summary>
+        /// A recursive watched folder "In" and a folder "Inbox\A" beside it: the second is no child of the first, so
+        /// nothing goes into the recursive folder's excludes.
+        /// </summary>
+        [Fact]
+        public void AFolderWhoseNameOnlyBeginsWithARecursiveFoldersIsNotExcludedFromIt()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "watched-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(file, "<watchedDirectory baseDirectory=\"C:\\Watched\">" +
+                "<watchedDirectory inputdirectory=\"In\" recursive=\"true\" extension=\"pdf\" outputdirectory=\"C:\\Out\" state=\"Active\"/>" +
+                "<watchedDirectory inputdirectory=\"Inbox\\A\" extension=\"pdf\" outputdirectory=\"C:\\Out\" state=\"Active\"/></watchedDirectory>");
+            try
+            {
+                if (ServerConfigTool.log == null)
+                    ServerConfigTool.log = new Mirilix.Utilities.Lager();
+                // as for a configuration from before 3.5, where an exclude is added without asking
+                ServerConfigSerializationPrimatives.IsConfigPreVersionThreeFiveZero = true;
+                ServerConfigData.OuterWatchedDirectory watched = ServerConfigSerializationPrimatives.Bridge.Load(file);
+                using (var window = new ServerConfigTool())
+                {
+                    typeof(ServerConfigTool).GetField("watched", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window, watched);
+                    Assert.True((bool)Internals.Call(window, "IsGoodWatchedFolderDesign"));
+                }
+                Assert.Empty(((ServerConfigData.WatchedDirectoryType)watched.watchedDirs[0]).excludes);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

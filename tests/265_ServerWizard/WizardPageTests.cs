@@ -59,5 +59,19 @@ namespace Mirilix.Tests.ServerWizard
             Assert.Equal("mirror", Field(data, "OutputChoice"));
             Assert.Equal(parent + "\\Out", Field(data, "OutputFolderPath"));
         }
+
+        [Fact]
+        public void ADriveRootChosenForTheOutputSurvivesTheSubfolderChoice()
+        {
+            var data = new SrvWizData();
+            var page = new BBWatched2(null, data);
+            string root = System.IO.Path.GetPathRoot(System.IO.Path.GetTempPath());
+            ((TextBox)Field(page, "textBoxOutputFolder")).Text = root;
+
+            ((RadioButton)Field(page, "radioButtonSubFolder")).Checked = true;
+            ((RadioButton)Field(page, "radioButtonMirror")).Checked = true;
+            page.UpdateData();
+            Assert.Equal(root, Field(data, "OutputFolderPath"));
+        }
     }
 }

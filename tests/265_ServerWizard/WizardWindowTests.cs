@@ -239,5 +239,53 @@ namespace Mirilix.Tests.ServerWizard
                 typed.Dispose();
             }
         }
+
+        /// <summary>A second row with a login name already listed: Next tells the user and stays on the page.</summary>
+        [Fact]
+        public void ReportingPathwayStaysOnTheLoginsPageWhileALoginIsListedTwice()
+        {
+            Assert.Null(Registry.LocalMachine.OpenSubKey(ServerKey));
+            var told = new List<string>();
+            var typed = new Timer { Interval = 200 };
+            typed.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms.OfType<AddLoginForm>().ToList())
+                {
+                    Find<TextBox>(dialog, "textBoxLogin").Text = "admin";
+                    Find<TextBox>(dialog, "textBoxPassword").Text = "other";
+                    Find<Button>(dialog, "buttonOK").PerformClick();
+                }
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    told.Add(box.Text);
+                    box.Controls.OfType<Button>().First().PerformClick();
+                }
+            };
+            try
+            {
+                using (var window = new SrvWizard())
+                {
+                    window.Show();
+                    Application.DoEvents();
+                    Find<RadioButton>(Page(window), "radioButtonWebReporting").Checked = true;
+                    Next(window);
+                    Next(window);
+                    var logins = Page(window);
+                    Assert.Equal("BBReporting2", logins.Name);
+                    Find<CheckBox>(logins, "checkBoxChangeAccounts").Checked = true;
+                    typed.Start();
+                    Find<Button>(logins, "buttonAddLogin").PerformClick();
+                    Next(window);
+                    typed.Stop();
+                    Assert.Single(told);
+                    Assert.Equal("BBReporting2", Page(window).Name);
+                    window.Close();
+                }
+            }
+            finally
+            {
+                typed.Dispose();
+            }
+        }
     }
 }

@@ -61,5 +61,40 @@ namespace Mirilix.Tests.Part267
                 File.Delete(file);
             }
         }
+
+        /// <summary>
+        /// The Delete key on a program's last macro takes the program out of the tree and out of the configuration,
+        /// so File Save writes no program and the next Open shows none.
+        /// </summary>
+        [Fact]
+        public void DeletingAProgramsLastMacroLeavesNoProgramToSave()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "handler-" + Guid.NewGuid().ToString("N") + ".sgx");
+            var config = new WindowHandlerConfig.HandlerConfig();
+            var program = new WindowHandlerConfig.programType("AutoCAD", "acad.exe", config);
+            program.macros.Add(new WindowHandlerConfig.macroType("Plot", program));
+            config.programs.Add(program);
+
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            try
+            {
+                using (var form = new FormWindowHandlerConfiguration())
+                {
+                    typeof(FormWindowHandlerConfiguration).GetField("config", flags).SetValue(form, config);
+                    typeof(FormWindowHandlerConfiguration).GetMethod("LoadTreeView", flags).Invoke(form, null);
+                    var tree = (TreeView)typeof(FormWindowHandlerConfiguration).GetField("treeViewApplicationMacro", flags).GetValue(form);
+                    tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                    Internals.Call(form, "treeViewApplicationMacro_KeyUp", tree, new KeyEventArgs(Keys.Delete));
+                    Assert.Empty(tree.Nodes);
+                }
+
+                WindowHandlerSerializationPrimitaves.Bridge.Save(config, file);
+                Assert.Empty(WindowHandlerSerializationPrimitaves.Bridge.Load(file, true).programs);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
