@@ -1270,7 +1270,7 @@ namespace DradeZa.PDFGraphicsWin
         /// Software blend of a masked foreground into the target surface's pixels, both read as
         /// 32-bit ints per pixel. The soft-mask bytes are indexed by surface pixel with a row
         /// stride of the background width, so the mask must cover the whole background; foreground
-        /// and background are assumed to share the same row stride.
+        /// and background are each indexed with their own row stride.
         /// </summary>
         private unsafe void BlendImage(BBRectangle pBlendRect, SKBitmap pForeground, SKBitmap pBackground)
         {
