@@ -1236,7 +1236,7 @@ namespace Mirilix.Acad22Addin
         /// <summary>
         /// Explodes a reference and collects its parts. Nested references, hatches and proxies are
         /// exploded in turn. Text-like parts are disposed. The other parts are recorded under the
-        /// block's id so their nodes can be parented to the block.
+        /// block's key so their nodes can be parented to the block.
         /// </summary>
         private void AddEntitiesFromReference(ref DBObject block, ref int counter, ref int entitiesCounter, OpenCloseTransaction transaction)
         {
