@@ -79,7 +79,7 @@ namespace Mirilix.Windows
 			foreach(FolderItem pFolderItem in oRootItems)
 			{
 				// Desktop is matched by display name among its parent's items, so if no name
-				// matches, Initialize never runs and m_oFolderItem and m_oFileList stay null.
+				// matches, Initialize never runs and m_oFolderItem stays null.
 				if(pFolderItem.Name == oFolder.Title)
 				{
 					Initialize(pFolderItem);
