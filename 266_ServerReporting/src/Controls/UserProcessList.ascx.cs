@@ -33,6 +33,13 @@ namespace ServerReporting.Controls
             {
                 m_oProcessList = new ProcessData();
                 m_sUsername = (string)Session["bbserveruser"];
+
+                // A session that expired since the page was shown no longer holds the username.
+                if (m_sUsername == null)
+                {
+                    m_sUsername = ProcessData.GetServerUsername();
+                    Session["bbserveruser"] = m_sUsername;
+                }
             }
         }
 
