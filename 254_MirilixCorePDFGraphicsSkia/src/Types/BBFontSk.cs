@@ -44,14 +44,24 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 
 			// The copy builds its typeface from the source's typeface and flags, so the source may
 			// be disposed afterwards.
-			if (_bold && _italic)
-				_skTypeface = SKTypeface.FromTypeface(copy._skTypeface, SKTypefaceStyle.BoldItalic);
-			else if (_bold)
-				_skTypeface = SKTypeface.FromTypeface(copy._skTypeface, SKTypefaceStyle.Bold);
-			else if (_italic)
-				_skTypeface = SKTypeface.FromTypeface(copy._skTypeface, SKTypefaceStyle.Italic);
-			else
-				_skTypeface = SKTypeface.FromTypeface(copy._skTypeface, SKTypefaceStyle.Normal);
+			_skTypeface = SKTypeface.FromTypeface(copy._skTypeface, TypefaceStyle);
+		}
+
+		/// <summary>
+		/// The typeface style that the Bold and Italic settings give together.
+		/// </summary>
+		private SKTypefaceStyle TypefaceStyle
+		{
+			get
+			{
+				if (_bold && _italic)
+					return SKTypefaceStyle.BoldItalic;
+				if (_bold)
+					return SKTypefaceStyle.Bold;
+				if (_italic)
+					return SKTypefaceStyle.Italic;
+				return SKTypefaceStyle.Normal;
+			}
 		}
 
 		public bool Bold
@@ -63,9 +73,7 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 				var oldTypeface = _skTypeface;
 				// The new face is derived from the current one with the style given by both the
 				// Bold and Italic settings.
-				_skTypeface = SKTypeface.FromTypeface(oldTypeface,
-					_bold && _italic ? SKTypefaceStyle.BoldItalic : _bold ? SKTypefaceStyle.Bold :
-					_italic ? SKTypefaceStyle.Italic : SKTypefaceStyle.Normal);
+				_skTypeface = SKTypeface.FromTypeface(oldTypeface, TypefaceStyle);
 				oldTypeface?.Dispose();
 			}
 		}
@@ -77,9 +85,7 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 			{
 				_italic = value;
 				var oldTypeface = _skTypeface;
-				_skTypeface = SKTypeface.FromTypeface(oldTypeface,
-					_bold && _italic ? SKTypefaceStyle.BoldItalic : _bold ? SKTypefaceStyle.Bold :
-					_italic ? SKTypefaceStyle.Italic : SKTypefaceStyle.Normal);
+				_skTypeface = SKTypeface.FromTypeface(oldTypeface, TypefaceStyle);
 				oldTypeface?.Dispose();
 			}
 		}
