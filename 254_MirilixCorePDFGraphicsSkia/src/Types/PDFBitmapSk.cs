@@ -135,18 +135,27 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 					var newLevels = GetMipLevels(Width, Height);
 					if (newLevels.Count != _mipLevels.Count)//might be asynchronization here because TaskStatus is not updated automatically
 					{
-						for (var i = 1; i < _mips.Length; i++)
-							_mips[i]?.Dispose();
-						_mipLevels = newLevels;
-						_mips = new RefCountedSKBitmap[_mipLevels.Count];
-						_mips[0] = _refCountedSKBitmap;
-						_mipTasks = Enumerable.Range(1, _mipLevels.Count - 1)
-							.Select(index => new Task<SKBitmap>(() => BuildMip(index, _cts.Token))).ToArray();
+						ResetMips(newLevels);
 					}
 					foreach (var task in _mipTasks.Where(task => task.Status == TaskStatus.Created))
 						task.Start();
 				}
 			}
+		}
+
+		/// <summary>
+		/// Disposes the built mips above level 0 and sets up unbuilt mips for pMipLevels over the
+		/// current bitmap. The caller holds _mipTaskSyncRoot.
+		/// </summary>
+		private void ResetMips(List<BBSize> pMipLevels)
+		{
+			for (var i = 1; i < _mips.Length; i++)
+				_mips[i]?.Dispose();
+			_mipLevels = pMipLevels;
+			_mips = new RefCountedSKBitmap[_mipLevels.Count];
+			_mips[0] = _refCountedSKBitmap;
+			_mipTasks = Enumerable.Range(1, _mipLevels.Count - 1)
+				.Select(index => new Task<SKBitmap>(() => BuildMip(index, _cts.Token))).ToArray();
 		}
 
 		public void WaitForMips()
@@ -438,13 +447,7 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 				{
 					lock (_mipTaskSyncRoot)
 					{
-						for (var i = 1; i < _mips.Length; i++)
-							_mips[i]?.Dispose();
-						_mipLevels = GetMipLevels(targetWidth, targetHeight);
-						_mips = new RefCountedSKBitmap[_mipLevels.Count];
-						_mips[0] = _refCountedSKBitmap;
-						_mipTasks = Enumerable.Range(1, _mipLevels.Count - 1)
-							.Select(index => new Task<SKBitmap>(() => BuildMip(index, _cts.Token))).ToArray();
+						ResetMips(GetMipLevels(targetWidth, targetHeight));
 					}
 				}
 				Width = newColBitmap.Width;
