@@ -166,14 +166,12 @@ namespace Mirilix.Distillery.Word
                     MessageBox.Show(passwordForm, CoreLoc.Translated.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
                     if (i == PASSWORD_RETRY_COUNT - 1)
                     {
-                        passwordForm.Dispose();
-                        return;
+                        break;
                     }
                 }
                 else
                 {
-                    passwordForm.Dispose();
-                    return; /* Password prompt is cancelled. */
+                    break; /* Password prompt is cancelled. */
                 }
             }
             passwordForm.Dispose();
