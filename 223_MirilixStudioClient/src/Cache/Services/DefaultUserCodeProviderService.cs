@@ -208,13 +208,7 @@ namespace Mirilix.Studio.Client.Cache.Services
                     // compare equal. HasUserCodeFor instead lets the last entry win.
                     m_oUserCodes.Add(new UserCodeKey(userCodeMetadata.ServerHostname, userCodeMetadata.UserEmail), userCodeMetadata);
                 }
-                foreach (var cachedUserCode in cachedUserCodes)
-                {
-                    if (!m_oUserCodes.ContainsKey(cachedUserCode.Key))
-                    {
-                        m_oUserCodes.Add(cachedUserCode.Key, cachedUserCode.Value);
-                    }
-                }
+                KeepCachedUserCodes(cachedUserCodes);
 
                 if (m_oUserCodes.ContainsKey(userCodeKey))
                 {
@@ -253,6 +247,20 @@ namespace Mirilix.Studio.Client.Cache.Services
         }
 
         /// <summary>
+        /// Adds back the pairs held in memory before a reload from disk that the file did not hold.
+        /// </summary>
+        private void KeepCachedUserCodes(List<KeyValuePair<UserCodeKey, UserCodeMetadata>> pCachedUserCodes)
+        {
+            foreach (var cachedUserCode in pCachedUserCodes)
+            {
+                if (!m_oUserCodes.ContainsKey(cachedUserCode.Key))
+                {
+                    m_oUserCodes.Add(cachedUserCode.Key, cachedUserCode.Value);
+                }
+            }
+        }
+
+        /// <summary>
         /// Convenience method to determine whether a user code association exists for a Server and User email.
         /// </summary>
         /// <param name="pServerHostname">The STUDIO server hostname.</param>
@@ -281,13 +289,7 @@ namespace Mirilix.Studio.Client.Cache.Services
                     // GetUserCodeFor.
                     m_oUserCodes[new UserCodeKey(userCodeMetadata.ServerHostname, userCodeMetadata.UserEmail)] = userCodeMetadata;
                 }
-                foreach (var cachedUserCode in cachedUserCodes)
-                {
-                    if (!m_oUserCodes.ContainsKey(cachedUserCode.Key))
-                    {
-                        m_oUserCodes.Add(cachedUserCode.Key, cachedUserCode.Value);
-                    }
-                }
+                KeepCachedUserCodes(cachedUserCodes);
 
                 if (m_oUserCodes.ContainsKey(userCodeKey))
                 {
