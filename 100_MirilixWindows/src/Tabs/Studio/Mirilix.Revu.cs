@@ -1438,28 +1438,19 @@ namespace Mirilix.Windows.Tabs.Studio
                 bool left = false;
                 try
                 {
-                    try
-                    {
-                        left = ActiveProject.Leave();
-                    }
-                    catch
-                    {
-                        // An exception from Leave is treated as having left, so a failing server
-                        // cannot pin the client to a project.
-                        left = true;
-                    }
+                    left = ActiveProject.Leave();
                 }
-                finally
+                catch
                 {
-                    // Conflict detection stops only when the project is left; when Leave returned
-                    // false the project stays active and keeps detecting conflicts.
-                    if (left && ActiveProject != null)
-                    {
-                        ActiveProject.StopDetectingConflicts();
-                    }
+                    // An exception from Leave is treated as having left, so a failing server
+                    // cannot pin the client to a project.
+                    left = true;
                 }
                 if (left && ActiveProject != null)
                 {
+                    // Conflict detection stops only when the project is left; when Leave returned
+                    // false the project stays active and keeps detecting conflicts.
+                    ActiveProject.StopDetectingConflicts();
                     // Unloading is raised while ActiveProject is still set, and Unloaded is raised
                     // after it is cleared, so listeners can still see the project during
                     // Unloading.

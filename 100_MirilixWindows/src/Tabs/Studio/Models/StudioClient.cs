@@ -1851,13 +1851,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 {
                     leave = true;
                 }
-                finally
-                {
-                    if (leave)
-                        ActiveProject.StopDetectingConflicts();
-                }
                 if (leave)
                 {
+                    ActiveProject.StopDetectingConflicts();
                     // Unloading listeners still get the project before the field is cleared;
                     // unloaded listeners run after it is null.
                     if (UnloadingActiveProjectEvent != null)
