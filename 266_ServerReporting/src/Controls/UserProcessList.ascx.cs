@@ -32,14 +32,23 @@ namespace ServerReporting.Controls
             else
             {
                 m_oProcessList = new ProcessData();
-                m_sUsername = (string)Session["bbserveruser"];
-
                 // A session that expired since the page was shown no longer holds the username.
-                if (m_sUsername == null)
-                {
-                    m_sUsername = ProcessData.GetServerUsername();
-                    Session["bbserveruser"] = m_sUsername;
-                }
+                LoadUsername();
+            }
+        }
+
+        /// <summary>
+        /// The username is cached in the session so the lookup runs at most once per session.
+        /// </summary>
+        void LoadUsername()
+        {
+            m_sUsername = (string)Session["bbserveruser"];
+
+            // Get the username when we really need it
+            if (m_sUsername == null)
+            {
+                m_sUsername = ProcessData.GetServerUsername();
+                Session["bbserveruser"] = m_sUsername;
             }
         }
 
@@ -72,16 +81,8 @@ namespace ServerReporting.Controls
             // check that the user has the rights to do so.
             if (bEnableControls)
             {
-                // The username is cached in the session so the lookup runs at most once per
-                // session, and only when the monitor is running.
-                m_sUsername = (string)Session["bbserveruser"];
-
-                // Get the username when we really need it
-                if (m_sUsername == null)
-                {
-                    m_sUsername = ProcessData.GetServerUsername();
-                    Session["bbserveruser"] = m_sUsername;
-                }
+                // The username is looked up only when the monitor is running.
+                LoadUsername();
 
                 if (!m_oProcessList.testProcessControl(m_sUsername))
                 {
