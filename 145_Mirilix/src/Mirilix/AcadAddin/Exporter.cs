@@ -183,14 +183,7 @@ namespace Mirilix.AcadAddin
 				{
 					PushbuttonPub.log.Err(GetType().FullName + "." + new StackFrame().GetMethod().Name + "()", "Exception during U3D generation", exception);
 					ClearLists();
-					foreach (var entity in _modelSpaceEntities)
-					{
-						if (!entity.IsDisposed)
-						{
-							entity.Dispose();
-						}
-					}
-					_modelSpaceEntities.Clear();
+					DisposeModelSpaceEntities();
 					MessageBox.Show(CoreLoc.Translated.ERR_STR_CREATING_FILE, CoreLoc.Translated.STR_GENERATING_U3D, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 				finally
@@ -586,15 +579,7 @@ namespace Mirilix.AcadAddin
 			// each view exists once in the joined output.
 			if (completeProcess)
 			{
-				foreach (var entity in _modelSpaceEntities)
-				{
-					if (!entity.IsDisposed)
-					{
-						entity.Dispose();
-					}
-				}
-
-				_modelSpaceEntities.Clear();
+				DisposeModelSpaceEntities();
 
 				this.SetCameras(u3d);
 			}
@@ -1225,6 +1210,20 @@ namespace Mirilix.AcadAddin
 			}
 			objectCounter = objectCounter + 1;
 			position = position + 1;
+		}
+
+		// Disposes the collected entities not yet disposed and empties the list.
+		private void DisposeModelSpaceEntities()
+		{
+			foreach (var entity in _modelSpaceEntities)
+			{
+				if (!entity.IsDisposed)
+				{
+					entity.Dispose();
+				}
+			}
+
+			_modelSpaceEntities.Clear();
 		}
 
 		// Frees all known elements from the U3D dictionaries.
