@@ -56,18 +56,12 @@ namespace Mirilix.Utilities.Windows
 
         public bool Move(IntPtr pHwnd, string[] pSourceFiles, string[] pDestFiles)
         {
-            ShellFileOperation.FileOperationFlags flags = ShellFileOperation.FileOperationFlags.FOF_ALLOWUNDO;
-            if(pDestFiles != null && pDestFiles.Length > 1)
-                flags |= ShellFileOperation.FileOperationFlags.FOF_MULTIDESTFILES;
-            return DoOperation(pHwnd, FileOperations.FO_MOVE,pSourceFiles,pDestFiles,flags);
+            return DoOperation(pHwnd, ShellFileOperation.FileOperations.FO_MOVE,pSourceFiles,pDestFiles,ShellFileOperation.FileOperationFlags.FOF_ALLOWUNDO);
         }
 
         public bool Copy(IntPtr pHwnd, string[] pSourceFiles, string[] pDestFiles)
         {
-            ShellFileOperation.FileOperationFlags flags = ShellFileOperation.FileOperationFlags.FOF_ALLOWUNDO;
-            if(pDestFiles != null && pDestFiles.Length > 1)
-                flags |= ShellFileOperation.FileOperationFlags.FOF_MULTIDESTFILES;
-            return DoOperation(pHwnd, FileOperations.FO_COPY,pSourceFiles,pDestFiles,flags);
+            return DoOperation(pHwnd, ShellFileOperation.FileOperations.FO_COPY,pSourceFiles,pDestFiles,ShellFileOperation.FileOperationFlags.FOF_ALLOWUNDO);
         }
 
         /// <summary>
@@ -96,6 +90,9 @@ namespace Mirilix.Utilities.Windows
             fileOpStruct.lpszProgressTitle = "";
             fileOpStruct.fAnyOperationsAborted =0;
             fileOpStruct.hNameMappings = IntPtr.Zero;
+            // Several destinations, one for each source, need FOF_MULTIDESTFILES.
+            if(pDestFiles != null && pDestFiles.Length > 1)
+                pFlags |= FileOperationFlags.FOF_MULTIDESTFILES;
             fileOpStruct.fFlags = (ushort)pFlags;
             int returnVal = Mirilix.Core.Utilities.Interop.Shell32.SHFileOperation(ref fileOpStruct);
 
