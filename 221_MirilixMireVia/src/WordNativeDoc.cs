@@ -757,10 +757,7 @@ namespace Mirilix.MireVia
 					strOldPrinter = m_oWordDoc.Application.ActivePrinter;
 					// The print setup dialog is used with DoNotSetAsSysDefault so the printer
 					// changes only for Word, not for the whole system.
-					object IDlg = m_oWordDoc.Application.Dialogs.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, m_oWordDoc.Application.Dialogs, new object[] { WdWordDialog.wdDialogFilePrintSetup });
-					IDlg.GetType().InvokeMember("Printer", BindingFlags.SetProperty, null, IDlg, new object[] { PushbuttonPub.GetPrinterName() });
-					IDlg.GetType().InvokeMember("DoNotSetAsSysDefault", BindingFlags.SetProperty, null, IDlg, new object[] { true });
-					IDlg.GetType().InvokeMember("Execute", BindingFlags.InvokeMethod, null, IDlg, null);
+					SetWordPrinter(PushbuttonPub.GetPrinterName());
 
                     PushbuttonPub.log.Log(null, "Printer: " + PushbuttonPub.GetPrinterName());
                     oSelectedPageSetup.SaveNativePageSetup(this, pSection, Silent, 0, pJobOptions);
@@ -863,7 +860,7 @@ namespace Mirilix.MireVia
                         }
                         System.Windows.Forms.Application.DoEvents();
                         // Set default printer back
-                        IDlg = m_oWordDoc.Application.Dialogs.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, m_oWordDoc.Application.Dialogs, new object[] { WdWordDialog.wdDialogFilePrintSetup });
+                        object IDlg = m_oWordDoc.Application.Dialogs.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, m_oWordDoc.Application.Dialogs, new object[] { WdWordDialog.wdDialogFilePrintSetup });
                         IDlg.GetType().InvokeMember("Printer", BindingFlags.SetProperty, null, IDlg, new object[] { strOldPrinter });
                         IDlg.GetType().InvokeMember("DoNotSetAsSysDefault", BindingFlags.SetProperty, null, IDlg, new object[] { true });
                         try
@@ -906,10 +903,7 @@ namespace Mirilix.MireVia
                     {
                         try
                         {
-                            object oDlg = m_oWordDoc.Application.Dialogs.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, m_oWordDoc.Application.Dialogs, new object[] { WdWordDialog.wdDialogFilePrintSetup });
-                            oDlg.GetType().InvokeMember("Printer", BindingFlags.SetProperty, null, oDlg, new object[] { strOldPrinter });
-                            oDlg.GetType().InvokeMember("DoNotSetAsSysDefault", BindingFlags.SetProperty, null, oDlg, new object[] { true });
-                            oDlg.GetType().InvokeMember("Execute", BindingFlags.InvokeMethod, null, oDlg, null);
+                            SetWordPrinter(strOldPrinter);
                         }
                         catch (Exception exc)
                         {
@@ -938,6 +932,18 @@ namespace Mirilix.MireVia
             }
             // Early returns above give their own result; reaching here means all steps succeeded.
             return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
+        }
+
+        /// <summary>
+        /// Sets Word's printer through the print setup dialog with DoNotSetAsSysDefault, so the
+        /// printer changes only for Word, not for the whole system.
+        /// </summary>
+        private void SetWordPrinter(string pPrinter)
+        {
+            object IDlg = m_oWordDoc.Application.Dialogs.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, m_oWordDoc.Application.Dialogs, new object[] { WdWordDialog.wdDialogFilePrintSetup });
+            IDlg.GetType().InvokeMember("Printer", BindingFlags.SetProperty, null, IDlg, new object[] { pPrinter });
+            IDlg.GetType().InvokeMember("DoNotSetAsSysDefault", BindingFlags.SetProperty, null, IDlg, new object[] { true });
+            IDlg.GetType().InvokeMember("Execute", BindingFlags.InvokeMethod, null, IDlg, null);
         }
 
         private void TransferBookmarks(PubDoc pPubDoc)
