@@ -820,17 +820,14 @@ namespace Server_Config_Tool
 		{
 			// Create the new config if we are creating a new config, or pass
 			// the existing object if we are renaming.
-			FormNewWatched dialog = new FormNewWatched(this.m_fDpiScaleFactor, watched.baseDirectory, pEdit);
+			using FormNewWatched dialog = new FormNewWatched(this.m_fDpiScaleFactor, watched.baseDirectory, pEdit);
 			ServerConfigData.WatchedDirectoryType newWatched = null;
 			// When renaming, the existing object is edited in place and keeps all its other
 			// settings.
 			if (pEdit) // rename
 			{
 				if (treeViewFolders.SelectedNode == null)
-				{
-					dialog.Dispose();
 					return;
-				}
 				newWatched = (ServerConfigData.WatchedDirectoryType)treeViewFolders.SelectedNode.Tag;
 				dialog.WatchedPath = newWatched.inputDirectory;
 			}
@@ -858,7 +855,6 @@ namespace Server_Config_Tool
 			DialogResult result = dialog.ShowDialog(this);
 			if (result == DialogResult.Cancel)
 			{
-				dialog.Dispose();
 				return;
 			}
 
@@ -889,7 +885,6 @@ namespace Server_Config_Tool
 					AddedFirstWatchedFolder();
 				watched.watchedDirs.Add(newWatched);
 			}
-			dialog.Dispose();
 			RefreshInputsTreeviewDisplay(newWatched);
 
 			m_bWatchedConfigDirty = true;

@@ -427,14 +427,13 @@ namespace Server_Config_Tool
 
 		private void AddInterval(bool pEdit)
 		{
-			FormSubInterval intervalEditForm = new FormSubInterval(m_fDpiScaleFactor);
+			using FormSubInterval intervalEditForm = new FormSubInterval(m_fDpiScaleFactor);
 			ServerConfigData.IntervalType selectedInterval = null;
 
 			if (pEdit)
 			{
 				if (listViewInterval.SelectedItems.Count == 0)
 				{
-					intervalEditForm.Dispose();
 					return;
 				}
 
@@ -451,7 +450,6 @@ namespace Server_Config_Tool
 
 			if (dlgResult == DialogResult.Cancel)
 			{
-				intervalEditForm.Dispose();
 				return;
 			}
 
@@ -471,7 +469,6 @@ namespace Server_Config_Tool
 				curWatched.intervals.Add(new ServerConfigData.IntervalType(curWatched, intervalEditForm.Period, intervalEditForm.Day, intervalEditForm.Hour, intervalEditForm.Minute));
 			}
 
-			intervalEditForm.Dispose();
 			RefreshIntervalDisplay();
 			m_bWatchedConfigDirty = true;
 		}
@@ -480,7 +477,7 @@ namespace Server_Config_Tool
 		{
 			// Exclude paths are edited relative to the base directory and the current input
 			// directory.
-			FormSubExclude excludeEditForm = new FormSubExclude(m_fDpiScaleFactor, watched.baseDirectory, curWatched.inputDirectory);
+			using FormSubExclude excludeEditForm = new FormSubExclude(m_fDpiScaleFactor, watched.baseDirectory, curWatched.inputDirectory);
 			int selectedIndex = 0;
 			string selectedExclude = null;
 
@@ -488,7 +485,6 @@ namespace Server_Config_Tool
 			{
 				if (listViewExclude.SelectedItems.Count == 0)
 				{
-					excludeEditForm.Dispose();
 					return;
 				}
 
@@ -504,7 +500,6 @@ namespace Server_Config_Tool
 
 			if (dlgResult == DialogResult.Cancel)
 			{
-				excludeEditForm.Dispose();
 				return;
 			}
 
@@ -520,7 +515,6 @@ namespace Server_Config_Tool
 				curWatched.excludes.Add(excludeEditForm.ExcludePath);
 			}
 
-			excludeEditForm.Dispose();
 			RefreshExcludeDisplay();
 			m_bWatchedConfigDirty = true;
 		}
@@ -1038,14 +1032,13 @@ namespace Server_Config_Tool
 
 		private void AddStamp(bool pEdit)
 		{
-			FormSubStamp stampEditForm = new FormSubStamp(m_fDpiScaleFactor, m_sCurrentMode);
+			using FormSubStamp stampEditForm = new FormSubStamp(m_fDpiScaleFactor, m_sCurrentMode);
 			ServerConfigData.StampType selectedStamp = null;
 
 			if (pEdit)
 			{
 				if (listViewStamps.SelectedItems.Count == 0)
 				{
-					stampEditForm.Dispose();
 					return;
 				}
 
@@ -1063,7 +1056,6 @@ namespace Server_Config_Tool
 
 			if (dlgResult == DialogResult.Cancel)
 			{
-				stampEditForm.Dispose();
 				return;
 			}
 
@@ -1086,7 +1078,6 @@ namespace Server_Config_Tool
 				curWatched.stamps.Add(new ServerConfigData.StampType(curWatched, stampEditForm.Stamp, stampEditForm.StampOpacity, stampEditForm.Blendmode, stampEditForm.Rotation, stampEditForm.X, stampEditForm.Y, stampEditForm.Page));
 			}
 
-			stampEditForm.Dispose();
 			RefreshStampDisplay();
 			m_bWatchedConfigDirty = true;
 

@@ -190,17 +190,14 @@ namespace Server_Config_Tool
 
     private void AddSet(bool pEdit)
     {
-      FormSubSet oFormSubSet = new FormSubSet(m_fDpiScaleFactor);
+      using FormSubSet oFormSubSet = new FormSubSet(m_fDpiScaleFactor);
 
       ServerConfigData.SetType oEditedSet = null;
 
       if (pEdit)
       {
         if (listViewSet.SelectedItems.Count == 0)
-        {
-          oFormSubSet.Dispose();
           return;
-        }
 
         // Each row's Tag is the live SetType, so editing changes curWatched.sets directly without
         // a lookup.
@@ -214,10 +211,7 @@ namespace Server_Config_Tool
       DialogResult msgResult = oFormSubSet.ShowDialog(this);
 
       if (msgResult == DialogResult.Cancel)
-      {
-        oFormSubSet.Dispose();
         return;
-      }
 
       if (pEdit)
       {
@@ -246,7 +240,6 @@ namespace Server_Config_Tool
         }
       }
 
-      oFormSubSet.Dispose();
       RefreshSetDisplay();
       m_bWatchedConfigDirty = true;
     }
