@@ -301,18 +301,23 @@ namespace DradeZa.Fonts.ArchiveFormats
 
       var buf = new byte[4096];
       var bufReadBytes = -1;
-      while (bufReadBytes != 0)
+      try
       {
-        bufReadBytes = decompressedStream.Read(buf, 0, 4096);
-        if (bufReadBytes != 0)
+        while (bufReadBytes != 0)
         {
-          memoryStream.Write(buf, 0, bufReadBytes);
+          bufReadBytes = decompressedStream.Read(buf, 0, 4096);
+          if (bufReadBytes != 0)
+          {
+            memoryStream.Write(buf, 0, bufReadBytes);
+          }
         }
       }
-      decompressedStream.Close();
+      finally
+      {
+        decompressedStream.Close();
+        pDoc.ReleasePDFObjectSilently(pdfStream);
+      }
       memoryStream.Position = 0;
-
-      pDoc.ReleasePDFObjectSilently(pdfStream);
 
       PSInterpreter interpreter = new PSInterpreter();
       Type1Font font = new Type1Font(pProvider, interpreter, memoryStream);
@@ -331,17 +336,23 @@ namespace DradeZa.Fonts.ArchiveFormats
 
       var buf = new byte[4096];
       var bufReadBytes = -1;
-      while (bufReadBytes != 0)
+      try
       {
-        bufReadBytes = decompressedStream.Read(buf, 0, 4096);
-        if (bufReadBytes != 0)
+        while (bufReadBytes != 0)
         {
-          memoryStream.Write(buf, 0, bufReadBytes);
+          bufReadBytes = decompressedStream.Read(buf, 0, 4096);
+          if (bufReadBytes != 0)
+          {
+            memoryStream.Write(buf, 0, bufReadBytes);
+          }
         }
       }
-      decompressedStream.Close();
+      finally
+      {
+        decompressedStream.Close();
+        pDoc.ReleasePDFObjectSilently(pdfStream);
+      }
       memoryStream.Position = 0;
-      pDoc.ReleasePDFObjectSilently(pdfStream);
 
       // The Subtype is read after the release call, so it relies on the dictionary entries staying
       // readable.
