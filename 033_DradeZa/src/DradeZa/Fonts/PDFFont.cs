@@ -180,20 +180,24 @@ namespace DradeZa.Fonts
                 {
                     case ".ttf":
                         {
-                            var fontStream = new FileStream(lowerPath, FileMode.Open, FileAccess.Read, FileShare.Read);
-                            var trueTypeFont = TTFont.FromStream(tmpServices, fontStream, false, false);
-                            var ret1 = tmpServices.BuildFont(pDoc, trueTypeFont, pDocObject, true, pCharSet, out pStatus);
-                            fontStream.Close();
-                            return ret1;
+                            using (var fontStream = new FileStream(lowerPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                            {
+                                var trueTypeFont = TTFont.FromStream(tmpServices, fontStream, false, false);
+                                var ret1 = tmpServices.BuildFont(pDoc, trueTypeFont, pDocObject, true, pCharSet, out pStatus);
+                                fontStream.Close();
+                                return ret1;
+                            }
                         }
                     case ".ttc":
                         {
-                            var mcpStream = new FileStream(lowerPath, FileMode.Open, FileAccess.Read, FileShare.Read);
-                            var ttc = TTCollection.FromStream(tmpServices, mcpStream);
-                            var trueTypeFont = ttc[pFontItem.CollectionIndex];
-                            var ret2 = tmpServices.BuildFont(pDoc, trueTypeFont, pDocObject, true, pCharSet, out pStatus);
-                            mcpStream.Close();
-                            return ret2;
+                            using (var mcpStream = new FileStream(lowerPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                            {
+                                var ttc = TTCollection.FromStream(tmpServices, mcpStream);
+                                var trueTypeFont = ttc[pFontItem.CollectionIndex];
+                                var ret2 = tmpServices.BuildFont(pDoc, trueTypeFont, pDocObject, true, pCharSet, out pStatus);
+                                mcpStream.Close();
+                                return ret2;
+                            }
                         }
                 }
             }
@@ -761,7 +765,7 @@ namespace DradeZa.Fonts
             }
             if (null != fWidthArray)
             {
-                for (int i = 32; i < fWidthArray.Length; i++)
+                for (int i = Math.Max(32 - fFirstChar, 0); i < fWidthArray.Length; i++)
                 {
                     float tmp = fWidthArray[i];
                     if (PDFNumber.CompareFloat(tmp, 0.0f) == 0)
@@ -1208,7 +1212,7 @@ namespace DradeZa.Fonts
                 fDisposeFont = fMatchingFontItem is MMFontItem;
             }
 
-            if (null != fWidthArray)
+            if (null != fWidthArray && null != fFont)
             {
                 for (int i = 0; i < fWidthArray.Length; i++)
                 {
@@ -1690,9 +1694,10 @@ namespace DradeZa.Fonts
                                 case "ja":
                                 case "ja-jp":
                                     return CJKTypeEnum.Japanese;
-                                case "zh":
                                 case "zh-tw":
                                 case "zh-hk":
+                                    return CJKTypeEnum.ChineseTraditional;
+                                case "zh":
                                 case "zh-cn":
                                 case "zh-sg":
                                     return CJKTypeEnum.ChineseSimplified;
