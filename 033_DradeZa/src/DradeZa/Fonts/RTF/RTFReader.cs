@@ -167,6 +167,12 @@ namespace DradeZa.Fonts.RTF
                     }
                 }
 
+                if (item is RTFText)
+                {
+                    reading = false;
+                    dataIndex--;
+                }
+
                 // Runs even after a control word matched, which is harmless because an item is
                 // never both a control word and a group.
                 RTFGroup group = item as RTFGroup;
