@@ -342,6 +342,7 @@ namespace DradeZa.Fonts.RTF
             m_Builder.Append(@"\'");
             m_Builder.Append(hex[0]);
             m_Builder.Append(hex[1]);
+            m_LastAppendedWasControlWord = false;
         }
 
         private void AppendControlWord(string pName, int? pParameter)
