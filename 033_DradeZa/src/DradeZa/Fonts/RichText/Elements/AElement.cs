@@ -681,12 +681,12 @@ namespace DradeZa.Fonts.RichText.Elements
                 else if (sColor.StartsWith("rgb"))
                 {
                     // In the "rgb(...)" form, components are 0..1 fractions that are scaled to
-                    // 0..255. The blue value is read from the fourth comma-separated entry. Any
+                    // 0..255. The blue value is read from the third comma-separated entry. Any
                     // parse failure is reported and Black is returned.
-                    string[] oParams = sColor.Substring(3, sColor.Length - 4).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] oParams = sColor.Substring(4, sColor.Length - 5).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     float r = ParseFLOAT(oParams[0]);
                     float g = ParseFLOAT(oParams[1]);
-                    float b = ParseFLOAT(oParams[3]);
+                    float b = ParseFLOAT(oParams[2]);
                     return Color.FromArgb((byte)(r * 255), (byte)(g * 255), (byte)(b * 255));
                 }
                 throw new InvalidOperationException(Properties.Resources.ErrMsgRichTextColorFormatInvalid + sColor);
