@@ -1829,9 +1829,11 @@ namespace DradeZa.Fonts.RichText
         /// </summary>
         public void LoadCopyItem(RichTextCopyItem pCopyItem)
         {
+            int oldCount = mChars.Count;
             mChars.Clear();
             mBody.Clear();
-            Paste(pCopyItem, 0);
+            Paste(pCopyItem, 0, false);
+            DoTextChanged(0, mChars.Count, oldCount);
         }
 
         /// <summary>
