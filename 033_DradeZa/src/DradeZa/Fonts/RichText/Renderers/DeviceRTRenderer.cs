@@ -296,6 +296,7 @@ namespace DradeZa.Fonts.RichText.Renderers
                 // Simulated italic shears x by tan(-10°), about -0.176, per unit of y. Because the
                 // device Y axis is inverted, this slants glyph tops to the right.
                 float lTheta = -10 * (((float)Math.PI) / 180);
+                lItalianMatrix.Dispose();
                 lItalianMatrix = new Matrix(1, 0, (float)Math.Tan(lTheta), 1, 0, 0);
             }
 
@@ -315,6 +316,8 @@ namespace DradeZa.Fonts.RichText.Renderers
             }
 
             IPDFBrush lBrush = m_oGraphics.CreateBrush(m_oFillColor);
+            Matrix lMoveMatrix = new Matrix(1, 0, 0, 1, pX, pY);
+            Matrix lSizeMatrix = new Matrix(m_fSize, 0, 0, m_fSize, 0, -m_fRise);
             //if the text is to be rendered bold, draw the font with a pen of the same color
             //slightly larger than the text:
             if (m_bBold)
@@ -324,25 +327,39 @@ namespace DradeZa.Fonts.RichText.Renderers
                 // space of a 1-unit font, which is later scaled by the font size.
                 IPDFPen lPen = m_oGraphics.CreatePen(m_oFillColor, 0.05f * (m_oFontItem.StemV/100f));
 
-                // The transforms apply in this order: move to the string origin, shear for italic,
-                // then scale by font size with the rise applied in the scaled space. Changing the
-                // order moves or distorts the text.
-                m_oGraphics.MultiplyTransform(new Matrix(1, 0, 0, 1, pX, pY));
-                m_oGraphics.MultiplyTransform(lItalianMatrix); //italian
-                m_oGraphics.MultiplyTransform(new Matrix(m_fSize, 0, 0, m_fSize, 0, -m_fRise));
+                try
+                {
+                    // The transforms apply in this order: move to the string origin, shear for italic,
+                    // then scale by font size with the rise applied in the scaled space. Changing the
+                    // order moves or distorts the text.
+                    m_oGraphics.MultiplyTransform(lMoveMatrix);
+                    m_oGraphics.MultiplyTransform(lItalianMatrix); //italian
+                    m_oGraphics.MultiplyTransform(lSizeMatrix);
 
-                // The bold path has no try/catch, so an exception from drawing leaves the brush
-                // undisposed and the transform unrestored. The font size is truncated to an int
-                // here.
-                FontRenderer.DrawString(m_oGraphics, m_oFontItem.Font, lBrush, lPen, lMostlyUnicode, (int)m_fSize, false, pRightToLeft);
-
-                lPen.Dispose();
+                    // The bold path does not swallow drawing errors; they are passed on to the caller
+                    // after the brush, pen and matrices are released and the transform is restored.
+                    // The font size is truncated to an int here.
+                    FontRenderer.DrawString(m_oGraphics, m_oFontItem.Font, lBrush, lPen, lMostlyUnicode, (int)m_fSize, false, pRightToLeft);
+                }
+                catch
+                {
+                    lBrush.Dispose();
+                    lItalianMatrix.Dispose();
+                    lMoveMatrix.Dispose();
+                    lSizeMatrix.Dispose();
+                    m_oGraphics.Transform = lSaveMatrix;
+                    throw;
+                }
+                finally
+                {
+                    lPen.Dispose();
+                }
             }
             else
             {
-                m_oGraphics.MultiplyTransform(new Matrix(1, 0, 0, 1, pX, pY));
+                m_oGraphics.MultiplyTransform(lMoveMatrix);
                 m_oGraphics.MultiplyTransform(lItalianMatrix); //italian
-                m_oGraphics.MultiplyTransform(new Matrix(m_fSize, 0, 0, m_fSize, 0, -m_fRise));
+                m_oGraphics.MultiplyTransform(lSizeMatrix);
 
                 // Drawing errors in the normal path are reported and swallowed, so one bad string
                 // does not stop the rest of the text from rendering.
@@ -361,6 +378,8 @@ namespace DradeZa.Fonts.RichText.Renderers
             lBrush.Dispose();
 
             lItalianMatrix.Dispose();
+            lMoveMatrix.Dispose();
+            lSizeMatrix.Dispose();
             // The transform saved on entry is restored so each string starts from the same base
             // transform.
             m_oGraphics.Transform = lSaveMatrix;
