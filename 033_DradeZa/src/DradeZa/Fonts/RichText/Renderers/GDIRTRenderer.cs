@@ -127,8 +127,14 @@ namespace DradeZa.Fonts.RichText.Renderers
         public void Render(APDFGraphics pGraphics, RenderModeEnu pRenderMode)
         {
             UpdateGraphics(pGraphics);
-            Render(pRenderMode);
-            ClearGraphics();
+            try
+            {
+                Render(pRenderMode);
+            }
+            finally
+            {
+                ClearGraphics();
+            }
         }
 
         /// <summary>
@@ -225,6 +231,7 @@ namespace DradeZa.Fonts.RichText.Renderers
                 // Turns -10 degrees into radians. Tan of that is about -0.176, so each unit of
                 // glyph height moves x by about -0.176, which slants the glyphs.
                 float tItalicDegree = -10f * (float)(Math.PI / 180f);
+                tItalicShearMatrix.Dispose();
                 tItalicShearMatrix = new Matrix(1f, 0f, (float)Math.Tan((double)tItalicDegree), 1f, 0f, 0f);
             }
 
@@ -250,23 +257,30 @@ namespace DradeZa.Fonts.RichText.Renderers
                 // gives 0.05 × 10 = 0.5 units, in the glyph space that the later size scale then
                 // enlarges.
                 Pen tForceBoldPen = new Pen(_FillBrush.Color, 0.05f * (((float)(_FontItem.PDFSize)) / 100f));
-                // The transforms must be applied in this order: move to the origin, then shear,
-                // then scale by the font size and lift by the rise. Reordering them would scale
-                // the position or shear the offset.
-                _Graphics.MultiplyTransform(new Matrix(1f,0f,0f,1f,pX,pY));
-                _Graphics.MultiplyTransform(tItalicShearMatrix);
-                // The rise is negated because Y points down on this surface, so a positive rise
-                // lifts the text.
-                _Graphics.MultiplyTransform(new Matrix(_FontSize, 0f, 0f, _FontSize, 0f, -_TextRise));
+                try
+                {
+                    // The transforms must be applied in this order: move to the origin, then shear,
+                    // then scale by the font size and lift by the rise. Reordering them would scale
+                    // the position or shear the offset.
+                    using (Matrix tOffsetMatrix = new Matrix(1f,0f,0f,1f,pX,pY)) _Graphics.MultiplyTransform(tOffsetMatrix);
+                    _Graphics.MultiplyTransform(tItalicShearMatrix);
+                    // The rise is negated because Y points down on this surface, so a positive rise
+                    // lifts the text.
+                    using (Matrix tScaleMatrix = new Matrix(_FontSize, 0f, 0f, _FontSize, 0f, -_TextRise)) _Graphics.MultiplyTransform(tScaleMatrix);
 
-                _FontItem.Font.DrawString(_Graphics, _FillBrush, tForceBoldPen, tShowInCharacters, (int)_FontSize, false, pRightToLeft);
-                tForceBoldPen.Dispose();
+                    _FontItem.Font.DrawString(_Graphics, _FillBrush, tForceBoldPen, tShowInCharacters, (int)_FontSize, false, pRightToLeft);
+                }
+                finally
+                {
+                    tForceBoldPen.Dispose();
+                    _Graphics.Transform = tPreRenderTransform;
+                }
             }
             else
             {
-                _Graphics.MultiplyTransform(new Matrix(1f, 0f, 0f, 1f, pX, pY));
+                using (Matrix tOffsetMatrix = new Matrix(1f, 0f, 0f, 1f, pX, pY)) _Graphics.MultiplyTransform(tOffsetMatrix);
                 _Graphics.MultiplyTransform(tItalicShearMatrix);
-                _Graphics.MultiplyTransform(new Matrix(_FontSize, 0f, 0f, _FontSize, 0f, -_TextRise));
+                using (Matrix tScaleMatrix = new Matrix(_FontSize, 0f, 0f, _FontSize, 0f, -_TextRise)) _Graphics.MultiplyTransform(tScaleMatrix);
 
                 // A failed draw is reported and the run is skipped, so one bad run does not stop
                 // the rest of the text. The bold path has no such guard.
@@ -284,6 +298,7 @@ namespace DradeZa.Fonts.RichText.Renderers
             //
             tItalicShearMatrix.Dispose();
             _Graphics.Transform = tPreRenderTransform;
+            tPreRenderTransform.Dispose();
         }
 
         protected override void SetTextRise(float pRise)
