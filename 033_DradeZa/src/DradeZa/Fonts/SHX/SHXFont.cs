@@ -98,6 +98,8 @@ namespace DradeZa.Fonts.SHX
             FileStream fs = new FileStream(pPath, FileMode.Open, FileAccess.Read, FileShare.Read);
             _strName = Path.GetFileNameWithoutExtension(pPath);
 
+            try
+            {
             FontFormatEnu eFormatEnu = HandleFormat(fs);
             switch (eFormatEnu)
             {
@@ -118,7 +120,11 @@ namespace DradeZa.Fonts.SHX
                     }
             }
 
-            fs.Close();
+            }
+            finally
+            {
+                fs.Close();
+            }
 
             _fltAbsoluteMaxSize = 0;
             foreach (SHXChar sC in _characters.Values)
@@ -444,6 +450,7 @@ namespace DradeZa.Fonts.SHX
                         {
                             int iNextPos = shapeData[++i];
                             if (pIsBigFont) iNextPos = (iNextPos << 8) + shapeData[++i];
+                            if (bSkipNextByte) break;
                             byte[] aNewSD;
                             if (!pResource.TryGetValue(iNextPos, out aNewSD)) break;
                             if (!_expandingShapes.Add(iNextPos)) break;
@@ -631,6 +638,7 @@ namespace DradeZa.Fonts.SHX
                                     p.Transform(m);
                                     m.Dispose();
                                     pGraphicsPath.AddPath(p, true);
+                                    p.Dispose();
                                 }
 
                             }
@@ -679,6 +687,7 @@ namespace DradeZa.Fonts.SHX
                                         p.Transform(m);
                                         m.Dispose();
                                         pGraphicsPath.AddPath(p, true);
+                                        p.Dispose();
                                     }
 
                                 }
@@ -903,9 +912,11 @@ namespace DradeZa.Fonts.SHX
                         }
                         Matrix m = new Matrix(1, 0, 0, 1, fltTempXDis, sC.YDisp);
                         pGraphicsPath.Transform(m);
+                        m.Dispose();
                     }
                 }
                 pGraphicsPath.Transform(mScale);
+                mScale.Dispose();
                 sReturn = pGraphicsPath.GetBounds().Size;
             }
             return sReturn;
@@ -919,6 +930,7 @@ namespace DradeZa.Fonts.SHX
             mScale.Rotate(fltAngle);
             pPCB.TransformMatrix(mScale.Elements[0], mScale.Elements[1], mScale.Elements[2], mScale.Elements[3], mScale.Elements[4], mScale.Elements[5]);
             pPCB.SetLineWidth(0.25f / pScale);
+            mScale.Dispose();
             float fltXDis = 0;
             foreach (char c in pString)
             {
@@ -991,6 +1003,7 @@ namespace DradeZa.Fonts.SHX
                     }
                     Matrix m = new Matrix(1, 0, 0, 1, fltTempXDis, sC.YDisp);
                     pPCB.TransformMatrix(1, 0, 0, 1, fltTempXDis, sC.YDisp);
+                    m.Dispose();
                 }
             }
             pPCB.Pop();
