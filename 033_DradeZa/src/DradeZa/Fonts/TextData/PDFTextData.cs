@@ -2163,7 +2163,7 @@ namespace DradeZa.Fonts.TextData
             }
 
             // add end of lines
-            if (mLastCommand != null)
+            if (mLastCommand != null && !tIsInCropBox)
             {
                 // A change of rotation or writing mode always ends the previous line.
                 if (!tIsInCropBox && PDFUtil.CompareFloat(mLastCommand.Rotation, pTextCommand.Rotation)
