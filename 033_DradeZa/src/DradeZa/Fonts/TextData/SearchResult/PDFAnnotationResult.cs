@@ -65,14 +65,16 @@ namespace DradeZa.Fonts.TextData.SearchResult
 			: base(pPage)
 		{
 			_annotation = pAnnMarkup;
-			// ResultString includes the page prefix and subject, so the match can fall there too.
+			// ResultString starts with the page prefix, which is not searched, so the search starts
+			// after it. The subject is searched, so a match can fall there.
 			string resultString = ResultString;
+			int textOffset = PagePrefix.Length;
 			if (!pCaseSensitive)
 			{
 				resultString = resultString.ToLower();
 				pText = pText.ToLower();
 			}
-			_start = resultString.IndexOf(pText);
+			_start = resultString.IndexOf(pText, Math.Min(textOffset, resultString.Length));
 			_length = pText.Length;
 			// No match gives an empty range at 0 rather than a negative start.
 			if (_start < 0)
