@@ -78,15 +78,17 @@ namespace DradeZa.Fonts.TextData.SearchResult
             {
                 PDFTextChar cStart = this.match[0];
                 PDFTextChar cEnd = this.match[this.match.Count - 1];
-                GraphicsPath path = new GraphicsPath();
-                for (PDFTextChar c = cStart; ; c = c.Next)
+                using (GraphicsPath path = new GraphicsPath())
                 {
-                    path.AddLines(c.GetBounds());
-                    path.CloseFigure();
-                    if (c == cEnd)
-                        break;
+                    for (PDFTextChar c = cStart; ; c = c.Next)
+                    {
+                        path.AddLines(c.GetBounds());
+                        path.CloseFigure();
+                        if (c == cEnd)
+                            break;
+                    }
+                    return path.GetBounds();
                 }
-                return path.GetBounds();
             }
             return Rectangle.Empty;
         }
