@@ -462,6 +462,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
 
             var oPoints = new[] { pLocation };
             GraphicUtil.TransformPoints(oInvertTextMatrix, oPoints);
+            oInvertTextMatrix.Dispose();
             pLocation = oPoints[0];
             switch (m_oFontItem.WritingMode)
             {
@@ -949,6 +950,10 @@ namespace DradeZa.Fonts.TextData.TextCommand
             oPath.AddLines(m_oQuadPoints);
             oPath.CloseFigure();
 
+            if (m_oRegion != null)
+            {
+                m_oRegion.Dispose();
+            }
             m_oRegion = new Region(oPath);
             // Region copies the path geometry, so the path can be disposed immediately.
             oPath.Dispose();
@@ -995,6 +1000,10 @@ namespace DradeZa.Fonts.TextData.TextCommand
             oPath.AddLines(m_oQuadPoints);
             oPath.CloseFigure();
 
+            if (m_oRegion != null)
+            {
+                m_oRegion.Dispose();
+            }
             m_oRegion = new Region(oPath);
             oPath.Dispose();
         }
