@@ -48,7 +48,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
 
       public object Clone()
       {
-        return new CommandMetrics(FontSize, CharSpace, WordSpace, HoriScale, Rise, (PDFContentCleanseEditText.ColorSpaceEdit)Color.Clone(), RenderMode, OutlineWidth, (PDFContentCleanseEditText.ColorSpaceEdit)OutlineColor.Clone());
+        return new CommandMetrics(FontSize, CharSpace, WordSpace, HoriScale, Rise, Color == null ? null : (PDFContentCleanseEditText.ColorSpaceEdit)Color.Clone(), RenderMode, OutlineWidth, OutlineColor == null ? null : (PDFContentCleanseEditText.ColorSpaceEdit)OutlineColor.Clone());
       }
     }
 
@@ -1467,6 +1467,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
       oMatrix.Multiply(moTm);
 
       GraphicUtil.TransformPoints(oMatrix, oPoints);
+      oMatrix.Dispose();
       pModified = GraphicUtil.FindBoundingBoxPoints(m_oQuadPoints);
 
       // we want to match to unit space
@@ -1483,6 +1484,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
         Matrix oMatFormMatrix = oCommand.CTM.Clone();
         oMatFormMatrix.Invert();
         GraphicUtil.TransformPoints(oMatFormMatrix, oClone);
+        oMatFormMatrix.Dispose();
 
         float oLeftNewWidth = oClone[1].X - oClone[0].X;
         float oBottomNewWidth = oClone[2].Y - oClone[0].Y;
@@ -1536,6 +1538,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
             oPdfXOffset = oPdfXOffset + oModifyLeftNewWidth;
             oTextNewline.XOffset = oPdfXOffset;
             oFoundRemainingText = true;
+            oMatrix2.Dispose();
           }
         }
 
@@ -1555,6 +1558,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
 
           // A text matrix sets an absolute position, so every one on the line must be shifted.
           oTextMatrix.UpdateOffset(oModifyLeftNewWidth, oModifyBottomNewWidth);
+          oMatrix2.Dispose();
         }
 
         oCommands = oCommands.Next as PDFTextCommandEdit;
@@ -1588,6 +1592,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
               float osXOffset = oTextNewLine.XOffset;
               osXOffset -= oModifyLeftNewWidth;
               oTextNewLine.XOffset = osXOffset;
+              oMatrix2.Dispose();
 
             }
 
