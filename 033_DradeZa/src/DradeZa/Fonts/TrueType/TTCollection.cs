@@ -35,7 +35,16 @@ namespace Mirilix.Fonts.TrueType
             m_oServiceProvider = pServiceProvider;
             m_oTTRS = null;
             m_aFonts = null;
-            ParseFile(new TTReadStream(pFileName));
+            TTReadStream oReadStream = new TTReadStream(pFileName);
+            try
+            {
+                ParseFile(oReadStream);
+            }
+            catch
+            {
+                oReadStream.Close();
+                throw;
+            }
         }
 
         //********************
