@@ -101,7 +101,8 @@ namespace Mirilix.Fonts.TrueType.Table
                 {
                     Array instance = Array.CreateInstance(typeof(int), this.m_oEncodingTables[index].Lookup.Count);
                     this.m_oEncodingTables[index].Lookup.Keys.CopyTo(instance, 0);
-                    int num = (int)instance.GetValue(0);
+                    Array.Sort(instance);
+                    int num = instance.Length > 0 ? (int)instance.GetValue(0) : 0;
                     return num >> 8;
                 }
             }
@@ -341,7 +342,7 @@ namespace Mirilix.Fonts.TrueType.Table
                                             int index9 = index7 + (int)numArray4[index7] / 2 - num3 + index8 - (int)numArray2[index7];
                                             if (index9 < 0 || index9 >= numArray5.Length)
                                                 continue;
-                                            num4 = numArray5[index9] + (int)numArray3[index7] & (int)ushort.MaxValue;
+                                            num4 = numArray5[index9] == 0 ? 0 : numArray5[index9] + (int)numArray3[index7] & (int)ushort.MaxValue;
                                         }
                                         int codeMask = (int)ushort.MaxValue;
                                         if ((int)this.m_nPlatformID == 3 && (int)this.m_nPlatformSpecificID == 0)
