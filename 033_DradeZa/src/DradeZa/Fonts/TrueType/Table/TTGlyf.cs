@@ -242,14 +242,22 @@ namespace Mirilix.Fonts.TrueType.Table
                     short[] xs;
                     short[] ys;
                     bool hasInstructions;
+                    bool componentRead;
                     this.m_oGlyphsInProgress.Add(pOffset);
                     try
                     {
-                        this.ReadGlyph((int)componentIndex, componentOffset, componentEndOffset, out contourNum, out xMin, out yMin, out xMax, out yMax, out pointNum, out endPoints, out flags, out xs, out ys, out hasInstructions);
+                        componentRead = this.ReadGlyph((int)componentIndex, componentOffset, componentEndOffset, out contourNum, out xMin, out yMin, out xMax, out yMax, out pointNum, out endPoints, out flags, out xs, out ys, out hasInstructions);
                     }
                     finally
                     {
                         this.m_oGlyphsInProgress.Remove(pOffset);
+                    }
+                    if (!componentRead)
+                    {
+                        contourNum = (short)0;
+                        pointNum = 0;
+                        endPoints = new ushort[0];
+                        flags = new List<byte>();
                     }
                     if (hasInstructions)
                         flag = true;
@@ -263,8 +271,8 @@ namespace Mirilix.Fonts.TrueType.Table
                     }
                     else
                     {
-                        num5 = (short)this.m_oTTStream.ReadByte();
-                        num6 = (short)this.m_oTTStream.ReadByte();
+                        num5 = (short)(sbyte)this.m_oTTStream.ReadByte();
+                        num6 = (short)(sbyte)this.m_oTTStream.ReadByte();
                     }
                     float num7 = 0.0f;
                     float num8 = 0.0f;
