@@ -100,7 +100,7 @@ namespace DradeZa.Fonts.Type0
                         {
                             // Example: "10 [500 600]" gives CID 10 a width of 0.5 and CID 11 a
                             // width of 0.6. Later entries overwrite earlier ones for the same CID.
-                            this.mWidthsDict[c++] = (wSubArray[j] as PDFNumber).ValueFloat / 1000;
+                            this.mWidthsDict[c++] = (this.mDoc.ResolveReference(wSubArray[j]) as PDFNumber).ValueFloat / 1000;
                         }
                     }
                     else
