@@ -157,7 +157,7 @@ namespace DradeZa.Fonts.Type1.BuildChar
 			// stack throws.
 			int val	= (int)m_oStack[0];
 			for (int i = 0; i < m_oStack.Count - 1; i++)
-				m_oStack[i]	= (int)m_oStack[i + 1];
+				m_oStack[i]	= m_oStack[i + 1];
 			m_oStack.RemoveAt(m_oStack.Count - 1);
 			return val;
 		}
@@ -175,7 +175,7 @@ namespace DradeZa.Fonts.Type1.BuildChar
 		{
 			double val	= (double)m_oStack[0];
 			for (int i = 0; i < m_oStack.Count - 1; i++)
-				m_oStack[i]	= (double)m_oStack[i + 1];
+				m_oStack[i]	= m_oStack[i + 1];
 			m_oStack.RemoveAt(m_oStack.Count - 1);
 			return val;
 		}
