@@ -168,7 +168,7 @@ namespace Mirilix.Fonts.Type1.CFF
                 {
                     int b3 = m_oStream.ReadByte();
                     int b4 = m_oStream.ReadByte();
-                    this.Push(b3 << 8 | b4);
+                    this.Push((int)(short)(b3 << 8 | b4));
                 }
                 else if (b == 29)
                 {
@@ -514,6 +514,7 @@ namespace Mirilix.Fonts.Type1.CFF
                                         {
                                             int fontN = this.StackRPopInt();
                                             PSString fontName = new PSString(m_oStringIndex.GetString(fontN));
+                                            m_oPSDict["FontName"] = fontName;
                                         }
                                         break;
                                 }
