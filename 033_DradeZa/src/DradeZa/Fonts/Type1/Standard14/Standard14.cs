@@ -646,6 +646,7 @@ namespace DradeZa.Fonts.Type1.Standard14
                     case Standard14.COURIER_OBLIQUE:
                         loFixedPitch = true;
                         loItalic = true;
+                        loSerif = true;
                         loFontStream = LoadFontResource(Standard14.FILE_COURIER_OBLIQUE);
                         loCapHeight = 562f;
                         loAscent = 629f;
@@ -912,7 +913,9 @@ namespace DradeZa.Fonts.Type1.Standard14
                 // Compress reads from loFontStream, not from loBuffer, so the stream position
                 // after StreamToBuffer matters here; the three length entries describe the
                 // uncompressed data.
+                loFontStream.Position = 0L;
                 loFontFile.Compress(pDocument, loFontStream);
+                loFontStream.Dispose();
                 loFontFile["Length1"] = new DradeZa.PDFTypes.PDFNumber(loLength1);
                 loFontFile["Length2"] = new DradeZa.PDFTypes.PDFNumber(loLength2);
                 loFontFile["Length3"] = new DradeZa.PDFTypes.PDFNumber(loLength3);
