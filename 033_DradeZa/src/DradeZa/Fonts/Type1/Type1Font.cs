@@ -873,12 +873,17 @@ namespace DradeZa.Fonts.Type1
                 }
             }
 
-            // Only glyphs in the main cache are disposed here.
+            // Glyphs in the main and Windows caches are disposed here.
             foreach (int nIndx in mGlyphHash.Keys)
             {
                 IGlyph glyph = mGlyphHash[nIndx];
                 glyph.Dispose();
                 glyph = null;
+            }
+
+            foreach (IGlyph windowsGlyph in mWindowsGlyphHash.Values)
+            {
+                windowsGlyph.Dispose();
             }
 
             base.Dispose();
@@ -930,6 +935,7 @@ namespace DradeZa.Fonts.Type1
                     Type1Font type1Font = FromPDFStream(pDoc, pFontDict, fontDesc);
                     GetStandardEmbeddedFontMetrics(pDoc, pFontDict, type1Font, pCharTracking, firstCharValue, lastCharValue,
                         (nFlag & 4) == 4, out pActualFontWidth, out pActualCharSet, out missingGlyph);
+                    type1Font.Dispose();
                 }
                 else if (fontDesc.ContainsKey("FontFile3"))
                 {
@@ -1111,6 +1117,7 @@ namespace DradeZa.Fonts.Type1
                 Type1Font type1Font = FromPDFStream(pDoc, pFontDict, fontDesc);
                 GetStandardEmbeddedFontMetrics(pDoc, pFontDict, type1Font, pCharTracking, firstCharValue, lastCharValue,
                     (pFlag & 4) == 4, out pActualFontWidth, out pActualCharSet, out missingGlyph);
+                type1Font.Dispose();
             }
             else if (fontDesc.ContainsKey("FontFile3"))
             {
@@ -1320,7 +1327,7 @@ namespace DradeZa.Fonts.Type1
                     String charName = (i < encoding.Count) ? (encoding[i] as PSName).Name : ".notdef";
                     // Only codes used on the page feed the missing-glyph flag and the character
                     // set; widths are gathered for every code in the range.
-                    if (pCharTracking.ContainsKey(i))
+                    if (pCharTracking != null && pCharTracking.ContainsKey(i))
                     {
                         if (charName == ".notdef")
                         {
@@ -1344,6 +1351,11 @@ namespace DradeZa.Fonts.Type1
                     {
                         pActualFontWidth[i - pFirstChar] = 0f;
                     }
+                }
+
+                foreach (IGlyph localGlyph in pGlyphHash.Values)
+                {
+                    localGlyph.Dispose();
                 }
             }
             else
