@@ -55,11 +55,15 @@ namespace DradeZa.Fonts.Type3
 
 		public void Draw(APDFGraphics g, float pTMOffset, Matrix pTextMatrix, int pMode, bool pDim)
 		{
-			// Dimming is only ever switched on here, never reset, so it persists on this cached
-			// glyph for later draws.
+			// Dimming is set on each draw, so it follows the request of the current call on this
+			// cached glyph.
 			if (pDim)
 			{
 				this.m_oDrawParms.SetDim(pDim, PreferenceKeg.PageDimByte);
+			}
+			else
+			{
+				this.m_oDrawParms.SetDim(false, PreferenceKeg.PageDimByte);
 			}
 			if (this.m_oContent != null)
 			{
