@@ -199,6 +199,14 @@ namespace DradeZa
 			GraphicUtil.TransformPoints(pMatrix, pointFArray);
 			RectangleF pRectangleF2 = PDFRectangle.FindBoundingBox(pointFArray);
 			RectangleF rect = pAnnot.Rect;
+			if (this.m_oAnnotationMatrix != null)
+			{
+				this.m_oAnnotationMatrix.Dispose();
+			}
+			if (this.m_oAnnotationMatrixInvert != null)
+			{
+				this.m_oAnnotationMatrixInvert.Dispose();
+			}
 			if (rect.IsEmpty || pRectangleF2.IsEmpty)
 			{
 				this.m_oAnnotationMatrix = new Matrix();
@@ -216,6 +224,7 @@ namespace DradeZa
 				// annotation rectangle.
 				this.m_oAnnotationMatrix.Multiply(pMatrix);
 			}
+			pMatrix.Dispose();
 			this.m_oAnnotationMatrixInvert = this.m_oAnnotationMatrix.Clone();
 			// Invert throws on a singular matrix, for example when the form matrix has zero scale.
 			this.m_oAnnotationMatrixInvert.Invert();
