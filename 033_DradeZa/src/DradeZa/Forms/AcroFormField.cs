@@ -1541,7 +1541,7 @@ namespace DradeZa.Forms
 			bool bRequired = bIsHighlight && this.Required;
 
 			// Highlight the field?
-			if (m_oDoc.DocCatalog.AcroForm.NeedAppearances || bIsHighlight)
+			if ((m_oDoc.DocCatalog.AcroForm.NeedAppearances || bIsHighlight) && m_oWidget != null)
 			{
 				System.Drawing.Color cBorder = bRequired ? Color.Red : this.m_oWidget.BorderColor;
 				System.Drawing.Color cBackground = bIsHighlight
@@ -1622,6 +1622,8 @@ namespace DradeZa.Forms
 								Matrix mOriginal = g.Transform;
 								g.MultiplyTransform(transform);
 
+								try
+								{
 								using (IPDFPen pdfPen = g.CreatePen(
 									cBorder,
 									fBorderWidth))
@@ -1767,7 +1769,12 @@ namespace DradeZa.Forms
 									}
 								}
 
-								g.Transform = mOriginal;
+								}
+								finally
+								{
+									g.Transform = mOriginal;
+									transform.Dispose();
+								}
 							}
 						}
 					}
@@ -2124,12 +2131,12 @@ namespace DradeZa.Forms
 			}
 
 			// annotation flags
-			if (pField.ContainsKey(skF))
+			if (m_oWidget != null && pField.ContainsKey(skF))
 			{
 				m_oWidget.ManualFlagsSet((uint)(pFDFDocument.Resolve(pField[skF]) as PDFNumber).ValueInt);
 				m_oField[skF] = new PDFNumber((int)m_oWidget.Flags);
 			}
-			else
+			else if (m_oWidget != null)
 			{
 				if (pField.ContainsKey(this.skSetF))
 				{
@@ -2683,14 +2690,15 @@ namespace DradeZa.Forms
 		/// <returns></returns>
 		public AcroFormField AddChild(AcroFormField pFormField)
 		{
-			// The cached count is reset only on this field, not on its ancestors, unlike
+			// The cached count is reset on this field and on its ancestors, as in
 			// RemoveChild. The kid is added both to the object list and to the /Kids array, which
 			// keeps the two in step.
-			m_iTotalCount = -1;
+			InvalidateTotalCount();
 			if (m_oKids == null)
 				m_oKids = new List<AcroFormField>();
 
 			m_oKids.Add(pFormField);
+			pFormField.m_oParent = this;
 
 			// add it to this current dictionary
 			PDFArray pdaKids = m_oDoc.Resolve(m_oField[KEY_KIDS]) as PDFArray;
@@ -2704,6 +2712,9 @@ namespace DradeZa.Forms
 			// against the object holding it.
 			m_oDoc.MarkModified(pdaKids.PDFXRefPtrRoot);
 			pdaKids.Add(pFormField.FieldDictionary.PDFXRefPtrAtWatermark);
+			m_oDoc.MarkModified(pFormField.FieldDictionary.PDFXRefPtrAtWatermark);
+			pFormField.FieldDictionary["Parent"] = m_oField.PDFXRefPtrAtWatermark;
+			pFormField.Rebuild_FullName();
 
 			return pFormField;
 		}
