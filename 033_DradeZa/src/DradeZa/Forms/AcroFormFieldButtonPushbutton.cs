@@ -479,9 +479,9 @@ namespace DradeZa.Forms
 					RectangleF rectUnrotated = new RectangleF(origin.X - width / 2f, origin.Y - height / 2f, width, height);
 					Matrix matrix = new Matrix();
 					matrix.RotateAt(rotation, origin);
-					// Rotate about the rectangle's center, then flip Y about the same center (y' =
-					// 2*origin.Y - y) so text drawn in PDF's upward Y space lands the right way up
-					// on screen. The flip has to come after the rotation.
+					// Flip Y about the rectangle's center (y' = 2*origin.Y - y) so text drawn in
+					// PDF's upward Y space lands the right way up on screen, then rotate about the
+					// same center. Multiply prepends, so the flip is applied before the rotation.
 					matrix.Multiply(new Matrix(1, 0, 0, -1, 0f, 2 * origin.Y));
 					g.MultiplyTransform(matrix);
 
@@ -497,10 +497,9 @@ namespace DradeZa.Forms
 					// the line height per 1 point of font size.
 					float maxHeight = fi.BBoxUpperRightY - fi.BBoxLowerLeftY;
 					float maxHeightInTextSpace = maxHeight / 1000f;
-					// This on-screen path divides the descent by the bounding box height, while
-					// the stored appearance divides it by 1000. The two baseline offsets therefore
-					// differ unless the box is 1000 units tall.
-					float textSpaceToPdfSpaceY = -fi.Descent / maxHeight;
+					// This on-screen path divides the descent by 1000, as the stored appearance
+					// does, so the two baseline offsets match.
+					float textSpaceToPdfSpaceY = -fi.Descent / 1000f;
 					float tetraLength = 0f;
 					foreach (char c in strCaption)
 					{
