@@ -385,7 +385,7 @@ namespace DradeZa.Forms
 			//If this is a kid field and the field's name is empty,
 			//then the parent should handle the operation
 			if (!pCascaded && string.IsNullOrEmpty(m_sNamePartial) && m_oParent != null)
-				return (m_oParent is AcroFormFieldChoice) ? ((AcroFormFieldChoice)m_oParent).SetValue(pCommitKey, pValue, true, pCascaded) : false;
+				return (m_oParent is AcroFormFieldChoice) ? ((AcroFormFieldChoice)m_oParent).SetValue(pCommitKey, pValue, true, pCascaded, pCalculated) : false;
 
 			try
 			{
@@ -440,7 +440,7 @@ namespace DradeZa.Forms
 					// Only nameless choice kids mirror this value. Named kids hold their own
 					// values and are left alone.
 					if (oField is AcroFormFieldChoice && string.IsNullOrEmpty(oField.NamePartial))
-						((AcroFormFieldChoice)oField).SetValue(pCommitKey, pValue, true, true);
+						((AcroFormFieldChoice)oField).SetValue(pCommitKey, pValue, true, true, pCalculated);
 
 				}
 			}
@@ -856,6 +856,8 @@ namespace DradeZa.Forms
 			//Set the value
 			if (m_oDV != null && m_oDV.Count > 0)
 				SetValueRaw(m_oDV, true, true);
+			else
+				SetValueRaw(new System.Collections.Generic.List<string>(), true, true);
 
 			//If there are kids, set their values as well
 			if (m_oKids != null && m_oKids.Count > 0)
