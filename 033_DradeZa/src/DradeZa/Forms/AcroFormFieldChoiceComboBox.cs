@@ -56,9 +56,10 @@ namespace DradeZa.Forms
                 else
                     m_eFlags &= ~FormFieldFlagsEnum.DoNotSpellCheck;
                 
-                // Requires an attached widget, because the rich text box is created only in
-                // AttachWidget.
-                m_oPDFRichText.DoNotSpellCheck = m_bDoNotSpellCheck;
+                // Applies only with an attached widget, because the rich text box is created only in
+                // AttachWidget, which copies this setting itself.
+                if (m_oPDFRichText != null)
+                    m_oPDFRichText.DoNotSpellCheck = m_bDoNotSpellCheck;
             }
         }
 
