@@ -169,15 +169,15 @@ using Mirilix.Fonts;
                     }
 
                     // Turning multi-select off narrows the value to a single entry: the Option
-                    // text of the last item in the list. An empty option list leaves the value as
+                    // text of the last selected item. With nothing selected the value is left as
                     // it is.
                     if (!m_bMultiSelect)
                     {
                         // if value goes false we need to keep the last selection
-                        int iCount = m_oOptions.Count;
+                        int iCount = m_oSelectedItems.Count;
                         if (iCount > 0)
                         {
-                            String sLast = m_oOptions[iCount - 1].Option;
+                            String sLast = m_oSelectedItems[iCount - 1].Option;
                             List<String> oNewVal = new List<String>();
                             oNewVal.Add(sLast);
                             // Indices are processed here, so the selected index list is rebuilt
@@ -310,6 +310,7 @@ using Mirilix.Fonts;
                         m_oSelectedItemsIndicies.Add(m_oOptions.IndexOf(oSelectedItem));
                     }
                 }
+                m_oSelectedItemsIndicies.Sort();
             }
             else
             {
