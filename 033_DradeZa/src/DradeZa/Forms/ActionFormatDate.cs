@@ -3,7 +3,7 @@ namespace DradeZa.Forms
     using DradeZa.Actions;
 
     /// <summary>
-    /// Reads either an indexed or a pattern date format, but always writes the pattern form.
+    /// Reads either an indexed or a pattern date format, and writes the pattern form unless only an index is set.
     /// </summary>
     public class ActionFormatDate
     {
@@ -64,8 +64,12 @@ namespace DradeZa.Forms
 
         public override string ToString()
         {
-            // DateFormatIndex is ignored here. An indexed source therefore round-trips as an empty
-            // pattern unless DateFormat is set.
+            // An indexed source with no pattern set is written back in the indexed form.
+            if (string.IsNullOrEmpty(this.DateFormat) && this.DateFormatIndex >= 0)
+            {
+                return "AFDate_Format(" + this.DateFormatIndex + ");";
+            }
+
             string ret = "AFDate_FormatEx(\"" + this.DateFormat + "\");";
             return ret;
         }
