@@ -33,15 +33,16 @@ namespace DradeZa.Forms
 
             // The Ex prefix is tested first because the plain prefix check would not match it
             // anyway, but the Ex branch must run before falling through. The match is case
-            // sensitive, yet the text is lowercased before the prefix is stripped.
+            // sensitive, and the prefix is stripped by its length so the pattern keeps its case.
             if (script.Trim().StartsWith(fctName + "Ex("))
             {
-                script = script.ToLower().Trim().Replace(lfctname + "ex(", string.Empty);
+                script = script.Trim().Substring((fctName + "Ex(").Length);
                 char[] trimCommaChars = { ',', ')', ';' };
                 string[] scriptSplit = script.Split(trimCommaChars);
-                // Keeps only the first argument up to a comma, parenthesis or semicolon, with
-                // quotes removed. The pattern is stored lowercased.
-                string index = scriptSplit[0].Replace("\"", "");
+                // Keeps the quoted first argument whole; an unquoted argument is cut at a comma,
+                // parenthesis or semicolon, with quotes removed. The pattern keeps its case.
+                int closeQuote = script.StartsWith("\"") ? script.IndexOf('"', 1) : -1;
+                string index = closeQuote > 0 ? script.Substring(1, closeQuote - 1) : scriptSplit[0].Replace("\"", "");
                 var exformat = new ActionFormatSpecial();
                 exformat.SpecialFormat = index;
                 return exformat;
