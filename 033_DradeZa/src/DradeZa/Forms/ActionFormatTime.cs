@@ -28,11 +28,10 @@ namespace DradeZa.Forms
 
             var lfctname = fctName.ToLower();
 
-            // The prefix test is case sensitive, but the script is lowercased before stripping, so
-            // the stored pattern is lowercase.
+            // The prefix test is case sensitive, and the Ex pattern keeps its original case.
             if (script.Trim().StartsWith(fctName + "Ex("))
             {
-                script = script.ToLower().Trim().Replace(lfctname + "ex(", string.Empty);
+                script = script.Trim().Replace(fctName + "Ex(", string.Empty);
                 char[] trimCommaChars = { ',', ')', ';' };
                 string[] scriptSplit = script.Split(trimCommaChars);
                 // Only the text before the first comma, parenthesis or semicolon is kept, with
