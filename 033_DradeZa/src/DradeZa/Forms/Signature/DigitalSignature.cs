@@ -207,7 +207,8 @@ namespace DradeZa.Forms.Signature
 				{
 					foreach (DigestSignatureReference item in references)
 					{
-						if (item.ᐁ() == DigitalSignatureType.CertDocMDPFillFormFields)
+						DigitalSignatureType itemType = item.ᐁ();
+						if (itemType == DigitalSignatureType.CertDocMDPNoChangesAllowed || itemType == DigitalSignatureType.CertDocMDPFillFormFields || itemType == DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 						{
 							return item.ᐁ();
 						}
