@@ -708,9 +708,9 @@ namespace DradeZa.Forms
             if (field.Parent == null)
                 m_vFields.Add(field);
          
-            // A renamed field skips the form rebuild even when a rebuild was asked for; only the
-            // field's own dictionary is rebuilt.
-            if (pRebuild && !dirty)
+            // A renamed field has its own dictionary rebuilt above; the form rebuild still runs
+            // when a rebuild was asked for.
+            if (pRebuild)
                 Rebuild();
 
             return field;
@@ -774,7 +774,7 @@ namespace DradeZa.Forms
         {
             Page page = m_oDoc.DocCatalog.Pages[0];
             AcroFormFieldSignature tSigField = AddField(FormFieldTypeEnu.Signature, page) as AcroFormFieldSignature;
-            AnnotationWidget tAnnotWidget = page.AddWidget(tSigField);
+            AnnotationWidget tAnnotWidget = tSigField.Widget;
             tAnnotWidget.RectangleF = System.Drawing.RectangleF.Empty;
             tAnnotWidget.Rebuild();
             return tSigField;
@@ -1478,6 +1478,7 @@ namespace DradeZa.Forms
         /// </summary>
         public void DeleteField(AcroFormField pField)
         {
+            m_iCount = -1;
             while (pField != null && pField.Parent != null)
             {
                 AcroFormField tParent = pField.Parent;
