@@ -360,7 +360,7 @@ namespace DradeZa
 
       foreach (var entry in splitSource)
       {
-        AddEntry(pWriter, entry, pSection);
+        AddEntry(pWriter, entry.Replace('\x0001', '|'), pSection);
       }
 
       pWriter.WriteEndElement();
