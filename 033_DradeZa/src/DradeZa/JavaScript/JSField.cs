@@ -712,6 +712,10 @@ namespace DradeZa.JavaScript
 			// The cast yields null for non-choice fields, because deleteItemAt is registered for
 			// every type.
 			AcroFormFieldChoice acroFormFieldChoice = this.GetTerminalField(this.field) as AcroFormFieldChoice;
+			if (acroFormFieldChoice == null)
+			{
+				return JSObject.ThrowError(cx, JSObject.JSErrorEnum.GeneralError);
+			}
 			if (index == -1)
 			{
 				index = acroFormFieldChoice.SelectedIndex;
@@ -1083,12 +1087,8 @@ namespace DradeZa.JavaScript
 							list.Add(item);
 						}
 					}
-					// A list that ends up with exactly one entry is rejected with TypeError, while
-					// an empty list is accepted and replaces all items.
-					if (list.Count == 1)
-					{
-						return JSObject.ThrowError(cx, JSObject.JSErrorEnum.TypeError);
-					}
+					// A list of any length, including an empty one, is accepted and replaces all
+					// items.
 					// This writes to this.field directly, not to the terminal field used by the
 					// other list methods.
 					AcroFormFieldChoice acroFormFieldChoice = this.field as AcroFormFieldChoice;
