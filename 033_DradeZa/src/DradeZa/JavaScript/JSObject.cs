@@ -35,6 +35,10 @@ namespace DradeZa.JavaScript
         /// native callback may fire after either one runs.
         /// </summary>
         protected List<JavaScriptEngine.JS_PropertyDelegate> m_oDelegates;
+        /// <summary>
+        /// Holds the constructor delegate handed to JS_InitClass so it stays referenced.
+        /// </summary>
+        private JavaScriptEngine.JSNative m_oConstructor;
         protected IntPtr m_oPointer;
         protected IJSExtender m_oExtender;
         /// <summary>
@@ -255,9 +259,10 @@ namespace DradeZa.JavaScript
 
         public IntPtr JSInitClass(IntPtr cxPtr, IntPtr obj, IntPtr proto)
         {
-            // Stored in a local so the constructor delegate exists as a managed object before it
-            // is handed to JS_InitClass.
-            JavaScriptEngine.JSNative oConstructor = JSConstructor;
+            // Stored in a field so the constructor delegate stays referenced while the native
+            // class points at it.
+            m_oConstructor = JSConstructor;
+            JavaScriptEngine.JSNative oConstructor = m_oConstructor;
 
             // Build the actual methods of the class.
             BuildClass();
@@ -523,10 +528,9 @@ namespace DradeZa.JavaScript
                         // Search the object for this property
                         if (JavaScriptEngine.JS_LookupProperty(cx, pObj, pArgumentName, ref iArg))
                         {
-                            bFoundAny = true;
-
                             if (!JavaScriptEngine.JSVAL_IS_VOID(iArg))
                             {
+                                bFoundAny = true;
                                 // Store the found value in the arg dictionary
                                 oArgs[pArgumentName] = iArg;
                             }
