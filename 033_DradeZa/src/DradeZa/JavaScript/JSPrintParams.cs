@@ -755,7 +755,7 @@ namespace DradeZa.JavaScript
 			BuildProperty(TileOverlap_Get, TileOverlap_Set, "tileOverlap");
 			BuildProperty(TileScale_Get, TileScale_Set, "tileScale");
 			BuildProperty(TransparencyLevel_Get, TransparencyLevel_Set, "transparencyLevel");
-			BuildProperty(UsePrinterCRD_Get, UsePrinterCRD_Set, "usePrinterCRD ");
+			BuildProperty(UsePrinterCRD_Get, UsePrinterCRD_Set, "usePrinterCRD");
 			BuildProperty(UseT1Conversion_Get, UseT1Conversion_Set, "useT1Conversion");
 			BuildPropertiesFinalizer();
 			return true;
