@@ -38,24 +38,26 @@ namespace DradeZa.JavaScript
 			ᑗ aStm = mDocument.hqf( pObj ) as ᑗ;
 			if( aStm != null )
 			{
-				System.IO.Stream aStream = aStm.hqq( mDocument );
-				System.IO.MemoryStream aMemStream = new System.IO.MemoryStream();
-				byte[] aBuf = new byte[ 4096 ];
-				int aData = -1;
-				// Reads until Read returns 0, since a single Read may return fewer bytes than are
-				// left.
-				while( aData != 0 )
+				using( System.IO.Stream aStream = aStm.hqq( mDocument ) )
 				{
-					aData = aStream.Read( aBuf, 0, 4096 );
-					if( aData > 0 )
+					System.IO.MemoryStream aMemStream = new System.IO.MemoryStream();
+					byte[] aBuf = new byte[ 4096 ];
+					int aData = -1;
+					// Reads until Read returns 0, since a single Read may return fewer bytes than are
+					// left.
+					while( aData != 0 )
 					{
-						aMemStream.Write( aBuf, 0, aData );
+						aData = aStream.Read( aBuf, 0, 4096 );
+						if( aData > 0 )
+						{
+							aMemStream.Write( aBuf, 0, aData );
+						}
 					}
+					aMemStream.Position = 0;
+					ᒐ aResult = new ᒐ( aMemStream.ToArray() );
+					mScript = aResult.ᐁ();
+					return;
 				}
-				aMemStream.Position = 0;
-				ᒐ aResult = new ᒐ( aMemStream.ToArray() );
-				mScript = aResult.ᐁ();
-				return;
 			}
 		}
 
