@@ -325,9 +325,12 @@ namespace DradeZa.JavaScript
 				{
 					// Marks the document as running JavaScript for the length of the script; the
 					// finally block undoes this even if evaluation throws.
-					mDocument.Documents.ᐁ( mDocument, "JavaScript", ( pEvent != null )
-						? ( pEvent.EventType == EventTypeEnu.Doc_Exec )
-						: false );
+					if( mDocument != null )
+					{
+						mDocument.Documents.ᐁ( mDocument, "JavaScript", ( pEvent != null )
+							? ( pEvent.EventType == EventTypeEnu.Doc_Exec )
+							: false );
+					}
 					// The length passed is the count of UTF-16 characters, not bytes.
 					if( !JavaScriptEngine.JS_EvaluateScript( mContext, mGlobal, pScript, Convert.ToUInt32( pScript.Length ), "", 0, aRetVal ) )
 					{
@@ -347,7 +350,10 @@ namespace DradeZa.JavaScript
 				}
 				finally
 				{
-					mDocument.Documents.ᐋ( mDocument );
+					if( mDocument != null )
+					{
+						mDocument.Documents.ᐋ( mDocument );
+					}
 					Marshal.FreeHGlobal( aRetVal );
 				}
 
