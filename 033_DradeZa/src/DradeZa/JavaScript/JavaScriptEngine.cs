@@ -318,8 +318,17 @@ namespace DradeZa.JavaScript
 		[DllImport("Mirilix Javascript Library.dll")]
 		public static extern void JS_free(IntPtr cx, IntPtr p);
 
-		[DllImport("Mirilix Javascript Library.dll")]
-		public static extern string JS_strdup(IntPtr cx, string s);
+		[DllImport("Mirilix Javascript Library.dll", EntryPoint = "JS_strdup")]
+		private static extern IntPtr JS_strdupNative(IntPtr cx, string s);
+
+		public static string JS_strdup(IntPtr cx, string s)
+		{
+			IntPtr p = JS_strdupNative(cx, s);
+			string result = Marshal.PtrToStringAnsi(p);
+			if (p != IntPtr.Zero)
+				JS_free(cx, p);
+			return result;
+		}
 
 		[DllImport("Mirilix Javascript Library.dll")]
 		public static extern IntPtr JS_NewDouble(IntPtr cx, double d);
@@ -741,18 +750,18 @@ namespace DradeZa.JavaScript
 
 		[DllImport("Mirilix Javascript Library.dll")]
 		public static extern IntPtr JS_CompileFunctionForPrincipals(IntPtr cx, IntPtr obj, IntPtr principals,
-                                                              string name, uint nargs, string argnames, string bytes,
+                                                              string name, uint nargs, string[] argnames, string bytes,
                                                               uint length, string filename, uint lineno);
 
 		[DllImport("Mirilix Javascript Library.dll")]
 		public static extern IntPtr JS_CompileUCFunction(IntPtr cx, IntPtr obj, string name, uint nargs,
-                                                string argnames, IntPtr chars, uint length, string filename,
+                                                string[] argnames, IntPtr chars, uint length, string filename,
                                                 uint lineno);
 
 		[DllImport("Mirilix Javascript Library.dll")]
 		public static extern IntPtr JS_CompileUCFunctionForPrincipals(IntPtr cx, IntPtr obj,
                                                                 IntPtr principals, string name, uint nargs,
-                                                                string argnames, IntPtr chars, uint length,
+                                                                string[] argnames, IntPtr chars, uint length,
                                                                 string filename, uint lineno);
 		#endregion
 		#region Decompilation
@@ -1206,11 +1215,10 @@ namespace DradeZa.JavaScript
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
 		public delegate void JSPrincipalsTranscoder();
 		/// <summary>
-		/// This takes the id as a 64-bit long, unlike JS_PropertyDelegate, which takes a 32-bit int
-		/// id.
+		/// This takes the id as a 32-bit int, like JS_PropertyDelegate.
 		/// </summary>
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-		public delegate bool JSPropertyOp(IntPtr cx, IntPtr obj, long id, ref IntPtr vp);
+		public delegate bool JSPropertyOp(IntPtr cx, IntPtr obj, int id, ref IntPtr vp);
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
 		public delegate void JSStringFinalizeOp();
 
