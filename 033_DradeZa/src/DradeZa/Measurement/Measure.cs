@@ -700,6 +700,7 @@ namespace DradeZa.Measurement {
         // The ratio text is split on '=', and the unit is read from the right-hand side. For "1 in
         // = 10 ft" the right side trims to "10 ft" and the text after the first space, "ft", is
         // returned.
+        if(mDisplayRatio == null) return null;
         var arr = mDisplayRatio.Split(new char[]{'='}, StringSplitOptions.RemoveEmptyEntries);
         if(arr.Length == 2) {
           var sec = arr[1];
@@ -709,7 +710,7 @@ namespace DradeZa.Measurement {
         } else if(arr.Length > 2) {
           string str = arr[1].Trim();
           int i = str.IndexOf(' ');
-          int k = i;
+          int k = str.Length;
           int j = str.IndexOf(' ', i + 1);
           if(j > i) k = j;
           j = str.IndexOf(',', i + 1);
