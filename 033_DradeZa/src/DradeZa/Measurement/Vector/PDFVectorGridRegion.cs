@@ -48,7 +48,7 @@ namespace DradeZa.Measurement.Vector
                 {
                     // Intersections are gathered only when no angle constraint is set, since an
                     // angled snap gives a point that is not on the original pointer position.
-                    if (PreferenceKeg.SnapToIntersections && (asnapangle == PDFVectorDataSnapAngle.NONE))
+                    if (PreferenceKeg.SnapToIntersections && (asnapangle == PDFVectorDataSnapAngle.None))
                     {
                         if (list == null)
                         {
