@@ -377,11 +377,11 @@ namespace DradeZa
             }
             else
             {
-                // A sequence match returns true before MarkupSet, the layer filter and the
-                // per-type switches are consulted, so a markup in a listed sequence is melted even
-                // when it is filtered, unselected, on another layer or of a type switched off. A
-                // null set skips this step, while an empty set matches nothing.
-                if (Sequences != null)
+                // In All and Filtered modes a sequence match returns true before the filter, the
+                // layer filter and the per-type switches are consulted, so a markup in a listed
+                // sequence is melted even when it is filtered, on another layer or of a type
+                // switched off. A null set skips this step, while an empty set matches nothing.
+                if (Sequences != null && (MarkupSet == MarkupSetEnum.All || MarkupSet == MarkupSetEnum.Filtered))
                 {
                     AnnotationMarkup annot = pAnnotation as AnnotationMarkup;
                     // A grouped child is matched by its group parent's sequence, so all members of
@@ -406,8 +406,7 @@ namespace DradeZa
                         // still goes through the layer filter and the per-type switches below.
                         break;
                     case MarkupSetEnum.Selected:
-                        // With Selected and no list, nothing is melted apart from sequence
-                        // matches.
+                        // With Selected and no list, nothing is melted.
                         if (SelectedAnnots == null)
                             return false;
                         if (!SelectedAnnots.Contains(pAnnotation))
