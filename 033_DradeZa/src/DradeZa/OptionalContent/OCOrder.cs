@@ -347,7 +347,7 @@ namespace DradeZa.OptionalContent
 						bFound = true;
 						break;
 					}
-					_pChildren[i].RemoveOCOrder( pOCOrder );
+					bFound |= _pChildren[i].RemoveOCOrder( pOCOrder );
 				}
 			}
 			return bFound;
