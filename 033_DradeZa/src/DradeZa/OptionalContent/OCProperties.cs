@@ -653,7 +653,8 @@ namespace DradeZa.OptionalContent
                 // is not called.
                 if (oOCGroup.On != pOn)
                 {
-                    m_Document.Documents.BeginPerformance(m_Document);
+                    if (!bState)
+                        m_Document.Documents.BeginPerformance(m_Document);
                     m_Active.On(oOCGroup, pOn);
                     bState = true;
                 }
