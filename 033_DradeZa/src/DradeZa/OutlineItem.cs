@@ -81,10 +81,10 @@ namespace DradeZa
 				if (c != null)
 				{
 					// Each stored colour part is scaled from 0 to 1 up to 0 to 255 and cut to a
-					// whole number, so 0.5 gives 127. Every part must be a CosFloat.
-					return Color.FromArgb((int)(255*((CosFloat)c[0]).FloatValue),
-						(int)(255*((CosFloat)c[1]).FloatValue),
-						(int)(255*((CosFloat)c[2]).FloatValue));
+					// whole number, so 0.5 gives 127. Every part must be a CosFloat or a CosInt.
+					return Color.FromArgb((int)(255*ColorPart(c[0])),
+						(int)(255*ColorPart(c[1])),
+						(int)(255*ColorPart(c[2])));
 				}
 				else
 				{
@@ -103,6 +103,16 @@ namespace DradeZa
 
 				m_oDict.SetValueKey("C", color);
 			}
+		}
+
+		private static float ColorPart(CosObject part)
+		{
+			CosInt n = part as CosInt;
+			if (n != null)
+			{
+				return n.IntValue;
+			}
+			return ((CosFloat)part).FloatValue;
 		}
 
 		public OutlineItemFlagEnu Flags
@@ -474,12 +484,14 @@ namespace DradeZa
 			if (c != null)
 			{
 				OutlineItem child = c.Clone();
+				child.m_oDict.SetValueKey("Parent", newDict.Ref);
 				newOutline.First = child;
 
 				c = c.Next;
 				while (c != null)
 				{
 					OutlineItem nextChild = c.Clone();
+					nextChild.m_oDict.SetValueKey("Parent", newDict.Ref);
 					child.Next = nextChild;
 					nextChild.Prev = child;
 					child = nextChild;
@@ -563,7 +575,7 @@ namespace DradeZa
 				dict.SetValueKey("Next", m_oDict.Ref);
 				if (prev != null)
 				{
-					dict.SetValueKey("Prev", prev.m_oDict);
+					dict.SetValueKey("Prev", prev.m_oDict.Ref);
 				}
 			}
 			else
@@ -571,11 +583,11 @@ namespace DradeZa
 				dict.SetValueKey("Prev", m_oDict.Ref);
 				if (next != null)
 				{
-					dict.SetValueKey("Next", next.m_oDict);
+					dict.SetValueKey("Next", next.m_oDict.Ref);
 				}
 			}
 
-			dict.SetValueKey("Parent", pParent.m_oDict);
+			dict.SetValueKey("Parent", pParent.m_oDict.Ref);
 
 			if (action != null)
 			{
