@@ -309,9 +309,9 @@ namespace DradeZa.Outlines
         {
             int num = 0;
             this.CountDescendants(ref num);
-            // With at most one descendant there is nothing to reorder, and the recursion into
-            // subtrees is skipped as well.
-            if (Math.Abs(num) <= 1)
+            // With at most one child and no grandchildren there is nothing to reorder, and the
+            // recursion into subtrees is skipped as well.
+            if (Math.Abs(num) <= 1 && (this.Last == null || this.Last.First == null))
             {
                 return;
             }
@@ -405,8 +405,24 @@ namespace DradeZa.Outlines
                         {
                             this.First = list[0];
                         }
-                        outlineItem.Prev = list[count - 1];
-                        list[count - 1].Next = outlineItem;
+                        if (list.Exists(x => x.GetReference().CompareTo(outlineItem.GetReference()) == 0))
+                        {
+                            OutlineItem next3 = outlineItem.Next;
+                            list[count - 1].Next = next3;
+                            if (next3 == null)
+                            {
+                                this.Last = list[count - 1];
+                            }
+                            else
+                            {
+                                next3.Prev = list[count - 1];
+                            }
+                        }
+                        else
+                        {
+                            outlineItem.Prev = list[count - 1];
+                            list[count - 1].Next = outlineItem;
+                        }
                     }
                 }
                 else
