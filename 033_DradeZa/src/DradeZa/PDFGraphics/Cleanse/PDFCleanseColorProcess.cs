@@ -58,11 +58,11 @@ namespace DradeZa.PDFGraphics.Cleanse
         {
             Color oColor = SourceColor;
 
-            // The R and G tests use <= while the B test uses <, so an exact R,G,B value of 252 is
-            // treated differently depending on the channel.
+            // The R, G and B tests all use <=, so an exact value of 252 is treated the same on
+            // every channel.
             if (oColor.R <= 252 ||
                 oColor.G <= 252 ||
-                oColor.B < 252)
+                oColor.B <= 252)
             {
                  SetNewColor(pColor);
             }
@@ -169,7 +169,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                 {
                     if (oCmdItem is ParseCommandItems.ParseCommandItemShadingColors)
                     {
-                        (oCmdItem as ParseCommandItems.ParseCommandItemShadingColors).Change(System.Drawing.Color.FromArgb(m_iColorSource), System.Drawing.Color.FromArgb(m_iColorDest));
+                        (oCmdItem as ParseCommandItems.ParseCommandItemShadingColors).Change(System.Drawing.Color.FromArgb(m_iColorSource), System.Drawing.Color.FromArgb(m_iColorSource));
 
                         bFilled = true;
                     }
@@ -195,15 +195,15 @@ namespace DradeZa.PDFGraphics.Cleanse
             if (m_oRelatedCommands.Count > 0 || m_iColorSource == unchecked((int)0xFF000000))
             {
                 int iSourceColor = m_iColorSource;
-                // val1 is blue and val3 red here as well, so blue gets the 0.30 weight and red the
+                // val1 is blue and val3 red here as well, so red gets the 0.30 weight and blue the
                 // 0.11 weight.
                 byte val1 = (byte)(iSourceColor);
                 byte val2 = (byte)(iSourceColor >>= 8);
                 byte val3 = (byte)(iSourceColor >>= 8);
 
                 // Weights sum to 1.0, so the result stays within 0 to 255; for example pure blue
-                // gives 0.30 × 255 = 76.
-                byte resTotal = (byte)(0.11f * val3 + 0.59f * val2 + 0.30f * val1);
+                // gives 0.11 × 255 = 28.
+                byte resTotal = (byte)(0.30f * val3 + 0.59f * val2 + 0.11f * val1);
 
                 m_iColorDest = pColorInterpolation.Interpolate(resTotal, resTotal, resTotal);
                 m_bHasNewColor = true;
