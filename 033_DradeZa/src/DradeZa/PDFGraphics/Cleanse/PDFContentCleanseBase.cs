@@ -953,13 +953,15 @@ namespace DradeZa.PDFGraphics.Cleanse
 										pResCounter.AddUsage(lPDFName, "ColorSpace", null);
 									}
 								}
-								// Inline images and shadings paint, but do not end the range where
+								// Inline images and shadings paint, so they also end the range where
 								// trailing state can be dropped.
 								pStackCount++;
+								lGSFailIndex = lIdx;
 								break;
 							case 29544: // sh
 								pResCounter.AddUsage(lParseCmd, "Shading", null);
 								pStackCount++;
+								lGSFailIndex = lIdx;
 								break;
 							case 34: // "
 							case 39: // '
@@ -1060,7 +1062,6 @@ namespace DradeZa.PDFGraphics.Cleanse
 									lParseCmd.Droppable = true;
 									break;
 								case 29544: // sh
-									lParseCmd.Droppable = true;
 									break;
 								default:
 									break;
@@ -1430,7 +1431,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 								case 4541763: // EMC
 									// A section that opened and closed with nothing in it is
 									// dropped as a pair, both the opening operator and this EMC.
-									if (lOC_ContentFlag)
+									if (lOC_ContentFlag && (lOC_DrawState != null))
 									{
 										lOC_DrawState.Droppable = true;
 										lParseCmd.Droppable = true;
