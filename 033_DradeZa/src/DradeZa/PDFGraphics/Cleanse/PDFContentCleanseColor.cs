@@ -282,6 +282,7 @@ namespace DradeZa.PDFGraphics.Cleanse
             // cancelled returns false without reading the stream.
             if (m_bParseComplete || m_bCancelParseUser)
             {
+                DataStreamRelease();
                 return false;
             }
             PDFUtil.Report.TimerStart("Cleanse.ParseData");
