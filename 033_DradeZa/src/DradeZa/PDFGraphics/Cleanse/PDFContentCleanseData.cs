@@ -401,6 +401,17 @@ namespace DradeZa.PDFGraphics.Cleanse
                                                 AColorSpace lColorSpace;
                                                 lColorSpace = lBGStates.CurrentStrokeColorSpace;
 
+                                                if (lColorSpace is CSPattern)
+                                                {
+                                                    AddCmdItem(lToken.ToIntBin4(), lCurrentTokenIndex, lCurrentTokenIndex, lTokens);
+                                                    break;
+                                                }
+
+                                                if (lColorSpace == null)
+                                                {
+                                                    break;
+                                                }
+
                                                 int lComponentCount = lColorSpace.ComponentCount;
                                                 float[] lValues = new float[lComponentCount];
 
