@@ -66,6 +66,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                             // Marking the command droppable, rather than removing it from the
                             // list, keeps the command count and indexes stable during the loop.
                             pilaster.Droppable = true;
+                            dropCount++;
                         }
                     }
                 }
@@ -79,7 +80,7 @@ namespace DradeZa.PDFGraphics.Cleanse
             }
 
             DradeZa.Util.PDFUtil.Report.TimerEnd("Cleanse.CleanseHeader");
-            // The dropCount value is never incremented, so this always reports zero.
+            // The dropCount value is the number of commands marked droppable.
             DradeZa.Util.PDFUtil.Report.NamedValue("Cleanse.CleaneDrop", dropCount);
 
             // Report changes if any headers were found
