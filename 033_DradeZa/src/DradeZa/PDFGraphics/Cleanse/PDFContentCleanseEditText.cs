@@ -791,6 +791,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                     catch (Exception ex)
                     {
                         PDFUtil.Report.Err(ex);
+                        tokenCount = 0;
                     }
                     iTokenDebugCount++;
                 }
@@ -896,7 +897,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 
             public override int GetHashCode()
             {
-                return base.GetHashCode();
+                return (this.m_sName != null ? this.m_sName.GetHashCode() : 0) ^ this.m_iRGBColor;
             }
 
             public override bool Equals(object obj)
