@@ -50,6 +50,15 @@ namespace DradeZa.PDFGraphics.Cleanse {
 			return formCleanse;
 		}
 
+		private bool ContainsChosenGroup(System.Collections.Generic.Stack<DradeZa.OptionalContent.IOCGroup> pGroupStack) {
+			foreach (DradeZa.OptionalContent.IOCGroup group in pGroupStack) {
+				if (m_oOCGroups.Contains(group as DradeZa.OptionalContent.OCGroup)) {
+					return true;
+				}
+			}
+			return false;
+		}
+
 		/// <summary>
 		/// Turns on the layer mode for images, form objects and fonts for the whole run, and turns
 		/// it off afterwards. These setters are static, so the mode affects every cleanse in the
@@ -171,7 +180,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
 								DradeZa.PDFTypes.PDFName stateName = new DradeZa.PDFTypes.PDFName(operands[operandCount - 1].ToString(), true);
 								DradeZa.PDFTypes.PDFDictionary extGState = m_oDoc.ResolveObject(m_oDocObject.GetResource("ExtGState", stateName.Value)) as DradeZa.PDFTypes.PDFDictionary;
 								// Throws when the named ExtGState is missing. The outer catch logs
-								// it and skips the command, and operandCount is not reset then.
+								// it, skips the command and clears the operands.
 								System.Collections.Generic.ICollection<string> stateKeys = extGState.GetKeys();
 								foreach (string stateKey in stateKeys) {
 									DradeZa.PDFTypes.PDFObject stateValue = extGState[stateKey];
@@ -245,6 +254,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
 								// Multiply prepends by default, so the new transform applies
 								// before the current CTM, as PDF's cm requires.
 								matrix.Multiply(transform);
+								transform.Dispose();
 								AddCmdItem(25453, operandCount, 6, operands);
 								break;
 							}
@@ -667,11 +677,11 @@ namespace DradeZa.PDFGraphics.Cleanse {
 								operands[operandCount++] = token;
 								continue;
 						}
-						// Skipped when a command throws, so that command's operands stay in place
-						// for the next operator.
+						// Skipped when a command throws. The catch below clears the operands then.
 						operandCount = 0;
 					} catch (System.Exception ex) {
 						DradeZa.Util.PDFUtil.Report.Err(ex);
+						operandCount = 0;
 					}
 					commandCount++;
 				}
@@ -724,12 +734,13 @@ namespace DradeZa.PDFGraphics.Cleanse {
 							ocGroupStack.Push(openedGroup);
 							if (openedGroup != null) {
 								removeContent = false;
-								// Content is removed when any open group, not just the innermost,
-								// is a chosen layer. A chosen outer layer therefore removes
-								// everything nested inside it, even content on other layers.
+								// With on-layer deletion on, content is removed when any open
+								// group, not just the innermost, is a chosen layer. A chosen outer
+								// layer therefore removes everything nested inside it, even
+								// content on other layers.
 								foreach (DradeZa.OptionalContent.IOCGroup activeGroup in ocGroupStack) {
 									if (m_oOCGroups.Contains(activeGroup as DradeZa.OptionalContent.OCGroup)) {
-										removeContent = true;
+										removeContent = m_bDeleteContentOnLayer;
 										break;
 									}
 								}
@@ -741,25 +752,25 @@ namespace DradeZa.PDFGraphics.Cleanse {
 								}
 							} else {
 								// A non-layer /OC block, such as one whose property does not
-								// resolve to a group, falls back to the layerless rule. An outer
-								// chosen layer is not consulted here.
-								removeContent = m_bDeleteLayerless;
+								// resolve to a group, follows an outer chosen layer when one is
+								// open, and otherwise falls back to the layerless rule.
+								removeContent = ContainsChosenGroup(ocGroupStack) ? m_bDeleteContentOnLayer : m_bDeleteLayerless;
 							}
 						} else {
 							ocGroupStack.Push(null);
 						}
 						break;
 					case 4541763: // EMC
-						// Non-OC blocks push null. Their EMC therefore takes the else branch and
-						// resets removeContent to the layerless setting, even when an outer chosen
-						// layer is still open.
+						// Non-OC blocks push null. Their EMC therefore takes the else branch, which
+						// follows an outer chosen layer that is still open, and otherwise resets
+						// removeContent to the layerless setting.
 						if (ocGroupStack.Count > 0) {
 							DradeZa.OptionalContent.IOCGroup closedGroup = ocGroupStack.Pop();
 							if (closedGroup != null) {
 								removeContent = false;
 								foreach (DradeZa.OptionalContent.IOCGroup remainingGroup in ocGroupStack) {
 									if (m_oOCGroups.Contains(remainingGroup as DradeZa.OptionalContent.OCGroup)) {
-										removeContent = true;
+										removeContent = m_bDeleteContentOnLayer;
 										break;
 									}
 								}
@@ -767,7 +778,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
 									item.Droppable = true;
 								}
 							} else {
-								removeContent = m_bDeleteLayerless;
+								removeContent = ContainsChosenGroup(ocGroupStack) ? m_bDeleteContentOnLayer : m_bDeleteLayerless;
 							}
 						} else {
 							removeContent = m_bDeleteLayerless;
