@@ -43,7 +43,7 @@ namespace DradeZa.PDFGraphics.Cleanse
         public bool RemoveInvisibleText
         {
             get { return m_bRemoveInvisibleText; }
-            set { m_bRemoveInvisibleText = true; }
+            set { m_bRemoveInvisibleText = value; }
         }
 
         #endregion OCR Members
@@ -601,6 +601,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 
                                                 Matrix oCTM = new Matrix(c, b, a, d, e, f);
                                                 m_oCurrentMatrix.Multiply(oCTM);
+                                                oCTM.Dispose(); //memory
                                             }
                                             break;
 
@@ -756,6 +757,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                     //investigate biggest image
                     if (m_oOCRCheckOptions.MaxDPI < fDPIResolution || m_oOCRCheckOptions.MaxImageSize < fwidthinch * .2f)
                         m_oOCRCheckOptions.MaxDPI = (int)Math.Round(fDPIResolution);
+                    m_oOCRCheckOptions.MaxImageSize = (int)Math.Round(fwidthinch);
                 }
                 else if (m_oOCRCheckOptions.MaxImageSize * .2f < fwidthinch * .2f)
                 {
