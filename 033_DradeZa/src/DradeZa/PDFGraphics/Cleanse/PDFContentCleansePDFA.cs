@@ -161,6 +161,7 @@ namespace DradeZa.PDFGraphics.Cleanse
             // returned.
             if (m_bParseComplete || m_bCancelParseUser)
             {
+                DataStreamRelease();
                 return false;
             }
 
@@ -672,7 +673,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 var oCSObjStroke = new PDFName((Operands[iOperandCount - 1]).ToString(), true);
                                 oGSStates.CurrentStrokeColorSpace = AColorSpace.FromPDFName(m_oDoc, m_oDocObject, oCSObjStroke);
 
-                                if (oGSStates.CurrentFillColorSpace is CSPattern)
+                                if (oGSStates.CurrentStrokeColorSpace is CSPattern)
                                     break;
 
                                 m_iColorCleanseCount++;
@@ -1222,6 +1223,8 @@ namespace DradeZa.PDFGraphics.Cleanse
                     case PDFContentCommandHash.CLOSE_AND_FILL_AND_STROKE_PATH_ZERO:
                     // W - clip
                     case 0x57:
+                    // W* - clip even/odd
+                    case 0x572A:
                         // Setting the flag here also clears it. Outside a hidden group, painting
                         // and clipping commands are kept even if an earlier step marked them.
                         oParseCmdTest.Droppable = bCleanOCGroups;
