@@ -152,6 +152,9 @@ namespace DradeZa.PDFGraphics.Cleanse
 
 			if (this.CancelDraw)
 			{
+				oPath.Dispose();
+				pShadingPath.Dispose();
+				DataStreamRelease();
 				return false;
 			}
 
@@ -1147,9 +1150,10 @@ namespace DradeZa.PDFGraphics.Cleanse
 					}
 					catch (Exception _Ex)
 					{
-						// A malformed operator is reported and skipped. CmdOrderIndex is not reset
-						// here, so leftover operands stay in front of those of the next operator.
+						// A malformed operator is reported and skipped. CmdOrderIndex is reset
+						// here too, so its operands do not stay in front of those of the next operator.
 						PDFUtil.Report.Err(_Ex);
+						CmdOrderIndex = 0;
 					}
 
 					// Counts operators only. Progress is refreshed every 100 of them.
