@@ -39,24 +39,28 @@ namespace DradeZa.PDFGraphics.Cleanse
         public override bool RunProcess(bool pDoUnload = true)
         {
             // The ignore-mask flags are static, so they affect every parse in the process until
-            // they are reset below. If the base run throws, the reset is skipped and the flags
-            // stay set.
+            // they are reset below. The reset runs even if the base run throws.
             ParseCommandItemImage.SetIgnoreMask(true);
             ParseCommandItemFormObject.SetIgnoreMask(true);
             ParseCommandItemTextFont.SetIgnoreMask(true);
 
-            var res = base.RunProcess(pDoUnload);
+            try
+            {
+                var res = base.RunProcess(pDoUnload);
 
-            // The page is reloaded only when the base pass flagged it, so its view reflects the
-            // dropped drawings.
-            if (m_bRequiresPageReload)
-                m_oDoc.ReloadPage(true);
-            
-            ParseCommandItemImage.SetIgnoreMask(false);
-            ParseCommandItemFormObject.SetIgnoreMask(false);
-            ParseCommandItemTextFont.SetIgnoreMask(false);
+                // The page is reloaded only when the base pass flagged it, so its view reflects the
+                // dropped drawings.
+                if (m_bRequiresPageReload)
+                    m_oDoc.ReloadPage(true);
 
-            return res;
+                return res;
+            }
+            finally
+            {
+                ParseCommandItemImage.SetIgnoreMask(false);
+                ParseCommandItemFormObject.SetIgnoreMask(false);
+                ParseCommandItemTextFont.SetIgnoreMask(false);
+            }
         }
 
         protected internal override bool CleanseData()
@@ -66,6 +70,7 @@ namespace DradeZa.PDFGraphics.Cleanse
             // The count is read once. Marking items droppable does not change the list length, so
             // this loop sees every item.
             int count = this.m_oParseCmdItemList.Count;
+            var removedXObjectNames = new HashSet<string>();
 
             for (int index = 0; index < count; ++index)
             {
@@ -88,18 +93,21 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 break;
                             case "Form":
                                 // Only forms whose indirect reference is in the annotation set are
-                                // dropped. The resource entry is removed with them, so the name no
-                                // longer resolves.
+                                // dropped. The resource entry is removed after the loop, so the name
+                                // no longer resolves.
                                 if (m_oAnnotStreamPtrs.Contains(xObjectStream.GetPDFXRefPtr()))
                                 {
                                     commandItem.Droppable = true;
-                                    m_oDocObject.RemoveDataObject("XObject", XObjectName.Value);
+                                    removedXObjectNames.Add(XObjectName.Value);
                                 }
                                 break;
                         }
                     }
                 }
             }
+
+            foreach (var removedName in removedXObjectNames)
+                m_oDocObject.RemoveDataObject("XObject", removedName);
 
             // The text and graphics-state cleanups run after the drops, so they can act on the
             // reduced command list.
