@@ -113,6 +113,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
         {
             m_oColor = pColor;
             ChangeParams();
+            ChangeToRGB(m_oParams[0], m_oParams[1], m_oParams[2]);
         }
 
         private void ChangeParams()
