@@ -190,7 +190,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 				Int32 QCmdIndex = pCmdIndex + 1;
 				lPSItemsLoop = 3;
 				lFound = false;
-				while (qCmdIndex > 0 && !lFound && --lPSItemsLoop > 0)
+				while (QCmdIndex < pCmdList.Count && !lFound && --lPSItemsLoop > 0)
 				{
 					switch (pCmdList[QCmdIndex].Command)
 					{
@@ -200,7 +200,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 					}
 				}
 
-				if (lPSItemsLoop <= 0)
+				if (lPSItemsLoop <= 0 || !lFound)
 				{
 					PDFUtil.Report.MsgSilent("Redact Image", "Found non-conventional Image layout in stream: Q limit");
 					return;
@@ -386,6 +386,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
                             this.Droppable = true;
                             //Image is not visible, drop all related commands from content:
                             this.CheckForDropableGraphicsStack(pCmdList, pCmdIndex);
+                            lDrawImage = null;
                         }
                         
 					}
