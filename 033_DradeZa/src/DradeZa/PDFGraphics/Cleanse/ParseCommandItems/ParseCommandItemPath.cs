@@ -166,7 +166,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
                 }
                 else if(pClipRect.Contains(m_oBBox))
                 {
-                    return;
+                    // Wholly inside the clip rectangle, so only a redaction cut can be needed.
+                    if(!bIntersects)
+                        return;
+                    bContained = false;
                 }
             }
 
@@ -325,6 +328,16 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
                     m_oCM,
                     pClipRect,
                     PolylineClipModeEnu.Subtraction);
+
+            if(strokePath == null)
+            {
+                m_oPath = Polygon.Clip( m_oPath,
+                        m_oCM,
+                        pClipRect,
+                        PolygonClipModeEnu.AMinusB);
+                m_iCmd = pFillCmd;
+                return new ParseCommandItemInsertCmds(this);
+            }
 
             ParseCommandItemPath tempStrokeItem = new ParseCommandItemPath(pStrokeCmd, strokePath, m_oCM , null);
 
