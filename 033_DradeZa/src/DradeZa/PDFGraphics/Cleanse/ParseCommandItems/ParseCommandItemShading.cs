@@ -95,7 +95,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
                     m_oClipPath = null;
                     return;
                 }
-                else if(pClipRect.Contains(m_oBBox))
+                else if(pClipRect.Contains(m_oBBox) && !bIntersects)
                 {
                     return;
                 }
@@ -109,15 +109,18 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
                 {
                     if(reditem.IntersectsWith(m_oBBox))
                     {
-                        GraphicsPath path = Polygon.Clip(  m_oClipPath,
-                                                            new Matrix(),     //Should be identity
+                        using(Matrix identity = new Matrix())     //Should be identity
+                        using(GraphicsPath path = Polygon.Clip(  m_oClipPath,
+                                                            identity,
                                                             reditem.PolygonClip,
-                                                            PolygonClipModeEnu.AMinusB);
-                        if(m_bDroppable || path == null || path.PointCount == 0 )
+                                                            PolygonClipModeEnu.AMinusB))
                         {
-                            m_bDroppable = true;
-                            m_oClipPath = null;
-                            return;
+                            if(m_bDroppable || path == null || path.PointCount == 0 )
+                            {
+                                m_bDroppable = true;
+                                m_oClipPath = null;
+                                return;
+                            }
                         }
                     }
                 }
@@ -125,16 +128,19 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 
             if(bContained && m_oClipPath != null)
             {
-                GraphicsPath shadingClipPath  =  Polygon.Clip(  m_oClipPath,
-                                                                new Matrix(),     //Should be identity
+                using(Matrix identity = new Matrix())     //Should be identity
+                using(GraphicsPath shadingClipPath  =  Polygon.Clip(  m_oClipPath,
+                                                                identity,
                                                                 Polygon.FromRectangle(pClipRect),
-                                                                PolygonClipModeEnu.Intersection);
-                // If the clip-rect intersection is empty, the shading is dropped. Otherwise it is
-                // kept without change.
-                if(m_bDroppable || shadingClipPath == null || shadingClipPath.PointCount == 0)
+                                                                PolygonClipModeEnu.Intersection))
                 {
-                    m_bDroppable = true;
-                    m_oClipPath = null;
+                    // If the clip-rect intersection is empty, the shading is dropped. Otherwise it
+                    // is kept without change.
+                    if(m_bDroppable || shadingClipPath == null || shadingClipPath.PointCount == 0)
+                    {
+                        m_bDroppable = true;
+                        m_oClipPath = null;
+                    }
                 }
             }
         }
