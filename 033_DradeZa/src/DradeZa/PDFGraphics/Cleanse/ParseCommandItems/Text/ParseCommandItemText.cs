@@ -167,6 +167,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
                     m_oSubCmds = new List<ParseCommandItem>();
                     m_oSubCmds.Add(new ParseCommandItem(21623, new string[] { strWordSpace }));
                     m_oSubCmds.Add(new ParseCommandItem(21603, new string[] { strCharSpace }));
+                    m_oSubCmds.Add(new ParseCommandItem(21546));
                     break;
                 case 39:
                     m_oSubCmds = new List<ParseCommandItem>();
