@@ -462,6 +462,17 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
                 }
                 else if (index == count - 1)
                 {
+                    ParseCommandItemTextEdit last = m_oFollowingItems[index];
+                    if (parseCommandItemTextEdit.m_oNewline == null)
+                    {
+                        parseCommandItemTextEdit.m_oNewline = last.m_oNewline;
+                        last.m_oNewline = null;
+                    }
+                    if (parseCommandItemTextEdit.m_oTextMatrix == null)
+                    {
+                        parseCommandItemTextEdit.m_oTextMatrix = last.m_oTextMatrix;
+                        last.m_oTextMatrix = null;
+                    }
                     m_oFollowingItems.Add(parseCommandItemTextEdit);
                 }
                 else
