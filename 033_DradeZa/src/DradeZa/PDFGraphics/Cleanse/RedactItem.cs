@@ -204,8 +204,8 @@ namespace DradeZa.PDFGraphics.Cleanse
                     if (polygon != null)
                     {
                         PointF ptCenter;
-                        // The area is taken from the whole polygon, not from the clipped result.
-                        fRatio2 = GraphicUtil.GetArea(m_oPolygonClip.ToPointFs(), out ptCenter) / fArea;
+                        // The area is taken from the clipped result, not from the whole polygon.
+                        fRatio2 = GraphicUtil.GetArea(polygon.ToPointFs(), out ptCenter) / fArea;
                         if (fRatio2 > fRatio)
                         {
                             return fRatio2;
