@@ -474,10 +474,11 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                                         {
                                             // A failed save leaves the document rebuilt
                                             // asynchronously on the UI thread.
-                                            Redline.Core.ParentControl.BeginInvoke(rebuildHandler ?? (rebuildHandler = () =>
+                                            Document rebuildDoc = doc;
+                                            Redline.Core.ParentControl.BeginInvoke(rebuildHandler = () =>
                                             {
-                                                Redline.Core.RebuildDocument(doc, DocTransRebuildEnum.doc, false, "");
-                                            }));
+                                                Redline.Core.RebuildDocument(rebuildDoc, DocTransRebuildEnum.doc, false, "");
+                                            });
                                         }
                                     }
                                     else
@@ -485,10 +486,11 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                                         // If Apply fails or is cancelled, the transaction is
                                         // rolled back and the document is rebuilt.
                                         doc.TransactionCancelInvoke(Redline.Core.ParentControl, true);
-                                        Redline.Core.ParentControl.BeginInvoke(cancelTransactionHandler ?? (cancelTransactionHandler = () =>
+                                        Document cancelDoc = doc;
+                                        Redline.Core.ParentControl.BeginInvoke(cancelTransactionHandler = () =>
                                         {
-                                            Redline.Core.RebuildDocument(doc, DocTransRebuildEnum.doc, false, "");
-                                        }));
+                                            Redline.Core.RebuildDocument(cancelDoc, DocTransRebuildEnum.doc, false, "");
+                                        });
                                     }
 
                                     string outputPath = Path.GetDirectoryName(doc.LocalFileName);
@@ -672,8 +674,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                 else if (pEstimate)
                 {
                     // Estimates are rounded to the nearest thousand bytes. For example, 123,456
-                    // becomes 123,000. The int cast overflows above about 2 GB.
-                    ret.AppendFormat("{0:0,0} Bytes", (int)(Math.Round(pSize / 1000.0f) * 1000));
+                    // becomes 123,000.
+                    ret.AppendFormat("{0:0,0} Bytes", (long)(Math.Round(pSize / 1000.0) * 1000));
                 }
                 else
                 {
