@@ -1262,34 +1262,34 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 
                 float xAxis = 0f;
 
-                g.FillRectangle(new SolidBrush(ColorArray[0]), xAxis, 0, imageSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[0])) g.FillRectangle(brush, xAxis, 0, imageSizeScaled, pHeight);
                 xAxis += imageSizeScaled;
 
-                g.FillRectangle(new SolidBrush(ColorArray[1]), xAxis, 0, contentSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[1])) g.FillRectangle(brush, xAxis, 0, contentSizeScaled, pHeight);
                 xAxis += contentSizeScaled;
 
-                g.FillRectangle(new SolidBrush(ColorArray[2]), xAxis, 0, colorspaceSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[2])) g.FillRectangle(brush, xAxis, 0, colorspaceSizeScaled, pHeight);
                 xAxis += colorspaceSizeScaled;
 
-                g.FillRectangle(new SolidBrush(ColorArray[3]), xAxis, 0, annotationSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[3])) g.FillRectangle(brush, xAxis, 0, annotationSizeScaled, pHeight);
                 xAxis += annotationSizeScaled;
 
-                g.FillRectangle(new SolidBrush(ColorArray[4]), xAxis, 0, navigationSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[4])) g.FillRectangle(brush, xAxis, 0, navigationSizeScaled, pHeight);
                 xAxis += navigationSizeScaled;
 
-                g.FillRectangle(new SolidBrush(ColorArray[5]), xAxis, 0, structureSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[5])) g.FillRectangle(brush, xAxis, 0, structureSizeScaled, pHeight);
                 xAxis += structureSizeScaled;
 
-                g.FillRectangle(new SolidBrush(ColorArray[6]), xAxis, 0, fontSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[6])) g.FillRectangle(brush, xAxis, 0, fontSizeScaled, pHeight);
                 xAxis += fontSizeScaled;
 
-                g.FillRectangle(new SolidBrush(ColorArray[7]), xAxis, 0, metaDataSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[7])) g.FillRectangle(brush, xAxis, 0, metaDataSizeScaled, pHeight);
                 xAxis += metaDataSizeScaled;
 
-                g.FillRectangle(new SolidBrush(ColorArray[8]), xAxis, 0, pieceInfoSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[8])) g.FillRectangle(brush, xAxis, 0, pieceInfoSizeScaled, pHeight);
                 xAxis += pieceInfoSizeScaled;
 
-                g.FillRectangle(new SolidBrush(ColorArray[9]), xAxis, 0, thumbSizeScaled, pHeight);
+                using (var brush = new SolidBrush(ColorArray[9])) g.FillRectangle(brush, xAxis, 0, thumbSizeScaled, pHeight);
                 xAxis += thumbSizeScaled;
 
                 g.FillRectangle(Brushes.Gray, xAxis, 0, pWidth - xAxis, pHeight);
@@ -1302,8 +1302,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                     g.DrawLine(Pens.Black, xval, 0, xval, (int)(pHeight * 0.05f));
                 }
 
-                Pen p = new Pen(Color.FromArgb(75, Color.Black));
-                g.DrawRectangle(p, 0, 0, pWidth - 1, pHeight - 1);
+                using (Pen p = new Pen(Color.FromArgb(75, Color.Black)))
+                {
+                    g.DrawRectangle(p, 0, 0, pWidth - 1, pHeight - 1);
+                }
             }
 
             return img;
@@ -1852,19 +1854,18 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                         else
                         {
                             // cases with resource dictionaries
-                            PDFDictionary resDict = doc.GetDereferencedObject(pdfXRefDict["Resources"]) as PDFDictionary;
-                            // resDict is used before its null check, so a missing Resources throws
-                            // here and again below.
-                            doc.DereferenceAllXRefObjects(resDict.PDFXRefPtrRoot);      // we are about to change the document, so nuke all static object references due to caching
+                            PDFDictionary resDict = pdfXRefDict.ContainsKey("Resources") ? doc.GetDereferencedObject(pdfXRefDict["Resources"]) as PDFDictionary : null;
+                            // An owner without a Resources dictionary is skipped.
                             if (resDict != null)
                             {
+                                doc.DereferenceAllXRefObjects(resDict.PDFXRefPtrRoot);      // we are about to change the document, so nuke all static object references due to caching
                                 foreach (string key in colorspaceSet)
                                 {
                                     resDict[key] = encodeSpacePtr;
                                 }
                                 tree.AddReference(encodeSpacePtr, pdfXRefDict);
+                                doc.GetXRef(resDict.PDFXRefPtrRoot).DataModified = true; //the resource dictionary changed
                             }
-                            doc.GetXRef(resDict.PDFXRefPtrRoot).DataModified = true; //the resource dictionary changed
                         }
                     }
                 }
