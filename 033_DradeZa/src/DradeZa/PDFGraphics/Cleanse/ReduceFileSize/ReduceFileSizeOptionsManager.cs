@@ -206,9 +206,9 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
             // object instead of an exception.
             if (pPresetIndex >= 0 && pPresetIndex < m_oReduceFSPresetOptionArray.Length)
             {
-                // The shared preset instance is returned, not a clone, so a caller that modifies
-                // it changes that preset for every later GetPreset call on this manager.
-                return m_oReduceFSPresetOptionArray[pPresetIndex];
+                // A clone of the preset is returned, so a caller that modifies it does not change
+                // that preset for later GetPreset calls on this manager.
+                return m_oReduceFSPresetOptionArray[pPresetIndex].Clone();
             }
             else
             {
