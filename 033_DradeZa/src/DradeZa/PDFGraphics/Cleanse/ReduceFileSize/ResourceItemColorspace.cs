@@ -68,6 +68,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                         arrayObj[1] = new PDFName(iccCol.AlternateColorSpace.Name, false);
 
                         PDFXRef newColorSpace = m_oDocument.CreateIndirectObject(arrayObj.Label);
+                        newColorSpace.SetValue(new PDFName(iccCol.AlternateColorSpace.Name, false));
                         
                         if (prfNode != null)
                         {
@@ -96,6 +97,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                             arrayObj[1] = new PDFName(iccCol.AlternateColorSpace.Name, false);
 
                             PDFXRef newColorSpace = m_oDocument.CreateIndirectObject(arrayObj.Label);
+                            newColorSpace.SetValue(new PDFName(iccCol.AlternateColorSpace.Name, false));
                             if (prfNode != null)
                             {
                                 prfNode.ReplaceXRefByName(newColorSpace);
