@@ -127,6 +127,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize {
                     {
                         this.fPixelRatio = 1f;
                     }
+                    region.Dispose();
                 }
                 AColorSpace colorSpace = PDFImage.GetColorSpace(pDocObject.Document, pDFImage.PDFStream);
                 if (colorSpace != null)
