@@ -441,7 +441,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
             // make an intermediate array since we'll be modifying the tree
             foreach (XRefNode node in mDictionary.Values.ToList())
             {
-                if (!node.NoParents && !node.Contained.ItemFree)
+                if (node.NoParents && !node.Contained.ItemFree)
                     RemoveNode(node);
             }
         }
