@@ -131,13 +131,14 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
         }
 
         /// <summary>
-        /// The scales are not clamped, and the cached preview brushes are not cleared here, so list
-        /// swatches keep their old tile size until the elements change.
+        /// The scales are not clamped. The cached preview brushes are cleared here, so list
+        /// swatches are rebuilt at the new tile size.
         /// </summary>
         public void SetScale(float pScaleX, float pScaleY)
         {
             m_fScaleX = pScaleX;
             m_fScaleY = pScaleY;
+            ClearBrushCache();
         }
 
         public float ScaleX
@@ -312,8 +313,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
         /// <summary>
         /// Renders one cell into a bitmap for use as a GDI+ texture. Casting to int truncates:
         /// 28.35 becomes 28, so a Centimeter cell repeats every 28 pixels. A size under 1 pixel
-        /// makes the Bitmap constructor throw. The caller owns the brush, and the bitmap stays with
-        /// it.
+        /// makes the Bitmap constructor throw. The caller owns the brush, which keeps its own copy
+        /// of the bitmap.
         /// </summary>
         public System.Drawing.TextureBrush BuildPreviewTextureBrush(System.Drawing.Color pForeColor)
         {
@@ -335,7 +336,9 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
             p.Dispose();
             g.Dispose();
 
-            return new System.Drawing.TextureBrush(bmp);
+            System.Drawing.TextureBrush tb = new System.Drawing.TextureBrush(bmp);
+            bmp.Dispose();
+            return tb;
         }
 
         #endregion
