@@ -3,6 +3,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
     using System;
     using System.Collections.Generic;
     using System.Drawing;
+    using System.Globalization;
     using System.IO;
     using System.Text;
 
@@ -438,7 +439,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
                                 {
                                     multi = dashSize * j / xOffset;
                                     var iMulti = (int)multi;
-                                    if (multi - iMulti < 0.001f)
+                                    if (System.Math.Abs(multi - iMulti) < 0.001f)
                                     {
                                         return new RectangleF(0, 0, multi * xOffset, multi * yOffset);
                                     }
@@ -462,7 +463,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
                                 {
                                     multi = dashSize * j / xOffset;
                                     var iMulti = (int)multi;
-                                    if (multi - iMulti < 0.001f)
+                                    if (System.Math.Abs(multi - iMulti) < 0.001f)
                                     {
                                         return new RectangleF(0, 0, multi * yOffset, multi * xOffset);
                                     }
@@ -826,9 +827,9 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
                 var data = new float[num];
                 for (var i = 0; i < num; i++)
                 {
-                    // Each field is parsed with the current culture, so a locale that uses a comma
-                    // as the decimal separator will break on files written with a decimal point.
-                    data[i] = float.Parse(items[i].Trim());
+                    // Each field is parsed with the invariant culture, so a decimal point is
+                    // expected whatever the current locale.
+                    data[i] = float.Parse(items[i].Trim(), CultureInfo.InvariantCulture);
                 }
 
                 this.fLines.Add(new PATLine(data));
