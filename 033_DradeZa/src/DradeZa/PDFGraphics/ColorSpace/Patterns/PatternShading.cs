@@ -185,6 +185,11 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
             g.Transform = active;
             g.ClipPath = oldClipPath;
 
+            transformSave.Dispose();
+            transformInverse.Dispose();
+            transformnewBase.Dispose();
+            inv.Dispose();
+
         }
         #endregion       
     }
