@@ -209,15 +209,16 @@ namespace DradeZa.PDFGraphics.DrawImage
 			var array9 = new int[256];
 			var array10 = new int[256];
 			var array11 = new int[256];
-			// Palette entries are split into their channel bits in place, so the weighted sums
-			// stay in shifted form, and the mask after scaling picks out each channel.
+			// Palette colour channels are split into their bits in place, so the weighted sums
+			// stay in shifted form, and the mask after scaling picks out each channel. Alpha is
+			// kept as 0..255 and shifted back into the top byte.
 			for (var m = 0; m < array7.Length; m++)
 			{
 				var num11 = array7[m];
 				array10[m] = num11 & 0xFF;
 				array9[m] = num11 & 0xFF00;
 				array8[m] = num11 & 0xFF0000;
-				array11[m] = (int)((uint)num11 & 0xFF000000u);
+				array11[m] = (int)((uint)num11 >> 24);
 			}
 			var oData = m_oData;
 			var height2 = height - 1;
@@ -275,14 +276,14 @@ namespace DradeZa.PDFGraphics.DrawImage
 							break;
 						case DradeZa.PDFGraphics.DrawImage.ADrawImage.ColorType.Mid:
 							ptr[n] = DradeZa.PDFGraphics.Rendering.APDFGraphics.BlendPixel(ptr[n],
-								(((int)(num23 * num3))&-16777216) | (((int)(num22 * num3))&0xff0000) |
+								(((int)(num23 * num3))<<24) | (((int)(num22 * num3))&0xff0000) |
 								(((int)(num21 * num3))&0xff00) | (((int)(num20 * num3))&0xff), blendMode);
 							break;
 						case DradeZa.PDFGraphics.DrawImage.ADrawImage.ColorType.Full:
 							ptr[n] = DradeZa.PDFGraphics.Rendering.APDFGraphics.BlendPixel(ptr[n],
 								(byte)((sMaskData != null) ? sMaskData[num12 + n] : 255u),
-								(((int)(num23 * num3))&-16777216) | (((int)(num22 * num3))&0xff0000) |
-								(((int)(num21 * num3))&0xff00) | (((int)(num20 * num3))&0xff), blendMode, pDimValue);
+								(((int)(num23 * num3))<<24) | (((int)(num22 * num3))&0xff0000) |
+								(((int)(num21 * num3))&0xff00) | (((int)(num20 * num3))&0xff), blendMode, -1);
 							break;
 					}
 				}
