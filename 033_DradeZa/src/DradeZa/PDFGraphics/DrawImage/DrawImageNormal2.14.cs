@@ -486,15 +486,16 @@ namespace DradeZa.PDFGraphics.DrawImage
             int[] array11 = new int[256];
             int[] array12 = new int[256];
             int[] array13 = new int[256];
-            // Each channel is kept at its original bit position. Sums of the blue table therefore
-            // stay in bits 16-23 after normalizing, and masking extracts them without shifting.
+            // Each colour channel is kept at its original bit position. Sums of the blue table
+            // therefore stay in bits 16-23 after normalizing, and masking extracts them without
+            // shifting. Alpha is kept as 0..255 and shifted back into the top byte.
             for (int i = 0; i < tempPalette.Length; i++)
             {
                 int num22 = tempPalette[i];
                 array12[i] = num22 & 0xFF;
                 array11[i] = num22 & 0xFF00;
                 array10[i] = num22 & 0xFF0000;
-                array13[i] = num22 & -16777216;
+                array13[i] = (int)((uint)num22 >> 24);
             }
             byte[] oData = m_oData;
             for (int j = 0; j < height; j++)
@@ -555,10 +556,10 @@ namespace DradeZa.PDFGraphics.DrawImage
                                 ptr[num21] = -16777216 | ((int)(b * num4) & 0xFF0000) | ((int)(g * num4) & 0xFF00) | ((int)(r * num4) & 0xFF);
                                 break;
                             case ColorType.Mid:
-                                ptr[num21] = APDFGraphics.ContextAwareBlendFunc_8_8_8_Normal(ptr[num21], (int)(a * num4) & -16777216 | ((int)(b * num4) & 0xFF0000) | ((int)(g * num4) & 0xFF00) | ((int)(r * num4) & 0xFF), eBlendModeFlags);
+                                ptr[num21] = APDFGraphics.ContextAwareBlendFunc_8_8_8_Normal(ptr[num21], (int)(a * num4) << 24 | ((int)(b * num4) & 0xFF0000) | ((int)(g * num4) & 0xFF00) | ((int)(r * num4) & 0xFF), eBlendModeFlags);
                                 break;
                             case ColorType.Full:
-                                ptr[num21] = APDFGraphics.ContextAwareBlendFunc_8_8_8_Full(ptr[num21], (array2 != null) ? array2[num14 + num21] : byte.MaxValue, (int)(a * num4) & -16777216 | ((int)(b * num4) & 0xFF0000) | ((int)(g * num4) & 0xFF00) | ((int)(r * num4) & 0xFF), eBlendModeFlags, pDimValue);
+                                ptr[num21] = APDFGraphics.ContextAwareBlendFunc_8_8_8_Full(ptr[num21], (array2 != null) ? array2[num14 + num21] : byte.MaxValue, (int)(a * num4) << 24 | ((int)(b * num4) & 0xFF0000) | ((int)(g * num4) & 0xFF00) | ((int)(r * num4) & 0xFF), eBlendModeFlags, -1);
                                 break;
                         }
                         num21++;
