@@ -216,8 +216,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 				array11[n] = num10 & 0xFF;
 				array10[n] = num10 & 0xFF00;
 				array9[n] = num10 & 0xFF0000;
-				// -16777216 is 0xFF000000, the alpha byte.
-				array12[n] = num10 & -16777216;
+				// Alpha is kept as 0..255 and shifted back into the top byte.
+				array12[n] = (int)((uint)num10 >> 24);
 			}
 			float num11 = offsetX;
 			for (int num12 = height - 1; num12 >= 0; num12--)
@@ -268,13 +268,13 @@ namespace DradeZa.PDFGraphics.DrawImage
 						ptr[num17] = -16777216 | ((int)(num20 * num3) & 0xFF0000) | ((int)(num19 * num3) & 0xFF00) | ((int)(num18 * num3) & 0xFF);
 						break;
 					case ColorType.Mid:
-						ptr[num17] = APDFGraphics.ICombinePixelAlphaMaskColorFast(ptr[num17], ((int)(num21 * num3) & -16777216) | ((int)(num20 * num3) & 0xFF0000) | ((int)(num19 * num3) & 0xFF00) | ((int)(num18 * num3) & 0xFF), blendMode);
+						ptr[num17] = APDFGraphics.ICombinePixelAlphaMaskColorFast(ptr[num17], ((int)(num21 * num3) << 24) | ((int)(num20 * num3) & 0xFF0000) | ((int)(num19 * num3) & 0xFF00) | ((int)(num18 * num3) & 0xFF), blendMode);
 						break;
 					case ColorType.Full:
 					{
 						_ = ptr[num17];
 						byte b3 = ((array != null) ? array[num13 + num17] : ((byte)byte.MaxValue));
-						ptr[num17] = APDFGraphics.ICombinePixelAlphaMaskColorFast(ptr[num17], b3, ((int)(num21 * num3) & -16777216) | ((int)(num20 * num3) & 0xFF0000) | ((int)(num19 * num3) & 0xFF00) | ((int)(num18 * num3) & 0xFF), blendMode, pDimValue);
+						ptr[num17] = APDFGraphics.ICombinePixelAlphaMaskColorFast(ptr[num17], b3, ((int)(num21 * num3) << 24) | ((int)(num20 * num3) & 0xFF0000) | ((int)(num19 * num3) & 0xFF00) | ((int)(num18 * num3) & 0xFF), blendMode, -1);
 						break;
 					}
 					}
