@@ -118,6 +118,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                         // each target pixel can look up its source sample.
                         lMat.Invert();
                         float[] lMatElements = lMat.Elements;
+                        lMat.Dispose();
                         // The loop origin is clamped to zero so that a negative intersect position
                         // never starts outside the locked area.
                         float lLeftF = pIntercestRect.X < 0 ? 0 : pIntercestRect.X;
