@@ -115,6 +115,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                             // themselves.
                             System.Drawing.Drawing2D.Matrix oPlacement = new System.Drawing.Drawing2D.Matrix(new System.Drawing.RectangleF(0f, 0f, m_iWidth, m_iHeight), m_oDrawPoints);
                             float[] elements = oPlacement.Elements;
+                            oPlacement.Dispose();
                             for (int i = 0; i < 6; i++)
                             {
                                 // Near-zero terms are snapped to exactly zero so float noise from
