@@ -706,9 +706,9 @@ namespace DradeZa.PDFGraphics.DrawImage
 					for (int i = 0; i < this.m_iHeight; i++)
 					{
 						iPos = i * this.m_iStride;
-						// This scans the full stride, so padding bytes after the last pixel can
-						// also match.
-						for (int j = 0; j < this.m_iStride; j++)
+						// This scans only the pixels of the row, so padding bytes after the last
+						// pixel are not matched.
+						for (int j = 0; j < this.m_iWidth; j++)
 						{
 							if (this.m_oData[iPos + j] == pColor)
 								return true;
