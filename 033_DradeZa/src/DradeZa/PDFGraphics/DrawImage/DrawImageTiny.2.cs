@@ -89,7 +89,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                                     // partial byte, which is aligned and stored here.
                                     if (x % 8 != 0)
                                     {
-                                        pixelArray <<= (7 - (x / 3) % 8);
+                                        pixelArray <<= (7 - x % 8);
                                         m_oData[iendredStart] = pixelArray;
                                     }
                                 }
@@ -161,7 +161,7 @@ namespace DradeZa.PDFGraphics.DrawImage
 
                                     if (x % 8 != 0)
                                     {
-                                        pixelArray <<= (7 - (x / 3) % 8);
+                                        pixelArray <<= (7 - x % 8);
                                         m_oData[iendredStart] = pixelArray;
                                     }
                                 }
@@ -231,7 +231,7 @@ namespace DradeZa.PDFGraphics.DrawImage
 
                                     if (x % 8 != 0)
                                     {
-                                        pixelArray <<= (7 - (x / 4) % 8);
+                                        pixelArray <<= (7 - x % 8);
                                         m_oData[endStart] = pixelArray;
                                     }
                                 }
@@ -635,14 +635,14 @@ namespace DradeZa.PDFGraphics.DrawImage
                             int iendredStart = line * m_iStride; //write in strides
                             for (iPlay = 0; iPlay < m_iWidth; iPlay++)
                             {
-                                // The palette entry is weighted with its bits 16 to 23 at 0.11 and
-                                // its low byte at 0.30. This matches the weighting of in-memory
+                                // The palette entry is weighted with its bits 16 to 23 at 0.30 and
+                                // its low byte at 0.11. This matches the weighting of in-memory
                                 // bytes 0 and 2 used for 24bpp and 32bpp below.
                                 int entry = entries[data[iStart + iPlay]];
                                 m_oData[iendredStart + iPlay] = //Write in stride
-                                    (Byte)(0.11f * (Byte)(entry >> 16) +
+                                    (Byte)(0.30f * (Byte)(entry >> 16) +
                                            0.59f * (Byte)(entry >> 8) +
-                                           0.30f * (Byte)(entry));
+                                           0.11f * (Byte)(entry));
                             }
                         }
                         //Remove all the entries of the palette and change them to a linear scale
@@ -729,9 +729,9 @@ namespace DradeZa.PDFGraphics.DrawImage
                                 {
                                     int entry = entries[data[iStart + iPlay]];
                                     m_oData[iendredStart + iPlay] = //Write in stride
-                                        (Byte)(0.11f * (Byte)(entry >> 16) +
+                                        (Byte)(0.30f * (Byte)(entry >> 16) +
                                                0.59f * (Byte)(entry >> 8) +
-                                               0.30f * (Byte)(entry));
+                                               0.11f * (Byte)(entry));
                                 }
                             }
                             //Remove all the entries of the palette and change them to a linear scale
