@@ -71,9 +71,9 @@ namespace DradeZa.PDFGraphics.DrawImage
 								// In the last byte only the high m_iWidth % 8 bits are pixels. The
 								// mask starts just above the padding bits and then moves toward
 								// the top bit, which walks the columns from right to left. For
-								// example, a width of 10 starts at 1 << 2 = 4, so it reads bits
-								// 0x04 to 0x80 of byte 1.
-								iBitIndex = 1 << (m_iWidth % 8);
+								// example, a width of 10 starts at 1 << 6 = 0x40, so it reads bits
+								// 0x40 to 0x80 of byte 1.
+								iBitIndex = 1 << ((8 - m_iWidth % 8) % 8);
 								for (int x = iBitMask; x >= 0; x--)
 								{
 									// The loop ends at i = 256 because shifting past bit 7 leaves
@@ -100,12 +100,13 @@ namespace DradeZa.PDFGraphics.DrawImage
 								// pixels, not a last index. The loop below then runs from
 								// iEndIndex - 1 back to the row start.
 								int iBitMask = m_iWidth / 8 + ((m_iWidth % 8 > 0) ? 1 : 0);
-								iBitIndex = 1 << (m_iWidth % 8);
+								int iStartBit = 1 << ((8 - m_iWidth % 8) % 8);
 								for (int y = m_iHeight - 1; y >= 0; y--)
 								{
 									// iWidth counts per row here, so it is reset for every source
 									// row.
 									iWidth = 0;
+									iBitIndex = iStartBit;
 									int iStartIndex = m_iStride * y;
 									int iEndIndex = iStartIndex + iBitMask;
 									for (int x = iEndIndex - 1; x >= iStartIndex; x--)
@@ -127,7 +128,7 @@ namespace DradeZa.PDFGraphics.DrawImage
 								// from x visits the same byte in every row, top to bottom.
 								int iEndY = this.m_iHeight * m_iStride;
 								int iBitMask = m_iWidth / 8 + ((m_iWidth % 8 > 0) ? 1 : 0) - 1;
-								iBitIndex = 1 << (m_iWidth % 8);
+								iBitIndex = 1 << ((8 - m_iWidth % 8) % 8);
 								for (int x = iBitMask; x >= 0; x--)
 								{
 									for (int i = iBitIndex; i < 256 && iWidth < m_iWidth; i = i << 1, iWidth++)
@@ -183,10 +184,11 @@ namespace DradeZa.PDFGraphics.DrawImage
 							case PDF.PDFTypes.Extended.OrthogonalEnum.TopRight:
 							{
 								int iBitMask = m_iWidth / 8 + ((m_iWidth % 8 > 0) ? 1 : 0);
-								iBitIndex = 1 << (m_iWidth % 8);
+								int iStartBit = 1 << ((8 - m_iWidth % 8) % 8);
 								for (int y = 0; y < m_iHeight; y++)
 								{
 									iWidth = 0;
+									iBitIndex = iStartBit;
 									int iStartIndex = m_iStride * y;
 									int iEndIndex = iStartIndex + iBitMask;
 									for (int x = iEndIndex - 1; x >= iStartIndex; x--)
