@@ -49,10 +49,8 @@ namespace DradeZa.PDFGraphics.DrawImage
                     int iDestStride = bmData.Stride;    // As per documentation very important to use Stride here, not the width in bytes
 
                     int bByte;
-                    // Every pixel is blended over this fixed color in place of the existing buffer
-                    // pixel. The background under the image therefore does not show through
-                    // transparent source pixels.
-                    int dOnly = Color.HotPink.ToArgb();
+                    // Every pixel is blended over the existing buffer pixel, so the background
+                    // under the image shows through transparent source pixels.
                     // based on image PixelFormat 1,8,24,32 ..
                     switch (m_ePixelFormat)
                     {
@@ -74,7 +72,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                                     for (int bX = 0; bX < iBmpWidth; ++bX)
                                     {
                                         *(iPDestBase + bX) = APDFGraphics.ApplyBlend(
-                                            dOnly,
+                                            *(iPDestBase + bX),
                                             (this.m_oData[iX >> 3] & (0x01 << (~(iX) & 0x07))) != 0 ? o1bpp2 : o1bpp1,
                                             BlendModeEnum.Normal);
                                         ++iX;
@@ -89,7 +87,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                                     int* iPDestBase = (int*)((byte*)bmData.Scan0 + (iDestStride * bByte));
                                     int iX = (iImgWidth + ((iImgHeight + bByte)) * m_iStride);
                                     for (int bX = 0; bX < iBmpWidth; ++bX)
-                                        *(int*)(iPDestBase + bX) = APDFGraphics.ApplyBlend(dOnly, m_oPaletteEntries[this.m_oData[iX++]], BlendModeEnum.Normal);
+                                        *(int*)(iPDestBase + bX) = APDFGraphics.ApplyBlend(*(iPDestBase + bX), m_oPaletteEntries[this.m_oData[iX++]], BlendModeEnum.Normal);
                                 }
                             }
                             break;
@@ -129,7 +127,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                                         // Rebuilds the ARGB int from the source's in-memory order
                                         // B, G, R, A, with byte 3 as alpha in the top byte.
                                         int iARGB = ((this.m_oData[iX + 3] << 0x8 | this.m_oData[iX + 2]) << 0x8 | this.m_oData[iX + 1]) << 0x8 | this.m_oData[iX];
-                                        *(iPDestBase + bX) = APDFGraphics.ApplyBlend(dOnly, iARGB, BlendModeEnum.Normal);
+                                        *(iPDestBase + bX) = APDFGraphics.ApplyBlend(*(iPDestBase + bX), iARGB, BlendModeEnum.Normal);
                                         iX += 4;
                                     }
                                 }
@@ -366,6 +364,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                         Matrix oMatrix = new Matrix(rcTemp, pPoints);
                         oMatrix.Invert();
                         float[] fElements = oMatrix.Elements;
+                        oMatrix.Dispose();
 
                         // clip by draw rect
                         float dOX = pIntercestRect.X < 0 ? 0 : pIntercestRect.X;
