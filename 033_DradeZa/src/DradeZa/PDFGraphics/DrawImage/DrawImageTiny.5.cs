@@ -70,6 +70,7 @@ namespace DradeZa.PDFGraphics.DrawImage {
 							var matrix = new System.Drawing.Drawing2D.Matrix(rect, pPoints);
 							matrix.Invert();
 							var cm = matrix.Elements;
+							matrix.Dispose();
 							// Negative intersect origins are clamped to 0, so the inverse
 							// transform begins at the visible buffer edge.
 							float offsetX = pIntercestRect.X < 0 ? 0 : pIntercestRect.X;
