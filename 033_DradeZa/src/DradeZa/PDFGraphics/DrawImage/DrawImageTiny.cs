@@ -114,10 +114,10 @@ namespace DradeZa.PDFGraphics.DrawImage
 				case System.Drawing.Imaging.PixelFormat.Format1bppIndexed:
 					// Only indexed formats get their palette cloned; other formats keep
 					// m_oPaletteEntries null.
-					m_oPaletteEntries = pDitSource.m_oPaletteEntries.Clone() as int[];
+					m_oPaletteEntries = pDitSource.m_oPaletteEntries == null ? null : pDitSource.m_oPaletteEntries.Clone() as int[];
 					break;
 				case System.Drawing.Imaging.PixelFormat.Format8bppIndexed:
-					m_oPaletteEntries = pDitSource.m_oPaletteEntries.Clone() as int[];
+					m_oPaletteEntries = pDitSource.m_oPaletteEntries == null ? null : pDitSource.m_oPaletteEntries.Clone() as int[];
 					break;
 			}
 			
@@ -211,9 +211,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 					m_oData = uSourceDIT.m_oData;
 				}
 
-				// The array assigned by the copy branches above is replaced here by the source's
-				// own buffer in its current format.
-				m_oData = uSourceDIT.LockBits();
+				// Without a full copy, the source's own buffer in its current format is kept.
+				if(!pFullCopy) m_oData = uSourceDIT.LockBits();
 				m_eTransparencyFlags = pMaskType;
 				m_ePixelFormat = uSourceDIT.PixelFormat;
 				m_iHeight = uSourceDIT.m_iHeight;
@@ -366,7 +365,7 @@ namespace DradeZa.PDFGraphics.DrawImage
 							// Each source byte holds two 4-bit indices, high nibble first. Each
 							// index becomes one byte of the 8bpp buffer, so a source row of n
 							// bytes fills 2n output bytes.
-							for(int j = 0; j < uiSize; j++)
+							for(int j = 0; j < System.Math.Min(uiSize, (m_iWidth + 1) / 2); j++)
 							{
 								byte uTwoPixels = *(puPixelBytes + j);
 								m_oData[uiOutIndex++] = (byte) (uTwoPixels >> 4);
@@ -648,20 +647,20 @@ namespace DradeZa.PDFGraphics.DrawImage
 						// yellow is closer to red (in a greyscale mapping)
 						uFillByte = (byte) (System.Math.Abs(uBlackValue - uFillByte) < System.Math.Abs(uWhiteValue - uFillByte) ? 0 : 0xFF);
 
-						// Converts pixel columns to byte columns. Example: minX = 3, maxX = 13
-						// gives startBits 3 and endBits 5, then minX = 0 and maxX = 2 (13/8
-						// rounded up).
+						// Converts pixel columns to whole-byte columns. Example: minX = 3, maxX = 13
+						// gives startBits 3 and endBits 5, then minX = 1 and maxX = 1; the partial
+						// bytes before minX and at maxX are masked.
 						int uiStartBits	= minX % 8;
 						int uiEndBits	= maxX % 8;
 
-						minX /= 8;
-						maxX = maxX / 8 + (uiEndBits > 0 ? 1 : 0);
+						minX = minX / 8 + (uiStartBits > 0 ? 1 : 0);
+						maxX /= 8;
 						
 						byte uFrontMask	= 0x00;
 						byte uEndMask	= 0x00;
 
 						//Front mask is composed of just the 1s part
-						switch(uiStartBits)
+						switch(8 - uiStartBits)
 						{
 							case 1:
 								// Front masks cover the low (8 - startBits) bits of the partial
@@ -717,6 +716,14 @@ namespace DradeZa.PDFGraphics.DrawImage
 								break;
 						}
 						
+						// When both edges fall in the same byte, the two masks are merged into the
+						// front mask and the end mask is skipped.
+						if(uiStartBits > 0 && uiEndBits > 0 && minX > maxX)
+						{
+							uFrontMask = (byte) (uFillByte > 0 ? uFrontMask & uEndMask : uFrontMask | uEndMask);
+							uiEndBits = 0;
+						}
+
 						for(int y = minY; y < maxY; y++)
 						{
 							int iLine = y * m_iStride;
@@ -731,8 +738,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 
 							if(uiEndBits > 0 && maxX < m_iWidth)
 							{
-								if(uFillByte > 0) m_oData[loadEndIndex-1] |= uEndMask;
-									else m_oData[loadEndIndex-1] &= uEndMask;
+								if(uFillByte > 0) m_oData[loadEndIndex] |= uEndMask;
+									else m_oData[loadEndIndex] &= uEndMask;
 							}
 
 							while(loadIndex < loadEndIndex) m_oData[loadIndex++] = uFillByte;
@@ -742,14 +749,32 @@ namespace DradeZa.PDFGraphics.DrawImage
 						int uiFillColor = pColor.ToArgb();
 						int uiFillIndex = -1;
 
-						// Searches the palette for an exact ARGB match. If none matches, the loop
-						// ends at the palette length, and the cast below keeps only its low 8
-						// bits.
+						// Searches the palette for an exact ARGB match. If none matches, the entry
+						// nearest in RGB is used instead.
 						for(uiFillIndex = 0; uiFillIndex < m_oPaletteEntries.Length;uiFillIndex++)
 						{
 							if(m_oPaletteEntries[uiFillIndex]==uiFillColor)
 							{
 								break;
+							}
+						}
+
+						if(uiFillIndex == m_oPaletteEntries.Length)
+						{
+							int uiBestDistance = int.MaxValue;
+							uiFillIndex = 0;
+							for(int uiI = 0; uiI < m_oPaletteEntries.Length; uiI++)
+							{
+								System.Drawing.Color uEntry = System.Drawing.Color.FromArgb(m_oPaletteEntries[uiI]);
+								int uiDR = uEntry.R - pColor.R;
+								int uiDG = uEntry.G - pColor.G;
+								int uiDB = uEntry.B - pColor.B;
+								int uiDistance = uiDR * uiDR + uiDG * uiDG + uiDB * uiDB;
+								if(uiDistance < uiBestDistance)
+								{
+									uiBestDistance = uiDistance;
+									uiFillIndex = uiI;
+								}
 							}
 						}
 
@@ -1150,7 +1175,7 @@ namespace DradeZa.PDFGraphics.DrawImage
 
 								if(uVV > 230 && uHV > 230 && uIV > 230) uTemp++;
 								
-								if(iIndex > iSourceIndex && ((iIndex / 3) % 8) == 0)
+								if(iIndex > iSourceIndex && (((iIndex - iSourceIndex) / 3) % 8) == 0)
 								{
 									uArray[iOutIndex++] = uTemp;
 									uTemp = 0;
@@ -1162,9 +1187,9 @@ namespace DradeZa.PDFGraphics.DrawImage
 							}
 
 							// A partial last byte is shifted so its pixels sit in the high bits.
-							if(((iIndex / 3) % 8) != 0)
+							if((((iIndex - iSourceIndex) / 3) % 8) != 0)
 							{
-								uTemp <<= (7 - (iIndex / 3) % 8);
+								uTemp <<= (7 - ((iIndex - iSourceIndex) / 3) % 8);
 								uArray[iOutIndex++] = uTemp;
 							}
 							break;
