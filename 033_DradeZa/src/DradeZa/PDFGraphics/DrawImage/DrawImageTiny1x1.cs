@@ -233,6 +233,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                         drawMatrix.Invert();
 
                         float[] elements = drawMatrix.Elements;
+                        drawMatrix.Dispose();
 
                         // Negative origins are clamped to 0 for the mapping, while the mask offset
                         // below still uses the raw X and Y.
