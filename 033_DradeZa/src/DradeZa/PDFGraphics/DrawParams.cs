@@ -87,16 +87,16 @@ namespace DradeZa.PDFGraphics
 		/// and pass in a DrawParams as a parameter.
 		/// </summary>
 		/// <param name="pDim">True to dim the page.</param>
-		/// <param name="pNoClip">If True,  Clips to the Crop box.</param>
+		/// <param name="pNoClip">If True, does not clip to the Crop box.</param>
 		/// <param name="pNoSmoothing">
 		/// True if SmoothingMode should be set to None. Is used for getting thumbnails and a few other purposes.
 		/// </param>
 		/// <returns>A new DrawParams instance for a page</returns>
 		public static DrawParams Page(bool pDim, bool pNoClip, bool pNoSmoothing)
 		{
-			// The pNoClip argument is not passed on, so pages created here always clip to the crop
-			// box.
-			var b = new DrawParams(true, pDim, false, pNoSmoothing)
+			// The pNoClip argument is passed on, so pages created here clip to the crop box unless
+			// it is true.
+			var b = new DrawParams(true, pDim, pNoClip, pNoSmoothing)
 			{
 				UseLineWeights = PreferenceKeg.LineWeightsOn
 			};
