@@ -63,10 +63,11 @@ namespace DradeZa.PDFGraphics.Line
 					float cy = -3f * y0 + 3f * y1;
 					float dx = x0;
 					float dy = y0;
-					// About 100 samples per curve; the small tolerance on the upper bound lets
-					// float drift still reach t near 1.
-					for (float t = 0.001f; t <= 1.00001f; t += 0.01f)
+					// About 100 samples per curve, evenly spaced from just after t = 0 to just
+					// before t = 1, so the samples reach the segment end.
+					for (int s = 0; s <= 100; s++)
 					{
+						float t = 0.001f + (float)s * 0.00998f;
 						PointF curvePoint = CurveOffsetter.GetBezierPoint(ax, ay, bx, by, cx, cy, dx, dy, t);
 						PointF tangent = CurveOffsetter.GetBezierTangent(ax, ay, bx, by, cx, cy, t);
 						// Turning the tangent angle by a quarter turn clockwise gives the normal
