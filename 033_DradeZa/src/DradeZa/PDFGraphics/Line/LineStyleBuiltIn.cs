@@ -116,7 +116,7 @@ namespace DradeZa.PDFGraphics.Line
                     pGraphics.SmoothingMode = SmoothingMode.HighQuality;
                     // This clips to the rectangle inset by 3 pixels on each side and 2 pixels top
                     // and bottom. The same insets are used for the circle positions.
-                    pGraphics.Clip = new Region(new Rectangle(pRectangle.X + 3, pRectangle.Y + 2, pRectangle.Width - 6, pRectangle.Height - 4));
+                    pGraphics.SetClip(new Rectangle(pRectangle.X + 3, pRectangle.Y + 2, pRectangle.Width - 6, pRectangle.Height - 4));
                     for (int i = 0; i < lCircleCount; i++)
                     {
                         var yOff = 2;
@@ -143,6 +143,9 @@ namespace DradeZa.PDFGraphics.Line
                         pGraphics.Clip = clip;
                         pGraphics.DrawEllipse(lPen, circleRect);
                         pGraphics.Clip = oldClip;
+                        oldClip.Dispose();
+                        clip.Dispose();
+                        gp.Dispose();
 
                     }
 
