@@ -466,6 +466,7 @@ namespace DradeZa.PDFGraphics.Line
                 }
             }
 
+            int lZeroCount = 0;
             while (true)
             {
                 ALineComponent lComponent = pLineData[pPatternIndex];
@@ -478,6 +479,9 @@ namespace DradeZa.PDFGraphics.Line
                     pPatternIndex = pPatternIndex % pLineData.Count;
                     pPoints = new List<LineRunLengthItem>();
                     pFirst = false;
+                    // A full cycle of zero-width parts never moves along the segment.
+                    if (++lZeroCount >= pLineData.Count)
+                        break;
 
                 }
                 else 
@@ -503,6 +507,7 @@ namespace DradeZa.PDFGraphics.Line
                         pEnd = rEnd;
                         pPoints = new List<LineRunLengthItem>();
                         pFirst = false;
+                        lZeroCount = 0;
                     }
                 }
             }
