@@ -175,6 +175,7 @@ namespace DradeZa.PDFGraphics
             // another thread while they run.
             if (m_bCancelParseUser)
             { // do not repack if parse has canceled
+                DataStreamRelease();
                 return -1;
             }
 
@@ -1030,9 +1031,12 @@ namespace DradeZa.PDFGraphics
                                                 ocStack.Push(ocGroup);
                                                 if (ocGroup != null)
                                                 {
-                                                    // Assumes a page is attached when optional content
-                                                    // is found.
-                                                    m_oPage.AddOptionalContentGroup(ocGroup);
+                                                    // Groups are registered with the page only when one
+                                                    // is attached.
+                                                    if (m_oPage != null)
+                                                    {
+                                                        m_oPage.AddOptionalContentGroup(ocGroup);
+                                                    }
                                                     m_oCommandList.Add(new GCommand(GCommandEnum.CheckOCState, ocGroup));
                                                 }
                                             }
@@ -1086,7 +1090,10 @@ namespace DradeZa.PDFGraphics
                                                 IOCGroup _ocgGroup = _ocgCatPtr != null ? m_oDoc.DocCatalog.GetOptionalContentGroup(_ocgCatPtr) : null;//Bug6511.
                                                 if (_ocgGroup != null)
                                                 {
-                                                    m_oPage.AddOptionalContentGroup(_ocgGroup);
+                                                    if (m_oPage != null)
+                                                    {
+                                                        m_oPage.AddOptionalContentGroup(_ocgGroup);
+                                                    }
                                                     m_oCommandList.Add(new GCommand(GCommandEnum.CheckOCState, _ocgGroup));
                                                 }
 
