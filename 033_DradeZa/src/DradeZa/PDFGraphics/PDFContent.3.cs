@@ -255,8 +255,8 @@ namespace DradeZa.PDFGraphics
 
                                 // The command just before the path is checked for a width that can
                                 // be reused. If none is there, a new LineWidth is inserted before
-                                // the path. The insert shifts the path one place later but does
-                                // not move the end of the group.
+                                // the path. The insert shifts the path and the end of the group
+                                // one place later.
                                 GCommand oLWCommand = m_oCommandList[nPathBuilerPos - 1];
                                 switch (oLWCommand.CommandEnum)
                                 {
@@ -274,6 +274,7 @@ namespace DradeZa.PDFGraphics
                                     default:
                                         m_oCommandList.Insert(nPathBuilerPos - 1,
                                                               new GCommand(GCommandEnum.LineWidth, (object)(oState.LineWidth * fCSF)));
+                                        nCommandEndCount++;
                                         bIsDroppable = true;
                                         break;
                                 }
