@@ -867,9 +867,10 @@ namespace DradeZa.PDFGraphics
                                         int iMode = (int)gcmd.CommandData[4];
                                         float fAddMatrix = (float)gcmd.CommandData[5];
 
-                                        // Unlike the horizontal case there is no try/finally here.
-                                        // An exception leaves the transform changed and the text
-                                        // position partly advanced.
+                                        // The transform is restored in finally, but an exception
+                                        // still leaves the text position partly advanced.
+                                        try
+                                        {
                                         g.MultiplyTransform(g.CurrentTextState.m_mTransformPortion);
 
                                         for (int j = 0; j < txtChars.Length; j++)
@@ -905,8 +906,12 @@ namespace DradeZa.PDFGraphics
 
                                         }
 
-                                        g.Transform = oOldTransform;
-                                        oOldTransform.Dispose();
+                                        }
+                                        finally
+                                        {
+                                            g.Transform = oOldTransform;
+                                            oOldTransform.Dispose();
+                                        }
 
 
                                         g.CurrentTextState.TextTranslate(0, fAddMatrix);
@@ -1027,9 +1032,9 @@ namespace DradeZa.PDFGraphics
                                                     if (m_oLargeImageDraw != null)
                                                         m_oLargeImageDraw.SMasked = true;
 
-                                                    // Uses m_oPage without the null check used
-                                                    // elsewhere.
-                                                    m_oPage.HasTransparency = m_bHasTransparency = true;
+                                                    m_bHasTransparency = true;
+                                                    if (m_oPage != null)
+                                                        m_oPage.HasTransparency = true;
                                                 }
                                             }
 
@@ -1124,10 +1129,10 @@ namespace DradeZa.PDFGraphics
                                             gImage.DrawMask(oDrawImg);
 
                                             g.FlatenLayer(gImage, oRect);
-                                            // The path is not disposed on this branch, and
-                                            // interpolation is not restored because of the
-                                            // continue.
+                                            oPath.Dispose();
                                             gImage.Dispose(true);
+                                            if (oDrawImg.Interpolate)
+                                                g.InterpolationMode = mOldInterp;
                                             continue;
                                         }
                                         else
@@ -1408,7 +1413,7 @@ namespace DradeZa.PDFGraphics
                                     // Group-transparent content is drawn into a separate layer and
                                     // merged as one piece, so its parts do not blend with each
                                     // other. If no layer can be made, it is drawn directly.
-                                    if (oContent.m_bFormGroupTransparency)
+                                    if (oContent.m_bFormGroupTransparency && (!pDrawParams.HideHeaderFooter || !oContent.IsHeaderFooter()))
                                     {
                                         APDFGraphics gLayer = g.NewGraphicsLayer(oContent.ClipRect, m_oPage, false);
                                         if (gLayer != null)
