@@ -49,10 +49,10 @@ namespace DradeZa.PDFGraphics {
 						case GCommandEnum.TextMatrix:
 						case GCommandEnum.TextMatrixCommand:
 							break;
-						// A pending pattern image draw does not block a split, unlike
+						// A pending pattern image draw blocks a split, like
 						// PutADrawImage below.
 						case GCommandEnum.PutADrawImagePattern:
-							break;
+							return false;
 						case GCommandEnum.Stroke:
 						case GCommandEnum.StrokeLine:
 						case GCommandEnum.StrokeRect:
