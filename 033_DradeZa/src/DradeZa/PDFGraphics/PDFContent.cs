@@ -33,6 +33,7 @@ namespace DradeZa.PDFGraphics
         private PointF[] mptcRasterizeComplete;
         private LargeImageDraw madDrawLargeImage;
         private HashSet<PDFStream> m_oFormsInProgress;
+        private List<IOCGroup> m_oParentOCGs;
 
         /// <summary>
         /// Parse PDFContent by using custom measurement classes to calculate measurement data from the content stream.
@@ -74,7 +75,7 @@ namespace DradeZa.PDFGraphics
             GCommand v_oCurrCmd = new GCommand(GCommandEnum.q, new object[] { GSCloneEnum.None });
             Stack<GCommand> v_oCmdStack = new Stack<GCommand>(32);
 
-            List<IOCGroup> v_arrOCGs = new List<IOCGroup>();
+            List<IOCGroup> v_arrOCGs = (m_oParentOCGs != null) ? new List<IOCGroup>(m_oParentOCGs) : new List<IOCGroup>();
             Stack<IOCGroup> v_stkOCGs = new Stack<IOCGroup>();
 
             // Providing some memory of the end points the content of the current PDF page
@@ -332,7 +333,9 @@ namespace DradeZa.PDFGraphics
                                                                     // from the combined matrix.
                                                                     PDFContent v_cnt = new PDFContent(m_oDoc, v_objForm, v_objForm.Dict, RectangleF.Empty, m_bCancelable, true, m_bReleaseStream);
                                                                     v_cnt.m_oFormsInProgress = m_oFormsInProgress;
+                                                                    v_cnt.m_oParentOCGs = v_arrOCGs;
                                                                     v_cnt.ParsePDFContent(a_pdfVectorData, a_matrix);
+                                                                    a_pdfVectorData.SetOptionalContentGroups(v_arrOCGs);
 
                                                                     // The matrix saved before the form is restored, so
                                                                     // matrix changes inside the form do not leak into
