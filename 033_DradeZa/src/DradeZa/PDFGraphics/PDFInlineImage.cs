@@ -173,8 +173,7 @@ namespace DradeZa.PDFGraphics
         public PDFInlineImage(Page pPage, DocObject pDocObj, PDFBlock pData)
             :base(pPage, pDocObj)
         {
-            // Same EI scan as PDFInlineImageData, but with stricter delimiter rules and no special
-            // case for an EI that ends the block.
+            // Same EI scan as PDFInlineImageData, but with stricter delimiter rules.
             int iID = (int)pData.Position;
             int iEI = pData.IndexOf(ID, iID);
 
@@ -202,8 +201,12 @@ namespace DradeZa.PDFGraphics
                 if (iStreamEnd > 0)
                 {
                     bool seen = false;
-                    // This reads iStreamEnd + 2 with no bounds check, so an EI in the last two
-                    // bytes of the block falls on this line.
+                    // An EI in the last two bytes of the block is accepted, since no byte follows
+                    // it to test.
+                    if (iStreamEnd + 2 >= pData.Count)
+                    {
+                        break;
+                    }
                     byte iEINextCh = pData[iStreamEnd + 2];
                     if (iEINextCh == (byte)'\x0a' || iEINextCh == (byte)'\x0d' || iEINextCh == (byte)' ')
                     {
@@ -242,7 +245,7 @@ namespace DradeZa.PDFGraphics
 
             m_oStream = PDFStream.ParseDataInline(oStreamDict, oStreamData);
 
-            pData.Position = iStreamEnd + 3;
+            pData.Position = Math.Min(iStreamEnd + 3, pData.Count);
         }
 
         /// <summary>
@@ -358,6 +361,7 @@ namespace DradeZa.PDFGraphics
             }
             else
             {
+                PDFStream oOldStream = m_oStream.Clone() as PDFStream;
                 try
                 {
                     m_eImageType = pImageType;
@@ -435,8 +439,8 @@ namespace DradeZa.PDFGraphics
                                 else if (pDrawImage.IsMonochrome())
                                 {
                                     // Monochrome bitmaps jump to the BitmapMono branch so they get
-                                    // 1-bit CCITT encoding, which leaves the BPC of 8 set above
-                                    // unchanged.
+                                    // 1-bit CCITT encoding, so BPC is set to 1 first.
+                                    m_oStream["BPC"] = new PDFNumber(1);
                                     goto case ImageTypeEnum.BitmapMono;
                                 }
                                 else
@@ -459,8 +463,9 @@ namespace DradeZa.PDFGraphics
                 }
                 catch(Exception e)
                 {
-                    // Errors are reported but not rethrown, so the dictionary can be left half
-                    // updated.
+                    // Errors are reported, and the dictionary as it was before the call is put
+                    // back, so a half updated one is never written.
+                    m_oStream = oOldStream;
                     PDFUtil.Report.Err(e, "Inline.SetImage() Threw Exception");
                 }
             }
