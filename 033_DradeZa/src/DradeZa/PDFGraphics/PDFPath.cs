@@ -105,9 +105,12 @@ namespace DradeZa.PDFGraphics
             float maxX = float.MinValue;
             float maxY = float.MinValue;
 
-            foreach (APDFPathElement element in Elements)
+            if (Elements != null)
             {
-                element.FindBoundingHelper(ref minX, ref minY, ref maxX, ref maxY);
+                foreach (APDFPathElement element in Elements)
+                {
+                    element.FindBoundingHelper(ref minX, ref minY, ref maxX, ref maxY);
+                }
             }
 
             return new RectangleF(minX,
