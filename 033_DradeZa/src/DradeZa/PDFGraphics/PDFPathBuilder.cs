@@ -109,9 +109,8 @@ namespace DradeZa.PDFGraphics
         internal void Rectangle(float pX, float pY, float pWidth, float pHeight)
         {
             m_oElementCount++;
-            // A zero width or height is widened to one unit so the rectangle still has area and
-            // stays visible; negative sizes are kept as given.
-            m_oElements.Add(new RectangleElement(pX, pY, pWidth == 0 ? 1f : pWidth, pHeight == 0 ? 1f : pHeight));
+            // Zero and negative sizes are kept as given.
+            m_oElements.Add(new RectangleElement(pX, pY, pWidth, pHeight));
         }
 
         /// <summary>
