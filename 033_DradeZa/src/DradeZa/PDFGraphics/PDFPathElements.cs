@@ -578,15 +578,15 @@ namespace DradeZa.PDFGraphics
         }
 
         /// <summary>
-        /// The fourth corner. When axis-aligned it combines the X of corner 1 with the Y of corner
-        /// 2; otherwise it adds edge 0→1 to corner 2, e.g. (0,0),(4,1),(1,3) gives (5,4).
+        /// The fourth corner. In both the axis-aligned and the other case it adds edge 0→1 to
+        /// corner 2, e.g. (0,0),(4,1),(1,3) gives (5,4).
         /// </summary>
         public System.Drawing.PointF GetFarPoint()
         {
             // Non-Transformed points top left, top right, bottom left
             if (m_iOrthogonal != OrthogonalEnum.None)
             {
-                return new System.Drawing.PointF(m_iPoints[1].X, m_iPoints[2].Y);
+                return new System.Drawing.PointF(m_iPoints[1].X + m_iPoints[2].X - m_iPoints[0].X, m_iPoints[1].Y + m_iPoints[2].Y - m_iPoints[0].Y);
             }
             else
             {
