@@ -109,6 +109,8 @@ namespace DradeZa.PDFGraphics
             m_oTLM = new Matrix(1, 0, 0, 1, 0, 0);
             m_oTM = new Matrix(1, 0, 0, 1, 0, 0);
 
+            if (m_oPath != null)
+                m_oPath.Dispose();
             m_oPath = null;
             ++m_iTextDepth;
         }
@@ -172,6 +174,9 @@ namespace DradeZa.PDFGraphics
                 m_oTLM.Dispose();
             if (m_oTM != null)
                 m_oTM.Dispose();
+            if (m_oPath != null)
+                m_oPath.Dispose();
+            m_oPath = null;
 
             m_oFont = null;
         }
