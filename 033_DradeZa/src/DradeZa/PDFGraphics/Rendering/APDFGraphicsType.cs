@@ -36,7 +36,7 @@ namespace DradeZa.PDFGraphics.Rendering
     /// <summary>
     /// Print and alpha test
     /// </summary>
-    PrintAndAlphaTest = 7,
+    PrintAndAlphaTest = 5,
 
     /// <summary>
     /// Thumbnail
