@@ -162,6 +162,7 @@ namespace DradeZa.PDFGraphics.Rendering
                 if (list3.Count > 0)
                 {
                     list4.AddRange(PruneWithinY(list3));
+                    list3.Clear();
                 }
                 // Two or more leftover pieces start another pass over just those pieces; a single
                 // piece cannot overlap anything and is output directly.
