@@ -222,6 +222,7 @@ namespace DradeZa.PDFGraphics.Rendering.Flattening
             {
                 item.Draw(g, brush);
             } // end foreach
+            brush.Dispose();
         }
 
         /// <summary>
@@ -313,6 +314,7 @@ namespace DradeZa.PDFGraphics.Rendering.Flattening
                     if (clear)
                         if (renderAlpha)
                             graphics.RemoveTransparency();
+                    graphics.Dispose(true);
                 }
             }
             finally
