@@ -50,6 +50,7 @@ namespace DradeZa.PDFGraphics.Rendering
                     cCharMatrix.Translate(pFont.GetWidthFromWindows(c), 0);
                     g.Transform = cCharMatrix;
                 }
+                cCharMatrix.Dispose();
             }
 
             // Without a reset, applying the flip a second time cancels it, since the y-negation is
@@ -87,6 +88,7 @@ namespace DradeZa.PDFGraphics.Rendering
                     cCharMatrix.Translate(pFont.GetWidthFromWindows(c), 0);
                     g.Transform = cCharMatrix;
                 }
+                cCharMatrix.Dispose();
             }
 
             if (pResetMatrix)
@@ -123,6 +125,7 @@ namespace DradeZa.PDFGraphics.Rendering
                     cCharMatrix.Translate(pFont.GetWidthFromWindows(c), 0);
                     g.Transform = cCharMatrix;
                 }
+                cCharMatrix.Dispose();
             }
 
             if (pResetMatrix)
