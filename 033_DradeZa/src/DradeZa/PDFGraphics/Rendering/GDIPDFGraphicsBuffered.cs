@@ -73,9 +73,12 @@ namespace DradeZa.PDFGraphics.Rendering
 			aaClippingBox.Inflate(2,2);
 
 			pClipRect.Intersect(aaClippingBox);
+			// Reseting clip
+			m_oClipScan = null;
 			Region reg = new Region(pClipRect);
 			m_oBackgroundGraphics.Clip = reg;
 			if(m_oForegroundGraphics != null) m_oForegroundGraphics.Clip = reg;
+			reg.Dispose();
 		}
 		public override Region Clip
 		{
@@ -185,6 +188,7 @@ namespace DradeZa.PDFGraphics.Rendering
 
 			if(m_oForegroundGraphics != null) m_oForegroundGraphics.Dispose();
 			if(m_oForeground != null) m_oForeground.Dispose();
+			m_oImageAttr.Dispose();
 		}
 		#endregion
 
@@ -271,7 +275,8 @@ namespace DradeZa.PDFGraphics.Rendering
 				if(width == 0) width = 1;
 				if(height == 0) height = 1;
 				m_oForegroundGraphics.DrawBezier(pen, x1, y1, cx1, cy1, cx2, cy2, x2, y2);
-				MaskForeground(ox,oy,width,height);
+				float penWidth = pen.Width;
+				MaskForeground(ox-penWidth,oy-penWidth,width+penWidth*2,height+penWidth*2);
 			}
 		}
 
@@ -286,7 +291,8 @@ namespace DradeZa.PDFGraphics.Rendering
 			else
 			{
 				m_oForegroundGraphics.DrawEllipse(pen, rect);
-				MaskForeground((float) rect.X, (float) rect.Y, (float) rect.Width, (float) rect.Height);
+				float penWidth = pen.Width;
+				MaskForeground(rect.X-penWidth, rect.Y-penWidth, rect.Width+penWidth*2, rect.Height+penWidth*2);
 			}
 		}
 
@@ -301,7 +307,8 @@ namespace DradeZa.PDFGraphics.Rendering
 			else
 			{
 				m_oForegroundGraphics.DrawEllipse(pen, rect);
-				MaskForeground(rect.X, rect.Y, rect.Width, rect.Height);
+				float penWidth = pen.Width;
+				MaskForeground(rect.X-penWidth, rect.Y-penWidth, rect.Width+penWidth*2, rect.Height+penWidth*2);
 			}
 		}
 
@@ -319,7 +326,8 @@ namespace DradeZa.PDFGraphics.Rendering
 			else
 			{
 				m_oForegroundGraphics.DrawArc(pen, rect, pStartAngle, pSweepAngle);
-				MaskForeground(rect.X, rect.Y, rect.Width, rect.Height);
+				float penWidth = pen.Width;
+				MaskForeground(rect.X-penWidth, rect.Y-penWidth, rect.Width+penWidth*2, rect.Height+penWidth*2);
 			}
 		}
 
@@ -1120,12 +1128,12 @@ namespace DradeZa.PDFGraphics.Rendering
 						{
 							int p = hw+i;
 							byte alpha = m_oSMaskData[offset+i];
-							// A zero mask value skips the pixel and also leaves it in the
-							// foreground, because the clear below only runs after a blend.
-							if(alpha > 0)
+							// A zero mask value skips the blend, but the pixel is still
+							// cleared from the foreground.
 							if(((fPixel = fScan0[p]) & 0xff000000) != 0)
 							{
-								bScan0[p] = BlendPixel(bScan0[p],alpha, fPixel,bm,-1);
+								if(alpha > 0)
+									bScan0[p] = BlendPixel(bScan0[p],alpha, fPixel,bm,-1);
 								fScan0[p] = 0;
 							}
 						}		
