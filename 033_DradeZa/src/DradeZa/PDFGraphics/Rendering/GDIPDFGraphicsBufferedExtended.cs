@@ -129,7 +129,8 @@ namespace DradeZa.PDFGraphics.Rendering
             if (!m_bMeasurementMode && !m_bHasImage) return false;
             // TransformPoints overwrites the array, so callers pass a clone to keep the image's
             // own draw points untouched.
-            m_oBackgroundGraphics.Transform.TransformPoints(pDrawPoints);
+            using (var oTransform = m_oBackgroundGraphics.Transform)
+                oTransform.TransformPoints(pDrawPoints);
             var inBounds = IsIntersectingImage(GraphicUtil.FindBoundingBoxPoints(pDrawPoints));
             // HasImage only ever turns on during measurement and stays set for the rest of the
             // pass.
@@ -140,7 +141,8 @@ namespace DradeZa.PDFGraphics.Rendering
         {
             if (!m_bMeasurementMode && !m_bHasImage) return false;
             PointF[] oDrawPoints = PDFTypes.Extended.PDFRectangle.RectangleFToPointFArray(pRect);
-            m_oBackgroundGraphics.Transform.TransformPoints(oDrawPoints);
+            using (var oTransform = m_oBackgroundGraphics.Transform)
+                oTransform.TransformPoints(oDrawPoints);
             var inBounds = IsIntersectingImage(GraphicUtil.FindBoundingBoxPoints(oDrawPoints));
             if (m_bMeasurementMode) m_bHasImage |= inBounds;
             return inBounds;
@@ -160,7 +162,8 @@ namespace DradeZa.PDFGraphics.Rendering
                 !m_oMeasureColorSet.Contains(pColor)) return false;
             // Converts the points to device space in place so the box is comparable with the
             // bitmap rectangle.
-            m_oBackgroundGraphics.Transform.TransformPoints(pDrawPoints);
+            using (var oTransform = m_oBackgroundGraphics.Transform)
+                oTransform.TransformPoints(pDrawPoints);
             return IsValidBoundingBox(pColor, GraphicUtil.FindBoundingBoxPoints(pDrawPoints));
         }
 
@@ -169,7 +172,8 @@ namespace DradeZa.PDFGraphics.Rendering
             if (!m_bMeasurementMode && m_oMeasureColorSet != null &&
                 !m_oMeasureColorSet.Contains(pColor)) return false;
             PointF[] oDrawPoints = PDFTypes.Extended.PDFRectangle.RectangleFToPointFArray(pRect);
-            m_oBackgroundGraphics.Transform.TransformPoints(oDrawPoints);
+            using (var oTransform = m_oBackgroundGraphics.Transform)
+                oTransform.TransformPoints(oDrawPoints);
             return IsValidBoundingBox(pColor, GraphicUtil.FindBoundingBoxPoints(oDrawPoints));
         }
 
@@ -321,7 +325,7 @@ namespace DradeZa.PDFGraphics.Rendering
         public override void DrawImage(Image image, Rectangle rect, float x, float y, float width, float height,
                                        GraphicsUnit gu, System.Drawing.Imaging.ImageAttributes ia)
         {
-            if (m_bDrawImage && IsInBound(new RectangleF(x, y, width, height)))
+            if (m_bDrawImage && IsInBound(rect))
                 base.DrawImage(image, rect, x, y, width, height, gu, ia);
         }
 
