@@ -94,10 +94,10 @@ namespace DradeZa.PDFGraphics.Rendering
             m_iVCount = (int)Math.Ceiling(heightInches / pGridSizeInches);
 
             //Determine gridSize of bitmaps at the end of each row and column
-            int hGridOverhang = (int)((widthInches - Math.Floor(widthInches)) * m_iGridSize);
+            int hGridOverhang = (int)(widthInches * 100f - (m_iHCount - 1) * m_iGridSize);
             if (hGridOverhang == 0)
                 hGridOverhang = m_iGridSize;
-            int vGridOverhang = (int)((heightInches - Math.Floor(heightInches)) * m_iGridSize);
+            int vGridOverhang = (int)(heightInches * 100f - (m_iVCount - 1) * m_iGridSize);
             if (vGridOverhang == 0)
                 vGridOverhang = m_iGridSize;
 
@@ -150,6 +150,7 @@ namespace DradeZa.PDFGraphics.Rendering
                 Matrix m = new Matrix(SCALE_FACTOR, 0, 0, SCALE_FACTOR, 0, 0);
                 m.Multiply(m_oGraphics.Transform);
                 region.Transform(m);
+                m.Dispose();
 
                 // Tagged with the current order so only items drawn after this point are clipped
                 // by it.
@@ -256,6 +257,7 @@ namespace DradeZa.PDFGraphics.Rendering
             // Widen turns the stroke outline into a filled area in scaled space, so the flat item
             // is stored as a fill; it also changes pPath in place.
             pPath.Widen(pDrawPen, m);
+            m.Dispose();
 
             GPFlatItem flatItem = new GPFlatItem(pPath, argb, m_uOrder);
             AddFlatItem(flatItem);
@@ -289,6 +291,7 @@ namespace DradeZa.PDFGraphics.Rendering
                 m.Multiply(m_oGraphics.Transform);
                 // Transforms pPath in place; FillPath clones the path first for this reason.
                 pPath.Transform(m);
+                m.Dispose();
 
                 flatItem = new GPFlatItem(pPath, argb, m_uOrder);
             }
@@ -301,7 +304,8 @@ namespace DradeZa.PDFGraphics.Rendering
                 flatItem = new TextureFlatItem(pPath, pBrush as TextureBrush, m, m_uOrder);
             }
 
-            AddFlatItem(flatItem);
+            if (flatItem != null)
+                AddFlatItem(flatItem);
         }
 
         private void AddFlattedImage(Image pImage, RectangleF pBoundingBox)
@@ -413,6 +417,7 @@ namespace DradeZa.PDFGraphics.Rendering
             pFlatItem.Color = itemColor;
             SolidBrush dummyPaintBrush = new SolidBrush(Color.Black);
             pFlatItem.Draw(m_oGraphics, dummyPaintBrush);
+            dummyPaintBrush.Dispose();
             // The item is re-stamped with the next order, so it sorts after everything recorded on
             // this layer so far.
             pFlatItem.Order = m_uOrder++;
