@@ -251,8 +251,9 @@ namespace DradeZa.PDFGraphics.Rendering
             }
             else
             {
-                // ImageAttributes is disposable and is not disposed here.
-                ImageAttributes imageAttributes = new ImageAttributes();
+                // ImageAttributes is disposable and is disposed when this block ends.
+                using (ImageAttributes imageAttributes = new ImageAttributes())
+                {
                 ColorMatrix colorMatrix = new ColorMatrix();
                 colorMatrix.Matrix33 = ((float)this.m_iFillOpacity) / 255;
                 imageAttributes.SetColorMatrix(colorMatrix);
@@ -264,6 +265,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                     new PointF(x, y + height)};
                 RectangleF srcRect = new RectangleF(0, 0, image.Width, image.Height);
                 this.m_oGraphics.DrawImage(image, destPoints, srcRect, System.Drawing.GraphicsUnit.Pixel, imageAttributes);
+                }
             }
         }
 
@@ -385,15 +387,15 @@ namespace DradeZa.PDFGraphics.Rendering
 
 
         /// <summary>
-        /// This draws on m_oBackgroundGraphics, not on m_oGraphics, and it ignores m_bOCFlag, so it
-        /// still draws while the layer is hidden.
+        /// This draws on m_oGraphics and, like the other drawing calls, draws nothing while the
+        /// layer is hidden.
         /// </summary>
         public override void DrawImageUnscaled(Image image, Point point)
         {
-            if (null != image)
+            if (null != image && m_bOCFlag)
             {
                 // The destination rectangle has the image's own pixel size, so nothing is scaled.
-                this.m_oBackgroundGraphics.DrawImageUnscaled(image, new Rectangle(point, image.Size));
+                this.m_oGraphics.DrawImageUnscaled(image, new Rectangle(point, image.Size));
             }
         }
 
