@@ -330,8 +330,8 @@ namespace DradeZa.PDFGraphics.Rendering
         }
 
         /// <summary>
-        /// The mapping looks inverted: PerPrimitive reports None and Aliased reports AntiAlias. The
-        /// setter writes PerPrimitive for every value, so after any set the getter returns None.
+        /// PerPrimitive reports AntiAlias and Aliased reports None. The
+        /// setter writes PerPrimitive for every value, so after any set the getter returns AntiAlias.
         /// </summary>
         public override SmoothingMode SmoothingMode
         {
@@ -340,9 +340,9 @@ namespace DradeZa.PDFGraphics.Rendering
                 switch (DeviceContext2D.AntialiasMode)
                 {
                     case AntialiasMode.PerPrimitive:
-                        return System.Drawing.Drawing2D.SmoothingMode.None;
-                    case AntialiasMode.Aliased:
                         return System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                    case AntialiasMode.Aliased:
+                        return System.Drawing.Drawing2D.SmoothingMode.None;
                 }
 
                 return System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
@@ -1078,12 +1078,12 @@ namespace DradeZa.PDFGraphics.Rendering
         }
 
         /// <summary>
-        /// ToArgb packs the colour as AARRGGBB, and the SharpDX Color built from an int reads the
-        /// bytes in its own order, so the channel layout depends on that constructor.
+        /// The SharpDX Color is built from the separate R, G, B and A channels, so no packed byte
+        /// order is involved.
         /// </summary>
         public override void Clear(Color pClearColor)
         {
-            this.DeviceContext2D.Clear(new SharpDX.Color(pClearColor.ToArgb()));
+            this.DeviceContext2D.Clear(new SharpDX.Color(pClearColor.R, pClearColor.G, pClearColor.B, pClearColor.A));
         }
 
         /// <summary>
@@ -1093,7 +1093,7 @@ namespace DradeZa.PDFGraphics.Rendering
         public override void ClearRectangle(System.Drawing.Color pClearColor, System.Drawing.RectangleF pRect)
         {
             var pRectDX = new SharpDX.RectangleF(pRect.X, pRect.Y, pRect.Width, pRect.Height);
-            using (var lClearBrush = new SolidColorBrush(this.DeviceContext2D, new SharpDX.Color(pClearColor.ToArgb())))
+            using (var lClearBrush = new SolidColorBrush(this.DeviceContext2D, new SharpDX.Color(pClearColor.R, pClearColor.G, pClearColor.B, pClearColor.A)))
             {
                 this.DeviceContext2D.FillRectangle(
                     pRectDX, 
