@@ -163,16 +163,22 @@ namespace DradeZa.PDFGraphics.Rendering
 				{
 					m_oDeviceContextFactory.Device3D.ImmediateContext.CopyResource(pLhs, pRhs);
 				}
-			}
-			PDFUtil.Report.TimerStart("CopyImage.Map");
+				PDFUtil.Report.TimerStart("CopyImage.Map");
 
-			// Use unmanaged memory instead of creating bitmap from byte array.  Avoids copying the bitmap potentially twice
-			var datastream = this.m_oStagingBitmap.Map(Direct2D.MapOptions.Read);
-			PDFUtil.Report.TimerEnd("CopyImage.Map");
-			// Premultiplied BGRA maps directly onto Format32bppPArgb. The Bitmap wraps the mapped
-			// pointer rather than owning a copy, and Unmap follows immediately.
-			bitmap = new Bitmap(m_oBackgroundRect.Width, m_oBackgroundRect.Height, datastream.Pitch, PixelFormat.Format32bppPArgb, datastream.DataPointer);
-			m_oStagingBitmap.Unmap();
+				// Use unmanaged memory instead of creating bitmap from byte array.  Avoids copying the bitmap potentially twice
+				var datastream = this.m_oStagingBitmap.Map(Direct2D.MapOptions.Read);
+				PDFUtil.Report.TimerEnd("CopyImage.Map");
+				// Premultiplied BGRA maps directly onto Format32bppPArgb. The mapped rows are copied
+				// into a Bitmap that owns its pixels before Unmap.
+				int lWidth = m_oBackgroundRect.Width;
+				int lHeight = m_oBackgroundRect.Height;
+				bitmap = new Bitmap(lWidth, lHeight, PixelFormat.Format32bppPArgb);
+				var lBitmapData = bitmap.LockBits(new Rectangle(0, 0, lWidth, lHeight), ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb);
+				for (int y = 0; y < lHeight; y++)
+					DX.Utilities.CopyMemory(IntPtr.Add(lBitmapData.Scan0, y * lBitmapData.Stride), IntPtr.Add(datastream.DataPointer, y * datastream.Pitch), lWidth * 4);
+				bitmap.UnlockBits(lBitmapData);
+				m_oStagingBitmap.Unmap();
+			}
 
 			PDFUtil.Report.TimerEnd("CopyImage.Total");
 			return bitmap;
@@ -201,12 +207,14 @@ namespace DradeZa.PDFGraphics.Rendering
 				DpiX = 96,
 				DpiY = 96
 			};
-			// Allocated outside the lock; the size read here must still match the target when the
-			// copy runs.
-			var backupBitmap = new Direct2D.Bitmap1(pPDFGraphics.DeviceContext2D, new DX.Size2(m_oBackgroundRect.Width, m_oBackgroundRect.Height), bitmapProperties);
+			Direct2D.Bitmap1 backupBitmap;
 
 			lock (m_oLock)
 			{
+				// Allocated inside the lock so the size read here matches the target when the
+				// copy runs.
+				backupBitmap = new Direct2D.Bitmap1(pPDFGraphics.DeviceContext2D, new DX.Size2(m_oBackgroundRect.Width, m_oBackgroundRect.Height), bitmapProperties);
+
 				// Get resource views onto the bitmaps so that we can use the copy command
 				using (var pLhs = this.m_oTargetBitmap.Surface.QueryInterface<Direct3D11.Resource>())
 				using (var pRhs = backupBitmap.Surface.QueryInterface<Direct3D11.Resource>())
