@@ -41,6 +41,7 @@ namespace DradeZa.PDFGraphics.Rendering
 			// Draws go through this device context, which shares the window render target's
 			// surface.
 			var lDeviceContext2d = (D2D.DeviceContext)lRenderTarget.QueryInterface<D2D.DeviceContext>();
+			lFactory.Dispose();
 
 			return new PDFGraphicsDXHwnd(pRenderControl, lRenderTarget, lDeviceContext2d, pPDFGraphicsType, pBaseScale);
 		}
@@ -51,7 +52,7 @@ namespace DradeZa.PDFGraphics.Rendering
 			m_oRenderControl = pRenderControl;
 			m_oWindowRenderTarget = pWindowsRenderTarget;
 			m_oFactoryDWrite = new DW.Factory(DW.FactoryType.Shared);
-			// The handler is never removed here, so the control keeps this object reachable.
+			// The handler is removed again in Dispose.
 			m_oRenderControl.Resize += new EventHandler(RenderControl_Resize);
 		}
 		#endregion
@@ -60,6 +61,8 @@ namespace DradeZa.PDFGraphics.Rendering
 
 		private void RenderControl_Resize(object sender, EventArgs e)
 		{
+			if (m_oRenderControl == null || m_oWindowRenderTarget == null)
+				return;
 			// The window target is resized first so the base sizes its state to the new surface.
 			m_oWindowRenderTarget.Resize(new DX.Size2(m_oRenderControl.Width, m_oRenderControl.Height));
 			Resize(m_oRenderControl.Width, m_oRenderControl.Height);
@@ -70,8 +73,9 @@ namespace DradeZa.PDFGraphics.Rendering
 		#region IDisposable
 		public override void Dispose(bool pDisposeBackgroundImage)
 		{
-			// Clearing the control before disposal makes later resize events fail on the null
-			// control rather than draw into a freed target.
+			// The resize handler is detached before the control reference is cleared.
+			if (m_oRenderControl != null)
+				m_oRenderControl.Resize -= RenderControl_Resize;
 			m_oRenderControl = null;
 			if (m_oWindowRenderTarget != null)
 				m_oWindowRenderTarget.Dispose();
