@@ -204,10 +204,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 									curPixelRow++;
 
 								// ind has already moved past the 3 bytes of this pixel. The test
-								// ind / 3 % 8 == 0 is true after every 8th pixel, counted from the
-								// start of the buffer, not of the row. So rows whose offset is not
-								// a multiple of 24 bytes are grouped differently.
-								if (ind > startOffset && (ind / 3 % 8 == 0))
+								// is true after every 8th pixel, counted from the start of the row.
+								if (ind > startOffset && ((ind - startOffset) / 3 % 8 == 0))
 								{
 									retRowData[retIdx++] = curPixelRow;
 									curPixelRow = 0;
@@ -217,9 +215,9 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 							}
 
 							//Partial remaining byte
-							if ((ind / 3 % 8) != 0)
+							if (((ind - startOffset) / 3 % 8) != 0)
 							{
-								curPixelRow <<= 7 - ((ind / 3) % 8);
+								curPixelRow <<= 7 - (((ind - startOffset) / 3) % 8);
 								retRowData[retIdx++] = curPixelRow;
 							}
 

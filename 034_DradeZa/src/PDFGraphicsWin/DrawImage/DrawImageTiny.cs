@@ -284,10 +284,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 case PDFPixelFormat.Format1bppIndexed:
                     // Only indexed formats carry a palette, so only these copy it; other formats
                     // leave the palette null.
-                    m_oPaletteEntries = pDitSource.m_oPaletteEntries.Clone() as int[];
+                    m_oPaletteEntries = pDitSource.m_oPaletteEntries?.Clone() as int[];
                     break;
                 case PDFPixelFormat.Format8bppIndexed:
-                    m_oPaletteEntries = pDitSource.m_oPaletteEntries.Clone() as int[];
+                    m_oPaletteEntries = pDitSource.m_oPaletteEntries?.Clone() as int[];
                     break;
                 default:
                     break;

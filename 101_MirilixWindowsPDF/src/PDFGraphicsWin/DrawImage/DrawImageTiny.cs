@@ -658,6 +658,26 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 							}
 						}
 
+						// Without an exact match the entry nearest in RGB is used.
+						if (colorIndex == m_oPaletteEntries.Length)
+						{
+							var bestDistance = int.MaxValue;
+							colorIndex = 0;
+							for (var i = 0; i < m_oPaletteEntries.Length; i++)
+							{
+								var entry = BBColor.FromArgb(m_oPaletteEntries[i]);
+								var dr = entry.R - pColor.R;
+								var dg = entry.G - pColor.G;
+								var db = entry.B - pColor.B;
+								var distance = dr * dr + dg * dg + db * db;
+								if (distance < bestDistance)
+								{
+									bestDistance = distance;
+									colorIndex = i;
+								}
+							}
+						}
+
 						var wc = (byte)colorIndex;
 						for (int y = top; y < bottom; y++)
 						{
