@@ -95,15 +95,14 @@ namespace DradeZa.PDFGraphics
         }
 
         /// <summary>
-        /// Params for a page render. pNoClip is not passed on: pages drawn this way always clip
-        /// to the crop box.
+        /// Params for a page render.
         /// </summary>
         /// <param name="pDim">True to dim the page.</param>
-        /// <param name="pNoClip">Not used.</param>
+        /// <param name="pNoClip">True to draw without clipping to the crop box.</param>
         /// <param name="pNoSmoothing">True if SmoothingMode should be set to None (thumbnails and the like).</param>
         public static DrawParams Page(bool pDim, bool pNoClip, bool pNoSmoothing)
         {
-            return new DrawParams { Dim = pDim, NoSmoothing = pNoSmoothing };
+            return new DrawParams { Dim = pDim, NoClip = pNoClip, NoSmoothing = pNoSmoothing };
         }
 
         public DrawParams Clone()
