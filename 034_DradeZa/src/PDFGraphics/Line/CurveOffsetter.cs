@@ -165,12 +165,13 @@ namespace DradeZa.PDFGraphics.Line
                     float bcx = -3 * p0x + 3 * p1x, bcy = -3 * p0y + 3 * p1y;
                     float bdx = p0x, bdy = p0y;
 
-                    // Samples run t = .001, .011 … .991, so 100 points per segment and t = 1 is
-                    // never reached. Starting above 0 avoids a zero derivative at t = 0 when the
-                    // start has no control point: c = 3(p1 - p0) is then 0 and Atan2(0, 0) gives
-                    // no usable direction.
-                    for (float t = .001f; t <= 1.00001f; t += .01f)
+                    // Samples run evenly from t = .001 to t = .999, so the offset curve reaches the
+                    // segment end. Staying just inside 0 and 1 avoids a zero derivative at an end
+                    // that has no control point: c = 3(p1 - p0) is then 0 at t = 0 and Atan2(0, 0)
+                    // gives no usable direction.
+                    for (int s = 0; s <= 100; s++)
                     {
+                        float t = .001f + s * .00998f;
                         BBPointF aCurvePoint = Evaluate(bax, bay, soldaza, bby, bcx, bcy, bdx, bdy, t);
                         BBPointF aCurveDerivative = EvaluateDerivative(bax, bay, soldaza, bby, bcx, bcy, t);
 
