@@ -642,6 +642,7 @@ namespace DradeZa.PDFGraphics.Line
 
 
             //We are out of left over dash, hop into the loop
+            int iZeroWidthCount = 0;
             while (true)
             {
                 //Get the next dash we want to write
@@ -661,6 +662,9 @@ namespace DradeZa.PDFGraphics.Line
                     pDashIndex = pDashIndex % pDash.Count;
                     pRunningPath = new List<LineRunLengthItem>();
                     pIsFirst = false;
+                    // A full cycle of zero-width components never moves along the segment.
+                    if (++iZeroWidthCount >= pDash.Count)
+                        break;
                     continue;
                 }
 
@@ -686,6 +690,7 @@ namespace DradeZa.PDFGraphics.Line
                     pLastPt = oLastPt;
                     pRunningPath = new List<LineRunLengthItem>();
                     pIsFirst = false;
+                    iZeroWidthCount = 0;
                 }
                 else
                 {
