@@ -391,6 +391,7 @@ namespace DradeZa.PDFGraphics
 
 			if (cancel.IsCancellationRequested)
 			{
+				_contentStream.DataStreamRelease();
 				return -1;
 			}
 
@@ -1333,7 +1334,10 @@ namespace DradeZa.PDFGraphics
                                         }
                                         if (oGroup != null)
                                         {
-                                            _page.OptionalContentGroupAdd(oGroup);
+                                            if (_page != null)
+                                            {
+                                                _page.OptionalContentGroupAdd(oGroup);
+                                            }
                                             parsedContent.CommandList.Add(new GCommand(GCommandEnum.OptionalContentBegin, oGroup));
                                         }
                                         switch (subType)
@@ -1436,7 +1440,10 @@ namespace DradeZa.PDFGraphics
                                     {
                                         break;
                                     }
-                                    _page.OptionalContentGroupAdd(ocm);
+                                    if (_page != null)
+                                    {
+                                        _page.OptionalContentGroupAdd(ocm);
+                                    }
                                     parsedContent.CommandList.Add(new GCommand(GCommandEnum.OptionalContentBegin, ocm));
                                 }
                                 else
@@ -1958,6 +1965,7 @@ namespace DradeZa.PDFGraphics
 								        // one is inserted there. Indexes after it then shift by
 								        // one.
 								        parsedContent.CommandList.Insert(indLineWidth - 1, new GCommand(GCommandEnum.LineWidth_R, pBuildGS.LineWidth * scale));
+								        indKeepMe++;
 								        pLine = true;
 								        break;
 						        }
