@@ -184,8 +184,8 @@ namespace DradeZa.PDFGraphics
             : base(pDocObj)
         {
             // Same search as PDFInlineImageData, except the "Q" check looks only at the byte two
-            // after "EI", without skipping whitespace, and there is no end-of-block shortcut. The
-            // blocks come from SubBlock rather than SubBlockCopy.
+            // after "EI", without skipping whitespace. The blocks come from SubBlock rather than
+            // SubBlockCopy.
             int iPos = (int)pData.Position;
             int iDataPos = pData.IndexOf(DATA_MARK, iPos);
             int iEndDataPos = iDataPos;
@@ -215,6 +215,13 @@ namespace DradeZa.PDFGraphics
                 iEndDataPos = pData.IndexOf(END_MARK, iEndDataPos + 1);
                 if (iEndDataPos > 0)
                 {
+                    // An "EI" in the last two bytes of the block is taken, since no byte follows
+                    // it to test.
+                    if (iEndDataPos + END_MARK.Length >= pData.Count)
+                    {
+                        break;
+                    }
+
                     byte bChar = pData[iEndDataPos + END_MARK.Length];
 
                     bool bFound = false;
@@ -263,7 +270,7 @@ namespace DradeZa.PDFGraphics
             m_oStream = PDFStream.ParseDataInline(oDictBlock, oStreamBlock);
 
             // The +1 skips the whitespace byte after "EI".
-            pData.Position = iEndDataPos + END_MARK.Length + 1;
+            pData.Position = Math.Min(iEndDataPos + END_MARK.Length + 1, pData.Count);
         }
 
         public PDFInlineImage(DocObject pDocObj, PDFInlineImageData pPDFInlineImageData)
@@ -424,6 +431,9 @@ namespace DradeZa.PDFGraphics
                 return;
             }
 
+            PDFStream oOldStream = m_oStream.Clone() as PDFStream;
+            ImageTypeEnum eOldImageType = m_eImageType;
+            int iOldWidth = m_iWidth, iOldHeight = m_iHeight;
             try
             {
                 m_eImageType = pImageType;
@@ -514,8 +524,9 @@ namespace DradeZa.PDFGraphics
                             }
                             else if (pPDFBitmap.IsBlackAndWhite())
                             {
-                                // Black-and-white bitmaps jump to the mono case and get CCITT
-                                // encoding instead of Flate.
+                                // Black-and-white bitmaps jump to the mono case and get 1-bit
+                                // CCITT encoding instead of Flate.
+                                m_oStream[KEY_BITS_PER_COMPONENT_INLINE] = new PDFNumberInt(1);
                                 goto case ImageTypeEnum.BitmapMono;
                             }
                             else
@@ -574,8 +585,12 @@ namespace DradeZa.PDFGraphics
             }
             catch (Exception oEx)
             {
-                // Failures are reported and swallowed. The dictionary may be left part-built after
-                // Clear.
+                // Failures are reported and swallowed. The dictionary as it was before the call is
+                // put back, so a part-built one is never written.
+                m_oStream = oOldStream;
+                m_eImageType = eOldImageType;
+                m_iWidth = iOldWidth;
+                m_iHeight = iOldHeight;
                 PDFUtil.Report.Err(oEx, "Inline.SetImage() Threw Exception");
             }
         }
