@@ -176,6 +176,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 											// cm transform is applied before the transform already
 											// in effect.
 											workMatrix.Multiply(cmMatrix);
+											cmMatrix.Dispose();
 											break;
 										}
 
