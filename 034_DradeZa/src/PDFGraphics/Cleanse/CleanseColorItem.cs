@@ -52,9 +52,9 @@ namespace DradeZa.PDFGraphics.Cleanse
         {
             BBColor sourceColor = this.SourceColor;
 
-            // Only near-white sources are left alone: a blue of exactly 252 still counts as
-            // coloured, while red or green must exceed 252 to be skipped.
-            if (sourceColor.R <= 252 || sourceColor.G <= 252 || sourceColor.B < 252)
+            // Only near-white sources are left alone: red, green and blue must all exceed 252 to
+            // be skipped.
+            if (sourceColor.R <= 252 || sourceColor.G <= 252 || sourceColor.B <= 252)
             {
                 this.SetNewColor(pColor);
             }
@@ -166,7 +166,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                 {
                     if (pi is ParseCommandItemShadingColors)
                     {
-                        (pi as ParseCommandItemShadingColors).ChangeColor(pEditor, BBColor.FromArgb(this.m_oSourceColor), BBColor.FromArgb(this.m_oDestColor));
+                        (pi as ParseCommandItemShadingColors).ChangeColor(pEditor, BBColor.FromArgb(this.m_oSourceColor), BBColor.FromArgb(this.m_oSourceColor));
                         bChange = true;
                     }
                     else
@@ -196,11 +196,11 @@ namespace DradeZa.PDFGraphics.Cleanse
             {
                 int iColor = m_oSourceColor;
 
-                // Luma weights apply 0.3 to the byte read at bits 0-7 and 0.11 to bits 16-23;
-                // white gives 0.11*255+0.59*255+0.3*255 = 255.
-                byte b = (byte)(0.11f * (byte)((iColor >> 16) & 0xff)
+                // Luma weights apply 0.3 to red (bits 16-23) and 0.11 to blue (bits 0-7);
+                // white gives 0.3*255+0.59*255+0.11*255 = 255.
+                byte b = (byte)(0.3f * (byte)((iColor >> 16) & 0xff)
                               + 0.59f * (byte)((iColor >> 8) & 0xff)
-                              + 0.3f * (byte)((iColor >> 0) & 0xff));
+                              + 0.11f * (byte)((iColor >> 0) & 0xff));
 
                 m_oDestColor = pColorInterpolation.Interpolate(b, b, b);
 
