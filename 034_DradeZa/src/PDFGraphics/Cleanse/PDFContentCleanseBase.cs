@@ -1404,6 +1404,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 						{
 							pResCounter.Add(lParseCmdItem, "Shading", null);
 							++pShowCmd;
+							lShowCmdIndex = i;
 						}
 						break;
 
@@ -1489,6 +1490,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 							}
 
 							pShowCmd++;
+							lShowCmdIndex = i;
 						}
 						break;
 
