@@ -247,6 +247,7 @@ namespace DradeZa.PDFGraphics.Cleanse
             // Escape if this page is completed or has been canceled.
             if (m_bParseComplete || m_bCancelParseUser)
             {
+                m_oContentStream.DataStreamRelease();
                 return false;
             }
 

@@ -366,7 +366,10 @@ namespace DradeZa.PDFGraphics.Cleanse
 				PDFBlock[] lParameters = BuildBlockDataArray(64);
 
 				if (m_bParseComplete || m_bCancelParseUser)
+				{
+					DataStreamRelease();
 					return false;
+				}
 
 				try
 				{

@@ -142,6 +142,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 
             if (m_bParseComplete || m_bCancelParseUser)
             {
+                DataStreamRelease();
                 return false;
             }
 

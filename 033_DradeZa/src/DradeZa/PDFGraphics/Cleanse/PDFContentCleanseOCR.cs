@@ -444,6 +444,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                 // A parse that has already finished or been cancelled is not run again.
                 if (m_bParseComplete || m_bCancelParseUser)
                 {
+                    DataStreamRelease();
                     return false;
                 }
 
