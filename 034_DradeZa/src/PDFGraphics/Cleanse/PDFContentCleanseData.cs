@@ -119,10 +119,13 @@ namespace DradeZa.PDFGraphics.Cleanse
             int lTotalTokenCount;
             HyperlinkInfo lHyperlink;
 
-            // Parsing stops early on an earlier completion or a user cancel. The finally block
-            // still releases the loaded stream.
+            // Parsing stops early on an earlier completion or a user cancel, releasing the
+            // loaded stream.
             if (m_bParseComplete || m_bCancelParseUser)
+            {
+                m_oContentStream.DataStreamRelease();
                 return false;
+            }
 
             try
             {
@@ -481,6 +484,13 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     {
                                         oColorState.GSCloneType = GSCloneEnum.Full;
                                         AColorSpace csSC = oColorState.CurrentStrokeColorSpace;
+                                        if (csSC is CSPattern)
+                                        {
+                                            AddCmdItem(lParseToken.ToIntBin4(), lCommandIndex, lCommandIndex, lParameters);
+                                            break;
+                                        }
+                                        if (csSC == null)
+                                            break;
                                         int lSCCompCount = csSC.ComponentCount;
                                         float[] lSCFloats = new float[lSCCompCount];
                                         // The last N operands are read in order, where N is the
