@@ -55,6 +55,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     // Every Do of a matched form is marked, including repeats,
                                     // although its name was listed only once.
                                     xParseCmdItem.Droppable = true;                                    
+                                    xHeadersRemovedCount++;
                                 }
 
                             }
@@ -74,8 +75,8 @@ namespace DradeZa.PDFGraphics.Cleanse
             }
 
             PDFUtil.Report.TimerEnd("Cleanse.CleanseHeader");
-            // This counter is never incremented, so the reported value is always zero; the return
-            // value comes from the name list instead.
+            // The counter is the number of Do commands marked droppable; the return value comes
+            // from the name list instead.
             PDFUtil.Report.NamedValue("Cleanse.CleaneDrop", xHeadersRemovedCount);
             
             if (xHeadersToRemoveList.Count > 0) return true;
