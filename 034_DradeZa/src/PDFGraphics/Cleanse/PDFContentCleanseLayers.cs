@@ -82,6 +82,18 @@ namespace DradeZa.PDFGraphics.Cleanse
       return formParse;
     }
 
+    private bool ContainsChosenLayer(Stack<IOCGroup> pLayerStack)
+    {
+      foreach (IOCGroup t in pLayerStack)
+      {
+        if (m_oOCGroups.Contains(t as OCGroup))
+        {
+          return true;
+        }
+      }
+      return false;
+    }
+
     public override bool RunProcess(bool pDoUnload = true)
     {
       // Resource counters are reset before the parse and reset again afterwards with false, so
@@ -1131,15 +1143,15 @@ namespace DradeZa.PDFGraphics.Cleanse
 
                 if (oGeoTag != null)
                 {
-                  // Content is redacted while any layer on the stack, not just the innermost one,
-                  // is in the chosen set, so a chosen outer layer still covers content nested
-                  // inside an unchosen inner layer.
+                  // With on-layer deletion on, content is redacted while any layer on the stack,
+                  // not just the innermost one, is in the chosen set, so a chosen outer layer
+                  // still covers content nested inside an unchosen inner layer.
                   bRedactorFlag = false;
                   foreach (IOCGroup t in oLayerStack)
                   {
                     if (m_oOCGroups.Contains(t as OCGroup))
                     {
-                      bRedactorFlag = true;
+                      bRedactorFlag = m_bDeleteContentOnLayer;
                       break;
                     }
                   }
@@ -1151,9 +1163,9 @@ namespace DradeZa.PDFGraphics.Cleanse
                 }
                 else
                 {
-                  // An /OC tag whose properties resolve to no known group is treated like content
-                  // with no layer.
-                  bRedactorFlag = m_bDeleteLayerless;
+                  // An /OC tag whose properties resolve to no known group follows a chosen outer
+                  // layer when one is open, and is otherwise treated like content with no layer.
+                  bRedactorFlag = ContainsChosenLayer(oLayerStack) ? m_bDeleteContentOnLayer : m_bDeleteLayerless;
                 }
               }
               else
@@ -1178,7 +1190,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                   {
                     if (m_oOCGroups.Contains(t as OCGroup))
                     {
-                      bRedactorFlag = true;
+                      bRedactorFlag = m_bDeleteContentOnLayer;
                       break;
                     }
                   }
@@ -1189,9 +1201,10 @@ namespace DradeZa.PDFGraphics.Cleanse
                 }
                 else
                 {
-                  // Closing an untagged block, or an EMC with no matching begin, falls back to the
-                  // layerless rule rather than keeping the flag from inside the block.
-                  bRedactorFlag = m_bDeleteLayerless;
+                  // Closing an untagged block follows a chosen outer layer that is still open, and
+                  // otherwise falls back to the layerless rule rather than keeping the flag from
+                  // inside the block.
+                  bRedactorFlag = ContainsChosenLayer(oLayerStack) ? m_bDeleteContentOnLayer : m_bDeleteLayerless;
                 }
               }
               else

@@ -457,6 +457,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 									// applies before the existing transform, as the content stream
 									// requires.
 									pCurrentMatrix.Multiply(_TempMatrix);
+									_TempMatrix.Dispose();
 
 									AddCmdItem(25453, CmdOrderIndex, 6, pTokenBlockArray);
 									break;
