@@ -44,6 +44,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
             //For Each Command Sequence parse data
 
             if (m_bParseComplete || m_bCancelParseUser) {
+                m_oContentStream.DataStreamRelease();
                 return false;
             }
 
@@ -317,8 +318,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
 
             // Once a Do image has been seen, inline images no longer affect MaxDPI.
             if (m_oOCRCheckOptions.AllInline || !(pPDFImage is PDFInlineImage)) {
-                // MaxImageSize is never written in this method, so this only compares it with the
-                // displayed width.
+                // MaxImageSize keeps the widest displayed width seen so far.
                 if (m_oOCRCheckOptions.MaxImageSize < lWidth) {
                     // With a wider image, its resolution is taken if it is higher, or if 20% of
                     // its width is still above MaxImageSize. For example, with MaxImageSize 100
@@ -328,6 +328,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
                         //Used as a threshold
                         //Larger then max or visual size is larger then 20%
                     }
+                    m_oOCRCheckOptions.MaxImageSize = (int)Math.Round(lWidth);
                 }
                 else if (m_oOCRCheckOptions.MaxImageSize * 0.2f < lWidth * 0.2f) {
                     m_oOCRCheckOptions.MaxDPI = (int)Math.Round(lDPI);
