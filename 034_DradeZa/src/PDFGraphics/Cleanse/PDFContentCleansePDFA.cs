@@ -202,6 +202,7 @@ namespace DradeZa.PDFGraphics.Cleanse
             //check for cancel before starting
             if (m_bParseComplete || m_bCancelParseUser)
             {
+                m_oContentStream.DataStreamRelease();
                 return false;
             }
 
@@ -1110,6 +1111,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                         pItem.Droppable = bAssumeOC;
                         continue;
                     case 0x57:          // 'W'
+                    case 0x572A:        // 'W*'
                         pItem.Droppable = bAssumeOC;
                         continue;
 
