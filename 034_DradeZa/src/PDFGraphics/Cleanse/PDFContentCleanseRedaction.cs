@@ -183,7 +183,10 @@ namespace DradeZa.PDFGraphics.Cleanse
             PDFBlockStream[] tokenArray = PDFContentStream.BuildBlockDataArray();
 
             if (m_bCancelParseUser)
+            {
+                m_oContentStream.DataStreamRelease();
                 return false;
+            }
 
             try
             {
@@ -1072,8 +1075,9 @@ namespace DradeZa.PDFGraphics.Cleanse
                     catch (Exception ex)
                     {
                         // An error in one operator is logged and parsing goes on with the next
-                        // token. iTokenCount is not reset in that case.
+                        // token. Its operands are discarded too.
                         PDFUtil.Report.Err(ex);
+                        iTokenCount = 0;
                     }
 
                     iCount++;
