@@ -78,6 +78,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 
 
             int icCmds = m_oParseCmdItemList.Count;
+            var oDeletedNames = new HashSet<string>();
             for (int icmd = 0; icmd < icCmds; icmd++)
             {
                 var cmd = m_oParseCmdItemList[icmd];
@@ -103,10 +104,10 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     {
                                         //This is a flattened annotation
                                         cmd.Droppable = true;
-                                        // The resource is deleted as well as dropping the command,
-                                        // so the flattened form leaves no entry in the resource
-                                        // dictionary.
-                                        m_oDocObject.DeleteResource(ResTypes.XObject, xobjName.Value); //remove it
+                                        // The resource is deleted after the loop as well as
+                                        // dropping the command, so the flattened form leaves no
+                                        // entry in the resource dictionary.
+                                        oDeletedNames.Add(xobjName.Value);
                                     }
                                     break;
                                 default:
@@ -117,6 +118,11 @@ namespace DradeZa.PDFGraphics.Cleanse
                     default:
                         break;
                 }
+            }
+
+            foreach (string sName in oDeletedNames)
+            {
+                m_oDocObject.DeleteResource(ResTypes.XObject, sName);
             }
 
             // The text and graphics-state cleanups run after the drops, so they work on the
