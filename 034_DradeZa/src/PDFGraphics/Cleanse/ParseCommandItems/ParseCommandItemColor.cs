@@ -99,12 +99,13 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
         }
 
         /// <summary>
-        /// Operands are rebuilt from the new colour, but the operator itself is not changed.
+        /// Operands are rebuilt from the new colour, and the operator is rewritten as RG or rg.
         /// </summary>
         public void ChangeColor(BBColor pColor)
         {
             m_oColor = pColor;
             UpdatePDFBlocks();
+            ChangeColor(m_oParams[0], m_oParams[1], m_oParams[2]);
          }
 
         private void UpdatePDFBlocks()
