@@ -181,9 +181,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 			int iIndex2 = pCmdIndex + 1;
 			iLimit = 3;
 			bQfound = false;
-			// This tests the backward index, not iIndex2, so reaching the end of the list is not
-			// guarded here.
-			while (iIndex > 0 && bQfound == false && --iLimit > 0)
+			// Reaching the end of the list without a Q stops the search.
+			while (iIndex2 < pCmdList.Count && bQfound == false && --iLimit > 0)
 			{
 				switch (pCmdList[iIndex2].Command)
 				{
@@ -200,7 +199,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 				}
 				++iIndex2;
 			}
-			if (iLimit <= 0)
+			if (iLimit <= 0 || !bQfound)
 			{
 				PDFUtil.Report.Msg("Redact Image", "Found non-conventional Image layout in stream: Q limit");
 				return;
