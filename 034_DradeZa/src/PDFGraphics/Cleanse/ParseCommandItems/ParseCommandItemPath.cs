@@ -175,7 +175,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 				}
 				else if (pClipRect.Contains(m_oBBox))
 				{
-					return;
+					// Wholly inside the clip rectangle, so only a redaction cut can be needed.
+					if (!bNeedsRedaction)
+						return;
+					bNeedsClip = false;
 				}
 			}
 			
@@ -308,13 +311,19 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 		}
 
 		/// <summary>
-		/// Same split as IntersectionSplitCommand but subtracting a redaction polygon; the stroke
-		/// is always added, even if its clip returns null, in which case BuildNewCommand marks it
-		/// droppable.
+		/// Same split as IntersectionSplitCommand but subtracting a redaction polygon; when the
+		/// stroke clip yields null, only the fill remains.
 		/// </summary>
 		private ParseCommandItemInsertCmds AMinusBSplitCommand(int pFillCmd, int pStrokeCmd, Polygon pPolygon)
 		{
 			PDFPath oNewPath = Polyline.Clip(m_oPath.Clone(), m_oMatrix, pPolygon, PolylineClipModeEnu.Subtraction);
+			if (oNewPath == null)
+			{
+				m_oPath = Polygon.Clip(m_oPath, m_oMatrix, pPolygon, PolygonClipModeEnu.AMinusB);
+				m_iCmd = pFillCmd;
+				return new ParseCommandItemInsertCmds(new ParseCommandItem[] { this });
+			}
+
 			ParseCommandItemPath oAdditionalCmd = new ParseCommandItemPath(pStrokeCmd, oNewPath, m_oMatrix, null);
 			oAdditionalCmd.BuildNewCommand();
 
