@@ -54,7 +54,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 					m_oClipPath = null;
 					return;
 				}
-				else if (pClipRect.Contains(m_oBBox))
+				else if (pClipRect.Contains(m_oBBox) && !bNeedsRedaction)
 				{
 					return;
 				}
