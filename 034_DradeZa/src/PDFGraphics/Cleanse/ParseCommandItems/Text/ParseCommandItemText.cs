@@ -177,6 +177,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
 						m_oSubCmds = new List<ParseCommandItem>();
 						m_oSubCmds.Add(new ParseCommandItem((int)OperatorEnum.Tw, new string[] { strWordSpace }));
 						m_oSubCmds.Add(new ParseCommandItem((int)OperatorEnum.Tc, new string[] { strCharSpace }));
+						m_oSubCmds.Add(new ParseCommandItem((int)OperatorEnum.T_star));
 					}
 					break;
 				case (int)OperatorEnum.SINGLE_QUOTE:
