@@ -512,6 +512,17 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
                 }
                 else if (iIndex == iCount - 1)
                 {
+                    ParseCommandItemTextEdit oLast = m_oSplitCommands[iIndex];
+                    if (oSplitCommandItem.m_oCommandNewLine == null)
+                    {
+                        oSplitCommandItem.m_oCommandNewLine = oLast.m_oCommandNewLine;
+                        oLast.m_oCommandNewLine = null;
+                    }
+                    if (oSplitCommandItem.m_oCommandTextMatrix == null)
+                    {
+                        oSplitCommandItem.m_oCommandTextMatrix = oLast.m_oCommandTextMatrix;
+                        oLast.m_oCommandTextMatrix = null;
+                    }
                     m_oSplitCommands.Add(oSplitCommandItem);
                 }
                 else
