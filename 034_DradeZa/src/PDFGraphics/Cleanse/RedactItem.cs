@@ -217,12 +217,13 @@ namespace DradeZa.PDFGraphics.Cleanse
 
         // If there is still intersection                 
         Polygon tempClip = new Polygon(pRect);
-        // ClipX runs on m_oPolygonClip, and the area is then taken from m_oPolygonClip itself.
-        if (m_oPolygonClip.ClipX(tempClip, PolygonClipModeEnu.Intersection, true) != null)
+        // The area is taken from the clipped result, not from the whole polygon.
+        Polygon clipped = m_oPolygonClip.ClipX(tempClip, PolygonClipModeEnu.Intersection, true);
+        if (clipped != null)
         {
           // Check if the percent works
           BBPointF centroid;
-          float clippedArea = GraphicUtil.GetArea(m_oPolygonClip.ToPointFs(), out centroid);
+          float clippedArea = GraphicUtil.GetArea(clipped.ToPointFs(), out centroid);
           percentArea = clippedArea / rectArea;
 
           if (percentArea > pMinimumPercent)
