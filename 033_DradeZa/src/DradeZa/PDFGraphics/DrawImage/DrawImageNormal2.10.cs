@@ -535,15 +535,15 @@ namespace DradeZa.PDFGraphics.DrawImage
 			int[] greenValues = new int[256];
 			int[] blueValues = new int[256];
 			int[] alphaValues = new int[256];
-			// Each channel is kept at its own bit position, so the averaged sums only need
-			// masking, not shifting, to rebuild the colour.
+			// Each colour channel is kept at its own bit position, so its averaged sum only needs
+			// masking, not shifting. Alpha is kept as 0..255 and shifted back into the top byte.
 			for (int i = 0; i < palette.Length; i++)
 			{
 				int entry = palette[i];
 				blueValues[i] = (entry & 0xFF);
 				greenValues[i] = (entry & 0xFF00);
 				redValues[i] = (entry & 0xFF0000);
-				alphaValues[i] = (entry & -16777216);
+				alphaValues[i] = (int)((uint)entry >> 24);
 			}
 			byte[] data = m_oData;
 			for (int y = 0; y < height; y++)
@@ -595,13 +595,13 @@ namespace DradeZa.PDFGraphics.DrawImage
 						ptr[x] = -16777216 | (int)(redSum * areaScale) & 0xFF0000 | (int)(greenSum * areaScale) & 0xFF00 | (int)(blueSum * areaScale) & 0xFF;
 						break;
 					case ColorType.Mid:
-						ptr[x] = APDFGraphics.PorDuff(ptr[x], (int)(alphaSum * areaScale) & -16777216 | (int)(redSum * areaScale) & 0xFF0000 | (int)(greenSum * areaScale) & 0xFF00 | (int)(blueSum * areaScale) & 0xFF, blendMode);
+						ptr[x] = APDFGraphics.PorDuff(ptr[x], (int)(alphaSum * areaScale) << 24 | (int)(redSum * areaScale) & 0xFF0000 | (int)(greenSum * areaScale) & 0xFF00 | (int)(blueSum * areaScale) & 0xFF, blendMode);
 						break;
 					case ColorType.Full:
 					{
 						int oldColor = ptr[x];
 						byte shapeOpacity = (sMask != null) ? sMask[maskOffset + x] : (byte)255;
-						ptr[x] = APDFGraphics.PorDuff(oldColor, shapeOpacity, (int)(alphaSum * areaScale) & -16777216 | (int)(redSum * areaScale) & 0xFF0000 | (int)(greenSum * areaScale) & 0xFF00 | (int)(blueSum * areaScale) & 0xFF, blendMode, pDimValue);
+						ptr[x] = APDFGraphics.PorDuff(oldColor, shapeOpacity, (int)(alphaSum * areaScale) << 24 | (int)(redSum * areaScale) & 0xFF0000 | (int)(greenSum * areaScale) & 0xFF00 | (int)(blueSum * areaScale) & 0xFF, blendMode, -1);
 						break;
 					}
 					}
