@@ -414,14 +414,18 @@ namespace Mirilix.Windows.Support.ReduceFileSize
                                         }
                                         // commit UI changes after everything is done
                                         if (!saveSuccess)
-                                            Redline.Core.GetInvoker().BeginInvoke(new Handler(delegate() { Redline.Core.RebuildDocument(doc, DocTransRebuildEnum.None, UndoStatusEnum.Other, ""); }));
+                                        {
+                                            Document rebuildDoc = doc;
+                                            Redline.Core.GetInvoker().BeginInvoke(new Handler(delegate() { Redline.Core.RebuildDocument(rebuildDoc, DocTransRebuildEnum.None, UndoStatusEnum.Other, ""); }));
+                                        }
                                     }
                                     else // cancel transaction - we only call this when the transaction fails, otherwise we don't want to delete the undo/redo states
                                     {
                                         // Cancelling drops the transaction; a successful one is
                                         // kept so undo/redo states stay available.
                                         doc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
-                                        Redline.Core.GetInvoker().BeginInvoke(new Handler(delegate() { Redline.Core.RebuildDocument(doc, DocTransRebuildEnum.None, UndoStatusEnum.Other, ""); }));
+                                        Document cancelDoc = doc;
+                                        Redline.Core.GetInvoker().BeginInvoke(new Handler(delegate() { Redline.Core.RebuildDocument(cancelDoc, DocTransRebuildEnum.None, UndoStatusEnum.Other, ""); }));
                                     }
 
                                     string sDir = Path.GetDirectoryName(doc.LocalFileName);
@@ -493,9 +497,8 @@ namespace Mirilix.Windows.Support.ReduceFileSize
                     if (pEstimate)
                     {
                         // Estimates are rounded to the nearest thousand bytes; for example,
-                        // 123,456 is shown as 123,000. The int cast limits this to sizes that fit
-                        // in an int.
-                        sb.AppendFormat("{0:0,0} Bytes", (int)(System.Math.Round(pSize / (float)(1000)) * 1000));
+                        // 123,456 is shown as 123,000.
+                        sb.AppendFormat("{0:0,0} Bytes", (long)(System.Math.Round(pSize / 1000.0) * 1000));
                     }
                     else
                     {

@@ -638,18 +638,20 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                                         // The save failed after the transaction ended, so the
                                         // document is rebuilt on the UI thread to show its current
                                         // state.
+                                        Document rebuildDocument = lDocument;
                                         Redline.Core.GetInvoker().BeginInvoke(new Handler(delegate
                                             {
-                                                Redline.Core.RebuildDocument(lDocument, DocTransRebuildEnum.doc, false, "");
+                                                Redline.Core.RebuildDocument(rebuildDocument, DocTransRebuildEnum.doc, false, "");
                                             }), new object[0]);
                                     }
                                 }
                                 else
                                 {
                                     lDocument.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
+                                    Document cancelDocument = lDocument;
                                     Redline.Core.GetInvoker().BeginInvoke(new Handler(delegate
                                         {
-                                            Redline.Core.RebuildDocument(lDocument, DocTransRebuildEnum.doc, false, "");
+                                            Redline.Core.RebuildDocument(cancelDocument, DocTransRebuildEnum.doc, false, "");
                                         }), new object[0]);
                                 }
 
@@ -899,7 +901,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                     {
                         // Rounds the estimate to the nearest thousand bytes. For example, 123456
                         // shows as "123,000 Bytes".
-                        fileSizeDescription.AppendFormat("{0:0,0} Bytes", (int)(Math.Round(pSize / (float)1000) * 1000));
+                        fileSizeDescription.AppendFormat("{0:0,0} Bytes", (long)(Math.Round(pSize / 1000.0) * 1000));
                     }
                     else
                     {
