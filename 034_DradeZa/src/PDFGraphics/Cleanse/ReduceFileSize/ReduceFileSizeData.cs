@@ -1255,28 +1255,28 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 
 
                 float lastPosition = 0;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[0]), lastPosition, 0, imgWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[0])) pGraphics.FillRectangle(brush, lastPosition, 0, imgWidth, barHeight);
                 lastPosition += imgWidth;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[1]), lastPosition, 0, curentBypWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[1])) pGraphics.FillRectangle(brush, lastPosition, 0, curentBypWidth, barHeight);
                 lastPosition += curentBypWidth;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[2]), lastPosition, 0, colorspaceWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[2])) pGraphics.FillRectangle(brush, lastPosition, 0, colorspaceWidth, barHeight);
                 lastPosition += colorspaceWidth;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[3]), lastPosition, 0, annotWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[3])) pGraphics.FillRectangle(brush, lastPosition, 0, annotWidth, barHeight);
                 lastPosition += annotWidth;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[4]), lastPosition, 0, layerWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[4])) pGraphics.FillRectangle(brush, lastPosition, 0, layerWidth, barHeight);
                 lastPosition += layerWidth;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[5]), lastPosition, 0, docWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[5])) pGraphics.FillRectangle(brush, lastPosition, 0, docWidth, barHeight);
                 lastPosition += docWidth;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[6]), lastPosition, 0, fontWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[6])) pGraphics.FillRectangle(brush, lastPosition, 0, fontWidth, barHeight);
                 lastPosition += fontWidth;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[7]), lastPosition, 0, imageMetaWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[7])) pGraphics.FillRectangle(brush, lastPosition, 0, imageMetaWidth, barHeight);
                 lastPosition += imageMetaWidth;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[8]), lastPosition, 0, imagePieceInfoWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[8])) pGraphics.FillRectangle(brush, lastPosition, 0, imagePieceInfoWidth, barHeight);
                 lastPosition += imagePieceInfoWidth;
-                pGraphics.FillRectangle(pGraphics.CreateBrush(ColorArray[9]), lastPosition, 0, imageThumbWidth, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[9])) pGraphics.FillRectangle(brush, lastPosition, 0, imageThumbWidth, barHeight);
                 lastPosition += imageThumbWidth;
 
-                pGraphics.FillRectangle(pGraphics.CreateBrush(BBColor.Gray), lastPosition, 0, barWidth - lastPosition, barHeight);
+                using (IPDFBrush brush = pGraphics.CreateBrush(BBColor.Gray)) pGraphics.FillRectangle(brush, lastPosition, 0, barWidth - lastPosition, barHeight);
 
                 IPDFPen pLinePen = pGraphics.CreatePen(BBColor.Black);
                 for (int counter = 1; counter < 12; counter++)
@@ -1285,8 +1285,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                     pGraphics.DrawLine(pLinePen, lastPosition, barHeight, lastPosition, (int)(barHeight * 0.95f));
                     pGraphics.DrawLine(pLinePen, lastPosition, 0, lastPosition, (int)(barHeight * 0.05f));
                 }
+                pLinePen.Dispose();
                 pLinePen = pGraphics.CreatePen(BBColor.FromArgb(75, BBColor.Black));
                 pGraphics.DrawRectangle(pLinePen, 0, 0, barWidth - 1, barHeight - 1);
+                pLinePen.Dispose();
             }
         }
 
@@ -1786,16 +1788,16 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                         // Resources is looked up through GetXRefItem, so both direct and indirect
                         // resource dictionaries are resolved before editing.
                         PDFDictionary resources = m_oDocument.GetXRefItem(referencer["Resources"]) as PDFDictionary;
-                        m_oDocument.Edit(resources.PDFXRefPtrRoot);
                         if (resources != null)
                         {
+                            m_oDocument.Edit(resources.PDFXRefPtrRoot);
                             foreach (string refKey in refKeys)
                             {
                                 resources[refKey] = colorSpacePtr;
                             }
                             m_oXRefTree.AddXReference(colorSpacePtr, referencer);
+                            m_oDocument.GetXRef(resources.PDFXRefPtrRoot).DataModified = true;
                         }
-                        m_oDocument.GetXRef(resources.PDFXRefPtrRoot).DataModified = true;
                     }
                 }
             }
