@@ -477,7 +477,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 			// The upper bound must match the length of the array built in InitializePresets. An
 			// index outside 0 to 4 returns a new default instance rather than throwing.
 			if(pPresetIndex >= 0 && pPresetIndex < 5)
-				return m_oPresetOptions[pPresetIndex];
+				return m_oPresetOptions[pPresetIndex].Clone();
 
 			return new ReduceFileSizeOptions();
 		}
