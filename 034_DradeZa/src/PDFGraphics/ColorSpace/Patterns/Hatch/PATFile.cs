@@ -392,7 +392,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
 								int nPos = (int) fPos;
 								// If no n from 1 to 9 fits, this line adds nothing to the
 								// rectangle.
-								if (fPos - nPos < .001f)
+								if (Math.Abs(fPos - nPos) < .001f)
 								{
 									float fNewX = Math.Abs(fPos*xOffset);
 									float fNewY = Math.Abs(fPos*yOffset);
@@ -418,7 +418,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
 							{
 								float fPos = dashLength*nIndex/xOffset;
 								int nPos = (int) fPos;
-								if (fPos - nPos < .001f)
+								if (Math.Abs(fPos - nPos) < .001f)
 								{
 									float fNewX = Math.Abs(fPos*yOffset);
 									float fNewY = Math.Abs(fPos*xOffset);
@@ -774,9 +774,9 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
 
 					for (int i = 0; i < nSize; ++i)
 					{
-						// float.Parse uses the current culture. Under a culture that uses a comma
-						// as the decimal separator, the numbers can parse differently.
-						aData[i] = float.Parse(aChars1[i].Trim());
+						// The numbers are parsed with a decimal point whatever the current
+						// culture.
+						aData[i] = float.Parse(aChars1[i].Trim(), PDFUtil.NFI);
 					}
 
 					m_oLines.Add(new PATLine(aData));
