@@ -539,8 +539,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		// Opacity and dim are folded into the palette once, so the inner loop only looks up and
 		// weights the entries.
 		var initTempPalette = BuildTempPalette(fillOpacity, pDimValue);
-		// Each channel is kept at its bit position inside the int, which lets one weighted sum per
-		// channel be masked straight back into place without shifting.
+		// Each colour channel is kept at its bit position inside the int, which lets one weighted
+		// sum per channel be masked straight back into place without shifting.
 		int[] tempPaletteRed = new int[256], tempPaletteGreen = new int[256], tempPaletteBlue = new int[256], tempPaletteSMData = new int[256];
 		for (int i = 0;i<initTempPalette.Length;i++)
 		{
@@ -548,9 +548,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			tempPaletteRed[i]   = full & 255;
 			tempPaletteGreen[i] = full & 65280;
 			tempPaletteBlue[i]  = full & 16711680;
-			// The alpha mask keeps the sign bit, so alpha values of 128 or more are stored here as
-			// negative numbers.
-			tempPaletteSMData[i]= full & -16777216;
+			// Alpha is kept as 0..255 and shifted back into the top byte.
+			tempPaletteSMData[i]= (int)((uint)full >> 24);
 		}
 
 		//This is our outer loop, which increments by rows.
@@ -612,20 +611,18 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 							| (int) (SampleComponentRed * SSUnitComponentCountInv) & 65280 | (int) (SampleComponentBlue * SSUnitComponentCountInv) & 255;
 						break;
 					case ColorType.Mid:
-						// Averaging the sign-carrying alpha term and masking it with the top byte
-						// recovers the alpha; the cast to int wraps it back to the full ARGB
-						// value.
-						pScanLine2[wx2] = APDFGraphics.ProcessColor(pScanLine2[wx2], (int) (SampleComponentAlpha * SSUnitComponentCountInv) & -16777216
+						// The averaged alpha is shifted back into the top byte.
+						pScanLine2[wx2] = APDFGraphics.ProcessColor(pScanLine2[wx2], (int) (SampleComponentAlpha * SSUnitComponentCountInv) << 24
 							| (int) (SampleComponentGreen * SSUnitComponentCountInv) & 16711680 
 							| (int) (SampleComponentRed * SSUnitComponentCountInv) & 65280 | (int) (SampleComponentBlue * SSUnitComponentCountInv) & 255,
 							blendMode);
 						break;
 					case ColorType.Full:
 						byte pSMData = pSMaskData != null ? pSMaskData[imageRow + wx2] : (byte)255;
-						pScanLine2[wx2] = APDFGraphics.ProcessColor(pScanLine2[wx2], pSMData, (int) (SampleComponentAlpha * SSUnitComponentCountInv) & -16777216
+						pScanLine2[wx2] = APDFGraphics.ProcessColor(pScanLine2[wx2], pSMData, (int) (SampleComponentAlpha * SSUnitComponentCountInv) << 24
 												| (int) (SampleComponentGreen * SSUnitComponentCountInv) & 16711680 
 												| (int) (SampleComponentRed * SSUnitComponentCountInv) & 65280 | (int) (SampleComponentBlue * SSUnitComponentCountInv) & 255,
-												blendMode, pDimValue);
+												blendMode, -1);
 						break;
 				}
 			}

@@ -118,16 +118,17 @@ namespace DradeZa.PDFGraphics.DrawImage
 			int[] array12 = new int[256];
 			int[] array13 = new int[256];
 			int[] array14 = new int[256];
-			// Each channel is kept at its bit position in the packed color. The weighted sum of a
-			// channel, divided by the window area, stays inside that channel's mask. For example,
-			// the 0xFF00 channel averages to at most 0xFF00.
+			// Each colour channel is kept at its bit position in the packed color. The weighted sum
+			// of a channel, divided by the window area, stays inside that channel's mask. For
+			// example, the 0xFF00 channel averages to at most 0xFF00. Alpha is kept as 0..255 and
+			// shifted back into the top byte.
 			for (int num15 = 0; num15 < array10.Length; num15++)
 			{
 				int num16 = array10[num15];
 				array13[num15] = (num16 & 0xFF);
 				array12[num15] = (num16 & 0xFF00);
 				array11[num15] = (num16 & 0xFF0000);
-				array14[num15] = (num16 & -16777216);
+				array14[num15] = (int)((uint)num16 >> 24);
 			}
 			float num17 = offsetX;
 			for (int num18 = 0; num18 < height; num18++)
@@ -181,13 +182,13 @@ namespace DradeZa.PDFGraphics.DrawImage
 							ptr[i] = -16777216 | ((int)(num25 * num5) & 0xFF0000) | ((int)(num24 * num5) & 0xFF00) | ((int)(num23 * num5) & 0xFF);
 							break;
 						case ColorType.Mid:
-							ptr[i] = APDFGraphics.PDF_AGGBlendColor(ptr[i], (int)(num26 * num5) & -16777216 | (int)(num25 * num5) & 0xFF0000 | (int)(num24 * num5) & 0xFF00 | (int)(num23 * num5) & 0xFF, blendMode);
+							ptr[i] = APDFGraphics.PDF_AGGBlendColor(ptr[i], (int)(num26 * num5) << 24 | (int)(num25 * num5) & 0xFF0000 | (int)(num24 * num5) & 0xFF00 | (int)(num23 * num5) & 0xFF, blendMode);
 							break;
 						case ColorType.Full:
 							{
 								int num31 = ptr[i];
 								byte smaskValue = array2?[num19 + i] ?? byte.MaxValue;
-								ptr[i] = APDFGraphics.PDF_AGGBlendColor(num31, smaskValue, (int)(num26 * num5) & -16777216 | (int)(num25 * num5) & 0xFF0000 | (int)(num24 * num5) & 0xFF00 | (int)(num23 * num5) & 0xFF, blendMode, pDimValue);
+								ptr[i] = APDFGraphics.PDF_AGGBlendColor(num31, smaskValue, (int)(num26 * num5) << 24 | (int)(num25 * num5) & 0xFF0000 | (int)(num24 * num5) & 0xFF00 | (int)(num23 * num5) & 0xFF, blendMode, -1);
 								break;
 							}
 					}
@@ -737,7 +738,7 @@ namespace DradeZa.PDFGraphics.DrawImage
 				array12[num13] = (num14 & 0xFF);
 				array11[num13] = (num14 & 0xFF00);
 				array10[num13] = (num14 & 0xFF0000);
-				array13[num13] = (num14 & -16777216);
+				array13[num13] = (int)((uint)num14 >> 24);
 			}
 			float num15 = offsetX;
 			for (int num16 = 0; num16 < height; num16++)
@@ -782,13 +783,13 @@ namespace DradeZa.PDFGraphics.DrawImage
 							ptr[i] = -16777216 | ((int)(num23 * num5) & 0xFF0000) | ((int)(num22 * num5) & 0xFF00) | ((int)(num21 * num5) & 0xFF);
 							break;
 						case ColorType.Mid:
-							ptr[i] = APDFGraphics.PDF_AGGBlendColor(ptr[i], (int)(num24 * num5) & -16777216 | (int)(num23 * num5) & 0xFF0000 | (int)(num22 * num5) & 0xFF00 | (int)(num21 * num5) & 0xFF, blendMode);
+							ptr[i] = APDFGraphics.PDF_AGGBlendColor(ptr[i], (int)(num24 * num5) << 24 | (int)(num23 * num5) & 0xFF0000 | (int)(num22 * num5) & 0xFF00 | (int)(num21 * num5) & 0xFF, blendMode);
 							break;
 						case ColorType.Full:
 							{
 								int num29 = ptr[i];
 								byte smaskValue = array2?[num17 + i] ?? byte.MaxValue;
-								ptr[i] = APDFGraphics.PDF_AGGBlendColor(num29, smaskValue, (int)(num24 * num5) & -16777216 | (int)(num23 * num5) & 0xFF0000 | (int)(num22 * num5) & 0xFF00 | (int)(num21 * num5) & 0xFF, blendMode, pDimValue);
+								ptr[i] = APDFGraphics.PDF_AGGBlendColor(num29, smaskValue, (int)(num24 * num5) << 24 | (int)(num23 * num5) & 0xFF0000 | (int)(num22 * num5) & 0xFF00 | (int)(num21 * num5) & 0xFF, blendMode, -1);
 								break;
 							}
 					}

@@ -268,8 +268,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 				array2[num7] = 1f;
 			}
 			int[] array3 = BuildTempPalette(fillOpacity, pDimValue);
-			// Each channel is kept masked in its own bit position. The weighted sums then stay in
-			// place, and after scaling, masking with the same field gives the averaged channel.
+			// Each colour channel is kept masked in its own bit position. The weighted sums then
+			// stay in place, and after scaling, masking with the same field gives the averaged channel.
 			// For example, green 0x8000 averaged with 0x4000 gives 0x6000.
 			int[] array4 = new int[256];
 			int[] array5 = new int[256];
@@ -281,9 +281,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 				array6[i] = (num8 & 0xFF);
 				array5[i] = (num8 & 0xFF00);
 				array4[i] = (num8 & 0xFF0000);
-				// Alpha is taken through uint so that the sign bit of 0xFF000000 is kept as a
-				// mask, not sign-extended.
-				array7[i] = (int)((uint)num8 & 0xFF000000u);
+				// Alpha is kept as 0..255 and shifted back into the top byte.
+				array7[i] = (int)((uint)num8 >> 24);
 			}
 			bool flag = false;
 			float num9 = 0f;
@@ -429,14 +428,14 @@ namespace DradeZa.PDFGraphics.DrawImage
 								*(int*)((byte*)ptr + num22 * 4) = -16777216 | ((int)(num36 / num9) & 0xFF0000) | ((int)(num35 / num9) & 0xFF00) | ((int)(num34 / num9) & 0xFF);
 								break;
 							case ColorType.Mid:
-								*(int*)((byte*)ptr + num22 * 4) = APDFGraphics.BlendPixel(*(int*)((byte*)ptr + num22 * 4), (int)((uint)((int)(num37 / num9) & -16777216) | (uint)((int)(num36 / num9) & 0xFF0000) | (uint)((int)(num35 / num9) & 0xFF00) | (uint)((int)(num34 / num9) & 0xFF)), pPDFGraphics.BlendMode);
+								*(int*)((byte*)ptr + num22 * 4) = APDFGraphics.BlendPixel(*(int*)((byte*)ptr + num22 * 4), (int)((uint)((int)(num37 / num9) << 24) | (uint)((int)(num36 / num9) & 0xFF0000) | (uint)((int)(num35 / num9) & 0xFF00) | (uint)((int)(num34 / num9) & 0xFF)), pPDFGraphics.BlendMode);
 								break;
 							case ColorType.Full:
 							{
 								int* num44 = ptr + num22;
 								int num45 = *(int*)((byte*)ptr + num22 * 4);
 								byte b2 = ((maskData == null) ? byte.MaxValue : maskData[num17 + num22]);
-								*num44 = APDFGraphics.BlendPixel(num45, b2, (int)((uint)((int)(num37 / num9) & -16777216) | (uint)((int)(num36 / num9) & 0xFF0000) | (uint)((int)(num35 / num9) & 0xFF00) | (uint)((int)(num34 / num9) & 0xFF)), pPDFGraphics.BlendMode, pDimValue);
+								*num44 = APDFGraphics.BlendPixel(num45, b2, (int)((uint)((int)(num37 / num9) << 24) | (uint)((int)(num36 / num9) & 0xFF0000) | (uint)((int)(num35 / num9) & 0xFF00) | (uint)((int)(num34 / num9) & 0xFF)), pPDFGraphics.BlendMode, -1);
 								break;
 							}
 							}
