@@ -232,7 +232,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 							bmpPtr[x] = APDFGraphics.ProcessColor(bmpPtr[x], transparencyMask != null ? transparencyMask[bWidth + x] : (byte)0xff, (int)(scanLineInterrupt_a * yyScaleClamped) & unchecked((int)0xff000000)
 																									 | ((int)(scanLineInterrupt_r * yyScaleClamped) & 0x00ff0000)
 																									 | ((int)(scanLineInterrupt_g * yyScaleClamped) & 0x0000ff00)
-																									 | ((int)(scanLineInterrupt_b * yyScaleClamped) & 0x000000ff), blendMode, pDimValue);
+																									 | ((int)(scanLineInterrupt_b * yyScaleClamped) & 0x000000ff), blendMode, -1);
 							break;
 					}
 
@@ -984,7 +984,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 							bmpPtr[x] = APDFGraphics.ProcessColor(bmpPtr[x], transparencyMask != null ? transparencyMask[bWidth + x] : (byte)0xff, (int)(scanLineInterrupt_a * yyScaleClamped) & unchecked((int)0xff000000)
 																									 | ((int)(scanLineInterrupt_r * yyScaleClamped) & 0x00ff0000)
 																									 | ((int)(scanLineInterrupt_g * yyScaleClamped) & 0x0000ff00)
-																									 | ((int)(scanLineInterrupt_b * yyScaleClamped) & 0x000000ff), blendMode, pDimValue);
+																									 | ((int)(scanLineInterrupt_b * yyScaleClamped) & 0x000000ff), blendMode, -1);
 							break;
 					}
 				}

@@ -185,7 +185,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                             pBmpPixel[column] = APDFGraphics.ProcessColor(pBmpPixel[column], (int)(alpha * norm) & unchecked((int)0xFF000000) | ((int)(red * norm) & 0xFF0000) | ((int)(green * norm) & 0xFF00) | ((int)(blue * norm) & 0xFF), blendMode);
                             break;
                         case ColorType.Full:
-                            pBmpPixel[column] = APDFGraphics.ProcessColor(pBmpPixel[column], sMask == null ? (byte)255 : sMask[maskOffset + column], (int)(alpha * norm) & unchecked((int)0xFF000000) | ((int)(red * norm) & 0xFF0000) | ((int)(green * norm) & 0xFF00) | ((int)(blue * norm) & 0xFF), blendMode, pDimValue);
+                            pBmpPixel[column] = APDFGraphics.ProcessColor(pBmpPixel[column], sMask == null ? (byte)255 : sMask[maskOffset + column], (int)(alpha * norm) & unchecked((int)0xFF000000) | ((int)(red * norm) & 0xFF0000) | ((int)(green * norm) & 0xFF00) | ((int)(blue * norm) & 0xFF), blendMode, -1);
                             break;
                     }
                 }
@@ -772,7 +772,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                             pBmpPixel[column] = APDFGraphics.ProcessColor(pBmpPixel[column], (int)(alpha * norm) & unchecked((int)0xFF000000) | ((int)(red * norm) & 0xFF0000) | ((int)(green * norm) & 0xFF00) | ((int)(blue * norm) & 0xFF), blendMode);
                             break;
                         case ColorType.Full:
-                            pBmpPixel[column] = APDFGraphics.ProcessColor(pBmpPixel[column], sMask == null ? (byte)255 : sMask[maskOffset + column], (int)(alpha * norm) & unchecked((int)0xFF000000) | ((int)(red * norm) & 0xFF0000) | ((int)(green * norm) & 0xFF00) | ((int)(blue * norm) & 0xFF), blendMode, pDimValue);
+                            pBmpPixel[column] = APDFGraphics.ProcessColor(pBmpPixel[column], sMask == null ? (byte)255 : sMask[maskOffset + column], (int)(alpha * norm) & unchecked((int)0xFF000000) | ((int)(red * norm) & 0xFF0000) | ((int)(green * norm) & 0xFF00) | ((int)(blue * norm) & 0xFF), blendMode, -1);
                             break;
                     }
                 }

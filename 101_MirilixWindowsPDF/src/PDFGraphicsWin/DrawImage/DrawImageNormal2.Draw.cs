@@ -314,7 +314,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                             iRGB[x] = APDFGraphics.ProcessColor(iRGB[x], ((int) (fAlpha*invArea)) & unchecked((int) 0xFF000000) | (((int) (fRed*invArea)) & 0xFF0000) | (((int) (fGreen*invArea)) & 0xFF00) |((int) (fBlue*invArea) & 0xFF), mode);
                             break;
                         case ColorType.Full:
-                            iRGB[x] = APDFGraphics.ProcessColor(iRGB[x], (smask == null ? (byte) 255 : smask[i + x]), ((int) (fAlpha*invArea)) & unchecked((int) 0xFF000000) | (((int) (fRed*invArea)) & 0xFF0000) | (((int) (fGreen*invArea)) & 0xFF00) | ((int) (fBlue*invArea) & 0xFF), mode, pDimValue);
+                            iRGB[x] = APDFGraphics.ProcessColor(iRGB[x], (smask == null ? (byte) 255 : smask[i + x]), ((int) (fAlpha*invArea)) & unchecked((int) 0xFF000000) | (((int) (fRed*invArea)) & 0xFF0000) | (((int) (fGreen*invArea)) & 0xFF00) | ((int) (fBlue*invArea) & 0xFF), mode, -1);
                             break;
                     }
                 }
