@@ -338,9 +338,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 								//Partial remaining byte
 								if ((ind % 8) != 0)
 								{
-									// The final shift uses ind / 3, but 8-bit rows have 1 byte per
-									// pixel, not 3.
-									curPixelRow <<= 7 - (((ind / 3)) % 8);
+									curPixelRow <<= 7 - (ind % 8);
 									m_oData[startWrite] = curPixelRow;
 								}
 
@@ -380,7 +378,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 								//Partial remaining byte
 								if ((ind % 8) != 0)
 								{
-									curPixelRow <<= 7 - (((ind / 3)) % 8);
+									curPixelRow <<= 7 - (ind % 8);
 									m_oData[startWrite] = curPixelRow;
 								}
 							}
@@ -417,7 +415,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 								//Partial remaining byte
 								if ((ind % 8) != 0)
 								{
-									curPixelRow <<= 7 - (((ind >> 2)) % 8);
+									curPixelRow <<= 7 - (ind % 8);
 									m_oData[startWrite] = curPixelRow;
 								}
 							}
