@@ -2860,7 +2860,8 @@ namespace DradeZa.PDFGraphics.Rendering
                     case PDFPixelFormat.Format8bppIndexed:
 
                         // Uses the first palette entry whose ARGB value equals the fill color
-                        // exactly. Alpha is part of the match.
+                        // exactly. Alpha is part of the match. Without an exact match the entry
+                        // nearest in RGB is used.
                         int iColor = pColor.ToArgb();
                         int iPallettIndex = -1;
                         for (iPallettIndex = 0; iPallettIndex < m_oPaletteEntries.Length; iPallettIndex++)
@@ -2868,6 +2869,25 @@ namespace DradeZa.PDFGraphics.Rendering
                             if (m_oPaletteEntries[iPallettIndex] == iColor)
                             {
                                 break;
+                            }
+                        }
+
+                        if (iPallettIndex == m_oPaletteEntries.Length)
+                        {
+                            int iBestDistance = int.MaxValue;
+                            iPallettIndex = 0;
+                            for (int i = 0; i < m_oPaletteEntries.Length; i++)
+                            {
+                                BBColor oEntry = BBColor.FromArgb(m_oPaletteEntries[i]);
+                                int iDR = oEntry.R - pColor.R;
+                                int iDG = oEntry.G - pColor.G;
+                                int iDB = oEntry.B - pColor.B;
+                                int iDistance = iDR * iDR + iDG * iDG + iDB * iDB;
+                                if (iDistance < iBestDistance)
+                                {
+                                    iBestDistance = iDistance;
+                                    iPallettIndex = i;
+                                }
                             }
                         }
 
