@@ -695,6 +695,7 @@ namespace DradeZa.Fonts.Type1.Standard14
 					case Standard14.COURIER_OBLIQUE_ALTERNATE:
 						flag2 = true;
 						flag3 = true;
+						flag4 = true;
 						stream = Standard14.LoadFont(Standard14.FILE_COURIER_OBLIQUE);
 						num = 562f;
 						num2 = 629f;
@@ -956,6 +957,7 @@ namespace DradeZa.Fonts.Type1.Standard14
 				// describe the uncompressed layout.
 				pDFStream.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME, null);
 				pDFStream.Compress(pDocument, stream);
+				stream.Dispose();
 				pDFStream["Length1"] = new PDFNumberInt(num11);
 				pDFStream["Length2"] = new PDFNumberInt(num13);
 				pDFStream["Length3"] = new PDFNumberInt(num14);
