@@ -1009,8 +1009,8 @@ namespace Mirilix.Fonts.Type1
 		}
 
 		/// <summary>
-		/// The base stream is closed here as well as in Close. Only glyphs in the main cache are
-		/// disposed, not the Windows or GID caches.
+		/// The base stream is closed here as well as in Close. Glyphs in the main and Windows caches
+		/// are disposed, not those in the GID cache.
 		/// </summary>
 		public override void Dispose()
 		{
@@ -1035,6 +1035,10 @@ namespace Mirilix.Fonts.Type1
 				IGlyph pGlyph = m_oGlyphHash[iCode];
 				pGlyph.Dispose();
 				pGlyph = null;
+			}
+			foreach (IGlyph pGlyph in m_oGlyphHashWindows.Values)
+			{
+				pGlyph.Dispose();
 			}
 			base.Dispose();
 		}

@@ -104,6 +104,7 @@ namespace DradeZa.Fonts.ArchiveFormats
                     Type1Font t1Font = LoadFontFile(pServiceProvider, pDocument, pFontDict, fontDescriptor);
 
                     LoadInfo(pDocument, pFontDict, t1Font, pCharTracker, firstChar, lastChar, symbolicFont, out widths, out charSet, out missingGlyphs);
+                    t1Font.Dispose();
                 }
                 else if (fontDescriptor.ContainsKey("FontFile3"))
                 {
@@ -282,6 +283,7 @@ namespace DradeZa.Fonts.ArchiveFormats
             {
                 Type1Font t1Font = LoadFontFile(pServiceProvider, pDocument, pFontDict, fontDescriptor);
                 LoadInfo(pDocument, pFontDict, t1Font, pCharTracker, firstChar, lastChar, symbolicFont, out widths, out charSet, out missingGlyphs);
+                t1Font.Dispose();
             }
             else if (fontDescriptor.ContainsKey("FontFile3"))
             {
@@ -559,6 +561,11 @@ namespace DradeZa.Fonts.ArchiveFormats
                         width = w;
                     }
                     pWidths[c - pFirstChar] = width;
+                }
+
+                foreach (IGlyph glyph in glyphs.Values)
+                {
+                    glyph.Dispose();
                 }
             }
             else
