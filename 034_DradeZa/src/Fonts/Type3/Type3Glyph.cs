@@ -59,11 +59,10 @@ namespace DradeZa.Fonts.Type3
         /// </summary>
         public void Draw(APDFGraphics g, float pTMOffset, BBMatrix pTextMatrix, int pMode, DimParams pDimParams, CancellationToken cancel, IImageCache imageCache)
         {
-            if (!pDimParams.IsNone)
-            {
-                _drawParams.DimParams = pDimParams;
-            }
-            Draw(g, pTMOffset, pTextMatrix, pMode, false, cancel, imageCache);
+            // Dimming is set on each draw, so it follows the request of the current call on this
+            // cached instance.
+            _drawParams.DimParams = pDimParams;
+            DrawContent(g, cancel, imageCache);
         }
 
         public void DrawWithPattern(IPathFiller pPattern, APDFGraphics g, CancellationToken cancel, BBMatrix pBaseMatrix, DimParams pDimParams, IImageCache imageCache)
@@ -71,11 +70,12 @@ namespace DradeZa.Fonts.Type3
 
         public void Draw(APDFGraphics g, float pTMOffset, BBMatrix pTextMatrix, int pMode, bool pDim, CancellationToken cancel, IImageCache imageCache)
         {
-            // Dimming, once set, stays on this cached instance for later draws.
-            if (pDim)
-            {
-                _drawParams.SetDim(pDim, APreferences.Keg.PageDimByte);
-            }
+            _drawParams.SetDim(pDim, APreferences.Keg.PageDimByte);
+            DrawContent(g, cancel, imageCache);
+        }
+
+        private void DrawContent(APDFGraphics g, CancellationToken cancel, IImageCache imageCache)
+        {
             PDFContent content;
 
             var typekey = g.PDFGraphicsFactory.GetType().ToString();
