@@ -1121,7 +1121,7 @@ namespace DradeZa.Forms
 			// Drawing happens only while the field is highlighted or while the form asks the
 			// viewer to generate appearances. Otherwise the stored appearance stream is left to
 			// show.
-			if (lIsHighlight || m_oAcroForm.NeedAppearances)
+			if ((lIsHighlight || m_oAcroForm.NeedAppearances) && m_oWidget != null)
 			{
 				BBColor lBorderColor = lIsRequired ? BBColor.Red : m_oWidget.BorderColor;
                 BBColor lFillColor = lIsHighlight ? GetHighlightColor() : m_oWidget.BackgroundColor;
@@ -2096,7 +2096,7 @@ namespace DradeZa.Forms
 
         public AcroFormField AddChild(AcroFormField pFormField)
 		{
-			m_iTotalCount	= -1;
+			ResetCachedTotal();
 			// The kid is appended both to the in-memory list and to the PDF Kids array. Both must
 			// stay in the same order for the indexers and Rebuild.
 			if (m_oKids == null)
