@@ -355,9 +355,9 @@ namespace DradeZa.Forms
 						fontItem = PDFFactory.Worker.GetFontCache().GetStandard14FromDeprecatedResourceName(m_oWidget.FontResource);
 					var upper_to_lower = fontItem.BBoxUpperRightY - fontItem.BBoxLowerLeftY;
 					var height = upper_to_lower / 1000.0f;
-					// Descent is a fraction of the bbox height here but of 1000 units in
-					// BuildApperanceStream, so the two baselines can differ slightly.
-					var descent = -fontItem.Descent / (float)upper_to_lower;
+					// Descent is a fraction of 1000 units, as in BuildApperanceStream, so the two
+					// baselines match.
+					var descent = -fontItem.Descent / 1000.0f;
 
 					var fieldWidth = 0.0f;
 					foreach(var c in caption)
