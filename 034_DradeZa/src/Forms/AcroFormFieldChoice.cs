@@ -303,7 +303,7 @@ namespace DradeZa.Forms
 
                         if (oChoice != null)
                         {
-                            return oChoice.SetValue(pCommitKey, pValue, true, pCascaded);
+                            return oChoice.SetValue(pCommitKey, pValue, true, pCascaded, pCalculated);
                         }
 
                         return false;
@@ -376,7 +376,7 @@ namespace DradeZa.Forms
                         // fields.
                         if (string.IsNullOrEmpty(oKid.NamePartial))
                         {
-                            oChoiceKid.SetValue(pCommitKey, pValue, true, true);
+                            oChoiceKid.SetValue(pCommitKey, pValue, true, true, pCalculated);
                         }
                     }
                 }
@@ -766,11 +766,15 @@ namespace DradeZa.Forms
             else
                 Edit();
 
-            // With no defaults the current selection is left unchanged. Unnamed kids still receive
+            // With no defaults the current selection is cleared. Unnamed kids receive
             // m_oDefaultValues as it stands.
             if (m_oDefaultValues != null && m_oDefaultValues.Count > 0)
             {
                 SetValueRaw(m_oDefaultValues, true, true);
+            }
+            else
+            {
+                SetValueRaw(new List<string>(), true, true);
             }
 
             if (m_oKids != null)
