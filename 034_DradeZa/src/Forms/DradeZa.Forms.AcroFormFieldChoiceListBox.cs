@@ -160,16 +160,16 @@ namespace DradeZa.Forms
                     }
 
                 
-                    // Turning multi-select off forces a single selection. The last option's
-                    // display text is chosen, replacing any earlier selection. With no options the
-                    // current selection stays as it is.
+                    // Turning multi-select off forces a single selection. The last selected
+                    // item's display text is kept. With nothing selected the current value stays
+                    // as it is.
                     if (!m_bMultiSelect)
                     {
-                        // we want to select one item, the last option
-                        int count = m_oOptions.Count;
+                        // we want to select one item, the last selection
+                        int count = m_oSelectedItems.Count;
                         if (count > 0)
                         {
-                            string lastValue = m_oOptions[count - 1].Option;
+                            string lastValue = m_oSelectedItems[count - 1].Option;
                             List<string> values = new List<string>();
                             values.Add(lastValue);
 
@@ -298,6 +298,7 @@ namespace DradeZa.Forms
                         m_oSelectedIndices.Add(m_oOptions.IndexOf(oSelectedItem));
                     }
                 }
+                m_oSelectedIndices.Sort();
             }
             else
             {
