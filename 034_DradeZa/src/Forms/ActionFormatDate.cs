@@ -90,7 +90,11 @@ namespace DradeZa.Forms
 		/// </summary>
 		public override string ToString()
 		{
-			// Only the string form is written back, so a parsed DateFormatIndex is lost on output.
+			// An indexed source with no pattern set is written back in the indexed form.
+			if (string.IsNullOrEmpty(DateFormat) && DateFormatIndex >= 0)
+			{
+				return "AFDate_Format(" + DateFormatIndex + ");";
+			}
 			return "AFDate_FormatEx(\"" + DateFormat + "\");";
 		}
 
