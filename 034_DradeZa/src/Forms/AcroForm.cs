@@ -2192,6 +2192,7 @@ namespace DradeZa.Forms
         /// <param name="pField">Field To Delete</param>
         public void DeleteField(AcroFormField pField)
         {
+            m_iTotalCount = -1;
             while (pField != null && pField.Parent != null)
             {
                 AcroFormField parent = pField.Parent;
