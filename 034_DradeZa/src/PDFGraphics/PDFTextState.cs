@@ -107,6 +107,8 @@ namespace DradeZa.PDFGraphics
             TM = BBMatrix.Identity;
             TLM = BBMatrix.Identity;
 
+            if (WorkingClipPath != null)
+                WorkingClipPath.Dispose();
             WorkingClipPath = null;
 
             // Each begin resets both matrices and raises the nesting count.
@@ -155,10 +157,13 @@ namespace DradeZa.PDFGraphics
 
 
         /// <summary>
-        /// Releases the font reference only.
+        /// Releases the clip path and the font reference.
         /// </summary>
         public void Dispose()
         {
+            if (WorkingClipPath != null)
+                WorkingClipPath.Dispose();
+            WorkingClipPath = null;
             PDFFont = null;
         }
 
