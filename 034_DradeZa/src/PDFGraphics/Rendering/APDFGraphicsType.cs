@@ -3,7 +3,7 @@ using System;
 namespace DradeZa.PDFGraphics.Rendering
 {
     /// <summary>
-    /// Bit flags: PrintAndPreview = 1|2 = 3 and PrintAndAlphaTest = 1|2|4 = 7. Thumbnail = 8 is its
+    /// Bit flags: PrintAndPreview = 1|2 = 3 and PrintAndAlphaTest = 1|4 = 5. Thumbnail = 8 is its
     /// own bit, and Normal = 0 means no flags set. Image = 16 marks a page drawn into a bitmap that is
     /// analysed rather than shown.
     /// </summary>
@@ -15,7 +15,7 @@ namespace DradeZa.PDFGraphics.Rendering
         PrintPreviewOnly=2,
         PrintAndPreview=3,
         PrintAlphaTest=4,
-        PrintAndAlphaTest=7,
+        PrintAndAlphaTest=5,
         Thumbnail=8,
         Image=16,
         Export=32,
