@@ -280,7 +280,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 						pdfgraphicsGDIBuffered.RemoveTransparency(BBColor.White);
 					}
 					pBrush.Dispose();
-					pdfgraphicsGDIBuffered.Dispose();
+					pdfgraphicsGDIBuffered.Dispose(true);
 				}
 			}
 			finally

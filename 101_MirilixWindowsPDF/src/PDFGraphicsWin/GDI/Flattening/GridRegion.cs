@@ -299,6 +299,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening
 					}
 					((IDisposable)brush).Dispose();
 					((IDisposable)pdfgraphicsGDIBuffered).Dispose();
+					((IDisposable)pdfbitmap).Dispose();
 				}
 			}
 			finally
