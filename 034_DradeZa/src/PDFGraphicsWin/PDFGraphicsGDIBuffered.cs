@@ -102,6 +102,7 @@ namespace DradeZa.PDFGraphicsWin
                 m_oForegroundGraphics.Dispose();
             if (m_oForeground != null)
                 m_oForeground.Dispose();
+            m_oImageAttrib.Dispose();
         }
 
         public override PDFGraphicsTypes.IRenderSurface GetRenderSurface()
@@ -718,7 +719,7 @@ namespace DradeZa.PDFGraphicsWin
                                                      cy2,
                                                      x2,
                                                      y2);
-                    Blend(minX, minY, width, height);
+                    Blend(minX - pen.Width, minY - pen.Width, width + pen.Width * 2, height + pen.Width * 2);
                 }
             }
         }
@@ -737,7 +738,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     m_oForegroundGraphics.DrawEllipse(((PDFPenGDI)pen).Pen, rect.ToGDI());
-                    Blend(rect.X, rect.Y, rect.Width, rect.Height);
+                    Blend(rect.X - pen.Width, rect.Y - pen.Width, rect.Width + pen.Width * 2, rect.Height + pen.Width * 2);
                 }
             }
         }
@@ -757,7 +758,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     m_oForegroundGraphics.DrawEllipse(((PDFPenGDI)pen).Pen, rect.ToGDI());
-                    Blend(rect.X, rect.Y, rect.Width, rect.Height);
+                    Blend(rect.X - pen.Width, rect.Y - pen.Width, rect.Width + pen.Width * 2, rect.Height + pen.Width * 2);
                 }
             }
         }
@@ -787,7 +788,7 @@ namespace DradeZa.PDFGraphicsWin
                                                   rect.ToGDI(),
                                                   pStartAngle,
                                                   pSweepAngle);
-                    Blend(rect.X, rect.Y, rect.Width, rect.Height);
+                    Blend(rect.X - pen.Width, rect.Y - pen.Width, rect.Width + pen.Width * 2, rect.Height + pen.Width * 2);
                 }
             }
         }

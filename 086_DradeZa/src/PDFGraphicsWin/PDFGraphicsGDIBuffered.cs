@@ -106,6 +106,7 @@ namespace DradeZa.PDFGraphicsWin
                 m_oForegroundGraphics.Dispose();
             if (m_oForeground != null)
                 m_oForeground.Dispose();
+            m_oImageAttrib.Dispose();
         }
 
         #region Rebuffer
@@ -426,7 +427,8 @@ namespace DradeZa.PDFGraphicsWin
         {
             get
             {
-                return m_oBackgroundGraphics.Transform.ToBB();
+                using (Matrix lMatrix = m_oBackgroundGraphics.Transform)
+                    return lMatrix.ToBB();
             }
             set
             {
@@ -699,7 +701,7 @@ namespace DradeZa.PDFGraphicsWin
                         hd++;
 
                     m_oForegroundGraphics.DrawBezier(((PDFPenGDI)pen).Pen, x1, y1, cx1, cy1, cx2, cy2, x2, y2);
-                    Blend(left, top, wd, hd);
+                    Blend(left - pen.Width, top - pen.Width, wd + pen.Width * 2, hd + pen.Width * 2);
                 }
             }
         }
@@ -719,7 +721,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     m_oForegroundGraphics.DrawEllipse(((PDFPenGDI)pen).Pen, rect.ToGDI());
-                    Blend(rect.X, rect.Y, rect.Width, rect.Height);
+                    Blend(rect.X - pen.Width, rect.Y - pen.Width, rect.Width + pen.Width * 2, rect.Height + pen.Width * 2);
                 }
             }
         }
@@ -739,7 +741,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     m_oForegroundGraphics.DrawEllipse(((PDFPenGDI)pen).Pen, rect.ToGDI());
-                    Blend(rect.X, rect.Y, rect.Width, rect.Height);
+                    Blend(rect.X - pen.Width, rect.Y - pen.Width, rect.Width + pen.Width * 2, rect.Height + pen.Width * 2);
                 }
             }
         }
@@ -762,7 +764,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     m_oForegroundGraphics.DrawArc(((PDFPenGDI)pen).Pen, rect.ToGDI(), pStartAngle, pSweepAngle);
-                    Blend(rect.X, rect.Y, rect.Width, rect.Height);
+                    Blend(rect.X - pen.Width, rect.Y - pen.Width, rect.Width + pen.Width * 2, rect.Height + pen.Width * 2);
                 }
             }
         }
