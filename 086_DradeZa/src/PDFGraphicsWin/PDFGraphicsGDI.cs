@@ -507,7 +507,8 @@ namespace DradeZa.PDFGraphicsWin
         {
             get
             {
-                return m_oBackgroundGraphics.Transform.ToBB();
+                using (System.Drawing.Drawing2D.Matrix lMatrix = m_oBackgroundGraphics.Transform)
+                    return lMatrix.ToBB();
             }
             set
             {

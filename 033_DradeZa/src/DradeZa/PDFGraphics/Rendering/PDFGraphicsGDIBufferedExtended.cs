@@ -117,7 +117,8 @@ namespace DradeZa.PDFGraphics.Rendering {
                 private bool ValidateRange(params PointF[] points) {
                     // In draw mode, images are drawn only if the measure pass reported one.
                     if (!mvar_bMeasureMode && !m_bHasImage) return false;
-                    m_oBackgroundGraphics.Transform.TransformPoints(points);
+                    using (var oTransform = m_oBackgroundGraphics.Transform)
+                        oTransform.TransformPoints(points);
 
                     bool pPass = ValidateContentBound(GraphicUtil.FindBoundingBoxPoints(points));
                     if (mvar_bMeasureMode) m_bHasImage |= pPass;
@@ -126,7 +127,8 @@ namespace DradeZa.PDFGraphics.Rendering {
                 private bool ValidateRange(RectangleF pRect) {
                     if (!mvar_bMeasureMode && !m_bHasImage) return false;
                     PointF[] points = PDFRectangle.RectangleFToPointFArray(pRect);
-                    m_oBackgroundGraphics.Transform.TransformPoints(points);
+                    using (var oTransform = m_oBackgroundGraphics.Transform)
+                        oTransform.TransformPoints(points);
 
                     bool pPass = ValidateContentBound(GraphicUtil.FindBoundingBoxPoints(points));
                     if (mvar_bMeasureMode) m_bHasImage |= pPass;
@@ -144,14 +146,16 @@ namespace DradeZa.PDFGraphics.Rendering {
                 private bool ValidateRange(Color pColor, params PointF[] points) {
                     if (!mvar_bMeasureMode && mvar_lMeasuredColors != null && !mvar_lMeasuredColors.Contains(pColor))
                         return false;
-                    m_oBackgroundGraphics.Transform.TransformPoints(points);
+                    using (var oTransform = m_oBackgroundGraphics.Transform)
+                        oTransform.TransformPoints(points);
                     return ValidateContentBound(pColor, GraphicUtil.FindBoundingBoxPoints(points));
                 }
                 private bool ValidateRange(Color pColor, RectangleF pRect) {
                     if (!mvar_bMeasureMode && mvar_lMeasuredColors != null && !mvar_lMeasuredColors.Contains(pColor))
                         return false;
                     PointF[] points = PDFRectangle.RectangleFToPointFArray(pRect);
-                    m_oBackgroundGraphics.Transform.TransformPoints(points);
+                    using (var oTransform = m_oBackgroundGraphics.Transform)
+                        oTransform.TransformPoints(points);
                     return ValidateContentBound(pColor, GraphicUtil.FindBoundingBoxPoints(points));
                 }
                 /// <summary>
