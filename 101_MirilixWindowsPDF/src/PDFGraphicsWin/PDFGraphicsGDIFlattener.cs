@@ -146,7 +146,8 @@ namespace DradeZa.PDFGraphicsWin
 			var clipRegion = rawClip.Clone();
 			var scale = new BBMatrix(SCALE_FACTOR, 0, 0, SCALE_FACTOR, 0, 0);
 			scale.MultiplyPrepend(this.Transform);
-			clipRegion.Transform(scale.ToGDI());
+			using (var gdiScale = scale.ToGDI())
+				clipRegion.Transform(gdiScale);
 
 			this.m_oFlatGraphicStateList.AddClipRegion(rawClip, clipRegion, m_iActionID, this.Transform);
 		}
@@ -249,7 +250,8 @@ namespace DradeZa.PDFGraphicsWin
 			scale.MultiplyPrepend(this.Transform);
 			
 			// Widening after scaling turns the stroke into a fillable outline in grid space.
-			(gp as PDFGraphicsPathGDI).GraphicsPath.Widen(gdiPen, scale.ToGDI());
+			using (var gdiScale = scale.ToGDI())
+				(gp as PDFGraphicsPathGDI).GraphicsPath.Widen(gdiPen, gdiScale);
 
 			var flatItem = new GPFlatItem(gp, alpha, m_iActionID);
 			

@@ -76,16 +76,16 @@ namespace DradeZa.PDFGraphics.Rendering
             mGridCountHeight = (int) Math.Ceiling(requestedHeight / pGridSizeInches);
 
 
-            // Fractional inches of the page past the last whole inch, in hundredths, size the last
-            // grid column and row. Example: width 8.5 in with 1 in grid gives 0.5 * 100 = 50, so
+            // What remains of the page after the other cells, in hundredths, sizes the last grid
+            // column and row. Example: width 8.5 in with 1 in grid gives 850 - 8 * 100 = 50, so
             // the last column is 50 hundredths wide instead of 100.
-            var overshootX = (int) ((requestedWidth - Math.Floor(requestedWidth)) * mGridSizeInHundreths);
-            var overshootY = (int) ((requestedHeight - Math.Floor(requestedHeight)) * mGridSizeInHundreths);
+            var overshootX = (int) (requestedWidth * 100f - (mGridCountWidth - 1) * mGridSizeInHundreths);
+            var overshootY = (int) (requestedHeight * 100f - (mGridCountHeight - 1) * mGridSizeInHundreths);
 
-            //Overshot should only be zero when the page width is exactly evenly divisible by GridSizeInHundreths
+            //Overshot should only be zero when less than a hundredth of an inch is left for the last column
             if (overshootX == 0) overshootX = mGridSizeInHundreths;
-            // A zero overshoot means the page ends on a whole inch, so the last column or row
-            // takes the full grid size rather than collapsing to zero width.
+            // A zero overshoot gives the last column or row the full grid size rather than
+            // collapsing it to zero width.
             if (overshootY == 0) overshootY = mGridSizeInHundreths;
 
             mGraphicStates = new FlatGraphicStateList(this);
@@ -309,7 +309,8 @@ namespace DradeZa.PDFGraphics.Rendering
 
             #endregion
 
-            AddItem(flatItem);
+            if (flatItem != null)
+                AddItem(flatItem);
         }
 
         private void DrawImage(Image image, RectangleF rect)
