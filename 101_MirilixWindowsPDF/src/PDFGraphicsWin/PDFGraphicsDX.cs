@@ -412,12 +412,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// </summary>
         public override PDFSmoothingMode SmoothingMode
         {
-            // Both setter branches set PerPrimitive, so this getter reports None after either
+            // Both setter branches set PerPrimitive, so this getter reports AntiAlias after either
             // assignment.
             get {
                 if (this.DeviceContext2D.AntialiasMode == AntialiasMode.PerPrimitive)
-                    return PDFSmoothingMode.None;
-                return PDFSmoothingMode.AntiAlias;
+                    return PDFSmoothingMode.AntiAlias;
+                return PDFSmoothingMode.None;
             }
             set
             {
@@ -1335,7 +1335,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         ///<param name="pClearColor">Color to use</param>
         public override void Clear(BBColor pClearColor)
         {
-            (this.DeviceContext2D as RenderTarget).Clear((Color4)new SharpDX.Color(pClearColor.ToArgb()));
+            (this.DeviceContext2D as RenderTarget).Clear((Color4)new SharpDX.Color(pClearColor.R, pClearColor.G, pClearColor.B, pClearColor.A));
         }
 
         ///<summary>
@@ -1348,7 +1348,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             // A new brush is created for each call. The fill blends with the current content
             // rather than replacing the pixels the way Clear does.
             var rect = new RectangleF(pRect.X, pRect.Y, pRect.Width, pRect.Height);
-            using (var brush = new SharpDX.Direct2D1.SolidColorBrush(this.DeviceContext2D, (Color4)new SharpDX.Color(pClearColor.ToArgb())))
+            using (var brush = new SharpDX.Direct2D1.SolidColorBrush(this.DeviceContext2D, (Color4)new SharpDX.Color(pClearColor.R, pClearColor.G, pClearColor.B, pClearColor.A)))
                 (this.DeviceContext2D as RenderTarget).FillRectangle(rect, brush);
         }
 
