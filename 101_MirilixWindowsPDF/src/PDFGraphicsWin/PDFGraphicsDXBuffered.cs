@@ -121,6 +121,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         public PDFBitmapGDI GetPDFBitmap()
         {
             PDFUtil.Report.TimerStart("CopyImage.Total");
+            Bitmap oReturnValue;
             lock (m_oSyncRoot)
             {
                 // Returns null once the buffers have been disposed.
@@ -137,20 +138,23 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
                 oResource.Dispose();
                 oStagingResource.Dispose();
 
+                PDFUtil.Report.TimerStart("CopyImage.Map");
+                // Maps the staging bitmap for CPU reads inside the lock, so a concurrent Resize or
+                // Dispose cannot replace or release it while it is mapped.
+                DataRectangle oDataRectangle = this.m_oBitmap1.Map(MapOptions.Read);
+                PDFUtil.Report.TimerEnd("CopyImage.Map");
+                // The mapped rows, whose pitch can be wider than Width * 4, are copied into a GDI
+                // bitmap that owns its pixels before Unmap. B8G8R8A8 premultiplied matches
+                // Format32bppPArgb in memory order, so no conversion is done.
+                int iWidth = m_oBackgroundRect.Width;
+                int iHeight = m_oBackgroundRect.Height;
+                oReturnValue = new Bitmap(iWidth, iHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+                var oBitmapData = oReturnValue.LockBits(new System.Drawing.Rectangle(0, 0, iWidth, iHeight), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+                for (int y = 0; y < iHeight; y++)
+                    SharpDX.Utilities.CopyMemory(IntPtr.Add(oBitmapData.Scan0, y * oBitmapData.Stride), IntPtr.Add(oDataRectangle.DataPointer, y * oDataRectangle.Pitch), iWidth * 4);
+                oReturnValue.UnlockBits(oBitmapData);
+                m_oBitmap1.Unmap();
             }
-            PDFUtil.Report.TimerStart("CopyImage.Map");
-            // Maps the staging bitmap for CPU reads outside the lock, so a concurrent Resize or
-            // Dispose can replace or release it while it is mapped.
-            DataRectangle oDataRectangle = this.m_oBitmap1.Map(MapOptions.Read);
-            PDFUtil.Report.TimerEnd("CopyImage.Map");
-            // The GDI bitmap wraps the mapped pointer and uses its row pitch, which can be wider
-            // than Width * 4. B8G8R8A8 premultiplied matches Format32bppPArgb in memory order, so
-            // no conversion is done.
-            Bitmap oReturnValue = new Bitmap(m_oBackgroundRect.Width, m_oBackgroundRect.Height, oDataRectangle.Pitch, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, oDataRectangle.DataPointer);
-
-            // After Unmap the GDI bitmap still points at the mapped memory, so its pixels are only
-            // valid while that mapping holds.
-            m_oBitmap1.Unmap();
             PDFUtil.Report.TimerEnd("CopyImage.Total");
             return new PDFBitmapGDI(oReturnValue);
         }
@@ -172,11 +176,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
                 DpiX = 96,
                 DpiY = 96,
             };
-            // The destination bitmap is created on the target graphics' device context, but the
-            // copy runs on this factory's 3D device, so both contexts must share that device.
-            var destLayerBitmap = new Bitmap1(pDestGraphics.DeviceContext2D, new Size2(m_oBackgroundRect.Width, m_oBackgroundRect.Height), oBitmapProperties);
+            Bitmap1 destLayerBitmap;
             lock (m_oSyncRoot)
             {
+                // The destination bitmap is created on the target graphics' device context, but the
+                // copy runs on this factory's 3D device, so both contexts must share that device.
+                // It is created inside the lock so its size matches the source when the copy runs.
+                destLayerBitmap = new Bitmap1(pDestGraphics.DeviceContext2D, new Size2(m_oBackgroundRect.Width, m_oBackgroundRect.Height), oBitmapProperties);
                 SharpDX.Direct3D11.Resource srcResource = m_oBitmap0.Surface.QueryInterface<SharpDX.Direct3D11.Resource>();
                 SharpDX.Direct3D11.Resource destResource = destLayerBitmap.Surface.QueryInterface<SharpDX.Direct3D11.Resource>();
                 // Reads m_oBitmap0 without a null check, so this must not run after Dispose.
@@ -212,8 +218,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             m_oRenderControl = pRenderControl;
             m_oWindowRenderTarget = pWindowsRenderTarget;
             m_oFactoryDWrite = new SharpDX.DirectWrite.Factory();
-            // The handler stays attached to the control after Dispose, and Resize would then
-            // dereference the cleared fields.
+            // The handler is removed again in Dispose.
             m_oRenderControl.Resize += Resize;
         }
         private void Resize(object sender, EventArgs e)
@@ -225,6 +230,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         }
         public override void Dispose(bool pDisposeBackgroundImage)
         {
+            if (m_oRenderControl != null)
+                m_oRenderControl.Resize -= Resize;
             m_oRenderControl = null;
             if (m_oWindowRenderTarget != null)
                 m_oWindowRenderTarget.Dispose();
@@ -258,6 +265,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             // Drawing goes through a DeviceContext queried from the window target, so the base
             // class sees the same interface as in the buffered path.
             var oDeviceContext2D = oWindowRenderTarget.QueryInterface<SharpDX.Direct2D1.DeviceContext>();
+            oFactory2D.Dispose();
 
             return new PDFGraphicsDXHwnd(pRenderControl, oWindowRenderTarget, oDeviceContext2D, pPDFGraphicsType, pBaseScale);
         }
