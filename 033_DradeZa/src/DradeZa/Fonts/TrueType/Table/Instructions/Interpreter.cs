@@ -1152,7 +1152,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 					{
 							uint y = PopStack();
 							uint x = PopStack();
-							_glyphProgramGraphicsState.ProjectionVector = new F2Dot14Vector((float)x, (float)y);
+							_glyphProgramGraphicsState.ProjectionVector = new F2Dot14Vector(unchecked((int)x), unchecked((int)y));
 						}
 						break;
 
@@ -1160,7 +1160,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 					{
 							uint y = PopStack();
 							uint x = PopStack();
-							_glyphProgramGraphicsState.FreedomVector = new F2Dot14Vector((float)x, (float)y);
+							_glyphProgramGraphicsState.FreedomVector = new F2Dot14Vector(unchecked((int)x), unchecked((int)y));
 						}
 						break;
 
@@ -1421,7 +1421,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 								cvt = -cvt;
 							}
 
-							int delta = cvt - currDistance;
+							int delta = cvt - F2Dot14Vector.Measure(_glyphProgramGraphicsState, GEP0, (uint)_glyphProgramGraphicsState.Rp0, GEP1, argument1, false);
 
 							F2Dot14Vector.Move(_glyphProgramGraphicsState, GEP1, argument1, delta);
 							_glyphProgramGraphicsState.Rp1 = _glyphProgramGraphicsState.Rp0;
@@ -1871,7 +1871,8 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 					case InstructionEnu.CALL:
 					{
 							argument1 = PopStack();
-							ExecuteFunction((int)argument1, 1);
+							if (ExecuteFunction((int)argument1, 1) == false)
+								return false;
 						}
 						break;
 
@@ -1880,7 +1881,8 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 							argument1 = PopStack();
 							numToSet = (int)argument1;
 							tempUint = PopStack();
-							ExecuteFunction(numToSet, (int)tempUint);
+							if (ExecuteFunction(numToSet, (int)tempUint) == false)
+								return false;
 						}
 						break;
 
