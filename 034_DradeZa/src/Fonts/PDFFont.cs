@@ -892,7 +892,7 @@ namespace DradeZa.Fonts
                 // For all characters that start at Ascii 32 (space) to the end must have widths that are non zero
                 if ( m_fWidths != null )
                 {
-                    for( int i = 32; i < m_fWidths.Length; ++i)
+                    for( int i = Math.Max( 32 - m_iFirstChar, 0 ); i < m_fWidths.Length; ++i)
                     {
                         if ( BBMath.Compare( m_fWidths[i], 0 ) == 0 )
                         {
@@ -1492,7 +1492,7 @@ namespace DradeZa.Fonts
 
                 #region Custom Adjustments
                 // Custom modify the internal widths
-                if( null != m_fWidths )
+                if( null != m_fWidths && null != m_oFont )
                 {
                     for( int i = 0; i < m_fWidths.Length; ++i )
                     {
@@ -2117,9 +2117,10 @@ namespace DradeZa.Fonts
                                 case "ja":
                                 case "ja-jp":
                                     return FontLanguageEnu.Japanese;
-                                case "zh":
                                 case "zh-tw":
                                 case "zh-hk":
+                                    return FontLanguageEnu.ChineseTraditional;
+                                case "zh":
                                 case "zh-cn":
                                 case "zh-sg":
                                     return FontLanguageEnu.ChineseSimplified;
