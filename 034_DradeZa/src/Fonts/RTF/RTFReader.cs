@@ -98,8 +98,8 @@ namespace DradeZa.Fonts.RTF
         /// <summary>
         /// Checks the rtf version word, whose parameter must be absent or 1, then consumes leading
         /// header words and table groups. It returns the index of the first body item. An unknown
-        /// word or a non-ignorable unknown group stops it, and the --iIndex/++iIndex pair leaves
-        /// iIndex on that item. Text items, empty groups and unknown ignorable groups are skipped.
+        /// word, a text item or a non-ignorable unknown group stops it, and the --iIndex/++iIndex
+        /// pair leaves iIndex on that item. Empty groups and unknown ignorable groups are skipped.
         /// </summary>
         private int ParseHeader()
         {
@@ -221,6 +221,11 @@ namespace DradeZa.Fonts.RTF
                                     break;
                             }
                         }
+                    }
+                    else if(oItem is RTFText)
+                    {
+                        bContinue = false;
+                        --iIndex;
                     }
                 }
                 ++iIndex;
