@@ -392,6 +392,7 @@ namespace DradeZa.Fonts.RTF
 			m_oRTFBuilder.Append(@"\'");
 			m_oRTFBuilder.Append(hex[0]);
 			m_oRTFBuilder.Append(hex[1]);
+			m_bNeedSpace = false;
 		}
 
 		/// <summary>
