@@ -1483,9 +1483,11 @@ namespace DradeZa.Fonts.RichText {
         /// </summary>
         /// <param name="pCopyItem">The item to load</param>
         public void LoadCopyItem(IRichTextCopyItem pCopyItem) {
+            int previousCount = m_oText.Count;
             this.m_oText.Clear();
             this.m_oBody.Clear();
-            Paste(pCopyItem, 0);
+            Paste(pCopyItem, 0, false);
+            DoTextChanged(0, m_oText.Count, previousCount);
         }
 
         /// <summary>
