@@ -333,17 +333,28 @@ namespace DradeZa.Fonts.RichText.Renderers
                 // The rise is negated because this renderer works with an inverted Y axis.
                 m_oAPDFGraphics.MultiplyTransform(new BBMatrix(m_fFontSize, 0, 0, m_fFontSize, 0, -m_fTextRise));
                 // The font size is truncated to int for the draw call, so 11.7 becomes 11.
-                FontRenderer.DrawString(m_oAPDFGraphics, m_oFontItem.Font, oBrush, pen, sText, (int)m_fFontSize, pResetMatrix: false, pRightToLeft: pRightToLeft);
-
-                pen.Dispose();
+                try
+                {
+                    FontRenderer.DrawString(m_oAPDFGraphics, m_oFontItem.Font, oBrush, pen, sText, (int)m_fFontSize, pResetMatrix: false, pRightToLeft: pRightToLeft);
+                }
+                catch
+                {
+                    oBrush.Dispose();
+                    m_oAPDFGraphics.Transform = transform;
+                    throw;
+                }
+                finally
+                {
+                    pen.Dispose();
+                }
             }
             else
             {
                 m_oAPDFGraphics.MultiplyTransform(new BBMatrix(1, 0, 0, 1, pX, pY));
                 m_oAPDFGraphics.MultiplyTransform(oMatrix);
                 m_oAPDFGraphics.MultiplyTransform(new BBMatrix(m_fFontSize, 0, 0, m_fFontSize, 0, -m_fTextRise));
-                // Only this branch catches drawing errors and reports them; in the bold branch an
-                // exception skips disposing the pen and brush and restoring the transform.
+                // Only this branch catches drawing errors and reports them; the bold branch passes
+                // them on after disposing the pen and brush and restoring the transform.
                 try
                 {
                     FontRenderer.DrawString(m_oAPDFGraphics, m_oFontItem.Font, oBrush, sText, (int)m_fFontSize, pResetMatrix: false, pRightToLeft: pRightToLeft);
