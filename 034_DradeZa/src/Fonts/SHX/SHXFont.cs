@@ -242,6 +242,7 @@ namespace DradeZa.Fonts.SHX
             m.Rotate(degrees);
             pPCB.TransformMatrix(m.Elements[0], m.Elements[1], m.Elements[2], m.Elements[3], m.Elements[4], m.Elements[5]);
             pPCB.SetLineWidth(0.25F / pScale);
+            m.Dispose();
             var xTrans = 0.0F;
             foreach (var ch in pString)
             {

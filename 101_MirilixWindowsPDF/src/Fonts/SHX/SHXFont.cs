@@ -348,6 +348,7 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 				);
 
 			pPCB.SetLineWidth(0.25f / pScale);
+			mx.Dispose();
 
 			float disp = 0.0f;
 			foreach (char c in pString)
@@ -417,6 +418,7 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 
 					Matrix matrix = new Matrix(1.0f, 0.0f, 0.0f, 1.0f, x, ch.YDisp);
 					pPCB.TransformMatrix(1.0f, 0.0f, 0.0f, 1.0f, x, ch.YDisp);
+					matrix.Dispose();
 				}
 			}
 
