@@ -2496,13 +2496,12 @@ namespace DradeZa.Fonts.TextData
             {
                 BBRectangleF cropBox = m_oPage.CropBox;
                 // A command counts as on the page if either its start or its end point lies inside
-                // the crop box. A command with both ends outside is never linked into the chain
-                // and never becomes the last command. It still decides, through the else branch
-                // below, that the previous command ends a line.
+                // the crop box. A command with both ends outside is never linked into the chain,
+                // never becomes the last command and never marks the previous command.
                 inBounds = cropBox.Contains(pCommand.StartPoint) || cropBox.Contains(pCommand.EndPoint);
             }
 
-            if (m_oLastCommand != null)
+            if (m_oLastCommand != null && inBounds)
             {
 
                 // Line and word breaks are only inferred between commands with the same writing
