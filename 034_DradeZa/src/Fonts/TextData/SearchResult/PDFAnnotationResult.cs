@@ -27,9 +27,9 @@ namespace DradeZa.Fonts.TextData.SearchResult
                 pText = pText.ToLower();
             }
 
-            // The search covers the whole string, page prefix and subject included, so a match
-            // inside those parts is possible.
-            m_iStartPos = resStr.IndexOf(pText);
+            // The page prefix is not searched, so the search starts after it. The subject is
+            // searched, so a match can fall there.
+            m_iStartPos = resStr.IndexOf(pText, Math.Min(PagePrefix.Length, resStr.Length));
             m_iLength = pText.Length;
 
             //This can happen when using true holistic
