@@ -1705,11 +1705,11 @@ namespace DradeZa.Fonts.TextData.TextCommand
             
             public CommandMetrics Clone()
             {
-                // Clone calls Clone on Color and OutlineColor, so both must be non-null here.
                 // Metrics built by the public constructor start with null colours, and
-                // SetCommandItemText only fills them when non-null colours are passed.
-                return new CommandMetrics(this.FontSize, this.CharSpace, this.WordSpace, this.HoriScale, this.Rise, this.Color.Clone(),
-                    this.RenderMode, this.OutlineWidth, this.OutlineColor.Clone());
+                // SetCommandItemText only fills them when non-null colours are passed, so a null
+                // colour is copied as null.
+                return new CommandMetrics(this.FontSize, this.CharSpace, this.WordSpace, this.HoriScale, this.Rise, this.Color?.Clone(),
+                    this.RenderMode, this.OutlineWidth, this.OutlineColor?.Clone());
             }
         }
     }
