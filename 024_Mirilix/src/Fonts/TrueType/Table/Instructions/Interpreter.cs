@@ -1014,6 +1014,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
                             cvtVal = -cvtVal;
                         }
 
+                        arg2 = F2Dot14Vector.Measure(m_oGraphicsState, Zp0, (uint)m_oGraphicsState.Rp0, Zp1, uarg1, false);
                         F2Dot14Vector.Move(m_oGraphicsState, Zp1, uarg1, cvtVal - arg2);
                         m_oGraphicsState.Rp1 = m_oGraphicsState.Rp0;
                         m_oGraphicsState.Rp2 = (int)uarg1;
