@@ -182,7 +182,7 @@ namespace DradeZa.HeaderFooter
 			pXmlWriter.WriteAttributeString("Template", text);
 			foreach (string item in list)
 			{
-				WriteHeaderFooterToken(pXmlWriter, item, pPosition);
+				WriteHeaderFooterToken(pXmlWriter, item.Replace('\u0001', '|'), pPosition);
 			}
 			pXmlWriter.WriteEndElement();
 		}
