@@ -688,6 +688,7 @@ namespace DradeZa.JavaScript
          }
 
          AcroFormFieldChoice oChoice = ProcessGetField(m_oField) as AcroFormFieldChoice;
+         if (oChoice == null) return JSObject.ThrowError(cx, JSObject.JSErrorEnum.GeneralError);
          // SelectedIndex may be -1 here too, and that falls through to the RangeError below.
          if (n == -1) n = oChoice.SelectedIndex;
          if (n >= 0 && n < oChoice.Options.Count)

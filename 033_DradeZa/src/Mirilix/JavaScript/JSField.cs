@@ -800,6 +800,10 @@ namespace Mirilix.JavaScript
 				num = JavaScriptEngine.JSVAL_TO_INT(num2);
 			}
 			AcroFormFieldChoice acroFormFieldChoice = this.GetTerminalField(this.formField) as AcroFormFieldChoice;
+			if (acroFormFieldChoice == null)
+			{
+				return JSField.ThrowError(cx, JSField.JSErrorEnum.GeneralError);
+			}
 			if (num == -1)
 			{
 				// If nothing is selected, SelectedIndex stays out of range and the call fails with
