@@ -30,6 +30,9 @@ namespace Mirilix.JavaScript
         //A store of all managed delegates, to preventing them from being garbage collected.
         protected List<JavaScriptEngine.JS_PropertyDelegate> m_oDelegates;
 
+        //The constructor delegate handed to JS_InitClass, kept to prevent it from being garbage collected.
+        JavaScriptEngine.JSNative m_oConstructor;
+
         //Pointer this object is represented by in unmanaged space.
         protected IntPtr m_oPointer;
 
@@ -162,7 +165,8 @@ namespace Mirilix.JavaScript
         //Build a new class
         public IntPtr JSInitClass(IntPtr cxPtr, IntPtr obj, IntPtr proto)
         {
-            JavaScriptEngine.JSNative rConstructor = new JavaScriptEngine.JSNative(this.JSConstructor);
+            m_oConstructor = new JavaScriptEngine.JSNative(this.JSConstructor);
+            JavaScriptEngine.JSNative rConstructor = m_oConstructor;
             BuildClass();
 
             JavaScriptEngine.JSClassPrivate rPrivateClass = m_oClass.Clone();
