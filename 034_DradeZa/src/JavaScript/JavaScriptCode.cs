@@ -53,6 +53,7 @@ namespace DradeZa.JavaScript
                         if (iSegSize > 0)
                             ms.Write(bJSBuffer, 0, iSegSize);
                     }
+                    oJSBuf.Dispose();
                     ms.Position = 0;
                     PDFTextString oText = new PDFTextString(ms.ToArray());
                     m_sScript = oText.Value;

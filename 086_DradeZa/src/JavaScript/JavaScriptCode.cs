@@ -46,6 +46,7 @@ namespace DradeZa.JavaScript
                         resultStream.Write(buffer, 0, readCount);
                     }
                 }
+                stream.Dispose();
 
                 resultStream.Position = 0;
                 PDFTextString textString = new PDFTextString(resultStream.ToArray());
