@@ -411,7 +411,10 @@ namespace Mirilix.JavaScript
                 try
                 {
                     // The last argument is true only for document-level execution events.
-                    this.document.Documents.ᐁ(this.document, "JavaScript", pEvent != null && pEvent.EventType == EventTypeEnu.Doc_Exec);
+                    if (this.document != null)
+                    {
+                        this.document.Documents.ᐁ(this.document, "JavaScript", pEvent != null && pEvent.EventType == EventTypeEnu.Doc_Exec);
+                    }
 
                     // Length counts UTF-16 code units, matching the UC (two-byte) evaluate entry
                     // point.
@@ -436,7 +439,10 @@ namespace Mirilix.JavaScript
                 }
                 finally
                 {
-                    this.document.Documents.ᐌ(this.document);
+                    if (this.document != null)
+                    {
+                        this.document.Documents.ᐌ(this.document);
+                    }
                     System.Runtime.InteropServices.Marshal.FreeHGlobal(lvRval);
                 }
 
