@@ -211,8 +211,16 @@ namespace Mirilix.JavaScript
         public static extern IntPtr JS_realloc(IntPtr cx, IntPtr p, UInt32 nbytes);
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void JS_free(IntPtr cx, IntPtr p);
-        [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern string JS_strdup(IntPtr cx, string s);
+        [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "JS_strdup")]
+        private static extern IntPtr JS_strdupNative(IntPtr cx, string s);
+        public static string JS_strdup(IntPtr cx, string s)
+        {
+            IntPtr p = JS_strdupNative(cx, s);
+            string result = Marshal.PtrToStringAnsi(p);
+            if (p != IntPtr.Zero)
+                JS_free(cx, p);
+            return result;
+        }
 
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr JS_NewDouble(IntPtr cx, double d);
@@ -505,11 +513,11 @@ namespace Mirilix.JavaScript
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr JS_CompileFunction(IntPtr cx, IntPtr obj, string name, UInt32 nargs, string[] argnames, string bytes, UInt32 length, string filename, UInt32 lineno);
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern IntPtr JS_CompileFunctionForPrincipals(IntPtr cx, IntPtr obj, IntPtr principals, string name, UInt32 nargs, string argnames, string bytes, UInt32 length, string filename, UInt32 lineno);
+        public static extern IntPtr JS_CompileFunctionForPrincipals(IntPtr cx, IntPtr obj, IntPtr principals, string name, UInt32 nargs, string[] argnames, string bytes, UInt32 length, string filename, UInt32 lineno);
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
-        public static extern IntPtr JS_CompileUCFunction(IntPtr cx, IntPtr obj, string name, UInt32 nargs, string argnames, IntPtr chars, UInt32 length, string filename, UInt32 lineno);
+        public static extern IntPtr JS_CompileUCFunction(IntPtr cx, IntPtr obj, string name, UInt32 nargs, string[] argnames, IntPtr chars, UInt32 length, string filename, UInt32 lineno);
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
-        public static extern IntPtr JS_CompileUCFunctionForPrincipals(IntPtr cx, IntPtr obj, IntPtr principals, string name, UInt32 nargs, string argnames, IntPtr chars, UInt32 length, string filename, UInt32 lineno);
+        public static extern IntPtr JS_CompileUCFunctionForPrincipals(IntPtr cx, IntPtr obj, IntPtr principals, string name, UInt32 nargs, string[] argnames, IntPtr chars, UInt32 length, string filename, UInt32 lineno);
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr JS_DecompileScript(IntPtr cx, IntPtr script, string name, UInt32 indent);
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl)]
