@@ -1049,6 +1049,8 @@ namespace DradeZa.Measurement
         /// </summary>
         private String GetUnit(String strRatio)
         {
+            if (strRatio == null)
+                return null;
             String[] split = strRatio.Split(new Char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
             if (split.Length == 2)
             {
@@ -1065,7 +1067,7 @@ namespace DradeZa.Measurement
             {
                 String targetUnit = split[1].Trim();
                 int second = targetUnit.IndexOf(' ');
-                int end = second;
+                int end = targetUnit.Length;
                 int end2 = targetUnit.IndexOf(' ', second + 1);
                 if (end2 > second)
                     end = end2;
