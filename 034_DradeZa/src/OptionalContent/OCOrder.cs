@@ -357,8 +357,8 @@ namespace DradeZa.OptionalContent
 			if (pOCOrder != null && m_oChildren != null)
 				for (var i = m_oChildren.Count - 1; i >= 0; i--)
 				{
-					// Stops after the first match at this level; matches deeper in the tree do not
-					// set the return value.
+					// Stops after the first match at this level; a match deeper in the tree also
+					// sets the return value.
 					if (m_oChildren[i] == pOCOrder)
 					{
 						m_oChildren.RemoveAt(i);
@@ -366,7 +366,7 @@ namespace DradeZa.OptionalContent
 						break;
 					}
 
-					m_oChildren[i].RemoveOCOrder(pOCOrder);
+					bRemove |= m_oChildren[i].RemoveOCOrder(pOCOrder);
 				}
 
 			return bRemove;
