@@ -497,11 +497,13 @@ namespace DradeZa.Outlines
                 // Children are copied recursively and chained in their original order, so the copy
                 // gets an independent subtree with its own object ids.
                 OutlineItem pList = pCurrent.Copy();
+                pList.m_oDict[KEY_PARENT] = oDict.PDFXRefPtr;
                 oOutline.First = pList;
                 pCurrent = pCurrent.Next;
                 while (pCurrent != null)
                 {
                     OutlineItem pNode = pCurrent.Copy();
+                    pNode.m_oDict[KEY_PARENT] = oDict.PDFXRefPtr;
                     pList.Next = pNode;
                     pNode.Prev = pList;
                     pList = pNode;

@@ -413,12 +413,14 @@ namespace DradeZa.Outlines
             if (first != null && !OutlineItem.IsListed(a, first))
             {
                 OutlineItem outlineItem2 = first.DeepCopy(a);
+                outlineItem2.m_oDict["Parent"] = pDFDictionary.ᐂ();
                 // A new First is built only when a child exists. Otherwise the clone's First and
                 // Last keep the source's references from the Clone.
                 outlineItem.First = outlineItem2;
                 for (first = first.Next; first != null && !OutlineItem.IsListed(a, first); first = first.Next)
                 {
                     OutlineItem outlineItem3 = first.DeepCopy(a);
+                    outlineItem3.m_oDict["Parent"] = pDFDictionary.ᐂ();
                     outlineItem2.Next = outlineItem3;
                     outlineItem3.Prev = outlineItem2;
                     outlineItem2 = outlineItem3;
