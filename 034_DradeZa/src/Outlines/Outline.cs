@@ -347,7 +347,7 @@ namespace DradeZa.Outlines
         {
             int count = 0;
             this.UpdateBaseCountHelper(ref count);
-            if (Math.Abs(count) <= 1)
+            if (Math.Abs(count) <= 1 && (Last == null || Last.First == null))
             {
                 return;
             }
@@ -431,8 +431,24 @@ namespace DradeZa.Outlines
                         {
                             First = oMoved[0];
                         }
-                        oAnchor.Prev = oMoved[oMoved.Count - 1];
-                        oMoved[oMoved.Count - 1].Next = oAnchor;
+                        if (oMoved.Exists(x => x.PDFXRefPtr.CompareTo(oAnchor.PDFXRefPtr) == 0))
+                        {
+                            OutlineItem oNext = oAnchor.Next;
+                            oMoved[oMoved.Count - 1].Next = oNext;
+                            if (oNext == null)
+                            {
+                                Last = oMoved[oMoved.Count - 1];
+                            }
+                            else
+                            {
+                                oNext.Prev = oMoved[oMoved.Count - 1];
+                            }
+                        }
+                        else
+                        {
+                            oAnchor.Prev = oMoved[oMoved.Count - 1];
+                            oMoved[oMoved.Count - 1].Next = oAnchor;
+                        }
                     }
                 }
                 else
