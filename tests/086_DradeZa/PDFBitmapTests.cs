@@ -38,5 +38,20 @@ namespace Mirilix.Tests.Part086
             Assert.Equal(0x38, bitmap.GetBytes()[0]);
             Assert.Equal(0x00, bitmap.GetBytes()[1]);
         }
+
+        /// <summary>
+        /// An 8bpp fill whose colour is not in the palette takes the nearest palette entry: a
+        /// near-red fill over a black, white and red palette writes index 2.
+        /// </summary>
+        [Fact]
+        public void EightBitFillWithAColourNotInThePaletteTakesTheNearestEntry()
+        {
+            var palette = new[] { unchecked((int)0xFF000000), unchecked((int)0xFFFFFFFF), unchecked((int)0xFFFF0000) };
+            var bitmap = new PDFBitmap(4, 1, PDFPixelFormat.Format8bppIndexed, palette, new byte[4]);
+
+            bitmap.FillRectangle(BBColor.FromArgb(255, 250, 0, 0), new BBRectangle(0, 0, 4, 1));
+
+            Assert.Equal(new byte[] { 2, 2, 2, 2 }, bitmap.GetBytes());
+        }
     }
 }

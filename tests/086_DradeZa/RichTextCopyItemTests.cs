@@ -18,5 +18,18 @@ namespace Mirilix.Tests.Part086
             Assert.Equal(2, item.TextLength);
             Assert.False(item.IsSpaceChar);
         }
+
+        /// <summary>
+        /// Body text that follows the header words directly, with no paragraph word before it, is
+        /// read as the pasted text.
+        /// </summary>
+        [Fact]
+        public void TextRightAfterTheHeaderWordsIsPasted()
+        {
+            RichTextCopyItem item = new RichTextCopyItem();
+            item.AddRTF(@"{\rtf1\ansi Hello}");
+
+            Assert.Equal("Hello", item.GetText());
+        }
     }
 }

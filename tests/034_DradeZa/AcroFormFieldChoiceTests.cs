@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using DradeZa;
+using DradeZa.Dependencies;
+using DradeZa.Forms;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.Engine
+{
+    public class AcroFormFieldChoiceTests : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
+
+        public AcroFormFieldChoiceTests()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        /// <summary>
+        /// Resetting a form clears the selection of a combo box that has no default value.
+        /// </summary>
+        [Fact]
+        public void AResetComboBoxWithNoDefaultHasNothingSelected()
+        {
+            Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(m_sDir, "combo.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R] >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R] >>",
+                "<< /Type /Annot /Subtype /Widget /FT /Ch /Ff 131072 /T (choice) /Opt [(A) (B)] /V (B) /Rect [10 10 90 30] /P 3 0 R >>",
+            }), true, out Documents.DocumentOpenResultEnu _);
+            AcroFormFieldChoice choice = Assert.IsAssignableFrom<AcroFormFieldChoice>(doc.DocCatalog.AcroForm[0]);
+            Assert.Equal("B", Assert.Single(choice.SelectedItems).Value);
+
+            doc.DocCatalog.AcroForm.ResetAll();
+
+            Assert.Empty(choice.SelectedItems);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using DradeZa;
+using DradeZa.Dependencies;
+using DradeZa.Forms;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.Engine
+{
+    public class AcroFormTests : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
+
+        public AcroFormTests()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        /// <summary>
+        /// After one of a form's two text fields is deleted, the form counts one field, even when
+        /// it was counted before the deletion.
+        /// </summary>
+        [Fact]
+        public void ADeletedFieldIsNoLongerCounted()
+        {
+            Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(m_sDir, "form.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R] >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R 5 0 R] >>",
+                "<< /Type /Annot /Subtype /Widget /FT /Tx /T (first) /Rect [10 10 90 30] /P 3 0 R >>",
+                "<< /Type /Annot /Subtype /Widget /FT /Tx /T (second) /Rect [10 50 90 70] /P 3 0 R >>",
+            }), true, out Documents.DocumentOpenResultEnu _);
+            AcroForm form = doc.DocCatalog.AcroForm;
+            Assert.Equal(2, form.Count);
+
+            form.DeleteField(form[0]);
+
+            Assert.Equal(1, form.Count);
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using DradeZa;
+using DradeZa.Dependencies;
+using DradeZa.PDFGraphics.Cleanse;
+using DradeZa.Util;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.Engine
+{
+    public class PDFContentCleanseDataTests
+    {
+        /// <summary>
+        /// The content cleanse of a page that strokes with a tiling pattern, then in a colour space
+        /// missing from its resources, succeeds and keeps the pattern colour.
+        /// </summary>
+        [Fact]
+        public void ACleanseOfPatternAndUnresolvedStrokeColoursSucceedsAndKeepsThePattern()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            string dir = Path.Combine(Path.GetTempPath(), "cleanse-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string content = "/Pattern CS /P1 SCN 0 0 50 50 re S /CS0 CS 1 SCN 0 0 20 20 re S";
+                string tile = "0 0 5 5 re f";
+                Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(dir, "pattern.pdf"), new[]
+                {
+                    "<< /Type /Catalog /Pages 2 0 R >>",
+                    "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                    "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources << /Pattern << /P1 5 0 R >> >> >>",
+                    "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
+                    "<< /Type /Pattern /PatternType 1 /PaintType 1 /TilingType 1 /BBox [0 0 10 10] /XStep 10 /YStep 10 /Resources << >> /Length " + tile.Length + " >>\nstream\n" + tile + "\nendstream",
+                }), true, out Documents.DocumentOpenResultEnu result);
+                Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+
+                Assert.True(doc.Pages[0].CleansContent(new PDFContentCleanseOptions(), new DocumentProcessReport(Path.Combine(dir, "report.txt")), -1));
+                string saved = Path.Combine(dir, "saved.pdf");
+                Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+                // The cleansed content is saved Flate-coded: the deflate data follows its 2-byte zlib header.
+                byte[] bytes = File.ReadAllBytes(saved);
+                string text = Encoding.GetEncoding("iso-8859-1").GetString(bytes);
+                int start = text.IndexOf("stream\n", text.IndexOf("/FlateDecode", StringComparison.Ordinal), StringComparison.Ordinal) + 9;
+                string savedContent = new StreamReader(new DeflateStream(new MemoryStream(bytes, start, bytes.Length - start), CompressionMode.Decompress)).ReadToEnd();
+                Assert.Contains("/P1 SCN", savedContent);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}

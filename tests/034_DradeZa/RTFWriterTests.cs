@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using DradeZa.Fonts.RTF;
+using Xunit;
+
+namespace Mirilix.Tests.Engine
+{
+    public class RTFWriterTests
+    {
+        /// <summary>
+        /// A letter written after a hex escape follows it directly, even when a control word came
+        /// before the escape: "\b\'e9x", not "\b\'e9 x".
+        /// </summary>
+        [Fact]
+        public void NoSpaceIsWrittenAfterAHexEscape()
+        {
+            var writer = new RTFWriter();
+            writer.Begin();
+            writer.AddFonts(new HashSet<string>());
+            writer.AddColors(new HashSet<string>());
+            writer.SetBold(true);
+            writer.Append("\u00e9x");
+
+            Assert.Equal(@"{\rtf1\ansi\deff0\uc1{\fonttbl}{\colortbl}\b\'e9x}", writer.End());
+        }
+    }
+}
