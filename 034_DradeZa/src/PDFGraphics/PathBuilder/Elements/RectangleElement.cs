@@ -162,8 +162,9 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
             if (m_eOrthogonalEnum != OrthogonalEnum.None)
             {
                 // For an orthogonal rectangle the far corner is [1] plus [2] minus [0], which
-                // also holds after a quarter turn.
-                return new BBPointF(m_oData[1].X + m_oData[2].X - m_oData[0].X, m_oData[1].Y + m_oData[2].Y - m_oData[0].Y);
+                // also holds after a quarter turn. The difference is taken first, so an unturned
+                // rectangle keeps the exact x of [1] and y of [2].
+                return new BBPointF(m_oData[1].X + (m_oData[2].X - m_oData[0].X), m_oData[2].Y + (m_oData[1].Y - m_oData[0].Y));
             }
             // Otherwise the far corner is corner [2] plus the edge vector from [0] to [1]. For
             // example, [0]=(0,0), [1]=(3,1) and [2]=(-1,2) give (2,3).
