@@ -28,11 +28,29 @@ namespace Mirilix.Tests.Engine
         }
 
         /// <summary>
-        /// A new measure with no ratio has no target unit; a ratio "1 in = 10 ft = 3 m" gives the
-        /// unit of its first target, "ft".
+        /// A new measure has no ratio, and so no target unit.
         /// </summary>
         [Fact]
-        public void TheTargetUnitIsNullWithoutARatioAndTheFirstTargetsUnitWithOne()
+        public void TheTargetUnitIsNullWithoutARatio()
+        {
+            Assert.Null(new Measure(OpenSample()).TargetDisplayUnit);
+        }
+
+        /// <summary>
+        /// The ratio "1 in = 10 ft = 3 m" gives the unit of its first target, "ft", which ends
+        /// that target.
+        /// </summary>
+        [Fact]
+        public void AThreePartRatioGivesTheUnitThatEndsItsFirstTarget()
+        {
+            var measure = new Measure(OpenSample());
+
+            measure.DisplayRatio = "1 in = 10 ft = 3 m";
+
+            Assert.Equal("ft", measure.TargetDisplayUnit);
+        }
+
+        private Document OpenSample()
         {
             Document doc = m_oDocuments.Open(SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
             {
@@ -41,12 +59,7 @@ namespace Mirilix.Tests.Engine
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
             }), true, out Documents.DocumentOpenResultEnu result);
             Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
-
-            var measure = new Measure(doc);
-            Assert.Null(measure.TargetDisplayUnit);
-
-            measure.DisplayRatio = "1 in = 10 ft = 3 m";
-            Assert.Equal("ft", measure.TargetDisplayUnit);
+            return doc;
         }
     }
 }
