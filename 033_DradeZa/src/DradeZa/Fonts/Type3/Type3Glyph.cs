@@ -57,14 +57,7 @@ namespace DradeZa.Fonts.Type3
 		{
 			// Dimming is set on each draw, so it follows the request of the current call on this
 			// cached glyph.
-			if (pDim)
-			{
-				this.m_oDrawParms.SetDim(pDim, PreferenceKeg.PageDimByte);
-			}
-			else
-			{
-				this.m_oDrawParms.SetDim(false, PreferenceKeg.PageDimByte);
-			}
+			this.m_oDrawParms.SetDim(pDim, PreferenceKeg.PageDimByte);
 			if (this.m_oContent != null)
 			{
 				this.m_oContent.Draw(g, Rectangle.Empty, -1, this.m_oDrawParms);
