@@ -2166,7 +2166,7 @@ namespace DradeZa.Fonts.TextData
             if (mLastCommand != null && !tIsInCropBox)
             {
                 // A change of rotation or writing mode always ends the previous line.
-                if (!tIsInCropBox && PDFUtil.CompareFloat(mLastCommand.Rotation, pTextCommand.Rotation)
+                if (PDFUtil.CompareFloat(mLastCommand.Rotation, pTextCommand.Rotation)
                         && mLastCommand.FontItem.WritingMode == pTextCommand.FontItem.WritingMode)
                 {
                     float tDistance = 0.0f;
