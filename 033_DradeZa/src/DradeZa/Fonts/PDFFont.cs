@@ -184,7 +184,6 @@ namespace DradeZa.Fonts
                             {
                                 var trueTypeFont = TTFont.FromStream(tmpServices, fontStream, false, false);
                                 var ret1 = tmpServices.BuildFont(pDoc, trueTypeFont, pDocObject, true, pCharSet, out pStatus);
-                                fontStream.Close();
                                 return ret1;
                             }
                         }
@@ -195,7 +194,6 @@ namespace DradeZa.Fonts
                                 var ttc = TTCollection.FromStream(tmpServices, mcpStream);
                                 var trueTypeFont = ttc[pFontItem.CollectionIndex];
                                 var ret2 = tmpServices.BuildFont(pDoc, trueTypeFont, pDocObject, true, pCharSet, out pStatus);
-                                mcpStream.Close();
                                 return ret2;
                             }
                         }
