@@ -733,17 +733,11 @@ namespace DradeZa.PDFGraphics.Cleanse {
 							DradeZa.OptionalContent.IOCGroup openedGroup = m_oDoc.DocCatalog.GetOCGroup(propertyPtr);
 							ocGroupStack.Push(openedGroup);
 							if (openedGroup != null) {
-								removeContent = false;
 								// With on-layer deletion on, content is removed when any open
 								// group, not just the innermost, is a chosen layer. A chosen outer
 								// layer therefore removes everything nested inside it, even
 								// content on other layers.
-								foreach (DradeZa.OptionalContent.IOCGroup activeGroup in ocGroupStack) {
-									if (m_oOCGroups.Contains(activeGroup as DradeZa.OptionalContent.OCGroup)) {
-										removeContent = m_bDeleteContentOnLayer;
-										break;
-									}
-								}
+								removeContent = m_bDeleteContentOnLayer && ContainsChosenGroup(ocGroupStack);
 								// Only the BDC of a chosen group is dropped. The matching EMC is
 								// dropped the same way when it pops that group, so the
 								// marked-content pair stays balanced.
@@ -767,13 +761,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
 						if (ocGroupStack.Count > 0) {
 							DradeZa.OptionalContent.IOCGroup closedGroup = ocGroupStack.Pop();
 							if (closedGroup != null) {
-								removeContent = false;
-								foreach (DradeZa.OptionalContent.IOCGroup remainingGroup in ocGroupStack) {
-									if (m_oOCGroups.Contains(remainingGroup as DradeZa.OptionalContent.OCGroup)) {
-										removeContent = m_bDeleteContentOnLayer;
-										break;
-									}
-								}
+								removeContent = m_bDeleteContentOnLayer && ContainsChosenGroup(ocGroupStack);
 								if (m_oOCGroups.Contains(closedGroup as DradeZa.OptionalContent.OCGroup)) {
 									item.Droppable = true;
 								}
