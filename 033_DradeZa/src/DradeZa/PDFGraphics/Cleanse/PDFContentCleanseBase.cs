@@ -1064,8 +1064,6 @@ namespace DradeZa.PDFGraphics.Cleanse
 								case 7562094: // scn
 									lParseCmd.Droppable = true;
 									break;
-								case 29544: // sh
-									break;
 								default:
 									break;
 							}
