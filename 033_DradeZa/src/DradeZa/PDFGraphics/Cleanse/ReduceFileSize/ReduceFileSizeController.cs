@@ -348,8 +348,6 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                         Document       doc = null;
                         ReduceFileSizeData   rfs = null;
                         Handler undoHandler = null;
-                        Handler rebuildHandler = null;
-                        Handler cancelTransactionHandler = null;
                             
                         // Single-document mode replaces the batch list with one item and reuses
                         // the data already analysed by Init.
@@ -475,10 +473,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                                             // A failed save leaves the document rebuilt
                                             // asynchronously on the UI thread.
                                             Document rebuildDoc = doc;
-                                            Redline.Core.ParentControl.BeginInvoke(rebuildHandler = () =>
+                                            Redline.Core.ParentControl.BeginInvoke(new Handler(() =>
                                             {
                                                 Redline.Core.RebuildDocument(rebuildDoc, DocTransRebuildEnum.doc, false, "");
-                                            });
+                                            }));
                                         }
                                     }
                                     else
@@ -487,10 +485,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                                         // rolled back and the document is rebuilt.
                                         doc.TransactionCancelInvoke(Redline.Core.ParentControl, true);
                                         Document cancelDoc = doc;
-                                        Redline.Core.ParentControl.BeginInvoke(cancelTransactionHandler = () =>
+                                        Redline.Core.ParentControl.BeginInvoke(new Handler(() =>
                                         {
                                             Redline.Core.RebuildDocument(cancelDoc, DocTransRebuildEnum.doc, false, "");
-                                        });
+                                        }));
                                     }
 
                                     string outputPath = Path.GetDirectoryName(doc.LocalFileName);
