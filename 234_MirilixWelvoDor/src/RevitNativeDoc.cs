@@ -2013,6 +2013,7 @@ namespace Mirilix.WelvoDor
             List<Element> levels = new FilteredElementCollector(revitDoc, view.Id).WhereElementIsNotElementType().
                 OfCategory(BuiltInCategory.OST_Levels).ToList();
             hyperLinks.AddRange(levels);
+            string viewName = GetNameFromViewLocalized(view);
 
             foreach (Element element in hyperLinks)
             {
@@ -2051,7 +2052,7 @@ namespace Mirilix.WelvoDor
                 // only when both its own page and its target page are in this job.
                 for (int i = 0; i < SheetNames.Count(); i++)
                 {
-                    if (LocalizeSheetName(SheetNames[i]) == GetNameFromViewLocalized(view))
+                    if (LocalizeSheetName(SheetNames[i]) == viewName)
                     {
                         pageIndex = i + 1;
                     }
