@@ -145,9 +145,7 @@ namespace Mirilix.Windows
 		/// <returns>True if success.</returns>
 		public bool Move(IntPtr pHwnd, string [] pSourceFiles, string [] pDestFiles)
 		{
-			return DoOperation(pHwnd, FileOperations.FO_MOVE, pSourceFiles, pDestFiles,
-				FileOperationFlags.FOF_ALLOWUNDO | (pDestFiles != null && pDestFiles.Length > 1 ?
-				FileOperationFlags.FOF_MULTIDESTFILES : (FileOperationFlags)0));
+			return DoOperation(pHwnd, FileOperations.FO_MOVE, pSourceFiles, pDestFiles, FileOperationFlags.FOF_ALLOWUNDO);
 		}
 		/// <summary>
 		/// Copy a folder or files from one place to another.
@@ -158,9 +156,7 @@ namespace Mirilix.Windows
 		/// <returns>True if success.</returns>
 		public bool Copy(IntPtr pHwnd, string [] pSourceFiles, string [] pDestFiles)
 		{
-			return DoOperation(pHwnd, FileOperations.FO_COPY, pSourceFiles, pDestFiles,
-				FileOperationFlags.FOF_ALLOWUNDO | (pDestFiles != null && pDestFiles.Length > 1 ?
-				FileOperationFlags.FOF_MULTIDESTFILES : (FileOperationFlags)0));
+			return DoOperation(pHwnd, FileOperations.FO_COPY, pSourceFiles, pDestFiles, FileOperationFlags.FOF_ALLOWUNDO);
 		}
 		/// <summary>
 		/// Delete a folder or files.
@@ -204,6 +200,9 @@ namespace Mirilix.Windows
 			shf.fAnyOperationsAborted = 0;
 			shf.hNameMappings = IntPtr.Zero;
 
+			// Several destinations, one for each source, need FOF_MULTIDESTFILES.
+			if (pDestFiles != null && pDestFiles.Length > 1)
+				pFlags |= FileOperationFlags.FOF_MULTIDESTFILES;
 			shf.fFlags = (ushort)pFlags;
 
 			int iRetval = SHFileOperation(ref shf);
