@@ -1146,15 +1146,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                   // With on-layer deletion on, content is redacted while any layer on the stack,
                   // not just the innermost one, is in the chosen set, so a chosen outer layer
                   // still covers content nested inside an unchosen inner layer.
-                  bRedactorFlag = false;
-                  foreach (IOCGroup t in oLayerStack)
-                  {
-                    if (m_oOCGroups.Contains(t as OCGroup))
-                    {
-                      bRedactorFlag = m_bDeleteContentOnLayer;
-                      break;
-                    }
-                  }
+                  bRedactorFlag = m_bDeleteContentOnLayer && ContainsChosenLayer(oLayerStack);
 
                   if (m_oOCGroups.Contains(oGeoTag as OCGroup))
                   {
@@ -1185,15 +1177,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                   // After closing a layered block the flag is worked out again from the layers
                   // still open, so leaving a chosen inner layer inside an unchosen outer one turns
                   // redaction back off.
-                  bRedactorFlag = false;
-                  foreach (IOCGroup t in oLayerStack)
-                  {
-                    if (m_oOCGroups.Contains(t as OCGroup))
-                    {
-                      bRedactorFlag = m_bDeleteContentOnLayer;
-                      break;
-                    }
-                  }
+                  bRedactorFlag = m_bDeleteContentOnLayer && ContainsChosenLayer(oLayerStack);
                   if (m_oOCGroups.Contains(oGeoTag as OCGroup))
                   {
                     oCmd.Droppable = true;
