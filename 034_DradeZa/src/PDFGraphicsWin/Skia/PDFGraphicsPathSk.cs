@@ -765,8 +765,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             // Adds a closing line back to the first point and closes the figure, so the next
             // segment starts a new figure. An empty array throws here.
             _path.LineTo(points[0].X, points[0].Y);
-            _path.Close();
-            _inFigure = false;
+            CloseFigure();
         }
 
         /// <summary>
@@ -788,8 +787,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             }
 
             _path.LineTo(points[0].X, points[0].Y);
-            _path.Close();
-            _inFigure = false;
+            CloseFigure();
         }
 
         /// <summary>
