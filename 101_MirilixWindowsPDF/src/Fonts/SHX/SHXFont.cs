@@ -416,9 +416,7 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 						disp = 0.0f;
 					}
 
-					Matrix matrix = new Matrix(1.0f, 0.0f, 0.0f, 1.0f, x, ch.YDisp);
 					pPCB.TransformMatrix(1.0f, 0.0f, 0.0f, 1.0f, x, ch.YDisp);
-					matrix.Dispose();
 				}
 			}
 
