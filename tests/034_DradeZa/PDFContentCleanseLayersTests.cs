@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
-using System.Text;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.OptionalContent;
+using Mirilix.Tests.Part100;
 using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
 
@@ -42,11 +41,7 @@ namespace Mirilix.Tests.Engine
                 string saved = Path.Combine(dir, "saved.pdf");
                 Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
 
-                // The cleansed content is saved Flate-coded: the deflate data follows its 2-byte zlib header.
-                byte[] bytes = File.ReadAllBytes(saved);
-                string text = Encoding.GetEncoding("iso-8859-1").GetString(bytes);
-                int start = text.IndexOf("stream\n", text.IndexOf("/FlateDecode", StringComparison.Ordinal), StringComparison.Ordinal) + 9;
-                string savedContent = new StreamReader(new DeflateStream(new MemoryStream(bytes, start, bytes.Length - start), CompressionMode.Decompress)).ReadToEnd();
+                string savedContent = SavedPdf.Streams(saved);
                 Assert.Contains("/Artifact BMC", savedContent);
                 Assert.DoesNotContain("20 20 10 10 re", savedContent);
             }
