@@ -318,67 +318,71 @@ namespace DradeZa.Fonts.RichText.Renderers
             IPDFBrush lBrush = m_oGraphics.CreateBrush(m_oFillColor);
             Matrix lMoveMatrix = new Matrix(1, 0, 0, 1, pX, pY);
             Matrix lSizeMatrix = new Matrix(m_fSize, 0, 0, m_fSize, 0, -m_fRise);
-            try
+            //if the text is to be rendered bold, draw the font with a pen of the same color
+            //slightly larger than the text:
+            if (m_bBold)
             {
-                //if the text is to be rendered bold, draw the font with a pen of the same color
-                //slightly larger than the text:
-                if (m_bBold)
-                {
-                    // Simulated bold outlines the glyphs with a pen in the fill color, scaled by the
-                    // font's stem width. For example, StemV 100 gives a width of 0.05 in the glyph
-                    // space of a 1-unit font, which is later scaled by the font size.
-                    IPDFPen lPen = m_oGraphics.CreatePen(m_oFillColor, 0.05f * (m_oFontItem.StemV/100f));
+                // Simulated bold outlines the glyphs with a pen in the fill color, scaled by the
+                // font's stem width. For example, StemV 100 gives a width of 0.05 in the glyph
+                // space of a 1-unit font, which is later scaled by the font size.
+                IPDFPen lPen = m_oGraphics.CreatePen(m_oFillColor, 0.05f * (m_oFontItem.StemV/100f));
 
-                    try
-                    {
-                        // The transforms apply in this order: move to the string origin, shear for italic,
-                        // then scale by font size with the rise applied in the scaled space. Changing the
-                        // order moves or distorts the text.
-                        m_oGraphics.MultiplyTransform(lMoveMatrix);
-                        m_oGraphics.MultiplyTransform(lItalianMatrix); //italian
-                        m_oGraphics.MultiplyTransform(lSizeMatrix);
-
-                        // The bold path does not swallow drawing errors; they are passed on to the caller
-                        // after the brush, pen and matrices are released and the transform is restored.
-                        // The font size is truncated to an int here.
-                        FontRenderer.DrawString(m_oGraphics, m_oFontItem.Font, lBrush, lPen, lMostlyUnicode, (int)m_fSize, false, pRightToLeft);
-                    }
-                    finally
-                    {
-                        lPen.Dispose();
-                    }
-                }
-                else
+                try
                 {
+                    // The transforms apply in this order: move to the string origin, shear for italic,
+                    // then scale by font size with the rise applied in the scaled space. Changing the
+                    // order moves or distorts the text.
                     m_oGraphics.MultiplyTransform(lMoveMatrix);
                     m_oGraphics.MultiplyTransform(lItalianMatrix); //italian
                     m_oGraphics.MultiplyTransform(lSizeMatrix);
 
-                    // Drawing errors in the normal path are reported and swallowed, so one bad string
-                    // does not stop the rest of the text from rendering.
-                    try
-                    {
-                        FontRenderer.DrawString(m_oGraphics, m_oFontItem.Font, lBrush, lMostlyUnicode, (int)m_fSize, false, pRightToLeft);
-                    }
-                    catch (Exception e)
-                    {
-                        PDFUtil.Report.Err(e);
-                    }
-
-                    
+                    // The bold path does not swallow drawing errors; they are passed on to the caller
+                    // after the brush, pen and matrices are released and the transform is restored.
+                    // The font size is truncated to an int here.
+                    FontRenderer.DrawString(m_oGraphics, m_oFontItem.Font, lBrush, lPen, lMostlyUnicode, (int)m_fSize, false, pRightToLeft);
+                }
+                catch
+                {
+                    lBrush.Dispose();
+                    lItalianMatrix.Dispose();
+                    lMoveMatrix.Dispose();
+                    lSizeMatrix.Dispose();
+                    m_oGraphics.Transform = lSaveMatrix;
+                    throw;
+                }
+                finally
+                {
+                    lPen.Dispose();
                 }
             }
-            finally
+            else
             {
-                lBrush.Dispose();
+                m_oGraphics.MultiplyTransform(lMoveMatrix);
+                m_oGraphics.MultiplyTransform(lItalianMatrix); //italian
+                m_oGraphics.MultiplyTransform(lSizeMatrix);
 
-                lItalianMatrix.Dispose();
-                lMoveMatrix.Dispose();
-                lSizeMatrix.Dispose();
-                // The transform saved on entry is restored so each string starts from the same base
-                // transform.
-                m_oGraphics.Transform = lSaveMatrix;
+                // Drawing errors in the normal path are reported and swallowed, so one bad string
+                // does not stop the rest of the text from rendering.
+                try
+                {
+                    FontRenderer.DrawString(m_oGraphics, m_oFontItem.Font, lBrush, lMostlyUnicode, (int)m_fSize, false, pRightToLeft);
+                }
+                catch (Exception e)
+                {
+                    PDFUtil.Report.Err(e);
+                }
+
+                
             }
+
+            lBrush.Dispose();
+
+            lItalianMatrix.Dispose();
+            lMoveMatrix.Dispose();
+            lSizeMatrix.Dispose();
+            // The transform saved on entry is restored so each string starts from the same base
+            // transform.
+            m_oGraphics.Transform = lSaveMatrix;
         }
 
         /// <summary>
