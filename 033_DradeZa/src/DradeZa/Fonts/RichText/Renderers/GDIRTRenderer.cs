@@ -249,60 +249,56 @@ namespace DradeZa.Fonts.RichText.Renderers
                 tShowInCharacters = pText;
             }
 
-            try
+            // Synthetic bold strokes the glyphs with a pen scaled to the font size in addition to filling them.
+            //
+            if (_ForceBold == true)
             {
-                // Synthetic bold strokes the glyphs with a pen scaled to the font size in addition to filling them.
-                //
-                if (_ForceBold == true)
+                // The outline width grows with the font's PDFSize. For example, a PDFSize of 1000
+                // gives 0.05 × 10 = 0.5 units, in the glyph space that the later size scale then
+                // enlarges.
+                Pen tForceBoldPen = new Pen(_FillBrush.Color, 0.05f * (((float)(_FontItem.PDFSize)) / 100f));
+                try
                 {
-                    // The outline width grows with the font's PDFSize. For example, a PDFSize of 1000
-                    // gives 0.05 × 10 = 0.5 units, in the glyph space that the later size scale then
-                    // enlarges.
-                    Pen tForceBoldPen = new Pen(_FillBrush.Color, 0.05f * (((float)(_FontItem.PDFSize)) / 100f));
-                    try
-                    {
-                        // The transforms must be applied in this order: move to the origin, then shear,
-                        // then scale by the font size and lift by the rise. Reordering them would scale
-                        // the position or shear the offset.
-                        using (Matrix tOffsetMatrix = new Matrix(1f,0f,0f,1f,pX,pY)) _Graphics.MultiplyTransform(tOffsetMatrix);
-                        _Graphics.MultiplyTransform(tItalicShearMatrix);
-                        // The rise is negated because Y points down on this surface, so a positive rise
-                        // lifts the text.
-                        using (Matrix tScaleMatrix = new Matrix(_FontSize, 0f, 0f, _FontSize, 0f, -_TextRise)) _Graphics.MultiplyTransform(tScaleMatrix);
-
-                        _FontItem.Font.DrawString(_Graphics, _FillBrush, tForceBoldPen, tShowInCharacters, (int)_FontSize, false, pRightToLeft);
-                    }
-                    finally
-                    {
-                        tForceBoldPen.Dispose();
-                    }
-                }
-                else
-                {
-                    using (Matrix tOffsetMatrix = new Matrix(1f, 0f, 0f, 1f, pX, pY)) _Graphics.MultiplyTransform(tOffsetMatrix);
+                    // The transforms must be applied in this order: move to the origin, then shear,
+                    // then scale by the font size and lift by the rise. Reordering them would scale
+                    // the position or shear the offset.
+                    using (Matrix tOffsetMatrix = new Matrix(1f,0f,0f,1f,pX,pY)) _Graphics.MultiplyTransform(tOffsetMatrix);
                     _Graphics.MultiplyTransform(tItalicShearMatrix);
+                    // The rise is negated because Y points down on this surface, so a positive rise
+                    // lifts the text.
                     using (Matrix tScaleMatrix = new Matrix(_FontSize, 0f, 0f, _FontSize, 0f, -_TextRise)) _Graphics.MultiplyTransform(tScaleMatrix);
 
-                    // A failed draw is reported and the run is skipped, so one bad run does not stop
-                    // the rest of the text. The bold path has no such guard.
-                    try
-                    {
-                        _FontItem.Font.DrawString(_Graphics, _FillBrush, tShowInCharacters, (int)_FontSize, false, pRightToLeft);
-                    }
-                    catch (Exception e)
-                    {
-                        PDFUtil.Report.Err(e);
-                    }
+                    _FontItem.Font.DrawString(_Graphics, _FillBrush, tForceBoldPen, tShowInCharacters, (int)_FontSize, false, pRightToLeft);
+                }
+                finally
+                {
+                    tForceBoldPen.Dispose();
+                    _Graphics.Transform = tPreRenderTransform;
                 }
             }
-            finally
+            else
             {
-                // Cleanup
-                //
-                tItalicShearMatrix.Dispose();
-                _Graphics.Transform = tPreRenderTransform;
-                tPreRenderTransform.Dispose();
+                using (Matrix tOffsetMatrix = new Matrix(1f, 0f, 0f, 1f, pX, pY)) _Graphics.MultiplyTransform(tOffsetMatrix);
+                _Graphics.MultiplyTransform(tItalicShearMatrix);
+                using (Matrix tScaleMatrix = new Matrix(_FontSize, 0f, 0f, _FontSize, 0f, -_TextRise)) _Graphics.MultiplyTransform(tScaleMatrix);
+
+                // A failed draw is reported and the run is skipped, so one bad run does not stop
+                // the rest of the text. The bold path has no such guard.
+                try
+                {
+                    _FontItem.Font.DrawString(_Graphics, _FillBrush, tShowInCharacters, (int)_FontSize, false, pRightToLeft);
+                }
+                catch (Exception e)
+                {
+                    PDFUtil.Report.Err(e);
+                }
             }
+
+            // Cleanup
+            //
+            tItalicShearMatrix.Dispose();
+            _Graphics.Transform = tPreRenderTransform;
+            tPreRenderTransform.Dispose();
         }
 
         protected override void SetTextRise(float pRise)
