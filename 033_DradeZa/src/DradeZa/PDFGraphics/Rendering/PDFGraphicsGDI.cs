@@ -606,6 +606,7 @@ namespace DradeZa.PDFGraphics.Rendering
                 PointF[] destPoints = new PointF[] { new PointF(x, y), new PointF(x + width, y), new PointF(x, y + height) };
                 RectangleF srcRect = new RectangleF(0, 0, image.Width, image.Height);
                 m_oBackgroundGraphics.DrawImage(image, destPoints, srcRect, GraphicsUnit.Pixel, ia);
+                ia.Dispose();
             }
         }
         /// <summary>
@@ -666,12 +667,13 @@ namespace DradeZa.PDFGraphics.Rendering
                     PointF[] destPoints = new PointF[] { new PointF(x, y), new PointF(x + width, y), new PointF(x, y + height) };
                     RectangleF srcRect = new RectangleF(0, 0, pPDFBitmap.Width, pPDFBitmap.Height);
                     m_oBackgroundGraphics.DrawImage(((pPDFBitmap as PDFBitmapGDI)).Bitmap, destPoints, srcRect, GraphicsUnit.Pixel, ia);
+                    ia.Dispose();
                 }
             }
         }
         /// <summary>
-        /// The opacity path always draws the whole bitmap, so pSourceRect only affects the
-        /// full-opacity branch.
+        /// Both the full-opacity and the opacity path draw the pSourceRect part of the
+        /// bitmap.
         /// </summary>
         public override void DrawImage(IPDFBitmap pPDFBitmap, Rectangle pDestRect, RectangleF pSourceRect)
         {
@@ -694,8 +696,9 @@ namespace DradeZa.PDFGraphics.Rendering
                                                           new PointF(pDestRect.X + pDestRect.Width, pDestRect.Y),
                                                           new PointF(pDestRect.X, pDestRect.Y + pDestRect.Height)
                                                       };
-                    RectangleF srcRect = new RectangleF(0, 0, pPDFBitmap.Width, pPDFBitmap.Height);
+                    RectangleF srcRect = pSourceRect;
                     m_oBackgroundGraphics.DrawImage(((pPDFBitmap as PDFBitmapGDI)).Bitmap, destPoints, srcRect, GraphicsUnit.Pixel, ia);
+                    ia.Dispose();
                 }
             }
         }
@@ -724,8 +727,9 @@ namespace DradeZa.PDFGraphics.Rendering
         }
         public override void ClearRectangle(Color pClearColor, RectangleF pRect)
         {
-            // This fill ignores m_bOCFlag and the clear-color brush is not disposed.
-            m_oBackgroundGraphics.FillRectangle(new SolidBrush(pClearColor), pRect.X, pRect.Y, pRect.Width, pRect.Height);
+            // This fill ignores m_bOCFlag.
+            using (SolidBrush pClearBrush = new SolidBrush(pClearColor))
+                m_oBackgroundGraphics.FillRectangle(pClearBrush, pRect.X, pRect.Y, pRect.Width, pRect.Height);
         }
 
         public override void FillPath(IPDFGraphicsPath p)
@@ -815,6 +819,7 @@ namespace DradeZa.PDFGraphics.Rendering
                 // DrawImage uses this surface's FillOpacity, so the layer's transparency is
                 // applied during this composite.
                 this.DrawImage(tLayerImage, flatClip.X, flatClip.Y, flatClip.Width, flatClip.Height);
+                tLayerImage.Dispose();
             }
             else
             {
