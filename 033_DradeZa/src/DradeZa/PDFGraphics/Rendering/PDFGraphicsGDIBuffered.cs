@@ -88,6 +88,10 @@ namespace DradeZa.PDFGraphics.Rendering
             {
                 m_oForeground.Dispose();
             }
+            if (m_oImageAttributes != null)
+            {
+                m_oImageAttributes.Dispose();
+            }
         }
 
         #endregion
@@ -1960,7 +1964,7 @@ namespace DradeZa.PDFGraphics.Rendering
                     {
                         // The row's start index in the soft mask is computed from the absolute
                         // device position, not from the offset inside the locked rectangle.
-                        lMaskIndex = ((pRect.Y + y) * lPixelStride) + pRect.X;
+                        lMaskIndex = ((pRect.Y + y) * m_oBackgroundRect.Width) + pRect.X;
                         int* lRow = (int*)lBitmapData.Scan0 + y * lPixelStride;
                         for (x = 0; x < lWidth; x++)
                         {
