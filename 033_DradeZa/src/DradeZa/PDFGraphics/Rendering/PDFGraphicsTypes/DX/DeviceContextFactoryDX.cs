@@ -73,6 +73,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX {
             }
             // If both attempts failed, device is null here and this line throws.
             Device3D = device.QueryInterfaceOrNull<SharpDX.Direct3D11.Device1>();
+            device.Dispose();
             DeviceDXGI = Device3D.QueryInterfaceOrNull<SharpDX.DXGI.Device1>();
             Device2D1 = new SharpDX.Direct2D1.Device(DeviceDXGI);
             FactoryDWrite = new DWriteFactory(FactoryType.Shared);
