@@ -16,9 +16,9 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX {
             _RenderScale = pRenderScale;
         }
         public IPDFBitmap Clone() {
-            // Copying with a null render target depends on SharpDX accepting it; the copy keeps
-            // the same render scale.
-            SharpDX.Direct2D1.Bitmap clone = new SharpDX.Direct2D1.Bitmap((SharpDX.Direct2D1.RenderTarget)null, Bitmap);
+            // No render target is available here, so the copy wraps the same Direct2D bitmap
+            // (Dispose never disposes it) and keeps the same render scale.
+            SharpDX.Direct2D1.Bitmap clone = Bitmap;
             return new PDFBitmapDX(clone, _RenderScale);
         }
         public void Dispose() {
