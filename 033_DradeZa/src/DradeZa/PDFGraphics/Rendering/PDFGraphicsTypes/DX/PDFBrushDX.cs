@@ -126,28 +126,28 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
                     Brush = new DX2DSolidColorBrush(pDeviceContext2D, DXColor.Transparent);
                     break;
               case PDFColors.Window:
-                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, new DXColor(System.Drawing.SystemColors.Window.ToArgb()));
+                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, DXColor.FromBgra(System.Drawing.SystemColors.Window.ToArgb()));
                     break;
               case PDFColors.Control:
-                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, new DXColor(System.Drawing.SystemColors.Control.ToArgb()));
+                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, DXColor.FromBgra(System.Drawing.SystemColors.Control.ToArgb()));
                     break;
               case PDFColors.ControlDark:
-                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, new DXColor(System.Drawing.SystemColors.ControlDark.ToArgb()));
+                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, DXColor.FromBgra(System.Drawing.SystemColors.ControlDark.ToArgb()));
                     break;
               case PDFColors.BB_BLUE10:
-                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, new DXColor(ColorUtil.BB_BLUE10.ToArgb()));
+                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, DXColor.FromBgra(ColorUtil.BB_BLUE10.ToArgb()));
                     break;
               case PDFColors.BB_SELECT:
-                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, new DXColor(Util.GraphicUtil.SELECT_COLOR.ToArgb()));
+                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, DXColor.FromBgra(Util.GraphicUtil.SELECT_COLOR.ToArgb()));
                     break;
               case PDFColors.BB_SELECT_LIGHT:
-                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, new DXColor(Util.GraphicUtil.SELECT_COLOR_LIGHT.ToArgb()));
+                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, DXColor.FromBgra(Util.GraphicUtil.SELECT_COLOR_LIGHT.ToArgb()));
                     break;
               case PDFColors.BB_TableForeColor:
-                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, new DXColor(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb()));
+                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, DXColor.FromBgra(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb()));
                     break;
               case PDFColors.BB_TableControlDarkDark:
-                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, new DXColor(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb()));
+                    Brush = new DX2DSolidColorBrush(pDeviceContext2D, DXColor.FromBgra(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb()));
                     break;
               // Any value not listed falls back to black rather than throwing.
               default:
