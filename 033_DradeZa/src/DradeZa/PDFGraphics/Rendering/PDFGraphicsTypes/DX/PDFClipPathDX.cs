@@ -148,9 +148,13 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
                 }
                 else
                 {
-                    // Other geometry kinds, such as a transformed geometry, cannot be copied here;
-                    // the clone then shares the same geometry object as the source.
-                    throwMethodException();
+                    // Other geometry kinds, such as a transformed geometry, are simplified into a
+                    // new path geometry owned by the clone.
+                    DX2DPathGeometry p = new DX2DPathGeometry(graphics.Factory2D);
+                    DX2DGeometrySink sink = p.Open();
+                    geometry.Simplify(SharpDX.Direct2D1.GeometrySimplificationOption.CubicsAndLines, sink);
+                    sink.Close();
+                    geometry = p;
                 }
 
             }
@@ -250,10 +254,11 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
                 }
                 else
                 {
-                    if (IsRotated())
+                    if (System.Math.Abs(invTrans.M11) > 0.00001 && System.Math.Abs(invTrans.M12) > 0.00001)
                     {
                         PDFGraphicsPathDX p = new PDFGraphicsPathDX(graphics.Factory2D, bounds);
-                        using (DX2DGeometry transformed = new SharpDX.Direct2D1.TransformedGeometry(graphics.Factory2D, p.GetPathGeometry(), invTrans))
+                        using (DX2DGeometry pg = p.GetPathGeometry())
+                        using (DX2DGeometry transformed = new SharpDX.Direct2D1.TransformedGeometry(graphics.Factory2D, pg, invTrans))
                         {
                             DXRectF r = transformed.GetBounds();
                             return new System.Drawing.RectangleF(r.X, r.Y, r.Width, r.Height);
@@ -330,9 +335,16 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
 
                 if (!isRectangle)
                 {
-                    // The old geometry is wrapped, not copied, so it must stay alive as long as
-                    // the new transformed geometry.
-                    geometry = new DX2DTransformGeometry(graphics.Factory2D, geometry, transform);
+                    // The old geometry is re-expressed as a new path geometry and then disposed.
+                    DX2DGeometry old = geometry;
+                    using (DX2DGeometry t = new DX2DTransformGeometry(graphics.Factory2D, old, transform))
+                    {
+                        geometry = new DX2DPathGeometry(graphics.Factory2D);
+                        DX2DGeometrySink sink = (geometry as DX2DPathGeometry).Open();
+                        t.Simplify(SharpDX.Direct2D1.GeometrySimplificationOption.CubicsAndLines, sink);
+                        sink.Close();
+                    }
+                    old.Dispose();
                     bounds = geometry.GetBounds();
                 }
                 else if (IsRotated())
@@ -450,14 +462,15 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         }
 
         /// <summary>
-        /// Clips of any other type are ignored. A rectangular argument is intersected through its
-        /// bounds as stored, before either side is brought to the current transform.
+        /// Clips of any other type are ignored. The argument is first brought to the current
+        /// transform; if it is still a rectangle, it is intersected through its bounds.
         /// </summary>
         public void Intersect(IPDFClipPath pPath)
         {
             PDFClipPathDX p = pPath as PDFClipPathDX;
             if (p == null)
                 return;
+            p.UpdateToCurrentTransform();
             // next simple check, if path is a rect we can easily intersect as rectangles
             if (p.IsRectangle)
             {
@@ -468,8 +481,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
             if (!isRectangle)
             {
                 DX2DGeometry d = geometry;
-                // The other clip's geometry is combined as stored, without first bringing it to
-                // the current transform.
+                // The other clip's geometry has already been brought to the current transform.
                 DX2DGeometry p1 = p.Path;
                 geometry = new DX2DPathGeometry(graphics.Factory2D);
                 DX2DGeometrySink sink = (geometry as DX2DPathGeometry).Open();
@@ -549,6 +561,8 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
             // Stands in for an unlimited region: 200000 units wide and high, centred on the
             // origin.
             bounds = new DXRectF(-100000f, -100000f, 200000, 200000);
+            if (geometry != null)
+                geometry.Dispose();
             geometry = null;                 
         }
         #endregion MakeInfinite                
