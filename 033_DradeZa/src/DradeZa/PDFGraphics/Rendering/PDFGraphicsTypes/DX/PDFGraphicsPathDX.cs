@@ -209,10 +209,9 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
             float x2 = rect.X + halfWidth + (float)Math.Cos(startRadians + sweepRadians) * halfWidth;
             float y2 = rect.Y + halfHeight + (float)Math.Sin(startRadians + sweepRadians) * halfHeight;
 
-            arc.Size = new Size2F((float)rect.Width, (float)rect.Height);
+            arc.Size = new Size2F(halfWidth, halfHeight);
             arc.Point = new Vector2(x2, y2);
-            arc.RotationAngle = sweepAngle;
-            arc.SweepDirection = SweepDirection.Clockwise;
+            arc.RotationAngle = 0.0f;
 
             // If a figure is already open, a straight line joins its current point to the arc
             // start, matching how GDI+ connects added segments.
@@ -244,9 +243,9 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
             float x2 = rect.X + halfWidth + (float)Math.Cos(startRadians + sweepRadians) * halfWidth;
             float y2 = rect.Y + halfHeight + (float)Math.Sin(startRadians + sweepRadians) * halfHeight;
 
-            arc.Size = new Size2F(rect.Width, rect.Height);
+            arc.Size = new Size2F(halfWidth, halfHeight);
             arc.Point = new Vector2(x2, y2);
-            arc.RotationAngle = sweepAngle;
+            arc.RotationAngle = 0.0f;
             if (!mAddFigure)
             {
                 mSink.BeginFigure(new Vector2(x1, y1), FigureBegin.Filled);
@@ -311,6 +310,10 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
                 mSink.BeginFigure(new Vector2(x1, y1), FigureBegin.Filled);
                 mAddFigure = true;
             }
+            else
+            {
+                mSink.AddLine(new Vector2(x1, y1));
+            }
             BezierSegment seg = new BezierSegment();
             seg.Point1 = new Vector2(x2, y2);
             seg.Point2 = new Vector2(x3, y3);
@@ -336,23 +339,25 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         }
 
         /// <summary>
-        /// The ellipse is built as one arc segment swept through 360 degrees.
+        /// The ellipse is built as two arc segments, each swept through 180 degrees.
         /// </summary>
         public void AddEllipse(System.Drawing.Rectangle rect)
         {
-            AddArc(rect, 0.0f, 360.0f);
+            AddArc(rect, 0.0f, 180.0f);
+            AddArc(rect, 180.0f, 180.0f);
         }
         public void AddEllipse(System.Drawing.RectangleF rect)
         {
-            AddArc(rect, 0.0f, 360.0f);
+            AddArc(rect, 0.0f, 180.0f);
+            AddArc(rect, 180.0f, 180.0f);
         }
         public void AddEllipse(float x, float y, float width, float height)
         {
-            AddArc(new System.Drawing.RectangleF(x, y, width, height), 0.0f, 360.0f);
+            AddEllipse(new System.Drawing.RectangleF(x, y, width, height));
         }
         public void AddEllipse(int x, int y, int width, int height)
         {
-            AddArc(new System.Drawing.RectangleF(x, y, width, height), 0.0f, 360.0f);
+            AddEllipse(new System.Drawing.RectangleF(x, y, width, height));
         }
 
         public void AddLine(System.Drawing.Point pt1, System.Drawing.Point pt2)
@@ -648,10 +653,13 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
                 System.Drawing.PointF pPoint = pPathPoints[i];
                 switch (pPathTypes[i])
                 {
-                    // Type 0 starts a new figure without ending one already open, so a move that
-                    // follows an unclosed figure reaches the sink while the earlier figure is
-                    // still open.
+                    // Type 0 starts a new figure. A figure still open from before is first ended
+                    // as open.
                     case 0x00:     // move to start new figure
+                        if (mAddFigure)
+                        {
+                            mSink.EndFigure(FigureEnd.Open);
+                        }
                         mSink.BeginFigure(new Vector2(pPoint.X, pPoint.Y), FigureBegin.Filled);
                         mAddFigure = true;
                         break;
@@ -851,7 +859,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         /// </summary>
         public void Flatten()
         {
-            mSink.Close();
+            CloseSink();
         }
 
         /// <summary>
@@ -862,9 +870,10 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         {
             PathGeometry tmpGeo = new PathGeometry(mFactory2D);
             GeometrySink tmpSink = tmpGeo.Open();
+            CloseSink();
             mPath.Simplify(GeometrySimplificationOption.CubicsAndLines, tmpSink);
-            // Dispose closes any open figure and releases the old path. It must run after Simplify
-            // has finished reading mPath.
+            // Dispose releases the old path. It must run after Simplify has finished reading
+            // mPath.
             Dispose();
             mPath = tmpGeo;
             mSink = tmpSink;
@@ -874,6 +883,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         {
             PathGeometry tmpGeo = new PathGeometry(mFactory2D);
             GeometrySink tmpSink = tmpGeo.Open();
+            CloseSink();
             mPath.Simplify(GeometrySimplificationOption.CubicsAndLines, flatness, tmpSink);
             Dispose();
             mPath = tmpGeo;
@@ -912,6 +922,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
             // GDI+ Elements come in the order m11,m12,m21,m22,dx,dy, which is the same layout
             // Matrix3x2 uses.
             SharpDX.Matrix3x2 tmpDXMatrix = new SharpDX.Matrix3x2(tmpmatrix.Elements);
+            tmpmatrix.Dispose();
 
             CloseSink();
             SharpDX.RectangleF tmp = mPath.GetBounds(tmpDXMatrix);
@@ -926,8 +937,10 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         {
             System.Drawing.Drawing2D.Matrix tmpMatrix = matrix.Clone();
             SharpDX.Matrix3x2 tmpDXMatrix = new SharpDX.Matrix3x2(tmpMatrix.Elements);
+            tmpMatrix.Dispose();
 
             StrokeStyle tmpStyle = (pen as PDFPenDX).StrokeStyle;
+            CloseSink();
             SharpDX.RectangleF tmp = mPath.GetWidenedBounds(pen.Width, tmpStyle, tmpDXMatrix, this.mPath.FlatteningTolerance);
             return new System.Drawing.RectangleF(tmp.X, tmp.Y, tmp.Width, tmp.Height);
         }
@@ -946,8 +959,8 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         }
 
         /// <summary>
-        /// The fill mode and isRect2dGeo are kept. Only the geometry is replaced with an empty open
-        /// one.
+        /// The fill mode returns to alternate and isRect2dGeo is cleared. The geometry is replaced
+        /// with an empty open one.
         /// </summary>
         public void Reset()
         {
@@ -958,6 +971,8 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
             Dispose();
             mPath = tmpGeo;
             mSink = tmpSink;
+            mFillMode = System.Drawing.Drawing2D.FillMode.Alternate;
+            isRect2dGeo = false;
         }
 
         /// <summary>
@@ -978,13 +993,13 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
 
             PathGeometry tmpGeo = new PathGeometry(mFactory2D);
             GeometrySink tmpSink = tmpGeo.Open();
-            // The Direct2D result is a union of the path with itself under the matrix. This bakes
+            // The Direct2D result is the path written out under the matrix. This bakes
             // the transform into a new outline, and curves may come back flattened to the path's
             // tolerance.
             SharpDX.Matrix3x2 tmpDXMatrix = new SharpDX.Matrix3x2(matrix.Elements);
 
             CloseSink();
-            mPath.Combine(mPath, CombineMode.Union, tmpDXMatrix, mPath.FlatteningTolerance, tmpSink);
+            mPath.Simplify(GeometrySimplificationOption.CubicsAndLines, tmpDXMatrix, mPath.FlatteningTolerance, tmpSink);
             Dispose();
             mPath = tmpGeo;
             mSink = tmpSink;
