@@ -365,6 +365,8 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
             pPen.Color = _StrokeColor;
             pPen.Width = _StrokeWidth;
             pPen.StrokeLineCap = _StrokeLineCap;
+            pPen.StrokeLineJoin = _StrokeLineJoin;
+            pPen.MiterLimit = _StrokeMiterLimit;
 
             pPen.DashStyle = _StrokeDashStyle;
 
@@ -596,14 +598,16 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         public void TransformPoints(Point[] pts)
         {
             // Goes through System.Drawing's Matrix, which has the same six-element layout and
-            // transforms the arrays in place; this temporary Matrix is never disposed.
+            // transforms the arrays in place; the temporary Matrix is disposed afterwards.
             Matrix tempMatrix2d = Transform2D;
             tempMatrix2d.TransformPoints(pts);
+            tempMatrix2d.Dispose();
         }
         public void TransformPoints(PointF[] pts)
         {
             Matrix tempMatrix2d = Transform2D;
             tempMatrix2d.TransformPoints(pts);
+            tempMatrix2d.Dispose();
         }
         public void Translate(float offsetX, float offsetY)
         {
@@ -729,28 +733,28 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
                 case PDFColors.Window:
                     // System colours are read once, at construction, so later theme changes do not
                     // update this brush.
-                    Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(SystemColors.Window.ToArgb()));
+                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(SystemColors.Window));
                     break;
                 case PDFColors.Control:
-                    Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(SystemColors.Control.ToArgb()));
+                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(SystemColors.Control));
                     break;
                 case PDFColors.ControlDark:
-                    Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(SystemColors.ControlDark.ToArgb()));
+                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(SystemColors.ControlDark));
                     break;
                 case PDFColors.BB_BLUE10:
-                    Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_BLUE10.ToArgb()));
+                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(ColorUtil.BB_BLUE10));
                     break;
                 case PDFColors.BB_SELECT:
-                    Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(GraphicUtil.SELECT_COLOR.ToArgb()));
+                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(GraphicUtil.SELECT_COLOR));
                     break;
                 case PDFColors.BB_SELECT_LIGHT:
-                    Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(GraphicUtil.SELECT_COLOR_LIGHT.ToArgb()));
+                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(GraphicUtil.SELECT_COLOR_LIGHT));
                     break;
                 case PDFColors.BB_TableForeColor:
-                    Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb()));
+                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(ColorUtil.BB_COLOR_TABLE.ForeColor));
                     break;
                 case PDFColors.BB_TableControlDarkDark:
-                    Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb()));
+                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark));
                     break;
                 // Unlisted colours fall back to black.
                 default:
@@ -771,6 +775,11 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
 
             _Width = 1;
             _DashPattern = null;
+        }
+
+        private static SharpDX.Color ToDXColor(System.Drawing.Color pColor)
+        {
+            return new SharpDX.Color(pColor.R, pColor.G, pColor.B, pColor.A);
         }
         //-----------------------------------------------------------------------
         //-----------------------------------------------------------------------
@@ -935,20 +944,23 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
                         _StrokeProperties.DashOffset = 11.0F;
                         _DashPattern = new float[] { 2.0F, 3.0F };
                         break;
-                    // Built-in styles keep any existing custom pattern array; since a non-null
-                    // pattern chooses the custom StrokeStyle constructor, set DashPattern to null
-                    // when switching to these.
+                    // Built-in styles drop any existing custom pattern array, since a non-null
+                    // pattern chooses the custom StrokeStyle constructor.
                     case PDFDashStyle.GDI_Dash:
                         _StrokeProperties.DashStyle = SharpDX.Direct2D1.DashStyle.Dash;
+                        _DashPattern = null;
                         break;
                     case PDFDashStyle.GDI_DashDot:
                         _StrokeProperties.DashStyle = SharpDX.Direct2D1.DashStyle.DashDot;
+                        _DashPattern = null;
                         break;
                     case PDFDashStyle.GDI_DashDotDot:
                         _StrokeProperties.DashStyle = SharpDX.Direct2D1.DashStyle.DashDotDot;
+                        _DashPattern = null;
                         break;
                     case PDFDashStyle.GDI_Dot:
                         _StrokeProperties.DashStyle = SharpDX.Direct2D1.DashStyle.Dot;
+                        _DashPattern = null;
                         break;
                 }
             }
@@ -1034,20 +1046,24 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         /// </summary>
         internal void Draw(DeviceContext pTarget, Vector2 pLineStart, Vector2 pLineEnd)
         {
-            pTarget.DrawLine(pLineStart, pLineEnd, Brush, _Width, StrokeStyle);
+            using (StrokeStyle strokeStyle = StrokeStyle)
+                pTarget.DrawLine(pLineStart, pLineEnd, Brush, _Width, strokeStyle);
         }
         internal void Draw(DeviceContext pTarget, SharpDX.RectangleF pRectangle)
         {
-            pTarget.DrawRectangle(pRectangle, Brush, _Width, StrokeStyle);
+            using (StrokeStyle strokeStyle = StrokeStyle)
+                pTarget.DrawRectangle(pRectangle, Brush, _Width, strokeStyle);
         }
         internal void Draw(DeviceContext pTarget, SharpDX.Direct2D1.Ellipse pEllipse)
         {
-            pTarget.DrawEllipse(pEllipse, Brush, _Width, StrokeStyle);
+            using (StrokeStyle strokeStyle = StrokeStyle)
+                pTarget.DrawEllipse(pEllipse, Brush, _Width, strokeStyle);
         }
         internal void Draw(DeviceContext pTarget, PDFGraphicsPathDX pPath)
         {
             // Builds the path geometry on each draw through GetPathGeometry.
-            pTarget.DrawGeometry(pPath.GetPathGeometry(), Brush, _Width, StrokeStyle);
+            using (StrokeStyle strokeStyle = StrokeStyle)
+                pTarget.DrawGeometry(pPath.GetPathGeometry(), Brush, _Width, strokeStyle);
         }
     }
     #endregion
