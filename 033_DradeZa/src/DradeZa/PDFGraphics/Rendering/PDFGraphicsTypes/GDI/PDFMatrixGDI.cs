@@ -215,12 +215,12 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.GDI
         /// </summary>
         public float GetScale()
         {
-            // Elements are m11, m12, m21, m22, dx, dy, so this compares m11 with m12, not with
-            // m22. For example, [2,0,0,3,0,0] gives 0.
+            // Elements are m11, m12, m21, m22, dx, dy, so this compares m11 with
+            // m22. For example, [2,0,0,3,0,0] gives 2.
             float[] lValues = this.ATransform.Elements;
 
             float lScaleX = Math.Abs(lValues[0]);
-            float lScaleY = Math.Abs(lValues[1]);
+            float lScaleY = Math.Abs(lValues[3]);
 
             return (lScaleX < lScaleY) ? lScaleX : lScaleY;
         }
