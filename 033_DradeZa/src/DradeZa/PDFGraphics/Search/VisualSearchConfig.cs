@@ -102,6 +102,7 @@ namespace DradeZa.PDFGraphics.Search
             //Advanced Configuration
             x.FilterLargeObjects = FilterLargeObjects;
             x.FilterColors = FilterColors;
+            x.FineTune = FineTune;
             x.SearchMarkups = SearchMarkups;
             x.SearchRotatedSymbols = SearchRotatedSymbols;
 
