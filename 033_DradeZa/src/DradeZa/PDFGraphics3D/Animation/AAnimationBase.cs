@@ -45,7 +45,8 @@ namespace DradeZa.PDFGraphics3D.Animation {
             long lElapsed = m_oStopwatch.ElapsedMilliseconds;
             // Fraction of the duration elapsed, for example 1500 ms of 3000 ms gives 0.5.
             m_fPercent = lElapsed / m_fTotalTime;
-            m_lStepTime = lElapsed - m_lStepTime;
+            m_lStepTime = lElapsed - m_lLastElapsed;
+            m_lLastElapsed = lElapsed;
 
             // Looping keeps only the fractional part, for example 3600 ms of 3000 ms gives 1.2 and
             // then 0.2, so a looping animation never finishes on its own.
@@ -118,6 +119,7 @@ namespace DradeZa.PDFGraphics3D.Animation {
         protected float m_fPercent;
         private Stopwatch m_oStopwatch;
         private long m_lStepTime;
+        private long m_lLastElapsed;
         private long m_lStepCount;
         private bool m_bLoop;
         private Matrix m_oActiveView;
