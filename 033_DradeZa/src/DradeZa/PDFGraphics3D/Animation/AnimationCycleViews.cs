@@ -23,7 +23,7 @@ namespace DradeZa.PDFGraphics3D.Animation {
             m_oStepTimer.Tick += new EventHandler(Step);
             m_oStepTimer.Start();
 
-            int iViewCount = m_oBB3DControl.Annotation3D.Views.Count;
+            int iViewCount = (m_oBB3DControl != null && m_oBB3DControl.Annotation3D != null) ? m_oBB3DControl.Annotation3D.Views.Count : 0;
             if (iViewCount <= m_iCurrentIndex) {
                 m_iCurrentIndex = 0;
             }
