@@ -40,6 +40,9 @@ namespace DradeZa.PDFGraphics3D.Animation {
         }
 
         public void Dispose() {
+            if (Mirilix.Framework.Redline.Core != null) {
+                Mirilix.Framework.Redline.Core.OnAnnotation3DSwitch -= new HandlerAnnotation3D(pOnAnnotation3DSwitch);
+            }
             if (m_oInvalidateTimer != null) {
                 m_oInvalidateTimer.Stop();
                 m_oInvalidateTimer.Tick -= pInvalidateTick;
