@@ -693,9 +693,8 @@ namespace DradeZa.PDFGraphics3D
                 bool found = false;
                 foreach (CrossSection3D cs in this.m_CrossSectionList)
                 {
-                    // Only the last plane's answer is kept, so the result depends on the last item
-                    // in the list.
-                    found = cs.HasPartBank();
+                    // Any plane with a part bank makes the result true.
+                    found |= cs.HasPartBank();
                 }
                 if (!found)
                 {
@@ -1039,7 +1038,11 @@ namespace DradeZa.PDFGraphics3D
             }
             if (this.m_DevicePartBank.ContainsKey(pDevice))
             {
-                // Parts are dropped from the bank without being disposed here.
+                // Parts are disposed and then dropped from the bank.
+                foreach (APart3D part in this.m_DevicePartBank[pDevice].Values)
+                {
+                    part.Dispose();
+                }
                 this.m_DevicePartBank.Remove(pDevice);
             }
             // Clears border keys for indices 0 to 5. Index 6, the box border key, is not cleared
