@@ -186,6 +186,7 @@ namespace DradeZa.PDFGraphics3D
             gfx.Save();
             oBrush.Dispose();
             gfx.Dispose();
+            oFont.Dispose();
 
             Material3D oMaterial3D = new Material3D();
             oMaterial3D.Ambient = pColor;
@@ -506,18 +507,6 @@ namespace DradeZa.PDFGraphics3D
                 SelectionHighlight(pPass, pRenderState);
             }
                      
-            // Unlit parts (such as text) draw with full white ambient light and no directional
-            // lights. The lighting is restored at the end of Draw, so every early return between
-            // here and there must leave the lighting as it was.
-            if (m_oPartInfo.IgnoreDiffuse)
-            {
-                if (!Selected || !pRenderState.RenderingSelected)
-                {
-                    pRenderState.Renderer.Lighting.DisableDirectionalLights();
-                    pRenderState.Renderer.Lighting.SetAmbientLight(Color.White.ToArgb());
-                }
-            }
-
             // A hidden part still switches on cross-sectioning when selected, so the rest of the
             // scene is cut as usual.
             if (!m_oPartInfo.VisibleOverride)
@@ -532,6 +521,18 @@ namespace DradeZa.PDFGraphics3D
             if (oModelVisible == ModelVisible.NotVisible)
             {
                 return;
+            }
+
+            // Unlit parts (such as text) draw with full white ambient light and no directional
+            // lights. The lighting is restored at the end of Draw, so every early return between
+            // here and there must leave the lighting as it was.
+            if (m_oPartInfo.IgnoreDiffuse)
+            {
+                if (!Selected || !pRenderState.RenderingSelected)
+                {
+                    pRenderState.Renderer.Lighting.DisableDirectionalLights();
+                    pRenderState.Renderer.Lighting.SetAmbientLight(Color.White.ToArgb());
+                }
             }
             // The user preference for double-sided rendering overrides the part's own face
             // visibility.
