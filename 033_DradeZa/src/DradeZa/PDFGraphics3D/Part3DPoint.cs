@@ -197,7 +197,11 @@ namespace DradeZa.PDFGraphics3D
 					// Hidden parts return only after the selection box is drawn, so a selected
 					// hidden part still shows its box.
 					if (m_eModelVisible == ModelVisible.DoNotVisible || !m_oPartInfo.VisibleOverride)
+					{
+						if (m_oPartInfo.Selected && pRenderState.RenderingSelected)
+							pRenderState.CrossSectionManager.Activate(pRenderState.Renderer);
 						return;
+					}
 
 					if (!m_oPartInfo.Selected && m_oPartInfo.DrawBoundingBoxOnly)
 						DrawBoundingBox(false, pRenderState);
