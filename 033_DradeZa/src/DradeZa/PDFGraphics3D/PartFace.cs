@@ -140,8 +140,9 @@ namespace DradeZa.PDFGraphics3D
                     if (pInverseNormal)
                     {
                         if (p.flags.HasFlag(FaceFlags.Interior))
-                            p.flags &= (FaceFlags.Exterior);
-                        else p.flags &= (FaceFlags.Interior);
+                            p.flags = (FaceFlags.Exterior);
+                        else if (p.flags.HasFlag(FaceFlags.Exterior))
+                            p.flags = (FaceFlags.Interior);
                     }
                     // Swapping the first and last corner reverses the winding order, which flips
                     // the face's plane normal.
