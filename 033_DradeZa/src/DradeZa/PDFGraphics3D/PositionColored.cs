@@ -104,7 +104,7 @@ namespace DradeZa.PDFGraphics3D
 			device.Indices = null;
 			// Lighting is off and the vertex colour drives the output, the same as for points.
 			if( pIsLineStrip )	// else is LineList
-				device.DrawPrimitives( PrimitiveType.LineStrip, 0, pVerticeCount );
+				device.DrawPrimitives( PrimitiveType.LineStrip, 0, pVerticeCount - 1 );
 			else// all vertexes are used for lines, so it has to be 1/2 the vbuff.length
 				device.DrawPrimitives( PrimitiveType.LineList, 0, pVerticeCount / 2 );
 
@@ -140,7 +140,7 @@ namespace DradeZa.PDFGraphics3D
 			device.SetStreamSource( 0, pVertextBuffer, 0, PositionColored.Stride );
 			// The index buffer stays bound on the device after the draw.
 			device.Indices = pIndexBuffer;
-			device.DrawIndexedPrimitives( PrimitiveType.TriangleList, 0, 0, pVerticeCount, 0, pIndexCount / 2 );
+			device.DrawIndexedPrimitives( PrimitiveType.TriangleList, 0, 0, pVerticeCount, 0, pIndexCount / 3 );
 			
 			device.SetRenderState( RenderState.Lighting, pHasLighting );
 		}
