@@ -154,19 +154,19 @@ namespace DradeZa.PDFGraphics3D
 			// default not to multi sample for bitmapping.
 			mMultiSampling = MultisampleType.None;
 
-			// Multisampling is tried from 8 samples down to 2, and the first the display format
+			// Multisampling is tried from 8 samples down to 2, and the first the R32F format
 			// supports is used. It applies only to the R32F depth target.
 			if( !pToBitmap )
-			{	// Attempt to determine a multisampling value that is supported by the Direct3D device and backbuffer format combination
-				if( d3d.CheckDeviceMultisampleType( 0, devType, displayFormat, true, MultisampleType.EightSamples ) )
+			{	// Attempt to determine a multisampling value that is supported by the Direct3D device and R32F format combination
+				if( d3d.CheckDeviceMultisampleType( 0, devType, Format.R32F, true, MultisampleType.EightSamples ) )
 				{	// allows anti-aliasing
 					mMultiSampling = MultisampleType.EightSamples;
 				}
-				else if( d3d.CheckDeviceMultisampleType(0, devType, displayFormat, true, MultisampleType.FourSamples ) )
+				else if( d3d.CheckDeviceMultisampleType(0, devType, Format.R32F, true, MultisampleType.FourSamples ) )
 				{	// allows anti-aliasing
 					mMultiSampling = MultisampleType.FourSamples;
 				}
-				else if(d3d.CheckDeviceMultisampleType(0, devType, displayFormat, true, MultisampleType.TwoSamples ) )
+				else if(d3d.CheckDeviceMultisampleType(0, devType, Format.R32F, true, MultisampleType.TwoSamples ) )
 				{	// allows anti-aliasing
 					mMultiSampling = MultisampleType.TwoSamples;
 				}
@@ -187,6 +187,7 @@ namespace DradeZa.PDFGraphics3D
 			mDepthCombine.Dispose();
 			mScreenTexture.Dispose();
 			mDepthMap.Dispose();
+			mIllustration.Dispose();
 
 			mBGColorHandle.Dispose();
 			mBGAlpha.Dispose();
@@ -493,6 +494,8 @@ namespace DradeZa.PDFGraphics3D
 			                                 Format.A8R8G8B8,// 8-bit pixel format
 			                                 Pool.Default );
 
+			if( mCaptureBuffer!=null )
+				mCaptureBuffer.Dispose();
 			mCaptureBuffer = mIllustrationTexture.GetSurfaceLevel(0);
 
 			mDevice.StretchRectangle(mSelectedBuffer, mCaptureBuffer, TextureFilter.None); 
