@@ -179,7 +179,7 @@ namespace DradeZa.PDFGraphics3D
                     PDFName pName = doc.xRefTable.resolve(pDictRenderMode["Subtype"]) as PDFName;
                     // A Subtype name not listed here leaves the render mode at the constructor
                     // default, Solid.
-                    switch (pName.Value) {
+                    switch (pName?.Value) {
                         case "Solid":
                             mRenderModeType = RenderModeEnum.Solid;
                             break;
@@ -382,9 +382,9 @@ namespace DradeZa.PDFGraphics3D
                     }
                     mdictRenderMode3D["FC"] = faceColorsArr;
                 }
-                // 0.5 is the constructor default, so it is omitted. Values at or above 1, or below
+                // 0.5 is the constructor default, so it is omitted. Values above 1, or below
                 // 0, are not written either.
-                if(fOpacity!=0.5F && fOpacity<1 && fOpacity >= 0)
+                if(fOpacity!=0.5F && fOpacity<=1 && fOpacity >= 0)
                     mdictRenderMode3D["O"] = new PDFNumber(fOpacity);
                 // 45 is the constructor default critical value and is omitted for the same reason.
                 if(mfCriticalValue!=45)
