@@ -273,25 +273,24 @@ namespace DradeZa.PDFGraphics3D
             m_fAmbientOpacity = pOpacity;
 
             Color4 color = m_oMaterial.Diffuse;
-            // m_fDiffuseOpacity has just been set to pOpacity, so the alpha written here is the
-            // square of pOpacity. For example, 0.5 gives 0.25.
-            color.Alpha = m_fDiffuseOpacity * pOpacity;
+            // m_fDiffuseOpacity has just been set to pOpacity, so the alpha written here is
+            // pOpacity itself. For example, 0.5 gives 0.5.
+            color.Alpha = m_fDiffuseOpacity;
             m_oMaterial.Diffuse = color;
             color = m_oMaterial.Ambient;
-            color.Alpha = m_fAmbientOpacity * pOpacity;
+            color.Alpha = m_fAmbientOpacity;
             m_oMaterial.Ambient = color;
 
             if (m_oSelectionMaterial != null)
             {
                 Material material = m_oSelectionMaterial.Value;
                 color = material.Diffuse;
-                // Selection alpha stays mostly opaque: it is 0.8 plus 20% of the base opacity,
-                // then scaled. For example, a base opacity of 0.5 with pOpacity 0.5 gives (0.8 +
-                // 0.1) * 0.5 = 0.45.
-                color.Alpha = (0.8f + m_fDiffuseOpacity * .2f) * pOpacity;
+                // Selection alpha stays mostly opaque: it is 0.8 plus 20% of the opacity. For
+                // example, an opacity of 0.5 gives 0.8 + 0.1 = 0.9.
+                color.Alpha = (0.8f + m_fDiffuseOpacity * .2f);
                 material.Diffuse = color;
                 color = material.Ambient;
-                color.Alpha = (0.8f + m_fAmbientOpacity * .2f) * pOpacity;
+                color.Alpha = (0.8f + m_fAmbientOpacity * .2f);
                 material.Ambient = color;
                 m_oSelectionMaterial = material;
             }
@@ -300,10 +299,10 @@ namespace DradeZa.PDFGraphics3D
             {
                 Material material = m_oOverrideMaterial.Value;
                 color = material.Diffuse;
-                color.Alpha = m_fDiffuseOpacity * pOpacity;
+                color.Alpha = m_fDiffuseOpacity;
                 material.Diffuse = color;
                 color = material.Ambient;
-                color.Alpha = m_fAmbientOpacity * pOpacity;
+                color.Alpha = m_fAmbientOpacity;
                 material.Ambient = color;
                 m_oOverrideMaterial = material;
             }
@@ -698,12 +697,14 @@ namespace DradeZa.PDFGraphics3D
             // it upside down relative to the Direct3D texture.
             bm.RotateFlip(RotateFlipType.Rotate180FlipX);
 
-            // The output buffer is sized to the original BMP stream's length. Saving into this
-            // fixed-size MemoryStream relies on the re-encoded bitmap fitting in that space.
-            Byte[] imageBuffer = new Byte[oStream.Length];
-            MemoryStream s = new MemoryStream(imageBuffer);
+            // The output buffer is taken from a growable MemoryStream, so it has exactly the
+            // length of the re-encoded bitmap.
+            MemoryStream s = new MemoryStream();
             bm.Save(s, System.Drawing.Imaging.ImageFormat.Bmp);
+            Byte[] imageBuffer = s.ToArray();
             s.Close();
+            bm.Dispose();
+            oStream.Dispose();
 
             U3DBlockTextureContinuation cont = new U3DBlockTextureContinuation(pExporter.File, sTextureName, imageBuffer);
             text.SetContinuation(cont);
@@ -758,17 +759,16 @@ namespace DradeZa.PDFGraphics3D
         {
             get
             {
-                // The average is not normalized for four or fewer corners. It is normalized only
-                // for five or more. For example, averaging (1,0,0) and (0,1,0) gives length 0.707
-                // rather than 1.
+                // The average is normalized for two or more corners, so the result has unit
+                // length.
                 int size = m_Corners.Count;
                 switch (size)
                 {
                     case 0: return SlimDX.Vector3.Zero;
                     case 1: return m_Corners[0].Normal;
-                    case 2: return (m_Corners[0].Normal + m_Corners[1].Normal) / 2;
-                    case 3: return (m_Corners[0].Normal + m_Corners[1].Normal + m_Corners[2].Normal) / 3;
-                    case 4: return (m_Corners[0].Normal + m_Corners[1].Normal + m_Corners[2].Normal + m_Corners[3].Normal) / 4;
+                    case 2: return SlimDX.Vector3.Normalize((m_Corners[0].Normal + m_Corners[1].Normal) / 2);
+                    case 3: return SlimDX.Vector3.Normalize((m_Corners[0].Normal + m_Corners[1].Normal + m_Corners[2].Normal) / 3);
+                    case 4: return SlimDX.Vector3.Normalize((m_Corners[0].Normal + m_Corners[1].Normal + m_Corners[2].Normal + m_Corners[3].Normal) / 4);
                     default:
                         SlimDX.Vector3 normal = SlimDX.Vector3.Zero;
                         foreach (Corner c in m_Corners)
