@@ -546,7 +546,7 @@ namespace DradeZa.PDFGraphics3D
 
       PDFArray lViewArray = lDoc.DeIndirectObject(myPDFStream[PDFDictionary.Name.VA]) as PDFArray;
 
-      if (lViewArray != null && pViewIndex >= 0 && pViewIndex <= lViewArray.Length)
+      if (lViewArray != null && pViewIndex >= 0 && pViewIndex < lViewArray.Length)
       {
         PDFDictionary lViewDict = pView.AsPDFObject(false);
 
@@ -577,7 +577,7 @@ namespace DradeZa.PDFGraphics3D
 
       PDFArray lViewArray = lDoc.DeIndirectObject(myPDFStream[PDFDictionary.Name.VA]) as PDFArray;
 
-      if (lViewArray != null && pViewIndex >= 0 && pViewIndex <= lViewArray.Length)
+      if (lViewArray != null && pViewIndex >= 0 && pViewIndex < lViewArray.Length)
       {
         View3D lView = this.Views[pViewIndex];
         if (lView.IsStateInternal())
@@ -609,7 +609,7 @@ namespace DradeZa.PDFGraphics3D
       if (lViewArray != null)
       {
         int lViewIndex = myViewList.IndexOf(pView);
-        if (lViewIndex >= 0 && lViewIndex <= lViewArray.Length)
+        if (lViewIndex >= 0 && lViewIndex < lViewArray.Length)
         {
           myAnnotation3D.Document.RemoveFromCache(lViewArray.PDFXRefPtrRoot);
           lViewArray.Remove(lViewIndex);
@@ -634,7 +634,7 @@ namespace DradeZa.PDFGraphics3D
       {
         int lViewIndex = myViewList.FindIndex(delegate(View3D x) { return x == pSrcView; });
 
-        if (lViewIndex >= 0 && lViewIndex <= lViewArray.Length && pNewIndex >= 0)
+        if (lViewIndex >= 0 && lViewIndex < lViewArray.Length && pNewIndex >= 0)
         {
           myAnnotation3D.Document.RemoveFromCache(lViewArray.PDFXRefPtrRoot);
 
