@@ -663,9 +663,8 @@ namespace DradeZa.PDFGraphics3D
                 xView.m_ViewNodeDict = m_ViewNodeDict;
                 if (pNewParts != null)
                 {
-                    // This assigns the rebuilt dictionary to the source view as well as the copy,
-                    // so both share it.
-                    xView.m_ViewNodeDict = m_ViewNodeDict = BuildViewNodeDict(pNewParts);
+                    // The copy gets its own rebuilt dictionary; the source view keeps its own.
+                    xView.m_ViewNodeDict = BuildViewNodeDict(pNewParts);
                 }
             }
             xView.m_HasViewArrayReset = m_HasViewArrayReset;
