@@ -404,6 +404,7 @@ namespace DradeZa.PDFPrinting
             newPDFPrintSetup.autoSettingsDirty = this.autoSettingsDirty;
             newPDFPrintSetup.lastPageHash = this.lastPageHash;
             newPDFPrintSetup.customScale = this.customScale;
+            newPDFPrintSetup.drawScalePercent = this.drawScalePercent;
             newPDFPrintSetup.autoPaperSize = this.autoPaperSize;
             newPDFPrintSetup.autoRotate = this.autoRotate;
             newPDFPrintSetup.rotateBy = this.rotateBy;
@@ -1577,8 +1578,8 @@ namespace DradeZa.PDFPrinting
             set
             {
                 autoSettingsDirty = true;
-                // The old devmode is kept so it is disposed even if building the new one throws.
-                // On failure the field still refers to the disposed object.
+                // The old devmode is kept so it is disposed once the new one is built.
+                // On failure the field still refers to the old, undisposed object.
                 DevmodeWrapper d = devmode;
                 if (devmode == null || devmode.lpzDeviceName != value)
                 {
@@ -1592,7 +1593,7 @@ namespace DradeZa.PDFPrinting
                     }
                     finally
                     {
-                        if (d != null)
+                        if (d != null && !ReferenceEquals(d, devmode))
                             d.Dispose();
                     }
                 }
@@ -2002,10 +2003,10 @@ namespace DradeZa.PDFPrinting
             if (!devmode.FindFormSize(number, out w, out h))
                 return null;            
 
-            // Form sizes are converted from thousandths of a millimetre to hundredths of an inch,
-            // truncating. For example, 215900 becomes 850.
-            w = (short)((w / 2.54f) / 10.0f);
-            h = (short)((h / 2.54f) / 10.0f);
+            // Form sizes are converted from tenths of a millimetre to hundredths of an inch,
+            // rounded as the page sizes are. For example, 2159 becomes 850 and 2100 becomes 827.
+            w = (short)(w / 2.54f + 0.5f);
+            h = (short)(h / 2.54f + 0.5f);
 
             for (int i = 0; i < pageSizes.Count; i++)
             {
