@@ -187,7 +187,7 @@ namespace DradeZa.PDFTypes.Extended
             }
             StringBuilder str1 = new StringBuilder();
             
-            foreach (char s in m_Value)
+            foreach (char s in m_Value ?? string.Empty)
             {
                 switch (s)
                 {
@@ -273,7 +273,7 @@ namespace DradeZa.PDFTypes.Extended
                     m_StrLanguage = m_Value.Substring(iLangIndex + 1, 2);
                     m_strCountry = m_Value.Substring(iLangIndex + 3, 2);
 
-                    m_Value.Remove(iLangIndex, 5);
+                    m_Value = m_Value.Remove(iLangIndex, 6);
                 } // If
             }
             else
