@@ -1195,15 +1195,15 @@ namespace DradeZa.PDFTypes.Extended
                                 m_pMinKeyValue = (TKey2)(object)((arr[removeIndex] as PDFNumber).ValueInt);
                             }
                         }
-                        else if (removeIndex == arr.Length - 2)
+                        else if (removeIndex == arr.Length)
                         {
                             if (pKey is string)
                             {
-                                m_pMaxKeyValue = (TKey2)(object)GetTextString(arr[removeIndex]);
+                                m_pMaxKeyValue = (TKey2)(object)GetTextString(arr[removeIndex - 2]);
                             }
                             else
                             {
-                                m_pMaxKeyValue = (TKey2)(object)(arr[removeIndex] as PDFNumber).ValueInt;
+                                m_pMaxKeyValue = (TKey2)(object)(arr[removeIndex - 2] as PDFNumber).ValueInt;
                             }
                         }
 
@@ -1289,7 +1289,7 @@ namespace DradeZa.PDFTypes.Extended
 
                     foreach (PDFTreeNode<TKey2> child in m_pChildren)
                     {
-                        if (Compare(child.Max, pKey) > 0)
+                        if (Compare(child.Max, pKey) >= 0)
                         {
                             comparison = child;
                             break;
@@ -1388,13 +1388,19 @@ namespace DradeZa.PDFTypes.Extended
 
                 if (m_pChildren != null)
                 {
+                    PDFTreeNode<TKey2> floorChild = null;
                     foreach (PDFTreeNode<TKey2> child in m_pChildren)
                     {
-                        if (Compare(child.Min, pKey) <= 0 && Compare(child.Max, pKey) >= 0)
+                        if (Compare(child.Min, pKey) <= 0)
                         {
-                            PDFObject val = child.Search(pKey, out pFloorKey);
-                            return val;
+                            floorChild = child;
                         }
+                    }
+
+                    if (floorChild != null)
+                    {
+                        PDFObject val = floorChild.Search(pKey, out pFloorKey);
+                        return val;
                     }
                 }
                 else
