@@ -193,6 +193,10 @@ namespace DradeZa.PDFTypes.Extended
                             W[1] = SizeOfNumber(xref.Position, W[1]);
                             W[2] = SizeOfNumber(xref.Generation, W[2]);
                         }
+                        else
+                        {
+                            W[2] = SizeOfNumber(65535, W[2]);
+                        }
                     }
                 }
                 m_stream["Index"] = indexes;
@@ -348,6 +352,9 @@ namespace DradeZa.PDFTypes.Extended
                                     W[2] = SizeOfNumber(tuple[2], W[2]);
                                     break;
                                 case 0:
+                                    W[1] = SizeOfNumber(tuple[1], W[1]);
+                                    W[2] = SizeOfNumber(tuple[2], W[2]);
+                                    break;
                                 default:
                                     break;
                             }
