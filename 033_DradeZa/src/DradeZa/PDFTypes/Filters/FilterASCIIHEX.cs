@@ -109,7 +109,7 @@ namespace DradeZa.PDFTypes.Filters
                     if (_haveFirstVal)
                     {
                         ++_pos;
-                        return (int)_firstValValue;
+                        return (int)(_firstValValue * 16);
                     }
                     else
                     {
@@ -140,7 +140,7 @@ namespace DradeZa.PDFTypes.Filters
                 case 'e': _val = (byte)14; break;
                 case 'F':
                 case 'f': _val = (byte)15; break;
-                case '>': _eof = true;  _haveFirstVal = false; break;
+                case '>': _eof = true; break;
                 default: return ReadByte();
                 }
                 if (!_eof)
@@ -162,8 +162,10 @@ namespace DradeZa.PDFTypes.Filters
                 {
                     if (_haveFirstVal)
                     {
+                        _haveFirstVal = false;
+                        _EOFOccured = true;
                         ++_pos;
-                        return (int)_firstValValue;
+                        return (int)(_firstValValue * 16);
                     }
                     else
                     {
@@ -188,7 +190,7 @@ namespace DradeZa.PDFTypes.Filters
                         if (_haveFirstVal)
                         {
                             ++_pos;
-                            buffer[k++] = (byte)_firstValValue;
+                            buffer[k++] = (byte)(_firstValValue * 16);
                         }
                         return k - offset;
                     }
@@ -218,7 +220,6 @@ namespace DradeZa.PDFTypes.Filters
                         case 'f': _val = (byte)15; break;
                         case '>': 
                             _eof = true;  
-                            _haveFirstVal = false; 
                             break;
                         default:
                             continue;
@@ -241,8 +242,10 @@ namespace DradeZa.PDFTypes.Filters
                     {
                         if (_haveFirstVal)
                         {
+                            _haveFirstVal = false;
+                            _EOFOccured = true;
                             ++_pos;
-                            buffer[k++] = _firstValValue;
+                            buffer[k++] = (byte)(_firstValValue * 16);
                         }
                         else
                         {
