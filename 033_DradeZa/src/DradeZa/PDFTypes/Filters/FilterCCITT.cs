@@ -411,7 +411,7 @@ namespace DradeZa.PDFTypes.Filters
             // The mode codes use the same low-bit-first layout. Horizontal (4, 3) is emitted as 0,
             // 0, 1, pass (8, 4) as 0, 0, 0, 1, and V0 (1, 1) as a single 1. These match the bit
             // order the decoder tests.
-            pnEOLCode =					    new CodeItem(0x1000, 12);
+            pnEOLCode =					    new CodeItem(0x800, 12);
             pnHorizontalModeCode =			new CodeItem( 4, 3);
             pnPassModeCode =				new CodeItem( 8, 4);
             pnVL3 =							new CodeItem(32, 7);
@@ -1112,8 +1112,9 @@ namespace DradeZa.PDFTypes.Filters
                     }
                 }
 
-                // The stream is rewound so the caller reads from the start. The partial last byte
-                // is not flushed unless byteAlign was set.
+                // The partial last byte is padded with zero bits and written, then the stream is
+                // rewound so the caller reads from the start.
+                FlushNewBits();
                 this.memStream.Position = 0;
 
                 return this.memStream;
