@@ -260,6 +260,7 @@ namespace DradeZa.PDFTypes.Filters
                             // whole underlying array from index 0, which can be longer than the
                             // stream's Length.
                             rawData = (pStream as MemoryStream).GetBuffer();
+                            _dataLength = (int)pStream.Length;
                         }
                         catch
                         {
@@ -279,9 +280,8 @@ namespace DradeZa.PDFTypes.Filters
                         }
                         memStream.Position = 0;
                         rawData = memStream.GetBuffer();
+                        _dataLength = (int)memStream.Length;
                     }
-
-                    _dataLength = rawData.Length;
                     
                     // calculate the jpg skip characters
                     _jpegSkipIndex = 0;
@@ -289,7 +289,7 @@ namespace DradeZa.PDFTypes.Filters
                     {
                         _jpegSkipIndex++;
                     }
-                    while ((rawData[_jpegSkipIndex - 1] != 0xff) && (_jpegSkipIndex < _dataLength));
+                    while ((_jpegSkipIndex < _dataLength) && (rawData[_jpegSkipIndex - 1] != 0xff));
                     _jpegSkipIndex--;
 
                     // now copy to unmanaged memory
@@ -457,8 +457,8 @@ namespace DradeZa.PDFTypes.Filters
         }
 
         /// <summary>
-        /// For a MemoryStream, array is the whole underlying buffer, so length can exceed the
-        /// written data. The fallback copy reads from the current position.
+        /// For a MemoryStream, array is the whole underlying buffer, so it can be longer than
+        /// length, which counts only the written data. The fallback copy reads from the current position.
         /// </summary>
         internal static void GetBytesFromStream(Stream stream, out byte[] array, out int length)
         {
@@ -474,7 +474,7 @@ namespace DradeZa.PDFTypes.Filters
                 try
                 {
                     array = (stream as MemoryStream).GetBuffer();
-                    length = array.Length;
+                    length = (int)stream.Length;
                 }
                 catch
                 {
@@ -492,7 +492,7 @@ namespace DradeZa.PDFTypes.Filters
                 }
                 memStream.Position = 0;
                 array = memStream.GetBuffer();
-                length = array.Length;
+                length = (int)memStream.Length;
             }
         }
 #endregion METHODS
