@@ -162,7 +162,7 @@ namespace DradeZa.PDFTypes.Filters
                         {
                             fixed (byte* pOutBuf = outBuf)
                             {
-                                JPX_Encode(
+                                EncodeResult result = JPX_Encode(
                                     new IntPtr(pData),
                                     pDrawImage.Width,
                                     pDrawImage.Height,
@@ -171,6 +171,10 @@ namespace DradeZa.PDFTypes.Filters
                                    new IntPtr(pOutBuf),
                                    outBuf.Length,
                                    out outBufLength);
+                                if (result != EncodeResult.EncodeSuccess)
+                                {
+                                    throw new Exception("JPX Error (Encode): " + result);
+                                }
                             }
                         }
                     }
