@@ -203,6 +203,8 @@ namespace DradeZa.PDFTypes.Filters
                     string message = "JPX Error: " + jP2_Error.ToString();
                     throw new Exception(message);
                 }
+                try
+                {
                 JPXAPI.JP2_Input_Func lFunc = InputCallback;
                 IntPtr functionPointerForDelegate = Marshal.GetFunctionPointerForDelegate(lFunc);
                 m_oEncodeData.ᐁ(lFunc);
@@ -291,6 +293,12 @@ namespace DradeZa.PDFTypes.Filters
                     string message13 = "JPX Error (Set Quality Style): " + jP2_Error.ToString();
                     throw new Exception(message13);
                 }
+                }
+                catch
+                {
+                    End();
+                    throw;
+                }
                 Compress();
             }
 
@@ -300,6 +308,7 @@ namespace DradeZa.PDFTypes.Filters
                 JPXAPI.JP2_Error jP2_Error = JPXAPI.JP2_Compress_Image(m_oEncodeData.Handle);
                 if (jP2_Error != 0)
                 {
+                    End();
                     string message = "JPX Error (Compress Image): " + jP2_Error.ToString();
                     throw new Exception(message);
                 }
@@ -355,9 +364,9 @@ namespace DradeZa.PDFTypes.Filters
             // -------------------------------------------------------------------
             private void End()
             {
-                JPXAPI.JP2_Compress_End(m_oEncodeData.Handle);
                 if (m_oEncodeData != null)
                 {
+                    JPXAPI.JP2_Compress_End(m_oEncodeData.Handle);
                     m_oEncodeData.Close();
                 }
                 // The stream is rewound so that the caller reads the encoded data from its first
@@ -390,6 +399,7 @@ namespace DradeZa.PDFTypes.Filters
             byte[] m_aTileBuffer;
             byte[] m_aRowBuffer;
             uint m_nDecodedRows;
+            JPXAPI.JP2_Error m_eDecompressError;
 
             // -------------------------------------------------------------------
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoOptimization)]
@@ -418,6 +428,8 @@ namespace DradeZa.PDFTypes.Filters
 					string message = "JPX Error: " + jP2_Error.ToString();
 					throw new Exception(message);
 				}
+				try
+				{
 				IntPtr intPtr = IntPtr.Zero;
                 jP2_Error = JPXAPI.JP2_Decompress_GetProp(m_oDecodeData.Handle, JPXAPI.JP2_Property_Tag.cJP2_Prop_Width, ref intPtr, 0, 0);
 				if (jP2_Error != 0)
@@ -514,6 +526,12 @@ namespace DradeZa.PDFTypes.Filters
 				}
 				m_aTileBuffer = new byte[num];
 				m_aRowBuffer = new byte[m_nRowSize];
+				}
+				catch
+				{
+					End();
+					throw;
+				}
 
 				// Create a new thread to do decompression work
 				Thread thread = new Thread(DecompressThread);
@@ -615,6 +633,7 @@ namespace DradeZa.PDFTypes.Filters
 				// This blocks until the reader waits for the first time; see the note in Start.
 				Monitor.Enter(m_oLock);
                 JPXAPI.JP2_Error jP2_Error = JPXAPI.JP2_Decompress_Image(m_oDecodeData.Handle);
+				m_eDecompressError = jP2_Error;
 				// This final advance and pulse release a reader still waiting for the last tile
 				// after the codec has finished.
 				m_nDecodedRows += (uint)m_nTileHeight;
@@ -668,7 +687,7 @@ namespace DradeZa.PDFTypes.Filters
                         {
                             // Multi-byte samples are assembled into one palette index from the
                             // bytes the codec supplies.
-                            num3 += *(ptr++) << j;
+                            num3 += *(ptr++) << (j * 8);
                         }
                         // This is used to find the palette index from a value
                         for (int k = 0; k < (long)((ulong)m_oPalette.ulChannels); k++)
@@ -718,6 +737,12 @@ namespace DradeZa.PDFTypes.Filters
                         Monitor.Pulse(m_oLock); //pulse to let decompress thread know they can keep moving forward
                     }
                     Monitor.Wait(m_oLock); //wait until other thread tells this thread other things are ready
+                    if (m_eDecompressError != 0)
+                    {
+                        m_bDone = true;
+                        Monitor.Exit(m_oLock);
+                        throw new Exception("JPX Error (Decompress Image): " + m_eDecompressError.ToString());
+                    }
                 }
 
                 //process the row
@@ -739,14 +764,14 @@ namespace DradeZa.PDFTypes.Filters
             {
                 if (m_nRowOffset >= m_nRowSize)
                 {
+                    // m_bDone is checked before the fetch because the fetch that copies the last
+                    // row also sets it, and that row must still be returned.
+                    if (m_bDone)
+                    {
+                        return -1;
+                    }
                     ReadNextRow(m_aRowBuffer);
                     m_nRowOffset = 0;
-                }
-                // m_bDone is checked after the fetch because the fetch that copies the last row
-                // also sets it. The remaining bytes in the row buffer are then not returned.
-                if (m_bDone)
-                {
-                    return -1;
                 }
                 m_lPosition += 1L;
                 return m_aRowBuffer[m_nRowOffset++];
@@ -786,12 +811,12 @@ namespace DradeZa.PDFTypes.Filters
             {
                 if (m_nRowOffset >= m_nRowSize)
                 {
+                    if (m_bDone)
+                    {
+                        return 0;
+                    }
                     ReadNextRow(m_aRowBuffer);
                     m_nRowOffset = 0;
-                }
-                if (m_bDone)
-                {
-                    return 0;
                 }
                 int num = offset + count;
                 int val = m_nRowSize - m_nRowOffset;
