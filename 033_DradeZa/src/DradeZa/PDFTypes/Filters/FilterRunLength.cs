@@ -139,6 +139,7 @@ namespace DradeZa.PDFTypes.Filters
             Int32 mBufferLength;            //Number of bytes in buffer. or number to Copy source byte
             Int32 mBufferPosition;                //Number of byte read from buffer
             Int32 mByte;
+            Boolean mEndOfData;
 
             internal RunLengthDecodeStream(Stream pStream)
             {
@@ -157,10 +158,12 @@ namespace DradeZa.PDFTypes.Filters
                 Int32 mDecodedByte;
                 if (mState == RunLengthDecodeStateEnu.Waiting)
                 {
+                    if (mEndOfData)
+                        return -1;
                     Int32 mLength = mStream.ReadByte();
-                    // Count bytes 0..127 introduce length+1 literal bytes, and 128..255 introduce
-                    // one byte repeated 257-count times. End of input (-1) also falls into this
-                    // branch and ends the stream.
+                    // Count bytes 0..127 introduce length+1 literal bytes, and 129..255 introduce
+                    // one byte repeated 257-count times. Count 128 and end of input (-1) end the
+                    // stream.
                     if (mLength < RANGE_CHECK)
                     {
                         if (mLength == -1)
@@ -182,9 +185,13 @@ namespace DradeZa.PDFTypes.Filters
                     }
                     else
                     {
+                        // Count 128 marks the end of the data.
+                        if (mLength == RANGE_CHECK)
+                        {
+                            mEndOfData = true;
+                            return -1;
+                        }
                         mState = RunLengthDecodeStateEnu.ByteCopy;
-                        // This also covers count 128, giving a repeat of 129, which the encoder
-                        // never writes.
                         mBufferLength = RUN_LENGTH_POSITIONER - mLength;
                         mBufferPosition = 0;
                         mByte = mStream.ReadByte();
@@ -233,7 +240,7 @@ namespace DradeZa.PDFTypes.Filters
                 // Bytes returned through ReadByte have already advanced mDecodedPosition, so only
                 // bytes decoded from here on are added at the end.
                 Int32 mDirectStart = i;
-                while (i < max)
+                while (i < max && !mEndOfData)
                 {
                     Int32 mLength = mStream.ReadByte();
                     if (mLength < RANGE_CHECK)
@@ -267,6 +274,11 @@ namespace DradeZa.PDFTypes.Filters
                     }
                     else
                     {
+                        if (mLength == RANGE_CHECK)
+                        {
+                            mEndOfData = true;
+                            break;
+                        }
                         mBufferLength = RUN_LENGTH_POSITIONER - mLength;
                         mBufferPosition = 0;
                         mByte = mStream.ReadByte();
