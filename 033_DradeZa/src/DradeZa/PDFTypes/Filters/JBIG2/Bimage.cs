@@ -71,7 +71,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2
             mHeight = pHeight;
             mColumnByteLength = pWidth / 8 + (((pWidth % 8) == 0) ? 0 : 1);
             mBuffer = new Byte[mLength];
-            mCleared = true;
+            mCleared = false;
             StreamToByteBuffer(pStream);
         }
 
@@ -263,12 +263,15 @@ namespace DradeZa.PDFTypes.Filters.JBIG2
                     {
                         case CombinationOperatorEnu.OR:
                             Buffer.BlockCopy(pImage.mBuffer, 0, mBuffer, 0, pImage.mBuffer.Length);
+                            mCleared = false;
                             return;
                         case CombinationOperatorEnu.XOR:
                             Buffer.BlockCopy(pImage.mBuffer, 0, mBuffer, 0, pImage.mBuffer.Length);
+                            mCleared = false;
                             return;
                         case CombinationOperatorEnu.REPLACE:
                             Buffer.BlockCopy(pImage.mBuffer, 0, mBuffer, 0, pImage.mBuffer.Length);
+                            mCleared = false;
                             return;
                     }
             DrawBimage(pImage, pX, pY, pCombEnu);
