@@ -638,9 +638,9 @@ namespace DradeZa.PDFTypes.Filters.JBIG2
         public static JB2_Error JB2_Document_Export_Document(JB2_Compress tDocument, JB2_Write_Callback refExportWriteFunction, IntPtr pExportWriteParam, JB2_Export_Format tExportFormat)
         {
             #region Pointer Resolution
-            // The write delegate is not added to any keep-alive list. The caller must keep it
-            // referenced until this call returns, and for as long as the library may still call
-            // it.
+            // The write delegate is not added to any keep-alive list. It is kept alive until this
+            // call returns; after that the caller must keep it referenced for as long as the
+            // library may still call it.
             IntPtr ptrExportWriteFunction = IntPtr.Zero;
             if (refExportWriteFunction != null)
             { ptrExportWriteFunction = Marshal.GetFunctionPointerForDelegate(refExportWriteFunction); }
@@ -649,6 +649,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2
             // The export runs synchronously through the write callback, which may receive data in
             // any order and in chunks.
             JB2_Error result = JB2_Document_Export_Document(tDocument.Handle, ptrExportWriteFunction, pExportWriteParam, tExportFormat);
+            GC.KeepAlive(refExportWriteFunction);
             return result;
         }
 
