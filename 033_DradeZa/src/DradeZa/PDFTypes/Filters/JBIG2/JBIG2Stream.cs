@@ -145,7 +145,17 @@ namespace DradeZa.PDFTypes.Filters.JBIG2
         {
             byte[] bytes = new byte[pCount];
 
-            vStreamReader.Read(bytes, 0, pCount);
+            int offset = 0;
+            while (offset < pCount)
+            {
+                int read = vStreamReader.Read(bytes, offset, pCount - offset);
+                if (read <= 0)
+                {
+                    vEOF = true;
+                    break;
+                }
+                offset += read;
+            }
 
             return bytes;
         }
