@@ -86,6 +86,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
                 iSignedValue = 2;
             }
 
+            if (iBitsPerPixel > 0)
             aoPlaneBuffer[iBitsPerPixel - 1] = oDecoderGenericRegion.Decode(bMMR, iHalftoneGridWidth, iHalftoneGridHeight, iTemplate, false, false, iSignedValue, -1, -3, -1, 2, -2, -2, -2);
             for (int iPlane = iBitsPerPixel - 2; iPlane >= 0; iPlane--)
             {
@@ -93,7 +94,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
                 aoPlaneBuffer[iPlane].XOR(aoPlaneBuffer[iPlane + 1]);	// Page 137, step 3.c.iii
             }
 
-            byte[,] aiGrayScale = new byte[iHalftoneGridWidth, iHalftoneGridHeight];
+            int[,] aiGrayScale = new int[iHalftoneGridWidth, iHalftoneGridHeight];
             for (int iY = 0; iY < iHalftoneGridHeight; iY++)
             {
                 for (int iX = 0; iX < iHalftoneGridWidth; iX++)
@@ -104,7 +105,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
                         iValue += aoPlaneBuffer[iJ].GetPixel(iX, iY) * (1 << iJ);
                     }
 
-                    aiGrayScale[iX, iY] = (byte)iValue;
+                    aiGrayScale[iX, iY] = iValue;
                 }
             }
 
