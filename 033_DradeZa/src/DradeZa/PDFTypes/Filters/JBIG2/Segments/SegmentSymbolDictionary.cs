@@ -307,19 +307,19 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
 				{
 					if ( bNewline )
 					{
-						bResult = oDecIntArith.DecodeInt("IADH", out i_delta_height );
+						bResult = DecodeAggInt( oDecIntArith, "IADH", m_oHeightTable, out i_delta_height );
 						i_last_y += i_delta_height;
 						bNewline = false;
 					}
 
-					bResult = oDecIntArith.DecodeInt("IADW", out i_delta_width );
+					bResult = DecodeAggInt( oDecIntArith, "IADW", m_oWidthTable, out i_delta_width );
 					if ( bResult )
 					{
-						bResult = oDecIntArith.DecodeInt("IADH", out i_delta_height );
+						bResult = DecodeAggInt( oDecIntArith, "IADH", m_oHeightTable, out i_delta_height );
 						i_last_y += i_delta_height;
 
 						i_dw = 0;
-						bResult = oDecIntArith.DecodeInt("IADW", out i_delta_width );
+						bResult = DecodeAggInt( oDecIntArith, "IADW", m_oWidthTable, out i_delta_width );
 						i_dw += i_delta_width;
 					}
 					else
@@ -337,7 +337,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
 					{
 						//0x0000 - is new Symbol
 						//0x0001 - is new Refinement Symbol 
-						bResult = oDecIntArith.DecodeInt("IAAI", out int i_is_refined );
+						bResult = DecodeAggInt( oDecIntArith, "IAAI", m_oAggInstTable, out int i_is_refined );
 						if ( i_is_refined == 1 )
 						{
 							oDecIntArith.DecodeIntIAID( symbolCodeLength, out int i_id_symbol );
@@ -361,7 +361,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
 				if ( m_iNumNew > 0 )
 				{
 					int i_nofs = 0;
-					bResult = oDecIntArith.DecodeInt("IADW", out i_nofs );
+					bResult = DecodeAggInt( oDecIntArith, "IADW", m_oWidthTable, out i_nofs );
 				}
 			}
 
@@ -456,6 +456,15 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
 				pos += symWidth[i_case];
 				m_oSymbols.Add( symSub );
 			}
+		}
+
+		private bool DecodeAggInt( DecoderIntegerArithmetic pDecIntArith, string pName, HuffTable pTable, out int pValue )
+		{
+			if ( m_iHuffman == 1 )
+			{
+				return m_oFilterJBIG2.DecoderHuffman.DecodeInt( pTable, out pValue );
+			}
+			return pDecIntArith.DecodeInt( pName, out pValue );
 		}
 
 		/// <summary>
