@@ -18,6 +18,7 @@ namespace DradeZa.PDFTypes.Filters.PNG
 		private byte[] m_pPrevRow;
 		private byte[] m_pIncomingRow;
 		private int m_nPosition;
+		private int m_nRowEnd;
 		private bool m_bStreamEnded;
 		public DefaultPredictorDecodeStream(Stream pStream, int pColumns, int pColors, int pBPC)
 		{
@@ -46,6 +47,7 @@ namespace DradeZa.PDFTypes.Filters.PNG
 			// Setting the position to the row size marks the buffer as used up, so the first read
 			// loads a row.
 			m_nPosition = m_nRowSize;
+			m_nRowEnd = m_nRowSize;
 		}
 
 		/// <summary>
@@ -55,13 +57,13 @@ namespace DradeZa.PDFTypes.Filters.PNG
 
 		public override int ReadByte()
 		{
-			if (m_nPosition >= m_nRowSize)
+			if (m_nPosition >= m_nRowEnd)
 			{
 				MoveRow();
 				// Position 1 skips the filter-type byte at index 0.
 				m_nPosition = 1;
 			}
-			if (m_bStreamEnded)
+			if (m_bStreamEnded || m_nPosition >= m_nRowEnd)
 				return -1;
 			m_lPosition++;
 			return m_pPrevRow[m_nPosition++];
@@ -69,7 +71,7 @@ namespace DradeZa.PDFTypes.Filters.PNG
 
 		public override int Read(byte[] buffer, int offset, int count)
 		{
-			if (m_nPosition >= m_nRowSize)
+			if (m_nPosition >= m_nRowEnd)
 			{
 				MoveRow();
 				m_nPosition = 1;
@@ -79,7 +81,7 @@ namespace DradeZa.PDFTypes.Filters.PNG
 			int iDestinationEnd = offset + count;
 			// Copies at most the rest of the current row, so one call may return fewer bytes than
 			// requested even before the end of the stream.
-			int iSourceByteCount = m_nRowSize - m_nPosition;
+			int iSourceByteCount = m_nRowEnd - m_nPosition;
 			int iDestinationByteCount = iDestinationEnd - offset;
 			int iCopyByteCount = Math.Min(iSourceByteCount, iDestinationByteCount);
 			Buffer.BlockCopy(m_pPrevRow, m_nPosition, buffer, offset, iCopyByteCount);
@@ -124,6 +126,7 @@ namespace DradeZa.PDFTypes.Filters.PNG
 				m_bStreamEnded = true;
 				return;
 			}
+			m_nRowEnd = index;
 			// Byte 0 holds the filter type.
 			switch (m_pIncomingRow[0])
 			{
