@@ -81,11 +81,12 @@ namespace DradeZa.PDFTypes.Filters.PNG
 				return false;
 			if (m_nPosition != m_nRowSize)
 				throw new Exception("Must be row aligned to read row");
-			m_lPosition += m_nRowSize;
 			// The row is decoded straight into the caller's buffer, which must hold at least
 			// RowSize bytes. The internal buffer is left untouched, so the stream stays on a row
 			// boundary.
 			MoveRow(pBuffer);
+			if (!m_bStreamEnded)
+				m_lPosition += m_nRowSize;
 			return m_bStreamEnded;
 		}
 
@@ -105,6 +106,8 @@ namespace DradeZa.PDFTypes.Filters.PNG
 				m_bStreamEnded = true;
 				return;
 			}
+			if (index < m_nRowSize)
+				Array.Clear(pBuffer, index, m_nRowSize - index);
 			switch (m_nBPC)
 			{
 				case 8:
