@@ -234,18 +234,20 @@ namespace DradeZa.PDFTypes.Functions
             float fR = fP - nI1;
 
             // Now convert them to addresses to peek into
-            nI1 = (int)((long)nI1 * this.m_nBPS * this.m_nOutputs / 8);
-            nI2 = (int)((long)nI2 * this.m_nBPS * this.m_nOutputs / 8);
+            // Sub-byte depths address bits/2-bit units/nibbles, 12 bits addresses nibbles
+            int nUnit = (this.m_nBPS == 12) ? 4 : Math.Min(this.m_nBPS, 8);
+            nI1 = (int)((long)nI1 * this.m_nBPS * this.m_nOutputs / nUnit);
+            nI2 = (int)((long)nI2 * this.m_nBPS * this.m_nOutputs / nUnit);
 
             // Interpolate each output between the neighboring samples
             for (int i = 0; i < this.m_nOutputs; i++)
             {
                 // Actual 'pixel value'
-                int nP1 = 0;
-                int nP2 = 0;
+                long nP1 = 0;
+                long nP2 = 0;
 
                 // Interpolated sample value
-                int nPix = 0;
+                long nPix = 0;
 
                 // Collect the neighboring sample values
                 switch (this.m_nBPS)
@@ -289,8 +291,8 @@ namespace DradeZa.PDFTypes.Functions
                         nP2 += m_bData[nI2];
                         break;
                     case 32:
-                        nP1 = (m_bData[nI1] << 24);
-                        nP2 = (m_bData[nI2] << 24); nI1++; nI2++;
+                        nP1 = ((long)m_bData[nI1] << 24);
+                        nP2 = ((long)m_bData[nI2] << 24); nI1++; nI2++;
                         nP1 += (m_bData[nI1] << 16);
                         nP2 += (m_bData[nI2] << 16); nI1++; nI2++;
                         nP1 += (m_bData[nI1] << 8);
@@ -301,14 +303,14 @@ namespace DradeZa.PDFTypes.Functions
                 }
 
                 // Calculate
-                nPix = (int)((nP1 + ((nP2 - nP1) * fR)) + 0.5f);
+                nPix = (long)((nP1 + ((nP2 - nP1) * fR)) + 0.5f);
 
                 // Advance to the next output
                 nI1++;
                 nI2++;
 
                 // Map the value using the Decode.
-                fOut[i] = Interpolate(nPix, 0, (1 << m_nBPS) - 1, m_fDecode[2 * i], m_fDecode[2 * i + 1]);
+                fOut[i] = Interpolate(nPix, 0, (1L << m_nBPS) - 1, m_fDecode[2 * i], m_fDecode[2 * i + 1]);
 
                 // Restrict
                 fOut[i] = Math.Min(Math.Max(fOut[i], m_fRange[2 * i]), m_fRange[2 * i + 1]);
