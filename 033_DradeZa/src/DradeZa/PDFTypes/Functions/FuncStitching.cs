@@ -156,10 +156,10 @@ namespace DradeZa.PDFTypes.Functions
         #region METHODS
         public override float[] Calculate(params float[] pInputs)
         {
-            // Defaults to the first interval, so an input outside every interval, such as one
-            // below Domain[0], is handled by function 0.
+            // The input is first clipped to the domain; k defaults to the first interval, so an
+            // input outside every interval is handled by function 0.
             int k = 0;
-            float number = pInputs[0];
+            float number = System.Math.Min(System.Math.Max(pInputs[0], m_Domain[0]), m_Domain[1]);
             if (m_FunctionCount > 1)
             {
                 for (int i = 0; i < m_FunctionCount; i++)
@@ -184,7 +184,7 @@ namespace DradeZa.PDFTypes.Functions
                             break;
                         }
                     }
-                    else if (m_Bounds[i - 1] <= number && number <= m_Bounds[i])
+                    else if (m_Bounds[i - 1] <= number && number < m_Bounds[i])
                     {
                         k = i;
                         break;
