@@ -450,6 +450,8 @@ namespace DradeZa.PDFTypes
                 else if (obj is PDFArray)
                 {
                     clone = PDFArray.DeepCopy(arg, obj as PDFArray);
+                    if (clone == null)
+                        return null;
                 }
                 else if (obj != null)
                 {
