@@ -231,6 +231,8 @@ namespace DradeZa.PDFTypes
             int tStop = tStart + count - len;
             if (tStart < start || tStop > end)
                 throw new IndexOutOfRangeException();
+            if (tStop > end - len + 1)
+                tStop = end - len + 1;
 
             bool found = false;
             for (int i = tStart; i <= tStop; i++)
@@ -389,14 +391,13 @@ namespace DradeZa.PDFTypes
         }
 
         /// <summary>
-        /// Searches backward from startIndex. The scan checks count + 1 bytes, down to tStart -
-        /// count, so the one-argument overload with count c scans to one before start; index -1 is
-        /// then read when no match is found. tStop is never checked against start.
+        /// Searches backward from startIndex. The scan checks count bytes, down to tStart -
+        /// count + 1. tStop is never checked against start.
         /// </summary>
         public int LastIndexOf(byte value, int startIndex, int count)
         {   
             int tStart = start + startIndex;
-            int tStop = tStart - count;
+            int tStop = tStart - count + 1;
             if(tStart < start || tStop > end)
                 throw new IndexOutOfRangeException();
 
@@ -430,7 +431,7 @@ namespace DradeZa.PDFTypes
                 return -1;
 
             int tStart = start + startIndex;
-            int tStop = tStart - count + len;
+            int tStop = tStart - count + len + 1;
             if (tStart < start || tStop > end)
                 throw new IndexOutOfRangeException();
 
@@ -469,7 +470,7 @@ namespace DradeZa.PDFTypes
         public int LastIndexOfAny(byte[] value, int startIndex, int count)
         {   
             int tStart = start + startIndex;
-            int tStop = tStart - count;
+            int tStop = tStart - count + 1;
             if (tStart < start || tStop > end)
                 throw new IndexOutOfRangeException();
 
@@ -997,8 +998,7 @@ namespace DradeZa.PDFTypes
         }
 
         /// <summary>
-        /// Looks back only value.Length + 1 bytes from the end, so a match may also start one byte
-        /// before the last value.Length bytes.
+        /// Looks back only value.Length bytes from the end, so any match is the suffix.
         /// </summary>
         public bool EndsWith(byte[] value)
         {
