@@ -481,7 +481,7 @@ namespace DradeZa.PDFTypes
     public override void ToPDFStream(Document pDoc, Stream pStream)
     {
       if (Math.Abs(this.ValueFloat) < COMPARE_EPSILON)
-        WriteASCIIStream(pStream, this.ValueFloat.ToString(".################"));
+        WriteASCIIStream(pStream, this.ValueFloat.ToString("0.################", PDFUtil.NFI));
       else if (this.ValueFloat >= 100000.0F * 100.0F)
         WriteASCIIStream(pStream, ((Int64)this.ValueFloat).ToString(PDFUtil.NFI));
       else
