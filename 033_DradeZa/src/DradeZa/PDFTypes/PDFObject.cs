@@ -238,7 +238,7 @@ namespace DradeZa.PDFTypes
                 //the objectnumber, generation, and type.
             }
             //
-            if (E == -1 || pIndex != -1 && pGeneration != ObjGenSeq)
+            if (E < 0 || pIndex != -1 && pGeneration != ObjGenSeq)
                 return null;
 
             // Skips the three keyword letters plus one separator byte, so the body starts at E + 4
@@ -495,12 +495,17 @@ namespace DradeZa.PDFTypes
                         case (byte)'/':
                             return PDFName.ParseData(pData, ref pMarker);
                         // A comment runs to the next line break; the object is parsed from the
-                        // byte after it, and with no break the marker stays on the "%".
+                        // byte after it, and with no break the marker moves to the end of the data.
                         case (byte)'%':
                             int R = pData.IndexOfAny(Data_LineEnd, pMarker);
 
                             if (R > pMarker)
                                 pMarker = R + 1;
+                            else
+                            {
+                                pMarker = pData.Count;
+                                return PDFNull.PDF_NULL;
+                            }
 
                             return ParseData(pData, ref pMarker);
                         case (byte)'f': case (byte)'t':
