@@ -653,6 +653,8 @@ namespace DradeZa.PDFTypes
 
               // Obtain the object
               PDFObject curObj = PDFObject.ParseData(pDictData, ref index);
+              if (curObj == null)
+                  continue;
 
               // A repeated key keeps the last value read.
               m_oData[curName.Value] = curObj;
@@ -683,6 +685,9 @@ namespace DradeZa.PDFTypes
          PDFObject oData;
          foreach (string key_string in m_oData.Keys)
          {
+            if (m_oData[key_string] == null)
+               continue;
+
             // Keys are held decoded and are escaped again on output.
             key = new PDFName(key_string, false);
 
@@ -786,6 +791,9 @@ namespace DradeZa.PDFTypes
           PDFObject oData;
           foreach (string key_string in m_oData.Keys)
           {
+              if (m_oData[key_string] == null)
+                  continue;
+
               key = new PDFName(key_string, false);
               key.ToPDFStream(pDoc, pStream);
 
@@ -902,7 +910,7 @@ namespace DradeZa.PDFTypes
 
             // Values are compared with CompareData, so nested dictionaries are compared by
             // content.
-            if( !oData1.CompareData( oData2 ) )
+            if( oData1 == null ? oData2 != null : !oData1.CompareData( oData2 ) )
                return false;
          }
 
@@ -1035,11 +1043,11 @@ namespace DradeZa.PDFTypes
               {
                   otherVal = pDict[key];
 
-                  if (!otherVal.CompareData(m_oData[key]))
-                      difference[key] = m_oData[key];
+                  if (otherVal == null ? m_oData[key] != null : !otherVal.CompareData(m_oData[key]))
+                      difference[key] = m_oData[key] == null ? null : m_oData[key].Clone();
               }
               else
-                  difference[key] = m_oData[key];
+                  difference[key] = m_oData[key] == null ? null : m_oData[key].Clone();
           }
 
           // all keys unique to the input, put in difference.
@@ -1047,7 +1055,7 @@ namespace DradeZa.PDFTypes
           {
               if (!m_oData.ContainsKey(key))
               {
-                  difference[key] = pDict[key];
+                  difference[key] = pDict[key] == null ? null : pDict[key].Clone();
               }
           }
 
