@@ -184,7 +184,7 @@ namespace DradeZa.PDFTypes
 			else if(obj == null) {
 				return false;
 			} else {
-				throw new ArgumentException();
+				return false;
 			}
 		}
 		
@@ -194,9 +194,8 @@ namespace DradeZa.PDFTypes
 		/// <returns>Numeric type indicating index and value</returns>
 		public override int GetHashCode()
 		{
-			// Includes the generation while Equals does not, so two equal pointers with different
-			// generations hash differently. Generation 1, index 3 gives 67108867.
-			return (Generation << 26) + Index;
+			// Uses only the index, matching Equals, so equal pointers always hash the same.
+			return Index;
 		}
 		
 		#endregion //equals
