@@ -536,13 +536,14 @@ namespace DradeZa
                 if (this.mNext != null)
                 {
                     this.mParent.mDictionary["Child"] = this.mNext.mDictionary.ᐂ();
+                    this.mNext.mPrevious = null;
                 }
                 else
                 {
                     this.mParent.mDictionary.Remove("Child");
                 }
 
-                // When this folder was the first child, mNext.mPrevious stays null, which fits its
+                // When this folder was the first child, mNext.mPrevious is cleared, which fits its
                 // new place at the head of the list.
                 this.mParent.mChild = this.mNext;
             }
@@ -689,6 +690,7 @@ namespace DradeZa
                 {
                     pPackageFolder.mPrevious.mDictionary["Next"] = pPackageFolder.mNext.GetXRefPtr();
                     pPackageFolder.mPrevious.mNext = pPackageFolder.mNext;
+                    pPackageFolder.mNext.mPrevious = pPackageFolder.mPrevious;
                     // Unlike the parent branch below, the moved folder's dictionary is changed
                     // here without being passed to the document first.
                     pPackageFolder.mDictionary.Remove("Next");
@@ -708,6 +710,7 @@ namespace DradeZa
                 {
                     pPackageFolder.mParent.mDictionary["Child"] = pPackageFolder.mNext.GetXRefPtr();
                     pPackageFolder.mParent.mChild = pPackageFolder.mNext;
+                    pPackageFolder.mNext.mPrevious = null;
                     mDocument.ᐁ(pPackageFolder.mDictionary);
                     pPackageFolder.mDictionary.Remove("Next");
                     pPackageFolder.mNext = null;
@@ -721,12 +724,9 @@ namespace DradeZa
                 }
             }
 
-            // When the folder became the head of an empty child list, its Previous is left as it
-            // was.
-            if (vNext != null)
-            {
-                pPackageFolder.mPrevious = vNext;
-            }
+            // When the folder became the head of an empty child list, vNext is null, so its
+            // Previous is cleared.
+            pPackageFolder.mPrevious = vNext;
 
             //Change parent
             mDocument.ᐁ(pPackageFolder.mDictionary);
