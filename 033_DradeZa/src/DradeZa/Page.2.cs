@@ -165,7 +165,7 @@ namespace DradeZa
                     // A fresh resource name prefixed "BBL" keeps it from clashing with the page's
                     // existing XObject names.
                     lBorderLayerIndicatorFormObjectResourceName = this.GenerateUniqueResourceName(Page.RES_KEY_XOBJECT, "BBL");
-                    this.AddResourceItem(Page.RES_KEY_XOBJECT, lBorderLayerIndicatorFormObjectResourceName, lBorderLayerIndicatorFormObject.GetPDF());
+                    this.AddResourceItem(Page.RES_KEY_XOBJECT, lBorderLayerIndicatorFormObjectResourceName, lBorderLayerIndicatorFormObject.GetPDF().GetReference());
                 }
             }
 
@@ -247,8 +247,8 @@ namespace DradeZa
                 {
 
                     // An invalid appearance is rebuilt first. If the rebuild fails, the error is
-                    // reported, the document transaction is cancelled and the loop goes on to the
-                    // next annotation, which is left on the page and not melted.
+                    // reported, the document transaction is cancelled and melting stops, so the
+                    // page is left as the cancelled transaction restored it.
                     if (!lAnnot.IsAppearanceValid())
                     {
                         try
@@ -260,7 +260,7 @@ namespace DradeZa
                         {
                             PDFUtil.Report.Err(pException);
                             m_oDoc.TransactionCancel(true);
-                            continue;
+                            return;
                         }
                     }
                     lFormObject = lAnnot.GenerateFormObject();
