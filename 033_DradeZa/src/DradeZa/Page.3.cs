@@ -905,7 +905,7 @@ namespace DradeZa
             for (int i = 0; i < spaceArray.Length; i++)
             {
                 PDFXRefPtr pXRefSpace = spaceArray[i] as PDFXRefPtr;
-                if (pXRefSpace.Equals(pSpace.Ptr))
+                if (object.ReferenceEquals(spaceArray[i], pSpace.Ptr) || (pXRefSpace != null && pXRefSpace.Equals(pSpace.Ptr)))
                 {
                     spaceArray.Remove(i);
                     break;
