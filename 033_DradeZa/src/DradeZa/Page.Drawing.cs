@@ -187,6 +187,9 @@ namespace DradeZa {
                         // when the page is complete, so a large page may need several calls before
                         // m_bRenderingDone is set.
                         m_bRenderingDone = m_oItems.LoadNextPageInfo(pProgressID);
+                        if (m_bRenderingDone) {
+                            m_oDoc.Documents.PageEndLoad(this);
+                        }
                     }
 
                     // Check if the page finished loading
@@ -743,13 +746,12 @@ namespace DradeZa {
                     Annotation popupParent = annotation.PopupParent;
                     if (popupParent != null)
                     {
-                        // If an open popup's parent is not visible, the whole search on popups
-                        // stops with null at once, not just for that popup, and control moves on
-                        // to the annotation passes.
+                        // If an open popup's parent is not visible, that popup is skipped and the
+                        // search goes on with the remaining popups.
                         if (popupParent.Hidden || popupParent.NoView ||
                                    (popupParent.Filtered && PDFUtil.CompareFloat(markupDimFract, 0)))
                         {
-                            return null;
+                            continue;
                         }
                     }
 
@@ -786,18 +788,18 @@ namespace DradeZa {
                         continue;
                     }
 
+                    bool bALTDown = pALTDown;
                     if (pSelectedInGroupAnnotations != null && pSelectedInGroupAnnotations.Contains(annotation))
                     {
-                        // Once an annotation that is selected in the group is met, pALTDown stays
-                        // true for every annotation checked after it in this pass, not only for
-                        // that one.
-                        pALTDown = true;
+                        // An annotation that is selected in the group is tested as if ALT were
+                        // held; other annotations keep the caller's ALT state.
+                        bALTDown = true;
                     }
 
                     TriggerReturnEnu TRE = TriggerReturnEnu.None;
                     // Note: ignore the return value of this method, since it might be TriggerReturnEnu.Noone
                     TRE = annotation.ProcessTrigger(pTrigger, pDocRotation, pScaleX, pScaleY, pBaseScaleX, pBaseScaleY,
-                                                                pCheckActivationState, pSHIFTDown, pCTRLDown, pALTDown);
+                                                                pCheckActivationState, pSHIFTDown, pCTRLDown, bALTDown);
                     // Exit does not count as a hit, so the search goes on to annotations lower in
                     // the stack.
                     if (TRE != TriggerReturnEnu.None && TRE != TriggerReturnEnu.Exit)
@@ -862,9 +864,10 @@ namespace DradeZa {
                         IPDFBrush lPDFBrush = g.CreateBrush(PDFColors.Red);
 
                         try {
-                            // A new Font object is created for each call, and it is not disposed
-                            // here.
-                            g.DrawString(Mirilix.Properties.Resources.MsgPDFIsEncrypted, new Font(FontFamily.GenericSerif, 24), lPDFBrush, 10f, 100f);
+                            // A new Font object is created for each call and disposed after use.
+                            using (Font lFont = new Font(FontFamily.GenericSerif, 24)) {
+                                g.DrawString(Mirilix.Properties.Resources.MsgPDFIsEncrypted, lFont, lPDFBrush, 10f, 100f);
+                            }
                         }
                         finally {
                             if (lPDFBrush != null) {
