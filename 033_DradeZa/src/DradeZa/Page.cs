@@ -850,24 +850,24 @@ namespace DradeZa
       switch (pKeyVal)
       {
         case "MediaBox":
-          iqa = PDFRectangle.ArrayToRectangleF(GetValue("MediaBox") as PDFArray, ipb);
+          iqa = PDFRectangle.Scale(PDFRectangle.ArrayToRectangleF(GetValue("MediaBox") as PDFArray, ipb), iqg);
           break;
         case "CropBox":
           // Like PreadCompleted, Crop, Bleed, Trim and Art are clipped to the MediaBox after they
           // are read back.
-          iqb = PDFRectangle.ArrayToRectangleF(GetValue("CropBox") as PDFArray, iqa);
+          iqb = PDFRectangle.Scale(PDFRectangle.ArrayToRectangleF(GetValue("CropBox") as PDFArray, PDFRectangle.Scale(iqa, 1.0f / iqg)), iqg);
           iqb.Intersect(iqa);
           break;
         case "BleedBox":
-          iqc = PDFRectangle.ArrayToRectangleF(GetValue("BleedBox") as PDFArray, iqb);
+          iqc = PDFRectangle.Scale(PDFRectangle.ArrayToRectangleF(GetValue("BleedBox") as PDFArray, PDFRectangle.Scale(iqb, 1.0f / iqg)), iqg);
           iqc.Intersect(iqa);
           break;
         case "TrimBox":
-          iqd = PDFRectangle.ArrayToRectangleF(GetValue("TrimBox") as PDFArray, iqb);
+          iqd = PDFRectangle.Scale(PDFRectangle.ArrayToRectangleF(GetValue("TrimBox") as PDFArray, PDFRectangle.Scale(iqb, 1.0f / iqg)), iqg);
           iqd.Intersect(iqa);
           break;
         case "ArtBox":
-          iqe = PDFRectangle.ArrayToRectangleF(GetValue("ArtBox") as PDFArray, iqb);
+          iqe = PDFRectangle.Scale(PDFRectangle.ArrayToRectangleF(GetValue("ArtBox") as PDFArray, PDFRectangle.Scale(iqb, 1.0f / iqg)), iqg);
           iqe.Intersect(iqa);
           break;
       }
