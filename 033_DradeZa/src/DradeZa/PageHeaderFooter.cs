@@ -141,7 +141,10 @@ namespace DradeZa
             Stream decompressed = docSettings.DeCompress( pDocument );
 
             MemoryStream buffered = new MemoryStream();
-
+            StreamReader reader = null;
+            string xml;
+            try
+            {
             int count = 4096;
             byte[] buffer = new byte[ count ];
             int read = -1;
@@ -154,15 +157,18 @@ namespace DradeZa
                 }
             }
             buffered.Position = 0;
-            StreamReader reader = new StreamReader( buffered );
-            string xml = reader.ReadToEnd();
-
+            reader = new StreamReader( buffered );
+            xml = reader.ReadToEnd();
+            }
+            finally
+            {
             decompressed.Close();
-            reader.Close();
+            if ( reader != null ) reader.Close();
             buffered.Close();
 
             // The settings stream is passed back to the document once its contents have been read.
             pDocument.ᐃ( docSettings );
+            }
 
             return xml;
         }
@@ -351,6 +357,17 @@ namespace DradeZa
                 if ( isDateFormat )
                 {
                     DateTime now = DateTime.Now;
+                    if ( pToken.Length == 1 )
+                    {
+                        try
+                        {
+                            return now.ToString( pToken );
+                        }
+                        catch ( FormatException )
+                        {
+                            return now.ToString( "%" + pToken );
+                        }
+                    }
                     return now.ToString( pToken );
                 }
                 string[] batesArgs;
