@@ -311,7 +311,7 @@ namespace DradeZa
         public static void SetFlattenOptions(MeltMarkupOptions pValue)
         {
             ous(@"FlattenMarkups.AllowAnnotRecovery", pValue.MakeRecoverable);
-            bool lExclude = oub(@"FlattenMarkups.ExcludeFilteredMarkups", pValue.MarkupSet == MeltMarkupOptions.MarkupSetEnum.Filtered);
+            bool lExclude = pValue.MarkupSet == MeltMarkupOptions.MarkupSetEnum.Filtered;
             if (lExclude) ous(@"FlattenMarkups.ExcludeFilteredMarkups", true);
             else ous(@"FlattenMarkups.ExcludeFilteredMarkups", false);
             ous(@"FlattenMarkups.FlattenCirlce", pValue.FlattenCircle);
