@@ -367,9 +367,9 @@ namespace DradeZa
 		public static Document.SaveTypeEnum DocumentSaveMode_Default			{ get { return Document.SaveTypeEnum.Publish; } }
 		public static Document.SaveTypeEnum DocumentSaveMode
 		{
-			// If nothing is stored, the getter falls back to Incremental. The cast accepts any
-			// stored integer, even one with no matching enum member.
-			get { return (Document.SaveTypeEnum)GetRegInt("General.SaveMode", (int)Document.SaveTypeEnum.Incremental); }
+			// If nothing is stored, the getter falls back to DocumentSaveMode_Default. The cast
+			// accepts any stored integer, even one with no matching enum member.
+			get { return (Document.SaveTypeEnum)GetRegInt("General.SaveMode", (int)DocumentSaveMode_Default); }
 			set { SetRegInt("General.SaveMode", (int)value); }
 		}
 
