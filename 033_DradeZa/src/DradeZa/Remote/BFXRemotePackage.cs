@@ -284,7 +284,7 @@ namespace DradeZa.Remote
 			nd = ndroot.SelectSingleNode("CompanyName");
 			remoteCompanyName = (nd != null) ? nd.FirstChild.Value : null;
 			nd = ndroot.SelectSingleNode("Date");
-			remoteDate = (nd != null) ? DateTime.Parse(nd.FirstChild.Value, PDFUtil.NFI) : DateTime.MinValue;
+			remoteDate = (nd != null) ? DateTime.Parse(nd.FirstChild.Value, System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue;
 
 			return ndroot;
 		}
