@@ -265,7 +265,7 @@ namespace DradeZa.Script.Commands
 				illustrationSB.AppendLine("        /// </summary>");
 				for (int pi = 0; pi <= i; pi++)
 				{
-					string pd = _Parameters[pi].ParamDescription;
+					string pd = _Parameters[pi].ParamDescription.Replace("<", "&lt;").Replace(">", "&gt;");
 					// Blank lines are dropped. A single remaining line goes inline in the param
 					// tag; more lines go one per doc line.
 					string[] pdl = pd.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
