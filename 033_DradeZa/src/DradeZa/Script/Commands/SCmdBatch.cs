@@ -45,9 +45,9 @@ namespace DradeZa.Script.Commands
         {
             ReportRun();
 
-            // Needs the script path, the sub-folder flag and at least one file or folder. With
-            // fewer, the command reports failure instead of throwing.
-            if (m_oParameters.Count < 3)
+            // Needs the script path and at least one file or folder, with the optional sub-folder
+            // flag between them. With fewer, the command reports failure instead of throwing.
+            if (m_oParameters.Count < 2)
                 return false;
 
             string l_sScriptPath = m_oParameters[0];
@@ -62,15 +62,20 @@ namespace DradeZa.Script.Commands
             string l_sText = l_oReader.ReadToEnd();
             l_oFS.Close();
 
-            // bool.Parse throws on anything other than "true" or "false", so a path given here by
-            // mistake stops the command.
-            bool l_bIncSubFolders = bool.Parse(m_oParameters[1]);
+            // The sub-folder flag is optional. When the second parameter is not "true" or "false",
+            // it is taken as the first path and sub-folders are not processed.
+            bool l_bIncSubFolders;
+            int l_nFirstPath = 2;
+            if (!bool.TryParse(m_oParameters[1], out l_bIncSubFolders))
+                l_nFirstPath = 1;
+            if (l_nFirstPath >= m_oParameters.Count)
+                return false;
 
             List<string> l_oFilePaths = new List<string>();
 
             // Collects every target before any script runs. A path that does not exist throws
             // here, so no file is processed when any argument is bad.
-            for (int i = 2; i < m_oParameters.Count; i++)
+            for (int i = l_nFirstPath; i < m_oParameters.Count; i++)
             {
                 string l_sPath = m_oParameters[i];
                 if (Directory.Exists(l_sPath))
