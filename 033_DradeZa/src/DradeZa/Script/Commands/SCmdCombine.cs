@@ -69,6 +69,9 @@ namespace DradeZa.Script.Commands
 			// script order sets page order.
 			Document oBaseDoc = m_oScriptEngine.GetApplication().CreateNewDocument("DocumentCombine.pdf", true);
 
+			try
+			{
+
 			for (int i = 0; i < m_oParameters.Count; i++)
 			{
 				Document oCheckinDoc = m_oScriptEngine.Open(m_oParameters[i]);
@@ -93,6 +96,13 @@ namespace DradeZa.Script.Commands
 						m_oScriptEngine.GetApplication().Close(oCheckinDoc, false);
 					}
 				}
+			}
+
+			}
+			catch
+			{
+				m_oScriptEngine.GetApplication().Close(oBaseDoc, false);
+				throw;
 			}
 
 			// Activation happens only after every file is inserted, so a failure part way leaves
