@@ -222,7 +222,7 @@ namespace DradeZa.Script.Commands
 								// same numbers.
 								lock (m_oScriptEngine)
 								{
-									RegistryKey pRegBaseKey = Registry.CurrentUser.CreateSubKey("Software\\Mirilix Software\\Script\\BatesNumbers");
+									using (RegistryKey pRegBaseKey = Registry.CurrentUser.CreateSubKey("Software\\Mirilix Software\\Script\\BatesNumbers"))
 									if (pRegBaseKey != null)
 									{
 										// The stored value is the next offset to use, and it moves
