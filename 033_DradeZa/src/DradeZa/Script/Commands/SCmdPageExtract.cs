@@ -89,10 +89,16 @@ namespace DradeZa.Script.Commands
                 return false;
 
             extractedDoc = m_oScriptEngine.ScriptObject().CreateNewDocument(filename, true);
+            try
+            {
             extractedDoc.CopyDocDataForExtract(pDoc);
             extractedDoc.DocCatalog.PageInsert(0, pDoc, pages, false, false, false, false, false, -1);
             extractedDoc.Save(PreferenceKeg.DocumentSaveMode, -1);
+            }
+            finally
+            {
             m_oScriptEngine.ScriptObject().Close(extractedDoc, false);
+            }
 
             return true;
         }
