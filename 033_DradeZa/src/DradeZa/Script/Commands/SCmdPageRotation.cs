@@ -44,21 +44,21 @@ namespace DradeZa.Script.Commands
 
             Int32 nAngle = 90;
 
-            if (m_oParameters.Count >= 1)
-                Int32.TryParse(m_oParameters[0], out nAngle);
+            if (m_oParameters.Count >= 1 && !Int32.TryParse(m_oParameters[0], out nAngle))
+                throw new Exception("Invalid Page Rotate Angle");
 
             if (nAngle % 90 != 0)
                 throw new Exception("Invalid Page Rotate Angle");
 
             Boolean bPortrait = true;
 
-            if (m_oParameters.Count >= 2)
-                Boolean.TryParse(m_oParameters[1], out bPortrait);
+            if (m_oParameters.Count >= 2 && !Boolean.TryParse(m_oParameters[1], out bPortrait))
+                throw new Exception("Invalid Page Rotate Parameters");
 
             Boolean bLandscape = true;
 
-            if (m_oParameters.Count >= 3)
-                Boolean.TryParse(m_oParameters[2], out bLandscape);
+            if (m_oParameters.Count >= 3 && !Boolean.TryParse(m_oParameters[2], out bLandscape))
+                throw new Exception("Invalid Page Rotate Parameters");
 
             Document doc = m_oScriptEngine.ActiveDocument;
             List<Int32> pageIndexs = new List<Int32>();
