@@ -398,9 +398,9 @@ namespace DradeZa.Script
             {
                 if (pActiveDoc != null)
                 {
-                    // Only the bare file name is kept here, so folders inside a relative pFileName
-                    // are dropped. The no-prefix branch above keeps them.
-                    return Path.Combine(Path.GetDirectoryName(pActiveDoc.FileName), (pPrefix != null ? pPrefix : string.Empty) + Path.GetFileNameWithoutExtension(pFileName) + (pSufix != null ? pSufix : string.Empty) + Path.GetExtension(pFileName));
+                    // Folders inside a relative pFileName are kept, as in the no-prefix branch
+                    // above.
+                    return Path.Combine(Path.Combine(Path.GetDirectoryName(pActiveDoc.FileName), Path.GetDirectoryName(pFileName)), (pPrefix != null ? pPrefix : string.Empty) + Path.GetFileNameWithoutExtension(pFileName) + (pSufix != null ? pSufix : string.Empty) + Path.GetExtension(pFileName));
                 }
                 else
                 {
