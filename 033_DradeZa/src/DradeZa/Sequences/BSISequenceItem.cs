@@ -86,6 +86,11 @@ namespace DradeZa.Sequences {
                 ResetMode = (ResetModeEnum)Enum.Parse(typeof(ResetModeEnum), theNode.FirstChild.Value);
             }
 
+            theNode = pNode.SelectSingleNode("Renumber");
+            if (theNode != null && theNode.FirstChild != null) {
+                Renumber = bool.Parse(theNode.FirstChild.Value);
+            }
+
             SequenceID = pNode.SelectSingleNode("ID").FirstChild.Value;
             InstanceID = pNode.SelectSingleNode("InstanceID").FirstChild.Value;
         }
@@ -121,8 +126,8 @@ namespace DradeZa.Sequences {
                 pWriter.WriteElementString("ResetMode", reset.ToString());
             }
 
-            // Renumber is written only when false. FromXml never reads it, so after loading it
-            // stays at the default of true.
+            // Renumber is written only when false. When the element is missing, FromXml leaves it
+            // at the default of true.
             bool bRenumber = this.Renumber;
             if (bRenumber == false) {
                 pWriter.WriteElementString("Renumber", bRenumber.ToString());
@@ -174,9 +179,8 @@ namespace DradeZa.Sequences {
                 return pdfNum.ValueInt;
             }
             set {
-                // A negative value is ignored. Zero is stored, and TryGetIndexFromValue then
-                // divides by it.
-                if (value < 0)
+                // A zero or negative value is ignored.
+                if (value <= 0)
                     return;
                 if (value == 1)
                     m_oDict.Remove("I");
@@ -341,7 +345,7 @@ namespace DradeZa.Sequences {
                 pText = pText.Remove(0, prefix.Length);
             // Remove suffix
             string suffix = this.Suffix;
-            if (!string.IsNullOrEmpty(suffix) && pText.LastIndexOf(suffix) == pText.Length - suffix.Length)
+            if (!string.IsNullOrEmpty(suffix) && pText.Length >= suffix.Length && pText.LastIndexOf(suffix) == pText.Length - suffix.Length)
                 pText = pText.Remove(pText.Length - suffix.Length);
 
             string guts = pText.ToLower();
