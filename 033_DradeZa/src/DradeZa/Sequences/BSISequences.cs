@@ -115,7 +115,7 @@ namespace DradeZa.Sequences
             pNewInstanceIDs = new HashSet<string>();
 
             // The sequence array is opened for editing before any new dictionary is added to it.
-            // This method never calls EditEnd, unlike the create, remove and update methods.
+            // EditEnd is called after the loop, as in the create, remove and update methods.
             mDoc.UnsecureEdit(mXRefPtr);
 
             System.Xml.XmlNodeList nodes = pNode.SelectNodes("Sequence");
@@ -143,6 +143,8 @@ namespace DradeZa.Sequences
                     item.LoadFromXNode(node);
                 }
             }
+
+            mDoc.Documents.EditEnd(mDoc);
         }
 
         /// <summary>
