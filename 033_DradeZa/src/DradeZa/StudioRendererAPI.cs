@@ -147,14 +147,17 @@ namespace DradeZa
                 // group can resolve.
                 newAnnot.Rebuild(false);
 
-                annots.Add(newMarkup);
+                annots.Add(newAnnot);
 
             }
             foreach( Annotation annot in annots)
             {
                 AnnotationMarkup markup = annot as AnnotationMarkup;
-                pPage.AddAnnotation(markup);
-                markup.RebuildReplyTo();
+                pPage.AddAnnotation(annot);
+                if (markup != null)
+                {
+                    markup.RebuildReplyTo();
+                }
             }
 
              
