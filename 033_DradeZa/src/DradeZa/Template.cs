@@ -130,7 +130,14 @@ namespace DradeZa
                             PDFArray dannots = mDocument.Resolve(dpage.GetDictionary()["Annots"]) as PDFArray;
                             // Marked modified before the add so the existing annotation array is
                             // written out with the template's widgets appended.
-                            mDocument.MarkModified(dannots.PDFXRefPtrRoot);
+                            if (dannots == null)
+                            {
+                                dannots = new PDFArray();
+                                mDocument.MarkModified(dpage.GetDictionary().PDFXRefPtrRoot);
+                                dpage.GetDictionary()["Annots"] = dannots;
+                            }
+                            else
+                                mDocument.MarkModified(dannots.PDFXRefPtrRoot);
                             foreach (PDFXRefPtr oannot in oannots)
                             {
                                 dannots.Add(oannot);
