@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -276,12 +277,13 @@ namespace DradeZa.Tools.Fontifier
 		{
 			if (openFileDialog.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
 			{
+				FileStream fileStream = null;
 				try
 				{
 					base.Cursor = Cursors.WaitCursor;
 					string fileName = openFileDialog.FileName;
 					FontTreeNodeFactory fontTreeNodeFactory = new FontTreeNodeFactory();
-					FileStream fileStream = new FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read, System.IO.FileShare.Read);
+					fileStream = new FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read, System.IO.FileShare.Read);
 					BufferedStream bufferedStream = new BufferedStream(fileStream);
 					// The extension alone picks the parser; any extension not listed here (the
 					// filter also offers *.cff) is opened and then silently ignored.
@@ -291,13 +293,14 @@ namespace DradeZa.Tools.Fontifier
 						{
 							Mirilix.Fonts.Type1.Type1Font type1Font = new Mirilix.Fonts.Type1.Type1Font(new DradeZa.Fonts.FontServiceProvider(), this.psInterpreter, bufferedStream);
 							// A Type 1 font whose name matches an existing top-level node is not
-							// added twice; that node is selected instead, and the stream is left
-							// open.
+							// added twice; that node is selected instead, and the stream is
+							// closed.
 							foreach (TreeNode treeNode2 in treeView.Nodes)
 							{
 								if (treeNode2.Text == type1Font.FontName)
 								{
 									treeView.SelectedNode = treeNode2;
+									fileStream.Close();
 									return;
 								}
 							}
@@ -356,6 +359,14 @@ namespace DradeZa.Tools.Fontifier
 							break;
 						}
 					}
+				}
+				catch
+				{
+					if (fileStream != null)
+					{
+						fileStream.Close();
+					}
+					throw;
 				}
 				finally
 				{
@@ -426,8 +437,14 @@ namespace DradeZa.Tools.Fontifier
 				Mirilix.Fonts.Type1.Type1Font type1Font = selectedNode.Tag as Mirilix.Fonts.Type1.Type1Font;
 				if (type1Font != null && type1Font.IsMultipleMaster)
 				{
-					// An empty or non-numeric italic angle falls back to 0, whereas weight and
-					// width are parsed without a guard and throw on bad input.
+					// An empty or non-numeric italic angle falls back to 0, whereas an empty or
+					// non-numeric weight or width creates nothing.
+					int weight;
+					int width;
+					if (!int.TryParse(textBoxMMWeight.Text, out weight) || !int.TryParse(textBoxMMWidth.Text, out width))
+					{
+						return;
+					}
 					int parameter = 0;
 					try
 					{
@@ -438,8 +455,8 @@ namespace DradeZa.Tools.Fontifier
 					}
 					Mirilix.Fonts.Type1.Type1Font type1Font2 = type1Font.GenerateMultipleMasterInstance(parameter, new int[]
 					{
-						int.Parse(textBoxMMWeight.Text),
-						int.Parse(textBoxMMWidth.Text)
+						weight,
+						width
 					});
 					if (type1Font2 != null)
 					{
@@ -466,7 +483,17 @@ namespace DradeZa.Tools.Fontifier
 					DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath graphicsPath = DradeZa.PDFGraphics.Rendering.FontRenderer.GetGraphicsPath(null, aFont, textBoxGraphicsPath.Text);
 					if (graphicsPath is DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.GDI.PDFGraphicsPathGDI)
 					{
-						FileStream fileStream = new FileStream("c:\\graphicspath.txt", System.IO.FileMode.Create, FileAccess.ReadWrite, FileShare.None);
+						string pathFileName;
+						using (SaveFileDialog saveFileDialog = new SaveFileDialog())
+						{
+							saveFileDialog.FileName = "graphicspath.txt";
+							if (saveFileDialog.ShowDialog(this) != System.Windows.Forms.DialogResult.OK)
+							{
+								return;
+							}
+							pathFileName = saveFileDialog.FileName;
+						}
+						FileStream fileStream = new FileStream(pathFileName, System.IO.FileMode.Create, FileAccess.ReadWrite, FileShare.None);
 						byte[] pathTypes = (graphicsPath as DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.GDI.PDFGraphicsPathGDI).GraphicsPath.PathTypes;
 						PointF[] pathPoints = (graphicsPath as DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.GDI.PDFGraphicsPathGDI).GraphicsPath.PathPoints;
 						StringBuilder stringBuilder = new StringBuilder();
@@ -484,9 +511,9 @@ namespace DradeZa.Tools.Fontifier
 							{
 								stringBuilder.Append("   ");
 							}
-							// ToString uses the current culture, so a comma decimal separator
-							// would produce text that does not compile as C#.
-							stringBuilder.Append(" new PointF(" + pointF.X.ToString() + "f, " + pointF.Y.ToString() + "f),");
+							// ToString uses the invariant culture, so the decimal separator is
+							// always a point and the text compiles as C#.
+							stringBuilder.Append(" new PointF(" + pointF.X.ToString(CultureInfo.InvariantCulture) + "f, " + pointF.Y.ToString(CultureInfo.InvariantCulture) + "f),");
 							if (num % 8 == 0)
 							{
 								stringBuilder.AppendLine(string.Empty);
