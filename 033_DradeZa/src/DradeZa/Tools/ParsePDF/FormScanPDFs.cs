@@ -182,6 +182,7 @@ namespace DradeZa.Tools.ParsePDF
 
             try
             {
+                isValid = true;
                 if (checkBoxImage.Checked)
                 {
                     if (!Directory.Exists(textBoxImage.Text))
