@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using DradeZa.PDFTypes;
 
@@ -27,7 +28,7 @@ namespace DradeZa.Tools.ParsePDF.PanelValues {
                     if (num.IsInteger) {
                         this.textBoxValue.Text = num.ValueInt.ToString();
                     } else {
-                        this.textBoxValue.Text = num.ValueFloat.ToString();
+                        this.textBoxValue.Text = num.ValueFloat.ToString(CultureInfo.InvariantCulture);
                     }
                 }
             } else {
@@ -64,7 +65,7 @@ namespace DradeZa.Tools.ParsePDF.PanelValues {
                     // A value holding a point becomes a float number, anything else an integer;
                     // "3.5" gives a float, "3" an int.
                     if (this.textBoxValue.Text.Contains("."))
-                        return new PDFNumber(float.Parse(this.textBoxValue.Text));
+                        return new PDFNumber(float.Parse(this.textBoxValue.Text, CultureInfo.InvariantCulture));
                     else
                         return new PDFNumber(int.Parse(this.textBoxValue.Text));
                 default:
@@ -87,7 +88,7 @@ namespace DradeZa.Tools.ParsePDF.PanelValues {
                 case ValueTypeEnu.Number:
                     PDFNumber num = pObject as PDFNumber;
                     if (this.textBoxValue.Text.Contains("."))
-                        num.ValueFloat = float.Parse(this.textBoxValue.Text);
+                        num.ValueFloat = float.Parse(this.textBoxValue.Text, CultureInfo.InvariantCulture);
                     else
                         num.ValueFloat = int.Parse(this.textBoxValue.Text);
                     break;
@@ -95,12 +96,15 @@ namespace DradeZa.Tools.ParsePDF.PanelValues {
         }
 
         private void textBoxValue_KeyPress(object sender, KeyPressEventArgs e) {
-            // Digits always pass; a point passes only if none is present yet, and every other key
-            // is dropped in number mode.
+            // Digits and Backspace always pass; a point passes only if none is present yet, and every
+            // other key is dropped in number mode.
             if (this.createNumber && !char.IsNumber(e.KeyChar)) {
                 switch (e.KeyChar) {
                     case '.':
                         e.Handled = this.textBoxValue.Text.Contains(".");
+                        break;
+                    case '\b':
+                        e.Handled = false;
                         break;
                     default:
                         e.Handled = true;
