@@ -184,7 +184,8 @@ namespace DradeZa
 
                                 Destination remoteDest = curGoToRAction.RemoteDestination;
                                 // The full file name is used when present and the plain file name
-                                // otherwise, so it can match the source document's FileName.
+                                // otherwise, matched against the source document's FullFileName or
+                                // FileName accordingly.
                                 string remoteFileName = curGoToRAction.RemoteFullFileName != null ? curGoToRAction.RemoteFullFileName : curGoToRAction.RemoteFileName;
 
                                 if (remoteDest != null)
@@ -197,7 +198,7 @@ namespace DradeZa
 										// would be compared against a moved page.
 										int pageIndex = mapPreserveSourcePageIndex != null && mapPreserveSourcePageIndex.ContainsKey(sourceToDestPage.Key) ? mapPreserveSourcePageIndex[sourceToDestPage.Key] : sourceToDestPage.Key.Index;
 
-                                        if (SourcePathEquals(sourceToDestPage.Key.Document.FileName, remoteFileName) &&
+                                        if (SourcePathEquals(curGoToRAction.RemoteFullFileName != null ? sourceToDestPage.Key.Document.FullFileName : sourceToDestPage.Key.Document.FileName, remoteFileName) &&
 										    (pageIndex == remoteDest.TargetPageIndex))
                                         {
                                             ActionGoTo newGoToGAction = AAction.CreateAction(pNewDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
@@ -281,9 +282,8 @@ namespace DradeZa
                                 {
                                     // A broken GoTo is repaired only when the copy lives in
                                     // another document. The source link's destination page is then
-                                    // mapped to its first copied page. The indexer returns null
-                                    // for an unmapped page, which throws and cancels the
-                                    // transaction.
+                                    // mapped to its first copied page. A link whose destination
+                                    // page was not copied is left as it is.
                                     if (sourcePage.Document != newPage.Document)
                                     {
                                         if (sourcePage.Annotations.Count != newPage.Annotations.Count)
@@ -300,7 +300,7 @@ namespace DradeZa
                                         var sourceAction = actionClick as ActionGoTo;
                                         // A link that was already broken in the source is left as
                                         // it is, since there is no valid page to map it to.
-                                        if (!sourceAction.IsBroken)
+                                        if (!sourceAction.IsBroken && pSourceToNewPageMap[sourceAction.Destination.Page] != null)
                                         {
                                             var newAction = AAction.CreateAction(curAction.Document, AAction.ActionTypeEnu.Goto) as ActionGoTo;
                                             newAction.EditRaw(pSourceToNewPageMap[sourceAction.Destination.Page][0], true, sourceAction.Destination.DesintationType, sourceAction.Destination.Params);
