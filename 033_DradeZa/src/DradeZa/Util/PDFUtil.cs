@@ -552,7 +552,7 @@ namespace DradeZa.Util
             {
                 if (File.Exists(pFileName))
                 {
-                    FileStream lFileStream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                    using (FileStream lFileStream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                     if (lFileStream.Length > 0)
                     {
                         // The whole file must be one raw compressed stream, not a zip archive. A
@@ -1270,6 +1270,7 @@ namespace DradeZa.Util
         }
         public void EndReport()
         {
+            StreamWriter lWriter = null;
             try
             {
                 mEndTime = DateTime.Now;
@@ -1277,7 +1278,7 @@ namespace DradeZa.Util
                 // cannot contain colons. This gives names like Report_yyyy-MM-ddTHH-mm-ss.txt.
                 String lFileName = mFilePath + @"\Report_" + DateTime.Now.ToString("s").Replace(':', '-') + ".txt";
 
-                StreamWriter lWriter = new StreamWriter(lFileName);
+                lWriter = new StreamWriter(lFileName);
                 lWriter.WriteLine("Parse PDF Scan Report " + DateTime.Now.ToString("G"));
                 lWriter.WriteLine("Report Time : " + ((mEndTime - mStartTime).ToString()));
 
@@ -1361,6 +1362,10 @@ namespace DradeZa.Util
             }
             catch (Exception e)
             {
+                if (lWriter != null)
+                {
+                    lWriter.Close();
+                }
                 MessageBox.Show(e.ToString());
             }
             // This reset runs even if writing the report failed. Timers and values are replaced at
@@ -1439,6 +1444,10 @@ namespace DradeZa.Util
         }
         public void AddFilter(string pSubCatDir)
         {
+            if (mReportMode == ReportModeEnum.Reporting && mReportFilter == null)
+            {
+                mReportFilter = new List<string>();
+            }
             if (mReportMode == ReportModeEnum.Reporting && mReportFilter.Contains(pSubCatDir) == false)
             {
                 mReportFilter.Add(pSubCatDir);
@@ -1496,12 +1505,12 @@ namespace DradeZa.Util
         {
             // Tiny and very large values are special-cased because float.ToString would use
             // exponent notation, for example "1E-05" or "1E+07". Values of 10,000,000 and above
-            // lose their fraction when cast to long.
+            // in magnitude lose their fraction when cast to long.
             if (Math.Abs(pNum) < 0.0001f)
             {
                 return "0";
             }
-            else if (pNum >= 10000000f)
+            else if (Math.Abs(pNum) >= 10000000f)
             {
                 return ((long)pNum).ToString(NFI);
             }
