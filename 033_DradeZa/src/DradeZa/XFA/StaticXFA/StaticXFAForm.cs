@@ -431,8 +431,8 @@ namespace DradeZa.XFA.StaticXFA
                 else if (oXFAStreamsObj is PDFStream) // try direct parse the pdfstream (XFA packets)
                 {
                     PDFStream pXFAStream = oXFAStreamsObj as PDFStream;
-                    // In the single-stream layout the rebuilt root is not written back to the
-                    // document by this code.
+                    // In the single-stream layout the rebuilt root is written back as a new
+                    // stream in place of the old one.
                     using (StreamReader sr = new StreamReader(pXFAStream.DeCompress(this.m_oDoc)))
                     {
                         string sFullXML = sr.ReadToEnd();
@@ -443,6 +443,9 @@ namespace DradeZa.XFA.StaticXFA
 
                         ReBuildXFANode(xEMain, xEDatasets, datasetsXML);
                         ReBuildXFANode(xEMain, xETemplates, templateXML);
+
+                        m_oDoc.ValidateAndExecuteIfTransactionNotCancelled(dzk.PDFXRefPtrRoot);
+                        dzk["XFA"] = this.CreateStreamXRef(xEMain.ToString());
                     }
                 }
                 else
@@ -533,6 +536,7 @@ namespace DradeZa.XFA.StaticXFA
         IStaticXFAFormField IStaticXFAForm.GetField(string fieldName)
         {
             SOMExpression fieldSOMExpression = new SOMExpression(fieldName);
+            IStaticXFAFormField partialMatch = null;
 
             foreach (var sField in m_StaticXFAFormFields)
             {
@@ -542,11 +546,11 @@ namespace DradeZa.XFA.StaticXFA
 
                 if (arg == fieldSOMExpression)
                     return sField;
-                else if (arg.RawExpressionText.Contains(fieldName))
-                    return sField;
+                else if (partialMatch == null && arg.RawExpressionText.Contains(fieldName))
+                    partialMatch = sField;
             }
 
-            return null;
+            return partialMatch;
         }
 
         /// <summary>
