@@ -216,11 +216,11 @@ namespace DradeZa.XFA.StaticXFA
 		{
 			if (Radio)
 			{
-				m_oXFAFormField.SetIntermediateValue(newValue, true, true);
+				m_oXFAFormField?.SetIntermediateValue(newValue, true, true);
 			}
 			else if (newValue == "0" || newValue == "1")
 			{
-				m_oXFAFormField.SetIntermediateValue(newValue, true, true);
+				m_oXFAFormField?.SetIntermediateValue(newValue, true, true);
 			}
 			else
 			{
