@@ -186,7 +186,7 @@ namespace DradeZa.XFA.StaticXFA
 			base.OnMouseUp();
 			// Image-edit buttons open a file picker instead of firing Click and MouseRelease, so
 			// their scripts do not run on this path.
-			if (m_oXFAFormField.IsImageEdit)
+			if (m_oXFAFormField != null && m_oXFAFormField.IsImageEdit)
 			{
 				string text = SelectImageFile();
 				if (text != null)
