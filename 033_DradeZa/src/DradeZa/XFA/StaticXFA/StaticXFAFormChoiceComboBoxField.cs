@@ -143,7 +143,7 @@ namespace DradeZa.XFA.StaticXFA
 			{
 				if (!m_oXFAFormField.IsNull)
 				{
-					SetValue(m_oXFAFormField.FormattedValue);
+					base.SetValue(CommitKeyEnu.CommittedMouse, new List<string> { m_oXFAFormField.FormattedValue }, true, false);
 				}
 				m_oXFAFormField.ValueChanged += OnXFAValueChanged;
 				m_oXFAFormField.JavaSriptCalculationTriggered += OnJavaScriptCalculationTriggered;
