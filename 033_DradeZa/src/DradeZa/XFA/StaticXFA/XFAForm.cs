@@ -207,7 +207,7 @@ namespace DradeZa.XFA.StaticXFA
                 // A null data value leaves the list box selection as the document has it.
                 if (!m_correspondingField.IsNull)
                 {
-                    SetValue(m_correspondingField.FormattedValue);
+                    base.SetValue(CommitKeyEnu.CommittedMouse, new List<string> { m_correspondingField.FormattedValue }, true, false);
                 }
 
                 m_correspondingField.ValueChanged += this.OnXFAFormFieldValueChanged;
@@ -801,7 +801,10 @@ namespace DradeZa.XFA.StaticXFA
                     Core.DoErrorMessage(ex.Message);
                 }
             }
-            ((IStaticXFAFormField)this).OnFormFieldEventTriggered(FieldEventActivity.Exit);
+            finally
+            {
+                ((IStaticXFAFormField)this).OnFormFieldEventTriggered(FieldEventActivity.Exit);
+            }
         }
 
         void IStaticXFAFormField.OnFormFieldEventTriggered(FieldEventActivity fieldEventActivity)
