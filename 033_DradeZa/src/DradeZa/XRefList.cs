@@ -391,7 +391,7 @@ namespace DradeZa {
           // positions {100,250,250,400}, an entry at 250 gets EndPosition 399.
           end = xrefsListFilePosition.BinarySearch(pPDFXRef.Position);
           if (end < 0) {
-            end = -1;
+            end = ~end - 1;
           }
           else {
             while (end + 1 < count && xrefsListFilePosition[end + 1] == pPDFXRef.Position)
