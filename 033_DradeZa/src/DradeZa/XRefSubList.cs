@@ -28,9 +28,9 @@ namespace DradeZa
 		/// <returns></returns>
 		public static XRefSubList ParseStream(XRefList pXRefList, Stream pStream)
 		{
-			// Reads two raw lines so a heading whose count sits on the following line still
-			// arrives in one string.
-			string strLine1 = PDFObject.ReadRawLine(pStream) + PDFObject.ReadRawLine(pStream);
+			// Reads one raw line; a heading whose count sits on the following line has its
+			// count read by the constructor.
+			string strLine1 = PDFObject.ReadRawLine(pStream);
 
 			// If we reach "trailer" then we're done
 			string strSubItemInst = strLine1.TrimStart();
@@ -300,6 +300,7 @@ namespace DradeZa
 					pParent.PutItem(m_arrPDFXRef[nMidIndex + 1]);
 					m_arrPDFXRef.RemoveAt(nMidIndex + 1);
 				}
+				pParent.m_nDataLen = pParent.m_nStartIndex.ToString().Length + 1 + pParent.m_arrPDFXRef.Count.ToString().Length + 1;
 
 				// remove middle item (do this last because otherwise the removeat in the above loop messes up our indexes)
 				m_arrPDFXRef.RemoveAt(nMidIndex);
