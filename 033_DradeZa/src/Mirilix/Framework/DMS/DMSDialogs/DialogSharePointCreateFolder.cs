@@ -47,8 +47,8 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 				case '|':
 				case '?':
 				case '*':
-					// Swallows characters that are not allowed in Windows file names. Colon is not
-					// among them.
+				case ':':
+					// Swallows characters that are not allowed in Windows file names.
 					e.Handled = true;
 					break;
 				default:
