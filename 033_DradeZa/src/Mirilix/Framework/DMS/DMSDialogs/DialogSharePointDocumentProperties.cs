@@ -84,6 +84,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
         public DialogSharePointDocumentProperties(DataRow pData)
         {
             InitializeComponent();
+            fDocumentProperties = pData;
             this.LoadDoc();
         }
 
@@ -343,9 +344,9 @@ namespace Mirilix.Framework.DMS.DMSDialogs
         {
             try
             {
-                // Blocks OK while any required field's value column is empty. Errors during this
-                // check are ignored, and the save goes ahead.
-                if (requiredCustomFields.Count > 0 || fDocCheckedOutToMe)
+                // Blocks OK, for a document checked out to this user, while any required field's
+                // value column is empty. Errors during this check are ignored, and the save goes ahead.
+                if (requiredCustomFields.Count > 0 && fDocCheckedOutToMe)
                 {
                     bool missingRequiredField = false;
                     foreach (ListViewItem item in listViewCustomMetadata.Items)
@@ -467,7 +468,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 {
                     // Separators follow the current culture; for example, 1234.5 gives "$1,234.50"
                     // under US English.
-                    formattedString = string.Format("${0:0,0.00}", rawValue);
+                    formattedString = string.Format("${0:#,0.00}", rawValue);
                 }
                 else if (rawNumberString.Contains(".")) // cut off trailing 0's
                 {
