@@ -139,9 +139,8 @@ namespace Mirilix.Framework.Dialogs
             pNumeric.Value = new decimal(pValue);
             pTrackBar.Minimum = (int)(Math.Floor((double)(pValue - (span * pScale))) * 10d);
             pTrackBar.Maximum = (int)(Math.Ceiling((double)(pValue + (span * pScale))) * 10d);
-            // The cast to int runs before the multiply, so the fraction is dropped; 2.7 gives 20,
-            // not 27.
-            pTrackBar.Value = (int)pValue * 10;
+            // The multiply runs before the cast to int, so the first decimal is kept; 2.7 gives 27.
+            pTrackBar.Value = (int)(pValue * 10);
         }
 
         protected override void Dispose(bool disposing)
