@@ -109,7 +109,7 @@ namespace Mirilix.Framework.Dialogs
             resources.ApplyResources(this.buttonSelect, "buttonSelect");
             this.buttonSelect.Name = "buttonSelect";
             this.buttonSelect.UseVisualStyleBackColor = true;
-            this.buttonSelect.Click += new System.EventHandler(this.checkBoxNodeVisibility_CheckedChanged);
+            this.buttonSelect.Click += (s, e) => this.contextMenuStripSelect.Show(this.buttonSelect, 0, this.buttonSelect.Height);
             // 
             // labelProjection
             // 
@@ -159,6 +159,7 @@ namespace Mirilix.Framework.Dialogs
             resources.ApplyResources(this.checkBoxNodeVisibility, "checkBoxNodeVisibility");
             this.checkBoxNodeVisibility.Name = "checkBoxNodeVisibility";
             this.checkBoxNodeVisibility.UseVisualStyleBackColor = true;
+            this.checkBoxNodeVisibility.CheckedChanged += new System.EventHandler(this.checkBoxNodeVisibility_CheckedChanged);
             // 
             // comboBoxRenderMode
             // 
