@@ -749,10 +749,10 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                         }
                         return iCompareResult;
                     case SortByEnum.EndPage:
-                        iCompareResult = GetStartPageCompBTF(compPRDItem);
+                        iCompareResult = GetEndPageCompBTF(compPRDItem);
                         if (iCompareResult == 0)
                         {
-                            iCompareResult = GetEndPageCompBTF(compPRDItem);
+                            iCompareResult = GetStartPageCompBTF(compPRDItem);
                             if (iCompareResult == 0)
                             {
                                 iCompareResult = GetFileNameCompBTF(compPRDItem);
@@ -1086,6 +1086,12 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                             else if (!pDoc.DocCatalog.Pages.TryGetPageIndex(strPageRange, out iPageIndex))
                             {
                                 strPageRange = strPageRange.Replace('(', ' ').Replace(')', ' ');
+                            }
+                            else
+                            {
+                                if ((iPageIndex >= 0) && (iPageIndex < iPageCount))
+                                    lstPageIndexs.Add(iPageIndex);
+                                break;
                             }
                             bPageNamesUsed = true;
                             continue;
