@@ -84,13 +84,12 @@ namespace Mirilix.Framework.Dialogs.Preferences
     #region Public Methods
     /// <summary>
     /// Selects the category whose Key matches pPanelName. The selection event it raises will not
-    /// overwrite the remembered active panel name. A null or empty name does nothing, but the flag
-    /// is still set.
+    /// overwrite the remembered active panel name. A null or empty name does nothing.
     /// </summary>
     public void SetActivePanel( string pPanelName )
     {
-      // Flag that we have imported
-      m_activePanelHandled = true;
+      // Flag that we have imported only when a selection event will follow
+      m_activePanelHandled = false;
 
       if ( !string.IsNullOrEmpty( pPanelName ) )
       {
@@ -105,6 +104,7 @@ namespace Mirilix.Framework.Dialogs.Preferences
           {
             // Setting Selected raises SelectedIndexChanged, which switches the visible page and
             // clears m_activePanelHandled.
+            m_activePanelHandled = !cat.Selected;
             categorySet = cat.Selected = true;
           }
           else if ( cat.Selected )
