@@ -57,6 +57,10 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         /// Makes the large-icon restart warning appear at most once for each panel instance.
         /// </summary>
         bool m_shownRestartMessage;
+        /// <summary>
+        /// The classic menu value last chosen by the user, or loaded from PreferenceKeg.
+        /// </summary>
+        bool m_classicMenuChoice;
         System.Windows.Forms.Timer m_settingUpdateTimer;
         #endregion
         #region Constructors
@@ -115,6 +119,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
                 this.checkBoxClassicMode.Checked = PreferenceKeg.UIClassicMode;
                 this.checkBoxUseLargeIcons.Checked = PreferenceKeg.UIUseLargeIcons;
+                m_classicMenuChoice = PreferenceKeg.UIClassicMenu;
 
                 // If no entry matches the stored value, the combo box keeps no selection, and
                 // SaveSettings then dereferences a null SelectedItem.
@@ -213,13 +218,13 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
                 if (this.checkBoxClassicMode.Checked)
                 {
                     // Classic mode always implies the classic menu. The box is locked on, and the
-                    // user's stored choice comes back when classic mode is turned off.
+                    // user's own choice comes back when classic mode is turned off.
                     this.checkBoxClassicMenu.Checked = true;
                     this.checkBoxClassicMenu.Enabled = false;
                 }
                 else
                 {
-                    this.checkBoxClassicMenu.Checked = PreferenceKeg.UIClassicMenu;
+                    this.checkBoxClassicMenu.Checked = m_classicMenuChoice;
                     this.checkBoxClassicMenu.Enabled = true;
                 }
             }
@@ -329,6 +334,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             if (m_initializing)
                 return;
 
+            m_classicMenuChoice = this.checkBoxClassicMenu.Checked;
             SetUIClassMenu(this.checkBoxClassicMenu.Checked);
         }
         /// <summary>
