@@ -93,6 +93,7 @@ namespace DradeZa.PDFGraphics.Rendering {
                     mvar_fMaxWidth = mvar_fMaxHeight = mvar_fMaxLength = 0f;
 
                     mvar_lMeasuredColors = new HashSet<Color>();
+                    m_bHasImage = false;
                     mvar_bMeasureMode = true;
                 }
                 /// <summary>
