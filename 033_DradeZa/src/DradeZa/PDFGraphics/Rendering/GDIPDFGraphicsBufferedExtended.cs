@@ -100,6 +100,7 @@ namespace DradeZa.PDFGraphics.Rendering
             m_fMeasureHeightMax = 0;
 
             m_fMaxLength = 0.0f;
+            m_bHasImage = false;
             m_oMeasureColorSet = new HashSet<Color>();
             // Starts a new colour set, so colours from an earlier measurement pass are dropped.
             m_bMeasurementMode = true;
