@@ -1014,6 +1014,7 @@ namespace DradeZa.PDFGraphicsWin
                     RectangleF oSourceRect = new RectangleF(0, 0, pPDFBitmap.Width, pPDFBitmap.Height);
 
                     m_oBackgroundGraphics.DrawImage(((PDFBitmapGDI)pPDFBitmap).Bitmap, aDestinationPoints, oSourceRect, GraphicsUnit.Pixel, oAttributes);
+                    oAttributes.Dispose();
 
                 }
             }
@@ -1054,11 +1055,11 @@ namespace DradeZa.PDFGraphicsWin
                         new PointF(pDestRect.X, pDestRect.Y+pDestRect.Height)
                     };
 
-                    // In the opacity branch, pSourceRect is ignored and the whole bitmap is drawn.
-                    // Only the opaque branch draws the requested source rectangle.
-                    RectangleF oSourceRect = new RectangleF(0, 0, pPDFBitmap.Width, pPDFBitmap.Height);
+                    // The opacity branch draws the requested source rectangle, like the opaque branch.
+                    RectangleF oSourceRect = new RectangleF(pSourceRect.X, pSourceRect.Y, pSourceRect.Width, pSourceRect.Height);
 
                     m_oBackgroundGraphics.DrawImage(((PDFBitmapGDI)pPDFBitmap).Bitmap, aDestinationPoints, oSourceRect, GraphicsUnit.Pixel, oAttributes);
+                    oAttributes.Dispose();
 
                 }
             }
@@ -1103,6 +1104,7 @@ namespace DradeZa.PDFGraphicsWin
                         oAttributes.SetColorMatrix(oColorMatrix);
                         
                         m_oBackgroundGraphics.DrawImage(oBitmap, oDest, oSource, GraphicsUnit.Pixel, oAttributes);
+                        oAttributes.Dispose();
                     }
                 }
                 finally
@@ -1210,7 +1212,8 @@ namespace DradeZa.PDFGraphicsWin
                         break;
                     }
             }
-            m_oBackgroundGraphics.FillRectangle(new SolidBrush(c), pRect.X, pRect.Y, pRect.Width, pRect.Height);
+            using (SolidBrush oBrush = new SolidBrush(c))
+                m_oBackgroundGraphics.FillRectangle(oBrush, pRect.X, pRect.Y, pRect.Width, pRect.Height);
         }
 
         public override void RemoveTransparency()
