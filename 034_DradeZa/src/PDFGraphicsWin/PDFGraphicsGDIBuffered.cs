@@ -1574,7 +1574,7 @@ namespace DradeZa.PDFGraphicsWin
                         {
                             // onixy indexes the soft mask for the current row. The mask is read
                             // per pixel together with the fill color.
-                            onixy = (pIntercestRect.Y + y) * addBack + pIntercestRect.X;
+                            onixy = (pIntercestRect.Y + y) * m_oBackgroundRect.Width + pIntercestRect.X;
                             pBack = (int*)bdBack.Scan0.ToPointer() + y * addBack;
                             x = 0;
                             while (x < w)

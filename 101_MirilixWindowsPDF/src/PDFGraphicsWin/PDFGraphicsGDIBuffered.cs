@@ -161,6 +161,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             {
                 m_oForeground.Dispose();
             }
+            m_oImageAttributes.Dispose();
         }
 
         /// <summary>
@@ -1913,10 +1914,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
                 {
                     for (row = height - 1; row >= 0; row--)
                     {
-                        // The soft mask index uses page coordinates at the locked stride in ints.
-                        // This matches the width-based layout only when the stride equals the
-                        // width times 4, which holds for 32bpp ARGB rows.
-                        offset2 = (b.Y + row) * offset + b.X;
+                        // The soft mask index uses page coordinates, with rows as long as the
+                        // background width.
+                        offset2 = (b.Y + row) * m_oBackgroundRect.Width + b.X;
                         row_ptr = (int*)((IntPtr)bData.Scan0) + row * offset;
 
                         for (col = 0; col < width; col++)
