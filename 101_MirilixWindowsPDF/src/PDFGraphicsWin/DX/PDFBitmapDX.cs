@@ -50,7 +50,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
 		public IRenderSurface Clone()
 		{
-			return new PDFBitmapDX(new SharpDX.Direct2D1.Bitmap(null, _pBitmap), m_fRenderScale);
+			return new PDFBitmapDX(_pBitmap, m_fRenderScale);
 		}
 
 		public IRenderSurface Clone(bool pFullClone)
