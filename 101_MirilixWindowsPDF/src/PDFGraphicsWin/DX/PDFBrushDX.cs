@@ -64,15 +64,15 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 case PDFColors.Transparent: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Transparent); break;
                 // System colors are read when the brush is made, so a later theme change does not
                 // reach an existing brush.
-                case PDFColors.Window: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.Window.ToArgb())); break;
-                case PDFColors.Control: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.Control.ToArgb())); break;
-                case PDFColors.ControlDark: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.ControlDark.ToArgb())); break;
-                case PDFColors.BB_BLUE10: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_BLUE10.ToArgb())); break;
+                case PDFColors.Window: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(System.Drawing.SystemColors.Window.ToArgb())); break;
+                case PDFColors.Control: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(System.Drawing.SystemColors.Control.ToArgb())); break;
+                case PDFColors.ControlDark: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(System.Drawing.SystemColors.ControlDark.ToArgb())); break;
+                case PDFColors.BB_BLUE10: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(ColorUtil.BB_BLUE10.ToArgb())); break;
                 case PDFColors.BB_SELECT:
-                case PDFColors.CPEditBrushColor: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(DradeZa.Util.GraphicUtil.SELECT_COLOR.ToArgb())); break;
-                case PDFColors.BB_SELECT_LIGHT: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(DradeZa.Util.GraphicUtil.SELECT_COLOR_LIGHT.ToArgb())); break;
-                case PDFColors.BB_TableForeColor: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb())); break;
-                case PDFColors.BB_TableControlDarkDark: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb())); break;
+                case PDFColors.CPEditBrushColor: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(DradeZa.Util.GraphicUtil.SELECT_COLOR.ToArgb())); break;
+                case PDFColors.BB_SELECT_LIGHT: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(DradeZa.Util.GraphicUtil.SELECT_COLOR_LIGHT.ToArgb())); break;
+                case PDFColors.BB_TableForeColor: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb())); break;
+                case PDFColors.BB_TableControlDarkDark: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb())); break;
 
                 case PDFColors.Black:
                 case PDFColors.DarkText:
