@@ -221,6 +221,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                         SharpDX.Direct2D1.Geometry aDrawPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, aPath.GetPathGeometry(), aMatrix3x2);
                         SharpDX.RectangleF aBounds = aDrawPath.GetBounds().ToRectangleF();
                         aDrawPath.Dispose();
+                        aPath.Dispose();
                         return new Core.Graphics.BBRectangleF(aBounds.X, aBounds.Y, aBounds.Width, aBounds.Height);
                     }
                     else
@@ -290,7 +291,11 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
                 if (!myIsRectangle)
                 {
-                    myPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, myPath, myMatrix3x2);
+                    // The transformed geometry keeps its own reference to the source, so this
+                    // clip's reference to the source is released.
+                    SharpDX.Direct2D1.Geometry aSourcePath = myPath;
+                    myPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, aSourcePath, myMatrix3x2);
+                    aSourcePath.Dispose();
                     myBounds = myPath.GetBounds().ToRectangleF();
                 }
                 else
