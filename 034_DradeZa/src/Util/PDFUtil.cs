@@ -1700,7 +1700,8 @@ namespace DradeZa.Util
 							int iSegment2 = -1;
 							bool bSegment1, bSegment2;
 
-							// Parentheses mark page labels. A piece that names an existing label
+							// Parentheses mark page labels. A segment that is one existing label
+							// is added at once. In a range, a piece that names an existing label
 							// is kept as it is; otherwise its parentheses become spaces. The
 							// segment is then parsed again as a plain number or range.
 							if (oSegment.IndexOfAny(new char[] { '(', ')' }) > -1) // has a range but with parenthesis/named pages, reparse to remove
@@ -1733,6 +1734,14 @@ namespace DradeZa.Util
 								else if (!pDoc.DocCatalog.Pages.GetPageIndex(oSegment, out p))
 								{
 									oSegment = oSegment.Replace('(', ' ').Replace(')', ' ');
+								}
+								else
+								{
+									if (p >= 0 && p < iPageCount)
+									{
+										oPages.Add(p);
+									}
+									break;
 								}
 
 								bReparseSegment = true;

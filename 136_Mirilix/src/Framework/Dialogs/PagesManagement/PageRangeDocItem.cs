@@ -1243,8 +1243,9 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
 
                                 // iStart and iEnd as values greater than zero require conversion since page numbers start at 1 not 0
                                 int iStart = -1, iEnd = -1;
-                                // Parentheses mark a label. The text is rewritten and then parsed
-                                // again by the do/while loop: labels that resolve keep their
+                                // Parentheses mark a label. A single label that resolves is added
+                                // at once. Otherwise the text is rewritten and then parsed again
+                                // by the do/while loop: labels that resolve keep their
                                 // parentheses, and those that don't are turned into plain text.
                                 // Because fReparse is reset at the top of each pass, the second
                                 // pass only terminates if the rewritten text takes a branch that
@@ -1291,6 +1292,14 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                             // Strip out the parenthesis chars when we're not able to get
                                             // an index match.
                                             sPageText = sPageText.Replace('(', ' ').Replace(')', ' ');
+                                        }
+                                        else
+                                        {
+                                            if (iLabelStartPageIndex >= 0 && iLabelStartPageIndex < docPageCount)
+                                            {
+                                                m_oTempSelectedPages.Add(iLabelStartPageIndex);
+                                            }
+                                            break;
                                         }
                                     }
                                     // Parsing is forced to run once more on the rewritten text
