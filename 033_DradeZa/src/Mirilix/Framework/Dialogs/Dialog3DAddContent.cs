@@ -1143,8 +1143,8 @@ namespace Mirilix.Framework.Dialogs
                     filename = this.textBox3DFile.Text;
 
                     // The clipboard marker text stands in for a real path and is swapped for the
-                    // pasted file here; if the clipboard no longer holds a model the marker text
-                    // itself is passed on as the file name.
+                    // pasted file here; if the clipboard no longer holds a model an error is shown
+                    // and the dialog stays open.
                     if (filename == Resources.StrFromClipboard)
                     {
                         if (U3DClipboardUtil.CanPasteU3D())
@@ -1170,6 +1170,13 @@ namespace Mirilix.Framework.Dialogs
                                 this.DialogResult = DialogResult.None;
                                 return;
                             }
+                        }
+                        else
+                        {
+                            Core.DoErrorMessage(Resources.Str3DFilePathNotFoundOnClipboard);
+                            this.textBox3DFile.Text = string.Empty;
+                            this.DialogResult = DialogResult.None;
+                            return;
                         }
                     }
                     else if (filename == Resources.StrCurrent3DContent)
