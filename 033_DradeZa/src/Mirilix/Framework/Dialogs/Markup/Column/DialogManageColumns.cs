@@ -1003,7 +1003,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 
         private void DialogManageUserDefinedColumns_Load(object sender, EventArgs e)
         {
-            FormsUtil.LayoutVerticalButtons(listViewColumns, buttonUserDefinedUp, buttonUserDefinedDown, buttonUserDefinedDelete);
+            FormsUtil.LayoutVerticalButtons(listViewUserDefinedColumns, buttonUserDefinedUp, buttonUserDefinedDown, buttonUserDefinedDelete);
             FormsUtil.LayoutVerticalButtons(listViewColumns, buttonManageUp, buttonManageDown);
 
             FormsUtil.LayoutListViewColumns(listViewUserDefinedColumns);
