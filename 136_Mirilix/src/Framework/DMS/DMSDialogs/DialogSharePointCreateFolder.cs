@@ -46,6 +46,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
 				case '|':     
 				case '?':     
 				case '*':     
+				case ':':     
 					e.Handled = true;     
 					break;     
 				default:     
