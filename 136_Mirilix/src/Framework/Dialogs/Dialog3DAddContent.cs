@@ -1147,6 +1147,13 @@ namespace Mirilix.Framework.Dialogs
                                 return;
                             }
                         }
+                        else
+                        {
+                            Redline.Core.DoErrorMessage(Properties.Resources.Str3DFilePathNotFoundOnClipboard);
+                            this.textBox3DFile.Text = string.Empty;
+                            this.DialogResult = System.Windows.Forms.DialogResult.None;
+                            return;
+                        }
                     }
                     else if (filename == Properties.Resources.StrCurrent3DContent)
                     {
