@@ -654,7 +654,7 @@ namespace Mirilix.Redline.Dialogs.Markup {
         }
 
         private void DialogManageColumns_Load(Object sender, EventArgs e) {
-            FormsUtil.LayoutVerticalButtons(listViewColumns, buttonUserDefinedUp, buttonUserDefinedDown, buttonUserDefinedDelete);
+            FormsUtil.LayoutVerticalButtons(listViewUserDefinedColumns, buttonUserDefinedUp, buttonUserDefinedDown, buttonUserDefinedDelete);
             FormsUtil.LayoutVerticalButtons(listViewColumns, buttonManageUp, buttonManageDown);
         }
 

@@ -555,8 +555,8 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 
 		private void DialogManageColumns_Load(object sender, EventArgs e)
 		{
-			// Both sets of buttons are laid out against listViewColumns, the display-order list.
-			FormsUtil.LayoutVerticalButtons(this.listViewColumns, new Button[]
+			// Each set of buttons is laid out against its own list.
+			FormsUtil.LayoutVerticalButtons(this.listViewUserDefinedColumns, new Button[]
 			{
 				this.buttonUserDefinedUp,
 				this.buttonUserDefinedDown,
