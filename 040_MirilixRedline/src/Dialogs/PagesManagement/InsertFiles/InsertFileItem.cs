@@ -360,14 +360,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
 						} 
 						break;
 					}
-					// This key compares StartPage first, the same as the StartPage key, so both
-					// keys give the same order.
 					case SortByEnum.EndPage:
 					{
-						vResult				= CompareStartPage(vInsertFileItem);
+						vResult				= CompareEndPage(vInsertFileItem);
 						if (vResult == 0)
 						{
-							vResult			= CompareEndPage(vInsertFileItem);
+							vResult			= CompareStartPage(vInsertFileItem);
 							if (vResult == 0)
 							{
 								vResult		= CompareName(vInsertFileItem);
