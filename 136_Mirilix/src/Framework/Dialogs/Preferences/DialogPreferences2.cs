@@ -136,9 +136,9 @@ namespace Mirilix.Framework.Dialogs.Preferences
 
 		public void SetActivePanel(string pPanelName)
 		{
-			// The next selection change must not overwrite activePanelName, so a page opened on
-			// request is not remembered as the user's own choice.
-			this.openingWithActivePanel = true;
+			// The selection change raised below must not overwrite activePanelName, so a page opened
+			// on request is not remembered as the user's own choice.
+			this.openingWithActivePanel = false;
 
 			if (!string.IsNullOrEmpty(pPanelName))
 			{
@@ -149,6 +149,7 @@ namespace Mirilix.Framework.Dialogs.Preferences
 					if (item.Panel.Key == pPanelName)
 					{
 						// Assigns true to both the item and the found flag.
+						this.openingWithActivePanel = !item.Selected;
 						doneFindItem_ = item.Selected = true;
 					}
 					else if (item.Selected)
