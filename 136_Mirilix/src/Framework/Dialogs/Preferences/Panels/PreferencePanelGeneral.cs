@@ -24,6 +24,11 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         private bool mIconWarningShownFlag;
 
         /// <summary>
+        /// The classic menu value last chosen by the user, or loaded from the preferences.
+        /// </summary>
+        private bool mClassicMenuChoice;
+
+        /// <summary>
         /// The _brightness timer.
         /// </summary>
         private Timer mBrightnessTimer;
@@ -100,6 +105,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
                 this.Brightness = WinPreferences.Keg.UIBrightness;
                 this.checkBoxClassicMode.Checked = WinPreferences.Keg.UIClassicMode;
                 this.checkBoxUseLargeIcons.Checked = WinPreferences.Keg.UIUseLargeIcons;
+                this.mClassicMenuChoice = WinPreferences.Keg.UIClassicMenu;
 
                 // If no item matches the stored value, the combo box keeps its current selection.
                 foreach (TabTruncationItem item in this.comboBoxTabTruncation.Items)
@@ -220,7 +226,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
                 }
                 else
                 {
-                    this.checkBoxClassicMenu.Checked = WinPreferences.Keg.UIClassicMenu;
+                    this.checkBoxClassicMenu.Checked = this.mClassicMenuChoice;
                     this.checkBoxClassicMenu.Enabled = true;
                 }
             }
@@ -361,6 +367,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             
             // The menu change is applied live, and CancelSettings reverts it if the dialog is
             // cancelled.
+            this.mClassicMenuChoice = this.checkBoxClassicMenu.Checked;
             Redline.Core.SetUIClassMenu(this.checkBoxClassicMenu.Checked);
         }
 
