@@ -191,8 +191,6 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 		public void AddArc(BBRectangle rect, float startAngle, float sweepAngle)
 		{
 			ArcSegment arcSeg = new ArcSegment();
-			// This direction is replaced unconditionally a few lines below, so every arc from this
-			// overload is drawn clockwise whatever the sign of the sweep.
 			arcSeg.SweepDirection = (sweepAngle < 0) ? SharpDX.Direct2D1.SweepDirection.CounterClockwise : SharpDX.Direct2D1.SweepDirection.Clockwise;
 			// A sweep above 180 degrees needs the large arc between the two end points; a sweep of
 			// exactly 180 takes the small one.
@@ -216,13 +214,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			float endpoint_x2 = rect.X + rad_x + (float)Math.Cos(start_rad + sweep_rad) * rad_x;
 			float endpoint_y2 = rect.Y + rad_y + (float)Math.Sin(start_rad + sweep_rad) * rad_y;
 
-			// The segment size receives the full width and height here, while the end points above
-			// use half of each.
-			arcSeg.Size = new Size2F(rect.Width, rect.Height);
+			arcSeg.Size = new Size2F(rad_x, rad_y);
 			arcSeg.Point = new Vector2(endpoint_x2, endpoint_y2);
-			// The sweep angle in degrees is also passed as the ellipse rotation.
-			arcSeg.RotationAngle = sweepAngle;
-			arcSeg.SweepDirection = SharpDX.Direct2D1.SweepDirection.Clockwise;
+			arcSeg.RotationAngle = 0;
 
 			// The arc joins the current figure with a straight line to its start, or starts a new
 			// filled figure when none is open.
@@ -251,8 +245,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			float start_rad = startAngle * (float)(Math.PI / 180);
 			float sweep_rad = sweepAngle * (float)(Math.PI / 180);
 
-			// Same end-point calculation as the integer overload; in this overload the sweep
-			// direction follows the sign of the sweep.
+			// Same end-point calculation as the integer overload.
 			float endpoint_x1 = rect.X + rad_x + (float)Math.Cos(start_rad) * rad_x;
 			float endpoint_y1 = rect.Y + rad_y + (float)Math.Sin(start_rad) * rad_y;
 
@@ -260,9 +253,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			float endpoint_x2 = rect.X + rad_x + (float)Math.Cos(start_rad + sweep_rad) * rad_x;
 			float endpoint_y2 = rect.Y + rad_y + (float)Math.Sin(start_rad + sweep_rad) * rad_y;
 
-			arcSeg.Size = new Size2F(rect.Width, rect.Height);
+			arcSeg.Size = new Size2F(rad_x, rad_y);
 			arcSeg.Point = new Vector2(endpoint_x2, endpoint_y2);
-			arcSeg.RotationAngle = sweepAngle;
+			arcSeg.RotationAngle = 0;
 
 			if (!m_IsAFigure)
 			{
@@ -332,13 +325,14 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
 		public void AddBezier(float x1, float y1, float x2, float y2, float x3, float y3, float x4, float y4)
 		{
-			// In this overload the first point is used only when a new figure starts; when a
-			// figure is already open the curve continues from its current end point and x1, y1 are
-			// ignored.
 			if (!m_IsAFigure)
 			{
 				m_Sink.BeginFigure(new Vector2((float)x1, (float)y1), FigureBegin.Filled);
 				m_IsAFigure = true;
+			}
+			else
+			{
+				m_Sink.AddLine(new Vector2((float)x1, (float)y1));
 			}
 
 			BezierSegment bezSeg = new BezierSegment();
@@ -371,24 +365,26 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
 		public void AddEllipse(BBRectangle rect)
 		{
-			// An ellipse is a single arc from 0 to 360 degrees, so its start and end points
-			// coincide at the rightmost point of the rectangle.
-			AddArc(rect, 0, 360);
+			// An ellipse is two arcs of 180 degrees each, since an arc whose start and end points
+			// coincide draws nothing.
+			AddArc(rect, 0, 180);
+			AddArc(rect, 180, 180);
 		}
 
 		public void AddEllipse(BBRectangleF rect)
 		{
-			AddArc(rect, 0, 360);
+			AddArc(rect, 0, 180);
+			AddArc(rect, 180, 180);
 		}
 
 		public void AddEllipse(float x, float y, float width, float height)
 		{
-			AddArc(new BBRectangleF(x, y, width,height), 0, 360);
+			AddEllipse(new BBRectangleF(x, y, width,height));
 		}
 
 		public void AddEllipse(int x, int y, int width, int height)
 		{
-			AddArc(new BBRectangleF(x,y,width,height), 0, 360);
+			AddEllipse(new BBRectangleF(x,y,width,height));
 		}
 
 		public void AddLine(BBPoint pt1, BBPoint pt2)
@@ -744,6 +740,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 					// if it is a start point
 					case PDFGraphicsPathConstant.KPointTypeStart:
                     {
+                        if (m_IsAFigure)
+                        {
+                            m_Sink.EndFigure(FigureEnd.Open);
+                        }
                         m_Sink.BeginFigure(new Vector2(point.X, point.Y), FigureBegin.Filled);
                         m_IsAFigure = true;
                         break;
@@ -959,19 +959,19 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
         public void Flatten()
         {
-            // Closes the sink without ending an open figure and without clearing m_Sink.
-            m_Sink.Close();
+            Flatten2();
         }
 
         public void Flatten(BBMatrix matrix)
         {
             PathGeometry holdGeo = new PathGeometry(m_Direct2DFactory);
             GeometrySink holdSink = holdGeo.Open();
+            Flatten2();
             // Curves are kept and arcs reduced to cubics and lines; the matrix parameter is not
             // applied.
             m_PathGeometry.Simplify(GeometrySimplificationOption.CubicsAndLines, holdSink);
-            // Dispose releases the old geometry and sink before the simplified geometry is
-            // adopted; the open figure flag is left cleared.
+            // Dispose releases the old geometry before the simplified geometry is adopted; the
+            // open figure flag is left cleared.
             Dispose();
             m_PathGeometry = holdGeo;
             m_Sink = holdSink;
@@ -981,6 +981,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
         {
             PathGeometry holdGeo = new PathGeometry(m_Direct2DFactory);
             GeometrySink holdSink = holdGeo.Open();
+            Flatten2();
             m_PathGeometry.Simplify(GeometrySimplificationOption.CubicsAndLines, flatness, holdSink);
 			Dispose();
 			m_PathGeometry = holdGeo;
@@ -1015,6 +1016,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			var mat = new Matrix3x2(matrix.Elements);
 			var strokeStyle = (pen as PDFPenDX).StrokeStyle;
 			// Assumes the pen is a PDFPenDX; any other pen type makes strokeStyle throw.
+			Flatten2();
 			var rect = m_PathGeometry.GetWidenedBounds(pen.Width, strokeStyle, mat, m_PathGeometry.FlatteningTolerance).ToRectangleF();
 			return new BBRectangleF(rect.X,rect.Y,rect.Width,rect.Height);
 		}
@@ -1039,6 +1041,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			Dispose();
 			m_PathGeometry = holdGeo;
 			m_Sink = holdSink;
+			m_EvenOdd = PDFFillMode.Winding;
+			m_IsRectangle = false;
 		}
 
 		/// <summary>
@@ -1067,9 +1071,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			GeometrySink holdSink = holdGeo.Open();
             var mat = new Matrix3x2(matrix.Elements);
             Flatten2();
-            // The geometry is unioned with itself under the matrix into a new sink, which writes
-            // the transformed outline; overlapping figures merge as a side effect.
-            m_PathGeometry.Combine(m_PathGeometry, SharpDX.Direct2D1.CombineMode.Union, mat, m_PathGeometry.FlatteningTolerance, holdSink);
+            // The geometry is written under the matrix into a new sink, which holds the
+            // transformed outline.
+            m_PathGeometry.Simplify(GeometrySimplificationOption.CubicsAndLines, mat, m_PathGeometry.FlatteningTolerance, holdSink);
 			// The factory is kept, so after Dispose the newly built geometry replaces the old one.
 			Dispose();
 			m_PathGeometry = holdGeo;
