@@ -162,29 +162,29 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 case PDFColors.Window:
                     // System colours are read when the pen is created, so a later theme change
                     // does not affect an existing pen.
-                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(System.Drawing.SystemColors.Window.ToArgb()));
+                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.FromBgra(System.Drawing.SystemColors.Window.ToArgb()));
                     break;
                 case PDFColors.Control:
-                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(System.Drawing.SystemColors.Control.ToArgb()));
+                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.FromBgra(System.Drawing.SystemColors.Control.ToArgb()));
                     break;
                 case PDFColors.ControlDark:
-                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(System.Drawing.SystemColors.ControlDark.ToArgb()));
+                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.FromBgra(System.Drawing.SystemColors.ControlDark.ToArgb()));
                     break;
                 case PDFColors.BB_BLUE10:
                 case PDFColors.LinkBorder:
-                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(ColorUtil.BB_BLUE10.ToArgb()));
+                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.FromBgra(ColorUtil.BB_BLUE10.ToArgb()));
                     break;
                 case PDFColors.BB_SELECT:
-                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(GraphicUtil.SELECT_COLOR.ToArgb()));
+                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.FromBgra(GraphicUtil.SELECT_COLOR.ToArgb()));
                     break;
                 case PDFColors.BB_SELECT_LIGHT:
-                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(GraphicUtil.SELECT_COLOR_LIGHT.ToArgb()));
+                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.FromBgra(GraphicUtil.SELECT_COLOR_LIGHT.ToArgb()));
                     break;
                 case PDFColors.BB_TableForeColor:
-                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb()));
+                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.FromBgra(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb()));
                     break;
                 case PDFColors.BB_TableControlDarkDark:
-                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb()));
+                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.FromBgra(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb()));
                     break;
                 default:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Black);
@@ -360,16 +360,20 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                     case PDFDashStyle.GDI_Dash:
                     case PDFDashStyle.Calibration:
                         m_PenStyle.DashStyle = D2D.DashStyle.Dash;
+                        m_dashPattern = null;
                         break;
                     case PDFDashStyle.GDI_DashDot:
                     case PDFDashStyle.PDFDashStyleDashDotDashDot:
                         m_PenStyle.DashStyle = D2D.DashStyle.DashDot;
+                        m_dashPattern = null;
                         break;
                     case PDFDashStyle.GDI_DashDotDot:
                         m_PenStyle.DashStyle = D2D.DashStyle.DashDotDot;
+                        m_dashPattern = null;
                         break;
                     case PDFDashStyle.GDI_Dot:
                         m_PenStyle.DashStyle = D2D.DashStyle.Dot;
+                        m_dashPattern = null;
                         break;
                     default:
                         m_PenStyle.DashStyle = D2D.DashStyle.Solid;
@@ -466,17 +470,20 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
         /// </summary>
         internal void Draw(D2D.DeviceContext pTarget, Vector2 pLineStart, Vector2 pLineEnd)
         {
-            pTarget.DrawLine(pLineStart, pLineEnd, Brush, m_width, StrokeStyle);
+            using (D2D.StrokeStyle strokeStyle = StrokeStyle)
+                pTarget.DrawLine(pLineStart, pLineEnd, Brush, m_width, strokeStyle);
         }
 
         internal void Draw(D2D.DeviceContext pTarget, RectangleF pRectangle)
         {
-            pTarget.DrawRectangle(pRectangle, Brush, m_width, StrokeStyle);
+            using (D2D.StrokeStyle strokeStyle = StrokeStyle)
+                pTarget.DrawRectangle(pRectangle, Brush, m_width, strokeStyle);
         }
 
         internal void Draw(D2D.DeviceContext pTarget, D2D.Ellipse pEllipse)
         {
-            pTarget.DrawEllipse(pEllipse, Brush, m_width, StrokeStyle);
+            using (D2D.StrokeStyle strokeStyle = StrokeStyle)
+                pTarget.DrawEllipse(pEllipse, Brush, m_width, strokeStyle);
         }
 
         /// <summary>
@@ -486,7 +493,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
         {
             if (pPath != null)
             {
-                pTarget.DrawGeometry(pPath.GetPathGeometry(), Brush, m_width, StrokeStyle);
+                using (D2D.StrokeStyle strokeStyle = StrokeStyle)
+                    pTarget.DrawGeometry(pPath.GetPathGeometry(), Brush, m_width, strokeStyle);
             }
         }
 
@@ -503,7 +511,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
         public D2D.StrokeStyle StrokeStyle
         {
-            // Each read creates a new unmanaged stroke style object, and the callers below never
+            // Each read creates a new unmanaged stroke style object; the draw methods here
             // dispose the one they get.
             get
             {
@@ -524,22 +532,26 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
         /// </summary>
         internal void drawLine(D2D.DeviceContext pDeviceContext2D, Vector2 p0, Vector2 p1)
         {
-            pDeviceContext2D.DrawLine(p0, p1, Brush, this.m_width, this.StrokeStyle);   
+            using (D2D.StrokeStyle strokeStyle = this.StrokeStyle)
+                pDeviceContext2D.DrawLine(p0, p1, Brush, this.m_width, strokeStyle);   
         }
 
         internal void drawRectangle(D2D.DeviceContext pDeviceContext2D, RectangleF rect)
         {            
-            pDeviceContext2D.DrawRectangle(rect, Brush, this.m_width, this.StrokeStyle);
+            using (D2D.StrokeStyle strokeStyle = this.StrokeStyle)
+                pDeviceContext2D.DrawRectangle(rect, Brush, this.m_width, strokeStyle);
         }
 
         internal void drawEllipse(D2D.DeviceContext pDeviceContext2D, D2D.Ellipse ellipse)
         {            
-            pDeviceContext2D.DrawEllipse(ellipse, Brush, this.m_width, this.StrokeStyle);
+            using (D2D.StrokeStyle strokeStyle = this.StrokeStyle)
+                pDeviceContext2D.DrawEllipse(ellipse, Brush, this.m_width, strokeStyle);
         }
 
         internal void drawPath(D2D.DeviceContext pDeviceContext2D, PDFGraphicsPathDX path)
         {   
-            pDeviceContext2D.DrawGeometry(path.GetPathGeometry(), Brush, this.m_width, this.StrokeStyle);
+            using (D2D.StrokeStyle strokeStyle = this.StrokeStyle)
+                pDeviceContext2D.DrawGeometry(path.GetPathGeometry(), Brush, this.m_width, strokeStyle);
         }
     }
 }
