@@ -615,13 +615,13 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         }
 
         /// <summary>
-        /// Returns the smaller absolute value of M11 and M12, the first row; under a 90-degree
-        /// rotation M11 is 0, so the result is 0.
+        /// Returns the smaller absolute value of M11 and M22; under a 90-degree rotation both are
+        /// 0, so the result is 0.
         /// </summary>
         public float GetScale()
         {
             float xScale = Math.Abs(_Matrix.M11);
-            float yScale = Math.Abs(_Matrix.M12);
+            float yScale = Math.Abs(_Matrix.M22);
 
             return (xScale < yScale) ? xScale : yScale;
         }
