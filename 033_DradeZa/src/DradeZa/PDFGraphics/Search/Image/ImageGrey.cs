@@ -751,6 +751,7 @@ namespace DradeZa.PDFGraphics.Search.Image
 			}
 			catch (Exception)
 			{
+				imageGrey = null;
 			}
 			return imageGrey;
 		}
