@@ -973,7 +973,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
             }
             catch (Exception)
             {
-
+                outputImage = null;
             }
 
             return outputImage;

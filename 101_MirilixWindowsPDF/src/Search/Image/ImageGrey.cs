@@ -849,7 +849,7 @@ namespace Mirilix.Windows.PDF.Search.Image
             }
             catch (System.Exception)
             {
-
+                newImage = null;
             }
             return newImage;
         }
