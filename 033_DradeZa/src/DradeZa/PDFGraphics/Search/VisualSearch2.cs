@@ -1949,7 +1949,7 @@ namespace DradeZa.PDFGraphics.Search
 
             //Add border to match sure
             int borderW = halfW * 4;
-            int borderH = halfW * 4;
+            int borderH = Math.Max(halfW, halfH) * 4;
 
             #endregion
 
@@ -2115,7 +2115,7 @@ namespace DradeZa.PDFGraphics.Search
 
             //Add border to match sure
             int borderW = halfW * 4;
-            int borderH = halfW * 4;
+            int borderH = Math.Max(halfW, halfH) * 4;
 
             #endregion
 
