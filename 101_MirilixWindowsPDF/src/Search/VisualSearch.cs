@@ -659,10 +659,10 @@ namespace Mirilix.Windows.PDF.Search
 
 			var lTWHalf = lTemplateWidth / 2;
 			var lTHHalf = lTemplateHeight / 2;
-			// Both cell sizes are derived from the template width. A cell is about twice the
-			// template width, and a hit merges with any earlier hit within half a template.
+			// A cell is about twice the template width, and at least twice its height, and a hit
+			// merges with any earlier hit within half a template.
 			var lCheckWidth = lTWHalf * 4;
-			var lCheckHeight = lTWHalf * 4;
+			var lCheckHeight = Math.Max(lTWHalf, lTHHalf) * 4;
 
 			for (int lX = lStartX; lX <= lEndX; lX ++)
 			{
