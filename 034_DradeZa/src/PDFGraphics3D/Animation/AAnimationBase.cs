@@ -64,9 +64,9 @@ namespace DradeZa.PDFGraphics3D.Animation
             // Percent is elapsed time over total time, so a 2000 ms animation at 500 ms gives
             // 0.25; it is not clamped and can pass 1.
             m_fPercent = ((float)lMilliseconds) / m_fTotalTime;
-            // This subtracts the previous stored value from the new elapsed time, so the value
-            // alternates rather than holding a plain frame delta.
-            m_iStepTime = lMilliseconds - m_iStepTime;
+            // The step time is the time passed since the previous step.
+            m_iStepTime = lMilliseconds - m_iLastMilliseconds;
+            m_iLastMilliseconds = lMilliseconds;
 
             // When looping, the percent wraps, so 2.3 becomes 0.3 and the animation never finishes
             // by time alone.
@@ -168,6 +168,7 @@ namespace DradeZa.PDFGraphics3D.Animation
         #region Private Variables
         private Stopwatch m_oStopwatch;
         private long m_iStepTime;
+        private long m_iLastMilliseconds;
         private long m_iStepCount;
         private bool m_bLoop;
         #endregion

@@ -30,6 +30,11 @@ namespace Mirilix.Framework.View.BB3D.Animation
         private long m_lLastMS;
 
         /// <summary>
+        /// Stopwatch milliseconds at the previous step.
+        /// </summary>
+        private long m_lLastElapsed;
+
+        /// <summary>
         /// How many steps the animation has gone through.
         /// </summary>
         private long m_lStepCount;
@@ -164,10 +169,9 @@ namespace Mirilix.Framework.View.BB3D.Animation
             // negative.
             this.m_fPercent = lSWElapsed / this.m_fTotalTime;
 
-            // This replaces the stored value with the difference from the previous value, so
-            // alternate steps pass a delta and a remaining elapsed time. Subclasses should not
-            // rely on pStepTime as a steady frame time.
-            this.m_lLastMS = lSWElapsed - this.m_lLastMS;
+            // The step time is the time passed since the previous step.
+            this.m_lLastMS = lSWElapsed - this.m_lLastElapsed;
+            this.m_lLastElapsed = lSWElapsed;
 
             // With Looping enbaled, reset percentage when it reaches 100%.
             if (this.m_bLoop && this.m_fPercent >= 1)
