@@ -21,7 +21,7 @@ namespace DradeZa.PDFGraphics3D.Animation
             m_oTimer.Tick += TimerTick;
             m_oTimer.Start();
             // The index starts at -1, so this test cannot be true with a non-negative view count.
-            if (m_oScene.Annotation3D.Views.Count <= m_iViewIndex)
+            if (null != m_oScene && null != m_oScene.Annotation3D && m_oScene.Annotation3D.Views.Count <= m_iViewIndex)
             {
                 m_iViewIndex = 0;
             }

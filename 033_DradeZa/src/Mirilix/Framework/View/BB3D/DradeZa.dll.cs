@@ -789,7 +789,7 @@ namespace Mirilix.Framework.View.BB3D.Animation {
       // The Windows Forms timer raises Tick on the UI thread, so view changes happen on the thread
       // that owns the viewer.
       mTimer.Start();
-      int viewCount = mCommandCenter.Annotation3D.Views.Count;
+      int viewCount = (mCommandCenter != null && mCommandCenter.Annotation3D != null) ? mCommandCenter.Annotation3D.Views.Count : 0;
       if (viewCount <= mCurrentIndex) {
         mCurrentIndex = 0;
       }
