@@ -79,6 +79,9 @@ namespace Mirilix.Framework.View.BB3D.Animation
         /// </summary>
         public void Dispose()
         {
+            if (Redline.Core != null)
+                Redline.Core.OnAnnotation3DSwitch -= new HandlerAnnotation3D(Redline_OnAnnotation3DSwitch);
+
             if (m_oTimer != null)
             {
                 m_oTimer.Stop();
