@@ -1095,8 +1095,11 @@ namespace DradeZa.Util
 
 		public void AddFilter(string pSubCatDir)
 		{
-			// This expects StartReport to have been given a list that is not null, because
-			// Contains runs on m_oFilterReport.
+			// A null list given to StartReport is replaced by a new one here.
+			if (m_eReportMode == ReportModeEnum.Reporting && m_oFilterReport == null)
+			{
+				m_oFilterReport = new List<string>();
+			}
 			if (m_eReportMode == ReportModeEnum.Reporting && !m_oFilterReport.Contains(pSubCatDir))
 			{
 				m_oFilterReport.Add(pSubCatDir);
@@ -1156,7 +1159,7 @@ namespace DradeZa.Util
 			{
 				return "0";
 			}
-			else if (pNum >= 10000000.0)
+			else if (Math.Abs(pNum) >= 10000000.0)
 			{
 				// Large values cause some acrobat versions to use exponential format, which we
 				//  can't read, so convert it ourselves as an integer which should have same
