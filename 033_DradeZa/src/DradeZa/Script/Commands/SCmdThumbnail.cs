@@ -176,6 +176,7 @@ namespace DradeZa.Script.Commands
                 oImage.Save(oOutStream, oFormat);
                 oOutStream.Flush();
                 oOutStream.Close();
+                oImage.Dispose();
             }
             return true;
         }
