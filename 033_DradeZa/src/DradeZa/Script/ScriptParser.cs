@@ -343,7 +343,7 @@ namespace DradeZa.Script
                 string trailing = cs.ToString().Trim();
                 if (!string.IsNullOrEmpty(trailing))
                 {
-                    pError = this.LogPrefix(line, col) + "Malformed Command '" + cn + "' Missing Parenthesis";
+                    pError = this.LogPrefix(line, col) + "Malformed Command '" + trailing + "' Missing Parenthesis";
                     pErrorLine = line;
                     return false;
                 }
