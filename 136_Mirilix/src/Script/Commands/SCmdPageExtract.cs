@@ -99,12 +99,18 @@ namespace Mirilix.Script.Commands
                 return false;
             }
             newDoc = m_oScriptEngine.GetDocumentManager().CreateNewDocument(filename, true);
+            try
+            {
             // Document-level data is copied first, then the pages are inserted at index 0 of the
             // new document.
             newDoc.CopyDocDataForExtract(pDoc, false);
             newDoc.DocCatalog.Pages.Insert(0, pDoc, pages, false, false, false, false, false, -1); // TFS 534734
             newDoc.Save(APreferences.Keg.DocumentSaveMode, -1);//TFS 555014
+            }
+            finally
+            {
             m_oScriptEngine.GetDocumentManager().Close(newDoc, false);
+            }
             return true;
         }
 
