@@ -307,11 +307,9 @@ namespace Mirilix.Script.Commands
             }
 
             int angle = 90;
-            if (m_oParameters.Count >= 1)
+            if (m_oParameters.Count >= 1 && !int.TryParse(m_oParameters[0], out angle))
             {
-                // A value that does not parse leaves angle at 0, which passes the multiple-of-90
-                // check and rotates nothing.
-                int.TryParse(m_oParameters[0], out angle);
+                throw new Exception("Invalid Page Rotate Angle");
             }
             // Negative multiples such as -90 pass, since the remainder is then 0.
             if ((angle % 90) != 0)
@@ -320,15 +318,14 @@ namespace Mirilix.Script.Commands
             }
 
             bool includePortrait = true;
-            if (m_oParameters.Count >= 2)
+            if (m_oParameters.Count >= 2 && !bool.TryParse(m_oParameters[1], out includePortrait))
             {
-                // An unparsable value sets the flag to false, which excludes that orientation.
-                bool.TryParse(m_oParameters[1], out includePortrait);
+                throw new Exception("Invalid Page Rotate Parameters");
             }
             bool includeLandscape = true;
-            if (m_oParameters.Count >= 3)
+            if (m_oParameters.Count >= 3 && !bool.TryParse(m_oParameters[2], out includeLandscape))
             {
-                bool.TryParse(m_oParameters[2], out includeLandscape);
+                throw new Exception("Invalid Page Rotate Parameters");
             }
 
             var doc = m_oScriptEngine.ActiveDocument;

@@ -45,27 +45,23 @@ namespace Mirilix.Script.Commands
             }
 
             int rotate = 90;
-            if (m_oParameters.Count >= 1)
+            if (m_oParameters.Count >= 1 && !int.TryParse(m_oParameters[0], out rotate))
             {
-                // An unparsable angle sets rotate to 0, which passes the multiple-of-90 check and
-                // leaves pages unrotated.
-                int.TryParse(m_oParameters[0], out rotate);
+                throw new Exception("Invalid Page Rotate Angle");
             }
             if (rotate % 90 != 0)
             {
                 throw new Exception("Invalid Page Rotate Angle");
             }
             bool landscape = true;
-            if (m_oParameters.Count >= 2)
+            if (m_oParameters.Count >= 2 && !bool.TryParse(m_oParameters[1], out landscape))
             {
-                // bool.TryParse sets the flag to false on invalid text, so a bad value excludes
-                // that class of page.
-                bool.TryParse(m_oParameters[1], out landscape);
+                throw new Exception("Invalid Page Rotate Parameters");
             }
             bool portrait = true;
-            if (m_oParameters.Count >= 3)
+            if (m_oParameters.Count >= 3 && !bool.TryParse(m_oParameters[2], out portrait))
             {
-                bool.TryParse(m_oParameters[2], out portrait);
+                throw new Exception("Invalid Page Rotate Parameters");
             }
 
 
