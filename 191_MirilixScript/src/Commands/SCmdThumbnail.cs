@@ -189,6 +189,7 @@ namespace Mirilix.Script.Commands
 				cRenderSurface.Save(cFile, cFormat);
 				cFile.Flush();
 				cFile.Close();
+				cRenderSurface.Dispose();
 			}
 
 			// get out

@@ -172,6 +172,7 @@ namespace Mirilix.Script.Commands
 
             oFileStream.Flush();
             oFileStream.Close();
+            bmp.Dispose();
          }
 
          return true;
