@@ -489,11 +489,10 @@ namespace Mirilix.Script
                     return false;
                 }
 
-                // Text left after the last ')' is a command with no parentheses. sCommand is null
-                // at that point, so the message shows empty quotes.
+                // Text left after the last ')' is a command with no parentheses.
                 if (!string.IsNullOrEmpty(oSb.ToString().Trim()))
                 {
-                    pError = Position(iLn, iCol) + "Malformed Command '" + sCommand + "' Missing Parenthesis";
+                    pError = Position(iLn, iCol) + "Malformed Command '" + oSb.ToString().Trim() + "' Missing Parenthesis";
                     pErrorLine = iLn;
                     return false;
                 }

@@ -491,7 +491,7 @@ namespace Mirilix.Script
                 // if the byte store is not empty then we have a command that wasnt finished
                 if (!String.IsNullOrEmpty(remining))
                 {
-                    pError = FormatErrorPosition(line, col) + "Malformed Command '" + command + "' Missing Parenthesis";
+                    pError = FormatErrorPosition(line, col) + "Malformed Command '" + remining + "' Missing Parenthesis";
                     pErrorLine = line;
                     return false;
                 }
