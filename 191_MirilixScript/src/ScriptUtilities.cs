@@ -374,7 +374,7 @@ namespace Mirilix.Script
             }
             else if (pActiveDoc != null)
             {
-                return Path.Combine(Path.GetDirectoryName(pActiveDoc.FileName), (pPrefix ?? string.Empty) + Path.GetFileNameWithoutExtension(pFileName) + (pSufix ?? string.Empty) + Path.GetExtension(pFileName));
+                return Path.Combine(Path.GetDirectoryName(pActiveDoc.FileName), Path.GetDirectoryName(pFileName), (pPrefix ?? string.Empty) + Path.GetFileNameWithoutExtension(pFileName) + (pSufix ?? string.Empty) + Path.GetExtension(pFileName));
             }
             else
             {
