@@ -216,7 +216,7 @@ namespace DradeZa.Sequences
 			}
 			set
 			{
-				if (value < 0)
+				if (value <= 0)
 				{
 					return;
 				}
