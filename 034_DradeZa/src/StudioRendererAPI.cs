@@ -237,18 +237,16 @@ namespace DradeZa
                 }
                 // Rebuild runs on every created annotation, including ones that are not markups.
                 annotation.Rebuild(false, true);
-                // A non-markup annotation is added as null here, and the loop below then fails on
-                // it.
-                markups.Add(annotationMarkup);
+                markups.Add(annotation);
             }
 
             // Page insertion happens only after all annotations are built, so every member exists
             // before any joins the page.
-            foreach (AnnotationMarkup child in markups)
+            foreach (Annotation child in markups)
             {
                 pPage.Annotations.Add(child);
                 // The reply structure is built again once the annotation sits on the page.
-                child.BuildReplyStructure();
+                (child as AnnotationMarkup)?.BuildReplyStructure();
             }
 
             return markups;
