@@ -146,7 +146,14 @@ namespace DradeZa
                             var destinationAnnotsArray = m_oDoc.GetXRefItem(destinationPage.Dict["Annots"]) as PDFArray;
                             // Edit marks the array's owning object as changed before the
                             // annotation references are appended.
-                            m_oDoc.Edit(destinationAnnotsArray.PDFXRefPtrRoot);
+                            if (destinationAnnotsArray == null)
+                            {
+                                destinationAnnotsArray = new PDFArray();
+                                m_oDoc.Edit(destinationPage.Dict.PDFXRefPtrRoot);
+                                destinationPage.Dict["Annots"] = destinationAnnotsArray;
+                            }
+                            else
+                                m_oDoc.Edit(destinationAnnotsArray.PDFXRefPtrRoot);
                             foreach (PDFXRefPtr ptr in importedAnnotsArray)
                             {
                                 destinationAnnotsArray.Add(ptr);
