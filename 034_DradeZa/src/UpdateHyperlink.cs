@@ -117,7 +117,8 @@ namespace DradeZa
                                         try
                                         {
                                             Destination remoteDest = srcGoToR.RemoteDestinationUnsafe;
-                                            string targetPath = srcGoToR.RemoteFullFileName(true) ?? srcGoToR.RemoteFileName;
+                                            string remoteFullPath = srcGoToR.RemoteFullFileName(true);
+                                            string targetPath = remoteFullPath ?? srcGoToR.RemoteFileName;
 
                                             if (remoteDest == null)
                                             {
@@ -129,7 +130,7 @@ namespace DradeZa
                                                 int sourcePageIndexMapped = mapPreserveSourcePageIndex != null && 
                                                         mapPreserveSourcePageIndex.ContainsKey(pair.Key) ?
                                                         mapPreserveSourcePageIndex[pair.Key] : pair.Key.Index;
-                                                if (ArePathsTheSame(pair.Key.Document.FileName, targetPath) &&
+                                                if (ArePathsTheSame(remoteFullPath != null ? pair.Key.Document.FullFileName : pair.Key.Document.FileName, targetPath) &&
                                                     sourcePageIndexMapped == remoteDest.TargetPageIndex)
                                                 {
                                                     ActionGoTo tempAction = AAction.CreateAction(
