@@ -510,6 +510,11 @@ namespace DradeZa
                         nIndex = oPosList.LastIndexOf(oItem.Position);
                     }
 
+                    if (nIndex < 0)
+                    {
+                        nIndex = ~oPosList.BinarySearch(oItem.Position) - 1;
+                    }
+
                     if (nIndex + 1 < oPosList.Count)
                         oItem.EndPosition = (int)oPosList[nIndex + 1] - 1;
                 }
