@@ -484,7 +484,11 @@ namespace DradeZa.PDFTypes
 				else if (lTemp is PDFDictionary)
 					lValue = PDFDictionary.CopyFlatten(pDocument, lTemp as PDFDictionary);
 				else if (lTemp is PDFArray)
+				{
 					lValue = PDFArray.CopyFlatten(pDocument, lTemp as PDFArray);
+					if (lValue == null)
+						return null;
+				}
 				else if (lTemp != null)
 					lValue = lTemp.Clone();
 
