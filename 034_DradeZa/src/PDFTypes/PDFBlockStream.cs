@@ -364,6 +364,10 @@ namespace DradeZa.PDFTypes
             {
                 throw new IndexOutOfRangeException();
             }
+            if (end > this._end - valLength + 1)
+            {
+                end = this._end - valLength + 1;
+            }
             for (int i = start; i <= end; i++)
             {
                 if (this._data[i] == value[0])
