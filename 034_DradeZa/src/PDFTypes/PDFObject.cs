@@ -277,7 +277,7 @@ namespace DradeZa.PDFTypes
 				genInd = sub.SubBlock(startInd, (j - startInd + 1)).ToIntNOE();
 				j = sub.IndexOf(111/*o*/, j + 1) - 1;
 			}
-			if ((j == -1) || ((pIndex != -1) && (pGeneration != genInd)))
+			if ((j < 0) || ((pIndex != -1) && (pGeneration != genInd)))
 				return null;
 
 
@@ -523,6 +523,11 @@ namespace DradeZa.PDFTypes
 					i = pData.IndexOfAny(END_OF_LINE, pMarker);
 					if (i > pMarker)
 						pMarker = i + 1;
+					else
+					{
+						pMarker = pData.Count;
+						return PDFNull.PDF_NULL;
+					}
 					return ParseData(pData, ref pMarker);
 
 				case ((byte)'f'):
