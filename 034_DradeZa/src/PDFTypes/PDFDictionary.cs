@@ -284,8 +284,7 @@ namespace DradeZa.PDFTypes
 
         /// <summary>
         /// For dictionary bodies without "&lt;&lt;" "&gt;&gt;", for example inline data. Every "/"
-        /// starts a key until none remain. A value that parses to null throws on the parent
-        /// assignment.
+        /// starts a key until none remain. A value that parses to null is left out.
         /// </summary>
         public void ParseInLine( PDFBlockStream pDictData )
         {
@@ -312,6 +311,8 @@ namespace DradeZa.PDFTypes
 
                 //now get the Value obj.
                 var value = PDFObject.ParseData( pDictData, ref mpos );
+                if ( value == null )
+                    continue;
 
                 m_oData[name.Value] = value;
                 value.SetPDFParentObj( this );
@@ -326,6 +327,11 @@ namespace DradeZa.PDFTypes
 
             foreach ( string key in m_oData.Keys )
             {
+                if ( m_oData[key] == null )
+                {
+                    continue;
+                }
+
                 //write the name tag
                 var name = new PDFName( key, false );
                 output.Append( name.ToPDFString() );
@@ -397,7 +403,7 @@ namespace DradeZa.PDFTypes
 
         /// <summary>
         /// With pInDictTags false only the body is written, with no "&lt;&lt;" "&gt;&gt;". Null
-        /// values are not guarded here.
+        /// values are left out.
         /// </summary>
         public void ToPDFStream( Document pDoc, Stream pStream, bool pInDictTags )
         {
@@ -408,6 +414,11 @@ namespace DradeZa.PDFTypes
 
             foreach ( string key in m_oData.Keys )
             {
+                if ( m_oData[key] == null )
+                {
+                    continue;
+                }
+
                 var name = new PDFName( key, false );
 
                 name.ToPDFStream( pDoc, pStream );
@@ -499,9 +510,9 @@ namespace DradeZa.PDFTypes
                 PDFObject val0 = m_oData[key];
                 PDFObject val1 = pOtherDictionary.m_oData[key];
 
-                // Keys are compared by lookup, so entry order does not matter. A null value on
-                // this side throws.
-                if ( !val0.CompareData( val1 ) )
+                // Keys are compared by lookup, so entry order does not matter. A null value equals
+                // only a null value.
+                if ( val0 == null ? val1 != null : !val0.CompareData( val1 ) )
                     return false;
             }
 
@@ -605,14 +616,14 @@ namespace DradeZa.PDFTypes
             {
                 if ( pDiffDict.ContainsKey( mKey ) )
                 {
-                    if ( !pDiffDict[mKey].CompareData( m_oData[mKey] ) )
+                    if ( pDiffDict[mKey] == null ? m_oData[mKey] != null : !pDiffDict[mKey].CompareData( m_oData[mKey] ) )
                     {
-                        diff[mKey] = m_oData[mKey].Clone();
+                        diff[mKey] = m_oData[mKey]?.Clone();
                     }
                 }
                 else
                 {
-                    diff[mKey] = m_oData[mKey].Clone();
+                    diff[mKey] = m_oData[mKey]?.Clone();
                 }
             }
 
@@ -621,7 +632,7 @@ namespace DradeZa.PDFTypes
             {
                 if ( !this.m_oData.ContainsKey( mKey ) )
                 {
-                    diff[mKey] = pDiffDict[mKey].Clone();
+                    diff[mKey] = pDiffDict[mKey]?.Clone();
                 }
             }
 
