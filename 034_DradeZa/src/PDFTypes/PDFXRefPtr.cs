@@ -169,8 +169,8 @@ namespace DradeZa.PDFTypes
         }
 
         /// <summary>
-        /// Equal pointers hash alike only when their generations match, since GetHashCode includes
-        /// the generation.
+        /// Only the index is compared, and GetHashCode uses only the index, so equal pointers hash
+        /// alike.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -179,9 +179,7 @@ namespace DradeZa.PDFTypes
 
         public override int GetHashCode()
         {
-            // Shifting the 16-bit generation by 26 makes the high bits overflow; this affects only
-            // the spread of hash values.
-            return (int)((Generation << 26) + Index);
+            return Index;
         }
 
         public override string ToString()
