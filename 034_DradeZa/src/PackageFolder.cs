@@ -440,8 +440,6 @@ namespace DradeZa
               if (m_oNext != null)
               {
                  m_oPrev.m_oDict[KEY_NEXT] = m_oNext.m_oDict.PDFXRefPtr;
-                 // Only this branch sets the next sibling's Prev; when the first child is deleted,
-                 // the new first child keeps its old Prev.
                  m_oNext.m_oPrev = m_oPrev;
               }
               else
@@ -458,6 +456,7 @@ namespace DradeZa
               if (m_oNext != null)
               {
                  m_oParent.m_oDict[KEY_CHILD] = m_oNext.m_oDict.PDFXRefPtr;
+                 m_oNext.m_oPrev = null;
               }
               else
               {
@@ -581,6 +580,7 @@ namespace DradeZa
                 {
                     pPackageFolder.m_oPrev.m_oDict[KEY_NEXT] = pPackageFolder.m_oNext.PDFXRefPtr;
                     pPackageFolder.m_oPrev.m_oNext = pPackageFolder.m_oNext;
+                    pPackageFolder.m_oNext.m_oPrev = pPackageFolder.m_oPrev;
                     pPackageFolder.m_oDict.Remove(KEY_NEXT);
                     pPackageFolder.m_oNext = null;
                 }
@@ -597,6 +597,7 @@ namespace DradeZa
                 {
                     pPackageFolder.m_oParent.m_oDict[KEY_CHILD] = pPackageFolder.m_oNext.PDFXRefPtr;
                     pPackageFolder.m_oParent.m_oChild = pPackageFolder.m_oNext;
+                    pPackageFolder.m_oNext.m_oPrev = null;
                     m_oDoc.Edit(pPackageFolder.m_oDict);
                     pPackageFolder.m_oDict.Remove(KEY_NEXT);
                     pPackageFolder.m_oNext = null;
@@ -607,11 +608,7 @@ namespace DradeZa
                     pPackageFolder.m_oParent.m_oChild = null;
                 }
             }
-            // When the folder becomes the only child, its old Prev is kept here.
-            if (siblingFolder != null)
-            {
-                pPackageFolder.m_oPrev = siblingFolder;
-            }
+            pPackageFolder.m_oPrev = siblingFolder;
             m_oDoc.Edit(pPackageFolder.m_oDict);
             pPackageFolder.m_oDict[KEY_PARENT] = this.PDFXRefPtr;
             pPackageFolder.m_oParent = this;
