@@ -1922,8 +1922,9 @@ namespace DradeZa
 						{
 							continue;
 						}
+						bool bALTDown = pALTDown;
 						if (pSelectedInGroupAnnotations != null && pSelectedInGroupAnnotations.Contains(item))
-							pALTDown = true;
+							bALTDown = true;
 
 						TriggerReturnEnu eReturn;
 						Annotations.AnnotationFreeText ft = item as Annotations.AnnotationFreeText;
@@ -1935,7 +1936,7 @@ namespace DradeZa
 							eReturn = ft.Cloud9Friend.ProcessTrigger(pTrigger, pDocRotation,
 												 pScaleX, pScaleY, pBaseScaleX, pBaseScaleY,
 												 pSelectedOnly,
-												 pSHIFTDown, pCTRLDown, pALTDown);
+												 pSHIFTDown, pCTRLDown, bALTDown);
 							// Exit counts as no hit, so the search goes on to lower annotations.
 							if (eReturn != TriggerReturnEnu.None
 								&& eReturn != TriggerReturnEnu.Exit)
@@ -1947,7 +1948,7 @@ namespace DradeZa
 						eReturn = item.ProcessTrigger(pTrigger, pDocRotation,
 												 pScaleX, pScaleY, pBaseScaleX, pBaseScaleY,
 												 pSelectedOnly,
-												 pSHIFTDown, pCTRLDown, pALTDown);
+												 pSHIFTDown, pCTRLDown, bALTDown);
 						if (eReturn != TriggerReturnEnu.None
 							&& eReturn != TriggerReturnEnu.Exit)
 						{
