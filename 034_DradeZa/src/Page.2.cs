@@ -803,11 +803,13 @@ namespace DradeZa
             switch (pKey)
             {
             case KEY_MEDIABOX:
-                m_rMediaBox = PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_MEDIABOX) as PDFArray, DEFAULT_MEDIA_BOX);
+                m_rMediaBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_MEDIABOX) as PDFArray,
+                    DEFAULT_MEDIA_BOX), m_fUserUnit);
                 break;
             case KEY_CROPBOX:                
                 {
-                    m_rCropBox = PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_CROPBOX) as PDFArray, m_rMediaBox);
+                    m_rCropBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_CROPBOX) as PDFArray,
+                        PDFRectangle.ScaleRectangle(m_rMediaBox, 1 / m_fUserUnit)), m_fUserUnit);
                     m_rCropBox.Intersect(m_rMediaBox);
 
                     // Changing the crop box changes Width and Height, so the whole-page viewport
@@ -820,15 +822,18 @@ namespace DradeZa
                 }
                 break;
             case KEY_BLEEDBOX:
-                m_rBleedBox = PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_BLEEDBOX) as PDFArray, m_rCropBox);
+                m_rBleedBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_BLEEDBOX) as PDFArray,
+                    PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit)), m_fUserUnit);
                 m_rBleedBox.Intersect(m_rMediaBox);
                 break;
             case KEY_TRIMBOX:
-                m_rTrimBox = PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_TRIMBOX) as PDFArray, m_rCropBox);
+                m_rTrimBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_TRIMBOX) as PDFArray,
+                    PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit)), m_fUserUnit);
                 m_rTrimBox.Intersect(m_rMediaBox);
                 break;
             case KEY_ARTBOX:
-                m_rArtBox = PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_ARTBOX) as PDFArray, m_rCropBox);
+                m_rArtBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_ARTBOX) as PDFArray,
+                    PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit)), m_fUserUnit);
                 m_rArtBox.Intersect(m_rMediaBox);
                 break;
             }
