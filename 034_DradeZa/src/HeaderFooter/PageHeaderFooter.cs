@@ -91,6 +91,8 @@ namespace DradeZa.HeaderFooter
                 String xml = null;
 
                 docSetStream.TrimToLength(pDocument, false);
+                try
+                {
                 using (Stream stream = docSetStream.DeCompress(pDocument))
                 {
                     MemoryStream memstream = new MemoryStream();
@@ -112,9 +114,12 @@ namespace DradeZa.HeaderFooter
                         xml = sr.ReadToEnd();
                     }
                 }
-
-                // Released after reading. This is skipped if reading throws.
+                }
+                finally
+                {
+                // Released after reading, also when reading throws.
                 pDocument.ReleaseXRefItem(docSetStream);
+                }
                 return xml;
             }
             finally
@@ -251,6 +256,17 @@ namespace DradeZa.HeaderFooter
                 }
                 if (isDate)
                 {
+                    if (item.Length == 1)
+                    {
+                        try
+                        {
+                            return DateTime.Now.ToString(item);
+                        }
+                        catch (FormatException)
+                        {
+                            return DateTime.Now.ToString("%" + item);
+                        }
+                    }
                     return DateTime.Now.ToString(item);
                 }
                 else if (item.StartsWith("Bates Number"))
