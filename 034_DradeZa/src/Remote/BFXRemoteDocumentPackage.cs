@@ -500,7 +500,7 @@ namespace DradeZa.Remote
 
             // DATE
             xel = xelPackage.Element(KEY_DATE);
-            m_oDate = xel != null ? DateTime.Parse(xel.Value, PDFUtil.NFI) : DateTime.MinValue;
+            m_oDate = xel != null ? DateTime.Parse(xel.Value, System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue;
 
             return xelPackage;
         }

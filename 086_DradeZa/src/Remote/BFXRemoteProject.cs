@@ -342,7 +342,7 @@ namespace DradeZa.Remote
             var dateXel = packageXel.Element(KEY_DATE);
             // A missing Date gives DateTime.MinValue. A Date that is present but cannot be parsed
             // throws.
-            m_oDate = dateXel != null ? DateTime.Parse(dateXel.Value, PDFUtil.NFI) : DateTime.MinValue;
+            m_oDate = dateXel != null ? DateTime.Parse(dateXel.Value, System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue;
             return packageXel;
         }
 
