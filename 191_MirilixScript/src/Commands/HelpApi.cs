@@ -339,7 +339,7 @@ namespace Mirilix.Script.Commands
         sbInterface.AppendLine("        /// </summary>");
         for (int j = 0; j <= i; ++j)
         {
-          String[] paramDescLines = m_oParameters[j].Description.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+          String[] paramDescLines = m_oParameters[j].Description.Replace("<", "&lt;").Replace(">", "&gt;").Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
           if (paramDescLines != null)
           {
             if (paramDescLines.Length == 1)

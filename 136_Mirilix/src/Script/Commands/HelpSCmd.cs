@@ -376,7 +376,7 @@ namespace Mirilix.Script.Commands
 				codeAPI.AppendLine("        /// </summary>");
 				for (int x = 0; x <= i; x++)
 				{
-					string desc = _Params[x].GetDescription();
+					string desc = _Params[x].GetDescription().Replace("<", "&lt;").Replace(">", "&gt;");
 					string[] strings = desc.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 					// A one-line description stays inline in the param tag; a longer one is
 					// written across several lines between the opening and closing tags.
