@@ -34,9 +34,10 @@ namespace Mirilix.Script.Commands
         public override bool Run()
         {
             this.ReportRun();
-            // Fewer than three parameters makes the command fail without running anything; the
-            // script path, the recursion flag and at least one path are all required.
-            if (this.m_oParameters.Count < 3)
+            // Fewer than two parameters makes the command fail without running anything; the
+            // script path and at least one path are required, the recursion flag between them is
+            // optional.
+            if (this.m_oParameters.Count < 2)
                 return false;
             string scriptPath = this.m_oParameters[0];
             if (!File.Exists(scriptPath))
@@ -44,11 +45,16 @@ namespace Mirilix.Script.Commands
             FileStream fileStream = new FileStream(scriptPath, FileMode.Open, FileAccess.Read, FileShare.Read);
             string scriptText = new StreamReader((Stream)fileStream).ReadToEnd();
             fileStream.Close();
-            // This is a strict parse, so anything other than "true" or "false" throws, even though
-            // the help lists this parameter as optional.
-            bool recursive = bool.Parse(this.m_oParameters[1]);
+            // The recursion flag is optional. When the second parameter is not "true" or "false",
+            // it is taken as the first path and sub-folders are not searched.
+            bool recursive;
+            int firstPath = 2;
+            if (!bool.TryParse(this.m_oParameters[1], out recursive))
+                firstPath = 1;
+            if (firstPath >= this.m_oParameters.Count)
+                return false;
             List<string> pdfFiles = new List<string>();
-            for (int index = 2; index < this.m_oParameters.Count; ++index)
+            for (int index = firstPath; index < this.m_oParameters.Count; ++index)
             {
                 string path = this.m_oParameters[index];
                 // A directory contributes every *.pdf inside it, and the flag only decides whether

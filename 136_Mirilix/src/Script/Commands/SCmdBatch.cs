@@ -77,9 +77,9 @@ namespace Mirilix.Script.Commands
         public override bool Run()
         {
             ReportRun();
-            // Returns false, rather than throwing, when there are fewer than three arguments or no
+            // Returns false, rather than throwing, when there are fewer than two arguments or no
             // script file. A path that does not exist throws instead.
-            if (m_oParameters.Count < 3)
+            if (m_oParameters.Count < 2)
             {
                 return false;
             }
@@ -97,8 +97,17 @@ namespace Mirilix.Script.Commands
             string sScript = oReader.ReadToEnd();
             oInputFile.Close();
 
-            //SubFolderSearch
-            bool blSubFolderSearch = bool.Parse(m_oParameters[1]);
+            //SubFolderSearch: optional; when not "true" or "false" the second argument is the first path
+            bool blSubFolderSearch;
+            int iFirstPath = 2;
+            if (!bool.TryParse(m_oParameters[1], out blSubFolderSearch))
+            {
+                iFirstPath = 1;
+            }
+            if (iFirstPath >= m_oParameters.Count)
+            {
+                return false;
+            }
 
             //Paths and Folders
             List<string> lstPaths = new List<string>();
@@ -107,7 +116,7 @@ namespace Mirilix.Script.Commands
             // All paths are collected before any script runs, so one bad path stops the whole
             // batch before any file is processed. A file listed twice, or also found in a folder,
             // is processed twice.
-            for (int i = 2; i < m_oParameters.Count; i++)
+            for (int i = iFirstPath; i < m_oParameters.Count; i++)
             {
                 sPath = m_oParameters[i];
                 if (Directory.Exists(sPath))
