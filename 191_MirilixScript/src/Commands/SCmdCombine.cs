@@ -38,6 +38,8 @@ namespace Mirilix.Script.Commands
             // The combined document is built first and only made active after every source has
             // been appended.
             Document _pDoc1 = this.m_oScriptEngine.Documents.CreateNewDocument("DocumentCombine.pdf", true);
+            try
+            {
             for (int index = 0; index < this.m_oParameters.Count; ++index)
             {
                 Document document = this.m_oScriptEngine.Open(this.m_oParameters[index]);
@@ -58,6 +60,12 @@ namespace Mirilix.Script.Commands
                         this.m_oScriptEngine.Documents.Close(document, false, false, false);
                     }
                 }
+            }
+            }
+            catch
+            {
+                this.m_oScriptEngine.Documents.Close(_pDoc1, false, false, false);
+                throw;
             }
             this.m_oScriptEngine.Documents.ActivateNewDocument(_pDoc1);
             return true;

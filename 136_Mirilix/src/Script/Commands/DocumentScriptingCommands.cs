@@ -143,6 +143,8 @@ namespace Mirilix.Script.Commands
 			Document oDocMaster = this.m_oScriptEngine.GetDocumentHost().
 				CreateNewDocument("DocumentCombine.pdf", true);
 
+			try
+			{
 			for (int i = 0; i < this.m_oParameters.Count; i++)
 			{
 				Document oPublishDoc = this.m_oScriptEngine.
@@ -165,6 +167,12 @@ namespace Mirilix.Script.Commands
 						this.m_oScriptEngine.GetDocumentHost().Close(oPublishDoc, false);
 					}
 				}
+			}
+			}
+			catch
+			{
+				this.m_oScriptEngine.GetDocumentHost().Close(oDocMaster, false);
+				throw;
 			}
 			// The combined document becomes active only after every source has been inserted. If
 			// any file fails, the master is never activated.
