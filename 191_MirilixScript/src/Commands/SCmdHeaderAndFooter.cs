@@ -268,7 +268,7 @@ namespace Mirilix.Script.Commands
                         // for threads that share this engine.
                         lock (base.m_oScriptEngine)
                         {
-                            Microsoft.Win32.RegistryKey subKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Mirilix Software\\Script\\BatesNumbers");
+                            using (Microsoft.Win32.RegistryKey subKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Mirilix Software\\Script\\BatesNumbers"))
                             if (subKey != null)
                             {
                                 // A key not yet stored starts at 0.

@@ -267,8 +267,7 @@ These are additional special codes:\r
                         // for commands that run on the same engine.
                         lock (m_oScriptEngine)
                         {
-                            RegistryKey hKeyBate = Registry.CurrentUser.CreateSubKey(@"Software\Mirilix Software\Script\BatesNumbers");
-
+                            using (RegistryKey hKeyBate = Registry.CurrentUser.CreateSubKey(@"Software\Mirilix Software\Script\BatesNumbers"))
                             if (hKeyBate != null)
                             {
                                 // A missing value reads as 0. The cast throws if the stored value
