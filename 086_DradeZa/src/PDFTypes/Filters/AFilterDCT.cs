@@ -445,7 +445,7 @@ namespace DradeZa.PDFTypes.Filters
 
         /// <summary>
         /// Uses the same copying strategy as LoadData, without the marker scan. For a MemoryStream,
-        /// bufLength is the length of its whole internal array.
+        /// buffer is its whole internal array and bufLength counts only the written data.
         /// </summary>
         internal static void StreamToBuffer(Stream pStream, out byte[] buffer, out int bufLength)
         {
@@ -463,7 +463,7 @@ namespace DradeZa.PDFTypes.Filters
                 try
                 {
                     buffer = (pStream as MemoryStream).GetBuffer();
-                    bufLength = buffer.Length;
+                    bufLength = (int)pStream.Length;
                 }
                 catch
                 {
