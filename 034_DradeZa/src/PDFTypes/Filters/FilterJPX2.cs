@@ -125,6 +125,8 @@ namespace DradeZa.PDFTypes.Filters
                     EncodeEnd();
                     throw new Exception("JPX Error: " + error);
                 }
+                try
+                {
                 JP2_Input_Func inputFunc = InputReader;
                 IntPtr functionPointer = Marshal.GetFunctionPointerForDelegate(inputFunc);
                 m_oEncodeData.AddGCSafeObject(inputFunc);
@@ -201,6 +203,12 @@ namespace DradeZa.PDFTypes.Filters
                 {
                     throw new Exception("JPX Error (Set Quality Style): " + error);
                 }
+                }
+                catch
+                {
+                    EncodeEnd();
+                    throw;
+                }
                 Encode();
             }
 
@@ -209,6 +217,7 @@ namespace DradeZa.PDFTypes.Filters
                 JP2_Error error = JPXAPI.JP2_Compress_Image(m_oEncodeData.Handle);
                 if (error != 0)
                 {
+                    EncodeEnd();
                     throw new Exception("JPX Error (Compress Image): " + error);
                 }
                 EncodeEnd();
@@ -307,6 +316,8 @@ namespace DradeZa.PDFTypes.Filters
 
             private uint m_iStripeEnd;
 
+            private JP2_Error m_eDecodeError;
+
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoOptimization)]
             public JPXDecodeStream(Stream pInputStream, bool pGetRaw)
             {
@@ -323,6 +334,8 @@ namespace DradeZa.PDFTypes.Filters
                     DecodeEnd();
                     throw new Exception("JPX Error: " + error);
                 }
+                try
+                {
                 IntPtr plProp = IntPtr.Zero;
                 error = JPXAPI.JP2_Decompress_GetProp(m_oDecodeData.Handle, JP2_Property_Tag.cJP2_Prop_Width, ref plProp, 0, 0);
                 if (error != 0)
@@ -404,6 +417,12 @@ namespace DradeZa.PDFTypes.Filters
                 m_iRowBytePosition = m_iRowSize;
                 m_iStripeBuffer = new byte[stripeBufferSize];
                 m_oRow = new byte[m_iRowSize];
+                }
+                catch
+                {
+                    DecodeEnd();
+                    throw;
+                }
                 Thread thread = new Thread(Decode);
                 thread.Priority = ThreadPriority.Normal;
                 thread.IsBackground = true;
@@ -486,7 +505,7 @@ namespace DradeZa.PDFTypes.Filters
                 Monitor.Enter(m_oSyncRoot);
                 try
                 {
-                    JPXAPI.JP2_Decompress_Image(m_oDecodeData.Handle);
+                    m_eDecodeError = JPXAPI.JP2_Decompress_Image(m_oDecodeData.Handle);
                     m_iStripeEnd += (uint)m_iTileHeight;
                     Monitor.Pulse(m_oSyncRoot);
                     DecodeEnd();
@@ -530,7 +549,7 @@ namespace DradeZa.PDFTypes.Filters
                         int index = 0;
                         for (int j = 0; j < bytesPerComponent; j++)
                         {
-                            index += (*(source++) << j);
+                            index += (*(source++) << (j * 8));
                         }
                         for (int k = 0; k < m_oPaletteParams.ulChannels; k++)
                         {
@@ -569,6 +588,12 @@ namespace DradeZa.PDFTypes.Filters
                         Monitor.Pulse(m_oSyncRoot);
                     }
                     Monitor.Wait(m_oSyncRoot);
+                    if (m_eDecodeError != 0)
+                    {
+                        m_bEOF = true;
+                        Monitor.Exit(m_oSyncRoot);
+                        throw new Exception("JPX Error (Decompress Image): " + m_eDecodeError);
+                    }
                 }
                 int stripeRow = m_iRowCurrent % m_iTileHeight;
                 int stripeOffset = 0;
@@ -605,12 +630,12 @@ namespace DradeZa.PDFTypes.Filters
             {
                 if (m_iRowBytePosition >= m_iRowSize)
                 {
+                    if (m_bEOF)
+                    {
+                        return -1;
+                    }
                     LoadRow(m_oRow);
                     m_iRowBytePosition = 0;
-                }
-                if (m_bEOF)
-                {
-                    return -1;
                 }
                 m_lPosition++;
                 return m_oRow[m_iRowBytePosition++];
@@ -637,12 +662,12 @@ namespace DradeZa.PDFTypes.Filters
             {
                 if (m_iRowBytePosition >= m_iRowSize)
                 {
+                    if (m_bEOF)
+                    {
+                        return 0;
+                    }
                     LoadRow(m_oRow);
                     m_iRowBytePosition = 0;
-                }
-                if (m_bEOF)
-                {
-                    return 0;
                 }
                 int end = offset + count;
                 int remaining = m_iRowSize - m_iRowBytePosition;
