@@ -355,6 +355,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2
                     case CombinationOperatorEnu.REPLACE:
                     case CombinationOperatorEnu.XOR:
                         Buffer.BlockCopy(pImage.m_oImageBuffer, 0, m_oImageBuffer, 0, pImage.m_oImageBuffer.Length);
+                        m_bCleared = false;
                         break;
                     default:
                         DrawBimage(pImage, pX, pY, pCombEnu);
