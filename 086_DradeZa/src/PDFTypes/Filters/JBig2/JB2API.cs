@@ -145,6 +145,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2 {
 				tDocument.Handle, writeCallback,
 				pExportWriteParam, tExportFormat
 			);
+			GC.KeepAlive(refExportWriteFunction);
 
 			return retVal;
 		}
