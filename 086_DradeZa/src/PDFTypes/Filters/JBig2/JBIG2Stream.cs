@@ -84,7 +84,15 @@ namespace DradeZa.PDFTypes.Filters.JBIG2 {
 
 		public byte[] ReadBytes(int pCount) {
 			byte[] value = new byte[pCount];
-			m_oStream.Read(value, 0, pCount);
+			int offset = 0;
+			while(offset < pCount) {
+				int read = m_oStream.Read(value, offset, pCount - offset);
+				if(read <= 0) {
+					m_bEOF = true;
+					break;
+				}
+				offset += read;
+			}
 
 			return value;
 		}
