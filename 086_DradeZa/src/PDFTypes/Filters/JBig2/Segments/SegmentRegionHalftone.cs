@@ -110,6 +110,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
 			
 			// 6.6.5.2 Gray-scale image decoding procedure
 			//  This decoded using the bits like GFF
+			if (bitsPerValue > 0)
 			grayScaleValues[bitsPerValue - 1] = grayScaleDecoder.Decode(codingTemplateIsMmr, 
 				Hgridw, Hgridh, 
 				codingTemplate, false, 
