@@ -197,17 +197,17 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments {
                 }
                 for (int newSymbolNumberCounter = 0; newSymbolNumberCounter < m_iNumNewSymbols; newSymbolNumberCounter++) {
                     if (bNewHeight) {
-                        bDecoded = oDecoderIADH.DecodeInt("IADH", out iHeight);
+                        bDecoded = DecodeAggInt(oDecoderIADH, "IADH", m_oHuffmanTableHeight, out iHeight);
                         iHeightClass += iHeight;
                         bNewHeight = false;
                     }
 
-                    bDecoded = oDecoderIADH.DecodeInt("IADW", out iWidth);
+                    bDecoded = DecodeAggInt(oDecoderIADH, "IADW", m_oHuffmanTableWidth, out iWidth);
                     if (bDecoded) {
-                        bDecoded = oDecoderIADH.DecodeInt("IADH", out iHeight);
+                        bDecoded = DecodeAggInt(oDecoderIADH, "IADH", m_oHuffmanTableHeight, out iHeight);
                         iHeightClass += iHeight;
                         iCurWidth = 0;
-                        bDecoded = oDecoderIADH.DecodeInt("IADW", out iWidth);
+                        bDecoded = DecodeAggInt(oDecoderIADH, "IADW", m_oHuffmanTableWidth, out iWidth);
                         iCurWidth += iWidth;
                     } else {
                         iCurWidth += iWidth;
@@ -218,7 +218,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments {
                         m_oSymbols.Add(oDrawnBitmap);
                     } else {
                         int iNumberOfRefinementSymbols;
-                        bDecoded = oDecoderIADH.DecodeInt("IAAI", out iNumberOfRefinementSymbols);
+                        bDecoded = DecodeAggInt(oDecoderIADH, "IAAI", m_oHuffmanTableAgg, out iNumberOfRefinementSymbols);
                         if (iNumberOfRefinementSymbols == 1) {
                             int iSymbolIndex;
                             oDecoderIADH.DecodeIntIAID(iSymbolMaxCodeLen, out iSymbolIndex);
@@ -241,7 +241,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments {
                     }
                 }
                 if (m_iNumNewSymbols > 0) {
-                    bDecoded = oDecoderIADH.DecodeInt("IADW", out iWidth);
+                    bDecoded = DecodeAggInt(oDecoderIADH, "IADW", m_oHuffmanTableWidth, out iWidth);
                 }
             }
             DateTime end = System.DateTime.Now;
@@ -276,6 +276,13 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments {
             }
         }
         #endregion //ASegment overrides
+
+        private bool DecodeAggInt(DecoderIntegerArithmetic pDecoder, string pName, HuffTable pTable, out int pValue) {
+            if (m_iHuffman == 1) {
+                return m_oFilterJBIG2.DecoderHuffman.DecodeInt(pTable, out pValue);
+            }
+            return pDecoder.DecodeInt(pName, out pValue);
+        }
 
         private void DecodeCollectiveBitmap(int pTotalWidth, int pHeight, int pFirstSym, int pCurrentSym, int[] pWidths) {
             int iBitmapType = 0;
