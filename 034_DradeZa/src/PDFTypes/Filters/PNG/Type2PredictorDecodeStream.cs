@@ -114,10 +114,10 @@ namespace DradeZa.PDFTypes.Filters.PNG
             // bytes.
             if (m_iBytePosition == m_iRowSize)
             {
-                // Position is advanced before the read. If the read hits end of file, the count
-                // already includes the missing row.
-                m_lPosition += m_iRowSize;
+                // Position counts the row only once it has been read in full.
                 FillBuffer(pBuffer);
+                if (!m_bEOF)
+                    m_lPosition += m_iRowSize;
             }
             else
             {
