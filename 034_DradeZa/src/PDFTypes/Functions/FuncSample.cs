@@ -320,7 +320,7 @@ namespace DradeZa.PDFTypes.Functions
                 {
                     v += SampleByte((long)indices[k] + i) * weights[k];
                 }
-                v = Interpolate(v, 0f, ((1 << m_iBitsPerSample) - 1), m_fDecode[i * 2], m_fDecode[i * 2 + 1]);
+                v = Interpolate(v, 0f, ((1L << m_iBitsPerSample) - 1), m_fDecode[i * 2], m_fDecode[i * 2 + 1]);
                 output[i] = Math.Min(Math.Max(v, Range[i * 2]), Range[i * 2 + 1]);
             }
 
@@ -370,12 +370,14 @@ namespace DradeZa.PDFTypes.Functions
             int i1 = (int)idx;
             int i2 = (int)Math.Ceiling(idx);
             float wi = idx - i1;
-            i1 = i1 * m_iBitsPerSample * m_iN / 8;
-            i2 = i2 * m_iBitsPerSample * m_iN / 8;
+            // Sub-byte depths address bits, 2-bit units or nibbles; 12 bits addresses nibbles
+            int unit = (m_iBitsPerSample == 12) ? 4 : Math.Min(m_iBitsPerSample, 8);
+            i1 = (int)((long)i1 * m_iBitsPerSample * m_iN / unit);
+            i2 = (int)((long)i2 * m_iBitsPerSample * m_iN / unit);
             for (int i = 0; i < m_iN; i++)
             {
-                int s1 = 0;
-                int s2 = 0;
+                long s1 = 0;
+                long s2 = 0;
                 switch (m_iBitsPerSample)
                 {
                     case 1:
@@ -427,8 +429,8 @@ namespace DradeZa.PDFTypes.Functions
                         s2 += SampleByte(i2);
                         break;
                     case 32:
-                        s1 = SampleByte(i1) << 24;
-                        s2 = SampleByte(i2) << 24;
+                        s1 = (long)SampleByte(i1) << 24;
+                        s2 = (long)SampleByte(i2) << 24;
                         i1++;
                         i2++;
                         s1 += SampleByte(i1) << 16;
@@ -443,11 +445,11 @@ namespace DradeZa.PDFTypes.Functions
                         s2 += SampleByte(i2);
                         break;
                 }
-                int s = (int)(s1 + ((s2 - s1) * wi) + 0.5f);
+                long s = (long)(s1 + ((s2 - s1) * wi) + 0.5f);
                 i1++;
                 i2++;
 
-                output[i] = Interpolate(s, 0f, (1 << m_iBitsPerSample) - 1, m_fDecode[2 * i], m_fDecode[2 * i + 1]);
+                output[i] = Interpolate(s, 0f, (1L << m_iBitsPerSample) - 1, m_fDecode[2 * i], m_fDecode[2 * i + 1]);
                 output[i] = Math.Min(Math.Max(output[i], m_fRange[2 * i]), m_fRange[2 * i + 1]);
             }
 
