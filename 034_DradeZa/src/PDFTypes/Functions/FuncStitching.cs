@@ -160,7 +160,7 @@ namespace DradeZa.PDFTypes.Functions
         public override float[] Calculate(params float[] pInputs)
         {
             int k = 0;
-            float fInput = pInputs[0];
+            float fInput = Math.Min(Math.Max(pInputs[0], m_fDomain[0]), m_fDomain[1]);
             if (m_iK > 1)
             {
                 for (int i = 0; i < m_iK; i++)
@@ -181,7 +181,7 @@ namespace DradeZa.PDFTypes.Functions
                             break;
                         }
                     }
-                    else if (m_fBounds[i - 1] <= fInput && fInput <= m_fBounds[i])
+                    else if (m_fBounds[i - 1] <= fInput && fInput < m_fBounds[i])
                     {
                         k = i;
                         break;
