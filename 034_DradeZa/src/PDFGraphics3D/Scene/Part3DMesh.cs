@@ -275,6 +275,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 
 			oBrush.Dispose();
 			oDC.Dispose();
+			pFont.Dispose();
 
 			Material3D material = new Material3D { Ambient = pColor, Diffuse = pColor };
 			List<Shader3D> vShaderList = new List<Shader3D>();
@@ -589,16 +590,6 @@ namespace DradeZa.PDFGraphics3D.Scene
 				this.TryDrawBB(pPass, pRenderState);
 			}
 
-			// Alter lighting if this part has IgnoreDiffuse set to true.
-			if (this.m_oParent.IgnoreDiffuse)
-			{
-				if (!(this.m_oParent.Selected && pRenderState.RenderingSelected))
-				{
-					pRenderState.CurrentRenderer.Lighting.DisableDirectionalLights();
-					pRenderState.CurrentRenderer.Lighting.SetAmbientLight(BBColor.White.ToArgb());
-				}
-			}
-
 			if (!this.m_oParent.Visible)
 			{
 				if (this.m_oParent.Selected && pRenderState.DoCrossSection)
@@ -613,6 +604,16 @@ namespace DradeZa.PDFGraphics3D.Scene
 			if (visibility == ModelVisible.NotVisible)
 			{
 				return;
+			}
+
+			// Alter lighting if this part has IgnoreDiffuse set to true.
+			if (this.m_oParent.IgnoreDiffuse)
+			{
+				if (!(this.m_oParent.Selected && pRenderState.RenderingSelected))
+				{
+					pRenderState.CurrentRenderer.Lighting.DisableDirectionalLights();
+					pRenderState.CurrentRenderer.Lighting.SetAmbientLight(BBColor.White.ToArgb());
+				}
 			}
 
 			// When the preference is on, double-sided rendering overrides the part's own
