@@ -520,6 +520,8 @@ namespace DradeZa.PDFGraphics3D
             ModelVisible oModelVisible = m_eModelVisible;
             if (oModelVisible == ModelVisible.NotVisible)
             {
+                if (m_oPartInfo.Selected && pRenderState.RenderingSelected && pRenderState.DoCrossSection)
+                    pRenderState.CrossSectionManager.Activate(pRenderState.Renderer);
                 return;
             }
 

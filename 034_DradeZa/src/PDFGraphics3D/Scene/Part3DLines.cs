@@ -197,7 +197,11 @@ namespace DradeZa.PDFGraphics3D.Scene
             }
 
             if (m_eModelVisible == ModelVisible.NotVisible || !m_oParent.Visible)
+            {
+                if (m_oParent.Selected && pRenderState.RenderingSelected && pRenderState.DoCrossSection)
+                    pRenderState.CrossSectionManager.PushClippingInfoToRenderer(pRenderState.CurrentRenderer);
                 return;
+            }
 
             // An unselected part in box-only mode draws a plain box; a selected one gets its box
             // from the selection branch above.

@@ -603,6 +603,10 @@ namespace DradeZa.PDFGraphics3D.Scene
 
 			if (visibility == ModelVisible.NotVisible)
 			{
+				if (this.m_oParent.Selected && pRenderState.RenderingSelected && pRenderState.DoCrossSection)
+				{
+					pRenderState.CrossSectionManager.PushClippingInfoToRenderer(pRenderState.CurrentRenderer);
+				}
 				return;
 			}
 

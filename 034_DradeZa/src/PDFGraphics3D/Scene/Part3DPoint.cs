@@ -105,6 +105,10 @@ namespace DradeZa.PDFGraphics3D.Scene
             }
             if (m_eModelVisible == ModelVisible.NotVisible || !this.m_oParent.Visible)
             {
+                if (m_oParent.Selected && pRenderState.RenderingSelected)
+                {
+                    pRenderState.CrossSectionManager.PushClippingInfoToRenderer(pRenderState.CurrentRenderer);
+                }
                 return;
             }
 
