@@ -384,10 +384,9 @@ namespace DradeZa.PDFGraphics3D
                     m_oDict[KEY_FC] = arr;
                 }
 
-                // The default 0.5 is left out to keep the dictionary minimal. Values outside 0 up
-                // to but not including 1 are also not written, so an opacity of 1.0 is never saved
-                // and reads back as 0.5.
-                if (m_fOpacityValue != 0.5f && m_fOpacityValue < 1.0f && m_fOpacityValue >= 0.0f)
+                // The default 0.5 is left out to keep the dictionary minimal. Values outside 0 to
+                // 1 are also not written.
+                if (m_fOpacityValue != 0.5f && m_fOpacityValue <= 1.0f && m_fOpacityValue >= 0.0f)
                 {
                     m_oDict[KEY_O] = new PDFNumberFloat(m_fOpacityValue);
                 }
