@@ -31,9 +31,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 		public int OriginalVBIndex { get { return m_iOriginalVBIndex; } }
 
 		/// <summary>
-		/// Mean of the corner normals; an empty group gives zero. Only the path for five or more
-		/// corners normalizes the result, so normals (1,0,0) and (0,1,0) return (0.5,0.5,0), length
-		/// about 0.707.
+		/// Mean of the corner normals, normalized to unit length; an empty group gives zero.
 		/// </summary>
 		public BBVector3 Normal
 		{
@@ -48,11 +46,11 @@ namespace DradeZa.PDFGraphics3D.Scene
 					case 1:
 						return m_oCorners[0].Normal;
 					case 2:
-						return (m_oCorners[0].Normal + m_oCorners[1].Normal) / 2.0;
+						return BBVector3.Normalize((m_oCorners[0].Normal + m_oCorners[1].Normal) / 2.0);
 					case 3:
-						return (m_oCorners[0].Normal + m_oCorners[1].Normal + m_oCorners[2].Normal) / 3.0;
+						return BBVector3.Normalize((m_oCorners[0].Normal + m_oCorners[1].Normal + m_oCorners[2].Normal) / 3.0);
 					case 4:
-						return (m_oCorners[0].Normal + m_oCorners[1].Normal + m_oCorners[2].Normal + m_oCorners[3].Normal) / 4.0;
+						return BBVector3.Normalize((m_oCorners[0].Normal + m_oCorners[1].Normal + m_oCorners[2].Normal + m_oCorners[3].Normal) / 4.0);
 					default:
 						BBVector3 lNormal = BBVector3.Zero;
 

@@ -31,11 +31,10 @@ namespace Mirilix.Framework.View.BB3D
                     // With no corners, the normal is zero.
                     case 0: return BBVector3.Zero;
                     case 1: return m_aoCorner[0].Normal;
-                    // With two to four corners the average is not normalized, so it can be shorter
-                    // than unit length. Only five or more corners are normalized.
-                    case 2: return ((m_aoCorner[0].Normal + m_aoCorner[1].Normal) / 2.0);
-                    case 3: return ((m_aoCorner[0].Normal + m_aoCorner[1].Normal + m_aoCorner[2].Normal) / 3.0);
-                    case 4: return ((m_aoCorner[0].Normal + m_aoCorner[1].Normal + m_aoCorner[2].Normal + m_aoCorner[3].Normal) / 4.0);
+                    // With two or more corners the average is normalized to unit length.
+                    case 2: return BBVector3.Normalize((m_aoCorner[0].Normal + m_aoCorner[1].Normal) / 2.0);
+                    case 3: return BBVector3.Normalize((m_aoCorner[0].Normal + m_aoCorner[1].Normal + m_aoCorner[2].Normal) / 3.0);
+                    case 4: return BBVector3.Normalize((m_aoCorner[0].Normal + m_aoCorner[1].Normal + m_aoCorner[2].Normal + m_aoCorner[3].Normal) / 4.0);
                     default:
                         {
                             BBVector3 oNormal = BBVector3.Zero;
