@@ -418,7 +418,7 @@ namespace DradeZa.PDFGraphics3D
         {
             Document doc = m_oAnnotation3D.Document;
             PDFArray a = doc.GetXRefItem(m_oPDFStream[KEY_VA]) as PDFArray;
-            if (a != null && pIndex >= 0 && pIndex <= a.Length)
+            if (a != null && pIndex >= 0 && pIndex < a.Length)
             {
                 PDFDictionary viewDict = pView3DReplace.Build(false);
                 if (viewDict != null)
@@ -441,7 +441,7 @@ namespace DradeZa.PDFGraphics3D
         {
             Document doc = m_oAnnotation3D.Document;
             PDFArray a = doc.GetXRefItem(m_oPDFStream[KEY_VA]) as PDFArray;
-            if (a != null && pIndex >= 0 && pIndex <= a.Length)
+            if (a != null && pIndex >= 0 && pIndex < a.Length)
             {
                 View3D view3d = Views[pIndex];
                 if( view3d.BuildName())
@@ -474,7 +474,7 @@ namespace DradeZa.PDFGraphics3D
                 // The position comes from the managed list and is used to remove the same VA
                 // entry.
                 int pIndex = m_oView3DList.IndexOf(pView3d);
-                if (pIndex >=0 && pIndex <= a.Length)
+                if (pIndex >=0 && pIndex < a.Length)
                 {
                     m_oAnnotation3D.Document.Edit(a.PDFXRefPtrRoot);
                     a.RemoveAt(pIndex);
@@ -494,7 +494,7 @@ namespace DradeZa.PDFGraphics3D
                 // Moves one view to pDestIndex. Both the VA array and the list are updated the
                 // same way.
                 int pIndex = m_oView3DList.FindIndex(0, m_oView3DList.Count, x => x == pSrcView);
-                if (pIndex >= 0 && pIndex <= a.Length && pDestIndex >= 0)
+                if (pIndex >= 0 && pIndex < a.Length && pDestIndex >= 0)
                 {
                     m_oAnnotation3D.Document.Edit(a.PDFXRefPtrRoot);
                     View3D v = m_oView3DList[pIndex];
