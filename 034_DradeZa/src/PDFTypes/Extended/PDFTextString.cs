@@ -210,7 +210,7 @@ namespace DradeZa.PDFTypes.Extended
 					PDFUtil.Report.Msg("PDFTextString", "Unicode String with Country Specified");
 					m_sLanguage = m_sValue.Substring(pos + 1, 2);
 					m_sCountry = m_sValue.Substring(pos + 3, 2);
-					m_sValue = m_sValue.Remove(pos, 5);
+					m_sValue = m_sValue.Remove(pos, 6);
 				}
 			}
 			else
@@ -291,7 +291,7 @@ namespace DradeZa.PDFTypes.Extended
 
 				// The single-byte path mirrors the parse path: the same three control characters
 				// pass through unchanged and every other character goes through the catalogue.
-				foreach (char ch in m_sValue)
+				foreach (char ch in m_sValue ?? string.Empty)
 				{
 					switch (ch)
 					{
