@@ -1338,22 +1338,27 @@ namespace DradeZa.PDFTypes.Extended
             }
 
             /// <summary>
-            /// Returns the entry with the greatest key at or below pKey. If no leaf's range
-            /// contains pKey, for example when it lies past the last kid's high limit on an inner
-            /// node, the result is null and pFloorKey is default.
+            /// Returns the entry with the greatest key at or below pKey. A key between two kids'
+            /// ranges is looked up in the earlier kid; a key below every kid's low limit gives null
+            /// and pFloorKey default.
             /// </summary>
             internal PDFObject GetFloor(TKey2 pKey, out TKey2 pFloorKey)
             {
                 pFloorKey = default(TKey2);
                 if (this.m_oChildren != null)
                 {
+                    PDFTreeNode<TKey2> oFloorNode = null;
                     foreach (var node in this.m_oChildren)
                     {
-                        //try to find key in limits
-                        if (CompareTo(node.LimitLow, pKey) <= 0 && CompareTo(node.LimitHigh, pKey) >= 0)
+                        if (CompareTo(node.LimitLow, pKey) <= 0)
                         {
-                            return node.GetFloor(pKey, out pFloorKey);
+                            oFloorNode = node;
                         }
+                    }
+
+                    if (oFloorNode != null)
+                    {
+                        return oFloorNode.GetFloor(pKey, out pFloorKey);
                     }
                 }
                 else
