@@ -164,8 +164,8 @@ namespace DradeZa.PDFPrinting
                 IntPtr ptr = Marshal.StringToHGlobalAnsi(value);
 
                 // The device name field is a fixed 32-byte block at the start of the structure,
-                // and exactly 32 bytes are copied into it.
-                memcopy(ptr, new IntPtr(PDEVMODE.ToInt64()), 32);
+                // and at most 32 bytes, including the terminator, are copied into it.
+                memcopy(ptr, new IntPtr(PDEVMODE.ToInt64()), Math.Min((value?.Length ?? 0) + 1, 32));
 
                 Marshal.FreeHGlobal(ptr);
             }
@@ -637,9 +637,9 @@ namespace DradeZa.PDFPrinting
 
                 IntPtr ptr = Marshal.StringToHGlobalAnsi(value);
 
-                // At most 32 characters are copied, and no terminator is added here. A shorter new
-                // name therefore relies on the bytes after it already being zero.
-                memcopy(ptr, new IntPtr(PDEVMODE.ToInt64() + 70), Math.Min(value.Length, 32));
+                // At most 32 bytes are copied, including the terminator when the new name is
+                // shorter than 32 characters.
+                memcopy(ptr, new IntPtr(PDEVMODE.ToInt64() + 70), Math.Min(value.Length + 1, 32));
 
                 Marshal.FreeHGlobal(ptr);
             }
@@ -1919,7 +1919,7 @@ namespace DradeZa.PDFPrinting
                     {
                         float offsetX = GDI32.GetDeviceCaps(hDC, GDI32.GetDeviceCapsValues.PHYSICALOFFSETX);
                         int error1 = Marshal.GetLastWin32Error();
-                        int offsetY = GDI32.GetDeviceCaps(hDC, GDI32.GetDeviceCapsValues.PHYSICALOFFSETY);
+                        float offsetY = GDI32.GetDeviceCaps(hDC, GDI32.GetDeviceCapsValues.PHYSICALOFFSETY);
                         int error2 = Marshal.GetLastWin32Error();
                         int dpiX = GDI32.GetDeviceCaps(hDC, GDI32.GetDeviceCapsValues.LOGPIXELSX);
                         int dpiY = GDI32.GetDeviceCaps(hDC, GDI32.GetDeviceCapsValues.LOGPIXELSY);
@@ -2032,7 +2032,7 @@ namespace DradeZa.PDFPrinting
                     }
                     else
                     {
-                        pWidth = (short)(int)size[1];
+                        pWidth = (short)((int)size[1] / 10);
                     }
 
                     if (size[2].GetType() == typeof(double))
@@ -2041,7 +2041,7 @@ namespace DradeZa.PDFPrinting
                     }
                     else
                     {
-                        pHeight = (short)(int)size[2];
+                        pHeight = (short)((int)size[2] / 10);
                     }
 
                     return true;
@@ -2071,7 +2071,7 @@ namespace DradeZa.PDFPrinting
 
                 if (paperSizes[i][1].GetType() == typeof(int))
                 {
-                    w = (short)(int)paperSizes[i][1];
+                    w = (short)((int)paperSizes[i][1] / 10);
                 }
                 else
                 {
@@ -2080,7 +2080,7 @@ namespace DradeZa.PDFPrinting
 
                 if (paperSizes[i][2].GetType() == typeof(int))
                 {
-                    h = (short)(int)paperSizes[i][2];
+                    h = (short)((int)paperSizes[i][2] / 10);
                 }
                 else
                 {
@@ -2096,9 +2096,9 @@ namespace DradeZa.PDFPrinting
                 }
             }
 
-            // The second pass swaps width and height. For example, a width of 29700 and height of
-            // 21000 matches A3's 29700 × 42000 only if no row has those values as portrait, and
-            // otherwise finds A4 with the landscape flag set.
+            // The second pass swaps width and height. For example, a width of 2970 and height of
+            // 2100 has no portrait row, so this pass finds A4's 2100 × 2970 with the landscape
+            // flag set.
             for (int i = 0; i < paperSizes.Count; i++)
             {
                 short w;
@@ -2106,7 +2106,7 @@ namespace DradeZa.PDFPrinting
 
                 if (paperSizes[i][1].GetType() == typeof(int))
                 {
-                    w = (short)(int)paperSizes[i][1];
+                    w = (short)((int)paperSizes[i][1] / 10);
                 }
                 else
                 {
@@ -2115,7 +2115,7 @@ namespace DradeZa.PDFPrinting
 
                 if (paperSizes[i][2].GetType() == typeof(int))
                 {
-                    h = (short)(int)paperSizes[i][2];
+                    h = (short)((int)paperSizes[i][2] / 10);
                 }
                 else
                 {
