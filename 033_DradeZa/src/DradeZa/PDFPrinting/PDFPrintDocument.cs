@@ -197,13 +197,15 @@ namespace DradeZa.PDFPrinting
 									// never between pages placed on the same sheet.
 									if (resetDC && sheetPageIndex == 0)
 									{
-										pPrintDC = GDI32.ResetDC(pPrintDC, pPrintSetup.jac.iyz);
-										if (pPrintDC == IntPtr.Zero)
+										IntPtr resetPrintDC = GDI32.ResetDC(pPrintDC, pPrintSetup.jac.iyz);
+										if (resetPrintDC == IntPtr.Zero)
 										{
-											Marshal.GetLastWin32Error();
+											MessageBox.Show(
+												Resources.ErrMsgErrorCreatingPrintJob + Marshal.GetLastWin32Error());
 											stopPrinting = true;
 											break;
 										}
+										pPrintDC = resetPrintDC;
 									}
 
 									// get the graphics object from this DC
