@@ -245,6 +245,10 @@ namespace DradeZa.PDFTypes.Extended
 			if (date_string.StartsWith("D:"))
 			{
 				date_string = date_string.Substring(2);
+				if (date_string.Length == 0)
+				{
+					return;
+				}
 			}
 
 			// A text that does not start with a digit is not in PDF date form. It is parsed as
