@@ -185,7 +185,15 @@ namespace DradeZa.PDFTypes.Extended
 		{
 			string retVal = String.Empty;
 			System.IO.StreamReader inFile = new System.IO.StreamReader(pFilePath);
-			string nextLine = inFile.ReadToEnd();
+			string nextLine;
+			try
+			{
+				nextLine = inFile.ReadToEnd();
+			}
+			finally
+			{
+				inFile.Close();
+			}
 
 			// The value runs from just after the token to the next ')'. An escaped parenthesis
 			// inside the value therefore cuts it short. If the token or the closing ')' is
@@ -200,8 +208,6 @@ namespace DradeZa.PDFTypes.Extended
 					retVal = nextLine.Substring(IndexOf, tokenEnd - IndexOf);
 				}
 			}
-
-			inFile.Close();
 
 			return retVal;
 		}
@@ -249,6 +255,8 @@ namespace DradeZa.PDFTypes.Extended
 				PDFDictionary	EFDict	= new PDFDictionary();
 				FileInfo		info	= new FileInfo(pFileName);
 				FileStream		file	= info.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
+				try
+				{
 
 				// Create and compress the stream
 				PDFStream pdf_strm = new PDFStream();
@@ -276,7 +284,11 @@ namespace DradeZa.PDFTypes.Extended
 
 				EFDict["F"]	= _Document._AddObject(pdf_strm).GetXRefPtr();
 				file_dict["EF"] = EFDict;
-				file.Close();
+				}
+				finally
+				{
+					file.Close();
+				}
 			}
 
 			_Document._AddObject(file_dict);
@@ -410,6 +422,10 @@ namespace DradeZa.PDFTypes.Extended
 			}
 
 			PDFDictionary my_dict		= _PDFXRef as PDFDictionary;
+			if (my_dict == null)
+			{
+				return null;
+			}
 			PDFDictionary privDict		= _Document.HandleIndirect(my_dict["EF"]) as PDFDictionary;
 
 			if (privDict == null)
@@ -865,10 +881,12 @@ namespace DradeZa.PDFTypes.Extended
                 if (string.IsNullOrEmpty(pMIMEType))
                 {
                     stream.Remove("Subtype");
+                    _MIMEType = null;
                 }
                 else
                 {
                     stream["Subtype"] = new PDFName(pMIMEType);
+                    _MIMEType = pMIMEType;
                 }
             }
         }
