@@ -60,8 +60,8 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.LEGAL, 2159d, 3556d });  // Legal 
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.STATEMENT, 1397d, 2159d });   // Statement 
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.EXECUTIVE, 1841.5, 2667d });    // Executive
-			// Several entries are larger than Int16.MaxValue (32767). The Int16 casts used by the
-			// readers wrap these in an unchecked context: 42000 becomes -23536.
+			// Whole-number entries are in hundredths of a millimetre. The readers divide them by ten,
+			// so every size is read in tenths of a millimetre: 42000 becomes 4200.
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.A3, 29700, 42000 });   // A3 
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.A4, 21000, 29700 }); // A4
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.A4SMALL, 21000, 29700 }); // A4 Small
@@ -160,7 +160,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 			{
 				m_sFullPrinterName = value;
 				nint ptr = Marshal.StringToHGlobalUni(value);
-				MemCopy(ptr, m_pDevModePtr, 32 + m_devModeOffset);
+				MemCopy(ptr, m_pDevModePtr, Math.Min(((value?.Length ?? 0) + 1) * 2, 32 + m_devModeOffset));
 				Marshal.FreeHGlobal(ptr);
 			}//end set
 		}//end lpzDeviceName Get/Set
@@ -938,7 +938,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 					}
 					else
 					{
-						pWidth = (Int16)((int)dims[1]);
+						pWidth = (Int16)((int)dims[1] / 10);
 					}
 					if (dims[2].GetType() == typeof(double))
 					{
@@ -946,7 +946,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 					}
 					else
 					{
-						pHeight = (Int16)((int)dims[2]);
+						pHeight = (Int16)((int)dims[2] / 10);
 					}
 					return true;
 				}
@@ -962,7 +962,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                 Int16 w, h;
                 if (m_oPaperSizesMap[i][1].GetType() == typeof(int))
                 {
-                    w = (Int16)((int)m_oPaperSizesMap[i][1]);
+                    w = (Int16)((int)m_oPaperSizesMap[i][1] / 10);
                 }
                 else
                 {
@@ -970,7 +970,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                 }
                 if (m_oPaperSizesMap[i][2].GetType() == typeof(int))
                 {
-                    h = (Int16)((int)m_oPaperSizesMap[i][2]);
+                    h = (Int16)((int)m_oPaperSizesMap[i][2] / 10);
                 }
                 else
                 {
@@ -989,7 +989,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                 Int16 w, h;
                 if (m_oPaperSizesMap[i][1].GetType() == typeof(int))
                 {
-                    w = (Int16)((int)m_oPaperSizesMap[i][1]);
+                    w = (Int16)((int)m_oPaperSizesMap[i][1] / 10);
                 }
                 else
                 {
@@ -997,7 +997,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                 }
                 if (m_oPaperSizesMap[i][2].GetType() == typeof(int))
                 {
-                    h = (Int16)((int)m_oPaperSizesMap[i][2]);
+                    h = (Int16)((int)m_oPaperSizesMap[i][2] / 10);
                 }
                 else
                 {

@@ -2318,10 +2318,10 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
             return null;
          }
 
-         // The form size is divided by 25.4 in total and truncated, then compared exactly with
-         // list widths and heights.
-         width = (short)(width / 2.54f / 10.0f);
-         height = (short)(height / 2.54f / 10.0f);
+         // The form size, in tenths of a millimetre, is converted to hundredths of an inch and
+         // rounded as the list sizes are, then compared exactly with list widths and heights.
+         width = (short)(width / 2.54f + 0.5f);
+         height = (short)(height / 2.54f + 0.5f);
 
          // Upright match first, then the same size rotated 90 degrees.
          for (int i = 0; i < list.Count; i++)

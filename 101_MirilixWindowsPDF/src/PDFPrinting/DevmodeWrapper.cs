@@ -1344,7 +1344,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 			{
 				this.pDeviceName = value;
 				IntPtr ptrName = Marshal.StringToHGlobalUni(value);
-				this.CopyMemory(ptrName, this.lpDevMode, 32+iBufferOffset);
+				this.CopyMemory(ptrName, this.lpDevMode, Math.Min((value.Length + 1) * 2, 32+iBufferOffset));
 				Marshal.FreeHGlobal(ptrName);
 			}
 		}
@@ -2218,13 +2218,14 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					if (objItem[1].GetType() == typeof(double))
 					{
-						// The out values are converted through short first, so a table value above
-						// 32767 wraps. For example, 42000 becomes -23536.
+						// Whole-number values are in hundredths of a millimetre and are divided by
+						// ten, so both outputs are in tenths of a millimetre. For example, 42000
+						// becomes 4200.
 						pWidth = (short)(double)objItem[1];
 					}
 					else
 					{
-						pWidth = (short)(int)objItem[1];
+						pWidth = (short)((int)objItem[1] / 10);
 					}
 
 					if (objItem[2].GetType() == typeof(double))
@@ -2233,7 +2234,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 					}
 					else
 					{
-						pHeight = (short)(int)objItem[2];
+						pHeight = (short)((int)objItem[2] / 10);
 					}
 					return true;
 				}
@@ -2254,7 +2255,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					// Table values are a mix of boxed int and double, so each value has to be
 					// unboxed as its own type before casting; a direct cast to short would throw.
-					pWidth = (short)(int)lListKnownPaperSizes[i][1];
+					pWidth = (short)((int)lListKnownPaperSizes[i][1] / 10);
 				}
 				else
 				{
@@ -2264,7 +2265,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				short pHeight;
 				if (lListKnownPaperSizes[i][2].GetType() == typeof (Int32))
 				{
-					pHeight = (short)(int)lListKnownPaperSizes[i][2];
+					pHeight = (short)((int)lListKnownPaperSizes[i][2] / 10);
 				}
 				else
 				{
@@ -2284,7 +2285,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				short pWidth;
 				if (lListKnownPaperSizes[i][1].GetType() == typeof (Int32))
 				{
-					pWidth = (short)(int)lListKnownPaperSizes[i][1];
+					pWidth = (short)((int)lListKnownPaperSizes[i][1] / 10);
 				}
 				else
 				{
@@ -2294,7 +2295,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				short pHeight;
 				if (lListKnownPaperSizes[i][2].GetType() == typeof (Int32))
 				{
-					pHeight = (short)(int)lListKnownPaperSizes[i][2];
+					pHeight = (short)((int)lListKnownPaperSizes[i][2] / 10);
 				}
 				else
 				{

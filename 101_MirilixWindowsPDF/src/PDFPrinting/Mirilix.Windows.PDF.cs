@@ -1910,8 +1910,8 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 
         /// <summary>
         /// Looks up the form's dimensions for a paper number, then matches them against the
-        /// available sizes as given, then rotated. The result is truncated, not rounded: 21590
-        /// becomes 850.
+        /// available sizes as given, then rotated. The form size, in tenths of a millimetre, is
+        /// rounded to hundredths of an inch as the available sizes are: 2159 becomes 850.
         /// </summary>
         private PageSize FindFormPageSize(short number, List<PageSize> sizes)
         {
@@ -1921,8 +1921,8 @@ namespace Mirilix.Windows.PDF.PDFPrinting
                 return null;
             }
 
-            width = (short)(width / 2.54f / 10f);
-            height = (short)(height / 2.54f / 10f);
+            width = (short)(width / 2.54f + 0.5f);
+            height = (short)(height / 2.54f + 0.5f);
 
             for (int i = 0; i < sizes.Count; i++)
             {
