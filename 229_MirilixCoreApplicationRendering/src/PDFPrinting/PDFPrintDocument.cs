@@ -180,12 +180,13 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting {
 									// The device context is reset only at the start of each
 									// physical sheet, never between sub-pages drawn on the same
 									// sheet.
-									hdc = GDI32.ResetDCW(hdc, m_oPDFPrintSetup.m_oDevmode.m_pDevModePtr);
-									if (hdc == IntPtr.Zero) {
-										int err = Marshal.GetLastWin32Error();
+									IntPtr hdcReset = GDI32.ResetDCW(hdc, m_oPDFPrintSetup.m_oDevmode.m_pDevModePtr);
+									if (hdcReset == IntPtr.Zero) {
+										MessageBox.Show(CoreLoc.Translated.ErrMsgErrorCreatingPrintJob + Marshal.GetLastWin32Error());
 										bDone = true;
 										break;
 									}
+									hdc = hdcReset;
 								}
 
 								using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHdc(hdc, m_oPDFPrintSetup.m_oDevmode.m_hPrinter)) {
