@@ -193,6 +193,10 @@ namespace DradeZa.PDFTypes.Extended
                 // The "D:" prefix is optional; the digits that follow are read the same way with
                 // or without it.
                 val = val.Substring(2);
+                if (val.Length == 0)
+                {
+                    return;
+                }
             }
 
             //if the string does not begin with a digit, there may be a wide display
