@@ -903,10 +903,12 @@ namespace DradeZa.PDFTypes.Extended
                 if (string.IsNullOrEmpty(pMIMEType))
                 {
                     oStm.Remove(KEY_FILESTREAM_SUBTYPE);
+                    m_sMIMEType = null;
                 }
                 else
                 {
                     oStm[KEY_FILESTREAM_SUBTYPE] = new PDFName(pMIMEType, false);
+                    m_sMIMEType = pMIMEType;
                 }
             }
         }
