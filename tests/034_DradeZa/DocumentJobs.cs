@@ -97,6 +97,24 @@ namespace Mirilix.Tests.Engine
             Assert.False(rebuild.HasFlag(DocTransRebuildEnum.security));
         }
 
+        // On a page with a user unit, a new size is read back at the size given.
+        [Fact]
+        public void APageWithAUserUnitIsResizedToTheGivenSize()
+        {
+            Document doc = Open(WriteFile("userunit.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 300] /UserUnit 2 >>",
+            }));
+            Page page = doc.Pages[0];
+
+            page.Resize(new BBRectangleF(0, 0, 400, 400));
+
+            Assert.Equal(400f, page.Width);
+            Assert.Equal(400f, page.MediaBox.Width);
+        }
+
         [Fact]
         public void AFileWhoseCrossReferenceOffsetsAreStaleIsStillRead()
         {

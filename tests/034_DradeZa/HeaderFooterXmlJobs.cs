@@ -52,5 +52,21 @@ namespace Mirilix.Tests.Engine
 
             Assert.Contains("Draft | ", XDocument.Parse(xml).Root.Element("Header").Element("Left").Value);
         }
+
+        // A one-letter date token is the hour, not a standard date format.
+        [Fact]
+        public void AOneLetterDateTokenIsFormattedAsThatField()
+        {
+            Document doc = m_oDocuments.Open(SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+            }), true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            var header = new PageHeaderFooter(doc, "<<H>>", PageHeaderFooter.PageHeaderFooterJustificationEnum.TopLeft);
+
+            Assert.InRange(int.Parse(header.LoadContentString(doc, doc.Pages[0], 1, 1, 1)), 0, 23);
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using DradeZa;
+using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
@@ -8,7 +10,7 @@ using Xunit;
 namespace Mirilix.Tests.Engine
 {
     // The script command FindMarkupParent asks the engine for the name of the markup that a named
-    // markup on a page replies to.
+    // markup on a page replies to; grouped markups are made on a page from their blobs.
     public class StudioRendererJobs : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "studio-" + Guid.NewGuid().ToString("N"));
@@ -44,6 +46,30 @@ namespace Mirilix.Tests.Engine
             Assert.Equal("parent-1", StudioRendererAPI.FindParentName("reply-1", page));
             Assert.Null(StudioRendererAPI.FindParentName("parent-1", page));
             Assert.Null(StudioRendererAPI.FindParentName("no-such-markup", page));
+        }
+
+        // A link among the blobs is kept and put on the page with the markups.
+        [Fact]
+        public void AGroupFromBlobsKeepsALinkThatIsNotAMarkup()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "group.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+            });
+            Document doc = new Documents().Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            Page page = doc.Pages[0];
+            page.Annotations.Load(false, true);
+
+            List<Annotation> group = StudioRendererAPI.CreateGroupedAnnotationFromBlobs(doc, page,
+                new List<string> { "<< /Type /Annot /Subtype /Square /NM (square-1) /Rect [100 20 180 80] >>",
+                                   "<< /Type /Annot /Subtype /Link /NM (link-1) /Rect [10 10 50 30] >>" },
+                new List<string> { Annotation.NAME + "Square", Annotation.NAME + "Hyperlink" });
+
+            Assert.IsType<AnnotationHyperlink>(group[1]);
+            Assert.Contains(group[1], page.Annotations);
         }
     }
 }

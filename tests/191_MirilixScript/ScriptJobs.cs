@@ -132,6 +132,55 @@ namespace Mirilix.Tests.Script
         }
 
         [Fact]
+        public void ARotateAngleThatIsNoNumberFailsTheRun()
+        {
+            string sample = OnePagePdf("sample.pdf");
+            var engine = new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService());
+
+            ScriptResult result = engine.ExecuteScript("Open(\"" + sample + "\")\r\nPageRotate(abc)");
+            Assert.Equal("The script failed : Invalid Page Rotate Angle", result.ErrorMessage);
+        }
+
+        [Fact]
+        public void ACommandLeftWithoutParenthesesAtTheEndIsNamedInTheError()
+        {
+            var engine = new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService());
+
+            ScriptResult result = engine.ExecuteScript("Open(\"" + OnePagePdf("sample.pdf") + "\")\r\nSave");
+            Assert.Equal(-1, result.Error);
+            Assert.EndsWith("Malformed Command 'Save' Missing Parenthesis", result.ErrorMessage);
+        }
+
+        [Fact]
+        public void BatchWithoutTheSubFolderFlagRunsTheScriptOnTheFile()
+        {
+            string sample = OnePagePdf("sample.pdf");
+            string folder = Directory.CreateDirectory(Path.Combine(m_sDir, "out")).FullName;
+            string script = Path.Combine(m_sDir, "each.bci");
+            File.WriteAllText(script, "Open(arg0)\r\nSave(\"" + folder + "\")");
+            var engine = new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService());
+
+            ScriptResult result = engine.ExecuteScript("Batch(\"" + script + "\", \"" + sample + "\")");
+            Assert.Equal("Success", result.ErrorMessage);
+            Assert.True(File.Exists(Path.Combine(folder, "sample.pdf")));
+        }
+
+        [Fact]
+        public void ARelativeNameWithAPrefixKeepsItsSubFolderBesideTheActiveDocument()
+        {
+            var provider = new ScriptDocumentsProviderDefault();
+            Document doc = provider.Open(OnePagePdf("sample.pdf"));
+            try
+            {
+                Assert.Equal(Path.Combine(m_sDir, "sub", "A_file.pdf"), ScriptUtilities.BuildPath(Path.Combine("sub", "file.pdf"), doc, "A_", null));
+            }
+            finally
+            {
+                provider.CloseAll();
+            }
+        }
+
+        [Fact]
         public void SaveToAFolderKeepsTheFileNameAndAFailedCommandGivesItsOwnLine()
         {
             string sample = OnePagePdf("sample.pdf");
