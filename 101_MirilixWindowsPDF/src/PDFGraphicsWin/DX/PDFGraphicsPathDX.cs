@@ -740,10 +740,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 					// if it is a start point
 					case PDFGraphicsPathConstant.KPointTypeStart:
                     {
-                        if (m_IsAFigure)
-                        {
-                            m_Sink.EndFigure(FigureEnd.Open);
-                        }
+                        StartFigure();
                         m_Sink.BeginFigure(new Vector2(point.X, point.Y), FigureBegin.Filled);
                         m_IsAFigure = true;
                         break;
