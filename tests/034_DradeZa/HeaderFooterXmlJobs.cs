@@ -37,13 +37,7 @@ namespace Mirilix.Tests.Engine
         [Fact]
         public void APipeInAHeadersTextStaysAPipeInTheSettingsXml()
         {
-            Document doc = m_oDocuments.Open(SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
-            {
-                "<< /Type /Catalog /Pages 2 0 R >>",
-                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
-            }), true, out Documents.DocumentOpenResultEnu result);
-            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            Document doc = OpenSample();
             var headFoot = new List<PageHeaderFooter>(new PageHeaderFooter[6]);
             headFoot[0] = new PageHeaderFooter(doc, "Draft | Page <<1>>", PageHeaderFooter.PageHeaderFooterJustificationEnum.TopLeft);
 
@@ -57,6 +51,14 @@ namespace Mirilix.Tests.Engine
         [Fact]
         public void AOneLetterDateTokenIsFormattedAsThatField()
         {
+            Document doc = OpenSample();
+            var header = new PageHeaderFooter(doc, "<<H>>", PageHeaderFooter.PageHeaderFooterJustificationEnum.TopLeft);
+
+            Assert.InRange(int.Parse(header.LoadContentString(doc, doc.Pages[0], 1, 1, 1)), 0, 23);
+        }
+
+        private Document OpenSample()
+        {
             Document doc = m_oDocuments.Open(SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
@@ -64,9 +66,7 @@ namespace Mirilix.Tests.Engine
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
             }), true, out Documents.DocumentOpenResultEnu result);
             Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
-            var header = new PageHeaderFooter(doc, "<<H>>", PageHeaderFooter.PageHeaderFooterJustificationEnum.TopLeft);
-
-            Assert.InRange(int.Parse(header.LoadContentString(doc, doc.Pages[0], 1, 1, 1)), 0, 23);
+            return doc;
         }
     }
 }
