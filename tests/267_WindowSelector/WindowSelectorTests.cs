@@ -81,7 +81,7 @@ namespace Mirilix.Tests.Part267
                 using (var form = new FormWindowHandlerConfiguration())
                 {
                     typeof(FormWindowHandlerConfiguration).GetField("config", flags).SetValue(form, config);
-                    typeof(FormWindowHandlerConfiguration).GetMethod("LoadTreeView", flags).Invoke(form, null);
+                    Internals.Call(form, "LoadTreeView");
                     var tree = (TreeView)typeof(FormWindowHandlerConfiguration).GetField("treeViewApplicationMacro", flags).GetValue(form);
                     tree.SelectedNode = tree.Nodes[0].Nodes[0];
                     Internals.Call(form, "treeViewApplicationMacro_KeyUp", tree, new KeyEventArgs(Keys.Delete));
