@@ -733,28 +733,28 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
                 case PDFColors.Window:
                     // System colours are read once, at construction, so later theme changes do not
                     // update this brush.
-                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(SystemColors.Window));
+                    Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(SystemColors.Window.ToArgb()));
                     break;
                 case PDFColors.Control:
-                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(SystemColors.Control));
+                    Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(SystemColors.Control.ToArgb()));
                     break;
                 case PDFColors.ControlDark:
-                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(SystemColors.ControlDark));
+                    Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(SystemColors.ControlDark.ToArgb()));
                     break;
                 case PDFColors.BB_BLUE10:
-                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(ColorUtil.BB_BLUE10));
+                    Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(ColorUtil.BB_BLUE10.ToArgb()));
                     break;
                 case PDFColors.BB_SELECT:
-                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(GraphicUtil.SELECT_COLOR));
+                    Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(GraphicUtil.SELECT_COLOR.ToArgb()));
                     break;
                 case PDFColors.BB_SELECT_LIGHT:
-                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(GraphicUtil.SELECT_COLOR_LIGHT));
+                    Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(GraphicUtil.SELECT_COLOR_LIGHT.ToArgb()));
                     break;
                 case PDFColors.BB_TableForeColor:
-                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(ColorUtil.BB_COLOR_TABLE.ForeColor));
+                    Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb()));
                     break;
                 case PDFColors.BB_TableControlDarkDark:
-                    Brush = new SolidColorBrush(pDeviceContext2D, ToDXColor(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark));
+                    Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.FromBgra(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb()));
                     break;
                 // Unlisted colours fall back to black.
                 default:
@@ -775,11 +775,6 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
 
             _Width = 1;
             _DashPattern = null;
-        }
-
-        private static SharpDX.Color ToDXColor(System.Drawing.Color pColor)
-        {
-            return new SharpDX.Color(pColor.R, pColor.G, pColor.B, pColor.A);
         }
         //-----------------------------------------------------------------------
         //-----------------------------------------------------------------------
