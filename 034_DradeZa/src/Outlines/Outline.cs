@@ -403,7 +403,22 @@ namespace DradeZa.Outlines
             {
                 if (oAnchor != null)
                 {
-                    if (oAnchor.PDFXRefPtr.CompareTo(oMoved[0].PDFXRefPtr) == 0)
+                    if (oAnchor.PDFXRefPtr.CompareTo(oMoved[0].PDFXRefPtr) != 0)
+                    {
+                        OutlineItem oPrev = oAnchor.Prev;
+                        oMoved[0].Prev = oPrev;
+                        if (oPrev != null)
+                        {
+                            oPrev.Next = oMoved[0];
+                        }
+                        else
+                        {
+                            First = oMoved[0];
+                        }
+                    }
+                    // When the anchor is one of the moved items, the run takes its place in the
+                    // chain; otherwise the run goes in front of the anchor.
+                    if (oMoved.Exists(x => x.PDFXRefPtr.CompareTo(oAnchor.PDFXRefPtr) == 0))
                     {
                         if (oMoved.Count > 1)
                         {
@@ -421,34 +436,8 @@ namespace DradeZa.Outlines
                     }
                     else
                     {
-                        OutlineItem oPrev = oAnchor.Prev;
-                        oMoved[0].Prev = oPrev;
-                        if (oPrev != null)
-                        {
-                            oPrev.Next = oMoved[0];
-                        }
-                        else
-                        {
-                            First = oMoved[0];
-                        }
-                        if (oMoved.Exists(x => x.PDFXRefPtr.CompareTo(oAnchor.PDFXRefPtr) == 0))
-                        {
-                            OutlineItem oNext = oAnchor.Next;
-                            oMoved[oMoved.Count - 1].Next = oNext;
-                            if (oNext == null)
-                            {
-                                Last = oMoved[oMoved.Count - 1];
-                            }
-                            else
-                            {
-                                oNext.Prev = oMoved[oMoved.Count - 1];
-                            }
-                        }
-                        else
-                        {
-                            oAnchor.Prev = oMoved[oMoved.Count - 1];
-                            oMoved[oMoved.Count - 1].Next = oAnchor;
-                        }
+                        oAnchor.Prev = oMoved[oMoved.Count - 1];
+                        oMoved[oMoved.Count - 1].Next = oAnchor;
                     }
                 }
                 else
