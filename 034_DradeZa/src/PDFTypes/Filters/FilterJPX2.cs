@@ -215,12 +215,11 @@ namespace DradeZa.PDFTypes.Filters
             private void Encode()
             {
                 JP2_Error error = JPXAPI.JP2_Compress_Image(m_oEncodeData.Handle);
+                EncodeEnd();
                 if (error != 0)
                 {
-                    EncodeEnd();
                     throw new Exception("JPX Error (Compress Image): " + error);
                 }
-                EncodeEnd();
             }
 
             private unsafe JP2_Error InputReader(IntPtr pucData, short sComponent, uint ulRow, uint ulStart, uint ulNum, IntPtr lInputParam)
