@@ -256,18 +256,16 @@ namespace DradeZa.HeaderFooter
                 }
                 if (isDate)
                 {
-                    if (item.Length == 1)
+                    // A lone letter that is no standard format, such as "h", is retried as a
+                    // custom format.
+                    try
                     {
-                        try
-                        {
-                            return DateTime.Now.ToString(item);
-                        }
-                        catch (FormatException)
-                        {
-                            return DateTime.Now.ToString("%" + item);
-                        }
+                        return DateTime.Now.ToString(item);
                     }
-                    return DateTime.Now.ToString(item);
+                    catch (FormatException) when (item.Length == 1)
+                    {
+                        return DateTime.Now.ToString("%" + item);
+                    }
                 }
                 else if (item.StartsWith("Bates Number"))
                 {
