@@ -1255,28 +1255,27 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 
 
                 float lastPosition = 0;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[0])) pGraphics.FillRectangle(brush, lastPosition, 0, imgWidth, barHeight);
-                lastPosition += imgWidth;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[1])) pGraphics.FillRectangle(brush, lastPosition, 0, curentBypWidth, barHeight);
-                lastPosition += curentBypWidth;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[2])) pGraphics.FillRectangle(brush, lastPosition, 0, colorspaceWidth, barHeight);
-                lastPosition += colorspaceWidth;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[3])) pGraphics.FillRectangle(brush, lastPosition, 0, annotWidth, barHeight);
-                lastPosition += annotWidth;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[4])) pGraphics.FillRectangle(brush, lastPosition, 0, layerWidth, barHeight);
-                lastPosition += layerWidth;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[5])) pGraphics.FillRectangle(brush, lastPosition, 0, docWidth, barHeight);
-                lastPosition += docWidth;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[6])) pGraphics.FillRectangle(brush, lastPosition, 0, fontWidth, barHeight);
-                lastPosition += fontWidth;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[7])) pGraphics.FillRectangle(brush, lastPosition, 0, imageMetaWidth, barHeight);
-                lastPosition += imageMetaWidth;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[8])) pGraphics.FillRectangle(brush, lastPosition, 0, imagePieceInfoWidth, barHeight);
-                lastPosition += imagePieceInfoWidth;
-                using (IPDFBrush brush = pGraphics.CreateBrush(ColorArray[9])) pGraphics.FillRectangle(brush, lastPosition, 0, imageThumbWidth, barHeight);
-                lastPosition += imageThumbWidth;
+                // Fills the next segment of the bar with its own brush and moves past it.
+                void FillSegment(BBColor pColor, float pWidth)
+                {
+                    using (IPDFBrush brush = pGraphics.CreateBrush(pColor))
+                    {
+                        pGraphics.FillRectangle(brush, lastPosition, 0, pWidth, barHeight);
+                    }
+                    lastPosition += pWidth;
+                }
+                FillSegment(ColorArray[0], imgWidth);
+                FillSegment(ColorArray[1], curentBypWidth);
+                FillSegment(ColorArray[2], colorspaceWidth);
+                FillSegment(ColorArray[3], annotWidth);
+                FillSegment(ColorArray[4], layerWidth);
+                FillSegment(ColorArray[5], docWidth);
+                FillSegment(ColorArray[6], fontWidth);
+                FillSegment(ColorArray[7], imageMetaWidth);
+                FillSegment(ColorArray[8], imagePieceInfoWidth);
+                FillSegment(ColorArray[9], imageThumbWidth);
 
-                using (IPDFBrush brush = pGraphics.CreateBrush(BBColor.Gray)) pGraphics.FillRectangle(brush, lastPosition, 0, barWidth - lastPosition, barHeight);
+                FillSegment(BBColor.Gray, barWidth - lastPosition);
 
                 IPDFPen pLinePen = pGraphics.CreatePen(BBColor.Black);
                 for (int counter = 1; counter < 12; counter++)
