@@ -85,9 +85,11 @@ namespace Mirilix.Framework.Dialogs.Signatures
       try
       {
         // FileMode.Create truncates the file, so a failed write here can leave a damaged PFX file.
-        FileStream oStream = new FileStream(oPFXID.Path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-        oStream.Write(pNewData, 0, pNewData.Length);
-        oStream.Close();
+        using (FileStream oStream = new FileStream(oPFXID.Path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+        {
+          oStream.Write(pNewData, 0, pNewData.Length);
+          oStream.Close();
+        }
 
         // Login runs only after a successful write, so the cached password matches the file on
         // disk.
