@@ -83,9 +83,10 @@ namespace Mirilix.Framework.Dialogs.Signatures
           // Path.GetTempPath already ends with a separator, so this produces a doubled backslash,
           // which Windows accepts.
           string sTempFolder = Path.GetTempPath() + "\\Mirilix Software";
-          // The CommonName becomes the file name, so it must not contain characters that are
-          // invalid in paths.
-          string sPath = Path.Combine(sTempFolder, oDigitalID.Subject.CommonName + ".cer");
+          Directory.CreateDirectory(sTempFolder);
+          // The CommonName becomes the file name, so characters that are invalid in file names
+          // are replaced.
+          string sPath = Path.Combine(sTempFolder, SafeFileName(oDigitalID.Subject.CommonName) + ".cer");
           // X509ContentType.Cert exports only the public certificate, never the private key.
           byte[] pData = oCert.Export(X509ContentType.Cert);
 
@@ -122,6 +123,15 @@ namespace Mirilix.Framework.Dialogs.Signatures
     }
     
     #endregion
+
+
+    private static string SafeFileName(string pName)
+    {
+      string sName = pName ?? string.Empty;
+      foreach (char c in Path.GetInvalidFileNameChars())
+        sName = sName.Replace(c, '_');
+      return sName;
+    }
 
 
     #region Component Designer generated code
