@@ -651,6 +651,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 								text = saveFileDialog.FileName;
 							}
 						}
+						saveFileDialog.Dispose();
 					}
 				}
 				else if (aDMSDocument != null)
@@ -686,6 +687,8 @@ namespace Mirilix.Framework.Dialogs.Signatures
 					this.document.TransactionCancel(true);
 					this.signatureField.CanceledSign();
 					this.document.DoDirtyUpdate(false);
+					this.DialogResult = DialogResult.Cancel;
+					return;
 				}
 				// flag: the save to the store was finalized, or no finalizing was needed. flag2:
 				// the target is the store document the file already had.
@@ -888,6 +891,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 					this.comboBoxAppearances.SelectedItem = signatureAppearance;
 					this.signaturePreview.StartRefreshPreview();
 				}
+				dialogSignatureAppearance.Dispose();
 			}
 		}
 
@@ -912,6 +916,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 					this.comboBoxAppearances.Items.Add(signatureAppearance);
 					this.comboBoxAppearances.SelectedItem = signatureAppearance;
 				}
+				dialogSignatureAppearance.Dispose();
 			}
 		}
 
