@@ -525,7 +525,10 @@ namespace Mirilix.Framework.JavaScript
 
                 // Start parsing.
                 if (!rootElement.Parse(elementsVal, null))
+                {
+                    JavaScriptEngine.JS_UnlockGCThing(cx, globalObj);
                     return false;
+                }
 
                 Control parent = null;
                 if (Redline.Core != null)
@@ -533,7 +536,10 @@ namespace Mirilix.Framework.JavaScript
 
                 string retVal;
                 if (!rootElement.TryShowDialog(cx, monitor, parent, out retVal))
+                {
+                    JavaScriptEngine.JS_UnlockGCThing(cx, globalObj);
                     return false;
+                }
 
                 JavaScriptEngine.JS_UnlockGCThing(cx, globalObj);
                 IntPtr JSString = JavaScriptEngine.JS_NewUCStringCopyZ(cx, retVal);
