@@ -307,7 +307,7 @@ namespace Mirilix.Framework.Printing
 
 				mpDoc.Documents.OnProgressLoad -= new HandlerPageProgress(OnLoadProgress);
 				mpDoc.Documents.OnProgressDraw -= new HandlerPageProgress(OnDrawProgress);
-				if (mCancel)
+				if (mCancel || !string.IsNullOrEmpty(this.mErrMsg))
 					return false;
 				return true;
 			}
@@ -572,6 +572,7 @@ namespace Mirilix.Framework.Printing
 							outFileNames.Add(mFile);
 						}
 						nimage.UnlockBits();
+						nimage.Dispose();
 					}
 					else
 					{
@@ -597,6 +598,7 @@ namespace Mirilix.Framework.Printing
 							if (mCancel) break;
 
 							nimage.UnlockBits();
+							nimage.Dispose();
 						}
 					}
 				}
@@ -626,6 +628,7 @@ namespace Mirilix.Framework.Printing
 						if (mCancel) break;
 
 						nimage.UnlockBits();
+						nimage.Dispose();
 					}
 				}
 
@@ -745,6 +748,7 @@ namespace Mirilix.Framework.Printing
 					if (saveAsType == SaveAsType.JPEG)
 					{
 						encoderParams = new EncoderParameters(1);
+						bitDepth = 24;
 						encoderParams.Param[0] = new EncoderParameter(Encoder.ColorDepth, (long)bitDepth);
 					}
 					else
@@ -799,6 +803,7 @@ namespace Mirilix.Framework.Printing
 					if (mCancel) break;
 
 					nimage.UnlockBits();
+					nimage.Dispose();
 				}
 
 				// Change progress
