@@ -111,7 +111,7 @@ namespace Mirilix.Framework.Printing
             if (this.InvokeRequired == true)
             {
                 SetString_Handler handler = this.SetTitle;
-                this.Invoke(handler, new object[] { pText });
+                this.InvokeIfAlive(handler, new object[] { pText });
             }
             else
             {
@@ -125,7 +125,7 @@ namespace Mirilix.Framework.Printing
             if (this.InvokeRequired == true)
             {
                 SetString_Handler handler = this.SetTextMain1;
-                this.Invoke(handler, new object[] { pText });
+                this.InvokeIfAlive(handler, new object[] { pText });
             }
             else
             {
@@ -139,7 +139,7 @@ namespace Mirilix.Framework.Printing
             if (this.InvokeRequired == true)
             {
                 SetString_Handler handler = this.SetTextMain2;
-                this.Invoke(handler, new object[] { pText });
+                this.InvokeIfAlive(handler, new object[] { pText });
             }
             else
             {
@@ -153,7 +153,7 @@ namespace Mirilix.Framework.Printing
             if (this.InvokeRequired == true)
             {
                 SetString_Handler handler = this.SetTextStage;
-                this.Invoke(handler, new object[] { pText });
+                this.InvokeIfAlive(handler, new object[] { pText });
             }
             else
             {
@@ -179,7 +179,7 @@ namespace Mirilix.Framework.Printing
             if (this.InvokeRequired == true)
             {
                 SetProgressPercent_Handler handler = this.SetProgressPercent;
-                this.Invoke(handler, new object[] { pProgress });
+                this.InvokeIfAlive(handler, new object[] { pProgress });
             }
             else
             {
@@ -197,6 +197,20 @@ namespace Mirilix.Framework.Printing
                 s.Append(progressBar_Total.Value / 10);
                 s.Append('%');
                 this.Text = s.ToString();
+            }
+        }
+
+        private void InvokeIfAlive(Delegate handler, object[] args)
+        {
+            try
+            {
+                this.Invoke(handler, args);
+            }
+            catch (InvalidOperationException)
+            {
+                // The form may have been closed while the worker was still reporting progress.
+                if (this.IsHandleCreated && !this.IsDisposed)
+                    throw;
             }
         }
 
@@ -244,6 +258,10 @@ namespace Mirilix.Framework.Printing
                 if(components != null)
                 {
                     components.Dispose();
+                }
+                if(m_Timer != null)
+                {
+                    m_Timer.Dispose();
                 }
             }
             base.Dispose( disposing );
