@@ -34,6 +34,7 @@ namespace Mirilix.Framework.Printing
         private bool m_DebugMode;
         private float m_DPI;
         private bool m_IsJpeg;
+        private bool m_ScanAsImage;
 
         #region Constructor
         private ScanToPDF()
@@ -150,6 +151,7 @@ namespace Mirilix.Framework.Printing
                     // -1 marks that no image file size has been read yet.
                     this.m_FileSize = -1;
                     this.m_ActiveDocument = pActiveDocument;
+                    this.m_ScanAsImage = this.m_TrueColorAsJpeg;
                     this.m_CommandThread = new Thread(new ThreadStart(this.InternalScan));
                     this.m_CommandThread.IsBackground = true;
                     this.m_CommandThread.Start();
@@ -170,19 +172,29 @@ namespace Mirilix.Framework.Printing
 
                 // Every line read, including the final null at end of stream, sets m_Ack, which
                 // the wait loop in InternalScan takes as a sign the tool is alive.
-                while ((result != null) && (result.CompareTo("end") != 0))
+                try
                 {
-                    result = stream.ReadLine();
-                    this.m_Ack = true;
+                    while ((result != null) && (result.CompareTo("end") != 0))
+                    {
+                        result = stream.ReadLine();
+                        this.m_Ack = true;
+                    }
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+                catch (IOException)
+                {
                 }
             }            
         }
 
         private void InternalScan()
         {
+            string imagePath = null;
             try
             {
-                string imagePath = Path.GetTempFileName();
+                imagePath = Path.GetTempFileName();
                 // Only the unique name is kept; the scanner writes pages as that name plus a
                 // suffix, such as "000.png", so the placeholder file must not remain.
                 File.Delete(imagePath); //We really just want the root to the file path, with no extension
@@ -190,7 +202,7 @@ namespace Mirilix.Framework.Printing
 
                 // The arguments are the mode flag, the quoted output path stem and the TWAIN
                 // preference.
-                ProcessStartInfo info = new ProcessStartInfo("WIAShell.exe", "Scan " + (this.m_DebugMode ? "1" : "0") + " \"" + imagePath + "\" " + DradeZa.PreferenceKeg.ScanningTwainEnabled);
+                ProcessStartInfo info = new ProcessStartInfo("WIAShell.exe", "Scan " + (this.m_ScanAsImage ? "1" : "0") + " \"" + imagePath + "\" " + DradeZa.PreferenceKeg.ScanningTwainEnabled);
 
                 info.RedirectStandardOutput = true;
                 info.RedirectStandardInput = true;
@@ -206,7 +218,7 @@ namespace Mirilix.Framework.Printing
 
                 int ackTimeout;
 
-                for (ackTimeout = 0; !this.m_WIAShell.HasExited && (ackTimeout < 10000); )
+                for (ackTimeout = 0; !this.m_WIAShell.HasExited && (ackTimeout < 30); )
                 {
                     // Each pass waits up to 10 seconds; a pass with no output and no exit counts
                     // as one missed acknowledgement, and any output resets the count.
@@ -219,11 +231,12 @@ namespace Mirilix.Framework.Printing
                 }
 
                 // 30 missed passes, about 300 seconds of silence, counts as not responding; the
-                // loop itself only gives up after 10000.
+                // loop gives up at that point.
                 if (!this.m_WIAShell.HasExited && (ackTimeout >= 30))
                 {
                     this.m_WIAShell.Kill();
                     Redline.Core.DoErrorMessage(Resources.ErrStrDeviceNotResponding);
+                    CleanUpTempFiles(imagePath);
                     return;
                 }
 
@@ -238,7 +251,7 @@ namespace Mirilix.Framework.Printing
                         Redline.Core.DoWarningMessage(Resources.StrNoDevicesWereFound);
                         break;
                     case 1:
-                        if (this.m_DebugMode)
+                        if (this.m_ScanAsImage)
                         {
                             this.ConvertFileToPDF(imagePath);
                         }
@@ -337,20 +350,25 @@ namespace Mirilix.Framework.Printing
                         break;
                 }
 
-                // Temp files are removed only on a normal exit; the not-responding return and
-                // exceptions skip this cleanup.
+                // Temp files are removed here on a normal exit; the not-responding return and
+                // exceptions remove them as well.
                 CleanUpTempFiles(imagePath);
             }
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
                 Redline.Core.DoErrorMessage(Resources.ErrStrDeviceFailed + "\r\n" + e.Message);
+                if (imagePath != null)
+                    CleanUpTempFiles(imagePath);
             }
             finally
             {
                 // Clearing m_CommandThread is what releases the waiting GetScan methods, so it has
                 // to happen after the results are stored.
+                Process shell = m_WIAShell;
                 m_WIAShell = null;
+                if (shell != null)
+                    shell.Dispose();
                 m_CommandThread = null;
             }
         }
