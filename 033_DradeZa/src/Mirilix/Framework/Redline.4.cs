@@ -142,6 +142,7 @@ namespace Mirilix.Framework
 
 			// parent is needed in case split screen
             dlg.ShowDialog(control);
+            dlg.Dispose();
 
         }
 
@@ -181,6 +182,7 @@ namespace Mirilix.Framework
 
             // parent is needed in case split screen
             dlg.ShowDialog(control);
+            dlg.Dispose();
         }
 
 
@@ -217,6 +219,7 @@ namespace Mirilix.Framework
 
             // parent is needed in case split screen
             dlg.ShowDialog(control);
+            dlg.Dispose();
         }
 
 		/// <summary>
