@@ -298,11 +298,14 @@ namespace Mirilix.Framework
             // filter.
             string origFilter = lim.Filter;
             string origTitle = lim.Title;
+            bool origCheckFileExists = lim.CheckFileExists;
 
             try
             {
                 if (pTitle != null)
                     lim.Title = pTitle;
+
+                lim.CheckFileExists = false;
 
                 // pExtension must include its leading dot, because Substring(1) removes it to
                 // build the label. For example ".PNG" gives the filter "PNG Files(*.png)|*.png". A
@@ -345,6 +348,7 @@ namespace Mirilix.Framework
             {
                 lim.Title = origTitle;
                 lim.Filter = origFilter;
+                lim.CheckFileExists = origCheckFileExists;
             }
 
             return result;
