@@ -646,7 +646,9 @@ namespace Mirilix.Framework
                 DialogQuestion dialog = new DialogQuestion();
                 dialog.SetupQuestion(Mirilix.Properties.Resources.StrUnappliedRedactions, Mirilix.Properties.Resources.WarnStrRedactAnnotSave, DialogQuestion.DialogQuestionEnum.Yes_No);
                 dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
-                if (dialog.ShowDialog() == DialogResult.No)
+                DialogResult answer = dialog.ShowDialog();
+                dialog.Dispose();
+                if (answer == DialogResult.No)
                     return false;
             }
 
