@@ -540,6 +540,7 @@ namespace Mirilix.Framework.Support.Annotations.DropDown
 							mOnSelection(color_dialog.Color);
 						}
 					}
+					color_dialog.Dispose();
 					break;
 				}
 				case ActiveItemEnu.CustomTile:
@@ -645,6 +646,7 @@ namespace Mirilix.Framework.Support.Annotations.DropDown
 				var redpen = new Pen( Color.Red, 2 );
 				// a cross is drawn to indicate transparency
 				e.Graphics.DrawLine( redpen, left + 16, top, left, top + 16 );
+				redpen.Dispose();
 
 				e.Graphics.DrawRectangle( pen, left, top, 16, 16 );
 
