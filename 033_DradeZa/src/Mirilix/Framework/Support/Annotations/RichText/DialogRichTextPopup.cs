@@ -20,7 +20,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         /// <summary>
         /// Set by FormClosed. ShowRichTextPopup keeps pumping messages until this is true.
         /// </summary>
-        private static bool sPopupCloseNow = false;
+        private static bool sPopupCloseNow = true;
         private static DialogRichTextPopup sPopup = null;
 
         private Control mControl;
