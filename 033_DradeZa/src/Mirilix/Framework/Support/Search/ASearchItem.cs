@@ -89,7 +89,13 @@ namespace Mirilix.Framework.Support.Search
           {
             if (mDoc.DMSDocument.IsAvailable(true))
             {
-              Redline.Core.Container.ParentControl.Invoke(new Handler(delegate { this.mDoc.DMSDocument.AutomatedCheckout(-1); }));
+              bool bSuccessfulCheckout = (bool)Redline.Core.Container.ParentControl.Invoke(new HandlerRetBool(delegate { return this.mDoc.DMSDocument.AutomatedCheckout(-1); }));
+              if (!bSuccessfulCheckout)
+              {
+                if (mDoc.Documents == pTempDocuments)
+                  pTempDocuments.Close(mDoc, false);
+                return null;
+              }
             }
             else if (!mDoc.DMSDocument.CanEdit(false))
               return null;
@@ -105,6 +111,8 @@ namespace Mirilix.Framework.Support.Search
           {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             sb.AppendFormat(Properties.Resources.StrTheFileIsProtectedBatch, Path.GetFileName(mDoc.FileName), Properties.Resources.StrBatchLink);
+            if (mDoc.DMSDocument != null && pForEdit && !mBFileAlreadyCheckedOut)
+              mDoc.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
             if (mDoc.Documents == pTempDocuments)
               pTempDocuments.Close(mDoc, false);
             return null;
@@ -156,6 +164,8 @@ namespace Mirilix.Framework.Support.Search
           }
           mDoc.Documents.Close(mDoc, false);
         }
+        else if (!mBInCurrentSet)
+          mDoc.Documents.Close(mDoc, false);
       }
       else
       {
@@ -270,6 +280,8 @@ namespace Mirilix.Framework.Support.Search
           }
           mDoc.Documents.Close(mDoc, false);
         }
+        else if (!mBInCurrentSet)
+          mDoc.Documents.Close(mDoc, false);
       }
       else
       {
