@@ -218,7 +218,7 @@ namespace Mirilix.Framework.Support.Search
         switch (bsl.Type)
         {
           case BatchSearchLocation.LocationType.DMSFile:
-            if (bsl.Path.EndsWith(pFileName, StringComparison.OrdinalIgnoreCase))
+            if (EndsWithFileName(bsl.Path, pFileName))
               lstArrayFiles.Add(bsl.Path);
             break;
           case BatchSearchLocation.LocationType.DMSFolder:
@@ -252,6 +252,14 @@ namespace Mirilix.Framework.Support.Search
       if (lstArrayFiles.Count == 0)
         return null;
       return lstArrayFiles.Distinct().ToArray();
+    }
+
+    private static bool EndsWithFileName(string pPath, string pFileName)
+    {
+      if (!pPath.EndsWith(pFileName, StringComparison.OrdinalIgnoreCase))
+        return false;
+      int iStart = pPath.Length - pFileName.Length;
+      return iStart == 0 || pPath[iStart - 1] == '/' || pPath[iStart - 1] == '\\';
     }
 
     /// <summary>
