@@ -590,6 +590,7 @@ namespace Mirilix.Framework.Support.Undo
 			{
 				foreach (UndoItem item in m_oRedoList)
 				{
+					item.UndoItem_Remove();
 					item.Clear();
 				}
 			}
@@ -600,6 +601,7 @@ namespace Mirilix.Framework.Support.Undo
 			{
 				foreach (UndoItem item in m_oRedoUndoList)
 				{
+					item.UndoItem_Remove();
 					item.Clear();
 				}
 			}
