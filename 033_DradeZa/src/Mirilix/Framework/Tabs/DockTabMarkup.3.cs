@@ -586,11 +586,13 @@ namespace Mirilix.Framework.Tabs
                     {
                         filterInfo.ColumnsFiltered[m_oFilterListColumn] = true;
                         filterInfo.SetFilter3(m_oFilterListColumn, dialog.GetFilter());
+                        dialog.Dispose();
                     }
                     else  //dialog was canceled, so we don't want to apply filter or reset the list box, etc. 
                     {
                         // Cancelling the custom dialog leaves the existing filter in place and
                         // skips the rebuild.
+                        dialog.Dispose();
                         return;
                     }
                 }
@@ -929,7 +931,7 @@ namespace Mirilix.Framework.Tabs
             m_oPrevTool.Enabled = m_oTLView.PrevNode != null;
             m_oNextTool.Enabled = m_oTLView.NextNode != null;
 
-            m_oWrapTool.Enabled = m_oWrapMenu.Checked;
+            m_oWrapTool.Checked = m_oWrapMenu.Checked;
 
             foreach (ToolStripItem tsItem in m_mnuMenu.DropDownItems)
             {
