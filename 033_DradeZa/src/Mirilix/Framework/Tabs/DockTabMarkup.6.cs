@@ -429,6 +429,9 @@ namespace Mirilix.Framework.Tabs
                     }
                     else if (markup.IsGroupedParent)
                     {
+                        if (markup.GroupNesting == null)
+                            markup.BuildNestedGroupStructure();
+
                         var groupNodeToAdd = new TLNode
                         {
                             GroupTag = markup,
@@ -444,7 +447,7 @@ namespace Mirilix.Framework.Tabs
                             groupNodeToAdd.GroupSubject = Mirilix.Properties.Resources.MsgSubjectGroup;
 
                         //Update the non-preference column data for the group.
-                        if (!PreferenceKeg.MarkupGroupColumnsFromDominant)
+                        if (!PreferenceKeg.MarkupGroupColumnsFromDominant && markup.GroupNesting != null)
                             UpdateSubItemDataNestedGroup(groupNodeToAdd, markup.GroupNesting, markup, true);
                         else
                             UpdateSubItemDataNode(groupNodeToAdd, markup);
@@ -461,7 +464,8 @@ namespace Mirilix.Framework.Tabs
                         else
                             m_TlvMarkup.AddAutoNode(groupNodeToAdd);
 
-                        UpdateSubItemDataNestedGroup(markup.GroupNesting.ChildNodes, groupNodeToAdd);
+                        if (markup.GroupNesting != null)
+                            UpdateSubItemDataNestedGroup(markup.GroupNesting.ChildNodes, groupNodeToAdd);
                     }
                 }
             }
