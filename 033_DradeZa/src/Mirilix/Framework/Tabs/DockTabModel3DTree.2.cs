@@ -236,6 +236,7 @@ namespace Mirilix.Framework.Tabs
 					control.Invalidate();
 				}
 			}
+			selectionSettingsDialog.Dispose();
 		}
 
 		private void Event_NavigateChanged(object sender, EventArgs e)
