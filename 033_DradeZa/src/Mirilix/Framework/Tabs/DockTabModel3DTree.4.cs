@@ -510,7 +510,7 @@ namespace Mirilix.Framework.Tabs
                     TreeListView.TLNode selectedNode = m_viewTreeView.SelectedNode;
                     // The dialog starts from the model's current state, so the selected view is
                     // made current first when it differs from the one shown.
-                    if (selectedNode != null && selectedNode.Tag is View3D && (selectedNode.Tag as View3D).InternalName != annot3D.CommandCenter.RenderState.CurrentView.InternalName)
+                    if (selectedNode != null && selectedNode.Tag is View3D && (annot3D.CommandCenter.RenderState.CurrentView == null || (selectedNode.Tag as View3D).InternalName != annot3D.CommandCenter.RenderState.CurrentView.InternalName))
                     {
                         SelectNode(selectedNode);
                     }
