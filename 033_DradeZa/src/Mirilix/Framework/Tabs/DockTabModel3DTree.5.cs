@@ -299,6 +299,12 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         private void OnContextMenuClosed(object sender, ToolStripDropDownClosedEventArgs eventArgs)
         {
+            ToolStripDropDown closedMenu = sender as ToolStripDropDown;
+            if (closedMenu != null)
+            {
+                closedMenu.Closed -= new ToolStripDropDownClosedEventHandler(OnContextMenuClosed);
+                closedMenu.BeginInvoke(new MethodInvoker(closedMenu.Dispose));
+            }
             this.m_oContextMenu = null;
         }
 
@@ -496,8 +502,11 @@ namespace Mirilix.Framework.Tabs
         private void OnRefreshViewClick(object sender, EventArgs e)
         {
             BB3DControl BB3DControl = this.ᐃ();
-            BB3DControl.ᐏ();
-            BB3DControl.Invalidate();
+            if (BB3DControl != null)
+            {
+                BB3DControl.ᐏ();
+                BB3DControl.Invalidate();
+            }
         }
 
         /// <summary>
@@ -629,6 +638,7 @@ namespace Mirilix.Framework.Tabs
             };
             dialogProgress.OnProgressProcess += new DialogProgress.ProgressProcess(this.BuildClipboardModel);
             dialogProgress.ShowDialog();
+            dialogProgress.Dispose();
             BB3DControl BB3DControl = this.ᐃ();
             if (BB3DControl != null && this.aii != null && this.aih != null)
             {
