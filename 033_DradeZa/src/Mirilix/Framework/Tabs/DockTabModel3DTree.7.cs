@@ -94,9 +94,9 @@ namespace Mirilix.Framework.Tabs
                 // the user's expand or collapse choice carries over when switching.
                 bool visible = (control.CommandCenter.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionPlane);
                 if (visible)
-                    ajk.Collapsed = aiw.Collapsed;
-                else
                     aiw.Collapsed = ajk.Collapsed;
+                else
+                    ajk.Collapsed = aiw.Collapsed;
 
                 aiw.Visible = visible;
                 ajk.Visible = !aiw.Visible;
@@ -402,6 +402,7 @@ namespace Mirilix.Framework.Tabs
                 dlg.Init(control, planes);
                 // The dialog is modal, so the redraw and panel refresh below run after it closes.
                 dlg.ShowDialog(Redline.Core.ParentControl);
+                dlg.Dispose();
                 control.InvalidateAll(false);
                 updateCrossSectionPanel();
             }
