@@ -87,6 +87,15 @@ namespace Mirilix.Framework.Tabs
             {
                 this.m_oContainer.Dispose();
             }
+            if (disposing && (Redline.Core != null))
+            {
+                Redline.Core.OnDocumentContextSwitch -= new HandlerDocumentContext(this.Core_OnDocumentContextSwitch);
+                Redline.Core.OnDocumentContextPageSwitch -= new HandlerDocumentContext(this.Core_OnDocumentContextPageSwitch);
+                Redline.Core.OnBeforeDocumentContextClose -= new HandlerDocumentContext(this.Core_OnDocumentContextClosed);
+                Redline.Core.Documents.OnDocSaved -= new HandlerDocument(this.Core_OnDocSaved);
+                Redline.Core.Documents.OnDocOpen -= new HandlerDocumentBool(this.Core_OnDocOpen);
+                Redline.Core.Documents.OnDocClose -= new HandlerDocument(this.Core_OnDocClose);
+            }
             base.Dispose(disposing);
         }
 
@@ -251,9 +260,11 @@ namespace Mirilix.Framework.Tabs
                 {
                     bool showLabels = this.m_oPageLabel.Checked;
                     data.ReloadPages(context, this.m_iThumbnailSize.ScaleUIHiRes(), showLabels);
-                    // This runs for every matching context, so the view ends up on the active page
-                    // of whichever context was processed last.
-                    this.m_oThumbnailView.SetActivePageIndex(context.ActivePageIndex);
+                    // Only the active context moves the visible view to its active page.
+                    if (ReferenceEquals(context, Redline.Core.ActiveDocumentContext))
+                    {
+                        this.m_oThumbnailView.SetActivePageIndex(context.ActivePageIndex);
+                    }
                 }
             }
         }
