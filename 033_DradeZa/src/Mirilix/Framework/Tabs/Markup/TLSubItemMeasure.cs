@@ -292,9 +292,8 @@ internal class TLSubItemMeasure : ATLSubItem
 
   public override int GetPreferredWidth()
   {
-    // The width is measured on the item's own value, so a group header's total is not taken into
-    // account.
-    Size preffered = DrawingUtil.MeasureText(m_oParent.Font, _formattedValue, Width);
+    // The width is measured on the drawn text, so a group header's total is taken into account.
+    Size preffered = DrawingUtil.MeasureText(m_oParent.Font, GetCopyString(), Width);
     return preffered.Width;
   }
 
