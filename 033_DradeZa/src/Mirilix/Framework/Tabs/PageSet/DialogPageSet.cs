@@ -612,11 +612,11 @@ namespace Mirilix.Framework.Tabs.PageSet
                             //if it gets saved again
                             return false;
                         }
-                    // Answering No skips the check-out below and returns true, so the caller goes
-                    // on with the file as it is.
+                    // Answering No keeps the file as it is and goes on to the check-out below,
+                    // so the dialog's options are still written to the set.
                     case DialogResult.No:
                         //Keep the file as it is
-                        return true;
+                        break;
                 }
             }
 
