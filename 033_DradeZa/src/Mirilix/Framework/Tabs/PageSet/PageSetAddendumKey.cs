@@ -178,12 +178,13 @@ namespace Mirilix.Framework.Tabs.PageSet
                         case '^':
                         case '{':
                         case '}':
+                        case '|':
                             builder.Append('\\');
                             builder.Append(ch);
                             break;
 
                         case '"':
-                            builder.Append("\"\"");
+                            builder.Append('"');
                             break;
 
                         case '\\':
