@@ -106,6 +106,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
         private bool mCheckingTempFiles = false;
         private Thread mBEXCheckTempBackGroundThread = null;
+        private readonly object mTempFilesLock = new object();
 
         #region OpenPageSetQuery
 
@@ -169,8 +170,11 @@ namespace Mirilix.Framework.Tabs.PageSet
             // actually open.
             bool wasOpen = !string.IsNullOrEmpty(mFileName);
 
-            mCheckingTempFiles = false;
-            mBEXCheckTempBackGroundThread = null;
+            lock (mTempFilesLock)
+            {
+                mCheckingTempFiles = false;
+                mBEXCheckTempBackGroundThread = null;
+            }
 
             #region PageSet Closing
             ReleasePageSetDMSCheckOut();
@@ -737,6 +741,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             #region Open Thread
             try
             {
+                bool wasDirty = mIsDirty;
                 int count = 0;
                 foreach (string fname in mAddFileNames)
                 {
@@ -762,8 +767,8 @@ namespace Mirilix.Framework.Tabs.PageSet
                 if (mFilesAddCanceled)
                 {
                     // On cancel, the partly opened documents are closed and dropped, and the dirty
-                    // flag set in this loop is reset.
-                    mIsDirty = false;
+                    // flag is restored to its value before this loop.
+                    mIsDirty = wasDirty;
                     foreach (PageSetDocument pageSetDocument in mAddPageSetDocuments)
                     {
                         pageSetDocument.CloseDocument();
@@ -1608,6 +1613,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             {
                 if (mAddFileNames != null)
                 {
+                    List<PageSetDocument> addedDocuments = new List<PageSetDocument>();
                     int count = 0;
                     foreach (string fname in mAddFileNames)
                     {
@@ -1634,6 +1640,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                 if (pageSetDocument != null)
                                 {
                                     mPageSetDocuments.Add(pageSetDocument);
+                                    addedDocuments.Add(pageSetDocument);
                                 }
                             }
                         }
@@ -1643,15 +1650,15 @@ namespace Mirilix.Framework.Tabs.PageSet
                             Redline.Core.DoErrorMessage(pffEx.Message);
                         }
                     }
-                    // On cancel, every document in the set is closed and the list is emptied, not
-                    // only the ones added during this call.
+                    // On cancel, only the documents added during this call are closed and removed
+                    // from the set.
                     if (mFilesAddCanceled)
                     {
-                        foreach (PageSetDocument pageSetDocument in mPageSetDocuments)
+                        foreach (PageSetDocument pageSetDocument in addedDocuments)
                         {
                             pageSetDocument.CloseDocument();
+                            mPageSetDocuments.Remove(pageSetDocument);
                         }
-                        mPageSetDocuments.Clear();
                     }
                 }
             }
@@ -1733,6 +1740,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             #region Open Thread
             try
             {
+                List<PageSetDocument> addedDocuments = new List<PageSetDocument>();
                 int count = 0;
                 foreach (ADMSDocument dmsDocument in mAddDMSDocuments)
                 {
@@ -1761,6 +1769,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                             if (pageSetDocument != null)
                             {
                                 mPageSetDocuments.Add(pageSetDocument);
+                                addedDocuments.Add(pageSetDocument);
                             }
                         }
                     }
@@ -1772,11 +1781,11 @@ namespace Mirilix.Framework.Tabs.PageSet
                 }
                 if (mFilesAddCanceled)
                 {
-                    foreach (PageSetDocument pageSetDocument in mPageSetDocuments)
+                    foreach (PageSetDocument pageSetDocument in addedDocuments)
                     {
                         pageSetDocument.CloseDocument();
+                        mPageSetDocuments.Remove(pageSetDocument);
                     }
-                    mPageSetDocuments.Clear();
                 }
             }
             catch (Exception ex)
@@ -1795,7 +1804,9 @@ namespace Mirilix.Framework.Tabs.PageSet
                 PageSetDocument pageSetDocument = GetPageSetDocument(fname);
                 if (pageSetDocument != null)
                 {
+                    pageSetDocument.CloseDocument();
                     mPageSetDocuments.Remove(pageSetDocument);
+                    found = true;
                 }
             }
             mIsDirty = true;
@@ -2364,12 +2375,15 @@ namespace Mirilix.Framework.Tabs.PageSet
         {
             // Setting the flag before the null check lets an already running poller keep going. A
             // new thread is only started when none is running.
-            mCheckingTempFiles = true;
-            if (mBEXCheckTempBackGroundThread == null)
+            lock (mTempFilesLock)
             {
-                mBEXCheckTempBackGroundThread = new Thread(new ThreadStart(UpdateThreadProc));
-                mBEXCheckTempBackGroundThread.IsBackground = true;
-                mBEXCheckTempBackGroundThread.Start();
+                mCheckingTempFiles = true;
+                if (mBEXCheckTempBackGroundThread == null)
+                {
+                    mBEXCheckTempBackGroundThread = new Thread(new ThreadStart(UpdateThreadProc));
+                    mBEXCheckTempBackGroundThread.IsBackground = true;
+                    mBEXCheckTempBackGroundThread.Start();
+                }
             }
         }
 
@@ -2399,7 +2413,7 @@ namespace Mirilix.Framework.Tabs.PageSet
         private void UpdateThreadProc()
         //--------------------------------------------------------------------------------
         {
-            while (mCheckingTempFiles)
+            while (true)
             {
                 try
                 {
@@ -2407,21 +2421,48 @@ namespace Mirilix.Framework.Tabs.PageSet
                     // file changed. StartBEXCheckTempBackGroundThread must be called again to
                     // resume polling.
                     Thread.Sleep(5000);
-                    bool foundChange = false;
-                    for (int i = 0; i < mPageSetDocuments.Count; i++)
+                    lock (mTempFilesLock)
                     {
-                        foundChange |= mPageSetDocuments[i].CheckTempFile();
+                        if (!mCheckingTempFiles || mBEXCheckTempBackGroundThread != Thread.CurrentThread)
+                        {
+                            return;
+                        }
+                        mCheckingTempFiles = false;
+                    }
+                    bool foundChange = false;
+                    List<PageSetDocument> pageSetDocuments = GetPageSetDocuments();
+                    for (int i = 0; i < pageSetDocuments.Count; i++)
+                    {
+                        foundChange |= pageSetDocuments[i].CheckTempFile();
                     }
 
-                    if (!foundChange)
+                    lock (mTempFilesLock)
                     {
-                        mCheckingTempFiles = false;
-                        mBEXCheckTempBackGroundThread = null;
+                        if (mBEXCheckTempBackGroundThread != Thread.CurrentThread)
+                        {
+                            return;
+                        }
+                        if (foundChange)
+                        {
+                            mCheckingTempFiles = true;
+                        }
+                        else if (!mCheckingTempFiles)
+                        {
+                            mBEXCheckTempBackGroundThread = null;
+                            return;
+                        }
                     }
                 }
                 catch (Exception ex)
                 {
                     PDFUtil.Report.Err(ex);
+                    lock (mTempFilesLock)
+                    {
+                        if (mBEXCheckTempBackGroundThread == Thread.CurrentThread)
+                        {
+                            mCheckingTempFiles = true;
+                        }
+                    }
                 }
             }
         }
@@ -2734,7 +2775,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     // The CRC baseline is taken right after loading. CheckForUpdateDMS later
                     // compares against it to detect outside changes.
                     mPageSetBEXFileCRCInfo = new FileCRCInfo(mFileName,false);
-                    if (!string.IsNullOrEmpty(pFileName))
+                    if (!string.IsNullOrEmpty(mFileName))
                     {
                         Redline.Core.DoPageSetOpened(this);
                     }
