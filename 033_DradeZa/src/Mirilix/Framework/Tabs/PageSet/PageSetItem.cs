@@ -639,7 +639,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         if (m_oDocumentLabelBox.Width > m_oPageLabelBox.Width)
                         {
                             m_oDocumentLabelBox.Width -= nOverlappingWidth;
-                            if (m_oDocumentLabelBox.Width > nLabelRegionWidth / 2)
+                            if (m_oDocumentLabelBox.Width < nLabelRegionWidth / 2)
                             {
                                 m_oPageLabelBox.X -= nOverlappingWidth;
                                 m_oPageLabelBox.Width += nOverlappingWidth;
@@ -1449,8 +1449,8 @@ namespace Mirilix.Framework.Tabs.PageSet
 
             if (!bIsNumeric)
             {
-                if (String.IsNullOrEmpty(m_sFileIdentity) &&
-                    String.IsNullOrEmpty(pOther.m_sFileIdentity))
+                if (!String.IsNullOrEmpty(m_sFileIdentity) &&
+                    !String.IsNullOrEmpty(pOther.m_sFileIdentity))
                 {
                     nResult = String.Compare(m_sFileIdentity,
                         pOther.m_sFileIdentity) * nMultiplier;
