@@ -255,25 +255,46 @@ namespace Mirilix.Framework.Tabs.PageSet
                         if (scale_c != cacheScale || pageImage == null)
                         {
                             pBMP = new Bitmap(targetSize.Width, targetSize.Height, PixelFormat.Format32bppArgb);
-                            pGraphics = APDFGraphics.FromImage(pBMP, APDFGraphicsType.Thumbnail);
-                            isDrawing = true;
-                            // Time the drawing, slow pages get cached to disk
-                            DateTime start = DateTime.Now;
-                            pPage.SetRandomID(-1);
-                            // Now the drawing
-                            if (success = pPage.Draw(pGraphics, -1, scale_c, 1f, false, false))
+                            bool drawn = false;
+                            try
                             {
-                                this.pageImage = pBMP;
-                                timeStamp = DateTime.Now;
-                                this.cacheScale = scale_c;
-                                DateTime stop = DateTime.Now;
-                                // Only renders that take more than one second are written to disk;
-                                // fast pages are simply rendered again.
-                                if ((stop - start).TotalSeconds > 1)
-                                    Cache(false);
+                                pGraphics = APDFGraphics.FromImage(pBMP, APDFGraphicsType.Thumbnail);
+                                isDrawing = true;
+                                // Time the drawing, slow pages get cached to disk
+                                DateTime start = DateTime.Now;
+                                pPage.SetRandomID(-1);
+                                // Now the drawing
+                                if (success = pPage.Draw(pGraphics, -1, scale_c, 1f, false, false))
+                                {
+                                    Bitmap oldImage = this.pageImage;
+                                    Bitmap oldComposite = this.pageCompositeImage;
+                                    this.pageCompositeImage = null;
+                                    this.pageImage = pBMP;
+                                    drawn = true;
+                                    if (oldComposite != null && oldComposite != oldImage)
+                                        lock (oldComposite) oldComposite.Dispose();
+                                    if (oldImage != null)
+                                        lock (oldImage) oldImage.Dispose();
+                                    timeStamp = DateTime.Now;
+                                    this.cacheScale = scale_c;
+                                    DateTime stop = DateTime.Now;
+                                    // Only renders that take more than one second are written to disk;
+                                    // fast pages are simply rendered again.
+                                    if ((stop - start).TotalSeconds > 1)
+                                        Cache(false);
+                                }
                             }
-                            pGraphics.Dispose();
-                            pGraphics = null;
+                            finally
+                            {
+                                if (pGraphics != null)
+                                    pGraphics.Dispose();
+                                pGraphics = null;
+                                if (!drawn)
+                                {
+                                    pBMP.Dispose();
+                                    pBMP = null;
+                                }
+                            }
                         }
 
                         if (success)
@@ -400,7 +421,11 @@ namespace Mirilix.Framework.Tabs.PageSet
             if (pageImage != null)
             {
                 if (!String.IsNullOrEmpty(this.imagePath) && File.Exists(this.imagePath))
+                {
+                    string path = this.imagePath;
                     this.ClearContents(false);
+                    this.imagePath = path;
+                }
                 else
                 {
                     // Write the scale and the image into memory first
