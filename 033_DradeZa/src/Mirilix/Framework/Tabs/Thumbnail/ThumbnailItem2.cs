@@ -424,7 +424,9 @@ public class ThumbnailItem2
       // below extends 4, so it sits outside the fill.
       Rectangle rect = new Rectangle(imageBox.Left - 3, imageBox.Top - 3, imageBox.Width + 5, imageBox.Height + 5);
       g2.SmoothingMode = SmoothingMode.None;
-      g2.FillRectangle(g2.CreateBrush(PDFColors.BB_BLUE10), (RectangleF)rect);
+      IPDFBrush selBrush = g2.CreateBrush(PDFColors.BB_BLUE10);
+      g2.FillRectangle(selBrush, (RectangleF)rect);
+      selBrush.Dispose();
       g2.SmoothingMode = oldMode;
     }
 
@@ -465,7 +467,9 @@ public class ThumbnailItem2
       // Page not loaded, draw blank image
       Rectangle rect = imageBox;
       rect.Inflate(-1, -1);
-      g2.FillRectangle(g2.CreateBrush(PDFColors.AliceBlue), (RectangleF)rect);
+      IPDFBrush blankBrush = g2.CreateBrush(PDFColors.AliceBlue);
+      g2.FillRectangle(blankBrush, (RectangleF)rect);
+      blankBrush.Dispose();
       g2.SmoothingMode = oldMode;
     }
 
@@ -473,14 +477,9 @@ public class ThumbnailItem2
 
     g2.ResetClip();
 
-    // With no catalog there are no flags to draw, and the border step below is also skipped.
-    if (_page.Document.DocCatalog == null)
-    {
-      return true;
-    }
-
+    // With no catalog there are no flags to draw; the border step below still runs.
     // Draw flags on top
-    BSIFlags flags = _page.Document.DocCatalog.Flags;
+    BSIFlags flags = _page.Document.DocCatalog != null ? _page.Document.DocCatalog.Flags : null;
     if (flags != null)
     {
       // Workaround for page flags not being cached
@@ -515,8 +514,10 @@ public class ThumbnailItem2
         !_selectedPage)
     {
       g2.SmoothingMode = SmoothingMode.None;
-      // The pen made for the border is not disposed here.
-      DrawPageBorder(g2, g2.CreatePen(PDFColors.DarkGray), imageBox);
+      // The pen made for the border is disposed after drawing.
+      IPDFPen borderPen = g2.CreatePen(PDFColors.DarkGray);
+      DrawPageBorder(g2, borderPen, imageBox);
+      borderPen.Dispose();
       g2.SmoothingMode = oldMode;
     }
 
@@ -570,8 +571,13 @@ public class ThumbnailItem2
         // The two rectangles go into one path, so the default alternate fill shades only the area
         // where they do not overlap.
         path.AddRectangle(newRect);
-        pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.BB_SELECT_LIGHT), path);
-        DrawPageBorder(pGraphics, pGraphics.CreatePen(PDFColors.Red), newRect);
+        IPDFBrush dragBrush = pGraphics.CreateBrush(PDFColors.BB_SELECT_LIGHT);
+        pGraphics.FillPath(dragBrush, path);
+        dragBrush.Dispose();
+        path.Dispose();
+        IPDFPen dragPen = pGraphics.CreatePen(PDFColors.Red);
+        DrawPageBorder(pGraphics, dragPen, newRect);
+        dragPen.Dispose();
         pGraphics.SmoothingMode = oldMode;
       }
 
