@@ -358,6 +358,8 @@ namespace Mirilix.Framework.Tabs.Thumbnail
       m_PageUpdateTimer.Enabled = false;
       lock (m_ThumbnailThread)
       {
+        if (m_CurrThumbnailPage != null && m_ThumbnailPageList.Count == 0)
+          m_CurrThumbnailPage.Document.PriorityLockAbort(9999.9f, false);
         m_CurrThumbnailPage = null;
         if (m_ThumbnailPageList.Count > 0)
         {
@@ -454,8 +456,9 @@ namespace Mirilix.Framework.Tabs.Thumbnail
         {
           page = m_CurrThumbnailPage;
         }
+        ThumbnailViewInfo viewInfo = m_ThumbnailViewInfo;
 
-        if (page != null && m_ThumbnailViewInfo != null)
+        if (page != null && viewInfo != null)
         {
           locked = false;
           try
@@ -465,16 +468,12 @@ namespace Mirilix.Framework.Tabs.Thumbnail
             // Building proceeds only if the priority lock was obtained, the page's abort flag
             // could be reset, and the cached thumb image was built at the current box size and
             // rotation. Failure at any step requeues the page.
-            if (locked && page.ResetAbortDrawing() && page.BuildCachedImage(m_BoxSize, m_ThumbnailViewInfo.CachedRotation, PageCachedImageType.Thumb))
+            if (locked && page.ResetAbortDrawing() && page.BuildCachedImage(m_BoxSize, viewInfo.CachedRotation, PageCachedImageType.Thumb))
             {
-              invRegion = Rectangle.Empty;
-              if (m_ThumbnailViewInfo != null)
-              {
-                invRegion = m_ThumbnailViewInfo.GetInvRectOfPage(page);
-                // The region is grown by 6 pixels on each side so the selection border and shadow
-                // around the thumbnail are repainted as well.
-                invRegion.Inflate(6, 6);
-              }
+              invRegion = viewInfo.GetInvRectOfPage(page);
+              // The region is grown by 6 pixels on each side so the selection border and shadow
+              // around the thumbnail are repainted as well.
+              invRegion.Inflate(6, 6);
 
               if (!invRegion.IsEmpty)
                 Invalidate(invRegion);
@@ -490,6 +489,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 // requeued.
                 if (m_CurrThumbnailPage != null && !m_ThumbnailPageList.Contains(m_CurrThumbnailPage))
                   m_ThumbnailPageList.Add(m_CurrThumbnailPage);
+                m_CurrThumbnailPage = null;
               }
             }
           }
@@ -498,7 +498,10 @@ namespace Mirilix.Framework.Tabs.Thumbnail
             if(locked)
               page.Document.PriorityLockExit(9999.9f);
             // The page is cleared in every case so the tick handler can dequeue the next page.
-            m_CurrThumbnailPage          = null;
+            lock (m_ThumbnailThread)
+            {
+              m_CurrThumbnailPage          = null;
+            }
             m_ThumbnailBuildingStart    = false;
           }
         }
@@ -847,13 +850,15 @@ namespace Mirilix.Framework.Tabs.Thumbnail
       switch (e.KeyData)
       {
         case Keys.Escape:
-          ClearSelectedPages();
+          if (m_ThumbnailViewInfo != null)
+            ClearSelectedPages();
           Invalidate();
           Redline.Core.RefreshDisplay();
           break;
 
         case Keys.A | Keys.Control:
-          m_ThumbnailViewInfo.SelectAllPages();
+          if (m_ThumbnailViewInfo != null)
+            m_ThumbnailViewInfo.SelectAllPages();
           Invalidate();
           Redline.Core.RefreshDisplay();
           break;
@@ -1034,7 +1039,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 
     internal void OnMouseWheel(Object sender, MouseEventArgs e)
     {
-      if (Bounds.Contains(e.Location) && m_ThumbnailViewInfo != null)
+      if (ClientRectangle.Contains(e.Location) && m_ThumbnailViewInfo != null)
       {
         HideLabelEdit(true);
         m_ThumbnailViewInfo.SetOffsetDelta(this, -e.Delta);
@@ -1222,6 +1227,17 @@ namespace Mirilix.Framework.Tabs.Thumbnail
       if (disposing && (m_components != null))
       {
         m_components.Dispose();
+      }
+      if (disposing)
+      {
+        if (Redline.Core != null)
+        {
+          Redline.Core.OnDrawIdleStart -= OnDrawIdleStart;
+          Redline.Core.OnDrawIdleStop  -= OnDrawIdleStop;
+        }
+        m_PageUpdateTimer.Dispose();
+        m_ThumbnailTimer.Dispose();
+        m_IdleTimer.Dispose();
       }
       base.Dispose(disposing);
     }
