@@ -945,13 +945,13 @@ namespace Mirilix.Framework.Tabs.Thumbnail {
                 index = 0;
             }
 
-            while ( index < m_oPages.Count && !m_oPages[index].BBoxWithLabel.Contains( pPoint ) )
+            while ( index < m_oPages.Count && index < m_iBottomThumbnailIndex && !m_oPages[index].BBoxWithLabel.Contains( pPoint ) )
             {
                 index++;
             }
 
             // Validate output index
-            if ( index < m_oPages.Count )
+            if ( index < m_oPages.Count && index < m_iBottomThumbnailIndex )
             {
                 // This is the one we clicked on 
                 m_iCheckboxPageInex = index;
