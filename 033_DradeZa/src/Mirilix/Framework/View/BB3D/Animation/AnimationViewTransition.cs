@@ -23,6 +23,7 @@ namespace Mirilix.Framework.View.BB3D.Animation
         private float m_fCenterOfOrbitA;
         private float m_fCenterOfOrbitB;
         private System.Collections.Generic.Dictionary<string, TransitionNode3D> m_dTransitionDict;
+        private bool m_bOwnsPartAnimation;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AnimationViewTransition"/> class.
@@ -96,6 +97,7 @@ namespace Mirilix.Framework.View.BB3D.Animation
                 }
 
                 m_oCommandCenter.IsAnimatingParts = true;
+                m_bOwnsPartAnimation = true;
             }
 
 
@@ -149,10 +151,27 @@ namespace Mirilix.Framework.View.BB3D.Animation
         /// </summary>
         internal override void Dispose()
         {
+            ReleasePartAnimation();
             base.Dispose();
             this.m_oCommandCenter = null;
             this.m_oCurrentView3D = null;
             this.m_oPreviousView3D = null;
+        }
+
+        /// <summary>
+        /// Clears the part animation flag if this transition claimed it.
+        /// </summary>
+        private void ReleasePartAnimation()
+        {
+            if (!m_bOwnsPartAnimation || m_oCommandCenter == null)
+                return;
+
+            lock (m_oCommandCenter.Annotation3D)
+            {
+                m_oCommandCenter.IsAnimatingParts = false;
+            }
+
+            m_bOwnsPartAnimation = false;
         }
 
         /// <summary>
@@ -238,6 +257,9 @@ namespace Mirilix.Framework.View.BB3D.Animation
                 // part update.
                 m_oCommandCenter.RenderState.CrossSectionManager.Rebuild(m_oCommandCenter.RenderState.CommandCenter, m_oCommandCenter.PartGroup, true);
             }
+
+            if (Finished)
+                ReleasePartAnimation();
         }
 
         /// <summary>
