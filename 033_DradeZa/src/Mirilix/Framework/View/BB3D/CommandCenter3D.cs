@@ -257,7 +257,7 @@ namespace Mirilix.Framework.View.BB3D
 
         public void InvalidateAll()
         {
-            foreach (Mirilix.Framework.View.BB3D.Renderers.A3DRenderer renderer in this.renderers) {
+            foreach (Mirilix.Framework.View.BB3D.Renderers.A3DRenderer renderer in this.GetRendererSnapshot()) {
                 renderer.ojb();
             }
         }
@@ -280,7 +280,7 @@ namespace Mirilix.Framework.View.BB3D
 
         public void UpdateLighting()
         {
-            foreach (Mirilix.Framework.View.BB3D.Renderers.A3DRenderer renderer in this.renderers) {
+            foreach (Mirilix.Framework.View.BB3D.Renderers.A3DRenderer renderer in this.GetRendererSnapshot()) {
                 renderer.UpdateLighting(this.renderState.LightingMode);
             }
         }
@@ -347,7 +347,16 @@ namespace Mirilix.Framework.View.BB3D
             if (this.renderState.cvw == null) {
                 this.renderState.cvw = renderer;
             }
-            this.renderers.Add(renderer);
+            lock (this.renderers) {
+                this.renderers.Add(renderer);
+            }
+        }
+
+        private Mirilix.Framework.View.BB3D.Renderers.A3DRenderer[] GetRendererSnapshot()
+        {
+            lock (this.renderers) {
+                return this.renderers.ToArray();
+            }
         }
 
         private void UpdateTransformer()
@@ -550,6 +559,7 @@ namespace Mirilix.Framework.View.BB3D
                             foreach (var blockViewNode in u3dFile.GetViews()) {
                                 if (this.annotation.DefaultView == null) {
                                     this.annotation.ᐁ(new DradeZa.PDFGraphics3D.View3D(this.annotation, blockViewNode));
+                                    this.partGroup = model as DradeZa.PDFGraphics3D.Part3DGroup;
                                     this.annotation.DefaultView.ᐁ((float)this.ComputeCenterOfOrbitDistance(pRenderer, this.annotation.DefaultView.CameraView));
                                     this.renderState.ᐁ(this.annotation.DefaultView);
                                 }
@@ -1962,7 +1972,9 @@ namespace Mirilix.Framework.View.BB3D
                     this.partGroup.ReleaseGraphics(pRenderer);
                 }
                 if (pRemoveRenderer) {
-                    this.renderers.Remove(pRenderer);
+                    lock (this.renderers) {
+                        this.renderers.Remove(pRenderer);
+                    }
                     // Renderer roles pointing at the removed renderer are cleared; AddRenderer
                     // assigns them to the next renderer that loads.
                     if ((object)this.renderState.cvx == (object)pRenderer) {
