@@ -356,7 +356,7 @@ namespace Mirilix.Framework.View.BB3D {
       if (mSectionPlanes != null && pRenderer != null) {
         bool needsRender = false;
         foreach (SectionPlane plane in mSectionPlanes) {
-          needsRender = plane.NeedsRender();
+          needsRender |= plane.NeedsRender();
         }
         if (!needsRender) {
           return false;
@@ -408,10 +408,13 @@ namespace Mirilix.Framework.View.BB3D {
       mActivePlane = null;
     }
     internal bool HitTest(System.Drawing.Point pPoint) {
-      // While a drag is active this always reports a hit, even if the new hit test clears
-      // mActivePlane.
+      // While a drag is active this always reports a hit, and the active plane is kept when the
+      // new hit test misses.
       if (mActivePlane != null) {
-        mActivePlane = HitTestSectionPlane(pPoint, false);
+        SectionPlane current = HitTestSectionPlane(pPoint, false);
+        if (current != null) {
+          mActivePlane = current;
+        }
         return true;
       }
       SectionPlane hit = HitTestSectionPlane(pPoint, false);
