@@ -226,9 +226,9 @@ namespace Mirilix.Framework.View.BB3D
 
                         // When this condition holds, the near plane is pulled closer by the
                         // shortfall, which widens the explicit range without moving the far plane.
-                        if (((cus.ClipFar - cus.ClipFar) > (ClipFar - ClipNear)))
+                        if (((cus.ClipFar - cus.ClipNear) > (ClipFar - ClipNear)))
                         {
-                            pClipNear = pClipNear - (((cus.ClipFar - cus.ClipFar) - (ClipFar - ClipNear)));
+                            pClipNear = pClipNear - (((cus.ClipFar - cus.ClipNear) - (ClipFar - ClipNear)));
                         }
                     }
 
