@@ -779,9 +779,9 @@ namespace Mirilix.Framework.View.BB3D
             BBVector3 origin = BBVector3.TransformCoordinate(BBVector3.Zero, newView);
             BBVector3 newPoint = BBVector3.TransformCoordinate(new BBVector3(0, 0, newFov), newView);
 
-            // Occupancy scales the distance. A value of 0 puts the camera on the orbit point, and
-            // smaller values bring the camera closer, so the model fills more of the screen.
-            newFov = BBVector3.Distance(origin, newPoint) * occupancy;
+            // Occupancy scales the distance inversely. Smaller values move the camera farther
+            // away, so the model fills less of the screen.
+            newFov = BBVector3.Distance(origin, newPoint) / occupancy;
 
             // FOV is treated as a right triangle, with origin and the two top points of the annotation being where the edges of the right triangle intersect
             // cyl position is the point of one of the annotation top corners
