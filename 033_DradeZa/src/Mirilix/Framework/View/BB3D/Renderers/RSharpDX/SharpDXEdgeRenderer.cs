@@ -41,6 +41,8 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
     private Texture2D edges;
     private RenderTargetView edgesRTV;
     private ShaderResourceView edgesSRV;
+    private RenderTargetView[] sceneRTVs;
+    private DepthStencilView sceneDSV;
 
     private SharpDX.Direct3D11.InputLayout inputLayout9;
     private SharpDX.Direct3D11.InputLayout inputLayoutDepth9;
@@ -399,6 +401,8 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
       try
       {
         System.Threading.Monitor.Enter(syncRoot, ref lockWasTaken);
+        // Remember the scene target so the merge pass can draw back into it.
+        this.sceneRTVs = this.renderer.Context.OutputMerger.GetRenderTargets(1, out this.sceneDSV);
         if (highProfileGraphics)
         {
           this.renderer.Context.OutputMerger.SetRenderTargets(this.depthMapDSV, this.depthMapRTV);
@@ -453,6 +457,7 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
       try
       {
         System.Threading.Monitor.Enter(syncRoot, ref lockWasTaken);
+        this.renderer.Context.OutputMerger.SetRenderTargets(this.sceneDSV, this.sceneRTVs);
         this.renderer.Context.VertexShader.Set(this.mergeToOutputVertexShader9);
 
         // Slot 0 holds the edge pass result; slot 1 holds the per-frame texture from
@@ -558,6 +563,14 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
       // Release the resources
       this.cyclesSRV.Dispose();
       this.cyclesRT.Dispose();
+      if (this.sceneRTVs != null)
+        foreach (var rtv in this.sceneRTVs)
+          if (rtv != null)
+            rtv.Dispose();
+      this.sceneRTVs = null;
+      if (this.sceneDSV != null)
+        this.sceneDSV.Dispose();
+      this.sceneDSV = null;
     }
   }
 }
