@@ -1754,7 +1754,7 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
 
             lock (m_Renderer.GetSync())
             {
-                if (m_Renderer.Context != null)
+                if (m_Renderer.Context != null && m_VertexBuffers != null)
                 {
                     for (int i = 0; i < m_VertexBuffers.Length; i++)
                     {
@@ -2056,9 +2056,8 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
         }
 
         /// <summary>
-        /// Gives each face the position of its index buffer within its container, counting from 0
-        /// in each container. This is not the stored AttributeIndex, and it matches the order of
-        /// the faces in GetIndices.
+        /// Gives each face the stored AttributeIndex of its index buffer. The order matches the
+        /// order of the faces in GetIndices.
         /// </summary>
         public uint[] GetAttributes()
         {
@@ -2066,17 +2065,14 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
             int start = 0;
             for (int m = 0; m < m_VertexBuffers.Length; m++)
             {
-                uint i = 0;
                 VertexBufferContainer container = m_VertexBuffers[m];
 
                 foreach (IndexBufferContainer buffer in container.IndexBuffers)
                 {
                     for (int j = 0; j < buffer.Count; j += 3)
                     {
-                        retVal[start++] = i;
+                        retVal[start++] = (uint)buffer.AttributeIndex;
                     }
-
-                    i++;
                 }
             }
 
