@@ -13,6 +13,8 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
 
 		private SharpDX.Direct3D11.Buffer m_vertexBuffer;
 
+		private SharpDXPositionColored[] m_vertices;
+
 		public override A3DRenderer Renderer
 		{
 			get
@@ -29,15 +31,17 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
 
 		private void CreateVertexBuffer(SharpDXPositionColored[] vertices)
 		{
-			// The count is stored even when no buffer is made, so Draw uses it with a null buffer.
+			// The count and vertices are kept even when no buffer is made, so Draw can create it later.
 			this.m_vertexCount = vertices.Length;
+			this.m_vertices = vertices;
 			// The renderer's sync root guards the device, so the buffer is not created while the
-			// device is being replaced; with no device the buffer stays null.
+			// device is being replaced; with no device the buffer stays null until Draw retries.
 			lock (this.m_renderer.GetSyncRoot())
 			{
 				if (this.m_renderer.Device != null)
 				{
 					this.m_vertexBuffer = SharpDX.Direct3D11.Buffer.Create<SharpDXPositionColored>(this.m_renderer.Device, BindFlags.VertexBuffer, vertices, 0, ResourceUsage.Default, CpuAccessFlags.None, ResourceOptionFlags.None, 0);
+					this.m_vertices = null;
 				}
 			}
 		}
@@ -60,7 +64,11 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
 			this.m_renderer.SetShader(SharpDXShaderBank.ShaderType.Line);
 			lock (this.m_renderer.GetSyncRoot())
 			{
-				if (this.m_renderer.Context != null)
+				if (this.m_vertexBuffer == null && !this.m_bDisposed && this.m_vertices != null)
+				{
+					this.CreateVertexBuffer(this.m_vertices);
+				}
+				if (this.m_renderer.Context != null && this.m_vertexBuffer != null)
 				{
 					this.m_renderer.Context.InputAssembler.PrimitiveTopology = PrimitiveTopology.PointList;
 					// The stride of 28 bytes must equal the size of one SharpDXPositionColored
