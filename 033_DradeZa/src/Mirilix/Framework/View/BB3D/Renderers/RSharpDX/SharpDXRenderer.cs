@@ -184,8 +184,9 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
             }
         }
         /// <summary>
-        /// Returns true at once when a live device already exists. Otherwise it builds the device,
-        /// swap chain, shaders, constant buffers, states and back buffer, all under the sync lock.
+        /// Returns true at once when a live device and its render view exist. Otherwise it builds
+        /// the device, swap chain, shaders, constant buffers, states and back buffer, all under
+        /// the sync lock.
         /// The result depends on LoadStatus, and a LoadingCanceled status is turned into Canceled
         /// on every exit.
         /// </summary>
@@ -196,13 +197,16 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
             {
                 lock (m_oSyncRoot)
                 {
-                    if (device != null && !device.IsDisposed)
+                    if (device != null && !device.IsDisposed && renderView != null)
                         return true;
 
                     // From here on, any device creation means GPU resources are new, so callers
                     // must rebuild their meshes even if a later step fails.
                     pRemeshRequired = true;
                     // Clear out in case we're starting over
+                    swapChain?.Dispose();
+                    swapChain = null;
+                    device?.Dispose();
                     device = null;
                     
                     SampleDescription sampleDesc = GetGoodSampleDescription();
@@ -377,6 +381,8 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
             // Count 1 with Quality 0 means no multisampling, used when neither 8, 4 nor 2 samples
             // are supported.
             SampleDescription sampleBest = new SampleDescription(1, 0);
+            if (pTestDevice == null)
+                return sampleBest;
             int qualityLevels = pTestDevice.CheckMultisampleQualityLevels(Format.B8G8R8A8_UNorm, 8);
             
             if (qualityLevels != 0)
@@ -533,7 +539,7 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
         {
             BBColor4 color = new BBColor4(pColor);
             Material pMaterial = new Material();
-            pMaterial.Diffuse = new Color4(color.ToArgb());
+            pMaterial.Diffuse = new Color4(color.Red, color.Green, color.Blue, color.Alpha);
 
             lock (m_oSyncRoot)
             {
