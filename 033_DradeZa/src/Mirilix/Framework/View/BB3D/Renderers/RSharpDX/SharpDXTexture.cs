@@ -50,8 +50,8 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
         }
 
         /// <summary>
-        /// Decodes only the first frame and converts it to 32-bit RGBA, so every row is Width * 4
-        /// bytes.
+        /// Decodes only the first frame and converts it to 32-bit RGBA, or BGRA on feature level 9,
+        /// so every row is Width * 4 bytes.
         /// </summary>
         public SharpDXTexture(SharpDXRenderer pRenderer, byte[] pBytes)
         {
@@ -60,12 +60,14 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
             {
                 s_imgFactory = new ImagingFactory();
             }
-            BitmapDecoder bitmapDecoder = new BitmapDecoder(s_imgFactory, new System.IO.MemoryStream(pBytes), DecodeOptions.CacheOnDemand);
+            System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(pBytes);
+            BitmapDecoder bitmapDecoder = new BitmapDecoder(s_imgFactory, memoryStream, DecodeOptions.CacheOnDemand);
             
             FormatConverter converter = new FormatConverter(s_imgFactory);
+            BitmapFrameDecode frame = bitmapDecoder.GetFrame(0);
             converter.Initialize(
-                bitmapDecoder.GetFrame(0),
-                PixelFormat.Format32bppRGBA);
+                frame,
+                pRenderer.IsFeatureLevel9 ? PixelFormat.Format32bppBGRA : PixelFormat.Format32bppRGBA);
             BitmapSource bitmapSource = converter;
             // On feature level 9 hardware the image is stretched up to power-of-two sides. For
             // example, 300x200 becomes 512x256.
@@ -103,16 +105,39 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
             DataStream dataStream = new DataStream(bitmapSource.Size.Height * bitmapSource.Size.Width * 4, canRead: true, canWrite: true);
             bitmapSource.CopyPixels(bitmapSource.Size.Width * 4, dataStream);
             DataRectangle dataRectangle = new DataRectangle(dataStream.DataPointer, bitmapSource.Size.Width * 4);
+            if (bitmapSource != converter)
+            {
+                bitmapSource.Dispose();
+            }
+            converter.Dispose();
+            frame.Dispose();
+            bitmapDecoder.Dispose();
+            memoryStream.Dispose();
             // With no device, no GPU objects are created and the texture counts as disposed from
             // the start.
             if (pRenderer.Device == null)
             {
+                dataStream.Dispose();
                 m_bDisposed = true;
                 return;
             }
-            m_texTexture = new Texture2D(pRenderer.Device, description, GenerateMips(dataRectangle, m_iNumMipmaps));
+            DataRectangle[] mips = GenerateMips(dataRectangle, m_iNumMipmaps);
+            m_texTexture = new Texture2D(pRenderer.Device, description, mips);
+            FreeMips(mips);
+            dataStream.Dispose();
             ShaderResourceView = new ShaderResourceView(pRenderer.Device, m_texTexture);
             m_bDisposed = false;
+        }
+
+        /// <summary>
+        /// Releases the memory of every level built by GenerateMips. Level 0 belongs to the caller.
+        /// </summary>
+        private static void FreeMips(DataRectangle[] mips)
+        {
+            for (int i = 1; i < mips.Length; i++)
+            {
+                Utilities.FreeMemory(mips[i].DataPointer);
+            }
         }
 
         /// <summary>
@@ -152,8 +177,8 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
                 height = Math.Max(height / 2, 1);
                 // New levels are packed tightly with a pitch of width * 4. Only level 0 uses the
                 // source's own pitch.
-                DataStream dataStream = new DataStream(width * height * 4, canRead: true, canWrite: true);
-                byte* dest = (byte*)(void*)dataStream.DataPointer;
+                IntPtr mipData = Utilities.AllocateMemory(width * height * 4);
+                byte* dest = (byte*)(void*)mipData;
                 DataRectangle source = mips[level - 1];
                 byte* src = (byte*)(void*)source.DataPointer;
                 for (int y = 0; y < height; y++)
@@ -201,7 +226,7 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
                         srcRow1 += 8;
                     }
                 }
-                DataRectangle mip = new DataRectangle(dataStream.DataPointer, width * 4);
+                DataRectangle mip = new DataRectangle(mipData, width * 4);
                 mips[level++] = mip;
                 prevWidth = width;
                 prevHeight = height;
@@ -254,10 +279,11 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
                 {
                     Texture2D texture2D = new Texture2D(m_pRenderer.Device, description);
                     m_pRenderer.Context.CopySubresourceRegion(m_texTexture, 0, null, texture2D, 0, 0, 0, 0);
-                    m_pRenderer.Context.MapSubresource(texture2D, 0, MapMode.Read, MapFlags.None, out DataStream stream);
+                    DataBox dataBox = m_pRenderer.Context.MapSubresource(texture2D, 0, MapMode.Read, MapFlags.None, out DataStream stream);
                     byte[] array = new byte[stream.Length];
                     for (int i = 0; i < m_iHeight; i++)
                     {
+                        stream.Position = (long)dataBox.RowPitch * i;
                         stream.Read(array, m_iWidth * 4 * i, m_iWidth * 4);
                         // A GDI+ 32bppArgb bitmap stores each pixel as B, G, R, A in memory. RGBA
                         // data needs bytes 0 and 2 swapped, while the BGRA format used on feature
@@ -272,14 +298,14 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
                             }
                         }
                     }
-                    unsafe
+                    System.Drawing.Imaging.BitmapData bitmapData = result.LockBits(new System.Drawing.Rectangle(0, 0, m_iWidth, m_iHeight), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                    for (int i = 0; i < m_iHeight; i++)
                     {
-                        fixed (byte* ptr = array)
-                        {
-                            result = new System.Drawing.Bitmap(m_iWidth, m_iHeight, m_iWidth * 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb, new IntPtr(ptr));
-                        }
+                        System.Runtime.InteropServices.Marshal.Copy(array, m_iWidth * 4 * i, bitmapData.Scan0 + bitmapData.Stride * i, m_iWidth * 4);
                     }
+                    result.UnlockBits(bitmapData);
                     m_pRenderer.Context.UnmapSubresource(texture2D, 0);
+                    texture2D.Dispose();
                 }
             }
             return result;
@@ -327,12 +353,14 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
                 description.Usage = ResourceUsage.Staging;
                 Texture2D texture2D = new Texture2D(m_texTexture.Device, description);
                 m_texTexture.Device.ImmediateContext.CopyResource(m_texTexture, texture2D);
-                m_texTexture.Device.ImmediateContext.MapSubresource(texture2D, 0, MapMode.Read, MapFlags.None, out DataStream stream);
+                DataBox dataBox = m_texTexture.Device.ImmediateContext.MapSubresource(texture2D, 0, MapMode.Read, MapFlags.None, out DataStream stream);
                 // Only subresource 0, the full-size level, is read from the mapping. The smaller
                 // levels are rebuilt with GenerateMips, because an immutable texture needs all of
                 // its data at creation.
-                DataRectangle dataRectangle = new DataRectangle(stream.DataPointer, m_texTexture.Description.Width * 4);
-                Texture2D texture2D2 = new Texture2D(sharpDXRenderer.Device, m_texTexture.Description, GenerateMips(dataRectangle, m_iNumMipmaps));
+                DataRectangle dataRectangle = new DataRectangle(stream.DataPointer, dataBox.RowPitch);
+                DataRectangle[] mips = GenerateMips(dataRectangle, m_iNumMipmaps);
+                Texture2D texture2D2 = new Texture2D(sharpDXRenderer.Device, m_texTexture.Description, mips);
+                FreeMips(mips);
                 // The mapping must stay open until the new texture has taken the data, because
                 // GenerateMips reads from the mapped pointer.
                 m_texTexture.Device.ImmediateContext.UnmapSubresource(texture2D, 0);
