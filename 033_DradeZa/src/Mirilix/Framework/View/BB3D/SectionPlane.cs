@@ -185,6 +185,7 @@ namespace Mirilix.Framework.View.BB3D
             // manager.
             SectionPlane aPlane = new SectionPlane(pNewManager, this.fIndex);
             aPlane.fCenter = this.fCenter;
+            aPlane.fCurrentOffset = this.fCurrentOffset;
             // The rotation array is copied rather than shared, so edits to the copy do not reach
             // this plane.
             aPlane.fRotation = new float?[3] { this.fRotation[0], this.fRotation[1], this.fRotation[2] };
@@ -947,7 +948,7 @@ namespace Mirilix.Framework.View.BB3D
 
                 // Draw Plane Border
                 APart3D aPlaneBorder = fCrossSectionManager.GetInteraction("SECTIONPLANE_BORDER" + fIndex);
-                if (aPlaneBorder != null)
+                if (aPlaneBorder != null && fBorder)
                 {
                     aPlaneBorder.Draw(0, pRenderState);
                 }
@@ -1118,7 +1119,7 @@ namespace Mirilix.Framework.View.BB3D
                 else
                 {
                     aTotalDisplacement = 1;
-                    pTranslation = (float)((aTotalDisplacement - aOriginalOffset) / aPercentageDisplacement) * pTranslation;
+                    pTranslation = aRemainderVector + (float)((aTotalDisplacement - aOriginalOffset) / aPercentageDisplacement) * aProjectedVector;
                 }
             }
             // negative displacement confounds
@@ -1138,7 +1139,7 @@ namespace Mirilix.Framework.View.BB3D
                     else
                     {
                         aTotalDisplacement = -1;
-                        pTranslation = (float)((aTotalDisplacement - aOriginalOffset) / aPercentageDisplacement) * pTranslation;
+                        pTranslation = aRemainderVector + (float)((aTotalDisplacement - aOriginalOffset) / aPercentageDisplacement) * aProjectedVector;
                     }
                 }
             }
@@ -1374,12 +1375,12 @@ namespace Mirilix.Framework.View.BB3D
 
         internal CrossSection3D SaveValues()
         {
-            // The rotation array is passed as is, not copied. Colours are saved even when switched
-            // off, because transparency is what marks them off on reload.
+            // The rotation array is passed as is, not copied. Colours that are switched off are
+            // saved as transparent, because transparency is what marks them off on reload.
             CrossSection3D aCrossSection = new CrossSection3D(this.fCenter, this.fRotation, this.fIndex);
             aCrossSection.Transparency = this.fTransparency;
-            aCrossSection.PlaneColor = this.fPlaneColor;
-            aCrossSection.BorderColor = this.fBorderColor;
+            aCrossSection.PlaneColor = this.GetPlaneColor();
+            aCrossSection.BorderColor = this.GetBorderColor();
             aCrossSection.ClipObjects = this.fClipModel;
             aCrossSection.BorderHidden = this.fBorderHidden;
             aCrossSection.DisplayIntersection = this.fDisplayIntersection;
