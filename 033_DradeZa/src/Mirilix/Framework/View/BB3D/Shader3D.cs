@@ -316,29 +316,29 @@ namespace Mirilix.Framework.View.BB3D
             m_oSelectionMaterial = null;
         }
         /// <summary>
-        /// The new value is stored first and then multiplied by itself, so the base alpha becomes
-        /// the square of pfTrans. For example, 0.5 gives 0.25.
+        /// The new value is stored and used directly as the base alpha. For example, 0.5 gives
+        /// 0.5.
         /// </summary>
         internal void SetTransparency(float pfTrans)
         {
             m_fTransparency = pfTrans;
             m_fAmbientTransparency = pfTrans;
             BBColor4 oColor = m_oMat.Diffuse;
-            oColor.Alpha = (m_fTransparency * pfTrans);
+            oColor.Alpha = m_fTransparency;
             m_oMat.Diffuse = oColor;
             oColor = m_oMat.Ambient;
-            oColor.Alpha = (m_fAmbientTransparency * pfTrans);
+            oColor.Alpha = m_fAmbientTransparency;
             m_oMat.Ambient = oColor;
             if(m_oSelectionMaterial != null)
             {
                 Material3D oMat = m_oSelectionMaterial.Value;
                 oColor = oMat.Diffuse;
-                // Selection alpha stays at least 0.8 times pfTrans, so selected parts remain
-                // mostly visible. For example, transparency 0.5 gives (0.8 + 0.1) × pfTrans.
-                oColor.Alpha = ((0.8f + (m_fTransparency * 0.2f)) * pfTrans);
+                // Selection alpha stays at least 0.8, so selected parts remain
+                // mostly visible. For example, transparency 0.5 gives 0.8 + 0.1.
+                oColor.Alpha = 0.8f + (m_fTransparency * 0.2f);
                 oMat.Diffuse = oColor;
                 oColor = oMat.Ambient;
-                oColor.Alpha = ((0.8f + (m_fAmbientTransparency * 0.2f)) * pfTrans);
+                oColor.Alpha = 0.8f + (m_fAmbientTransparency * 0.2f);
                 oMat.Ambient = oColor;
                 m_oSelectionMaterial = oMat;
             }
@@ -346,10 +346,10 @@ namespace Mirilix.Framework.View.BB3D
             {                
                 Material3D oMat = m_oOverrideMaterial.Value;
                 oColor = oMat.Diffuse;
-                oColor.Alpha = (m_fTransparency * pfTrans);
+                oColor.Alpha = m_fTransparency;
                 oMat.Diffuse = oColor;
                 oColor = oMat.Ambient;
-                oColor.Alpha = (m_fAmbientTransparency * pfTrans);
+                oColor.Alpha = m_fAmbientTransparency;
                 oMat.Ambient = oColor;
                 m_oOverrideMaterial = oMat;
             }
