@@ -352,7 +352,8 @@ namespace Mirilix.Framework.View
 
             #region PropertiesDropDown
             List<ToolStripItem> propMenuItems = new List<ToolStripItem>();
-            if ((Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree).IsWindowFolded())
+            DockTabModel3DTree modelTree = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
+            if (modelTree != null && modelTree.IsWindowFolded())
             {
                 propMenuItems.Add(new ToolStripMenuItem(Properties.Resources.StrManageViews, null, new EventHandler(OpenModelTreeWindow)));
             }
@@ -498,7 +499,10 @@ namespace Mirilix.Framework.View
                     e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                     int offset = FormsUtil.ScaleUIHiRes(3);
                     int size = FormsUtil.ScaleUIHiRes(17);
-                    e.Graphics.FillPath(fillColor, GraphicUtil.BuildRoundedRectangle(new RectangleF(offset, offset, size, size), FormsUtil.ScaleUIHiRes(2)));
+                    using (System.Drawing.Drawing2D.GraphicsPath path = GraphicUtil.BuildRoundedRectangle(new RectangleF(offset, offset, size, size), FormsUtil.ScaleUIHiRes(2)))
+                    {
+                        e.Graphics.FillPath(fillColor, path);
+                    }
                     fillColor.Dispose();
                 }
             }
@@ -1128,7 +1132,7 @@ namespace Mirilix.Framework.View
             if (ownerView != null)
             {
                 Control pmc = ownerView.Parent;
-                Point p1 = pmc.PointToScreen(pmc.Location);
+                Point p1 = pmc.PointToScreen(Point.Empty);
                 Point p2 = pmc.PointToScreen(ownerView.Location);
                 return new Point(Math.Max(p2.X, p1.X), Math.Max(p2.Y - (this.Height + 4), p1.Y));
             }
