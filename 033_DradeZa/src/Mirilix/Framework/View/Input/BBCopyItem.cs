@@ -143,6 +143,7 @@ namespace Mirilix.Framework.View.Input {
 
         public BBCopyItem(XmlNode pNode) {
             this.m_oCIIList = new List<BBCopyItemItem>();
+            this.m_oGlobalResourceData = new Dictionary<string, string>();
             XmlNode node = pNode.SelectSingleNode(KEY_NAME);
             this.m_sName = (node != null) ? ((node.FirstChild != null) ? node.FirstChild.Value : null) : null;
             node = pNode.SelectSingleNode(KEY_SOURCE_X);
@@ -382,7 +383,7 @@ namespace Mirilix.Framework.View.Input {
                     // that overlaps a 3D annotation is deleted and left out of pNewAnnots. The
                     // batch is cancelled around the delete and then begun again, so the items
                     // still to come are recorded in a fresh undo step.
-                    if ((pPage.Document.RemoteDocument != null) && !pPage.Document.RemoteDocument.Enable3DMarkupViews) {
+                    if ((annotation != null) && (pPage.Document.RemoteDocument != null) && !pPage.Document.RemoteDocument.Enable3DMarkupViews) {
                         foreach (DradeZa.Annotations.Annotation annotation2 in pPage.AnnotationsWithRemote.ToList<DradeZa.Annotations.Annotation>()) {
                             if ((annotation2 is Annotation3D) && annotation2.Rect.IntersectsWith(annotation.Rect)) {
                                 if (pTransaction) {
@@ -547,18 +548,28 @@ namespace Mirilix.Framework.View.Input {
             RectangleF bBox = this.BBox;
             MemoryStream emfStream = new MemoryStream();
             Graphics graphics = pControl.CreateGraphics();
-            Metafile image = new Metafile(emfStream, graphics.GetHdc());
-            Graphics graphics2 = Graphics.FromImage(image);
-            APDFGraphics agraphics = APDFGraphics.FromGraphics(graphics2, APDFGraphicsType.Normal);
-            // Drawn at scale 1 with the Y axis flipped. The metafile graphics are disposed before
-            // the reference HDC is released, and the stream is rewound so the caller can read it
-            // from the start.
-            agraphics.ScaleTransform(1f, -1f);
-            agraphics.TranslateTransform(-bBox.X, -bBox.Height - bBox.Y);
-            this.Draw(agraphics, 1f, Redline.BaseScaleX);
-            graphics2.Dispose();
-            graphics.ReleaseHdc();
-            graphics.Dispose();
+            try {
+                Metafile image = new Metafile(emfStream, graphics.GetHdc());
+                try {
+                    Graphics graphics2 = Graphics.FromImage(image);
+                    try {
+                        APDFGraphics agraphics = APDFGraphics.FromGraphics(graphics2, APDFGraphicsType.Normal);
+                        // Drawn at scale 1 with the Y axis flipped. The metafile graphics are disposed before
+                        // the reference HDC is released, and the stream is rewound so the caller can read it
+                        // from the start.
+                        agraphics.ScaleTransform(1f, -1f);
+                        agraphics.TranslateTransform(-bBox.X, -bBox.Height - bBox.Y);
+                        this.Draw(agraphics, 1f, Redline.BaseScaleX);
+                    } finally {
+                        graphics2.Dispose();
+                    }
+                } finally {
+                    image.Dispose();
+                    graphics.ReleaseHdc();
+                }
+            } finally {
+                graphics.Dispose();
+            }
             emfStream.Position = 0L;
             return emfStream;
         }
