@@ -272,11 +272,12 @@ namespace Mirilix.Framework.View.Input
 
         // The Shadow
         IPDFGraphicsPath lPath = pGraphics.CreateGraphicsPathRoundedRectangle(lWindowRectangle, 3);
-        // This clip excludes the window shape so the shadow only appears around it. It is never
+        // This clip excludes the window shape so the shadow only appears around it. It is
         // assigned to pGraphics and is reset right after the fill.
         IPDFClipPath lClipPath = pGraphics.CreateClipPath();
         lClipPath.MakeInfinite();
         lClipPath.Xor(lPath);
+        pGraphics.ClipPath = lClipPath;
 
         bool lMouseOn = pPopup.PopupParent.ActivationState == Annotation.ActivationStateEnu.Activated;
 
@@ -297,6 +298,7 @@ namespace Mirilix.Framework.View.Input
 
         pGraphics.FillPath(lShadowBrush, lShadowPath);
         lShadowBrush.Dispose();
+        lShadowPath.Dispose();
 
         pGraphics.ResetClip();
 
@@ -468,6 +470,7 @@ namespace Mirilix.Framework.View.Input
 
         lPath.Dispose();
         lBackground.Dispose();
+        hTextBrush.Dispose();
 
         //
         // Popup Pointer
@@ -526,6 +529,7 @@ namespace Mirilix.Framework.View.Input
               {
                  if( lPointerBrush != null )
                     lPointerBrush.Dispose();
+                 lPointer.Dispose();
               }
 
               pGraphics.ResetClip();
