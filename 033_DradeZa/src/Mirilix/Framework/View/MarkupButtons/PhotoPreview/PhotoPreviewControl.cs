@@ -218,7 +218,10 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
         private void OnShowDialog(Form pForm)
         {
             ShowDialog(() => {
-                pForm.ShowDialog(this);
+                using (pForm)
+                {
+                    pForm.ShowDialog(this);
+                }
             });
         }
 
