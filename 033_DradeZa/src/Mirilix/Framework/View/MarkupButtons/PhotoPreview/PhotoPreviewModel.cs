@@ -177,7 +177,10 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
                 // it is a Control.
                 _IppcView.ShowDialog(() =>
                 {
-                    dfe.ShowDialog(_IppcView as Control);
+                    using (dfe)
+                    {
+                        dfe.ShowDialog(_IppcView as Control);
+                    }
                 });
             }
         }
