@@ -15,7 +15,7 @@ namespace Mirilix.Framework.View
         private Ruler mRuler;
 
         /// <summary>
-        /// Persists across calls and selects the next factor, so repeated calls keep advancing the
+        /// Selects the next factor; restarts from zero on each call, so every call follows the same
         /// sequence.
         /// </summary>
         private int mStepCount;
@@ -31,6 +31,7 @@ namespace Mirilix.Framework.View
         public float GetStepSize(float pUnitLength)
         {
             float dStepSize = 1;
+            mStepCount = 0;
             if (pUnitLength * dStepSize < mStepSize)
             {
                 while (pUnitLength * dStepSize < mStepSize)
