@@ -269,12 +269,14 @@ namespace Mirilix.Framework.View
                     penSnapMark.DashPattern = new float[] { FormsUtil.ScaleUIHiRes(2), FormsUtil.ScaleUIHiRes(1) };
                 
                     DrawLine(g, penSnapMark, isVertical() ? ptMouse.X : ptMouse.Y, ThickDim());
+                    penSnapMark.Dispose();
                 }
 
                 // The ruler snap mark is always drawn the same regardless of what mouse position (down or up) it was drawn in
 
                 penSnapMark = new Pen(ColorUtil.BB_COLOR_TABLE.SelectionAlternate, FormsUtil.ScaleFactorHiRes * 2); // this is 2x to account for outside-alignment
                 DrawLine(g, penSnapMark, LengthPerpendicular(), ThickDim());
+                penSnapMark.Dispose();
             }
 
             // Draw the bounding boxes on the ruler
@@ -359,6 +361,7 @@ namespace Mirilix.Framework.View
                     }
                 }
             }
+            theBrush.Dispose();
         }
 
 		#endregion
