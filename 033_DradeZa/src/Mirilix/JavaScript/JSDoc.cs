@@ -722,7 +722,7 @@ namespace Mirilix.JavaScript
         /// <returns></returns>
         private bool JSGetNumFields(IntPtr cx, IntPtr obj, IntPtr pvr, ref IntPtr rval)
         {
-	        int count = mDocument.DocCatalog.AcroForm.CountTerminal;
+	        int count = mDocument.DocCatalog.AcroForm != null ? mDocument.DocCatalog.AcroForm.CountTerminal : 0;
 	        rval = JavaScriptEngine.INT_TO_JSVAL(count);
 	        return true;
         }
@@ -998,7 +998,7 @@ namespace Mirilix.JavaScript
 	        }
 	        // addField takes exactly four arguments, either positional or as one object. Fewer
 	        // gives MissingArgError and more gives NumberOfArgsError.
-	        if(argc < 4)
+	        if(argc < 1)
 	        {
                 return ThrowError(cx, JSErrorEnum.MissingArgError);
 	        }
@@ -2065,7 +2065,9 @@ namespace Mirilix.JavaScript
 
 	        List<string> reset = new List<string>();
 	        AcroForm af = mDocument.DocCatalog.AcroForm;
-            // This assumes an AcroForm exists; the loop runs straight on it.
+            // Without an AcroForm there is nothing to reset.
+            if (af == null)
+                return true;
             foreach (AcroFormField field in af)
             {
                 if (FieldsList == null || FieldsList.Contains(field.NameFull))
@@ -2160,9 +2162,9 @@ namespace Mirilix.JavaScript
 		        nAfter = JavaScriptEngine.JSVAL_TO_INT( val );
 	        }
 
-	        // nAfter may be -1, meaning before the first page, and may equal the page count. nPage
+	        // nAfter may be -1, meaning before the first page, up to the last page index. nPage
 	        // must name an existing page.
-	        if( nPage >= 0 && nPage < mDocument.DocCatalog.Pages.Count && nAfter>= -1 && nAfter <= mDocument.DocCatalog.Pages.Count)
+	        if( nPage >= 0 && nPage < mDocument.DocCatalog.Pages.Count && nAfter>= -1 && nAfter < mDocument.DocCatalog.Pages.Count)
 	        {
 		        List<int> pages = new List<int>();
 		        pages.Add(nPage);
@@ -2356,8 +2358,8 @@ namespace Mirilix.JavaScript
 		        return ThrowError( cx, JSErrorEnum.NumberOfArgsError );
 	
 	        IntPtr icon = argv[0];
-	        // Only a name string is accepted. The appearance stream is deleted by name, and the
-	        // name caches are not touched here.
+	        // Only a name string is accepted. The appearance stream is deleted by name, and any
+	        // cached wrapper for that name is dropped.
 	        if(JavaScriptEngine.JSVAL_IS_STRING(icon))
 	        {
 		        IntPtr str = JavaScriptEngine.JS_ValueToString(cx, icon);
@@ -2366,6 +2368,9 @@ namespace Mirilix.JavaScript
 		        mDocument.TransactionStart("*");
 		        mDocument.DocCatalog.DeleteAppearanceStream(iconName);
 		        mDocument.TransactionEnd();
+		        JSIcon cachedIcon;
+		        if (mIcons.TryGetValue(iconName, out cachedIcon))
+			        RemoveCachedIcon(cachedIcon.Pointer, iconName);
 
 		        mDocument.TransactionSetRebuildDoc();
 
@@ -2567,7 +2572,8 @@ namespace Mirilix.JavaScript
 			            break;
 		            default:
 			            // An unknown box name raises RangeError inside the loop, after the
-			            // transaction has started.
+			            // transaction is closed.
+			            mDocument.TransactionEnd();
 			            return ThrowError( cx, JSErrorEnum.RangeError );
 		        }
 	        }
@@ -2683,6 +2689,7 @@ namespace Mirilix.JavaScript
 			            break;
 		            default:
                         {
+                            mDocument.TransactionEnd();
                             return ThrowError(cx, JSErrorEnum.RangeError);
                         }
 		        }
@@ -2899,15 +2906,15 @@ namespace Mirilix.JavaScript
 	        bool bIncrementalChanges = GetArg( args, "bIncrChanges", false );
 	        bool bPDF = GetArg( args, "bPDF", false );
 	        bool bCanonical = GetArg( args, "bCanonical", false );
-	        bool bNonUserAnnotations = GetArg(args, "", false);
+	        bool bNonUserAnnotations = GetArg(args, "bExclNonUserAnnots", false);
 	        bool bExclFKey = GetArg( args, "bExclFKey", false );
-	        string password = GetArg( args, "sPassword", (string)null, cx );
+	        string password = GetArg( args, "cPassword", (string)null, cx );
 	        bool bEmbedForm = GetArg( args, "bEmbedForm", false );
-	        string charset = GetArg( args, "sCharset", "utf-8", cx );
+	        string charset = GetArg( args, "cCharset", "utf-8", cx );
 	        bool bInclNMKey = GetArg( args, "bInclNMKey", false );
-	        string permid = GetArg( args, "sPermID", (string)null, cx );
-	        string instid = GetArg( args, "sInstID", (string)null, cx );
-	        string usageRights = GetArg( args, "sUsageRights", (string)null, cx );
+	        string permid = GetArg( args, "cPermID", (string)null, cx );
+	        string instid = GetArg( args, "cInstID", (string)null, cx );
+	        string usageRights = GetArg( args, "cUsageRights", (string)null, cx );
         	
 	        // The submission format defaults to FDF. Only FDF, HTML and PDF are accepted.
 	        string submitAs = GetArg( args, "cSubmitAs", "FDF", cx );
