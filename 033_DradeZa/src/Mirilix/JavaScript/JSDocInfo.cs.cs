@@ -2,6 +2,7 @@ namespace Mirilix.JavaScript
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using DradeZa;
     using DradeZa.PDFTypes.Core;
     using DradeZa.PDFTypes.Extended;
@@ -140,9 +141,9 @@ namespace Mirilix.JavaScript
                     default:
                         {
                             double oNumber;
-                            // Parsing uses the current culture, so a value such as "1,5" may be
-                            // read differently from how SetFileProperty wrote it with PDFUtil.NFI.
-                            if (Double.TryParse(value, out oNumber))
+                            // Parsing uses PDFUtil.NFI, matching how SetFileProperty writes
+                            // numbers, so the result does not depend on the machine's culture.
+                            if (Double.TryParse(value, NumberStyles.Float, PDFUtil.NFI, out oNumber))
                             {
                                 JavaScriptEngine.JS_NewNumberValue(cx, oNumber, ref vp);
                             }
