@@ -195,8 +195,8 @@ namespace Mirilix.JavaScript
 				this.BuildMethod(new JavaScriptEngine.JSNative(this.GetItemAt), "getItemAt", 1);
 				this.BuildMethod(new JavaScriptEngine.JSNative(this.InsertItemAt), "insertItemAt", 1);
 				this.BuildMethod(new JavaScriptEngine.JSNative(this.SetItems), "setItems", 1);
+				this.BuildMethod(new JavaScriptEngine.JSNative(this.DeleteItemAt), "deleteItemAt", 0);
 			}
-			this.BuildMethod(new JavaScriptEngine.JSNative(this.DeleteItemAt), "deleteItemAt", 0);
 			if (this.formField is AcroFormFieldButtonCheckBox)
 			{
 				this.BuildMethod(new JavaScriptEngine.JSNative(this.CheckThisBox), "checkThisBox", 1);
@@ -775,7 +775,7 @@ namespace Mirilix.JavaScript
 			return true;
 		}
 		/// <summary>
-		/// Registered for every field type, but it casts to a choice field. With no argument, or
+		/// Registered only for choice fields, since it casts to a choice field. With no argument, or
 		/// with -1, it deletes the currently selected option. An index outside the option list
 		/// raises a range error.
 		/// </summary>
@@ -3321,7 +3321,7 @@ namespace Mirilix.JavaScript
 		{
 			string value = null;
 			// The first match wins, so the order of these type tests decides the name.
-			if (this.formField is AcroFormFieldButton)
+			if (this.formField is AcroFormFieldButton && !(this.formField is AcroFormFieldButtonCheckBox))
 			{
 				value = "button";
 			}
