@@ -136,7 +136,7 @@ namespace Mirilix.JavaScript
          // An unknown name that is only being read is not defined, so no empty variable is created
          // by reading it.
          vp = JavaScriptEngine.JSVAL_NULL;
-         return false;
+         return true;
       }
 
       private void AddStub(IntPtr cx, IntPtr obj, string name)
