@@ -86,14 +86,12 @@ namespace Mirilix.JavaScript
             IntPtr handlerPointer = m_pMsgHandler.Pointer;
             // Calls the handler's own onMessage by name, so postMessage follows the same checks as
             // calling onMessage directly.
-            JS_CallFunctionName(cx,
+            return JS_CallFunctionName(cx,
                 handlerPointer,
                 "onMessage",
-                argc,
+                1,
                 argv[0],
                 ref rval);
-
-            return true;
         }
         #endregion
     }
