@@ -64,9 +64,13 @@ namespace Mirilix.JavaScript
             if (disclosed == true)
             {
                 IntPtr pIddleString = JavaScriptEngine.JS_ValueToString(cx, argv[0]);
+                if (pIddleString == IntPtr.Zero)
+                    return false;
                 m_sMessage = JavaScriptEngine.JS_GetStringBytes(pIddleString);
 
                 IntPtr pIddleString2 = JavaScriptEngine.JS_ValueToString(cx, argv[1]);
+                if (pIddleString2 == IntPtr.Zero)
+                    return false;
                 m_sDisclosure = JavaScriptEngine.JS_GetStringBytes(pIddleString2);
             }
 
@@ -95,6 +99,8 @@ namespace Mirilix.JavaScript
 
             // create the object
             IntPtr arrayobj = JavaScriptEngine.JSVAL_TO_OBJECT(arrayVal);
+            if (arrayobj == IntPtr.Zero)
+                return ThrowError(cx, JSErrorEnum.GeneralError);
 
             // check if it's an array
             bool IsArray = JavaScriptEngine.JS_IsArrayObject(cx, arrayobj);
