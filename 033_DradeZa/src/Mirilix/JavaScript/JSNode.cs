@@ -31,7 +31,7 @@ namespace Mirilix.JavaScript
         protected String m_sName;
         protected JavaScriptEngine.JS_PropertyDelegate m_oDelegateGet;
         protected JavaScriptEngine.JS_PropertyDelegate m_oDelegateSet;
-        protected HashSet<String> m_oDefinedProps;
+        protected HashSet<String> m_oDefinedProps = new HashSet<String>();
 
         // Constructors
         public JSNode(IntPtr pContext, JSXFA pJSXFA, IStaticXFAFormField pXFAField, String pNodeName)
