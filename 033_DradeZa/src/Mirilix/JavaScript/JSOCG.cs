@@ -352,6 +352,10 @@ namespace Mirilix.JavaScript
             }
 
             IntPtr lstrPointer = JavaScriptEngine.JS_ValueToString(cx, vp);
+            if (lstrPointer == IntPtr.Zero)
+            {
+                return ThrowError(cx, JSErrorEnum.TypeError);
+            }
             string lName = JavaScriptEngine.JS_GetStringBytes(lstrPointer);
             this.m_oDocument.TransactionStart("*");
             // Undo is recorded before the name changes so the step can restore the old name.
