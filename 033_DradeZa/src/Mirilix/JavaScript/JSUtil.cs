@@ -494,8 +494,8 @@ namespace Mirilix.JavaScript
 							s.Append(' ');
 
 						//Zero Padding
-						if ((lnWidth - t.Length) > 0 && (flags & PrintFcFlagsEnu.PadZeros) == PrintFcFlagsEnu.PadZeros)
-							s.Append('0', lnWidth - t.Length);
+						if ((lnWidth - t.Length - s.Length) > 0 && (flags & PrintFcFlagsEnu.PadZeros) == PrintFcFlagsEnu.PadZeros)
+							s.Append('0', lnWidth - t.Length - s.Length);
 
 						s.Append(t);
 
