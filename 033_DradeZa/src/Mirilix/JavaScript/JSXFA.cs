@@ -206,9 +206,8 @@ namespace Mirilix.JavaScript
                     {
                         pJSNode = new JSVariables(m_pContext, this, null, pNodeExpression);
                         nodePointer = pJSNode.JSNewObject(m_pContext, IntPtr.Zero, IntPtr.Zero);
-                        // Add throws on a duplicate key; two expressions with the same last part
-                        // would collide here.
-                        m_dictVariables.Add(scriptSOM.LastPart.ToString(), nodePointer);
+                        // A later expression with the same last part replaces the earlier entry.
+                        m_dictVariables[scriptSOM.LastPart.ToString()] = nodePointer;
                         // Rooted so the engine's garbage collector keeps the object alive while C#
                         // holds only its pointer.
                         JavaScriptEngine.JS_AddNamedRoot(m_pContext, nodePointer, pNodeExpression);
