@@ -94,8 +94,9 @@ namespace Mirilix.JavaScript
                 return (true);
             }
             // When both the stored text and the field value are null or empty, the getter returns
-            // false instead of an empty string.
-            return false;
+            // an empty string.
+            vp = JavaScriptEngine.STRING_TO_JSVAL(JavaScriptEngine.JS_NewUCStringCopyZ(cx, string.Empty));
+            return (true);
         }
 
         #endregion
