@@ -415,16 +415,15 @@ namespace Mirilix.JavaScript
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr JS_NewArrayObject(IntPtr cx, int length, IntPtr vector);
         /// <summary>
-        /// No calling convention is given here, so the platform default applies instead of Cdecl.
-        /// The entry point uses the lower-case js_ export.
+        /// Uses Cdecl like the other imports. The entry point uses the lower-case js_ export.
         /// </summary>
-        [DllImport("Mirilix Javascript Library.dll", EntryPoint = "js_NewDateObjectMsec")]
+        [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "js_NewDateObjectMsec")]
         public static extern IntPtr JS_NewDateObjectMsec(IntPtr cx, double pDate);
         /// <summary>
-        /// Same as above: default calling convention and the lower-case js_ export. Returns
+        /// Same as above: Cdecl calling convention and the lower-case js_ export. Returns
         /// milliseconds since the epoch as a double.
         /// </summary>
-        [DllImport("Mirilix Javascript Library.dll", EntryPoint = "js_DateGetMsecSinceEpoch")]
+        [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "js_DateGetMsecSinceEpoch")]
         public static extern double JS_DateGetMsecSinceEpoch(IntPtr cx, IntPtr obj);
         [DllImport("Mirilix Javascript Library.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool JS_IsArrayObject(IntPtr cx, IntPtr obj);
