@@ -104,9 +104,10 @@ namespace Mirilix.JavaScript
                               //create a GlobalVariableItem
                               if (pName != null && pType != null && pValue != null)
                               {
-                                 // An unknown type name, or a value that will not parse, throws
-                                 // into the empty catch below, which stops the load and leaves
-                                 // every later variable unread.
+                                 // An unknown type name, or a value that will not parse, skips
+                                 // only this variable and the load continues with the rest.
+                                 try
+                                 {
                                  GlobalVariableItem.VarTypeEnum type = (GlobalVariableItem.VarTypeEnum)Enum.Parse(typeof(GlobalVariableItem.VarTypeEnum), pType);
                                  object value = null;
                                  switch (type)
@@ -127,6 +128,10 @@ namespace Mirilix.JavaScript
 
                                  //add this guy
                                  m_variables[pName] = new GlobalVariableItem(value, true);
+                                 }
+                                 catch
+                                 {
+                                 }
                               }
                            }
                         }
@@ -172,11 +177,11 @@ namespace Mirilix.JavaScript
                   }
 
                   //create the variables file
-                  FileStream fileStream = new FileStream(m_filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-
                   // FileMode.Create truncates the old file, so a failure part way through leaves a
                   // partial file; FileShare.Read lets others read but not write while this runs.
-                  XmlTextWriter writer = new XmlTextWriter(fileStream, System.Text.Encoding.UTF8);
+                  using (FileStream fileStream = new FileStream(m_filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+                  using (XmlTextWriter writer = new XmlTextWriter(fileStream, System.Text.Encoding.UTF8))
+                  {
                   writer.Formatting = Formatting.Indented;
                   writer.Indentation = 2;
 
@@ -223,6 +228,7 @@ namespace Mirilix.JavaScript
 
                   // Flush the stream
                   writer.Close();
+                  }
                }
                catch { }
                finally
