@@ -59,10 +59,9 @@ namespace Mirilix.JavaScript
 		public enum FlagsValuesEnum
 		{
 			/// <summary>
-			/// At -1 this value has all bits set, so it is not a zero-flags value. Any bitwise test
-			/// against it passes.
+			/// At 0 this value has no bits set, so every bitwise test against it fails.
 			/// </summary>
-			NONE									= -1,					// No flags set
+			NONE									= 0,					// No flags set
 			/// <summary>
 			/// Emit halftones
 			/// </summary>
@@ -444,8 +443,8 @@ namespace Mirilix.JavaScript
 			msFileName			= "";
 			// FirstPage is zero-based, matching LastPage, so the default range covers every page.
 			miFirstPage			= 0;
-			// NONE is -1, which has every bit set as an int. Flag tests with HasFlag or a bit mask
-			// therefore see every flag as on until a script assigns flags.
+			// NONE is 0, which has no bits set. Flag tests with a bit mask therefore see every
+			// flag as off until a script assigns flags.
 			mjFlags				= FlagsValuesEnum.NONE;
 			musFonts			= FontPoliciesEnum.pageRange;
 			miGradientDPI		= 150;
@@ -994,6 +993,11 @@ namespace Mirilix.JavaScript
 				// The assigned value is read as an object, and its four fields are copied into a
 				// fresh JSBooklet. Later edits to the script's own object are not seen here.
 				IntPtr vpBooklet = JavaScriptEngine.JSVAL_TO_OBJECT( vpResult );
+				if( vpBooklet == System.IntPtr.Zero )
+				{
+					moBooklet = null;
+					return true;
+				}
 				// The old booklet is replaced, not updated, so earlier references held by scripts
 				// no longer reach the settings used for printing.
 				moBooklet = new JSBooklet( vpCX, vpBooklet );
@@ -1088,7 +1092,7 @@ namespace Mirilix.JavaScript
 
 		private bool X2F_flags_Getter( IntPtr vpCX, IntPtr vpOBJ, IntPtr vpUnused, ref IntPtr vpResult )
 		{
-			// Flags go out as the raw int, so the default reads as -1 in scripts.
+			// Flags go out as the raw int, so the default reads as 0 in scripts.
 			vpResult = JavaScriptEngine.INT_TO_JSVAL( (int)mjFlags );
 			return true;
 		}
@@ -1599,7 +1603,7 @@ namespace Mirilix.JavaScript
 
 			// Each flag is one bit, and the shifts must match FlagsValuesEnum. Bits 1, 9, 11 to 16
 			// and 20 are not published. NONE is not published either, so scripts have no table
-			// entry for -1.
+			// entry for 0.
 			vpValue = JavaScriptEngine.INT_TO_JSVAL( 1 << 17 );
 			JavaScriptEngine.JS_SetUCProperty( vpCX, vpFlags, "applyOverPrint", ref vpValue );
 			vpValue = JavaScriptEngine.INT_TO_JSVAL( 1 << 21 );
@@ -1734,23 +1738,37 @@ namespace Mirilix.JavaScript
 				JSNewObject( pCX, System.IntPtr.Zero, System.IntPtr.Zero );
 
 				IntPtr vpValue = System.IntPtr.Zero;
+				int iValue = 0;
 
 				// Each field is read straight from the script object by name. A name the object
-				// lacks still gets converted, with vpValue left from the previous lookup or still
-				// zero.
+				// lacks leaves the value set by the default constructor.
 				JavaScriptEngine.JS_LookupUCProperty( pCX, pClassPtr, "binding", ref vpValue );
 				// The integer is cast without a range check, so an out-of-range binding is stored
 				// as is.
-				musBinding = (BindingBookletBindingsEnum)JavaScriptEngine.JSVAL_TO_INT( vpValue );
+				if( ReadInt( pCX, vpValue, ref iValue ) )
+					musBinding = (BindingBookletBindingsEnum)iValue;
 
 				JavaScriptEngine.JS_LookupUCProperty( pCX, pClassPtr, "duplexMode", ref vpValue );
-				musDuplexMode = (BindingBookletDuplexModeEnum)JavaScriptEngine.JSVAL_TO_INT( vpValue );
+				if( ReadInt( pCX, vpValue, ref iValue ) )
+					musDuplexMode = (BindingBookletDuplexModeEnum)iValue;
 
 				JavaScriptEngine.JS_LookupUCProperty( pCX, pClassPtr, "subsetFrom", ref vpValue );
-				miSubsetFrom = JavaScriptEngine.JSVAL_TO_INT( vpValue );
+				if( ReadInt( pCX, vpValue, ref iValue ) )
+					miSubsetFrom = iValue;
 
 				JavaScriptEngine.JS_LookupUCProperty( pCX, pClassPtr, "subsetTo", ref vpValue );
-				miSubsetTo = JavaScriptEngine.JSVAL_TO_INT( vpValue );
+				if( ReadInt( pCX, vpValue, ref iValue ) )
+					miSubsetTo = iValue;
+			}
+
+			private static bool ReadInt( IntPtr pCX, IntPtr vpValue, ref int iValue )
+			{
+				double dValue = double.NaN;
+				JavaScriptEngine.JS_ValueToNumber( pCX, vpValue, ref dValue );
+				if( double.IsNaN( dValue ) )
+					return false;
+				iValue = (int)dValue;
+				return true;
 			}
 
 			/// <summary>
