@@ -9,7 +9,7 @@ namespace Mirilix.PRC.Content.FileStructure
         public uint EntityType { get; set; }
 
         public List<UInt32> SchemaTokens { get { return m_SchemaTokens; } }
-        protected List<UInt32> m_SchemaTokens;
+        protected List<UInt32> m_SchemaTokens = new List<UInt32>();
 
         public PRCEntitySchemaDefinition()
         { 
