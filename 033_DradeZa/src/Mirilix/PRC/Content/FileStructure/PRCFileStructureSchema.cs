@@ -40,7 +40,7 @@ namespace Mirilix.PRC.Content.FileStructure
 
             uint esdCount = prcReader.ReadUnsignedInteger("EntityTypeCount");
 
-            List<PRCEntitySchemaDefinition> al = new List<PRCEntitySchemaDefinition>();
+            List<PRCEntitySchemaDefinition> al = retr.EntitySchemaDefinitions;
 
             for (uint i = 0; i < esdCount; i++)
             {
