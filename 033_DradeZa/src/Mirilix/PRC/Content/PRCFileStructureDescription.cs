@@ -50,10 +50,9 @@ namespace Mirilix.PRC.Content
 			fileStructureDesc.m_uiSectionCount = prcReader.ReadUncompressedUnsignedInteger("SectionCount");
 
 			uint SectionCount = fileStructureDesc.m_uiSectionCount;
-			List<uint> SectionStartOffsets = null;
+			List<uint> SectionStartOffsets = new List<uint>();
 			if (SectionCount > 0)
 			{
-				SectionStartOffsets = new List<uint>();
 				for (uint i = 0; i < SectionCount; i++)
 				{
 					uint startOffset = prcReader.ReadUncompressedUnsignedInteger("StartOffset[" + i + "]");
