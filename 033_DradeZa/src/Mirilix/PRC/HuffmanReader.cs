@@ -22,6 +22,9 @@ namespace Mirilix.PRC
         {
             StreamWriter writer = new StreamWriter(pFileName);
             long position = this.m_Reader.BaseStream.Position;
+            byte savedBuffer = this.m_uByteBuffer;
+            int savedBitsLeft = this.m_iBitsLeft;
+            this.m_iBitsLeft = 0;
             this.m_Reader.BaseStream.Seek(0L, SeekOrigin.Begin);
             for (int i = 0; i < (this.m_Reader.BaseStream.Length * 8L); i++)
             {
@@ -29,6 +32,8 @@ namespace Mirilix.PRC
             }
             writer.Close();
             this.m_Reader.BaseStream.Seek(position, SeekOrigin.Begin);
+            this.m_uByteBuffer = savedBuffer;
+            this.m_iBitsLeft = savedBitsLeft;
         }
 
         public void Close()
