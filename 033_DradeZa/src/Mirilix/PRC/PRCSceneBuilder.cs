@@ -93,7 +93,7 @@ namespace Mirilix.PRC
 					PRCProductOccurrence occurrence = m_File.ModelFile.GetRootProductOccurrence(i);
 					// A failure while building one root is reported and that root is skipped, so
 					// the remaining roots still build.
-					root = BuildProductOccurrence(occurrence, BBMatrix44.Identity, -1, ref terminate);
+					root = BuildProductOccurrence(occurrence, BBMatrix44.Identity, -1, ref terminate, null);
 				}
 				catch (Exception e)
                 {
@@ -572,7 +572,7 @@ namespace Mirilix.PRC
                     pFace.AttributeIndex = styleList.Count;
 
                     // the hashes that aren't valid default to -1
-                    if (lastValidStyleHash == -1 && pStyles.Count > 0)
+                    if (lastValidStyleHash == -1 && pStyles != null && pStyles.Count > 0)
                     {
                         lastValidStyleHash = pStyles[0];
                     }
@@ -598,7 +598,7 @@ namespace Mirilix.PRC
 			string name = "tess3d" + ++m_TessCount;
             if (mesh != null)
             {
-                return new Part3DMesh(m_Ann, name, mesh, pParentTransform, ModelVisible.Front, styles);
+                return new Part3DMesh(m_Ann, name, mesh, pParentTransform, pSide, styles);
             }
 			return null;
         }
