@@ -146,7 +146,7 @@ namespace Mirilix.PRC
                 {
                     foreach (TriangleCorner lCorner in lFace.Corners)
                     {
-                        key = lCorner.NormalIndex * totalVerticeCount + lCorner.PositionIndex;
+                        key = (ulong)lCorner.NormalIndex * totalVerticeCount + lCorner.PositionIndex;
                         if (!cornerMap.ContainsKey(key))
                         {
                             cornerMap[key] = newVertexCount++;
@@ -193,7 +193,7 @@ namespace Mirilix.PRC
                     var p0 = positions[i1*2] - positions[i0*2];
                     var p1 = positions[i1*2] - positions[i2*2];
 
-                    var normal = BBVector3.Cross(p0, p1);
+                    var normal = -BBVector3.Cross(p0, p1);
                     normal.Normalize();
 
                     sharedcorners[i0].Add(t, normal, 0.9f);
@@ -250,7 +250,7 @@ namespace Mirilix.PRC
             uint totalTriangleCount = 0U;
             uint newVertexCount = 0U;
 
-            int channelCount = pShaders[0].GetChannelCount();
+            int channelCount = pShaders != null ? pShaders[0].GetChannelCount() : 0;
 
             uint[] channelCoordCount = new uint[channelCount];
             for (int i = 0; i < channelCount; i++)
@@ -270,7 +270,7 @@ namespace Mirilix.PRC
             List<uint> indices = new List<uint>();
 
             int i3;
-            ulong totalUVCount = nNormals > 0 ? nNormals * nPositions : nPositions;
+            ulong totalUVCount = nNormals > 0 ? (ulong)nNormals * nPositions : nPositions;
             
             ulong channelScale = 0;
 
@@ -430,7 +430,7 @@ namespace Mirilix.PRC
             ulong key = 0U;
             Dictionary<ulong, uint> cornerMap = new Dictionary<ulong, uint>();
 
-            ulong scale = nNormals > 0 ? nNormals * nPositions : nPositions;
+            ulong scale = nNormals > 0 ? (ulong)nNormals * nPositions : nPositions;
 
             List<BBColor4> colors = new List<BBColor4>();
             uint nColors = 0U;
@@ -454,7 +454,7 @@ namespace Mirilix.PRC
                 {
                     foreach (TriangleCorner lCorner in triangle.Corners)
                     {
-                        key = lCorner.DiffuseIndex * scale + lCorner.NormalIndex * nPositions + lCorner.PositionIndex;
+                        key = ((ulong)nColors + lCorner.DiffuseIndex) * scale + (ulong)lCorner.NormalIndex * nPositions + lCorner.PositionIndex;
 
                         if (!cornerMap.ContainsKey(key))
                         {
