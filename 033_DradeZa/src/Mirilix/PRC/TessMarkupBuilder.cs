@@ -110,12 +110,12 @@ namespace Mirilix.PRC
                     {
                         lMatrix[i] = this.markup.Coordinates[this.coordinateIndex++];
                     }
-                    CreateMatrix(lMatrix);
+                    Part3DData lMatrixLeaf = new Part3DData(pPartLeaf.Name, CreateMatrix(lMatrix) * pPartLeaf.ParentTransform, -1);
 
                     uint lNextCommand;
                     do
                     {
-                        lNextCommand = this.ReadCommand(pPartLeaf);
+                        lNextCommand = this.ReadCommand(lMatrixLeaf);
                     } while (lNextCommand != TessMarkupBuilder.IsMatrixMask);     
                 }     
                 return TessMarkupBuilder.IsMatrixMask;
