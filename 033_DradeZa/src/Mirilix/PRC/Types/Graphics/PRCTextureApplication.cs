@@ -77,7 +77,8 @@ namespace Mirilix.PRC.Types.Graphics
             var nextIndex = NextTextureIndex;
             if (nextIndex != -1)
             {
-                var nextDef = FileStructure.FileStructureGlobals.GlobalData.Textures[nextIndex];
+                var nextApp = (PRCTextureApplication)FileStructure.FileStructureGlobals.GlobalData.Materials[nextIndex];
+                var nextDef = FileStructure.FileStructureGlobals.GlobalData.Textures[nextApp.TextureIndex];
                 shader3D.SetTexture(pos, nextDef.Build(pDevice), (pTransparency < 1f), nextDef);
             }
 
