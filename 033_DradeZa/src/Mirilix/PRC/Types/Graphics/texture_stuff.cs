@@ -571,9 +571,11 @@ namespace Mirilix.PRC.Types.Graphics
                 return null;
             }
             prcReader.Indent("TextureTransformation");
-            return new PRCTextureTransformation { 
+            PRCTextureTransformation transformation = new PRCTextureTransformation { 
                 SInverted = prcReader.ReadBoolean("SInverted"), TInverted = prcReader.ReadBoolean("TInverted"), TwoDimensionalTerms = prcReader.ReadBoolean("TwoDimensionalTerms"), Transformation = PRCTransformation.Read(prcReader, true)
             };
+            prcReader.Dedent("TextureTransformation");
+            return transformation;
         }
 
         public bool SInverted
