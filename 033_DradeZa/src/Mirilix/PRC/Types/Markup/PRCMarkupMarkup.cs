@@ -116,7 +116,7 @@ namespace Mirilix.PRC.Types.Markup
         {
             ContentPRCBaseWithGraphics = null;
             MarkupType = KEPRCMarkupTypeEnum.Unknown;
-            MarkupSubType = KEPRCMarkupSubTypeEnum.None;
+            MarkupSubType = default(KEPRCMarkupSubTypeEnum);
             LinkedItemCount = 0;
             LinkedItems = null;
             LeaderCount = 0;
