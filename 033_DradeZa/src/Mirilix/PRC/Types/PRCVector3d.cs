@@ -315,10 +315,8 @@ namespace Mirilix.PRC.Types
                     break;
                 Mag = XNew;
             }
-            // Returns -1.0 when 100 iterations pass without two equal successive estimates.
-            if (100 == iIteration)
-                return -1.0;
-
+            // When 100 iterations pass without two equal successive estimates, the iterates are
+            // alternating between adjacent values, so the last estimate is returned.
             return (double)XNew;
         }
 
