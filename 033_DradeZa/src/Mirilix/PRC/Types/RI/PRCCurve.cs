@@ -105,7 +105,7 @@ namespace Mirilix.PRC.Types.RI
 			Matrix pParentMatrix2 = pParentMatrix;
 			if (base.LocalCoordSystemIndex != -1)
 			{
-				pParentMatrix2 *= this.FileStructure.FileStructureGlobals.GlobalData.CoordSystems[base.LocalCoordSystemIndex].GetTransformMatrix();
+				pParentMatrix2 = this.FileStructure.FileStructureGlobals.GlobalData.CoordSystems[base.LocalCoordSystemIndex].GetTransformMatrix() * pParentMatrix2;
 			}
 			Color4 color = (Color4)Color.White;
 			int indexOfLineStyle = base.ContentPRCBaseWithGraphics.GraphicsData.IndexOfLineStyle;
