@@ -104,14 +104,14 @@ namespace Mirilix.PRC.Types.Surface {
             Vector2 ustartend = (Vector2) UVParameterization.Get_UStart_UEnd();
             Vector2 vstartend = (Vector2) UVParameterization.Get_VStart_VEnd();
 
-            double ulength = vstartend.X - ustartend.X;
-            double vlength = vstartend.Y - ustartend.Y;
+            double ulength = ustartend.Y - ustartend.X;
+            double vlength = vstartend.Y - vstartend.X;
 
             for ( float slice = 0 ; slice <= maxslices ; slice++ ) {
                 double t1 = ustartend.X + slice * ulength / maxslices;
 
                 for ( float stack = 0 ; stack <= maxslices ; stack++ ) {
-                    double t2 = ustartend.Y + stack * vlength / maxslices;
+                    double t2 = vstartend.X + stack * vlength / maxslices;
 
                     Vector3 sectionOffset = (Vector3) ( OriginCurve.GetPoint( t2 ) - CenterCurve.GetPoint( t2 ) );
                     Vector3 rotVector = (Vector3) rhcurve.GetPoint( t2 );
@@ -141,17 +141,18 @@ namespace Mirilix.PRC.Types.Surface {
             // total vertices is (maxslices+1) * (maxslices+1) = maxslices^2 + 2*maxslices + 1
             int faceCount = 0;
             for ( int i = 0 ; i < vertices.Count - maxslices - 1 ; i++ ) {
+                if ( i % ( maxslices + 1 ) == maxslices ) continue;
                 indices.Add( i );
                 indices.Add( i + 1 );
-                indices.Add( i + 1 + maxslices );
+                indices.Add( i + 2 + maxslices );
                 indices.Add( i );
+                indices.Add( i + 2 + maxslices );
                 indices.Add( i + 1 + maxslices );
-                indices.Add( i + maxslices );
                 faceCount += 2;
             }
 
             VertexFormat flags = VertexFormat.Position | VertexFormat.Normal;
-            MeshFlags mflags = MeshFlags.Managed;
+            MeshFlags mflags = MeshFlags.Managed | MeshFlags.Use32Bit;
 
             SlimDX.Direct3D9.Mesh oMesh = new Mesh( pDevice, faceCount, vertices.Count, mflags, flags );
             DataStream d;
@@ -169,7 +170,7 @@ namespace Mirilix.PRC.Types.Surface {
             d = oMesh.LockIndexBuffer( LockFlags.None );
             foreach ( int index in indices ) {
                 uint _index = (uint) index;
-                d.Write( (ushort) _index );
+                d.Write( _index );
             }
             d.Close();
             oMesh.UnlockIndexBuffer();
