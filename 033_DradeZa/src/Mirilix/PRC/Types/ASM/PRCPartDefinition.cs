@@ -81,7 +81,7 @@ namespace Mirilix.PRC.Types.ASM
                     max.Z = vert.Position.Z;
             }
 
-            BoundingBox = new PRCBoundingBox(PRCVector3d.Zero, PRCVector3d.Zero);
+            BoundingBox = new PRCBoundingBox(min, max);
             RepresentationItems = new List<APRCRepresentationItem>(1);
             RepresentationItems.Add(new PRCPolyCyrariaModel(FileStructure, pMesh, pMeshType));
 
@@ -120,7 +120,7 @@ namespace Mirilix.PRC.Types.ASM
                     max.Z = vert.Position.Z;
             }
 
-            BoundingBox = new PRCBoundingBox(PRCVector3d.Zero, PRCVector3d.Zero);
+            BoundingBox = new PRCBoundingBox(min, max);
             RepresentationItems = new List<APRCRepresentationItem>(1);
             RepresentationItems.Add(new PRCPolyWire(FileStructure, pLines));
 
