@@ -182,7 +182,7 @@ namespace Mirilix.PRC.Types.Curve
                 double deltaA = PRCVector3d.Dot(extrapPoint - p2, chord) / PRCVector3d.Dot(extrapTangent, chord);
                 // Caps the step at ChordError so a near-perpendicular tangent cannot throw the
                 // guess far off.
-                deltaA = Math.Min(deltaA, this.ChordError);
+                deltaA = Math.Max(Math.Min(deltaA, this.ChordError), -this.ChordError);
 
                 PRCVector3d guessPoint = p2 + deltaA * extrapTangent;
                 this.cachedpoints.Add(guessPoint);
