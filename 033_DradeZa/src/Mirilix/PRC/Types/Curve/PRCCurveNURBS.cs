@@ -450,7 +450,7 @@ namespace Mirilix.PRC.Types.Curve
             {
                 curveLength += (ControlPoints[i].pqf() - ControlPoints[i + 1].pqf()).Length();
             }
-            int pointCount = (int)curveLength;
+            int pointCount = Math.Max(1, (int)curveLength);
 
             double param0 = Knots[KnotCount - 1] - Knots[0];
 
