@@ -840,7 +840,7 @@ namespace DradeZa.PDFGraphics3D.PRC
 
          var part_name = "tess3dCompressed" + (++m_iTess3DCount).ToString();
          if (pixie_mesh != null)
-            return new Part3DMesh(m_oRenderer.Scene, part_name, pixie_mesh, ModelVisible.Front, shaders);
+            return new Part3DMesh(m_oRenderer.Scene, part_name, pixie_mesh, pVisibility, shaders);
 
          return null;
       }
