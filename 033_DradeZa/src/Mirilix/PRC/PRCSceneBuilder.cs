@@ -704,7 +704,8 @@ namespace Mirilix.PRC
             // followed.
             if (nextTexIndex != -1)
             {
-                PRCTextureDefinition texDef2 = pTexApp.FileStructure.FileStructureGlobals.GlobalData.Textures[nextTexIndex];
+                PRCTextureApplication nextTexApp = (PRCTextureApplication)pTexApp.FileStructure.FileStructureGlobals.GlobalData.Materials[nextTexIndex];
+                PRCTextureDefinition texDef2 = pTexApp.FileStructure.FileStructureGlobals.GlobalData.Textures[nextTexApp.TextureIndex];
                 ret.SetTexture(texI++, GetBB3DTexture(texDef2), pAlpha < 1, texDef2);
             }
             return ret;

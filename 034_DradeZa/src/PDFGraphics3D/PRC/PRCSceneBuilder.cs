@@ -959,7 +959,8 @@ namespace DradeZa.PDFGraphics3D.PRC
          var next_pTexture_index = pTexture.NextTextureIndex;
          if (next_pTexture_index != -1)
          {
-            var texture_def1 = pTexture.FileStructure.FileStructureGlobals.GlobalData.Textures[next_pTexture_index];
+            var next_texture = (PRCTextureApplication)pTexture.FileStructure.FileStructureGlobals.GlobalData.Materials[next_pTexture_index];
+            var texture_def1 = pTexture.FileStructure.FileStructureGlobals.GlobalData.Textures[next_texture.TextureIndex];
             // At most two texture layers are used: the first and the one it links to.
             new_material.AddTexture(texture_index++, BuildTexture(texture_def1), pTransparency < 1.0f, texture_def1);
          }
