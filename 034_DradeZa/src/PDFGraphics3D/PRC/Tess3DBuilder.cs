@@ -126,7 +126,7 @@ namespace DradeZa.PDFGraphics3D.PRC
                         if (!IsCornerInRange(pTess3D, corner, normalCount > 0))
                             return null;
 
-                        faceKey = corner.NormalIndex * positionCount + corner.PositionIndex;
+                        faceKey = (ulong)corner.NormalIndex * positionCount + corner.PositionIndex;
                         if (!(indexDict.ContainsKey(faceKey)))
                         {
                             //Add new index and corresponding VBIndex
@@ -169,7 +169,7 @@ namespace DradeZa.PDFGraphics3D.PRC
 
                     v1 = vertNrmCrdList[idx1 * 2] - vertNrmCrdList[idx0 * 2];
                     v2 = vertNrmCrdList[idx1 * 2] - vertNrmCrdList[idx2 * 2];
-                    BBVector3 triNormal = BBVector3.Cross(v1, v2);
+                    BBVector3 triNormal = -BBVector3.Cross(v1, v2);
                     triNormal.Normalize();
 
                     //We need to add each corner's indexBuffer into the sharedNormal
@@ -235,7 +235,7 @@ namespace DradeZa.PDFGraphics3D.PRC
             List<uint> vertNrmTexCrdList = new List<uint>();
             List<uint> indexBuffer = new List<uint>();
 
-            ulong factorLevel = normalCount > 0 ? normalCount * positionCount : positionCount;
+            ulong factorLevel = normalCount > 0 ? (ulong)normalCount * positionCount : positionCount;
 
             ulong faceKeyFactor = 0;
 
@@ -393,7 +393,7 @@ namespace DradeZa.PDFGraphics3D.PRC
             //Key is combination of index
             //Value is just the incremental index
             Dictionary<ulong, uint> indexDict = new Dictionary<ulong, uint>();
-            ulong factorLevel = normalCount > 0 ? normalCount * indexFactor : indexFactor; //as described above
+            ulong factorLevel = normalCount > 0 ? (ulong)normalCount * indexFactor : indexFactor; //as described above
 
             //This will contain the final vertex normal list, diffuseIndex*normalIndex*positionCount + normalindex * pointCount + pointIndex
             //Diffuse index starts at 0 for the first TessFace and increments by number of diffuse colours in the face
@@ -421,7 +421,7 @@ namespace DradeZa.PDFGraphics3D.PRC
                         if (!IsCornerInRange(pTess3D, corner, true))
                             return null;
 
-                        faceKey = corner.DiffuseIndex * factorLevel + corner.NormalIndex * indexFactor + corner.PositionIndex;
+                        faceKey = ((ulong)currNumColors + corner.DiffuseIndex) * factorLevel + (ulong)corner.NormalIndex * indexFactor + corner.PositionIndex;
                         if (!(indexDict.ContainsKey(faceKey)))
                         {
                             //Add new index and corresponding VBIndex
