@@ -206,7 +206,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
             {
                 double speed = BBVector3.Dot(naiveLocation - p, centerDifference) / BBVector3.Dot(tangent, centerDifference); ;
 
-                speed = Math.Min(speed, this.ChordError);
+                speed = Math.Max(Math.Min(speed, this.ChordError), -this.ChordError);
 
                 BBVector3 guess = p + speed * tangent;
                 points.Add(guess);

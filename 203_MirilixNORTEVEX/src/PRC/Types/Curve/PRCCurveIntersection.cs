@@ -312,7 +312,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Curve
                 double alt = BBVector3.Dot(chordPoint - currPoint, chordCurveTan) / BBVector3.Dot(currTan, chordCurveTan);
 
                 // The step is capped at ChordError, which bounds how far one step can move.
-                alt = System.Math.Min(alt, ChordError);
+                alt = System.Math.Max(System.Math.Min(alt, ChordError), -ChordError);
 
                 BBVector3 ptOnCurve = currPoint + alt * currTan;
                 _debug.Add(ptOnCurve);
