@@ -36,6 +36,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Graphics
             rObject.TwoDimensionalTerms = prcReader.ReadBoolean("TwoDimensionalTerms");
 
             rObject.Transformation = PRCTransformation.Read(prcReader, true);
+            prcReader.Dedent("TextureTransformation");
             return rObject;
         }
 
