@@ -248,6 +248,7 @@ namespace Mirilix.Framework.Tabs
                     scene.InvalidateAll();
                 }
             }
+            d.Dispose();
         }
 
         private void toolSelectMode_Click(object sender, EventArgs e)
