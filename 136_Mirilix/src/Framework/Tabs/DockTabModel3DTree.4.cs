@@ -569,7 +569,7 @@ namespace Mirilix.Framework.Tabs
                     if (oSelNode != null && oSelNode.Tag is View3D)
                     {
                         //Kind of a hack
-                        if ((oSelNode.Tag as View3D).InternalName != oScene3D.RenderState.CurrentView.InternalName)
+                        if (oScene3D.RenderState.CurrentView == null || (oSelNode.Tag as View3D).InternalName != oScene3D.RenderState.CurrentView.InternalName)
                         {
                             SetView3DAsCurrent(oSelNode);
                         }
