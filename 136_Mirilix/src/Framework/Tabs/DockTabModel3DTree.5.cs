@@ -300,6 +300,12 @@ namespace Mirilix.Framework.Tabs
 
 		private void ContextMenu_Closed(object sender, ToolStripDropDownClosedEventArgs e)
 		{
+			ToolStripDropDown closedMenu = sender as ToolStripDropDown;
+			if (closedMenu != null)
+			{
+				closedMenu.Closed -= ContextMenu_Closed;
+				closedMenu.BeginInvoke(new MethodInvoker(closedMenu.Dispose));
+			}
 			m_oContextMenu = null;
 		}
 
@@ -496,8 +502,11 @@ namespace Mirilix.Framework.Tabs
 		private void ResetView_Click(object s, EventArgs e)
 		{
 			BB3DControl f3D = GetActive3DControl();
-			f3D.RestoreInitialView();
-			f3D.Invalidate();
+			if (f3D != null)
+			{
+				f3D.RestoreInitialView();
+				f3D.Invalidate();
+			}
 		}
 
 		private void RenderModeItem_Click(object s, EventArgs e)
