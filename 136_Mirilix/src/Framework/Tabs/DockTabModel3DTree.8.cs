@@ -76,11 +76,11 @@ namespace Mirilix.Framework.Tabs
 				bool flag = scene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionPlane;
 				if (flag)
 				{
-					arb.Collapsed = aqn.Collapsed;
+					aqn.Collapsed = arb.Collapsed;
 				}
 				else
 				{
-					aqn.Collapsed = arb.Collapsed;
+					arb.Collapsed = aqn.Collapsed;
 				}
 				aqn.Visible = flag;
 				// Derived from aqn.Visible, which was set on the line above, so the two panels
@@ -363,6 +363,7 @@ namespace Mirilix.Framework.Tabs
 				}
 				dialogCrossSectionProperties.Init(scene3D, list);
 				dialogCrossSectionProperties.ShowDialog(Redline.Core.ParentWindow);
+				dialogCrossSectionProperties.Dispose();
 				scene3D.InvalidateAll();
 				Update();
 			}
