@@ -67,6 +67,16 @@ namespace Mirilix.Redline.DockTabs
         /// <param name="disposing"><b>true</b> if managed resources should be disposed; otherwise <b>false</b>.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && m_oRedline != null)
+            {
+                m_oRedline.OnDocumentTabSwitch -= this.DocumentTabSwitched;
+                m_oRedline.OnDocumentTabPageSwitch -= this.DocumentTabPageSwitched;
+                m_oRedline.OnBeforeDocumentTabClose -= this.DocumentTabClosing;
+                m_oRedline.Documents.OnDocSaved -= this.DocumentSaved;
+                m_oRedline.Documents.OnDocOpen -= this.DocumentOpened;
+                m_oRedline.Documents.OnDocClose -= this.DocumentClosed;
+                m_oRedline.OnColorUpdate -= this.UpdateColors;
+            }
             if (disposing && components != null)
                 components.Dispose();
             base.Dispose(disposing);
@@ -891,7 +901,8 @@ namespace Mirilix.Redline.DockTabs
 
         /// <summary>
         /// After a save, the thumbnails of every tab showing that document are rebuilt with the
-        /// current size and label setting, then scrolled back to the current page.
+        /// current size and label setting. The view is then scrolled back to the active tab's
+        /// current page.
         /// </summary>
         private void DocumentSaved(Document pDocument)
         {
@@ -907,7 +918,8 @@ namespace Mirilix.Redline.DockTabs
 
                         viewInfo.ReloadPages(pdfTab, boxSize, showLabel);
 
-                        thumbnailView.ᐁ(pdfTab.ᐁ().CurrentPageNumber);
+                        if (pdfTab == m_oRedline.ActiveViewManager.ActiveTab)
+                            thumbnailView.ᐁ(pdfTab.ᐁ().CurrentPageNumber);
                     }
                 }
             }
