@@ -273,7 +273,7 @@ namespace Mirilix.Framework.Tabs.Markup
         /// <returns>(Preferred) Width of the subitem</returns>
         public override int GetPreferredWidth()
         {
-            Size sizeText = DrawingUtil.MeasureText(m_oParent.Font, m_sFormattedValue, Width);
+            Size sizeText = DrawingUtil.MeasureText(m_oParent.Font, GetCopyString(), Width);
             return sizeText.Width;
         }
 
