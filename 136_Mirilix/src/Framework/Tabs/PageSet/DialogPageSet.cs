@@ -730,8 +730,8 @@ namespace Mirilix.Framework.Tabs.PageSet
                 return true;
 
             // The check first runs with false only to find a newer version. Yes reloads it and
-            // refills the dialog, throwing away the edits. No carries on as if nothing changed and
-            // does not save.
+            // refills the dialog, throwing away the edits. No keeps the file as it is and goes on
+            // to the check-out below, so the dialog's options are still written to the set.
             if (m_pageSetBEXFile.CheckForUpdateDMS(false))
             {
                 DialogQuestion question = new DialogQuestion();
@@ -746,7 +746,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         return false;
 
                     case DialogResult.No:
-                        return true;
+                        break;
                 }
             }
 
