@@ -213,13 +213,9 @@ namespace Mirilix.Framework.Tabs.PageSet
                     case '^':
                     case '{':
                     case '}':
+                    case '|':
                         ret.Append('\\');
                         ret.Append(c);
-                        break;
-
-                    // A double quote is written as two double quotes.
-                    case '"':
-                        ret.Append("\"\"");
                         break;
 
                     default:
