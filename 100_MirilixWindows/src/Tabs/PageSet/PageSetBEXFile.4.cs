@@ -958,7 +958,7 @@ namespace Mirilix.Windows.Tabs.PageSet
 
                 PromptToSwitchProject();
 
-                if (!string.IsNullOrEmpty(pFileName))
+                if (!string.IsNullOrEmpty(m_sFileName))
                 {
                     Redline.Core.DoPageSetOpened(this);
                 }

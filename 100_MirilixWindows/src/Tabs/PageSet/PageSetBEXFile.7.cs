@@ -225,7 +225,8 @@ namespace Mirilix.Windows.Tabs.PageSet
         #region Remove File
         /// <summary>
         /// Removes the selected items and every other page item of the same documents, then drops
-        /// any category that is left with no page items. The return value is always false.
+        /// any category that is left with no page items. Returns true when a set document was
+        /// removed.
         /// </summary>
         internal bool RemoveFiles(List<PageSetItem> pSelectedDocuments)
         {
@@ -252,6 +253,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                     select p);
                 this.m_oPageSetDocumentList.Remove(pageSetDocument);
                 pageSetDocument.CloseIfNotActivated(true);
+                flag = true;
             }
             foreach (PageSetItem pageSetItem in pageSetItems)
             {
@@ -1126,12 +1128,15 @@ namespace Mirilix.Windows.Tabs.PageSet
 
         internal void TempFilesCheckEnable()
         {
-            this.m_bTempFilesCheck = true;
-            if (this.m_oTempFilesThread == null)
+            lock (this.m_oTempFilesLock)
             {
-                this.m_oTempFilesThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.TempFileCheckThread));
-                this.m_oTempFilesThread.IsBackground = true;
-                this.m_oTempFilesThread.Start();
+                this.m_bTempFilesCheck = true;
+                if (this.m_oTempFilesThread == null)
+                {
+                    this.m_oTempFilesThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.TempFileCheckThread));
+                    this.m_oTempFilesThread.IsBackground = true;
+                    this.m_oTempFilesThread.Start();
+                }
             }
         }
 
@@ -1167,28 +1172,61 @@ namespace Mirilix.Windows.Tabs.PageSet
         /// </summary>
         private void TempFileCheckThread()
         {
-            while ((this.m_bTempFilesCheck && !this.m_bIsEditing))
+            while (!this.m_bIsEditing)
             {
                 try
                 {
                     System.Threading.Thread.Sleep(5000);
-                    bool flag = false;
-                    for (int i = 0; i < this.m_oPageSetDocumentList.Count; i++)
+                    lock (this.m_oTempFilesLock)
                     {
-                        flag = flag | this.m_oPageSetDocumentList[i].CheckTempFile();
-                    }
-                    if (flag == false)
-                    {
+                        if (!this.m_bTempFilesCheck || this.m_oTempFilesThread != System.Threading.Thread.CurrentThread)
+                        {
+                            return;
+                        }
                         this.m_bTempFilesCheck = false;
-                        this.m_oTempFilesThread = null;
+                    }
+                    bool flag = false;
+                    List<PageSetDocument> pageSetDocuments = this.GetPageSetDocuments();
+                    for (int i = 0; i < pageSetDocuments.Count; i++)
+                    {
+                        flag = flag | pageSetDocuments[i].CheckTempFile();
+                    }
+                    lock (this.m_oTempFilesLock)
+                    {
+                        if (this.m_oTempFilesThread != System.Threading.Thread.CurrentThread)
+                        {
+                            return;
+                        }
+                        if (flag)
+                        {
+                            this.m_bTempFilesCheck = true;
+                        }
+                        else if (!this.m_bTempFilesCheck)
+                        {
+                            this.m_oTempFilesThread = null;
+                            return;
+                        }
                     }
                 }
                 catch (System.Exception exception)
                 {
                     PDFUtil.Report.Err(exception);
+                    lock (this.m_oTempFilesLock)
+                    {
+                        if (this.m_oTempFilesThread == System.Threading.Thread.CurrentThread)
+                        {
+                            this.m_bTempFilesCheck = true;
+                        }
+                    }
                 }
             }
-            this.m_oTempFilesThread = null;
+            lock (this.m_oTempFilesLock)
+            {
+                if (this.m_oTempFilesThread == System.Threading.Thread.CurrentThread)
+                {
+                    this.m_oTempFilesThread = null;
+                }
+            }
         }
         #endregion
 

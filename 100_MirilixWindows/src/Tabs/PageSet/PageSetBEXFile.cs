@@ -188,6 +188,7 @@ namespace Mirilix.Windows.Tabs.PageSet
         private int m_iActivatePageSetItemCount;
         private bool m_bTempFilesCheck;
         private Thread m_oTempFilesThread;
+        private readonly object m_oTempFilesLock = new object();
         private Thread m_oUpdateFilesInBackgroundThread;
         
         private DateTime m_oLastRebuildPageSetListTime;
@@ -327,8 +328,11 @@ namespace Mirilix.Windows.Tabs.PageSet
             // DoPageSetClosed fires, so closing an empty set raises no closed event.
             bool bFileOpened = !String.IsNullOrEmpty(m_sFileName);
 
-            m_bTempFilesCheck = false;
-            m_oTempFilesThread = null;
+            lock (m_oTempFilesLock)
+            {
+                m_bTempFilesCheck = false;
+                m_oTempFilesThread = null;
+            }
             m_oUpdateFilesInBackgroundThread = null;
             m_oLastRebuildPageSetListTime = DateTime.MinValue;
             m_bCanUpdateFilesInBackground = true;

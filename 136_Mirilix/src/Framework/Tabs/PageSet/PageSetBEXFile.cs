@@ -85,6 +85,7 @@ namespace Mirilix.Framework.Tabs.PageSet
       private int                                                                mIgnoreSelection;
       private bool                                                               mCheckingTempFiles;
       private Thread                                                             mCheckTempFilesThread;
+      private readonly object                                                    mTempFilesLock = new object();
       private Thread                                                             mUpdatingFilesThread;
       private DateTime mDateLastSaved;
       private DialogProgress                                                     mProgressDialog;
@@ -175,8 +176,11 @@ namespace Mirilix.Framework.Tabs.PageSet
 
          bool wasFileOpen = !string.IsNullOrEmpty( mFileName );
 
-         mCheckingTempFiles         = false;
-         mCheckTempFilesThread      = null;
+         lock( mTempFilesLock )
+         {
+            mCheckingTempFiles      = false;
+            mCheckTempFilesThread   = null;
+         }
          mUpdatingFilesThread       = null;
          mDateLastSaved             = DateTime.MinValue;
 
@@ -1878,6 +1882,7 @@ namespace Mirilix.Framework.Tabs.PageSet
       {
          try
          {
+            bool wasDirty = mDirty;
             int dmsDocCounter = 0;
             bool forceDownload;
             HashSet<string> previousDirectories = new HashSet<string>();
@@ -1931,10 +1936,10 @@ namespace Mirilix.Framework.Tabs.PageSet
                dmsDocCounter++;
             }
 
-            // Cancelling discards every document opened so far and clears the dirty flag.
+            // Cancelling discards every document opened so far and restores the dirty flag.
             if( mAddFilesCancelled )
             {
-               mDirty = false;
+               mDirty = wasDirty;
                foreach( PageSetDocument newPSD in mNewlyAddedPageSetDocuments )
                {
                   newPSD.Close( true );
@@ -2775,7 +2780,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                bool success = LoadFile( pFileName );
                // The CRC snapshot is taken right after loading, for later change detection.
                mFileCRCInfo = new FileCRCInfo( mFileName, false );
-               if( !string.IsNullOrEmpty( pFileName ) )
+               if( !string.IsNullOrEmpty( mFileName ) )
                   Redline.Core.DoPageSetOpened( this );
 
                // Background fetching runs only for files with categories that loaded successfully,
@@ -4113,6 +4118,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             {
                mPageSetDocuments.Remove( psd );
                psd.Close( true );
+               result = true;
             }
          }
 
@@ -4792,12 +4798,15 @@ namespace Mirilix.Framework.Tabs.PageSet
 
       internal void EnableTempFileCheck()
       {
-         mCheckingTempFiles = true;
-         if( mCheckTempFilesThread == null )
+         lock( mTempFilesLock )
          {
-            mCheckTempFilesThread = new Thread( CheckTempFilesThread );
-            mCheckTempFilesThread.IsBackground = true;
-            mCheckTempFilesThread.Start();
+            mCheckingTempFiles = true;
+            if( mCheckTempFilesThread == null )
+            {
+               mCheckTempFilesThread = new Thread( CheckTempFilesThread );
+               mCheckTempFilesThread.IsBackground = true;
+               mCheckTempFilesThread.Start();
+            }
          }
       }
 
@@ -4827,29 +4836,52 @@ namespace Mirilix.Framework.Tabs.PageSet
       {
          // Every 5 seconds, temp copies are checked until none are pending or editing starts. The
          // thread then clears its own marker.
-         while( mCheckingTempFiles && !m_bIsEditing )
+         while( !m_bIsEditing )
          {
             try
             {
                Thread.Sleep( 5000 );
-               bool pending = false;
-               for( int i = 0; i < mPageSetDocuments.Count; i++ )
+               lock( mTempFilesLock )
                {
-                  pending |= mPageSetDocuments[i].CheckTempFile();
+                  if( !mCheckingTempFiles || mCheckTempFilesThread != Thread.CurrentThread )
+                     return;
+                  mCheckingTempFiles = false;
+               }
+               bool pending = false;
+               List<PageSetDocument> pageSetDocuments = GetPageSetDocuments();
+               for( int i = 0; i < pageSetDocuments.Count; i++ )
+               {
+                  pending |= pageSetDocuments[i].CheckTempFile();
                }
 
-               if( !pending )
+               lock( mTempFilesLock )
                {
-                  mCheckingTempFiles = false;
-                  mCheckTempFilesThread = null;
+                  if( mCheckTempFilesThread != Thread.CurrentThread )
+                     return;
+                  if( pending )
+                     mCheckingTempFiles = true;
+                  else if( !mCheckingTempFiles )
+                  {
+                     mCheckTempFilesThread = null;
+                     return;
+                  }
                }
             }
             catch( Exception e )
             {
                PDFUtil.Report.Err( e );
+               lock( mTempFilesLock )
+               {
+                  if( mCheckTempFilesThread == Thread.CurrentThread )
+                     mCheckingTempFiles = true;
+               }
             }
          }
-         mCheckTempFilesThread = null;
+         lock( mTempFilesLock )
+         {
+            if( mCheckTempFilesThread == Thread.CurrentThread )
+               mCheckTempFilesThread = null;
+         }
       }
 
       public List<PageRangeDocItem> GetPageRangeDocItems( bool pAllowTempDocument )
