@@ -583,7 +583,7 @@ namespace Mirilix.Framework.Tabs.PageSet {
                         iWidthDelta = System.Math.Abs(m_oDocumentLabelBox.Width - m_oPageLabelBox.Width);
                         if (m_oDocumentLabelBox.Width > m_oPageLabelBox.Width) {
                             m_oDocumentLabelBox.Width -= iWidthDelta;
-                            if (m_oDocumentLabelBox.Width > iAvailableWidth / 2) {
+                            if (m_oDocumentLabelBox.Width < iAvailableWidth / 2) {
                                 m_oPageLabelBox.X -= iWidthDelta;
                                 m_oPageLabelBox.Width += iWidthDelta;
                             } else {
