@@ -402,7 +402,9 @@ namespace Mirilix.Windows.Tabs.PageSet
 						!string.IsNullOrEmpty(m_sPageContentCompressedFileName) &&
 						File.Exists(m_sPageContentCompressedFileName))
 					{
+						string sCompressedFileName = m_sPageContentCompressedFileName;
 						this.ClearContents(false);
+						m_sPageContentCompressedFileName = sCompressedFileName;
 						return;
 					}
 

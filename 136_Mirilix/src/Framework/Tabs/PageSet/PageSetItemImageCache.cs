@@ -433,7 +433,9 @@ namespace Mirilix.Framework.Tabs.PageSet
 					{
 						// When memory is to be cleared and a file already exists for this bitmap,
 						// only memory is released and the file is not written again.
+						string DiskFileName = m_DiskFileName;
 						ClearContents(false);
+						m_DiskFileName = DiskFileName;
 					}
 					else
 					{
