@@ -78,7 +78,7 @@ namespace Mirilix.PRC.Content.Data
             pWriter.WriteBoolean(this.IsRGBA);
             pWriter.WriteBoolean(this.IsOptimized);
 
-            if (!this.IsOptimized && this.ColorData.Length > 0)
+            if (!this.IsOptimized && this.ColorData != null && this.ColorData.Length > 0)
             {
                 pWriter.WriteByte((byte)(this.ColorData[0].Red * 255.0f));
                 pWriter.WriteByte((byte)(this.ColorData[0].Green * 255.0f));
