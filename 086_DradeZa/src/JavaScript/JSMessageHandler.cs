@@ -61,8 +61,16 @@ namespace DradeZa.JavaScript
 			if (bDisclosed)
 			{
 				IntPtr p1 = JavaScriptEngine.JS_ValueToString(cx, argv[0]);
+				if (p1 == IntPtr.Zero)
+				{
+					return false;
+				}
 				m_sContainerURL = JavaScriptEngine.JS_GetStringBytes(cx, p1);
 				IntPtr p2 = JavaScriptEngine.JS_ValueToString(cx, argv[1]);
+				if (p2 == IntPtr.Zero)
+				{
+					return false;
+				}
 				m_sDocumentURL = JavaScriptEngine.JS_GetStringBytes(cx, p2);
 			}
 
