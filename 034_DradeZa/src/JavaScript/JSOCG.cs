@@ -231,6 +231,8 @@ namespace DradeZa.JavaScript
             if (!m_oDoc.DocSecurityFlags.CanEdit)
                 return ThrowError(cx, JSErrorEnum.NotAllowedError);
             var zero = JavaScriptEngine.JS_ValueToString(cx, vp);
+            if (zero == IntPtr.Zero)
+                return ThrowError(cx, JSErrorEnum.TypeError);
             var jsStringBytes = JavaScriptEngine.JS_GetStringBytes(cx, zero);
             m_oDoc.TransactionStart("*");
             m_oOCGroup.Edit();
