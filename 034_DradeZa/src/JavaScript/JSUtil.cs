@@ -490,9 +490,9 @@ namespace DradeZa.JavaScript
                             }
 
                             //padding found and we need padding
-                            if (nWidth - strTmp.Length > 0 && (nFlags & PrintFcFlagsEnu.PadZeros) == PrintFcFlagsEnu.PadZeros)
+                            if (nWidth - strTmp.Length - sbTmp.Length > 0 && (nFlags & PrintFcFlagsEnu.PadZeros) == PrintFcFlagsEnu.PadZeros)
                             {
-                                sbTmp.Append(new string('0', nWidth - strTmp.Length));                                
+                                sbTmp.Append(new string('0', nWidth - strTmp.Length - sbTmp.Length));                                
                             }
 
                             sbTmp.Append(strTmp);

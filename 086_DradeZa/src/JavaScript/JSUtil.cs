@@ -784,11 +784,11 @@ namespace DradeZa.JavaScript
                         {
                             SBArg.Append(' ');
                         }
-                        // Zero padding counts only digits, not the sign, so "%+05d" with 42 gives
-                        // "+00042", six characters.
-                        if (iMinimumPull - outText.Length > 0 && (ePrintFlags & PrintFcFlagsEnu.PadZeros) == PrintFcFlagsEnu.PadZeros)
+                        // Zero padding fills the width left after the sign, so "%+05d" with 42 gives
+                        // "+0042".
+                        if (iMinimumPull - outText.Length - SBArg.Length > 0 && (ePrintFlags & PrintFcFlagsEnu.PadZeros) == PrintFcFlagsEnu.PadZeros)
                         {
-                            SBArg.Append(new String('0', iMinimumPull - outText.Length));
+                            SBArg.Append(new String('0', iMinimumPull - outText.Length - SBArg.Length));
                         }
                         SBArg.Append(outText);
                         if (iMinimumPull > 0)
