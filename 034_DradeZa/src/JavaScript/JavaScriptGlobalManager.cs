@@ -157,9 +157,10 @@ namespace DradeZa.JavaScript
                                         // silently.
                                         if (null != strName && null != strType && null != strValue)
                                         {
-                                            // An unknown type name throws here, and the empty
-                                            // catch then ends the whole load, so entries after it
-                                            // are lost while those before it stay.
+                                            // An unknown type name, or a value that will not parse,
+                                            // skips only this entry and the load goes on.
+                                            try
+                                            {
                                             GlobalVariableItem.VarTypeEnum eType = (GlobalVariableItem.VarTypeEnum)Enum.Parse(typeof(GlobalVariableItem.VarTypeEnum), strType);
                                             object oValue = null;
                                             switch (eType)
@@ -182,6 +183,10 @@ namespace DradeZa.JavaScript
                                             // Loaded entries override any same-named in-memory
                                             // item and are always marked persistent.
                                             s_oItems[strName] = new GlobalVariableItem(oValue, true);
+                                            }
+                                            catch
+                                            {
+                                            }
                                         }
 
                                     }
