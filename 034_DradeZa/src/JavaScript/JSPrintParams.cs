@@ -100,9 +100,9 @@ namespace DradeZa.JavaScript
         public enum FlagsValuesEnum
         {
             /// <summary>
-            /// As an int, -1 has every bit set, so it is not a combination of the named bits below.
+            /// As an int, 0 has no bit set, so none of the named bits below is on.
             /// </summary>
-            NONE = -1, // Nonstandard, but it is helpful to have some starting value for something that will not get turned on
+            NONE = 0, // Nonstandard, but it is helpful to have some starting value for something that will not get turned on
             emitHalftones = 0x1,
             suppressCropClip = 0x4,
             suppressTransfer = 0x8,
@@ -172,7 +172,7 @@ namespace DradeZa.JavaScript
             m_bDownloadFarEastFonts = true;
             m_sFileName = "";
             m_iFirstPage = 0;
-            // Scripts that read flags before setting them get -1. NONE is left out of the
+            // Scripts that read flags before setting them get 0. NONE is left out of the
             // constants.flagValues table built in Intitialize.
             m_eFlags = FlagsValuesEnum.NONE;
             m_eFontPolicy = FontPoliciesEnum.pageRange;
@@ -481,6 +481,11 @@ namespace DradeZa.JavaScript
         private bool SetBooklet(IntPtr cx, IntPtr obj, IntPtr id, ref IntPtr vp)
         {
             IntPtr bookletPtr = JavaScriptEngine.JSVAL_TO_OBJECT(vp);
+            if (bookletPtr == IntPtr.Zero)
+            {
+                m_oBooklet = null;
+                return true;
+            }
             m_oBooklet = new JSBooklet(cx, bookletPtr);
             return true;
         }
@@ -1103,8 +1108,8 @@ namespace DradeZa.JavaScript
 
             /// <summary>
             /// Copies binding, duplexMode, subsetFrom and subsetTo from an existing script object
-            /// into a new wrapper with its own script object. The defaults above are overwritten by
-            /// the four lookups.
+            /// into a new wrapper with its own script object. Each lookup that finds a value
+            /// overwrites its default above.
             /// </summary>
             public JSBooklet(IntPtr pCX, IntPtr pClassPtr) : base()
             {
@@ -1114,19 +1119,18 @@ namespace DradeZa.JavaScript
                 m_iSubsetTo = -1;
 
                 JSNewObject(pCX, IntPtr.Zero, IntPtr.Zero);
-                // iOutValue is reused across the four lookups. If a lookup leaves it unchanged,
-                // the previous property's value is converted instead.
+                // A property the object lacks, or a lookup that fails, keeps the default above.
                 IntPtr iOutValue = IntPtr.Zero;
-                JavaScriptEngine.JS_LookupUCProperty(pCX, pClassPtr, "binding", ref iOutValue);
                 // As with the outer setters, the looked-up int is cast to the enum without a range
                 // check.
-                m_eBinding = (BindingBookletBindingsEnum)JavaScriptEngine.JSVAL_TO_INT(iOutValue);
-                JavaScriptEngine.JS_LookupUCProperty(pCX, pClassPtr, "duplexMode", ref iOutValue);
-                m_eDuplexMode = (BindingBookletDuplexModeEnum)JavaScriptEngine.JSVAL_TO_INT(iOutValue);
-                JavaScriptEngine.JS_LookupUCProperty(pCX, pClassPtr, "subsetFrom", ref iOutValue);
-                m_iSubsetFrom = JavaScriptEngine.JSVAL_TO_INT(iOutValue);
-                JavaScriptEngine.JS_LookupUCProperty(pCX, pClassPtr, "subsetTo", ref iOutValue);
-                m_iSubsetTo = JavaScriptEngine.JSVAL_TO_INT(iOutValue);
+                if (JavaScriptEngine.JS_LookupUCProperty(pCX, pClassPtr, "binding", ref iOutValue) && !JavaScriptEngine.JSVAL_IS_VOID(iOutValue))
+                    m_eBinding = (BindingBookletBindingsEnum)JavaScriptEngine.JSVAL_TO_INT(iOutValue);
+                if (JavaScriptEngine.JS_LookupUCProperty(pCX, pClassPtr, "duplexMode", ref iOutValue) && !JavaScriptEngine.JSVAL_IS_VOID(iOutValue))
+                    m_eDuplexMode = (BindingBookletDuplexModeEnum)JavaScriptEngine.JSVAL_TO_INT(iOutValue);
+                if (JavaScriptEngine.JS_LookupUCProperty(pCX, pClassPtr, "subsetFrom", ref iOutValue) && !JavaScriptEngine.JSVAL_IS_VOID(iOutValue))
+                    m_iSubsetFrom = JavaScriptEngine.JSVAL_TO_INT(iOutValue);
+                if (JavaScriptEngine.JS_LookupUCProperty(pCX, pClassPtr, "subsetTo", ref iOutValue) && !JavaScriptEngine.JSVAL_IS_VOID(iOutValue))
+                    m_iSubsetTo = JavaScriptEngine.JSVAL_TO_INT(iOutValue);
             }
 
             protected override string ClassName

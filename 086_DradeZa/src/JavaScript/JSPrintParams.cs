@@ -107,7 +107,7 @@ namespace DradeZa.JavaScript
 			this.m_bDownloadFarEastFonts = true;
 			this.m_sFileName = "";
 			this.m_iFirstPage = 0;
-			// NONE is -1, not 0, so as an int it has every bit set.
+			// NONE is 0, so as an int it has no bit set.
 			this.m_eFlags = JSPrintParams.FlagsValuesEnum.NONE;
 			this.m_eFontPolicy = JSPrintParams.FontPoliciesEnum.pageRange;
 			this.m_iGradientDPI = 150;
@@ -1686,12 +1686,12 @@ namespace DradeZa.JavaScript
 		}
 
 		/// <summary>
-		/// NONE = -1 is a value with every bit set, not an empty flag set.
+		/// NONE = 0 is the empty flag set.
 		/// </summary>
 		[Flags]
 		public enum FlagsValuesEnum
 		{
-			NONE = -1,
+			NONE = 0,
 			emitHalftones = 1,
 			suppressCropClip = 4,
 			suppressTransfer = 8,

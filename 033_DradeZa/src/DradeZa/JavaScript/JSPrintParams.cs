@@ -53,10 +53,10 @@ namespace DradeZa.JavaScript
 		public enum FlagsValuesEnum
 		{
 			/// <summary>
-			/// NONE is -1, so every bit is set. It is the constructor default, which means a script
-			/// reads flags as -1 until it assigns a value.
+			/// NONE is 0, so no bit is set. It is the constructor default, which means a script
+			/// reads flags as 0 until it assigns a value.
 			/// </summary>
-			NONE = -1,
+			NONE = 0,
 			emitHalftones = 1,
 			suppressCropClip = 4,
 			suppressTransfer = 8,
@@ -375,7 +375,7 @@ namespace DradeZa.JavaScript
 			m_bDownloadFarEastFonts = true;
 			m_sFileName = "";
 			m_iFirstPage = 0;
-			// Scripts see this default as the integer -1.
+			// Scripts see this default as the integer 0.
 			m_Flags = FlagsValuesEnum.NONE;
 			m_FontPolicy = FontPoliciesEnum.pageRange;
 			m_iGrandientDPI = 150;
@@ -819,6 +819,11 @@ namespace DradeZa.JavaScript
 		private bool Booklet_Set(IntPtr pCX, IntPtr pThis, int iID, ref int vRetVal)
 		{
 			IntPtr iPtr = JavaScriptEngine.JSVAL_TO_OBJECT(vRetVal);
+			if (iPtr == IntPtr.Zero)
+			{
+				m_oBooklet = null;
+				return true;
+			}
 			m_oBooklet = new JSBooklet(pCX, iPtr);
 			return true;
 		}
@@ -1487,16 +1492,17 @@ namespace DradeZa.JavaScript
 				this.JSNewObject(pCX, IntPtr.Zero, IntPtr.Zero);
 
 				// vRetVal is reused for each lookup. Every read goes through JSVAL_TO_INT and is
-				// cast without a range check.
+				// cast without a range check. A property the object lacks, or a lookup that fails,
+				// keeps the default above.
 				int vRetVal = 0;
-				JavaScriptEngine.JS_LookupProperty(pCX, pClassPtr, "binding", ref vRetVal);
-				m_Binding = (BindingBookletBindingsEnum)JavaScriptEngine.JSVAL_TO_INT(vRetVal);
-				JavaScriptEngine.JS_LookupProperty(pCX, pClassPtr, "duplexMode", ref vRetVal);
-				m_DuplexMode = (BindingBookletDuplexModeEnum)JavaScriptEngine.JSVAL_TO_INT(vRetVal);
-				JavaScriptEngine.JS_LookupProperty(pCX, pClassPtr, "subsetFrom", ref vRetVal);
-				m_SubsetFrom = JavaScriptEngine.JSVAL_TO_INT(vRetVal);
-				JavaScriptEngine.JS_LookupProperty(pCX, pClassPtr, "subsetTo", ref vRetVal);
-				m_SubsetTo = JavaScriptEngine.JSVAL_TO_INT(vRetVal);
+				if (JavaScriptEngine.JS_LookupProperty(pCX, pClassPtr, "binding", ref vRetVal) && !JavaScriptEngine.JSVAL_IS_VOID(vRetVal))
+					m_Binding = (BindingBookletBindingsEnum)JavaScriptEngine.JSVAL_TO_INT(vRetVal);
+				if (JavaScriptEngine.JS_LookupProperty(pCX, pClassPtr, "duplexMode", ref vRetVal) && !JavaScriptEngine.JSVAL_IS_VOID(vRetVal))
+					m_DuplexMode = (BindingBookletDuplexModeEnum)JavaScriptEngine.JSVAL_TO_INT(vRetVal);
+				if (JavaScriptEngine.JS_LookupProperty(pCX, pClassPtr, "subsetFrom", ref vRetVal) && !JavaScriptEngine.JSVAL_IS_VOID(vRetVal))
+					m_SubsetFrom = JavaScriptEngine.JSVAL_TO_INT(vRetVal);
+				if (JavaScriptEngine.JS_LookupProperty(pCX, pClassPtr, "subsetTo", ref vRetVal) && !JavaScriptEngine.JSVAL_IS_VOID(vRetVal))
+					m_SubsetTo = JavaScriptEngine.JSVAL_TO_INT(vRetVal);
 			}
 
             #endregion Constructors 
