@@ -109,7 +109,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.Data
         {
             pWriter.WriteBoolean(IsRGBA);
             pWriter.WriteBoolean(IsOptimized);
-            if (!IsOptimized && ColorData.Length > 0)
+            if (!IsOptimized && ColorData != null && ColorData.Length > 0)
             {
                 pWriter.WriteByte((byte) (ColorData[0].Red * 255));
                 pWriter.WriteByte((byte) (ColorData[0].Green * 255));

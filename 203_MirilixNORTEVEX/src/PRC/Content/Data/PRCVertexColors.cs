@@ -64,7 +64,7 @@ namespace Mirilix.NORTEVEX.PRC.Content.Data
         {
             writer.writeBoolean(IsRGBA);
             writer.writeBoolean(IsOptimized);
-            if (!IsOptimized && ColorData.Length > 0)
+            if (!IsOptimized && ColorData != null && ColorData.Length > 0)
             {
                 writer.WriteByte((byte)(ColorData[0].Red * 255.0f));
                 writer.WriteByte((byte)(ColorData[0].Green * 255.0f));
