@@ -14,7 +14,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
         /// <summary>
         /// The tokens defining the schema of this entity
         /// </summary>
-        protected List<uint> m_SchemaTokens = null;
+        protected List<uint> m_SchemaTokens = new List<uint>();
 
         #endregion
 

@@ -5,7 +5,7 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
     public class PRCEntitySchemaDefinition
     {
         public uint EntityType { get; set; }
-        protected List<uint> m_SchemaTokens;
+        protected List<uint> m_SchemaTokens = new List<uint>();
         public List<uint> SchemaTokens
         {
             get
