@@ -643,6 +643,13 @@ namespace Mirilix.Framework.Dock
             m_bmpExtenderHilighted = null;
           }
 
+          if (m_bmpExtenderTransparent != null)
+          {
+            m_bmpExtenderTransparent.Dispose();
+            m_bmpExtenderTransparent = null;
+          }
+          m_bmpStoreBeforeTransparent = null;
+
           if (m_hBitmap != IntPtr.Zero)
           {
             GDI32.DeleteObject(m_hBitmap);
@@ -777,6 +784,7 @@ namespace Mirilix.Framework.Dock
       if (m_nMyHeight > 0)
         Height = m_nMyHeight;
 
+      base.OnLoad(e);
       BeginInvoke(new Handler(OnInitialized));
     }
 
