@@ -623,7 +623,7 @@ namespace Mirilix.Framework.JavaScript
         aPages.Add(i);
       }
 
-      if (aPages.Count == 0)
+      if (aPages.Count == 0 || nStart < 0 || nEnd >= CurrentDoc.DocCatalog.Pages.Count)
       {
         return JSObject.ThrowError(cx, JSObject.JSErrorEnum.RangeError);
       }
