@@ -498,6 +498,8 @@ namespace Mirilix.Framework
                     else
                     {
                         // the layers we were told to keep were not found, so there's nothing we can do
+                        lControl.Invoke(new HandlerDocumentBool(lDocs.Close), new object[] { lDoc, true });
+                        lControl.Invoke(new HandlerBoolBool(lDocs.CloseAll), new object[] { false, true });
                         return false;
                     }
                 }
