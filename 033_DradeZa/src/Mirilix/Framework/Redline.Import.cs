@@ -229,8 +229,9 @@ namespace Mirilix.Framework
                                             break;
                                     }
 
-                                    // This is needed for export markups only format (cross-platform) where PDF is no longer in filter
-                                    if (lil.FilterIndex > 1)
+                                    // The text entry is left out for markups only and for documents that
+                                    // cannot be copied, so every entry after PDF/A moves up one.
+                                    if (lil.FilterIndex > 2)
                                         if (pMarkupsOnly || !pDocument.DocSecurityFlags.CanCopy)
                                             --lil.FilterIndex;
 
@@ -428,7 +429,7 @@ namespace Mirilix.Framework
                                                 // Index 2 is the PDF/A entry. The extracted pages
                                                 // are reopened first, so the archive conversion runs
                                                 // on the new file, not on the source document.
-                                                if (result && lil.FilterIndex == 2) // PDF/A
+                                                if (result && (pPrompt ? lil.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA)) // PDF/A
                                                     result = Core.DocumentPDFArchive(pDocument, saveName);
                                             }
                                         }
@@ -441,11 +442,11 @@ namespace Mirilix.Framework
                                                 // The markups document just written is converted in
                                                 // place to PDF/A. If it could not be built it is
                                                 // null here.
-                                                if (lil.FilterIndex == 2) // PDF/A
+                                                if (pPrompt ? lil.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA) // PDF/A
                                                     result = Core.DocumentPDFArchive(pDocument, saveName);
                                             }
                                         }
-                                        else if (lil.FilterIndex == 2) // PDF/A
+                                        else if (pPrompt ? lil.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA) // PDF/A
                                         {
                                             result = Core.DocumentPDFArchive(pDocument, saveName);
                                         }
@@ -643,7 +644,7 @@ namespace Mirilix.Framework
                                     isPDF = true;
                                     // Index 2 is the PDF/A entry. A plain PDF of an unchanged
                                     // document is copied byte for byte with CopyTo.
-                                    if (lil.FilterIndex == 2) // PDF/A
+                                    if (pPrompt ? lil.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA) // PDF/A
                                     {
                                         result = Core.DocumentPDFArchive(pDocument, saveName);
                                     }
