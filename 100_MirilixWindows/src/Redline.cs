@@ -1473,9 +1473,10 @@ namespace Mirilix.Windows
 										pDocument = this.Documents.Open(withoutExtension, out documentOpenResultEnu, default(CancellationToken));
 										flag = (documentOpenResultEnu == DradeZa.Documents.DocumentOpenResultEnu.Success);
 										// FilterIndex 2 is the PDF/A entry the user picked in the
-										// dialog. The saved or extracted file is then archived
-										// instead of being kept as plain PDF.
-										if (flag && this._saveFileDialog.FilterIndex == 2)
+										// dialog; without a prompt the PDFA save type asks for it.
+										// The saved or extracted file is then archived instead of
+										// being kept as plain PDF.
+										if (flag && (pSettings.Prompt ? this._saveFileDialog.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA))
 										{
 											flag = Core.DocumentPDFArchive(pDocument, withoutExtension);
 										}
@@ -1490,7 +1491,7 @@ namespace Mirilix.Windows
 										// failed.
 										pDocument = this.SaveAsPDFMarkupsOnly(pDocument, withoutExtension);
 										flag = true;
-										if (this._saveFileDialog.FilterIndex == 2)
+										if (pSettings.Prompt ? this._saveFileDialog.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA)
 										{
 											flag = Core.DocumentPDFArchive(pDocument, withoutExtension);
 										}
@@ -1498,7 +1499,7 @@ namespace Mirilix.Windows
 								}
 								else
 								{
-									flag = ((this._saveFileDialog.FilterIndex == 2) ? Core.DocumentPDFArchive(pDocument, withoutExtension) : pDocument.SaveAs(withoutExtension, APreferences.Keg.DocumentSaveMode, this.ActiveDocumentView.DocumentCanvas.ProgressID));
+									flag = ((pSettings.Prompt ? this._saveFileDialog.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA) ? Core.DocumentPDFArchive(pDocument, withoutExtension) : pDocument.SaveAs(withoutExtension, APreferences.Keg.DocumentSaveMode, this.ActiveDocumentView.DocumentCanvas.ProgressID));
 								}
 								break;
 							}
@@ -1667,8 +1668,9 @@ namespace Mirilix.Windows
 								flag7 = true;
 								// The document has no pending changes, so its file is copied
 								// instead of rewritten. It is archived instead when the PDF/A
-								// entry (index 2) was chosen.
-								flag = ((this._saveFileDialog.FilterIndex == 2) ? Core.DocumentPDFArchive(pDocument, withoutExtension) : pDocument.CopyTo(withoutExtension));
+								// entry (index 2) was chosen, or without a prompt when the PDFA
+								// save type was asked for.
+								flag = ((pSettings.Prompt ? this._saveFileDialog.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA) ? Core.DocumentPDFArchive(pDocument, withoutExtension) : pDocument.CopyTo(withoutExtension));
 								// After this the document counts as clean and not in a temp
 								// location. LastKnownFilePath is cleared, so the next Save As
 								// suggests from the settings or the current file name.

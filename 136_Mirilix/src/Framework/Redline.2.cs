@@ -512,7 +512,7 @@ namespace Mirilix.Framework
                                                 // FilterIndex 2 is the PDF/A entry, so the extracted
                                                 // file is archived in place only when the user
                                                 // picked PDF/A.
-                                                if (lIsSaved && _dlgSave.FilterIndex == 2)
+                                                if (lIsSaved && (pPrompt ? _dlgSave.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA))
                                                 {
                                                     lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                                 }
@@ -527,13 +527,13 @@ namespace Mirilix.Framework
                                                 // the DMS handling below apply to it.
                                                 pDocument = ExportMarkups(pDocument, lFileName);
                                                 lIsSaved = true;
-                                                if (_dlgSave.FilterIndex == 2)
+                                                if (pPrompt ? _dlgSave.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA)
                                                 {
                                                     lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                                 }
                                             }
                                         }
-                                        else if (_dlgSave.FilterIndex == 2)
+                                        else if (pPrompt ? _dlgSave.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA)
                                         {
                                             lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                         }
@@ -783,7 +783,7 @@ namespace Mirilix.Framework
                                     lDirtyFileSave = true;
                                     // PDF/A rewrites the document. Plain PDF copies the unchanged
                                     // file byte for byte.
-                                    if (_dlgSave.FilterIndex == 2)
+                                    if (pPrompt ? _dlgSave.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA)
                                     {
                                         lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                     }
