@@ -243,6 +243,7 @@ namespace Mirilix.Redline
 
             DialogMessage dialog = new DialogMessage(this, DialogMessage.DialogMessageEnum.Warn, pMsg);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         public void DoWarningMessage(string pMsg, string pHelpURL)
@@ -255,6 +256,7 @@ namespace Mirilix.Redline
 
             DialogMessage dialog = new DialogMessage(this, DialogMessage.DialogMessageEnum.Warn, pMsg, pHelpURL);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         public void DoMessage(string pMsg)
@@ -267,6 +269,7 @@ namespace Mirilix.Redline
 
             DialogMessage dialog = new DialogMessage(this, DialogMessage.DialogMessageEnum.Msg, pMsg);
             dialog.ShowDialog(this);
+            dialog.Dispose();
         }
 
         #endregion

@@ -4045,6 +4045,7 @@ namespace Mirilix.Windows
 			}
 			DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, pMsg);
 			dialogMessage.ShowDialog(this.ParentWindow);
+			dialogMessage.Dispose();
 		}
 
 		public void DoWarningMessage(string pMsg, string pHelpURL)
@@ -4075,6 +4076,7 @@ namespace Mirilix.Windows
 			}
 			DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, pMsg, pHelpURL);
 			dialogMessage.ShowDialog(this.ParentWindow);
+			dialogMessage.Dispose();
 		}
 
 		public void DoMessage(string pMsg)
@@ -4103,6 +4105,7 @@ namespace Mirilix.Windows
 			}
 			DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, pMsg);
 			dialogMessage.ShowDialog(this.ParentWindow);
+			dialogMessage.Dispose();
 		}
 
 		public static void DoMessageDebug(string pMsg)

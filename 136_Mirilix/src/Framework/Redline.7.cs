@@ -1305,6 +1305,7 @@ namespace Mirilix.Framework
             {
                 DialogMessage msg = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, pMsg);
                 msg.ShowDialog(this.ParentWindow);
+                msg.Dispose();
             }
         }
 
@@ -1333,6 +1334,7 @@ namespace Mirilix.Framework
             {
                 DialogMessage msg = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, pMsg, pHelpURL);
                 msg.ShowDialog(this.ParentWindow);
+                msg.Dispose();
             }
         }
 
@@ -1361,6 +1363,7 @@ namespace Mirilix.Framework
             {
                 DialogMessage msg = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, pMsg);
                 msg.ShowDialog(this.ParentWindow);
+                msg.Dispose();
             }
         }
 
