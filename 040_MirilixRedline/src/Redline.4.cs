@@ -413,6 +413,7 @@ namespace Mirilix.Redline
                 };
 
                 DialogResult messageResult = dialogMessage.ShowDialog();  
+                dialogMessage.Dispose();
 
                 if (messageResult == DialogResult.Cancel)
                 {

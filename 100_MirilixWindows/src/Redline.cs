@@ -1027,7 +1027,9 @@ namespace Mirilix.Windows
 					DialogQuestion dialogQuestion = new DialogQuestion();
 					dialogQuestion.SetupQuestion(CoreLoc.Translated.StrUnappliedRedactions, CoreLoc.Translated.WarnStrRedactAnnotSave, DialogQuestion.DialogQuestionEnum.Yes_No);
 					dialogQuestion.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
-					if (dialogQuestion.ShowDialog() == System.Windows.Forms.DialogResult.No)
+					System.Windows.Forms.DialogResult answer = dialogQuestion.ShowDialog();
+					dialogQuestion.Dispose();
+					if (answer == System.Windows.Forms.DialogResult.No)
 					{
 						return false;
 					}
@@ -1134,7 +1136,9 @@ namespace Mirilix.Windows
 						DialogQuestion dialogQuestion = new DialogQuestion();
 						dialogQuestion.SetupQuestion(CoreLoc.Translated.StrUnappliedRedactions, CoreLoc.Translated.WarnStrRedactAnnotSave, DialogQuestion.DialogQuestionEnum.Yes_No);
 						dialogQuestion.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
-						if (dialogQuestion.ShowDialog() == System.Windows.Forms.DialogResult.No)
+						System.Windows.Forms.DialogResult answer = dialogQuestion.ShowDialog();
+						dialogQuestion.Dispose();
+						if (answer == System.Windows.Forms.DialogResult.No)
 						{
 							return false;
 						}

@@ -74,7 +74,9 @@ namespace Mirilix.Framework
                         lUnsavedRedactDialog.SetupQuestion(Properties.Resources.StrUnappliedRedactions,
                             Properties.Resources.WarnStrRedactAnnotSave, DialogQuestion.DialogQuestionEnum.Yes_No);
                         lUnsavedRedactDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn; 
-                        if (lUnsavedRedactDialog.ShowDialog() == DialogResult.No)
+                        DialogResult lAnswer = lUnsavedRedactDialog.ShowDialog();
+                        lUnsavedRedactDialog.Dispose();
+                        if (lAnswer == DialogResult.No)
                         {
                             return false;
                         }
@@ -1059,7 +1061,9 @@ namespace Mirilix.Framework
                 lUnsavedRedactDialog.SetupQuestion(Properties.Resources.StrUnappliedRedactions,
                     Properties.Resources.WarnStrRedactAnnotSave, DialogQuestion.DialogQuestionEnum.Yes_No);
                 lUnsavedRedactDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
-                if (lUnsavedRedactDialog.ShowDialog() == DialogResult.No)
+                DialogResult lAnswer = lUnsavedRedactDialog.ShowDialog();
+                lUnsavedRedactDialog.Dispose();
+                if (lAnswer == DialogResult.No)
                     return false;
             }
             return true;

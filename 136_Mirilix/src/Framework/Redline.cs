@@ -696,7 +696,9 @@ namespace Mirilix.Framework
                 question.SetupQuestion(Mirilix.Properties.Resources.StrUnappliedRedactions, Mirilix.Properties.Resources.WarnStrRedactAnnotSave,
                                        Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.Yes_No);
                 question.DiaglogMsgType = Mirilix.Framework.Dialogs.DialogMessage.DialogMessageEnum.Warn;
-                if (question.ShowDialog() == DialogResult.No)
+                DialogResult answer = question.ShowDialog();
+                question.Dispose();
+                if (answer == DialogResult.No)
                 {
                     return false;
                 }

@@ -78,7 +78,9 @@ namespace Mirilix.Framework
                         dialogRedactSaveWarn.SetupQuestion(Resources.StrUnappliedRedactions, Resources.WarnStrRedactAnnotSave, DialogQuestion.DialogQuestionEnum.Yes_No);
 
                         dialogRedactSaveWarn.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
-                        if (dialogRedactSaveWarn.ShowDialog() == DialogResult.No)
+                        DialogResult answer = dialogRedactSaveWarn.ShowDialog();
+                        dialogRedactSaveWarn.Dispose();
+                        if (answer == DialogResult.No)
                             return false;
                     }
 
