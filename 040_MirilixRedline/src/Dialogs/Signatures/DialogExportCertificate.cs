@@ -83,7 +83,8 @@ namespace Mirilix.Redline.Dialogs.Signatures
                     // named after the subject's common name, and then attached. FileMode.Create
                     // overwrites an earlier export with the same name.
                     string sTempFolderPath = Path.GetTempPath() + @"\Mirilix Software";
-                    string sTempCertPath = Path.Combine(sTempFolderPath, m_DigitalID.Subject.CommonName + ".cer");
+                    Directory.CreateDirectory(sTempFolderPath);
+                    string sTempCertPath = Path.Combine(sTempFolderPath, SafeFileName(m_DigitalID.Subject.CommonName) + ".cer");
                     // X509ContentType.Cert exports only the public certificate, without the
                     // private key.
                     byte[] certData = cert.Export(X509ContentType.Cert);
@@ -119,6 +120,16 @@ namespace Mirilix.Redline.Dialogs.Signatures
         }
 
         #endregion
+
+        private static string SafeFileName(string pName)
+        {
+            string sName = pName ?? string.Empty;
+            foreach (char c in Path.GetInvalidFileNameChars())
+            {
+                sName = sName.Replace(c, '_');
+            }
+            return sName;
+        }
 
     }
 }
