@@ -464,6 +464,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
                         this.m_oRedline.OnDocumentSigned();
                         this.document.TransactionEnd();
                         this.m_oRedline.GetRecentFiles().Add(saveFileDialog.FileName);
+                        saveFileDialog.Dispose();
                         return;
                     }
                     else
@@ -474,6 +475,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
                         this.document.TransactionCancel(true);
                         this.signatureField.CanceledSign();
                         this.document.DoDirtyUpdate(false);
+                        saveFileDialog.Dispose();
                         return;
                     }
                 }
@@ -481,6 +483,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
                 {
                     // Cancelling the file prompt returns the user to the dialog without signing.
                     this.DialogResult = System.Windows.Forms.DialogResult.None;
+                    saveFileDialog.Dispose();
                     return;
                 }
 
@@ -531,6 +534,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
                     this.comboBoxAppearances.Items.Add(signatureAppearance);
                     this.comboBoxAppearances.SelectedItem = signatureAppearance;
                 }
+                dialogSignatureAppearance.Dispose();
             }
         }
 
@@ -561,6 +565,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
                     this.comboBoxAppearances.SelectedItem = signatureAppearance;
                     this.signaturePreview.StartRefreshPreview();
                 }
+                dialogSignatureAppearance.Dispose();
             }
         }
 

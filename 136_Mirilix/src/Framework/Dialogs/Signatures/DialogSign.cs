@@ -469,6 +469,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
                                 tempFilename = dlg.FileName;
                             }
                         }
+                        dlg.Dispose();
                         break;
                     default:
 				        break;
@@ -648,6 +649,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 					comboBoxAppearances.SelectedItem = appearance;				
 					signaturePreview.StartRefreshPreview();
 				}
+				dsa.Dispose();
 			}
 		}
 
@@ -667,6 +669,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 					comboBoxAppearances.Items.Add(appearance);
 					comboBoxAppearances.SelectedItem = appearance;
 				}
+				dsa.Dispose();
 			}
 		}
 
