@@ -463,8 +463,7 @@ namespace Mirilix.Framework.Dock
                 if (mCurrentImage != DockImage) SetImage(DockImage, mWindowPosition);
             }
             /// <summary>
-            /// Disposes every cached image and the last GDI handle. The transparent and restore
-            /// images are not among them.
+            /// Disposes every cached image, the transparent image and the last GDI handle.
             /// </summary>
             protected override void Dispose(Boolean disposing)
             {
@@ -513,6 +512,12 @@ namespace Mirilix.Framework.Dock
                         mFullScreenHiliteExpanded.Dispose();
                         mFullScreenHiliteExpanded = null;
                     }
+                    if (mTransparentImage != null)
+                    {
+                        mTransparentImage.Dispose();
+                        mTransparentImage = null;
+                    }
+                    mImageToRestore = null;
                     if (mBitmapHandle != IntPtr.Zero)
                     {
                         GDI32.DeleteObject(mBitmapHandle);
@@ -1563,6 +1568,7 @@ namespace Mirilix.Framework.Dock
             {
                 this.Height = mPreferredHeight;
             }
+            base.OnLoad(e);
             //resize control, but ensure this is the last event to run so child controls are initialized
             BeginInvoke(new PDFHandler(OnLoadComplete));
 
