@@ -508,6 +508,7 @@ namespace Mirilix.Redline.JavaScript
                 // On cancel the raw value 0 is handed back rather than a string.
                 rval = 0;
             }
+            _menu.Dispose();
             return true;
         }
         private void CreateSubMenu(Dictionary<int, MenuItem> itemDict, IntPtr handle, Menu.MenuItemCollection menuItemCollection, IntPtr cx, uint argc, int[] argv)
@@ -569,7 +570,7 @@ namespace Mirilix.Redline.JavaScript
             ContextMenu _menu = new ContextMenu();
             Dictionary<int, MenuItem> itemDict = new Dictionary<int, MenuItem>();
 
-            if (!CreateSubMenuEx(itemDict, _menu.Handle, _menu.MenuItems, cx, argc, argv)) { return ThrowError(cx, JSErrorEnum.InvalidMenuItemError); }
+            if (!CreateSubMenuEx(itemDict, _menu.Handle, _menu.MenuItems, cx, argc, argv)) { _menu.Dispose(); return ThrowError(cx, JSErrorEnum.InvalidMenuItemError); }
             int retVal = User32.TrackPopupMenu(_menu.Handle, 0x0100,
                 Cursor.Position.X, Cursor.Position.Y, 0, _redline.Handle, IntPtr.Zero);
             
@@ -588,6 +589,7 @@ namespace Mirilix.Redline.JavaScript
             {
                 rval = 0;
             }
+            _menu.Dispose();
             return true;
         }
         private bool CreateSubMenuEx(Dictionary<int, MenuItem> itemDict, IntPtr handle, Menu.MenuItemCollection menuItemCollection, IntPtr cx, uint argc, int[] argv)

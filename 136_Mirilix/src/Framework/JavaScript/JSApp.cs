@@ -583,7 +583,10 @@ namespace Mirilix.Framework.JavaScript
                 jsdialog._SetRootElement(root);
 
                 if (!root.Parse(dialogbarobj, null))
+                {
+                    JavaScriptEngine.JS_UnlockGCThing(cx, dialog);
                     return false;
+                }
 
 
                 Control cntrl = null;
@@ -592,7 +595,10 @@ namespace Mirilix.Framework.JavaScript
 
                 String clickedButton;
                 if (!root.TryShowDialog(cx, dialogobj, cntrl, out clickedButton))
+                {
+                    JavaScriptEngine.JS_UnlockGCThing(cx, dialog);
                     return false;
+                }
 
                 JavaScriptEngine.JS_UnlockGCThing(cx, dialog);
 
