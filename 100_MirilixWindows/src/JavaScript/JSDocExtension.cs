@@ -535,7 +535,7 @@ namespace Mirilix.Windows.JavaScript
 			{
 				nPagesToFlatten.Add(i);
 			}
-			if (nPagesToFlatten.Count == 0)
+			if (nPagesToFlatten.Count == 0 || start < 0 || end >= doc.DocCatalog.Pages.Count)
 			{
 				throw new JSError(JSErrorEnum.invalidArgument);
 			}
