@@ -349,6 +349,7 @@ namespace Mirilix.Redline.Printing
                         }
 
                         image.UnlockBits();
+                        image.Dispose();
                     }
                     else
                     {
@@ -379,6 +380,7 @@ namespace Mirilix.Redline.Printing
                                 break;
 
                             image.UnlockBits();
+                            image.Dispose();
                             ++mDocPageCounter;
                         }
                     }

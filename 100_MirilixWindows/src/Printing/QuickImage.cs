@@ -308,7 +308,7 @@ namespace Mirilix.Windows.Printing
             m_oDocument.Documents.OnProgressLoad -= Documents_OnProgressLoad;
             m_oDocument.Documents.OnProgressDraw -= Documents_OnProgressDraw;
 
-            if (Canceled)
+            if (Canceled || !string.IsNullOrEmpty(m_sErrorMessage))
                 return false;
             return true;
         }

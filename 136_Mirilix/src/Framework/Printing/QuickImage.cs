@@ -253,7 +253,7 @@ namespace Mirilix.Framework.Printing
             _pDoc.Documents.OnProgressLoad -= new HandlerPageProgress(ProgressPageLoad);
             _pDoc.Documents.OnProgressDraw -= new HandlerPageProgress(ProgressPageDraw);
 
-            return _abortProcess ? false : true;
+            return (_abortProcess || !String.IsNullOrEmpty(_errorString)) ? false : true;
         }
 
         private void ProgressPageLoad(Page pPage, Single progPage, Int32 index)
