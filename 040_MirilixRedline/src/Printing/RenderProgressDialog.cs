@@ -152,7 +152,7 @@ namespace Mirilix.Redline.Printing
 		{
 			if (this.InvokeRequired)
 			{
-				this.Invoke(new RenderProgressDialog.SetString_Handler(SetTitle), new object[] { pText });
+				this.InvokeIfAlive(new RenderProgressDialog.SetString_Handler(SetTitle), new object[] { pText });
 				return;
 			}
 
@@ -164,7 +164,7 @@ namespace Mirilix.Redline.Printing
 		{
 			if (this.InvokeRequired)
 			{
-				this.Invoke(new RenderProgressDialog.SetString_Handler(SetTextMain1), new object[] { pText });
+				this.InvokeIfAlive(new RenderProgressDialog.SetString_Handler(SetTextMain1), new object[] { pText });
 				return;
 			}
 			if (labelMainProgress1.Text != pText)
@@ -175,7 +175,7 @@ namespace Mirilix.Redline.Printing
 		{
 			if (this.InvokeRequired)
 			{
-				this.Invoke(new RenderProgressDialog.SetString_Handler(SetTextMain2), new object[] { pText });
+				this.InvokeIfAlive(new RenderProgressDialog.SetString_Handler(SetTextMain2), new object[] { pText });
 				return;
 			}
 			if (labelMainProgress2.Text != pText)
@@ -186,7 +186,7 @@ namespace Mirilix.Redline.Printing
 		{
 			if (this.InvokeRequired)
 			{
-				this.Invoke(new RenderProgressDialog.SetString_Handler(SetTextStage), new object[] { pText });
+				this.InvokeIfAlive(new RenderProgressDialog.SetString_Handler(SetTextStage), new object[] { pText });
 				return;
 			}
 
@@ -210,7 +210,7 @@ namespace Mirilix.Redline.Printing
 		{
 			if (this.InvokeRequired)
 			{
-				this.Invoke(new RenderProgressDialog.SetProgressPercent_Handler(SetProgressPercent), new object[] { pProgress });
+				this.InvokeIfAlive(new RenderProgressDialog.SetProgressPercent_Handler(SetProgressPercent), new object[] { pProgress });
 				return;
 			}
 
@@ -231,6 +231,20 @@ namespace Mirilix.Redline.Printing
 			sb.Append('%');
 
 			this.Text = sb.ToString();
+		}
+
+		private void InvokeIfAlive(Delegate handler, object[] args)
+		{
+			try
+			{
+				this.Invoke(handler, args);
+			}
+			catch (InvalidOperationException)
+			{
+				// The form may have been closed while the worker was still reporting progress.
+				if (this.IsHandleCreated && !this.IsDisposed)
+					throw;
+			}
 		}
 
 		#endregion
@@ -270,6 +284,10 @@ namespace Mirilix.Redline.Printing
 			if (disposing && components != null)
 			{
 				components.Dispose();
+			}
+			if (disposing && startTimer != null)
+			{
+				startTimer.Dispose();
 			}
 			base.Dispose(disposing);
 		}

@@ -280,6 +280,10 @@ namespace Mirilix.Framework.Printing
 			{
 				mComponents.Dispose();
 			}
+			if (disposing && (mStartWork != null))
+			{
+				mStartWork.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
