@@ -130,8 +130,9 @@ namespace Mirilix.Redline.Printing {
         /// </summary>
         private void ScanThread() {
 
+            String lImagePath = null;
             try {
-                String lImagePath = System.IO.Path.GetTempFileName();
+                lImagePath = System.IO.Path.GetTempFileName();
                 // GetTempFileName creates an empty .tmp file. It is deleted and its extension
                 // stripped so that only the unique base name is kept. The helper adds its own
                 // extensions, and every later lookup matches this base name plus "*".
@@ -167,7 +168,9 @@ namespace Mirilix.Redline.Printing {
                 //if we waited more than 5 minutes, give up
                 if (!lScanProcess.HasExited && lPingCount >= INTERFACE_PING_MAX) {
                     lScanProcess.Kill();
+                    lScanProcess.Dispose();
                     mRedline.DoErrorMessage(Properties.Resources.ᐗ());
+                    DeleteScanFiles(lImagePath);
                     return;
                 }
 
@@ -202,16 +205,19 @@ namespace Mirilix.Redline.Printing {
 
                 }
 
-                // This runs after success, cancel and error alike. It is skipped only on the kill
-                // path and when an exception is thrown.
+                // This runs after success, cancel and error alike. The kill path and an exception
+                // delete the scan files as well.
                 DeleteScanFiles(lImagePath);
 
+                lScanProcess.Dispose();
                 lScanProcess = null;
 
             } catch (Exception lErr) {
 
                 PDFUtil.Report.Err(lErr);
                 mRedline.DoErrorMessage(Properties.Resources.ᐖ() + "\r\n" + lErr.Message);
+                if (lImagePath != null)
+                    DeleteScanFiles(lImagePath);
             } finally {
                 // Clearing this marks the scan as finished. The wait loops poll it, and StartScan
                 // refuses a new scan while it is set. It must be cleared on every path, including

@@ -206,12 +206,13 @@ namespace Mirilix.Windows.Printing
 
         private void RunScan()
         {
+            string text = null;
             try
             {
                 // The temporary name is used only as a unique prefix. The empty file is deleted
                 // and its extension replaced, and the helper writes its pages as files starting
                 // with this root.
-                string text = Path.GetTempFileName();
+                text = Path.GetTempFileName();
                 File.Delete(text);
                 text = Path.ChangeExtension(text, "");
                 string text2 = Keg.ScanningTwainEnabled.ToString();
@@ -242,12 +243,12 @@ namespace Mirilix.Windows.Printing
                     num = ((m_oScanProcess.HasExited || m_bResponding) ? 0 : (num + 1));
                 }
                 // The helper is killed only if it is still running and at least 30 silent passes
-                // were counted. This path returns before CleanUpTempFiles, so files the helper
-                // wrote stay on disk.
+                // were counted. The files the helper wrote are removed before returning.
                 if (!m_oScanProcess.HasExited && num >= 30)
                 {
                     m_oScanProcess.Kill();
                     _messageManager.DoErrorMessage(CoreLoc.Regional.ErrStrDeviceNotResponding);
+                    CleanUpTempFiles(text);
                     return;
                 }
                 // Exit code 1 is the only success case. Code 2 shows nothing. Codes -1 and 0 and
@@ -348,6 +349,8 @@ namespace Mirilix.Windows.Printing
             {
                 PDFUtil.Report.Err(pException);
                 _messageManager.DoErrorMessage(CoreLoc.Regional.ErrStrDeviceFailed + "\r\n" + pException.Message);
+                if (text != null)
+                    CleanUpTempFiles(text);
             }
             finally
             {

@@ -228,12 +228,13 @@ namespace Mirilix.Framework.Printing
 
 		private void scan()
 		{
+			string tempPath = null;
 			try
 			{
 				// Reserves a unique temp name, deletes the file and strips the extension, leaving
 				// a prefix for the helper's output. For example, "C:\Temp\tmpA1.tmp" becomes
 				// "C:\Temp\tmpA1.", and the pages are saved as files that start with it.
-				string tempPath = Path.GetTempFileName();
+				tempPath = Path.GetTempFileName();
 				File.Delete(tempPath);
 				tempPath = Path.ChangeExtension(tempPath, "");
 				// Arguments: mode (1 = single image, 0 = document), output prefix, TWAIN flag.
@@ -272,6 +273,7 @@ namespace Mirilix.Framework.Printing
 				{
 					this.mScannerProcess.Kill();
 					this.MessageManager.DoErrorMessage(Mirilix.Properties.Resources.ErrStrDeviceNotResponding);
+					this.cleanUpOnServer(tempPath);
 				}
 				else
 				{
@@ -373,6 +375,8 @@ namespace Mirilix.Framework.Printing
 			{
 				PDFUtil.Report.Err(e);
 				this.MessageManager.DoErrorMessage(Mirilix.Properties.Resources.ErrStrDeviceFailed + "\r\n" + e.Message);
+				if (tempPath != null)
+					this.cleanUpOnServer(tempPath);
 			}
 			finally
 			{
