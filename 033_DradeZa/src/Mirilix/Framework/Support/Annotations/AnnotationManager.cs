@@ -34,6 +34,11 @@ namespace Mirilix.Framework.Support.Annotations
 		/// null.
 		/// </summary>
 		private Dictionary<Document, List<AnnotationFileAttachment>> mFileAttachments;
+		/// <summary>
+		/// The background worker and the UI-thread handlers both write mFileAttachments; every
+		/// access takes this lock.
+		/// </summary>
+		private readonly object mFileAttachmentsLock = new object();
 
 		#endregion
 
@@ -89,8 +94,11 @@ namespace Mirilix.Framework.Support.Annotations
         {
             LoadAnnotationsCancel(pDocument);
             LoadAnnotationsReset(pDocument);
-            if (mFileAttachments != null)
-                mFileAttachments.Remove(pDocument);
+            lock (mFileAttachmentsLock)
+            {
+                if (mFileAttachments != null)
+                    mFileAttachments.Remove(pDocument);
+            }
         }
 
         /// <summary>
@@ -469,13 +477,16 @@ namespace Mirilix.Framework.Support.Annotations
 
         internal void UpdateFileAttachments(Document pDocument, List<AnnotationFileAttachment> pFileAttachments)
         {
-            if (mFileAttachments == null)
+            lock (mFileAttachmentsLock)
             {
-                mFileAttachments = new Dictionary<Document, List<AnnotationFileAttachment>>();
+                if (mFileAttachments == null)
+                {
+                    mFileAttachments = new Dictionary<Document, List<AnnotationFileAttachment>>();
+                }
+                // Replaces the whole list for the document, so any earlier list handed out by
+                // GetFileAttachments is no longer the tracked one.
+                mFileAttachments[pDocument] = pFileAttachments;
             }
-            // Replaces the whole list for the document, so any earlier list handed out by
-            // GetFileAttachments is no longer the tracked one.
-            mFileAttachments[pDocument] = pFileAttachments;
 
             RaiseOnFileAttachmentsLoaded();
         }
@@ -507,25 +518,28 @@ namespace Mirilix.Framework.Support.Annotations
         private List<AnnotationFileAttachment> GetSetFileAttachments(Document pDocument, bool pbWrite)
         {
             List<AnnotationFileAttachment> files;
-            if ((mFileAttachments != null) && (mFileAttachments.TryGetValue(pDocument, out files)))
+            lock (mFileAttachmentsLock)
             {
-                return files;
-            }
-            else
-            {
-                if (pbWrite)
+                if ((mFileAttachments != null) && (mFileAttachments.TryGetValue(pDocument, out files)))
                 {
-                    if (mFileAttachments == null)
-                    {
-                        mFileAttachments = new Dictionary<Document, List<AnnotationFileAttachment>>();
-                    }
-                    files = new List<AnnotationFileAttachment>();
-                    mFileAttachments[pDocument] = files;
                     return files;
                 }
                 else
                 {
-                    return null;
+                    if (pbWrite)
+                    {
+                        if (mFileAttachments == null)
+                        {
+                            mFileAttachments = new Dictionary<Document, List<AnnotationFileAttachment>>();
+                        }
+                        files = new List<AnnotationFileAttachment>();
+                        mFileAttachments[pDocument] = files;
+                        return files;
+                    }
+                    else
+                    {
+                        return null;
+                    }
                 }
             }
         }
