@@ -104,9 +104,8 @@ namespace Mirilix.Framework.Support.PageMan
 					totalPageList.Add(protect);
 				}
 
-				// Keyed by draw time, so iteration runs oldest first. Two pages with the same
-				// timestamp share a key, and the later one overwrites the earlier, which leaves it
-				// out of this pass.
+				// Keyed by draw time, so iteration runs oldest first. A page whose timestamp is
+				// already taken is keyed one tick later, so every candidate is kept.
 				SortedList<DateTime, Page> sorted = new SortedList<DateTime, Page>();
 				foreach (PageManagerItem item in pages.Values)
 				{
@@ -131,7 +130,12 @@ namespace Mirilix.Framework.Support.PageMan
 							pageList.Add(item.Page);
 							if (totalPageList.Contains(item.Page) == false)
 							{
-								sorted[item.Opened] = item.Page;
+								DateTime key = item.Opened;
+								while (sorted.ContainsKey(key))
+								{
+									key = key.AddTicks(1);
+								}
+								sorted[key] = item.Page;
 							}
 						}
 					}
