@@ -312,12 +312,12 @@ namespace Mirilix.Framework.Support.Search
         public ASearchItem GetSampleSearchItem(Documents pTempDocuments)
         {
             // When a page set is set, it replaces SearchLocations completely. An empty page set
-            // makes the [0] index throw an exception.
+            // returns null.
             if (this.PageSet != null)
             {
                 var pageSetDocs = this.PageSet.GetDocuments(false);
 
-                return new SearchItemDocument(pageSetDocs[0]);
+                return pageSetDocs.Count > 0 ? new SearchItemDocument(pageSetDocs[0]) : null;
             }
 
             // Returns the first readable document in list order. It opens DMS documents through
@@ -796,7 +796,7 @@ namespace Mirilix.Framework.Support.Search
             this.ClearSearchActions();
             try
             {
-                var csv = new CsvReader(pPath);
+                using var csv = new CsvReader(pPath);
                 foreach (IEnumerable<string> line in csv.RowEnumerator)
                 {
                     var lineArr = line.ToArray();
