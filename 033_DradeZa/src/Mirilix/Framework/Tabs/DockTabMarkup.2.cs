@@ -666,15 +666,15 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         void AnnotationsSelectedChangedHandlerInternal(List<Annotation> pSelectedAnnotations)
         {
+            // pDisableEvents guards against re-entry: setting SelectedNode below can raise
+            // selection events that lead back here. While a batch is queuing, EventArrived
+            // syncs the selection instead.
+            if (pDisableEvents || Redline.Core.BatchAnnotationManager.AnyQueing)
+            {
+                return;
+            }
             try
             {
-                // pDisableEvents guards against re-entry: setting SelectedNode below can raise
-                // selection events that lead back here. While a batch is queuing, EventArrived
-                // syncs the selection instead.
-                if (pDisableEvents || Redline.Core.BatchAnnotationManager.AnyQueing)
-                {
-                    return;
-                }
                 pDisableEvents = true;
 
                 if (pSelectedAnnotations == null || pSelectedAnnotations.Count == 0)
