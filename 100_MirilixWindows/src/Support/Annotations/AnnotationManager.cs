@@ -31,6 +31,8 @@ namespace Mirilix.Windows.Support.Annotations
 
 		private Dictionary<Document, List<AnnotationFileAttachment>> _fileAttachments;
 
+		private readonly object _fileAttachmentsLock = new object();
+
 		public enum LoadStatus
 		{
 			None,
@@ -149,6 +151,13 @@ namespace Mirilix.Windows.Support.Annotations
 			// the dictionary.
 			LoadAnnotationsCancel(pDocument, true);
 			LoadAnnotationsReset(pDocument);
+			lock (_fileAttachmentsLock)
+			{
+				if (_fileAttachments != null)
+				{
+					_fileAttachments.Remove(pDocument);
+				}
+			}
 		}
 
 		public LoadStatus LoadAnnotationsStart(Document pDocument)
@@ -520,12 +529,15 @@ namespace Mirilix.Windows.Support.Annotations
 		{
 			// The dictionary is created lazily, and it is also created by GetFileAttachments when
 			// a list is forced.
-			if (_fileAttachments == null)
+			lock (_fileAttachmentsLock)
 			{
-				_fileAttachments = new Dictionary<Document, List<AnnotationFileAttachment>>();
-			}
+				if (_fileAttachments == null)
+				{
+					_fileAttachments = new Dictionary<Document, List<AnnotationFileAttachment>>();
+				}
 
-			_fileAttachments[pDocument] = pFileAttachments;
+				_fileAttachments[pDocument] = pFileAttachments;
+			}
 
 			DoFileAttachmentsLoaded();
 		}
@@ -553,23 +565,26 @@ namespace Mirilix.Windows.Support.Annotations
 		private List<AnnotationFileAttachment> GetFileAttachments(Document pDocument, bool pForce)
 		{
 			List<AnnotationFileAttachment> fileAttachments;
-			if (_fileAttachments != null && _fileAttachments.TryGetValue(pDocument, out fileAttachments))
+			lock (_fileAttachmentsLock)
 			{
-				return fileAttachments;
-			}
-			else if (pForce)
-			{
-				if (_fileAttachments == null)
+				if (_fileAttachments != null && _fileAttachments.TryGetValue(pDocument, out fileAttachments))
 				{
-					_fileAttachments = new Dictionary<Document, List<AnnotationFileAttachment>>();
+					return fileAttachments;
+				}
+				else if (pForce)
+				{
+					if (_fileAttachments == null)
+					{
+						_fileAttachments = new Dictionary<Document, List<AnnotationFileAttachment>>();
+					}
+
+					fileAttachments = new List<AnnotationFileAttachment>();
+					_fileAttachments[pDocument] = fileAttachments;
+					return fileAttachments;
 				}
 
-				fileAttachments = new List<AnnotationFileAttachment>();
-				_fileAttachments[pDocument] = fileAttachments;
-				return fileAttachments;
+				return null;
 			}
-
-			return null;
 		}
 	}
 }

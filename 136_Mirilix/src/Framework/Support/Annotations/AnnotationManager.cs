@@ -67,9 +67,12 @@ namespace Mirilix.Framework.Support.Annotations
 		{
 			this.LoadAnnotationsCancel(pDocument);
 			this.LoadAnnotationsReset(pDocument);
-			if (this.m_AttachListMap != null)
+			lock (this.m_AttachListLock)
 			{
-				this.m_AttachListMap.Remove(pDocument);
+				if (this.m_AttachListMap != null)
+				{
+					this.m_AttachListMap.Remove(pDocument);
+				}
 			}
 		}
 
@@ -392,11 +395,14 @@ namespace Mirilix.Framework.Support.Annotations
 		/// </summary>
 		internal void HandleFileAttachmentLoad(Document pDocument, List<AnnotationFileAttachment> pAttachList)
 		{
-			if (this.m_AttachListMap == null)
+			lock (this.m_AttachListLock)
 			{
-				this.m_AttachListMap = new Dictionary<Document, List<AnnotationFileAttachment>>();
+				if (this.m_AttachListMap == null)
+				{
+					this.m_AttachListMap = new Dictionary<Document, List<AnnotationFileAttachment>>();
+				}
+				this.m_AttachListMap[pDocument] = pAttachList;
 			}
-			this.m_AttachListMap[pDocument] = pAttachList;
 			this.HandleFileAttachmentLoad();
 		}
 
@@ -426,21 +432,24 @@ namespace Mirilix.Framework.Support.Annotations
 		private List<AnnotationFileAttachment> GetAttachList(Document a, bool e)
 		{
 			List<AnnotationFileAttachment> list;
-			if (this.m_AttachListMap != null && this.m_AttachListMap.TryGetValue(a, out list))
+			lock (this.m_AttachListLock)
 			{
-				return list;
-			}
-			if (e)
-			{
-				if (this.m_AttachListMap == null)
+				if (this.m_AttachListMap != null && this.m_AttachListMap.TryGetValue(a, out list))
 				{
-					this.m_AttachListMap = new Dictionary<Document, List<AnnotationFileAttachment>>();
+					return list;
 				}
-				list = new List<AnnotationFileAttachment>();
-				this.m_AttachListMap[a] = list;
-				return list;
+				if (e)
+				{
+					if (this.m_AttachListMap == null)
+					{
+						this.m_AttachListMap = new Dictionary<Document, List<AnnotationFileAttachment>>();
+					}
+					list = new List<AnnotationFileAttachment>();
+					this.m_AttachListMap[a] = list;
+					return list;
+				}
+				return null;
 			}
-			return null;
 		}
 
 		private Dictionary<Document, AnnotationManager.LoadStatus> m_loadStatus;
@@ -448,6 +457,8 @@ namespace Mirilix.Framework.Support.Annotations
 		private bool m_suspendAnnLoad;
 
 		private Dictionary<Document, List<AnnotationFileAttachment>> m_AttachListMap;
+
+		private readonly object m_AttachListLock = new object();
 
 		public enum LoadStatus
 		{
