@@ -464,7 +464,10 @@ namespace Mirilix.Windows.Utilities.UI.DropDown
                         colorDialog.Color = initialColor;
 
                         if (colorDialog.ShowDialog(this) != DialogResult.OK)
+                        {
+                            colorDialog.Dispose();
                             break;
+                        }
 
                         // The custom colours are saved only on OK, and before OnSelection runs.
                         if (OnCustomColorSet != null)
@@ -477,6 +480,7 @@ namespace Mirilix.Windows.Utilities.UI.DropDown
                             OnSelection(colorDialog.Color);
                         }
 
+                        colorDialog.Dispose();
                         break;
                     }
                 case ActiveItemEnu.CustomTile:

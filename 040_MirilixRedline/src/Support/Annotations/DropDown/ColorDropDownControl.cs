@@ -387,12 +387,16 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
             custom.CustomColors = _customColors;
           // Cancelling the dialog selects nothing and leaves the stored custom colors unchanged.
           if (custom.ShowDialog(this) != DialogResult.OK)
+          {
+            custom.Dispose();
             break;
+          }
 
           // The dialog's custom colors are saved to preferences before the chosen color is raised.
           APreferences.Keg.CustomColors = custom.CustomColors;
           if (OnSelection != null)
             OnSelection(custom.Color);
+          custom.Dispose();
           break;
         case ActiveItemEnu.CustomTile:
           Color col = Color.White;
@@ -471,6 +475,7 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
         // draw the diagonal "transparent" lines
         Pen diagPen = new Pen(Color.Red, 2.0F);
         e.Graphics.DrawLine(diagPen, x + TILE_SIZE, y, x, y + TILE_SIZE);
+        diagPen.Dispose();
         e.Graphics.DrawRectangle(penBorder, x, y, TILE_SIZE, TILE_SIZE);
       }
 
