@@ -21,7 +21,7 @@ namespace Mirilix.Redline.Support.Annotations.RichText
         static DialogRichTextPopup()
         {
             LockObject = new object();
-            Closed = false;
+            Closed = true;
             Current = null;
         }
 
@@ -30,7 +30,6 @@ namespace Mirilix.Redline.Support.Annotations.RichText
         /// </summary>
         public static bool RichTextPopupVisible
         {
-            // Closed starts false, so this reports true before any popup has ever been shown.
             get { return !Closed; }
         }
 
@@ -84,8 +83,8 @@ namespace Mirilix.Redline.Support.Annotations.RichText
                     Current.RichTextControl.RichTextEditor.OnForceUnregister += OnForceClose;
                     Current.FormClosed += OnClose;
 
-                    // This must be reset before Show, because Closed stays true after the previous
-                    // popup. Otherwise the wait loop below would exit at once.
+                    // This must be reset before Show, because Closed is true while no popup is
+                    // open. Otherwise the wait loop below would exit at once.
                     Closed = false;
                     Current.Show(pParent);
                     Current.Activate();

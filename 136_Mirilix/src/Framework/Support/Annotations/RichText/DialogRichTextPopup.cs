@@ -23,7 +23,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         /// check, which runs before the lock.
         /// </summary>
         private static Object lockDoNotUse = new object();
-        private static bool sDone = false;
+        private static bool sDone = true;
         private static DialogRichTextPopup sTheInstance = null;
         private bool mPressedEscape = false;
 
@@ -35,8 +35,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         }
 
         /// <summary>
-        /// This is true while a popup is being shown, and also before any popup has ever been
-        /// shown, because sDone starts out false.
+        /// This is true while a popup is being shown.
         /// </summary>
         public static bool RichTextPopupVisible
         {
