@@ -149,7 +149,12 @@ namespace Mirilix.Redline.Support.PageMan
 						{//stash it for later pruning
 							_pageCount++;
 							if ( !_allUsers.Contains(_item.Page) )
-								_tossList[_item.AccessTime] = _item.Page;
+							{
+								System.DateTime _key = _item.AccessTime;
+								while ( _tossList.ContainsKey(_key) )
+									_key = _key.AddTicks(1);
+								_tossList[_key] = _item.Page;
+							}
 						}
 					}
 				}
