@@ -111,12 +111,22 @@ namespace Mirilix.Windows.Support.Search
 				{
 					if (m_oDocument.DMSDocument.IsAvailable(true))
 					{
-						Revu.Application.GetInvoker().Invoke(new Handler(delegate()
+						if (!(bool)Revu.Application.GetInvoker().Invoke(new HandlerRetBool(delegate()
                         {
-                            // A checkout failure is not detected here; the document is still
-                            // returned for editing.
-                            m_oDocument.DMSDocument.AutomatedCheckout(-1);
-                        }), new object[] {});
+                            return m_oDocument.DMSDocument.AutomatedCheckout(-1);
+                        }), new object[] {}))
+						{
+							if (m_oDocument.Documents == pTempDocuments)
+							{
+								pTempDocuments.Close(m_oDocument, false, false, false);
+							}
+
+							if (pSummary != null)
+							{
+								pSummary.UnableToOpen.Add(m_sFilename);
+							}
+							return null;
+						}
 					}
 					else if (!m_oDocument.DMSDocument.CanEdit(false))
 					{
@@ -220,8 +230,10 @@ namespace Mirilix.Windows.Support.Search
 							}
 						}
 
-						// Set members, and files already checked out to the user, stay open after
-						// saving, so the set and the user's checkout are left as they were.
+						m_oDocument.Documents.Close(m_oDocument, false, false, false);
+					}
+					else if (!m_bIsInSet)
+					{
 						m_oDocument.Documents.Close(m_oDocument, false, false, false);
 					}
 				}

@@ -101,9 +101,16 @@ namespace Mirilix.Framework.Support.Search
                     {
                         if (this.document.DMSDocument.IsAvailable(true))
                         {
-                            // Checkout runs through the invoker, and its result is not checked
-                            // here.
-                            Redline.Core.Container.GetInvoker().Invoke(new Handler(this.StartCheckout));
+                            // Checkout runs through the invoker, and a failed checkout stops the
+                            // item.
+                            if (!(bool)Redline.Core.Container.GetInvoker().Invoke(new HandlerRetBool(this.StartCheckout)))
+                            {
+                                if (this.document.Documents == pTempDocuments)
+                                {
+                                    pTempDocuments.Close(this.document);
+                                }
+                                return null;
+                            }
                             checkoutStarted = true;
                         }
                         else
@@ -171,8 +178,8 @@ namespace Mirilix.Framework.Support.Search
                 if (this.document.IsDirty)
                 {
                     this.document.Save(DradeZa.APreferences.Keg.DocumentSaveMode, -1);
-                    // Set documents and checkouts the user already held are saved but left open
-                    // and checked out.
+                    // Set documents are saved but left open; checkouts the user already held are
+                    // left checked out.
                     if (!this.isInFileSet && !this.isDMSCheckedOut)
                     {
                         if (this.document.DMSDocument != null && pCheckInToken != null)
@@ -192,6 +199,10 @@ namespace Mirilix.Framework.Support.Search
                             }
                         }
 
+                        this.document.Documents.Close(this.document);
+                    }
+                    else if (!this.isInFileSet)
+                    {
                         this.document.Documents.Close(this.document);
                     }
                 }
@@ -227,9 +238,9 @@ namespace Mirilix.Framework.Support.Search
             return this.filePath;
         }
 
-        private void StartCheckout()
+        private bool StartCheckout()
         {
-            this.document.DMSDocument.AutomatedCheckout(-1);
+            return this.document.DMSDocument.AutomatedCheckout(-1);
         }
     }
 }
