@@ -480,7 +480,7 @@ namespace Mirilix.Framework.Support.Search
                                 break;
 
                             case BatchSearchLocation.LocationType.DMSFile:
-                                if (bsl.Path.EndsWith(pFilename, StringComparison.OrdinalIgnoreCase))
+                                if (EndsWithFileName(bsl.Path, pFilename))
                                     files.Add(DMSManager.GetURI(bsl.DMSDocument.RemoteFilePath));
                                 break;
 
@@ -529,6 +529,14 @@ namespace Mirilix.Framework.Support.Search
             }
 
             return (files.Count == 0) ? null : files.Distinct().ToArray();
+        }
+
+        private static bool EndsWithFileName(string pPath, string pFileName)
+        {
+            if (!pPath.EndsWith(pFileName, StringComparison.OrdinalIgnoreCase))
+                return false;
+            int start = pPath.Length - pFileName.Length;
+            return start == 0 || pPath[start - 1] == '/' || pPath[start - 1] == '\\';
         }
 
         internal void SetSkeleton(AHyperlinkSkeleton pSkeleton)
