@@ -625,8 +625,7 @@ namespace Mirilix.Framework.Support.Undo
         /// </summary>
         internal void Destroy()
         {
-            // The recovery document is notified before its reference is dropped. Unlike Clear,
-            // this does not detach the menu click handlers.
+            // The recovery document is notified before its reference is dropped.
             if (m_oRecoverDocument != null)
                 m_oRecoverDocument.UndoneItem();
             m_oRecoverDocument = null;
@@ -637,6 +636,7 @@ namespace Mirilix.Framework.Support.Undo
             {
                 foreach (UndoItem ui in m_oRedoStack)
                 {
+                    ui.DetachMenuItem();
                     ui.Destroy();
                 }
             }
@@ -649,6 +649,7 @@ namespace Mirilix.Framework.Support.Undo
             {
                 foreach (UndoItem ui in m_oUndoStack)
                 {
+                    ui.DetachMenuItem();
                     ui.Destroy();
                 }
             }
