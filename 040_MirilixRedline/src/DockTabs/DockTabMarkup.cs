@@ -1299,13 +1299,13 @@ namespace Mirilix.Redline.DockTabs
         /// </summary>
         private void SelectActiveAnnotation(List<Annotation> pAnnotations)
         {
+            // This returns before the try block, so m_bInternalEdit is never reset by a call
+            // that did not set it.
+            if (m_bInternalEdit || m_oRedline.BatchAnnManager.AnyQueing)
+                return;
+
             try
             {
-                // This returns before the try block, so m_bInternalEdit is never reset by a call
-                // that did not set it.
-                if (m_bInternalEdit || m_oRedline.BatchAnnManager.AnyQueing)
-                    return;
-
                 m_bInternalEdit = true;
 
                 // Blur anything being edited

@@ -548,12 +548,12 @@ namespace Mirilix.Windows.Tabs
                 return;
             }
 
+            if (DisableEvents ||
+                Redline.Core.BatchAnnotationManager.AnyQueing)
+                return;
+
             try
             {
-                if (DisableEvents ||
-                    Redline.Core.BatchAnnotationManager.AnyQueing)
-                    return;
-
                 // DisableEvents stops the list's own selection-changed handling from pushing this
                 // selection back to the document. The finally block always clears it again.
                 DisableEvents = true;

@@ -1148,12 +1148,12 @@ namespace Mirilix.Framework.Tabs
 		private void OnAnnotationSelectedChanged(List<Annotation> pAnnotations)
 		{
 			// Deny recursive calls to annotation selected changed.
+			// The bSettingSelectedNodes guard and the batch check stop this handler from running again while it
+			// is changing the selection, and from running mid-batch; the finally block clears
+			// bSettingSelectedNodes once this call has set it.
+			if (bSettingSelectedNodes || Redline.Core.BatchAnnotationManager.AnyQueing) { return; }
 			try
 			{
-				// The bSettingSelectedNodes guard and the batch check stop this handler from running again while it
-				// is changing the selection, and from running mid-batch; the finally block always
-				// clears bSettingSelectedNodes.
-				if (bSettingSelectedNodes || Redline.Core.BatchAnnotationManager.AnyQueing) { return; }
 				bSettingSelectedNodes = true;
 
 				if (pAnnotations == null || pAnnotations.Count == 0)
