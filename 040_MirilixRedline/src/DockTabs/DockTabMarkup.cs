@@ -2106,11 +2106,13 @@ namespace Mirilix.Redline.DockTabs
                     {
                         mfi.ColumnsFiltered[m_oTLColumnCurrentFilter] = true;
                         mfi.SetFilter3(m_oTLColumnCurrentFilter, fcDialog.Filter);
+                        fcDialog.Dispose();
                     }
                     else
                     {
                         // If the custom filter dialog is cancelled, the existing filter is kept
                         // and no rebuild happens.
+                        fcDialog.Dispose();
                         return;
                     }
                 }

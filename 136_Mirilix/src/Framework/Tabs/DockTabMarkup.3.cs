@@ -914,9 +914,13 @@ namespace Mirilix.Framework.Tabs
                     {
                         fChosenMarkupFilterInfo.ColumnsFiltered[m_oFilterColumn] = true;
                         fChosenMarkupFilterInfo.SetFilter3(m_oFilterColumn, fDialog.GetMarkupFilter());
+                        fDialog.Dispose();
                     }
                     else
+                    {
+                        fDialog.Dispose();
                         return;
+                    }
                 }
                 else if (pSelectedItem == pListBox.AllItem)
                 {
