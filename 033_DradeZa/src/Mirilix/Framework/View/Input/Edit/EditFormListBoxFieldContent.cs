@@ -214,7 +214,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 return;
             }
 
-            this.mScrollOffset = this.MeasureHeight(acroFormFieldChoiceListBox.TopIndex);
+            this.mScrollOffset = (float)topIndex * this.mWidget.FontSize * 1.15f;
         }
 
         private void SetScrollValue(float value)
@@ -420,8 +420,7 @@ namespace Mirilix.Framework.View.Input.Edit
             // GetOptionRectangle and Paint use the same rule, so all three must change together.
             float num2 = Math.Max(2f, this.mWidget.BorderWidth * 2f);
             float num3 = num * 1.15f * (float)val;
-            // The same 0.15 font-size top margin that GetOptionRectangle adds, so
-            // MeasureHeight(TopIndex) scrolls that row to the top.
+            // The same 0.15 font-size top margin that GetOptionRectangle adds.
             num3 += num * 0.14999998f;
             num3 += num2 * 2f;
             return num3;
@@ -515,8 +514,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 else
                 {
                     // Shift with Ctrl adds the anchor-to-focus range to the existing selection,
-                    // while Shift alone replaces the selection; the list may then hold repeated
-                    // indices.
+                    // while Shift alone replaces the selection.
                     if (!flag2)
                     {
                         this.mSelectedIndices.Clear();
@@ -538,7 +536,10 @@ namespace Mirilix.Framework.View.Input.Edit
 
                         for (int j = num3; j <= num5; j++)
                         {
-                            this.mSelectedIndices.Add(j);
+                            if (!this.mSelectedIndices.Contains(j))
+                            {
+                                this.mSelectedIndices.Add(j);
+                            }
                         }
 
                         this.mSelectedIndices.Sort();
@@ -839,9 +840,9 @@ namespace Mirilix.Framework.View.Input.Edit
             for (int i = 0; i < acroFormFieldChoiceListBox.Options.Count; i++)
             {
                 // Baseline of option i in screen space, mirroring the transform steps: the first
-                // row sits one font size below the scrolled top, and each later row adds 1.15 font
-                // sizes.
-                float num7 = screenRect.Location.Y - num6 + num4 + (float)i * num4 * 1.15f;
+                // row sits one font size below the scrolled, border-inset top, and each later row
+                // adds 1.15 font sizes.
+                float num7 = screenRect.Location.Y - num6 + num5 + num4 + (float)i * num4 * 1.15f;
                 // Ascent and Descent are read as thousandths of the font size, so with an ascent
                 // of 700 at a scaled size of 20 pixels the glyph top lies 14 pixels above the
                 // baseline; only rows that overlap the field vertically are drawn.
