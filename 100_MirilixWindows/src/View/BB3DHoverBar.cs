@@ -231,7 +231,7 @@ namespace Mirilix.Windows.View
             }
 
             // The placement matches SnapPosition. Both use the same clamp and the 4 pixel gap.
-            Point screenLoc = ctrlOwner.PointToScreen(ctrlOwner.Location);
+            Point screenLoc = ctrlOwner.PointToScreen(Point.Empty);
             Point ctrlLoc = ctrlOwner.PointToScreen(m_oBB3DControl.Location);
             
             Location = new Point(Math.Max(ctrlLoc.X, screenLoc.X),
@@ -1329,7 +1329,7 @@ namespace Mirilix.Windows.View
                 {
                     Control parent = m_oBB3DControl.Parent;
 
-                    Point screenLocation = parent.PointToScreen(parent.Location);
+                    Point screenLocation = parent.PointToScreen(Point.Empty);
 
                     Point controlLocation = parent.PointToScreen(m_oBB3DControl.Location);
                     // The bar sits 4 pixels above the top edge of the model control and is clamped

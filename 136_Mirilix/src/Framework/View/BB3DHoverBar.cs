@@ -361,10 +361,8 @@ namespace Mirilix.Framework.View
             if (m_BB3DControl != null)
             {
                Control parent = m_BB3DControl.Parent;
-               // This converts the parent's Location, which is in its own parent's coordinates,
-               // through the parent's client mapping. That only matches the parent's screen origin
-               // in some layouts; it serves purely as a lower clamp.
-               Point app = parent.PointToScreen(parent.Location);
+               // The parent's screen origin serves purely as a lower clamp.
+               Point app = parent.PointToScreen(Point.Empty);
                Point pt = parent.PointToScreen(m_BB3DControl.Location);
 
                // This sits 4 pixels above the control's top edge but is clamped to the parent's
@@ -818,7 +816,10 @@ namespace Mirilix.Framework.View
                // square and a 2 px corner radius at 100%.
                int padding = FormsUtil.ScaleUIHiRes(3);
                int sShift = FormsUtil.ScaleUIHiRes(17);
-               e.Graphics.FillPath(b, WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(padding, padding, sShift, sShift), (float)FormsUtil.ScaleUIHiRes(2)));
+               using (GraphicsPath path = WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(padding, padding, sShift, sShift), (float)FormsUtil.ScaleUIHiRes(2)))
+               {
+                  e.Graphics.FillPath(b, path);
+               }
 
                b.Dispose();
             }
