@@ -145,6 +145,7 @@ namespace Mirilix.Framework.View.Input
     public BBCopyItem(XmlNode pNode, BBCopyItemContext pContext = null)
     {
       _context = pContext;
+      m_oGlobalResourceData = new Dictionary<String, String>();
       //先弄基本信息
       XmlNode oNode = pNode.SelectSingleNode(KEY_NAME);
       if(oNode != null) m_sName = (oNode.FirstChild != null ? oNode.FirstChild.Value : null);
@@ -499,7 +500,7 @@ namespace Mirilix.Framework.View.Input
           // rect intersects an Annotation3D on the page is deleted again. The open batch is
           // cancelled before the delete and reopened after it, so the removal is kept out of the
           // undo step. Only annotations not removed this way reach pNewAnnots.
-          if(pPage.Document.RemoteDocument!=null&&!pPage.Document.RemoteDocument.Enable3DMarkupViews)
+          if(oAnn!=null&&pPage.Document.RemoteDocument!=null&&!pPage.Document.RemoteDocument.Enable3DMarkupViews)
           {
             foreach(Annotation oPageAnn in pPage.Annotations.AnnotationsWithRemote.ToList())
             {
@@ -517,8 +518,7 @@ namespace Mirilix.Framework.View.Input
             }
           }
 
-          // oAnn may be null; such results are skipped, but the 3D overlap check above reads
-          // oAnn.Rect without a null check.
+          // oAnn may be null; such results are skipped.
           if(!oRestore&&oAnn!=null)pNewAnnots.Add(oAnn);
         }
         // Group structure is rebuilt from the annotations actually added, after any removed by the
@@ -693,15 +693,21 @@ namespace Mirilix.Framework.View.Input
       // until drawing ends and is released after the metafile graphics is disposed.
       System.Drawing.Imaging.Metafile oMetafileConvert = new System.Drawing.Imaging.Metafile(oMemoryStream, oGraphics.GetHdc());
       System.Drawing.Graphics oGDIGraphics = System.Drawing.Graphics.FromImage(oMetafileConvert);
-      APDFGraphics oAPDFGraphics = new DradeZa.PDFGraphicsWin.PDFGraphicsGDI(oGDIGraphics, APDFGraphicsType.Normal);
+      try
+      {
+        APDFGraphics oAPDFGraphics = new DradeZa.PDFGraphicsWin.PDFGraphicsGDI(oGDIGraphics, APDFGraphicsType.Normal);
 
-      oAPDFGraphics.ScaleTransform(1.0f,-1.0f);
-      oAPDFGraphics.TranslateTransform(-oBBox.X,-oBBox.Height-oBBox.Y);
-      Draw(oAPDFGraphics, 1.0f, Redline.BaseScaleX);
-      
-      oGDIGraphics.Dispose();
-      oGraphics.ReleaseHdc();
-      oGraphics.Dispose();
+        oAPDFGraphics.ScaleTransform(1.0f,-1.0f);
+        oAPDFGraphics.TranslateTransform(-oBBox.X,-oBBox.Height-oBBox.Y);
+        Draw(oAPDFGraphics, 1.0f, Redline.BaseScaleX);
+      }
+      finally
+      {
+        oGDIGraphics.Dispose();
+        oMetafileConvert.Dispose();
+        oGraphics.ReleaseHdc();
+        oGraphics.Dispose();
+      }
 
       // The stream is rewound so callers can read it from the start.
       oMemoryStream.Position = 0;
