@@ -233,9 +233,9 @@ namespace Mirilix.Redline.View.Input.Edit
             return;
          }
 
-                // Scrolls by the height of all options above TopIndex, counted the same way as the
-                // content height, so the stored top row shows first.
-                m_fTopOffset                                                  = this.GetOptionsHeight ( oListBox.TopIndex );
+                // Scrolls by the line pitch of all options above TopIndex, so the stored top row
+                // shows first.
+                m_fTopOffset                                                  = iTopIndex * m_oField.FontSize * 1.15f;
       }
 
       private void SetScrollValue ( float args_fScrollValue )
@@ -556,8 +556,7 @@ namespace Mirilix.Redline.View.Input.Edit
             else
             {
                // Shift alone replaces the selection with the anchor-to-focus range. Shift with
-               // Ctrl adds that range to what is already selected, which can leave duplicate
-               // indices in the list.
+               // Ctrl adds that range to what is already selected.
                if ( ! bCtrl )
                {
                   m_iSelectedIndices.Clear ();
@@ -572,7 +571,10 @@ namespace Mirilix.Redline.View.Input.Edit
 
                   for ( int iIndex = Math.Min(m_iStartHighlightPoint, m_iEndHighlightPoint); iIndex <= Math.Max(m_iStartHighlightPoint, m_iEndHighlightPoint); iIndex++ )
                   {
-                     m_iSelectedIndices.Add ( iIndex );
+                     if ( ! m_iSelectedIndices.Contains(iIndex) )
+                     {
+                        m_iSelectedIndices.Add ( iIndex );
+                     }
                   }
 
                   m_iSelectedIndices.Sort ();
@@ -879,7 +881,7 @@ namespace Mirilix.Redline.View.Input.Edit
             // Baselines are worked out again in screen pixels only to skip rows that are fully
             // outside the field. Drawing itself goes through the transform, which moves on 1.15 em
             // every pass, including for skipped rows.
-            float fBaseline = oScreenRect.Y - fScrollOffset + fScaledFontSize;
+            float fBaseline = oScreenRect.Y - fScrollOffset + fBorderWidth + fScaledFontSize;
             fBaseline += iOption * fScaledFontSize * 1.15f;
             
             // Ascent and descent are in thousandths of an em. Because descent is negative, fBottom

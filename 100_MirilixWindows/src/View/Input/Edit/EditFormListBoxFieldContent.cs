@@ -224,7 +224,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				return;
 			}
 
-			m_fVScrollOffset = GetHeight(oListBox.TopIndex);
+			m_fVScrollOffset = oListBox.TopIndex * m_oWidget.FontSize * 1.15F;
 		}
 
 		private void SetScrollOffset(float pOffset)
@@ -569,7 +569,10 @@ namespace Mirilix.Windows.View.Input.Edit
 
 							for (var i = iStart; i <= iEnd; ++i)
 							{
-								m_oActiveIndices.Add(i);
+								if (!m_oActiveIndices.Contains(i))
+								{
+									m_oActiveIndices.Add(i);
+								}
 							}
 
 							m_oActiveIndices.Sort();
@@ -880,7 +883,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
 			for(var i = 0; i < oListBox.Options.Count; ++i)
 			{
-				var fY = oListBoxDevRect.Location.Y - fVScrollOffsetDev + fFontSizeDev + i * fFontSizeDev * 1.15F;
+				var fY = oListBoxDevRect.Location.Y - fVScrollOffsetDev + fBorderWidth + fFontSizeDev + i * fFontSizeDev * 1.15F;
 
 				var fTopY = fY - fFontSizeDev * (oFontItem.Ascent / 1000F);
 

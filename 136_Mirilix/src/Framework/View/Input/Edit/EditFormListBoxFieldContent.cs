@@ -164,15 +164,7 @@ namespace Mirilix.Framework.View.Input.Edit
         {
             AcroFormFieldChoiceListBox field = _targetWidgetAnnotation.FormField as AcroFormFieldChoiceListBox;
             int topIndex = field.TopIndex;
-            // A top index of 0 keeps the list at its very top. Otherwise GetVPositionForIndex
-            // would add spacing and border and start the list slightly scrolled.
-            if (topIndex == 0)
-            {
-                _vPosition = 0;
-                return;
-            }
-
-            _vPosition = GetVPositionForIndex(field.TopIndex);
+            _vPosition = topIndex * _targetWidgetAnnotation.FontSize * 1.15f;
         }
 
         private void SetVPosition(float pPosition)
@@ -470,8 +462,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 else
                 {
                     // A Shift click without Ctrl replaces the selection with the range. With Ctrl
-                    // held too, the range is added to the existing selection, so duplicates are
-                    // possible.
+                    // held too, the range is added to the existing selection.
                     if (controlDown == false) { _selectedIndices.Clear(); }
 
                     if (_findEndIndex >= 0)
@@ -492,7 +483,7 @@ namespace Mirilix.Framework.View.Input.Edit
                         // anchor of 5 and a click on 2, options 2, 3, 4 and 5 are selected.
                         for (int i = startIndex; i <= endIndex; i++)
                         {
-                            _selectedIndices.Add(i);
+                            if (!_selectedIndices.Contains(i)) { _selectedIndices.Add(i); }
                         }
 
                         _selectedIndices.Sort();
@@ -776,7 +767,7 @@ namespace Mirilix.Framework.View.Input.Edit
                     for (int i = 0; i < field.Options.Count; i++)
                     {
 
-                        float optionY = fieldBounds.Location.Y - scrollPosition + actualFontSize + (i * actualFontSize * 1.15f);
+                        float optionY = fieldBounds.Location.Y - scrollPosition + borderWidth + actualFontSize + (i * actualFontSize * 1.15f);
                         float optionYBottom = optionY - (actualFontSize * (fontItem.Ascent / 1000f));
                         float optionYTop = optionY - (actualFontSize * (fontItem.Descent / 1000f));
 
