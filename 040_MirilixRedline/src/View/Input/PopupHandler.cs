@@ -423,6 +423,7 @@ namespace Mirilix.Redline.View.Input
                 SolidBrush triangleBrush = new SolidBrush(pPopup.PopupParent.FilterColor);
                 pGraphics.FillPath(triangleBrush, triangle);
                 triangleBrush.Dispose();
+                triangle.Dispose();
 
                 pGraphics.ResetClip();
                 region.Dispose();

@@ -222,6 +222,7 @@ namespace Mirilix.Framework.View.Input
       // popup shape, so the shadow shows only around the outside.
       lClipPath.AddRectangle(pGraphics.ClipBounds);
       lClipPath.AddPath(lPopupShape, false);
+      pGraphics.IntersectClip(lClipPath);
 
       var lDepressedFilter = pPopup.PopupParent.ActivationState == Annotation.ActivationStateEnu.Activated;
       const int lInactiveFilterAlpha = 224;
@@ -238,6 +239,7 @@ namespace Mirilix.Framework.View.Input
       var lDropShadowBrush = pGraphics.CreateBrush(lDropShadowPath, BBColor.Black, new BBColor[] { BBColor.FromArgb(32, 192, 192, 192) }, new BBPointF(lShadowRate, lShadowHeight));
       pGraphics.FillPath(lDropShadowBrush, lDropShadowPath);
       lDropShadowBrush.Dispose();
+      lDropShadowPath.Dispose();
       // The clip is reset before the popup body fills, so the body is not excluded by the shadow
       // clip.
       pGraphics.ResetClip();
@@ -383,6 +385,7 @@ namespace Mirilix.Framework.View.Input
       lPopupShape.Dispose();
           
       lBrush2.Dispose();
+      lBrush.Dispose();
 
       // draw lines
       if (!pActive)
@@ -448,6 +451,7 @@ namespace Mirilix.Framework.View.Input
           lFillBrush.Dispose();
         }
       }
+      lFilterBrush.Dispose();
       pGraphics.ResetClip();
     }
   }
