@@ -670,6 +670,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 		private void ShowDialog(Form pForm)
 		{
 			ShowDialog(() => pForm.ShowDialog(this));
+			pForm.Dispose();
 		}
 
 		/// <summary>
