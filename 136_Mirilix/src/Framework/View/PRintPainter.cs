@@ -22,12 +22,13 @@ namespace Mirilix.Framework.View
         }
 
         /// <summary>
-        /// Grows by alternating factors of 2 and 3 until a step reaches the target. _step keeps
-        /// counting across calls, so the factor sequence depends on earlier calls.
+        /// Grows by alternating factors of 2 and 3 until a step reaches the target. _step restarts
+        /// from zero on each call, so every call follows the same factor sequence.
         /// </summary>
         public float GetStepSize(float pUnitLength)
         {
             float size = 1;
+            _step = 0;
             if (pUnitLength * size < _targetStep)
             {
                 while (pUnitLength * size < _targetStep)
@@ -35,8 +36,7 @@ namespace Mirilix.Framework.View
             }
             else
             {
-                // The shrink branch only runs while _step is below 1, so it stops once _step has
-                // been advanced.
+                // The shrink branch only runs while _step is below 1, so it divides at most once.
                 while (_step < 1 && pUnitLength * size > _targetStep * ((_step % 3 == 1) ? 3 : 2))
                     size /= ((_step++ % 3 == 1) ? 3 : 2);
             }
