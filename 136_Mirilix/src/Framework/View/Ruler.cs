@@ -282,9 +282,11 @@ namespace Mirilix.Framework.View
                         DashPattern = new float[] { FormsUtil.ScaleUIHiRes(2), FormsUtil.ScaleUIHiRes(1) }
                     };
                     this.Draw(graphics, pen, (IsHorizontal ? snapPoint.X : snapPoint.Y), RulerThickness);
+                    pen.Dispose();
                 }
                 pen = new Pen(ColorUtil.BB_COLOR_TABLE.SelectionAlternate, FormsUtil.ScaleFactorHiRes * 2f);
                 this.Draw(graphics, pen, MouseLocation, RulerThickness);
+                pen.Dispose();
             }
             if (IsHorizontal)
             {
@@ -372,6 +374,7 @@ namespace Mirilix.Framework.View
                     }
                 }
             }
+            brush.Dispose();
         }
 
         /// <summary>
