@@ -912,7 +912,7 @@ namespace DradeZa.JavaScript
 
             // All four arguments are required according to the spec and newer Adobe doc
             // say that more than four arguments cause an error
-            if (argc < 4)
+            if (argc < 1)
             {
                 return ThrowError(cx, JSErrorEnum.MissingArgError);
             }
@@ -1983,6 +1983,10 @@ namespace DradeZa.JavaScript
 
             List<string> oResetNames = new List<string>();
 
+            if (m_oDoc.DocCatalog.AcroForm == null)
+            {
+                return true;
+            }
             // Matching is on the full field name, so parent names do not reset their children.
             foreach (AcroFormField oField in m_oDoc.DocCatalog.AcroForm)
             {
@@ -2073,7 +2077,7 @@ namespace DradeZa.JavaScript
             }
 
             if (iPageNum >= 0 && iPageNum < m_oDoc.DocCatalog.Pages.Count &&
-                iAfter >= -1 && iAfter <= m_oDoc.DocCatalog.Pages.Count)
+                iAfter >= -1 && iAfter < m_oDoc.DocCatalog.Pages.Count)
             {
                 // Move source page to new location & Catalog's page tree will remain wholely intact...
                 List<int> oPageNums = new List<int>();
@@ -2466,6 +2470,7 @@ namespace DradeZa.JavaScript
                         oJSPage.SetBox("TrimBox", oPageBox);
                         break;
                     default:
+                        m_oDoc.TransactionEnd();
                         return ThrowError(cx, JSErrorEnum.RangeError);
                 }
             }
@@ -2594,6 +2599,7 @@ namespace DradeZa.JavaScript
                         break;
                     default:
                         Debug.Assert(false, "Unknown Page label setting");
+                        m_oDoc.TransactionEnd();
                         return ThrowError(cx, JSErrorEnum.RangeError);
                 }
             }

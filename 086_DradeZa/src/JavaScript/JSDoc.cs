@@ -1790,8 +1790,12 @@ namespace DradeZa.JavaScript
             // A full name can appear more than once when iterating the form; each name is reset
             // only once.
             List<string> lAlreadyInFullNameList = new List<string>();
-            // Throws when the document has no form. A null list resets every field; names in the
-            // list that match no field are ignored.
+            // Without a form there is nothing to reset. A null list resets every field; names in
+            // the list that match no field are ignored.
+            if (m_oDoc.DocCatalog.AcroForm == null)
+            {
+                return;
+            }
             foreach (AcroFormField lAcroFormField in m_oDoc.DocCatalog.AcroForm)
             {
                 if (fullNameList == null || fullNameList.Contains(lAcroFormField.NameFull))
@@ -1884,14 +1888,14 @@ namespace DradeZa.JavaScript
          */
         public void movePage(int iPage = 0, int iAfter = 0)
         {
-            // Requires the assemble permission; page must be 0..count-1 and nAfter -1..count.
+            // Requires the assemble permission; page must be 0..count-1 and nAfter -1..count-1.
             if (!m_oDoc.DocSecurityFlags.CanAssembleDocument)
             {
                 throw new JSError(JSErrorEnum.NotAllowedError);
             }
 
             if (iPage < 0 || iPage >= m_oDoc.DocCatalog.Pages.Count ||
-                iAfter < -1 || iAfter > m_oDoc.DocCatalog.Pages.Count)
+                iAfter < -1 || iAfter >= m_oDoc.DocCatalog.Pages.Count)
             {
                 throw new JSError(JSErrorEnum.BadIndexError);
             }

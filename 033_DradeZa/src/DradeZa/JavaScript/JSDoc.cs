@@ -408,7 +408,7 @@ namespace DradeZa.JavaScript
 
         private Boolean GetNumFields(IntPtr cx, IntPtr obj, Int32 id, ref Int32 rval)
         {
-            int sz = m_doc.DocCatalog.AcroForm.CountTerminal;
+            int sz = m_doc.DocCatalog.AcroForm != null ? m_doc.DocCatalog.AcroForm.CountTerminal : 0;
             rval = JavaScriptEngine.INT_TO_JSVAL(sz);
 
             return true;
@@ -980,6 +980,8 @@ namespace DradeZa.JavaScript
             List<String> fieldsReset = new List<string>();
 
             Forms.AcroForm form = m_doc.DocCatalog.AcroForm;
+            if (form == null)
+                return true;
             foreach (Forms.AcroFormField field in form)
             {
                 if (fieldsToReset == null || fieldsToReset.Contains(field.NameFull))
@@ -1048,7 +1050,7 @@ namespace DradeZa.JavaScript
 
             // Check the parameters
             if (nPage >= 0 && nPage < m_doc.DocCatalog.Pages.Count &&
-                nAfter >= -1 && nAfter <= m_doc.DocCatalog.Pages.Count)
+                nAfter >= -1 && nAfter < m_doc.DocCatalog.Pages.Count)
             {
                 List<Int32> pageNums = new List<Int32>();
                 pageNums.Add(nPage);
