@@ -135,7 +135,7 @@ namespace DradeZa.JavaScript
                     double value;
                     // Numeric-looking text comes back as a number, so a value stored as "42" reads
                     // back as 42, not "42".
-                    if (Double.TryParse(val, out value))
+                    if (Double.TryParse(val, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out value))
                         JavaScriptEngine.JS_NewNumberValue(cx, value, ref vp);
                     else
                         JavaScriptEngine.SetStringRVal(cx, val, ref vp);
