@@ -3045,7 +3045,7 @@ namespace DradeZa.JavaScript
 			string value = null;
 			// The tests run in order and the first match wins. A field matching none of them
 			// yields a null string.
-			if (this.field is AcroFormFieldButton)
+			if (this.field is AcroFormFieldButton && !(this.field is AcroFormFieldButtonCheckBox))
 			{
 				value = "button";
 			}
