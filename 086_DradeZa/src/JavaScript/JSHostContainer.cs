@@ -85,8 +85,7 @@ namespace DradeZa.JavaScript
 
 			IntPtr goMessageHandler = m_oMessageHandler.Pointer;
 			// Only the first argument is passed on to onMessage, even when two are given.
-			JavaScriptEngine.JS_CallFunctionName(cx, goMessageHandler, "onMessage", argc, argv[0], rval);
-			return true;
+			return JavaScriptEngine.JS_CallFunctionName(cx, goMessageHandler, "onMessage", 1, argv[0], rval);
 		}
 		#endregion
 	}
