@@ -406,6 +406,7 @@ public class ThumbnailItem2
 				path.AddRectangle(b1);
 				path.AddRectangle(b2);
 				g.FillPath(GraphicUtil.SELECT_BRUSH_LIGHT, path);
+				path.Dispose();
 				g.DrawRectangle(Pens.Red, b2);
 			}
 			return b2;

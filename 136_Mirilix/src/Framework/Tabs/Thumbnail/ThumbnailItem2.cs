@@ -243,7 +243,9 @@ public class ThumbnailItem2
             // is drawn one pixel further out so it stays visible around the highlight.
             var rect = new Mirilix.Core.Graphics.BBRectangle(br.Left - 3, br.Top - 3, br.Width + 5, br.Height + 5);
             g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
-            g2.FillRectangle(g2.CreateBrush(PDFColors.BB_SELECT), rect);
+            var selBrush = g2.CreateBrush(PDFColors.BB_SELECT);
+            g2.FillRectangle(selBrush, rect);
+            selBrush.Dispose();
             g2.SmoothingMode = oldSmooth;
         }
         if (pDrawCursor)
@@ -278,19 +280,17 @@ public class ThumbnailItem2
             g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
             var iRect2 = br;
             iRect2.Inflate(-1, -1);
-            g2.FillRectangle(g2.CreateBrush(PDFColors.BB_SELECT_LIGHT), iRect2);
+            var blankBrush = g2.CreateBrush(PDFColors.BB_SELECT_LIGHT);
+            g2.FillRectangle(blankBrush, iRect2);
+            blankBrush.Dispose();
             g2.SmoothingMode = oldSmooth;
         }
         g2.ResetClip();
 
         var docCatalog = mPage.Document.DocCatalog;
-        if (docCatalog == null)
-        {
-            // A document without a catalog skips the flag markers and also the border step further
-            // down.
-            return true;
-        }
-        var flags = docCatalog.Flags;
+        // A document without a catalog skips the flag markers; the border step further down still
+        // runs.
+        var flags = docCatalog != null ? docCatalog.Flags : null;
         if (flags != null)
         {
             // Flag markers are only drawn over a fully drawn image; only the first flag targeting
@@ -325,7 +325,9 @@ public class ThumbnailItem2
             if (!mSelected)
             {
                 g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
-                DrawBorder(g2, g2.CreatePen(PDFColors.ControlDark), br);
+                var borderPen = g2.CreatePen(PDFColors.ControlDark);
+                DrawBorder(g2, borderPen, br);
+                borderPen.Dispose();
                 g2.SmoothingMode = oldSmooth;
             }
         }
@@ -363,8 +365,13 @@ public class ThumbnailItem2
                 // Adding both rectangles to one path shades only the ring between them under the
                 // default alternate fill.
                 gPath.AddRectangle(iViewRect);
-                pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.BB_SELECT_LIGHT), gPath);
-                DrawBorder(pGraphics, pGraphics.CreatePen(PDFColors.BB_BLUE10), iViewRect);
+                var viewBrush = pGraphics.CreateBrush(PDFColors.BB_SELECT_LIGHT);
+                pGraphics.FillPath(viewBrush, gPath);
+                viewBrush.Dispose();
+                gPath.Dispose();
+                var viewPen = pGraphics.CreatePen(PDFColors.BB_BLUE10);
+                DrawBorder(pGraphics, viewPen, iViewRect);
+                viewPen.Dispose();
                 pGraphics.SmoothingMode = oldSmooth;
             }
             return iViewRect;
