@@ -356,7 +356,7 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
         /// Cancels all background thumbnail work. The timer is stopped first, then the in-flight
         /// page is dropped. If the queue has pages, their document is asked to abort the
         /// thumbnail-priority lock so a running build gives up. The document is taken from the
-        /// first queued page, so an empty queue skips the abort.
+        /// first queued page, or from the in-flight page when the queue is empty.
         /// </summary>
         private void backThread_Stop()
         {
@@ -364,6 +364,8 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
             backThread.Enabled = false;
             lock (backPageLock)
             {
+                if (backThreadPage != null && backPageList.Count == 0)
+                    backThreadPage.Doc.PriorityLockAbort(9999.9f, false);
                 backThreadPage = null;
                 if (backPageList.Count > 0)
                 {
@@ -465,7 +467,8 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
                 {
                     pageInfo = backThreadPage; // Copy back to thread lock object
                 }
-                if (pageInfo != null && pThumbnailViewInfo != null)
+                ThumbnailViewInfo viewInfo = pThumbnailViewInfo;
+                if (pageInfo != null && viewInfo != null)
                 {
                     bLockObtained = false;
                     try
@@ -479,16 +482,12 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
                         // The short-circuit order matters. No drawing happens unless the document
                         // lock was obtained and ResetAbortDrawing succeeded, and a failed or
                         // aborted build falls through to the requeue below.
-                        if (bLockObtained && pageInfo.ResetAbortDrawing() && pageInfo.BuildCachedImage(cachedPageSize, pThumbnailViewInfo.CachedRotation, PageCachedImageType.Thumbnail))
+                        if (bLockObtained && pageInfo.ResetAbortDrawing() && pageInfo.BuildCachedImage(cachedPageSize, viewInfo.CachedRotation, PageCachedImageType.Thumbnail))
                         {
                             // Successfully built a thumbnail
-                            invalidRect = Rectangle.Empty;
-                            // pThumbnailViewInfo is checked again because Clear on the UI thread
-                            // can null it while the build runs.
-                            if (pThumbnailViewInfo != null)
-                            {
-                                invalidRect = pThumbnailViewInfo.GetPageRectangle(pageInfo);
-                            }
+                            // viewInfo was copied before the build because Clear on the UI thread
+                            // can null pThumbnailViewInfo while the build runs.
+                            invalidRect = viewInfo.GetPageRectangle(pageInfo);
                             if (!invalidRect.IsEmpty)
                             {
                                 // Invalidate is called from the worker thread here. The repaint
@@ -509,6 +508,7 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
                             {
                                 backPageList.Add(backThreadPage);
                             }
+                            backThreadPage = null;
                         }
                         
                     }
@@ -520,7 +520,10 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
                         }
                         // This runs on every path, including the successful return. It frees the
                         // slot that backThread_Tick waits on and lets redrawTimer_Tick act again.
-                        backThreadPage = null;
+                        lock (backPageLock)
+                        {
+                            backThreadPage = null;
+                        }
                         bPageBeingBuilt = false;
                     }
                 }
@@ -910,7 +913,8 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
                                 }
                                 break;
                             case Keys.Escape:
-                                ResetMenuActions();
+                                if (pThumbnailViewInfo != null)
+                                    ResetMenuActions();
                                 this.Invalidate();
                                 pRedline.UpdateMenus();
                                 break;
@@ -946,7 +950,8 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
                         switch (e.KeyCode)
                         {
                             case Keys.A:
-                                pThumbnailViewInfo.SelectAll();
+                                if (pThumbnailViewInfo != null)
+                                    pThumbnailViewInfo.SelectAll();
                                 this.Invalidate();
                                 pRedline.UpdateMenus();
                                 break;
@@ -1025,7 +1030,7 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
         /// </summary>
         internal void ThumbnailView_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (this.Bounds.Contains(e.Location))
+            if (this.ClientRectangle.Contains(e.Location))
             {
                 if (pThumbnailViewInfo != null)
                 {
@@ -1217,6 +1222,17 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                if (pRedline != null)
+                {
+                    pRedline.OnDrawIdleStart -= new Redline.RedlineHandler(OnDrawingTimeStart);
+                    pRedline.OnDrawIdleStop -= new Redline.RedlineHandler(OnDrawingTimeStop);
+                }
+                backThread.Dispose();
+                scrollThread.Dispose();
+                redrawTimer.Dispose();
             }
             base.Dispose(disposing);
         }

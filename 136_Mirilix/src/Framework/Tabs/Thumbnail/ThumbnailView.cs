@@ -521,11 +521,13 @@ namespace Mirilix.Framework.Tabs.Thumbnail
             m_oTimer.Enabled = false;
             lock (m_oLoadLock)
             {
+                if (m_oLoadingPage != null && m_oLoadPages.Count == 0)
+                    m_oLoadingPage.Document.PriorityLockAbort(LOAD_STOP_PRIORITY, false);
                 m_oLoadingPage = null;
                 if (m_oLoadPages.Count > 0)
                 {
-                    // All queued pages are assumed to share one document. The abort is sent only
-                    // when something is queued.
+                    // All queued pages are assumed to share one document. With an empty queue the
+                    // abort above goes to the page in flight.
                     oLastDoc = m_oLoadPages[0].Document;
                     // Aborts a render in progress that holds the priority lock at
                     // LOAD_STOP_PRIORITY.
@@ -620,8 +622,9 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 Page oPage;
                 lock (m_oLoadLock)
                     oPage = m_oLoadingPage;
+                ThumbnailViewInfo oViewInfo = m_oThumbnailViewInfo;
 
-                if ((oPage != null) && (m_oThumbnailViewInfo != null))
+                if ((oPage != null) && (oViewInfo != null))
                 {
                     // The box size is copied once, so a resize during the render does not change
                     // the size used.
@@ -636,16 +639,12 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                         // lock was obtained and the abort flag was reset.
                         if (bPriorityResult == true && oPage.ResetAbortDrawing() == true &&
                             oPage.BuildCachedImage(iBoxSize,
-                            m_oThumbnailViewInfo.CachedRotation, PageCachedImageType.Thumb) == true)
+                            oViewInfo.CachedRotation, PageCachedImageType.Thumb) == true)
                         {
-                            BBRectangle bbr = BBRectangle.Empty;
-                            if (m_oThumbnailViewInfo != null)
-                            {
-                                bbr = m_oThumbnailViewInfo.GetThumbnailBox(oPage.Index);
-                                // Invalidates a 6-pixel margin around the box as well as the box
-                                // itself. If no box is found, the whole control is invalidated.
-                                bbr.Inflate(6, 6);
-                            }
+                            BBRectangle bbr = oViewInfo.GetThumbnailBox(oPage.Index);
+                            // Invalidates a 6-pixel margin around the box as well as the box
+                            // itself. If no box is found, the whole control is invalidated.
+                            bbr.Inflate(6, 6);
 
                             if (!bbr.IsEmpty)
                                 this.Invalidate(bbr.ToGDI());
@@ -663,6 +662,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                             // unless it is already queued.
                             if ((m_oLoadingPage != null) && (m_oLoadPages.Contains(m_oLoadingPage) == false))
                                 m_oLoadPages.Add(m_oLoadingPage);
+                            m_oLoadingPage = null;
                         }
                     }
                     finally
@@ -672,7 +672,8 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                             oPage.Document.PriorityLockExit(LOAD_STOP_PRIORITY); // Do not put this in the load lock,
                                                                                  // causes a major deadlock when idle is triggered multiple times from different sources
 
-                        m_oLoadingPage = null;
+                        lock (m_oLoadLock)
+                            m_oLoadingPage = null;
 
                         m_bRender = false;
                     }
@@ -1057,7 +1058,8 @@ namespace Mirilix.Framework.Tabs.Thumbnail
             switch (pEventArgs.KeyData)
             {
             case Keys.Escape:
-                DeselectAll();
+                if (m_oThumbnailViewInfo != null)
+                    DeselectAll();
                 Invalidate();
                 // Escape is also forwarded so the core can cancel its own state.
                 Redline.Core.InputManager.KeyDown(pEventArgs);
@@ -1066,7 +1068,8 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 Redline.Core.RefreshDisplay();
                 break;
             case Keys.A | Keys.Control:
-                m_oThumbnailViewInfo.SelectAllPages();
+                if (m_oThumbnailViewInfo != null)
+                    m_oThumbnailViewInfo.SelectAllPages();
                 Invalidate();
                 Redline.Core.RefreshDisplay();
                 break;
@@ -1258,9 +1261,9 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 
         internal void OnScroll(Object pSender, MouseEventArgs pMouseEvent)
         {
-            // Bounds is in parent coordinates while the wheel event location is in client
-            // coordinates. The check uses them as they are.
-            if (Bounds.Contains(pMouseEvent.Location) && m_oThumbnailViewInfo != null)
+            // The wheel event location is in client coordinates, so it is tested against the
+            // client rectangle.
+            if (ClientRectangle.Contains(pMouseEvent.Location) && m_oThumbnailViewInfo != null)
             {
                 CloseEditTxtLabel(true);
                 // The delta is negated so wheeling forward moves the content toward the top.
@@ -1548,6 +1551,17 @@ namespace Mirilix.Framework.Tabs.Thumbnail
         {
             if (disposing && (components != null))
                 components.Dispose();
+            if (disposing)
+            {
+                if (Redline.Core != null)
+                {
+                    Redline.Core.OnDrawIdleStart -= new Handler(OnDrawIdleStart);
+                    Redline.Core.OnDrawIdleStop -= new Handler(OnDrawIdleStop);
+                }
+                m_oTimer.Dispose();
+                m_oTimerDrag.Dispose();
+                m_oTimerIdle.Dispose();
+            }
 
             base.Dispose(disposing);
         }
