@@ -1070,8 +1070,8 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 		}
 
 		/// <summary>
-		/// Index of the first item, from the row under the point on, whose box with label holds
-		/// the point; the item count when there is none.
+		/// Index of the first item, from the row under the point to the end of the visible slice,
+		/// whose box with label holds the point; the item count when there is none.
 		/// </summary>
 		private int FindItemIndex(BBPoint pLocation)
 		{
@@ -1083,14 +1083,14 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 				index = 0;
 			}
 
-			for (; index < this.mPageItems.Count; index++)
+			for (; index < this.mPageItems.Count && index < this.mEndIndex; index++)
 			{
 				if (mPageItems[index].BBoxWithLabel.Contains(pLocation))
 				{
 					break;
 				}
 			}
-			return index;
+			return index < this.mEndIndex ? index : this.mPageItems.Count;
 		}
 
 		internal string GetThumbnailHint(BBPoint location)
