@@ -139,6 +139,7 @@ namespace DradeZa.PDFGraphics3D.Animation
                     return;
                 }
                 m_oScene.IsAnimatingParts = true;
+                m_bOwnsPartAnimation = true;
             }
             if (pViewSelected)
             {
@@ -174,6 +175,7 @@ namespace DradeZa.PDFGraphics3D.Animation
 
         internal override void Dispose()
         {
+            ReleasePartAnimation();
             base.Dispose();
             m_oScene = null;
             m_oNextView = null;
@@ -248,6 +250,27 @@ namespace DradeZa.PDFGraphics3D.Animation
                     m_oScene.RenderState.CrossSectionManager.Invalidate();
                 }
             }
+
+            if (Finished)
+            {
+                ReleasePartAnimation();
+            }
+        }
+
+        /// <summary>
+        /// Clears the part animation flag if this transition claimed it.
+        /// </summary>
+        private void ReleasePartAnimation()
+        {
+            if (!m_bOwnsPartAnimation || m_oScene == null)
+            {
+                return;
+            }
+            lock (m_oScene.Annotation3D)
+            {
+                m_oScene.IsAnimatingParts = false;
+            }
+            m_bOwnsPartAnimation = false;
         }
 
         //----------------------------------------------------------------------
@@ -303,5 +326,6 @@ namespace DradeZa.PDFGraphics3D.Animation
         private float m_fEndingOrbitDistance;
 
         private Dictionary<string, TransitionNode3D> m_oTransitionNodes;
+        private bool m_bOwnsPartAnimation;
     }
 }
