@@ -19,6 +19,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
         private ASharpDXRenderer m_oRenderer;
         int m_iVertexCount;
         Buffer m_oVertexBuffer;
+        SharpDXPositionColored[] m_oVertices;
 
         public override A3DRenderer Renderer { get { return m_oRenderer; } }
 
@@ -30,7 +31,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
         {
             m_oRenderer = pRenderer;
             // With no device at construction time the vertex buffer stays null, while the vertex
-            // count is still recorded.
+            // count and vertices are kept so Draw can create it later.
             BuildVertextBuffer(pVertices);
         }
 
@@ -41,12 +42,16 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
         private void BuildVertextBuffer(SharpDXPositionColored[] pVertices)
         {
             m_iVertexCount = pVertices.Length;
+            m_oVertices = pVertices;
 
             // Buffer creation uses the renderer's device, which is guarded by its lock.
             lock (m_oRenderer.SyncRoot)
             {
                 if (m_oRenderer.Device != null)
+                {
                     m_oVertexBuffer = Buffer.Create<SharpDXPositionColored>(m_oRenderer.Device, BindFlags.VertexBuffer, pVertices);
+                    m_oVertices = null;
+                }
             }
         }
         #endregion
@@ -79,7 +84,9 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 
             lock (m_oRenderer.SyncRoot)
             {
-                if (m_oRenderer.Context != null)
+                if (m_oVertexBuffer == null && !_disposed && m_oVertices != null)
+                    BuildVertextBuffer(m_oVertices);
+                if (m_oRenderer.Context != null && m_oVertexBuffer != null)
                 {
                     // Each vertex is drawn as a single point; no lines or triangles are formed.
                     m_oRenderer.Context.InputAssembler.PrimitiveTopology = SharpDX.Direct3D.PrimitiveTopology.PointList;

@@ -29,6 +29,8 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
 
         private Buffer m_VertexBuffer = null;
 
+        private SharpDXPositionColored[] m_Vertices;
+
         #endregion
 
         #region Properties
@@ -55,12 +57,13 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
 
 
         /// <summary>
-        /// The count is kept even when no device exists, so Draw may be asked to draw points whose
-        /// buffer was never created.
+        /// The count and vertices are kept even when no device exists, so Draw can create the
+        /// buffer later.
         /// </summary>
         private void CreateVertices( SharpDXPositionColored[] pVertices )
         {
             m_VerticesCount = pVertices.Length;
+            m_Vertices = pVertices;
 
             // The device is read under the renderer's lock so buffer creation does not overlap
             // other use of the device.
@@ -70,6 +73,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                 {
                     m_VertexBuffer = Buffer.Create<SharpDXPositionColored>( m_Renderer.Device, BindFlags.VertexBuffer,
                                                                             pVertices );
+                    m_Vertices = null;
                 }
             }
         }
@@ -103,7 +107,11 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
 
             lock ( m_Renderer.SyncRoot )
             {
-                if ( m_Renderer.Context != null )
+                if ( m_VertexBuffer == null && !m_bDisposed && m_Vertices != null )
+                {
+                    CreateVertices( m_Vertices );
+                }
+                if ( m_Renderer.Context != null && m_VertexBuffer != null )
                 {
                     // Topology and vertex buffer are set on every draw because other objects share
                     // the same context and may have changed them.
