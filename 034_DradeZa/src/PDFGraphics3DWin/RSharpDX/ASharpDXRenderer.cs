@@ -319,7 +319,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
             {
                 lock (m_oSyncRoot)
                 {
-                    if (m_oDevice != null && !m_oDevice.IsDisposed)
+                    if (m_oDevice != null && !m_oDevice.IsDisposed && _isInitialized)
                     {
                         //already initialized
                         return true;
@@ -331,6 +331,10 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
                     // again.
                     pRemeshRequired = true; //we have to re-mesh every time when we change the renderer or we're going to lose content
 
+                    // A device left by a cancelled or failed setup is released, so LoadDevice
+                    // builds a new one.
+                    SharpDX.Utilities.Dispose(ref m_oDeviceContext);
+                    SharpDX.Utilities.Dispose(ref m_oDevice);
                     if (!LoadDevice())
                     {
                         return false;
