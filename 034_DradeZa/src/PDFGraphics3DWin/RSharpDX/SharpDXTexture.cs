@@ -412,6 +412,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
                             // bitmap before the fixed block ends.
                             using (System.Drawing.Bitmap pPinned = new System.Drawing.Bitmap(m_iWidth, m_iHeight,  m_iWidth * 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb, new IntPtr(pData4B)))
                             {
+                                pBMP.Dispose();
                                 pBMP    = new System.Drawing.Bitmap(pPinned);
                             }
                         }

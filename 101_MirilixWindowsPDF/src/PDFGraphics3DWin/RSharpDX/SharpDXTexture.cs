@@ -455,6 +455,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                             using (System.Drawing.Bitmap oWrapped = new System.Drawing.Bitmap(m_iWidth, m_iHeight, m_iWidth * 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb,
                                 (IntPtr)p))
                             {
+                                bitmap.Dispose();
                                 bitmap = new System.Drawing.Bitmap(oWrapped);
                             }
                         }
