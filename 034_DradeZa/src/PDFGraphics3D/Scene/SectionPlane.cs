@@ -1236,8 +1236,8 @@ namespace DradeZa.PDFGraphics3D.Scene
             // The fraction 0..1 is passed, not a percent, even though the setter name reads as a
             // percent.
             lCS3D.SetOpacityPercent(m_fOpacity);
-            lCS3D.SetPlaneColor(m_oPlaneColor);
-            lCS3D.SetIntersectionColor(m_oIntersectionColor);
+            lCS3D.SetPlaneColor(GetPlaneColor());
+            lCS3D.SetIntersectionColor(GetIntersectionColor());
             lCS3D.SetShowClippedAsTransparent(m_bShowTransparent);
             lCS3D.SetIgnorSelectedParts(m_bIgnoreSelected);
             lCS3D.SetAddSectionCaps(m_bAddSectionCaps);
