@@ -191,6 +191,15 @@ namespace Mirilix.Tests.Framework
             Assert.Equal(1, index);
         }
 
+        [Fact]
+        public void A_quote_in_an_addendum_key_matches_a_quote_in_the_page_label()
+        {
+            var key = new Mirilix.Framework.Tabs.PageSet.PageSetAddendumKey("\"R\"");
+            Assert.True(key.MatchToKey(Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.PageSortBy.PageLabelOnly,
+                Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.AddendumFieldType.PageLabel, "set.pdf", "P1\"R\"", out string found));
+            Assert.Equal("P1", found);
+        }
+
         // A lock the rich-text store cannot grant at once is answered with the native HRESULTs: a refused
         // synchronous request is a failure code, a queued read-write request is TS_S_ASYNC (0x40300).
         [Fact]

@@ -121,6 +121,15 @@ namespace Mirilix.Tests.Framework
         }
 
         [Fact]
+        public void Select_all_on_an_empty_thumbnails_tab_does_nothing()
+        {
+            using (var view = new ThumbnailView())
+            {
+                Internals.Call(view, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.A));
+            }
+        }
+
+        [Fact]
         public void A_markup_added_and_changed_in_a_framework_batch_is_saved_and_read_back()
         {
             DocumentContext ctx = m_oHost.Load(WriteSample());
@@ -182,6 +191,19 @@ namespace Mirilix.Tests.Framework
             Assert.Null(Redline.Core.ActiveDocument);
             Assert.False(Redline.Core.UndoManager.Undo());
             Assert.False(Redline.Core.UndoManager.Redo());
+        }
+
+        [Fact]
+        public void An_undo_entry_still_listed_after_its_document_closed_does_nothing()
+        {
+            Document doc = m_oHost.Load(WriteSample()).Document;
+            doc.Pages[0].Annotations.Load(false, true);
+            m_oHost.View.DocumentCanvas.UpdateAnnotationContents(doc.Pages[0].Annotations[0], "changed note");
+            var button = new ToolStripSplitButton();
+            Redline.Core.UndoManager.BuildUndoMenuItems(doc, button);
+            m_oHost.Unload();
+
+            button.DropDownItems[0].PerformClick();
         }
 
         [Fact]
