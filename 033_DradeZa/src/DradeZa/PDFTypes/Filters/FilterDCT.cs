@@ -251,37 +251,7 @@ namespace DradeZa.PDFTypes.Filters
                 }
                 else 
                 {
-                    if (pStream is MemoryStream)
-                    {
-                        try
-                        {
-                            // GetBuffer can throw when the buffer is not exposable, and the catch
-                            // leaves rawData null so the copy below runs. GetBuffer returns the
-                            // whole underlying array from index 0, which can be longer than the
-                            // stream's Length.
-                            rawData = (pStream as MemoryStream).GetBuffer();
-                            _dataLength = (int)pStream.Length;
-                        }
-                        catch
-                        {
-                        }
-                    }
-                    if (rawData == null)
-                    {
-                        // The copy reads in 4096-byte chunks from the current position until Read
-                        // returns 0.
-                        MemoryStream memStream = new MemoryStream();
-                        int aRead = 1;
-                        byte[] buffer = new byte[4096];
-                        while (aRead > 0)
-                        {
-                            aRead = pStream.Read(buffer, 0, 4096);
-                            memStream.Write(buffer, 0, aRead);
-                        }
-                        memStream.Position = 0;
-                        rawData = memStream.GetBuffer();
-                        _dataLength = (int)memStream.Length;
-                    }
+                    GetBytesFromStream(pStream, out rawData, out _dataLength);
                     
                     // calculate the jpg skip characters
                     _jpegSkipIndex = 0;
