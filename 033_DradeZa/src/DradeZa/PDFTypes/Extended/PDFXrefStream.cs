@@ -348,9 +348,6 @@ namespace DradeZa.PDFTypes.Extended
                                     }
                                     break;
                                 case 2:
-                                    W[1] = SizeOfNumber(tuple[1], W[1]);
-                                    W[2] = SizeOfNumber(tuple[2], W[2]);
-                                    break;
                                 case 0:
                                     W[1] = SizeOfNumber(tuple[1], W[1]);
                                     W[2] = SizeOfNumber(tuple[2], W[2]);
