@@ -191,10 +191,15 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
         #region IsRotated
         private bool IsRotated()
         {
+            return IsRotated(transform);
+        }
+
+        private static bool IsRotated(DXMatrix pMatrix)
+        {
             // Both factors must be non-zero; a pure 90-degree turn (M11 = 0) is treated as
             // unrotated, and the corner-point path below still gives a correct axis-aligned box
             // for it.
-            return System.Math.Abs(transform.M11) > 0.00001 && System.Math.Abs(transform.M12) > 0.00001;
+            return System.Math.Abs(pMatrix.M11) > 0.00001 && System.Math.Abs(pMatrix.M12) > 0.00001;
         }
         #endregion IsRotated
 
@@ -254,7 +259,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.DX
                 }
                 else
                 {
-                    if (System.Math.Abs(invTrans.M11) > 0.00001 && System.Math.Abs(invTrans.M12) > 0.00001)
+                    if (IsRotated(invTrans))
                     {
                         PDFGraphicsPathDX p = new PDFGraphicsPathDX(graphics.Factory2D, bounds);
                         using (DX2DGeometry pg = p.GetPathGeometry())
