@@ -184,15 +184,10 @@ namespace DradeZa.PDFTypes.Extended
 		private string PrivReadLineFromDocument(string pFilePath, string pToken)
 		{
 			string retVal = String.Empty;
-			System.IO.StreamReader inFile = new System.IO.StreamReader(pFilePath);
 			string nextLine;
-			try
+			using (System.IO.StreamReader inFile = new System.IO.StreamReader(pFilePath))
 			{
 				nextLine = inFile.ReadToEnd();
-			}
-			finally
-			{
-				inFile.Close();
 			}
 
 			// The value runs from just after the token to the next ')'. An escaped parenthesis
@@ -254,8 +249,7 @@ namespace DradeZa.PDFTypes.Extended
 			{
 				PDFDictionary	EFDict	= new PDFDictionary();
 				FileInfo		info	= new FileInfo(pFileName);
-				FileStream		file	= info.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
-				try
+				using (FileStream file = info.Open(FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
 
 				// Create and compress the stream
@@ -284,10 +278,6 @@ namespace DradeZa.PDFTypes.Extended
 
 				EFDict["F"]	= _Document._AddObject(pdf_strm).GetXRefPtr();
 				file_dict["EF"] = EFDict;
-				}
-				finally
-				{
-					file.Close();
 				}
 			}
 
