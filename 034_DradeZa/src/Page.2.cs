@@ -803,13 +803,11 @@ namespace DradeZa
             switch (pKey)
             {
             case KEY_MEDIABOX:
-                m_rMediaBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_MEDIABOX) as PDFArray,
-                    DEFAULT_MEDIA_BOX), m_fUserUnit);
+                m_rMediaBox = ReadScaledBox(KEY_MEDIABOX, DEFAULT_MEDIA_BOX);
                 break;
             case KEY_CROPBOX:                
                 {
-                    m_rCropBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_CROPBOX) as PDFArray,
-                        PDFRectangle.ScaleRectangle(m_rMediaBox, 1 / m_fUserUnit)), m_fUserUnit);
+                    m_rCropBox = ReadScaledBox(KEY_CROPBOX, PDFRectangle.ScaleRectangle(m_rMediaBox, 1 / m_fUserUnit));
                     m_rCropBox.Intersect(m_rMediaBox);
 
                     // Changing the crop box changes Width and Height, so the whole-page viewport
@@ -822,21 +820,26 @@ namespace DradeZa
                 }
                 break;
             case KEY_BLEEDBOX:
-                m_rBleedBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_BLEEDBOX) as PDFArray,
-                    PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit)), m_fUserUnit);
+                m_rBleedBox = ReadScaledBox(KEY_BLEEDBOX, PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit));
                 m_rBleedBox.Intersect(m_rMediaBox);
                 break;
             case KEY_TRIMBOX:
-                m_rTrimBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_TRIMBOX) as PDFArray,
-                    PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit)), m_fUserUnit);
+                m_rTrimBox = ReadScaledBox(KEY_TRIMBOX, PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit));
                 m_rTrimBox.Intersect(m_rMediaBox);
                 break;
             case KEY_ARTBOX:
-                m_rArtBox = PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(KEY_ARTBOX) as PDFArray,
-                    PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit)), m_fUserUnit);
+                m_rArtBox = ReadScaledBox(KEY_ARTBOX, PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit));
                 m_rArtBox.Intersect(m_rMediaBox);
                 break;
             }
+        }
+
+        /// <summary>
+        /// Reads a page box as stored, falling back to pDefault, and scales it by the user unit.
+        /// </summary>
+        private BBRectangleF ReadScaledBox(string pKey, BBRectangleF pDefault)
+        {
+            return PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(pKey) as PDFArray, pDefault), m_fUserUnit);
         }
 
         #region Coordinate Accessors
