@@ -107,9 +107,7 @@ namespace DradeZa.PDFGraphics
             TM = BBMatrix.Identity;
             TLM = BBMatrix.Identity;
 
-            if (WorkingClipPath != null)
-                WorkingClipPath.Dispose();
-            WorkingClipPath = null;
+            ReleaseClipPath();
 
             // Each begin resets both matrices and raises the nesting count.
             m_iBTCount++;
@@ -123,11 +121,7 @@ namespace DradeZa.PDFGraphics
             // zero.
             if (m_iBTCount == 0)
             {
-                if (WorkingClipPath != null)
-                {
-                    WorkingClipPath.Dispose();
-                }
-                WorkingClipPath = null;
+                ReleaseClipPath();
 
                 TM = BBMatrix.Identity;
                 TLM = BBMatrix.Identity;
@@ -161,10 +155,17 @@ namespace DradeZa.PDFGraphics
         /// </summary>
         public void Dispose()
         {
-            if (WorkingClipPath != null)
-                WorkingClipPath.Dispose();
-            WorkingClipPath = null;
+            ReleaseClipPath();
             PDFFont = null;
+        }
+
+        private void ReleaseClipPath()
+        {
+            if (WorkingClipPath != null)
+            {
+                WorkingClipPath.Dispose();
+            }
+            WorkingClipPath = null;
         }
 
         public PDFTextState Clone()
