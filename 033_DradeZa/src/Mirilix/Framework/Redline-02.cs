@@ -495,13 +495,8 @@ namespace Mirilix.Framework
                         lDoc.DocCatalog.OptionalContentDelete(lGroupsToDelete);
                         lIsLayerFound = true;
                     }
-                    else
-                    {
-                        // the layers we were told to keep were not found, so there's nothing we can do
-                        lControl.Invoke(new HandlerDocumentBool(lDocs.Close), new object[] { lDoc, true });
-                        lControl.Invoke(new HandlerBoolBool(lDocs.CloseAll), new object[] { false, true });
-                        return false;
-                    }
+                    // Otherwise the layers we were told to keep were not found, so there's nothing we
+                    // can do: lIsLayerFound stays false and the document is closed below unsaved.
                 }
 
                 if (lIsLayerFound)
