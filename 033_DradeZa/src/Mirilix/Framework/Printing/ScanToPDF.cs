@@ -34,7 +34,6 @@ namespace Mirilix.Framework.Printing
         private bool m_DebugMode;
         private float m_DPI;
         private bool m_IsJpeg;
-        private bool m_ScanAsImage;
 
         #region Constructor
         private ScanToPDF()
@@ -61,18 +60,16 @@ namespace Mirilix.Framework.Printing
             if (m_ScanInstance == null)
                 m_ScanInstance = new ScanToPDF();
 
-            // This flag is the same field as m_DebugMode, and it picks the single-image path over
-            // the document path in InternalScan.
-            m_ScanInstance.m_TrueColorAsJpeg = false;
-            m_ScanInstance.StartScanThread(pActiveDocument);
+            // The second argument sets m_TrueColorAsJpeg, the same field as m_DebugMode, which
+            // picks the single-image path over the document path in InternalScan.
+            m_ScanInstance.StartScanThread(pActiveDocument, false);
         }
         public static Document ScanWait(bool pActiveDocument)
         {
             if (m_ScanInstance == null)
                 m_ScanInstance = new ScanToPDF();
 
-            m_ScanInstance.m_TrueColorAsJpeg = false;
-            m_ScanInstance.StartScanThread(pActiveDocument);
+            m_ScanInstance.StartScanThread(pActiveDocument, false);
 
             // Blocks until the scan thread ends while pumping messages, so the UI thread can run
             // the conversion invoked onto it.
@@ -88,8 +85,7 @@ namespace Mirilix.Framework.Printing
             if (m_ScanInstance == null)
                 m_ScanInstance = new ScanToPDF();
 
-            m_ScanInstance.m_TrueColorAsJpeg = true;
-            m_ScanInstance.StartScanThread(false);
+            m_ScanInstance.StartScanThread(false, true);
 
             ADrawImage image = m_ScanInstance.GetScanDrawImage();
 
@@ -134,7 +130,7 @@ namespace Mirilix.Framework.Printing
             set { this.m_DebugMode = value; }
         }
 
-        private void StartScanThread(bool pActiveDocument)
+        private void StartScanThread(bool pActiveDocument, bool pTrueColorAsJpeg)
         {
             try
             {
@@ -151,7 +147,7 @@ namespace Mirilix.Framework.Printing
                     // -1 marks that no image file size has been read yet.
                     this.m_FileSize = -1;
                     this.m_ActiveDocument = pActiveDocument;
-                    this.m_ScanAsImage = this.m_TrueColorAsJpeg;
+                    this.m_TrueColorAsJpeg = pTrueColorAsJpeg;
                     this.m_CommandThread = new Thread(new ThreadStart(this.InternalScan));
                     this.m_CommandThread.IsBackground = true;
                     this.m_CommandThread.Start();
@@ -202,7 +198,7 @@ namespace Mirilix.Framework.Printing
 
                 // The arguments are the mode flag, the quoted output path stem and the TWAIN
                 // preference.
-                ProcessStartInfo info = new ProcessStartInfo("WIAShell.exe", "Scan " + (this.m_ScanAsImage ? "1" : "0") + " \"" + imagePath + "\" " + DradeZa.PreferenceKeg.ScanningTwainEnabled);
+                ProcessStartInfo info = new ProcessStartInfo("WIAShell.exe", "Scan " + (this.m_DebugMode ? "1" : "0") + " \"" + imagePath + "\" " + DradeZa.PreferenceKeg.ScanningTwainEnabled);
 
                 info.RedirectStandardOutput = true;
                 info.RedirectStandardInput = true;
@@ -251,7 +247,7 @@ namespace Mirilix.Framework.Printing
                         Redline.Core.DoWarningMessage(Resources.StrNoDevicesWereFound);
                         break;
                     case 1:
-                        if (this.m_ScanAsImage)
+                        if (this.m_DebugMode)
                         {
                             this.ConvertFileToPDF(imagePath);
                         }
