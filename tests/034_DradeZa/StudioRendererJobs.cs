@@ -27,21 +27,27 @@ namespace Mirilix.Tests.Engine
             Directory.Delete(m_sDir, true);
         }
 
+        // Writes pObjects to pName, opens it and loads the markups of its first page.
+        private Page OpenFirstPage(string pName, string[] pObjects)
+        {
+            Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(m_sDir, pName), pObjects), true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            Page page = doc.Pages[0];
+            page.Annotations.Load(false, true);
+            return page;
+        }
+
         [Fact]
         public void AReplyNamesItsParentAndAMarkupWithoutParentOrNameGivesNull()
         {
-            string path = SamplePdf.Write(Path.Combine(m_sDir, "reply.pdf"), new[]
+            Page page = OpenFirstPage("reply.pdf", new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R 5 0 R] >>",
                 "<< /Type /Annot /Subtype /Square /NM (parent-1) /Rect [100 20 180 80] /Contents (first note) >>",
                 "<< /Type /Annot /Subtype /Text /NM (reply-1) /IRT 4 0 R /Rect [100 20 120 40] /Contents (a reply) >>",
-            }, 0, "");
-            Document doc = new Documents().Open(path, true, out Documents.DocumentOpenResultEnu result);
-            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
-            Page page = doc.Pages[0];
-            page.Annotations.Load(false, true);
+            });
 
             Assert.Equal("parent-1", StudioRendererAPI.FindParentName("reply-1", page));
             Assert.Null(StudioRendererAPI.FindParentName("parent-1", page));
@@ -52,18 +58,14 @@ namespace Mirilix.Tests.Engine
         [Fact]
         public void AGroupFromBlobsKeepsALinkThatIsNotAMarkup()
         {
-            string path = SamplePdf.Write(Path.Combine(m_sDir, "group.pdf"), new[]
+            Page page = OpenFirstPage("group.pdf", new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
             });
-            Document doc = new Documents().Open(path, true, out Documents.DocumentOpenResultEnu result);
-            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
-            Page page = doc.Pages[0];
-            page.Annotations.Load(false, true);
 
-            List<Annotation> group = StudioRendererAPI.CreateGroupedAnnotationFromBlobs(doc, page,
+            List<Annotation> group = StudioRendererAPI.CreateGroupedAnnotationFromBlobs(page.Document, page,
                 new List<string> { "<< /Type /Annot /Subtype /Square /NM (square-1) /Rect [100 20 180 80] >>",
                                    "<< /Type /Annot /Subtype /Link /NM (link-1) /Rect [10 10 50 30] >>" },
                 new List<string> { Annotation.NAME + "Square", Annotation.NAME + "Hyperlink" });
