@@ -84,7 +84,9 @@ namespace Mirilix.Redline.Dialogs.Signatures
                     // overwrites an earlier export with the same name.
                     string sTempFolderPath = Path.GetTempPath() + @"\Mirilix Software";
                     Directory.CreateDirectory(sTempFolderPath);
-                    string sTempCertPath = Path.Combine(sTempFolderPath, SafeFileName(m_DigitalID.Subject.CommonName) + ".cer");
+                    string sCertName = m_DigitalID.Subject.CommonName ?? string.Empty;
+                    Mirilix.Core.Utilities.Win32Util.RemoveInvalidFilenameCharacters(ref sCertName);
+                    string sTempCertPath = Path.Combine(sTempFolderPath, sCertName + ".cer");
                     // X509ContentType.Cert exports only the public certificate, without the
                     // private key.
                     byte[] certData = cert.Export(X509ContentType.Cert);
@@ -120,16 +122,6 @@ namespace Mirilix.Redline.Dialogs.Signatures
         }
 
         #endregion
-
-        private static string SafeFileName(string pName)
-        {
-            string sName = pName ?? string.Empty;
-            foreach (char c in Path.GetInvalidFileNameChars())
-            {
-                sName = sName.Replace(c, '_');
-            }
-            return sName;
-        }
 
     }
 }

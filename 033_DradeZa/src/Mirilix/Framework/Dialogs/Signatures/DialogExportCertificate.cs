@@ -86,7 +86,9 @@ namespace Mirilix.Framework.Dialogs.Signatures
           Directory.CreateDirectory(sTempFolder);
           // The CommonName becomes the file name, so characters that are invalid in file names
           // are replaced.
-          string sPath = Path.Combine(sTempFolder, SafeFileName(oDigitalID.Subject.CommonName) + ".cer");
+          string sCertName = oDigitalID.Subject.CommonName ?? string.Empty;
+          Mirilix.Core.Utilities.Win32Util.RemoveInvalidFilenameCharacters(ref sCertName);
+          string sPath = Path.Combine(sTempFolder, sCertName + ".cer");
           // X509ContentType.Cert exports only the public certificate, never the private key.
           byte[] pData = oCert.Export(X509ContentType.Cert);
 
@@ -124,14 +126,6 @@ namespace Mirilix.Framework.Dialogs.Signatures
     
     #endregion
 
-
-    private static string SafeFileName(string pName)
-    {
-      string sName = pName ?? string.Empty;
-      foreach (char c in Path.GetInvalidFileNameChars())
-        sName = sName.Replace(c, '_');
-      return sName;
-    }
 
 
     #region Component Designer generated code
