@@ -226,13 +226,6 @@ namespace Mirilix.Redline.View.Input.Edit
          AcroFormFieldChoiceListBox                                    oListBox                                     = m_oField.FormField as AcroFormFieldChoiceListBox;
          int                                                iTopIndex                                                  = oListBox.TopIndex;
 
-         if ( iTopIndex == 0 )
-         {
-                m_fTopOffset                                                  = 0f;
-
-            return;
-         }
-
                 // Scrolls by the line pitch of all options above TopIndex, so the stored top row
                 // shows first.
                 m_fTopOffset                                                  = iTopIndex * m_oField.FontSize * 1.15f;

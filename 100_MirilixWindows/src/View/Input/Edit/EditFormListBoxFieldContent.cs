@@ -218,12 +218,6 @@ namespace Mirilix.Windows.View.Input.Edit
 		{
 			var oListBox = m_oWidget.FormField as AcroFormFieldChoiceListBox;
 
-			if(oListBox.TopIndex == 0)
-			{
-				m_fVScrollOffset = 0;
-				return;
-			}
-
 			m_fVScrollOffset = oListBox.TopIndex * m_oWidget.FontSize * 1.15F;
 		}
 
