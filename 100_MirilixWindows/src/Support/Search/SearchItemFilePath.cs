@@ -229,10 +229,8 @@ namespace Mirilix.Windows.Support.Search
 									break;
 							}
 						}
-
-						m_oDocument.Documents.Close(m_oDocument, false, false, false);
 					}
-					else if (!m_bIsInSet)
+					if (!m_bIsInSet)
 					{
 						m_oDocument.Documents.Close(m_oDocument, false, false, false);
 					}

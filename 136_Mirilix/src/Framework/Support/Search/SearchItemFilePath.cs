@@ -198,10 +198,8 @@ namespace Mirilix.Framework.Support.Search
                                 }
                             }
                         }
-
-                        this.document.Documents.Close(this.document);
                     }
-                    else if (!this.isInFileSet)
+                    if (!this.isInFileSet)
                     {
                         this.document.Documents.Close(this.document);
                     }
