@@ -385,7 +385,7 @@ namespace Mirilix.PRC.Types.Tess
             // Check for null mesh
             if (localMesh != null)
             {
-                APart3D localPart = new Part3DMesh(pAnnotation3D, localName, localMesh, pParentTransform, ModelVisible.Front, shaders);
+                APart3D localPart = new Part3DMesh(pAnnotation3D, localName, localMesh, pParentTransform, pVisibility, shaders);
                 return localPart;
             }
             else
@@ -508,6 +508,9 @@ namespace Mirilix.PRC.Types.Tess
             VertexFormat localFVF = VertexFormat.None | VertexFormat.Position | VertexFormat.Normal;
             MeshFlags localOptions = MeshFlags.Managed;
 
+            if (vertexCount > 65535 || triangleCount > 65535)
+                localOptions |= MeshFlags.Use32Bit;
+
             Mesh localMesh = new Mesh(pDevice, (int)triangleCount, vertexCount, localOptions, localFVF);
             DataStream localStream = localMesh.LockVertexBuffer(LockFlags.None);
             
@@ -532,8 +535,13 @@ namespace Mirilix.PRC.Types.Tess
             localMesh.UnlockAttributeBuffer();
             localStream = localMesh.LockIndexBuffer(LockFlags.None);
 
-            foreach (uint a in ibData)
-                localStream.Write((UInt16)a);
+            if (vertexCount > 65535 || triangleCount > 65535)
+                localStream.WriteRange(ibData.ToArray());
+            else
+            {
+                foreach (uint a in ibData)
+                    localStream.Write((UInt16)a);
+            }
 
             localStream.Close();
             localMesh.UnlockIndexBuffer();
@@ -623,7 +631,7 @@ namespace Mirilix.PRC.Types.Tess
                     foreach (PRCTriangleCorner lCorner in lTriFace.Corners)
                     {
                         lIndexBase = lIndexTestBase;
-                        lVMapIndex = lCorner.NormalIndex * lIndexBase + lCorner.PositionIndex;
+                        lVMapIndex = lCorner.NormalIndex * (UInt64)positionCount + lCorner.PositionIndex;
 
                         for (int a = 0; a < indexDim; a++)
                         {
@@ -773,6 +781,7 @@ namespace Mirilix.PRC.Types.Tess
             uint lColorOffset = 0;
             var vData = new List<uint>();
             var ibData = new List<uint>();
+            var attrData = new List<int>();
 
             foreach (PRCTessFace lFace in this.FaceTessellations)
             {
@@ -796,6 +805,7 @@ namespace Mirilix.PRC.Types.Tess
                         }
                         ibData.Add(vMap[cornerIndex]);
                     }
+                    attrData.Add((int)lFace.AttributeIndex);
                 }
                 lColorOffset = (uint)lColorList.Count;
             }
@@ -805,6 +815,8 @@ namespace Mirilix.PRC.Types.Tess
 
             VertexFormat fvf = VertexFormat.None | VertexFormat.Position | VertexFormat.Normal | VertexFormat.Diffuse;
             MeshFlags options = MeshFlags.Managed;
+            if (vertexCount > 65535 || triangleCount > 65535)
+                options |= MeshFlags.Use32Bit;
             Mesh localMesh = new Mesh(pDevice, (int)triangleCount, vertexCount, options, fvf);
             DataStream stream = localMesh.LockVertexBuffer(LockFlags.None);
 
@@ -820,9 +832,24 @@ namespace Mirilix.PRC.Types.Tess
             stream.Close();
             localMesh.UnlockVertexBuffer();
 
+            DataStream attrStream = localMesh.LockAttributeBuffer(LockFlags.None);
+            foreach (int a in attrData)
+            {
+                uint i = (uint)a;
+                attrStream.Write(i);
+            }
+
+            attrStream.Close();
+            localMesh.UnlockAttributeBuffer();
+
             stream = localMesh.LockIndexBuffer(LockFlags.None);
-            foreach (uint i in ibData)
-                stream.Write((UInt16)i);
+            if (vertexCount > 65535 || triangleCount > 65535)
+                stream.WriteRange(ibData.ToArray());
+            else
+            {
+                foreach (uint i in ibData)
+                    stream.Write((UInt16)i);
+            }
 
             stream.Close();
             localMesh.UnlockIndexBuffer();
