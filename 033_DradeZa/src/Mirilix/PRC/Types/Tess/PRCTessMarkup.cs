@@ -126,12 +126,13 @@ namespace Mirilix.PRC.Types.Tess
                 {
                     double[] r_Values = new double[16];
                     for (int i = 0; i < 16; i++) { r_Values[i] = Coordinates[m_CoordinatesIndex++]; }
-                    CreateMatrix(r_Values);
+                    Part3DData r_ChildData = new Part3DData(pData.ParentDevice, pData.ParentAnnotation, pData.Name,
+                        CreateMatrix(r_Values) * pData.ParentTransform, null);
 
                     bool r_BreakOut = false;
                     while (r_BreakOut == false)
                     {
-                        var r_NewCode = RecurseBuildPart(pData);
+                        var r_NewCode = RecurseBuildPart(r_ChildData);
                         if (r_NewCode == IsMatrixMask) { r_BreakOut = true; }
                     }
                 }
@@ -193,6 +194,7 @@ namespace Mirilix.PRC.Types.Tess
 
         private void DrawFront(Part3DData pData, uint pIntegerCount, uint pCount, uint pExtraDataType)
         {
+            m_CoordinatesIndex += (int)pCount;
             if (pIntegerCount > 0)
             {
                 uint r_NewCode;
