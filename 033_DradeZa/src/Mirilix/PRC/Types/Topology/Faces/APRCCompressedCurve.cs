@@ -97,7 +97,7 @@ namespace Mirilix.PRC.Types.Topology.Faces
 				list.Add(pMeshInfo.AddVertex(points[i]));
 			}
 			// The cache keeps the list in curve order, before any reversal below.
-			pMeshInfo.SetCurvePoints(this, list);
+			pMeshInfo.SetCurvePoints(this, new List<int>(list));
 			// Reversal only happens on the call that fills the cache; a cache hit returns the
 			// stored list as it is.
 			if (pIgnoreLast)
