@@ -322,7 +322,13 @@ namespace Mirilix.PRC.Types.Topology.Faces
 		}
 		internal override double GetLength()
 		{
-			return (m_oStartEndData.Start - m_oStartEndData.End).Length();
+			double num = 0.0;
+			List<PRCVector3d> points = GetPoints();
+			for (int i = 1; i < points.Count; i++)
+			{
+				num += (points[i] - points[i - 1]).Length();
+			}
+			return num;
 		}
 		internal override List<PRCVector3d> GetPoints(bool pReverse = false)
 		{
@@ -345,6 +351,10 @@ namespace Mirilix.PRC.Types.Topology.Faces
 					list.Add(list2[i]);
 				}
 				list.Add(m_oStartEndData.End);
+			}
+			if (pReverse)
+			{
+				list.Reverse();
 			}
 			return list;
 		}
