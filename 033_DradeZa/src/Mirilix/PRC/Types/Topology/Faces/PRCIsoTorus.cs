@@ -62,6 +62,7 @@ namespace Mirilix.PRC.Types.Topology.Faces
             }
             catch (Exception ex)
             {
+                Console.WriteLine("isotorus: " + ex.Message);
             }
         }
     }
