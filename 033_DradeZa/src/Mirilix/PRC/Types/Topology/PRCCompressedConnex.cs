@@ -265,7 +265,7 @@ namespace Mirilix.PRC.Types.Topology
                 catch (Exception error)
                     {
                     pReader.WriteString(error.Message);
-                    pShell.FaceCount = (uint)i;
+                    pShell.FaceCount = 0;
                     pReader.SetPosition(pRollbackPosition + 1);
                     pReader.Dedent("CompressedShell");
 
