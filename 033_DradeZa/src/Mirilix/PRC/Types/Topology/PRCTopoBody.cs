@@ -34,7 +34,7 @@ namespace Mirilix.PRC.Types.Topology
 
         //**************************************************
         public PRCTopoSingleWireBodyCompress()
-            : base(156)
+            : base(155)
         {
         }
 
@@ -263,9 +263,10 @@ namespace Mirilix.PRC.Types.Topology
             if (CurveTrimInterval == true)
                 return Curve.BuildPart(pData.ParentDevice, pData.ParentAnnotation, IntervalMin, IntervalMax);
 
-            Color4 sh = pData.GetShader().GetColor();
+            Shader3D oShader = pData.GetShader();
+            Color4 sh = oShader != null ? oShader.GetColor() : new Color4(1, 1, 1);
 
-            return Curve.BuildPart(pData.ParentDevice, pData.ParentAnnotation, new Color4(sh.Alpha / 255, sh.Red / 255, sh.Green / 255, sh.Blue / 255));
+            return Curve.BuildPart(pData.ParentDevice, pData.ParentAnnotation, sh);
         }
 
         //**************************************************
