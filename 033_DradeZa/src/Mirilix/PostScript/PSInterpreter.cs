@@ -126,9 +126,9 @@ namespace Mirilix.PostScript
                     nObj = -1;
                 }
 
-                // End of stream throws away any name or number still being built in oSB.
+                // End of stream first returns any name or number still being built in oSB.
                 if (n == -1)
-                    return PSObject.EndOfStream;
+                    return ConvertToNumberOrName(oSB) ?? PSObject.EndOfStream;
 
                 // Check to see if old string was not empty name, number, and if character is delimited.
                 if (PSObject.IsStandAloneDelimeter((char)n))
@@ -371,8 +371,14 @@ namespace Mirilix.PostScript
                 // The loop has read one non-'%' byte. Moving back one lets Run see it, which works
                 // only on seekable streams.
                 pStream.Position = pStream.Position - 1;
-                Run(stream, true);
-                stream.Close();
+                try
+                {
+                    Run(stream, true);
+                }
+                finally
+                {
+                    stream.Close();
+                }
 
                 // Prefers the entry named pName, then falls back to the first key in the user
                 // dictionary.
