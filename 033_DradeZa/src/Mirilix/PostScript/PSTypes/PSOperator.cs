@@ -65,9 +65,8 @@ namespace Mirilix.PostScript.PSTypes
         }
         public override int GetHashCode()
         {
-            // This uses the reference hash even though Equals compares names, so two equal
-            // operators can hash differently in hashed collections.
-            return base.GetHashCode();
+            // Hash on the name, matching Equals, so equal operators hash alike.
+            return (object)m_PSName == null ? 0 : m_PSName.GetHashCode();
         }
 
     }
