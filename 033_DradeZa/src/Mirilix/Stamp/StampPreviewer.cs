@@ -40,7 +40,8 @@ namespace Mirilix.Stamp
             mKeepAnnotAlive = false;
             mStampFilePath = null;
             mDate = DateTime.MinValue;
-            mToolTip = new ToolTip();
+            components = new System.ComponentModel.Container();
+            mToolTip = new ToolTip(components);
             this.Load += CloseForm;
 
         }
@@ -140,6 +141,7 @@ namespace Mirilix.Stamp
         {
             base.OnPaint(e);
 
+            lock (mThreadLock)
             if (mIsStampArtLoaded)
             {
                 // The art is scaled to the client area and rotated by mRotation inside the
@@ -202,7 +204,7 @@ namespace Mirilix.Stamp
                 return false;
 
             // Only reload the stamp if the file name has changed or it hasnt been loaded before
-            if (mStampWrapper != null && mStampFilePath == pFileName)
+            if (mStampWrapper != null && mIsStampArtLoaded && mStampFilePath == pFileName)
             {
                 DateTime modifiedTime = File.GetLastWriteTime(pFileName);
                 // A write time within 100 ms of the one recorded at load counts as unchanged, so
@@ -282,35 +284,45 @@ namespace Mirilix.Stamp
             mWaitHandle.WaitOne();
             ThreadPool.QueueUserWorkItem((o) =>
             {
-                mIsStampArtLoaded = false;
-                if (mStampWrapper != null)
+                try
                 {
-                    mStampWrapper.Close();
+                    // Held while opening so CloseStamp cannot close or null the wrapper halfway
+                    // through.
+                    lock (mThreadLock)
+                    {
+                        mIsStampArtLoaded = false;
+                        if (mStampWrapper != null)
+                        {
+                            mStampWrapper.Close();
+                        }
+                        mStampFilePath = pFileName;
+                        mDate = File.GetLastWriteTime(pFileName);
+                        mIsAsyncLoading = true;
+                        mStampWrapper = new StampWrapper(pFileName);
+                        mIsStampArtLoaded = mStampWrapper.Open();
+                        mIsAsyncLoading = false;
+                    }
+                    if (mIsStampArtLoaded)
+                    {
+                        // Painting must happen on the UI thread, so the repaint is marshalled there.
+                        // This needs the control's handle to exist.
+                        this.BeginInvoke(new Handler(this.Invalidate));
+                    }
+                    if (pOnStampLoaded != null)
+                    {
+                        pOnStampLoaded();
+                    }
                 }
-                mStampFilePath = pFileName;
-                mDate = File.GetLastWriteTime(pFileName);
-                // Held while opening so CloseStamp cannot close or null the wrapper halfway
-                // through.
-                lock (mThreadLock)
+                catch (Exception)
                 {
-                    mIsAsyncLoading = true;
-                    mStampWrapper = new StampWrapper(pFileName);
-                    mIsStampArtLoaded = mStampWrapper.Open();
+                    // the stamp could not be loaded
                     mIsAsyncLoading = false;
                 }
-                if (mIsStampArtLoaded)
+                finally
                 {
-                    // Painting must happen on the UI thread, so the repaint is marshalled there.
-                    // This needs the control's handle to exist.
-                    this.BeginInvoke(new Handler(this.Invalidate));
+                    // allow another thread to proceed
+                    mWaitHandle.Set();
                 }
-                if (pOnStampLoaded != null)
-                {
-                    pOnStampLoaded();
-                }
-
-                // allow another thread to proceed
-                mWaitHandle.Set();
             });
         }
 
