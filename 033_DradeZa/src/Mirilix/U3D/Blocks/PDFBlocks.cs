@@ -148,6 +148,7 @@ namespace Mirilix.U3D.Blocks
             else
             {
                 Redline.DoMessageDebug("Invalid CLODMeshDeclaration");
+                return;
             }
             U3DMeshDescription oBaseDescrip = CLODMesh.MeshDescription;
             if (useDefault)
@@ -721,7 +722,7 @@ namespace Mirilix.U3D.Blocks
             if (reso != null)
             {
                 Light tempLight = reso.Brighten();
-                tempLight.Direction = Vector3.TransformCoordinate(new Vector3(1, 1, 1), tempMat);
+                tempLight.Direction = Vector3.TransformNormal(new Vector3(1, 1, 1), tempMat);
                 return tempLight;
             }
             else
