@@ -202,7 +202,14 @@ namespace Mirilix.U3D.Blocks
 
 
                     default:
-                        oU3DBlock = new U3DBlock(pU3DFile, type, pU3DReader);
+                        if (type > BLOCK_NEW_OBJECT_START && type < BLOCK_NEW_OBJECT_END)
+                        {
+                            oU3DBlock = new U3DBlockNewObject(pU3DFile, type, pU3DReader);
+                        }
+                        else
+                        {
+                            oU3DBlock = new U3DBlock(pU3DFile, type, pU3DReader);
+                        }
                         break;
                 }
             }
