@@ -236,7 +236,7 @@ namespace Mirilix.U3D.Blocks
 
 			if (Name != null)
 			{
-				iSize += Name.Length;
+				iSize += System.Text.Encoding.UTF8.GetByteCount(Name);
 			}
 
 			iSize += LineSetDescription.GetSize();
