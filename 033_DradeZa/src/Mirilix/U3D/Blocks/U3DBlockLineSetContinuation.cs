@@ -180,9 +180,9 @@ namespace Mirilix.U3D.Blocks
 				}
 				_lineSet.DiffuseColors = _lineSet.DiffuseColorsList.ToArray();
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-
+				Framework.Redline.DoMessageDebug("Invalid LineSet continuation: " + ex.Message);
 			}
 		}
 
