@@ -140,11 +140,12 @@ namespace Mirilix.U3D.Blocks
             }
             for (int i = 0; i < this.PointCount; i++)
             {
+                int pointColor = color;
                 if (this.Points[i].HasDiffuse)
                 {
-                    color = this.DiffuseColors[this.Points[i].DiffuseIndex].ToArgb();
+                    pointColor = this.DiffuseColors[this.Points[i].DiffuseIndex].ToArgb();
                 }
-                pts[i] = new DradeZa.PDFGraphics3D.PositionColored(this.Positions[i], color);
+                pts[i] = new DradeZa.PDFGraphics3D.PositionColored(this.Positions[i], pointColor);
             }
 
             if (shaders != null && shaders.Count > 0)
