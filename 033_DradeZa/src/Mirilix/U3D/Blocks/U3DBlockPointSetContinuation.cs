@@ -68,8 +68,9 @@ namespace Mirilix.U3D.Blocks
                     this.m_oNewPoints[i - this.m_uiNewBasePointSetStartingIndex] = new U3DExtTypes.U3DPointDescription(this, i);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Redline.DoMessageDebug("Invalid PointSet continuation: " + ex.Message);
             }
         }
     }
