@@ -97,11 +97,10 @@ namespace Mirilix.U3D.Blocks
 
                 if (m_oTextContinuation != null)
                 {                    
-                    MemoryStream mstream = new MemoryStream(m_oTextContinuation.ImageData);
-                    Bitmap bmp = new Bitmap(mstream);
-                    mstream.Close();
-
-                    MemoryStream mstream2 = new MemoryStream();
+                    using (MemoryStream mstream = new MemoryStream(m_oTextContinuation.ImageData))
+                    using (Bitmap bmp = new Bitmap(mstream))
+                    using (MemoryStream mstream2 = new MemoryStream())
+                    {
                     bmp.RotateFlip(RotateFlipType.Rotate180FlipX);
 
                     bmp.Save(mstream2, ImageFormat.Bmp);
@@ -116,6 +115,7 @@ namespace Mirilix.U3D.Blocks
                     mstream2.Dispose();
 
                     return m_oTexture;
+                    }
                 }
             }
             catch (Exception ex)
