@@ -41,13 +41,14 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
             {
                 pU3DBlock.WriteCompressedU32( U3DContexts.cNormalLocalIndex, ( uint )i );
 
-                if( pU3DBlock.Member.LineSetDescription.DiffuseColorCount > 0 )
+                if( pU3DBlock.Member.LineSetDescription.DiffuseColorCount > 0
+                    && ( pU3DBlock.Member.LineSetDescription.GetShadingDescription( ShadingID ).Attributes & U3DShadingDescription.ShadingFlags.Diffues ) == U3DShadingDescription.ShadingFlags.Diffues )
                 {
                     pU3DBlock.WriteCompressedU8( U3DContexts.cVertColorDupType, 0 );
 
-                    Color4 lTemp = new Color4( 0, 0, 0 );
-                    U3DColor.WriteRGBA( pU3DBlock, lTemp,
-                        pU3DBlock.Member.DiffuseColors[DiffuseColorIndices[i]],
+                    Color4 lTemp = pU3DBlock.CalculatePredictedColorAtSplitPos( true, pCurPos, pSplitPosIndex );
+                    U3DColor.WriteRGBA( pU3DBlock,
+                        pU3DBlock.Member.DiffuseColors[DiffuseColorIndices[i]], lTemp,
                         pU3DBlock.Member.InverseQuantizationValues.DiffuseColorInverseQuant,
                         U3DContexts.cNormalDiffSigns, U3DContexts.cVertexColorDiffMagR, U3DContexts.cVertexColorDiffMagG, U3DContexts.cVertexColorDiffMagB, U3DContexts.cVertexColorDiffMagA );
                 }
