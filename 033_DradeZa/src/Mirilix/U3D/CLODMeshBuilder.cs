@@ -313,7 +313,7 @@ namespace Mirilix.U3D
                 foreach (U3DBaseCornerInfo ci in bf.CornerInfoArr)
                 {
                     secondaryKeyAttribCheckSum = secondaryKeyAttribBaseNum;
-                    key = ci.NormalIndex * secondaryKeyAttribCheckSum + ci.PositionIndex;
+                    key = (ulong)ci.NormalIndex * posCount + ci.PositionIndex;
                     for (int i = 0; i < numTCDims; i++)
                     {
                         secondaryKeyAttribCheckSum *= texCount;
@@ -352,7 +352,7 @@ namespace Mirilix.U3D
 
             if (normCount == 0)
             {
-                int numFaces = (int)pOrigin.MeshDescription.FaceCount;
+                int numFaces = pOrigin.CLODMeshBaseContinuation.BaseFaces.Length;
                 SharedCorner[] arrSCs = new SharedCorner[numEntries];
                 for (int x = 0; x < numEntries; x++)
                     arrSCs[x] = new SharedCorner(x);
@@ -493,7 +493,7 @@ namespace Mirilix.U3D
 
             if (normCount == 0)
             {
-                int numFaces = (int)pOrigin.MeshDescription.FaceCount;
+                int numFaces = pOrigin.CLODMeshBaseContinuation.BaseFaces.Length;
                 SharedCorner[] arrSCs = new SharedCorner[numEntries];
                 for (int x = 0; x < numEntries; x++)
                     arrSCs[x] = new SharedCorner(x);
@@ -655,7 +655,7 @@ namespace Mirilix.U3D
 
             if (normCount == 0)
             {
-                int numFaces = (int)pOrigin.MeshDescription.FaceCount;
+                int numFaces = pOrigin.CLODMeshBaseContinuation.BaseFaces.Length;
                 SharedCorner[] arrSCs = new SharedCorner[numEntries];
                 for (int x = 0; x < numEntries; x++)
                     arrSCs[x] = new SharedCorner(x);
@@ -783,7 +783,7 @@ namespace Mirilix.U3D
 
             if (normCount == 0)
             {
-                int numFaces = (int)pOrigin.MeshDescription.FaceCount;
+                int numFaces = pOrigin.CLODMeshBaseContinuation.BaseFaces.Length;
                 SharedCorner[] arrSCs = new SharedCorner[numEntries];
                 for (int x = 0; x < numEntries; x++)
                     arrSCs[x] = new SharedCorner(x);
@@ -907,7 +907,7 @@ namespace Mirilix.U3D
 
             if (normCount == 0)
             {
-                int numFaces = (int)pOrigin.MeshDescription.FaceCount;
+                int numFaces = pOrigin.CLODMeshBaseContinuation.BaseFaces.Length;
                 SharedCorner[] arrSCs = new SharedCorner[numEntries];
                 for (int x = 0; x < numEntries; x++)
                     arrSCs[x] = new SharedCorner(x);
