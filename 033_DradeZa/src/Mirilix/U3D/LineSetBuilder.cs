@@ -61,10 +61,13 @@ namespace Mirilix.U3D
             // with their own transform and visibility.
             if (_builder.LineSetDictionary.TryGetValue(_u3dLineSetBlock, out lineSet))
             {
-                // A cached part that has been disposed cannot be reused, so it falls through and
-                // is rebuilt; the Add at the end then runs for a key that is already present.
+                // A cached part that has been disposed cannot be reused, so its entry is dropped
+                // and it falls through and is rebuilt.
                 if (lineSet.Disposed)
+                {
+                    _builder.LineSetDictionary.Remove(_u3dLineSetBlock);
                     lineSet = null;
+                }
 
                 if (lineSet != null)
                     return lineSet = lineSet.ConvertMatRendererToMatAnnoRender(pRenderer, pMatrix44, pModelVisible);
