@@ -310,7 +310,7 @@ namespace Mirilix.U3D
             }
 
             pointSet = new Part3DPoint(_renderer, _annotation3D, pU3DBlockPointSet.Name, positionColors, pMatrix44, pModelVisible);
-            PointSetDictionary.Add(pU3DBlockPointSet, pointSet);
+            PointSetDictionary[pU3DBlockPointSet] = pointSet;
 
             return pointSet;
         }
@@ -489,7 +489,6 @@ namespace Mirilix.U3D
                     MemoryStream mImage = new MemoryStream(pU3DBlockTextureResource.TextureContinuation.ImageData);
                     Bitmap bmp = new Bitmap(mImage);
 
-                    mImage.Close();
 
                     MemoryStream ms = new MemoryStream();
                     // The image is rotated 180 degrees and flipped horizontally before being saved
@@ -501,6 +500,7 @@ namespace Mirilix.U3D
                         pIsTransparent = pU3DBlockTextureResource.HasTransparency = true;
 
                     bmp.Dispose();
+                    mImage.Close();
 
                     byte[] imageBytes = ms.ToArray();
 
