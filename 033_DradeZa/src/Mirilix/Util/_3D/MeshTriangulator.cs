@@ -433,7 +433,7 @@ namespace Mirilix.Util._3D
                             // the loop edge, is out of the way and leaves the chain.
                             if (edge.StartIndex == LoopEdgeBeingChecked.StartIndex
                                 || edge.EndIndex == LoopEdgeBeingChecked.StartIndex
-                                || edge.EndIndex == LoopEdgeBeingChecked.StartIndex
+                                || edge.StartIndex == LoopEdgeBeingChecked.EndIndex
                                 || edge.EndIndex == LoopEdgeBeingChecked.EndIndex
                                 || !MeshBuilder.LinesCross(
                                     _totalPoints[edge.StartIndex].UV,
