@@ -376,13 +376,12 @@ namespace Mirilix.Util._3D.ParameterizedLoops
                     && !LoopSet.Mesher.VertexIsOnCollapsedEdge(previousPoint))
                 {
                     // Pole V is +π/2 or -π/2, taking the sign of the previous point's V; for
-                    // example V = -0.3 gives -π/2. A previous V of exactly zero divides zero by
-                    // zero and yields NaN.
-                    double polePointVParam = ( (previousPoint.UV.V) / Math.Abs(previousPoint.UV.V) ) * (Math.PI / 2.0);
+                    // example V = -0.3 gives -π/2. A previous V of exactly zero takes the sign of
+                    // the current point's V instead.
+                    double polePointVParam = Math.Sign(previousPoint.UV.V != 0.0 ? previousPoint.UV.V : curPoint3d.UV.V) * (Math.PI / 2.0);
 
-                    // The pole point's position is the midpoint of the two 3D positions, not the
-                    // computed intersection.
-                    var polePointPos = (curPoint3d.Position + previousPoint.Position) / 2.0;
+                    // The pole point's position is the computed intersection.
+                    var polePointPos = intersection;
 
                     // The pole becomes two vertices with one shared position but different U
                     // values, one matching each side, so each side of the hole stays isometric in
