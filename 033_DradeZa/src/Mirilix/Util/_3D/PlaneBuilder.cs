@@ -299,7 +299,7 @@ namespace Mirilix.Util._3D
                 isBackToFront = true;
             }
 
-            List<int> indices = PlaneBuilder.Triangulate(pVertexLoops, isBackToFront, pMaterialToLeft);
+            List<int> indices = PlaneBuilder.Triangulate(pVertexLoops, isBackToFront, pMaterialToLeft) ?? new List<int>();
             // Only the cap triangles produced so far are mirrored. The count is taken before
             // indices starts growing.
             int loopIndicesCount = indices.Count;
