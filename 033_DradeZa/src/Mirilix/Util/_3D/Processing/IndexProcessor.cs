@@ -12,7 +12,7 @@ namespace Mirilix.Util._3D.Processing
     /// </summary>
     public class IndexProcessor
     {
-        private Dictionary<int, Edge> _edges;
+        private Dictionary<long, Edge> _edges;
         private List<BBVector3> _positions;
         private List<int> _indices;
 
@@ -20,7 +20,7 @@ namespace Mirilix.Util._3D.Processing
         {
             _indices = pIndexList;
             _positions = pPositions;
-            _edges = new Dictionary<int, Edge>();
+            _edges = new Dictionary<long, Edge>();
         }
 
         public void ProcessPoints()
@@ -105,7 +105,7 @@ namespace Mirilix.Util._3D.Processing
         private Edge GetOrAddEdge(int a, int b)
         {
             Edge e = null;
-            int hashVal = GetKey(a, b);
+            long hashVal = GetKey(a, b);
             if (!_edges.TryGetValue(hashVal, out e))
             {
                 e = new Edge(a, b);
@@ -118,20 +118,19 @@ namespace Mirilix.Util._3D.Processing
         }
 
 
-        private int GetKey(Edge a)
+        private long GetKey(Edge a)
         {
             return GetKey(a.StartIndex, a.EndIndex);
         }
 
         /// <summary>
         /// The key is order-independent, so A→B and B→A reach the same edge. It is unique only
-        /// while indices are below _positions.Count, and it overflows int when that count squared
-        /// goes past int.MaxValue.
+        /// while indices are below _positions.Count.
         /// </summary>
-        private int GetKey(int a, int b)
+        private long GetKey(int a, int b)
         {
-            int first = Math.Min(a, b);
-            int second = Math.Max(a, b);
+            long first = Math.Min(a, b);
+            long second = Math.Max(a, b);
             // pairing function, taking advantage of the fact that first is smaller than second and they are both < _positions.Count
             return _positions.Count * first + second;
         }
