@@ -231,7 +231,7 @@ namespace DradeZa
         {
             // The stored int passes through Limit with both enum members as bounds before the
             // cast, so the result is constrained to those two values.
-            get { return (MouseWheelZoomEnum)(Limit(Get(KEY_MOUSEWHEEL_ZOOMSINGLE, (int)MouseWheelZoomEnum.Scroll), (int)MouseWheelZoomEnum.Scroll, (int)MouseWheelZoomEnum.Zoom)); }
+            get { return (MouseWheelZoomEnum)(Limit(Get(KEY_MOUSEWHEEL_ZOOMSINGLE, (int)MouseWheelZoomEnum.Zoom), (int)MouseWheelZoomEnum.Scroll, (int)MouseWheelZoomEnum.Zoom)); }
             set { Set(KEY_MOUSEWHEEL_ZOOMSINGLE, (int)value); }
         }
 
@@ -247,7 +247,7 @@ namespace DradeZa
         {
             // The stored int passes through Limit with the enum members as bounds before the cast,
             // rather than being cast directly.
-            get { return (MouseWheelZoomEnum)(Limit(Get(KEY_MOUSEWHEEL_ZOOMCONTINUOUS, (int)MouseWheelZoomEnum.Zoom), (int)MouseWheelZoomEnum.Scroll, (int)MouseWheelZoomEnum.Scroll)); }
+            get { return (MouseWheelZoomEnum)(Limit(Get(KEY_MOUSEWHEEL_ZOOMCONTINUOUS, (int)MouseWheelZoomEnum.Scroll), (int)MouseWheelZoomEnum.Scroll, (int)MouseWheelZoomEnum.Scroll)); }
             set { Set(KEY_MOUSEWHEEL_ZOOMCONTINUOUS, (int)value); }
         }
 
