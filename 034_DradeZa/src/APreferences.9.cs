@@ -127,7 +127,7 @@ namespace DradeZa
             if (pPassword == null || pPassword.Length == 0)
                 return "";
 
-            var clearText = Encoding.ASCII.GetBytes(pPassword);
+            var clearText = Encoding.UTF8.GetBytes(pPassword);
             try
             {
                 byte[] additionalEntropy = { 0, 0, 0, 0, 0 };
@@ -152,7 +152,7 @@ namespace DradeZa
                 byte[] additionalEntropy = { 0, 0, 0, 0, 0 };
                 var cryptotext = ProtectedData.Unprotect(Convert.FromBase64String(pEncryptedPassword), additionalEntropy, DataProtectionScope.CurrentUser);
 
-                return Encoding.ASCII.GetString(cryptotext);
+                return Encoding.UTF8.GetString(cryptotext);
             }
             catch (Exception e)
             {
