@@ -67,10 +67,15 @@ namespace DradeZa.Actions
 
             if (pRelative)
             {
-                // Relative paths are computed against the folder of the document that owns this
-                // action; when it has no folder, for example an unsaved document, the process
+                // Relative paths are computed against the folder of the top-level package document
+                // of this action; when it has no folder, for example an unsaved document, the process
                 // working directory is used instead.
-                sRelative = m_oDoc.FileSource.GetDirectoryName();
+                Document cTop = m_oDoc;
+
+                while (cTop.IsPackageAttachment)
+                    cTop = cTop.ParentPackageDocument.PackageDoc;
+
+                sRelative = cTop.FileSource.GetDirectoryName();
 
                 if (String.IsNullOrEmpty(sRelative))
                     sRelative = System.IO.Directory.GetCurrentDirectory();
@@ -87,7 +92,7 @@ namespace DradeZa.Actions
             }
 
             // Modify the PDF file attachment item, or add one if needed
-            if ((oDict = m_oDict[KEY_F] as PDFDictionary) != null)
+            if ((oDict = m_oDoc.GetXRefItem(m_oDict[KEY_F]) as PDFDictionary) != null)
             {
                 PDFFileSpec cSpec = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, oDict);
                 cSpec.Edit(pPath);
@@ -655,7 +660,8 @@ namespace DradeZa.Actions
                         
                         // Could be a relative path, so make it relative to this package parent
                         DradeZa.Dependencies.IPDFPathResolver resolver = DradeZa.Dependencies.PDFFactory.Worker.GetPDFPathResolver();
-                        cFile = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(resolver.GetFullPath(cTop.FileSource.GetDirectoryName(), sFile), false /*pForceShadowCopy*/);
+                        sFile = resolver.GetFullPath(cTop.FileSource.GetDirectoryName(), sFile);
+                        cFile = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sFile, false /*pForceShadowCopy*/);
                     }
 
                    // Only an existing file with a .pdf extension, compared case-insensitively, is
@@ -663,8 +669,8 @@ namespace DradeZa.Actions
                    if (!cFile.FileExists() || cFile.GetFileExtension().ToLower() != ".pdf")
                        return null;
                     
-                    // The path is returned as stored in /F, not the resolved full path, so opening
-                    // it still depends on how the path resolves at that point.
+                    // The path returned is the one whose existence was checked, resolved against
+                    // the package folder when the stored path was not found as given.
                     return sFile;
                 }
                 else
