@@ -297,17 +297,14 @@ namespace DradeZa.Actions
     /// <summary>
     /// Whether the action is linked to a named destination, and what the name is.
     /// </summary>
-    /// <param name="remoteDoc"> Pass the remote document if already known/loaded. Otherwise pass null.</param>
+    /// <param name="remoteDoc"> Not read: the name is stored in this action's own dictionary.</param>
     /// <param name="pName"> The string of the name destination.</param>
     /// <returns> True if the string was found. </returns>
     public bool TryGetNamedDestination(Document remoteDoc, out string pName)
     {
       pName = null;
 
-      if (remoteDoc == null)
-        return false;
-
-      PDFObject pObj = remoteDoc.GetXRefItem(m_oDict[KEY_D]);
+      PDFObject pObj = m_oDoc.GetXRefItem(m_oDict[KEY_D]);
       if (pObj is PDFString)
       {
         pName = new PDFTextString((PDFString)pObj).Value;
