@@ -232,6 +232,7 @@ public class ActionLaunch : AAction
 		{
 			PDFUtil.Report.Err(ex);
 			m_oDoc.Documents.DoDocError(m_oDoc, ex.Message);
+			return false;
 		}
 		catch (Exception pEx)
 		{
