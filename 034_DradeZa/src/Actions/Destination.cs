@@ -712,9 +712,9 @@ namespace DradeZa.Actions
         /// <param name="newPage">page to redirect to</param>
         public void RedirectPage(Page newPage)
         {
-            // The parent action's object is marked as edited before the array changes. This needs
-            // a parent action to be set, because destinations built directly have none.
-            m_oDoc.Edit(ParentAction.PDFXRefPtr);
+            // The parent action's object is marked as edited before the array changes. This is
+            // skipped when no parent action is set, because destinations built directly have none.
+            if (ParentAction != null) m_oDoc.Edit(ParentAction.PDFXRefPtr);
             // The new target keeps the stored form: a reference stays a reference and an index
             // stays an index. After the first branch, element 0 is a reference, so the second
             // check cannot also match.
