@@ -327,7 +327,7 @@ namespace DradeZa
                     // pattern.
                     PDFArray border = m_oDoc.GetXRefItem(m_oDict[KEY_BORDER]) as PDFArray;
 
-                    if (border != null && border.Length > 1)
+                    if (border != null && border.Length > 2)
                     {
                         m_eBorderMode = BorderModeEnu.Border;
                         m_fBorderWidth = (border[2] as PDFNumber).ValueFloat;
