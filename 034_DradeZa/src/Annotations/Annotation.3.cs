@@ -571,7 +571,7 @@ namespace DradeZa.Annotations
                         // "0". Empty or unparsable text is left alone.
                         string str = ((PDFString)arr[idx]).Value;
                         decimal number;
-                        if (!string.IsNullOrEmpty(str) && decimal.TryParse(str, out number))
+                        if (!string.IsNullOrEmpty(str) && decimal.TryParse(str, System.Globalization.NumberStyles.Number, PDFUtil.NFI, out number))
                         {
                             decimal? setTo = null;
                             if (common.HasMin && number < common.Min)
@@ -607,7 +607,7 @@ namespace DradeZa.Annotations
                     if (!string.IsNullOrEmpty(defaultVal))
                     {
                         // only set if it has a default, and if the column is currently empty
-                        string value = ((PDFString)arr[idx]).Value;
+                        string value = new PDFTextString((PDFString)arr[idx]).Value;
 
                         // When a choice column does not allow custom text, any value that is not
                         // in the list for the markup's subject is treated as empty, and the
