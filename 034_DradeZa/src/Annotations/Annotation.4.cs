@@ -609,8 +609,8 @@ namespace DradeZa.Annotations
       }
       else if (pdfAP is PDFXRefPtr)
       {
-        pdfAP = m_oDoc.GetXRefItem(pdfAP);
         m_oDoc.Edit(pdfAP as PDFXRefPtr);
+        pdfAP = m_oDoc.GetXRefItem(pdfAP);
       }
 
       // Cleanup AS key (To ensure our new AP is ok)
@@ -630,8 +630,8 @@ namespace DradeZa.Annotations
       }
       else if (pdfAP is PDFXRefPtr)
       {
-        pdfAP = m_oDoc.GetXRefItem(pdfAP);
         m_oDoc.Edit(pdfAP as PDFXRefPtr);
+        pdfAP = m_oDoc.GetXRefItem(pdfAP);
       }
 
       // With pUpdateASKey set, a null AS key removes AS and a non-null one sets it; when it is
@@ -679,9 +679,10 @@ namespace DradeZa.Annotations
         }
         else if (!(pdfKey is PDFDictionary))
         {
-          // This replacement dictionary is not stored back into the AP dictionary, so the state
-          // pointer set below does not reach the document.
+          // This replacement dictionary is stored back into the AP dictionary, so the state
+          // pointer set below reaches the document.
           pdfKey = new PDFDictionary();
+          apDict[pKey] = pdfKey;
         }
 
         PDFDictionary pdfApDict = pdfKey as PDFDictionary;
@@ -711,8 +712,8 @@ namespace DradeZa.Annotations
       PDFObject pdfAP = m_oDict[KEY_AP];
       if (pdfAP is PDFXRefPtr)
       {
-        pdfAP = m_oDoc.GetXRefItem(pdfAP);
         m_oDoc.Edit(pdfAP as PDFXRefPtr);
+        pdfAP = m_oDoc.GetXRefItem(pdfAP);
       }
       else if (!(pdfAP is PDFDictionary))
       {
@@ -741,8 +742,8 @@ namespace DradeZa.Annotations
       }
       else if (pdfAP is PDFXRefPtr)
       {
-        pdfAP = m_oDoc.GetXRefItem(pdfAP);
         m_oDoc.Edit(pdfAP as PDFXRefPtr);
+        pdfAP = m_oDoc.GetXRefItem(pdfAP);
       }
 
       // add the form object as a new object, and replace the old form object
@@ -772,8 +773,9 @@ namespace DradeZa.Annotations
       }
       else if (!(pdfKey is PDFDictionary))
       {
-        // As above, this new dictionary is not linked into the AP dictionary.
+        // As above, this new dictionary is stored back into the AP dictionary.
         pdfKey = new PDFDictionary();
+        pdfAPDict[pKey] = pdfKey;
       }
       PDFDictionary pdfApDict = pdfKey as PDFDictionary;
       PDFXRef newFormXRef = m_oDoc.Add(pFormObj.PDFStream);
