@@ -865,9 +865,9 @@ namespace DradeZa.Annotations
 
                     if (ocGroup != null)
                     {
-                        // This writes the dictionary entry directly without updating the cached
-                        // group or raising change events.
-                        m_oDict[KEY_OC] = ocGroup.Dict.PDFXRefPtr;
+                        // This updates the dictionary entry and the cached group, and raises
+                        // change events.
+                        this.SetOptionalContentGroup(ocGroup);
                     }
                 }
                 else if (m_oDoc.DocSecurityFlags.GetFlagCommenting(false) && (m_oDoc.DocCatalog.OCProperties != null))
@@ -875,7 +875,7 @@ namespace DradeZa.Annotations
                     var ocGroup = m_oDoc.DocCatalog.OCProperties.LookupOCGroup(pTextString.Value);
                     if (ocGroup != null)
                     {
-                        m_oDict[KEY_OC] = ocGroup.Dict.PDFXRefPtr;
+                        this.SetOptionalContentGroup(ocGroup);
                     }
                 }
             }
