@@ -601,7 +601,19 @@ namespace DradeZa.Annotations
                     oPdfCaptureMediaSummarizer.ContentPadding = APreferences.Keg.MarkupSummaryContentPadding;
 
                     // Build the report
-                    if (oPdfCaptureMediaSummarizer.Process())
+                    bool bProcessed = false;
+                    try
+                    {
+                        bProcessed = oPdfCaptureMediaSummarizer.Process();
+                    }
+                    finally
+                    {
+                        if (!bProcessed)
+                        {
+                            oDocuments.Close(oMarkupDescriptionDocument, false, false);
+                        } // if
+                    }
+                    if (bProcessed)
                     {
                         // Finish report
                         oReportBuilder.EndReport();
