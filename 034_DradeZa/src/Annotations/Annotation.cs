@@ -202,7 +202,7 @@ namespace DradeZa.Annotations
 		private const string ANNOT_INK = "Ink";
 		private const string ANNOT_POPUP = "Popup";
 		internal const string ANNOT_FILEATTACHMENT = "FileAttachment";
-		private const string ANNOT_SOUND = "SOUND";
+		private const string ANNOT_SOUND = "Sound";
 		private const string ANNOT_MOVIE = "Movie";
 		private const string ANNOT_WIDGET = "Widget";
 		private const string ANNOT_SCREEN = "Screen";
