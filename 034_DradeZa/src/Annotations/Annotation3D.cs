@@ -272,7 +272,10 @@ namespace DradeZa.Annotations
 			}
 			set
 			{
-				m_oActivation3D.Transparent = value;
+				if (m_oActivation3D != null)
+				{
+					m_oActivation3D.Transparent = value;
+				}
 			}
 		}
 
