@@ -975,9 +975,11 @@ namespace DradeZa.Annotations
             using (MemoryStream oMemStream = new())
             {
                 var oImageType = ImageTypeEnum.None;
-                // This assumes an image stream exists. It is null after the bitmap, type or mask
-                // has changed and before a rebuild.
-                var oStreamDeComp = m_oImageStream.DeCompress(m_oDoc, true, ref oImageType);
+                // There is no image stream after the bitmap, type or mask has changed and before
+                // a rebuild, so null is returned then.
+                if (m_oImageStream == null)
+                    return null;
+                using var oStreamDeComp = m_oImageStream.DeCompress(m_oDoc, true, ref oImageType);
                 const int BUFFERSIZE = 16 * 1024;
                 byte[] aBuffer = new byte[BUFFERSIZE];
                 int iSize;
