@@ -915,9 +915,9 @@ namespace DradeZa.Annotations
                 }
 
                 // update the measure if either:
-                //  a) the underlying PDF objects are different
-                //  b) the PDF object are the same, but the units are different (which implies the
-                //     the eng/sci setting changed on edit)
+                //  a) the PDF objects are the same (the markup holds the viewport's own measure)
+                //  b) the measures differ beyond their units
+                // A different object that is equal except for units is left alone.
                 if (this.Measure.ComparePDFObject(measure) || !this.Measure.EqualsExceptForUnits(measure))
                 {
                     // store off the units on the old measure so they transfer over
@@ -5958,7 +5958,7 @@ namespace DradeZa.Annotations
             // We want this to exist no matter whether or not the user is remote or not. When the annotation is returned
             // under UNDO, we rely on this existing - giving incorrect nesting results otherwise.
 
-            if (m_oGroupNestingTree.HasChildren)
+            if (this.GroupNesting != null && m_oGroupNestingTree.HasChildren)
             {
                 BeginBatchUpdate();
                 List<Annotation> ungroupItems = new List<Annotation>(m_oGroupNestingTree.GetChildMarkupsDeep());
@@ -6428,7 +6428,7 @@ namespace DradeZa.Annotations
             }
             else // otherwise parse from the dictionary
             {
-                var groupNestingKey = pNewPrimary.m_oDict[KEY_GROUP_NESTING] as PDFArray;
+                var groupNestingKey = pOldPrimary.m_oDict[KEY_GROUP_NESTING] as PDFArray;
 
                 if (groupNestingKey != null && groupNestingKey.Length > 0 && groupNestingKey[0] is PDFString)
                 {
