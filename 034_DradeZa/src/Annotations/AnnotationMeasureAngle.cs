@@ -835,9 +835,9 @@ namespace DradeZa.Annotations
                     ? options.EndLineScale * 3
                     : options.BorderWidth * 3;
 
-				// Here next holds the point before the last one, set by the arm loop, so the end
-				// arrowhead aims along the final segment.
-				BuildEndPoint(pcb, last, next, options.EndLine, fEndLength, options.InteriorColor);
+				// The point before the last one is used, so the end arrowhead aims along the final
+				// segment.
+				BuildEndPoint(pcb, last, options.Points[options.Points.Count - 2].Point, options.EndLine, fEndLength, options.InteriorColor);
 			}
 
 			gfo.BBox = pcb.GetBoundingBox(options.BorderWidth);
