@@ -1381,6 +1381,7 @@ namespace DradeZa.Annotations
                             nRead = stream.Read( buf, 0, 4096 );
                             pcb.Write( buf, 0, nRead );
                         }
+                        stream.Dispose();
                     }
 
                     // let's offset our points, scale and center the rect
