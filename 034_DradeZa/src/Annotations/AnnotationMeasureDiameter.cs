@@ -520,14 +520,14 @@ namespace DradeZa.Annotations
                 {
                     if (m_bCaptionEx || (MeasurementTypes & (uint)MeasurementTypeEnu.Width) != 0)
                     {
-                        AppendMeasurement(contents, CoreLoc.Regional.StrWidthFirstLetter, m_oMeasure.FormatDistanceScaled(m_rRectangle.Width));
+                        AppendMeasurement(contents, CoreLoc.Regional.StrWidthFirstLetter, m_oMeasure.FormatDistanceScaled(GetWidthOrHeightScaled(true)));
                     }
                 }
                 if (m_rRectangle.Height > 0.0f)
                 {
                     if (m_bCaptionEx || (MeasurementTypes & (uint)MeasurementTypeEnu.Height) != 0)
                     {
-                        AppendMeasurement(contents, CoreLoc.Regional.StrWidthFirstLetter, m_oMeasure.FormatDistanceScaled(m_rRectangle.Height));
+                        AppendMeasurement(contents, CoreLoc.Regional.StrWidthFirstLetter, m_oMeasure.FormatDistanceScaled(GetWidthOrHeightScaled(false)));
                     }
                 }
 
