@@ -1558,7 +1558,8 @@ namespace DradeZa.Annotations
                 m_oCaptionOffset.X,
                 m_oCaptionOffset.Y);
 
-            if (!float.IsNaN(captionRotation))
+            if (this.CaptionRotationIsSnappedToLine &&
+                !float.IsNaN(captionRotation))
             {
                 matrix.RotateAt(captionRotation, lineMidpoint);
             }
@@ -1729,9 +1730,10 @@ namespace DradeZa.Annotations
             int index = this.ControlPointData.ControlPoints.IndexOf(pControlPoint);
 
             // In segment mode the next control point must not coincide with the first, which rules
-            // out the closing segment. This reads index + 1, so the anchor must not be the last
+            // out the closing segment. This reads index + 1 only when the anchor is not the last
             // control point.
-            if (!pSplitAll && this.ControlPointData.ControlPoints[index + 1].PointF ==
+            if (!pSplitAll && index < this.ControlPointData.ControlPoints.Count - 1 &&
+                this.ControlPointData.ControlPoints[index + 1].PointF ==
                 this.ControlPointData.ControlPoints[0].PointF)
             {
                 // Fails: no such thing as splitting polyline clicking on the last segment of the polyline and splitting the entire polyline)
