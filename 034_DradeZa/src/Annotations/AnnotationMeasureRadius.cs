@@ -1081,10 +1081,8 @@ namespace DradeZa.Annotations
                                 pcb.CurveTo(p2, p3, p4);
                             });
 
-                        // The marker arc is stroked only when the main path was not filled and a
-                        // stroke width exists; with a fill it would be painted by a later fill
-                        // operation instead.
-                        if (!hasFill && options.BorderWidth != 0)
+                        // The marker arc is stroked only when a stroke width exists.
+                        if (options.BorderWidth != 0)
                             pcb.Stroke();
                     }
 
