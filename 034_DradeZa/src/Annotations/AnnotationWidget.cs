@@ -2038,7 +2038,7 @@ namespace DradeZa.Annotations
 						}
 
 						// convert to form
-						pFormObject = pDoc.DocCatalog.PageToForm(doc, 0, BBRectangleF.Empty, null,
+						pFormObject = pDoc.DocCatalog.PageToForm(doc, pPageIndex, BBRectangleF.Empty, null,
 							true, false, BBColor.Transparent, -1, true);
 
 						return SetIconReturnEnu.Success;
