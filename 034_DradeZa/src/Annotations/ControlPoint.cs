@@ -51,7 +51,7 @@ namespace DradeZa.Annotations
             {
                 // Page plus markup rotation, folded into 180 degrees, in 15-degree steps; adding
                 // 12 keeps the later modulo non-negative. A 45-degree turn adds 3 steps.
-                var angle = (int)Math.Round((Annotation.Page.Rotate + (Annotation as AnnotationMarkup)?.Rotation ?? 0f) % 180 / 15) + 12 /* clockwise */;
+                var angle = (int)Math.Round((Annotation.Page.Rotate + ((Annotation as AnnotationMarkup)?.Rotation ?? 0f)) % 180 / 15) + 12 /* clockwise */;
 
                 switch (_cursorType)
                 {
