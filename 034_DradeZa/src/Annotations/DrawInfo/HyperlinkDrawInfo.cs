@@ -116,7 +116,8 @@ namespace DradeZa.Annotations.DrawInfo
                     var path1 = g.CreateGraphicsPath();
                     foreach (var quadPointsNormalized in this.QuadPointsNormalized)
                     {
-                        if (this.BorderMode == global::DradeZa.Annotations.Annotation.BorderModeEnu.Border
+                        if ((this.BorderMode == global::DradeZa.Annotations.Annotation.BorderModeEnu.Border
+                             || this.BorderMode == global::DradeZa.Annotations.Annotation.BorderModeEnu.BS)
                           && this.BorderStyle == global::DradeZa.Annotations.Annotation.BorderStyleEnu.Underline)
                         {
                             // An underline uses only the first edge of each quad, points 0 to 1.
