@@ -64,8 +64,12 @@ namespace DradeZa.Annotations
                 pdfDict[KEY_3DA] = m_oAnnotation3D.PDFXRefPtr.Clone();
 
                 //force a current view
-                m_oView3DPtr = m_oAnnotation3D.Scene.RenderState.CurrentView.PDFXRefPtr.Clone()
-                    as PDFXRefPtr;
+                if (m_oView3DPtr == null)
+                {
+                    m_oAnnotation3D.SnapShotOfView(true);
+                    m_oView3DPtr = m_oAnnotation3D.Scene.RenderState.CurrentView.PDFXRefPtr.Clone()
+                        as PDFXRefPtr;
+                }
                 pdfDict[KEY_3DV] = m_oView3DPtr;
 
                 if (!string.IsNullOrEmpty(m_sMD5))
@@ -108,7 +112,8 @@ namespace DradeZa.Annotations
 
             // Write out the view index which will be our only data if no remote id is available, but otherwise will be ignored 
             // by Studio when we can match RIDs
-            Dict.Add(KEY_3DV, m_oView3DPtr.Index);
+            if (m_oView3DPtr != null)
+                Dict.Add(KEY_3DV, m_oView3DPtr.Index);
 
             // The internal name is written because SetDataTransform tries it first, ahead of the
             // remote id and the index.
