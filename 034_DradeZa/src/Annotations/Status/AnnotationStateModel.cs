@@ -485,15 +485,20 @@ namespace DradeZa.Annotations.Status
 		}
 
 		/// <summary>
-		/// Only double quotes, single quotes and backslashes are escaped; newlines and other
-		/// control characters pass through unchanged. For example, a"b becomes a\"b. A null input
-		/// throws.
+		/// Double quotes, single quotes and backslashes are escaped with a backslash; newlines and
+		/// other control characters are written as \uXXXX escapes. For example, a"b becomes a\"b.
+		/// A null input throws.
 		/// </summary>
 		private string EscapeJSString(string pString)
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (char c in pString)
 			{
+				if (char.IsControl(c) || c == '\u2028' || c == '\u2029')
+				{
+					sb.Append(@"\u" + ((int)c).ToString("x4"));
+					continue;
+				}
 				if (c == '"' || c == '\'' || c == '\\')
 				{
 					sb.Append('\\');
