@@ -117,12 +117,11 @@ namespace DradeZa.Annotations.Status
                     float nGreen = (oArray[1] as PDFNumber).ValueFloat;
                     float nBlue = (oArray[2] as PDFNumber).ValueFloat;
 
-                    // Components from 0 to 1 are scaled and truncated, then clamped to 0 to 255.
-                    // For example, 0.5 gives 127. Writing 128 stores 0.50196, which reads back as
-                    // 127 because of float truncation.
-                    int nR = (int)(nRed * 255f);
-                    int nG = (int)(nGreen * 255f);
-                    int nB = (int)(nBlue * 255f);
+                    // Components from 0 to 1 are scaled and rounded, then clamped to 0 to 255.
+                    // For example, writing 128 stores 0.50196, which reads back as 128.
+                    int nR = (int)Math.Round(nRed * 255f);
+                    int nG = (int)Math.Round(nGreen * 255f);
+                    int nB = (int)Math.Round(nBlue * 255f);
 
                     if (nR < 0)
                     {
