@@ -127,6 +127,7 @@ namespace DradeZa.ArchiveFormats
                 }
                 // The handler is attached only after encryption is removed, so document info is
                 // reformatted on every later modification-date update. Finish detaches it again.
+                m_oDocument.Documents.OnDocModDateUpdate -= new HandlerDocument(Documents_OnDocModDateUpdate);
                 m_oDocument.Documents.OnDocModDateUpdate += new HandlerDocument(Documents_OnDocModDateUpdate);
                 AddMessage(FormatStreams());
                 AddMessage(FormatIndirectReferences());
@@ -2047,6 +2048,7 @@ namespace DradeZa.ArchiveFormats
                             }
                             if (fontFailed)
                             {
+                                fontError = true;
                                 if (cannotEmbed)
                                 {
                                     fontMessages.Add(DradeZa.Dependencies.PDFFactory.Worker.CreateMessageItem(DradeZa.Dependencies.FormatterMessageType.Error, string.Format(DradeZa.Properties.Resources.StrPDFACouldNotEmbedFont + DradeZa.Properties.Resources.StrColon + " " + failureReason, xref.Index)));
