@@ -43,14 +43,19 @@ namespace DradeZa.Dependencies {
 					// One client per preview instance found for this file, named after this
 					// process id and the preview's ID.
 					PipeClient pc = new PipeClient(Process.GetCurrentProcess().Id.ToString(), pp.ID, "RevuPreviewIPC.", null);
-					pc.ExceptionEvent += ReportException;
-					Dictionary<string, string> d = pc.SendWaitForResponse("CloseFile", "CloseFileResponse", _data);
-					// Only pipes that released the file are kept, so FinializePipes asks only
-					// those to reopen it; all others are closed at once.
-					if (d["Return"] == "Success")
-						_successPipes.Add(pc);
-					else
+					try {
+						pc.ExceptionEvent += ReportException;
+						Dictionary<string, string> d = pc.SendWaitForResponse("CloseFile", "CloseFileResponse", _data);
+						// Only pipes that released the file are kept, so FinializePipes asks only
+						// those to reopen it; all others are closed at once.
+						if (d["Return"] == "Success")
+							_successPipes.Add(pc);
+						else
+							pc.Close();
+					} catch {
 						pc.Close();
+						throw;
+					}
 				}
 				// Any exception, including a reply without a "Return" key, is reported and makes
 				// the check return false.
@@ -66,10 +71,15 @@ namespace DradeZa.Dependencies {
 		public void FinializePipes() {
 			try {
 				// Each kept pipe is told to reopen the same path it released, then closed; a
-				// failure on one pipe skips the rest.
+				// failure on one pipe is reported and the rest are still handled.
 				foreach (PipeClient pc in _successPipes) {
-					pc.Send("OpenFile", _data);
-					pc.Close();
+					try {
+						pc.Send("OpenFile", _data);
+					} catch (Exception e) {
+						PDFUtil.Report.Err(e);
+					} finally {
+						pc.Close();
+					}
 				}
 			} catch (Exception e) {
 				PDFUtil.Report.Err(e);
