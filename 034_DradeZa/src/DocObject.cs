@@ -271,6 +271,8 @@ namespace DradeZa
             // don't get the same name.
             m_oReservedResNames.TryGetValue(pKeyType, out reservedNames);
             int collisionIndex = 1;
+            if (candidateResourceName.Length == 0)
+                candidateResourceName = (collisionIndex++).ToString();
 
             while (existingResourceKeys != null && existingResourceKeys.Contains(candidateResourceName) || reservedNames?.Contains(candidateResourceName) == true) //page has exisiting ext gstates to worry about.
             {
