@@ -484,7 +484,8 @@ namespace DradeZa
                             var fileSourceFactory = UtilitiesFactory.Worker.CreateFileSourceFactory();
                             // The temp file's path with ".xml" appended. This is a separate name
                             // from the one the factory created.
-                            IFileSource xmlFile = fileSourceFactory.Create(fileSourceFactory.CreateTempFile().FilePath + ".xml");
+                            IFileSource tempFile = fileSourceFactory.CreateTempFile();
+                            IFileSource xmlFile = fileSourceFactory.Create(tempFile.FilePath + ".xml");
 
                             // import this pdf file's comments to our comment xml file
                             Documents documents = new Documents(null);
@@ -535,6 +536,9 @@ namespace DradeZa
                                     // is still reported through PDFUtil.Report.
                                     if (!pSilent) _document.Documents.DoDocError(_document, sError);
                                     PDFUtil.Report.Err(sError);
+                                    if (pResult == Documents.DocumentOpenResultEnu.Success)
+                                        documents.Close(pTargetDoc, false);
+                                    if (tempFile.FileExists()) tempFile.DeleteFile();
                                     return false;
                                 }
                             }
@@ -550,6 +554,7 @@ namespace DradeZa
 
                             // Clean up our temp file
                             if (xmlFile.FileExists()) xmlFile.DeleteFile();
+                            if (tempFile.FileExists()) tempFile.DeleteFile();
 
                             return verify;
                         }
