@@ -207,8 +207,8 @@ namespace DradeZa
 
       public String TransactionImageName
       {
-         get;
-         set;
+         get { return _imageName; }
+         set { _imageName = value; }
       }
 
       public Document Document
@@ -497,9 +497,8 @@ namespace DradeZa
          // The tag is written as an int, while ReadRedo reads it as a uint, which gives the same
          // four bytes.
          transactionWriter.Write((int)DTIType.EditU3D);
-         // The name comes from the live scene, so this throws for an item read back from a stream
-         // whose scene was never resolved.
-         transactionWriter.Write(_scene.Annotation3D.NameID);
+         // The name is the one recorded for the item, so it does not need a resolved scene.
+         transactionWriter.Write(_annot3DName);
          _editAction.Write(transactionWriter);
       }
 
