@@ -217,7 +217,7 @@ namespace DradeZa
 
     public int FileSize { get { return m_oPDFFileSpec.FileSize; } }
 
-    public int CompressedFileSize { get { return (int)m_oPDFFileSpec.EmbeddedStream.DataBlock.Length; } }
+    public int CompressedFileSize { get { return (int)(m_oPDFFileSpec.EmbeddedStream?.DataBlock.Length ?? 0); } }
 
     public DateTime ModDate { get { return m_oPDFFileSpec.ModDate; } }
 
