@@ -193,6 +193,7 @@ namespace DradeZa.Fixer
 			}
 			catch
 			{
+				Close();
 				return false;
 			}
 		}
@@ -249,7 +250,7 @@ namespace DradeZa.Fixer
 
 			// The peek runs past the current buffer, so the remainder comes from the start of the
 			// next buffer.
-			if (this.m_iCurPos + pPostdex > this.m_iCurBufReadSize)
+			if (this.m_iCurPos + pPostdex >= this.m_iCurBufReadSize)
 			{
 				int iStart2 = 0;
 				if (iStart > this.m_iCurBufReadSize)
