@@ -59,7 +59,7 @@ namespace DradeZa.Fonts.Builders
                 throw new ArgumentNullException();
 
             // Each font source has its own preparation. System fonts go to the TrueType builder.
-            if (pFont is SystemFontItem)
+            if (pFont is SystemFontItem && !(pFont is SystemFontItemCollection))
                 return new TTFontBuilder((SystemFontItem)pFont, pDocObject, pEmbed);
             else if (pFont is StandardFontItem)
                 return new FontBuilder((StandardFontItem)pFont, pDocObject, pEmbed);
