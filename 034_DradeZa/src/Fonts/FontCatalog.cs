@@ -33,7 +33,7 @@ namespace DradeZa.Fonts
 
         /// <summary>
         /// Every access to m_oFontResourceHash that changes or enumerates it takes this lock.
-        /// DependencyCount and the CMap cache do not take it.
+        /// The CMap cache does not take it.
         /// </summary>
         private object m_oSyncRoot;
 
@@ -72,9 +72,12 @@ namespace DradeZa.Fonts
         {
             get
             {
-                // This reads without the lock. It sums every font's dependants, so an object that
-                // depends on two fonts is counted twice.
-                return m_oFontResourceHash.Values.Sum(fri => fri.DependancyCount);
+                lock (m_oSyncRoot)
+                {
+                    // It sums every font's dependants, so an object that depends on two fonts is
+                    // counted twice. After Dispose the table is null and the count is 0.
+                    return m_oFontResourceHash?.Values.Sum(fri => fri.DependancyCount) ?? 0;
+                }
             }
         }
 
@@ -593,8 +596,8 @@ namespace DradeZa.Fonts
                         m_oFontResourceHash[lKey].Dispose();
                     }
                 }
-                // After this, most members that use the table throw. Count and RemoveDependencies
-                // check for null.
+                // After this, most members that use the table throw. Count, DependencyCount and
+                // RemoveDependencies check for null.
                 m_oFontResourceHash = null;
             }
         }
