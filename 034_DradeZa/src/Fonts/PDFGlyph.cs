@@ -132,7 +132,10 @@ namespace DradeZa.Fonts
         public void DrawWithPattern(IPathFiller pPattern, APDFGraphics g, CancellationToken cancel, BBMatrix pBaseMatrix, bool pDim, byte pDimValue, IImageCache imageCache)
         {
             // Builds a fresh graphics path each call instead of using the cache.
-            pPattern.FillPath(g, pBaseMatrix, g.CreateGraphicsPath(Path), pDim, pDimValue, cancel);
+            using (var patternPath = g.CreateGraphicsPath(Path))
+            {
+                pPattern.FillPath(g, pBaseMatrix, patternPath, pDim, pDimValue, cancel);
+            }
         }
 
         public void Draw(APDFGraphics pGraphics, IPDFBrush pBrush)
@@ -235,7 +238,10 @@ namespace DradeZa.Fonts
                 // The text matrix is applied first, then the offset text state matrix.
                 path.Transform(pTextMatrix);
                 path.Transform(transform);
-                pPDFGraphics.CurrentTextState.WorkingClipPath.AddPath(pPDFGraphics.CreateGraphicsPath(path), connect: false);
+                using (var glyphPath = pPDFGraphics.CreateGraphicsPath(path))
+                {
+                    pPDFGraphics.CurrentTextState.WorkingClipPath.AddPath(glyphPath, connect: false);
+                }
             }
         }
 
