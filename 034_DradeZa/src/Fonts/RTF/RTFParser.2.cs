@@ -187,14 +187,19 @@ namespace DradeZa.Fonts.RTF
                                         // The cast wraps negative parameters to the UTF-16 unit,
                                         // e.g. -4 becomes U+FFFC.
                                         oTextBuilder.Append((char)oControlWord.Parameter.Value);
-                                        // Skips up to pUnicodeSkip \'hh fallbacks. It stops at the
-                                        // first item that is not one, so plain-character fallbacks
-                                        // stay in the text.
+                                        // Skips up to pUnicodeSkip fallbacks, each a \'hh or a
+                                        // plain character. It stops at a brace or other control
+                                        // word.
                                         for (int i = 0; i < pUnicodeSkip; i++)
                                         {
                                             if (!SkipEscapedCharControlWord())
                                             {
-                                                break;
+                                                int iSkip = ReadByte();
+                                                if (iSkip < 0 || iSkip == '\\' || iSkip == '{' || iSkip == '}')
+                                                {
+                                                    CacheByte(iSkip);
+                                                    break;
+                                                }
                                             }
                                         }
                                         break;
@@ -377,9 +382,14 @@ namespace DradeZa.Fonts.RTF
                         }
                         pControlWord = new RTFControlWord(oBuilder.ToString(), null);
                         return true;
-                    // Only one minus sign is accepted, and it may appear anywhere before the
-                    // digits.
+                    // A minus right after the backslash is the optional hyphen \-. Otherwise only
+                    // one minus sign is accepted, and it may appear anywhere before the digits.
                     case '-':
+                        if (oBuilder.Length == 0)
+                        {
+                            pControlWord = new RTFControlWord("-", null);
+                            return true;
+                        }
                         if (bNegative)
                         {
                             throw new Exception("Invalid Token: " + pChar);
