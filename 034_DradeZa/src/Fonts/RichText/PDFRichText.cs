@@ -1556,9 +1556,11 @@ namespace DradeZa.Fonts.RichText {
                 }
             }
 
-            // Pasted text may contain raw '\r', which is turned into paragraph breaks only after
-            // all groups are in place.
-            ConvertMidtextNewlinesToParagraphTags();
+            // In rich-text mode, pasted text may contain raw '\r', which is turned into paragraph
+            // breaks only after all groups are in place.
+            if (m_bSupportRichText) {
+                ConvertMidtextNewlinesToParagraphTags();
+            }
 
             if (pTriggerEvent) {
                 // The event reports the inserted range [pIndex, pIndex + delta) with the old end
@@ -2563,7 +2565,7 @@ namespace DradeZa.Fonts.RichText {
                 // On empty text the character goes into the first text element under the deepest
                 // first-child chain, which is created if it is missing.
                 if (pChar == '\r' && m_bSupportRichText) {
-                    return InsertParagraphBreak(0);
+                    return InsertParagraphBreak(0, pTriggerEvent);
                 } else {
                     TextElement existingTextElement = null;
                     AElement root = FindRoot(m_oBody);
