@@ -304,9 +304,11 @@ namespace DradeZa.Fonts.RichText.Renderers
                     CalculateHeightAndMaxLineWidth(out fHeight, pDropTrailingWhitespace, out fMaxLineWidth);
                 }
 
-                // The caller's wrap mode is restored. The lines stay wrapped in the requested mode
-                // until the next wrap.
+                // The caller's wrap mode is restored, and the lines are wrapped again in that mode
+                // when it differs from the requested one.
                 m_eWordWrapMode = eTempWordWrapMode;
+                if (eTempWordWrapMode != pWordWrapMode)
+                    this.WordWrap();
                 return new BBSizeF(fMaxLineWidth, fHeight);
             }
         }
@@ -1709,12 +1711,11 @@ namespace DradeZa.Fonts.RichText.Renderers
 
                 if (rtValue == true)
                 {
-                    // The last three characters become '.'. This needs Count of at least 3 after
+                    // Up to the last three characters become '.', as many as remain after
                     // trimming.
                     this.m_oPDFRichText.DoTextChanged(this.m_oPDFRichText.Count, this.m_oPDFRichText.Count, count);
-                    this.m_oPDFRichText[this.m_oPDFRichText.Count - 1].Char = '.';
-                    this.m_oPDFRichText[this.m_oPDFRichText.Count - 2].Char = '.';
-                    this.m_oPDFRichText[this.m_oPDFRichText.Count - 3].Char = '.';
+                    for (int iDot = Math.Max(0, this.m_oPDFRichText.Count - 3); iDot < this.m_oPDFRichText.Count; iDot++)
+                        this.m_oPDFRichText[iDot].Char = '.';
                 }
 
                 return rtValue;
