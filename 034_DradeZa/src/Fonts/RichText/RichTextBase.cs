@@ -778,8 +778,8 @@ namespace DradeZa.Fonts.RichText
 
         private Single _tabIndent = -1f;
         /// <summary>
-        /// Sum of tab indents of the chars in the line, cached once. ResetLineFormatting does not
-        /// reset it, so chars added after the first read are not counted.
+        /// Sum of tab indents of the chars in the line, cached until ResetLineFormatting clears it
+        /// after chars are added.
         /// </summary>
         public Single TabIndents
         {
@@ -818,7 +818,7 @@ namespace DradeZa.Fonts.RichText
         /// </summary>
         private void ResetLineFormatting()
         {
-            // The tab indent cache is not reset here.
+            _tabIndent = -1f;
             _marginTop = -1f;
             _marginBottom = -1f;
             _textIndent = -1f;
