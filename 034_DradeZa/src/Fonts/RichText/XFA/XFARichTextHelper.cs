@@ -59,13 +59,13 @@ namespace DradeZa.Fonts.RichText.XFA
             {
                 if (lastResortheight > pMaxH)
                 {
-                    this.FindSplitPoint(pXFAInfo, pWidth + XFA_WIDTH_EPSILON, pMaxH, pMaxH, out pSplitCharIndex);
+                    this.FindSplitPoint(pXFAInfo, pWidth, pMaxH, pMaxH, out pSplitCharIndex);
                     lastResortheight = pMaxH;
                 }
             }
             else if (pMaxH > 0 && lastResortheight > pMaxH)
             {
-                this.FindSplitPoint(pXFAInfo, pWidth + XFA_WIDTH_EPSILON, pMaxH, pMaxH, out pSplitCharIndex);
+                this.FindSplitPoint(pXFAInfo, pWidth, pMaxH, pMaxH, out pSplitCharIndex);
                 lastResortheight = pMaxH;
             }
 
