@@ -450,7 +450,7 @@ namespace DradeZa.Fonts.TextData
                     // A phantom space lets the search text have a space right after it, which is
                     // then consumed too. A hyphen at the break also matches, and so does the end
                     // of the search text.
-                    var nextPosition = pStartPosition + 1;
+                    var nextPosition = pStartPosition + pLength;
                     if (nextPosition < pText.Length)
                     {
                         if (pText[nextPosition] == ' ')
