@@ -84,8 +84,8 @@ namespace DradeZa.Fonts.TextData
         /// </summary>
         public override BBPointF CenterLocation
         {
-            // Height is added to X and Width to Y, the reverse of the horizontal case.
-            get { return new BBPointF(OffsetX + m_fHeight / 2f, OffsetY + Width / 2f); }
+            // Width is added to X and Height to Y, matching the bounds.
+            get { return new BBPointF(OffsetX + Width / 2f, OffsetY + m_fHeight / 2f); }
         }
 
         #endregion
