@@ -2167,12 +2167,12 @@ namespace DradeZa.Fonts.TextData
                 {
                     float i = ((PDFNumber)o).ValueFloat;
                     // In the vertical array form the adjustment is also divided by the horizontal
-                    // scale. After the loop it is applied along x like the horizontal form.
+                    // scale. After the loop it is applied along y like the vertical advance.
                     nCurMultiPadding += (-i / 1000f) / pTextState.Scale;    //text space
                 }
             }
 
-            pTextState.TextTranslate(nCurMultiPadding, 0);
+            pTextState.TextTranslate(0, nCurMultiPadding);
 
             PushCommand(oCommand);
 
