@@ -600,7 +600,7 @@ namespace DradeZa.Fonts.Type0.CMap
                 // The walk goes in reverse parse order over keys that still exist. The first code
                 // seen is the last one parsed, which stays in m_oLookupUnicode unless a collision
                 // happens.
-                foreach (int nKey in m_oLookupBfKeyOrder.AsEnumerable().Reverse().Where((int key) => m_oLookupBf.ContainsKey(key)))
+                foreach (int nKey in m_oLookupBfKeyOrder.AsEnumerable().Reverse().Distinct().Where((int key) => m_oLookupBf.ContainsKey(key)))
                 {
                     string sContent = m_oLookupBf[nKey];
                     List<int> oDupList;
