@@ -41,7 +41,7 @@ namespace DradeZa.Fonts.Type0
 			obj = m_oDoc.GetXRefItem(m_oCIDFontDict[KEY_SUBTYPE]);
 
 			// parse the width 
-			obj = m_oCIDFontDict[KEY_DW];
+			obj = m_oDoc.GetXRefItem(m_oCIDFontDict[KEY_DW]);
 			if (obj != null)
 				m_fDefaultWidth = ((PDFNumber) obj).ValueFloat / 1000;
 
@@ -77,8 +77,8 @@ namespace DradeZa.Fonts.Type0
 			m_fDW2 = new float[2];
 			if (obj != null) {
 				PDFArray warray = (PDFArray) obj;
-				m_fDW2[0] = ((PDFNumber) warray[0]).ValueFloat/1000;
-				m_fDW2[1] = ((PDFNumber) warray[1]).ValueFloat/1000;
+				m_fDW2[0] = ((PDFNumber) m_oDoc.GetXRefItem(warray[0])).ValueFloat/1000;
+				m_fDW2[1] = ((PDFNumber) m_oDoc.GetXRefItem(warray[1])).ValueFloat/1000;
 			} else {
 				// Without DW2 the vertical defaults are position 0.88 and displacement -1.0.
 				m_fDW2[0] = 880.0f/1000;
@@ -186,9 +186,10 @@ namespace DradeZa.Fonts.Type0
 					PDFUtil.Report.Msg("Type0Font: Skipping CIDToGID in CIDMapsToGlyf");
 			} else if ((m_oDescendantFont is Mirilix.Fonts.TrueType.TTFont) && m_bForceToUnicode) {
 				if (m_oToUnicode != null) {
-					// Throws if ToUnicode returns an empty string for this CID.
-					cid = m_oToUnicode.LookupChar(pCID)[0];
-					return m_oDescendantFont.HasGlyf((char) cid);
+					// An empty ToUnicode result for this CID falls through to the descendant check.
+					string found = m_oToUnicode.LookupChar(pCID);
+					if (!string.IsNullOrEmpty(found))
+						return m_oDescendantFont.HasGlyf(found[0]);
 				}
 			}
 
