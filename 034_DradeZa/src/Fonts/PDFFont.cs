@@ -1201,7 +1201,7 @@ namespace DradeZa.Fonts
 
                     if (null != strFF)
                     {
-                        if ( strFF.EncodeHexValue.StartsWith( "<feff" ) || strFF.EncodeHexValue.StartsWith( "<ffef" ) )
+                        if ( strFF.EncodeHexValue.StartsWith( "<feff" ) || strFF.EncodeHexValue.StartsWith( "<fffe" ) )
                         {
                             // Unfortunatly due to the way ManagedWinapi handles invalid characters, just skip those that have a BOM
                             // '\uffff' is some kind of control charater, and this should have no effect on the 'display name'
@@ -1209,7 +1209,7 @@ namespace DradeZa.Fonts
                             {
                                 byte[] arrUnsafeChars = this.HexStringToByteArray( strFF.EncodeHexValue.Trim( new char[] { '<', '>' } ) );
 
-                                if( strFF.EncodeHexValue.StartsWith( "<ffef" ) )
+                                if( strFF.EncodeHexValue.StartsWith( "<fffe" ) )
                                 {
                                     m_sFontFamily = System.Text.Encoding.Unicode.GetString( arrUnsafeChars );
                                 }
@@ -1374,7 +1374,7 @@ namespace DradeZa.Fonts
                         }
 
                         //Adjust avg width according to # of non non-Zero items
-                        fAvgScalar = (float)( dTotalWidth / iValidWidthCount );
+                        fAvgScalar = iValidWidthCount > 0 ? (float)( dTotalWidth / iValidWidthCount ) : 0;
                     }
                 }
 
@@ -2076,13 +2076,13 @@ namespace DradeZa.Fonts
                     case "EUC-H":
                     case "EUC-V":
                     case "Ext-RKSJ-H":
-                    case "Ext-RKSK-V":
+                    case "Ext-RKSJ-V":
                     case "H":
                     case "V":
                     case "UniJIS-UCS2-H":
-                    case "UnkJIS-UCS2-V":
+                    case "UniJIS-UCS2-V":
                     case "UniJIS-UCS2-HW-H":
-                    case "UniJIS-USC2-HW-V":
+                    case "UniJIS-UCS2-HW-V":
                     case "UniJIS-UTF16-H":
                     case "UniJIS-UTF16-V":
                     {
