@@ -1112,7 +1112,7 @@ namespace DradeZa.Fonts
                             }
                             fWidthArray[i] = value;
                         }
-                        avg = (float)(sum / avgLen);
+                        avg = avgLen > 0 ? (float)(sum / avgLen) : 0;
                     }
                 }
                 if (fAvgWidth == 0) { fAvgWidth = avg; }
@@ -1657,13 +1657,13 @@ namespace DradeZa.Fonts
                     case "EUC-H":
                     case "EUC-V":
                     case "Ext-RKSJ-H":
-                    case "Ext-RKSK-V":
+                    case "Ext-RKSJ-V":
                     case "H":
                     case "V":
                     case "UniJIS-UCS2-H":
-                    case "UnkJIS-UCS2-V":
+                    case "UniJIS-UCS2-V":
                     case "UniJIS-UCS2-HW-H":
-                    case "UniJIS-USC2-HW-V":
+                    case "UniJIS-UCS2-HW-V":
                     case "UniJIS-UTF16-H":
                     case "UniJIS-UTF16-V":
                         return CJKTypeEnum.Japanese;
