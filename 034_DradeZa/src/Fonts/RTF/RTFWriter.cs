@@ -364,7 +364,7 @@ namespace DradeZa.Fonts.RTF
 				else
 				{
 					// Escaped values
-					AppendControlWord("u", iChar);
+					AppendControlWord("u", iChar > 32767 ? iChar - 65536 : iChar);
 					m_oRTFBuilder.Append('?');
 					// The '?' already ends the control word, so no separating space is needed
 					// before the next printable character.
