@@ -318,7 +318,7 @@ namespace DradeZa.Fonts.RTF
                         }
                         else
                         {
-                            AppendControlWord("u", i);
+                            AppendControlWord("u", i > 32767 ? i - 65536 : i);
 
                             // replacement character
                             m_Builder.Append('?');
