@@ -219,7 +219,7 @@ namespace DradeZa.Fonts.SHX
                             xTrans = 0;
                         }
 
-                        var tm = new Matrix(1, 0, 0, 1, x, c.YDisp);
+                        var tm = new Matrix(1, 0, 0, 1, -x, -c.YDisp);
                         path.Transform(tm);
                         tm.Dispose();
                     }
