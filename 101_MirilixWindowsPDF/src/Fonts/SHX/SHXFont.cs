@@ -315,7 +315,7 @@ namespace Mirilix.Windows.PDF.Fonts.SHX
 							disp = 0.0f;
 						}
 
-						using (Matrix matrix = new Matrix(1.0f, 0.0f, 0.0f, 1.0f, x, ch.YDisp))
+						using (Matrix matrix = new Matrix(1.0f, 0.0f, 0.0f, 1.0f, -x, -ch.YDisp))
 						{
 							graphicsPath.Transform(matrix);
 						}

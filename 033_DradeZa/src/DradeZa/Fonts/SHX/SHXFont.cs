@@ -910,7 +910,7 @@ namespace DradeZa.Fonts.SHX
                             fltTempXDis = -fltXDis;
                             fltXDis = 0;
                         }
-                        Matrix m = new Matrix(1, 0, 0, 1, fltTempXDis, sC.YDisp);
+                        Matrix m = new Matrix(1, 0, 0, 1, -fltTempXDis, -sC.YDisp);
                         pGraphicsPath.Transform(m);
                         m.Dispose();
                     }
