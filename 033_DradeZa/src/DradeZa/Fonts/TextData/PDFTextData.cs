@@ -1868,8 +1868,8 @@ namespace DradeZa.Fonts.TextData
                 }
             }
 
-            // The leftover adjustment is applied along x.
-            pPDFTextState.TextTranslate(tMovement, 0.0f);
+            // The leftover adjustment is applied along y.
+            pPDFTextState.TextTranslate(0.0f, tMovement);
             UpdateTextBounds(tTextCommand);
             return tTextCommand;
         }
