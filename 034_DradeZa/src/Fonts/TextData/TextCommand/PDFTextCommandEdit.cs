@@ -111,11 +111,11 @@ namespace DradeZa.Fonts.TextData.TextCommand
 
         public int OutlineColor
         {
-            get { return this.m_oCommandMetrics.OutlineColor.RGBColor; }
+            get { return this.m_oCommandMetrics.OutlineColor?.RGBColor ?? 0; }
             set
             {
                 // The null-conditional on OutlineColor lets the first assignment pass when no
-                // outline colour exists yet. The getter, however, still dereferences it.
+                // outline colour exists yet. The getter returns 0 in that case.
                 if (value == this.m_oCommandMetrics.OutlineColor?.RGBColor)
                     return;
                     
@@ -149,9 +149,8 @@ namespace DradeZa.Fonts.TextData.TextCommand
                 // = 10, and the following text moves right by 10.
                 var sizeRatio = value / this.m_oCommandMetrics.FontSize;
                 var lastChar = this.Last;
-                // Last is read without a null check, so this setter expects at least one
-                // character. CharSpace and WordSpace guard with IsEmpty; this setter does not.
-                var chunkSize = (lastChar.OffsetX + lastChar.Width) * this.m_oCommandMetrics.HoriScale * this.m_oCommandMetrics.FontSize;
+                // An empty command has no last character, so its run width is zero.
+                var chunkSize = lastChar == null ? 0.0f : (lastChar.OffsetX + lastChar.Width) * this.m_oCommandMetrics.HoriScale * this.m_oCommandMetrics.FontSize;
                 var deltaX = (chunkSize * sizeRatio) - chunkSize;
 
                 if (ReferenceEquals(this.m_oCommandMetrics, this.m_oCommandMetricsOriginal))
@@ -245,7 +244,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
                 // 40*0.5 - 40 = -20.
                 var sizeRatio = value / this.m_oCommandMetrics.HoriScale;
                 var lastChar = this.Last;
-                var chunkSize = (lastChar.OffsetX + lastChar.Width) * this.m_oCommandMetrics.HoriScale * this.m_oCommandMetrics.FontSize;
+                var chunkSize = lastChar == null ? 0.0f : (lastChar.OffsetX + lastChar.Width) * this.m_oCommandMetrics.HoriScale * this.m_oCommandMetrics.FontSize;
                 var deltaX = (chunkSize * sizeRatio) - chunkSize;
 
                 if (ReferenceEquals(this.m_oCommandMetrics, this.m_oCommandMetricsOriginal))
