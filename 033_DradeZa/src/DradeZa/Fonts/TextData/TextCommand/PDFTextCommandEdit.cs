@@ -468,7 +468,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
         float oFontSizeRatio = value / moCMs.FontSize;
 
         PDFTextChar oLastChar = this.Last;
-        float oCurrentWidth = (oLastChar.OffsetX + oLastChar.Width) * moCMs.HoriScale * moCMs.FontSize;
+        float oCurrentWidth = oLastChar == null ? 0.0f : (oLastChar.OffsetX + oLastChar.Width) * moCMs.HoriScale * moCMs.FontSize;
 
         float oNewWidth = (oCurrentWidth * oFontSizeRatio) - oCurrentWidth;
 
@@ -647,7 +647,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
 
 
         PDFTextChar oLastChar = this.Last;
-        float oCurrentWidth = (oLastChar.OffsetX + oLastChar.Width) * moCMs.HoriScale * moCMs.FontSize;
+        float oCurrentWidth = oLastChar == null ? 0.0f : (oLastChar.OffsetX + oLastChar.Width) * moCMs.HoriScale * moCMs.FontSize;
         float oNewWidth = (oCurrentWidth * oHoriScaleRatio) - oCurrentWidth;
 
 
@@ -879,7 +879,7 @@ namespace DradeZa.Fonts.TextData.TextCommand
     {
       get
       {
-        return moCMs.OutlineColor.RGBColor;
+        return moCMs.OutlineColor?.RGBColor ?? 0;
       }
 
       set
