@@ -72,7 +72,7 @@ namespace DradeZa.Fonts.Type0
                 this.mCIDFontType2 = cidSubtype.Value == "CIDFontType2";
             }
 
-            PDFObject dw = this.mCIDFontDict["DW"];
+            PDFObject dw = this.mDoc.ResolveReference(this.mCIDFontDict["DW"]);
             if (dw != null)
             {
                 // Dividing by 1000 turns glyph units into text-space units; for example, DW 500
@@ -124,8 +124,8 @@ namespace DradeZa.Fonts.Type0
             if (w != null)
             {
                 PDFArray dwArray = w as PDFArray;
-                this.mDefaultDisplacement[0] = (dwArray[0] as PDFNumber).ValueFloat / 1000;
-                this.mDefaultDisplacement[1] = (dwArray[1] as PDFNumber).ValueFloat / 1000;
+                this.mDefaultDisplacement[0] = (this.mDoc.ResolveReference(dwArray[0]) as PDFNumber).ValueFloat / 1000;
+                this.mDefaultDisplacement[1] = (this.mDoc.ResolveReference(dwArray[1]) as PDFNumber).ValueFloat / 1000;
             }
             else
             {
