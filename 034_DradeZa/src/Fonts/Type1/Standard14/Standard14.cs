@@ -645,8 +645,6 @@ namespace DradeZa.Fonts.Type1.Standard14
 				result = true;
 				pDocument.Edit(pFontDict);
 				pDocument.Edit(pDFDictionary);
-				pDFDictionary.Remove("FontFile2");
-				pDFDictionary.Remove("FontFile3");
 				Stream stream = null;
 				bool flag = false;
 				bool flag2 = false;
@@ -841,6 +839,8 @@ namespace DradeZa.Fonts.Type1.Standard14
 					default:
 						return false;
 				}
+				pDFDictionary.Remove("FontFile2");
+				pDFDictionary.Remove("FontFile3");
 				// These are the font descriptor Flags bits from the PDF specification: 1
 				// FixedPitch, 2 Serif, 4 Symbolic, 32 Nonsymbolic and 64 Italic. Exactly one of
 				// Symbolic or Nonsymbolic is always set. For example, Courier-BoldOblique gives
