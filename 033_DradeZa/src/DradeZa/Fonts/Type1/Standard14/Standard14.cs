@@ -579,11 +579,6 @@ namespace DradeZa.Fonts.Type1.Standard14
                 pDocument.ᐁ(pFontDict);
                 pDocument.ᐁ(loDescriptor);
 
-                // Other font file entries are removed so the descriptor carries only the Type 1
-                // program written below.
-                loDescriptor.Remove("FontFile2");
-                loDescriptor.Remove("FontFile3");
-
                 System.IO.Stream loFontStream = null;
                 bool loSymbolic = false;
                 bool loFixedPitch = false;
@@ -775,11 +770,15 @@ namespace DradeZa.Fonts.Type1.Standard14
                         loBBoxTop = 820f;
                         break;
                     // A name outside the fourteen standard names and their alternates returns
-                    // false. The FontFile2 and FontFile3 entries have already been removed at that
-                    // point, and a descriptor may already have been created.
+                    // false. A descriptor may already have been created.
                     default:
                         return false;
                 }
+
+                // Other font file entries are removed so the descriptor carries only the Type 1
+                // program written below.
+                loDescriptor.Remove("FontFile2");
+                loDescriptor.Remove("FontFile3");
 
                 // Descriptor flag bits: 1 fixed pitch, 2 serif, 4 symbolic, 32 nonsymbolic, 64
                 // italic. Exactly one of 4 or 32 is always set. For example Courier-BoldOblique
