@@ -262,6 +262,8 @@ namespace DradeZa.Annotations
 			#region Snap to this page's annot handles
             float x = 0f;
             float y = 0f;
+            bool xCenter = false;
+            bool yCenter = false;
 
             Annotation o = m_oPage.Annotations.AnnotationsWithRemote.FirstOrDefault();
 
@@ -304,12 +306,16 @@ namespace DradeZa.Annotations
 								{
 									xAssistPoint = point;
 									xSmallestDiff = newDiff;
+									xCenter = false;
+									y = 0f;
 								}
 								newDiff = Math.Abs(point.Y - pPoint.Y);
 								if (newDiff <= diff && newDiff < ySmallestDiff)
 								{
 									yAssistPoint = point;
 									ySmallestDiff = newDiff;
+									yCenter = false;
+									x = 0f;
 								}
 							}
 						}
@@ -322,12 +328,16 @@ namespace DradeZa.Annotations
 							{
 								xAssistPoint = point;
 								xSmallestDiff = newDiff;
+								xCenter = false;
+								y = 0f;
 							}
 							newDiff = Math.Abs(point.Y - pPoint.Y);
 							if (newDiff <= diff && newDiff < ySmallestDiff)
 							{
 								yAssistPoint = point;
 								ySmallestDiff = newDiff;
+								yCenter = false;
+								x = 0f;
 							}
 						}
 						// Matches use the same running minimum as pPoint, so a closer centre match
@@ -347,7 +357,7 @@ namespace DradeZa.Annotations
                                         y = point.Y - pCenterPoint.Y;
 										xAssistPoint = point;
 										xSmallestDiff = newDiff;
-										isCenter = true;
+										xCenter = true;
 									}
 									newDiff = Math.Abs(point.Y - pCenterPoint.Y);
 									if (newDiff <= diff && newDiff < ySmallestDiff)
@@ -355,7 +365,7 @@ namespace DradeZa.Annotations
                                         x = point.X - pCenterPoint.X;
 										yAssistPoint = point;
 										ySmallestDiff = newDiff;
-										isCenter = true;
+										yCenter = true;
 									}
 								}
 							}
@@ -368,7 +378,7 @@ namespace DradeZa.Annotations
                                     y = point.Y - pCenterPoint.Y;
 									xAssistPoint = point;
 									xSmallestDiff = newDiff;
-									isCenter = true;
+									xCenter = true;
 								}
 								newDiff = Math.Abs(point.Y - pCenterPoint.Y);
 								if (newDiff <= diff && newDiff < ySmallestDiff)
@@ -376,7 +386,7 @@ namespace DradeZa.Annotations
                                     x = point.X - pCenterPoint.X;
 									yAssistPoint = point;
 									ySmallestDiff = newDiff;
-									isCenter = true;
+									yCenter = true;
 								}
 							}
 						}
@@ -384,6 +394,7 @@ namespace DradeZa.Annotations
 				}
 				#endregion
 
+                isCenter = xCenter || yCenter;
                 // The horizontal offset is tested last, so it overrides the vertical choice when
                 // both are non-zero.
                 if (isCenter)
