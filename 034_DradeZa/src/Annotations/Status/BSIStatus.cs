@@ -242,13 +242,14 @@ namespace DradeZa.Annotations.Status
 
                 // collect unique objects pointed to from the status props to add
                 Dictionary<PDFXRefPtr, PDFObject> oRefs = new Dictionary<PDFXRefPtr, PDFObject>();
+                PDFArray oNewDicts = new PDFArray();
                 for (int i = 0; i < oAdd.Count; i++)
                 {
                     BSIStatusProperties oProp = oAdd[i];
 
                     // Only the clone is remapped, so the source dictionary keeps its own pointers.
                     PDFObject oPropDictClone = oProp.Dict.Clone();
-                    m_oArray.Add(oPropDictClone);
+                    oNewDicts.Add(oPropDictClone);
 
                     // get ptr ref for prop data
                     PDFObject.GetPtrBasedObjects(pSource.Document, oPropDictClone, oRefs, false);
@@ -273,7 +274,11 @@ namespace DradeZa.Annotations.Status
                     oRefs[oPtr] = oXRef;
                 }
 
-                PDFObject.RemapPointers(oRefs, m_oArray);
+                PDFObject.RemapPointers(oRefs, oNewDicts);
+                for (int i = 0; i < oNewDicts.Length; i++)
+                {
+                    m_oArray.Add(oNewDicts[i]);
+                }
                 Parse();
             }
         }
