@@ -122,9 +122,10 @@ namespace DradeZa.Dependencies
         {
             using (var bbPath = new GDI.PDFGraphicsPathGDI(pPath))
             using (var region = new Region(bbPath.GraphicsPath))
+            using (var matrix = new System.Drawing.Drawing2D.Matrix(1, 0, 0, 1, 0, 0))
             {
                 // The identity matrix returns the region scans in path coordinates unchanged.
-                var scanRects = region.GetRegionScans(new System.Drawing.Drawing2D.Matrix(1, 0, 0, 1, 0, 0));
+                var scanRects = region.GetRegionScans(matrix);
                 return scanRects.ToBB();
             }
         }
