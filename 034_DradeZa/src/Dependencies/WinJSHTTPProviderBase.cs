@@ -62,6 +62,16 @@ namespace DradeZa.Dependencies {
                     // HttpWebRequest and must go through the ContentType property.
                     if (item.Item1.ToLower() == "content-type") {
                         rq.ContentType = item.Item2;
+                    } else if (item.Item1.ToLower() == "accept") {
+                        rq.Accept = item.Item2;
+                    } else if (item.Item1.ToLower() == "user-agent") {
+                        rq.UserAgent = item.Item2;
+                    } else if (item.Item1.ToLower() == "referer") {
+                        rq.Referer = item.Item2;
+                    } else if (item.Item1.ToLower() == "expect") {
+                        rq.Expect = item.Item2;
+                    } else if (item.Item1.ToLower() == "host") {
+                        rq.Host = item.Item2;
                     } else {
                         rq.Headers.Add(item.Item1, item.Item2);
                     }
