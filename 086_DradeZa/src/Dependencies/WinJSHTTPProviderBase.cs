@@ -38,6 +38,16 @@ namespace DradeZa.Dependencies
                     // WebHeaderCollection rejects it as a restricted header.
                     if (header.Item1.ToLower() == "content-type")
                         httpRequest.ContentType = header.Item2;
+                    else if (header.Item1.ToLower() == "accept")
+                        httpRequest.Accept = header.Item2;
+                    else if (header.Item1.ToLower() == "user-agent")
+                        httpRequest.UserAgent = header.Item2;
+                    else if (header.Item1.ToLower() == "referer")
+                        httpRequest.Referer = header.Item2;
+                    else if (header.Item1.ToLower() == "expect")
+                        httpRequest.Expect = header.Item2;
+                    else if (header.Item1.ToLower() == "host")
+                        httpRequest.Host = header.Item2;
                     else
                         httpRequest.Headers.Add(header.Item1, header.Item2);
                 }

@@ -36,6 +36,21 @@ namespace Mirilix.Windows.PDF.Dependencies
 							// https://msdn.microsoft.com/en-us/library/system.net.httpwebrequest.addrange(v=vs.110).aspx#Anchor_23
 							request.ContentType = h.Item2;
 							break;
+						case "accept":
+							request.Accept = h.Item2;
+							break;
+						case "user-agent":
+							request.UserAgent = h.Item2;
+							break;
+						case "referer":
+							request.Referer = h.Item2;
+							break;
+						case "expect":
+							request.Expect = h.Item2;
+							break;
+						case "host":
+							request.Host = h.Item2;
+							break;
 						default:
 							request.Headers.Add(h.Item1, h.Item2);
 							break;
