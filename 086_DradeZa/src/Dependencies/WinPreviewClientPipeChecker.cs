@@ -43,16 +43,24 @@ namespace DradeZa.Dependencies
                 foreach (var previewFileData in _previewData)
                 {
                     var pipeClient = new Mirilix.Core.Utilities.PipeClient(Process.GetCurrentProcess().Id.ToString(), previewFileData.ID, "RevuPreviewIPC.", null);
-                    pipeClient.ExceptionEvent += ReportException;
-                    // Only pipes that confirm the release are kept, so only those are told to
-                    // reopen the file later.
-                    if (pipeClient.SendWaitForResponse("CloseFile", "CloseFileResponse", _data)["Return"] == "Success")
+                    try
                     {
-                        _successPipes.Add(pipeClient);
+                        pipeClient.ExceptionEvent += ReportException;
+                        // Only pipes that confirm the release are kept, so only those are told to
+                        // reopen the file later.
+                        if (pipeClient.SendWaitForResponse("CloseFile", "CloseFileResponse", _data)["Return"] == "Success")
+                        {
+                            _successPipes.Add(pipeClient);
+                        }
+                        else
+                        {
+                            pipeClient.Close();
+                        }
                     }
-                    else
+                    catch
                     {
                         pipeClient.Close();
+                        throw;
                     }
                 }
 
@@ -78,8 +86,18 @@ namespace DradeZa.Dependencies
             {
                 foreach (var pipeClient in _successPipes)
                 {
-                    pipeClient.Send("OpenFile", _data);
-                    pipeClient.Close();
+                    try
+                    {
+                        pipeClient.Send("OpenFile", _data);
+                    }
+                    catch (Exception e)
+                    {
+                        PDFUtil.Report.Err(e);
+                    }
+                    finally
+                    {
+                        pipeClient.Close();
+                    }
                 }
             }
             catch (Exception e)

@@ -41,19 +41,27 @@ namespace Mirilix.Windows.PDF.Dependencies
                     string processId = Process.GetCurrentProcess().Id.ToString();
                     PipeClient tester = new PipeClient(processId, pid.ID, "RevuPreviewIPC.", null);
 
-                    // Only pipes that answered Success are kept for reopening; the others are
-                    // closed at once.
-                    var replyData = tester.SendWaitForResponse("CloseFile", "CloseFileResponse", myMessage);
-                    // A reply without a Return entry throws, which abandons the remaining
-                    // processes and returns false.
-                    var status = replyData["Return"];
-                    if (status == "Success")
+                    try
                     {
-                        myPipes.Add(tester);
+                        // Only pipes that answered Success are kept for reopening; the others are
+                        // closed at once.
+                        var replyData = tester.SendWaitForResponse("CloseFile", "CloseFileResponse", myMessage);
+                        // A reply without a Return entry throws, which abandons the remaining
+                        // processes and returns false.
+                        var status = replyData["Return"];
+                        if (status == "Success")
+                        {
+                            myPipes.Add(tester);
+                        }
+                        else
+                        {
+                            tester.Close();
+                        }
                     }
-                    else
+                    catch
                     {
                         tester.Close();
+                        throw;
                     }
                 }
                 return myPipes.Count > 0;
@@ -75,8 +83,18 @@ namespace Mirilix.Windows.PDF.Dependencies
             {
                 foreach (PipeClient pipe in myPipes)
                 {
-                    pipe.Send("OpenFile", myMessage);
-                    pipe.Close();
+                    try
+                    {
+                        pipe.Send("OpenFile", myMessage);
+                    }
+                    catch (Exception e)
+                    {
+                        PDFUtil.Report.Err(e);
+                    }
+                    finally
+                    {
+                        pipe.Close();
+                    }
                 }
             }
             catch (Exception e)
