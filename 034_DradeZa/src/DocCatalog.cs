@@ -1194,7 +1194,8 @@ namespace DradeZa
             if (m_oNameDictionary != null)
                 {
                 PDFTree<string> oNameDict = m_oNameDictionary.GetNameTree(KEY_DESTS, false);
-                m_oDoc.Edit(oNameDict.PDFXRefPtr);
+                if (oNameDict != null)
+                    m_oDoc.Edit(oNameDict.PDFXRefPtr);
 
                 int progressCounter = 0;
 
@@ -1202,7 +1203,7 @@ namespace DradeZa
                     {
                     // Names missing from the name tree are collected and retried in the older
                     // Dests dictionary.
-                    bool bSuccess = oNameDict.Delete(sName, false);
+                    bool bSuccess = oNameDict != null && oNameDict.Delete(sName, false);
                     if (!bSuccess)
                         {
                         namesToDeleteFromLegacyDict.Add(sName);
@@ -1292,7 +1293,7 @@ namespace DradeZa
                     pIndex = 0;
                     }
 
-                Dictionary<string, PDFObject> ht = m_oNameDictionary.LookupBulk(KEY_PAGES);
+                Dictionary<string, PDFObject> ht = m_oNameDictionary.LookupBulk(KEY_PAGES) ?? new Dictionary<string, PDFObject>();
                 if (ht.Count > pIndex)
                     {
                     List<string> names = new List<string>(ht.Keys);
