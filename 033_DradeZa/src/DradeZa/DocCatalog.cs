@@ -1121,7 +1121,7 @@ namespace DradeZa
                 }
                 // Indexes cover the Pages entries first, then Templates. Example: with 3 pages and
                 // 2 templates, index 4 is the second template.
-                Dictionary<string, PDFObject> pagesStart = nameDictionary.LookupBulk("Pages");
+                Dictionary<string, PDFObject> pagesStart = nameDictionary.LookupBulk("Pages") ?? new Dictionary<string, PDFObject>();
                 //look in the pages group
                 if (pagesStart.Count > pIndex)
                 {
