@@ -232,14 +232,19 @@ namespace DradeZa.Annotations.Status
 
 		/// <summary>
 		/// Backslashes and both quote characters get a backslash so the text stays inside a quoted
-		/// script string. For example, a"b becomes a\"b. Other characters, including line breaks,
-		/// are copied unchanged.
+		/// script string. For example, a"b becomes a\"b. Line breaks and other control characters
+		/// are written as \uXXXX escapes.
 		/// </summary>
 		private string EscapeScriptString(string pText)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			foreach (char c in pText)
 			{
+				if (char.IsControl(c) || c == '\u2028' || c == '\u2029')
+				{
+					stringBuilder.Append("\\u" + ((int)c).ToString("x4"));
+					continue;
+				}
 				switch (c)
 				{
 				case '\\':
