@@ -96,11 +96,11 @@ namespace DradeZa.Annotations.Status
                     float tmpGF = (tmpArray[1] as PDFNumber).ValueFloat;
                     float tmpBF = (tmpArray[2] as PDFNumber).ValueFloat;
 
-                    // The cast truncates instead of rounding, so 0.5 becomes 127. The clamp below
-                    // keeps values that are out of range valid for FromArgb.
-                    int tmpR = (int)(tmpRF * 255);
-                    int tmpG = (int)(tmpGF * 255);
-                    int tmpB = (int)(tmpBF * 255);
+                    // The value is rounded, so a stored colour reads back unchanged. The clamp
+                    // below keeps values that are out of range valid for FromArgb.
+                    int tmpR = (int)Math.Round(tmpRF * 255);
+                    int tmpG = (int)Math.Round(tmpGF * 255);
+                    int tmpB = (int)Math.Round(tmpBF * 255);
 
                     if (tmpR < 0)
                         tmpR = 0;
