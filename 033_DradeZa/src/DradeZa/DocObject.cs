@@ -218,11 +218,13 @@ namespace DradeZa
 
             // Walks backwards so that removing a character does not shift the indices still to be
             // checked; every character that is not a letter is dropped, so "F1" becomes "F". An
-            // input with no letters ends up as an empty base name.
+            // input with no letters falls back to "Res".
             for (int i = pDesiredName.Length - 1; i >= 0; i--)
               { if (!char.IsLetter(pDesiredName[i]))
                   pDesiredName = pDesiredName.Remove(i, 1);
               }
+            if (pDesiredName.Length == 0)
+              pDesiredName = "Res";
 
             // if we don't have a resource dict we have all unique names
             if (_resDict == null)
