@@ -699,9 +699,9 @@ namespace DradeZa
             {
                     // An edit is recorded and an event raised even if the key does not exist.
                     PDFXRef pXRef = m_oDoc.Edit(m_oDict.PDFXRefPtr);
-                    // The key is removed as given, without the UTF-8 wrapping SetInfo applies, so
-                    // a non-ASCII custom key may not match its stored form.
-                    m_oDict.Remove(key);
+                    // The key gets the same UTF-8 wrapping SetInfo applies, so it matches its
+                    // stored form.
+                    m_oDict.Remove(PDFUtil.ByteToStr(Encoding.UTF8.GetBytes(key)));
                     m_oDoc.UpdateDocInfo(pXRef);
                     m_oDoc.Documents.DoPropertyChanged(m_oDoc, this, key);
             }
