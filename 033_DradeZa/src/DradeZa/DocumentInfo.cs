@@ -595,9 +595,9 @@ namespace DradeZa
             if (pDictionary != null)
             {
                 PDFXRef lXRef = pDoc.FindRefForObject(pDictionary.Reference);
-                // Removes any key passed in, standard ones included, and does no byte mapping. A
-                // non-ASCII custom key must be passed in its stored form to match.
-                pDictionary.Remove(key);
+                // Removes any key passed in, standard ones included. The key gets the same byte
+                // mapping SetInfo applies, so a non-ASCII custom key matches its stored form.
+                pDictionary.Remove(PDFUtil.ByteToStr(Encoding.UTF8.GetBytes(key)));
                 pDoc.UpdateReference(lXRef);
             }
         }
