@@ -423,7 +423,7 @@ namespace DradeZa
 		{
 			get
 			{
-				return (Int32)attachmentFileSpec.EmbeddedStream.objPDFStream.Length;
+				return (Int32)(attachmentFileSpec.EmbeddedStream?.objPDFStream.Length ?? 0);
 			}
 		}
 
