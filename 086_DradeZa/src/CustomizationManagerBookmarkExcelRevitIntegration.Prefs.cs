@@ -471,9 +471,7 @@ namespace DradeZa
             if (pPassword == null || pPassword.Length == 0)
                 return "";
 
-            // DecryptPassword decodes with ASCII as well, so a round trip keeps only ASCII
-            // characters.
-            byte[] clearBytes = System.Text.Encoding.ASCII.GetBytes(pPassword);
+            byte[] clearBytes = System.Text.Encoding.UTF8.GetBytes(pPassword);
             try
             {
                 // This must be the same entropy that DecryptPassword passes, or Unprotect fails.
@@ -501,7 +499,7 @@ namespace DradeZa
                 byte[] additionalEntropy = { 0, 0, 0, 0, 0 };
                 byte[] encryptedBytes = Convert.FromBase64String(pEncryptedPassword);
                 byte[] clearBytes = System.Security.Cryptography.ProtectedData.Unprotect(encryptedBytes, additionalEntropy, System.Security.Cryptography.DataProtectionScope.CurrentUser);
-                return System.Text.Encoding.ASCII.GetString(clearBytes);
+                return System.Text.Encoding.UTF8.GetString(clearBytes);
             }
             catch (Exception e)
             {
