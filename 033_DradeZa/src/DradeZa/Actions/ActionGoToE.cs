@@ -212,7 +212,12 @@ namespace DradeZa.Actions
         {
             if(pRelative)
             {
-                var workingDocDir = Path.GetDirectoryName(m_oDoc.FileName);
+                Document doc = m_oDoc;
+                while (doc.IsPackageAttachment)
+                {
+                    doc = doc.ParentPackageDocument.PackageDoc;
+                }
+                var workingDocDir = Path.GetDirectoryName(doc.FileName);
                 if (string.IsNullOrEmpty(workingDocDir))
                 {
                     workingDocDir = Directory.GetCurrentDirectory();
@@ -226,7 +231,7 @@ namespace DradeZa.Actions
                     //ignored
                 }
             }
-            var pFPDFS = m_pDict["F"] as PDFDictionary;
+            var pFPDFS = m_oDoc.ovo(m_pDict["F"]) as PDFDictionary;
             if (pFPDFS != null)
             {
                 PDFFileSpec pfs = new PDFFileSpec(m_oDoc, pFPDFS);
