@@ -354,6 +354,7 @@ namespace DradeZa.Actions
                 // Bad format
                 PDFUtil.Report.Err(ex);
                 m_oDoc.Documents.DoDocError(m_oDoc, ex.Message);
+                return false;
             }
             catch (Exception ex)
             {
