@@ -56,8 +56,8 @@ namespace DradeZa.Actions
         private PDFFileSpec m_oPDFFileSpec;
 
         /// <summary>
-        /// Send format picked in Execute. HTML is tested first, then XFDF, then PDF, so flags with
-        /// both ExportFormat and SubmitPDF send HTML.
+        /// Send format picked in Execute. PDF is tested first, then HTML, then XFDF, so flags with
+        /// both ExportFormat and SubmitPDF send PDF.
         /// </summary>
         private enum SubmitFormat { FDF, HTML, XFDF, PDF };
 
@@ -318,9 +318,9 @@ namespace DradeZa.Actions
                 {
                     // A missing or non-numeric Flags entry keeps NONE, which means FDF.
                     eSubmitFlags = (SubmitFlags)pFlags.ValueInt;
-                    if ((eSubmitFlags & SubmitFlags.ExportFormat) > 0) { eSubmitFormat = SubmitFormat.HTML; }
+                    if ((eSubmitFlags & SubmitFlags.SubmitPDF) > 0) { eSubmitFormat = SubmitFormat.PDF; }
+                    else if ((eSubmitFlags & SubmitFlags.ExportFormat) > 0) { eSubmitFormat = SubmitFormat.HTML; }
                     else if ((eSubmitFlags & SubmitFlags.XFDF) > 0) { eSubmitFormat = SubmitFormat.XFDF; }
-                    else if ((eSubmitFlags & SubmitFlags.SubmitPDF) > 0) { eSubmitFormat = SubmitFormat.PDF; }
                     else { eSubmitFormat = SubmitFormat.FDF; }
                 }
             }
