@@ -416,17 +416,17 @@ namespace DradeZa.Actions
                 if (nFlags1 != null)
                 {
                     nFlags = (SubmitFlags)nFlags1.ValueInt;
-                    if ((nFlags & SubmitFlags.ExportFormat) > 0)
+                    if ((nFlags & SubmitFlags.SubmitPDF) > 0)
+                    {
+                        nFormat = SubmitFormat.PDF;
+                    }
+                    else if ((nFlags & SubmitFlags.ExportFormat) > 0)
                     {
                         nFormat = SubmitFormat.HTML;
                     }
                     else if ((nFlags & SubmitFlags.XFDF) > 0)
                     {
                         nFormat = SubmitFormat.XFDF;
-                    }
-                    else if ((nFlags & SubmitFlags.SubmitPDF) > 0)
-                    {
-                        nFormat = SubmitFormat.PDF;
                     }
                     // NOTE: we default to FDF if the user has input a flag that we don't support
                     else

@@ -567,20 +567,20 @@ namespace DradeZa.Actions
                 {
                     flags = (SubmitFlags)num.ValueInt;
 
-                    // When several format bits are set, the first match wins, in the order HTML,
-                    // XFDF, PDF, FDF. For example, Flags 36 (ExportFormat 4 + XFDF 32) submits as
+                    // When several format bits are set, the first match wins, in the order PDF,
+                    // HTML, XFDF, FDF. For example, Flags 36 (ExportFormat 4 + XFDF 32) submits as
                     // HTML. All other bits are passed through unchanged to the chosen helper.
-                    if (((flags & SubmitFlags.ExportFormat) > 0))
+                    if (((flags & SubmitFlags.SubmitPDF) > 0))
+                    {
+                        sformat = SubmitFormat.PDF;
+                    }
+                    else if (((flags & SubmitFlags.ExportFormat) > 0))
                     {
                         sformat = SubmitFormat.HTML;
                     }
                     else if (((flags & SubmitFlags.XFDF) > 0))
                     {
                         sformat = SubmitFormat.XFDF;
-                    }
-                    else if (((flags & SubmitFlags.SubmitPDF) > 0))
-                    {
-                        sformat = SubmitFormat.PDF;
                     }
                     else
                     {
