@@ -413,11 +413,10 @@ namespace DradeZa.Annotations
             {
                 //Border
                 PDFArray lBorderArray = m_oDoc.Lookup(m_oDictionary[KEY_BORDER]) as PDFArray;
-                if (lBorderArray != null && lBorderArray.Length > 1)
+                if (lBorderArray != null && lBorderArray.Length > 2)
                 {
                     m_eBorderMode = BorderModeEnu.Border;
-                    // Index 2 is read although the guard only requires more than one entry, so the
-                    // width is taken from the third entry of the Border array.
+                    // The width is taken from the third entry of the Border array.
                     m_fBorderWidth = ((PDFNumber)lBorderArray[2]).ValueFloat;
 
                     // A fourth entry must be a dash array; anything else drops the border mode to
