@@ -829,7 +829,7 @@ namespace DradeZa.Annotations
 						// left as it is.
 						string value = (pDFArray[dataIndex] as PDFString).Value;
 						decimal num2;
-						if (!string.IsNullOrEmpty(value) && decimal.TryParse(value, out num2))
+						if (!string.IsNullOrEmpty(value) && decimal.TryParse(value, System.Globalization.NumberStyles.Number, PDFUtil.NFI, out num2))
 						{
 							decimal? num3 = default(decimal?);
 							if (bSIColumnItemNumber.HasMin && num2 < bSIColumnItemNumber.Min)
@@ -869,7 +869,7 @@ namespace DradeZa.Annotations
 					}
 					if (!string.IsNullOrEmpty(text))
 					{
-						string text2 = (pDFArray[dataIndex] as PDFString).Value;
+						string text2 = new PDFTextString(pDFArray[dataIndex] as PDFString).Value;
 						// For a choice column that disallows custom text, a value not in the list
 						// for this subject counts as empty, so the default replaces it.
 						if (bSIColumnItemChoice != null && !bSIColumnItemChoice.AllowCustomText && annotationMarkup != null)
