@@ -18,8 +18,8 @@ namespace DradeZa.Annotations
 		public const string NAME = "DradeZa.Annotations.Annotation";
 
 		/// <summary>
-		/// Returns true only for subtype names listed here, compared case-sensitively, so "SOUND"
-		/// matches only in capitals. BBImage and BBGraphic report false even though FromPDFObject
+		/// Returns true only for subtype names listed here, compared case-sensitively.
+		/// BBImage and BBGraphic report false even though FromPDFObject
 		/// builds dedicated classes for them. Screen, PrinterMark, TrapNet and Watermark report
 		/// true but have no case in FromPDFObject, so they load as a plain Annotation.
 		/// </summary>
@@ -38,7 +38,7 @@ namespace DradeZa.Annotations
 				case "Text":
 				case "MeasureArea":
 				case "FileAttachment":
-				case "SOUND":
+				case "Sound":
 				case "Movie":
 				case "Widget":
 				case "Popup":
@@ -613,7 +613,7 @@ namespace DradeZa.Annotations
 						return new AnnotationMeasureArea(i_oDoc, i_oPage, pDFDictionary);
 					case "FileAttachment":
 						return new AnnotationFileAttachment(i_oDoc, i_oPage, pDFDictionary);
-					case "SOUND":
+					case "Sound":
 						return new AnnotationSound(i_oDoc, i_oPage, pDFDictionary);
 					case "Movie":
 						return new AnnotationMovie(i_oDoc, i_oPage, pDFDictionary);
