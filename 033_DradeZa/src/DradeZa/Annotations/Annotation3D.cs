@@ -311,13 +311,16 @@ namespace DradeZa.Annotations
         {
             get
             {
-                // Missing activation data reads as not transparent. The setter requires activation
-                // data to exist.
+                // Missing activation data reads as not transparent, and the setter then does
+                // nothing.
                 return m_oActivation3D != null && m_oActivation3D.Transparent;
             }
             set
             {
-                m_oActivation3D.Transparent = value;
+                if (m_oActivation3D != null)
+                {
+                    m_oActivation3D.Transparent = value;
+                }
             }
         }
 
