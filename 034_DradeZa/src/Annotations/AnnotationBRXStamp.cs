@@ -972,6 +972,7 @@ namespace DradeZa.Annotations
             m_rRectangle = m_rAPBBox;
             m_rRectBox = m_rAPBBox;
             m_fRotation = pPage.Rotate;
+            Snapshot = pSnapshot;
             if (pSnapshot)
             {
                 m_sSubject = DradeZa.Properties.Resources.MsgSubjectSnapshot;
@@ -1333,6 +1334,7 @@ namespace DradeZa.Annotations
                     catch (Exception ex)
                     {
                         PDFUtil.Report.Err(ex);	// log error and ignore
+                        fileName = null;
                     }
                 }
             }
@@ -1344,7 +1346,8 @@ namespace DradeZa.Annotations
             m_oDict.Remove(KEY_TMP_SCALE_Y);
             //Stamp no longer has a file name, convert to a blob stream.
             m_oDict.Remove(KEY_TMP_BRX_FILE);
-            m_oDict.Remove(KEY_TMP_BRX_STREAM);
+            if (fileName != null)
+                m_oDict.Remove(KEY_TMP_BRX_STREAM);
 
             bool rebuildPositionOnly = false;
             if (null != fileName && (m_bRebuildPCB || rebuildNewFormObject))
@@ -2166,6 +2169,7 @@ namespace DradeZa.Annotations
                             eStampStyle = StampNoAPStyleEnum.Check;
                             break;
                         case "SBRejected":
+                        case "SHRejected":
                             oColor = Mirilix.Core.Graphics.BBColor.FromArgb(0x91, 0x0f, 0x05);
                             eStampStyle = StampNoAPStyleEnum.X;
                             break;
