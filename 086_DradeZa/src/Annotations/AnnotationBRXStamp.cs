@@ -1013,6 +1013,7 @@ namespace DradeZa.Annotations
             m_rRectangle = m_rAPBBox;
             m_rRectBox = m_rAPBBox;
             m_fRotation = pPage.Rotate;
+            this.Snapshot = pSnapshot;
             if (pSnapshot == true)
                 m_sSubject = Resources.MsgSubjectSnapshot;
 
@@ -1410,6 +1411,7 @@ namespace DradeZa.Annotations
                     catch (Exception oException)
                     {
                         PDFUtil.Report.Err(oException);
+                        psFileName = null;
                     }
                 }
             }
@@ -1417,12 +1419,13 @@ namespace DradeZa.Annotations
             // This must be read before the TMP keys are removed. Scale is derived from the placed
             // box only when no stored scale came with the data.
             bool bNewScale = !m_oDict.ContainsKey(KEY_TMP_SCALE_X);
-            // The TMP keys are used up here, so they never remain in the annotation dictionary
-            // after a rebuild.
+            // The TMP keys are used up here, so they do not remain in the annotation dictionary
+            // after a rebuild. The stream key stays only when its extract failed, for a retry.
             m_oDict.Remove(KEY_TMP_SCALE_X);
             m_oDict.Remove(KEY_TMP_SCALE_Y);
             m_oDict.Remove(KEY_TMP_BRX_FILE);
-            m_oDict.Remove(KEY_TMP_BRX_STREAM);
+            if (psFileName != null)
+                m_oDict.Remove(KEY_TMP_BRX_STREAM);
 
             bool bEmptyStamp = false;
             // Stamp content is rebuilt only when there is a path and either the content was
@@ -2333,6 +2336,7 @@ namespace DradeZa.Annotations
                             peStyle = StampNoAPStyleEnum.Check;
                             break;
                         case "SBRejected":
+                        case "SHRejected":
                             psFillColor = BBColor.FromArgb(145, 15, 5);
                             peStyle = StampNoAPStyleEnum.X;
                             break;

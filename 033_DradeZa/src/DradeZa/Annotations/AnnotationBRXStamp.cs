@@ -867,6 +867,7 @@ namespace DradeZa.Annotations
             m_rBBox = m_rAPBBox;
             m_rRectBox = m_rAPBBox;
             m_fRotation = pPage.Rotate;
+            m_bSnapshot = pSnapshot;
 
             if (pSnapshot)
             {
@@ -1138,6 +1139,7 @@ namespace DradeZa.Annotations
                     catch (System.Exception e)
                     {
                         PDFUtil.Report.Err(e);
+                        earlyStreamFile = null;
                     }
                 }
             }
@@ -1146,7 +1148,8 @@ namespace DradeZa.Annotations
             m_oData.Remove("TmpScaleX");
             m_oData.Remove("TmpScaleY");
             m_oData.Remove("TmpBRXFile");
-            m_oData.Remove("TmpBRXStream");
+            if (earlyStreamFile != null)
+                m_oData.Remove("TmpBRXStream");
 
             bool waitForNormalize = false;
             if (earlyStreamFile != null)
@@ -1991,6 +1994,7 @@ namespace DradeZa.Annotations
                         type = StampNoAPStyleEnum.Check;
                         break;
                     case "SBRejected":
+                    case "SHRejected":
                         baseClr = Color.FromArgb(145, 15, 5);
                         type = StampNoAPStyleEnum.X;
                         break;
