@@ -175,10 +175,12 @@ namespace DradeZa.Annotations
             }
 
             // Transform the leaders exclusively as they hold no real memory of their original coordinates
-            GraphicUtil.TransformPoints(translation, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(this.CalloutLegs.Leaders, x => x.StartPoint)));
-            // Index 2 is the knee of the first joint, not the text box location at index 0, so the
-            // box ends up at that knee.
-            m_rTextBoxRect = new BBRectangleF(tbLocations[2].X, tbLocations[2].Y, m_rTextBoxRect.Width, m_rTextBoxRect.Height);
+            var leaderStarts = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(this.CalloutLegs.Leaders, x => x.StartPoint));
+            GraphicUtil.TransformPoints(translation, leaderStarts);
+            int leaderIndex = 0;
+            foreach (var leader in this.CalloutLegs.Leaders)
+                leader.StartPoint = leaderStarts[leaderIndex++];
+            m_rTextBoxRect = new BBRectangleF(tbLocations[0].X, tbLocations[0].Y, m_rTextBoxRect.Width, m_rTextBoxRect.Height);
         }
         #endregion
 
@@ -257,7 +259,7 @@ namespace DradeZa.Annotations
                             // the joint end.
                             leaderEnd = new BBPointF(pPoint.X + TEXT_BOX_WIDTH / 2f, pPoint.Y + CALLOUT_HEIGHT);
                             jointEnd = new BBPointF(pPoint.X + TEXT_BOX_WIDTH, pPoint.Y + CALLOUT_HEIGHT);
-                            m_rTextBoxRect = new BBRectangleF(pPoint.X + TEXT_BOX_WIDTH, pPoint.Y + CALLOUT_HEIGHT - tempw / 2f, tempw, temph);    // centered
+                            m_rTextBoxRect = new BBRectangleF(pPoint.X + TEXT_BOX_WIDTH, pPoint.Y + CALLOUT_HEIGHT - temph / 2f, tempw, temph);    // centered
                             break;
                         case 90:
                             leaderEnd = new BBPointF(pPoint.X - CALLOUT_HEIGHT, pPoint.Y + TEXT_BOX_WIDTH / 2f);
