@@ -225,21 +225,34 @@ namespace DradeZa.Annotations
                 int lLength = lQuadPointsArray.Length;
 
                 // Each quad takes eight numbers: four x,y pairs. A trailing group shorter than
-                // eight numbers is ignored. Any entry that is not a number gives a null-reference
-                // error.
+                // eight numbers is ignored. A quad with any entry that is not a number is
+                // skipped.
                 for (int i = 0; i + 8 <= lLength; i += 8)
                 {
                     BBPointF[] lPoints = new BBPointF[4];
                     BBPointF[] lNormalizedPoints = new BBPointF[4];
+                    bool lValid = true;
                     for (int j = 0; j < 4; j++)
                     {
                         int lIndex = j * 2 + i;
-                        float lX = (lQuadPointsArray[lIndex] as PDFNumber).ValueFloat;
-                        float lY = (lQuadPointsArray[lIndex + 1] as PDFNumber).ValueFloat;
+                        PDFNumber lXNumber = lQuadPointsArray[lIndex] as PDFNumber;
+                        PDFNumber lYNumber = lQuadPointsArray[lIndex + 1] as PDFNumber;
+                        if (lXNumber == null || lYNumber == null)
+                        {
+                            lValid = false;
+                            break;
+                        }
+                        float lX = lXNumber.ValueFloat;
+                        float lY = lYNumber.ValueFloat;
                         lPoints[j] = new BBPointF(lX, lY);
                         // The normalized copy is taken relative to the rectangle origin at parse
                         // time and is only used for drawing. AddQuadPoint does not update it.
                         lNormalizedPoints[j] = new BBPointF(lX - m_rRectBox.X,lY - m_rRectBox.Y);
+                    }
+
+                    if (!lValid)
+                    {
+                        continue;
                     }
 
                     m_oQuadPoints.Add(lPoints);
