@@ -205,15 +205,27 @@ namespace DradeZa.Annotations
 				{
 					PointF[] quadPointArray = new PointF[4];
 					PointF[] quadPointInRectCoordArray = new PointF[4];
+					bool valid = true;
 					for (int j = 0; j < 4; j++)
 					{
 						int index = j * 2 + i;
-						float fPointX = (pDFArray[index] as DradeZa.PDFTypes.PDFNumber).ValueFloat;
-						float fPointY = (pDFArray[index + 1] as DradeZa.PDFTypes.PDFNumber).ValueFloat;
+						DradeZa.PDFTypes.PDFNumber numX = pDFArray[index] as DradeZa.PDFTypes.PDFNumber;
+						DradeZa.PDFTypes.PDFNumber numY = pDFArray[index + 1] as DradeZa.PDFTypes.PDFNumber;
+						if (numX == null || numY == null)
+						{
+							valid = false;
+							break;
+						}
+						float fPointX = numX.ValueFloat;
+						float fPointY = numY.ValueFloat;
 						quadPointArray[j] = new PointF(fPointX, fPointY);
 						// For example, with the rect at (100,200), the point (110,205) becomes
 						// (10,5).
 						quadPointInRectCoordArray[j] = new PointF(fPointX - m_rRectBox.X, fPointY - m_rRectBox.Y);
+					}
+					if (!valid)
+					{
+						continue;
 					}
 					m_oQuadPoints.Add(quadPointArray);
 					m_oQuadPointsInRectCoords.Add(quadPointInRectCoordArray);
