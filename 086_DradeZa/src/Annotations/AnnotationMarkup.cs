@@ -5955,7 +5955,7 @@ namespace DradeZa.Annotations
         /// <summary>
         /// Makes pNewPrimary the primary in place of pOldPrimary, without rebuilding. The root
         /// subject comes from the old primary's nesting tree if it has one. Failing that, it comes
-        /// from the first string of pNewPrimary's stored nesting array, and then from the old
+        /// from the first string of pOldPrimary's stored nesting array, and then from the old
         /// primary's subject.
         /// </summary>
         internal static void SwapGroupPrimaryNoRebuild(AnnotationMarkup pNewPrimary, AnnotationMarkup pOldPrimary)
@@ -5967,7 +5967,7 @@ namespace DradeZa.Annotations
             }
             else
             {
-                PDFArray pdfArray = pNewPrimary.m_oDict[KEY_GROUP_NESTING] as PDFArray;
+                PDFArray pdfArray = pOldPrimary.m_oDict[KEY_GROUP_NESTING] as PDFArray;
                 if ((pdfArray != null) && (pdfArray.Length > 0) && (pdfArray[0] is PDFString))
                 {
                     sOldPrimaryGNRootNodeSubject = new PDFTextString(pdfArray[0] as PDFString).Value;
