@@ -2755,6 +2755,7 @@ namespace DradeZa.Annotations
 					// When pasting, a dictionary with no cutouts leaves the existing cutouts
 					// untouched; only a full reload clears them.
 					m_oCutOuts = null;
+					m_oCutoutPointsAAFlat = null;
 				}
 			}
 
