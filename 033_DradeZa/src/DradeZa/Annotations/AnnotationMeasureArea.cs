@@ -869,6 +869,7 @@ namespace DradeZa.Annotations
             else
             {
                 this.m_aCutouts = null;
+                this.m_aCutoutsFlattened = null;
             }
 
             base.ParseData(pBuildStreams, pApplyUserUnitScale);
