@@ -116,10 +116,10 @@ namespace DradeZa.Annotations
                     }
                     else
                     {
-                        // The plain path is built and drawn only when there is a fill, so an
-                        // unfilled polygon that is not a cloud draws nothing here.
+                        // The plain path is built and drawn when there is a fill or a visible
+                        // border.
                         if (m_oPoints.Count > 1 &&
-                            interiorVisible)
+                            (interiorVisible || borderVisible))
                         {
                             PolyPointItem prevPoint = m_oPoints[0];
                             for (int n = 1; n < m_oPoints.Count; n++)
