@@ -321,9 +321,11 @@ namespace DradeZa.Annotations
             le = m_oDoc.GetXRefItem(this.m_oDict[KEY_LINE_END]) as PDFArray;
             if (le != null)
             {
-                // Both entries of LE are taken as names, with no check on count or type.
-                this.m_eStartLine = LineEndStrToEnum((le[0] as PDFName).Value);
-                this.m_eEndLine = LineEndStrToEnum((le[1] as PDFName).Value); 
+                // A missing or non-name entry of LE gives no line end.
+                PDFName leStart = le.Length > 0 ? m_oDoc.GetXRefItem(le[0]) as PDFName : null;
+                PDFName leEnd = le.Length > 1 ? m_oDoc.GetXRefItem(le[1]) as PDFName : null;
+                this.m_eStartLine = leStart != null ? LineEndStrToEnum(leStart.Value) : LineEndEnum.None;
+                this.m_eEndLine = leEnd != null ? LineEndStrToEnum(leEnd.Value) : LineEndEnum.None;
             }
             else
             {
@@ -336,9 +338,11 @@ namespace DradeZa.Annotations
             if (les != null)
             {
                 // LES holds the start scale first and then the end scale; zero means "use the
-                // border width" when drawing.
-                this.m_fStartLineScale = (les[0] as PDFNumber).ValueFloat;
-                this.m_fEndLineScale = (les[1] as PDFNumber).ValueFloat;
+                // border width" when drawing, as does a missing or non-number entry.
+                PDFNumber lesStart = les.Length > 0 ? m_oDoc.GetXRefItem(les[0]) as PDFNumber : null;
+                PDFNumber lesEnd = les.Length > 1 ? m_oDoc.GetXRefItem(les[1]) as PDFNumber : null;
+                this.m_fStartLineScale = lesStart != null ? lesStart.ValueFloat : 0;
+                this.m_fEndLineScale = lesEnd != null ? lesEnd.ValueFloat : 0;
             }
             else
             {
