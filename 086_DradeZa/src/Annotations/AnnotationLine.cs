@@ -713,9 +713,12 @@ namespace DradeZa.Annotations
             var oArr = m_oDoc.GetXRefItem(m_oDict[KEY_LINE_END]) as PDFArray;
             if (oArr != null)
             {
-                // The line-end array is taken as two names, start then end.
-                m_eStartLine = LineEndStrToEnum(((PDFName)oArr[0]).Value);
-                m_eEndLine = LineEndStrToEnum(((PDFName)oArr[1]).Value);
+                // The line-end array is taken as two names, start then end. A missing or
+                // non-name entry gives no line end.
+                PDFName leStart = oArr.Length > 0 ? m_oDoc.GetXRefItem(oArr[0]) as PDFName : null;
+                PDFName leEnd = oArr.Length > 1 ? m_oDoc.GetXRefItem(oArr[1]) as PDFName : null;
+                m_eStartLine = leStart != null ? LineEndStrToEnum(leStart.Value) : LineEndEnum.None;
+                m_eEndLine = leEnd != null ? LineEndStrToEnum(leEnd.Value) : LineEndEnum.None;
             }
             else
             {
@@ -726,8 +729,10 @@ namespace DradeZa.Annotations
             oArr = m_oDoc.GetXRefItem(m_oDict[KEY_LINE_END_SCALE]) as PDFArray;
             if (oArr != null)
             {
-                m_fStartLineScale = ((PDFNumber)oArr[0]).ValueFloat;
-                m_fEndLineScale = ((PDFNumber)oArr[1]).ValueFloat;
+                PDFNumber lesStart = oArr.Length > 0 ? m_oDoc.GetXRefItem(oArr[0]) as PDFNumber : null;
+                PDFNumber lesEnd = oArr.Length > 1 ? m_oDoc.GetXRefItem(oArr[1]) as PDFNumber : null;
+                m_fStartLineScale = lesStart != null ? lesStart.ValueFloat : 0;
+                m_fEndLineScale = lesEnd != null ? lesEnd.ValueFloat : 0;
             }
             else
             {

@@ -160,9 +160,11 @@ namespace DradeZa.Annotations
 			if (arrLineEnd != null)
 			{
 				// The first name in the LE array is the start cap and the second the end cap, each
-				// mapped through LineEndStrToEnum.
-				m_eStartLine = LineEndStrToEnum((arrLineEnd[0] as PDFName).Value);
-				m_eEndLine = LineEndStrToEnum((arrLineEnd[1] as PDFName).Value);
+				// mapped through LineEndStrToEnum. A missing or non-name entry gives no cap.
+				PDFName leStart = arrLineEnd.Length > 0 ? m_oDoc.ResolveDirect(arrLineEnd[0]) as PDFName : null;
+				PDFName leEnd = arrLineEnd.Length > 1 ? m_oDoc.ResolveDirect(arrLineEnd[1]) as PDFName : null;
+				m_eStartLine = leStart != null ? LineEndStrToEnum(leStart.Value) : Annotation.LineEndEnum.None;
+				m_eEndLine = leEnd != null ? LineEndStrToEnum(leEnd.Value) : Annotation.LineEndEnum.None;
 			}
 			else
 			{
@@ -176,9 +178,11 @@ namespace DradeZa.Annotations
 			if (arrLineEndScale != null)
 			{
 				// LES is read in the same order as LE: index 0 scales the start cap and index 1
-				// the end cap.
-				m_fStartLineScale = (arrLineEndScale[0] as PDFNumber).ValueFloat;
-				m_fEndLineScale = (arrLineEndScale[1] as PDFNumber).ValueFloat;
+				// the end cap. A missing or non-number entry gives zero.
+				PDFNumber lesStart = arrLineEndScale.Length > 0 ? m_oDoc.ResolveDirect(arrLineEndScale[0]) as PDFNumber : null;
+				PDFNumber lesEnd = arrLineEndScale.Length > 1 ? m_oDoc.ResolveDirect(arrLineEndScale[1]) as PDFNumber : null;
+				m_fStartLineScale = lesStart != null ? lesStart.ValueFloat : 0.0f;
+				m_fEndLineScale = lesEnd != null ? lesEnd.ValueFloat : 0.0f;
 			}
 			else
 			{
