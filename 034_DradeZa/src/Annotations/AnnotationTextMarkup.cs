@@ -123,6 +123,7 @@ namespace DradeZa.Annotations
             foreach (BBPointF[] points in m_oQuadPoints)
                 GraphicUtil.TransformPoints(elements, points);
 
+            m_fCachedHitTesterScale = float.NaN;
             Rebuild();
         }
 
@@ -151,6 +152,7 @@ namespace DradeZa.Annotations
                 float[] lMatrixElements = lInvMatrix.Elements;
                 foreach (BBPointF[] lPoints in m_oQuadPoints)
                     GraphicUtil.TransformPoints(lMatrixElements, lPoints);
+                m_fCachedHitTesterScale = float.NaN;
                 Rebuild();
             }
             else
@@ -174,6 +176,7 @@ namespace DradeZa.Annotations
                 for (int i = 0; i < lPoints.Length; i++)
                     lPoints[i] = new BBPointF(lPoints[i].X - lOffsetX, lPoints[i].Y - lOffsetY);
 
+            m_fCachedHitTesterScale = float.NaN;
             Rebuild();
         }
 
@@ -184,6 +187,7 @@ namespace DradeZa.Annotations
                 for (int i = 0; i < lPoints.Length; i++)
                     lPoints[i] = new BBPointF((lPoints[i].X - pGroupBox.X) * pScaleX + pOffsetX + pGroupBox.X,
                                             (lPoints[i].Y - pGroupBox.Y) * pScaleY + pOffsetY + pGroupBox.Y);
+            m_fCachedHitTesterScale = float.NaN;
             Rebuild();
         }
 
@@ -229,18 +233,25 @@ namespace DradeZa.Annotations
                 for (int iLength = lQuadPoints.Length, iQuadPoint = 0; iQuadPoint + 8 <= iLength; iQuadPoint += 8)
                 {
                     BBPointF[] temppoints = new BBPointF[4];
+                    bool lValid = true;
 
                     for (int j = 0; j < 4; j++)
                     {
                         int k = j * 2 + iQuadPoint;
 
-                        float x = (lQuadPoints[k] as PDFNumber).ValueFloat;
-                        float y = (lQuadPoints[k + 1] as PDFNumber).ValueFloat;
+                        PDFNumber lX = lQuadPoints[k] as PDFNumber;
+                        PDFNumber lY = lQuadPoints[k + 1] as PDFNumber;
+                        if (lX == null || lY == null)
+                        {
+                            lValid = false;
+                            break;
+                        }
 
-                        temppoints[j] = new BBPointF(x, y);
+                        temppoints[j] = new BBPointF(lX.ValueFloat, lY.ValueFloat);
                     }
 
-                    m_oQuadPoints.Add(temppoints);
+                    if (lValid)
+                        m_oQuadPoints.Add(temppoints);
                 }
             }
         }
