@@ -83,6 +83,7 @@ namespace DradeZa.Annotations
 			{
 				GraphicUtil.TransformPoints(elements, arr);
 			}
+			m_fCachedSelectRegionScale = float.NaN;
 			Rebuild();
 		}
 
@@ -110,6 +111,7 @@ namespace DradeZa.Annotations
 				{
 					GraphicUtil.TransformPoints(tElements, arr2);
 				}
+				m_fCachedSelectRegionScale = float.NaN;
 				Rebuild();
 			}
 			else
@@ -136,6 +138,7 @@ namespace DradeZa.Annotations
 					oQuadArr[i] = new PointF(oQuadArr[i].X - xDelta, oQuadArr[i].Y - yDelta);
 				}
 			}
+			m_fCachedSelectRegionScale = float.NaN;
 			Rebuild();
 		}
 
@@ -151,6 +154,7 @@ namespace DradeZa.Annotations
 					oQuadArr[i] = new PointF((oQuadArr[i].X - pGroupBox.X) * pScaleX + pOffsetX + pGroupBox.X, (oQuadArr[i].Y - pGroupBox.Y) * pScaleY + pOffsetY + pGroupBox.Y);
 				}
 			}
+			m_fCachedSelectRegionScale = float.NaN;
 			Rebuild();
 		}
 
@@ -227,14 +231,23 @@ namespace DradeZa.Annotations
 			for (int i = 0; i + 8 <= count; i += 8)
 			{
 				PointF[] quadPointArray = new PointF[4];
+				bool valid = true;
 				for (int j = 0; j < 4; j++)
 				{
 					int index = j * 2 + i;
-					float fPointX = (pDFArray[index] as DradeZa.PDFTypes.PDFNumber).ValueFloat;
-					float fPointY = (pDFArray[index + 1] as DradeZa.PDFTypes.PDFNumber).ValueFloat;
-					quadPointArray[j] = new PointF(fPointX, fPointY);
+					DradeZa.PDFTypes.PDFNumber numX = pDFArray[index] as DradeZa.PDFTypes.PDFNumber;
+					DradeZa.PDFTypes.PDFNumber numY = pDFArray[index + 1] as DradeZa.PDFTypes.PDFNumber;
+					if (numX == null || numY == null)
+					{
+						valid = false;
+						break;
+					}
+					quadPointArray[j] = new PointF(numX.ValueFloat, numY.ValueFloat);
 				}
-				m_oQuadPoints.Add(quadPointArray);
+				if (valid)
+				{
+					m_oQuadPoints.Add(quadPointArray);
+				}
 			}
 		}
 
