@@ -558,9 +558,10 @@ namespace DradeZa.Annotations
                 int iLength = oQuadPoints.Length;
                 for (int i = 0; i < iLength; i += 8)
                 {
-                    // Each quad takes 8 numbers. A trailing group of fewer than 8 is skipped. For
-                    // example, 20 entries give two quads, and the last 4 are dropped.
-                    if ((i + 7) < iLength)
+                    // Each quad takes 8 numbers. A trailing group of fewer than 8, or a quad with an
+                    // entry that is not a number, is skipped. For example, 20 entries give two
+                    // quads, and the last 4 are dropped.
+                    if ((i + 7) < iLength && System.Linq.Enumerable.All(System.Linq.Enumerable.Range(i, 8), k => oQuadPoints[k] is PDFNumber))
                     {
                         BBPointF[] oArr = new BBPointF[] { new BBPointF((oQuadPoints[i] as PDFNumber).ValueFloat, (oQuadPoints[i + 1] as PDFNumber).ValueFloat),
                                                            new BBPointF((oQuadPoints[i + 2] as PDFNumber).ValueFloat, (oQuadPoints[i + 3] as PDFNumber).ValueFloat),
