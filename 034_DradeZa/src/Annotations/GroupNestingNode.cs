@@ -616,9 +616,12 @@ namespace DradeZa.Annotations
 
         public override int GetHashCode()
         {
-            // Hashes the serialized array, which includes child order and subject text, so two
-            // nodes that Equals reports as equal can still produce different hashes.
-            return ToPDFArray().ToString().GetHashCode();
+            // Hashes the subject and the deep markups (by NameID), both of which Equals compares.
+            // The names are summed, so child order does not change the hash.
+            int hash = NodeSubject != null ? NodeSubject.GetHashCode() : 0;
+            foreach (var markup in GetChildMarkupsDeep().Distinct())
+                hash += markup.NameID != null ? markup.NameID.GetHashCode() : 0;
+            return hash;
         }
         #endregion Object methods
     }
