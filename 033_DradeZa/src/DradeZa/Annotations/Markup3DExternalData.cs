@@ -68,7 +68,10 @@ namespace DradeZa.Annotations
             {
                 pdfdictionary.Add("3DVRID", cachedViewByXRef.GetRemoteID());
             }
-            pdfdictionary.Add("3DV", this.m_xref_View3D.Index);
+            if (this.m_xref_View3D != null)
+            {
+                pdfdictionary.Add("3DV", this.m_xref_View3D.Index);
+            }
             // The internal name gives FromRemote a second way to find the view when indexes
             // differ.
             if (cachedViewByXRef != null && !string.IsNullOrEmpty(cachedViewByXRef.InternalName))
