@@ -344,11 +344,15 @@ namespace DradeZa.Annotations
                     }
                 }
 
-                // The independent area unit is applied once to the finished sum, never to each
-                // child, so the conversion is not applied twice.
+                // The independent area or volume unit is applied once to the finished sum, never
+                // to each child, so the conversion is not applied twice.
                 if (measureType == GroupMeasurementMeasureType.Area && pMeasureFirst.HasIndependentAreaUnit)
                 {
                     pScaledValue = pMeasureFirst.AreaFormat.Convert(pScaledValue);
+                }
+                else if (measureType == GroupMeasurementMeasureType.Volume && pMeasureFirst.HasIndependentVolumeUnit)
+                {
+                    pScaledValue = pMeasureFirst.VolumeFormat.Convert(pScaledValue);
                 }
             }
         }
