@@ -681,9 +681,11 @@ namespace DradeZa.Annotations
             PDFArray l_oPDFArray = m_oDoc.ResolveObject(bmc["LE"]) as PDFArray;
             if (l_oPDFArray != null)
             {
-                // LE entries are cast to PDFName and throw on any other type.
-                m_eStartLine = LineEndStrToEnum(((PDFName)l_oPDFArray[0]).Value);
-                m_eEndLine = LineEndStrToEnum(((PDFName)l_oPDFArray[1]).Value);
+                // A missing or non-name LE entry gives no line end.
+                PDFName l_oStart = l_oPDFArray.Length > 0 ? m_oDoc.ResolveObject(l_oPDFArray[0]) as PDFName : null;
+                PDFName l_oEnd = l_oPDFArray.Length > 1 ? m_oDoc.ResolveObject(l_oPDFArray[1]) as PDFName : null;
+                m_eStartLine = l_oStart != null ? LineEndStrToEnum(l_oStart.Value) : LineEndEnum.None;
+                m_eEndLine = l_oEnd != null ? LineEndStrToEnum(l_oEnd.Value) : LineEndEnum.None;
             }
             else
             {
@@ -694,8 +696,10 @@ namespace DradeZa.Annotations
             l_oPDFArray = m_oDoc.ResolveObject(bmc["LES"]) as PDFArray;
             if (l_oPDFArray != null)
             {
-                this.m_fStartLineScale = ((PDFNumber)l_oPDFArray[0]).ValueFloat;
-                this.m_fEndLineScale = ((PDFNumber)l_oPDFArray[1]).ValueFloat;
+                PDFNumber l_oStartScale = l_oPDFArray.Length > 0 ? m_oDoc.ResolveObject(l_oPDFArray[0]) as PDFNumber : null;
+                PDFNumber l_oEndScale = l_oPDFArray.Length > 1 ? m_oDoc.ResolveObject(l_oPDFArray[1]) as PDFNumber : null;
+                this.m_fStartLineScale = l_oStartScale != null ? l_oStartScale.ValueFloat : 0.0f;
+                this.m_fEndLineScale = l_oEndScale != null ? l_oEndScale.ValueFloat : 0.0f;
             }
             else
             {
