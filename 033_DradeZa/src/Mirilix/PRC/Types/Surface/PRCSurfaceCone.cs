@@ -98,16 +98,16 @@ namespace Mirilix.PRC.Types.Surface
         }
 
         /// <summary>
-        /// The normal depends only on the sign of pV and on pU. pV is used raw, unlike in GetPoint,
-        /// where UVParameterization is applied first.
+        /// The normal depends only on which side of the apex V lies and on U, both taken after
+        /// UVParameterization as in GetPoint.
         /// </summary>
         internal override PRCVector3d GetNormal(double pU, double pV)
         {
             UVPair pair = this.UVParameterization.Evaluate(new UVPair(pU, pV));
             PRCVector3d vectord;
-            if (pair.V > 0.0)
+            if ((this.BottomRadius + (pair.V * Math.Tan(this.SemiAngle))) > 0.0)
             {
-                vectord = PRCVector3d.Rotate(new PRCVector3d(0.0, 0.0, -1.0), new PRCVector3d(0.0, 1.0, 0.0), 1.5707963267948966 - this.SemiAngle);
+                vectord = PRCVector3d.Rotate(new PRCVector3d(0.0, 0.0, -1.0), new PRCVector3d(0.0, -1.0, 0.0), 1.5707963267948966 - this.SemiAngle);
             }
             else
             {
