@@ -101,9 +101,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
         {
             BBVector2 uv = UVParameterization.EvaluateImplicitParameters(new BBVector2(pU, pV));
             BBVector3 normal;
-            if (uv.Y > 0.0)
+            if (BottomRadius + uv.Y * Math.Tan(SemiAngle) > 0.0)
             {
-                normal = BBVector3.RotateAxisAngle(new BBVector3(0.0, 0.0, -1.0), new BBVector3(0.0, 1.0, 0.0), Math.PI / 2.0 - SemiAngle);
+                normal = BBVector3.RotateAxisAngle(new BBVector3(0.0, 0.0, -1.0), new BBVector3(0.0, -1.0, 0.0), Math.PI / 2.0 - SemiAngle);
             }
             else
             {

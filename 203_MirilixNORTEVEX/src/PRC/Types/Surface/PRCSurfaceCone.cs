@@ -106,9 +106,9 @@ namespace Mirilix.NORTEVEX.PRC.Types.Surface
         {
             BBVector2 uv = UVParameterization.Project(new BBVector2(pU, pV));
             BBVector3 normal;
-            if (uv.Y > 0)
+            if (BottomRadius + uv.Y * Math.Tan(SemiAngle) > 0)
             {
-                normal = BBVector3.Rotate(new BBVector3(0, 0, -1), new BBVector3(0, 1, 0), PRCConstants.PI / 2 - SemiAngle);
+                normal = BBVector3.Rotate(new BBVector3(0, 0, -1), new BBVector3(0, -1, 0), PRCConstants.PI / 2 - SemiAngle);
             }
             else
             {

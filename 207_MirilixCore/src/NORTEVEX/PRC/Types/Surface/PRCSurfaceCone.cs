@@ -114,9 +114,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             BBVector2 Parameters = this.UVParameterization.EvaluateImplicitParameters(new BBVector2(pU, pV));
             BBVector3 normBase;
 
-            if (Parameters.Y > 0)
+            if ((this.BottomRadius + (Parameters.Y * Math.Tan(this.SemiAngle))) > 0)
             {
-                normBase = BBVector3.RotateAxisAngle(new BBVector3(0.0, 0.0, -1.0), new BBVector3(0.0, 1.0, 0.0), (Math.PI / 2d) - this.SemiAngle);
+                normBase = BBVector3.RotateAxisAngle(new BBVector3(0.0, 0.0, -1.0), new BBVector3(0.0, -1.0, 0.0), (Math.PI / 2d) - this.SemiAngle);
             }
             else
             {
