@@ -285,7 +285,7 @@ namespace Mirilix.PRC
                     foreach (TriangleCorner lCorner in triangle.Corners)
                     {
                         channelScale = totalUVCount;
-                        key = lCorner.NormalIndex * channelScale + lCorner.PositionIndex;
+                        key = (ulong)lCorner.NormalIndex * nPositions + lCorner.PositionIndex;
                         for (i3 = 0; i3 < channelCount; i3++)
                         {
                             channelScale *= textureCoordCount;
@@ -438,6 +438,7 @@ namespace Mirilix.PRC
 
             List<uint> positionBuffer = new List<uint>();
             List<uint> indices = new List<uint>();
+            List<uint> attributeIndices = new List<uint>();
 
             foreach (PRCTessFace face in mesh.FaceTessellations)
             {
@@ -466,6 +467,7 @@ namespace Mirilix.PRC
 
                         indices.Add(cornerMap[key]);
                     }                    
+                    attributeIndices.Add((uint) face.AttributeIndex);
                 }
                 nColors = (uint) colors.Count;                    
             }
@@ -485,7 +487,7 @@ namespace Mirilix.PRC
                 colorBuffer.Add(c.ToArgb());
             }
         
-            return this.renderer.Factory.CreateMeshPND(positions, normals, colorBuffer, indices.ToArray(), null);
+            return this.renderer.Factory.CreateMeshPND(positions, normals, colorBuffer, indices.ToArray(), attributeIndices.ToArray());
         }
 	}
 }

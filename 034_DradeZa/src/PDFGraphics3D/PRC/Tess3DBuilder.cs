@@ -262,7 +262,7 @@ namespace DradeZa.PDFGraphics3D.PRC
                         }
 
                         faceKeyFactor = factorLevel;
-                        faceKey = corner.NormalIndex * faceKeyFactor + corner.PositionIndex;
+                        faceKey = (ulong)corner.NormalIndex * positionCount + corner.PositionIndex;
 
                         //Generate UV key, and also increment the keyfactor
                         for (int texIndexCount = 0; texIndexCount < texElementCount; texIndexCount++)
@@ -403,6 +403,7 @@ namespace DradeZa.PDFGraphics3D.PRC
             uint currNumColors = 0;
             List<uint> vertexBuffer = new List<uint>();
             List<uint> indexBuffer = new List<uint>();
+            List<uint> attribBuffer = new List<uint>();
 
             //For each face
             foreach (PRCTessFace tessFace in pTess3D.FaceTessellations)
@@ -432,6 +433,7 @@ namespace DradeZa.PDFGraphics3D.PRC
                         }
                         indexBuffer.Add(indexDict[faceKey]);
                     }
+                    attribBuffer.Add((uint)tessFace.AttributeIndex);
                 }
                 currNumColors = (uint)diffuseColors.Count;
             }
@@ -456,7 +458,7 @@ namespace DradeZa.PDFGraphics3D.PRC
                 retrieveArgbs.Add(argb.ToArgb());
             }
             
-            return m_oRenderer.Factory.CreateMeshPND(retrieveVerts, retrieveNormals, retrieveArgbs, indexBuffer.ToArray(), null);
+            return m_oRenderer.Factory.CreateMeshPND(retrieveVerts, retrieveNormals, retrieveArgbs, indexBuffer.ToArray(), attribBuffer.ToArray());
         }
 
         private static bool IsCornerInRange(PRCTess3D pTess3D, TriangleCorner pCorner, bool pCheckNormal)
