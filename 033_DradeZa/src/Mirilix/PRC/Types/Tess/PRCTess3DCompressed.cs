@@ -401,7 +401,7 @@ namespace Mirilix.PRC.Types.Tess
             {
                 foreach (PRCTriangleCorner corner in triangle.Corners)
                 {
-                    cornerIndex = corner.NormalIndex * numPositions + corner.PositionIndex;
+                    cornerIndex = (ulong)corner.NormalIndex * numPositions + corner.PositionIndex;
                     if (!corners.ContainsKey(cornerIndex))
                     {
                         corners[cornerIndex] = vbIndex++;
@@ -423,7 +423,7 @@ namespace Mirilix.PRC.Types.Tess
                 SharedCorner[] sharedCorners = new SharedCorner[numVertices];
                 for (int i = 0; i < numVertices; i++)
                     sharedCorners[i] = new SharedCorner(i);
-                float creaseCos = (float)(Math.Cos(_creaseAngle));
+                float creaseCos = (float)(Math.Cos(_creaseAngle * Math.PI / 180.0));
                 for (int i = 0; i < _oldTriangleCount; i++)
                 {
                     int index = i * 3;
@@ -571,14 +571,14 @@ namespace Mirilix.PRC.Types.Tess
             List<uint> vBuffer = new List<uint>();
             List<uint> iBuffer = new List<uint>();
             List<int> aBuffer = new List<int>();
-            ulong positionMult = (numNormals > 0 ? numNormals * numPositions : numPositions);
+            ulong positionMult = (numNormals > 0 ? (ulong)numNormals * numPositions : numPositions);
             ulong positionMult2 = 0;
             foreach (PRCTriangleFace triangle in ts.TriangleList)
             {
                 foreach (PRCTriangleCorner corner in triangle.Corners)
                 {
                     positionMult2 = positionMult;
-                    cornerIndex = corner.NormalIndex * numPositions + corner.PositionIndex;
+                    cornerIndex = (ulong)corner.NormalIndex * numPositions + corner.PositionIndex;
                     for (int i = 0; i < dimensions; i++)
                     {
                         positionMult2 *= numTextureCoords;
@@ -610,7 +610,7 @@ namespace Mirilix.PRC.Types.Tess
                 for (int i = 0; i < numVertices; i++)
                     sharedCorners[i] = new SharedCorner(i);
                 int step = 2 + dimensions;
-                float creaseCos = (float)(Math.Cos(_creaseAngle));
+                float creaseCos = (float)(Math.Cos(_creaseAngle * Math.PI / 180.0));
                 for (int i = 0; i < _oldTriangleCount; i++)
                 {
                     int index = i * 3;
