@@ -190,7 +190,7 @@ namespace Mirilix.PRC.Types.Tess
                 byte g = pReader.ReadCharacter();
                 byte b = pReader.ReadCharacter();
                 byte a = pReader.ReadCharacter();
-                return new Color4((float)r / 255.0f, (float)g / 255.0f, (float)b / 255.0f, (float)a / 255.0f).ToArgb();
+                return new Color4((float)a / 255.0f, (float)r / 255.0f, (float)g / 255.0f, (float)b / 255.0f).ToArgb();
             }
             return 0;
         }
