@@ -175,7 +175,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
                         var bg = prcReader.ReadCharacter(null);
                         var bb = prcReader.ReadCharacter(null);
                         var ba = prcReader.ReadCharacter(null);
-                        return new BBColor4((float)br / 255, (float)bg / 255, (float)bb / 255, (float)ba / 255).ToArgb();
+                        return new BBColor4((float)ba / 255, (float)br / 255, (float)bg / 255, (float)bb / 255).ToArgb();
                     }
             }
             return 0;

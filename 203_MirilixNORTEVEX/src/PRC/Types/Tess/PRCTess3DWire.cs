@@ -182,7 +182,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
                 byte b2 = reader.ReadCharacter(null);
                 byte b3 = reader.ReadCharacter(null);
                 byte b4 = reader.ReadCharacter(null);
-                return new BBColor4(b1 / (float)byte.MaxValue, b2 / (float)byte.MaxValue, b3 / (float)byte.MaxValue, b4 / (float)byte.MaxValue).ToArgb();
+                return new BBColor4(b4 / (float)byte.MaxValue, b1 / (float)byte.MaxValue, b2 / (float)byte.MaxValue, b3 / (float)byte.MaxValue).ToArgb();
             }
             // Channel counts other than 3 or 4 give 0 and read nothing from the stream.
             return 0;
