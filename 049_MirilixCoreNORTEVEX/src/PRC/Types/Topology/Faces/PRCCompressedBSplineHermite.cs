@@ -157,7 +157,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 
         internal override double GetLength()
         {
-            return (this.m_oStartEndData.Start - this.m_oStartEndData.End).Length();
+            double length = 0;
+            List<BBVector3> points = GetPoints();
+            for (int i = 1; i < points.Count; i++)
+                length += (points[i] - points[i - 1]).Length();
+            return length;
         }
 
         internal override List<BBVector3> GetPoints(bool pReverse = false)
@@ -180,6 +184,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                     points.Add(bsplinepts[i]);
                 points.Add(m_oStartEndData.End);
             }
+            if (pReverse)
+                points.Reverse();
             return points;
         }
 

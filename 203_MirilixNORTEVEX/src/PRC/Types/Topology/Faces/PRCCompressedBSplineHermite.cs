@@ -163,7 +163,13 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
         /// <returns>The approximated length of the BSpline</returns>
         internal override double GetLength()
         {
-            return (m_oStartEndData.Start - m_oStartEndData.End).Length();
+            double length = 0;
+            List<BBVector3> points = GetPoints();
+            for (int a = 1; a < points.Count; a++)
+            {
+                length += (points[a] - points[a - 1]).Length();
+            }
+            return length;
         }
 
         /// <summary>
@@ -192,6 +198,10 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
                     list.Add(internal_list[a]);
                 }
                 list.Add(m_oStartEndData.End);
+            }
+            if (pReverse)
+            {
+                list.Reverse();
             }
             return list;
         }
