@@ -62,7 +62,7 @@ namespace Mirilix.PRC.Types.Topology.Faces {
                     result.MultiplicityInU[i] = reader.ReadUnsignedIntegerWithVariableBitNumber(numberOfBitForKnotMultiplicity, @"MultiplicityInU[" + i + @"]");
                 } else {
                     if(i == 0) {
-                        return null;
+                        throw new System.Exception(@"first knot multiplicity cannot repeat a previous multiplicity");
                     }
                     result.MultiplicityInU[i] = result.MultiplicityInU[i - 1];
                     reader.WriteString(@"MultiplicityInU[" + i + "]: " + result.MultiplicityInU[i] + "*");
