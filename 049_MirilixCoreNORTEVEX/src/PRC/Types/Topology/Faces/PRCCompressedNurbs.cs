@@ -68,7 +68,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                 if (!tDuplicateMultiplicity)
                     tNurbs.MultiplicityInU[i] = prcReader.ReadUnsignedIntegerWithVariableBitNumber(tBitNumberParameterForMultiplicities, "MultiplicityInU[" + i + "]");
                 else if (i == 0)
-                    return null;
+                    throw new Exception("first knot multiplicity cannot repeat a previous multiplicity");
                 else
                 {
                     tNurbs.MultiplicityInU[i] = tNurbs.MultiplicityInU[i - 1];

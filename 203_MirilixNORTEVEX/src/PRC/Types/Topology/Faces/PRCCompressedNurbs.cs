@@ -86,7 +86,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
                 else
                 {
                     if (i == 0) //cant start with this marker
-                        return null;
+                        throw new Exception("first knot multiplicity cannot repeat a previous multiplicity");
 
                     n.MultiplicityInU[i] = n.MultiplicityInU[i - 1];
                     read.WriteString("MultiplicityInU[" + i + "]: " + n.MultiplicityInU[i] + "*");

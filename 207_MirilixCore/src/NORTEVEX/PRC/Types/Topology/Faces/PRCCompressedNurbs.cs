@@ -79,9 +79,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                 {
                     if (i == 0)
                     {
-                        //We need to skip this because it is actually an
-                        //additional byte is stuck in between the values
-                        return null;
+                        throw new Exception("first knot multiplicity cannot repeat a previous multiplicity");
                     }
                     else
                     {
