@@ -96,8 +96,9 @@ namespace Mirilix.PRC.Types.Topology.Faces
 					torusBuilder.AddToMesh(pMeshInfo, new Mirilix.PRC.Types.Surface.PRCDomain(new UVPair(0.0, 0.0), new UVPair(MeshBuilder.TwoPI, MeshBuilder.TwoPI)), pShaderIndex);
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Console.WriteLine("anatorus: " + ex.Message);
 			}
 		}
 	}
