@@ -73,7 +73,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology
                 catch(Exception ex)
                 {
                     prcReader.WriteString(ex.Message);
-                    currentType.FaceCount = (uint)i;
+                    currentType.FaceCount = 0;
                     prcReader.ResetIndentation(indentation + 1);
                     prcReader.Dedent("CompressedShell");
                     return currentType;

@@ -72,7 +72,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology
                 catch (Exception ex)
                 {
                     pContent.WriteString(ex.Message);
-                    shell.FaceCount = i;
+                    shell.FaceCount = 0;
                     pContent.SetCurrentEntityType(sharedContentPosition + 1);
                     pContent.Dedent("CompressedShell");
 
