@@ -296,9 +296,10 @@ namespace Mirilix.U3D
 
             for (int index = 0; index < pU3DBlockPointSet.PointCount && index < positionColors.Length && index < pointCount && index < positionCount; index++)
             {
+                int pointColor = headColor;
                 if (pU3DBlockPointSet.Points[index].HasDiffuse && IsInRange(pU3DBlockPointSet.Points[index].DiffuseIndex, diffuseColorCount))
-                    headColor = pU3DBlockPointSet.DiffuseColors[pU3DBlockPointSet.Points[index].DiffuseIndex].ToArgb();
-                positionColors[index] = new PositionColored(pU3DBlockPointSet.Positions[index], headColor);
+                    pointColor = pU3DBlockPointSet.DiffuseColors[pU3DBlockPointSet.Points[index].DiffuseIndex].ToArgb();
+                positionColors[index] = new PositionColored(pU3DBlockPointSet.Positions[index], pointColor);
             }
 
             //Dispose of any Shader Colors

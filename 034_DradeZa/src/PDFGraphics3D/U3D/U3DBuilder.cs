@@ -421,8 +421,9 @@ namespace DradeZa.PDFGraphics3D.U3D
             for (int i = 0; i < pPointSet.PointCount; i++)
             {
                 // Check for diffuse color
-                if (pPointSet.Points[i].HasDiffuse) staticPointColor = pPointSet.DiffuseColors[(int)pPointSet.Points[i].DiffuseIndex].ToArgb();
-                points[i] = new PositionColored(pPointSet.Positions[i], staticPointColor);
+                int pointColor = staticPointColor;
+                if (pPointSet.Points[i].HasDiffuse) pointColor = pPointSet.DiffuseColors[(int)pPointSet.Points[i].DiffuseIndex].ToArgb();
+                points[i] = new PositionColored(pPointSet.Positions[i], pointColor);
             }
 
             // Create and Return Part
