@@ -434,7 +434,7 @@ namespace DradeZa.PDFGraphics3D.U3D
                 (ModelVisible)pVisibility,
                 pShaderList);
 
-            PointSetDictionary.Add(pPointSet, part);
+            PointSetDictionary[pPointSet] = part;
             return part;
         }
 
