@@ -487,11 +487,10 @@ namespace Mirilix.U3D
                 if(pU3DBlockTextureResource.TextureContinuation != null)
                 { 
 
-                    MemoryStream mImage = new MemoryStream(pU3DBlockTextureResource.TextureContinuation.ImageData);
-                    Bitmap bmp = new Bitmap(mImage);
-
-
-                    MemoryStream ms = new MemoryStream();
+                    using (MemoryStream mImage = new MemoryStream(pU3DBlockTextureResource.TextureContinuation.ImageData))
+                    using (Bitmap bmp = new Bitmap(mImage))
+                    using (MemoryStream ms = new MemoryStream())
+                    {
                     // The image is rotated 180 degrees and flipped horizontally before being saved
                     // as PNG for the renderer.
                     bmp.RotateFlip(RotateFlipType.Rotate180FlipX);
@@ -501,7 +500,6 @@ namespace Mirilix.U3D
                         pIsTransparent = pU3DBlockTextureResource.HasTransparency = true;
 
                     bmp.Dispose();
-                    mImage.Close();
 
                     byte[] imageBytes = ms.ToArray();
 
@@ -510,6 +508,7 @@ namespace Mirilix.U3D
 
                     ms.Dispose();
                     return tex;
+                    }
                 }
             }
             catch (Exception e)

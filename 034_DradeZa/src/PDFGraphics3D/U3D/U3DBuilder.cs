@@ -625,11 +625,11 @@ namespace DradeZa.PDFGraphics3D.U3D
                 if (pTextureResource.TextureContinuation != null)
                 {
                     using (MemoryStream inStream = new MemoryStream(pTextureResource.TextureContinuation.ImageData))
-                    {
-                        PDFBitmapGDI bmp = new PDFBitmapGDI(
+                    using (PDFBitmapGDI bmp = new PDFBitmapGDI(
                             new Bitmap(inStream)
-                        );
-                        MemoryStream outStream = new MemoryStream();
+                        ))
+                    using (MemoryStream outStream = new MemoryStream())
+                    {
                         
                         bmp.FlipVertical();
                         bmp.Save(outStream, PDFImageFormat.Png);
