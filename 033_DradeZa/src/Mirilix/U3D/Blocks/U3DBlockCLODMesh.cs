@@ -364,11 +364,11 @@ namespace Mirilix.U3D.Blocks
                 foreach (U3DBaseCornerInfo cornerInfo in face.CornerInfoArr)
                 {
                     dTemp = tc;
-                    key = (cornerInfo.NormalIndex * dTemp) + cornerInfo.PositionIndex;
+                    key = ((UInt64)cornerInfo.NormalIndex * positionCount) + cornerInfo.PositionIndex;
                     for (int i = 0; i < texCoordDim; ++i)
                     {
-                        dTemp *= texCount;
                         key += cornerInfo.TextureCoordIndex[i] * dTemp;
+                        dTemp *= texCount;
                     }
                     if (!keys.ContainsKey(key))
                     {
@@ -895,7 +895,7 @@ namespace Mirilix.U3D.Blocks
             Mesh mesh = new Mesh(device, (Int32)MeshDescription.FaceCount, newVertexCount, usage, fvf);
             Material material = shaders[0].GetMaterial();
             Color4[] diffuseList = baseContinuation.DiffuseColors;
-            Color4[] specularList = baseContinuation.DiffuseColors;
+            Color4[] specularList = baseContinuation.SpecularColors;
             DataStream dataStream = mesh.LockVertexBuffer(LockFlags.None);
             U3DTextureCoord[] tcList = baseContinuation.TextureCoords;
             for (int i = 0; i < Verticies.Count; )
@@ -1194,7 +1194,7 @@ namespace Mirilix.U3D.Blocks
             Material material = shaders[0].GetMaterial();
             DataStream dataStream = mesh.LockVertexBuffer(LockFlags.None);
             Color4[] diffuseColors = baseContinuation.DiffuseColors;
-            Color4[] secularColors = baseContinuation.DiffuseColors;
+            Color4[] secularColors = baseContinuation.SpecularColors;
 
             for (int i = 0; i < Verticies.Count; ++i)
             {
