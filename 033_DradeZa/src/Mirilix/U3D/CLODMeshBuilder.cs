@@ -148,7 +148,7 @@ namespace Mirilix.U3D
                     {
                         if (ci.DiffuseColorIndex >= cont.DiffuseColors.Length)
                             return false;
-                        if (descr.SpecularColorCount > 0 && ci.SpecularColorIndex >= cont.DiffuseColors.Length)
+                        if (descr.SpecularColorCount > 0 && ci.SpecularColorIndex >= cont.SpecularColors.Length)
                             return false;
                     }
                     if (descr.TextureCoordCount > 0)
@@ -703,7 +703,7 @@ namespace Mirilix.U3D
             }
             Material3D mat = pShaders[0].Material3D;
             BBColor4[] allDiffuses = pOrigin.CLODMeshBaseContinuation.DiffuseColors;
-            BBColor4[] allSpecular = pOrigin.CLODMeshBaseContinuation.DiffuseColors;
+            BBColor4[] allSpecular = pOrigin.CLODMeshBaseContinuation.SpecularColors;
 
             List<BBVector3> arrPN = new List<BBVector3>(numEntries);
             List<BBVector3> arrDN = new List<BBVector3>(numEntries);
@@ -953,7 +953,7 @@ namespace Mirilix.U3D
 
             Material3D mat = pShaders[0].Material3D;
             BBColor4[] allDiffuses = pOrigin.CLODMeshBaseContinuation.DiffuseColors;
-            BBColor4[] allSpecular = pOrigin.CLODMeshBaseContinuation.DiffuseColors;
+            BBColor4[] allSpecular = pOrigin.CLODMeshBaseContinuation.SpecularColors;
 
             List<BBVector3> arrPN = new List<BBVector3>(numEntries);
             List<BBVector3> arrDN = new List<BBVector3>(numEntries);
