@@ -228,7 +228,7 @@ namespace Mirilix.U3D.Blocks
         }
 
         /// <summary>
-        /// Doubles are written in single precision, so the value loses precision on a round trip.
+        /// Doubles are written as their 64-bit pattern, matching ReadF64.
         /// </summary>
         public override void WriteF64(double f64)
         {
