@@ -110,7 +110,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             int size = 6;
             if(this.Name != null)
             {
-                size += this.Name.Length;
+                size += System.Text.Encoding.UTF8.GetByteCount(this.Name);
             }
 
             size += LineSetDescription.GetSize();

@@ -193,7 +193,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
       int size = 6;
       if (this.Name != null)
       {
-        size += this.Name.Length;
+        size += System.Text.Encoding.UTF8.GetByteCount(this.Name);
       }
       size += this.LineSetDescription.GetSize();
       if (this.QualityFactors != null)
