@@ -262,9 +262,9 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
                 // deserialized after the line set without issues.
                 LineSet.DiffuseColors = LineSet.DiffuseColorsList.ToArray();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Do nothing.
+                Logging.DoMessageDebug("Invalid LineSet continuation: " + ex.Message);
             }
         }
 

@@ -203,8 +203,9 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
         }
         this.LineSet.DiffuseColors = this.LineSet.DiffuseColorsList.ToArray();
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        Logging.DoMessageDebug("Invalid LineSet continuation: " + ex.Message);
       }
     }
 
