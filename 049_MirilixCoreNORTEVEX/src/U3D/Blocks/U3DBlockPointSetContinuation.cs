@@ -135,9 +135,9 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 
                 this.m_oPointDescriptions = pointDescriptions.ToArray();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Logging.DoMessageDebug("Invalid PointSet continuation: " + ex.Message);
             }
         }
 

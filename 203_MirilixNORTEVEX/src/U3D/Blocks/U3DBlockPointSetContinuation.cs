@@ -148,8 +148,9 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
                 }
                 mPointDescriptions = aPointDescriptions.ToArray();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logging.DoMessageDebug("Invalid PointSet continuation: " + ex.Message);
             }
         }
 
