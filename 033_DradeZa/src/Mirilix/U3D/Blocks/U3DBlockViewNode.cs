@@ -95,7 +95,7 @@ namespace Mirilix.U3D.Blocks
             WriteU32(Attributes);
             WriteF32(NearClip);
             WriteF32(FarClip);
-            if (Attributes == 0)
+            if ((Attributes & 6u) == 0u)
             {
                 WriteF32(FieldOFView);
             }
@@ -119,7 +119,7 @@ namespace Mirilix.U3D.Blocks
             Attributes = ReadU32();
             NearClip = ReadF32();
             FarClip = ReadF32();
-            if (Attributes == 0)
+            if ((Attributes & 6u) == 0u)
             {
                 FieldOFView = ReadF32();
             }
@@ -155,7 +155,7 @@ namespace Mirilix.U3D.Blocks
                 size += ResourceName.Length;
             }
             size += 12;
-            if (Attributes == 0) {
+            if ((Attributes & 6u) == 0u) {
                 size += 4;
             }
             if ((Attributes & 6u) == 2u) {
