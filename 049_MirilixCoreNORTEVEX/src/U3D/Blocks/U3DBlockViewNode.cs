@@ -167,9 +167,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             WriteF32(NearClip);
             WriteF32(FarClip);
 
-            // Field of view is written only when the attributes are exactly zero, not when the
-            // zero bits are merely clear; any other flag suppresses it.
-            if (Attributes == ATTRIB_THREE_POINT_PERSPECTIVE)
+            if ((Attributes & ATTRIB_ONE_POINT_PERSPECTIVE) == ATTRIB_THREE_POINT_PERSPECTIVE)
             {
                 WriteF32(FieldOFView);
             }
@@ -204,7 +202,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             NearClip = ReadF32();
             FarClip = (float)ReadF32();
 
-            if (Attributes == ATTRIB_THREE_POINT_PERSPECTIVE)
+            if ((Attributes & ATTRIB_ONE_POINT_PERSPECTIVE) == ATTRIB_THREE_POINT_PERSPECTIVE)
             {
                 FieldOFView = (float)ReadF32();
             }
@@ -262,7 +260,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             dataSize += 8; // ClipData  Near, Far
 
             // With the constant at zero the mask test always holds, so this reduces to the
-            // attributes being zero, matching the field-of-view test in WriteData.
+            // projection mode bits being clear, matching the field-of-view test in WriteData.
             if (
             		(
             				(Attributes & ATTRIB_THREE_POINT_PERSPECTIVE) == ATTRIB_THREE_POINT_PERSPECTIVE
@@ -270,7 +268,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             	    &&
             	    (
             	    		// No flag set for Three point Perspective
-            	    		(Attributes == 0)
+            	    		((Attributes & ATTRIB_ONE_POINT_PERSPECTIVE) == 0)
             	    )
                )
             {
