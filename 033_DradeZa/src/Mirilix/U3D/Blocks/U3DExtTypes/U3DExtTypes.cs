@@ -208,10 +208,10 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
             }
 
             pU3DBlock.WriteCompressedU8(pCxSign, dSign);
-            pU3DBlock.WriteCompressedU32(pCxR, (uint)dDifferenceR);
-            pU3DBlock.WriteCompressedU32(pCxG, (uint)dDifferenceG);
-            pU3DBlock.WriteCompressedU32(pCxB, (uint)dDifferenceB);
-            pU3DBlock.WriteCompressedU32(pCxA, (uint)dDifferenceA);
+            pU3DBlock.WriteCompressedU32(pCxR, (uint)Math.Round(dDifferenceR));
+            pU3DBlock.WriteCompressedU32(pCxG, (uint)Math.Round(dDifferenceG));
+            pU3DBlock.WriteCompressedU32(pCxB, (uint)Math.Round(dDifferenceB));
+            pU3DBlock.WriteCompressedU32(pCxA, (uint)Math.Round(dDifferenceA));
         }
 
         public static Color4 ReadRGBA(U3DBlock pU3DBlock, Color4 pPrediction, float pInverseQuant,
