@@ -85,16 +85,16 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
             pU3DBlock.WriteCompressedU8(pCxSign, (byte)uDiffSigns);
 
             // uDiffR
-            pU3DBlock.WriteCompressedU32(pCxR, (uint)uDiffR);
+            pU3DBlock.WriteCompressedU32(pCxR, (uint)System.Math.Round(uDiffR));
 
             // uDiffG
-            pU3DBlock.WriteCompressedU32(pCxG, (uint)uDiffG);
+            pU3DBlock.WriteCompressedU32(pCxG, (uint)System.Math.Round(uDiffG));
 
             // uDiffB
-            pU3DBlock.WriteCompressedU32(pCxB, (uint)uDiffB);
+            pU3DBlock.WriteCompressedU32(pCxB, (uint)System.Math.Round(uDiffB));
 
             // uDiffA
-            pU3DBlock.WriteCompressedU32(pCxA, (uint)uDiffA);
+            pU3DBlock.WriteCompressedU32(pCxA, (uint)System.Math.Round(uDiffA));
         }
 
         public static BBColor4 ReadRGBA(U3DBlock pU3DBlock, BBColor4 pPrediction, float pInverseQuant, U3DContexts pCxSign, U3DContexts pCxR, U3DContexts pCxG, U3DContexts pCxB, U3DContexts pCxA)
