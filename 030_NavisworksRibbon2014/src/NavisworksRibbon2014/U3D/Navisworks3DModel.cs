@@ -785,7 +785,7 @@ namespace NavisworksRibbon2014.U3D
 
             // The shading ID is based on m_iObjCount, not on a material index, so line sets do not
             // share the mesh shaders.
-            var shadingDescr = new Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription() { Attributes = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription.ShadingFlags.ShaderAttrib, OriginalShadingID = (uint)(this.m_iObjCount + 1) };
+            var shadingDescr = new Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription() { Attributes = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription.ShadingFlags.ShaderAttrib | Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription.ShadingFlags.Diffuse, OriginalShadingID = (uint)(this.m_iObjCount + 1) };
             LSet.LineSetDescription.AddShadingDescription(shadingDescr);
 
             u3d.ModelResourcePalette.Add(LSet.Name, LSet);

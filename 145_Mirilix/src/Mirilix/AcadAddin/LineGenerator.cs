@@ -305,7 +305,7 @@ namespace Mirilix.AcadAddin
 
                 var shadingDescription = new Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription()
                 {
-                    Attributes = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription.ShadingFlags.MaterialID,
+                    Attributes = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription.ShadingFlags.MaterialID | Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription.ShadingFlags.Diffuse,
                     OriginalShadingID = (uint)(objectCounter + 1)
                 };
                 block.LineSetDescription.AddShadingDescription(shadingDescription);

@@ -881,7 +881,7 @@ namespace NavisworksRibbon2014.U3D
             }
 
             U3DShadingDescription sd = new U3DShadingDescription();
-            sd.Attributes = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription.ShadingFlags.None;
+            sd.Attributes = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DShadingDescription.ShadingFlags.Diffuse;
             // The shading ID comes from the mesh object counter, not the line counter. It shares
             // the numbering with the materials.
             sd.OriginalShadingID = (uint)m_iObjCount + 1;

@@ -56,7 +56,8 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
             {
                 pU3DBlock.WriteCompressedU32(U3DContexts.cNormalLocalIndex, (uint)i);
                 //Only write Vertex colors if we have DiffuseColors
-                if (pU3DBlock.LineSet.LineSetDescription.DiffuseColorCount > 0)
+                if (pU3DBlock.LineSet.LineSetDescription.DiffuseColorCount > 0
+                    && (pU3DBlock.LineSet.LineSetDescription.GetShadingDesc(this.ShadingID).Attributes & U3DShadingDescription.ShadingFlags.Diffuse) == U3DShadingDescription.ShadingFlags.Diffuse)
                 {
                     if (pU3DBlock.LineSet.LastWrittenDiffuseColor != null && pU3DBlock.LineSet.DiffuseColors[(int)this.DiffuseColorIndices[i]].ToArgb() == pU3DBlock.LineSet.LastWrittenDiffuseColor.Value)
                     {

@@ -52,7 +52,8 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
             for (int ii = 0; ii < 2; ++ii)
             {
                 pU3DBlock.WriteCompressedU32(U3DContexts.cNormalLocalIndex, (UInt32)ii);
-                if (pU3DBlock.CurrentLineSet.LineSetDescription.DiffuseColorCount > 0)
+                if (pU3DBlock.CurrentLineSet.LineSetDescription.DiffuseColorCount > 0
+                    && (pU3DBlock.CurrentLineSet.LineSetDescription.GetShadingDescriptionForShadingID(this.ShadingID).Attributes & U3DShadingDescription.ShadingFlags.Diffuse) == U3DShadingDescription.ShadingFlags.Diffuse)
                 {
                     if (pU3DBlock.CurrentLineSet.LastWrittenDiffuseColor.HasValue &&
                         pU3DBlock.CurrentLineSet.DiffuseColors[DiffuseColorIndices[ii]].ToArgb() == pU3DBlock.CurrentLineSet.LastWrittenDiffuseColor.Value)
