@@ -113,7 +113,7 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
             if (this.newDiffuseColorCount > 0)
             {
                 // Read averaged diffusion color:
-                var averageDiffuse = this.avgDiffuseColor(pSplitPositionCount);
+                var averageDiffuse = this.avgDiffuseColor(this.newIndex);
 
                 //  Read DiffuseInverseQuantization
                 var diffInverseQuant = this.mBlock.CLODMesh.ResourceDescription.InverseQuantization.DiffuseColorInverseQuant;
@@ -136,7 +136,7 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
 
             if (newSpecularColorCount > 0)
             {
-                var avgSpecular = this.currentAvgSpecular(pSplitPositionCount);
+                var avgSpecular = this.currentAvgSpecular(this.newIndex);
 
                 var specInverseQuant = this.mBlock.CLODMesh.ResourceDescription.InverseQuantization.SpecularColorInverseQuant;
 
