@@ -250,7 +250,7 @@ namespace DradeZa.PDFGraphics3D.U3D
 				foreach (var info in face.CornerInfoArr)
 				{
 					stride = baseStride;
-					key = (info.NormalIndex * stride) + info.PositionIndex;
+					key = ((ulong)info.NormalIndex * positionCount) + info.PositionIndex;
 					for (int j = 0; j < textCoordDimCount; j++)
 					{
 						stride *= textureCoordCount;
@@ -293,7 +293,7 @@ namespace DradeZa.PDFGraphics3D.U3D
 
 			if (doFlat)
 			{
-				int numFaceVBI = (int)m_oCLODMesh.MeshDescription.FaceCount;
+				int numFaceVBI = (int)ibIndex / 3;
 
 				SharedCorner[] sharedCornerArr = new SharedCorner[numVert];
 				for (int index = 0; index < numVert; ++index)
@@ -460,7 +460,7 @@ namespace DradeZa.PDFGraphics3D.U3D
 
 			if (doFlat)
 			{
-				int numFaceVBI = (int)m_oCLODMesh.MeshDescription.FaceCount;
+				int numFaceVBI = (int)ibIndex / 3;
 
 				SharedCorner[] sharedCornerArr = new SharedCorner[numVert];
 				for (int index = 0; index < numVert; ++index)
@@ -644,7 +644,7 @@ namespace DradeZa.PDFGraphics3D.U3D
 
 			if (doFlat)
 			{
-				int numFaceVBI = (int)m_oCLODMesh.MeshDescription.FaceCount;
+				int numFaceVBI = (int)ibIndex / 3;
 
 				SharedCorner[] sharedCornerArr = new SharedCorner[numVert];
 				for (int index = 0; index < numVert; ++index)
@@ -785,7 +785,7 @@ namespace DradeZa.PDFGraphics3D.U3D
 
 			if (doFlat)
 			{
-				int numFaceVBI = (int)m_oCLODMesh.MeshDescription.FaceCount;
+				int numFaceVBI = (int)ibIndex / 3;
 
 				SharedCorner[] sharedCornerArr = new SharedCorner[numVert];
 				for (int index = 0; index < numVert; ++index)
@@ -922,7 +922,7 @@ namespace DradeZa.PDFGraphics3D.U3D
 
 			if (doFlat)
 			{
-				int numFaceVBI = (int)m_oCLODMesh.MeshDescription.FaceCount;
+				int numFaceVBI = (int)ibIndex / 3;
 
 				SharedCorner[] sharedCornerArr = new SharedCorner[numVert];
 				for (int index = 0; index < numVert; ++index)
