@@ -120,7 +120,7 @@ namespace DradeZa.PDFGraphics3D.U3D
             oPart = new Part3DLines(pRenderer, ((U3DBlock)m_oLineSet).Name, arrVertices, pVisibility, pShaderList);
 
             //Cache the part for when we need it again
-            m_oBuilder.LineSetDictionary.Add(m_oLineSet, oPart);
+            m_oBuilder.LineSetDictionary[m_oLineSet] = oPart;
             return oPart;
         }
 
