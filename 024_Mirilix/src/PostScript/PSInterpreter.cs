@@ -326,18 +326,16 @@ namespace Mirilix.PostScript
                 return null;
             }
 
+            Stream stream = null;
             try
             {
-                var stream = pProvider.LoadCMap(pName);
-                var pDict = LoadCmap(pProvider, stream, pName);
-                // The stream is not closed when loading throws; the in-progress name is still
-                // released by the finally block. A CMap the provider does not have comes as null.
-                if (stream != null) pProvider.CloseStream(stream);
-
-                return pDict;
+                stream = pProvider.LoadCMap(pName);
+                return LoadCmap(pProvider, stream, pName);
             }
             finally
             {
+                // A CMap the provider does not have comes as null.
+                if (stream != null) pProvider.CloseStream(stream);
                 if (pName != null)
                 {
                     m_oCMapsInProgress.Remove(pName);
