@@ -55,6 +55,7 @@ namespace Mirilix.PostScript.PSTypes
 			m_bExecutable = false;
 			m_bValid = pNum.m_bValid;
             m_dVal = pNum.m_dVal;
+            m_bInteger = pNum.m_bInteger;
 		}
 
         /// <summary>
@@ -190,6 +191,13 @@ namespace Mirilix.PostScript.PSTypes
                                 oExponentStr = new StringBuilder();
                                 oState = NumberParseState.FindingRadix;
                                 break;
+                            case 'E':
+                            case 'e':
+                                oExponentStr = new StringBuilder();
+                                oFractionalStr = new StringBuilder();
+                                bHasSignE = true;
+                                oState = NumberParseState.FindingReal;
+                                break;
                             case '.':
                                 oExponentStr = new StringBuilder();
                                 oFractionalStr = new StringBuilder();
@@ -215,15 +223,18 @@ namespace Mirilix.PostScript.PSTypes
             if (oFull == null)
                 return false;
 
-            // Example: "5e2" fails on 'e' before this point, because an exponent is read only
-            // after a '.'.
-            int nBase;
-            if (!int.TryParse(oFull.ToString(), out nBase))
-                return false;
+            // Example: "5e2" reaches this point as a real, with an empty fractional part.
+            double dBase = double.Parse(oFull.ToString(), PDFUtil.NFI);
+            int nBase = (dBase <= int.MaxValue) ? (int)dBase : 0;
 
             switch (oState)
             {
                 case NumberParseState.FindingInt:
+                    if (dBase > int.MaxValue)
+                    {
+                        pNum = dBase * ((bNeg) ? -1.0 : 1.0);
+                        return true;
+                    }
                     if (bNeg)
                         nBase *= -1;
                     pNum = (double)nBase;
@@ -238,7 +249,7 @@ namespace Mirilix.PostScript.PSTypes
                         dPower = PDFNumber.GetPow10f(int.Parse(oExponentStr.ToString())); 
                     if (bNegE)
                         dPower = 1.0 / dPower;
-                    pNum = (nBase + dDecimals) * dPower * ((bNeg) ? -1.0 : 1.0); 
+                    pNum = (dBase + dDecimals) * dPower * ((bNeg) ? -1.0 : 1.0); 
                     pIsInteger = false;
                     return true;
                 case NumberParseState.FindingRadix:
@@ -246,7 +257,6 @@ namespace Mirilix.PostScript.PSTypes
                     {
                         case 2:
                         case 8: 
-                        case 9:
                         case 10:
                         case 16:
                             // Radix digits must be valid in the base, or Convert throws. Example:
