@@ -115,9 +115,8 @@ namespace Mirilix.PostScript.PSTypes
         }
         public override int GetHashCode()
         {
-            // The hash is by object identity while Equals is by text, so equal names can hash
-            // differently when used as dictionary keys.
-            return base.GetHashCode();
+            // The hash is by text, matching Equals, so equal names hash alike.
+            return m_sName == null ? 0 : m_sName.GetHashCode();
         }
 		public override ExecuteReturnEnum Execute(PSInterpreter pInterpreter, bool pDirect)
 		{
