@@ -150,11 +150,14 @@ namespace Mirilix.Windows.StampPreviewer
 		{
 			base.OnPaint(e);
 
-			if (m_bLoaded)
+			// The wrapper is read once, before the flag: a background load nulls it and closes the
+			// old one on this thread, so the copy stays open for the whole paint.
+			StampWrapper oStampWrapper = m_oStampWrapper;
+			if (m_bLoaded && oStampWrapper != null)
 			{
 				Size 			oClientSize		= this.ClientSize;
 				APDFGraphics	oPDFGraphics	= new PDFGraphicsGDI(e.Graphics, APDFGraphicsType.Normal);
-                m_oRenderService.DrawStampWrapper(m_oStampWrapper, oPDFGraphics, oClientSize.Width, oClientSize.Height, m_dRotation, false);
+                m_oRenderService.DrawStampWrapper(oStampWrapper, oPDFGraphics, oClientSize.Width, oClientSize.Height, m_dRotation, false);
 
 				// Fading is drawn as a white overlay with alpha (1 - Opacity) * 255; Opacity 0.6
 				// gives alpha 102.
@@ -267,7 +270,7 @@ namespace Mirilix.Windows.StampPreviewer
 
 			// The file is reopened only when the name differs or its write time moved by 100 ms or
 			// more.
-			if (m_oStampWrapper != null && m_sCachedFileName == pFileName)
+			if (m_oStampWrapper != null && m_bLoaded && m_sCachedFileName == pFileName)
 			{
 				// Make a check to see if the modified time has changed.  We were running into a problem where
 				// when using a VPN or Citrix server the stamps would not show up in thumbnails.  What happened
@@ -364,45 +367,55 @@ namespace Mirilix.Windows.StampPreviewer
 			m_oResetEvent.WaitOne();
 			ThreadPool.QueueUserWorkItem(o =>
 			{
-				m_bLoaded = false;
-				StampWrapper oToClose = m_oStampWrapper;
-				m_oStampWrapper = null;
-				if (oToClose != null && IsHandleCreated)
+				try
 				{
-					// The old wrapper is closed on the UI thread, not on the worker.
-					BeginInvoke(new Action(oToClose.Close));
+					m_bLoaded = false;
+					StampWrapper oToClose = m_oStampWrapper;
+					m_oStampWrapper = null;
+					if (oToClose != null && IsHandleCreated)
+					{
+						// The old wrapper is closed on the UI thread, not on the worker.
+						BeginInvoke(new Action(oToClose.Close));
+					}
+
+
+					// Unlike LoadStamp, the name and time are cached before Open, so a failed load
+					// still matches the cache; m_bLoaded stays false and the next call loads again.
+					m_sCachedFileName = pFileName;
+					m_oCachedDateTime = File.GetLastWriteTime(pFileName);
+
+					// This shares a lock with CloseStamp, so a stamp cannot be closed while it is
+					// being opened.
+					lock(m_oSyncRoot)
+					{
+						m_bLoading = true;
+						UpdateStampWrapper(pFileName, pwdHandler);
+	                    DocumentOpenResultEnu dOpenStamp;
+	    				m_bLoaded = m_oStampWrapper.Open(out dOpenStamp);
+						m_bLoading = false;
+					}
+
+
+
+					if (m_bLoaded)
+					{
+						BeginInvoke(new Handler(this.Invalidate));
+					}
+
+					if (pOnStampLoaded != null)
+					{
+						pOnStampLoaded();
+					}
 				}
-
-
-				// Unlike LoadStamp, the name and time are cached before Open, so a failed load
-				// still matches the cache; m_bLoaded stays false and the next call loads again.
-				m_sCachedFileName = pFileName;
-				m_oCachedDateTime = File.GetLastWriteTime(pFileName);
-
-				// This shares a lock with CloseStamp, so a stamp cannot be closed while it is
-				// being opened.
-				lock(m_oSyncRoot)
+				catch (Exception)
 				{
-					m_bLoading = true;
-					UpdateStampWrapper(pFileName, pwdHandler);
-                    DocumentOpenResultEnu dOpenStamp;
-    				m_bLoaded = m_oStampWrapper.Open(out dOpenStamp);
+					// the stamp could not be loaded
 					m_bLoading = false;
 				}
-
-
-
-				if (m_bLoaded)
+				finally
 				{
-					BeginInvoke(new Handler(this.Invalidate));
+					m_oResetEvent.Set();
 				}
-
-				if (pOnStampLoaded != null)
-				{
-					pOnStampLoaded();
-				}
-
-				m_oResetEvent.Set();
 			});
 		}
 
@@ -475,6 +488,7 @@ namespace Mirilix.Windows.StampPreviewer
 				{
 					components.Dispose();
 				}
+				m_oToolTip.Dispose();
 			}
 			base.Dispose( disposing );
 		}
