@@ -269,18 +269,18 @@ namespace Mirilix.Stamp
             try
             {
                 // Repoints the existing watcher, clears every thumbnail and reloads from the new
-                // folder.
+                // folder. A folder the watcher cannot take leaves the old folder and its cache.
+                mStampFolderWatcher.Path = pStampFilePath;
                 mStampFolderPath = pStampFilePath;
-                mStampFolderWatcher.Path = mStampFolderPath;
                 if (OnStampDirectoryChange != null)
                 {
                     OnStampDirectoryChange(mStampFolderPath);
                 }
                 EmptyImageCacheAndUpdate();
             }
-            catch
+            catch (Exception ex)
             {
-                // Nothing we can really do here
+                System.Diagnostics.Trace.WriteLine("Stamp folder change to " + pStampFilePath + " failed: " + ex.Message);
             }
         }
 
