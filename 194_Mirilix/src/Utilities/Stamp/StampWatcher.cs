@@ -401,10 +401,10 @@ namespace Mirilix.Utilities.Stamp
             try
             {
                 // The folder is stored before the event is raised, so subscribers that read
-                // StampFolder see the new folder. If assigning mWatcher.Path throws, the new
-                // folder is still kept but the event and cache clear are skipped.
+                // StampFolder see the new folder. If assigning mWatcher.Path throws, the old
+                // folder, its watcher and its previews are kept.
+                mWatcher.Path = pFolder;
                 mStampFolder = pFolder;
-                mWatcher.Path = mStampFolder;
                 if (OnStampDirectoryChange != null)
                     OnStampDirectoryChange(mStampFolder);
 
@@ -412,10 +412,9 @@ namespace Mirilix.Utilities.Stamp
                 // rebuild for the new folder follows if the watcher is enabled.
                 this.ClearStampImageCache();
             }
-            // We really shouldn't get any exceptions because the image cache will
-            // just be empty or incomplete
-            catch (Exception)
+            catch (Exception lEx)
             {
+                System.Diagnostics.Trace.WriteLine("Stamp folder change to " + pFolder + " failed: " + lEx.Message);
             }
         }
 
