@@ -248,10 +248,12 @@ namespace Mirilix.Util._3D
 
             // A semi-angle above this threshold, just under π/2, means the cone is nearly flat. It
             // is then meshed as a plane normal to the axis, taking an in-plane direction from the
-            // first two trim points. This branch returns without stopping the timer or counting
-            // the build.
+            // first two trim points. This branch stops the timer and counts the build before
+            // returning.
             if (m_fSemiAngle > 1.55508836352694787496573083113692)
             {
+                timer.Stop();
+                BuildCount++;
                 PRCVector3d axis = pTrimLoops[0][1] - pTrimLoops[0][0];
                 axis.Colinearize();
 
@@ -281,6 +283,8 @@ namespace Mirilix.Util._3D
 
             if (m_fSemiAngle > 1.55508836352694787496573083113692)
             {
+                timer.Stop();
+                BuildCount++;
                 PRCVector3d axis = pTrimLoops[0][1].Position - pTrimLoops[0][0].Position;
                 axis.Colinearize();
 
@@ -330,7 +334,7 @@ namespace Mirilix.Util._3D
                 AuxAddToMesh(pAttributeIndex);
                
             }
-            // Both branches are timed and counted here, unlike the BuildMesh overloads.
+            // Both branches are timed and counted here, as in the BuildMesh overloads.
             timer.Stop();
             BuildCount++;
         }
