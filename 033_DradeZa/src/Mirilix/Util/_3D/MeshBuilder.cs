@@ -605,8 +605,6 @@ namespace Mirilix.Util._3D
                 ShaderList.Add(pShader);
             }
 
-            System.Threading.Mutex mutex = new System.Threading.Mutex();
-
             return new Part3DMesh(
                     pAnnotation3D,
                     pName,
