@@ -149,7 +149,7 @@ namespace Mirilix.Util._3D
         }
 
         /// Finds the closest entry to pVec in the lattice points, and returns its point and UV values.
-        private SlimDX.Vector3 EvaluateNearestLatticePoint(PRCVector3d pVec, PositionNormalUV pEstimate, out UVPair pLatticeUV)
+        private PRCVector3d EvaluateNearestLatticePoint(PRCVector3d pVec, PositionNormalUV pEstimate, out UVPair pLatticeUV)
         {
             // The first branch accepts a candidate only when it improves both the 3D distance and
             // the UV distance to the estimate, so the winner depends on the visiting order and is
