@@ -350,11 +350,12 @@ namespace DradeZa.Util._3D.Processing
         }
 
         /// <summary>
-        /// Builds the edge table on each call, so a second call adds every pair again and turns
-        /// each single-use normal into a duplicate.
+        /// Builds the edge table afresh on each call, so normals from an earlier call are not
+        /// counted again.
         /// </summary>
         public List<PositionColored> GetFaceOutlines(int pColor)
         {
+            this.m_oEdgeDictionary.Clear();
             for (int i = 0; i < this.m_oIndexList.Count; i += 3)
             {
                 this.AddEdge(this.m_oIndexList[i], this.m_oIndexList[i + 1]);
