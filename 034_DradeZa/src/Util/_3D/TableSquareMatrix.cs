@@ -98,7 +98,7 @@ namespace DradeZa.Util._3D.Processing
         /// Maps an order-independent key for each undirected edge to its Edge, so A-B and B-A share
         /// one entry.
         /// </summary>
-        private Dictionary<int, Edge> m_oEdgeDictionary;
+        private Dictionary<long, Edge> m_oEdgeDictionary;
 
         /// <summary>
         /// Vertex positions; the count is also the multiplier in GetKey, so it must be at least one
@@ -111,7 +111,7 @@ namespace DradeZa.Util._3D.Processing
         {
             this.m_oIndexList = pIndexList;
             this.m_oPositions = pPositions;
-            this.m_oEdgeDictionary = new Dictionary<int, Edge>();
+            this.m_oEdgeDictionary = new Dictionary<long, Edge>();
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace DradeZa.Util._3D.Processing
         private Edge AddEdge(int pStart, int pEnd)
         {
             Edge oEdge = null;
-            int key = this.GetKey(pStart, pEnd);
+            long key = this.GetKey(pStart, pEnd);
             if (!this.m_oEdgeDictionary.TryGetValue(key, out oEdge))
             {
                 oEdge = new Edge(pStart, pEnd);
@@ -213,19 +213,19 @@ namespace DradeZa.Util._3D.Processing
             return oEdge;
         }
 
-        private int GetKey(Edge pEdge)
+        private long GetKey(Edge pEdge)
         {
             return this.GetKey(pEdge.StartIndex, pEdge.EndIndex);
         }
 
         /// <summary>
         /// Puts the smaller index first so both directions give one key. Example: with 10
-        /// positions, edge 3-7 gives 10*3+7 = 37. Large meshes can overflow int.
+        /// positions, edge 3-7 gives 10*3+7 = 37.
         /// </summary>
-        private int GetKey(int pStart, int pEnd)
+        private long GetKey(int pStart, int pEnd)
         {
-            int min = Math.Min(pStart, pEnd);
-            int max = Math.Max(pStart, pEnd);
+            long min = Math.Min(pStart, pEnd);
+            long max = Math.Max(pStart, pEnd);
 
             return this.m_oPositions.Count * min + max;
         }
@@ -335,7 +335,7 @@ namespace DradeZa.Util._3D.Processing
             private static double DOT_THRESHOLD = 0.9;
         }
 
-        private Dictionary<int, Edge> m_oEdgeDictionary;
+        private Dictionary<long, Edge> m_oEdgeDictionary;
 
         private List<BBVector3> m_oPositions;
         private List<BBVector3> m_oNormals;
@@ -346,7 +346,7 @@ namespace DradeZa.Util._3D.Processing
             this.m_oIndexList = pIndexList;
             this.m_oNormals = pNormals;
             this.m_oPositions = pPositions;
-            this.m_oEdgeDictionary = new Dictionary<int, Edge>();
+            this.m_oEdgeDictionary = new Dictionary<long, Edge>();
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace DradeZa.Util._3D.Processing
             Edge oEdge = null;
             // Keyed on positions only, so split vertices with different normals still merge into
             // one edge.
-            int key = this.GetKey(pStart.Item1, pEnd.Item1);
+            long key = this.GetKey(pStart.Item1, pEnd.Item1);
             if (!this.m_oEdgeDictionary.TryGetValue(key, out oEdge))
             {
                 oEdge = new Edge(pStart.Item1, pEnd.Item1);
@@ -394,7 +394,7 @@ namespace DradeZa.Util._3D.Processing
             return oEdge;
         }
 
-        private int GetKey(Edge pEdge)
+        private long GetKey(Edge pEdge)
         {
             return this.GetKey(pEdge.StartIndex, pEdge.EndIndex);
         }
@@ -402,10 +402,10 @@ namespace DradeZa.Util._3D.Processing
         /// <summary>
         /// Same key as IndexProcessor: with 10 positions, edge 3-7 gives 37.
         /// </summary>
-        private int GetKey(int pStart, int pEnd)
+        private long GetKey(int pStart, int pEnd)
         {
-            int min = Math.Min(pStart, pEnd);
-            int max = Math.Max(pStart, pEnd);
+            long min = Math.Min(pStart, pEnd);
+            long max = Math.Max(pStart, pEnd);
 
             return this.m_oPositions.Count * min + max;
         }

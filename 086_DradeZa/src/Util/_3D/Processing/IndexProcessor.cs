@@ -14,7 +14,7 @@ namespace DradeZa.Util._3D.Processing
     {
         #region Member Fields
 
-        private Dictionary<int, Edge> m_oEdgeDictionary;
+        private Dictionary<long, Edge> m_oEdgeDictionary;
         private List<BBVector3> m_oPositions;
         private List<int> m_oIndexList;
 
@@ -24,7 +24,7 @@ namespace DradeZa.Util._3D.Processing
         {
             m_oIndexList = pIndexList;
             m_oPositions = pPositions;
-            m_oEdgeDictionary = new Dictionary<int, Edge>();
+            m_oEdgeDictionary = new Dictionary<long, Edge>();
         }
 
         public void ProcessPoints()
@@ -131,7 +131,7 @@ namespace DradeZa.Util._3D.Processing
             Edge oCurrEdge = null;
             // The key does not depend on direction, so edge (a, b) and edge (b, a) share one
             // entry.
-            int oKey = GetKey(pStart, pEnd);
+            long oKey = GetKey(pStart, pEnd);
 
             if (!m_oEdgeDictionary.TryGetValue(oKey, out oCurrEdge))
             {
@@ -143,18 +143,18 @@ namespace DradeZa.Util._3D.Processing
             return oCurrEdge;
         }
 
-        private int GetKey(Edge pEdge)
+        private long GetKey(Edge pEdge)
         {
             return GetKey(pEdge.StartIndex, pEdge.EndIndex);
         }
 
-        private int GetKey(int pStart, int pEnd)
+        private long GetKey(int pStart, int pEnd)
         {
-            int oS = Math.Min(pStart, pEnd);
-            int oB = Math.Max(pStart, pEnd);
+            long oS = Math.Min(pStart, pEnd);
+            long oB = Math.Max(pStart, pEnd);
 
             // Key = count * min + max; with 10 positions, edge (3, 7) gives 37. This is unique
-            // while every index is below the position count, and large meshes can overflow int.
+            // while every index is below the position count.
             return m_oPositions.Count * oS + oB;
         }
         #endregion

@@ -13,7 +13,7 @@ namespace DradeZa.Util._3D.Processing
     {
         #region Member Fields
 
-        Dictionary<int, Edge> m_oEdgeDictionary;
+        Dictionary<long, Edge> m_oEdgeDictionary;
         private List<BBVector3> m_oPositions;
         private List<BBVector3> m_oNormals;
         private List<Tuple<int, int>> m_oIndexList;
@@ -25,7 +25,7 @@ namespace DradeZa.Util._3D.Processing
             m_oIndexList = pIndexList;
             m_oNormals = pNormals;
             m_oPositions = pPositions;
-            m_oEdgeDictionary = new Dictionary<int, Edge>();
+            m_oEdgeDictionary = new Dictionary<long, Edge>();
         }
 
         public List<PositionColored> GetFaceOutlines(int pColor)
@@ -59,7 +59,7 @@ namespace DradeZa.Util._3D.Processing
         private Edge AddEdge(Tuple<int, int> pStart, Tuple<int, int> pEnd)
         {
             Edge oCurrEdge = null;
-            int oKey = GetKey(pStart.Item1, pEnd.Item1);
+            long oKey = GetKey(pStart.Item1, pEnd.Item1);
 
             if (!m_oEdgeDictionary.TryGetValue(oKey, out oCurrEdge))
             {
@@ -74,15 +74,15 @@ namespace DradeZa.Util._3D.Processing
             return oCurrEdge;
         }
 
-        private int GetKey(Edge pEdge)
+        private long GetKey(Edge pEdge)
         {
             return GetKey(pEdge.StartIndex, pEdge.EndIndex);
         }
 
-        private int GetKey(int pStart, int pEnd)
+        private long GetKey(int pStart, int pEnd)
         {
-            int oS = Math.Min(pStart, pEnd);
-            int oB = Math.Max(pStart, pEnd);
+            long oS = Math.Min(pStart, pEnd);
+            long oB = Math.Max(pStart, pEnd);
 
             // Key = count * min + max over position indices only, so corners that share a position
             // but use different normals still fall on one edge.

@@ -11,7 +11,7 @@ namespace Mirilix.Util._3D.Processing
     /// </summary>
     public class VertexProcessor
     {
-        private Dictionary<int, Edge> _edges;
+        private Dictionary<long, Edge> _edges;
         private List<BBVector3> _positions;
         private List<BBVector3> _normals;
         private List<Tuple<int, int>> _indices;
@@ -21,7 +21,7 @@ namespace Mirilix.Util._3D.Processing
             _indices = pIndexList;
             _normals = pNormals;
             _positions = pPositions;
-            _edges = new Dictionary<int, Edge>();
+            _edges = new Dictionary<long, Edge>();
         }
 
         public List<PositionColored> GetFaceOutlines(int pColor)
@@ -52,7 +52,7 @@ namespace Mirilix.Util._3D.Processing
         {
             Edge e = null;
             // Only position indices make the key. Seams with split normals still fall on one edge.
-            int hashVal = GetKey(a.Item1, b.Item1);
+            long hashVal = GetKey(a.Item1, b.Item1);
             if (!_edges.TryGetValue(hashVal, out e))
             {
                 e = new Edge(a.Item1, b.Item1);
@@ -64,15 +64,15 @@ namespace Mirilix.Util._3D.Processing
         }
 
 
-        private int GetKey(Edge a)
+        private long GetKey(Edge a)
         {
             return GetKey(a.StartIndex, a.EndIndex);
         }
 
-        private int GetKey(int a, int b)
+        private long GetKey(int a, int b)
         {
-            int first = Math.Min(a, b);
-            int second = Math.Max(a, b);
+            long first = Math.Min(a, b);
+            long second = Math.Max(a, b);
             // pairing function, taking advantage of the fact that first is smaller than second and they are both < _positions.Count
             return _positions.Count * first + second;
         }
