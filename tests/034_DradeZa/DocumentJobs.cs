@@ -15,6 +15,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Core.Graphics;
+using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
 
@@ -342,6 +343,96 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(new[] { "keep" }, Open(saved).DocCatalog.Flags.Select(f => f.Title));
         }
 
+        // A one-page file whose page has the one markup pAnnot, its markups loaded.
+        private Page OpenMarkupPage(string pAnnot)
+        {
+            Page page = Open(WriteFile("markup.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R] >>",
+                pAnnot,
+            })).Pages[0];
+            page.Annotations.Load(false, true);
+            return page;
+        }
+
+        [Fact]
+        public void ASquareWhoseBorderArrayHasNoWidthIsLoaded()
+        {
+            Page page = OpenMarkupPage("<< /Type /Annot /Subtype /Square /Rect [10 10 50 50] /Contents (square) /Border [0 0] >>");
+
+            Assert.Equal(1, page.Annotations.Count);
+            Assert.IsType<AnnotationSquare>(page.Annotations[0]);
+            Assert.Equal("square", page.Annotations[0].Contents);
+        }
+
+        [Fact]
+        public void ASoundMarkupIsLoadedAsASound()
+        {
+            Page page = OpenMarkupPage("<< /Type /Annot /Subtype /Sound /Rect [10 10 30 30] /Contents (sound) >>");
+
+            Assert.Equal(1, page.Annotations.Count);
+            Assert.IsType<AnnotationSound>(page.Annotations[0]);
+            Assert.Equal("sound", page.Annotations[0].Contents);
+        }
+
+        [Fact]
+        public void APolylineWithOneLineEndingStartsWithItAndEndsPlain()
+        {
+            Page page = OpenMarkupPage("<< /Type /Annot /Subtype /PolyLine /Rect [0 0 100 100] /Vertices [10 10 90 90] /LE [/OpenArrow] >>");
+
+            AnnotationPolyline polyline = Assert.IsType<AnnotationPolyline>(Assert.Single(page.Annotations));
+            Assert.Equal(LineEndEnum.OpenArrow, polyline.StartLine);
+            Assert.Equal(LineEndEnum.None, polyline.EndLine);
+        }
+
+        // Job: the destinations panel deletes a name that the file keeps in the catalog's older
+        // Dests dictionary, while its Names dictionary holds other trees but no Dests tree.
+        [Fact]
+        public void ALegacyNamedDestinationIsDeletedWhenTheNamesHaveNoDestsTree()
+        {
+            Document doc = Open(WriteFile("dests.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /Names << /JavaScript 4 0 R >> /Dests << /a [3 0 R /Fit] >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Names [] >>",
+            }));
+            Assert.True(doc.DocCatalog.NamedDestinationExists("a"));
+
+            doc.DocCatalog.DeleteNamedDestinations(new HashSet<string> { "a" });
+
+            Assert.False(doc.DocCatalog.NamedDestinationExists("a"));
+        }
+
+        // Job: the file properties dialog removes a custom property whose name is not ASCII.
+        [Fact]
+        public void ACustomPropertyWithANonAsciiNameIsRemoved()
+        {
+            Document doc = Open(WriteSample());
+            doc.DocumentInfo.SetCustomInfo("Prüfer", "x");
+            Assert.Equal("x", doc.DocumentInfo.GetCustomInfo()["Prüfer"]);
+
+            doc.DocumentInfo.RemoveCustomInfo("Prüfer");
+
+            Assert.False(doc.DocumentInfo.GetCustomInfo().ContainsKey("Prüfer"));
+        }
+
+        // Job: a status colour chosen in the status manager is saved and read back as chosen.
+        [Fact]
+        public void AStatusColourIsReadBackAsSavedFromTheSavedFile()
+        {
+            Document doc = Open(WriteSample());
+            doc.DocCatalog.CreateBSIStatus().AddProperties("Review", "Accepted").Color = BBColor.FromArgb(5, 6, 12);
+
+            string saved = Path.Combine(m_sDir, "status.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            BBColor color = Open(saved).DocCatalog.BSIStatus.GetProperties("Review", "Accepted").Color.Value;
+            Assert.Equal(new[] { 5, 6, 12 }, new int[] { color.R, color.G, color.B });
+        }
+
         private static void CollectItems(Outline pOutline, List<OutlineItem> pItems)
         {
             for (OutlineItem item = pOutline.First; item != null; item = item.Next)
@@ -378,21 +469,40 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(7, pages["3 Utilities"]);
         }
 
-        // Job: the actions dialog reads a bookmark's submit action; its Flags written as a string are no flags.
-        [Fact]
-        public void ASubmitActionWhoseFlagsAreNotANumberHasNoFlags()
+        // The action of the one bookmark of a one-page file, whose action dictionary is pAction.
+        private AAction OpenBookmarkAction(string pAction)
         {
-            Document doc = Open(WriteFile("submit.pdf", new[]
+            Document doc = Open(WriteFile("bookmark.pdf", new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R /Outlines 4 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
                 "<< /Type /Outlines /First 5 0 R /Last 5 0 R /Count 1 >>",
-                "<< /Title (Send) /Parent 4 0 R /A << /S /SubmitForm /F (http://example.com/submit) /Flags (4) >> >>",
+                "<< /Title (Send) /Parent 4 0 R /A " + pAction + " >>",
             }));
+            return doc.DocCatalog.Outline.First.Action;
+        }
 
-            ActionSubmitForm submit = Assert.IsType<ActionSubmitForm>(doc.DocCatalog.Outline.First.Action);
+        // Job: the actions dialog reads a bookmark's submit action; its Flags written as a string are no flags.
+        [Fact]
+        public void ASubmitActionWhoseFlagsAreNotANumberHasNoFlags()
+        {
+            AAction action = OpenBookmarkAction("<< /S /SubmitForm /F (http://example.com/submit) /Flags (4) >>");
+
+            ActionSubmitForm submit = Assert.IsType<ActionSubmitForm>(action);
             Assert.Equal(-1, submit.GetFlags());
+        }
+
+        // Job: the actions dialog shows the named destination of a bookmark that opens another
+        // file, before that file is opened.
+        [Fact]
+        public void ARemoteGoToActionGivesItsNamedDestinationWithoutTheRemoteDocument()
+        {
+            AAction action = OpenBookmarkAction("<< /S /GoToR /F (other.pdf) /D (Chapter1) >>");
+
+            ActionGoToR goToR = Assert.IsType<ActionGoToR>(action);
+            Assert.True(goToR.TryGetNamedDestination(null, out string name));
+            Assert.Equal("Chapter1", name);
         }
 
         // Job: a one-page document inserted into libtasn1.pdf after its first page (the bookmarks'

@@ -157,6 +157,31 @@ namespace Mirilix.Tests.Engine
         }
 
         [Fact]
+        public void AHighlightWithAQuadHoldingANonNumberStillDrawsItsGoodQuad()
+        {
+            // The same highlight, with a second quad whose fifth entry is a name.
+            Page page = OpenPage("200 100", "");
+            page.Annotations.Add(AnnotationTypeEnu.Highlight, "<< /Subtype /Highlight /Rect [15 50 90 85] /QuadPoints [15 85 90 85 15 50 90 50 15 85 90 85 /X 50 90 50] /C [1 1 0] >>");
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 255, 255, 0).ToArgb(), bitmap.GetPixel(85, 30).ToArgb());
+        }
+
+        [Fact]
+        public void AnUnfilledPolygonDrawsItsBorder()
+        {
+            // A red border 6 points wide round (20, 20) to (180, 80), no interior colour.
+            Page page = OpenPage("200 100", "");
+            page.Annotations.Add(AnnotationTypeEnu.Polygon, "<< /Subtype /Polygon /Rect [14 14 186 86] /Vertices [20 20 180 20 180 80 20 80] /C [1 0 0] /BS << /W 6 >> >>");
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(20, 50).ToArgb());    // the left edge
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(100, 50).ToArgb());
+        }
+
+        [Fact]
         public void ASquigglyOverAQuadOfNoHeightEnds()
         {
             // A quad 75 points long and 0 high: its wave is 0 long, so nothing is drawn.

@@ -22,5 +22,20 @@ namespace Mirilix.Tests.Engine
 
             Assert.Equal(@"{\rtf1\ansi\deff0\uc1{\fonttbl}{\colortbl}\b\'e9x}", writer.End());
         }
+
+        /// <summary>
+        /// A character above U+7FFF is written as a signed 16-bit \u value: U+AC00 is "\u-21504?".
+        /// </summary>
+        [Fact]
+        public void ACharacterAbove7FFFIsWrittenAsANegativeUnicodeValue()
+        {
+            var writer = new RTFWriter();
+            writer.Begin();
+            writer.AddFonts(new HashSet<string>());
+            writer.AddColors(new HashSet<string>());
+            writer.Append("\uAC00");
+
+            Assert.Equal(@"{\rtf1\ansi\deff0\uc1{\fonttbl}{\colortbl}\u-21504?}", writer.End());
+        }
     }
 }

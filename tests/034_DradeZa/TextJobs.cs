@@ -5,11 +5,14 @@ using System.Threading;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
+using DradeZa.Fonts;
 using DradeZa.PDFGraphics.Cleanse;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.GDI;
+using DradeZa.PDFTypes;
 using Mirilix.Core.Graphics;
+using Mirilix.Fonts;
 using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
 
@@ -201,6 +204,20 @@ namespace Mirilix.Tests.Engine
         {
             Bitmap bitmap = Draw(Open(SamplePdf.WriteEmbedded(m_sDir, "libtasn1.pdf")).Pages[0], false, 612, 792);
             Assert.True(DarkPixels(bitmap, new Rectangle(85, 210, 100, 25)) > 100);    // "Libtasn1"
+        }
+
+        [Fact]
+        public void ANonEmbeddedType0FontInTheVerticalJapaneseUnicodeCMapIsJapanese()
+        {
+            // The font names no language and its CIDFont no character collection: only the CMap tells.
+            Document doc = OpenPage("", "");
+            var dict = (PDFDictionary)PDFObject.ParseData("<< /Type /Font /Subtype /Type0 /BaseFont /MS-Gothic /Encoding /UniJIS-UCS2-V /DescendantFonts "
+                + "[<< /Type /Font /Subtype /CIDFontType2 /BaseFont /MS-Gothic /FontDescriptor << /Type /FontDescriptor /FontName /MS-Gothic /Flags 4 "
+                + "/FontBBox [0 -141 1000 859] /ItalicAngle 0 /Ascent 859 /Descent -141 /CapHeight 709 /StemV 80 >> >>] >>");
+
+            var font = new PDFFont(doc.FontCatalog, doc, doc.Pages[0], dict, "F1", true);
+
+            Assert.Equal(FontLanguageEnu.Japanese, font.GetFontLanguage());
         }
 
         [Fact]

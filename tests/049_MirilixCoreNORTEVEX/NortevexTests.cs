@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.NORTEVEX.Meshing;
 using Mirilix.Core.NORTEVEX.PRC;
+using Mirilix.Core.NORTEVEX.PRC.Types.Surface;
 using Mirilix.Core.NORTEVEX.U3D;
 using Xunit;
 
@@ -177,6 +179,25 @@ namespace Mirilix.Tests.Nortevex
             Assert.True(read.NodePalette.ContainsKey("Solids"));
         }
 
+        // Job: U3D export/import of a view: a three-point perspective view with the screen-units
+        // flag set keeps its field of view through a write and a parse.
+        [Fact]
+        public void U3d_PerspectiveViewWithScreenUnitsKeepsItsFieldOfView()
+        {
+            var scene = new U3DFile((Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
+            scene.ViewNodePalette.Add("View", new Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockViewNode("View", "Resource")
+            {
+                Attributes = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockViewNode.ATTRIB_SCREEN_POS_UNITS,
+                FieldOFView = 30,
+            });
+            var ms = new MemoryStream();
+            scene.WriteToStream(ms);
+
+            bool cancel = false;
+            var read = new U3DFile(new MemoryStream(ms.ToArray()), ref cancel);
+            Assert.Equal(30f, read.ViewNodePalette["View"].FieldOFView);
+        }
+
         // Rule: a cancelled load reads nothing and leaves the scene without palettes.
         [Fact]
         public void U3d_CancelledLoadReadsNothing()
@@ -303,6 +324,26 @@ namespace Mirilix.Tests.Nortevex
             Assert.Equal(double.MaxValue, distance);
 
             Assert.False(new BBVector3(1, 2, 3).Equals((object)"1, 2, 3"));
+        }
+
+        // Job: shade a PRC cone face: on a cone of radius 1 at v = 0 and half-angle 30 degrees,
+        // the normal at u = 0, v = 1 is perpendicular to the slant and points away from the axis.
+        [Fact]
+        public void PrcCone_NormalIsPerpendicularToTheSlantAndPointsOutward()
+        {
+            var uv = new PRCSurfaceUVParameterization();
+            typeof(PRCSurfaceUVParameterization).GetProperty("ParameterizationOnUCoeffA").SetValue(uv, 1.0);
+            typeof(PRCSurfaceUVParameterization).GetProperty("ParameterizationOnVCoeffA").SetValue(uv, 1.0);
+            var cone = new PRCSurfaceCone();
+            typeof(PRCSurfaceCone).GetProperty("Transform").SetValue(cone, new PRCSurfaceTransformation());
+            typeof(PRCSurfaceCone).GetProperty("UVParameterization").SetValue(cone, uv);
+            typeof(PRCSurfaceCone).GetProperty("BottomRadius").SetValue(cone, 1.0);
+            typeof(PRCSurfaceCone).GetProperty("SemiAngle").SetValue(cone, Math.PI / 6);
+
+            MethodInfo getNormal = typeof(PRCSurfaceCone).GetMethod("GetNormal", BindingFlags.Instance | BindingFlags.NonPublic);
+            var normal = (BBVector3)getNormal.Invoke(cone, new object[] { 0.0, 1.0 });
+
+            Near(new BBVector3(Math.Cos(Math.PI / 6), 0, -0.5), normal);
         }
     }
 }

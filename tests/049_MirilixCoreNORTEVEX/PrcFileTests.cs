@@ -190,10 +190,9 @@ namespace Mirilix.Tests.Nortevex
             return (PRCTess3DWire)read.Invoke(null, new object[] { new PRCReader(pBytes), true });
         }
 
-        // Job: a wire tessellation read with two strips of two points is written by PRCTess3DWire
-        // and read back with both strips.
-        [Fact]
-        public void Wire_ReadWithStripsIsWrittenAndReadBack()
+        // A wire tessellation over the coordinates 0 to 11 with two strips of two points;
+        // pColors writes what follows the strips, from the HasVertexColors bit on.
+        private static byte[] TwoStripWire(Action<PRCWriter> pColors)
         {
             var stream = new MemoryStream();
             var writer = new PRCWriter(stream);
@@ -210,9 +209,17 @@ namespace Mirilix.Tests.Nortevex
             {
                 writer.WriteUnsignedInteger(value);
             }
-            writer.WriteBit(0);
+            pColors(writer);
             writer.Close();
-            PRCTess3DWire wire = ReadWire(stream.ToArray());
+            return stream.ToArray();
+        }
+
+        // Job: a wire tessellation read with two strips of two points is written by PRCTess3DWire
+        // and read back with both strips.
+        [Fact]
+        public void Wire_ReadWithStripsIsWrittenAndReadBack()
+        {
+            PRCTess3DWire wire = ReadWire(TwoStripWire(w => w.WriteBit(0)));
 
             var written = new MemoryStream();
             var wireWriter = new PRCWriter(written);
@@ -223,6 +230,32 @@ namespace Mirilix.Tests.Nortevex
             Assert.Equal(new[] { 2, 2 }, back.LineStrips.Select(s => s.Count));
             // the second strip keeps its own points, (6, 7, 8) and (9, 10, 11)
             Assert.Equal(new[] { 6.0, 9.0 }, back.LineStrips[1].Select(p => p.Position.X));
+        }
+
+        // Job: a wire tessellation with RGBA vertex colours is read with each channel in its place:
+        // the bytes red 255, green 0, blue 0, alpha 128 give a half-transparent red.
+        [Fact]
+        public void Wire_RgbaVertexColourKeepsItsChannels()
+        {
+            PRCTess3DWire wire = ReadWire(TwoStripWire(w =>
+            {
+                // HasVertexColors, IsRGBA, not per segment, not optimized
+                foreach (uint bit in new uint[] { 1, 1, 0, 0 })
+                {
+                    w.WriteBit(bit);
+                }
+                foreach (char channel in new[] { (char)255, (char)0, (char)0, (char)128 })
+                {
+                    w.WriteCharacter(channel);
+                }
+                // each later point reuses the colour
+                for (int i = 1; i < 4; i++)
+                {
+                    w.WriteBit(1);
+                }
+            }));
+
+            Assert.Equal(unchecked((int)0x80FF0000), wire.LineStrips[0][0].Color.ToArgb());
         }
     }
 }

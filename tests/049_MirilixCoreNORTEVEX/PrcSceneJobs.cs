@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
@@ -26,6 +27,7 @@ namespace Mirilix.Tests.Nortevex
         {
             public List<BBVector3> Vertices;
             public uint[] Indices;
+            public uint[] Attributes;
 
             public KeepingFactory(NullRenderer pRenderer) : base(pRenderer) { }
 
@@ -34,6 +36,13 @@ namespace Mirilix.Tests.Nortevex
                 Vertices = pVertexList;
                 Indices = pIndexBuffer;
                 return base.CreateMeshPN(pVertexList, pIndexBuffer, pAttributBuffer);
+            }
+
+            public override A3DMesh CreateMeshPND(List<BBVector3> pPositionList, List<BBVector3> pNormalList, List<int> pDiffuseList, uint[] pIndexBuffer, uint[] pAttributBuffer = null)
+            {
+                Indices = pIndexBuffer;
+                Attributes = pAttributBuffer;
+                return base.CreateMeshPND(pPositionList, pNormalList, pDiffuseList, pIndexBuffer, pAttributBuffer);
             }
         }
 
@@ -136,6 +145,72 @@ namespace Mirilix.Tests.Nortevex
                 File.Delete(prcPath);
                 File.Delete(path);
             }
+        }
+
+        // Job: a PRC tessellation whose faces carry vertex colours is built by 034's Tess3DBuilder
+        // (as PRCSceneBuilder calls it once it has given each face its style index) with each
+        // triangle tagged with its face's style.
+        [Fact]
+        public void VertexColouredFacesKeepTheirOwnStyles()
+        {
+            var stream = new MemoryStream();
+            var writer = new PRCWriter(stream);
+            MethodInfo writeDouble = typeof(PRCWriter).GetMethod("WriteDouble", BindingFlags.Instance | BindingFlags.NonPublic);
+            void Doubles(params double[] pValues)
+            {
+                writer.WriteUnsignedInteger((uint)pValues.Length);
+                foreach (double value in pValues)
+                {
+                    writeDouble.Invoke(writer, new object[] { value });
+                }
+            }
+            void Numbers(params uint[] pValues)
+            {
+                foreach (uint value in pValues)
+                {
+                    writer.WriteUnsignedInteger(value);
+                }
+            }
+            void Bits(params uint[] pBits)
+            {
+                foreach (uint bit in pBits)
+                {
+                    writer.WriteBit(bit);
+                }
+            }
+            // not calculated; four points; no faces or loops flag, normals given: one, +Z
+            Bits(0);
+            Doubles(0, 0, 0, 1, 0, 0, 0, 1, 0, 1, 1, 0);
+            Bits(0, 0, 0);
+            Doubles(0, 0, 1);
+            // no wire indices; (normal, position) indices of the triangles (0,1,2) and (1,3,2)
+            Numbers(0, 12, 0, 0, 0, 3, 0, 6, 0, 3, 0, 9, 0, 6);
+            // two faces of one triangle each, without line attributes, wires or texture
+            // coordinates, each with vertex colours (RGB, not optimized): red three times
+            Numbers(2);
+            for (uint face = 0; face < 2; face++)
+            {
+                Numbers(174, 0, 0, 0, PRCTessFace.PRC_FACETESSDATA_Triangle, 6 * face, 1, 1, 0);
+                Bits(1, 0, 0);
+                writer.WriteCharacter((char)255);
+                writer.WriteCharacter((char)0);
+                writer.WriteCharacter((char)0);
+                Bits(1, 1);
+            }
+            // no texture coordinates
+            Numbers(0);
+            writer.Close();
+            MethodInfo read = typeof(PRCTess3D).GetMethod("Read", BindingFlags.Static | BindingFlags.NonPublic);
+            var tess = (PRCTess3D)read.Invoke(null, new object[] { new PRCReader(stream.ToArray()), false });
+            tess.FaceTessellations[1].AttributeIndex = 1;
+
+            var renderer = new KeepingRenderer(null);
+            Type builderType = typeof(Annotation3D).Assembly.GetType("DradeZa.PDFGraphics3D.PRC.Tess3DBuilder");
+            object builder = Activator.CreateInstance(builderType, renderer, null);
+            builderType.GetMethod("BuildMesh", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(builder, new object[] { tess, null });
+
+            Assert.Equal(6, renderer.Kept.Indices.Length);
+            Assert.Equal(new uint[] { 0, 1 }, renderer.Kept.Attributes);
         }
     }
 }

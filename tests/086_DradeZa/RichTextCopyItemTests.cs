@@ -31,5 +31,21 @@ namespace Mirilix.Tests.Part086
 
             Assert.Equal("Hello", item.GetText());
         }
+
+        /// <summary>
+        /// The plain fallback character after a \u word is skipped, and an optional hyphen (\-)
+        /// leaves the letters after it in the text.
+        /// </summary>
+        [Fact]
+        public void UnicodeFallbackIsSkippedAndOptionalHyphenKeepsTheWord()
+        {
+            RichTextCopyItem item = new RichTextCopyItem();
+            item.AddRTF(@"{\rtf1\ansi\uc1 A\u8364?B}");
+            Assert.Equal("A\u20acB", item.GetText());
+
+            item = new RichTextCopyItem();
+            item.AddRTF(@"{\rtf1\ansi hy\-phen}");
+            Assert.Equal("hyphen", item.GetText());
+        }
     }
 }

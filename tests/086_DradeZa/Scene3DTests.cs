@@ -1,5 +1,15 @@
+using System.Reflection;
+using DradeZa;
+using DradeZa.Annotations;
+using DradeZa.Dependencies;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
+using DradeZa.PDFGraphics3D.U3D;
+using DradeZa.PDFTypes;
+using Mirilix.Core.NORTEVEX;
+using Mirilix.Core.NORTEVEX.U3D;
+using Mirilix.Core.NORTEVEX.U3D.Blocks;
+using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
 
 namespace Mirilix.Tests.Part086
@@ -27,6 +37,35 @@ namespace Mirilix.Tests.Part086
             var scene = new SceneData(null, null, null);
 
             Assert.Null(scene.FindGroupNode("Part1"));
+        }
+
+        /// <summary>
+        /// A point of a U3D point set that has no colour of its own is drawn in the set's colour
+        /// (black without shaders), not in the colour of the point before it.
+        /// </summary>
+        [Fact]
+        public void APointWithoutItsOwnColourTakesThePointSetsColour()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Document doc = new Documents().CreateNewDocument();
+            doc.TransactionStart("3D", DocTransRebuildEnum.doc, null);
+            doc.Pages.Insert(0, 400f, 300f, 1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
+            var annotation = (Annotation3D)doc.DocCatalog.Pages[0].Annotations.Add(AnnotationTypeEnu.ThreeD, null);
+            doc.TransactionEnd();
+
+            var file = new U3DFile((Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
+            var pointSet = U3DBlockPointSet.GetDefault(file);
+            // point 0 red, point 1 without a diffuse colour
+            new U3DBlockPointSetContinuation(pointSet, "Points", new[] { new BBVector3(0, 0, 0), new BBVector3(1, 0, 0) }, new[] { new BBColor4(1f, 0f, 0f) });
+            pointSet.Points[1].HasDiffuse = false;
+
+            var builder = new U3DBuilder(file, new NullRenderer(annotation.Scene), annotation);
+            var part = (Part3DPoint)typeof(U3DBuilder).GetMethod("PointSet_BuildPart", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(builder, new object[] { pointSet, U3DBlock.ModelVisible.Front, null });
+
+            // the display colour averages the points: red and black
+            Assert.Equal(0.5f, part.GetDisplayColor().Value.Red);
         }
     }
 }

@@ -57,6 +57,26 @@ namespace Mirilix.Tests.AcadAddin
             Assert.Equal(2u, lineSet.LineSetDescription.LineCount);
             Assert.Equal(new[] { 0.0, 1, 1, 3 }, lineSet.Positions.Select(p => p.X).ToArray());
         }
+
+        // The written scene is read back by 049's U3DFile with the line set's per-vertex colours.
+        [Fact]
+        public void ALineSetIsReadBackWithItsColours()
+        {
+            var spline = new Spline { Color = Color.FromRgb(0, 0, 255) };
+            spline.ControlPoints.AddRange(new[] { new Point3d(0, 0, 0), new Point3d(1, 2, 0), new Point3d(3, 2, 1) });
+
+            var generator = new LineGenerator();
+            var u3d = new U3DFile((Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
+            generator.CreateLineSet(u3d, generator.FromEntity(spline), "Path", 0, spline);
+            var written = new MemoryStream();
+            u3d.WriteToStream(written);
+
+            bool cancel = false;
+            var read = new U3DFile(new MemoryStream(written.ToArray()), ref cancel);
+            var lineSet = (U3DBlockLineSet)read.ModelResourcePalette["Path"];
+            Assert.NotEmpty(lineSet.DiffuseColors);
+            Assert.All(lineSet.DiffuseColors, c => Assert.Equal((0f, 0f, 1f), (c.Red, c.Green, c.Blue)));
+        }
     }
 
     // The texture step (145's TextureGenerator) takes the texture of the one channel the material uses.
