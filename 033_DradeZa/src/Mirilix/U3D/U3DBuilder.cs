@@ -336,7 +336,7 @@ namespace Mirilix.U3D
                 var light = BuildModel(lightResource);
                 // Direction is the fixed vector (1,1,1) passed through the node transform, not a
                 // value read from the light resource.
-                light.Direction = BBVector3.TransformCoordinate(new BBVector3(1.0, 1.0, 1.0), pMatrix44);
+                light.Direction = BBVector3.TransformNormal(new BBVector3(1.0, 1.0, 1.0), pMatrix44);
                 return light;
             }
 
