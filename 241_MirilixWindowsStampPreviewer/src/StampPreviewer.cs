@@ -268,8 +268,8 @@ namespace Mirilix.Windows.StampPreviewer
 				return false;
 			}
 
-			// The file is reopened only when the name differs or its write time moved by 100 ms or
-			// more.
+			// The file is reopened only when it is not loaded, the name differs or its write time
+			// moved by 100 ms or more.
 			if (m_oStampWrapper != null && m_bLoaded && m_sCachedFileName == pFileName)
 			{
 				// Make a check to see if the modified time has changed.  We were running into a problem where
