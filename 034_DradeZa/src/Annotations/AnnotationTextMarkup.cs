@@ -28,7 +28,7 @@ namespace DradeZa.Annotations
 #pragma warning disable 1591
         protected List<BBPointF[]> m_oQuadPoints;
         /// <summary>
-        /// Cached tester; rebuilt only when the requested scale changes.
+        /// Cached tester; rebuilt when the requested scale changes or the quads have moved.
         /// </summary>
         protected IHitTester m_oHitTester;
         protected float m_fCachedHitTesterScale = 0f;
