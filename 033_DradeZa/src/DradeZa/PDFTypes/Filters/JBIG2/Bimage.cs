@@ -262,13 +262,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2
                     switch (pCombEnu)
                     {
                         case CombinationOperatorEnu.OR:
-                            Buffer.BlockCopy(pImage.mBuffer, 0, mBuffer, 0, pImage.mBuffer.Length);
-                            mCleared = false;
-                            return;
                         case CombinationOperatorEnu.XOR:
-                            Buffer.BlockCopy(pImage.mBuffer, 0, mBuffer, 0, pImage.mBuffer.Length);
-                            mCleared = false;
-                            return;
                         case CombinationOperatorEnu.REPLACE:
                             Buffer.BlockCopy(pImage.mBuffer, 0, mBuffer, 0, pImage.mBuffer.Length);
                             mCleared = false;
