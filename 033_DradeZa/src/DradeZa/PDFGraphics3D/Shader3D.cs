@@ -766,9 +766,6 @@ namespace DradeZa.PDFGraphics3D
                 {
                     case 0: return SlimDX.Vector3.Zero;
                     case 1: return m_Corners[0].Normal;
-                    case 2: return SlimDX.Vector3.Normalize((m_Corners[0].Normal + m_Corners[1].Normal) / 2);
-                    case 3: return SlimDX.Vector3.Normalize((m_Corners[0].Normal + m_Corners[1].Normal + m_Corners[2].Normal) / 3);
-                    case 4: return SlimDX.Vector3.Normalize((m_Corners[0].Normal + m_Corners[1].Normal + m_Corners[2].Normal + m_Corners[3].Normal) / 4);
                     default:
                         SlimDX.Vector3 normal = SlimDX.Vector3.Zero;
                         foreach (Corner c in m_Corners)
