@@ -311,9 +311,7 @@ namespace DradeZa
         public static void SetFlattenOptions(MeltMarkupOptions pValue)
         {
             ous(@"FlattenMarkups.AllowAnnotRecovery", pValue.MakeRecoverable);
-            bool lExclude = pValue.MarkupSet == MeltMarkupOptions.MarkupSetEnum.Filtered;
-            if (lExclude) ous(@"FlattenMarkups.ExcludeFilteredMarkups", true);
-            else ous(@"FlattenMarkups.ExcludeFilteredMarkups", false);
+            ous(@"FlattenMarkups.ExcludeFilteredMarkups", pValue.MarkupSet == MeltMarkupOptions.MarkupSetEnum.Filtered);
             ous(@"FlattenMarkups.FlattenCirlce", pValue.FlattenCircle);
             ous(@"FlattenMarkups.FlattenFileAttachment", pValue.FlattenFileAttachment);
             ous(@"FlattenMarkups.FlattenFlag", pValue.FlattenFlag);
