@@ -14,12 +14,6 @@ namespace Mirilix.Framework.View
     {
         private Ruler mRuler;
 
-        /// <summary>
-        /// Selects the next factor; restarts from zero on each call, so every call follows the same
-        /// sequence.
-        /// </summary>
-        private int mStepCount;
-
         private float mStepSize = 75f;
 
         public PrintPainter(Ruler pRuler)
@@ -31,21 +25,21 @@ namespace Mirilix.Framework.View
         public float GetStepSize(float pUnitLength)
         {
             float dStepSize = 1;
-            mStepCount = 0;
+            int nStepCount = 0;
             if (pUnitLength * dStepSize < mStepSize)
             {
                 while (pUnitLength * dStepSize < mStepSize)
                 {
                     // Cycles the factor 2, 3, 2 by step count. Example from a count of 0: 1, 2, 6,
                     // 12.
-                    dStepSize *= (mStepCount++ % 3 == 1) ? 3 : 2;
+                    dStepSize *= (nStepCount++ % 3 == 1) ? 3 : 2;
                 }
             }
             else
             {
-                while ((mStepCount < 1) && (pUnitLength * dStepSize > mStepSize * ((mStepCount % 3 == 1) ? 3 : 2)))
+                while ((nStepCount < 1) && (pUnitLength * dStepSize > mStepSize * ((nStepCount % 3 == 1) ? 3 : 2)))
                 {
-                    dStepSize /= (mStepCount++ % 3 == 1) ? 3 : 2;
+                    dStepSize /= (nStepCount++ % 3 == 1) ? 3 : 2;
                 }
             }
             return dStepSize;
