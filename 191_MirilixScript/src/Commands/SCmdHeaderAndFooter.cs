@@ -274,7 +274,6 @@ namespace Mirilix.Script.Commands
                                 // A key not yet stored starts at 0.
                                 offset = (int)subKey.GetValue(key, 0);
                                 subKey.SetValue(key, offset + pageRange.Count);
-                                subKey.Close();
                             }
                         }
                         // Success ends the retry loop.

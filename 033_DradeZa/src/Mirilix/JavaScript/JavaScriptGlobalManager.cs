@@ -225,9 +225,6 @@ namespace Mirilix.JavaScript
 
                   //done with the doc
                   writer.WriteEndDocument();
-
-                  // Flush the stream
-                  writer.Close();
                   }
                }
                catch { }

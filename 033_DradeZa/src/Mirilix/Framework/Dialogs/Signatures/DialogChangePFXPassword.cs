@@ -88,7 +88,6 @@ namespace Mirilix.Framework.Dialogs.Signatures
         using (FileStream oStream = new FileStream(oPFXID.Path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
         {
           oStream.Write(pNewData, 0, pNewData.Length);
-          oStream.Close();
         }
 
         // Login runs only after a successful write, so the cached password matches the file on
