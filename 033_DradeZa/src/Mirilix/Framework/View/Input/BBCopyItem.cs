@@ -547,12 +547,11 @@ namespace Mirilix.Framework.View.Input {
         public MemoryStream CreateEMF(Control pControl) {
             RectangleF bBox = this.BBox;
             MemoryStream emfStream = new MemoryStream();
-            Graphics graphics = pControl.CreateGraphics();
-            try {
-                Metafile image = new Metafile(emfStream, graphics.GetHdc());
+            using (Graphics graphics = pControl.CreateGraphics()) {
+                IntPtr hdc = graphics.GetHdc();
                 try {
-                    Graphics graphics2 = Graphics.FromImage(image);
-                    try {
+                    using (Metafile image = new Metafile(emfStream, hdc))
+                    using (Graphics graphics2 = Graphics.FromImage(image)) {
                         APDFGraphics agraphics = APDFGraphics.FromGraphics(graphics2, APDFGraphicsType.Normal);
                         // Drawn at scale 1 with the Y axis flipped. The metafile graphics are disposed before
                         // the reference HDC is released, and the stream is rewound so the caller can read it
@@ -560,15 +559,10 @@ namespace Mirilix.Framework.View.Input {
                         agraphics.ScaleTransform(1f, -1f);
                         agraphics.TranslateTransform(-bBox.X, -bBox.Height - bBox.Y);
                         this.Draw(agraphics, 1f, Redline.BaseScaleX);
-                    } finally {
-                        graphics2.Dispose();
                     }
                 } finally {
-                    image.Dispose();
                     graphics.ReleaseHdc();
                 }
-            } finally {
-                graphics.Dispose();
             }
             emfStream.Position = 0L;
             return emfStream;
