@@ -127,7 +127,6 @@ namespace Mirilix.Framework.Dialogs.Signatures
     #endregion
 
 
-
     #region Component Designer generated code
     private IContainer components = null;
 
