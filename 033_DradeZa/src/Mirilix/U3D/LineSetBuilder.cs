@@ -61,13 +61,10 @@ namespace Mirilix.U3D
             // with their own transform and visibility.
             if (_builder.LineSetDictionary.TryGetValue(_u3dLineSetBlock, out lineSet))
             {
-                // A cached part that has been disposed cannot be reused, so its entry is dropped
-                // and it falls through and is rebuilt.
+                // A cached part that has been disposed cannot be reused, so it falls through and
+                // is rebuilt, and the new part replaces its entry.
                 if (lineSet.Disposed)
-                {
-                    _builder.LineSetDictionary.Remove(_u3dLineSetBlock);
                     lineSet = null;
-                }
 
                 if (lineSet != null)
                     return lineSet = lineSet.ConvertMatRendererToMatAnnoRender(pRenderer, pMatrix44, pModelVisible);
@@ -121,7 +118,7 @@ namespace Mirilix.U3D
             }
 
             lineSet = new Part3DLines(pRenderer, pAnnotation3D, _u3dLineSetBlock.Name, positionColors, pMatrix44, pModelVisible);
-            _builder.LineSetDictionary.Add(_u3dLineSetBlock, lineSet);
+            _builder.LineSetDictionary[_u3dLineSetBlock] = lineSet;
 
             return lineSet;
         }
