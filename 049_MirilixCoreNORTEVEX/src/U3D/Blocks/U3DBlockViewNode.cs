@@ -259,18 +259,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             dataSize += 4; // Node Attributes
             dataSize += 8; // ClipData  Near, Far
 
-            // With the constant at zero the mask test always holds, so this reduces to the
-            // projection mode bits being clear, matching the field-of-view test in WriteData.
-            if (
-            		(
-            				(Attributes & ATTRIB_THREE_POINT_PERSPECTIVE) == ATTRIB_THREE_POINT_PERSPECTIVE
-            		)
-            	    &&
-            	    (
-            	    		// No flag set for Three point Perspective
-            	    		((Attributes & ATTRIB_ONE_POINT_PERSPECTIVE) == 0)
-            	    )
-               )
+            if ((Attributes & ATTRIB_ONE_POINT_PERSPECTIVE) == ATTRIB_THREE_POINT_PERSPECTIVE)
             {
                 dataSize += 4; // Perspective data
             }
