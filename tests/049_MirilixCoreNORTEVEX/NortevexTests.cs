@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.NORTEVEX.Meshing;
 using Mirilix.Core.NORTEVEX.PRC;
@@ -340,8 +339,7 @@ namespace Mirilix.Tests.Nortevex
             typeof(PRCSurfaceCone).GetProperty("BottomRadius").SetValue(cone, 1.0);
             typeof(PRCSurfaceCone).GetProperty("SemiAngle").SetValue(cone, Math.PI / 6);
 
-            MethodInfo getNormal = typeof(PRCSurfaceCone).GetMethod("GetNormal", BindingFlags.Instance | BindingFlags.NonPublic);
-            var normal = (BBVector3)getNormal.Invoke(cone, new object[] { 0.0, 1.0 });
+            var normal = (BBVector3)Internals.Call(cone, "GetNormal", 0.0, 1.0);
 
             Near(new BBVector3(Math.Cos(Math.PI / 6), 0, -0.5), normal);
         }

@@ -207,7 +207,7 @@ namespace Mirilix.Tests.Nortevex
             var renderer = new KeepingRenderer(null);
             Type builderType = typeof(Annotation3D).Assembly.GetType("DradeZa.PDFGraphics3D.PRC.Tess3DBuilder");
             object builder = Activator.CreateInstance(builderType, renderer, null);
-            builderType.GetMethod("BuildMesh", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(builder, new object[] { tess, null });
+            Internals.Call(builder, "BuildMesh", tess, null);
 
             Assert.Equal(6, renderer.Kept.Indices.Length);
             Assert.Equal(new uint[] { 0, 1 }, renderer.Kept.Attributes);

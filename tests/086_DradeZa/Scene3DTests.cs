@@ -1,4 +1,3 @@
-using System.Reflection;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
@@ -61,8 +60,7 @@ namespace Mirilix.Tests.Part086
             pointSet.Points[1].HasDiffuse = false;
 
             var builder = new U3DBuilder(file, new NullRenderer(annotation.Scene), annotation);
-            var part = (Part3DPoint)typeof(U3DBuilder).GetMethod("PointSet_BuildPart", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(builder, new object[] { pointSet, U3DBlock.ModelVisible.Front, null });
+            var part = (Part3DPoint)Internals.Call(builder, "PointSet_BuildPart", pointSet, U3DBlock.ModelVisible.Front, null);
 
             // the display colour averages the points: red and black
             Assert.Equal(0.5f, part.GetDisplayColor().Value.Red);
