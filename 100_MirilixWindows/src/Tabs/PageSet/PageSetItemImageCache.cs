@@ -101,15 +101,16 @@ namespace Mirilix.Windows.Tabs.PageSet
 
 			try
 			{
-				// File errors are swallowed, but the file name is cleared either way, so a failed
-				// delete leaves an orphan file behind.
+				// File errors are swallowed. A kept file keeps its name, so a cache cleared from
+				// memory reloads from it.
 				if (pDeleteFile && 
 					!string.IsNullOrEmpty(m_sPageContentCompressedFileName) &&
 					File.Exists(m_sPageContentCompressedFileName))
 				{					
 					File.Delete(m_sPageContentCompressedFileName);
 				}
-				m_sPageContentCompressedFileName = null;
+				if (pDeleteFile)
+					m_sPageContentCompressedFileName = null;
 			}
 			catch { }
 		}
@@ -402,9 +403,7 @@ namespace Mirilix.Windows.Tabs.PageSet
 						!string.IsNullOrEmpty(m_sPageContentCompressedFileName) &&
 						File.Exists(m_sPageContentCompressedFileName))
 					{
-						string sCompressedFileName = m_sPageContentCompressedFileName;
 						this.ClearContents(false);
-						m_sPageContentCompressedFileName = sCompressedFileName;
 						return;
 					}
 

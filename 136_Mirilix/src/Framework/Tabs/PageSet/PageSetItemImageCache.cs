@@ -99,9 +99,9 @@ namespace Mirilix.Framework.Tabs.PageSet
                 {
 	                File.Delete(m_DiskFileName);
                 }
-				// The file name is forgotten even when the file is kept, so LoadFromDisk has to
-				// find and check the file again.
-				m_DiskFileName = null;
+				// A kept file keeps its name, so a cache cleared from memory reloads from it.
+				if(pDeleteFile)
+					m_DiskFileName = null;
 			}
 			catch
 			{
@@ -433,9 +433,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 					{
 						// When memory is to be cleared and a file already exists for this bitmap,
 						// only memory is released and the file is not written again.
-						string DiskFileName = m_DiskFileName;
 						ClearContents(false);
-						m_DiskFileName = DiskFileName;
 					}
 					else
 					{
