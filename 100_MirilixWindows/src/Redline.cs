@@ -1461,6 +1461,11 @@ namespace Mirilix.Windows
 								// flag4 marks a PDF save. Only this case rebinds the document to
 								// the chosen DMS document below.
 								flag4 = true;
+								// FilterIndex 2 is the PDF/A entry the user picked in the
+								// dialog; without a prompt the PDFA save type asks for it.
+								// The saved or extracted file is then archived instead of
+								// being kept as plain PDF.
+								bool archive = pSettings.Prompt ? this._saveFileDialog.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA;
 								if (pSettings.SelectedPages != null)
 								{
 									List<string> list = new List<string>
@@ -1476,11 +1481,7 @@ namespace Mirilix.Windows
 										// the source.
 										pDocument = this.Documents.Open(withoutExtension, out documentOpenResultEnu, default(CancellationToken));
 										flag = (documentOpenResultEnu == DradeZa.Documents.DocumentOpenResultEnu.Success);
-										// FilterIndex 2 is the PDF/A entry the user picked in the
-										// dialog; without a prompt the PDFA save type asks for it.
-										// The saved or extracted file is then archived instead of
-										// being kept as plain PDF.
-										if (flag && (pSettings.Prompt ? this._saveFileDialog.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA))
+										if (flag && archive)
 										{
 											flag = Core.DocumentPDFArchive(pDocument, withoutExtension);
 										}
@@ -1495,7 +1496,7 @@ namespace Mirilix.Windows
 										// failed.
 										pDocument = this.SaveAsPDFMarkupsOnly(pDocument, withoutExtension);
 										flag = true;
-										if (pSettings.Prompt ? this._saveFileDialog.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA)
+										if (archive)
 										{
 											flag = Core.DocumentPDFArchive(pDocument, withoutExtension);
 										}
@@ -1503,7 +1504,7 @@ namespace Mirilix.Windows
 								}
 								else
 								{
-									flag = ((pSettings.Prompt ? this._saveFileDialog.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA) ? Core.DocumentPDFArchive(pDocument, withoutExtension) : pDocument.SaveAs(withoutExtension, APreferences.Keg.DocumentSaveMode, this.ActiveDocumentView.DocumentCanvas.ProgressID));
+									flag = (archive ? Core.DocumentPDFArchive(pDocument, withoutExtension) : pDocument.SaveAs(withoutExtension, APreferences.Keg.DocumentSaveMode, this.ActiveDocumentView.DocumentCanvas.ProgressID));
 								}
 								break;
 							}

@@ -498,6 +498,9 @@ namespace Mirilix.Framework
                                         // Only PDF outputs reach this default case, and only they
                                         // take part in the DMS finalization below.
                                         lSaveNotGoingInStudio = true;
+                                        // Without a prompt, the PDFA save type stands for the
+                                        // dialog's PDF/A entry.
+                                        bool lPDFA = pPrompt ? _dlgSave.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA;
                                         // With selected pages, only those pages are extracted into
                                         // the target file.
                                         if (pSelectedPages != null)
@@ -514,7 +517,7 @@ namespace Mirilix.Framework
                                                 // FilterIndex 2 is the PDF/A entry, so the extracted
                                                 // file is archived in place only when the user
                                                 // picked PDF/A.
-                                                if (lIsSaved && (pPrompt ? _dlgSave.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA))
+                                                if (lIsSaved && lPDFA)
                                                 {
                                                     lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                                 }
@@ -529,13 +532,13 @@ namespace Mirilix.Framework
                                                 // the DMS handling below apply to it.
                                                 pDocument = ExportMarkups(pDocument, lFileName);
                                                 lIsSaved = true;
-                                                if (pPrompt ? _dlgSave.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA)
+                                                if (lPDFA)
                                                 {
                                                     lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                                 }
                                             }
                                         }
-                                        else if (pPrompt ? _dlgSave.FilterIndex == 2 : pSaveAsType == SaveAsType.PDFA)
+                                        else if (lPDFA)
                                         {
                                             lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                         }
