@@ -12,7 +12,6 @@ namespace Mirilix.Framework.View
     internal class PrintPainter : RulerPainter
     {
         private Ruler _r;
-        private int _step;
         private float _targetStep = 75f;//could change less aggressively, want to ensure numbers don't overlap each other
 
         public PrintPainter(Ruler pRuler)
@@ -22,23 +21,22 @@ namespace Mirilix.Framework.View
         }
 
         /// <summary>
-        /// Grows by alternating factors of 2 and 3 until a step reaches the target. _step restarts
-        /// from zero on each call, so every call follows the same factor sequence.
+        /// Grows by alternating factors of 2 and 3 until a step reaches the target.
         /// </summary>
         public float GetStepSize(float pUnitLength)
         {
             float size = 1;
-            _step = 0;
+            int step = 0;
             if (pUnitLength * size < _targetStep)
             {
                 while (pUnitLength * size < _targetStep)
-                    size *= (_step++ % 3 == 1) ? 3 : 2;
+                    size *= (step++ % 3 == 1) ? 3 : 2;
             }
             else
             {
-                // The shrink branch only runs while _step is below 1, so it divides at most once.
-                while (_step < 1 && pUnitLength * size > _targetStep * ((_step % 3 == 1) ? 3 : 2))
-                    size /= ((_step++ % 3 == 1) ? 3 : 2);
+                // The shrink branch only runs while step is below 1, so it divides at most once.
+                while (step < 1 && pUnitLength * size > _targetStep * ((step % 3 == 1) ? 3 : 2))
+                    size /= ((step++ % 3 == 1) ? 3 : 2);
             }
             return size;
         }
