@@ -803,11 +803,11 @@ namespace DradeZa
             switch (pKey)
             {
             case KEY_MEDIABOX:
-                m_rMediaBox = ReadScaledBox(KEY_MEDIABOX, DEFAULT_MEDIA_BOX);
+                m_rMediaBox = ReadScaledBox(KEY_MEDIABOX, PDFRectangle.ScaleRectangle(DEFAULT_MEDIA_BOX, m_fUserUnit));
                 break;
             case KEY_CROPBOX:                
                 {
-                    m_rCropBox = ReadScaledBox(KEY_CROPBOX, PDFRectangle.ScaleRectangle(m_rMediaBox, 1 / m_fUserUnit));
+                    m_rCropBox = ReadScaledBox(KEY_CROPBOX, m_rMediaBox);
                     m_rCropBox.Intersect(m_rMediaBox);
 
                     // Changing the crop box changes Width and Height, so the whole-page viewport
@@ -820,26 +820,28 @@ namespace DradeZa
                 }
                 break;
             case KEY_BLEEDBOX:
-                m_rBleedBox = ReadScaledBox(KEY_BLEEDBOX, PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit));
+                m_rBleedBox = ReadScaledBox(KEY_BLEEDBOX, m_rCropBox);
                 m_rBleedBox.Intersect(m_rMediaBox);
                 break;
             case KEY_TRIMBOX:
-                m_rTrimBox = ReadScaledBox(KEY_TRIMBOX, PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit));
+                m_rTrimBox = ReadScaledBox(KEY_TRIMBOX, m_rCropBox);
                 m_rTrimBox.Intersect(m_rMediaBox);
                 break;
             case KEY_ARTBOX:
-                m_rArtBox = ReadScaledBox(KEY_ARTBOX, PDFRectangle.ScaleRectangle(m_rCropBox, 1 / m_fUserUnit));
+                m_rArtBox = ReadScaledBox(KEY_ARTBOX, m_rCropBox);
                 m_rArtBox.Intersect(m_rMediaBox);
                 break;
             }
         }
 
         /// <summary>
-        /// Reads a page box as stored, falling back to pDefault, and scales it by the user unit.
+        /// Reads a page box as stored and scales it by the user unit; a missing box gives
+        /// pDefault, which is already scaled.
         /// </summary>
         private BBRectangleF ReadScaledBox(string pKey, BBRectangleF pDefault)
         {
-            return PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, GetInheritance(pKey) as PDFArray, pDefault), m_fUserUnit);
+            PDFArray oBox = GetInheritance(pKey) as PDFArray;
+            return oBox == null ? pDefault : PDFRectangle.ScaleRectangle(PDFRectangle.ArrayToRectangleF(m_oDoc, oBox), m_fUserUnit);
         }
 
         #region Coordinate Accessors
