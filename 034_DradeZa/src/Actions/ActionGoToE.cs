@@ -60,6 +60,17 @@ namespace DradeZa.Actions
         // Private methods - helper functions
         // ---------------------------------------------------------------------
 
+        /// <summary>The highest document up the package tree from this action's document.</summary>
+        private Document TopPackageDocument()
+        {
+            Document cTop = m_oDoc;
+
+            while (cTop.IsPackageAttachment)
+                cTop = cTop.ParentPackageDocument.PackageDoc;
+
+            return cTop;
+        }
+
         private void UpdateFileSpec(string pPath, bool pRelative)
         {
             PDFDictionary oDict;
@@ -70,12 +81,7 @@ namespace DradeZa.Actions
                 // Relative paths are computed against the folder of the top-level package document
                 // of this action; when it has no folder, for example an unsaved document, the process
                 // working directory is used instead.
-                Document cTop = m_oDoc;
-
-                while (cTop.IsPackageAttachment)
-                    cTop = cTop.ParentPackageDocument.PackageDoc;
-
-                sRelative = cTop.FileSource.GetDirectoryName();
+                sRelative = TopPackageDocument().FileSource.GetDirectoryName();
 
                 if (String.IsNullOrEmpty(sRelative))
                     sRelative = System.IO.Directory.GetCurrentDirectory();
@@ -652,15 +658,9 @@ namespace DradeZa.Actions
                     // also uses for embedded documents.
                     if (!cFile.FileExists())
                     {
-                        // Search up the package tree finding the highest level doc
-                        Document cTop = m_oDoc;
-
-                        while (cTop.IsPackageAttachment)
-                            cTop = cTop.ParentPackageDocument.PackageDoc;
-                        
                         // Could be a relative path, so make it relative to this package parent
                         DradeZa.Dependencies.IPDFPathResolver resolver = DradeZa.Dependencies.PDFFactory.Worker.GetPDFPathResolver();
-                        sFile = resolver.GetFullPath(cTop.FileSource.GetDirectoryName(), sFile);
+                        sFile = resolver.GetFullPath(TopPackageDocument().FileSource.GetDirectoryName(), sFile);
                         cFile = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sFile, false /*pForceShadowCopy*/);
                     }
 
