@@ -175,11 +175,8 @@ namespace DradeZa.Annotations
             }
 
             // Transform the leaders exclusively as they hold no real memory of their original coordinates
-            var leaderStarts = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(this.CalloutLegs.Leaders, x => x.StartPoint));
-            GraphicUtil.TransformPoints(translation, leaderStarts);
-            int leaderIndex = 0;
             foreach (var leader in this.CalloutLegs.Leaders)
-                leader.StartPoint = leaderStarts[leaderIndex++];
+                leader.StartPoint = GraphicUtil.TransformPoint(translation, leader.StartPoint);
             m_rTextBoxRect = new BBRectangleF(tbLocations[0].X, tbLocations[0].Y, m_rTextBoxRect.Width, m_rTextBoxRect.Height);
         }
         #endregion
