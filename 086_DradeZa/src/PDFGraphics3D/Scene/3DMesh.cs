@@ -45,12 +45,6 @@ namespace DradeZa.PDFGraphics3D.Scene
 						return BBVector3.Zero;
 					case 1:
 						return m_oCorners[0].Normal;
-					case 2:
-						return BBVector3.Normalize((m_oCorners[0].Normal + m_oCorners[1].Normal) / 2.0);
-					case 3:
-						return BBVector3.Normalize((m_oCorners[0].Normal + m_oCorners[1].Normal + m_oCorners[2].Normal) / 3.0);
-					case 4:
-						return BBVector3.Normalize((m_oCorners[0].Normal + m_oCorners[1].Normal + m_oCorners[2].Normal + m_oCorners[3].Normal) / 4.0);
 					default:
 						BBVector3 lNormal = BBVector3.Zero;
 
