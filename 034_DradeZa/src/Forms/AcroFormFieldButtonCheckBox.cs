@@ -2148,6 +2148,7 @@ namespace DradeZa.Forms
 				SetValueParent(newValue);
 				foreach (AcroFormFieldButtonCheckBox kid in m_oKids)
 				{
+					if (kid.m_oWidget == null) continue; // only kids with a widget are updated
 					bool value = false;
 					string kidExport = kid.m_oWidget.GetASONValue();
 					if (string.IsNullOrEmpty(kidExport))
