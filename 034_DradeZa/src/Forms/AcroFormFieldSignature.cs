@@ -376,7 +376,7 @@ namespace DradeZa.Forms {
 			{
 				// An Action name other than All, Include or Exclude leaves the action None while
 				// the field list is still read.
-				switch ((m_oDoc.GetXRefItem(oLockDict[KEY_LOCK_ACTION]) as PDFName).Value)
+				switch ((m_oDoc.GetXRefItem(oLockDict[KEY_LOCK_ACTION]) as PDFName)?.Value)
 				{
 					case ACTION_ALL:
 						m_eLockAction = LockActionEnum.All;
@@ -1014,6 +1014,7 @@ namespace DradeZa.Forms {
 							oMidpoint.Y + fXRadius);
 						g.DrawLine(oPen, oMidpoint.X + fXRadius, oMidpoint.Y - fXRadius, oMidpoint.X - fXRadius,
 							oMidpoint.Y + fXRadius);
+						oPen.Dispose();
 
 						#endregion
 					}
