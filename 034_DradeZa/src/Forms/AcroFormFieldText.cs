@@ -437,7 +437,7 @@ namespace DradeZa.Forms
                         AcroFormFieldText oChildField = oChild as AcroFormFieldText;
                         if (oChildField != null && string.IsNullOrEmpty(oChild.NamePartial))
                         {
-                            oChildField.SetValue(CommitKeyEnu.CommittedMouse, sValue, null, DEFAULT_STYLE, true);
+                            oChildField.SetValue(CommitKeyEnu.CommittedMouse, sValue, null, DEFAULT_STYLE, true, true);
                         }
                     }
                 }
@@ -720,7 +720,7 @@ namespace DradeZa.Forms
                         AcroFormFieldText oChildField = oChild as AcroFormFieldText;
                         if (oChildField != null && String.IsNullOrEmpty(oChild.NamePartial))
                         {
-                            oChildField.SetValue(pCommitKey, pValue, pRichText, pDefaultStyle, true);
+                            oChildField.SetValue(pCommitKey, pValue, pRichText, pDefaultStyle, true, pCalculated);
                         }
                     }
                     return true;
