@@ -16,7 +16,7 @@ namespace DradeZa.Forms
 		/// <param name="pArgc">The expected number of arguments.</param>
 		public static string[] GetActionFormatArgs(string pScript, string pFuncName, int pArgc)
 		{
-			if (pArgc < 1 || string.IsNullOrEmpty(pFuncName) || !pScript.StartsWith(pFuncName, StringComparison.OrdinalIgnoreCase))
+			if (pArgc < 1 || string.IsNullOrEmpty(pFuncName) || !pScript.StartsWith(pFuncName, StringComparison.OrdinalIgnoreCase) || pScript.Length <= pFuncName.Length)
 			{
 				return null;
 			}
