@@ -155,7 +155,11 @@ namespace DradeZa.Forms
 				currStr = currStr.Replace(" ", "");
 				currStr = currStr.Replace("\"", "");
 				string[] chars = currStr.Split(new string[] { "\\u" }, StringSplitOptions.RemoveEmptyEntries);
-				if (chars != null)
+				if (currStr.IndexOf("\\u") == -1)
+				{
+					currencySymbol = currStr;
+				}
+				else if (chars != null)
 				{
 					foreach (string charval in chars)
 					{
