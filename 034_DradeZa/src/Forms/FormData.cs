@@ -175,7 +175,7 @@ namespace DradeZa.Forms
 
                         if (useXFA)
                         {
-                            writer.WriteAttributeString("xmlns:xfdf", "http://ns.adobe.com/xfdf-transition/");
+                            writer.WriteAttributeString("xmlns", "xfdf", null, "http://ns.adobe.com/xfdf-transition/");
                         }
 
                         foreach (KeyValuePair<String, IList<String>> item in record)
@@ -195,7 +195,7 @@ namespace DradeZa.Forms
                             catch (XmlException)
                             {
                                 writer.WriteStartElement("field");
-                                writer.WriteAttributeString("xfdf:original", itemKey);
+                                writer.WriteAttributeString("xfdf", "original", "http://ns.adobe.com/xfdf-transition/", itemKey);
                             }
 
                             // A single value is written as text, several as <value> children, and
