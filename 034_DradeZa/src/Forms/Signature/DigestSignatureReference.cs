@@ -570,7 +570,8 @@ namespace DradeZa.Forms.Signature
                         pNumber = currentOrderedPagePtr.IndexOf(dict["P"] as PDFXRefPtr) + 1;
                     }
                     return (SignatureChange)new AnnotationRemoved(xref, typeEnum, pNumber);
-                }));
+                })
+                .Where(a => a != null));
 
             }
             return changes;
