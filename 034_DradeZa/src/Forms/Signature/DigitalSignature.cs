@@ -580,7 +580,11 @@ namespace DradeZa.Forms.Signature
                     }
                 }
 
-                if (sigStatus == TransformMethod.MDPValidationResults.Success)
+                if (m_eDocIntegrityStatus == DocIntegrityStatus.RefInvalid)
+                {
+                    // An invalid result found while parsing the byte range is kept.
+                }
+                else if (sigStatus == TransformMethod.MDPValidationResults.Success)
                 {
                     m_eDocIntegrityStatus = DocIntegrityStatus.Valid;
                 }
