@@ -39,9 +39,11 @@ namespace DradeZa.Forms.Signature
         public string GetCurrentUsersDomainController()
         {
             DirectoryContext context = new DirectoryContext(DirectoryContextType.Domain);            
-            Domain currentDomain = Domain.GetDomain(context);            
-            DomainController foundDomainController = currentDomain.FindDomainController();                        
-            return foundDomainController?.ToString();
+            using (Domain currentDomain = Domain.GetDomain(context))
+            using (DomainController foundDomainController = currentDomain.FindDomainController())
+            {
+                return foundDomainController?.ToString();
+            }
         }
          
         /// <summary>
@@ -60,15 +62,17 @@ namespace DradeZa.Forms.Signature
         private object GetObjectAttributeValue(string attributeName)
         {
             object attributeValue;
-            DirectoryEntry ldapObject = new DirectoryEntry(ObjectPath);
-            if (ldapObject.Properties.Contains(attributeName) == false)
+            using (DirectoryEntry ldapObject = new DirectoryEntry(ObjectPath))
             {
-                return null;
+                if (ldapObject.Properties.Contains(attributeName) == false)
+                {
+                    return null;
+                }
+                attributeValue = ldapObject.Properties[attributeName].Value;
+                ldapObject.Close();
+                ldapObject.Dispose();
+                return attributeValue;
             }
-            attributeValue = ldapObject.Properties[attributeName].Value;
-            ldapObject.Close();
-            ldapObject.Dispose();
-            return attributeValue;
         }
 
         /// <summary>
