@@ -48,8 +48,10 @@ namespace DradeZa.Forms.Signature
                                 DerTaggedObject distributionPart = interval.GetObject() as DerTaggedObject;
                                 if (distributionPart.TagNo == 0)
                                 {
-                                    DerTaggedObject innerPart = distributionPart.GetObject() as DerTaggedObject;
-                                    if (innerPart.TagNo == 6)
+                                    foreach (Asn1Encodable name in Asn1Sequence.GetInstance(distributionPart, false))
+                                    {
+                                    DerTaggedObject innerPart = name as DerTaggedObject;
+                                    if (innerPart != null && innerPart.TagNo == 6)
                                     {
                                         DerOctetString derOctet = innerPart.GetObject() as DerOctetString;
                                         if (derOctet != null)
@@ -58,6 +60,7 @@ namespace DradeZa.Forms.Signature
                                             string url = Encoding.GetEncoding("ISO-8859-1").GetString(octs);
                                             pURLs.Add(url);                                            
                                         }
+                                    }
                                     }
                                 }
                             }
@@ -80,7 +83,7 @@ namespace DradeZa.Forms.Signature
                 byte[] responseData = null;                
                 if (string.Compare(uri.Scheme, UriSchemeLDAP, StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    LDAPCRLUtil ldapUtil = new LDAPCRLUtil(pURL.Substring(UriLDAPSchemeObjectPrefix.Length));
+                    LDAPCRLUtil ldapUtil = new LDAPCRLUtil(pURL.Substring(pURL.IndexOf('/', UriSchemeLDAP.Length + 3) + 1));
                     pCRLData = null;
                     if (ldapUtil.LDAPObjectExists())
                     {
@@ -102,12 +105,12 @@ namespace DradeZa.Forms.Signature
                         {
                             return RevocationStatusEnum.Revoked;
                         }
-                        if (deltaCRLValidStatus == RevocationStatusEnum.Unknown ||
+                        if ((deltaData != null && deltaCRLValidStatus == RevocationStatusEnum.Unknown) ||
                             rawCRLValidStatus == RevocationStatusEnum.Unknown)
                         {
                             return RevocationStatusEnum.Unknown;
                         }
-                        //both came back good.
+                        //the CRL, and a delta CRL if present, came back good.
                         return RevocationStatusEnum.Good;
                     }
 
@@ -340,7 +343,7 @@ namespace DradeZa.Forms.Signature
             CertificateID certId = new CertificateID(CertificateID.HashSha1, bcCACert, new Org.BouncyCastle.Math.BigInteger(pEndCert.SerialNumber, 16));
             ocspGen.AddRequest(certId);
             //we'll throw in a random nonce for really no reason.
-            var nonce = new byte[] { 0x04, 0x10 }.Union(Guid.NewGuid().ToByteArray()).ToArray();
+            var nonce = new byte[] { 0x04, 0x10 }.Concat(Guid.NewGuid().ToByteArray()).ToArray();
             var nonceEncrypted = new Org.BouncyCastle.Asn1.X509.X509Extension(false, new BerOctetString(nonce));
             var dic = new Dictionary<DerObjectIdentifier, Org.BouncyCastle.Asn1.X509.X509Extension>();
             dic.Add(new DerObjectIdentifier("1.3.6.1.5.5.7.48.1.2"), nonceEncrypted);
