@@ -191,6 +191,22 @@ namespace DradeZa.Forms.Signature
                     IX509Store store = tst.GetCertificates("Collection");
                     var matches = store.GetMatches(new TSPUtil.BouncyCastleSelectAll()).OfType<X509Certificate>();
                     X509Certificate signerCert = store.GetMatches(tst.SignerID).OfType<X509Certificate>().FirstOrDefault();
+                    if (signerCert == null)
+                    {
+                        return false;
+                    }
+
+                    if (status == DigitalSignature.TimeStampStatus.Valid)
+                    {
+                        try
+                        {
+                            tst.Validate(signerCert);
+                        }
+                        catch (Exception)
+                        {
+                            status = DigitalSignature.TimeStampStatus.Invalid;
+                        }
+                    }
 
                     byte[] signerEncoded = signerCert.GetEncoded();
                     if (status == DigitalSignature.TimeStampStatus.Valid)
@@ -311,6 +327,7 @@ namespace DradeZa.Forms.Signature
 
             byte[] data = null;
             // get stream body
+            using (response)
             using (Stream output = response.GetResponseStream())
             {
                 byte[] buf = new byte[4096];
