@@ -252,17 +252,17 @@ namespace DradeZa.Forms.Signature
         }
         
         /// <summary>
-        /// Breadth-first walk of the page tree; pages keep the Kids order within a level, but pages
-        /// at shallower depths come before deeper ones.
+        /// Depth-first walk of the page tree; each Kids array is pushed in reverse, so pages come
+        /// out in document order.
         /// </summary>
         internal static List<PDFXRefPtr> BuildInOrderPageList(PDFXRefPtr pPagesPtr, Dictionary<PDFXRefPtr, PDFObject> pObjDict)
         {
             List<PDFXRefPtr> pageList = new List<PDFXRefPtr>();
-            Queue<PDFObject> pageQueue = new Queue<PDFObject>();
-            pageQueue.Enqueue(pPagesPtr);
+            Stack<PDFObject> pageQueue = new Stack<PDFObject>();
+            pageQueue.Push(pPagesPtr);
             while (pageQueue.Count > 0)
             {
-                PDFDictionary pagesOrPageDict = GetObject(pObjDict, pageQueue.Dequeue()) as PDFDictionary;
+                PDFDictionary pagesOrPageDict = GetObject(pObjDict, pageQueue.Pop()) as PDFDictionary;
                 if (pagesOrPageDict != null)
                 {
                     string type = (GetObject(pObjDict, pagesOrPageDict["Type"]) as PDFName).Value;
@@ -272,9 +272,9 @@ namespace DradeZa.Forms.Signature
                             PDFArray kids = GetObject(pObjDict, pagesOrPageDict["Kids"]) as PDFArray;
                             if (kids != null)
                             {
-                                foreach (PDFObject child in kids)
+                                foreach (PDFObject child in kids.Cast<PDFObject>().Reverse())
                                 {
-                                    pageQueue.Enqueue(child);
+                                    pageQueue.Push(child);
                                 }
                             }
                             break;
