@@ -294,7 +294,7 @@ namespace DradeZa.Forms.Signature
                             pTopObjList[pTopAnnots as PDFXRefPtr] = null;
                         }
 
-                        if (Page.CheckCertification(pTopPage, pCertObjDict[pTopPage.PDFXRefPtr] as PDFDictionary))
+                        if (Page.CheckCertification(pTopPage, GetObject(pCertObjDict, pTopPage.PDFXRefPtr) as PDFDictionary))
                         {
                             pTopObjList[pTopPageRef] = null;
                         }
@@ -329,7 +329,7 @@ namespace DradeZa.Forms.Signature
                         {
                             pCertObjList[pCertAnnots as PDFXRefPtr] = null;
                         }
-                        if (Page.CheckCertification(pCertPage, pTopObjDict[pCertPage.PDFXRefPtr] as PDFDictionary))
+                        if (Page.CheckCertification(pCertPage, GetObject(pTopObjDict, pCertPage.PDFXRefPtr) as PDFDictionary))
                         {
                             pCertObjList[pCertPageRef] = null;
                         }
