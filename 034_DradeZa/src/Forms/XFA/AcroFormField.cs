@@ -401,7 +401,7 @@ namespace DradeZa.Forms.XFA
                     }
                     else
                     {
-                        _xfaCheckBoxField.PassValueToXFA(this.Value);
+                        _xfaCheckBoxField?.PassValueToXFA(this.Value);
                     }
                 }
             }
@@ -411,15 +411,15 @@ namespace DradeZa.Forms.XFA
                 // other than "Off" or neutral is sent as exportOn.
                 if (Value == "Off")
                 {
-                    _xfaCheckBoxField.PassValueToXFA(exportOff);
+                    _xfaCheckBoxField?.PassValueToXFA(exportOff);
                 }
                 else if (Value == m_neutralValue)
                 {
-                    _xfaCheckBoxField.PassValueToXFA(exportNeutral);
+                    _xfaCheckBoxField?.PassValueToXFA(exportNeutral);
                 }
                 else
                 {
-                    _xfaCheckBoxField.PassValueToXFA(exportOn);
+                    _xfaCheckBoxField?.PassValueToXFA(exportOn);
                 }
             }
 
@@ -523,12 +523,12 @@ namespace DradeZa.Forms.XFA
                 }
                 else
                 {
-                    _xfaCheckBoxField.PassValueToXFA(newValue);
+                    _xfaCheckBoxField?.PassValueToXFA(newValue);
                 }
             }
             else if (newValue == exportOff || newValue == exportOn || (AllowNeutral && newValue == exportNeutral))
             {
-                _xfaCheckBoxField.PassValueToXFA(newValue);
+                _xfaCheckBoxField?.PassValueToXFA(newValue);
             }
             else
             {
