@@ -198,9 +198,7 @@ namespace DradeZa.Forms.XFA
                 {
                     AnnotationWidget.SetIconReturnEnu retVal = AnnotationWidget.SetIconReturnEnu.CouldNotOpenFile;
 
-                    // Two transactions are started but the finally block below ends only one. The
-                    // other is closed by LoadImageFile's own TransactionEnd, which runs whether or
-                    // not it started a transaction.
+                    // Two transactions are started and the finally block below ends both.
                     m_oDoc.TransactionStart(Resources.StrTransactionSelectIcon);
                     try
                     {
@@ -238,7 +236,7 @@ namespace DradeZa.Forms.XFA
                     finally
                     {
                         m_oDoc.TransactionEnd();
-
+                        m_oDoc.TransactionEnd();
                     }
                     this.m_oWidget.DoAnnotationRefresh();
                 }
@@ -257,6 +255,7 @@ namespace DradeZa.Forms.XFA
             string finalPath = String.Empty;
             byte[] buffer = null;
 
+            m_oDoc.TransactionStart(Resources.StrTransactionSelectIcon);
             try
             {
                 // Images embedded under the XFAImages name tree take priority over the file
@@ -399,10 +398,10 @@ namespace DradeZa.Forms.XFA
                 }
                 else if (_xfaImageEdit.ImageAspect == Aspect.fit)
                 {
-                    // Fit scales by the axis whose size differs less. Example: a 100x50 widget and
-                    // an 80x40 bitmap give differences of 20 and 10, so the height is used and
-                    // scale = 1 + 10/40 = 1.25, drawing at 100x50.
-                    if (Math.Abs(smallDifferenceInWidth) < Math.Abs(smallDifferenceInHeight))
+                    // Fit scales by the axis with the smaller scale factor, so the image stays
+                    // inside the widget. Example: a 100x50 widget and a 50x50 bitmap give factors
+                    // 2 and 1, so the height is used and scale = 1 + 0/50 = 1, drawing at 50x50.
+                    if (smallDifferenceInHeight / renderableBitmap.Height < smallDifferenceInWidth / renderableBitmap.Width)
                     {
                         scale += smallDifferenceInHeight / renderableBitmap.Height;
                     }
@@ -582,8 +581,9 @@ namespace DradeZa.Forms.XFA
                     this.SetImageValue(stringUri, buffer, false, false);
                 }
 
-                // Subscribed on every Initialize call, so calling it more than once would attach
-                // the handler again.
+                // Unsubscribed first, so calling Initialize more than once attaches the handler
+                // only once.
+                _xfaImageEdit.ValueChanged -= OnUnderlyingValueChanged;
                 _xfaImageEdit.ValueChanged += OnUnderlyingValueChanged;
             }
         }
