@@ -237,7 +237,7 @@ namespace DradeZa.Forms.XFA
                         xfaField,
                         FormFieldTypeEnu.TextPassword,
                         pageIndex);
-                    return BuildAcroFormFieldText(
+                    return BuildAcroFormFieldPassword(
                         acroField as PDFXFAFormFieldText,
                         xfaField as IXFATextEditField,
                         pageIndex);
