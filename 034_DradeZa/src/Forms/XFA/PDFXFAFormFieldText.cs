@@ -250,9 +250,9 @@ namespace DradeZa.Forms.XFA
 
             // Plain fields show the raw input value while focused and the formatted display value
             // once focus is lost.
-            if (SupportRichText == false)
+            if (SupportRichText == false && _xfaTextField != null)
             {
-                // Assumes _xfaTextField is set; a field not linked to XFA would throw here.
+                // A field not linked to XFA is skipped here.
                 if (m_sValue != _xfaTextField.InputValue)
                 {
                     SetValue(CommitKeyEnu.CommittedTab, _xfaTextField.InputValue, null, m_sDefaultStyle);
@@ -269,7 +269,7 @@ namespace DradeZa.Forms.XFA
             SetSplit();
             base.OnFocusLost();
 
-            if (SupportRichText == false)
+            if (SupportRichText == false && _xfaTextField != null)
             {
                 if (m_sValue != _xfaTextField.DisplayValue)
                 {
