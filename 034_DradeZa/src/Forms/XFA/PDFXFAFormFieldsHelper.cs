@@ -270,24 +270,24 @@ namespace DradeZa.Forms.XFA
                 }
                 styleBuild.Append("margin-left");
                 styleBuild.Append(":");
-                // Unlike the font size, these ToString calls use the current culture, so the
-                // decimal separator can vary by locale.
-                styleBuild.Append(marginleft.ToString() + "pt");
+                // Like the font size, these ToString calls use PDFUtil.NFI, so the decimal
+                // separator does not vary by locale.
+                styleBuild.Append(marginleft.ToString(PDFUtil.NFI) + "pt");
                 styleBuild.Append(";");
                 styleBuild.Append(" ");
                 styleBuild.Append("margin-right");
                 styleBuild.Append(":");
-                styleBuild.Append(marginright.ToString() + "pt");
+                styleBuild.Append(marginright.ToString(PDFUtil.NFI) + "pt");
                 styleBuild.Append(";");
                 styleBuild.Append(" ");
                 styleBuild.Append("margin-top");
                 styleBuild.Append(":");
-                styleBuild.Append(spaceabove.ToString() + "pt");
+                styleBuild.Append(spaceabove.ToString(PDFUtil.NFI) + "pt");
                 styleBuild.Append(";");
                 styleBuild.Append(" ");
                 styleBuild.Append("margin-bottom");
                 styleBuild.Append(":");
-                styleBuild.Append(spacebelow.ToString() + "pt");
+                styleBuild.Append(spacebelow.ToString(PDFUtil.NFI) + "pt");
                 styleBuild.Append(";");
                 styleBuild.Append(" ");
                 styleBuild.Append("line-height");
@@ -330,7 +330,7 @@ namespace DradeZa.Forms.XFA
                     styleBuild.Append(":");
                     // The sign is flipped, so a positive baseline shift (raised text) becomes a
                     // negative vertical-align value, e.g. 3pt gives -3pt.
-                    styleBuild.Append((-baseline).ToString() + "pt");
+                    styleBuild.Append((-baseline).ToString(PDFUtil.NFI) + "pt");
                 }
             }
             return styleBuild.ToString();
