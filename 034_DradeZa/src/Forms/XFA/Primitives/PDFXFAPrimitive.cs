@@ -285,14 +285,14 @@ namespace DradeZa.Forms.XFA.Primitives
             }
 
 
-            // draw the arc
-            g.DrawArc(pen, arcRect, startAngle, sweepAngle); // draw
-
-            // The arc is outlined first and then filled with the same bounds, so the fill is
-            // painted over the stroke.
+            // The arc is filled first and then outlined with the same bounds, so the stroke is
+            // painted over the fill.
             var graphicsPath = g.CreateGraphicsPath();
             graphicsPath.AddArc(arcRect, startAngle, sweepAngle);
             g.FillPath(brush, graphicsPath);
+
+            // draw the arc
+            g.DrawArc(pen, arcRect, startAngle, sweepAngle); // draw
 
             return base.Draw(g, pRectangle, pRotation, pScale, pBaseScale, pPaintActiveBorder, pDim);
         }
@@ -555,11 +555,11 @@ namespace DradeZa.Forms.XFA.Primitives
                 else if (_xfaImageInfo.ImageAspect == Aspect.fit)
                 {
                     // Stretch/shrink the image to get one side to match the given dimension and the other to fit inside it
-                    if (Math.Abs(dw) < Math.Abs(dd))
+                    if (dd / pdfGraphicsBitmap.Height < dw / pdfGraphicsBitmap.Width)
                     {
-                        // fit picks the side with the smaller size difference and scales both
+                        // fit picks the side with the smaller scale factor and scales both
                         // sides by the same factor. For example, a 200x100 bitmap in a 150x90 rect
-                        // gives dd=-10 and scale 0.9, so it draws at 180x90. Math.Abs below makes
+                        // gives dw=-50 and scale 0.75, so it draws at 150x75. Math.Abs below makes
                         // a negative factor draw at a positive size.
                         dScale = dScale + dd / pdfGraphicsBitmap.Height;
                     }
