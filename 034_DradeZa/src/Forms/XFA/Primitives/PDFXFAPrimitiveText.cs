@@ -159,6 +159,10 @@ namespace DradeZa.Forms.XFA.Primitives
             {
                 ParseCaption();
             }
+            if (gdiRenderer != null)
+            {
+                gdiRenderer = new DradeZa.Fonts.RichText.Renderers.DeviceRTRenderer(richText, ARTRenderer.DisplayModeEnu.LeaderLine);
+            }
         }
 
         private void SetBorder()
@@ -215,7 +219,7 @@ namespace DradeZa.Forms.XFA.Primitives
             }
 
             string txt = "";
-            txt = _xfaTextInfo.DefaultValueFlatText;
+            txt = _xfaTextInfo.DefaultValueFlatText ?? "";
             isRichText = _xfaTextInfo.IsRichText;
             //Normalize line breaks
             System.Text.RegularExpressions.Regex x = (new System.Text.RegularExpressions.Regex("(\r\n)|[\n\x0B\x0C\x85\x2028\x2029]"));
@@ -312,9 +316,11 @@ namespace DradeZa.Forms.XFA.Primitives
             txt = x.Replace(txt, "\r");
             if (isRichText)
             {
-                // Unlike the field path, there is no check for empty markup here: the raw value
-                // goes straight to LoadXML.
-                richText.LoadXML(_xfaCaption.DefaultValueRawRichText);
+                // As in the field path, rich text with no markup loads as empty text.
+                if (String.IsNullOrEmpty(_xfaCaption.DefaultValueRawRichText))
+                    richText.LoadFlatText(String.Empty);
+                else
+                    richText.LoadXML(_xfaCaption.DefaultValueRawRichText);
             }
             else
             {
