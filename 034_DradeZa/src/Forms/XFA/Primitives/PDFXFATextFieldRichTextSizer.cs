@@ -123,6 +123,7 @@ namespace DradeZa.Forms.XFA.Primitives
             {
                 ParseCaption(this._xfaCaption);
             }
+            this.gdiRenderer = null;
         }
 
         /// <summary>
@@ -163,7 +164,7 @@ namespace DradeZa.Forms.XFA.Primitives
             }
 
             //S2812:line height
-            if (pXfaInfo.Para != null && pXfaInfo.Para.LineHeight > 0)
+            if (pXfaInfo.Para != null && pXfaInfo.Para.LineHeight > 0 && this._Font != null)
             {
                 //Use 1 as default when line height not in XFA property
                 this.richText.SetStyle(PDFRichText.RichTextStyleSetEnu.LineHeight, pXfaInfo.Para.LineHeight / this._Font.SizePts);
@@ -214,7 +215,7 @@ namespace DradeZa.Forms.XFA.Primitives
             }
 
             //S2812:line height
-            if (pCaption.Para != null && pCaption.Para.LineHeight > 0)
+            if (pCaption.Para != null && pCaption.Para.LineHeight > 0 && this._Font != null)
             {
                 //Use 1 as default when line height not in XFA property
                 this.richText.SetStyle(PDFRichText.RichTextStyleSetEnu.LineHeight, pCaption.Para.LineHeight /  this._Font.SizePts);
