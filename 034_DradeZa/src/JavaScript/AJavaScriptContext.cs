@@ -587,9 +587,11 @@ namespace DradeZa.JavaScript
 
                 // Buffer for the result value, sized to a 64-bit engine value.
                 rval = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Int64)));
+                IntPtr rvalBuffer = rval;
                 try
                 {
-                    m_oDoc.Documents.DoFormFieldBeforeUpdate(m_oDoc, "JavaScript", pEvent != null && pEvent.EventType == EventTypeEnu.Doc_Exec);
+                    if (m_oDoc != null)
+                        m_oDoc.Documents.DoFormFieldBeforeUpdate(m_oDoc, "JavaScript", pEvent != null && pEvent.EventType == EventTypeEnu.Doc_Exec);
                     if (!JavaScriptEngine.JS_EvaluateUCScript(m_iContext, pGlobal, pScript, Convert.ToUInt32(pScript.Length), "", 0, ref rval))
                     {
                         while (JavaScriptEngine.JS_IsExceptionPending(m_iContext))
@@ -612,9 +614,13 @@ namespace DradeZa.JavaScript
                 }
                 finally
                 {
-                    m_oDoc.Documents.DoFormFieldUpdate(m_oDoc);
+                    if (m_oDoc != null)
+                        m_oDoc.Documents.DoFormFieldUpdate(m_oDoc);
 
-                    Marshal.FreeHGlobal(rval);
+                    Marshal.FreeHGlobal(rvalBuffer);
+                    // A successful run hands the result back in a new slot of its own.
+                    if (rval != rvalBuffer)
+                        Marshal.FreeHGlobal(rval);
                 }
 
                 this.PopEvent(pEvent);
