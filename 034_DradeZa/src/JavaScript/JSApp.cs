@@ -627,7 +627,8 @@ namespace DradeZa.JavaScript
 			{
 				IntPtr oJSString = JavaScriptEngine.JS_ValueToString( cx, pQuestion );
 				sQuestion = JavaScriptEngine.JS_GetStringBytes( cx, oJSString );
-				sQuestion = sQuestion.Replace( "\n", "\r\n" );
+				if ( !sQuestion.Contains( "\r\n" ) )
+					sQuestion = sQuestion.Replace( "\n", "\r\n" );
 			}
 			else
 				return ThrowError( cx, JSErrorEnum.MissingArgError );
