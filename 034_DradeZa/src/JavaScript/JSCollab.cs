@@ -121,8 +121,8 @@ namespace DradeZa.JavaScript
                 for (int i = 0; i < enumLength; i++)
                 {
                     IntPtr idPtr = Marshal.ReadIntPtr(idArray, IntPtr.Size * (i + 1));
-                    // This buffer receives the id's value; it is allocated again on every pass of
-                    // the loop.
+                    // This buffer receives the id's value; it is allocated on every pass of the
+                    // loop and freed at its end.
                     IntPtr vp = Marshal.AllocHGlobal(IntPtr.Size);
 
                     if (JavaScriptEngine.JS_IdToValue(cx, idPtr, vp))
@@ -167,6 +167,7 @@ namespace DradeZa.JavaScript
                             }
                         }
                     }
+                    Marshal.FreeHGlobal(vp);
                 }
                 // The id array is engine-owned and must be released once enumeration is done.
                 JavaScriptEngine.JS_DestroyIdArray(cx, idArray);
