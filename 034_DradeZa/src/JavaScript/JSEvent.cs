@@ -385,9 +385,10 @@ namespace DradeZa.JavaScript
 							{
 								foreach ( string s in sTrustedPaths )
 								{
-									// This is a plain string-prefix test, not a folder test. An
-									// entry "c:\forms" therefore also matches "c:\formsold\x.pdf".
-									if ( sDocPath.StartsWith( s.ToLower( ) ) )
+									// This is a folder test. An entry "c:\forms" matches
+									// "c:\forms\x.pdf" but not "c:\formsold\x.pdf".
+									string sTrusted = s.ToLower( );
+									if ( sDocPath.StartsWith( sTrusted ) && ( sTrusted.EndsWith( "\\" ) || sTrusted.EndsWith( "/" ) || sDocPath.Length == sTrusted.Length || sDocPath[sTrusted.Length] == '\\' || sDocPath[sTrusted.Length] == '/' ) )
 									{
 										oRet = true;
 										break;
