@@ -119,9 +119,9 @@ namespace DradeZa.JavaScript
                         IntPtr sVal = Mirilix.JavaScript.JavaScriptEngine.JSVAL_TO_STRING(val);
                         name = Mirilix.JavaScript.JavaScriptEngine.JS_GetStringBytes(cx, sVal);
                     } else {
-                        // The error is raised but the loop goes on, so a header with a null name
-                        // can still be added.
-                        JSObject.ThrowError(cx, JSObject.JSErrorEnum.TypeError);
+                        // The error is raised and the call fails, so no header with a null name
+                        // is added.
+                        return JSObject.ThrowError(cx, JSObject.JSErrorEnum.TypeError);
                     }
                     string host = null;
                     Mirilix.JavaScript.JavaScriptEngine.JS_LookupUCProperty(cx, header, "value", ref val);
@@ -132,7 +132,7 @@ namespace DradeZa.JavaScript
                         IntPtr sVal = Mirilix.JavaScript.JavaScriptEngine.JSVAL_TO_STRING(val);
                         host = Mirilix.JavaScript.JavaScriptEngine.JS_GetStringBytes(cx, sVal);
                     } else {
-                        JSObject.ThrowError(cx, JSObject.JSErrorEnum.TypeError);
+                        return JSObject.ThrowError(cx, JSObject.JSErrorEnum.TypeError);
                     }
                     headers.Add(new Tuple<string, string>(name, host));
                 }
