@@ -6,6 +6,7 @@ using Mirilix.JavaScript.Interfaces;
 using DradeZa.Util;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace DradeZa.JavaScript
 {
@@ -385,10 +386,10 @@ namespace DradeZa.JavaScript
 							}
 							break;
 						case jsXFAType.FLT:
-							float fltRetVal = 0.0f;
-							// Parsed as float, so a double value loses precision here, e.g. 0.1
-							// comes back as about 0.100000001.
-							if (float.TryParse(pVal.JSValue.ToString(), out fltRetVal))
+							double fltRetVal = 0.0;
+							// Parsed as double with the same number format used when the value
+							// was stored, so the current culture does not change it.
+							if (double.TryParse(pVal.JSValue.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, PDFUtil.NFI, out fltRetVal))
 							{
 								JavaScriptEngine.SetDoubleRVal(cx, fltRetVal, ref vp);
 							}
