@@ -308,7 +308,7 @@ namespace DradeZa.Legend
                 // recursively go down the markup tree to create a legend key
                 foreach (var childMarkupNode in children)
                 {
-                    _subkeys.Add(new LegendKey(markupLegend, childMarkupNode));
+                    _subkeys.Add(new LegendKey(markupLegend, childMarkupNode, ignoreUnits));
                 }
             }
 
