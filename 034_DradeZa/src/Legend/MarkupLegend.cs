@@ -868,10 +868,7 @@ namespace DradeZa.Legend
                 // with a different column list would index past its data.
                 for (int i = 0; i < _additionalDataKeys.Count; i++)
                 {
-                    var dataKey = _additionalDataKeys[i];
-                    var additionalData = key.AdditionalData[i];
-
-                    string s = MarkupData.FormatSerializeableData(dataKey, additionalData, Document);
+                    string s = GetAdditionalDataForDisplay(key, i);
 
                     foreach (char c in s)
                     {
