@@ -366,16 +366,23 @@ namespace DradeZa
                     m_oDict.Remove(KEY_RD);
                 }
 
-                // PS and SS are never removed here, so a key read earlier stays in the dictionary
-                // when the value is set back to a single space.
+                // PS and SS are removed when the value is a single space, the read default.
                 if (m_sUnitsPrefix != " ")
                 {
                     m_oDict[KEY_PS] = new PDFTextString(m_sUnitsPrefix).Encode();
+                }
+                else
+                {
+                    m_oDict.Remove(KEY_PS);
                 }
 
                 if (m_sUnitsSuffix != " ")
                 {
                     m_oDict[KEY_SS] = new PDFTextString(m_sUnitsSuffix).Encode();
+                }
+                else
+                {
+                    m_oDict.Remove(KEY_SS);
                 }
 
                 switch (m_eUnitsOrder)
