@@ -600,7 +600,7 @@ namespace DradeZa.Measurement
         {
             if (m_oAngleFormat == null)
             {
-                SetAngleFormat(1, RawDistancePrecision);
+                SetAngleFormat(1, (int)Math.Pow(10, RawDistancePrecision));
             }
             return this.m_oAngleFormat.Format(pValue);
         }
