@@ -349,9 +349,8 @@ namespace DradeZa.Measurement
             pXmlTextWriter.WriteElementString("ID", m_sNameID);
             // The raw dictionary is zipped to hex so it can be re-imported through SetData.
             pXmlTextWriter.WriteElementString("Raw", PDFUtil.StringToZippedHexString(GetDataForExport()));
-            // This reads DisplayRatio without a null check, so a viewport without a Measure throws
-            // here.
-            pXmlTextWriter.WriteElementString("Ratio", m_oMeasure.DisplayRatio);
+            // A viewport without a Measure writes an empty ratio.
+            pXmlTextWriter.WriteElementString("Ratio", m_oMeasure != null ? m_oMeasure.DisplayRatio : String.Empty);
             pXmlTextWriter.WriteElementString("Index", m_oPage.GetViewportIndex(this).ToString());
             pXmlTextWriter.WriteElementString("X1", m_oLowerLeftCorner.X.ToString(PDFUtil.NFI));
             pXmlTextWriter.WriteElementString("Y1", m_oLowerLeftCorner.Y.ToString(PDFUtil.NFI));
