@@ -55,7 +55,7 @@ namespace Mirilix.PRC
             public List<BBVector3> NormalList;
             public List<TriangleFace> TriangleList;
             public Dictionary<uint, TriangleCorner> CornerDict;
-            private Dictionary<int, TriangleEdge> m_oTriangleEdges;
+            private Dictionary<long, TriangleEdge> m_oTriangleEdges;
             public TaskState(PRCTess3DCompressed tess3D)
             {
                 this.Tess3D = tess3D;
@@ -86,7 +86,7 @@ namespace Mirilix.PRC
                 this.VertexList = new List<BBVector3>(tess3D.Points.Length);
                 this.TriangleList = new List<TriangleFace>(tess3D.TriangleFaces.Length);
                 this.CornerDict = new Dictionary<uint, TriangleCorner>(tess3D.TriangleFaces.Length * 3);
-                this.m_oTriangleEdges = new Dictionary<int, TriangleEdge>();
+                this.m_oTriangleEdges = new Dictionary<long, TriangleEdge>();
                 this.PreviousFaceIndex = -2;
                 this.CurrentFaceIndex = -1;
             }
@@ -275,14 +275,15 @@ namespace Mirilix.PRC
 
             /// <summary>
             /// Gives an edge a key that ignores direction. For example, with 10 vPoints, edge (3,7)
-            /// and edge (7,3) both give 37. The key can overflow int when vPoints.Count is large.
+            /// and edge (7,3) both give 37. The key is a long, so large vPoints.Count values still
+            /// give distinct keys.
             /// </summary>
-            private int GetKey(int pStartIndex, int pEndIndex)
+            private long GetKey(int pStartIndex, int pEndIndex)
             {
                 if (pStartIndex < pEndIndex)
-                    return pStartIndex * this.Tess3D.vPoints.Count + pEndIndex;
+                    return (long)pStartIndex * this.Tess3D.vPoints.Count + pEndIndex;
                 else
-                    return pEndIndex * this.Tess3D.vPoints.Count + pStartIndex;
+                    return (long)pEndIndex * this.Tess3D.vPoints.Count + pStartIndex;
             }
 
             internal TriangleEdge GetTriangleEdge(int pStartIndex, int pEndIndex)
