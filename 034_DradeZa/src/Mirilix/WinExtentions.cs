@@ -371,11 +371,14 @@ namespace Mirilix
             var lockData = bmp.LockBits(new GDI.Rectangle(0, 0, bmp.Width, bmp.Height), GDI.Imaging.ImageLockMode.WriteOnly, bmp.PixelFormat);
             // The graphics object is disposed before the surface, and both before UnlockBits, so
             // all drawing reaches the bitmap memory before GDI+ gets it back.
-            using (var surface = factory.CreateRenderSurface(lockData.Width, lockData.Height, lockData.Stride, lockData.Scan0))
-            using(var graphics = factory.CreatePDFGraphics(surface, type)) {
-                action(graphics);
+            try {
+                using (var surface = factory.CreateRenderSurface(lockData.Width, lockData.Height, lockData.Stride, lockData.Scan0))
+                using(var graphics = factory.CreatePDFGraphics(surface, type)) {
+                    action(graphics);
+                }
+            } finally {
+                bmp.UnlockBits(lockData);
             }
-            bmp.UnlockBits(lockData);
         }
 
         public static GDI.Imaging.PixelFormat GetBitmapRenderSurfaceFormat(this DradeZa.Dependencies.IPDFGraphicsFactory factory) {
