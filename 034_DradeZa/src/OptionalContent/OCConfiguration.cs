@@ -91,6 +91,11 @@ namespace DradeZa.OptionalContent
         {
             m_oProperties = pConfiguration.m_oProperties;
             m_oDoc = pConfiguration.m_oDoc;
+            m_sName = pConfiguration.m_sName;
+            m_sCreator = pConfiguration.m_sCreator;
+            m_eBaseState = pConfiguration.m_eBaseState;
+            m_eIntent = pConfiguration.m_eIntent;
+            m_eListMode = pConfiguration.m_eListMode;
             // With no dictionary, the next Rebuild creates a fresh one and adds it to the document
             // instead of editing the source's.
             m_oDict = null;
@@ -889,9 +894,9 @@ namespace DradeZa.OptionalContent
                         {
                             if (oOCGroup != null && oOCGroup.Usage != null && oOCGroup.Usage.HasZoom)
                             {
-                                // Both bounds are strict. With ZoomMin 1 and ZoomMax 4, a scale of
-                                // 1 or 4 gives off and a scale of 2 gives on.
-                                bool newState = oOCGroup.Usage.ZoomMin < pScale && oOCGroup.Usage.ZoomMax > pScale;
+                                // The lower bound is inclusive and the upper strict. With ZoomMin 1
+                                // and ZoomMax 4, a scale of 4 gives off and a scale of 1 or 2 gives on.
+                                bool newState = oOCGroup.Usage.ZoomMin <= pScale && oOCGroup.Usage.ZoomMax > pScale;
                                 if (newState != oOCGroup.On)
                                 {
                                     // The before-change event is raised at most once per call, and
@@ -1030,17 +1035,17 @@ namespace DradeZa.OptionalContent
             if (pBrother == null || pNewSibling == null)
                 return;
             bool bChanged = false;
+            OCOrder oParent = pBrother.Parent;
+            // A root order has no parent, so it cannot take siblings. The call stops here, before
+            // anything is detached.
+            if (oParent == null)
+                return;
             // The new sibling is first detached from its current configuration by a light removal,
             // so group states and locks survive the move.
             if (pNewSibling.OCConfiguration != null)
             {
                 bChanged = pNewSibling.OCConfiguration.Remove(pNewSibling, true, false);
             }
-            OCOrder oParent = pBrother.Parent;
-            // A root order has no parent, so it cannot take siblings. The call stops here, but a
-            // detach done above is kept.
-            if (oParent == null)
-                return;
             int nIndex = 0;
             int nCount = oParent.Children.Count;
             // If the brother is not found, the index ends at the child count and the new sibling
