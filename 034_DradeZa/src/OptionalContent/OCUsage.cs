@@ -32,6 +32,7 @@ namespace DradeZa.OptionalContent
         internal OCUsage(Document pDoc)
         {
             m_oDoc = pDoc;
+            m_fZoomMax = Single.MaxValue;
         }
 
         #endregion Constructors
