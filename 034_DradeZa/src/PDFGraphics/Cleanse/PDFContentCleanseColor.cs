@@ -866,7 +866,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                             if (_lP1.Pattern is PatternShading)
                                             {
                                                 List<BBColor> _lColors = (_lP1.Pattern as PatternShading).GetColors();
-                                                if (_lColors != null)
+                                                if (_lColors != null && _lColors.Count > 1)
                                                 {
                                                     // A shading contributes only its first two colours
                                                     // as the keys for two colour entries.
