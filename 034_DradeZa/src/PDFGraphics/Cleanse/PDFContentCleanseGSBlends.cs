@@ -172,6 +172,7 @@ namespace DradeZa.PDFGraphics.Cleanse
             // A parse that has already completed or been cancelled is not run a second time.
             if (this.m_bParseComplete || this.m_bCancelParseUser)
             {
+                this.m_oContentStream.DataStreamRelease();
                 return false;
             }
 
@@ -535,7 +536,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                             if (pattern.Pattern is PatternShading)
                                             {
                                                 List<BBColor> colors = (pattern.Pattern as PatternShading).GetColors();
-                                                if (colors != null)
+                                                if (colors != null && colors.Count > 1)
                                                 {
                                                     // The first two shading colors are kept with the
                                                     // command.
