@@ -145,7 +145,7 @@ namespace DradeZa.PDFGraphics.Cleanse
       #endregion
 
       PDFBlockStream[] oSyntaxBlockArray = PDFContentStream.BuildBlockDataArray();
-      if (m_bCancelParseUser) { return false; }
+      if (m_bCancelParseUser) { m_oContentStream.DataStreamRelease(); return false; }
 
       try
       {
