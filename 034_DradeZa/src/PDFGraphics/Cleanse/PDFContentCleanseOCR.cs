@@ -16,8 +16,8 @@ namespace DradeZa.PDFGraphics.Cleanse {
 
         /// <summary>
         /// Set from outside or copied from the parent; only consulted when RemoveInvisibleText is
-        /// on, where it marks every following text operator for dropping until a Tr or Q changes
-        /// it.
+        /// on, where it marks every following text-showing operator for dropping until a Tr or Q
+        /// changes it.
         /// </summary>
         protected bool m_bDropText = false;
         protected bool m_bRemoveInvisibleText = false;
@@ -79,22 +79,24 @@ namespace DradeZa.PDFGraphics.Cleanse {
                         var lParseCmd = m_oParseCmdItemList[idx];
                         switch (lParseCmd.Command) {
                             #region Text
-                            case 0x22:          // "
-                            case 0x27:          // '
                             case 0x542A:        // T*
                             case 0x5444:        // TD
-                            case 0x544A:        // TJ
                             case 0x544C:        // TL
                             case 0x5463:        // Tc
                             case 0x5464:        // Td
                             case 0x5466:        // Tf
-                            case 0x546A:        // Tj
                             case 0x546D:        // Tm
                             case 0x5473:        // Ts
                             case 0x5477:        // Tw
                             case 0x547A:        // Tz
-                                // While invisible mode is active, positioning and font operators
-                                // are dropped as well as the show operators.
+                                // Positioning and font operators are kept so later visible
+                                // text still has its font and placement.
+                                break;
+                            case 0x22:          // "
+                            case 0x27:          // '
+                            case 0x544A:        // TJ
+                            case 0x546A:        // Tj
+                                // While invisible mode is active, the show operators are dropped.
                                 if (DropText) {
                                     lParseCmd.Droppable = true;
                                     bDirty = true;
