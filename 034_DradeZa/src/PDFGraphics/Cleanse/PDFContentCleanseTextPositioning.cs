@@ -217,7 +217,7 @@ namespace DradeZa.PDFGraphics.Cleanse
             int iSize = 0;
 
             var objParseData = PDFContentStream.BuildBlockDataArray();
-            if (m_bCancelParseUser) return false;
+            if (m_bCancelParseUser) { m_oContentStream.DataStreamRelease(); return false; }
 
             try
             {
@@ -815,7 +815,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         // An empty string draws nothing. No item is added, and any
                                         // pending positioning stays pending for the next text
                                         // operator.
-                                        if (posCommandItem.TextCommand != null && posCommandItem.TextCommand.Chars.Count == 0)
+                                        if (posCommandItem.TextCommand == null || posCommandItem.TextCommand.Chars.Count == 0)
                                         {
                                             posCommandItem = null; // Write nothing
                                         }
@@ -869,7 +869,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         tmpTSClone.TextNewLine(0, tmpTSClone.Leading);
 
                                         posCommandItem = new ParseCommandItemTextPositioning(m_oTextData, 21610, iSize, 1, objParseData, tmpTSClone, localTM, m_oHitTester);
-                                        if (posCommandItem.TextCommand != null && posCommandItem.TextCommand.Chars.Count == 0)
+                                        if (posCommandItem.TextCommand == null || posCommandItem.TextCommand.Chars.Count == 0)
                                         {
                                             posCommandItem = null; // Write nothing
                                         }
@@ -901,7 +901,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         // or rewrite that positioning.
                                         posCommandItem = new ParseCommandItemTextPositioning(m_oTextData, 21610, iSize, 1, objParseData, tmpTSClone, localTM, m_oHitTester);
 
-                                        if (posCommandItem.TextCommand != null && posCommandItem.TextCommand.Chars.Count == 0)
+                                        if (posCommandItem.TextCommand == null || posCommandItem.TextCommand.Chars.Count == 0)
                                         {
                                             // Do not even mark it as placable, EMPTY!
                                             posCommandItem = null;
@@ -1014,6 +1014,13 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         tmpGSClone.GSCloneType = GSCloneEnum.Full;
 
                                         var cs = tmpGSClone.CurrentStrokeColorSpace;
+                                        if (cs is CSPattern)
+                                        {
+                                            var csPattern = cs as CSPattern;
+                                            csPattern.SetPattern(m_oDocObject, new PDFName(objParseData[iSize - 1].ToString(), true), true);
+                                            csPattern.Build();
+                                            break;
+                                        }
                                         var compCount = cs.ComponentCount;
                                         var comps = new float[compCount];
                                         // Reads the last ComponentCount operands in order. For
@@ -1249,6 +1256,8 @@ namespace DradeZa.PDFGraphics.Cleanse
 
                                                         gStackMatrix.Push(localTM.Clone());
                                                         pgStkTSClone.Push(tmpTSClone.Clone());
+                                                        try
+                                                        {
 
                                                         // Presumably the stream is trimmed to its declared
                                                         // length before the form parses its data.
@@ -1275,6 +1284,9 @@ namespace DradeZa.PDFGraphics.Cleanse
                                                         var oDoObj = new ParseCommandItemFormObject(objParseData[iSize - 1], localTM, formCleanse, true);
 
                                                         this.m_oParseCmdItemList.Add(oDoObj);
+                                                        }
+                                                        finally
+                                                        {
 
                                                         // Pops only when something is on the stack. Since
                                                         // this case always pushed just before, a pop
@@ -1286,6 +1298,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 
                                                             tmpTSClone = pgStkTSClone.Pop();
                                                             localTM = gStackMatrix.Pop();
+                                                        }
                                                         }
                                                         break;
                                                     }
@@ -1363,9 +1376,10 @@ namespace DradeZa.PDFGraphics.Cleanse
                         catch (Exception e)
                         {
                             // An error in one operator is reported and parsing carries on. iSize
-                            // is not reset in that case, so that operator's operands stay on the
-                            // stack.
+                            // is reset in that case too, so that operator's operands are dropped
+                            // from the stack.
                             DradeZa.Util.PDFUtil.Report.Err(e);
+                            iSize = 0;
                         }
                     }
 
