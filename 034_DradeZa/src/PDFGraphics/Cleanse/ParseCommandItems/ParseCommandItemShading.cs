@@ -60,8 +60,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 				}
 			}
 
-			// Each intersecting area is tested on its own; the shading is dropped only when one
-			// area alone removes the whole clip path, and the cut result is not stored.
+			// Each intersecting area is cut from the clip path in turn; the shading is dropped
+			// once the areas together remove the whole clip path, and the cut result is stored.
 			if (bNeedsRedaction && m_oClipPath != null)
 			{
 				foreach (RedactItem oRedactItem in pRedactList)
@@ -76,6 +76,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 							m_oClipPath = null;
 							return;
 						}
+
+						m_oClipPath = newClipPath;
 					}
 				}
 			}
