@@ -226,6 +226,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
                     m_oSubCmds = new List<ParseCommandItem>();
                     m_oSubCmds.Add(new ParseCommandItem(CMD_WORD_SPACE, new string[1] { sWordSpace }));
                     m_oSubCmds.Add(new ParseCommandItem(CMD_CHAR_SPACE, new string[1] { sCharSpace }));
+                    m_oSubCmds.Add(new ParseCommandItem(CMD_NEXT_LINE));
                     break;
                 case CMD_NEXT_LINE_SHOW:
                     m_oSubCmds = new List<ParseCommandItem>();
