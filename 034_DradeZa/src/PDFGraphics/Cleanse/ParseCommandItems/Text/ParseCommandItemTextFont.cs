@@ -84,9 +84,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
             get { return m_bDroppable; }
             set
             {
+                bool bWasDroppable = m_bDroppable;
                 m_bDroppable = value;
 
-                if (m_bDroppable)
+                if (m_bDroppable && !bWasDroppable)
                 {
                     DropResource();
                 }
