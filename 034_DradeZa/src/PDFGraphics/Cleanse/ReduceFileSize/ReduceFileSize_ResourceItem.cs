@@ -434,7 +434,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 								if (xRefItem3 is PDFArray)
 								{
 									PDFXRefPtr pDFXRefPtr4 = (xRefItem3 as PDFArray)[1] as PDFXRefPtr;
-									XRefNode xRefNode3 = pReduceFileSizeData.GetXRefNode(pDFXRefPtr4);
+									XRefNode xRefNode3 = pReduceFileSizeData.GetXRefNode(pDFXRefPtr3);
 									PDFObject xRefItem4 = this.m_oDocument.GetXRefItem(pDFXRefPtr4);
 									if (xRefItem4 == null)
 									{
