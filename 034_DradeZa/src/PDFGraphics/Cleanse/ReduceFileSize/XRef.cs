@@ -212,7 +212,9 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
             XRefNode oNode = null;
             if (!m_oXRefDict.TryGetValue(pXRefPtr, out oNode))
             {
-                oNode = new XRefNode(this, m_oDocument.GetXRef(pXRefPtr));
+                PDFXRef xRef = m_oDocument.GetXRef(pXRefPtr);
+                if (xRef == null) return;
+                oNode = new XRefNode(this, xRef);
                 m_oXRefDict.Add(pXRefPtr, oNode);
             }
 
@@ -322,8 +324,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                         oDict[key] = oNewPtr;
                         // The new pointer is already in place, so the cascade started by this
                         // removal no longer sees the old pointer in this container.
-                        RemoveXReference(oDictItem as PDFXRefPtr, oDict);
                         AddXReference(oNewPtr, oDict);
+                        RemoveXReference(oDictItem as PDFXRefPtr, oDict);
 
                         PDFXRef rootRef = m_oDocument.GetXRef(oDict.PDFXRefPtrRoot);
                         if (rootRef != null)
@@ -349,8 +351,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                         m_oDocument.Edit(oArr.PDFXRefPtrRoot);
                         PDFXRefPtr oNewPtr = new PDFXRefPtr(pNewIndex, 0);
                         oArr[i] = oNewPtr;
-                        RemoveXReference(oArrItem as PDFXRefPtr, oArr);
                         AddXReference(oNewPtr, oArr);
+                        RemoveXReference(oArrItem as PDFXRefPtr, oArr);
 
                         PDFXRef rootRef = m_oDocument.GetXRef(oArr.PDFXRefPtrRoot);
                         if (rootRef != null)
@@ -378,7 +380,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                 foreach (string key in oDict.GetKeys().ToList())
                 {
                     PDFObject oDictItem = oDict[key];
-                    if (oDictItem is PDFXRefPtr && m_oDocument.GetXRef(oDictItem as PDFXRefPtr).Equals(pDestination))
+                    if (oDictItem is PDFXRefPtr && object.Equals(m_oDocument.GetXRef(oDictItem as PDFXRefPtr), pDestination))
                     {
                         return true;
                     }
@@ -394,7 +396,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                 for (int i = 0; i < oArr.Length; i++)
                 {
                     PDFObject oArrItem = oArr[i];
-                    if (oArrItem is PDFXRefPtr && m_oDocument.GetXRef(oArrItem as PDFXRefPtr).Equals(pDestination))
+                    if (oArrItem is PDFXRefPtr && object.Equals(m_oDocument.GetXRef(oArrItem as PDFXRefPtr), pDestination))
                     {
                         return true;
                     }
@@ -520,7 +522,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 
                 foreach (PDFXRef bogus in bogusReferencers)
                 {
-                    ptrNode.RemoveReference(bogus);
+                    while (ptrNode.Referencers.Contains(bogus) && m_oXRefDict.ContainsValue(ptrNode))
+                    {
+                        ptrNode.RemoveReference(bogus);
+                    }
                 }
             }
         }
