@@ -286,11 +286,11 @@ namespace DradeZa.PDFGraphics.ColorSpace
                             return tCFactory.CreateDeviceCMYK(); ;
 
                         case AColorSpace.CS_CIE_CALRGB:
-                            return tCFactory.CreateCIECalRGB(tcsArray[1] as PDFDictionary);
+                            return tCFactory.CreateCIECalRGB(pPtrResolver.GetXRefItem(tcsArray[1]) as PDFDictionary);
                         case AColorSpace.CS_CIE_LAB:
-                            return tCFactory.CreateCIELab(tcsArray[1] as PDFDictionary);
+                            return tCFactory.CreateCIELab(pPtrResolver.GetXRefItem(tcsArray[1]) as PDFDictionary);
                         case AColorSpace.CS_CIE_CALGRAY:
-                            return tCFactory.CreateCIECalGray(tcsArray[1] as PDFDictionary);
+                            return tCFactory.CreateCIECalGray(pPtrResolver.GetXRefItem(tcsArray[1]) as PDFDictionary);
                         case AColorSpace.CS_CIE_ICCBASED:
                             // The ICC profile is a stream that may be held indirectly, so it is
                             // resolved first.
@@ -632,7 +632,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             else if (pColorSpaceObj is PDFArray)
             {
                 PDFName csName = ((pColorSpaceObj as PDFArray)[0] as PDFName);
-                if (csName != null && csName.Value == AColorSpace.CS_SPECIAL_INDEXED)
+                if (csName != null && (csName.Value == CS_SPECIAL_INDEXED_INLINE || csName.Value == AColorSpace.CS_SPECIAL_INDEXED))
                     return true;
             }
             return false;
