@@ -66,7 +66,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
         private void Parse()
         {
             IColorspaceFactory csFactory = PDFFactory.Internal.GetColorSpaceFactory();
-            m_oNamesArray = m_oArray[1] as PDFArray;
+            m_oNamesArray = m_oPtrResolver.GetXRefItem(m_oArray[1]) as PDFArray;
             // The component count comes from the names array, so every input pixel or colour must
             // supply one value per name.
             m_iComponentCount = m_oNamesArray.Length;
@@ -153,11 +153,11 @@ namespace DradeZa.PDFGraphics.ColorSpace
         /// <param name="pComponents">Components to parse inside a float array</param>
         public override BBColor ParseColor(params float[] pComponents)
         {
-            // The tint function turns the colorant tints into alternate-space components before
-            // either the attribute mapping or the alternate space interprets them.
+            // The attribute mapping takes the colorant tints directly. Otherwise the tint function
+            // turns them into alternate-space components for the alternate space.
             if (m_oFunction != null)
             {
-                if (m_oAttribute != null) return m_oAttribute.ProcessColor(m_oAlternateColorSpace, m_oFunction.Calculate(pComponents)); ;
+                if (m_oAttribute != null) return m_oAttribute.ProcessColor(this, pComponents); ;
                 return m_oAlternateColorSpace.ParseColor(m_oFunction.Calculate(pComponents));
             }
 
@@ -187,7 +187,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             {
 
                 // This mirrors ParseColor, but it returns the packed ARGB integer.
-                if (m_oAttribute != null) return m_oAttribute.ProcessColor(m_oAlternateColorSpace, m_oFunction.Calculate(pComponents)).ColorInt;
+                if (m_oAttribute != null) return m_oAttribute.ProcessColor(this, pComponents).ColorInt;
                 return m_oAlternateColorSpace.ParseColorInt(m_oFunction.Calculate(pComponents));
             }
 
@@ -239,8 +239,8 @@ namespace DradeZa.PDFGraphics.ColorSpace
             #region Constructor(s)
             public DeviceNAttribute(IXRefPtrResolver pPtrResolver, PDFDictionary pAttribDict, PDFArray pCollorantArray)
             {
-                // Without a Process entry no map is built, and ProcessColor passes its input to
-                // the space it is given.
+                // Without a Process entry no map is built, and ProcessColor falls back to the
+                // space it is given, through the tint function when that space is a DeviceN.
                 if (pAttribDict.ContainsKey(KEY_PROCESS))
                 {
                     PDFDictionary process = pPtrResolver.GetXRefItem(pAttribDict[KEY_PROCESS]) as PDFDictionary;
@@ -285,8 +285,8 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
                         if (realIndex == -1)
                         {
-                            // A process component with no matching colorant is set to 1.
-                            realInput[i] = 1;
+                            // A process component with no matching colorant is set to 0.
+                            realInput[i] = 0;
                         }
                         else
                         {
@@ -298,7 +298,10 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 }
                 else
                 {
-                    // Without a process mapping, the values go straight to the given space.
+                    // Without a process mapping, a DeviceN's tints go through its tint function
+                    // into its alternate space. Any other space takes the values directly.
+                    DeviceN deviceN = pInputColorSpace as DeviceN;
+                    if (deviceN != null) return deviceN.m_oAlternateColorSpace.ParseColor(deviceN.m_oFunction.Calculate(pInput));
                     return pInputColorSpace.ParseColor(pInput);
                 }
             }
