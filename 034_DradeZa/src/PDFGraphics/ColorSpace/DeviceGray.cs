@@ -309,9 +309,9 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 }
                 else
                 {
-                    // This path assumes one byte per pixel in the bitmap's own bytes, so it copies
-                    // the first width bytes of each stride.
-                    var d = pPDFBitmap.GetBytes();
+                    // The bitmap is converted to 8-bit indexed first, so it copies the first
+                    // width bytes of each converted row.
+                    var d = pPDFBitmap.GetBytes(PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed);
                     Int32 width = w;
                     Byte[] res = new Byte[width*h];
                     Int32 stride = pPDFBitmap.Stride;
@@ -340,15 +340,15 @@ namespace DradeZa.PDFGraphics.ColorSpace
         /// </summary>
         public static Byte ToGrayScale(Mirilix.Core.Graphics.BBColor pColor)
         {
-            return (Byte)(pColor.R * 0.11f + pColor.G * 0.59f + pColor.B * 0.30f);
+            return (Byte)(pColor.R * 0.30f + pColor.G * 0.59f + pColor.B * 0.11f);
         }
         public static Byte ToGrayScale(Int32 pColor)
         {
-            // Bits 16–23 are weighted 0.11 and bits 0–7 are weighted 0.30, the same per-channel
+            // Bits 16–23 are weighted 0.30 and bits 0–7 are weighted 0.11, the same per-channel
             // weights as the BBColor overload.
-            return (Byte)(((((pColor >> 16) & 0xff) * 0.11f) +
+            return (Byte)(((((pColor >> 16) & 0xff) * 0.30f) +
                            (((pColor >> 8) & 0xff) * 0.59f) +
-                           ((pColor & 0xff) * 0.30f)));
+                           ((pColor & 0xff) * 0.11f)));
         }
 
         #endregion [ methods ]
