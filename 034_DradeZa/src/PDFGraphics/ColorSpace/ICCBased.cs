@@ -85,7 +85,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                         // A nested ICC alternate is resolved from the component count below.
                         break;
                     default:
-                        return;
+                        break;
                 }
             }
 
