@@ -181,6 +181,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
                         oNewString.WriteByte((byte)c);
                     }
+                    oStream.Dispose();
                 }
                 m_oLookupTable = oNewString.ToArray();
             }
@@ -292,7 +293,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
         public override int ParseColorInt(params float[] pComponents)
         {
-            int indexValue = (int)System.Math.Round((float)(m_oAlternateColorSpace.ComponentCount * pComponents[0]));
+            int indexValue = m_oAlternateColorSpace.ComponentCount * (int)System.Math.Round(pComponents[0]);
             if (indexValue > m_oLookupTable.Length - m_oAlternateColorSpace.ComponentCount)
             {
                 indexValue = m_oLookupTable.Length - m_oAlternateColorSpace.ComponentCount;
@@ -314,7 +315,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 indexFloat = indexFloat * 256f;
             }
 
-            int indexValue = (int)System.Math.Round((float)(m_oAlternateColorSpace.ComponentCount * indexFloat));
+            int indexValue = m_oAlternateColorSpace.ComponentCount * (int)System.Math.Round(indexFloat);
             if (indexValue > m_oLookupTable.Length - m_oAlternateColorSpace.ComponentCount)
             {
                 indexValue = m_oLookupTable.Length - m_oAlternateColorSpace.ComponentCount;
