@@ -401,10 +401,11 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
                 // Set FillOpacity and SteokeOpacity
                 curGState.FillOpacity = g.FillOpacity;
                 curGState.StrokeOpacity = curGState.FillOpacity;
+                APDFGraphics imgG = null;
                 
                 try {
                     // static method preseved GS
-                    APDFGraphics imgG = APDFGraphics.FromImage(g, true, img, APDFGraphicsType.Normal);
+                    imgG = APDFGraphics.FromImage(g, true, img, APDFGraphicsType.Normal);
                     
                     // add color patch overrides
                     if (bUsesColorOverride) {
@@ -439,6 +440,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
 
                     // dispose no longer needed drawing state
                     imgG.Dispose();
+                    imgG = null;
 
                     if (m_oCachedBrush != null) {
                         m_oCachedBrush.Dispose();
@@ -453,6 +455,14 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
                         img.Dispose();
                         img = null;
                     }
+                } catch {
+                    if (imgG != null) {
+                        imgG.Dispose();
+                    }
+                    if (img != null) {
+                        img.Dispose();
+                    }
+                    throw;
                 } finally {
                     // restore back since we are using only single TileGraphicsState
                     curGState.StrokeOpacity = strokeOpacity;
@@ -460,6 +470,9 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
                 }
 
                 // cache the settings
+                if (m_oCachedImage != null && m_oCachedImage != img) {
+                    m_oCachedImage.Dispose();
+                }
                 m_oCachedImage = img;
                 m_fCachedScale = pXScale;
 
