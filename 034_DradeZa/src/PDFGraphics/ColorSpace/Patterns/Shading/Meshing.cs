@@ -121,7 +121,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                                     // Weighted grey value, scaled by pDimValue/256 and raised by
                                     // 255-pDimValue. For example, grey 100 and pDimValue 128 give
                                     // (100*128>>8)+127=177.
-                                    byte dimmed = (byte)(((int)((byte)(argb >> 16) * 0.11f + (byte)(argb >> 8) * 0.59f + (byte)(argb) * 0.3f) * pDimValue >> 8) + (255 - pDimValue));
+                                    byte dimmed = (byte)(((int)((byte)(argb >> 16) * 0.3f + (byte)(argb >> 8) * 0.59f + (byte)(argb) * 0.11f) * pDimValue >> 8) + (255 - pDimValue));
                                     value = (unchecked((int)0xFF000000) | ((int)(dimmed << 8 | dimmed) << 8 | dimmed));
                                 }
 
@@ -156,6 +156,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
             TriangleVertex c = Vertices[Indices[i * 3 + 2]];
 
             var minY = (float)Math.Min(a.Coordinate.Y, Math.Min(b.Coordinate.Y, c.Coordinate.Y));
+            var maxY = (float)Math.Max(a.Coordinate.Y, Math.Max(b.Coordinate.Y, c.Coordinate.Y));
+            var midY = (minY + maxY) / 2;
 
             var y = (int)Math.Floor((minY - pBounds.Y) * scaler);
             y = y > 0 ? y : 0;
@@ -193,6 +195,11 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                     else if (spanned2)
                     {
                         span = span2;
+                    }
+                    else if (midY >= yTop && midY < yBottom)
+                    {
+                        // The whole triangle lies inside this band, so it is cut through its middle.
+                        FindSpan(a, b, c, midY, out span);
                     }
 
                     if (span == null)
