@@ -265,6 +265,7 @@ namespace DradeZa.PDFGraphics.Line.Components
         /// </summary>
         public void UpdateHasClosedPath()
         {
+            m_bHasClosedPath = false;
             BBPointF oStartPoint = new BBPointF(float.MaxValue, float.MaxValue);
             BBPointF pt = BBPointF.Empty;
 
@@ -621,7 +622,7 @@ namespace DradeZa.PDFGraphics.Line.Components
                     LineRunLengthItem item = pSegments[i];
 
                     BBPointF prev = pStartPoint;
-                    if (i > 1)
+                    if (i > 0)
                     {
                         prev = pSegments[i - 1].LastPoint;
                     }
@@ -630,7 +631,7 @@ namespace DradeZa.PDFGraphics.Line.Components
                     // padding distance is reached.
                     if (fLen + item.Length >= fPadding)
                     {
-                        float fFollowDistance = fLen + fPadding;
+                        float fFollowDistance = fPadding - fLen;
                         BBPointF[] pts;
                         float fNewLen;
 
