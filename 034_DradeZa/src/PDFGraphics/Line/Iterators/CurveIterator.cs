@@ -152,7 +152,7 @@ namespace DradeZa.PDFGraphics.Line.Iterators
 
             // If the last next was at the end of the curve
             // then there isn't anything more left to iterate over.
-            if (m_fLastSplitT > 1)
+            if (m_fLastSplitT >= 1)
             {
                 return false;
             }
@@ -351,7 +351,7 @@ namespace DradeZa.PDFGraphics.Line.Iterators
 
         private double CubeRoot(double pNum)
         {
-            return Math.Pow(pNum, 1d / 3d);
+            return Math.Sign(pNum) * Math.Pow(Math.Abs(pNum), 1d / 3d);
         }
 
         /// <summary>
