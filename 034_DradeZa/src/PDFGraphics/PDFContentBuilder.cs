@@ -86,9 +86,9 @@ namespace DradeZa.PDFGraphics
 		public void AppendPCB(PDFContentBuilder pPCB)
 		{
 			// GetBuffer returns the whole internal buffer, which can be longer than the written
-			// Length, so unused bytes may be appended too.
+			// Length, so only the written Length is appended.
 			byte[] buffer = pPCB.GetBuffer();
-			Write(buffer, 0, buffer.Length);
+			Write(buffer, 0, (int)pPCB.Length);
 		}
 
 		private void CheckBBPoint(float pX, float pY)
@@ -401,9 +401,9 @@ namespace DradeZa.PDFGraphics
 						flag = true;
 					}
 				}
-				// A single-point segment reaches array[j + 1] out of range, because the first
-				// point also counts as the last.
-				if (num > 0 && !flag2)
+				// A single-point segment has no edge to outline, because the first point also
+				// counts as the last, so only the dot above can draw it.
+				if (num > 1 && !flag2)
 				{
 					flag = true;
 					int num5 = num * 2;
@@ -891,11 +891,11 @@ namespace DradeZa.PDFGraphics
 		}
 
 		/// <summary>
-		/// Selects the RGB fill space even though the colour is set for stroking with SCN.
+		/// Selects the RGB stroke space and sets the colour for stroking with SCN.
 		/// </summary>
 		public void SetStrokeNoCSPattern(BBColor pColor)
 		{
-			SetFillColorSpace(ColorSpaceEnu.DeviceRGB);
+			SetStrokeColorSpace(ColorSpaceEnu.DeviceRGB);
 			WriteFloat(pColor.R / 255f);
 			WriteFloat(pColor.G / 255f);
 			WriteFloat(pColor.B / 255f);
@@ -1267,6 +1267,7 @@ namespace DradeZa.PDFGraphics
 					// marks all rows as done.
 					if (pRowHandler != null && !pRowHandler(k, new BBRectangleF(pX, num10 - num14 + pFontSize * 1.15f + GetTextDescent(pFont, pFontSize), num, num14), pTag))
 					{
+						m_oCellLocations.Clear();
 						return num7;
 					}
 					m_oCellLocations.Clear();
@@ -1422,14 +1423,14 @@ namespace DradeZa.PDFGraphics
 			{
 				char c = pText[i];
 				// Token markers are matched by their first character, then the rest of the
-				// identifier must repeat that same character; the inner index reads past the end
-				// of the text when a marker character sits within the last few characters.
+				// identifier must repeat that same character; a marker cut short by the end of
+				// the text does not match.
 				if (!string.IsNullOrEmpty(pTokenIdentifier) && pTokenIdentifier[0] == c)
 				{
 					bool flag2 = true;
 					for (int j = 1; j < pTokenIdentifier.Length; j++)
 					{
-						if (pText[j + i] != pText[i])
+						if (j + i >= pText.Length || pText[j + i] != pText[i])
 						{
 							flag2 = false;
 							break;
@@ -1579,7 +1580,7 @@ namespace DradeZa.PDFGraphics
 					bool flag2 = true;
 					for (int j = 1; j < pTokenIdentifier.Length; j++)
 					{
-						if (pText[j + i] != pText[i])
+						if (j + i >= pText.Length || pText[j + i] != pText[i])
 						{
 							flag2 = false;
 							break;
