@@ -65,7 +65,7 @@ namespace DradeZa.PDFGraphics
 
                 FormObject oForm = new FormObject(pParent, oG);
                 // The mask content is parsed without cancellation; if G is missing or not a
-                // stream, PDFContent stays null and BuildSMask would fail on its ClipRect.
+                // stream, PDFContent stays null and BuildSMask builds no mask.
                 m_oSmaskContent = PDFContent.ParseForm(oForm, pCtm, System.Threading.CancellationToken.None, pReleaseStream, imageCache);
             }
         }
@@ -80,6 +80,11 @@ namespace DradeZa.PDFGraphics
             if (!pSourceGraphics.IsBuffered)
             {
                 return false; //Done for dependency cycle workaround - See PDF-397
+            }
+
+            if (this.PDFContent == null)
+            {
+                return false;
             }
 
             APDFGraphics tmpgr = pSourceGraphics.NewGraphicsLayer(this.PDFContent.ClipRect, true);
