@@ -483,7 +483,7 @@ namespace DradeZa.PDFGraphics
 
                     if (m_bInterpolate)
                     {
-                        m_oStream.Remove(KEY_INTERPOLATE);
+                        m_oStream[KEY_INTERPOLATE] = new PDFBool(true);
                     }
                     else
                     {
@@ -686,7 +686,7 @@ namespace DradeZa.PDFGraphics
 
                 if (maskStmContainer != null)
                 {
-                    return new PDFImage(m_oDocObj, maskStmContainer);
+                    return m_oDocObj != null ? new PDFImage(m_oDocObj, maskStmContainer) : new PDFImage(m_oDoc, maskStmContainer);
                 }
 
                 return null;
@@ -1216,7 +1216,7 @@ namespace DradeZa.PDFGraphics
                         PDFUtil.Report.Msg("Image\\Mask", "Mask not monochrome!!");
                     }
 
-                    var maskPdfImage = new PDFImage(m_oDocObj, (PDFStream)pMaskObject);
+                    var maskPdfImage = m_oDocObj != null ? new PDFImage(m_oDocObj, (PDFStream)pMaskObject) : new PDFImage(m_oDoc, (PDFStream)pMaskObject);
 
                     if (maskPdfImage.PDFStream.PDFXRefPtr != PDFStream.PDFXRefPtr)
                     {
@@ -1373,6 +1373,10 @@ namespace DradeZa.PDFGraphics
             // Small images are always stored as plain bitmaps
             if (pPDFBitmap.Width * pPDFBitmap.Height < SMALL_PIXEL_COUNT)
             {
+                if (oXRef != null)
+                {
+                    _docEditor.Edit(oXRef.GetXRefPtr());
+                }
                 m_eImageType = ImageTypeEnum.Bitmap;
                 m_iWidth = pPDFBitmap.Width;
                 m_iHeight = pPDFBitmap.Height;
@@ -2052,6 +2056,7 @@ namespace DradeZa.PDFGraphics
                     {
                         SetImage(oPDFImage, null, m_eImageType, new PDFName("DeviceRGB"), false);
                     }
+                    oPDFImage.Dispose();
                 }
 
                 // Process the RGB Color
