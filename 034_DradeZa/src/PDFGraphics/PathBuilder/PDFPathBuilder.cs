@@ -15,7 +15,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
         /// Counts segment-producing steps only; MoveTo and CloseFigure add elements without raising
         /// it, so a path of only moves reports zero.
         /// </summary>
-        private ushort m_iPathCount;
+        private int m_iPathCount;
         private System.Collections.Generic.List<APDFPathElement> m_oElements;
 
         public PDFPathBuilder()
@@ -86,7 +86,15 @@ namespace DradeZa.PDFGraphics.PathBuilder
         internal void Ellipse(BBRectangleF rect)
         {
             m_iPathCount++;
-            m_oElements.Add(new RectangleElement(rect.X, rect.Y, rect.Width, rect.Height));
+            float rx = rect.Width / 2f, ry = rect.Height / 2f;
+            float cx = rect.X + rx, cy = rect.Y + ry;
+            float kx = rx * 0.5522848f, ky = ry * 0.5522848f;
+            m_oElements.Add(new MoveToElement(cx + rx, cy));
+            m_oElements.Add(new CurveToElement(cx + rx, cy + ky, cx + kx, cy + ry, cx, cy + ry));
+            m_oElements.Add(new CurveToElement(cx - kx, cy + ry, cx - rx, cy + ky, cx - rx, cy));
+            m_oElements.Add(new CurveToElement(cx - rx, cy - ky, cx - kx, cy - ry, cx, cy - ry));
+            m_oElements.Add(new CurveToElement(cx + kx, cy - ry, cx + rx, cy - ky, cx + rx, cy));
+            m_oElements.Add(new CloseFigureElement());
         }
 
         /// <summary>
