@@ -131,10 +131,16 @@ namespace DradeZa.PDFGraphics.Rendering
         public static string TruncateStringMiddleBasedOnMaxWidth(AFont pFont, float pFontSize, string pString,
             float pMaxWidth, out float pNewStringWidth)
         {
-            float width = 0;
+            float width = MeasureStringWidth(pFont, pString, (int) pFontSize) * pFontSize;
+            if (pString.Length == 0 || width <= pMaxWidth)
+            {
+                pNewStringWidth = width;
+                return pString;
+            }
+            width = 0;
 
             int fromLeft = 0;
-            int fromRight = pString.Length - 1;
+            int fromRight = pString.Length;
             width += pFont.GetWidthFromWindows(0x2e) * pFontSize * 3; // account for the ellipses width
             while (fromLeft < fromRight)
             {
@@ -143,14 +149,16 @@ namespace DradeZa.PDFGraphics.Rendering
                     break;
                 }
                 var leftWidth = pFont.GetWidthFromWindows((int) pString[fromLeft])*pFontSize;
-                var rightWidth = pFont.GetWidthFromWindows((int) pString[fromRight])*pFontSize;
+                var rightWidth = pFont.GetWidthFromWindows((int) pString[fromRight - 1])*pFontSize;
+                if (width + leftWidth >= pMaxWidth)
+                    break;
                 width += leftWidth;
-                if (width < pMaxWidth)
-                    fromLeft++;
+                fromLeft++;
 
+                if (width + rightWidth >= pMaxWidth)
+                    break;
                 width += rightWidth;
-                if (width < pMaxWidth)
-                    fromRight--;
+                fromRight--;
             }
 
             var sb = new StringBuilder();
