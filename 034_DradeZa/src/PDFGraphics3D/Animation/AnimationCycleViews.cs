@@ -64,8 +64,7 @@ namespace DradeZa.PDFGraphics3D.Animation
             {
                 if( null != m_oScene )
                 {
-                    // With no views, the index leaves the range at once and the cycle stops unless
-                    // looping.
+                    // With no views, the index leaves the range at once and the cycle stops.
                     int iViewCount = m_oScene.Annotation3D.Views.Count;
 
                     if(m_bReverse)
@@ -75,7 +74,7 @@ namespace DradeZa.PDFGraphics3D.Animation
                         // the last view when looping.
                         if (m_iViewIndex < 0)
                         {
-                            if(!m_bLoop)
+                            if(!m_bLoop || iViewCount == 0)
                             {
                                 m_oScene.AnimationEngine.Stop();
                                 return;
@@ -93,7 +92,7 @@ namespace DradeZa.PDFGraphics3D.Animation
                         // first view when looping.
                         if (m_iViewIndex >= iViewCount)
                         {
-                            if(!m_bLoop)
+                            if(!m_bLoop || iViewCount == 0)
                             {
                                 m_oScene.AnimationEngine.Stop();
                                 return;
