@@ -199,6 +199,9 @@ namespace DradeZa.PDFGraphics3D.Animation
                         m_oTimer.Start();
                         break;
                     case (int)E3DAnimationFramerate.Frames15PerSecond:
+                        m_oTimer.Interval = 1000 / 15;
+                        m_oTimer.Start();
+                        break;
                     default:
                         m_oTimer.Interval = 15; //default 15
                         m_oTimer.Start();
