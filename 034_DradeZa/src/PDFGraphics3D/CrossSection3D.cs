@@ -73,7 +73,7 @@ namespace DradeZa.PDFGraphics3D
         m_oPlaneColor = BBColor.White;
         m_bIntersectionVisible = false;
         m_bPlaneVisible = true;
-        m_oIntersectionColor = BBColor.LightGreen;
+        m_oIntersectionColor = BBColor.FromArgb(0, 255, 0);
         m_bIngnoreSelected = false;
         m_bShowTransparent = false;
         m_bAddSectionCaps = false;
@@ -259,8 +259,8 @@ namespace DradeZa.PDFGraphics3D
           m_oDict[KEY_PC] = pC;
         }
 
-        if (m_bPlaneVisible)
-          m_oDict[KEY_PV] = new PDFBool(true);
+        if (!m_bPlaneVisible)
+          m_oDict[KEY_PV] = new PDFBool(false);
 
         if (m_bIntersectionVisible)
           m_oDict[KEY_IV] = new PDFBool(true);
@@ -279,6 +279,9 @@ namespace DradeZa.PDFGraphics3D
 
         m_oDict[KEY_ST] = new PDFBool(m_bShowTransparent);
         m_oDict[KEY_SC] = new PDFBool(m_bAddSectionCaps);
+
+        if (m_bIngnoreSelected)
+          m_oDict[KEY_IS] = new PDFBool(true);
 
         return m_oDict;
       }
