@@ -58,7 +58,7 @@ namespace DradeZa.PDFGraphics3D.PRC
                         case 1: m_oTextureCoords[coordIndex++] = new BBColor4(m_oTess3D.CompressedTextureParameter.Parameters[i], 0.0f, 0.0f); break;
                         case 2: m_oTextureCoords[coordIndex++] = new BBColor4(m_oTess3D.CompressedTextureParameter.Parameters[i], 1.0f - m_oTess3D.CompressedTextureParameter.Parameters[i + 1], 0.0f); break;
                         case 3: m_oTextureCoords[coordIndex++] = new BBColor4(m_oTess3D.CompressedTextureParameter.Parameters[i], 1.0f - m_oTess3D.CompressedTextureParameter.Parameters[i + 1], m_oTess3D.CompressedTextureParameter.Parameters[i + 2]); break;
-                        case 4: m_oTextureCoords[coordIndex++] = new BBColor4(m_oTess3D.CompressedTextureParameter.Parameters[i + 3], 1.0f - m_oTess3D.CompressedTextureParameter.Parameters[i], m_oTess3D.CompressedTextureParameter.Parameters[i + 1], m_oTess3D.CompressedTextureParameter.Parameters[i + 2]); break;
+                        case 4: m_oTextureCoords[coordIndex++] = new BBColor4(m_oTess3D.CompressedTextureParameter.Parameters[i + 3], m_oTess3D.CompressedTextureParameter.Parameters[i], 1.0f - m_oTess3D.CompressedTextureParameter.Parameters[i + 1], m_oTess3D.CompressedTextureParameter.Parameters[i + 2]); break;
                         default: break;
                     }
                 }
