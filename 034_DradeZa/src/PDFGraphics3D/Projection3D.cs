@@ -509,7 +509,7 @@ namespace DradeZa.PDFGraphics3D
                     case ClippingStyleEnum.Explicit:
                         {
                             m_oDict[KEY_CS] = new PDFName(VALUE_CS_XNF, false);
-                            m_oDict[KEY_F] = new PDFNumberFloat(m_fFarClipPlane);
+                            if (!m_bNoFarClip) { m_oDict[KEY_F] = new PDFNumberFloat(m_fFarClipPlane); }
                             m_oDict[KEY_N] = new PDFNumberFloat(m_fNearClipPlane);
                         }
                         break;
