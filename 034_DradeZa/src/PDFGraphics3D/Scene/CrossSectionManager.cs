@@ -472,11 +472,10 @@ namespace DradeZa.PDFGraphics3D.Scene
             if (m_oSectionPlaneList != null && pRenderer != null)
             {
                 bool showTransparent = false;
-                // Only the last plane's flag decides, because each pass of the loop overwrites the
-                // one before.
+                // The transparent pass runs when any plane asks for transparent clipped display.
                 foreach (SectionPlane plane in m_oSectionPlaneList)
                 {
-                    showTransparent = plane.GetShowClippedAsTransparent();
+                    showTransparent |= plane.GetShowClippedAsTransparent();
                 }
 
                 if (!showTransparent)
