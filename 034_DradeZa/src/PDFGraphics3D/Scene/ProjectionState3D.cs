@@ -260,7 +260,7 @@ public class ProjectionState3D
 		default:
 			if (pScene != null && pScene.PartGroup != null)
 			{
-				if (Type == Projection3D.ProjectionTypeEnum.Orthographic && pClipNear < 0f)
+				if (Type == Projection3D.ProjectionTypeEnum.Orthographic && nearPoint.Z < 0.0)
 				{
 					m_oRenderState.ResetDistanceFromOrthoginal();
 					BBVector3 pCenter2 = new BBVector3(0.0, 0.0, 500.0);
