@@ -470,8 +470,8 @@ namespace DradeZa.PDFGraphics3D.Scene
         }
 
         /// <summary> Pivot pitch and spin where pitch is about the X axis and spin about an axis perpendicular to X axis and the camera eye. </summary>
-        /// <param name="pPitch"> In Radians the first rotation, about the X axis.</param>
-        /// <param name="pRotation"> In Radians the second rotation about an axis perpendicular to the camera eye.</param>
+        /// <param name="pPitch"> In Radians the rotation about the X axis, applied first unless pCenter is set.</param>
+        /// <param name="pRotation"> In Radians the rotation about an axis perpendicular to the camera eye, applied first when pCenter is set.</param>
         /// <param name="pCenter"> Wether or not to center the rotation at position specified by the center of orbit distance.</param>
         public void RotationSpin(float pPitch, float pRotation, BBVector3 axis, bool pCenter)
         {
@@ -899,7 +899,7 @@ namespace DradeZa.PDFGraphics3D.Scene
         /// <returns> Returns the node of the widget the screen point intersects, or null if we missed. </returns>
         public SceneNode CheckOverTransformer(SceneNode pPart, BBPoint pScreenPoint, int pWidth, int pHeight)
         {
-            if (pPart == null || !ActiveRendererSelected)
+            if (pPart == null || SelectedRenderer == null || !ActiveRendererSelected)
             {
                 return null;
             }
