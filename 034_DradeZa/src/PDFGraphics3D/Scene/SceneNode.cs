@@ -120,6 +120,11 @@ namespace DradeZa.PDFGraphics3D.Scene
 
         public void Dispose()
         {
+            if (_specialMode != SpecialMode.None)
+            {
+                Scene.ViewProjectionChangedBetweenFrames -= SceneOnViewProjectionChangedBetweenFrames;
+            }
+
             if (m_oChildren != null)
             {
                 foreach (var child in m_oChildren)
