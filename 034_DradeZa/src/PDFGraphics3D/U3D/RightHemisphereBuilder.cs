@@ -224,7 +224,7 @@ namespace DradeZa.PDFGraphics3D.U3D
 
             ///*** Generate the Vertex Avoidance Index Table  ***
             //calculate the highest vertex avoidance table index value
-            UInt64 nMaxTemplateVaIndex = nNumNormals > 0 ? nNumNormals * nNumPositions : nNumPositions;
+            UInt64 nMaxTemplateVaIndex = nNumNormals > 0 ? (UInt64)nNumNormals * nNumPositions : nNumPositions;
             UInt64 VaTableStackRunningSum = 0;
 
             ///***  Generate the numbered Hull Vertex Buffer with no duplicates ***
@@ -540,7 +540,7 @@ namespace DradeZa.PDFGraphics3D.U3D
             //Find the max number of texture channels
             List<uint> oTexCoordDimensions = m_oRHBlock.TexCoordDimensions;
             int nTexCoordCount = oTexCoordDimensions.Count;
-            if (nTexCoordCount == 0) { return BuildMeshPND(pFactory, pShaderList); }
+            if (nTexCoordCount == 0) { return BuildMeshPNDS(pFactory, pShaderList); }
             uint nJ3DMeshIndex = 0;
             uint nJ3DMeshCE = 0;
             int i = 0;
