@@ -32,6 +32,8 @@ namespace DradeZa.PDFGraphics3D.U3D
 					return U3DPartColorEdit.Read(binaryReader);
 				case U3DEditType.PartMetadataEdit:
 					return U3DPartMetadataEdit.Read(binaryReader);
+				case U3DEditType.PartNameEdit:
+					return U3DPartNameEdit.Read(binaryReader);
 			}
 
 			return null;

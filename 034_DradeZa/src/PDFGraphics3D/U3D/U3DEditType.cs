@@ -6,6 +6,7 @@ namespace DradeZa.PDFGraphics3D.U3D
     public enum U3DEditType
     {
         PartColorEdit,
-        PartMetadataEdit
+        PartMetadataEdit,
+        PartNameEdit
     }
 }

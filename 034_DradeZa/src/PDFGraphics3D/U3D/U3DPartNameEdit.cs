@@ -46,7 +46,7 @@ namespace DradeZa.PDFGraphics3D.U3D
 
 		public override void Write(BinaryWriter binaryWriter)
 		{
-			binaryWriter.Write((uint)U3DEditType.PartMetadataEdit);
+			binaryWriter.Write((uint)U3DEditType.PartNameEdit);
 			binaryWriter.Write(_partGroupName);
 			binaryWriter.Write(_newName);
 		}
