@@ -236,7 +236,7 @@ namespace DradeZa.PDFGraphics3D
 
 			m_bHasProjection3D = (pProjection3D != null);
 			m_oProjection3D = pProjection3D;
-			m_oProjection3D.SetView(this);
+			m_oProjection3D?.SetView(this);
 
 			m_bHasBackground3D = true;
 			m_oBackground3D = new Background3D(m_oAnnotation3D);
@@ -716,11 +716,11 @@ namespace DradeZa.PDFGraphics3D
 			if (m_oAnnotation3D != null && m_oDict != null)
 			{
 
-				m_oAnnotation3D.Document.Edit(m_oDict.PDFXRefPtrRoot);
 				if (m_oAnnotation3D.Document == null)
 				{
 					return false;
 				}
+				m_oAnnotation3D.Document.Edit(m_oDict.PDFXRefPtrRoot);
 
 				m_oDict[KEY_TYPE] = new PDFName(VALUE_TYPE, false);
 
@@ -763,7 +763,10 @@ namespace DradeZa.PDFGraphics3D
 				if (pAdd || m_oDict == null)
 				{
 					m_oDict = new PDFDictionary();
-					m_sInternalName = PDFUtil.BuildUniqueID();
+					if (pAdd)
+					{
+						m_sInternalName = PDFUtil.BuildUniqueID();
+					}
 				}
 				else
 				{
