@@ -148,6 +148,10 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 		/// which colour the current outline buffers hold.
 		/// </summary>
 		private int m_iOutlineColor;
+		/// <summary>
+		/// All split vertex buffers back to back, so that global adjacency indices address them.
+		/// </summary>
+		private Buffer m_oOutlineVertexBuffer;
 
 		public override A3DRenderer Renderer => m_oRenderer;
 
@@ -547,6 +551,10 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 				m_oAdjacencyBuffers.Clear();
 			}
 			m_oAdjacencyBuffers = null;
+
+			if (m_oOutlineVertexBuffer != null)
+				m_oOutlineVertexBuffer.Dispose();
+			m_oOutlineVertexBuffer = null;
 
 			_disposed = true;
 		}
@@ -1582,7 +1590,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 						for (int i = 0; i < m_oAdjacencyBuffers.Count; i++)
 						{
 							m_oRenderer.Context.InputAssembler.PrimitiveTopology = PrimitiveTopology.TriangleListWithAdjacency;
-							m_oRenderer.Context.InputAssembler.SetVertexBuffers(0, new VertexBufferBinding(m_oVertexBuffers[i].VertexBuffer, m_iVertexStride, 0));
+							m_oRenderer.Context.InputAssembler.SetVertexBuffers(0, new VertexBufferBinding(m_oOutlineVertexBuffer, m_iVertexStride, 0));
 							m_oRenderer.Context.InputAssembler.SetIndexBuffer(m_oAdjacencyBuffers[i], Format.R32_UInt, 0);
 							m_oRenderer.Context.DrawIndexed(m_oAdjacencyCounts[i], 0, 0);
 						}
@@ -1659,6 +1667,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 				// The adjacency indices are narrowed to uint so that they match the R32_UInt
 				// format used in the draw.
 				var adjacencyBuffer = adjacencyBufferList.Select(x => (uint)x).ToArray();
+				byte[] outlineVertices = GetVertexBuffer().ToArray();
 
 				lock (m_oRenderer.SyncRoot)
 				{
@@ -1666,6 +1675,9 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 						return;
 
 					m_oAdjacencyBuffers = new List<Buffer>(1) { Buffer.Create(m_oRenderer.Device, BindFlags.IndexBuffer, adjacencyBuffer) };
+					if (m_oOutlineVertexBuffer != null)
+						m_oOutlineVertexBuffer.Dispose();
+					m_oOutlineVertexBuffer = Buffer.Create(m_oRenderer.Device, BindFlags.VertexBuffer, outlineVertices);
 				}
 				m_oAdjacencyCounts = new List<int>(1) { adjacencyBufferList.Count };
 			}
