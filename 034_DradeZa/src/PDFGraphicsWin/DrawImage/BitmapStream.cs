@@ -184,8 +184,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
         /// <summary>
         /// Bytes come from the header first, then from the pixel rows, last row first, so that an
-        /// array stored top-down is delivered as bottom-up file data. Returns -1 at the end instead
-        /// of 0, and Save in this class relies on that value.
+        /// array stored top-down is delivered as bottom-up file data. Returns 0 at the end, and
+        /// Save in this class relies on that value.
         /// </summary>
         public override int Read(byte[] buffer, int offset, int count)
         {
@@ -193,7 +193,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // else we would need to check for everything.
             int length = (int)Length;      //The full length of the bitmap: header+BitmapData
             if (m_iPosistion >= length)      //At the end of the "file"
-                return -1;      //Indicate an EOF.
+                return 0;      //Indicate an EOF.
 
             int i_OriginalPostition = m_iPosistion; //assign the start block to the current position offset.
 
@@ -255,14 +255,15 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 int shiftIndexByThis = baseArrayIndex % m_iStride;
                 int upper;
                 int j;
+                int bufferEnd = offset + (byteEndPos - currentposition);
 
                 // Walks the rows from the current one downward in steps of stride. Only the first
                 // row starts part-way through, at shiftIndexByThis.
                 for (int i = bottomCurrentOffsetArrayIndex; i >= bottomStopOffsetArrayIndex; i -= m_iStride)
                 {
-                    // Caps the bytes copied from each row at the room left in the buffer. The cap
-                    // does not use byteEndPos.
-                    upper = m_iStride > buffer.Length - offset + shiftIndexByThis ? buffer.Length - offset + shiftIndexByThis : m_iStride;
+                    // Caps the bytes copied from each row at the room left in the requested span,
+                    // which ends at byteEndPos.
+                    upper = m_iStride > bufferEnd - offset + shiftIndexByThis ? bufferEnd - offset + shiftIndexByThis : m_iStride;
                     upper += i;
                     j = i + shiftIndexByThis;
                     while (j < upper)
@@ -317,7 +318,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             string strDestFolder = System.IO.Path.GetDirectoryName(pFileName);
             // Creates the destination folder when it is missing.
-            if (!System.IO.Directory.Exists(strDestFolder))
+            if (!string.IsNullOrEmpty(strDestFolder) && !System.IO.Directory.Exists(strDestFolder))
             {
                 System.IO.Directory.CreateDirectory(strDestFolder);
             }
@@ -327,26 +328,30 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 // as PNG. Decoding reads from the stream's current position.
                 using (System.Drawing.Bitmap bitmap = System.Drawing.Image.FromStream(this, false, false) as System.Drawing.Bitmap)
                 {
-                    System.IO.FileStream outStream = new System.IO.FileStream(pFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read);
-                    bitmap.Save(outStream, System.Drawing.Imaging.ImageFormat.Png);
-                    outStream.Close();
+                    using (System.IO.FileStream outStream = new System.IO.FileStream(pFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read))
+                    {
+                        bitmap.Save(outStream, System.Drawing.Imaging.ImageFormat.Png);
+                        outStream.Close();
+                    }
                 }
             }
             else
             {
-                System.IO.FileStream outStream = new System.IO.FileStream(pFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read);
+                using (System.IO.FileStream outStream = new System.IO.FileStream(pFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read))
+                {
                 byte[] oTempBuffer = new byte[4096];
-                int iReadCount = 0;
-                // Copies the stream in 4 KB chunks until Read signals the end with -1.
-                while(iReadCount != -1)
+                int iReadCount = 1;
+                // Copies the stream in 4 KB chunks until Read signals the end with 0.
+                while(iReadCount > 0)
                 {
                     iReadCount = this.Read(oTempBuffer, 0, 4096);
-                    if(iReadCount != -1)
+                    if(iReadCount > 0)
                     {
                         outStream.Write(oTempBuffer, 0, iReadCount);
                     }
                 }
                 outStream.Close();
+                }
             }
         }
         #endregion
