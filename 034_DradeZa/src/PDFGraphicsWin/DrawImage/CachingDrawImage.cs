@@ -161,11 +161,9 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
         public void DrawUnscaledMaskedColorDebugOnly(APDFGraphics g, BBPoint pPoint, BBColor c)
         {
-            // pPoint is not passed on, so this overload draws exactly as the two-argument version
-            // does.
             using (var result = GetUncachedBitmap())
             {
-                result.Bitmap?.DrawUnscaledMaskedColorDebugOnly(g, c);
+                result.Bitmap?.DrawUnscaledMaskedColorDebugOnly(g, pPoint, c);
                 SaveIfUnsaved();
             }
         }
