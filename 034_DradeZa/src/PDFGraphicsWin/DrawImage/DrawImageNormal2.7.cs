@@ -241,7 +241,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 					default:
 						continue;
 					}
-					ptr[k] = APDFGraphics.ProcessColor(ptr[k], (sMaskData != null) ? sMaskData[num5 + k] : byte.MaxValue, m_oAlaisPalette[(int)(num17 * 100f)], blendMode, pDimValue);
+					ptr[k] = APDFGraphics.ProcessColor(ptr[k], (sMaskData != null) ? sMaskData[num5 + k] : byte.MaxValue, m_oAlaisPalette[(int)(num17 * 100f)], blendMode, -1);
 				}
 			}
 		}
@@ -617,8 +617,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 					// their backdrop.
 					if (num22 >= 0f && num23 >= 0f && num22 < (float)m_iWidth && num23 < (float)m_iHeight)
 					{
-						float num24 = num23 - num3;
-						float num25 = num23 + num3;
+						float num24 = num23 - num4;
+						float num25 = num23 + num4;
 						int num26 = (int)num24;
 						int num27 = (int)num25;
 						// A box that reaches past the image edge is clipped. The flag makes the
@@ -643,8 +643,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 							flag = true;
 						}
 						int num28 = num26 * m_iStride;
-						float num29 = num22 - num4;
-						float num30 = num22 + num4;
+						float num29 = num22 - num3;
+						float num30 = num22 + num3;
 						int num31 = (int)num29;
 						int num32 = (int)num30;
 						if (num31 > 0)
