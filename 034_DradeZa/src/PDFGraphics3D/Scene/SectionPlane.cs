@@ -375,9 +375,9 @@ namespace DradeZa.PDFGraphics3D.Scene
                 pPercent = lLastPercent;
             else if (lLastPercent < -100 && pPercent < lLastPercent)
                 pPercent = lLastPercent;
-            else if (pPercent > 100)
+            else if (pPercent > 100 && lLastPercent <= 100)
                 pPercent = 100;
-            else if (pPercent < -100)
+            else if (pPercent < -100 && lLastPercent >= -100)
                 pPercent = -100;
 
             BBVector3 lCenter = pSceneBB.Center;
