@@ -176,7 +176,7 @@ namespace DradeZa.PDFGraphics3D
                     if (o is PDFDictionary)
                     {
                         m_oDefaultView3D = new View3D(m_oAnnotation3D, o as PDFDictionary);
-                        m_bHasHiddenDefaultView = false;
+                        m_bHasHiddenDefaultView = true;
                     }
                     else if (o is PDFNumber)
                     {
