@@ -557,7 +557,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 									int sourcePos = j * 4 + startRead;
 									m_oData[startWrite++] = oldBytes[sourcePos++];
 									m_oData[startWrite++] = oldBytes[sourcePos++];
-									m_oData[startWrite] = oldBytes[sourcePos];
+									m_oData[startWrite++] = oldBytes[sourcePos];
 								}
 							}
 							return true;
