@@ -259,7 +259,7 @@ namespace Mirilix.Framework.View.BB3D
                     if (pCommandCenter != null && pCommandCenter.PartGroup != null)
                     {
                         //If first time or ortho, need to call again (get clipping center is dependent on engine projection, not ours)
-                        if (Type == Projection3D.ProjectionTypeEnum.Orthographic && pClipNear < 0)
+                        if (Type == Projection3D.ProjectionTypeEnum.Orthographic && NearPoint.Z < 0)
                         {
                             cur.SetCenterOfOrbitPerspective();
 
