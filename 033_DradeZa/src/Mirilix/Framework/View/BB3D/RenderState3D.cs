@@ -624,7 +624,7 @@ namespace Mirilix.Framework.View.BB3D
         internal APart3D FindClosestPartAboutCenterOfOrbit(APart3D group, System.Drawing.Point point, int width, int height)
         {
             // Hit testing only runs when this state's renderer is the active one.
-            if (group == null || !ActiveRendererSelected)
+            if (group == null || m_currentRenderer == null || !ActiveRendererSelected)
                 return null;
 
             //this is the ray start of the touched/clicked point as the far plane and ray near for the near plane
