@@ -273,7 +273,7 @@ namespace DradeZa.PDFGraphics3D
 
 			m_bHasProjection3D = (pProjection3D != null);
 			m_oProjection3D = pProjection3D;
-			m_oProjection3D.SetView(this);
+			m_oProjection3D?.SetView(this);
 
 			m_bHasBackground3D = true;
 			m_oBackground3D = new Background3D(m_oAnnotation3D);
@@ -772,7 +772,7 @@ namespace DradeZa.PDFGraphics3D
 				{
 					// An existing dictionary is edited in place, after its root object has been
 					// marked as edited.
-					m_oAnnotation3D.Document.Edit(m_oDict.PDFXRefPtrRoot);
+					m_oAnnotation3D.Document?.Edit(m_oDict.PDFXRefPtrRoot);
 				}
 
 				if (m_oAnnotation3D.Document == null)

@@ -1020,12 +1020,10 @@ namespace DradeZa.PDFGraphics3D
         {
             if (m_Annotation3D != null && m_Dict != null)
             {
-                // This runs before the document null check, so a null Document throws here and
-                // false is never returned.
-                m_Annotation3D.Document.MarkModified(m_Dict.PDFXRefPtrRoot);
                 Document xDoc = m_Annotation3D.Document;
                 if (xDoc == null)
                     return false;
+                xDoc.MarkModified(m_Dict.PDFXRefPtrRoot);
 
                 //Type 
                 m_Dict["Type"] = new PDFName("3DView", false);
@@ -1066,11 +1064,14 @@ namespace DradeZa.PDFGraphics3D
                 if (pNew || m_Dict == null)
                 {
                     m_Dict = new PDFDictionary();
-                    m_InternalName = PDFUtil.BuildUniqueID();
+                    if (pNew)
+                    {
+                        m_InternalName = PDFUtil.BuildUniqueID();
+                    }
                 }
                 else
                 {
-                    m_Annotation3D.Document.MarkModified(m_Dict.PDFXRefPtrRoot);
+                    m_Annotation3D.Document?.MarkModified(m_Dict.PDFXRefPtrRoot);
                 }
 
                 Document xDoc = m_Annotation3D.Document;
