@@ -231,17 +231,16 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         }
 
         /// <summary>
-        /// Draws the existing drawn image raster data ( 1 bits ) at the point of 0,0 with a given color.
+        /// Draws the existing drawn image raster data ( 1 bits ) at the given point with a given color.
         /// </summary>
         /// <param name="g">GDI+ Graphics Object</param>
-        /// <param name="pPoint">A point; not used.</param>
+        /// <param name="pPoint">The point to draw at.</param>
         /// <param name="c">Color to Draw</param>
         public void DrawUnscaledMaskedColorDebugOnly(APDFGraphics g, BBPoint pPoint, BBColor c)
         {
-            // The point is ignored. This behaves the same as the overload without a point.
             using (var uncached = GetUncachedBitmap())
             {
-                uncached.Bitmap?.DrawUnscaledMaskedColorDebugOnly(g, c);
+                uncached.Bitmap?.DrawUnscaledMaskedColorDebugOnly(g, pPoint, c);
                 SaveIfUnsaved();
             }
         }
