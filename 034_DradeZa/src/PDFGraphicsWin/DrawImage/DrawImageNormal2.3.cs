@@ -199,7 +199,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 								break;
 							case ColorType.Full:
 								bmpScanX[xx] = APDFGraphics.ProcessColor(bmpScanX[xx], tempMask != null ? tempMask[bmpRectIndex + xx] : (byte)0xFF,
-															m_oAlaisPalette[(int)(pixStart * 100)], blendMode, pDimValue);
+															m_oAlaisPalette[(int)(pixStart * 100)], blendMode, -1);
 								break;
 						}
 					}
@@ -675,7 +675,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 							break;
 						case ColorType.Full:
 							bmpScanX[x] = APDFGraphics.ProcessColor(bmpScanX[x], tempMask != null ? tempMask[bmpRectIndex + x] : (byte)0xFF,
-															m_oAlaisPalette[(int)(pixStart * 100)], blendMode, pDimValue);
+															m_oAlaisPalette[(int)(pixStart * 100)], blendMode, -1);
 							break;
 					}
 				}

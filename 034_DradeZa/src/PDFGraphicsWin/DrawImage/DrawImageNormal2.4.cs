@@ -346,7 +346,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage {
                         #region FullAlpha
                         case ColorType.Full:
 
-                            pRow[xPixel] = APDFGraphics.ProcessColor(pRow[xPixel], aData != null ? aData[indexData + xPixel] : (byte)255, m_oAlaisPalette[((int)(alpha * 100f))], blendMode, pDimValue);
+                            pRow[xPixel] = APDFGraphics.ProcessColor(pRow[xPixel], aData != null ? aData[indexData + xPixel] : (byte)255, m_oAlaisPalette[((int)(alpha * 100f))], blendMode, -1);
                             break;
                         #endregion FullAlpha
 
@@ -964,7 +964,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage {
 
                         #region FullAlpha
                         case ColorType.Full:
-                            pRow[xPixel] = APDFGraphics.ProcessColor(pRow[xPixel], aData != null ? aData[indexData + xPixel] : (byte)255, m_oAlaisPalette[((int)(alpha * 100f))], blendMode, pDimValue);
+                            pRow[xPixel] = APDFGraphics.ProcessColor(pRow[xPixel], aData != null ? aData[indexData + xPixel] : (byte)255, m_oAlaisPalette[((int)(alpha * 100f))], blendMode, -1);
                             break;
                         #endregion FullAlpha
 

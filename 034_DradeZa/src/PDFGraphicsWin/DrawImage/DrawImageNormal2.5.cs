@@ -228,7 +228,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
               dest[x] = APDFGraphics.ProcessColor(dest[x], this.m_oAlaisPalette[(int) (coverage * 100f)], blendMode);
               continue;
             case ColorType.Full:
-              dest[x] = APDFGraphics.ProcessColor(dest[x], sMask != null ? sMask[maskOffset + x] : (byte) 255, this.m_oAlaisPalette[(int) (coverage * 100f)], blendMode, pDimValue);
+              dest[x] = APDFGraphics.ProcessColor(dest[x], sMask != null ? sMask[maskOffset + x] : (byte) 255, this.m_oAlaisPalette[(int) (coverage * 100f)], blendMode, -1);
               continue;
           }
         }
@@ -612,7 +612,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
               dest[x] = APDFGraphics.ProcessColor(dest[x], this.m_oAlaisPalette[(int) (coverage * 100f)], blendMode);
               continue;
             case ColorType.Full:
-              dest[x] = APDFGraphics.ProcessColor(dest[x], sMask != null ? sMask[maskOffset + x] : (byte) 255, this.m_oAlaisPalette[(int) (coverage * 100f)], blendMode, pDimValue);
+              dest[x] = APDFGraphics.ProcessColor(dest[x], sMask != null ? sMask[maskOffset + x] : (byte) 255, this.m_oAlaisPalette[(int) (coverage * 100f)], blendMode, -1);
               continue;
           }
         }

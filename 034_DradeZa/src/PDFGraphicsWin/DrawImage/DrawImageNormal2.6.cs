@@ -280,7 +280,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             pStart[ox] = DradeZa.PDFGraphics.Rendering.APDFGraphics.ProcessColor(pStart[ox], m_oAlaisPalette[(int)(Alpha * 100f)], eBlendMode);
                             break;
                         case ColorType.Full:
-                            pStart[ox] = DradeZa.PDFGraphics.Rendering.APDFGraphics.ProcessColor(pStart[ox], null != pSMask ? pSMask[index + ox] : (byte)255, m_oAlaisPalette[(int)(Alpha * 100f)], eBlendMode, pDimValue);
+                            pStart[ox] = DradeZa.PDFGraphics.Rendering.APDFGraphics.ProcessColor(pStart[ox], null != pSMask ? pSMask[index + ox] : (byte)255, m_oAlaisPalette[(int)(Alpha * 100f)], eBlendMode, -1);
                             break;
                         default:
                             break;
@@ -753,7 +753,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             pStart[ox] = DradeZa.PDFGraphics.Rendering.APDFGraphics.ProcessColor(pStart[ox], m_oAlaisPalette[(int)(Alpha * 100f)], eBlendMode);
                             break;
                         case ColorType.Full:
-                            pStart[ox] = DradeZa.PDFGraphics.Rendering.APDFGraphics.ProcessColor(pStart[ox], null != pSMask ? pSMask[index + ox] : (byte)255, m_oAlaisPalette[(int)(Alpha * 100f)], eBlendMode, pDimValue);
+                            pStart[ox] = DradeZa.PDFGraphics.Rendering.APDFGraphics.ProcessColor(pStart[ox], null != pSMask ? pSMask[index + ox] : (byte)255, m_oAlaisPalette[(int)(Alpha * 100f)], eBlendMode, -1);
                             break;
                         default:
                             break;
