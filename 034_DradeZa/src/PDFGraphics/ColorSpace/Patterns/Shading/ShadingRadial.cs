@@ -195,6 +195,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                 m_oDict[KEY_FUNCTION] = m_oFunction.Dict;
                 m_oDict.Remove(KEY_DOMAIN);
                 m_fDomain = new[] { 0.0f, 1.0f };
+                m_oStartColor = CalculateNoCache(m_fDomain[0]);
+                m_oEndColor = CalculateNoCache(m_fDomain[1]);
             }
         }
 
@@ -242,8 +244,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
         {
             int iColor = pColor.ToArgb();
 
-            // The weights 0.11, 0.59 and 0.30 are applied to the bytes at shifts 16, 8 and 0.
-            byte bGrey = (byte)((((int)(((byte)(iColor >> 16) * 0.11f) + ((byte)(iColor >> 8) * 0.59f) + ((byte)iColor * 0.30f)) * pDimValue)
+            // The weights 0.30, 0.59 and 0.11 are applied to the bytes at shifts 16, 8 and 0.
+            byte bGrey = (byte)((((int)(((byte)(iColor >> 16) * 0.30f) + ((byte)(iColor >> 8) * 0.59f) + ((byte)iColor * 0.11f)) * pDimValue)
                 >> 8) + (255 - pDimValue));
 
             return BBColor.FromArgb(unchecked((int)0xFF000000) | (bGrey << 8 | bGrey) << 8 | bGrey);
@@ -459,6 +461,15 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
             #region cleanup
 
             oBrush.Dispose();
+
+            if (null != oPath)
+            {
+                oPath.Dispose();
+            }
+            if (null != oPath2)
+            {
+                oPath2.Dispose();
+            }
 
             if (!m_rBBox.IsEmpty)
             {
