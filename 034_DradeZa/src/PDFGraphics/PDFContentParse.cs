@@ -1399,10 +1399,15 @@ namespace DradeZa.PDFGraphics
                                                     parsedContent.CommandList.Add(new GCommandBound(GCommandEnum.PageContentDraw, 
                                                         formBounds, preParsedContent));
 
-                                                    // Cached only after a successful parse.
-                                                    // Dictionary.Add would throw on a duplicate name,
-                                                    // but a name found in the cache returns earlier.
-                                                    preParsedForms.Add(resName.Value, preParsedContent);
+                                                    // Cached only after a successful parse, and only
+                                                    // without an OC entry, as the cached reuse adds no
+                                                    // OCShow/OCEnd. Dictionary.Add would throw on a
+                                                    // duplicate name, but a name found in the cache
+                                                    // returns earlier.
+                                                    if (oGroup == null)
+                                                    {
+                                                        preParsedForms.Add(resName.Value, preParsedContent);
+                                                    }
                                                     break;
                                                 }
                                                 PDFUtil.Report.Debug("PDFContent.Parse", "XObject reference loop found");
