@@ -66,13 +66,9 @@ namespace DradeZa.Legend
                 _stampToLegend.Remove(legend.Stamp.NameID);
 
                 // Also remove what pages it tracked
-                foreach (var page in legend.Document.DocCatalog.Pages)
+                foreach (var legends in _pageToLegends.Values)
                 {
-                    HashSet<MarkupLegend> legends;
-                    if (_pageToLegends.TryGetValue(page, out legends))
-                    {
-                        legends.Remove(legend);
-                    }
+                    legends.Remove(legend);
                 }
 
                 // Keep track of any linked Legends
