@@ -178,9 +178,9 @@ namespace DradeZa.PDFGraphics
 		// Called before xxPOP
 		internal bool PreparePOP(bool pInsideText)
 		{
-			// A restore inside a text object always forces a full clone.
+			// A restore inside a text object forces a full clone; a text kind becomes FullwText.
 			if (pInsideText)
-				this.m_eGSClone = GSCloneEnum.Full;
+				this.GSCloneType = GSCloneEnum.Full;
 			m_oGCmdGS.CommandData[0] = this.m_eGSClone;
 			switch (this.m_eGSClone)
 			{
