@@ -361,13 +361,13 @@ namespace DradeZa.PDFGraphics.Cleanse
 			switch (pCMD)
 			{
 				case (int)CMDCode.S:
-					// S closes the figure before stroking, and only S and s differ here: the
-					// result of s's Stroke is not kept, so the returned path is null.
-					lBuilder.CloseFigure();
+					// s closes the figure before stroking, and only S and s differ here: S
+					// strokes the path as it is.
 					lPDFPath = lBuilder.Stroke();
 					break;
 				case (int)CMDCode.s:
-					lBuilder.Stroke();
+					lBuilder.CloseFigure();
+					lPDFPath = lBuilder.Stroke();
 					break;
 				case (int)CMDCode.F:
 				case (int)CMDCode.f:
@@ -1405,6 +1405,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 							pResCounter.Add(lParseCmdItem, "Shading", null);
 							++pShowCmd;
 							lShowCmdIndex = i;
+							pCleanupState.Clear();
 						}
 						break;
 
@@ -1491,6 +1492,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 
 							pShowCmd++;
 							lShowCmdIndex = i;
+							pCleanupState.Clear();
 						}
 						break;
 
