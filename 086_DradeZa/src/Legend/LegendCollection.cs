@@ -88,15 +88,11 @@ namespace DradeZa.Legend
             {
                 _stampToLegend.Remove(legend.Stamp.NameID);
 
-                // Every page of the document is walked rather than legend.Pages, so the legend is
-                // dropped even from pages it no longer lists.
-                foreach (Page page in legend.Document.DocCatalog.Pages)
+                // Every tracked page set is walked rather than legend.Pages, so the legend is
+                // dropped even from pages it no longer lists or the document no longer holds.
+                foreach (HashSet<MarkupLegend> pageLegends in _pageToLegends.Values)
                 {
-                    HashSet<MarkupLegend> pageLegends;
-                    if (_pageToLegends.TryGetValue(page, out pageLegends))
-                    {
-                        pageLegends.Remove(legend);
-                    }
+                    pageLegends.Remove(legend);
                 }
 
                 HashSet<MarkupLegend> nameIDLegends;
