@@ -902,7 +902,7 @@ namespace Mirilix.Redline.DockTabs
                 {
                     targetMeasurement.Doc.TransactionStart( Properties.Resources.DT_MEASUREMENTS_TOOLTIP_CHANGE_ANGLE_BASE, DocTransRebuildEnum.DoNotRebuild, null );
 
-                    targetMeasurement.SetAngleFormat(1, targetMeasurement.RawDistancePrecision);
+                    targetMeasurement.SetAngleFormat(1, (int)Math.Pow(10, targetMeasurement.RawDistancePrecision));
                 }
                 finally
                 {

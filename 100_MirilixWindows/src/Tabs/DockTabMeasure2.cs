@@ -1289,7 +1289,7 @@ namespace Mirilix.Windows.Tabs
 				try
 				{
 					currentMeasure.Document.TransactionStart(Mirilix.Windows.Properties.Resources.StrUpdateMeasure);
-					currentMeasure.SetAngleFormat(1f, currentMeasure.RawDistancePrecision);
+					currentMeasure.SetAngleFormat(1f, (int)Math.Pow(10, currentMeasure.RawDistancePrecision));
 				}
 				finally
 				{

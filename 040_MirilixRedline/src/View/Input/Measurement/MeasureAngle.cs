@@ -50,7 +50,7 @@ namespace Mirilix.Redline.View.Input.Measurement
           // angles and lengths show the same number of decimals.
           if ( !angle.Measure.HasAngleFormat )
           {
-            angle.Measure.SetAngleFormat( 1.0f, m_oSourceMeasure.RawDistancePrecision );
+            angle.Measure.SetAngleFormat( 1.0f, (int)Math.Pow( 10, m_oSourceMeasure.RawDistancePrecision ) );
           }
 
           angle.Contents = angle.Measure.FormatAngle( angle.GetAngle() );

@@ -350,7 +350,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					// two-decimal angle.
 					if (annotationMeasureAngle.Measure != null && !annotationMeasureAngle.Measure.HasAngleFormat)
 					{
-						annotationMeasureAngle.Measure.SetAngleFormat(1f, annotationMeasureAngle.Measure.RawDistancePrecision);
+						annotationMeasureAngle.Measure.SetAngleFormat(1f, (int)Math.Pow(10, annotationMeasureAngle.Measure.RawDistancePrecision));
 					}
 					annotationMeasureAngle.ReformatMeasure(false);
 					annotationMeasureAngle.Rebuild();
@@ -397,7 +397,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					annotationMeasureAngle.Measure = measure2;
 					if (!annotationMeasureAngle.Measure.HasAngleFormat)
 					{
-						annotationMeasureAngle.Measure.SetAngleFormat(1f, annotationMeasureAngle.Measure.RawDistancePrecision);
+						annotationMeasureAngle.Measure.SetAngleFormat(1f, (int)Math.Pow(10, annotationMeasureAngle.Measure.RawDistancePrecision));
 					}
 					annotationMeasureAngle.ReformatMeasure(false);
 					annotationMeasureAngle.Rebuild();

@@ -263,7 +263,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                     // distance precision, so the angle readout has as many places as the length.
                     if (!newAnnotation.Measure.HasAngleFormat)
                     {
-                        newAnnotation.Measure.SetAngleFormat(1f, newAnnotation.Measure.RawDistancePrecision);
+                        newAnnotation.Measure.SetAngleFormat(1f, (int)Math.Pow(10, newAnnotation.Measure.RawDistancePrecision));
                     }
 
                     // sets label appropriately according to radius/diameter.
