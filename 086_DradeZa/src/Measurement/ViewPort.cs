@@ -423,12 +423,12 @@ namespace DradeZa.Measurement
         /// <param name="pXmlTextWriter"></param>
         internal void ExportComments(XmlWriter pXmlTextWriter, List<string> pGlobalIDs)
         {
-            // Requires Measure to be set, because DisplayRatio is read below. Raw must be written
-            // before the loop at the end, because GetDataForExport fills m_oGlobalResIDTable.
+            // A viewport without a Measure writes an empty ratio. Raw must be written before the
+            // loop at the end, because GetDataForExport fills m_oGlobalResIDTable.
             pXmlTextWriter.WriteElementString("Page", m_oPage.PageLabel(true));
             pXmlTextWriter.WriteElementString("ID", m_sNameID);
             pXmlTextWriter.WriteElementString("Raw", PDFUtil.StringToZippedHexString(this.GetDataForExport()));
-            pXmlTextWriter.WriteElementString("Ratio", m_oMeasure.DisplayRatio);
+            pXmlTextWriter.WriteElementString("Ratio", m_oMeasure != null ? m_oMeasure.DisplayRatio : String.Empty);
             pXmlTextWriter.WriteElementString("Index", m_oPage.GetViewportIndex(this).ToString());
             pXmlTextWriter.WriteElementString("X1", m_oLowerLeftCorner.X.ToString(PDFUtil.NFI));
             pXmlTextWriter.WriteElementString("Y1", m_oLowerLeftCorner.Y.ToString(PDFUtil.NFI));

@@ -282,7 +282,7 @@ namespace DradeZa.Measurement
         }
 
         /// <summary>
-        /// Ratio reads m_measure without a null check, so a viewport without a Measure throws here.
+        /// A viewport without a Measure writes an empty Ratio.
         /// Numbers use PDFUtil.NFI so the output does not depend on the current culture.
         /// </summary>
         internal void WriteXml(XmlTextWriter axmltextwriter, List<string> aallrequestedresids)
@@ -290,7 +290,7 @@ namespace DradeZa.Measurement
             axmltextwriter.WriteElementString("Page", this.m_page.PageLabel(true));
             axmltextwriter.WriteElementString("ID", this.m_uniqueID);
             axmltextwriter.WriteElementString("Raw", PDFUtil.StringToZippedHexString(this.BuildPDFString()));
-            axmltextwriter.WriteElementString("Ratio", this.m_measure.DisplayRatio);
+            axmltextwriter.WriteElementString("Ratio", this.m_measure != null ? this.m_measure.DisplayRatio : string.Empty);
             axmltextwriter.WriteElementString("Index", this.m_page.ᐁ(this).ToString());
             axmltextwriter.WriteElementString("X1", this.m_lowerLeft.X.ToString(PDFUtil.NFI));
             axmltextwriter.WriteElementString("Y1", this.m_lowerLeft.Y.ToString(PDFUtil.NFI));
