@@ -74,7 +74,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
 
             private int m_iNormalBinaryIndex;
             private int m_iNormalAngleIndex;
-            private Dictionary<int, TriangleEdge> m_oTriangleEdges;
+            private Dictionary<long, TriangleEdge> m_oTriangleEdges;
 
             public TaskState(PRCTess3DCompressed pTess3D)
             {
@@ -100,7 +100,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
                 this.VertexList = new List<BBVector3>(pTess3D.Points.Length);
                 this.TriangleList = new List<TriangleFace>(pTess3D.TriangleFaces.Length);
                 this.CornerDict = new Dictionary<uint, TriangleCorner>(pTess3D.TriangleFaces.Length * 3);
-                this.m_oTriangleEdges = new Dictionary<int, TriangleEdge>();
+                this.m_oTriangleEdges = new Dictionary<long, TriangleEdge>();
                 this.PreviousFaceIndex = -2;
                 this.CurrentFaceIndex = -1;
             }
@@ -284,23 +284,23 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
                 VertexTextures[pVertexIndex].Add(pTextureIndex);
             }
 
-            private int GetKey(int pStartIndex, int pEndIndex)
+            private long GetKey(int pStartIndex, int pEndIndex)
             {
-                int key;
+                long key;
                 if (pStartIndex < pEndIndex)
                 {
-                    key = pStartIndex*Tess3D.vPoints.Count + pEndIndex;
+                    key = (long)pStartIndex*Tess3D.vPoints.Count + pEndIndex;
                 }
                 else
                 {
-                    key = pEndIndex*Tess3D.vPoints.Count + pStartIndex;
+                    key = (long)pEndIndex*Tess3D.vPoints.Count + pStartIndex;
                 }
                 return key;
             }
 
             public TriangleEdge GetTriangleEdge(int pStartIndex, int pEndIndex)
             {
-                int key = GetKey(pStartIndex, pEndIndex);
+                long key = GetKey(pStartIndex, pEndIndex);
                 TriangleEdge oTriangleEdge;
                 m_oTriangleEdges.TryGetValue(key, out oTriangleEdge);
                 return oTriangleEdge;

@@ -649,7 +649,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
             public Dictionary<uint, TriangleCorner>
                 CornerDict;
 
-            private Dictionary<int, TriangleEdge>
+            private Dictionary<long, TriangleEdge>
                 CornerEdges;
 
             #endregion
@@ -684,7 +684,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
                 this.TriangleList = new List<TriangleFace>(pTess3D.TriangleFaces.Length);
 
                 this.CornerDict = new Dictionary<uint, TriangleCorner>(pTess3D.TriangleFaces.Length * 3);
-                this.CornerEdges = new Dictionary<int, TriangleEdge>();
+                this.CornerEdges = new Dictionary<long, TriangleEdge>();
 
                 this.PreviousFaceIndex = -2;
                 //Setup dummy value that marks the triangle as invalid (may not be disabled!)
@@ -897,16 +897,16 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
                 VertexTextures[pVertexIndex].Add(pTextureParameterIndex);
             }
 
-            private int CreateTriangleCornerEdgeKey(int pPointAIndex, int pPointBIndex)
+            private long CreateTriangleCornerEdgeKey(int pPointAIndex, int pPointBIndex)
             {
-                int vKey;
+                long vKey;
                 if (pPointAIndex < pPointBIndex)
                 {
-                    vKey = pPointAIndex * Tess3D.vPoints.Count + pPointBIndex;
+                    vKey = (long)pPointAIndex * Tess3D.vPoints.Count + pPointBIndex;
                 }
                 else
                 {
-                    vKey = pPointBIndex * Tess3D.vPoints.Count + pPointAIndex;
+                    vKey = (long)pPointBIndex * Tess3D.vPoints.Count + pPointAIndex;
                 }
                 return vKey;
             }
@@ -933,7 +933,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
                     vEdge.CreatorTriangleIndex = pCreatorTriangleIndex;
                     // Register edge
                     CornerEdges.Add(
-                        (int)CreateTriangleCornerEdgeKey(pStartIndex, pEndIndex),
+                        CreateTriangleCornerEdgeKey(pStartIndex, pEndIndex),
                         vEdge);
                 }
             }

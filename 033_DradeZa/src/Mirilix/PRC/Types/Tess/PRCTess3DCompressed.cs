@@ -797,7 +797,7 @@ namespace Mirilix.PRC.Types.Tess
             public List<PRCVector3d> NormalList;
             public List<PRCTriangleFace> TriangleList;
             public Dictionary<uint, PRCTriangleCorner> CornerDict;
-            private Dictionary<int, TriangleEdge> _triangleEdges;
+            private Dictionary<long, TriangleEdge> _triangleEdges;
             public bool DrawNormalInfo = true; //test
             public bool DrawExtendInfo = true; // test
 
@@ -823,7 +823,7 @@ namespace Mirilix.PRC.Types.Tess
                 this.VertexList = new List<PRCVector3d>(pTess3D.Points.Length);
                 this.TriangleList = new List<PRCTriangleFace>(pTess3D.TriangleFaces.Length);
                 this.CornerDict = new Dictionary<uint, PRCTriangleCorner>(pTess3D.TriangleFaces.Length * 3);
-                this._triangleEdges = new Dictionary<int, PRCTess3DCompressed.TriangleEdge>();
+                this._triangleEdges = new Dictionary<long, PRCTess3DCompressed.TriangleEdge>();
                 this.PreviousFaceIndex = -2;
                 this.CurrentFaceIndex = -1;
             }
@@ -997,23 +997,23 @@ namespace Mirilix.PRC.Types.Tess
                 this.VertexTextures[pVertexId].Add(pTextureIndex);
             }
 
-            private int TriangleEdgeID(int pStartIndex, int pEndIndex)
+            private long TriangleEdgeID(int pStartIndex, int pEndIndex)
             {
-                int index;
+                long index;
                 if (pStartIndex < pEndIndex)
                 {
-                    index = (pStartIndex) * this.Tess3D.vPoints.Count + pEndIndex;
+                    index = (long)(pStartIndex) * this.Tess3D.vPoints.Count + pEndIndex;
                 }
                 else
                 {
-                    index = (pEndIndex) * this.Tess3D.vPoints.Count + pStartIndex;
+                    index = (long)(pEndIndex) * this.Tess3D.vPoints.Count + pStartIndex;
                 }
                 return index;
             }
 
             public PRCTess3DCompressed.TriangleEdge GetTriangleEdge(int pStartIndex, int pEndIndex)
             {
-                int index = TriangleEdgeID(pStartIndex, pEndIndex);
+                long index = TriangleEdgeID(pStartIndex, pEndIndex);
                 TriangleEdge te;
                 _triangleEdges.TryGetValue(index, out te);
                 return te;
@@ -1022,7 +1022,7 @@ namespace Mirilix.PRC.Types.Tess
             public void CreateOrExtendTriangleEdge(int pStartIndex, int pEndIndex, int pCreatorTriangleIndex)
             {
                 TriangleEdge te;
-                int index = TriangleEdgeID(pStartIndex, pEndIndex);
+                long index = TriangleEdgeID(pStartIndex, pEndIndex);
                 // either find an entry
                 if (_triangleEdges.TryGetValue(index, out te))
                 {
