@@ -316,15 +316,20 @@ namespace Mirilix
                                     System.Drawing.Imaging.ImageLockMode.WriteOnly,
                                     bmp.PixelFormat);
 
-            using (var s = factory.CreateRenderSurface(raw.Width, raw.Height, raw.Stride, raw.Scan0))
+            try
             {
-                using (var g = factory.CreatePDFGraphics(s, type, 1f))
+                using (var s = factory.CreateRenderSurface(raw.Width, raw.Height, raw.Stride, raw.Scan0))
                 {
-                    action.Invoke(g);
+                    using (var g = factory.CreatePDFGraphics(s, type, 1f))
+                    {
+                        action.Invoke(g);
+                    }
                 }
             }
-
-            bmp.UnlockBits(raw);
+            finally
+            {
+                bmp.UnlockBits(raw);
+            }
         }
         
         public static ProjectedPixelFormat GetBitmapRenderSurfaceFormat(this IPDFGraphicsFactory factory)
