@@ -54,12 +54,13 @@ namespace DradeZa.OptionalContent
             ParseUsage();
         }
         /// <summary>
-        /// Without a dictionary, ParseUsage is not run: every entry is absent and ZoomMax stays 0.
-        /// BuildUsage later creates and registers the dictionary.
+        /// Without a dictionary, ParseUsage is not run: every entry is absent and ZoomMax is
+        /// unbounded. BuildUsage later creates and registers the dictionary.
         /// </summary>
         internal OCUsage(Document pDoc)
         {
             m_Document = pDoc;
+            m_ZoomMax = float.MaxValue;
         }
 
         #endregion
