@@ -246,11 +246,10 @@ namespace DradeZa.Forms.XFA.Primitives
                 _bottomMargin += _xfaTextInfo.Para.SpaceBelow;
                 _rightMargin += _xfaTextInfo.Para.MarginRight;
                 _leftMargin += _xfaTextInfo.Para.MarginLeft;
-                if (_xfaTextInfo.Para.LineHeight > 0)
+                if (_xfaTextInfo.Para.LineHeight > 0 && _Font != null)
                 {
                     // Line height is passed on as a ratio of the font size. A 12 pt line with a 10
-                    // pt font gives 1.2. This divides by _Font.SizePts, so it assumes _Font is set
-                    // and its size is not zero.
+                    // pt font gives 1.2. Without a font it is left out.
                     richText.SetStyle(PDFRichText.RichTextStyleSetEnu.LineHeight, _xfaTextInfo.Para.LineHeight / _Font.SizePts);
                 }
             }
@@ -342,7 +341,7 @@ namespace DradeZa.Forms.XFA.Primitives
                 _bottomMargin += _xfaCaption.Para.SpaceBelow;
                 _rightMargin += _xfaCaption.Para.MarginRight;
                 _leftMargin += _xfaCaption.Para.MarginLeft;
-                if (_xfaCaption.Para.LineHeight > 0)
+                if (_xfaCaption.Para.LineHeight > 0 && _Font != null)
                 {
                    richText.SetStyle(PDFRichText.RichTextStyleSetEnu.LineHeight, _xfaCaption.Para.LineHeight / _Font.SizePts);
                 }
