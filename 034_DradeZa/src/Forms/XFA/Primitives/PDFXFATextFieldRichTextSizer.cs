@@ -138,7 +138,7 @@ namespace DradeZa.Forms.XFA.Primitives
             this.richText = new PDFXFARichText(this, styles, true, true);
             // parse value and create rich text object
             String text = "";
-            text = pXfaInfo.DefaultValueFlatText;
+            text = pXfaInfo.DefaultValueFlatText ?? "";
             isRichText = pXfaInfo.IsRichText;
 
             // Converts CRLF and every other line or paragraph break to a single CR, so "a\r\nb\nc"
@@ -197,17 +197,23 @@ namespace DradeZa.Forms.XFA.Primitives
             this.richText = new PDFXFARichText(this, styles, true, true);
             // parse value and create rich text object
             String text = "";
-            text = pCaption.DefaultValueFlatText;
+            text = pCaption.DefaultValueFlatText ?? "";
             isRichText = pCaption.IsRichText;
 
             System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("(\r\n)|[\n\v\f\u0085\u2028\u2029]");
             text = regex.Replace(text, "\r");
 
-            // Unlike ParseDraw, there is no empty check here, so an empty rich-text body goes
-            // straight to LoadXML.
+            // As in ParseDraw, an empty rich-text body loads as empty text.
             if (isRichText)
             {
-                this.richText.LoadXML(pCaption.DefaultValueRawRichText);
+                if (string.IsNullOrEmpty(pCaption.DefaultValueRawRichText))
+                {
+                    this.richText.LoadFlatText(string.Empty);
+                }
+                else
+                {
+                    this.richText.LoadXML(pCaption.DefaultValueRawRichText);
+                }
             }
             else
             {
