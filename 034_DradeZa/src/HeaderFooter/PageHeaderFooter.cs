@@ -735,7 +735,7 @@ namespace DradeZa.HeaderFooter
                 {
                     FontMappedString fms = new FontMappedString(item, PDFFactory.Worker.GetFontCache(), fonts, pFontItem);
                     var chwidth = fms.GetCharacterWidth(fms.Text.Length - 1);
-                    extent += chwidth * 0.25f;
+                    extent += chwidth * 0.25f * pFontSize;
                 }
 
                 widths[i] = extent;
