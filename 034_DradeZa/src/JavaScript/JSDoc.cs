@@ -1848,8 +1848,8 @@ namespace DradeZa.JavaScript
 
             int iIndex = JavaScriptEngine.JSVAL_TO_INT(argv[0]);
 
-            // AcroForm is used without a null check, unlike numFields.
-            AcroFormField oNthField = m_oDoc.DocCatalog.AcroForm.GetNthTerminalField(iIndex);
+            // No form means no nth field, as with numFields.
+            AcroFormField oNthField = m_oDoc.DocCatalog.AcroForm == null ? null : m_oDoc.DocCatalog.AcroForm.GetNthTerminalField(iIndex);
 
             if (oNthField == null)
             {
