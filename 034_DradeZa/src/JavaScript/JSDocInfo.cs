@@ -230,7 +230,7 @@ namespace DradeZa.JavaScript
         /// </summary>
         private string CorrectKey(string pKey)
         {
-             switch (pKey.ToLower())
+             switch (pKey.ToLowerInvariant())
             {
                 default:
                     return pKey;
