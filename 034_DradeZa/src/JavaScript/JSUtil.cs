@@ -1041,7 +1041,9 @@ namespace DradeZa.JavaScript
                 }
             }
 
-            return new String(pFormatAsArray);
+            // A one-letter format gets a leading "%", so .NET reads "d" as the day, not as the
+            // short date pattern.
+            return pFormatAsArray.Length == 1 ? "%" + new String(pFormatAsArray) : new String(pFormatAsArray);
 
         }
     }
