@@ -1242,9 +1242,9 @@ namespace DradeZa.JavaScript
          */
         public string getNthFieldName(int index)
         {
-            // Indexes terminal fields in the form's order; throws when the document has no form,
-            // and an out-of-range index yields null.
-            AcroFormField lFormField = m_oDoc.DocCatalog.AcroForm.GetNthTerminalField(index);
+            // Indexes terminal fields in the form's order; no form or an out-of-range index
+            // yields null.
+            AcroFormField lFormField = m_oDoc.DocCatalog.AcroForm?.GetNthTerminalField(index);
             if (lFormField != null)
             {
                 return lFormField.NameFull;

@@ -869,7 +869,7 @@ namespace DradeZa.JavaScript
 
             int nIndex = JavaScriptEngine.JSVAL_TO_INT(argv[0]);
 
-            Forms.AcroFormField field = m_doc.DocCatalog.AcroForm.GetNthTerminalField(nIndex);
+            Forms.AcroFormField field = m_doc.DocCatalog.AcroForm == null ? null : m_doc.DocCatalog.AcroForm.GetNthTerminalField(nIndex);
             if (field == null)
             {
                 rval = Int32.MinValue + 1;

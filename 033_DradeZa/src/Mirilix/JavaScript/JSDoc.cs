@@ -1922,7 +1922,7 @@ namespace Mirilix.JavaScript
 	        }
 
 	        int pos = JavaScriptEngine.JSVAL_TO_INT( argv[0] );
-	        AcroFormField field = mDocument.DocCatalog.AcroForm.GetNthTerminalField( pos );
+	        AcroFormField field = mDocument.DocCatalog.AcroForm == null ? null : mDocument.DocCatalog.AcroForm.GetNthTerminalField( pos );
 
 	        if( field == null ){
 		        // An index with no field yields undefined, not null.
