@@ -342,7 +342,9 @@ namespace DradeZa.JavaScript
                 };
             }
 
-            return new String(l_aCharacters);
+            // A one-letter format gets a leading "%", so .NET reads "d" as the day, not as the
+            // short date pattern.
+            return l_aCharacters.Length == 1 ? "%" + new String(l_aCharacters) : new String(l_aCharacters);
         }
 
         /// <summary>

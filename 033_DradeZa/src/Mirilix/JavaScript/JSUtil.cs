@@ -783,7 +783,9 @@ namespace Mirilix.JavaScript
 				}
 			}
 
-			return new String(lcFormat);
+			// A one-letter format gets a leading "%", so .NET reads "d" as the day, not as the
+			// short date pattern.
+			return lcFormat.Length == 1 ? "%" + new String(lcFormat) : new String(lcFormat);
 		}
 
 		public bool StreamFromString(IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval)
