@@ -698,9 +698,9 @@ namespace Mirilix.Redline.JavaScript
             {
                 IntPtr jStr = JavaScriptEngine.JS_ValueToString(cx, jQestion);
                 Qestion = JavaScriptEngine.JS_GetStringBytes(jStr);
-                // Only "\n" is converted here, unlike alert, so a "\r\n" already in the question
-                // becomes "\r\r\n".
-                Qestion = Qestion.Replace("\n", "\r\n");
+                // As in alert, a question that already holds "\r\n" is left as it is.
+                if (!Qestion.Contains("\r\n"))
+                    Qestion = Qestion.Replace("\n", "\r\n");
             }
             else
             {

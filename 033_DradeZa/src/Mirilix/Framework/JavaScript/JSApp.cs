@@ -1012,7 +1012,8 @@ namespace Mirilix.Framework.JavaScript
             {
                 IntPtr JSString = JavaScriptEngine.JS_ValueToString(cx, valJS);
                 cQuestion = JavaScriptEngine.JS_GetStringBytes(JSString);
-                cQuestion = cQuestion.Replace("\n", "\r\n");
+                if (!cQuestion.Contains("\r\n"))
+                    cQuestion = cQuestion.Replace("\n", "\r\n");
             }
             else
                 return JSObject.ThrowError(cx, JSErrorEnum.MissingArgError);
