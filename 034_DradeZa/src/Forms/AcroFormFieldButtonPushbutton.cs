@@ -822,9 +822,10 @@ namespace DradeZa.Forms
 								ty = bottom + (top - bottom) * m_oWidget.IconProportionFractionBottom;
 							}
 						}
-						// The translation is the icon centre, with no shift for the bbox origin,
-						// so the icon form is taken to be drawn around its own origin.
-						pPCB.TransformMatrix(scaleX, 0, 0, scaleY, tx, ty);
+						// The translation is the icon centre, shifted by the scaled centre of the
+						// bbox as the icon's matrix places it (zero for icons centred on their origin).
+						var iconCentre = icon.Matrix.TransformPoint(icon.BBox.X + icon.BBox.Width / 2.0f, icon.BBox.Y + icon.BBox.Height / 2.0f);
+						pPCB.TransformMatrix(scaleX, 0, 0, scaleY, tx - scaleX * iconCentre.X, ty - scaleY * iconCentre.Y);
 
 						pPCB.Do(iconResourceName);
 						pPCB.Pop();
