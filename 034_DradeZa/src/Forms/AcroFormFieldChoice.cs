@@ -164,10 +164,15 @@ namespace DradeZa.Forms
             // removed entry.
             if (m_oSelectedItems.Contains(item))
                 SelectedIndex = -1;
-            else
+            else if (m_oWidget != null)
             {
                 m_oWidget.Edit();
                 m_oWidget.Rebuild();
+            }
+            else
+            {
+                this.Edit();
+                this.Rebuild();
             }
 
             return true;
