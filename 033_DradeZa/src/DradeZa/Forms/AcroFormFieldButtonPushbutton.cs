@@ -979,8 +979,11 @@ namespace DradeZa.Forms
 							}
 						}
 
-						// Doing the 'draw' operator now.
-						pPCB.TransformMatrix(x_scale, 0f, 0f, y_scale, drawingOriginX, drawingOriginY);
+						// Doing the 'draw' operator now, shifted by the scaled bbox centre as the
+						// icon's matrix places it (zero for icons centred on their origin).
+						PointF[] iconCentre = { new PointF(pIcon.BBox.X + pIcon.BBox.Width / 2f, pIcon.BBox.Y + pIcon.BBox.Height / 2f) };
+						pIcon.Matrix.TransformPoints(iconCentre);
+						pPCB.TransformMatrix(x_scale, 0f, 0f, y_scale, drawingOriginX - x_scale * iconCentre[0].X, drawingOriginY - y_scale * iconCentre[0].Y);
 						pPCB.Do(strIconName);
 						pPCB.Pop();
 					}
