@@ -134,7 +134,11 @@ namespace DradeZa.Forms
                 curAndWithSpaceStr = curAndWithSpaceStr.Replace("\"", "");
 
                 string[] codePts = curAndWithSpaceStr.Split(new string[] { "\\u" }, StringSplitOptions.RemoveEmptyEntries);
-                if (codePts != null)
+                if (curAndWithSpaceStr.IndexOf("\\u") == -1)
+                {
+                    curSymbol = curAndWithSpaceStr;
+                }
+                else if (codePts != null)
                 {
                     foreach (string codeAsStrPt in codePts)
                     {
