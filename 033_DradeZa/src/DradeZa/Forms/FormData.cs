@@ -281,7 +281,7 @@ namespace DradeZa.Forms
                 {
                     // The namespace is declared only when some field uses the xfdf:original
                     // attribute.
-                    writer.WriteAttributeString("xmlns:xfdf", "http://ns.adobe.com/xfdf-transition/");
+                    writer.WriteAttributeString("xmlns", "xfdf", null, "http://ns.adobe.com/xfdf-transition/");
                 }
 
                 foreach (var field in fields)
@@ -296,7 +296,7 @@ namespace DradeZa.Forms
                         if (fieldsWithNamedNodes.TryGetValue(field, out modified))
                         {
                             writer.WriteStartElement(modified);
-                            writer.WriteAttributeString("xfdf:original", field);
+                            writer.WriteAttributeString("xfdf", "original", "http://ns.adobe.com/xfdf-transition/", field);
                             writer.WriteString(value);
                             writer.WriteEndElement();
                         }
@@ -312,7 +312,7 @@ namespace DradeZa.Forms
                             catch(System.Xml.XmlException)
                             {
                                 writer.WriteStartElement("field");
-                                writer.WriteAttributeString("xfdf:original", field);
+                                writer.WriteAttributeString("xfdf", "original", "http://ns.adobe.com/xfdf-transition/", field);
                                 writer.WriteString(value);
                                 writer.WriteEndElement();
                             }
