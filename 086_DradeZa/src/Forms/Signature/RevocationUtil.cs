@@ -45,10 +45,11 @@ namespace DradeZa.Forms.Signature
 
         public string GetCurrentUsersDomainController()
         {
-            var domain = System.DirectoryServices.ActiveDirectory.Domain.GetDomain(
+            using var domain = System.DirectoryServices.ActiveDirectory.Domain.GetDomain(
                 new System.DirectoryServices.ActiveDirectory.DirectoryContext(System.DirectoryServices.ActiveDirectory.DirectoryContextType.Domain));
+            using var domainController = domain?.FindDomainController();
 
-            return domain?.FindDomainController()?.ToString();
+            return domainController?.ToString();
         }
 
         public bool LDAPObjectExists()
@@ -66,7 +67,7 @@ namespace DradeZa.Forms.Signature
         {
             object result;
 
-            var directoryEntry = new System.DirectoryServices.DirectoryEntry(ObjectPath);
+            using var directoryEntry = new System.DirectoryServices.DirectoryEntry(ObjectPath);
 
             if (!directoryEntry.Properties.Contains(attributeName))
                 return null;
