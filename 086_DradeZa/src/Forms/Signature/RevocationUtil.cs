@@ -128,8 +128,10 @@ namespace DradeZa.Forms.Signature
                                 DerTaggedObject b = a.GetObject() as DerTaggedObject;
                                 if (b.TagNo == 0)
                                 {
-                                    DerTaggedObject c = b.GetObject() as DerTaggedObject;
-                                    if (c.TagNo == 6)
+                                    foreach (Asn1Encodable name in Asn1Sequence.GetInstance(b, false))
+                                    {
+                                    DerTaggedObject c = name as DerTaggedObject;
+                                    if (c != null && c.TagNo == 6)
                                     {
                                         DerOctetString d = c.GetObject() as DerOctetString;
                                         if (d != null)
@@ -140,6 +142,7 @@ namespace DradeZa.Forms.Signature
 
                                             pURLs.Add(issuingURL);
                                         }
+                                    }
                                     }
                                 }
                             }
@@ -165,7 +168,7 @@ namespace DradeZa.Forms.Signature
                 // test for ldap and use other connection methods
                 if (string.Compare(uri.Scheme, UriSchemeLDAP, StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    var util = new LDAPCRLUtil(pURL.Substring(UriLDAPSchemeObjectPrefix.Length));
+                    var util = new LDAPCRLUtil(pURL.Substring(pURL.IndexOf('/', UriSchemeLDAP.Length + 3) + 1));
                     pCRLData = null;
                     if (util.LDAPObjectExists())
                     {
@@ -187,11 +190,11 @@ namespace DradeZa.Forms.Signature
                         if (deltaVerification == RevocationStatusEnum.Revoked || crlVerification == RevocationStatusEnum.Revoked)
                             return RevocationStatusEnum.Revoked;
 
-                        // if either is unknown but the other isn't revoked, return unknown
-                        if (deltaVerification == RevocationStatusEnum.Unknown || crlVerification == RevocationStatusEnum.Unknown)
+                        // if the CRL, or a delta CRL that is present, is unknown, return unknown
+                        if ((deltaCrl != null && deltaVerification == RevocationStatusEnum.Unknown) || crlVerification == RevocationStatusEnum.Unknown)
                             return RevocationStatusEnum.Unknown;
 
-                        // if both are good, return good.
+                        // if the CRL, and a delta CRL if present, is good, return good.
                         return RevocationStatusEnum.Good;
                     }
                 }
