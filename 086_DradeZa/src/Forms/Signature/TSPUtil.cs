@@ -176,9 +176,11 @@ namespace DradeZa.Forms.Signature
 
                     IStore<X509Certificate> store = token.GetCertificates();
                     var allIn = store.EnumerateMatches(new BouncyCastleSelectAll()).OfType<X509Certificate>();
-                    // A token without its signing certificate gives null here and the next line
-                    // throws.
                     var cert = store.EnumerateMatches(token.SignerID).OfType<X509Certificate>().FirstOrDefault();
+                    if (cert == null)
+                    {
+                        return false;
+                    }
                     byte[] certAsBytes = cert.GetEncoded();
 
                     if (status == DigitalSignature.TimeStampStatus.Valid)
@@ -294,6 +296,7 @@ namespace DradeZa.Forms.Signature
 
             WebResponse tspResponse = webRequest.GetResponse(); ;
             byte[] tspResponseBytes = null;
+            using (tspResponse)
             using (Stream responseStream = tspResponse.GetResponseStream())
             {
                 byte[] inBuffer = new byte[4096];
