@@ -356,9 +356,9 @@ namespace DradeZa.Forms.Signature
                             oTopPtrBasedObjDict[oTopAnnots as PDFXRefPtr] = null;
                         }
 
-                        // The indexer throws if a top page has no certified counterpart. The outer
-                        // catch then turns that into Invalid.
-                        if (Page.CheckCertification(oTopPage, pCertObjDict[oTopPage.PDFXRefPtr] as PDFDictionary))
+                        // A top page with no certified counterpart fails the check, so the
+                        // result is Invalid.
+                        if (Page.CheckCertification(oTopPage, TransformMethod.GetObject(pCertObjDict, oTopPage.PDFXRefPtr) as PDFDictionary))
                         {
                             oTopPtrBasedObjDict[oPagePtr] = null;
                         }
@@ -397,7 +397,7 @@ namespace DradeZa.Forms.Signature
 
                         // The check is mirrored from the certified side, so pages and annotations
                         // present only before signing are also accounted for.
-                        if (Page.CheckCertification(oCertPage, pTopObjDict[oCertPage.PDFXRefPtr] as PDFDictionary))
+                        if (Page.CheckCertification(oCertPage, TransformMethod.GetObject(pTopObjDict, oCertPage.PDFXRefPtr) as PDFDictionary))
                         {
                             oCertPtrBasedObjDict[oPagePtr] = null;
                         }
