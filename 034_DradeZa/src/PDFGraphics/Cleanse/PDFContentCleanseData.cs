@@ -911,7 +911,8 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     }
                                 }
                                 lTmp.Droppable = lHasText;
-                                ReportWriteLine(DradeZa.Properties.Resources.StrRepairReportRemovedTextClipping);
+                                if (lHasText)
+                                    ReportWriteLine(DradeZa.Properties.Resources.StrRepairReportRemovedTextClipping);
                             }
                         }
                         lEndAdjacentSet = true;
@@ -1085,11 +1086,11 @@ namespace DradeZa.PDFGraphics.Cleanse
                 PDFPath lPath = (pCmdItem as ParseCommandItemPath).Path;
                 if (lPath != null)
                 {
-                    // True is returned whenever a path exists, even if Simplify made no change.
-                    // The command is rebuilt only when it did.
-                    if (lPath.Simplify((pCmdItem as ParseCommandItemPath).Matrix))
+                    // True is returned, and the command rebuilt, only when Simplify made a change.
+                    bool lSimplified = lPath.Simplify((pCmdItem as ParseCommandItemPath).Matrix);
+                    if (lSimplified)
                         (pCmdItem as ParseCommandItemPath).BuildNewCommand();
-                    return true;
+                    return lSimplified;
                 }
             }
             return false;
@@ -1389,7 +1390,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 lSolidColourRepair.Add(new ParseCommandItem(81));
                             else
                             {
-                                lColorCommand = new string[] { (pFillColor.B / 255.0f).ToString(PDFUtil.NFI), (pFillColor.G / 255.0f).ToString(PDFUtil.NFI), (pFillColor.R / 255.0f).ToString(PDFUtil.NFI) };
+                                lColorCommand = new string[] { (pFillColor.R / 255.0f).ToString(PDFUtil.NFI), (pFillColor.G / 255.0f).ToString(PDFUtil.NFI), (pFillColor.B / 255.0f).ToString(PDFUtil.NFI) };
                                 lSolidColourRepair.Add(new ParseCommandItem(29287, lColorCommand));
                             }
                             lIBlock.DropResource();
@@ -1406,7 +1407,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                             // A one-pixel-wide or one-pixel-high transparent image that is solid
                             // black keeps only its image. The background rectangle and colour
                             // behind it are dropped.
-                            if (lPDFBitmap.Width == 1 || lPDFBitmap.Height == 1)
+                            if (lPDFBitmap != null && (lPDFBitmap.Width == 1 || lPDFBitmap.Height == 1))
                                 if (lPDFBitmap.IsSolidColor(out lColor, 1, false))
                                     if (lColor.ToArgb() == BBColor.Black.ToArgb())
                                     {
@@ -1567,7 +1568,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                     lSolidColourRepair.Add(new ParseCommandItem(81));
                 else
                 {
-                    lColorCommand = new string[] { (pFillColor.B / 255.0f).ToString(PDFUtil.NFI), (pFillColor.G / 255.0f).ToString(PDFUtil.NFI), (pFillColor.R / 255.0f).ToString(PDFUtil.NFI) };
+                    lColorCommand = new string[] { (pFillColor.R / 255.0f).ToString(PDFUtil.NFI), (pFillColor.G / 255.0f).ToString(PDFUtil.NFI), (pFillColor.B / 255.0f).ToString(PDFUtil.NFI) };
                     lSolidColourRepair.Add(new ParseCommandItem(29287, lColorCommand));
                 }
                 foreach (int i in pInLineAdjSet)
