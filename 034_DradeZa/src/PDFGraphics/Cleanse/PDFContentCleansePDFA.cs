@@ -712,7 +712,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                             }
 
                                             List<BBColor> cc = bNullShading ? null : (oWorkingCSP.Pattern as PatternShading).GetColors();
-                                            if (cc != null)
+                                            if ((cc != null) && (cc.Count > 1))
                                             {
                                                 AddCmdItemShadingColor(oBlock.ToIntBin4(),
                                                     iTokCnt, iTokCnt, oTokenArray, cc[0], cc[1], oWorkingCSP);
