@@ -158,9 +158,10 @@ namespace DradeZa.PDFGraphics.Cleanse
             // never emptied by the pops that q/Q and form handling do.
             tstateStack.Push(tstate);
             PDFPathBuilder pBuilder = new PDFPathBuilder();
-            // Starts as an empty clip path. It is replaced only by a W or W* that built at least
-            // one command, and it is the path passed on to shading fills.
+            // Starts as an empty clip path. It is replaced by a W or W* that built at least one
+            // command, restored on Q, and it is the path passed on to shading fills.
             PDFPath clipPath = pBuilder.CreateFillAlternate();
+            Stack<PDFPath> clipStack = new Stack<PDFPath>(64);
             PDFTextData oTextData = new PDFTextData(m_oPage, PDFTextData.TextDataModeEnum.Generic);
             var ptCurrent = BBPointF.Empty;
             var ptLast = BBPointF.Empty;
@@ -401,6 +402,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 // state.
                                 gscStack.Push(gsc);
                                 gsc = gsc.Clone();
+                                clipStack.Push(clipPath);
                                 tstateStack.Push(tstate.Clone());
                                 matrixStack.Push(currentMatrix.Clone());
                                 break;
@@ -424,6 +426,8 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         AddCmdItem(CleanseConstants.cmdQ.Bin); // Add Restore if commands passed through
                                     }
                                     gsc = gscStack.Pop();
+                                    if (clipStack.Count > 0)
+                                        clipPath = clipStack.Pop();
                                     tstate = tstateStack.Pop();
                                     currentMatrix = matrixStack.Pop();
                                 }
