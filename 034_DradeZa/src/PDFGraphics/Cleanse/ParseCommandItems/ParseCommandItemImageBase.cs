@@ -150,8 +150,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 			int iLimit = 4;
 			int iIndex = pCmdIndex - 1;
 			bool bQfound = false;
-			// The loop stops at index 0, so a q at the very start of the list is never found.
-			while (iIndex > 0 && bQfound == false && --iLimit > 0)
+			// The loop runs down to index 0, so a q at the very start of the list is found.
+			while (iIndex >= 0 && bQfound == false && --iLimit > 0)
 			{
 				switch (pCmdList[iIndex].Command)
 				{
@@ -171,7 +171,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 				--iIndex;
 			}
 
-			if (iLimit <= 0)
+			if (iLimit <= 0 || !bQfound)
 			{
 				PDFUtil.Report.Msg("Redact Image", "Found non-conventional Image layout in stream: q limit");
 				return;
@@ -379,7 +379,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
                             CheckForDropableGraphicsStack(pCmdList, pCmdIndex);
                         }
                     }
-                    else
+                    else if (pRedactList == null)
                     {
                         pdfBitmap = null;
                     }
