@@ -493,7 +493,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                             case 29544:
                                 // The current fill space is passed in so the pattern's colours can
                                 // be resolved. Both end colours are recorded only when GetColors
-                                // returns a list.
+                                // returns at least two colours.
                                 m_bFillChangeColorspace = true;
                                 buildGraphicsStates.GSCloneType = GSCloneEnum.Full;
                                 {
@@ -506,11 +506,8 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     if (cSPattern.Pattern is PatternShading)
                                     {
                                         List<Color> colors = (cSPattern.Pattern as PatternShading).GetColors();
-                                        if (colors != null)
+                                        if (colors != null && colors.Count > 1)
                                         {
-                                            // This indexes colors[1] without a length check, so
-                                            // GetColors must return at least two colours when it
-                                            // is not null.
                                             ShadingColorChangeColorItemAdd(AddCmdItemShadingColor(pdfBlock.ToIntBin4(), blockPoint, blockPoint, array, colors[0], colors[1], cSPattern));
                                         }
                                         else
@@ -622,7 +619,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         if (cSPattern2.Pattern is PatternShading)
                                         {
                                             List<Color> colors2 = (cSPattern2.Pattern as PatternShading).GetColors();
-                                            if (colors2 != null)
+                                            if (colors2 != null && colors2.Count > 1)
                                             {
                                                 ShadingColorChangeColorItemAdd(AddCmdItemShadingColor(pdfBlock.ToIntBin4(), blockPoint, blockPoint, array, colors2[0], colors2[1], cSPattern2));
                                             }
