@@ -790,11 +790,11 @@ namespace DradeZa.PDFGraphics.Cleanse
                                             m_iShadingCount++;
                                         }
 
-                                        // When shading colours are available, the first two are
-                                        // stored with the item. Otherwise a plain command item is
-                                        // added, so the operator is never lost.
+                                        // When at least two shading colours are available, the
+                                        // first two are stored with the item. Otherwise a plain
+                                        // command item is added, so the operator is never lost.
                                         var GetColors = nullshading ? null : ((PatternShading)oPattern.Pattern).GetColors();
-                                        if (GetColors != null)
+                                        if (GetColors != null && GetColors.Count > 1)
                                         {
                                             AddCmdItemShadingColor(oToken.ToIntBin4(), iOperandCount, iOperandCount, Operands, GetColors[0], GetColors[1], oPattern);
                                         }
@@ -934,7 +934,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         }
 
                                         var oShadingColors = bNullShading ? null : ((PatternShading)oShadingPattern.Pattern).GetColors();
-                                        if (oShadingColors != null)
+                                        if (oShadingColors != null && oShadingColors.Count > 1)
                                         {
                                             AddCmdItemShadingColor(oToken.ToIntBin4(), iOperandCount, iOperandCount, Operands, oShadingColors[0], oShadingColors[1], oShadingPattern);
                                         }
