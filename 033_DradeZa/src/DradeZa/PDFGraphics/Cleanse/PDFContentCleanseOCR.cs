@@ -149,10 +149,6 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     DropText = false;
                                 break;
                             }
-                        case PDFOpTokenCmds.CmdTj_singlequote:
-                        case PDFOpTokenCmds.CmdTj:
-                        case PDFOpTokenCmds.CmdTJ:
-                        case PDFOpTokenCmds.CmdTJ_doublequote:
                         case PDFOpTokenCmds.CmdTStar:
                         case PDFOpTokenCmds.CmdTD:
                         case PDFOpTokenCmds.CmdTL:
@@ -163,10 +159,16 @@ namespace DradeZa.PDFGraphics.Cleanse
                         case PDFOpTokenCmds.CmdTs:
                         case PDFOpTokenCmds.CmdTw:
                         case PDFOpTokenCmds.CmdTz:
+                            // Positioning and font operators are kept so later visible text
+                            // still has its font and placement.
+                            break;
+                        case PDFOpTokenCmds.CmdTj_singlequote:
+                        case PDFOpTokenCmds.CmdTj:
+                        case PDFOpTokenCmds.CmdTJ:
+                        case PDFOpTokenCmds.CmdTJ_doublequote:
                             {
-                                // Text positioning, state and showing operators are dropped only
-                                // while a mode 3 span is active. Visible text and its positioning
-                                // are kept.
+                                // Showing operators are dropped only while a mode 3 span is
+                                // active. Visible text is kept.
                                 if (DropText)
                                 {
                                     oCmd.Droppable = true;
