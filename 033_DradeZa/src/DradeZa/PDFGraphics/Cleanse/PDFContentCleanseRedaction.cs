@@ -129,6 +129,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 
 			GraphicsPath oPath = new GraphicsPath();
 			GraphicsPath pShadingPath = new GraphicsPath();
+			var _ShadingPathStack = new Stack<GraphicsPath>(64);
 
 			this.m_oTextData = new PDFTextData(m_oPage, PDFTextData.TextDataModeEnum.Generic);
 
@@ -400,6 +401,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 									// never reach the saved state.
 									_GSStack.Push(oCurrentGS);
 									oCurrentGS = oCurrentGS.Clone();
+									_ShadingPathStack.Push(pShadingPath);
 
 									_GSTextStack.Push(oCurrentTextState.Clone());
 									// The matrix is cloned because cm multiplies the current
@@ -428,6 +430,8 @@ namespace DradeZa.PDFGraphics.Cleanse
 									}
 
 									oCurrentGS = _GSStack.Pop();
+									if (_ShadingPathStack.Count > 0)
+										pShadingPath = _ShadingPathStack.Pop();
 									oCurrentTextState = _GSTextStack.Pop();
 									// The current matrix is disposed before the saved clone
 									// replaces it. The clone owns its own native handle.
@@ -1110,8 +1114,8 @@ namespace DradeZa.PDFGraphics.Cleanse
 								}
 							case 29544: // sh
 								{
-									// The shading is bounded by the last clip path seen. With no
-									// earlier W or W*, that path is empty.
+									// The shading is bounded by the clip path in force (a Q restores
+									// the one saved at q). With no earlier W or W*, that path is empty.
 									AddCmdItemShading(pTokenBlockArray[CmdOrderIndex - 1], pShadingPath);
 									oCurrentGS.GSCloneType = GSCloneEnum.Full;
 									break;
