@@ -171,7 +171,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 				Boolean lFound = false;
 				// The pre-decrement allows at most 3 iterations. Finding Q first sets the counter
 				// to -1, which is read as failure.
-				while (qCmdIndex > 0 && !lFound && --lPSItemsLoop > 0)
+				while (qCmdIndex >= 0 && !lFound && --lPSItemsLoop > 0)
 				{
 					switch (pCmdList[qCmdIndex].Command)
 					{
@@ -181,7 +181,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 					}
 				}
 
-				if (lPSItemsLoop <= 0)
+				if (lPSItemsLoop <= 0 || !lFound)
 				{
 					PDFUtil.Report.MsgSilent("Redact Image", "Found non-conventional Image layout in stream: q limit");
 					return;
@@ -339,8 +339,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 
 					OrthogonalEnum lOrientation = PDFRectangle.GetOrthogonalEnum(lPStart);
 					// Cropping is possible only when the image is axis-aligned; for a rotated or
-					// skewed image lDrawImage is reset, so the redaction fills above are not
-					// saved.
+					// skewed image lDrawImage is reset unless it carries the redaction fills
+					// above, which are then saved uncropped.
 					if (lOrientation != OrthogonalEnum.None)
 					{
 						RectangleF lB0 = PDFRectangle.GetBoundingRectFOrthogonal(lPStart);
@@ -390,7 +390,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
                         }
                         
 					}
-					else
+					else if (pRedactList == null)
 					{
 						//JIRA-36696 move the reset of lDrawImage to outside the scope of last if, fixed the NullException for this JIRA.
 						lDrawImage = null;
