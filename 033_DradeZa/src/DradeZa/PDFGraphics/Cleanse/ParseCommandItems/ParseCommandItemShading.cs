@@ -101,8 +101,8 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
                 }
             }
 
-            // The shading is dropped as soon as any intersecting area removes the whole clip path.
-            // Partial overlaps leave it untouched.
+            // Each intersecting area is cut from the clip path in turn; the shading is dropped once
+            // the areas together remove the whole clip path.
             if(bIntersects && m_oClipPath != null)
             {
                 foreach(RedactItem reditem in pRedactList)
@@ -121,6 +121,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
                                 m_oClipPath = null;
                                 return;
                             }
+                            m_oClipPath = path.Clone() as GraphicsPath;
                         }
                     }
                 }
