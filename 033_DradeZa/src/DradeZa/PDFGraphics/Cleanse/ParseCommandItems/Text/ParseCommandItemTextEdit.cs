@@ -171,6 +171,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
                     {
                         charSpace
                     }));
+                    m_oSubCmds.Add(new ParseCommandItem(21546));
                     break;
                 }
             case 39:
