@@ -70,8 +70,9 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
             }
             set
             {
+                bool bWasDroppable = m_bDroppable;
                 m_bDroppable = value;
-                if (m_bDroppable)
+                if (m_bDroppable && !bWasDroppable)
                 {
                     ReleaseResource();
                 }
