@@ -140,7 +140,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
             if (!mDictionary.TryGetValue(pPtr, out node))
             {
                 // Add the node if it doesn't exist
-                node = new XRefNode(this, mDoc.GetContained(pPtr));
+                PDFXRef contained = mDoc.GetContained(pPtr);
+                if (contained == null)
+                    return;
+                node = new XRefNode(this, contained);
                 mDictionary.Add(pPtr, node);                
             }
 
@@ -256,12 +259,12 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                         PDFXRefPtr newRef = new PDFXRefPtr(pNewValue, 0);
                         curDict[key] = newRef;
 
+                        // Add the new reference
+                        AddNode(newRef, curDict);
+
                         // Remove the reference to the pointer from the current object (it may be the
                         // only reference to th item we're filtering outside of the node itself
                         RemoveParentConnection((val as PDFXRefPtr), curDict);
-
-                        // Add the new reference
-                        AddNode(newRef, curDict);
 
                         var inStream = mDoc.GetContained(curDict.PDFXRefPtrRoot);
                         if (inStream != null)
@@ -289,12 +292,12 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                         PDFXRefPtr newRef = new PDFXRefPtr(pNewValue, 0);
                         curArr[i] = newRef;
 
+                        // Add the new reference
+                        AddNode(newRef, curArr);
+
                         // Remove the reference to the pointer from the current object (it may be the
                         // only reference to th item we're filtering outside of the node itself
                         RemoveParentConnection((val as PDFXRefPtr), curArr);
-
-                        // Add the new reference
-                        AddNode(newRef, curArr);
 
                         var inStream = mDoc.GetContained(curArr.PDFXRefPtrRoot);
                         if (inStream != null)
@@ -322,7 +325,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                 foreach (string key in curDict.GetKeys().ToList())
                 {
                     PDFObject val = curDict[key];
-                    if ((val is PDFXRefPtr) && mDoc.GetContained(val as PDFXRefPtr).Equals(pPtr))
+                    if ((val is PDFXRefPtr) && object.Equals(mDoc.GetContained(val as PDFXRefPtr), pPtr))
                         return true;
                     else
                         // Recurse the search through the sub object
@@ -336,7 +339,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                 for (int i = 0; i < curArr.Length; i++)
                 {
                     PDFObject val = curArr[i];
-                    if ((val is PDFXRefPtr) && mDoc.GetContained(val as PDFXRefPtr).Equals(pPtr))
+                    if ((val is PDFXRefPtr) && object.Equals(mDoc.GetContained(val as PDFXRefPtr), pPtr))
                         return true;
                     else
                         // Recurse the search through the sub object
