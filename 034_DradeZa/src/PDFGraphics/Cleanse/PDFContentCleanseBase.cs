@@ -709,7 +709,10 @@ namespace DradeZa.PDFGraphics.Cleanse
 			// error
 			// Nothing has been changed on the content 
 			if (this.m_bParseComplete || this.m_bCancelParseUser)
+			{
+				m_oContentStream.DataStreamRelease();
 				return false;
+			}
 
 			try
 			{
