@@ -1870,11 +1870,12 @@ namespace DradeZa.PDFGraphics.Rendering
             switch (m_ePDFPixelFormat)
             {
                 case PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
+                case PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb:
                 case PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb:
                     {
-                        if (m_ePDFPixelFormat == PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed)
+                        if (m_ePDFPixelFormat != PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
                         {
-                            // 1-bit data is widened to 32 bits first, so the bitmap leaves in
+                            // 1- and 24-bit data is widened to 32 bits first, so the bitmap leaves in
                             // 32-bit layout even when nothing matches.
                             ConvertPixelFormat(PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb);
                         }
@@ -1904,7 +1905,6 @@ namespace DradeZa.PDFGraphics.Rendering
                         break;
                     }
                 case PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed:
-                case PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb:
                     for (int i = m_oPaletteEntries.Length - 1; i >= 0; i--)
                     {
                         if (pTransparentColors.Contains(m_oPaletteEntries[i]))
