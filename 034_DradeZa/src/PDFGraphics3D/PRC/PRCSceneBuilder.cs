@@ -94,6 +94,9 @@ namespace DradeZa.PDFGraphics3D.PRC
                rootnodes.Add(rn);
          }
 
+         if (pLoadCanceled)
+            return null;
+
          var root_obj = new SceneNode(m_oRenderer.Scene, msg, Mirilix.Core.NORTEVEX.BBMatrix44.Identity);
          root_obj.AddChildren(rootnodes);
 
@@ -517,7 +520,8 @@ namespace DradeZa.PDFGraphics3D.PRC
 
                var cyrariaUniqueName = node_name + "." + pCyrariaModel.GetUniqueIdString() + parentInfo.ProductOccurrence.GetUniqueIdString();
                
-               return cyraria_part.CreateParentNode(node_name, cyrariaUniqueName, ParentTransform);
+               if (cyraria_part != null)
+                  return cyraria_part.CreateParentNode(node_name, cyrariaUniqueName, ParentTransform);
             }
          }
          
