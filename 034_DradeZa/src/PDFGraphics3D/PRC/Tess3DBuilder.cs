@@ -135,7 +135,7 @@ namespace DradeZa.PDFGraphics3D.PRC
 
                             //If no normal then just use 0
                             if (normalCount == 0)
-                                vertNrmCrdList.Add(pTess3D.Normals[0]);
+                                vertNrmCrdList.Add(default(BBVector3));
                             else
                                 vertNrmCrdList.Add(pTess3D.Normals[corner.NormalIndex]);
                         }
