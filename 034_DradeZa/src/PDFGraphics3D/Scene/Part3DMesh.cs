@@ -286,7 +286,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 
 			oBitmap.Save(oStream, PDFImageFormat.Png);
 			byte[] vBuffer = oStream.ToArray();
-			textShader.AddTexture(0, pRenderer.Factory.CreateTexture(vBuffer), true, new U3DTextureInformation(pName), PDFImageFormat.Jpeg);
+			textShader.AddTexture(0, pRenderer.Factory.CreateTexture(vBuffer), true, new U3DTextureInformation(pName), PDFImageFormat.Png);
 
 			vShaderList.Add(textShader);
 
