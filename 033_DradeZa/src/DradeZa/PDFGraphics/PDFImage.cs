@@ -280,7 +280,7 @@ namespace DradeZa.PDFGraphics
 					m_bInterpolate = value;
 					if (m_bInterpolate)
 					{
-						m_oStream.Remove("Interpolate");
+						m_oStream["Interpolate"] = new PDFBool(true);
 					}
 					else
 					{
