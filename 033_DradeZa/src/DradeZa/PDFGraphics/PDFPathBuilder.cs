@@ -27,7 +27,7 @@ namespace DradeZa.PDFGraphics
         /// Counts only drawing elements (lines, curves, rectangles); MoveTo and CloseFigure are
         /// stored but not counted, so this can be lower than the list length.
         /// </summary>
-        private ushort m_oElementCount;
+        private int m_oElementCount;
         private List<APDFPathElement> m_oElements;
 
         public PDFPathBuilder()
@@ -53,8 +53,6 @@ namespace DradeZa.PDFGraphics
         /// <param name="pY">Y coordinate of the point</param>
         internal void LineTo(float pX, float pY)
         {
-            // The counter is a ushort, so past 65535 drawing elements it wraps to zero without
-            // error.
             m_oElementCount++;
             m_oElements.Add(new LineToElement(pX, pY));
         }
