@@ -61,12 +61,12 @@ namespace DradeZa.PDFGraphics3D.Animation {
                 if (m_oBB3DControl != null) {
                     int iViewCount = m_oBB3DControl.Annotation3D.Views.Count;
 
-                    // At either end the animation stops through the engine unless Loop is set;
-                    // otherwise it wraps to the opposite end.
+                    // At either end the animation stops through the engine unless Loop is set and
+                    // there are views; otherwise it wraps to the opposite end.
                     if (m_bReverse) {
                         --m_iCurrentIndex;
                         if (m_iCurrentIndex < 0) {
-                            if (!m_bLoop) {
+                            if (!m_bLoop || iViewCount == 0) {
                                 m_oBB3DControl.AnimationEngine.Stop();
                                 return;
                             }
@@ -75,7 +75,7 @@ namespace DradeZa.PDFGraphics3D.Animation {
                     } else {
                         ++m_iCurrentIndex;
                         if (m_iCurrentIndex >= iViewCount) {
-                            if (!m_bLoop) {
+                            if (!m_bLoop || iViewCount == 0) {
                                 m_oBB3DControl.AnimationEngine.Stop();
                                 return;
                             }
