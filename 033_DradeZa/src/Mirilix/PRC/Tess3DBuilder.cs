@@ -154,7 +154,7 @@ namespace Mirilix.PRC
 
                             if (normalsPerVertex == 0)
                             {
-                                positions.Add(mesh.Normals[0]);
+                                positions.Add(default(BBVector3));
                             }
                             else
                             {
