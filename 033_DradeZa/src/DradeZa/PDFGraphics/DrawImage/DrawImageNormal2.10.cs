@@ -62,9 +62,7 @@ namespace DradeZa.PDFGraphics.DrawImage
 			// Reciprocal of the full box area, taken before the halving below. It turns weighted
 			// sums into averages when no edge of the box was clipped.
 			float areaScale = 1f / (sampleHeight * sampleWidth);
-			// From here on the two values are half-extents of the box. The names are crossed:
-			// sampleWidth is used as the vertical half-extent and sampleHeight as the horizontal
-			// one.
+			// From here on the two values are half-extents of the box.
 			sampleHeight /= 2f;
 			sampleWidth /= 2f;
 			// Every weight rests at 1. Only the first and last row and column of a box get a
@@ -111,8 +109,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 					// Target pixels whose centre maps outside the image are left untouched.
 					if (srcX >= 0f && srcY >= 0f && srcX < (float)m_iWidth && srcY < (float)m_iHeight)
 					{
-						float top = srcY - sampleWidth;
-						float bottom = srcY + sampleWidth;
+						float top = srcY - sampleHeight;
+						float bottom = srcY + sampleHeight;
 						int firstRow = (int)top;
 						int lastRow = (int)bottom;
 						// When firstRow is 0 the box is clamped and flagged even if it lies wholly
@@ -140,8 +138,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 							clipped = true;
 						}
 						int rowOffset = firstRow * m_iStride;
-						float left = srcX - sampleHeight;
-						float right = srcX + sampleHeight;
+						float left = srcX - sampleWidth;
+						float right = srcX + sampleWidth;
 						int firstCol = (int)left;
 						int lastCol = (int)right;
 						if (firstCol > 0)

@@ -87,8 +87,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 					// Target pixels that map outside the source are left untouched.
 					if (num23 >= 0f && num24 >= 0f && num23 < (float)m_iWidth && num24 < (float)m_iHeight)
 					{
-						float f = num24 - num3;
-						float f2 = num24 + num3;
+						float f = num24 - num4;
+						float f2 = num24 + num4;
 						int num25 = (int)f;
 						int num26 = (int)f2;
 						// A partial first row gets weight 1 minus its fractional start, so a box
@@ -115,8 +115,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 							flag = true;
 						}
 						int num27 = num25 * m_iStride;
-						float f3 = num23 - num4;
-						float f4 = num23 + num4;
+						float f3 = num23 - num3;
+						float f4 = num23 + num3;
 						int num28 = (int)f3;
 						int num29 = (int)f4;
 						if (num28 > 0)
@@ -308,8 +308,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 					float num24 = num11 * num19 + num21;
 					if (num23 >= 0f && num24 >= 0f && num23 < (float)m_iWidth && num24 < (float)m_iHeight)
 					{
-						float num25 = num24 - num3;
-						float num26 = num24 + num3;
+						float num25 = num24 - num4;
+						float num26 = num24 + num4;
 						int num27 = (int)num25;
 						int num28 = (int)num26;
 						if (num27 > 0)
@@ -331,8 +331,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 							flag = true;
 						}
 						int num29 = num27 * m_iStride;
-						float num30 = num23 - num4;
-						float num31 = num23 + num4;
+						float num30 = num23 - num3;
+						float num31 = num23 + num3;
 						int num32 = (int)num30;
 						int num33 = (int)num31;
 						if (num32 > 0)
@@ -513,8 +513,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 					float num23 = num10 * num18 + num20;
 					if (num22 >= 0f && num23 >= 0f && num22 < (float)m_iWidth && num23 < (float)m_iHeight)
 					{
-						float num24 = num23 - num4;
-						float num25 = num23 + num4;
+						float num24 = num23 - num5;
+						float num25 = num23 + num5;
 						int num26 = (int)num24;
 						int num27 = (int)num25;
 						if (num26 > 0)
@@ -536,8 +536,8 @@ namespace DradeZa.PDFGraphics.DrawImage
 							flag = true;
 						}
 						int num28 = num26 * m_iStride;
-						float num29 = num22 - num5;
-						float num30 = num22 + num5;
+						float num29 = num22 - num4;
+						float num30 = num22 + num4;
 						int num31 = (int)num29;
 						int num32 = (int)num30;
 						if (num31 > 0)
