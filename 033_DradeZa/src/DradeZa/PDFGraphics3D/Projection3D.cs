@@ -352,7 +352,8 @@ namespace DradeZa.PDFGraphics3D
                     // clipping writes no CS, F or N, so a reload marks the far plane as absent.
                     case ClippingStyleEnum.Explicit:
                         m_Dictionary["CS"] = new PDFName("XNF", false);
-                        m_Dictionary["F"] = new PDFNumber(m_ClipFar);
+                        if (!m_NoClipFar)
+                            m_Dictionary["F"] = new PDFNumber(m_ClipFar);
                         m_Dictionary["N"] = new PDFNumber(m_ClipNear);
                         break;
                     case ClippingStyleEnum.Automatic:
