@@ -189,7 +189,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 					if (pDFArray != null && (pDFArray[0] as PDFName) != null)
 					{
 						string value = (pDFArray[0] as PDFName).Value;
-						if (value == "Indexed")
+						if (value == "I" || value == "Indexed")
 						{
 							flag = true;
 							return flag;
@@ -484,17 +484,17 @@ namespace DradeZa.PDFGraphics.ColorSpace
 							}
 							case "CalRGB":
 							{
-								aColorSpace = new CIECalRGB(pDFArray[1] as PDFDictionary, pDecodeArray);
+								aColorSpace = new CIECalRGB(pDoc.ovo(pDFArray[1]) as PDFDictionary, pDecodeArray);
 								return aColorSpace;
 							}
 							case "Lab":
 							{
-								aColorSpace = new CIELab(pDFArray[1] as PDFDictionary, pDecodeArray);
+								aColorSpace = new CIELab(pDoc.ovo(pDFArray[1]) as PDFDictionary, pDecodeArray);
 								return aColorSpace;
 							}
 							case "CalGray":
 							{
-								aColorSpace = new CIECalGray(pDFArray[1] as PDFDictionary, pDecodeArray);
+								aColorSpace = new CIECalGray(pDoc.ovo(pDFArray[1]) as PDFDictionary, pDecodeArray);
 								return aColorSpace;
 							}
 							case "ICCBased":
