@@ -44,5 +44,26 @@ namespace Mirilix.Tests.Engine
 
             Assert.Empty(choice.SelectedItems);
         }
+
+        /// <summary>
+        /// Deleting an unselected option of a choice field whose widget is a kid removes it from the options.
+        /// </summary>
+        [Fact]
+        public void DeleteOptionOfAFieldWithAWidgetKidRemovesIt()
+        {
+            Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(m_sDir, "kid.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R] >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [5 0 R] >>",
+                "<< /FT /Ch /Ff 131072 /T (choice) /Opt [(A) (B)] /V (A) /Kids [5 0 R] >>",
+                "<< /Type /Annot /Subtype /Widget /Parent 4 0 R /Rect [10 10 90 30] /P 3 0 R >>",
+            }), true, out Documents.DocumentOpenResultEnu _);
+            AcroFormFieldChoice choice = Assert.IsAssignableFrom<AcroFormFieldChoice>(doc.DocCatalog.AcroForm[0]);
+
+            Assert.True(choice.DeleteOption(1));
+
+            Assert.Equal("A", Assert.Single(choice.Options).Option);
+        }
     }
 }

@@ -46,5 +46,31 @@ namespace Mirilix.Tests.Engine
 
             Assert.Equal(1, form.Count);
         }
+
+        /// <summary>
+        /// Resetting a form checks the kid of a checkbox group whose ON name is the group default,
+        /// also when another kid is a subgroup without a widget of its own.
+        /// </summary>
+        [Fact]
+        public void ResetChecksTheDefaultKidOfAGroupWithASubgroup()
+        {
+            Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(m_sDir, "group.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R] >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [5 0 R 7 0 R] >>",
+                "<< /FT /Btn /T (g) /V /Off /DV /Yes /Kids [5 0 R 6 0 R] >>",
+                "<< /Type /Annot /Subtype /Widget /Parent 4 0 R /AS /Off /AP << /N << /Yes 8 0 R /Off 8 0 R >> >> /Rect [10 10 30 30] /P 3 0 R >>",
+                "<< /T (sub) /Parent 4 0 R /Kids [7 0 R] >>",
+                "<< /Type /Annot /Subtype /Widget /Parent 6 0 R /AS /Off /AP << /N << /No 8 0 R /Off 8 0 R >> >> /Rect [10 50 30 70] /P 3 0 R >>",
+                "<< /Length 0 >>\nstream\n\nendstream",
+            }), true, out Documents.DocumentOpenResultEnu _);
+            AcroFormFieldButtonCheckBox group = Assert.IsAssignableFrom<AcroFormFieldButtonCheckBox>(doc.DocCatalog.AcroForm[0]);
+            doc.Pages[0].Annotations.Load(false);
+
+            doc.DocCatalog.AcroForm.ResetAll();
+
+            Assert.True(((AcroFormFieldButtonCheckBox)group.Kids[0]).Checked);
+        }
     }
 }

@@ -306,6 +306,34 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(new BBRectangleF(20, 50, 40, 30), reread.Annotations[1].Rect);
         }
 
+        /// <summary>
+        /// A rebuilt stamp with a 2-point border strokes its border path in the saved appearance,
+        /// with no zero bytes after the path.
+        /// </summary>
+        [Fact]
+        public void ARebuiltStampWithABorderWritesOnlyItsBorderPath()
+        {
+            const string face = "0 0 1 rg 0 0 60 60 re f";
+            Document doc = Open(WriteFile("stamp.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R] >>",
+                "<< /Type /Annot /Subtype /Stamp /Rect [20 20 80 80] /C [1 0 0] /BS << /W 2 >> /AP << /N 5 0 R >> >>",
+                "<< /Type /XObject /Subtype /Form /BBox [0 0 60 60] /Length " + face.Length + " >>\nstream\n" + face + "\nendstream",
+            }));
+            Page page = doc.Pages[0];
+            page.Annotations.Load(false, true);
+            page.Annotations[0].Rebuild();
+
+            string saved = Path.Combine(m_sDir, "saved.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            string text = File.ReadAllText(saved);
+            Assert.Contains("1 1 58 58 re S", text);
+            Assert.DoesNotContain("\0", text);
+        }
+
         [Fact]
         public void ADeletedMarkupIsGoneFromTheSavedFile()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using DradeZa;
+using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.Measurement;
 using Mirilix.Windows.Utilities.Dependencies;
@@ -48,6 +49,27 @@ namespace Mirilix.Tests.Engine
             measure.DisplayRatio = "1 in = 10 ft = 3 m";
 
             Assert.Equal("ft", measure.TargetDisplayUnit);
+        }
+
+        /// <summary>
+        /// A measure read from a file without an angle format shows angles with as many places as
+        /// its distances: 2 places give "12.35°".
+        /// </summary>
+        [Fact]
+        public void AnAngleWithoutItsOwnFormatHasThePlacesOfTheDistance()
+        {
+            Document doc = m_oDocuments.Open(SamplePdf.Write(Path.Combine(m_sDir, "line.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R] >>",
+                "<< /Type /Annot /Subtype /Line /L [10 10 90 10] /Rect [10 5 90 15] /P 3 0 R /Measure << /Type /Measure /Subtype /RL /R (1 in = 1 in)"
+                    + " /X [<< /U (in) /C 1 /D 100 /F /D >>] /D [<< /U (in) /C 1 /D 100 /F /D >>] /A [<< /U (sq in) /C 1 /D 100 /F /D >>] >> >>",
+            }), true, out Documents.DocumentOpenResultEnu _);
+            doc.Pages[0].Annotations.Load(false);
+            Measure measure = ((AnnotationMarkup)doc.Pages[0].Annotations[0]).Measure;
+
+            Assert.Equal("12.35°", measure.FormatAngleScaled(12.345f));
         }
 
         private Document OpenSample()

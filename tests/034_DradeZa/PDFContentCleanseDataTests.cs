@@ -49,5 +49,47 @@ namespace Mirilix.Tests.Engine
                 Directory.Delete(dir, true);
             }
         }
+
+        /// <summary>
+        /// The content cleanse turns a solid green image into a green rectangle and then sets the
+        /// fill colour in force before it back, red, green and blue in that order.
+        /// </summary>
+        [Fact]
+        public void ASolidImageBecomesAFillAndTheFillColourIsRestored()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            string dir = Path.Combine(Path.GetTempPath(), "cleanse-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                // The cleanse looks at images placed after the content's first five commands.
+                string content = "0 0 0 rg 0 0 5 5 re f 0.2 0.4 0.8 rg q 100 0 0 100 0 0 cm /Im0 Do Q 0 0 10 10 re f";
+                string green = string.Concat(System.Linq.Enumerable.Repeat("\u0000\u00FF\u0000", 32 * 32));
+                Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(dir, "solid.pdf"), new[]
+                {
+                    "<< /Type /Catalog /Pages 2 0 R >>",
+                    "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                    "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources << /XObject << /Im0 5 0 R >> >> >>",
+                    "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
+                    "<< /Type /XObject /Subtype /Image /Width 32 /Height 32 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Length " + green.Length + " >>\nstream\n" + green + "\nendstream",
+                }), true, out Documents.DocumentOpenResultEnu result);
+                Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+
+                var options = new PDFContentCleanseOptions { OptimizeSolidColorImages = true };
+                Assert.True(doc.Pages[0].CleansContent(options, new DocumentProcessReport(Path.Combine(dir, "report.txt")), -1));
+                string saved = Path.Combine(dir, "saved.pdf");
+                Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+                string savedContent = SavedPdf.Streams(saved);
+                Assert.DoesNotContain("/Im0 Do", savedContent);
+                Assert.Contains("0 1 0 rg", savedContent);
+                Assert.Contains("0.2 0.4 0.8 rg", savedContent.Substring(savedContent.IndexOf("0 1 0 rg")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }

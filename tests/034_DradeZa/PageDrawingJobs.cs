@@ -246,6 +246,27 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(80, 80).ToArgb());
         }
 
+        /// <summary>A form in a layer that is off is left out each time the page draws it.</summary>
+        [Fact]
+        public void AFormInAHiddenLayerIsHiddenEachTimeItIsDrawn()
+        {
+            // The form fills the page red, in a layer that is off; the content draws it twice.
+            const string fill = "1 0 0 rg 0 0 200 100 re f";
+            Page page = OpenFirstPage(SamplePdf.Write(Path.Combine(m_sDir, "layer.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /OCProperties << /OCGs [6 0 R] /D << /OFF [6 0 R] >> >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources << /XObject << /Fm1 5 0 R >> >> >>",
+                "<< /Length 16 >>\nstream\n/Fm1 Do /Fm1 Do\nendstream",
+                "<< /Type /XObject /Subtype /Form /BBox [0 0 200 100] /OC 6 0 R /Length " + fill.Length + " >>\nstream\n" + fill + "\nendstream",
+                "<< /Type /OCG /Name (Hidden) >>",
+            }));
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(100, 50).ToArgb());
+        }
+
         [Fact]
         public void ARotatedSheetDrawsItsTitleBlockAndPictureAtScale1()
         {

@@ -147,6 +147,23 @@ namespace Mirilix.Tests.Engine
             Assert.Contains("World", text);
         }
 
+        /// <summary>
+        /// Removing a page's invisible text drops the hidden word but keeps the font and place it
+        /// set, so the visible word after it still draws there.
+        /// </summary>
+        [Fact]
+        public void RemovingInvisibleTextKeepsTheFontAndPlaceOfTheVisibleText()
+        {
+            Document doc = OpenPage("BT 3 Tr /F1 24 Tf 10 60 Td (Hidden) Tj 0 Tr (Shown) Tj ET", "/F1 5 0 R", HelveticaFont);
+            doc.Pages[0].RemoveInvisibleText(-1);
+            string saved = Path.Combine(m_sDir, "visible.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            Page page = Open(saved).Pages[0];
+            Assert.Equal("Shown", PageText(page).Trim());
+            Assert.True(DarkPixels(Draw(page), new Rectangle(0, 20, 200, 25)) > 100);     // on the upper half
+        }
+
         [Fact]
         public void AWordInAnEmbeddedTrueTypeFontDrawsAndReadsBack()
         {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using DradeZa;
 using DradeZa.Forms;
 using Mirilix.Redline.Dialogs;
@@ -30,14 +31,14 @@ namespace Mirilix.Tests.Part040
             Directory.Delete(m_sDir, true);
         }
 
-        private string Form(string pName, string pValue)
+        private string Form(string pName, string pValue, string pField = "Name")
         {
             return SamplePdf.Write(Path.Combine(m_sDir, pName), new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R] >> >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R] >>",
-                "<< /Type /Annot /Subtype /Widget /FT /Tx /T (Name) /V (" + pValue + ") /Rect [10 50 150 70] /P 3 0 R /F 4 >>",
+                "<< /Type /Annot /Subtype /Widget /FT /Tx /T (" + pField + ") /V (" + pValue + ") /Rect [10 50 150 70] /P 3 0 R /F 4 >>",
             });
         }
 
@@ -77,6 +78,33 @@ namespace Mirilix.Tests.Part040
             Assert.Contains("Ada", lines[1]);
             Assert.StartsWith("b.pdf", lines[2]);
             Assert.Contains("Bob", lines[2]);
+        }
+
+        /// <summary>
+        /// Forms merged into an XML file keep a field whose name is not an XML name, as a
+        /// &lt;field&gt; element holding the name in xfdf:original.
+        /// </summary>
+        [Fact]
+        public void AFieldNameThatIsNoXmlNameIsMergedIntoXmlAsTheOriginalName()
+        {
+            string xml = Path.Combine(m_sDir, "report.xml");
+            using (var dialog = new DialogMergeFormData())
+            {
+                dialog.Init(Redline.Core);
+                var addFiles = typeof(DialogBatchDocumentBase).GetMethod("AddFiles", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True((bool)addFiles.Invoke(dialog, new object[] { new[] { Form("a.pdf", "Ada", "Item[0]") } }));
+
+                var data = new FormData();
+                foreach (var item in dialog.GetSelectedItems())
+                {
+                    data.AddDocument(item.Document);
+                }
+                Assert.True(data.Export(Redline.Core.Documents, xml));
+            }
+
+            XElement field = Assert.Single(XDocument.Load(xml).Descendants("field"));
+            Assert.Equal("Item[0]", (string)field.Attribute(XName.Get("original", "http://ns.adobe.com/xfdf-transition/")));
+            Assert.Equal("Ada", field.Value);
         }
     }
 }

@@ -52,6 +52,17 @@ namespace Mirilix.Tests.Part086
         }
 
         /// <summary>
+        /// A document that has no form has no nth field name.
+        /// </summary>
+        [Fact]
+        public void GetNthFieldNameWithoutAFormIsNull()
+        {
+            JSDoc jsDoc = OpenTwoPages();
+
+            Assert.Null(jsDoc.getNthFieldName(0));
+        }
+
+        /// <summary>
         /// A page cannot be moved after a page past the last one.
         /// </summary>
         [Fact]

@@ -53,5 +53,19 @@ namespace Mirilix.Tests.Part086
 
             Assert.Equal(new byte[] { 2, 2, 2, 2 }, bitmap.GetBytes());
         }
+
+        /// <summary>
+        /// A 1bpp fill takes the palette entry nearest its grey level, red weighing 0.30 and blue
+        /// 0.11: orange (255, 128, 0) is light grey, so it sets the white bits.
+        /// </summary>
+        [Fact]
+        public void OneBitFillTakesTheEntryNearestItsGreyLevel()
+        {
+            var bitmap = new PDFBitmap(8, 1, PDFPixelFormat.Format1bppIndexed);
+
+            bitmap.FillRectangle(BBColor.FromArgb(255, 255, 128, 0), new BBRectangle(0, 0, 8, 1));
+
+            Assert.Equal(0xFF, bitmap.GetBytes()[0]);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
@@ -64,6 +65,29 @@ namespace Mirilix.Tests.Part086
 
             // the display colour averages the points: red and black
             Assert.Equal(0.5f, part.GetDisplayColor().Value.Red);
+        }
+
+        /// <summary>
+        /// A part rename kept in the document's transaction record is read back as the same rename.
+        /// </summary>
+        [Fact]
+        public void APartRenameIsReadBackFromTheTransactionRecord()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Document doc = new Documents().CreateNewDocument();
+            doc.TransactionStart("3D", DocTransRebuildEnum.doc, null);
+            doc.Pages.Insert(0, 400f, 300f, 1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
+            var annotation = (Annotation3D)doc.DocCatalog.Pages[0].Annotations.Add(AnnotationTypeEnu.ThreeD, null);
+            doc.TransactionEnd();
+            var written = new MemoryStream();
+            new U3DDocumentTransactionItem(new U3DPartNameEdit("Part1", "Wheel"), annotation.Scene).WriteData(null, new TransactionWriter(written));
+
+            var item = ADocumentTransactionItem.ReadRedo(doc, new BinaryReader(new MemoryStream(written.ToArray())));
+
+            var rewritten = new MemoryStream();
+            Assert.IsType<U3DDocumentTransactionItem>(item).WriteData(null, new TransactionWriter(rewritten));
+            Assert.Equal(written.ToArray(), rewritten.ToArray());
         }
     }
 }
