@@ -216,7 +216,8 @@ namespace DradeZa.PDFGraphics3DWin {
 				case View3DAddType.Right_Orthoginal:
 				case View3DAddType.Right_Perspective:
 					// Right and back keep the same eye as front and left and differ only by the up
-					// vector, which rolls the picture around the viewing axis.
+					// vector. The inverted look-at matrix is loaded as the view itself, so the up
+					// vector chooses the viewing direction: -X looks along -X and -Z along -Y.
 					loEye.Y -= loDistance;
 					loUp = -BBVector3.UnitX;
 					loTitel = Resources.StrRight;
