@@ -105,17 +105,17 @@ namespace DradeZa.PDFGraphics.ColorSpace
                     switch ((oCSArray[0] as PDFName).Value)
                     {
                         case CS_CIE_CALRGB:
-                            PDFDictionary pdfGammaDict = oCSArray[1] as PDFDictionary;
+                            PDFDictionary pdfGammaDict = m_oPtrResolver.GetXRefItem(oCSArray[1]) as PDFDictionary;
 
                             m_oAlternateColorSpace = csFactory.CreateCIECalRGB(pdfGammaDict);
                             break;
                         case CS_CIE_CALGRAY:
-                            PDFDictionary pdfLuminanceDict = oCSArray[1] as PDFDictionary;
+                            PDFDictionary pdfLuminanceDict = m_oPtrResolver.GetXRefItem(oCSArray[1]) as PDFDictionary;
 
                             m_oAlternateColorSpace = csFactory.CreateCIECalGray(pdfLuminanceDict);
                             break;
                         case CS_CIE_LAB:
-                            PDFDictionary pdfWhitepoint = oCSArray[1] as PDFDictionary;
+                            PDFDictionary pdfWhitepoint = m_oPtrResolver.GetXRefItem(oCSArray[1]) as PDFDictionary;
 
                             m_oAlternateColorSpace = csFactory.CreateCIELab(pdfWhitepoint);
                             break;

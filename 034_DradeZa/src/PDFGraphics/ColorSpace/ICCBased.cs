@@ -70,15 +70,15 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 switch (sTypeString)
                 {
                     case CS_CIE_CALRGB:
-                        var oDictRGB = oColorSpaceArray[1] as PDFDictionary;
+                        var oDictRGB = pPtrResolver.GetXRefItem(oColorSpaceArray[1]) as PDFDictionary;
                         m_oAlternateColorSpace = csFactory.CreateCIECalRGB(oDictRGB);
                         return;
                     case CS_CIE_CALGRAY:
-                        var oDictGray = oColorSpaceArray[1] as PDFDictionary;
+                        var oDictGray = pPtrResolver.GetXRefItem(oColorSpaceArray[1]) as PDFDictionary;
                         m_oAlternateColorSpace = csFactory.CreateCIECalGray(oDictGray);
                         return;
                     case CS_CIE_LAB:
-                        var oDictLAB = oColorSpaceArray[1] as PDFDictionary;
+                        var oDictLAB = pPtrResolver.GetXRefItem(oColorSpaceArray[1]) as PDFDictionary;
                         m_oAlternateColorSpace = csFactory.CreateCIELab(oDictLAB);
                         return;
                     case CS_CIE_ICCBASED:

@@ -95,15 +95,15 @@ namespace DradeZa.PDFGraphics.ColorSpace
                             m_oAlternateColorSpace = csFactory.CreateDeviceGray();
                             break;
                         case CS_CIE_CALRGB:
-                            var oDictRGB = oColorSpaceArray[1] as PDFDictionary;
+                            var oDictRGB = m_oPtrResolver.GetXRefItem(oColorSpaceArray[1]) as PDFDictionary;
                             m_oAlternateColorSpace = csFactory.CreateCIECalRGB(oDictRGB);
                             break;
                         case CS_CIE_LAB:
-                            var oDictLAB = oColorSpaceArray[1] as PDFDictionary;
+                            var oDictLAB = m_oPtrResolver.GetXRefItem(oColorSpaceArray[1]) as PDFDictionary;
                             m_oAlternateColorSpace = csFactory.CreateCIELab(oDictLAB);
                             break;
                         case CS_CIE_CALGRAY:
-                            var oDictGray = oColorSpaceArray[1] as PDFDictionary;
+                            var oDictGray = m_oPtrResolver.GetXRefItem(oColorSpaceArray[1]) as PDFDictionary;
                             m_oAlternateColorSpace = csFactory.CreateCIECalGray(oDictGray);
                             break;
                         case CS_CIE_ICCBASED:
