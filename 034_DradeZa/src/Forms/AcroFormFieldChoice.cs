@@ -160,8 +160,8 @@ namespace DradeZa.Forms
             m_oOptions.RemoveAt(pIndex);
 
             // Removing a selected option clears the selection, and that path rebuilds through
-            // SetValue. Otherwise the widget is only rebuilt so that Opt is rewritten without the
-            // removed entry.
+            // SetValue. Otherwise the widget, or the field itself when it has none, is only rebuilt
+            // so that Opt is rewritten without the removed entry.
             if (m_oSelectedItems.Contains(item))
                 SelectedIndex = -1;
             else if (m_oWidget != null)

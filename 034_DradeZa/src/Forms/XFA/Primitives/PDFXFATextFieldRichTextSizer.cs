@@ -549,8 +549,8 @@ namespace DradeZa.Forms.XFA.Primitives
             // SplitCharStart and SplitCharStop.
             this.UpdateSplit();
 
-            // The renderer made in the constructor is reused, with only its rectangle changed for
-            // each measurement.
+            // The renderer is reused, with only its rectangle changed for each measurement. Rebuild
+            // drops it, so after a rebuild one is made here for the new rich text.
             if (this.gdiRenderer != null)
             {
                 gdiRenderer.RectangleF = pRect;
