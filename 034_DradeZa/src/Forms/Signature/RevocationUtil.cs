@@ -23,7 +23,6 @@ namespace DradeZa.Forms.Signature
         private const string ID_AUTHORITY_INFORMATION_ACCESS = "1.3.6.1.5.5.7.1.1";
         private const string ID_CRL_DISTRIBUTION_POINTS = "2.5.29.31";
         private const string UriSchemeLDAP = "ldap";
-        private const string UriLDAPSchemeObjectPrefix = "LDAP:///";
 
         public static bool TryExtractCRLURL(X509Certificate2 pCert, out List<string> pURLs)
         {

@@ -345,7 +345,6 @@ namespace DradeZa.Forms.Signature
                 }
             }
 
-            response.Close();
             return data;
         }
         #endregion

@@ -316,7 +316,6 @@ namespace DradeZa.Forms.Signature
                 }
             }
 
-            tspResponse.Close();
             return tspResponseBytes;
         }
 
