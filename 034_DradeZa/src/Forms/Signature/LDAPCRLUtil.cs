@@ -69,8 +69,6 @@ namespace DradeZa.Forms.Signature
                     return null;
                 }
                 attributeValue = ldapObject.Properties[attributeName].Value;
-                ldapObject.Close();
-                ldapObject.Dispose();
                 return attributeValue;
             }
         }

@@ -74,8 +74,6 @@ namespace DradeZa.Forms.Signature
 
             result = directoryEntry.Properties[attributeName].Value;
 
-            directoryEntry.Close();
-            directoryEntry.Dispose();
             return result;
         }
 
