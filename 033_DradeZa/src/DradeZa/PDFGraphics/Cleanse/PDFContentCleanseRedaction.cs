@@ -430,8 +430,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 									}
 
 									oCurrentGS = _GSStack.Pop();
-									if (_ShadingPathStack.Count > 0)
-										pShadingPath = _ShadingPathStack.Pop();
+									pShadingPath = _ShadingPathStack.Pop();
 									oCurrentTextState = _GSTextStack.Pop();
 									// The current matrix is disposed before the saved clone
 									// replaces it. The clone owns its own native handle.
