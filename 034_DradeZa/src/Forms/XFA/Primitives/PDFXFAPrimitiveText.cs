@@ -66,10 +66,8 @@ namespace DradeZa.Forms.XFA.Primitives
             _wordWrapMode = ARTRenderer.WordWrapModeEnu.Normal;
 
 
-            // Rebuild must come before the renderer is created, because it builds richText, which
-            // the renderer uses.
+            // Rebuild builds richText and the renderer that draws it.
             Rebuild();
-            gdiRenderer = new DradeZa.Fonts.RichText.Renderers.DeviceRTRenderer(richText, ARTRenderer.DisplayModeEnu.LeaderLine);              
 
         }
 
@@ -96,7 +94,6 @@ namespace DradeZa.Forms.XFA.Primitives
             // The caption needs its rect set before parsing, since ParseCaption reads rect for
             // _textW and _textH.
             Rebuild(pRect);
-            gdiRenderer = new DradeZa.Fonts.RichText.Renderers.DeviceRTRenderer(richText, ARTRenderer.DisplayModeEnu.LeaderLine);
         }
 
         public override IXFAContent XFAContent { get { return _xfaTextInfo; } }
@@ -159,10 +156,8 @@ namespace DradeZa.Forms.XFA.Primitives
             {
                 ParseCaption();
             }
-            if (gdiRenderer != null)
-            {
-                gdiRenderer = new DradeZa.Fonts.RichText.Renderers.DeviceRTRenderer(richText, ARTRenderer.DisplayModeEnu.LeaderLine);
-            }
+            // The renderer is made for the rich text just built.
+            gdiRenderer = new DradeZa.Fonts.RichText.Renderers.DeviceRTRenderer(richText, ARTRenderer.DisplayModeEnu.LeaderLine);
         }
 
         private void SetBorder()
