@@ -240,7 +240,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             public DeviceNAttribute(IXRefPtrResolver pPtrResolver, PDFDictionary pAttribDict, PDFArray pCollorantArray)
             {
                 // Without a Process entry no map is built, and ProcessColor falls back to the
-                // space it is given, through the tint function when that space is a DeviceN.
+                // DeviceN's tint function and alternate space.
                 if (pAttribDict.ContainsKey(KEY_PROCESS))
                 {
                     PDFDictionary process = pPtrResolver.GetXRefItem(pAttribDict[KEY_PROCESS]) as PDFDictionary;
@@ -271,7 +271,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
             #region Methods
 
-            public BBColor ProcessColor(ColorSpace.AColorSpace pInputColorSpace, params float[] pInput)
+            public BBColor ProcessColor(DeviceN pDeviceN, params float[] pInput)
             {
                 if (_processColorSpace != null && _colorantMap != null)
                 {
@@ -298,11 +298,9 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 }
                 else
                 {
-                    // Without a process mapping, a DeviceN's tints go through its tint function
-                    // into its alternate space. Any other space takes the values directly.
-                    DeviceN deviceN = pInputColorSpace as DeviceN;
-                    if (deviceN != null) return deviceN.m_oAlternateColorSpace.ParseColor(deviceN.m_oFunction.Calculate(pInput));
-                    return pInputColorSpace.ParseColor(pInput);
+                    // Without a process mapping, the tints go through the DeviceN's tint function
+                    // into its alternate space.
+                    return pDeviceN.m_oAlternateColorSpace.ParseColor(pDeviceN.m_oFunction.Calculate(pInput));
                 }
             }
             #endregion
