@@ -334,6 +334,15 @@ namespace DradeZa.PDFGraphics
         }
 
         /// <summary>
+        /// An image on another stream of this image's owner: its document object when there is
+        /// one, else its document.
+        /// </summary>
+        private PDFImage NewImageOnOwner(PDFStream pStream)
+        {
+            return m_oDocObj != null ? new PDFImage(m_oDocObj, pStream) : new PDFImage(m_oDoc, pStream);
+        }
+
+        /// <summary>
         /// Clear all our references and set to null
         /// </summary>
         internal void Dispose()
@@ -480,15 +489,7 @@ namespace DradeZa.PDFGraphics
                 {
                     _docEditor.Edit(m_oStream);
                     m_bInterpolate = value;
-
-                    if (m_bInterpolate)
-                    {
-                        m_oStream[KEY_INTERPOLATE] = new PDFBool(true);
-                    }
-                    else
-                    {
-                        m_oStream[KEY_INTERPOLATE] = new PDFBool(value);
-                    }
+                    m_oStream[KEY_INTERPOLATE] = new PDFBool(value);
                 }
             }
         }
@@ -686,7 +687,7 @@ namespace DradeZa.PDFGraphics
 
                 if (maskStmContainer != null)
                 {
-                    return m_oDocObj != null ? new PDFImage(m_oDocObj, maskStmContainer) : new PDFImage(m_oDoc, maskStmContainer);
+                    return NewImageOnOwner(maskStmContainer);
                 }
 
                 return null;
@@ -761,14 +762,7 @@ namespace DradeZa.PDFGraphics
                     PDFImage pdfImage = null;
                     try
                     {
-                        if (m_oDocObj != null)
-                        {
-                            pdfImage = new PDFImage(m_oDocObj, sMaskStream);
-                        }
-                        else
-                        {
-                            pdfImage = new PDFImage(m_oDoc, sMaskStream);
-                        }
+                        pdfImage = NewImageOnOwner(sMaskStream);
                         pdfImage.ParseWidth();
                         pdfImage.ParseHeight();
                     }
@@ -1216,7 +1210,7 @@ namespace DradeZa.PDFGraphics
                         PDFUtil.Report.Msg("Image\\Mask", "Mask not monochrome!!");
                     }
 
-                    var maskPdfImage = m_oDocObj != null ? new PDFImage(m_oDocObj, (PDFStream)pMaskObject) : new PDFImage(m_oDoc, (PDFStream)pMaskObject);
+                    var maskPdfImage = NewImageOnOwner((PDFStream)pMaskObject);
 
                     if (maskPdfImage.PDFStream.PDFXRefPtr != PDFStream.PDFXRefPtr)
                     {
