@@ -2,6 +2,7 @@ using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFGraphics.ColorSpace.Patterns;
 using DradeZa.PDFGraphics.PathBuilder.Elements;
+using DradeZa.Util;
 
 namespace DradeZa.PDFGraphics.PathBuilder
 {
@@ -88,7 +89,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             m_iPathCount++;
             float rx = rect.Width / 2f, ry = rect.Height / 2f;
             float cx = rect.X + rx, cy = rect.Y + ry;
-            float kx = rx * 0.5522848f, ky = ry * 0.5522848f;
+            float kx = rx * GraphicUtil.KAPPA, ky = ry * GraphicUtil.KAPPA;
             m_oElements.Add(new MoveToElement(cx + rx, cy));
             m_oElements.Add(new CurveToElement(cx + rx, cy + ky, cx + kx, cy + ry, cx, cy + ry));
             m_oElements.Add(new CurveToElement(cx - kx, cy + ry, cx - rx, cy + ky, cx - rx, cy));
