@@ -331,7 +331,6 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     using (System.IO.FileStream outStream = new System.IO.FileStream(pFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read))
                     {
                         bitmap.Save(outStream, System.Drawing.Imaging.ImageFormat.Png);
-                        outStream.Close();
                     }
                 }
             }
@@ -339,18 +338,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 using (System.IO.FileStream outStream = new System.IO.FileStream(pFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Read))
                 {
-                byte[] oTempBuffer = new byte[4096];
-                int iReadCount = 1;
-                // Copies the stream in 4 KB chunks until Read signals the end with 0.
-                while(iReadCount > 0)
-                {
-                    iReadCount = this.Read(oTempBuffer, 0, 4096);
-                    if(iReadCount > 0)
-                    {
-                        outStream.Write(oTempBuffer, 0, iReadCount);
-                    }
-                }
-                outStream.Close();
+                    // Copies the stream in 4 KB chunks until Read signals the end with 0.
+                    this.CopyTo(outStream, 4096);
                 }
             }
         }
