@@ -10,7 +10,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 {
   /// <summary>
   /// A single process-wide instance, built on first access to Instance. Its constructor creates the
-  /// cache folder and removes files that do not carry this run's prefix.
+  /// cache folder and removes files that neither carry this run's prefix nor belong to a running process.
   /// </summary>
   public class LargeBitmapDiskCache : DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.ILargeBitmapDiskCache
   {
@@ -20,6 +20,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
     private const string CACHED_FILE_SUFIX = ".tdl";
     private const string CACHED_FILE_SUFIX2 = ".tdl2";
     private static LargeBitmapDiskCache _instance;
+    private static readonly object _instanceLock = new object();
 
     #endregion
     #region Methods
@@ -45,7 +46,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
           ++cnt;
           // If we did the prefix right , we don't even have to delete them and just leave them there for drafting cache pickup
-          if (!fn.StartsWith(CACHED_FILE_PREFIX))
+          if (!fn.StartsWith(CACHED_FILE_PREFIX) && !IsOwnerProcessRunning(fn))
             System.IO.File.Delete(fn);
           // At most 101 files are examined per start, whether they are deleted or kept.
           if (cnt>100) // yeah , i know, hardcoded but figures if someone go past 100 cached large image they need to take a break and investigate why.
@@ -60,7 +61,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
     public static LargeBitmapDiskCache Instance
     {
       get
-      { return _instance ?? (_instance = new LargeBitmapDiskCache()); }
+      {
+        lock (_instanceLock)
+        { return _instance ?? (_instance = new LargeBitmapDiskCache()); }
+      }
     }
 
     #endregion
@@ -79,6 +83,26 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
       }
 
       return 0;
+    }
+
+    /// <summary>
+    /// True when the process id embedded in a cached file name belongs to a running process.
+    /// </summary>
+    private static bool IsOwnerProcessRunning(string pFileName)
+    {
+      string[] parts = System.IO.Path.GetFileNameWithoutExtension(pFileName).Split('-');
+      int pid;
+      if (parts.Length < 3 || !int.TryParse(parts[1], out pid) || pid == 0)
+        return false;
+      try
+      {
+        using (System.Diagnostics.Process.GetProcessById(pid))
+          return true;
+      }
+      catch (Exception)
+      {
+        return false;
+      }
     }
     #endregion
 
