@@ -53,10 +53,13 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
       Matrix oSavedMatrix = pGraphics.Transform;
       try
       {
-        pGraphics.MultiplyTransform(this._transform.ToGDI());
+        using (Matrix oGDIMatrix = this._transform.ToGDI())
+          pGraphics.MultiplyTransform(oGDIMatrix);
         // Captured after the multiply, so culling uses the same device transform the stripes are
         // drawn with.
-        BBMatrix oTransformMatrix = new BBMatrix(pGraphics.Transform.Elements);
+        BBMatrix oTransformMatrix;
+        using (Matrix oDeviceMatrix = pGraphics.Transform)
+          oTransformMatrix = new BBMatrix(oDeviceMatrix.Elements);
         foreach (Stripe<IRenderableBitmapGDI> stripe in _stripes)
         {
           if (pCancel.HasValue && pCancel.Value.IsCancellationRequested)
@@ -86,6 +89,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
       finally
       {
         pGraphics.Transform = oSavedMatrix;
+        oSavedMatrix.Dispose();
       }
     }
 
