@@ -64,6 +64,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 			int lastIndex = this.m_oClipList.Count - 1;
 			if (lastIndex > 0 && this.m_oClipList[lastIndex].Index == pIndex)
 			{
+				this.m_oClipList[lastIndex].ClipRegion.Dispose();
 				this.m_oClipList[lastIndex] = clipItem;
 			}
 			else
@@ -336,8 +337,8 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 			{
 				foreach (FlatGraphicStateList.BlendModeItem blendModeItem in this.m_oBlendModeList)
 				{
-					// Compares the stored values, which are shifted into the top byte, with 254.
-					if (blendModeItem.AlphaFill < 254 || blendModeItem.AlphaStroke < 254 || blendModeItem.BlendMode != GraphicsUtil.BlendModeEnum.Normal)
+					// Takes the opacity from the top byte of the stored values and compares it with 254.
+					if ((byte)(blendModeItem.AlphaFill >> 24) < 254 || (byte)(blendModeItem.AlphaStroke >> 24) < 254 || blendModeItem.BlendMode != GraphicsUtil.BlendModeEnum.Normal)
 					{
 						return true;
 					}
