@@ -507,13 +507,13 @@ namespace DradeZa.PDFGraphicsWin.GDI
               get
               {
                    PDFPathBuilder pdfPathBuilder = new PDFPathBuilder();
-                   PointF[] lPointF = GraphicsPath.PathPoints;
-                   byte[] lTypes = GraphicsPath.PathTypes;
                    // An empty path gives an empty alternate-fill PDFPath, not null.
-                   if (lPointF == null || lPointF.Length == 0)
+                   if (GraphicsPath.PointCount == 0)
                    {
                         return pdfPathBuilder.CreateFillAlternate();
                    }
+                   PointF[] lPointF = GraphicsPath.PathPoints;
+                   byte[] lTypes = GraphicsPath.PathTypes;
                    bool lPathStarted = false;
                    // lPointCount is how many Bezier points of the current segment are buffered (0
                    // to 2); lCs1, lCs2 and lCe hold the two control points and the end point.
