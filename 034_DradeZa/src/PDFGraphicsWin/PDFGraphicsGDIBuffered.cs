@@ -962,7 +962,7 @@ namespace DradeZa.PDFGraphicsWin
 												  new PointF(pDestRect.X + pDestRect.Width, pDestRect.Y),
 												  new PointF(pDestRect.X, pDestRect.Y+pDestRect.Height),
 											  };
-                    RectangleF sRect = new RectangleF(0, 0, pPDFBitmap.Width, pPDFBitmap.Height);
+                    RectangleF sRect = new RectangleF(pSourceRect.X, pSourceRect.Y, pSourceRect.Width, pSourceRect.Height);
                     if (IsBlendModeNormal)
                         m_oBackgroundGraphics.DrawImage(((PDFBitmapGDI)pPDFBitmap).Bitmap, destPoints, sRect, GraphicsUnit.Pixel, x);
                     else
@@ -974,6 +974,7 @@ namespace DradeZa.PDFGraphicsWin
                                                         x);
                         Blend(pDestRect);
                     }
+                    x.Dispose();
                 }
             }
         }
@@ -1306,6 +1307,7 @@ namespace DradeZa.PDFGraphicsWin
                                                      ((PDFBrushGDI)brush).Brush, rect.ToGDI(), format);
                     Blend(rect.X, rect.Y, s.Width, s.Height);
                 }
+                format.Dispose();
             }
         }
 
