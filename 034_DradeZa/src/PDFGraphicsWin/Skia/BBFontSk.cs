@@ -95,9 +95,8 @@ namespace DradeZa.PDFGraphicsWin.Skia
             {
                 _fontFamilyName = value;
                 Dispose();
-                // Renaming the family resets the typeface to the default style even when Bold or
-                // Italic is true; the flags keep their values until one of them is set again.
-                _skTypeface = SKTypeface.FromFamilyName(_fontFamilyName);
+                // Renaming the family rebuilds the typeface with the current Bold and Italic flags.
+                _skTypeface = SKTypeface.FromFamilyName(_fontFamilyName, _bold ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal, SKFontStyleWidth.Normal, _italic ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright);
             }
         }
 
