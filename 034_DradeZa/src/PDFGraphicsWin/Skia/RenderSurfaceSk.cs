@@ -80,8 +80,10 @@ namespace DradeZa.PDFGraphicsWin.Skia
 			// surface does not affect the other.
 			var deepCopy = SKSurface.Create(new SKImageInfo(Width, Height, SKImageInfo.PlatformColorType, SKAlphaType.Premul));
 
-			var snap = Surface.Snapshot();
-			deepCopy.Canvas.DrawImage(snap, 0f, 0f);
+			using (var snap = Surface.Snapshot())
+			{
+				deepCopy.Canvas.DrawImage(snap, 0f, 0f);
+			}
 
 			return new RenderSurfaceSk(deepCopy);
 		}
