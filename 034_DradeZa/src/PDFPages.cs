@@ -249,12 +249,12 @@ namespace DradeZa
 
     /// <summary>
     /// Applies a change to this node's page count and passes it up the ancestors. The first call on
-    /// a node with no computed count sets the count to the change itself.
+    /// a node with no computed count computes it from the kids, which already include the change.
     /// </summary>
     private void IncPages( int pPageCount )
     {
       if ( m_iCount == -1 )
-        m_iCount = pPageCount;
+        m_iCount = Count;
       else
         m_iCount += pPageCount;
 
