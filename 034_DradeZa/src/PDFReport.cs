@@ -87,7 +87,7 @@ namespace DradeZa
 
             _reportDocList = pDocList ?? new Documents(null);
             // The second argument is the inverse of the overwrite preference.
-            ReportDoc = new Documents(null).CreateNewDocument(pFilepath, !Keg.CompareReportOverwrite);
+            ReportDoc = _reportDocList.CreateNewDocument(pFilepath, !Keg.CompareReportOverwrite);
             ReportDoc.DocCatalog.Pages.Insert(0, _width / 72f, _height / 72f, 1, Page.PageStyleEnum.Blank);
 
             ReportPage = ReportDoc.DocCatalog.Pages[0];
@@ -155,12 +155,24 @@ namespace DradeZa
                 float textWidth = 0;
 
                 string remainingText = null;
+                Page page = ReportPage;
                 // If the text does not fit, it is cut at the last character that fits. The rest is
                 // written on following lines by the recursive call.
                 if (IsTextWidthTooLong(pText, font, pTextHeight, ref cutIndex, ref textWidth))
                 {
+                    if (cutIndex == 0 && _horizontalOffset > _margin.Left)
+                    {
+                        MoveToNextLine(pTextHeight);
+                        IsTextWidthTooLong(pText, font, pTextHeight, ref cutIndex, ref textWidth);
+                    }
+                    cutIndex = Math.Max(cutIndex, 1);
                     remainingText = pText.Substring(cutIndex).Trim();
                     pText = pText.Substring(0, cutIndex).Trim();
+                }
+
+                if (ReportPage != page)
+                {
+                    font = GetFont("Helvetica", "Normal", pIsBold ? "Bold" : "Normal", pText, out resourceName);
                 }
 
                 // for now w/h based on pdf space, but what about draw app resolution
