@@ -92,8 +92,8 @@ namespace DradeZa.PDFTypes.Extended
         {
             this.m_oMIMETypeResolver = pMIMETypeResolver;
             this.m_oPDFObject = pObj;
-            // Only FDF-sourced specs leave m_oDoc null. Paths that call m_oDoc, such as XRef
-            // lookups in Parse, will throw for dictionary objects.
+            // Only FDF-sourced specs leave m_oDoc null. Parse then reads dictionary entries
+            // directly, without XRef lookups.
             this.m_sSourcePath = Path.GetDirectoryName(pDoc.FileName);
             this.Parse();
         }
@@ -424,8 +424,8 @@ namespace DradeZa.PDFTypes.Extended
             PDFDictionary oDict = m_oPDFObject as PDFDictionary;
             if (oDict == null)
                 return null;
-            // EF may be an indirect reference, so it is resolved through the document. Parse reads
-            // it directly instead.
+            // EF may be an indirect reference, so it is resolved through the document. Parse
+            // resolves it the same way.
             PDFDictionary oEFDict = m_oDoc.GetXRefItem(oDict[KEY_EF]) as PDFDictionary;
             if (oEFDict == null)
                 return null;
@@ -612,7 +612,7 @@ namespace DradeZa.PDFTypes.Extended
             else if (m_oPDFObject is PDFDictionary)
             {
                 PDFDictionary oDict = m_oPDFObject as PDFDictionary;
-                PDFName fsName = m_oDoc.GetXRefItem(oDict[KEY_FS]) as PDFName;
+                PDFName fsName = ResolveItem(oDict[KEY_FS]) as PDFName;
 
                 this.m_bIsURL = (fsName != null ? fsName.Value == "URL" : false);
 
@@ -643,7 +643,7 @@ namespace DradeZa.PDFTypes.Extended
                     }
                 }
                 // Remember the embedded version
-                PDFDictionary oEFDict = oDict[KEY_EF] as PDFDictionary;
+                PDFDictionary oEFDict = ResolveItem(oDict[KEY_EF]) as PDFDictionary;
                 if (oEFDict != null)
                 {
                     if (!HasEmbeddedStream(oEFDict, KEY_DOS, ref bHasEmbeddedStream))
@@ -707,9 +707,14 @@ namespace DradeZa.PDFTypes.Extended
             }
         }
 
+        private object ResolveItem(PDFObject pObj)
+        {
+            return m_oDoc != null ? m_oDoc.GetXRefItem(pObj) : pObj;
+        }
+
         private bool SetString(PDFDictionary pDict, string pKey, bool pUnicode)
         {
-            PDFString oString = m_oDoc.GetXRefItem(pDict[pKey]) as PDFString;
+            PDFString oString = ResolveItem(pDict[pKey]) as PDFString;
             if (oString != null)
             {
                 if (pUnicode)
@@ -867,9 +872,10 @@ namespace DradeZa.PDFTypes.Extended
                     PDFDictionary oParams = oStm[KEY_FILESTREAM_PARAMS] as PDFDictionary;
                     if (oParams == null)
                     {
-                        // A freshly created Params dictionary is never attached to the stream, so
-                        // its values are lost.
+                        // A freshly created Params dictionary is attached to the stream, so
+                        // its values are kept.
                         oParams = new PDFDictionary();
+                        oStm[KEY_FILESTREAM_PARAMS] = oParams;
                     }
                     // Length is read after Compress has consumed the stream. The (int) cast
                     // overflows for data of 2 GB or more.
