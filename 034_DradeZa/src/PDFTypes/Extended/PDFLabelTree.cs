@@ -84,10 +84,8 @@ namespace DradeZa.PDFTypes.Extended
                         int curNextKey = nextKey;
                         int curValue = pageLabel.ContainsKey(StartKEY) ? (pageLabel[StartKEY] as PDFNumber).ValueInt : 1;
                         int curNextValue = nextPageLabel.ContainsKey(StartKEY) ? (nextPageLabel[StartKEY] as PDFNumber).ValueInt : 1;
-                        // The second test also counts as continuous a start that is one lower than
-                        // the gap, e.g. keys 0 and 3 with St 1 and St 3.
-                        if (((curNextKey - curKey) == (curNextValue - curValue))
-                            || (curValue + (curNextKey - curKey - 1) == curNextValue))
+                        // Only a start that continues the numbering across the gap counts as continuous.
+                        if ((curNextKey - curKey) == (curNextValue - curValue))
                         {
                             // Only the tree is changed here; the sorted list still holds the
                             // deleted key, so the next pair compares the deleted entry's
@@ -263,13 +261,12 @@ namespace DradeZa.PDFTypes.Extended
                 LabelsItem labelToMove = affectedKeys.Find(x => x.Key <= pIndexes[pageIndex] && pIndexes[pageIndex] < x.Key + x.PageCount);
                 // count sequences
                 int totalSeqNum = pageIndex;
-                // Counts how many following moved pages sit in the same label range so they move
-                // as one block. pIndexes is sorted, so pIndexes[k] - pIndexes[k+1] is never
-                // positive and only the shared-label test stops the loop.
+                // Counts how many following moved pages sit next to each other in the same label
+                // range so they move as one block.
                 for (int k = pageIndex; k < pIndexes.Count - 1; ++k)
                 {
                     LabelsItem labelNextPageIndex = affectedKeys.Find(x => x.Key <= pIndexes[k + 1] && pIndexes[k + 1] < x.Key + x.PageCount);
-                    if (labelToMove.Key == labelNextPageIndex.Key && pIndexes[k] - pIndexes[k + 1] <= 1)
+                    if (labelToMove.Key == labelNextPageIndex.Key && pIndexes[k + 1] - pIndexes[k] <= 1)
                     {
                         ++totalSeqNum;
                     }
@@ -392,7 +389,8 @@ namespace DradeZa.PDFTypes.Extended
                         PDFObject oldPageValue = labelToMove.Dictionary.CloneFull();
                         // If the moved block started at the range's first page, the rest of the
                         // range starts after the block and its number is shifted by the block
-                        // size. Otherwise the range keeps its key and only gets shorter.
+                        // size. Otherwise the range keeps its key and ends before the block; pages
+                        // after the block form their own range that keeps their numbers.
                         affectedKeys[indexOfAffectedOldPos] = labelToMove.Key == pIndexes[pageIndex] && seqSize != labelToMove.PageCount
                             ? new LabelsItem(labelToMove.Key + seqSize,
                                                  labelToMove.PageCount - seqSize,
@@ -404,6 +402,20 @@ namespace DradeZa.PDFTypes.Extended
                                                  oldPageValue,
                                                  labelToMove.StartIndex,
                                                  labelToMove.SortIndex);
+                        int tailCount = labelToMove.Key + labelToMove.PageCount - pIndexes[pageIndex] - seqSize;
+                        if (labelToMove.Key != pIndexes[pageIndex] && tailCount > 0)
+                        {
+                            affectedKeys[indexOfAffectedOldPos] = new LabelsItem(labelToMove.Key,
+                                                 pIndexes[pageIndex] - labelToMove.Key,
+                                                 oldPageValue,
+                                                 labelToMove.StartIndex,
+                                                 labelToMove.SortIndex);
+                            affectedKeys.Insert(indexOfAffectedOldPos + 1, new LabelsItem(pIndexes[pageIndex] + seqSize,
+                                                 tailCount,
+                                                 labelToMove.Dictionary.CloneFull(),
+                                                 labelToMove.StartIndex + (pIndexes[pageIndex] - labelToMove.Key) + seqSize,
+                                                 labelToMove.SortIndex));
+                        }
                     }
                     else
                     {
@@ -476,7 +488,8 @@ namespace DradeZa.PDFTypes.Extended
 
         /// <summary>
         /// If the moved ranges, ordered by their original page, no longer have rising keys, their
-        /// keys are set one apart from the first moved key. Moved and unmoved ranges are then
+        /// keys are set to follow on from the first moved key, each after the previous range's
+        /// pages. Moved and unmoved ranges are then
         /// joined as two blocks, ordered by whether the first range was moved. The replacement list
         /// is returned through ref.
         /// </summary>
@@ -502,7 +515,7 @@ namespace DradeZa.PDFTypes.Extended
                 List<LabelsItem> sortedKeysTemp = pAffectedKeys.Where(k => k.SortIndex == -1).ToList();
                 for (int sortIndex = 1; sortIndex < sortedKeys.Count; sortIndex++)
                 {
-                    sortedKeys[sortIndex] = new LabelsItem(sortedKeys[0].Key + sortIndex,
+                    sortedKeys[sortIndex] = new LabelsItem(sortedKeys[sortIndex - 1].Key + sortedKeys[sortIndex - 1].PageCount,
                                                     sortedKeys[sortIndex].PageCount,
                                                     sortedKeys[sortIndex].Dictionary,
                                                     sortedKeys[sortIndex].StartIndex,
