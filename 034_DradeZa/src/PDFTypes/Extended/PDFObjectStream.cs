@@ -204,10 +204,10 @@ namespace DradeZa.PDFTypes.Extended
                 return AddXRefNoCheckExtended(pXRef);
             }
 
-            // Indexes above the highest stored in the newest stream start the search there,
-            // skipping full streams earlier in the chain. Lower indexes search from this stream so
-            // an existing entry is found and replaced.
-            PDFObjectStream oExtender = (pXRef.Index > m_oHeadChild.m_iLastIndex)
+            // Indexes above the highest stored in any stream of the chain start the search at the
+            // newest stream, skipping full streams earlier in the chain. Lower indexes search from
+            // this stream so an existing entry is found and replaced.
+            PDFObjectStream oExtender = (pXRef.Index > ChainLastIndex())
                                         ? m_oHeadChild
                                         : this;
             while (oExtender != null)
@@ -248,6 +248,16 @@ namespace DradeZa.PDFTypes.Extended
                 }
             }
             return false;
+        }
+
+        private int ChainLastIndex()
+        {
+            int iLast = -1;
+            for (PDFObjectStream o = this; o != null; o = o.m_oExtenderChild)
+            {
+                iLast = Math.Max(iLast, o.m_iLastIndex);
+            }
+            return iLast;
         }
 
         internal void RemoveXRef(PDFXRef pXRef)
@@ -325,6 +335,11 @@ namespace DradeZa.PDFTypes.Extended
 
                 List<int> sortedOrders = new List<int>(orders.Keys);
                 sortedOrders.Sort();
+
+                if (sortedOrders[0] > 0)
+                {
+                    PDFObject.ReadBlock(stream, sortedOrders[0]);
+                }
 
                 PDFObject pdfObj;
                 // Each object is read as the bytes up to the next offset, so objects are parsed in
@@ -469,6 +484,13 @@ namespace DradeZa.PDFTypes.Extended
                 if (m_oExtenderParent != null)
                 {
                     m_oExtenderParent.m_oExtenderChild = null;
+                }
+                for (PDFObjectStream o = m_oExtenderParent; o != null; o = o.m_oExtenderParent)
+                {
+                    if (o.m_oHeadChild == this)
+                    {
+                        o.m_oHeadChild = m_oExtenderParent;
+                    }
                 }
                 m_oExtenderParent = null;
 
