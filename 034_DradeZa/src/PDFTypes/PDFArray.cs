@@ -264,7 +264,7 @@ namespace DradeZa.PDFTypes
 				{
 					lSB.Append(' ');
 				}
-				lSB.Append(lObj.ToFormatedPDFString(0, pShowPointerHints));
+				lSB.Append((lObj ?? PDFNull.PDF_NULL).ToFormatedPDFString(0, pShowPointerHints));
 			}
 			lSB.Append(']');
 			return lSB.ToString();
@@ -316,8 +316,8 @@ namespace DradeZa.PDFTypes
 				{
 					pStream.WriteByte((byte)' ');
 				}
-				// Unlike ToPDFString, a null element is not replaced here.
-				lObj.ToPDFStream(pDoc, pStream);
+				// As in ToPDFString, a null element is written as the PDF null token.
+				(lObj ?? PDFNull.PDF_NULL).ToPDFStream(pDoc, pStream);
 			}
 			pStream.WriteByte((byte)END_MARK);
 		}
