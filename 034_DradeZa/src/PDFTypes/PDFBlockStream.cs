@@ -1792,13 +1792,13 @@ namespace DradeZa.PDFTypes
         }
 
         /// <summary>
-        /// There are two modes. If the block was decrypted in place and has at least 16 bytes
-        /// before it, it is padded and encrypted in place, and the start moves back over the
+        /// There are two modes. If the block was decrypted in place, has at least 16 bytes
+        /// before it and room for the padding after it, it is padded and encrypted in place, and the start moves back over the
         /// vector. Otherwise a new buffer is built in the form vector, data, padding.
         /// </summary>
         internal void DocSecurityHandlerAESEncrypt(ICryptoTransform pTransform, byte[] pInitialVector)
         {
-            if(this._aesHasBeenDecrypted && this._start >= 16)
+            if(this._aesHasBeenDecrypted && this._start >= 16 && this._end + IV_LENGTH - (int)this.Length % IV_LENGTH < this._data.Length)
             {
                 //////////////////////////////////////////////////////////////////////////////////////////////////
                 // This block is for re-encrypting a stream that has already been decrypted once...
@@ -1811,9 +1811,12 @@ namespace DradeZa.PDFTypes
                 int paddingCount = IV_LENGTH - unpaddedLength%IV_LENGTH;
 
                 // This extends over bytes that lie past the old end in the shared array. The pad
-                // values are not written here, so whatever bytes already sit there are what gets
-                // encrypted.
+                // values are written over those bytes before they are encrypted.
                 this.MoveEnd(paddingCount);
+                for (int i = this._end - paddingCount + 1; i <= this._end; i++)
+                {
+                    this._data[i] = (byte)paddingCount;
+                }
 
                 int paddedLength = unpaddedLength + paddingCount;
 
@@ -1936,14 +1939,14 @@ namespace DradeZa.PDFTypes
 
                 while (totalBytesDecrypted != pTransform.InputBlockSize)
                 {
-                    int bytesDecrypted = pTransform.TransformBlock(tempDataBlock, 0, pTransform.InputBlockSize - Sp, this._data, Sp);
+                    int bytesDecrypted = pTransform.TransformBlock(tempDataBlock, Sp, pTransform.InputBlockSize - Sp, tempDataBlock, Sp);
                     Sp += bytesDecrypted;
                     totalBytesDecrypted += bytesDecrypted;
                 }
 
-                // This writes a whole block back starting at Sn, which can reach past _end into
-                // the bytes that follow in the shared array.
-                Array.Copy(tempDataBlock, 0, this._data, Sn, pTransform.InputBlockSize);
+                // Only the trailing bytes are written back starting at Sn, so nothing past _end
+                // is touched.
+                Array.Copy(tempDataBlock, 0, this._data, Sn, fnNotAlgorithmicLen);
             }
 
             // Padding is stripped by reading the last byte as the pad count; only values from 1 to
