@@ -137,10 +137,18 @@ namespace DradeZa.PDFTypes
                 // written as "#" plus two hex digits. A space gives "#20".
                 if ( c <= ' ' || c >= 127 || c == '#' || c == '%' || c == '<' || c == '>' || c == '(' || c == ')' || c == '{' || c == '}' || c == '[' || c == ']' || c == '/' )
                 {
+                    // Characters above 0xFF are written as their UTF-8 bytes, each as "#" plus
+                    // two hex digits.
+                    if ( c > 0xFF )
+                    {
+                        int n = char.IsHighSurrogate( c ) && i + 1 < myStr.Length && char.IsLowSurrogate( myStr[i + 1] ) ? 2 : 1;
+                        foreach ( byte b in Encoding.UTF8.GetBytes( myStr.Substring( i, n ) ) )
+                            mTmpStr.Append( '#' ).Append( b.ToString( "x2" ) );
+                        i += n - 1;
+                        continue;
+                    }
                     string s = Convert.ToString( c, 16 );
                     mTmpStr.Append( '#' );
-                    // Characters above 0xFF give more than two hex digits. For example U+0100
-                    // gives "#100".
                     mTmpStr.Append( s.PadLeft( 2, '0' ) );
                 }
                 else
