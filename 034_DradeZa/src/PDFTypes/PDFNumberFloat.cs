@@ -105,7 +105,7 @@ namespace DradeZa.PDFTypes
             // Against an integer only the whole part is compared. For example 2.002 equals 2, and
             // 2.004 does not.
             if ( mOther.IsInteger )
-                return Math.Abs( m_fValue - mOther.ValueInt ) <= COMPARE_EPSILON_LARGE;
+                return Math.Abs( m_fValue - (double) mOther.ToDecimal() ) <= COMPARE_EPSILON_LARGE;
             // The tiny type compares in its own way, so the comparison is handed to it.
             if ( mOther is PDFNumberTiny )
                 return mOther.CompareData( this );
