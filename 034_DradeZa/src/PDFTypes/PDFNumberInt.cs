@@ -71,7 +71,7 @@ namespace DradeZa.PDFTypes
             // Against integers the values must be exactly equal. Against floats they must be
             // within 3e-3.
             if ( mOther.IsInteger )
-                return m_iValue == mOther.ValueInt;
+                return m_iValue == mOther.ToDecimal();
 
             // The int is turned into a float first, so above about 16,777,216 precision is lost.
             return Math.Abs( m_iValue - mOther.ValueFloat ) <= COMPARE_EPSILON_LARGE;
