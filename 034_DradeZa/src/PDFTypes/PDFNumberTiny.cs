@@ -30,11 +30,6 @@ namespace DradeZa.PDFTypes
             {
                 return false;
             }
-            // Integer operands are compared through ValueInt so both kinds use the same tolerance.
-            if (pdfNumber.IsInteger)
-            {
-                return Math.Abs(ValueFloat - pdfNumber.ValueInt) <= COMPARE_EPSILON;
-            }
             return Math.Abs(ValueFloat - pdfNumber.ValueFloat) <= COMPARE_EPSILON;
         }
 
