@@ -1279,9 +1279,8 @@ namespace DradeZa.PDFTypes
             {
                 m_oDataBlock = new PDFBlockStream(PDFUtil.StreamToBuffer(pFinalCompressed, (int)pFinalCompressed.Length));
                 m_oData[LENGTH_FULLNAME] = new PDFNumberInt((int)m_oDataBlock.Length);
-                // pXRefResolver is used without a null check here, even though it is checked
-                // above.
-                PDFXRef oXref = pXRefResolver.GetXRef(PDFXRefPtr);
+                // The xref entry is flagged only when a resolver was given.
+                PDFXRef oXref = pXRefResolver != null ? pXRefResolver.GetXRef(PDFXRefPtr) : null;
                 if (oXref != null)
                     oXref.DataModified = true;
                 return true;
