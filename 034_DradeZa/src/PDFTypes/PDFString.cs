@@ -196,6 +196,8 @@ namespace DradeZa.PDFTypes
                         case '\n':
                             break;
                         case '\r':
+                            if (pMarker + 1 < cnt && (char)pData[pMarker + 1] == '\n')
+                                pMarker++;
                             break;
                         default:
                             if (cCurrChar >= '0' && cCurrChar <= '7')
@@ -329,7 +331,7 @@ namespace DradeZa.PDFTypes
                         //digit octal escape sequence
                         if (cVal < 32 || (cVal) >= 127)
                         {
-                            string strOct = Convert.ToString((int)cVal, 8);
+                            string strOct = Convert.ToString((byte)cVal, 8);
                             sbEncoded.Append(PDFString.ENCODING_PREFIX);
                             sbEncoded.Append(strOct.PadLeft(3, '0')); //Pad with 0s if needed
                             continue;
@@ -426,7 +428,6 @@ namespace DradeZa.PDFTypes
                     //Hex string terminator
                     case PDFString.END_HEX_STRING:
                         bInHexString = false;
-                        bReadRight = false;
                         break;
                     //Any other character, such as white space, is skipped
                     default:
@@ -459,10 +460,10 @@ namespace DradeZa.PDFTypes
             }
 
             pMarker++;
-            //If the string ended on a left hex value, add it as is
+            //If the string ended on a left hex value, add it as the high nibble followed by zero
             if (bReadRight)
             {
-                sbDecodedBuf.Append((char)bAssember);
+                sbDecodedBuf.Append((char)(bAssember * 16));
             }
 
             return (sbDecodedBuf.ToString());
