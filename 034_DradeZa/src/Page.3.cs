@@ -1007,7 +1007,7 @@ namespace DradeZa
 				if (delete)
 				{
 					//if we're deleting annotations we need to delete all annotations tied to the layer
-					if (pDeleteAnnotations || pDeleteLayerless)
+					if (pDeleteAnnotations || pannotGroup == null)
 					{
 						PDFUtil.Report.Debug("Deleting markup " + pannot.GetType() + " as part of deleting a layer");
 						m_oAnnotations.Delete(pannot, false /*pDeleteAssociatedPopup*/);
