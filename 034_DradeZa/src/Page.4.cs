@@ -157,12 +157,14 @@ namespace DradeZa
                 BBGraphics.Cleanse.PDFContentCleanseRedaction pcs = new BBGraphics.Cleanse.PDFContentCleanseRedaction(this,
                     this.ContentStreamList, lstRedactItems, pRedactionOptions, Mirilix.Core.Graphics.BBRectangleF.Empty, m_fUserUnit, pProgressID, null);
                 // The registration lets a cancelled token stop the running cleanse.
-                cancel.Register(() => pcs.CancelProcess());
+                bool blnCleansed;
+                using (cancel.Register(() => pcs.CancelProcess()))
+                    blnCleansed = ContentStreamList.Count == 0 || pcs.RunProcess(true);
 
                 // The markups are flattened, and true returned, only when the content cleanse
                 // succeeds or the page has no content streams. A page without redaction areas
                 // returns false.
-                if ((ContentStreamList.Count == 0 || pcs.RunProcess(true)))
+                if (blnCleansed)
                 {                    
                     if (!blnRemovedMarkupRedaction)
                     {
