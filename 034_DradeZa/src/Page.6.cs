@@ -735,7 +735,7 @@ namespace DradeZa
 				oViewportArray.Insert(oldIndexInFile + 1, move);
 			}
 
-			this.Document.Documents.DoPageCollectionChanged(this, this.ViewPorts, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, new ViewPort[] { pViewport }, oldIndex, pUp ? oldIndex - 1 : oldIndex + 1));
+			this.Document.Documents.DoPageCollectionChanged(this, this.ViewPorts, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, new ViewPort[] { pViewport }, pUp ? oldIndex - 1 : oldIndex + 1, oldIndex));
 
 			return true;
 		}
