@@ -801,7 +801,7 @@ namespace DradeZa
 		{
 			lock (_textLoadingSyncRoot)
 			{
-				if (_textLoadingTask is null || (_textLoadingTask.IsCompleted && !_textLoadingTask.Result))
+				if (_textLoadingTask is null || (_textLoadingTask.IsCompleted && (_textLoadingTask.Status != TaskStatus.RanToCompletion || !_textLoadingTask.Result)))
 				{
 					_textLoadingTask = Task.Run(() => LoadText(PDFTextData.TextDataModeEnum.Generic, false, -1));
 				}
