@@ -292,7 +292,7 @@ namespace DradeZa
 					if (Document.DocSecurityFlags == null)
 						info.Append("_null:Document.DocSecurityFlags");
 
-					if (Document.JavaScriptContext.JSDoc == null)
+					if (Document.JavaScriptContext != null && Document.JavaScriptContext.JSDoc == null)
 						info.Append("_null:Document.JavaScriptContext.JSDoc");
 				}
 
@@ -1175,10 +1175,10 @@ namespace DradeZa
 									continue;
 							}
 
+							var acroFormSignature = acroformNew.AddField(xRefPtr, false) as AcroFormFieldSignature;
 							// Check for a Cert signature before adding a Ref 
 							if (bCheckDigSig)
 							{
-								var acroFormSignature = acroformNew.AddField(xRefPtr, false) as AcroFormFieldSignature;
 								if (acroFormSignature != null)
 								{
 									var sig = acroFormSignature.Signature;
