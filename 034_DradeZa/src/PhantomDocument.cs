@@ -13,6 +13,11 @@ namespace DradeZa
     /// </summary>
     public class PhantomDocument : Document
     {
+        private Document m_oPhantomSource;
+        private EventHandler<StateModelCustom> m_oPhantomStateModelAdded;
+        private EventHandler<string> m_oPhantomStateModelRemoved;
+        private EventHandler m_oPhantomClearCustomStateModels;
+
         #region Construction
         /// <summary>
         /// The placeholder copies blank pages, column and status data, and custom state models from
@@ -50,20 +55,24 @@ namespace DradeZa
             }
             
             // connect state models up to parent doc
-            realDocument.StateModels.StateModelAdded += new EventHandler<StateModelCustom>((sender, custom) =>
+            m_oPhantomSource = realDocument;
+            m_oPhantomStateModelAdded = new EventHandler<StateModelCustom>((sender, custom) =>
             {
                 StateModels.Add(custom);
             });
+            realDocument.StateModels.StateModelAdded += m_oPhantomStateModelAdded;
 
-            realDocument.StateModels.StateModelRemoved += new EventHandler<string>((sender, pKey) =>
+            m_oPhantomStateModelRemoved = new EventHandler<string>((sender, pKey) =>
             {
                 StateModels.Remove(pKey);
             });
+            realDocument.StateModels.StateModelRemoved += m_oPhantomStateModelRemoved;
 
-            realDocument.StateModels.ClearCustomStateModels += new EventHandler((sender, args) => 
+            m_oPhantomClearCustomStateModels = new EventHandler((sender, args) => 
             {
                 StateModels.ClearCustom();
             });
+            realDocument.StateModels.ClearCustomStateModels += m_oPhantomClearCustomStateModels;
         }
         #endregion
 
@@ -114,6 +123,21 @@ namespace DradeZa
             // Resets first, then closes the script context.
             Reset(false);
             CloseJavaScriptContext();
+            DetachStateModels();
+        }
+
+        /// <summary>
+        /// Stops following the real document's state model changes.
+        /// </summary>
+        internal void DetachStateModels()
+        {
+            if (m_oPhantomSource != null)
+            {
+                m_oPhantomSource.StateModels.StateModelAdded -= m_oPhantomStateModelAdded;
+                m_oPhantomSource.StateModels.StateModelRemoved -= m_oPhantomStateModelRemoved;
+                m_oPhantomSource.StateModels.ClearCustomStateModels -= m_oPhantomClearCustomStateModels;
+                m_oPhantomSource = null;
+            }
         }
         #endregion
     }

@@ -1313,6 +1313,7 @@ namespace DradeZa.Remote
             if (m_oPRIVATE_TempDocument != null)
             {
                 m_oPRIVATE_TempDocument.Close(false);
+                m_oPRIVATE_TempDocument.DetachStateModels();
                 m_oPRIVATE_TempDocument = null;
             }
         }
