@@ -274,9 +274,8 @@ namespace DradeZa.Remote
         /// <param name="pAddValue">The number of bytes in the progress</param>
         public void ProgressAdd(int pAddValue)
         {
-            // Bytes accumulate without a bound, so more bytes than the total gives a fraction
-            // above 1 here, e.g. 1200 of 1000 gives 1.2; this bypasses the 0..1 check in the
-            // Progress setter.
+            // Bytes accumulate without a bound, but the fraction for a positive total is capped
+            // at 1, e.g. 1200 of 1000 gives 1.
             m_iProgressBytes += pAddValue;
             // A zero total means the size is unknown, so progress stays at 0 rather than dividing
             // by zero.
@@ -288,7 +287,7 @@ namespace DradeZa.Remote
             {
                 // Both counters are cast to float so the division is not integer division, e.g.
                 // 250 of 1000 gives 0.25 instead of 0.
-                m_fProgress = (float)m_iProgressBytes / (float)m_iProgressTotal;
+                m_fProgress = Math.Min(1.0f, (float)m_iProgressBytes / (float)m_iProgressTotal);
             }
             else if (m_iProgressBytes > m_iProgressTotal)
             {
