@@ -102,7 +102,7 @@ namespace DradeZa.Remote
 				this.m_sFileURL = oXel != null ? oXel.Value : null;
 				// A relative file URL is resolved against the package path root, and only if that
 				// file exists there. Otherwise the value is kept unchanged.
-				if (!Uri.IsWellFormedUriString(this.m_sFileURL, System.UriKind.Absolute) && !Path.IsPathRooted(this.m_sFileURL))
+				if (this.m_sFileURL != null && !Uri.IsWellFormedUriString(this.m_sFileURL, System.UriKind.Absolute) && !Path.IsPathRooted(this.m_sFileURL))
 				{
 					string sFullFilePath = Path.Combine(GetLocalPath(), this.m_sFileURL);
 
