@@ -137,7 +137,7 @@ public class DocSecurityFlags
         m_eFlags = m_eFileFlags;
         if (this.IsXFADocument)
         {
-            m_eFlags &= PrivilegesFlags.Bit9;
+            m_eFlags |= PrivilegesFlags.Bit9;
         }
     }
 
@@ -421,7 +421,7 @@ public class DocSecurityFlags
                 return false;
             }
 
-            if (m_oDoc.DMSDocument == null)
+            if (m_oDoc?.DMSDocument == null)
             {
                 return true;
             }
