@@ -248,7 +248,7 @@ namespace DradeZa.Security
         }
 
         //Read-only. 
-        public string Filter { get { return (m_oEncrypt[KEY_FILTER] as PDFName).Value; } }
+        public string Filter { get { return (m_oEncrypt[KEY_FILTER] as PDFName)?.Value; } }
 
         //Optional; PDF 1.6 (Security handlers of revision 5) 
         public string SubFilter 
