@@ -59,7 +59,7 @@ namespace DradeZa.Sequences
 		{
 			m_oItems = new List<BSISequenceItem>();
 			// Entries that are not dictionaries are skipped. After skipping, positions in m_oItems
-			// no longer match m_oArray, which DeleteSequence assumes.
+			// no longer match m_oArray, so DeleteSequence locates the dictionary in m_oArray itself.
 			for (int j = 0; j < m_oArray.Length; j++)
 			{
 				PDFDictionary pDict = m_oArray[j] as PDFDictionary;
@@ -281,13 +281,20 @@ namespace DradeZa.Sequences
 		/// <param name="pSequence">The sequence being deleted from the document.</param>
 		internal void DeleteSequence(BSISequenceItem pSequence)
 		{
-			// The index found in m_oItems is also used to remove from m_oArray, which relies on
-			// both collections staying aligned.
+			// The index found in m_oItems is used for the item list only; the sequence dictionary
+			// is located separately in m_oArray, since the two may not be aligned.
 			int iIndex = m_oItems.IndexOf(pSequence);
 			if (iIndex >= 0)
 			{
 				m_oDoc.Edit(PDFXRefPtr);
-				m_oArray.RemoveAt(iIndex);
+				for (int j = 0; j < m_oArray.Length; j++)
+				{
+					if (object.ReferenceEquals(m_oArray[j], pSequence.Dict))
+					{
+						m_oArray.RemoveAt(j);
+						break;
+					}
+				}
 				m_oItems.RemoveAt(iIndex);
 				m_oDoc.Documents.DoSequencesUpdated(m_oDoc);
 			}
