@@ -311,7 +311,7 @@ namespace DradeZa.Signature
 		private static Boolean LookInStore(X509Certificate2 pCert, StoreName pStore)
 		{
 			Boolean bCertFound = false;
-			X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+			X509Store store = new X509Store(pStore, StoreLocation.CurrentUser);
 			store.Open(OpenFlags.ReadOnly);
 			foreach (X509Certificate2 x509cert in store.Certificates)
 			{
