@@ -146,6 +146,12 @@ namespace DradeZa.Signature
 				// Cannot precompute the signature, signer must pass the invalid signer through.
 				return false;
 			}
+			finally
+			{
+				foreach (X509ChainElement chainElement in chain.ChainElements)
+					chainElement.Certificate.Dispose();
+				chain.Dispose();
+			}
 		}
 
 		/// <summary>
