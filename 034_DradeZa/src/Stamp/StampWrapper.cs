@@ -168,19 +168,31 @@ namespace DradeZa.Stamp
           m_oStampProcessor.EnableRaisingEvents = true;
           m_oStampProcessor.StartInfo = startInfo;
           m_oStampProcessor.Exited += m_oStampProcessor_Exited;
-          m_oStampProcessor.Start();
+          try
+          {
+            m_oStampProcessor.Start();
+          }
+          catch
+          {
+            m_oStampProcessor = null;
+            return 0;
+          }
           //ignore the ready part!~
           m_oStampProcessor.StandardOutput.ReadLine();
         }
         m_oStampProcessor.StandardInput.WriteLine(pJsonData);
         m_oStampProcessor.StandardInput.Flush();
         // Other output lines are skipped until the result line appears. If the helper closes its
-        // output, ReadLine returns null and StartsWith throws.
+        // output, ReadLine returns null and the call gives false.
         do
         {
           result = m_oStampProcessor.StandardOutput.ReadLine();
         }
-        while (!result.StartsWith("stamp.processor.code"));
+        while (result != null && !result.StartsWith("stamp.processor.code"));
+        if (result == null)
+        {
+          return 0;
+        }
       }
       //stamp.processor.code|1
       string[] res = result.Split(new char[] { '|' });
@@ -689,16 +701,19 @@ namespace DradeZa.Stamp
 
       // ok, it doesn't exist
       outputFile = Path.Combine(Path.GetDirectoryName(m_sFileName), outputFile);
-      BrxToPdfConverter.MigrateBRXToPDF(m_sFileName, outputFile, string.Empty, string.Empty, string.Empty, new Dictionary<string, string>());
+      bool bConverted = BrxToPdfConverter.MigrateBRXToPDF(m_sFileName, outputFile, string.Empty, string.Empty, string.Empty, new Dictionary<string, string>());
       // Output under 1000 bytes is treated as a failed conversion and retried once. A missing
       // output file throws here, before the source is deleted.
       if (File.ReadAllBytes(outputFile).Length < 1000)
       {
         //try once more in case of failure
-        BrxToPdfConverter.MigrateBRXToPDF(m_sFileName, outputFile, string.Empty, string.Empty, string.Empty, new Dictionary<string, string>());
+        bConverted = BrxToPdfConverter.MigrateBRXToPDF(m_sFileName, outputFile, string.Empty, string.Empty, string.Empty, new Dictionary<string, string>());
       }
       // delete the brx now
-      File.Delete(m_sFileName);
+      if (bConverted && File.ReadAllBytes(outputFile).Length >= 1000)
+      {
+        File.Delete(m_sFileName);
+      }
       return outputFile;
     }
     #endregion
