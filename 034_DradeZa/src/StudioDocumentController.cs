@@ -346,14 +346,18 @@ namespace DradeZa
                     totalSteps1 = needsRebuild.Count;
 
                 // A transaction is opened only when there is work to do, and TransactionEnd below
-                // is guarded by the same test. A cancellation inside the loop returns without
-                // reaching TransactionEnd.
+                // is guarded by the same test. A cancellation inside the loop ends the transaction
+                // before returning.
                 if (needsRebuild.Any())
                     pDocument.TransactionStart("Load Markups", DocTransRebuildEnum.annot);
 
                 foreach (var markup in needsRebuild)
                 {
-                    if (cancellationToken.IsCancellationRequested) return;
+                    if (cancellationToken.IsCancellationRequested)
+                    {
+                        pDocument.TransactionEnd();
+                        return;
+                    }
 
                     // A markup is regenerated only when its stored appearance cannot be reused: it
                     // has no appearance streams, it is a measurement, or it has nested groups.
