@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 
@@ -35,7 +36,7 @@ namespace DradeZa.Tags
             _date = pdfDate.DateTime;
         }
 
-        public override string ToString() { return _date.ToString(_strFormat); }
+        public override string ToString() { return _date.ToString(_strFormat, CultureInfo.InvariantCulture); }
 
         public DateTime Value { get { return _date; } set { _date = value; } }
 
@@ -59,9 +60,9 @@ namespace DradeZa.Tags
         {
             try
             {
-                // Uses the current culture, so the same text may parse differently on another
-                // machine. On failure the old date is kept.
-                _date = Convert.ToDateTime(value);
+                // Uses the invariant culture, matching ToString, so the same text parses alike on
+                // every machine. On failure the old date is kept.
+                _date = Convert.ToDateTime(value, CultureInfo.InvariantCulture);
                 return true;
             }
             catch (Exception) { return false; }
