@@ -28,7 +28,7 @@ namespace DradeZa.Tags
 
         public override string ToString()
         {
-            return string.Format("{0} {1} {2} {3} | {4} {5}",
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2} {3} | {4} {5}",
                 Rect.X, Rect.Y, Rect.Width, Rect.Height,
                 SourcePageSz.Width, SourcePageSz.Height);
         }
@@ -56,8 +56,7 @@ namespace DradeZa.Tags
         }
 
         /// <summary>
-        /// Round-trips through text; ToString uses the current culture, so where the decimal
-        /// separator is a comma the parse back can fail.
+        /// Round-trips through text; ToString and FromString both use the invariant culture.
         /// </summary>
         public TagRegion Clone()
         {
