@@ -928,7 +928,7 @@ namespace DradeZa
 
                         // The loop ends only at the last byte, and the EOF mark stays -1 if none
                         // is found.
-                        if (pStream.Position == pStream.Length - 1) break;
+                        if (pStream.Position >= pStream.Length - 1) break;
                         // The stream steps back by the length of "%%EOF" before the next read, so
                         // a mark split across two 1024-byte blocks is still found.
                         curPos = pStream.Position -= EOF_MARK.Length;
@@ -1210,8 +1210,9 @@ namespace DradeZa
                                     trailer._revNumber = rev;
                                     return new RevisionItem(trailer, rev++);
                                 });
+            var result = list.ToList();
             pRev = rev;
-            return list.ToList();
+            return result;
         }
 
         public int RevNumber
