@@ -149,23 +149,22 @@ namespace DradeZa.Util.Clipping
         }
 
         /// <summary>
-        /// Follows one figure only: it stops at the next figure's start unless the current vertex
-        /// closes its figure.
+        /// Follows one figure only: at the figure's end it wraps to the figure's own start if the
+        /// current vertex closes its figure, else it stops.
         /// </summary>
         internal override LinkedListNode<Vertex> GetNextNodePath(LinkedListNode<Vertex> pNode)
         {
             LinkedListNode<Vertex> oNext = pNode.Next;
 
-            if (oNext == null)
+            if (oNext == null || oNext.Value is VertexStart)
             {
-                if (pNode.Value.PathType == VertexPathType.Close)
-                    oNext = pNode.List.First;
-                else
+                if (pNode.Value.PathType != VertexPathType.Close)
                     return null;
-            }
 
-            if (oNext.Value is VertexStart && pNode.Value.PathType != VertexPathType.Close)
-                return null;
+                oNext = pNode;
+                while (oNext.Previous != null && !(oNext.Value is VertexStart))
+                    oNext = oNext.Previous;
+            }
 
             return oNext;
         }
