@@ -17,8 +17,8 @@ namespace DradeZa.Util
         /// <param name="tempPage">The temp page.</param>
         public CopyItem(Page tempPage)
         {
-            // The document and the documents collection are taken from the page once, here.
-            // Reassigning TempPage later does not update them.
+            // The document and the documents collection are taken from the page here.
+            // Reassigning TempPage later updates them.
             _tempPage = tempPage;
             _tempDocument = _tempPage.Document;
             _documents = _tempDocument.Documents;
@@ -110,9 +110,10 @@ namespace DradeZa.Util
             }
             set
             {
-                // Only the page changes. The cached document and documents still refer to the page
-                // given to the constructor.
+                // The cached document and documents follow the new page.
                 _tempPage = value;
+                _tempDocument = value?.Document;
+                _documents = _tempDocument?.Documents;
             }
         }
 
@@ -405,17 +406,19 @@ namespace DradeZa.Util
             if (_CIIList.Count != bBCopyItem._CIIList.Count)
                 return false;
 
+            bool[] used = new bool[bBCopyItem._CIIList.Count];
             for (int i = 0; i < _CIIList.Count; i++)
             {
                 bool found = false;
                 for (int j = 0; j < bBCopyItem._CIIList.Count; j++)
                 {
-                    // Every item here must match at least one item there, but the matching is not
-                    // one-to-one. For example, {A, A} and {A, B} have equal counts, and both A's
-                    // match the first A on the other side.
-                    if (_CIIList[i].CompareData(bBCopyItem._CIIList[j]))
+                    // Every item here must match its own item there; the matching is
+                    // one-to-one, so an item on the other side is matched at most once.
+                    if (!used[j] && _CIIList[i].CompareData(bBCopyItem._CIIList[j]))
                     {
+                        used[j] = true;
                         found = true;
+                        break;
                     }
                 }
                 if (!found)
@@ -438,7 +441,7 @@ namespace DradeZa.Util
                 bool found = false;
                 for (int j = 0; j < bBCopyItem._CIIList.Count; j++)
                 {
-                    // This uses the same count check and the same any-match rule as CompareData,
+                    // This uses the same count check as CompareData with an any-match rule,
                     // applied to the data properties instead.
                     if (_CIIList[i].CompareDataProperties(bBCopyItem._CIIList[j]))
                     {
