@@ -20,9 +20,9 @@ namespace DradeZa.Util
         /// gives "~a~~b~%Add%~c~%Add%", and "([a]+[b])/2" gives "~a~~b~%Add%#2#%Divide%" for the
         /// average.
         /// </summary>
-        public const string PATTERN_SUM = @"~.*~~.*~%Add%(~.*~%Add%)*$";
-        public const string PATTERN_PRODUCT = @"~.*~~.*~%Multiply%(~.*~%Multiply%)*$";
-        public const string PATTERN_AVERAGE = @"~.*~~.*~%Add%(~.*~%Add%)*#[0-9]*#%Divide%$";
+        public const string PATTERN_SUM = @"^~[^~]*~~[^~]*~%Add%(~[^~]*~%Add%)*$";
+        public const string PATTERN_PRODUCT = @"^~[^~]*~~[^~]*~%Multiply%(~[^~]*~%Multiply%)*$";
+        public const string PATTERN_AVERAGE = @"^~[^~]*~~[^~]*~%Add%(~[^~]*~%Add%)*#[0-9]*#%Divide%$";
 
         private Stack<IToken> m_oStack;
         private List<IToken> m_oOutput;
@@ -165,7 +165,8 @@ namespace DradeZa.Util
                             // operators of equal or higher precedence, so 8 - 4 - 2 becomes 8 4 -
                             // 2 - = 2. A right-associative one pops only higher precedence, so 2 ^
                             // 3 ^ 2 becomes 2 3 2 ^ ^ = 512.
-                            if ((oOp1.Left && (oOp1.Precedence <= oOp2.Precedence)) || (!oOp1.Left && (oOp1.Precedence < oOp2.Precedence)))
+                            // A prefix operator has no left operand, so it pops nothing.
+                            if (!(oOp1 is TokenUnaryOparator) && ((oOp1.Left && (oOp1.Precedence <= oOp2.Precedence)) || (!oOp1.Left && (oOp1.Precedence < oOp2.Precedence))))
                             {
                                 m_oStack.Pop();
                                 m_oOutput.Add(oToken2);
@@ -269,7 +270,7 @@ namespace DradeZa.Util
                                     oNumber.Append(cChar);
                                     pIndex++;
                                 }
-                                else if ((pFromUI && new string(cChar, 1) == CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator) || (!pFromUI && cChar == '.'))
+                                else if ((pFromUI && new string(cChar, 1) == CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator) || (!pFromUI && cChar == '.'))
                                 {
                                     oNumber.Append(cChar);
                                     pIndex++;
@@ -285,8 +286,8 @@ namespace DradeZa.Util
 
                             if (pFromUI == true)
                             {
-                                // This overload parses with the current culture, not the current
-                                // UI culture used to collect the digits.
+                                // This overload parses with the current culture, the same culture
+                                // used to collect the digits.
                                 if (decimal.TryParse(sNumber, out dValue))
                                 {
                                     return new TokenNumber(dValue);
@@ -450,12 +451,12 @@ namespace DradeZa.Util
         }
 
         /// <summary>
-        /// Needs brackets when the name holds a space or an operator character, or when it would
-        /// read back as a number, such as "12".
+        /// Needs brackets when the name holds a space, a parenthesis or an operator character, or
+        /// when it would read back as a number, such as "12".
         /// </summary>
         public static bool VariableRequiresBrackets(string pVariable)
         {
-            if (pVariable.IndexOf(' ') >= 0)
+            if (pVariable.IndexOfAny(new char[] { ' ', '(', ')' }) >= 0)
             {
                 return true;
             }
@@ -520,7 +521,7 @@ namespace DradeZa.Util
                     if (pForUI == true)
                     {
 
-                        if (VariableRequiresBrackets(alias))
+                        if (VariableRequiresBrackets(alias) || Constants.Contains(alias.ToLower()))
                         {
                             oStack.Push(new ExpressionItem("["+alias+"]", null));
                         }
@@ -550,12 +551,13 @@ namespace DradeZa.Util
                     // The right operand gets brackets when it binds more loosely than this
                     // operator. Under a left-associative, non-associative operator it also gets
                     // them when it is any binary expression: 3 - (4 + 5) has to keep its brackets,
-                    // while 3 + (4 + 5) prints as 3 + 4 + 5.
+                    // while 3 + (4 + 5) prints as 3 + 4 + 5. Under an associative operator a
+                    // different operator of the same precedence keeps them: 3 * (4 % 5).
                     if (oOp2.Operator != null && oOp.Precedence > oOp2.Operator.Precedence)
                     {
                         sOp1 = "(" + sOp1 + ")";
                     }
-                    else if (oOp.Left == true && !oOp.Associative && oOp2.Operator is TokenBinaryOperator)
+                    else if (oOp.Left == true && oOp2.Operator is TokenBinaryOperator && (!oOp.Associative || (oOp2.Operator.Precedence == oOp.Precedence && oOp2.Operator.Symbol != oOp.Symbol)))
                     {
                         // 3 / (4 / 5) != 3 / 4 / 5
                         sOp1 = "(" + sOp1 + ")";
