@@ -181,9 +181,12 @@ namespace DradeZa.Util
                     pPtrCache[pPtr] = newName;
 
                     PDFObject subNewObj = ProcessSetRecursive(pDoc, pdfObj, pIDs, pPtrCache, createDeepCopy);
-                    // This write is not under the lock, unlike the other writes to the lookup
+                    // This write is under the lock, like the other writes to the lookup
                     // table.
-                    m_oLookupRes[ID] = new GlobalPDFResItem(ID, subNewObj);
+                    lock (_syncRoot)
+                    {
+                        m_oLookupRes[ID] = new GlobalPDFResItem(ID, subNewObj);
+                    }
                 }
                 newObj = newName;
             }
@@ -315,9 +318,12 @@ namespace DradeZa.Util
             string prefix = GetIDPrefix(pDoc, pPtr);
 
             // Temporary documents never read or write the cache, so their IDs are fresh each time.
-            if (!pDoc.IsTemp && m_oIDCache.TryGetValue(prefix, out string cachedID))
+            lock (_syncRoot)
             {
-                return cachedID;
+                if (!pDoc.IsTemp && m_oIDCache.TryGetValue(prefix, out string cachedID))
+                {
+                    return cachedID;
+                }
             }
 
             // Noise "bits" tend to mess up charset encoding, and so we need to "hash" the bits down into a
@@ -332,9 +338,12 @@ namespace DradeZa.Util
             string newID = MutateStringBuilderIDToHash(idBuilder);
 
             // Only the first ID made for a prefix is kept; later ones do not replace it.
-            if (!pDoc.IsTemp && !m_oIDCache.ContainsKey(prefix))
+            lock (_syncRoot)
             {
-                m_oIDCache[prefix] = newID;
+                if (!pDoc.IsTemp && !m_oIDCache.ContainsKey(prefix))
+                {
+                    m_oIDCache[prefix] = newID;
+                }
             }
 
             return newID;
@@ -350,9 +359,12 @@ namespace DradeZa.Util
         {
             string prefix = GetIDPrefix(pPtr);
 
-            if (m_oIDCache.TryGetValue(prefix, out string cachedID))
+            lock (_syncRoot)
             {
-                return cachedID;
+                if (m_oIDCache.TryGetValue(prefix, out string cachedID))
+                {
+                    return cachedID;
+                }
             }
 
             // Noise "bits" tend to mess up charset encoding, and so we need to "hash" the bits down into a
@@ -364,9 +376,12 @@ namespace DradeZa.Util
 
             string newID = MutateStringBuilderIDToHash(idBuilder);
 
-            if (!m_oIDCache.ContainsKey(prefix))
+            lock (_syncRoot)
             {
-                m_oIDCache[prefix] = newID;
+                if (!m_oIDCache.ContainsKey(prefix))
+                {
+                    m_oIDCache[prefix] = newID;
+                }
             }
 
             return newID;
@@ -558,9 +573,12 @@ namespace DradeZa.Util
                 foreach (var key in pPtrCache.Keys)
                 {
                     string prefix = GetIDPrefix(pDoc, pPtrCache[key]);
-                    if (!m_oIDCache.ContainsKey(prefix))
+                    lock (_syncRoot)
                     {
-                        m_oIDCache[prefix] = key;
+                        if (!m_oIDCache.ContainsKey(prefix))
+                        {
+                            m_oIDCache[prefix] = key;
+                        }
                     }
                 }
             }
