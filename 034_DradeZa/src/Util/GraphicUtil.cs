@@ -110,7 +110,7 @@ namespace DradeZa.Util
 				innerRot %= 4;
 				if (innerRot < 0)
 				{
-					innerRot = 4 - innerRot;
+					innerRot = 4 + innerRot;
 				}
 				pRotation = (((int)Math.Round(innerRot)) * 90) % 360;
 				return true;
@@ -842,6 +842,10 @@ namespace DradeZa.Util
 				{
 					return false;
 				}
+			}
+			else if (pRect.Contains(pPt1) && pRect.Contains(pPt2))
+			{
+				return true;
 			}
 			BBPointF a, b;
 			return GraphicUtil.LineRectIntersect(pRect, pPt1, pPt2, out a, out b);
