@@ -969,8 +969,8 @@ namespace DradeZa.Util.Report
                     {
                         float columnWidth = pHeaderWidths[i];
                         string text = pData[j, i];
-                        // Null cells become empty for wrapping, but the raw value is still passed
-                        // to the number match below.
+                        // Null cells become empty for wrapping, and are also treated as empty by
+                        // the number match below.
                         if (text == null)
                         {
                             text = string.Empty;
@@ -1074,7 +1074,7 @@ namespace DradeZa.Util.Report
                         {
                             m_oPCB.BeginText();
                             m_oPCB.SetTextFont(cellResourceName, pOptions.FontSize);
-                            string text2 = pData[j, i];
+                            string text2 = pData[j, i] ?? string.Empty;
                             TextAlignEnum horizontalAlign = (pRightAlignNumbers[i] && NUMBER_MONEY_REGEX.IsMatch(text2)) ? TextAlignEnum.Right : TextAlignEnum.Left;
                             DrawCell(cellLines, cellLineReturns, textFont, pOptions.FontSize, horizontalAlign, location2, columnWidth - (TABLE_PADDING + TABLE_PADDING));
                             BBPointF pCell = new BBPointF(location2.X, y);
@@ -1218,7 +1218,7 @@ namespace DradeZa.Util.Report
             pLineReturns = new List<bool>();
             if (text.Text.StartsWith("%") && text.Text.EndsWith("%")) // Special image case
             {
-                pLines.Add(new FontMappedString(text.Fonts));
+                pLines.Add(text);
                 pLineReturns.Add(false);
                 return;
             }
@@ -1476,6 +1476,7 @@ namespace DradeZa.Util.Report
                         m_oPCB.TextStartLine(textX, textyStart);
                         break;
                 }
+                lastX = textX;
 
                 for (int k = 0; k < lines.Count; k++)
                 {
@@ -1537,6 +1538,7 @@ namespace DradeZa.Util.Report
                         m_oPCB.TextStartLine(textX, textyStart);
                         break;
                 }
+                lastX = textX;
 
                 for (int k = 0; k < pLines.Count; k++)
                 {
@@ -1844,12 +1846,12 @@ namespace DradeZa.Util.Report
 
                 //WHEN markup is on the boarder of a page , and the graphical copy clipped, it gets width or height of 0
                 //In this case we revert it back to the size of destination area
-                if (newStampArea.Width < 0)
+                if (newStampArea.Width <= 0)
                 {
                     newStampArea.Width = pRectangle.Width;
                 }
 
-                if (newStampArea.Height < 0)
+                if (newStampArea.Height <= 0)
                 {
                     newStampArea.Height = pRectangle.Height;
                 }
