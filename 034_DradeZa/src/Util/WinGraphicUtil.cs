@@ -51,11 +51,11 @@ namespace DradeZa.Util
             // to outline rectangle.
             float deltaX = p2.X - p1.X;
             float deltaY = p2.Y - p1.Y;
-            // When p1 equals p2 the distance is zero, so sine and cosine become NaN and the region
-            // outline is built from NaN coordinates.
+            // When p1 equals p2 the distance is zero, so the line is treated as horizontal to keep
+            // the region outline free of NaN coordinates.
             float distance = (float)Math.Sqrt(deltaX * deltaX + deltaY * deltaY);
-            float sineTheta = deltaY / distance;
-            float cosineTheta = deltaX / distance;
+            float sineTheta = distance > 0f ? deltaY / distance : 0f;
+            float cosineTheta = distance > 0f ? deltaX / distance : 1f;
 
             // Capping the scale at 10 keeps the hit radius from shrinking below a tenth of
             // SELECTABLE_REGION_RADIUS when zoomed far in. A scale of zero or below gives an
@@ -114,8 +114,8 @@ namespace DradeZa.Util
             float deltaX = p2.X - p1.X;
             float deltaY = p2.Y - p1.Y;
             float distance = (float)Math.Sqrt(deltaX * deltaX + deltaY * deltaY);
-            float sineTheta = deltaY / distance;
-            float cosineTheta = deltaX / distance;
+            float sineTheta = distance > 0f ? deltaY / distance : 0f;
+            float cosineTheta = distance > 0f ? deltaX / distance : 1f;
 
             float maximumScale = Math.Min(pScale, 10f);
             float adjustedRadius = GraphicUtil.SELECTABLE_REGION_RADIUS * (1.0f / maximumScale);
