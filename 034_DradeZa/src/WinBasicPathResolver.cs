@@ -34,7 +34,20 @@ namespace DradeZa
             string fullPath = pTargetPath;
             if (IsRelative(fullPath))
             {
-                fullPath = pDocument.DMSDocumentPaths.GetFullPathFromRelative(pTargetPath, true);
+                if (pDocument.DMSDocumentPaths != null)
+                {
+                    fullPath = pDocument.DMSDocumentPaths.GetFullPathFromRelative(pTargetPath, true);
+                }
+                else
+                {
+                    string basePath = Path.GetDirectoryName(pDocument.EventualFileName);
+                    if (string.IsNullOrEmpty(basePath))
+                    {
+                        basePath = Directory.GetCurrentDirectory();
+                    }
+
+                    fullPath = GetFullPath(basePath, pTargetPath);
+                }
             }
 
             return fullPath;
