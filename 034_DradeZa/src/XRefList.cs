@@ -31,9 +31,6 @@ namespace DradeZa
 
         internal XRefList Clone(Document pClonedDoc)
         {
-            // we need the new sync root for clone
-            this.m_oSyncRoot = new object();
-
             XRefList oXRefList = new XRefList(pClonedDoc);
 
             oXRefList.m_oXRefArray = new List<PDFXRef>();
@@ -240,7 +237,7 @@ namespace DradeZa
 
                 PDFObjectStream objStm = null;
 
-                if (false == m_oObjStreams.ContainsKey(index) && -1 < index)
+                if (false == m_oObjStreams.ContainsKey(index) && -1 < index && index < m_oXRefArray.Count && null != m_oXRefArray[index])
                 {
                     PDFXRef pXRefStmObj = m_oXRefArray[index];
                     PDFStream localObjStm = this.m_oDoc.GetXRefItem(pXRefStmObj) as PDFStream;
@@ -279,7 +276,7 @@ namespace DradeZa
                 int index = (int)pXRef.Position;
                 PDFObjectStream objStm = null;
 
-                if (false == this.m_oObjStreams.ContainsKey(index) && -1 < index && index < this.m_oXRefArray.Count)
+                if (false == this.m_oObjStreams.ContainsKey(index) && -1 < index && index < this.m_oXRefArray.Count && null != this.m_oXRefArray[index])
                 {
                     PDFXRefPtr pXRefStmObjPtr = m_oXRefArray[index].GetXRefPtr();
                     PDFStream localObjStm = this.GetObjItemDataChecked(pXRefStmObjPtr, pBufStream) as PDFStream;
