@@ -102,6 +102,7 @@ namespace Mirilix.Core.Utilities
                     managedCert.FriendlyName = pFriendlyName;
 
                     if (!Crypt32.CertFreeCertificateContext(pCert)) throw new InvalidOperationException();
+                    AdvApi32.CryptDestroyKey(hKey);
                     if (!AdvApi32.CryptReleaseContext(hProv, 0))    throw new InvalidOperationException();
 
                     return managedCert;
