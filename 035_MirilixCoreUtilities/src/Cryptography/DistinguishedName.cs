@@ -186,8 +186,11 @@ namespace Mirilix.Core.Utilities.Cryptography
 					case ';':
 					case '+':
 					{
-						if (bQuoted)
+						if (bQuoted || bEscaped)
+						{
 							oItem.Append(cValue);
+							bEscaped = false;
+						}
 						else
 						{
 							if (oItem.Length > 0)
@@ -225,6 +228,7 @@ namespace Mirilix.Core.Utilities.Cryptography
 					default:
 					{
 						oItem.Append(cValue);
+						bEscaped = false;
 						break;
 					}
 				}
@@ -246,7 +250,7 @@ namespace Mirilix.Core.Utilities.Cryptography
 				if (this.m_oItems.TryGetValue(sKey, out string sExisting))
 				{
 					StringBuilder oBuilder = new StringBuilder();
-					oBuilder.AppendLine(sExisting);
+					oBuilder.Append(sExisting);
 					oBuilder.Append(", ");
 					oBuilder.Append(sValue);
 					this.m_oItems[sKey] = oBuilder.ToString();
