@@ -41,9 +41,12 @@ namespace Mirilix.Core.Utilities
           return true;
         }
 
-        WindowsIdentity identity = WindowsIdentity.GetCurrent();
-        WindowsPrincipal principal = new WindowsPrincipal(identity);
-        bool isAdmin = principal.IsInRole(WindowsBuiltInRole.Administrator);
+        bool isAdmin;
+        using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
+        {
+          WindowsPrincipal principal = new WindowsPrincipal(identity);
+          isAdmin = principal.IsInRole(WindowsBuiltInRole.Administrator);
+        }
 
         if (isAdmin)
         {
