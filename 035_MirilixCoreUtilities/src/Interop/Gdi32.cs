@@ -9,7 +9,7 @@ namespace Mirilix.Core.Utilities.Interop
 		private const string GDI32_DLL = "gdi32.dll";
 
 		public const int PS_SOLID = 0;
-		public const int PS_DASH = 2;
+		public const int PS_DASH = 1;
 
 		public const int R2_BLACK = 1;
 		public const int R2_NOTMERGEPEN = 2;
@@ -107,12 +107,12 @@ namespace Mirilix.Core.Utilities.Interop
 		public class DOCINFO
 		{
 			/// <summary>
-			/// The value 20 is the size of the structure in a 32-bit process: five 4-byte fields.
-			/// In a 64-bit process the three pointers are 8 bytes each, and the field stays at 20.
+			/// The size is 20 in a 32-bit process: five 4-byte fields.
+			/// In a 64-bit process the three pointers are 8 bytes each, and the marshalled size is 40.
 			/// </summary>
-			int	cbSize = 20;  // The cbSize number needs to be set to the total number of 
+			int	cbSize = Marshal.SizeOf(typeof(DOCINFO));  // The cbSize number needs to be set to the total number of 
 							  // bytes of text inside the struct, DOCINFO docstruct
-							  // DOCINFO is 20 bytes in length
+							  // DOCINFO is 20 bytes in length in a 32-bit process
 			[MarshalAs(UnmanagedType.LPStr )] public string lpszDocName; // This is the name that will show in the print Queue 
 			[MarshalAs(UnmanagedType.LPStr )] public string lpszOutput; // This have to be null
 			[MarshalAs(UnmanagedType.LPStr )] public string lpszDatatype; // This have to be null
@@ -441,14 +441,36 @@ namespace Mirilix.Core.Utilities.Interop
 			public RGBQUAD bmiColors;
 		}
 
+		[StructLayout(LayoutKind.Sequential)]
+		private struct BITMAP
+		{
+			public int bmType;
+			public int bmWidth;
+			public int bmHeight;
+			public int bmWidthBytes;
+			public short bmPlanes;
+			public short bmBitsPixel;
+			public IntPtr bmBits;
+		}
+
 		[DllImport( "gdi32.dll" )]
-		private static extern int GetObject(IntPtr hGdiObj, int sz, ref BITMAPINFOHEADER bih);
+		private static extern int GetObject(IntPtr hGdiObj, int sz, ref BITMAP bm);
 
 		public static int GetBitmapInfo(IntPtr hBitmap, ref BITMAPINFOHEADER bih) 
 		{
-			// The size passed is the header size, so GetObject copies at most that many bytes into
+			// GetObject fills a BITMAP record for a bitmap handle; its values are copied into
 			// bih. The return value is the number of bytes stored, or 0 on failure.
-			return GetObject(hBitmap, Marshal.SizeOf(typeof(BITMAPINFOHEADER)), ref bih);
+			BITMAP bm = new BITMAP();
+			int result = GetObject(hBitmap, Marshal.SizeOf(typeof(BITMAP)), ref bm);
+			if (result != 0)
+			{
+				bih.biSize = Marshal.SizeOf(typeof(BITMAPINFOHEADER));
+				bih.biWidth = bm.bmWidth;
+				bih.biHeight = bm.bmHeight;
+				bih.biPlanes = bm.bmPlanes;
+				bih.biBitCount = bm.bmBitsPixel;
+			}
+			return result;
 		}
 	}
 }
