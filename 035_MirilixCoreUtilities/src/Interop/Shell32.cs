@@ -33,7 +33,7 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport(SHELL32_DLL, EntryPoint = "SHBrowseForFolder")]
         public static extern IntPtr SHBrowseForFolder(ref BROWSEINFO lpbi);
 
-        [DllImport(SHELL32_DLL, EntryPoint="SHGetPathFromIDList")]
+        [DllImport(SHELL32_DLL, EntryPoint="SHGetPathFromIDList", CharSet = CharSet.Unicode)]
         public static extern bool SHGetPathFromIDList(IntPtr pidl, StringBuilder Path);
 
         [DllImport(SHELL32_DLL, EntryPoint = "SHChangeNotify")]
