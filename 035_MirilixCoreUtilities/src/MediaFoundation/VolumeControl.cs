@@ -252,7 +252,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
 				return true;
 			}
 			// eat all mouse up events over the the level shade region
-			if (m_rLevelShadeBounds.Contains(e.Location))
+			if (m_bShowVolumeLevel && m_rLevelShadeBounds.Contains(e.Location))
 			{
 				return true;
 			}
