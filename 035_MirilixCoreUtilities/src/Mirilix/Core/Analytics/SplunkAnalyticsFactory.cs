@@ -225,19 +225,35 @@ namespace Mirilix.Core.Analytics
             // Licensed maps to "2" and unlicensed maps to "1".
             gc(() => new KeyValuePair<string, string>("lcT", environmentInfo.GetIsProductLicensed() ? "2" : "1"));
             // below field value will be replaced by the cache file while the cache exists
-            var cpuModel = dictForEnvironment.ContainsKey("cpu") ? dictForEnvironment["cpu"]
+            string cpuModel = null;
+            var fieldsResolved = true;
+            try
+            {
+                cpuModel = dictForEnvironment.ContainsKey("cpu") ? dictForEnvironment["cpu"]
                                                                  : environmentInfo.GetCpuModel().Truncate(64);
-            // cpu and loc are the only fields served from the cache. They are evaluated outside
-            // gc, so a failure in GetCpuModel or GetAnonymizedIp escapes this method instead of
-            // being skipped.
-            gc(() => new KeyValuePair<string, string>("cpu", cpuModel));
+                // cpu and loc are the only fields served from the cache. A failure in GetCpuModel
+                // or GetAnonymizedIp drops that field and skips writing the cache.
+                gc(() => new KeyValuePair<string, string>("cpu", cpuModel));
+            }
+            catch (Exception)
+            {
+                fieldsResolved = false;
+            }
             // This value is likely to use the IP hash because this information falls into the
             // category of PII AND geopoint location of your network.
-            var location = dictForEnvironment.ContainsKey("loc") ? dictForEnvironment["loc"]
+            string location = null;
+            try
+            {
+                location = dictForEnvironment.ContainsKey("loc") ? dictForEnvironment["loc"]
                                                                  : environmentInfo.GetAnonymizedIp();
-            gc(() => new KeyValuePair<string, string>("loc", location));
+                gc(() => new KeyValuePair<string, string>("loc", location));
+            }
+            catch (Exception)
+            {
+                fieldsResolved = false;
+            }
             // Write the new cache when there is no existing cache 
-            if (dictForEnvironment.IsNullOrEmpty())
+            if (fieldsResolved && dictForEnvironment.IsNullOrEmpty())
             {
                 // Runs only when nothing was cached. A partial cache that has just one of cpu or
                 // loc is not rewritten until it expires.
