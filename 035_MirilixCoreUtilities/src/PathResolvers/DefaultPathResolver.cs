@@ -53,7 +53,7 @@ namespace Mirilix.Core.Utilities.PathResolvers
                 else if (pSuffix.EndsWith(@"\"))
                 {
                     // A trailing backslash on the suffix is kept on the result.
-                    result = Path.Combine(_SourceRootDirectory, pSuffix) + @"\";
+                    result = Path.Combine(_SourceRootDirectory, pSuffix);
                 }
                 else if (pSuffix.StartsWith(@"...\"))
                 {
