@@ -67,15 +67,16 @@ namespace Mirilix.Core.Utilities.PathResolvers
 
             // A launcher folder recorded in the machine registry overrides the Program Files path
             // built above.
-            RegistryKey LMkey = Registry.LocalMachine.OpenSubKey(@"Software\Mirilix Software\" + UtilitiesFactory.Worker.GetBrand().ProductYear + @"\Revu");
+            using (RegistryKey LMkey = Registry.LocalMachine.OpenSubKey(@"Software\Mirilix Software\" + UtilitiesFactory.Worker.GetBrand().ProductYear + @"\Revu"))
             if (null != LMkey)
             {
-                string strPath = System.IO.Path.Combine(LMkey.GetValue("RevuLauncherFolder") as string, "Revu.exe");
+                string launcherFolder = LMkey.GetValue("RevuLauncherFolder") as string;
+                if (null != launcherFolder)
+                {
+                    string strPath = System.IO.Path.Combine(launcherFolder, "Revu.exe");
 
-                installedBinSource = fileFactory.Create(strPath);
-                // The key is closed only on this path; a missing value makes Path.Combine throw
-                // before it.
-                LMkey.Close();
+                    installedBinSource = fileFactory.Create(strPath);
+                }
             }
 
             System.Diagnostics.ProcessStartInfo psProcessStartInfo = null;
@@ -84,16 +85,17 @@ namespace Mirilix.Core.Utilities.PathResolvers
             {
                 psProcessStartInfo.UseShellExecute = true;
                 psProcessStartInfo.CreateNoWindow = false;
-                Process proc = Process.Start(psProcessStartInfo);
-
-                // Polls every 25 ms and pumps the message loop so the host UI keeps painting while
-                // the prompt is open.
-                while (!proc.WaitForExit(25))
+                using (Process proc = Process.Start(psProcessStartInfo))
                 {
-                    System.Windows.Forms.Application.DoEvents();
-                }
+                    // Polls every 25 ms and pumps the message loop so the host UI keeps painting while
+                    // the prompt is open.
+                    while (!proc.WaitForExit(25))
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                    }
 
-                return proc.ExitCode;
+                    return proc.ExitCode;
+                }
             }
             return -1;
         }
