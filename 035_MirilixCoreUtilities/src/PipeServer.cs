@@ -204,9 +204,15 @@ namespace Mirilix.Core.Utilities
             {
                 lock (this.m_oPipeClients)
                 {
-                    if (this.m_oPipeClients.ContainsKey(pObj.ID))
+                    NamedPipeClientStream oClient;
+                    if (this.m_oPipeClients.TryGetValue(pObj.ID, out oClient))
                     {
                         this.m_oPipeClients.Remove(pObj.ID);
+                        try
+                        {
+                            oClient.Dispose();
+                        }
+                        catch { }
                     }
                 }
             }
@@ -371,6 +377,16 @@ namespace Mirilix.Core.Utilities
                 {
                     oPipe = null;
                 }
+                else if (!oPipe.IsConnected)
+                {
+                    this.m_oPipeClients.Remove(pID);
+                    try
+                    {
+                        oPipe.Dispose();
+                    }
+                    catch { }
+                    oPipe = null;
+                }
             }
 
             if (oPipe == null)
@@ -398,7 +414,11 @@ namespace Mirilix.Core.Utilities
 
         private void OnWrite(IAsyncResult pRes)
         {
-            (pRes.AsyncState as PipeStream).EndWrite(pRes);
+            try
+            {
+                (pRes.AsyncState as PipeStream).EndWrite(pRes);
+            }
+            catch { }
         }
 
         private delegate void PipeHandler();
