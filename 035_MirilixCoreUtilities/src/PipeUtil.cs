@@ -31,6 +31,7 @@ namespace Mirilix.Core.Utilities
                 this.m_bInsideString = false;
                 this.m_bEscaped = false;
                 this.m_sCurrentKey = null;
+                this.m_oDecoder = Encoding.UTF8.GetDecoder();
             }
 
             public byte[] Buffer { get; private set; }
@@ -42,6 +43,7 @@ namespace Mirilix.Core.Utilities
             private bool m_bInsideString;
             private bool m_bEscaped;
             private string m_sCurrentKey;
+            private Decoder m_oDecoder;
 
             /// <summary>
             /// Incremental parser for the wire format. Returns End or ClientConnect as soon as such
@@ -50,9 +52,11 @@ namespace Mirilix.Core.Utilities
             /// </summary>
             public PipeReadStatus Process(Control pInvokeControl, bool pInvoke, int pBytes, Dictionary<string, PipeCommand> pCommands)
             {
-                // Each chunk is decoded separately, so a multi-byte UTF-8 character split across
-                // two reads decodes incorrectly.
-                string sData = Encoding.UTF8.GetString(this.Buffer, 0, pBytes);
+                // The decoder keeps state between reads, so a multi-byte UTF-8 character split
+                // across two reads is joined correctly.
+                char[] aChars = new char[this.m_oDecoder.GetCharCount(this.Buffer, 0, pBytes)];
+                this.m_oDecoder.GetChars(this.Buffer, 0, pBytes, aChars, 0);
+                string sData = new string(aChars);
 
                 for (int i = 0; i < sData.Length; i++)
                 {
