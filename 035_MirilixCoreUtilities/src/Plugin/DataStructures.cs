@@ -59,10 +59,10 @@ namespace Mirilix.Core.Utilities.Plugin
             // An empty intersection yields an empty rectangle, so both corners collapse onto its
             // origin.
             BoundingBox = RectangleF.Intersect(BoundingBox, viewport);
-            // The corners follow a Y-down layout: lower left is at the rectangle's bottom edge (Y
-            // + Height), upper right at its top edge (Y).
-            LowerLeft = new PointF(BoundingBox.X, BoundingBox.Y + BoundingBox.Height);
-            UpperRight = new PointF(BoundingBox.X + BoundingBox.Width, BoundingBox.Y);
+            // The corners follow a Y-up layout: lower left is at the rectangle's origin (Y),
+            // upper right at (Y + Height).
+            LowerLeft = new PointF(BoundingBox.X, BoundingBox.Y);
+            UpperRight = new PointF(BoundingBox.X + BoundingBox.Width, BoundingBox.Y + BoundingBox.Height);
         }
     }
     #endregion
