@@ -6,7 +6,7 @@ namespace Mirilix.Core.Utilities.Plugin
 {
     /// <summary>
     /// Per-type registry of drawing processors keyed by task name, with case-insensitive names
-    /// under the current culture; shared across threads without locking.
+    /// under the current culture; shared across threads under a lock.
     /// </summary>
     public class TaskFactory<T>
     {
@@ -19,20 +19,23 @@ namespace Mirilix.Core.Utilities.Plugin
 
         public static void Clear()
         {
-            s_oTasks.Clear();
+            lock (s_oTasks) s_oTasks.Clear();
         }
 
         public static void AddTask(string task, IDrawingProcessor<T> processor)
         {
             // Removing first lets a later registration replace an earlier one instead of throwing
             // on a duplicate key.
-            s_oTasks.Remove(task);//Just in case there is a task already registered, overwrite
-            s_oTasks.Add(task, processor);
+            lock (s_oTasks)
+            {
+                s_oTasks.Remove(task);//Just in case there is a task already registered, overwrite
+                s_oTasks.Add(task, processor);
+            }
         }
 
         public static void RemoveTask(string task)
         {
-            s_oTasks.Remove(task);
+            lock (s_oTasks) s_oTasks.Remove(task);
         }
 
         /// <summary>
@@ -41,7 +44,7 @@ namespace Mirilix.Core.Utilities.Plugin
         public static IDrawingProcessor<T> GetTask(string task)
         {
             IDrawingProcessor<T> processor = null;
-            s_oTasks.TryGetValue(task, out processor);
+            lock (s_oTasks) s_oTasks.TryGetValue(task, out processor);
             return processor;
         }
     }
