@@ -55,25 +55,23 @@ namespace Mirilix.Core.Utilities.Text
                     if (Char.IsDigit(cx) &&
                         Char.IsDigit(cy))
                     {
-                        // Gether consecutive digits into their values.
+                        // Find the end of the consecutive digits in both strings.
                         int nx = 0;
                         int ny = 0;
                         int dxCount = 0;
                         int dyCount = 0;
                         while (indexX < sxLength && Char.IsDigit(sx[indexX]))
                         {
-                            // Digit runs accumulate into int; runs beyond int range overflow and
-                            // wrap.
-                            nx = (nx * 10) + (int)Char.GetNumericValue(sx[indexX]);
+                            // Digit runs are compared digit by digit below, so any length works.
                             dxCount++;
                             indexX++;
                         }
                         while (indexY < syLength && Char.IsDigit(sy[indexY]))
                         {
-                            ny = (ny * 10) + (int)Char.GetNumericValue(sy[indexY]);
                             dyCount++;
                             indexY++;
                         }
+                        nx = CompareDigitRuns(sx, indexX - dxCount, indexX, sy, indexY - dyCount, indexY);
                         // If the values of the consecutive digits are not equal
                         // they determine the whole string's alphanumeric value.
                         if (nx < ny)
@@ -127,6 +125,32 @@ namespace Mirilix.Core.Utilities.Text
                 }
                 // Both strings were consumed together, so this is 0.
                 return indexX - indexY;
+            }
+
+            private static int CompareDigitRuns(string sx, int startX, int endX, string sy, int startY, int endY)
+            {
+                while (startX < endX && Char.GetNumericValue(sx[startX]) == 0)
+                {
+                    startX++;
+                }
+                while (startY < endY && Char.GetNumericValue(sy[startY]) == 0)
+                {
+                    startY++;
+                }
+                if (endX - startX != endY - startY)
+                {
+                    return (endX - startX) < (endY - startY) ? -1 : 1;
+                }
+                for (; startX < endX; startX++, startY++)
+                {
+                    double dx = Char.GetNumericValue(sx[startX]);
+                    double dy = Char.GetNumericValue(sy[startY]);
+                    if (dx != dy)
+                    {
+                        return dx < dy ? -1 : 1;
+                    }
+                }
+                return 0;
             }
         }
 }
