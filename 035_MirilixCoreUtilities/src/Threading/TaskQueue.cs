@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -21,21 +22,24 @@ namespace Mirilix.Core.Utilities.Threading
 		{
 			_queue.Enqueue(pItem);
 
-			// Starts a new worker while fewer than one more than the limit are tracked; an item
-			// enqueued when none start is picked up by a running worker's loop.
-			if (_tasks.Count <= _maxTasks)
+			// Starts a new worker while fewer than the limit are tracked; an item enqueued when none
+			// start is picked up by a running worker's loop, or by the worker CleanUp starts.
+			lock (_tasks)
 			{
-				var task = Task.Run(Dequeue);
+				if (_tasks.Count < _maxTasks)
+				{
+					var task = Task.Run(Dequeue);
 
-				_tasks.Add(task);
+					_tasks.Add(task);
 
-				task.ContinueWith(CleanUp);
+					task.ContinueWith(CleanUp);
+				}
 			}
 		}
 
 		/// <summary>
-		/// Items are processed one after another within a worker; a faulting item.Task ends this
-		/// worker and its Source is never completed.
+		/// Items are processed one after another within a worker; a faulting item.Task completes
+		/// its Source with the exception and the worker continues.
 		/// </summary>
 		private async Task Dequeue()
 		{
@@ -43,15 +47,34 @@ namespace Mirilix.Core.Utilities.Threading
 			{
 				var source = item.Source;
 
-				var result = await item.Task();
+				try
+				{
+					var result = await item.Task();
 
-				source.SetResult(result);
+					source.SetResult(result);
+				}
+				catch (Exception ex)
+				{
+					source.SetException(ex);
+				}
 			}
 		}
 
 		private void CleanUp(Task pTask)
 		{
-			_tasks.Remove(pTask);
+			lock (_tasks)
+			{
+				_tasks.Remove(pTask);
+
+				if (!_queue.IsEmpty && _tasks.Count < _maxTasks)
+				{
+					var task = Task.Run(Dequeue);
+
+					_tasks.Add(task);
+
+					task.ContinueWith(CleanUp);
+				}
+			}
 		}
 
 		private readonly int _maxTasks;
