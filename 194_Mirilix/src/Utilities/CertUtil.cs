@@ -83,6 +83,7 @@ namespace Mirilix.Utilities
                 throw new InvalidOperationException();
             }
 
+            AdvApi32.CryptDestroyKey(hCryptKey);
             if (AdvApi32.CryptReleaseContext(hCryptProv, 0) == false)
             {
                 throw new InvalidOperationException();

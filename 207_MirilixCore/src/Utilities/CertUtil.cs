@@ -158,6 +158,7 @@ namespace Mirilix.Core.Utilities
                         throw new InvalidOperationException();
                     }
 
+                    AdvApi32.CryptDestroyKey(hKeyExchange);
                     if (!AdvApi32.CryptReleaseContext(hProv, 0))
                     {
                         throw new InvalidOperationException();
