@@ -52,6 +52,7 @@ namespace Mirilix.Core.Utilities.Cryptography
                 // Create an AesCryptoServiceProvider object with the specified key and IV.
                 aesAlg = new AesCryptoServiceProvider();
                 aesAlg.Key = keyDerivation.GetBytes(aesAlg.KeySize / 8);
+                keyDerivation.Dispose();
 
                 // Create an encryptor to perform the stream transform.
                 ICryptoTransform encryptor = aesAlg.CreateEncryptor(aesAlg.Key, aesAlg.IV);
@@ -126,6 +127,7 @@ namespace Mirilix.Core.Utilities.Cryptography
                     // Create an AesCryptoServiceProvider object with the specified key and IV.
                     aesAlg = new AesCryptoServiceProvider();
                     aesAlg.Key = keyDerivation.GetBytes(aesAlg.KeySize / 8);
+                    keyDerivation.Dispose();
 
                     aesAlg.IV = ReadDecryptionData(msDecrypt);
 
