@@ -28,6 +28,7 @@ namespace Mirilix.Core.Utilities.Cryptography
 				Rfc2898DeriveBytes cryptoKey = new Rfc2898DeriveBytes(keyEncryption, salt);
 				aesAlg = new RijndaelManaged();
 				aesAlg.Key = cryptoKey.GetBytes(aesAlg.KeySize / 8);
+				cryptoKey.Dispose();
 				ICryptoTransform encrpytor = aesAlg.CreateEncryptor (aesAlg.Key, aesAlg.IV);
 
 
@@ -88,6 +89,7 @@ namespace Mirilix.Core.Utilities.Cryptography
 				{
 					aesAlg = new RijndaelManaged();
 					aesAlg.Key = cryptoKey.GetBytes(aesAlg.KeySize / 8);
+					cryptoKey.Dispose();
 
 					aesAlg.IV = ReadByteArray(inputMemStream);
 					// padding matches the PKCS7 padding used when encrypting
