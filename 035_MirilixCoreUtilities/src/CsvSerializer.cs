@@ -113,12 +113,13 @@ namespace Mirilix.Core.Utilities
             }
              
             // Values are cut to 30000 characters. A wrapped value gets its closing quote added
-            // back, so the result is 30001 characters.
+            // back, less half of a doubled quote at the cut, so the result is at most 30001 characters.
             if (result.Length > 30000)
             {
                 if (result.EndsWith(QUOTE))
                 {
-                    result = result.Substring(0, 30000) + QUOTE;
+                    var cut = result.Substring(1, 29999);
+                    result = QUOTE + cut.Substring(0, cut.Length - (cut.Length - cut.TrimEnd('\"').Length) % 2) + QUOTE;
                 }
                 else
                 {
