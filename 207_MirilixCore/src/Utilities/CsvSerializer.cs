@@ -106,13 +106,13 @@ namespace Mirilix.Core.Utilities
             }
 
             // Fields longer than 30000 characters are cut; a closing quote is re-added only if the
-            // field ended in one, and a cut after an odd number of quote characters can leave a
-            // doubled quote split.
+            // field ended in one, and half of a doubled quote at the cut is dropped.
             if (_str.Length > 30000)
             {
                 if (_str.EndsWith(QUOTE))
                 {
-                    _str = _str.Substring(0, 30000) + QUOTE;
+                    var cut = _str.Substring(1, 29999);
+                    _str = QUOTE + cut.Substring(0, cut.Length - (cut.Length - cut.TrimEnd('\"').Length) % 2) + QUOTE;
                 }
                 else
                 {
