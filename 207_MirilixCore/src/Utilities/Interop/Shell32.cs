@@ -185,7 +185,7 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport(SHELL32_DLL)]
         public static extern IntPtr SHBrowseForFolder(ref BROWSEINFO lpbi);
 
-        [DllImport(SHELL32_DLL)]
+        [DllImport(SHELL32_DLL, CharSet = CharSet.Unicode)]
         public static extern bool SHGetPathFromIDList(IntPtr pidl, StringBuilder Path);
 
         [DllImport(SHELL32_DLL)]
