@@ -583,7 +583,8 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             if (ThreadedRelease)
             {
                 //Shutdown on another thread
-                new System.Threading.Thread(MFCameraAPI.Shutdown).Start();
+                object[] keepAlive = { DelegateImageSampleCallback, DelegateAudioSampleCallback };
+                new System.Threading.Thread(() => { MFCameraAPI.Shutdown(); GC.KeepAlive(keepAlive); }).Start();
             }
             else
             {
@@ -694,6 +695,11 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             // Gives up after 9 s without a frame and returns null.
             if (!m_ePictureReadyEvent.WaitOne(9000, false))
             {
+                lock (m_oSyncRoot)
+                {
+                    m_bWaitingForImage = false;
+                    Marshal.FreeCoTaskMem(m_pSnapshotBuffer);
+                }
                 return null;
             }
             lock (m_oSyncRoot)
@@ -911,13 +917,16 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                     m_oPreviewControl.Invalidate();
             }
 
-            if (m_bWaitingForImage)
+            lock (m_oSyncRoot)
             {
-                m_bWaitingForImage = false;
-                // Copies the raw frame before rotation; TakeSnapshot applies the flip and rotation
-                // itself.
-                CopyMemory(m_pSnapshotBuffer, pBuffer, imageSize);
-                m_ePictureReadyEvent.Set();
+                if (m_bWaitingForImage)
+                {
+                    m_bWaitingForImage = false;
+                    // Copies the raw frame before rotation; TakeSnapshot applies the flip and rotation
+                    // itself.
+                    CopyMemory(m_pSnapshotBuffer, pBuffer, imageSize);
+                    m_ePictureReadyEvent.Set();
+                }
             }
         }
 
