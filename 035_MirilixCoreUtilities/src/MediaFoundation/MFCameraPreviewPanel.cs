@@ -52,7 +52,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
         {
             // Centers the mute button vertically inside the shade strip along the bottom edge; the
             // shade popup sits just above the strip.
-            int btnY = this.Bottom - m_iShadeHeight / 2 - VolumeControl.VOLUME_BUTTON_SIZE / 2;
+            int btnY = this.ClientRectangle.Bottom - m_iShadeHeight / 2 - VolumeControl.VOLUME_BUTTON_SIZE / 2;
             System.Drawing.Graphics g = CreateGraphics();
             // Measures "100" so the level text box fits the widest percentage value.
             SizeF sizef = g.MeasureString("100", this.Font);
@@ -63,7 +63,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                 Resources.capture_mic_16x16,
                 new Rectangle(this.Bounds.Width - VolumeControl.VOLUME_BUTTON_OFFSET - VolumeControl.VOLUME_BUTTON_SIZE, btnY, VolumeControl.VOLUME_BUTTON_SIZE, VolumeControl.VOLUME_BUTTON_SIZE),
                 new Size(x, y),
-                new Point(this.Bounds.Width - VolumeControl.VOLUME_SHADE_OFFSETX - VolumeControl.VOLUME_SHADE_WIDTH, this.Bottom - m_iShadeHeight - VolumeControl.VOLUME_SHADE_OFFSETY - VolumeControl.VOLUME_SHADE_HEIGHT),
+                new Point(this.Bounds.Width - VolumeControl.VOLUME_SHADE_OFFSETX - VolumeControl.VOLUME_SHADE_WIDTH, this.ClientRectangle.Bottom - m_iShadeHeight - VolumeControl.VOLUME_SHADE_OFFSETY - VolumeControl.VOLUME_SHADE_HEIGHT),
                 new Size(VolumeControl.VOLUME_SHADE_WIDTH, VolumeControl.VOLUME_SHADE_HEIGHT),
                 VolumeControl.VOLUME_BAR_MARGIN);
 
@@ -342,19 +342,19 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                 if (m_bShowShade || m_oCamera.Recording) {
                     SolidBrush fillBrush = new SolidBrush(Color.FromArgb(200, Color.FromArgb(34, 34, 34)));
                     int btnHorzSpacing = FormsUtil.ScaleUIHiRes(8);
-                    e.Graphics.FillRectangle(fillBrush, new Rectangle(0, this.Bounds.Bottom - m_iShadeHeight, this.Bounds.Width, m_iShadeHeight));
+                    e.Graphics.FillRectangle(fillBrush, new Rectangle(0, this.ClientRectangle.Bottom - m_iShadeHeight, this.Bounds.Width, m_iShadeHeight));
 
                     if (m_oCamera.Recording)
                     {
                         e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
-                        e.Graphics.DrawImage(Resources.capture_record, new Point(btnHorzSpacing, this.Bounds.Bottom - m_iShadeHeight / 2 - Resources.capture_record.Height / 2));
+                        e.Graphics.DrawImage(Resources.capture_record, new Point(btnHorzSpacing, this.ClientRectangle.Bottom - m_iShadeHeight / 2 - Resources.capture_record.Height / 2));
 
                         // Elapsed time is turned into a DateTime only so it can be formatted;
                         // "mm:ss" wraps after 59:59.
                         DateTime timeDate = new DateTime((DateTime.Now - m_oCamera.StartRecordTime).Ticks);
                         string txt = timeDate.ToString("mm\\:ss");
                         SizeF sizef = e.Graphics.MeasureString(txt, this.Font);
-                        e.Graphics.DrawString(txt, this.Font, Brushes.White, new PointF(btnHorzSpacing * 2 + Resources.capture_record.Width, this.Bounds.Bottom - m_iShadeHeight / 2 - sizef.Height / 2));
+                        e.Graphics.DrawString(txt, this.Font, Brushes.White, new PointF(btnHorzSpacing * 2 + Resources.capture_record.Width, this.ClientRectangle.Bottom - m_iShadeHeight / 2 - sizef.Height / 2));
                     }
 
                     m_oMicLevelControl.Paint(e.Graphics, fillBrush, this.Font);
@@ -383,7 +383,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                     // The meter bar is bottom aligned inside a box of 75% of the shade height,
                     // just left of the mute button, so it grows upward.
                     Rectangle r = new Rectangle(this.Bounds.Width - VolumeControl.VOLUME_BUTTON_OFFSET * 2 - VolumeControl.VOLUME_BUTTON_SIZE - meterWidth,
-                                            this.Bounds.Bottom - m_iShadeHeight / 2 - maxBarHeight / 2 + (maxBarHeight - audioP2PHeight),
+                                            this.ClientRectangle.Bottom - m_iShadeHeight / 2 - maxBarHeight / 2 + (maxBarHeight - audioP2PHeight),
                                             meterWidth,
                                             audioP2PHeight);
                     e.Graphics.FillRectangle(barBrush, r);
@@ -646,8 +646,8 @@ namespace Mirilix.Core.Utilities.MediaFoundation
 			}
 			// Ctrl+wheel zoom is checked on every message, with or without the pointer API, so it
 			// works with mouse and touch setups alike. It is marked handled only when a camera
-			// exists.
-			if (m_oCamera != null && m.Msg == User32.WM_MOUSEWHEEL && (ModifierKeys & Keys.Control) == Keys.Control)
+			// exists and the cursor is over the panel.
+			if (m_oCamera != null && m.Msg == User32.WM_MOUSEWHEEL && (ModifierKeys & Keys.Control) == Keys.Control && this.ClientRectangle.Contains(this.PointToClient(Cursor.Position)))
 			{
 				bHandled = true;
 
