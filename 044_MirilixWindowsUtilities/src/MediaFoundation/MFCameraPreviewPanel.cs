@@ -90,7 +90,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
         public void InitializeMicLevelControl()
         {
             // This value vertically centres the volume button inside the bottom shade strip.
-            int h = Bottom - m_iShadeHeight / 2 - VolumeControl.VOLUME_BUTTON_SIZE / 2;
+            int h = ClientRectangle.Bottom - m_iShadeHeight / 2 - VolumeControl.VOLUME_BUTTON_SIZE / 2;
 
             Graphics g = CreateGraphics();
 
@@ -102,7 +102,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
             g.Dispose();
 
             m_oMicLevelControl = new VolumeControl(Resources.capture_mic_16x16, new Rectangle(Bounds.Width - VolumeControl.VOLUME_BUTTON_OFFSET - VolumeControl.VOLUME_BUTTON_SIZE, h, VolumeControl.VOLUME_BUTTON_SIZE, VolumeControl.VOLUME_BUTTON_SIZE),
-                new Size(w, bh), new Point(Bounds.Width - VolumeControl.VOLUME_SHADE_OFFSETX - VolumeControl.VOLUME_SHADE_WIDTH, Bottom - m_iShadeHeight - VolumeControl.VOLUME_SHADE_OFFSETY - VolumeControl.VOLUME_SHADE_HEIGHT), new Size(VolumeControl.VOLUME_SHADE_WIDTH, VolumeControl.VOLUME_SHADE_HEIGHT), VolumeControl.VOLUME_BAR_MARGIN);
+                new Size(w, bh), new Point(Bounds.Width - VolumeControl.VOLUME_SHADE_OFFSETX - VolumeControl.VOLUME_SHADE_WIDTH, ClientRectangle.Bottom - m_iShadeHeight - VolumeControl.VOLUME_SHADE_OFFSETY - VolumeControl.VOLUME_SHADE_HEIGHT), new Size(VolumeControl.VOLUME_SHADE_WIDTH, VolumeControl.VOLUME_SHADE_HEIGHT), VolumeControl.VOLUME_BAR_MARGIN);
             // Without a camera, the control draws but has no level or mute callbacks attached.
             if (m_oCamera != null)
             {
@@ -315,7 +315,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
                 {
                     SolidBrush l_oBrush = new SolidBrush(Color.FromArgb(200, Color.FromArgb(34, 34, 34)));
                     int l_iPadding = FormsUtil.ScaleUIHiRes(8);
-                    e.Graphics.FillRectangle(l_oBrush, new Rectangle(0, Bounds.Bottom - m_iShadeHeight, Bounds.Width,
+                    e.Graphics.FillRectangle(l_oBrush, new Rectangle(0, ClientRectangle.Bottom - m_iShadeHeight, Bounds.Width,
                         m_iShadeHeight));
 
 
@@ -324,7 +324,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
                         e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
 
                         e.Graphics.DrawImage(Resources.capture_record,
-                            new Point(l_iPadding, Bounds.Bottom - m_iShadeHeight / 2 - Resources.capture_record.Height / 2));
+                            new Point(l_iPadding, ClientRectangle.Bottom - m_iShadeHeight / 2 - Resources.capture_record.Height / 2));
 
                         // Elapsed time is shown through a DateTime built from the ticks, and the
                         // "mm:ss" format omits hours. After 60 minutes the display starts again
@@ -335,7 +335,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
 
                         e.Graphics.DrawString(l_oDisplayText, Font, Brushes.White,
                             new PointF(l_iPadding * 2 + Resources.capture_record.Width,
-                            Bounds.Bottom - m_iShadeHeight / 2 - l_oTextSize.Height / 2));
+                            ClientRectangle.Bottom - m_iShadeHeight / 2 - l_oTextSize.Height / 2));
 
                     }
 
@@ -359,7 +359,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
                     // The bar is anchored to the bottom of a box of maximum height centred in the
                     // shade, so it grows upward. It sits left of the volume button.
                     Rectangle l_oMeterBar = new Rectangle(Bounds.Width - VolumeControl.VOLUME_BUTTON_OFFSET * 2 - VolumeControl.VOLUME_BUTTON_SIZE - l_iMeterAreaWidth,
-                        Bounds.Bottom - m_iShadeHeight / 2 - l_iMaxBarHeight / 2 + (l_iMaxBarHeight - l_iBarHeight),
+                        ClientRectangle.Bottom - m_iShadeHeight / 2 - l_iMaxBarHeight / 2 + (l_iMaxBarHeight - l_iBarHeight),
                         l_iMeterAreaWidth, l_iBarHeight);
 
                     e.Graphics.FillRectangle(l_oColor, l_oMeterBar);
@@ -588,7 +588,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
             if (m_oCamera != null && m.Msg == User32.WM_MOUSEWHEEL)
             {
                 // Overrides scrolling from spoofed mouse input recieved during pinch-zoom, or control + scroll for zoom
-                if ((ModifierKeys & Keys.Control) == Keys.Control)
+                if ((ModifierKeys & Keys.Control) == Keys.Control && ClientRectangle.Contains(PointToClient(Cursor.Position)))
                 {
                     l_bReturnValue = true;
                     // The high word of WParam holds the signed wheel delta, and the arithmetic

@@ -94,9 +94,9 @@ namespace Mirilix.Utilities.MediaFoundation
 
         public void InitializeMicLevelControl()
         {
-            // Positions come from the panel's current Bottom and Bounds, so call this after the
+            // Positions come from the panel's current client area and Bounds, so call this after the
             // panel has its final size.
-            int buttonYPos = Bottom - mShadePanelHeight/2 - VolumeControl.VOLUME_BUTTON_SIZE / 2;
+            int buttonYPos = ClientRectangle.Bottom - mShadePanelHeight/2 - VolumeControl.VOLUME_BUTTON_SIZE / 2;
 
             using (Graphics gfx = CreateGraphics())
             {
@@ -109,7 +109,7 @@ namespace Mirilix.Utilities.MediaFoundation
                     new Rectangle(new Point(Bounds.Width - VolumeControl.VOLUME_BUTTON_OFFSET - VolumeControl.VOLUME_BUTTON_SIZE, buttonYPos), 
                         new Size(VolumeControl.VOLUME_BUTTON_SIZE, VolumeControl.VOLUME_BUTTON_SIZE)), 
                     new Size(v_width, v_height),
-                    new Point(Bounds.Width - VolumeControl.VOLUME_SHADE_OFFSETX - VolumeControl.VOLUME_SHADE_WIDTH, Bottom - mShadePanelHeight - VolumeControl.VOLUME_SHADE_OFFSETY - VolumeControl.VOLUME_SHADE_HEIGHT),
+                    new Point(Bounds.Width - VolumeControl.VOLUME_SHADE_OFFSETX - VolumeControl.VOLUME_SHADE_WIDTH, ClientRectangle.Bottom - mShadePanelHeight - VolumeControl.VOLUME_SHADE_OFFSETY - VolumeControl.VOLUME_SHADE_HEIGHT),
                     new Size(VolumeControl.VOLUME_SHADE_WIDTH, VolumeControl.VOLUME_SHADE_HEIGHT),
                     VolumeControl.VOLUME_BAR_MARGIN
                  );
@@ -368,13 +368,13 @@ namespace Mirilix.Utilities.MediaFoundation
                     SolidBrush brush = new SolidBrush(Color.FromArgb(200, ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark));
                     int buttonOffset = FormsUtil.ScaleUIHiRes(8);
 
-                    e.Graphics.FillRectangle(brush, new Rectangle(0, this.Bounds.Bottom - mShadePanelHeight, this.Bounds.Width, mShadePanelHeight));
+                    e.Graphics.FillRectangle(brush, new Rectangle(0, this.ClientRectangle.Bottom - mShadePanelHeight, this.Bounds.Width, mShadePanelHeight));
 
                     if (mCamera.Recording)
                     {
                         e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
 
-                        e.Graphics.DrawImage(Mirilix.Utilities.Properties.Resources.RecordAnimationNoBG, new Point(buttonOffset, Bounds.Bottom - mShadePanelHeight / 2 - Mirilix.Utilities.Properties.Resources.RecordAnimationNoBG.Height / 2));
+                        e.Graphics.DrawImage(Mirilix.Utilities.Properties.Resources.RecordAnimationNoBG, new Point(buttonOffset, ClientRectangle.Bottom - mShadePanelHeight / 2 - Mirilix.Utilities.Properties.Resources.RecordAnimationNoBG.Height / 2));
 
                         // Turning the elapsed TimeSpan into a DateTime lets it be formatted as
                         // minutes, seconds and tenths. Hours are dropped, so the display wraps
@@ -383,7 +383,7 @@ namespace Mirilix.Utilities.MediaFoundation
                         string elapsed = spent.ToString("mm:ss.f");
 
                         SizeF timePos = e.Graphics.MeasureString(elapsed, Font);
-                        e.Graphics.DrawString(elapsed, Font, Brushes.White, new PointF(buttonOffset * 2 + Mirilix.Utilities.Properties.Resources.RecordAnimationNoBG.Width, Bounds.Bottom - mShadePanelHeight / 2 - (timePos.Height / 2.0f)) );
+                        e.Graphics.DrawString(elapsed, Font, Brushes.White, new PointF(buttonOffset * 2 + Mirilix.Utilities.Properties.Resources.RecordAnimationNoBG.Width, ClientRectangle.Bottom - mShadePanelHeight / 2 - (timePos.Height / 2.0f)) );
                         
                     }
 
@@ -411,7 +411,7 @@ namespace Mirilix.Utilities.MediaFoundation
                     // The meter sits just left of the volume button, one button offset further in.
                     // It grows upward from the bottom of a bar centred in the shade strip.
                     Rectangle peakMeterBar = new Rectangle(Bounds.Width - VolumeControl.VOLUME_BUTTON_OFFSET* 2 - VolumeControl.VOLUME_BUTTON_SIZE - peakMeterOffset, 
-                                                            Bounds.Bottom - mShadePanelHeight / 2 - peakMeterBarHeight / 2 + (peakMeterBarHeight - peakBarHeight), 
+                                                            ClientRectangle.Bottom - mShadePanelHeight / 2 - peakMeterBarHeight / 2 + (peakMeterBarHeight - peakBarHeight), 
                                                             peakMeterOffset, 
                                                             peakBarHeight);
 
@@ -668,7 +668,7 @@ namespace Mirilix.Utilities.MediaFoundation
 
             if (mCamera != null && m.Msg == 0x020A) //mousewheel msg
             {
-                if ((ModifierKeys & Keys.Control) == Keys.Control)
+                if ((ModifierKeys & Keys.Control) == Keys.Control && ClientRectangle.Contains(PointToClient(Cursor.Position)))
                 {
                     handled = true;
                     // WParam's high word holds the signed wheel delta, and one notch is 120. The
