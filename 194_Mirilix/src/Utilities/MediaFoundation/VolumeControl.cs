@@ -214,7 +214,7 @@ namespace Mirilix.Utilities.MediaFoundation
                 this.OnInvalidate();
                 return true;
             }
-            if (this.popupBounds.Contains(e.Location))
+            if (this.isPopupOpen && this.popupBounds.Contains(e.Location))
             {
                 return true;
             }
