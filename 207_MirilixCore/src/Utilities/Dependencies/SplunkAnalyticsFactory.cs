@@ -151,8 +151,8 @@ namespace Mirilix.Core.Utilities.Dependencies
         protected IReadOnlyList<KeyValuePair<string, string>> CreateEnvironmentFields(
             IEnvironmentInfo environmentInfo, ILogger logger)
         {
-            string cpuModel;
-            string location;
+            string cpuModel = null;
+            string location = null;
             // This path does not depend on whether the caller is an application or a plug-in, so
             // both read and write one cache.
             string cacheFileName = System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBProgramData),
@@ -197,17 +197,32 @@ namespace Mirilix.Core.Utilities.Dependencies
             AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("lcT", environmentInfo.GetIsProductLicensed() ? "2" : "1"));
 
             // These are time consuming to get, so we cache them in a file.
-            cpuModel = cachedEnvironmentFields.ContainsKey("cpu") ? cachedEnvironmentFields["cpu"] : environmentInfo.GetCpuModel().Truncate(64);
-            AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("cpu", cpuModel));
+            var fieldsResolved = true;
+            try
+            {
+                cpuModel = cachedEnvironmentFields.ContainsKey("cpu") ? cachedEnvironmentFields["cpu"] : environmentInfo.GetCpuModel().Truncate(64);
+                AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("cpu", cpuModel));
+            }
+            catch (Exception)
+            {
+                fieldsResolved = false;
+            }
 
-            // GetCpuModel above and GetAnonymizedIp here run outside AddToFieldIfFactorySucceeds.
-            // An exception from either leaves this method instead of dropping the field.
-            location = cachedEnvironmentFields.ContainsKey("loc") ? cachedEnvironmentFields["loc"] : environmentInfo.GetAnonymizedIp();
-            AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("loc", location));
+            // An exception from GetCpuModel above or GetAnonymizedIp here drops that field and
+            // skips writing the cache.
+            try
+            {
+                location = cachedEnvironmentFields.ContainsKey("loc") ? cachedEnvironmentFields["loc"] : environmentInfo.GetAnonymizedIp();
+                AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("loc", location));
+            }
+            catch (Exception)
+            {
+                fieldsResolved = false;
+            }
 
             // The file is written only when nothing was read. A still-valid file keeps its
             // timestamp, so it expires seven days after it was written, however often it is read.
-            if (cachedEnvironmentFields.IsNullOrEmpty())
+            if (fieldsResolved && cachedEnvironmentFields.IsNullOrEmpty())
             {
                 WriteEnvironmentFieldsCache(cacheFileName, logger, cpuModel, location);
             }
