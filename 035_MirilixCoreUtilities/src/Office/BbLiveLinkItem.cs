@@ -69,6 +69,7 @@ namespace Mirilix.Core.Utilities.Office
         /// </summary>
         public void EditLinkItem(string pdfPath, string measureType, string cellName, Dictionary<string, string> filters, bool pFormatting, bool pShowUnits, bool pShowQuantities)
         {
+			_colorInt = -1;
 			_pdfPath = pdfPath;
 			_pdfPaths = GetFileListFromMultiString( _pdfPath );
 			_cellName = cellName;
@@ -195,11 +196,12 @@ namespace Mirilix.Core.Utilities.Office
         // pColorStr -- 6 character hex RGB string (may have leading #)
         public int ColorOfFilter(string pColorStr)
         {
-            // -1 marks the cache as unset; later calls ignore pColorStr.
+            // -1 marks the cache as unset, as after EditLinkItem; later calls ignore pColorStr.
             if (_colorInt == -1) // Look it up only once per link
             {
                 // Prefixes "FF" as alpha, so "#00FF00" becomes 0xFF00FF00. Only the first call's
-                // color is used, because the result is cached in _colorInt.
+                // color since construction or EditLinkItem is used, because the result is cached
+                // in _colorInt.
                 _colorInt = Int32.Parse("FF" + pColorStr.Replace("#", ""), System.Globalization.NumberStyles.HexNumber); 
             }
             return _colorInt;
