@@ -76,6 +76,7 @@ namespace Mirilix.Core.Utilities.Office
                                  Dictionary<string, string> filters, bool pFormatting, bool pShowUnits, bool pShowQuantities)
         {
             //Just update the display properties of the link item. The Cell coordinates and file set guid will remain the same
+            _colorInt = -1;
             _pdfPath = pdfPath;
             _pdfPaths = GetFileListFromMultiString(_pdfPath);
             _cellName = cellName;
@@ -213,7 +214,8 @@ namespace Mirilix.Core.Utilities.Office
 
 
         /// <summary>
-        /// Only the first call parses; later calls return the cached value whatever pColorStr is.
+        /// Only the first call after construction or EditLinkItem parses; later calls return the
+        /// cached value whatever pColorStr is.
         /// "FF" makes an opaque ARGB value, e.g. "#FF0000" gives 0xFFFF0000, which is -65536 as
         /// Int32.
         /// </summary>
