@@ -463,6 +463,11 @@ namespace DradeZa.PDFTypes
 
             foreach ( string key in m_oData.Keys )
             {
+                if ( m_oData[key] == null )
+                {
+                    continue;
+                }
+
                 //write the name tag
                 var name = new PDFName( key, false );
 
