@@ -852,6 +852,9 @@ namespace DradeZa.PDFTypes
 
          foreach (string key_string in m_oData.Keys)
          {
+            if (m_oData[key_string] == null)
+               continue;
+
             key = new PDFName(key_string, false);
             pStr.Append(key.ToFormatedPDFString(indent, pShowPointerHints));
 
@@ -1249,9 +1252,9 @@ namespace DradeZa.PDFTypes
           char current;
           string val;
 
-          foreach (char c in pVal)
+          for (int i = 0; i < pVal.Length; i++)
           {
-              current = c;
+              current = pVal[i];
 
               // Printable ASCII is kept as it is, except for '#' and the PDF delimiter characters,
               // which must be escaped.
@@ -1270,11 +1273,17 @@ namespace DradeZa.PDFTypes
                     && current != '/'
                     )
                   pStr.Append(current);
+              else if (current > 0xFF)
+              {
+                  int n = char.IsHighSurrogate(current) && i + 1 < pVal.Length && char.IsLowSurrogate(pVal[i + 1]) ? 2 : 1;
+                  foreach (byte b in Encoding.UTF8.GetBytes(pVal.Substring(i, n)))
+                      pStr.Append('#').Append(b.ToString("x2"));
+                  i += n - 1;
+              }
               else
               {
                   // Escapes use lower-case hex padded to two digits; for example a space gives
-                  // "#20", 0x05 gives "#05" and 'é' (0xE9) gives "#e9". A char above 0xFF gives
-                  // more than two digits, such as "#100" for 0x100.
+                  // "#20", 0x05 gives "#05" and 'é' (0xE9) gives "#e9".
                   val = Convert.ToString((int)current, 16);
                   pStr.Append('#');
                   pStr.Append(val.PadLeft(2, '0'));
