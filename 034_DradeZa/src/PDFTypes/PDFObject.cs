@@ -1082,7 +1082,7 @@ namespace DradeZa.PDFTypes
 						continue; 
 					}
 
-					if (pBaseObject is PDFStream)
+					if (dict is PDFStream)
 					{
 						var lengthObj = dict["Length"];
 						if (lengthObj is PDFXRefPtr)
@@ -1114,16 +1114,19 @@ namespace DradeZa.PDFTypes
 		}
 
 		internal static void NullChildXRefPtrs(Document pDoc, PDFObject pBaseObject,
-			Dictionary<PDFXRefPtr, PDFObject> pMasterHash)
+			Dictionary<PDFXRefPtr, PDFObject> pMasterHash, HashSet<PDFXRefPtr> pVisited = null)
 		{
+			pVisited = pVisited ?? new HashSet<PDFXRefPtr>();
 			if (pBaseObject is PDFXRefPtr)
 			{
 				PDFXRefPtr ptr = pBaseObject as PDFXRefPtr;
+				if (!pVisited.Add(ptr))
+					return;
 				if (pMasterHash.ContainsKey(ptr))
 					pMasterHash[ptr] = null;
 
 				PDFObject obj = pDoc.GetXRefItem(ptr);
-				NullChildXRefPtrs(pDoc, obj, pMasterHash);
+				NullChildXRefPtrs(pDoc, obj, pMasterHash, pVisited);
 				return;
 			}
 
@@ -1131,7 +1134,7 @@ namespace DradeZa.PDFTypes
 			{
 				PDFArray pArray = pBaseObject as PDFArray;
 				foreach (PDFObject current in pArray)
-					NullChildXRefPtrs(pDoc, current, pMasterHash);
+					NullChildXRefPtrs(pDoc, current, pMasterHash, pVisited);
 				return;
 			}
 
@@ -1139,7 +1142,7 @@ namespace DradeZa.PDFTypes
 			{
 				PDFDictionary pDict = pBaseObject as PDFDictionary;
 				foreach (string str in pDict.GetKeys())
-					NullChildXRefPtrs(pDoc, pDict[str], pMasterHash);
+					NullChildXRefPtrs(pDoc, pDict[str], pMasterHash, pVisited);
 			}
 		}
 
