@@ -229,7 +229,7 @@ namespace DradeZa
             {
                 m_oDoc.Edit(m_oDict.PDFXRefPtr);
             }
-            m_oDict[KEY_TYPE] = new PDFName(KEY_TYPE, false);
+            m_oDict["Type"] = new PDFName(KEY_TYPE, false);
 
             m_oDict[KEY_NAME] = new PDFTextString(m_sName).Encode();
             m_oDict[KEY_ID] = new PDFNumberInt(m_iID);
@@ -581,6 +581,7 @@ namespace DradeZa
                     pPackageFolder.m_oPrev.m_oDict[KEY_NEXT] = pPackageFolder.m_oNext.PDFXRefPtr;
                     pPackageFolder.m_oPrev.m_oNext = pPackageFolder.m_oNext;
                     pPackageFolder.m_oNext.m_oPrev = pPackageFolder.m_oPrev;
+                    m_oDoc.Edit(pPackageFolder.m_oDict);
                     pPackageFolder.m_oDict.Remove(KEY_NEXT);
                     pPackageFolder.m_oNext = null;
                 }
