@@ -230,7 +230,7 @@ namespace DradeZa
             }
 
             //Set the common info.
-            this.mDictionary["Folder"] = new PDFName("Folder");
+            this.mDictionary["Type"] = new PDFName("Folder");
             this.mDictionary["Name"] = new PDFTextString(this.mName).Encode();
             this.mDictionary["ID"] = new PDFNumber(this.mID);
             this.mDictionary["CreationDate"] = new PDFDate(this.mCreationDate).DateString;
@@ -691,8 +691,7 @@ namespace DradeZa
                     pPackageFolder.mPrevious.mDictionary["Next"] = pPackageFolder.mNext.GetXRefPtr();
                     pPackageFolder.mPrevious.mNext = pPackageFolder.mNext;
                     pPackageFolder.mNext.mPrevious = pPackageFolder.mPrevious;
-                    // Unlike the parent branch below, the moved folder's dictionary is changed
-                    // here without being passed to the document first.
+                    mDocument.ᐁ(pPackageFolder.mDictionary);
                     pPackageFolder.mDictionary.Remove("Next");
                     pPackageFolder.mNext = null;
                 }
