@@ -667,13 +667,13 @@ namespace DradeZa
 			{
 				// Compares only the object number, so matching numbers with different generations
 				// count as the same.
-				if (oAnnotation.PDFXRefPtr.Index == pID)
+				if (oAnnotation.PDFXRefPtr?.Index == pID)
 					return oAnnotation;
 			}
 
 			foreach (DradeZa.Annotations.AnnotationPopup oAnnotation in AnnotationsPopup)
 			{
-				if (oAnnotation.PDFXRefPtr.Index == pID)
+				if (oAnnotation.PDFXRefPtr?.Index == pID)
 					return oAnnotation;
 			}
 
@@ -2473,12 +2473,16 @@ namespace DradeZa
 				}
 
 
-				// The Annots array is rebuilt from the list, so popups that are only in the popup
-				// list are not written back into it.
+				// The Annots array is rebuilt from the list, with the popups written back after
+				// the other annotations.
 				arr.Clear();
 				foreach (Annotations.Annotation ann in newStorage)
 				{
 					arr.Add(ann.PDFXRefPtr);
+				}
+				foreach (Annotations.AnnotationPopup popup in m_oAnnotsPopup)
+				{
+					arr.Add(popup.PDFXRefPtr);
 				}
 				m_oAnnots = newStorage;
 
@@ -2549,11 +2553,9 @@ namespace DradeZa
 
 					if (pTarget != null)
 					{
-						PDFXRefPtr oTargetPtr = pTarget.PDFXRefPtr;
-						// The list position is taken from the Annots array, which also holds
-						// popups, so the two indices agree only when they are stacked the same
-						// way.
-						iParentIndex = oAnnots.IndexOf(oTargetPtr) + 1;
+						// The list position is taken from the list itself, just after the
+						// target.
+						iParentIndex = oList.IndexOf(pTarget) + 1;
 					}
 
 					oList.Insert(iParentIndex, pSource);
