@@ -63,7 +63,10 @@ namespace DradeZa.Util
                     pDocuments.DoProgressDoc(newDoc, 0.0f, pProgressID);
 
                     if (m_bCancel)
+                    {
+                        pDocuments.Close(newDoc, false, false, false);
                         return null;
+                    }
 
                     // Pages are inserted inside one transaction; on cancellation the document is
                     // closed without ending it.
@@ -94,6 +97,7 @@ namespace DradeZa.Util
                                 pDocuments.DoProgressDoc(newDoc, progress * dividend, pProgressID);
                                 if (m_bCancel)
                                 {
+                                    image?.Dispose();
                                     pDocuments.Close(newDoc, false, false, false);
                                     return null;
                                 }
@@ -104,6 +108,7 @@ namespace DradeZa.Util
                                     // Page size is pixels divided by dpi, e.g. 2550 px at 300 dpi
                                     // gives 8.5.
                                     newDoc.DocCatalog.Pages.Insert(pagecnt++, image.Width / horzDpi, image.Height / vertDpi, 1, Page.PageStyleEnum.Image, image, imageType);
+                                    image.Dispose();
                                 }
                                 progress += 0.5f;
                                 pDocuments.DoProgressDoc(newDoc, progress * dividend, pProgressID);
