@@ -73,7 +73,11 @@ namespace DradeZa.Util
           int iPageNum = 0; // Which Page Number To Insert At
 
           pDocuments.DoProgressDoc(oDocument, 0, pProgressID); // 0% - Start
-          if (m_bCancel) return null;
+          if (m_bCancel)
+          {
+            pDocuments.Close(oDocument, false, false, false);
+            return null;
+          }
 
           oDocument.TransactionStart("*");
 
@@ -109,6 +113,7 @@ namespace DradeZa.Util
                 {
                   // On cancel the partly built document is closed and null is returned, not a
                   // partial result.
+                  oPDFBitmap?.Dispose();
                   pDocuments.Close(oDocument, false, false, false);
                   return null;
                 }
@@ -117,6 +122,7 @@ namespace DradeZa.Util
                 {
                   // Pixel count over DPI gives inches, e.g. 2550 px at 300 DPI gives 8.5.
                   oDocument.DocCatalog.Pages.Insert(iPageNum++, oPDFBitmap.Width / fHorzDPI, oPDFBitmap.Height / fVertDPI, 1, Page.PageStyleEnum.Image, oPDFBitmap, iImageType);
+                  oPDFBitmap.Dispose();
                 }
 
                 #region Progress Bar
