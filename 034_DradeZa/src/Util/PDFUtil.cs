@@ -872,7 +872,7 @@ namespace DradeZa.Util
 				}
 
 				IFileSource fileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(outputFile, false);        // Writable filesource
-				using (Stream sb = fileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.Read))
+				using (Stream sb = fileSource.OpenFile(BBFileMode.Create, BBFileAccess.Write, BBFileShare.Read))
 				{
 					using (StreamWriter oLog = new StreamWriter(sb))
 					{
@@ -986,6 +986,10 @@ namespace DradeZa.Util
 			string outCsv = ",0,0,0,0";
 			try
 			{
+				if (m_oNamedTimers == null)
+				{
+					return outCsv;
+				}
 				outCsv = ",";
 				Action<string> fCheck = (s) =>
 				{
@@ -1692,6 +1696,7 @@ namespace DradeZa.Util
 						}
 
 						string oSegment = oOriginalSegment;
+						bool bParensRemoved = false;
 
 						do
 						{
@@ -1707,7 +1712,7 @@ namespace DradeZa.Util
 							// is added at once. In a range, a piece that names an existing label
 							// is kept as it is; otherwise its parentheses become spaces. The
 							// segment is then parsed again as a plain number or range.
-							if (oSegment.IndexOfAny(new char[] { '(', ')' }) > -1) // has a range but with parenthesis/named pages, reparse to remove
+							if (!bParensRemoved && oSegment.IndexOfAny(new char[] { '(', ')' }) > -1) // has a range but with parenthesis/named pages, reparse to remove
 							{
 								int p;
 								if (oSegment.Contains("-"))
@@ -1747,6 +1752,7 @@ namespace DradeZa.Util
 									break;
 								}
 
+								bParensRemoved = true;
 								bReparseSegment = true;
 							}
 							else if (oSegment.Contains("-"))
@@ -1972,6 +1978,7 @@ namespace DradeZa.Util
 			{
 				oReturn.Write(a1Buffer, 0, iCount);
 			}
+			oZipStream.Dispose();
 			oReturn.Position = 0;
 			return oReturn;
 		}
