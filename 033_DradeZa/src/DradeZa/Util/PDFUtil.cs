@@ -611,6 +611,7 @@ namespace DradeZa.Util
                 else
                     break;
             }
+            zis.Dispose();
             // Rewound so the caller reads from the start.
             lMemStream.Position = 0;
             return lMemStream;

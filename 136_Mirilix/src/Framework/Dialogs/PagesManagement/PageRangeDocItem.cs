@@ -1236,6 +1236,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                         if (!String.IsNullOrEmpty(pgItem))
                         {
                             string sPageText = pgItem;
+                            bool fParensRemoved = false;
                             do
                             {
                                 fReparse = false;
@@ -1247,10 +1248,9 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                 // at once. Otherwise the text is rewritten and then parsed again
                                 // by the do/while loop: labels that resolve keep their
                                 // parentheses, and those that don't are turned into plain text.
-                                // Because fReparse is reset at the top of each pass, the second
-                                // pass only terminates if the rewritten text takes a branch that
-                                // doesn't set fReparse again.
-                                if (sPageText.IndexOfAny(new char[] { '(', ')' }) > -1)
+                                // The second pass skips this branch, so the rewritten text is
+                                // parsed as a number, range or label.
+                                if (!fParensRemoved && sPageText.IndexOfAny(new char[] { '(', ')' }) > -1)
                                 {
                                     // We have a label to parse
                                     int iLabelStartPageIndex = -1;
@@ -1304,6 +1304,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                     }
                                     // Parsing is forced to run once more on the rewritten text
                                     // instead of adding pages here.
+                                    fParensRemoved = true;
                                     fReparse = true;
                                 }
                                 else if (sPageText.Contains("-"))

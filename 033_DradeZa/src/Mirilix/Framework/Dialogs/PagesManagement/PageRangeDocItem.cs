@@ -1040,6 +1040,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                         continue;
 
                     string strPageRange = strPageSet;
+                    bool bParensRemoved = false;
                     // This repeats when an entry contained parentheses. The first pass rewrites
                     // the entry, and the next pass parses the result as a number, range or label.
                     do
@@ -1051,7 +1052,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                         int iEndPage = -1;
 
                         // It's a named page  -- BB12/V67 we will still have ranges of pages that contain the named page
-                        if (strPageRange.IndexOfAny(new char[] { '(', ')' }) > -1)
+                        if (!bParensRemoved && strPageRange.IndexOfAny(new char[] { '(', ')' }) > -1)
                         {
                             int iPageIndex = -1;
                             if (strPageRange.Contains("-"))
@@ -1093,6 +1094,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                     lstPageIndexs.Add(iPageIndex);
                                 break;
                             }
+                            bParensRemoved = true;
                             bPageNamesUsed = true;
                             continue;
                         }
