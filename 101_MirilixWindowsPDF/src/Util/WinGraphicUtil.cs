@@ -31,12 +31,12 @@ namespace Mirilix.Windows.PDF.Util
 
             float lineLength = (float)Math.Sqrt(xDistance * xDistance + yDistance * yDistance);
 
-            // Unit normal scaled by the line length. When p1 equals p2 the length is zero, so both
-            // components become NaN and the region is degenerate.
-            float normalX = yDistance / lineLength;
+            // Unit normal scaled by the line length. When p1 equals p2 the length is zero, so the
+            // line is taken as horizontal.
+            float normalX = lineLength > 0f ? yDistance / lineLength : 0f;
             // This is the x component rather than its negation. The sign flip happens in the
             // AddLine calls, where the y offset is subtracted on one side and added on the other.
-            float normalY = xDistance / lineLength;
+            float normalY = lineLength > 0f ? xDistance / lineLength : 1f;
 
             // Caps the zoom used for the hit radius at 10. Past that zoom the selection margin
             // stops shrinking in page units, so thin lines stay clickable.
@@ -83,8 +83,8 @@ namespace Mirilix.Windows.PDF.Util
 
             float lineLength = (float)Math.Sqrt(xDistance * xDistance + yDistance * yDistance);
 
-            float normalX = yDistance / lineLength;
-            float normalY = xDistance / lineLength;
+            float normalX = lineLength > 0f ? yDistance / lineLength : 0f;
+            float normalY = lineLength > 0f ? xDistance / lineLength : 1f;
 
             float adjScale = Math.Min(pScale, 10.0f);
 
