@@ -121,7 +121,7 @@ namespace DradeZa.Remote
     }
     /// <summary>
     /// With no known total, progress stays 0. With a positive total it is bytes divided by total,
-    /// e.g. 250 of 1000 gives 0.25, and it can exceed 1 because the Progress setter is bypassed.
+    /// e.g. 250 of 1000 gives 0.25, capped at 1.
     /// </summary>
     public void ProgressAdd(int pAddValue)
     {
@@ -129,7 +129,7 @@ namespace DradeZa.Remote
       if (m_iProgressTotal == 0)
         m_fProgress = 0.0f;
       else if (m_iProgressTotal > 0)
-        m_fProgress = (float)m_iProgressBytes / m_iProgressTotal;
+        m_fProgress = Math.Min(1.0f, (float)m_iProgressBytes / m_iProgressTotal);
       else if (m_iProgressBytes > m_iProgressTotal)
         m_fProgress = 1.0f;
       else
