@@ -250,9 +250,6 @@ namespace DradeZa.Security
                 PrivilegesFlags.Bit5 | PrivilegesFlags.Bit6 | PrivilegesFlags._Reserved7 | PrivilegesFlags._Reserved8 |
                 PrivilegesFlags.Bit9 | PrivilegesFlags.Bit10 | PrivilegesFlags.Bit11 | PrivilegesFlags.Bit12 | PrivilegesFlags._Reserved13to32));
 
-            if (oDict != null)
-                m_bHasNoOwnerPassword = false;
-
             m_bHasNoUserPassword = CheckUserPassword("");
             if (m_bHasNoUserPassword)
             {
