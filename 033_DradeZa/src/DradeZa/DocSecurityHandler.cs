@@ -392,8 +392,6 @@ namespace DradeZa
           m_bOwnerAuthd = OwnerPasswordCheck("") && Privileges == (PrivilegesFlags.Bit3 | PrivilegesFlags.Bit4 | PrivilegesFlags.Bit5 | PrivilegesFlags.Bit6 |
                   PrivilegesFlags._Reserved7 | PrivilegesFlags._Reserved8 | PrivilegesFlags.Bit9 | PrivilegesFlags.Bit10 |
                   PrivilegesFlags.Bit11 | PrivilegesFlags.Bit12 | PrivilegesFlags._Reserved13to32);
-          if (m_oEncrypt != null)
-            m_bOwnerAuthd = false;
 
           m_bUserAuthd = UserPasswordCheck("");
           if (m_bUserAuthd)
