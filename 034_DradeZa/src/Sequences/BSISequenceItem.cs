@@ -55,7 +55,7 @@ namespace DradeZa.Sequences
 			}
 
 			// An increment of 1 is the default and is left absent, matching the Increment getter.
-			if (pIncrement != 1)
+			if (pIncrement != 1 && pIncrement != 0)
 			{
 				m_oDict["I"] = new PDFNumberInt(pIncrement);
 			}
@@ -683,18 +683,21 @@ namespace DradeZa.Sequences
 
         /// <summary>
         /// Called by the AnnotationFreeText.OnDrop method.  This method
-        /// decrements the number of markups existing in the document which
-        /// use this sequence.
+        /// recalculates the next index from the other markups existing in the
+        /// document which use this sequence.
         /// </summary>
         /// <param name="pAnnFreeText">The markup dropping this dependency.</param>
         internal void ProcessDrop(AnnotationFreeText pAnnFreeText)
 		{
-			LoadNextIndex();
-			// The count is never decremented below zero. When it reaches zero, the sequence is
-			// deleted along with its last markup.
-			if (m_iNextIndex > 0)
+			// The next index is one past the highest index of the markups that remain. When none
+			// remain, the sequence is deleted along with its last markup.
+			m_iNextIndex = 0;
+			foreach (AnnotationFreeText pFreeText in GetSequenceMarkups())
 			{
-				m_iNextIndex--;
+				if (pFreeText != pAnnFreeText && pFreeText.SequenceIndexNoInherit >= m_iNextIndex)
+				{
+					m_iNextIndex = pFreeText.SequenceIndexNoInherit + 1;
+				}
 			}
 
 			if (m_iNextIndex == 0)
