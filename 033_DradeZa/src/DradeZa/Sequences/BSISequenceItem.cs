@@ -33,7 +33,7 @@ namespace DradeZa.Sequences {
                 PDFTextString oTS = new PDFTextString(pSuffix);
                 m_oDict["X"] = oTS.Encode();
             }
-            if (pIncrement != 1)
+            if (pIncrement != 1 && pIncrement != 0)
                 m_oDict["I"] = new PDFNumber(pIncrement);
             switch (pResetMode) {
                 case ResetModeEnum.Page:
@@ -426,13 +426,15 @@ namespace DradeZa.Sequences {
         }
 
         /// <summary>
-        /// Decrements the count without going below zero, and forgets the sequence once the count
-        /// reaches zero.
+        /// Sets the next index one past the highest index of the other markups, and forgets the
+        /// sequence when none remain.
         /// </summary>
         internal void DeleteCleanup(Annotations.AnnotationFreeText pAnnot) {
-            BuildNextIndex();
-            if (m_iNextIndex > 0)
-                --m_iNextIndex;
+            m_iNextIndex = 0;
+            foreach (Annotations.AnnotationFreeText annft in GetSequenceMarkups()) {
+                if (annft != pAnnot && annft.SequenceIndexNoInherit >= m_iNextIndex)
+                    m_iNextIndex = annft.SequenceIndexNoInherit + 1;
+            }
             if (m_iNextIndex == 0)
                 m_oSequences.ForgetItem(this);
         }
