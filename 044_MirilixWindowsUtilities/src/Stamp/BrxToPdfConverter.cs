@@ -63,7 +63,15 @@ namespace Mirilix.Windows.Utilities.Stamp
                         StartInfo = sStampStartInfo,
                     };
                     m_oStampProcessor.Exited += m_oStampProcessor_Exited;
-                    m_oStampProcessor.Start();
+                    try
+                    {
+                        m_oStampProcessor.Start();
+                    }
+                    catch
+                    {
+                        m_oStampProcessor = null;
+                        return 0;
+                    }
                     // The first output line is read and dropped before any request, so it is never
                     // taken as a response.
                     m_oStampProcessor.StandardOutput.ReadLine();
@@ -79,7 +87,11 @@ namespace Mirilix.Windows.Utilities.Stamp
                     // arrives.
                     sStampProcOut = m_oStampProcessor.StandardOutput.ReadLine();
                 }
-                while (!sStampProcOut.StartsWith("stamp.processor.code"));
+                while (sStampProcOut != null && !sStampProcOut.StartsWith("stamp.processor.code"));
+                if (sStampProcOut == null)
+                {
+                    return 0;
+                }
             }
 
             // The code line has the form "stamp.processor.code|3". The text after the first '|' is
