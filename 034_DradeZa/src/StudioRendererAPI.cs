@@ -138,14 +138,14 @@ namespace DradeZa
             // The before-add hook runs first, ahead of creating the annotation, so it sees the
             // page as it is before the new markup exists.
             pDoc.Documents.DoAnnotationBeforeAdd(pPage);
-            // The as-cast yields null when the type name does not produce a markup annotation, and
-            // the SetData call below then throws.
-            AnnotationMarkup annotationMarkup = Annotation.CreateAnnotation(pDoc, pPage, pAnnotationTypeName, pMarkupBlob, false, true) as AnnotationMarkup;
+            // Only a markup annotation gets SetData below; any other annotation is returned as
+            // created.
+            Annotation annotation = Annotation.CreateAnnotation(pDoc, pPage, pAnnotationTypeName, pMarkupBlob, false, true);
             // The blob is parsed a second time here; if it is not a dictionary the cast gives
             // null, which is passed on to SetData.
             PDFDictionary preparsedMarkupBlob = PDFObject.ParseData(pMarkupBlob) as PDFDictionary;
-            annotationMarkup.SetData(preparsedMarkupBlob);
-            return annotationMarkup;
+            (annotation as AnnotationMarkup)?.SetData(preparsedMarkupBlob);
+            return annotation;
         }
 
         /// <summary>
