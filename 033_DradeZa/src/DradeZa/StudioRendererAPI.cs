@@ -90,10 +90,10 @@ namespace DradeZa
 
 
             PDFDictionary annotDict = new PDFDictionary(new PDFBlock(pMarkupBlob));
-            newMarkup.SetData(annotDict);
+            newMarkup?.SetData(annotDict);
             
             
-            return newMarkup;
+            return newAnnot;
         }
 
         /// <summary>
