@@ -779,7 +779,7 @@ namespace DradeZa
                             }
                             else
                             {
-                                if (pStrIn.Position == pStrIn.Length - 1)
+                                if (pStrIn.Position >= pStrIn.Length - 1)
                                     break;
 
                                 pStrIn.Position = lPosition = pStrIn.Position - EOF_MARK.Length;
