@@ -166,6 +166,8 @@ namespace DradeZa.Util
             set
             {
                 _tempPage = value;
+                _tempDocument = (Document)value?.Document;
+                _documents = (Documents)_tempDocument?.Documents;
             }
         }
 
@@ -452,17 +454,19 @@ namespace DradeZa.Util
                 return false;
             }
 
-            // Order-insensitive match: each local item needs some equal item in the other set.
-            // Counts must match, but duplicates are not paired one to one, so [A, A] matches [A,
-            // B] when B also equals A.
+            // Order-insensitive match: each local item needs its own equal item in the other set.
+            // Items are paired one to one, so [A, A] does not match [A, B].
+            bool[] used = new bool[bBCopyItem._CIIList.Count];
             for (int i = 0; i < _CIIList.Count; i++)
             {
                 bool found = false;
                 for (int j = 0; j < bBCopyItem._CIIList.Count; j++)
                 {
-                    if (_CIIList[i].CompareData(bBCopyItem._CIIList[j]))
+                    if (!used[j] && _CIIList[i].CompareData(bBCopyItem._CIIList[j]))
                     {
+                        used[j] = true;
                         found = true;
+                        break;
                     }
                 }
 

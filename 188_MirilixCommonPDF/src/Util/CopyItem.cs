@@ -82,7 +82,12 @@ namespace Mirilix.Common.PDF.Util
 		public Page TempPage
 		{
 			get { return _tempPage; }
-			set { _tempPage = value; }
+			set
+			{
+				_tempPage = value;
+				_tempDocument = value?.Document;
+				_documents = _tempDocument?.Documents;
+			}
 		}
 
 		/// <summary>
@@ -425,23 +430,26 @@ namespace Mirilix.Common.PDF.Util
 			// If the lists don't count, we're done.
 			if (_CIIList.Count != bBCopyItem._CIIList.Count)
 			{
-				// The two lists must have the same count. Each item here must also match at least
-				// one item there. Matches are not paired one to one, so duplicates on one side can
+				// The two lists must have the same count. Each item here must also match its own
+				// item there. Matches are paired one to one, so duplicates on one side cannot
 				// match a single item on the other side.
 				return false;
 			}
 
 			// Iterate and compare all items - this is an O(N^2) comparison and
 			// it could be improved, but normally the item list are very small.
+			bool[] used = new bool[bBCopyItem._CIIList.Count];
 			for (int i = 0; i < _CIIList.Count; i++)
 			{
 				bool found = false;
 
 				for (int j = 0; j < bBCopyItem._CIIList.Count; j++)
 				{
-					if (_CIIList[i].CompareData(bBCopyItem._CIIList[j]))
+					if (!used[j] && _CIIList[i].CompareData(bBCopyItem._CIIList[j]))
 					{
+						used[j] = true;
 						found = true;
+						break;
 					}
 				}
 
