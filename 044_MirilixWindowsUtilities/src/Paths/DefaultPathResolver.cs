@@ -168,7 +168,7 @@ namespace Mirilix.Windows.Utilities.Paths
                 }
                 else if (pSuffix.EndsWith("\\"))
                 {
-                    lPath = SysPath.Combine(_SourceRootDirectory, pSuffix) + "\\";
+                    lPath = SysPath.Combine(_SourceRootDirectory, pSuffix);
                 }
                 else
                 {

@@ -49,7 +49,7 @@ namespace Mirilix.Core.Utilities.PathResolvers
 					//Append the remainder of the path and use a directory seperator if it doesn't end in one
 					if (pSuffix.EndsWith("\\"))
 					{
-						sourceRootDirectory = System.IO.Path.Combine(_SourceRootDirectory, pSuffix) + "\\";
+						sourceRootDirectory = System.IO.Path.Combine(_SourceRootDirectory, pSuffix);
 					}
 					else
 					{
