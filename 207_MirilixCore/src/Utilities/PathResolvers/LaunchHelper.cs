@@ -78,14 +78,17 @@ namespace Mirilix.Core.Utilities.PathResolvers
 			revuPath = factory.Create(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "\\Mirilix Software\\Mirilix Revu\\" + UtilitiesFactory.Worker.GetBrand().ProductYear + "\\Revu\\Revu.exe");
 
 			// Check the registry if this is a redirected install like SPLA
-			Microsoft.Win32.RegistryKey oRegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Mirilix Software\\" + UtilitiesFactory.Worker.GetBrand().ProductYear + "\\Revu");
+			using (Microsoft.Win32.RegistryKey oRegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Mirilix Software\\" + UtilitiesFactory.Worker.GetBrand().ProductYear + "\\Revu"))
 			// When the registry key exists, its RevuLauncherFolder value replaces the default
 			// Program Files location.
 			if (oRegistryKey != null)
 			{
-				String oRevuInstallDir = System.IO.Path.Combine(oRegistryKey.GetValue("RevuLauncherFolder") as string, "Revu.exe");
-				revuPath = factory.Create(oRevuInstallDir);
-				oRegistryKey.Close();
+				String oRevuLauncherFolder = oRegistryKey.GetValue("RevuLauncherFolder") as string;
+				if (oRevuLauncherFolder != null)
+				{
+					String oRevuInstallDir = System.IO.Path.Combine(oRevuLauncherFolder, "Revu.exe");
+					revuPath = factory.Create(oRevuInstallDir);
+				}
 			}
 
 			ProcessStartInfo processInfo;
@@ -96,17 +99,18 @@ namespace Mirilix.Core.Utilities.PathResolvers
 			{
 				processInfo.UseShellExecute = true;
 				processInfo.CreateNoWindow = false;
-				Process oProcess = Process.Start(processInfo);
-
-				// Polls every 25 ms and pumps the message queue, so the calling window keeps
-				// painting while it waits. Events handled by DoEvents can run caller code again
-				// during this loop.
-				while (!oProcess.WaitForExit(25))
+				using (Process oProcess = Process.Start(processInfo))
 				{
-					System.Windows.Forms.Application.DoEvents();
-				}
+					// Polls every 25 ms and pumps the message queue, so the calling window keeps
+					// painting while it waits. Events handled by DoEvents can run caller code again
+					// during this loop.
+					while (!oProcess.WaitForExit(25))
+					{
+						System.Windows.Forms.Application.DoEvents();
+					}
 
-				return oProcess.ExitCode;
+					return oProcess.ExitCode;
+				}
 			}
 			else
 			{
