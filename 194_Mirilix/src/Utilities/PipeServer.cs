@@ -179,9 +179,15 @@ namespace Mirilix.Utilities
             {
                 lock (pClients)
                 {
-                    if (pClients.ContainsKey(pRead.ID))
+                    NamedPipeClientStream pClient;
+                    if (pClients.TryGetValue(pRead.ID, out pClient))
                     {
                         pClients.Remove(pRead.ID);
+                        try
+                        {
+                            pClient.Dispose();
+                        }
+                        catch { }
                     }
                 }
             }
@@ -338,6 +344,16 @@ namespace Mirilix.Utilities
                 {
                     pClient = null;
                 }
+                else if (!pClient.IsConnected)
+                {
+                    this.pClients.Remove(pID);
+                    try
+                    {
+                        pClient.Dispose();
+                    }
+                    catch { }
+                    pClient = null;
+                }
             }
 
             if (pClient == null)
@@ -365,7 +381,11 @@ namespace Mirilix.Utilities
         private void PipeWrite_callback(IAsyncResult pResult)
         {
             PipeStream pClient = pResult.AsyncState as PipeStream;
-            pClient.EndWrite(pResult);
+            try
+            {
+                pClient.EndWrite(pResult);
+            }
+            catch { }
         }
     }
 }
