@@ -30,6 +30,8 @@ namespace Mirilix.Utilities
 
             private string pKey;
 
+            private Decoder pDecoder;
+
             public enum PipeReadStatus
             {
                 Success,
@@ -47,6 +49,7 @@ namespace Mirilix.Utilities
                 this.pQuote = false;
                 this.pEscape = false;
                 this.pKey = null;
+                this.pDecoder = Encoding.UTF8.GetDecoder();
             }
 
             public byte[] Buffer
@@ -69,9 +72,11 @@ namespace Mirilix.Utilities
 
             public PipeReadStatus Process(Control pInvokeControl, bool pInvoke, int pBytes, Dictionary<string, PipeCommand> pCommands)
             {
-                // Each chunk is decoded on its own, so a multi-byte UTF-8 character split across
-                // reads is not rebuilt.
-                string pAll = Encoding.UTF8.GetString(this.Buffer, 0, pBytes);
+                // The decoder keeps state between reads, so a multi-byte UTF-8 character split
+                // across reads is rebuilt.
+                char[] pChars = new char[this.pDecoder.GetCharCount(this.Buffer, 0, pBytes)];
+                this.pDecoder.GetChars(this.Buffer, 0, pBytes, pChars, 0);
+                string pAll = new string(pChars);
 
                 for (int i = 0; i < pAll.Length; ++i)
                 {
