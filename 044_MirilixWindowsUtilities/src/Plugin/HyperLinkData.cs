@@ -23,14 +23,14 @@ namespace Mirilix.Windows.Utilities.Plugin
         public float ViewportRotation { get; set; }
 
         /// <summary>
-        /// An empty intersection yields RectangleF.Empty. LowerLeft takes the larger Y, so box
-        /// (10,20,30,40) gives LowerLeft (10,60) and UpperRight (40,20).
+        /// An empty intersection yields RectangleF.Empty. LowerLeft takes the smaller Y, so box
+        /// (10,20,30,40) gives LowerLeft (10,20) and UpperRight (40,60).
         /// </summary>
         public virtual void Intersect(RectangleF viewport)
         {
             this.BoundingBox = RectangleF.Intersect(this.BoundingBox, viewport);
-            this.LowerLeft = new PointF(this.BoundingBox.X, this.BoundingBox.Y + this.BoundingBox.Height);
-            this.UpperRight = new PointF(this.BoundingBox.X + this.BoundingBox.Width, this.BoundingBox.Y);
+            this.LowerLeft = new PointF(this.BoundingBox.X, this.BoundingBox.Y);
+            this.UpperRight = new PointF(this.BoundingBox.X + this.BoundingBox.Width, this.BoundingBox.Y + this.BoundingBox.Height);
         }
     }
 

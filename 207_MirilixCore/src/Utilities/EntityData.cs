@@ -41,11 +41,11 @@ namespace Mirilix.Core.Utilities
 			// If the boxes do not overlap, RectangleF.Intersect returns RectangleF.Empty and both
 			// corners collapse to (0, 0).
 			BoundingBox = RectangleF.Intersect(BoundingBox, viewport);
-			// The corners are rebuilt from the clipped box with Y + Height as the lower edge and Y
-			// as the upper one. Example: box (10, 20, 30, 40) gives LowerLeft (10, 60) and
-			// UpperRight (40, 20).
-			LowerLeft = new PointF(BoundingBox.X, BoundingBox.Y + BoundingBox.Height);
-			UpperRight = new PointF(BoundingBox.X + BoundingBox.Width, BoundingBox.Y);
+			// The corners are rebuilt from the clipped box with Y as the lower edge and Y + Height
+			// as the upper one. Example: box (10, 20, 30, 40) gives LowerLeft (10, 20) and
+			// UpperRight (40, 60).
+			LowerLeft = new PointF(BoundingBox.X, BoundingBox.Y);
+			UpperRight = new PointF(BoundingBox.X + BoundingBox.Width, BoundingBox.Y + BoundingBox.Height);
 		}
 	}
 

@@ -50,10 +50,10 @@ namespace Mirilix.Utilities.Plugin
         {
             // Intesect the bounding box with the entity
             BoundingBox = RectangleF.Intersect(BoundingBox, viewport);
-            // Lower left here uses Y plus height, so Y grows downward; e.g. a box at (2,3) size
-            // 4x5 gives (2,8) and (6,3).
-            LowerLeft = new PointF(BoundingBox.X, BoundingBox.Y + BoundingBox.Height);
-            UpperRight = new PointF(BoundingBox.X + BoundingBox.Width, BoundingBox.Y);
+            // Lower left here uses Y, so Y grows upward; e.g. a box at (2,3) size
+            // 4x5 gives (2,3) and (6,8).
+            LowerLeft = new PointF(BoundingBox.X, BoundingBox.Y);
+            UpperRight = new PointF(BoundingBox.X + BoundingBox.Width, BoundingBox.Y + BoundingBox.Height);
         }
     }
 }
