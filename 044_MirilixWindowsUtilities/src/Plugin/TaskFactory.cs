@@ -13,26 +13,29 @@ namespace Mirilix.Windows.Utilities.Plugin
 
         public static void Clear()
         {
-            s_oTasks.Clear();
+            lock (s_oTasks) s_oTasks.Clear();
         }
 
         public static void AddTask(string task, IDrawingProcessor<T> processor)
         {
             // Remove first so a re-registration replaces the old entry instead of throwing.
-            s_oTasks.Remove(task);
-            s_oTasks.Add(task, processor);
+            lock (s_oTasks)
+            {
+                s_oTasks.Remove(task);
+                s_oTasks.Add(task, processor);
+            }
         }
 
         public static void RemoveTask(String task)
         {
-            s_oTasks.Remove(task);
+            lock (s_oTasks) s_oTasks.Remove(task);
         }
 
         public static IDrawingProcessor<T> GetTask(string task)
         {
             // Returns null for an unregistered name.
             IDrawingProcessor<T> oProcessor = null;
-            s_oTasks.TryGetValue(task, out oProcessor);
+            lock (s_oTasks) s_oTasks.TryGetValue(task, out oProcessor);
             return oProcessor;
         }
     }

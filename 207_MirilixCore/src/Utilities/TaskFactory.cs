@@ -16,20 +16,23 @@ namespace Mirilix.Core.Utilities
 
 		public static void Clear()
 		{
-			s_oTasks.Clear();
+			lock (s_oTasks) s_oTasks.Clear();
 		}
 
 		public static void AddTask(string task, IDrawingProcessor<T> processor)
 		{
 			// Removing first lets AddTask replace an existing entry instead of throwing on a
 			// duplicate key.
-			s_oTasks.Remove(task);
-			s_oTasks.Add(task, processor);
+			lock (s_oTasks)
+			{
+				s_oTasks.Remove(task);
+				s_oTasks.Add(task, processor);
+			}
 		}
 
 		public static void RemoveTask(string task)
 		{
-			s_oTasks.Remove(task);
+			lock (s_oTasks) s_oTasks.Remove(task);
 		}
 
 		/// <summary>
@@ -39,7 +42,7 @@ namespace Mirilix.Core.Utilities
 		{
 			IDrawingProcessor<T> processor = null;
 
-			s_oTasks.TryGetValue(task, out processor);
+			lock (s_oTasks) s_oTasks.TryGetValue(task, out processor);
 
 			return processor;
 		}

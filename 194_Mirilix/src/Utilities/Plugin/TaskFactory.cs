@@ -14,21 +14,23 @@ namespace Mirilix.Utilities.Plugin {
 		#endregion
 		#region Methods
 		public static void Clear() {
-			tasks.Clear();
+			lock (tasks) tasks.Clear();
 		}
 		public static void AddTask(string task, IDrawingProcessor<T> processor) {
 			// Removing first lets a second registration replace the processor instead of throwing
 			// on a duplicate key.
-			tasks.Remove(task);
-			tasks.Add(task, processor);
+			lock (tasks) {
+				tasks.Remove(task);
+				tasks.Add(task, processor);
+			}
 		}
 		public static void RemoveTask(string task) {
-			tasks.Remove(task);
+			lock (tasks) tasks.Remove(task);
 		}
 		public static IDrawingProcessor<T> GetTask(string task) {
 			IDrawingProcessor<T> retval = null;
 			// An unknown name returns null rather than throwing.
-			tasks.TryGetValue(task, out retval);
+			lock (tasks) tasks.TryGetValue(task, out retval);
 			return retval;
 		}
 		#endregion
