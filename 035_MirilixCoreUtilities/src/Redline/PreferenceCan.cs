@@ -250,6 +250,7 @@ namespace Mirilix.Core.Utilities.Redline
 			s_fUIBrightness = DEFAULT_UI_BRIGHTNESS;
 			s_bUIUseLargeIcons = DEFAULT_UI_USE_LARGE_ICONS;
 			s_iUIUseLargeCursors = DEFAULT_UI_USE_LARGE_CURSORS;
+			GlobalDiscoveryUri = GLOBAL_DISCOVERY_URL_PROD;
 
 			return Load();
 		}
