@@ -238,7 +238,7 @@ namespace Mirilix.Core.Utilities.Redline {
       PREFERENCE_LOCATION_TEMP = s_sPREFERENCE_LOCATION_PATH + PREFERENCE_LOCATION_TEMP_SUFFIX;
 
       // Reset before Load so that keys missing from the files fall back to defaults.
-      // GlobalDiscoveryUri is not reset here, so a second Initialize keeps any earlier override.
+      GlobalDiscoveryUri = GLOBAL_DISCOVERY_URL_PROD;
       s_fUIBrightness = 0;
       s_bUIUseLargeIcons = DEFAULT_UI_USE_LARGE_ICONS;
       s_iUIUseLargeCursors = DEFAULT_UI_USE_LARGE_CURSORS;
