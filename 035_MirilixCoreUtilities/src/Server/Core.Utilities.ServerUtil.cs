@@ -96,7 +96,9 @@ namespace Mirilix.Core.Utilities.Server
                     if (machineRevu != null)
                     {
                         // Cache locally
-                        m_iSpecialServerLoggingEnabled = (int)machineRevu.GetValue(SPECIAL_LOGGING_KEY, m_iSpecialServerLoggingEnabled);
+                        object oValue = machineRevu.GetValue(SPECIAL_LOGGING_KEY);
+                        if (oValue != null)
+                            m_iSpecialServerLoggingEnabled = ((int)oValue != 0) ? 1 : 0;
                         machineRevu.Close();
                     }
 
@@ -130,10 +132,8 @@ namespace Mirilix.Core.Utilities.Server
                 RegistryKey revuKey = Registry.LocalMachine.OpenSubKey(SHELL_FOLDERS_KEY);
                 if (revuKey != null)
                 {
-                    // GetValue returns null when the value is missing, and null does not equal "".
-                    // In that case the fallback below is skipped and the path becomes "\Mirilix
-                    // Software".
-                    sCommonProgramsPath = (string)revuKey.GetValue(COMMON_PROGRAMS);
+                    // GetValue returns "" when the value is missing, so the fallback below is used.
+                    sCommonProgramsPath = (string)revuKey.GetValue(COMMON_PROGRAMS, "");
                     revuKey.Close();
                 }
 
