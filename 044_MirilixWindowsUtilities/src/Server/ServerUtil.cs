@@ -106,8 +106,9 @@ namespace Mirilix.Windows.Utilities.Server
                             // The value must be a DWORD, because any other type throws on the cast
                             // and turns logging off. When the key is missing the field stays -1,
                             // so the next call reads the registry again.
-                            m_iSpecialServerLoggingEnabled = (int)pServer.GetValue(ServerUtil.SPECIAL_LOGGING_KEY, 
-                                m_iSpecialServerLoggingEnabled);
+                            object oValue = pServer.GetValue(ServerUtil.SPECIAL_LOGGING_KEY);
+                            if (oValue != null)
+                                m_iSpecialServerLoggingEnabled = ((int)oValue != 0) ? 1 : 0;
 
                             pServer.Close();
                         }
