@@ -336,13 +336,12 @@ namespace Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR
 		
 		public async Task<bool> ConnectAsync(int? pTimeoutOverride = null)
 		{
+			if (leaveSessionCancelToken.IsCancellationRequested)
+			{
+				return false;
+			}
 			try
 			{
-				if (leaveSessionCancelToken.IsCancellationRequested)
-				{
-					return false;
-				}
-
 				logger.Debug("ConnectAsync");
 				// Blocks the calling thread, not async, so two connects run one after the other;
 				// the second sees Connected and returns true.
@@ -496,12 +495,12 @@ namespace Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR
 			// changed.
 			Guid currentGuid = _ConnectionGuid;
 			await _TestConnectionLock.WaitAsync(leaveSessionCancelToken);
-			if (leaveSessionCancelToken.IsCancellationRequested)
-			{
-				return;
-			}
 			try
 			{
+				if (leaveSessionCancelToken.IsCancellationRequested)
+				{
+					return;
+				}
 				if (currentGuid != _ConnectionGuid)
 				{
 					return;
