@@ -126,7 +126,11 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
             ClipItem oNewItem = new ClipItem(pRawClipRegion, pTransformedClipRegion, pIndex, pTransform);
             int iIndex = m_oClipList.Count - 1;
             if (iIndex > 0 && m_oClipList[iIndex].Index == pIndex)
+            {
+                m_oClipList[iIndex].RawClipRegion.Dispose();
+                m_oClipList[iIndex].TransformedClipRegion.Dispose();
                 m_oClipList[iIndex] = oNewItem;
+            }
             else
                 m_oClipList.Add(oNewItem);
 

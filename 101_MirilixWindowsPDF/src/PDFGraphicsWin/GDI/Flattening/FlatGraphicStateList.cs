@@ -125,6 +125,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening
             int tmpClipItemIndex = m_oClips.Count - 1;
             if (tmpClipItemIndex > 0 && m_oClips[tmpClipItemIndex].Index == pIndex)
             {
+                m_oClips[tmpClipItemIndex].ClipRegion.Dispose();
                 m_oClips[tmpClipItemIndex] = tmpClipItem;
             }
             else

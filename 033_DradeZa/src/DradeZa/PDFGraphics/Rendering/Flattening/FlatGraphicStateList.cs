@@ -122,6 +122,7 @@ namespace DradeZa.PDFGraphics.Rendering.Flattening
 
             if (iCount > 0 && m_oClips[iCount].Index == pIndex)
             {
+                m_oClips[iCount].ClipRegion.Dispose();
                 m_oClips[iCount] = oClipItem;
             }
             else
