@@ -231,7 +231,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 					// The extra -0.25 horizontal shift is part of how the tile is positioned on
 					// the page.
 					pdfgraphicsGDIBuffered.TranslateTransform(-this.m_oBBox.X - 0.25f, -this.m_oBBox.Y);
-					pdfgraphicsGDIBuffered.Clip = new Region(this.m_oBBox.ToGDI());
+					pdfgraphicsGDIBuffered.Clip = clip;
 					pdfgraphicsGDIBuffered.EnableBlendMode();
 					pdfgraphicsGDIBuffered.InterpolationMode = PDFInterpolationMode.NearestNeighbor;
 					pdfgraphicsGDIBuffered.PixelOffsetMode = PDFPixelOffsetMode.None;
@@ -269,6 +269,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 									clipIsFull = isFull;
 								}
 							}
+							region.Dispose();
 						}
 						if (drawItem)
 						{
@@ -288,6 +289,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 				// The bits are unlocked even if drawing throws; the fixed pointer is valid only
 				// while they are locked.
 				drawImageNormal.UnlockBitsByteArr();
+				clip.Dispose();
 			}
 			return drawImageNormal;
 		}
