@@ -456,13 +456,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 				// held back until the point that ends their curve arrives.
 				var lPathBuilder = new PDFPathBuilder();
 				
-				var lPoints = GraphicsPath.PathPoints;
-				byte[] lTypes = GraphicsPath.PathTypes;
 				// An empty path yields an empty figure with the alternate fill rule.
-				if (lPoints == null || lPoints.Length == 0)
+				if (GraphicsPath.PointCount == 0)
 				{
 					return lPathBuilder.CreateFillAlternate();
 				}
+				var lPoints = GraphicsPath.PathPoints;
+				byte[] lTypes = GraphicsPath.PathTypes;
 
 				bool lIsFigureAdded = false;
                 int lCurveCount = 0;
