@@ -285,6 +285,7 @@ namespace DradeZa.PDFGraphicsWin
             m_oRenderBounds = pClipRect;
             m_oBackgroundGraphics.Clip = new System.Drawing.Region(
                 WinExtentions.ToGDI(pClipRect));
+            m_oClipScan = null;
         }
 
         public override void InitializeClip()
@@ -609,6 +610,7 @@ namespace DradeZa.PDFGraphicsWin
             oFormat.LineAlignment = pLineAlignmentCenter ? StringAlignment.Center : StringAlignment.Near;
             m_oBackgroundGraphics.DrawString(
                 text, ((BBFontGDI)font).Font, ((PDFBrushGDI)brush).Brush, WinExtentions.ToGDI(rect), oFormat);
+            oFormat.Dispose();
         }
 
         public override void DrawString(string text, IBBFont font, IPDFBrush brush, BBRectangle rect, BBTextFormatFlags pTextFormatFlags)
