@@ -199,6 +199,7 @@ namespace DradeZa.PDFGraphics.Rendering
             m_oCurrentGraphicsState.ClipPath = CreateClipPath(pClipRect);
             // We re-set the ClipPath above in case there is some variance from the calling clip and the initialized clip.
             m_oBackgroundGraphics.Clip = ((m_oCurrentGraphicsState.ClipPath as PDFClipPathGDI)).Region;
+            m_oClipScan = null;
         }
 
         public override void InitializeClip()
