@@ -626,7 +626,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     var surface = SKSurface.Create(new SKImageInfo(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul));
-                    surface.Canvas.SetMatrix((m_oCurrentGraphicsState as PDFGraphicsStateSk).TransformSkMatrix);
+                    surface.Canvas.SetMatrix(TransformSkMatrix);
                     (pPDFBitmap as ISkBitmapWriter).Draw(surface.Canvas, null, CancellationToken.None, PixelSnapMode.Grow, paint);
                     var surfaceBitmap = GetSurfaceBitmap(surface);
                     Blend(surface.Canvas.LocalClipBounds, surfaceBitmap);
@@ -705,7 +705,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     var surface = SKSurface.Create(new SKImageInfo(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul));
-                    surface.Canvas.SetMatrix((m_oCurrentGraphicsState as PDFGraphicsStateSk).TransformSkMatrix);
+                    surface.Canvas.SetMatrix(TransformSkMatrix);
                     (pPDFBitmap as ISkBitmapWriter).Draw(surface.Canvas, null, CancellationToken.None, pSnapMode, paint);
                     var surfaceBitmap = GetSurfaceBitmap(surface);
                     Blend(surface.Canvas.LocalClipBounds, surfaceBitmap);
@@ -742,7 +742,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     var surface = SKSurface.Create(new SKImageInfo(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul));
-                    surface.Canvas.SetMatrix((m_oCurrentGraphicsState as PDFGraphicsStateSk).TransformSkMatrix);
+                    surface.Canvas.SetMatrix(TransformSkMatrix);
                     (pPDFBitmap as ISkBitmapWriter).Draw(surface.Canvas, null, CancellationToken.None, PixelSnapMode.Grow, paint);
                     var surfaceBitmap = GetSurfaceBitmap(surface);
                     Blend(surface.Canvas.LocalClipBounds, surfaceBitmap);
@@ -1064,7 +1064,7 @@ namespace DradeZa.PDFGraphicsWin
             {
                 // The baseline sits one measured text height below y, so y behaves as the top of
                 // the text.
-                canvas.DrawText(text, x, y + size.Height, paint);
+                canvas.DrawText(text ?? "", x, y + size.Height, paint);
             }, brushSk.Paint);
         }
 
@@ -1529,7 +1529,7 @@ namespace DradeZa.PDFGraphicsWin
         /// <summary>
         /// Pre-concatenates onto the canvas matrix without updating the graphics state's stored
         /// matrix. Callers wrap it in Save/Restore so the canvas returns to the state's matrix. The
-        /// scratch-surface paths still use the state matrix, which does not include this extra
+        /// scratch-surface paths take the canvas's total matrix, which includes this extra
         /// mapping.
         /// </summary>
         private void TransformCanvasOnly(SKMatrix pMatrix)
