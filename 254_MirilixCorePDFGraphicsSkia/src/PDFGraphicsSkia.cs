@@ -602,7 +602,7 @@ namespace Mirilix.Core.PDFGraphicsSkia
                 else
                 {
                     SKSurface surface = SKSurface.Create(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul);
-                    surface.Canvas.SetMatrix((m_oCurrentGraphicsState as PDFGraphicsStateSk).TransformSkMatrix);
+                    surface.Canvas.SetMatrix(TransformSkMatrix);
                     (pPDFBitmap as ISkBitmapWriter)!.Draw(surface.Canvas, null, CancellationToken.None, PixelSnapMode.PixelSnap, null);
                     SKBitmap fgBitmap = GetSurfaceBitmap(surface);
                     Blend(surface.Canvas.LocalClipBounds, fgBitmap);
@@ -674,7 +674,7 @@ namespace Mirilix.Core.PDFGraphicsSkia
                     else
                     {
                         SKSurface surface = SKSurface.Create(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul);
-                        surface.Canvas.SetMatrix((m_oCurrentGraphicsState as PDFGraphicsStateSk).TransformSkMatrix);
+                        surface.Canvas.SetMatrix(TransformSkMatrix);
                         (pPDFBitmap as ISkBitmapWriter)!.Draw(surface.Canvas, null, CancellationToken.None, pSnapMode, skImagePaint);
                         SKBitmap fgBitmap = GetSurfaceBitmap(surface);
                         Blend(surface.Canvas.LocalClipBounds, fgBitmap);
@@ -708,7 +708,7 @@ namespace Mirilix.Core.PDFGraphicsSkia
                     else
                     {
                         SKSurface surface = SKSurface.Create(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul);
-                        surface.Canvas.SetMatrix((m_oCurrentGraphicsState as PDFGraphicsStateSk).TransformSkMatrix);
+                        surface.Canvas.SetMatrix(TransformSkMatrix);
                         (pPDFBitmap as ISkBitmapWriter)!.Draw(surface.Canvas, null, CancellationToken.None, PixelSnapMode.PixelSnap, skImagePaint);
                         SKBitmap fgBitmap = GetSurfaceBitmap(surface);
                         Blend(surface.Canvas.LocalClipBounds, fgBitmap);

@@ -760,7 +760,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     var tempSurface = SKSurface.Create(new SKImageInfo(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul));
-                    tempSurface.Canvas.SetMatrix(((PDFGraphicsStateSk)m_oCurrentGraphicsState).TransformSkMatrix);
+                    tempSurface.Canvas.SetMatrix(TransformSkMatrix);
                     (pPDFBitmap as ISkBitmapWriter).Draw(tempSurface.Canvas,
                         null,
                         CancellationToken.None,
@@ -853,7 +853,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     var tempSurface = SKSurface.Create(new SKImageInfo(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul));
-                    tempSurface.Canvas.SetMatrix(((PDFGraphicsStateSk)m_oCurrentGraphicsState).TransformSkMatrix);
+                    tempSurface.Canvas.SetMatrix(TransformSkMatrix);
                     (pPDFBitmap as ISkBitmapWriter).Draw(tempSurface.Canvas,
                         null,
                         CancellationToken.None,
@@ -901,7 +901,7 @@ namespace DradeZa.PDFGraphicsWin
                 else
                 {
                     var tempSurface = SKSurface.Create(new SKImageInfo(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul));
-                    tempSurface.Canvas.SetMatrix(((PDFGraphicsStateSk)m_oCurrentGraphicsState).TransformSkMatrix);
+                    tempSurface.Canvas.SetMatrix(TransformSkMatrix);
                     (pPDFBitmap as ISkBitmapWriter).Draw(tempSurface.Canvas,
                         null,
                         CancellationToken.None,
@@ -1210,7 +1210,7 @@ namespace DradeZa.PDFGraphicsWin
 
             DrawWithSMask((canvas, paint) =>
             {
-                canvas.DrawText(text, x, y + size.Height, paint);
+                canvas.DrawText(text ?? "", x, y + size.Height, paint);
             }, pb.Paint);
         }
 
