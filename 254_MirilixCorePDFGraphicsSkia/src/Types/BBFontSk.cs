@@ -99,7 +99,7 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 				// Dispose only frees the typeface, so the font stays usable once a new typeface is
 				// made on the next line.
 				Dispose();
-				_skTypeface = SKTypeface.FromFamilyName(_fontFamilyName);
+				_skTypeface = SKTypeface.FromFamilyName(_fontFamilyName, TypefaceStyle);
 			}
 		}
 
