@@ -64,6 +64,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
         private CachingBitmapSk(CachingBitmapSk bitmap) : base(bitmap)
         {
             TransparencyFlags = bitmap.TransparencyFlags;
+            _fillColor = bitmap._fillColor;
         }
 
         protected override PDFBitmapSk DefaultLoadFunc(IFileSource fileSource, BBPointF[] drawPoints)
