@@ -986,11 +986,13 @@ namespace DradeZa.PDFGraphicsWin.Skia
         /// <returns> The area of the bounding rectangle. </returns>
         public BBRectangleF GetBounds(BBMatrix matrix)
         {
-            // Transforms a clone so this path keeps its coordinates; the clone is not disposed
-            // here.
-            var p = Clone();
-            p.Transform(matrix);
-            return p.GetBounds();
+            // Transforms a clone so this path keeps its coordinates; the clone is disposed
+            // afterwards.
+            using (var p = Clone())
+            {
+                p.Transform(matrix);
+                return p.GetBounds();
+            }
         }
 
         /// <summary>
@@ -1026,7 +1028,6 @@ namespace DradeZa.PDFGraphicsWin.Skia
 
             // Widening is done with System.Drawing because it gives back GDI points and types that
             // AddPath can read. Pen alignment is not passed on, so the stroke is always centred.
-            // The GDI pen and path are not disposed here.
             var gdiPen = new System.Drawing.Pen(pen.Color.ToGDIColor(), pen.Width);
             var gdiFillMode = FillMode == PDFFillMode.Winding ? System.Drawing.Drawing2D.FillMode.Winding : System.Drawing.Drawing2D.FillMode.Alternate;
 
@@ -1042,6 +1043,8 @@ namespace DradeZa.PDFGraphicsWin.Skia
             // its fill type stays in place, and PDFPath still holds the unwidened source.
             _path.Reset();
             AddPath(path.PathPoints.ToBB(), path.PathTypes);
+            path.Dispose();
+            gdiPen.Dispose();
         }
 
         /// <summary>
