@@ -616,9 +616,11 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
         /// </summary>
         public BBRectangleF GetBounds(BBMatrix matrix)
         {
-            IPDFGraphicsPath copy = this.Clone();
-            copy.Transform(matrix);
-            return copy.GetBounds();
+            using (IPDFGraphicsPath copy = this.Clone())
+            {
+                copy.Transform(matrix);
+                return copy.GetBounds();
+            }
         }
 
         public BBRectangleF GetBounds(BBMatrix matrix, IPDFPen pen)
