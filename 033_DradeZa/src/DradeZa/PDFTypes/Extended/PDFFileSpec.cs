@@ -592,7 +592,7 @@ namespace DradeZa.PDFTypes.Extended
 			else if (_PDFXRef is PDFDictionary)		// New file spec
 			{
 				PDFDictionary fileSpec	= _PDFXRef as PDFDictionary;
-				PDFName		 fs			= _Document.HandleIndirect(fileSpec["FS"]) as PDFName;
+				PDFName		 fs			= ResolveIndirect(fileSpec["FS"]) as PDFName;
 
 				_IsURI = fs == null ? false : fs.Value == "URL";
 
@@ -617,7 +617,7 @@ namespace DradeZa.PDFTypes.Extended
 			        }
 			    }
 
-                PDFDictionary EFDict = fileSpec["EF"] as PDFDictionary;
+                PDFDictionary EFDict = ResolveIndirect(fileSpec["EF"]) as PDFDictionary;
 
 				if (EFDict != null)
 				{
@@ -678,9 +678,14 @@ namespace DradeZa.PDFTypes.Extended
 			return;
 		}
 
+		private object ResolveIndirect(PDFObject pObj)
+		{
+			return _Document != null ? _Document.HandleIndirect(pObj) : pObj;
+		}
+
 		private bool GetStringFromDict(PDFDictionary pDict, string pProperty, bool UseUnicode)
 		{
-			PDFString tempStr = _Document.HandleIndirect(pDict[pProperty]) as PDFString;
+			PDFString tempStr = ResolveIndirect(pDict[pProperty]) as PDFString;
 
 			if(tempStr != null)
 			{
