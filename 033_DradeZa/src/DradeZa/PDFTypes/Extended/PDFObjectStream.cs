@@ -279,6 +279,10 @@ namespace DradeZa.PDFTypes.Extended
                 {
                     return true;
                 }
+                if (indexes[0] > 0)
+                {
+                    PDFObject.ReadBlock(pStream, indexes[0]);
+                }
                 // Each object is read as the span up to the next offset in sorted order. Take
                 // offsets 0 and 40: the first object is 40 bytes long. The last object is read by
                 // itself below, up to the end of the stream.
