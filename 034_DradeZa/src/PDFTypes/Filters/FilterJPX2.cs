@@ -47,7 +47,7 @@ namespace DradeZa.PDFTypes.Filters
 
         public override Stream Decode(Stream pStream, bool pGetRaw)
         {
-            long position = pStream.Position;
+            long position = pStream.CanSeek ? pStream.Position : 0L;
             if (!pStream.CanSeek)
             {
                 MemoryStream memoryStream = new MemoryStream();
@@ -515,6 +515,12 @@ namespace DradeZa.PDFTypes.Filters
                     m_bEOF = true;
                     Monitor.Pulse(m_oSyncRoot);
                 }
+                catch (Exception ex)
+                {
+                    PDFUtil.Report.Err(ex, "Error decoding JPEG");
+                    m_bEOF = true;
+                    Monitor.Pulse(m_oSyncRoot);
+                }
                 Monitor.Exit(m_oSyncRoot);
             }
 
@@ -596,21 +602,34 @@ namespace DradeZa.PDFTypes.Filters
                 }
                 int stripeRow = m_iRowCurrent % m_iTileHeight;
                 int stripeOffset = 0;
+                int rowSamples = m_iWidth * m_iActualComponents;
                 int iBitsPerComponent = m_iBitsPerComponent;
                 switch (iBitsPerComponent)
                 {
+                    case 1:
+                        stripeOffset = stripeRow * rowSamples;
+                        for (int m = 0; m < m_iRowSize * 8; m += 8)
+                        {
+                            int packed = 0;
+                            for (int n = 0; n < 8; n++)
+                            {
+                                packed |= StripeSample(stripeOffset, m + n, rowSamples) << (7 - n);
+                            }
+                            pRow[m / 8] = (byte)packed;
+                        }
+                        break;
                     case 2:
-                        stripeOffset = stripeRow * m_iRowSize * 4;
+                        stripeOffset = stripeRow * rowSamples;
                         for (int k = 0; k < m_iRowSize * 4; k += 4)
                         {
-                            pRow[k / 4] = (byte)((uint)(m_iStripeBuffer[stripeOffset + k] << 6) | (uint)(m_iStripeBuffer[stripeOffset + k + 1] << 4) | (uint)(m_iStripeBuffer[stripeOffset + k + 2] << 2) | (uint)m_iStripeBuffer[stripeOffset + k + 3]);
+                            pRow[k / 4] = (byte)((StripeSample(stripeOffset, k, rowSamples) << 6) | (StripeSample(stripeOffset, k + 1, rowSamples) << 4) | (StripeSample(stripeOffset, k + 2, rowSamples) << 2) | StripeSample(stripeOffset, k + 3, rowSamples));
                         }
                         break;
                     case 4:
-                        stripeOffset = stripeRow * m_iRowSize * 2;
+                        stripeOffset = stripeRow * rowSamples;
                         for (int i = 0; i < m_iRowSize * 2; i += 2)
                         {
-                            pRow[i / 2] = (byte)((uint)(m_iStripeBuffer[stripeOffset + i] << 4) | (uint)m_iStripeBuffer[stripeOffset + i + 1]);
+                            pRow[i / 2] = (byte)((StripeSample(stripeOffset, i, rowSamples) << 4) | StripeSample(stripeOffset, i + 1, rowSamples));
                         }
                         break;
                     default:
@@ -623,6 +642,11 @@ namespace DradeZa.PDFTypes.Filters
                     m_bEOF = true;
                     Monitor.Exit(m_oSyncRoot);
                 }
+            }
+
+            private int StripeSample(int pOffset, int pIndex, int pCount)
+            {
+                return pIndex < pCount ? m_iStripeBuffer[pOffset + pIndex] : 0;
             }
 
             public override int ReadByte()
