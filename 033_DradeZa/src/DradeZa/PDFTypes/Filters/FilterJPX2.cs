@@ -54,7 +54,7 @@ namespace DradeZa.PDFTypes.Filters
 
 		public override Stream Decode(Stream pStream, bool pGetRaw)
 		{
-			long position = pStream.Position;
+			long position = pStream.CanSeek ? pStream.Position : 0L;
 			// The native reader asks for data at arbitrary offsets through ReadCallback, so a
 			// stream that cannot seek is copied into memory first. The saved position then becomes
 			// 0 in the copy.
@@ -632,13 +632,22 @@ namespace DradeZa.PDFTypes.Filters
 			{
 				// This blocks until the reader waits for the first time; see the note in Start.
 				Monitor.Enter(m_oLock);
-                JPXAPI.JP2_Error jP2_Error = JPXAPI.JP2_Decompress_Image(m_oDecodeData.Handle);
-				m_eDecompressError = jP2_Error;
-				// This final advance and pulse release a reader still waiting for the last tile
-				// after the codec has finished.
-				m_nDecodedRows += (uint)m_nTileHeight;
-				Monitor.Pulse(m_oLock);
-				End();
+				try
+				{
+					JPXAPI.JP2_Error jP2_Error = JPXAPI.JP2_Decompress_Image(m_oDecodeData.Handle);
+					m_eDecompressError = jP2_Error;
+					// This final advance and pulse release a reader still waiting for the last tile
+					// after the codec has finished.
+					m_nDecodedRows += (uint)m_nTileHeight;
+					Monitor.Pulse(m_oLock);
+					End();
+				}
+				catch (Exception exc)
+				{
+					PDFUtil.Report.MsgSilent(exc.ToString());
+					m_bDone = true;
+					Monitor.Pulse(m_oLock);
+				}
 				Monitor.Exit(m_oLock);
 			}
 
