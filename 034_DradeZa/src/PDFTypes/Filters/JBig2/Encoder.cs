@@ -35,7 +35,8 @@ namespace DradeZa.PDFTypes.Filters.JBig2
         }
 
         /// <summary>
-        /// Any failing native call throws at once, which leaves the compression handle unreleased.
+        /// Any failing native call throws at once; the compression handle is ended before the error
+        /// propagates.
         /// </summary>
         private void BeginEncode()
         {
@@ -47,6 +48,8 @@ namespace DradeZa.PDFTypes.Filters.JBig2
                 if (oRetVal != JBig2EncoderAPI.JB2_Error.OK)
                     throw new Exception("JPX Error (Compress Start): " + oRetVal);
 
+                try
+                {
                 oRetVal = JBig2EncoderAPI.JB2_Compress_Set_Property(m_oCompressData.Handle, JBig2EncoderAPI.JB2_Property_Key.Page_Width, (uint)m_oPDFBitmap.Width);
                 if (oRetVal != JBig2EncoderAPI.JB2_Error.OK)
                     throw new Exception("JB2 Error (Set Width): " + oRetVal);
@@ -132,6 +135,13 @@ namespace DradeZa.PDFTypes.Filters.JBig2
                 finally
                 {
                     Marshal.FreeHGlobal(iBitmap);
+                }
+                }
+                catch
+                {
+                    JBig2EncoderAPI.JB2_Compress_End(m_oCompressData, out JBig2EncoderAPI.JB2_Compress oFailedDocument);
+                    JBig2EncoderAPI.JB2_Document_End(oFailedDocument);
+                    throw;
                 }
 
                 // The compress handle is finished and a separate document handle comes back, and
