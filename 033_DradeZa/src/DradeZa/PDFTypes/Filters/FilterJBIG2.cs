@@ -409,6 +409,8 @@ namespace DradeZa.PDFTypes.Filters
 
                     try
                     {
+                        try
+                        {
                         /// set the page width
                         jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Page_Width, (uint)this.drawImage.Width);
 
@@ -522,6 +524,13 @@ namespace DradeZa.PDFTypes.Filters
                         finally
                         {
                             Marshal.FreeHGlobal(biBuffer);
+                        }
+                        }
+                        catch
+                        {
+                            JB2API.JB2_Compress_End(this.compressor, out JB2API.JB2_Compress jb2Failed);
+                            JB2API.JB2_Document_End(jb2Failed);
+                            throw;
                         }
 
                         JB2API.JB2_Compress jb2Instance;

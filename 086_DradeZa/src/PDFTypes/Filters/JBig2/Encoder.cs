@@ -48,6 +48,8 @@ namespace DradeZa.PDFTypes.Filters.JBig2
           throw new Exception("JPX Error (Compress Start): " + tErr.ToString());
         }
 
+        try
+        {
         tErr = JBig2EncoderAPI.JB2_Compress_Set_Property(m_oCompressData.Handle,
           JBig2EncoderAPI.JB2_Property_Key.Page_Width, (uint)m_oPDFBitmap.Width);
         if (tErr != JBig2EncoderAPI.JB2_Error.OK)
@@ -159,6 +161,13 @@ namespace DradeZa.PDFTypes.Filters.JBig2
         finally
         {
           Marshal.FreeHGlobal(lRow);
+        }
+        }
+        catch
+        {
+          JBig2EncoderAPI.JB2_Compress_End(m_oCompressData, out JBig2EncoderAPI.JB2_Compress lFailedDocument);
+          JBig2EncoderAPI.JB2_Document_End(lFailedDocument);
+          throw;
         }
 
         // Ending compression yields a separate document handle, which is what is exported and then
