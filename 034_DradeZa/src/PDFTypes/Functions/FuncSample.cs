@@ -247,6 +247,22 @@ namespace DradeZa.PDFTypes.Functions
             return pIndex >= 0 && pIndex < m_iBuffer.Length ? m_iBuffer[pIndex] : 0;
         }
 
+        /// <summary>
+        /// Gets a whole sample of the sample table by its sample index.
+        /// </summary>
+        /// <param name="pSampleIndex">The sample index.</param>
+        /// <returns>The sample value.</returns>
+        private long ReadSample(long pSampleIndex)
+        {
+            long bitPos = pSampleIndex * m_iBitsPerSample;
+            long value = 0;
+            for (int b = 0; b < m_iBitsPerSample; b++, bitPos++)
+            {
+                value = (value << 1) | (long)((SampleByte(bitPos >> 3) >> (7 - (int)(bitPos & 7))) & 1);
+            }
+            return value;
+        }
+
         #endregion // Private Operations
 
         #region Operations
@@ -318,7 +334,7 @@ namespace DradeZa.PDFTypes.Functions
                 float v = 0;
                 for (int k = 0; k < average; k++)
                 {
-                    v += SampleByte((long)indices[k] + i) * weights[k];
+                    v += ReadSample((long)indices[k] + i) * weights[k];
                 }
                 v = Interpolate(v, 0f, ((1L << m_iBitsPerSample) - 1), m_fDecode[i * 2], m_fDecode[i * 2 + 1]);
                 output[i] = Math.Min(Math.Max(v, Range[i * 2]), Range[i * 2 + 1]);
@@ -342,13 +358,13 @@ namespace DradeZa.PDFTypes.Functions
             float[] encodedIdxs = new float[m_iM];
             for (int i = 0; i < m_iM; i++)
             {
-                pInputs[i] = Math.Min(Math.Max(pInputs[i], m_fDomain[2 * i]), m_fDomain[2 * i + 1]);
+                encodedIdxs[i] = Math.Min(Math.Max(pInputs[i], m_fDomain[2 * i]), m_fDomain[2 * i + 1]);
             }
 
             // Interpolation algo per pdf reference
             for (int i = 0; i < m_iM; i++)
             {
-                encodedIdxs[i] = Interpolate(pInputs[i], m_fDomain[2 * i], m_fDomain[2 * i + 1], m_fEncode[2 * i], m_fEncode[2 * i + 1]);
+                encodedIdxs[i] = Interpolate(encodedIdxs[i], m_fDomain[2 * i], m_fDomain[2 * i + 1], m_fEncode[2 * i], m_fEncode[2 * i + 1]);
                 encodedIdxs[i] = Math.Min(Math.Max(encodedIdxs[i], 0), m_iSize[i] - 1);
             }
 
