@@ -201,10 +201,10 @@ namespace DradeZa.PDFTypes.Functions
             for (int i = 0; i < m_nInputs; i++)
             {
                 // Restrict the value
-                pInputs[i] = Math.Min(Math.Max(pInputs[i], m_fDomain[2 * i]), m_fDomain[2 * i + 1]);
+                fX[i] = Math.Min(Math.Max(pInputs[i], m_fDomain[2 * i]), m_fDomain[2 * i + 1]);
 
                 // Convert it
-                fX[i] = Interpolate(pInputs[i],
+                fX[i] = Interpolate(fX[i],
                     m_fDomain[2 * i], m_fDomain[2 * i + 1],
                     m_fEncode[2 * i], m_fEncode[2 * i + 1]);
 
