@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
@@ -276,6 +277,35 @@ namespace Mirilix.Tests.Engine
                 e.CancelLoad = !doc.Authenticate("user");
             };
             AssertDecrypted(Open(path));
+        }
+
+        // A PDF 1.5 file whose last section is a cross-reference stream with no %%EOF after it.
+        [Fact]
+        public void AFileEndingInACrossReferenceStreamWithoutAnEndMarkOpens()
+        {
+            var pdf = new StringBuilder("%PDF-1.5\n%" + new string('x', 1200) + "\n");
+            var offsets = new List<int>();
+            foreach (string obj in new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+            })
+            {
+                offsets.Add(pdf.Length);
+                pdf.Append(offsets.Count).Append(" 0 obj\n").Append(obj).Append("\nendobj\n");
+            }
+            int xref = pdf.Length + 30;
+            pdf.Append(("startxref\n" + xref + "\n%%EOF\n").PadRight(30));
+            offsets.Add(xref);
+            string rows = "\0\0\0\xff" + string.Concat(offsets.Select(o => "\x01" + (char)(o >> 8) + (char)(o & 0xff) + "\0"));
+            pdf.Append("4 0 obj\n<< /Type /XRef /Size 5 /Root 1 0 R /W [1 2 1] /Length 20 >>\nstream\n").Append(rows).Append("\nendstream\nendobj\n");
+            string path = Path.Combine(m_sDir, "xrefstream.pdf");
+            File.WriteAllBytes(path, Encoding.GetEncoding("iso-8859-1").GetBytes(pdf.ToString()));
+
+            Document doc = null;
+            Assert.True(Task.Run(() => doc = Open(path)).Wait(5000));
+            Assert.Equal(1, doc.Pages.Count);
         }
 
         [Fact]
@@ -612,6 +642,26 @@ namespace Mirilix.Tests.Engine
             m_oDocuments.Close(doc);
 
             Assert.False(Directory.Exists(folder));
+        }
+
+        // After a rebuild the page tree's count is taken again from its kids.
+        [Fact]
+        public void APageDeletedAfterARebuildLeavesTheSavedTreeCountingTheOtherPage()
+        {
+            Document doc = Open(WriteFile("twopages.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+            }));
+            doc.Rebuild();
+
+            doc.Pages[1].Delete(false);
+
+            string saved = Path.Combine(m_sDir, "onepage.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+            Assert.Contains("/Kids[3 0 R]/Count 1>>", File.ReadAllText(saved));
         }
     }
 }

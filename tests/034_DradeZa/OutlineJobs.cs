@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Outlines;
@@ -9,7 +10,7 @@ using Xunit;
 
 namespace Mirilix.Tests.Engine
 {
-    // A document's bookmarks as moving its pages reorders them.
+    // A document's bookmarks and page labels as moving its pages reorders them.
     public class OutlineJobs : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
@@ -56,6 +57,29 @@ namespace Mirilix.Tests.Engine
             for (OutlineItem item = doc.DocCatalog.Outline.First; item != null && titles.Count < 10; item = item.Next)
                 titles.Add(item.Title);
             Assert.Equal(new[] { "B1", "B0", "B2", "B3" }, titles);
+        }
+
+        /// <summary>
+        /// Pages 0..2 are labelled 1, 2, 3 and page 3 is labelled I. Moving page 1 after page 3
+        /// keeps the third page labelled 3.
+        /// </summary>
+        [Fact]
+        public void MovingAPageOutOfTheMiddleOfALabelRangeKeepsTheLabelsOfThePagesAfterIt()
+        {
+            var objects = new List<string>
+            {
+                "<< /Type /Catalog /Pages 2 0 R /PageLabels << /Nums [0 << /S /D >> 3 << /S /R >>] >> >>",
+                "<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R 6 0 R] /Count 4 >>",
+            };
+            for (int i = 0; i < 4; i++)
+                objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>");
+            Document doc = m_oDocuments.Open(SamplePdf.Write(Path.Combine(m_sDir, "labels.pdf"), objects.ToArray()),
+                true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+
+            Assert.True(doc.DocCatalog.Pages.Move(3, new List<int> { 1 }, true));
+
+            Assert.Equal(new[] { "1", "3", "I", "2" }, doc.Pages.Select(p => p.PageLabel(false)));
         }
     }
 }

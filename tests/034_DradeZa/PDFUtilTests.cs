@@ -51,5 +51,23 @@ namespace Mirilix.Tests.Engine
             Assert.True(Task.Run(() => pages = PDFUtil.ParsePageRangestoList(doc, "A(1)")).Wait(TimeSpan.FromSeconds(10)));
             Assert.Equal(new List<int> { 1 }, pages);
         }
+
+        // A range between two labels written with parentheses gives the pages from one to the other.
+        [Fact]
+        public void ARangeOfLabelsInParenthesesGivesTheirPages()
+        {
+            Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(m_sDir, "labels.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /PageLabels << /Nums [0 << /P (\\(a\\)) >> 1 << /P (\\(b\\)) >>] >> >>",
+                "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+            }), true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            List<int> pages = null;
+
+            Assert.True(Task.Run(() => pages = PDFUtil.ParsePageRangestoList(doc, "(a)-(b)")).Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(new List<int> { 0, 1 }, pages);
+        }
     }
 }

@@ -5,11 +5,13 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Win32;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Cryptography;
 using Mirilix.Core.Utilities.Parser;
+using Mirilix.Core.Utilities.Threading;
 using Xunit;
 
 namespace Mirilix.Tests.CoreUtilities
@@ -217,6 +219,31 @@ namespace Mirilix.Tests.CoreUtilities
             var bytes = new List<byte>();
             for (int b = stream.ReadByte(); b != -1 && bytes.Count <= written.Length; b = stream.ReadByte()) bytes.Add((byte)b);
             Assert.Equal(written, bytes.ToArray());
+        }
+
+        private sealed class QueueItem : ITaskQueueItem<int>
+        {
+            public QueueItem(Func<Task<int>> task) { Task = task; }
+            public Func<Task<int>> Task { get; }
+            public TaskCompletionSource<int> Source { get; } = new TaskCompletionSource<int>();
+            public CancellationToken Token => CancellationToken.None;
+        }
+
+        // A preview whose work throws reports the error to its awaiter, and the next preview still runs.
+        [Fact]
+        public void TaskQueueFaultsAThrowingItemAndRunsTheNext()
+        {
+            var queue = new TaskQueue<int>(1);
+            var bad = new QueueItem(() => Task.FromException<int>(new InvalidOperationException("bad")));
+            var good = new QueueItem(() => Task.FromResult(2));
+
+            queue.Enqueue(bad);
+            queue.Enqueue(good);
+
+            Assert.True(good.Source.Task.Wait(5000));
+            Assert.Equal(2, good.Source.Task.Result);
+            Assert.True(((IAsyncResult)bad.Source.Task).AsyncWaitHandle.WaitOne(5000));
+            Assert.IsType<InvalidOperationException>(bad.Source.Task.Exception.InnerException);
         }
     }
 }

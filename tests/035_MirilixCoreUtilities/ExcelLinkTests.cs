@@ -54,5 +54,17 @@ namespace Mirilix.Tests.CoreUtilities
                 File.Delete(xmlFile);
             }
         }
+
+        // A link edited to another color filter shows the new color in the link dialog.
+        [Fact]
+        public void EditingALinksColorFilterGivesTheNewColor()
+        {
+            var link = new BbLiveLinkItem("Sheet1", "plan.pdf", "Area", "B2", "link-1", "fs-1",
+                new Dictionary<string, string> { { "Color", "#FF0000" } });
+
+            link.EditLinkItem("plan.pdf", "Area", "B2", new Dictionary<string, string> { { "Color", "#00FF00" } }, false, false, false);
+
+            Assert.Equal(unchecked((int)0xFF00FF00), link.ColorOfFilter(null));
+        }
     }
 }

@@ -154,5 +154,26 @@ namespace Mirilix.Tests.CoreUtilities
                 Directory.Delete(dir, true);
             }
         }
+
+        // A pipe message whose "é" is split between two reads reaches the handler whole.
+        [Fact]
+        public void PipeReadJoinsACharacterSplitBetweenReads()
+        {
+            string value = null;
+            var commands = new System.Collections.Generic.Dictionary<string, Mirilix.Utilities.PipeUtil.PipeCommand>
+            {
+                ["X"] = (id, data) => value = data["A"]
+            };
+            var reader = new Mirilix.Utilities.PipeUtil.PipeReadObj(null);
+            byte[] bytes = Encoding.UTF8.GetBytes("{\"CMD\":\"X\",\"ID\":\"p\",\"A\":\"\u00e9\"}");
+            int split = bytes.Length - 3;
+
+            Array.Copy(bytes, reader.Buffer, split);
+            reader.Process(null, false, split, commands);
+            Array.Copy(bytes, split, reader.Buffer, 0, bytes.Length - split);
+            reader.Process(null, false, bytes.Length - split, commands);
+
+            Assert.Equal("\u00e9", value);
+        }
     }
 }

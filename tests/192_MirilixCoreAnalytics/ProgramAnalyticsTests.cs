@@ -64,9 +64,9 @@ namespace Mirilix.Tests.Part192
                 key.SetValue("Tracking", value, RegistryValueKind.DWord);
         }
 
-        private static IAnalytics Create() =>
+        private static IAnalytics Create(string cpuModel = "TestCPU") =>
             new SplunkAnalyticsFactory().Create(new DirectorySourceFactory(), new FileSourceFactory(),
-                new FixedEnvironment(), new HttpClientFactory(), new NoDiscovery(), new DiskLogger());
+                new FixedEnvironment(cpuModel), new HttpClientFactory(), new NoDiscovery(), new DiskLogger());
 
         [Fact]
         public void AProgramsSessionIsRecordedInTheAnalyticsLog()
@@ -104,6 +104,30 @@ namespace Mirilix.Tests.Part192
             Assert.Empty(NewLogs());
         }
 
+        // A machine whose CPU model cannot be read still gets analytics, only without the "cpu" field.
+        [Fact]
+        public void AnUnreadableCpuModelOnlyDropsTheCpuField()
+        {
+            SetTracking(1);
+            string cache = Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBProgramData), "AnalyticsEnvironmentFieldCache.txt");
+            string kept = cache + "." + Guid.NewGuid().ToString("N");
+            if (File.Exists(cache)) File.Move(cache, kept);
+            try
+            {
+                IAnalytics analytics = Create(cpuModel: null);
+                analytics.Start();
+                analytics.Stop();
+
+                string start = NewLogs().SelectMany(File.ReadAllLines).First();
+                Assert.Contains("OS=TestOS", start);
+                Assert.DoesNotContain("cpu=", start);
+            }
+            finally
+            {
+                if (File.Exists(kept)) File.Move(kept, cache);
+            }
+        }
+
         private sealed class NoDiscovery : IDiscoveryService
         {
             public Task<ImmutableDictionary<string, Api>> GetApis(bool fallbackToDefault = true) =>
@@ -113,6 +137,8 @@ namespace Mirilix.Tests.Part192
 
         private sealed class FixedEnvironment : IEnvironmentInfo
         {
+            private readonly string _cpuModel;
+            public FixedEnvironment(string cpuModel) { _cpuModel = cpuModel; }
             public string GetArchitectureShortString() => "x64";
             public int GetNumberScreens() => 1;
             public string GetPlatform() => "Desktop";
@@ -138,7 +164,7 @@ namespace Mirilix.Tests.Part192
             public string GetGpuInfosString() => "none";
             public string GetManufacturer() => "Test";
             public string GetModel() => "Test";
-            public string GetCpuModel() => "TestCPU";
+            public string GetCpuModel() => _cpuModel;
         }
     }
 }
