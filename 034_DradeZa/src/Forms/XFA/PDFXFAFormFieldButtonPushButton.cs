@@ -255,7 +255,6 @@ namespace DradeZa.Forms.XFA
             string finalPath = String.Empty;
             byte[] buffer = null;
 
-            m_oDoc.TransactionStart(Resources.StrTransactionSelectIcon);
             try
             {
                 // Images embedded under the XFAImages name tree take priority over the file
@@ -312,10 +311,6 @@ namespace DradeZa.Forms.XFA
             catch (System.Exception)
             {
                 PDFUtil.Report.Debug(Resources.ErrStrCouldNotOpenFile + " : " + pFileURI.OriginalString);
-            }
-            finally
-            {
-                m_oDoc.TransactionEnd();
             }
 
             return buffer;
