@@ -149,26 +149,14 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     DropText = false;
                                 break;
                             }
-                        case PDFOpTokenCmds.CmdTStar:
-                        case PDFOpTokenCmds.CmdTD:
-                        case PDFOpTokenCmds.CmdTL:
-                        case PDFOpTokenCmds.CmdTc:
-                        case PDFOpTokenCmds.CmdTd:
-                        case PDFOpTokenCmds.CmdTf:
-                        case PDFOpTokenCmds.CmdTm:
-                        case PDFOpTokenCmds.CmdTs:
-                        case PDFOpTokenCmds.CmdTw:
-                        case PDFOpTokenCmds.CmdTz:
-                            // Positioning and font operators are kept so later visible text
-                            // still has its font and placement.
-                            break;
                         case PDFOpTokenCmds.CmdTj_singlequote:
                         case PDFOpTokenCmds.CmdTj:
                         case PDFOpTokenCmds.CmdTJ:
                         case PDFOpTokenCmds.CmdTJ_doublequote:
                             {
                                 // Showing operators are dropped only while a mode 3 span is
-                                // active. Visible text is kept.
+                                // active. Visible text, and the positioning and font operators
+                                // that later visible text needs, are kept.
                                 if (DropText)
                                 {
                                     oCmd.Droppable = true;
