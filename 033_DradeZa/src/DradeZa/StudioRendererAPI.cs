@@ -80,7 +80,7 @@ namespace DradeZa
         /// <summary>
         /// The annotation is first created from the blob, and then its data is replaced by a
         /// dictionary parsed from the same blob. If the type name does not produce an
-        /// AnnotationMarkup, newMarkup is null and SetData throws.
+        /// AnnotationMarkup, SetData is skipped and the annotation is returned as created.
         /// </summary>
         public static Annotation CreateAnnotationFromBlob(Document pDoc, Page pPage, string pMarkupBlob, string pAnnotationTypeName)
         {
