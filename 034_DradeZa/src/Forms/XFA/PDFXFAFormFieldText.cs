@@ -248,11 +248,10 @@ namespace DradeZa.Forms.XFA
             }
             base.OnFocus();
 
-            // Plain fields show the raw input value while focused and the formatted display value
-            // once focus is lost.
+            // Plain fields linked to XFA show the raw input value while focused and the formatted
+            // display value once focus is lost.
             if (SupportRichText == false && _xfaTextField != null)
             {
-                // A field not linked to XFA is skipped here.
                 if (m_sValue != _xfaTextField.InputValue)
                 {
                     SetValue(CommitKeyEnu.CommittedTab, _xfaTextField.InputValue, null, m_sDefaultStyle);
