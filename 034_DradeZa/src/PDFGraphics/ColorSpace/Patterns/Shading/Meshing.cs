@@ -121,7 +121,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                                     // Weighted grey value, scaled by pDimValue/256 and raised by
                                     // 255-pDimValue. For example, grey 100 and pDimValue 128 give
                                     // (100*128>>8)+127=177.
-                                    byte dimmed = (byte)(((int)((byte)(argb >> 16) * 0.3f + (byte)(argb >> 8) * 0.59f + (byte)(argb) * 0.11f) * pDimValue >> 8) + (255 - pDimValue));
+                                    byte dimmed = (byte)((DeviceGray.ToGrayScale(argb) * pDimValue >> 8) + (255 - pDimValue));
                                     value = (unchecked((int)0xFF000000) | ((int)(dimmed << 8 | dimmed) << 8 | dimmed));
                                 }
 

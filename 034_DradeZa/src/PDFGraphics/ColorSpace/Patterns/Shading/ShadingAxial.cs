@@ -404,9 +404,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                                     if (pDim)
                                     {
                                         //Dim the color if we are shading a dim path
-                                        var c = (byte)((((int)((byte)(color >> 16) * 0.3f +
-                                                         (byte)(color >> 8) * 0.59f +
-                                                         (byte)color * 0.11f) * pDimValue) >> 8) +
+                                        var c = (byte)(((DeviceGray.ToGrayScale(color) * pDimValue) >> 8) +
                                                 (0xff - pDimValue));
                                         color = colorCache[xPrime] = unchecked((int)0xff000000 | ((c << 8 | c) << 8 | c));
                                     }

@@ -244,9 +244,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
         {
             int iColor = pColor.ToArgb();
 
-            // The weights 0.30, 0.59 and 0.11 are applied to the bytes at shifts 16, 8 and 0.
-            byte bGrey = (byte)((((int)(((byte)(iColor >> 16) * 0.30f) + ((byte)(iColor >> 8) * 0.59f) + ((byte)iColor * 0.11f)) * pDimValue)
-                >> 8) + (255 - pDimValue));
+            byte bGrey = (byte)(((DeviceGray.ToGrayScale(iColor) * pDimValue) >> 8) + (255 - pDimValue));
 
             return BBColor.FromArgb(unchecked((int)0xFF000000) | (bGrey << 8 | bGrey) << 8 | bGrey);
         }
