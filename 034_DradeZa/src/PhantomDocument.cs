@@ -14,9 +14,6 @@ namespace DradeZa
     public class PhantomDocument : Document
     {
         private Document m_oPhantomSource;
-        private EventHandler<StateModelCustom> m_oPhantomStateModelAdded;
-        private EventHandler<string> m_oPhantomStateModelRemoved;
-        private EventHandler m_oPhantomClearCustomStateModels;
 
         #region Construction
         /// <summary>
@@ -56,23 +53,24 @@ namespace DradeZa
             
             // connect state models up to parent doc
             m_oPhantomSource = realDocument;
-            m_oPhantomStateModelAdded = new EventHandler<StateModelCustom>((sender, custom) =>
-            {
-                StateModels.Add(custom);
-            });
-            realDocument.StateModels.StateModelAdded += m_oPhantomStateModelAdded;
+            realDocument.StateModels.StateModelAdded += OnSourceStateModelAdded;
+            realDocument.StateModels.StateModelRemoved += OnSourceStateModelRemoved;
+            realDocument.StateModels.ClearCustomStateModels += OnSourceClearCustomStateModels;
+        }
 
-            m_oPhantomStateModelRemoved = new EventHandler<string>((sender, pKey) =>
-            {
-                StateModels.Remove(pKey);
-            });
-            realDocument.StateModels.StateModelRemoved += m_oPhantomStateModelRemoved;
+        private void OnSourceStateModelAdded(object sender, StateModelCustom custom)
+        {
+            StateModels.Add(custom);
+        }
 
-            m_oPhantomClearCustomStateModels = new EventHandler((sender, args) => 
-            {
-                StateModels.ClearCustom();
-            });
-            realDocument.StateModels.ClearCustomStateModels += m_oPhantomClearCustomStateModels;
+        private void OnSourceStateModelRemoved(object sender, string pKey)
+        {
+            StateModels.Remove(pKey);
+        }
+
+        private void OnSourceClearCustomStateModels(object sender, EventArgs args)
+        {
+            StateModels.ClearCustom();
         }
         #endregion
 
@@ -133,9 +131,9 @@ namespace DradeZa
         {
             if (m_oPhantomSource != null)
             {
-                m_oPhantomSource.StateModels.StateModelAdded -= m_oPhantomStateModelAdded;
-                m_oPhantomSource.StateModels.StateModelRemoved -= m_oPhantomStateModelRemoved;
-                m_oPhantomSource.StateModels.ClearCustomStateModels -= m_oPhantomClearCustomStateModels;
+                m_oPhantomSource.StateModels.StateModelAdded -= OnSourceStateModelAdded;
+                m_oPhantomSource.StateModels.StateModelRemoved -= OnSourceStateModelRemoved;
+                m_oPhantomSource.StateModels.ClearCustomStateModels -= OnSourceClearCustomStateModels;
                 m_oPhantomSource = null;
             }
         }
