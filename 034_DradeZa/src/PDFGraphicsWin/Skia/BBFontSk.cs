@@ -71,7 +71,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 // Dispose only frees the current typeface, so this object stays usable once a new
                 // one is assigned below.
                 Dispose();
-                _skTypeface = SKTypeface.FromFamilyName(_fontFamilyName, _bold ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal, SKFontStyleWidth.Normal, _italic ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright);
+                _skTypeface = CreateStyledTypeface();
             }
         }
 
@@ -83,7 +83,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             {
                 _italic = value;
                 Dispose();
-                _skTypeface = SKTypeface.FromFamilyName(_fontFamilyName, _bold ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal, SKFontStyleWidth.Normal, _italic ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright);
+                _skTypeface = CreateStyledTypeface();
             }
         }
 
@@ -96,8 +96,16 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 _fontFamilyName = value;
                 Dispose();
                 // Renaming the family rebuilds the typeface with the current Bold and Italic flags.
-                _skTypeface = SKTypeface.FromFamilyName(_fontFamilyName, _bold ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal, SKFontStyleWidth.Normal, _italic ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright);
+                _skTypeface = CreateStyledTypeface();
             }
+        }
+
+        /// <summary>
+        /// Creates a typeface of the current family with the current Bold and Italic flags.
+        /// </summary>
+        private SKTypeface CreateStyledTypeface()
+        {
+            return SKTypeface.FromFamilyName(_fontFamilyName, _bold ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal, SKFontStyleWidth.Normal, _italic ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright);
         }
 
         /// <inheritdoc />
