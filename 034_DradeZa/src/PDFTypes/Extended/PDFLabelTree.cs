@@ -387,23 +387,20 @@ namespace DradeZa.PDFTypes.Extended
                     else if (affectedKeys[indexOfAffectedOldPos].PageCount > 1)
                     {
                         PDFObject oldPageValue = labelToMove.Dictionary.CloneFull();
+                        int tailCount = labelToMove.Key + labelToMove.PageCount - pIndexes[pageIndex] - seqSize;
                         // If the moved block started at the range's first page, the rest of the
                         // range starts after the block and its number is shifted by the block
                         // size. Otherwise the range keeps its key and ends before the block; pages
                         // after the block form their own range that keeps their numbers.
-                        affectedKeys[indexOfAffectedOldPos] = labelToMove.Key == pIndexes[pageIndex] && seqSize != labelToMove.PageCount
-                            ? new LabelsItem(labelToMove.Key + seqSize,
+                        if (labelToMove.Key == pIndexes[pageIndex] && seqSize != labelToMove.PageCount)
+                        {
+                            affectedKeys[indexOfAffectedOldPos] = new LabelsItem(labelToMove.Key + seqSize,
                                                  labelToMove.PageCount - seqSize,
                                                  oldPageValue,
                                                  labelToMove.StartIndex + seqSize,
-                                                 labelToMove.SortIndex)
-                            : new LabelsItem(labelToMove.Key,
-                                                 labelToMove.PageCount - seqSize,
-                                                 oldPageValue,
-                                                 labelToMove.StartIndex,
                                                  labelToMove.SortIndex);
-                        int tailCount = labelToMove.Key + labelToMove.PageCount - pIndexes[pageIndex] - seqSize;
-                        if (labelToMove.Key != pIndexes[pageIndex] && tailCount > 0)
+                        }
+                        else if (labelToMove.Key != pIndexes[pageIndex] && tailCount > 0)
                         {
                             affectedKeys[indexOfAffectedOldPos] = new LabelsItem(labelToMove.Key,
                                                  pIndexes[pageIndex] - labelToMove.Key,
@@ -415,6 +412,14 @@ namespace DradeZa.PDFTypes.Extended
                                                  labelToMove.Dictionary.CloneFull(),
                                                  labelToMove.StartIndex + (pIndexes[pageIndex] - labelToMove.Key) + seqSize,
                                                  labelToMove.SortIndex));
+                        }
+                        else
+                        {
+                            affectedKeys[indexOfAffectedOldPos] = new LabelsItem(labelToMove.Key,
+                                                 labelToMove.PageCount - seqSize,
+                                                 oldPageValue,
+                                                 labelToMove.StartIndex,
+                                                 labelToMove.SortIndex);
                         }
                     }
                     else
