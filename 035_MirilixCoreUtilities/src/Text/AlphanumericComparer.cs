@@ -56,8 +56,6 @@ namespace Mirilix.Core.Utilities.Text
                         Char.IsDigit(cy))
                     {
                         // Find the end of the consecutive digits in both strings.
-                        int nx = 0;
-                        int ny = 0;
                         int dxCount = 0;
                         int dyCount = 0;
                         while (indexX < sxLength && Char.IsDigit(sx[indexX]))
@@ -71,16 +69,12 @@ namespace Mirilix.Core.Utilities.Text
                             dyCount++;
                             indexY++;
                         }
-                        nx = CompareDigitRuns(sx, indexX - dxCount, indexX, sy, indexY - dyCount, indexY);
+                        int runOrder = CompareDigitRuns(sx, indexX - dxCount, indexX, sy, indexY - dyCount, indexY);
                         // If the values of the consecutive digits are not equal
                         // they determine the whole string's alphanumeric value.
-                        if (nx < ny)
+                        if (runOrder != 0)
                         {
-                            return -1;
-                        }
-                        else if (nx > ny)
-                        {
-                            return 1;
+                            return runOrder;
                         }
                         else if (indexX >= sxLength && indexY >= syLength)
                         {
