@@ -28,11 +28,7 @@ namespace Mirilix.Core.Utilities.Threading
 			{
 				if (_tasks.Count < _maxTasks)
 				{
-					var task = Task.Run(Dequeue);
-
-					_tasks.Add(task);
-
-					task.ContinueWith(CleanUp);
+					StartWorker();
 				}
 			}
 		}
@@ -68,13 +64,21 @@ namespace Mirilix.Core.Utilities.Threading
 
 				if (!_queue.IsEmpty && _tasks.Count < _maxTasks)
 				{
-					var task = Task.Run(Dequeue);
-
-					_tasks.Add(task);
-
-					task.ContinueWith(CleanUp);
+					StartWorker();
 				}
 			}
+		}
+
+		/// <summary>
+		/// Starts and tracks one worker; the caller holds the lock on _tasks.
+		/// </summary>
+		private void StartWorker()
+		{
+			var task = Task.Run(Dequeue);
+
+			_tasks.Add(task);
+
+			task.ContinueWith(CleanUp);
 		}
 
 		private readonly int _maxTasks;
