@@ -197,28 +197,12 @@ namespace Mirilix.Core.Utilities.Dependencies
             AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("lcT", environmentInfo.GetIsProductLicensed() ? "2" : "1"));
 
             // These are time consuming to get, so we cache them in a file.
-            var fieldsResolved = true;
-            try
-            {
-                cpuModel = cachedEnvironmentFields.ContainsKey("cpu") ? cachedEnvironmentFields["cpu"] : environmentInfo.GetCpuModel().Truncate(64);
-                AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("cpu", cpuModel));
-            }
-            catch (Exception)
-            {
-                fieldsResolved = false;
-            }
-
-            // An exception from GetCpuModel above or GetAnonymizedIp here drops that field and
-            // skips writing the cache.
-            try
-            {
-                location = cachedEnvironmentFields.ContainsKey("loc") ? cachedEnvironmentFields["loc"] : environmentInfo.GetAnonymizedIp();
-                AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("loc", location));
-            }
-            catch (Exception)
-            {
-                fieldsResolved = false;
-            }
+            // An exception from GetCpuModel or GetAnonymizedIp drops that field and skips writing
+            // the cache.
+            bool fieldsResolved = AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("cpu",
+                cpuModel = cachedEnvironmentFields.ContainsKey("cpu") ? cachedEnvironmentFields["cpu"] : environmentInfo.GetCpuModel().Truncate(64)));
+            fieldsResolved &= AddToFieldIfFactorySucceeds(() => new KeyValuePair<string, string>("loc",
+                location = cachedEnvironmentFields.ContainsKey("loc") ? cachedEnvironmentFields["loc"] : environmentInfo.GetAnonymizedIp()));
 
             // The file is written only when nothing was read. A still-valid file keeps its
             // timestamp, so it expires seven days after it was written, however often it is read.
@@ -230,14 +214,16 @@ namespace Mirilix.Core.Utilities.Dependencies
 
             // A field whose factory throws is left out without logging, and the remaining fields
             // are still added.
-            void AddToFieldIfFactorySucceeds(Func<KeyValuePair<string, string>> factory)
+            bool AddToFieldIfFactorySucceeds(Func<KeyValuePair<string, string>> factory)
             {
                 try
                 {
                     list.Add(factory());
+                    return true;
                 }
                 catch (Exception)
                 {
+                    return false;
                 }
             }
 

@@ -181,16 +181,19 @@ namespace Mirilix.Core.Analytics
             // Create a list of field value standing for an entire environment
             var list = new List<KeyValuePair<string, string>>();
             // Each field is added on its own. A factory that throws drops only that key from the
-            // result, so the list can be shorter than the full field set.
-            Action<Func<KeyValuePair<string, string>>> gc = (factory) =>
+            // result, so the list can be shorter than the full field set. The result tells whether
+            // the field was added.
+            Func<Func<KeyValuePair<string, string>>, bool> gc = (factory) =>
             {
                 try
                 {
                     list.Add(factory.Invoke());
+                    return true;
                 }
                 catch (Exception)
                 {
                     // ignored
+                    return false;
                 }
             };
 
@@ -225,33 +228,24 @@ namespace Mirilix.Core.Analytics
             // Licensed maps to "2" and unlicensed maps to "1".
             gc(() => new KeyValuePair<string, string>("lcT", environmentInfo.GetIsProductLicensed() ? "2" : "1"));
             // below field value will be replaced by the cache file while the cache exists
+            // cpu and loc are the only fields served from the cache. A failure in GetCpuModel or
+            // GetAnonymizedIp drops that field and skips writing the cache.
             string cpuModel = null;
-            var fieldsResolved = true;
-            try
+            bool fieldsResolved = gc(() =>
             {
                 cpuModel = dictForEnvironment.ContainsKey("cpu") ? dictForEnvironment["cpu"]
                                                                  : environmentInfo.GetCpuModel().Truncate(64);
-                // cpu and loc are the only fields served from the cache. A failure in GetCpuModel
-                // or GetAnonymizedIp drops that field and skips writing the cache.
-                gc(() => new KeyValuePair<string, string>("cpu", cpuModel));
-            }
-            catch (Exception)
-            {
-                fieldsResolved = false;
-            }
+                return new KeyValuePair<string, string>("cpu", cpuModel);
+            });
             // This value is likely to use the IP hash because this information falls into the
             // category of PII AND geopoint location of your network.
             string location = null;
-            try
+            fieldsResolved &= gc(() =>
             {
                 location = dictForEnvironment.ContainsKey("loc") ? dictForEnvironment["loc"]
                                                                  : environmentInfo.GetAnonymizedIp();
-                gc(() => new KeyValuePair<string, string>("loc", location));
-            }
-            catch (Exception)
-            {
-                fieldsResolved = false;
-            }
+                return new KeyValuePair<string, string>("loc", location);
+            });
             // Write the new cache when there is no existing cache 
             if (fieldsResolved && dictForEnvironment.IsNullOrEmpty())
             {
