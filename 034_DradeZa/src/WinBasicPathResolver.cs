@@ -13,11 +13,7 @@ namespace DradeZa
         {
             string path = pTargetPath;
 
-            string basePath = Path.GetDirectoryName(pDocument.EventualFileName);
-            if (string.IsNullOrEmpty(basePath))
-            {
-                basePath = Directory.GetCurrentDirectory();
-            }
+            string basePath = GetDocumentDirectory(pDocument);
             try
             {
                 path = GetRelativePath(basePath, pTargetPath);
@@ -40,13 +36,7 @@ namespace DradeZa
                 }
                 else
                 {
-                    string basePath = Path.GetDirectoryName(pDocument.EventualFileName);
-                    if (string.IsNullOrEmpty(basePath))
-                    {
-                        basePath = Directory.GetCurrentDirectory();
-                    }
-
-                    fullPath = GetFullPath(basePath, pTargetPath);
+                    fullPath = GetFullPath(GetDocumentDirectory(pDocument), pTargetPath);
                 }
             }
 
@@ -72,19 +62,26 @@ namespace DradeZa
                 pIsRelative = IsRelative(pTargetPath);
                 if (pIsRelative)
                 {
-                    string basePath = Path.GetDirectoryName(pDocument.EventualFileName);
-                    if (string.IsNullOrEmpty(basePath))
-                    {
-                        basePath = Directory.GetCurrentDirectory();
-                    }
-
-                    fullPath = GetFullPath(basePath, pTargetPath);
+                    fullPath = GetFullPath(GetDocumentDirectory(pDocument), pTargetPath);
                 }
             }
             
             return fullPath; 
         }
         
+        /// <summary>
+        /// The folder of the document's file, or the current directory when it has none.
+        /// </summary>
+        private static string GetDocumentDirectory(IDocumentPaths pDocument)
+        {
+            string basePath = Path.GetDirectoryName(pDocument.EventualFileName);
+            if (string.IsNullOrEmpty(basePath))
+            {
+                basePath = Directory.GetCurrentDirectory();
+            }
+            return basePath;
+        }
+
         public override string GetFullPathForUpdateFileSpec(IDocumentPaths pDocument, ref bool pIsURI)
         {
             return pDocument.EventualFileName;
