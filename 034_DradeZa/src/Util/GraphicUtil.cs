@@ -834,18 +834,11 @@ namespace DradeZa.Util
 
 		public static bool LineRectIntersect(BBRectangleF pRect, BBPointF pPt1, BBPointF pPt2, bool pContainedLineIsIntersect = true)
 		{
-			// When a segment fully inside the rectangle should not count, it is rejected here,
-			// because the edge tests alone would also find no crossing for it.
-			if (!pContainedLineIsIntersect)
+			// A segment fully inside the rectangle is decided here by pContainedLineIsIntersect,
+			// because the edge tests alone would find no crossing for it.
+			if (pRect.Contains(pPt1) && pRect.Contains(pPt2))
 			{
-				if (pRect.Contains(pPt1) && pRect.Contains(pPt2))
-				{
-					return false;
-				}
-			}
-			else if (pRect.Contains(pPt1) && pRect.Contains(pPt2))
-			{
-				return true;
+				return pContainedLineIsIntersect;
 			}
 			BBPointF a, b;
 			return GraphicUtil.LineRectIntersect(pRect, pPt1, pPt2, out a, out b);
