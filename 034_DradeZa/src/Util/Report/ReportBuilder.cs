@@ -1458,7 +1458,6 @@ namespace DradeZa.Util.Report
             {
                 FontMappedString line = lines[0];
                 float textX = textxStart;
-                float lastX = textX;
                 float lineLen;
                 switch (pAlignment)
                 {
@@ -1476,7 +1475,7 @@ namespace DradeZa.Util.Report
                         m_oPCB.TextStartLine(textX, textyStart);
                         break;
                 }
-                lastX = textX;
+                float lastX = textX;
 
                 for (int k = 0; k < lines.Count; k++)
                 {
@@ -1520,7 +1519,6 @@ namespace DradeZa.Util.Report
             {
                 String line = pLines[0];
                 float textX = textxStart;
-                float lastX = textX;
                 float lineLen;
                 switch (pAlignment)
                 {
@@ -1538,7 +1536,7 @@ namespace DradeZa.Util.Report
                         m_oPCB.TextStartLine(textX, textyStart);
                         break;
                 }
-                lastX = textX;
+                float lastX = textX;
 
                 for (int k = 0; k < pLines.Count; k++)
                 {
