@@ -166,10 +166,6 @@ namespace Mirilix.Windows.Utilities.Paths
                 {
                     lPath = _SourceRootDirectory;
                 }
-                else if (pSuffix.EndsWith("\\"))
-                {
-                    lPath = SysPath.Combine(_SourceRootDirectory, pSuffix);
-                }
                 else
                 {
                     lPath = SysPath.Combine(_SourceRootDirectory, pSuffix);

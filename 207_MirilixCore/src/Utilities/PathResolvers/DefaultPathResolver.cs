@@ -46,17 +46,9 @@ namespace Mirilix.Core.Utilities.PathResolvers
 				}
 				else
 				{
-					//Append the remainder of the path and use a directory seperator if it doesn't end in one
-					if (pSuffix.EndsWith("\\"))
-					{
-						sourceRootDirectory = System.IO.Path.Combine(_SourceRootDirectory, pSuffix);
-					}
-					else
-					{
-						// A rooted pSuffix makes Path.Combine ignore the root directory and return
-						// pSuffix.
-						sourceRootDirectory = System.IO.Path.Combine(_SourceRootDirectory, pSuffix);
-					}
+					// A rooted pSuffix makes Path.Combine ignore the root directory and return
+					// pSuffix.
+					sourceRootDirectory = System.IO.Path.Combine(_SourceRootDirectory, pSuffix);
 				}
 			}
 			catch (Exception)
