@@ -39,12 +39,8 @@ namespace Mirilix.Tests.Part086
             Assert.Null(scene.FindGroupNode("Part1"));
         }
 
-        /// <summary>
-        /// A point of a U3D point set that has no colour of its own is drawn in the set's colour
-        /// (black without shaders), not in the colour of the point before it.
-        /// </summary>
-        [Fact]
-        public void APointWithoutItsOwnColourTakesThePointSetsColour()
+        // A new document with one blank page holding an empty 3D markup.
+        private static Annotation3D NewAnnotation3D()
         {
             WinUtilitiesFactory.Create(true);
             WinPDFFactoryBase.Create(true);
@@ -53,6 +49,17 @@ namespace Mirilix.Tests.Part086
             doc.Pages.Insert(0, 400f, 300f, 1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
             var annotation = (Annotation3D)doc.DocCatalog.Pages[0].Annotations.Add(AnnotationTypeEnu.ThreeD, null);
             doc.TransactionEnd();
+            return annotation;
+        }
+
+        /// <summary>
+        /// A point of a U3D point set that has no colour of its own is drawn in the set's colour
+        /// (black without shaders), not in the colour of the point before it.
+        /// </summary>
+        [Fact]
+        public void APointWithoutItsOwnColourTakesThePointSetsColour()
+        {
+            var annotation = NewAnnotation3D();
 
             var file = new U3DFile((Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
             var pointSet = U3DBlockPointSet.GetDefault(file);
@@ -73,13 +80,8 @@ namespace Mirilix.Tests.Part086
         [Fact]
         public void APartRenameIsReadBackFromTheTransactionRecord()
         {
-            WinUtilitiesFactory.Create(true);
-            WinPDFFactoryBase.Create(true);
-            Document doc = new Documents().CreateNewDocument();
-            doc.TransactionStart("3D", DocTransRebuildEnum.doc, null);
-            doc.Pages.Insert(0, 400f, 300f, 1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
-            var annotation = (Annotation3D)doc.DocCatalog.Pages[0].Annotations.Add(AnnotationTypeEnu.ThreeD, null);
-            doc.TransactionEnd();
+            var annotation = NewAnnotation3D();
+            Document doc = annotation.Document;
             var written = new MemoryStream();
             new U3DDocumentTransactionItem(new U3DPartNameEdit("Part1", "Wheel"), annotation.Scene).WriteData(null, new TransactionWriter(written));
 
