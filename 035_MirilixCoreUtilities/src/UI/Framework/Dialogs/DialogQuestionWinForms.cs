@@ -67,6 +67,7 @@ namespace Mirilix.Core.Utilities.UI.Framework.Dialogs
         #region Members
         private bool m_bFocusCancel; // are we focusing on the cancel button
         private bool m_bCheckboxVisible;
+        private bool m_bShowOK = true; // whether the chosen layout uses the OK button
         #endregion
 
         #region Constructors/Initialization
@@ -119,13 +120,13 @@ namespace Mirilix.Core.Utilities.UI.Framework.Dialogs
         /// <summary>
         /// The timer stops itself on its first tick so this runs once. The OK button, hidden by
         /// FocusCancel so it could not take focus, is shown again only after Cancel holds the
-        /// focus.
+        /// focus, and only when the chosen layout uses it.
         /// </summary>
         private void buttonCancelTimer_Tick(object sender, EventArgs e)
         {
             (sender as Timer).Stop();
             this.buttonCancel.Focus();
-            this.buttonOK.Visible = true;
+            this.buttonOK.Visible = m_bShowOK;
         }
 
         
@@ -137,7 +138,7 @@ namespace Mirilix.Core.Utilities.UI.Framework.Dialogs
         /// </summary>
         public bool CheckBoxVisible
         {
-            get { return this.checkBox.Visible; }
+            get { return m_bCheckboxVisible; }
             set {
                 m_bCheckboxVisible = value;
                 checkBox.Visible = m_bCheckboxVisible;
@@ -183,9 +184,9 @@ namespace Mirilix.Core.Utilities.UI.Framework.Dialogs
         /// </summary>
         public bool FocusCancel
         {
-            // Setting true hides OK and clears AcceptButton so Enter cannot confirm; OK is made
-            // visible again by the Load timer. Setting false restores OK as the accept button and
-            // brings it to the front.
+            // Setting true hides OK and clears AcceptButton so Enter cannot confirm; the Load timer
+            // shows OK again when the chosen layout uses it. Setting false restores OK as the
+            // accept button and brings it to the front.
             get { return m_bFocusCancel; }
             set 
             { 
@@ -220,6 +221,7 @@ namespace Mirilix.Core.Utilities.UI.Framework.Dialogs
             // Messages read from .resx arrive with literal backslash sequences, so they are turned
             // back into real line breaks here. A null question throws at this point.
             Statement = pQuestion.Replace("\\r\\n", "\r\n"); // WinForm replace all "\r\n" from .resx with "\\r\\n"
+            m_bShowOK = pDQenum != DialogQuestionEnum.OK;
 
             // The three buttons are reused for every layout; text and DialogResult are reassigned
             // per case, so the result a caller receives depends on the case, not on the button's
