@@ -40,12 +40,14 @@ namespace Mirilix.Core.Utilities.UI
         /// </summary>
         protected override void OnSelectionChanged(EventArgs e)
         {
+            bool bEntered = false;
             try
             {
                 if (_isInOnSelectionChanged || SelectedCells.Count == 0 || IsSingleColumnSelection)
                     return;
 
                 _isInOnSelectionChanged = true;
+                bEntered = true;
 
                 // Prefers the column remembered from the previous selection, so dragging into a
                 // second column keeps the first one rather than jumping.
@@ -62,6 +64,8 @@ namespace Mirilix.Core.Utilities.UI
             }
             finally
             {
+                if (bEntered)
+                    _isInOnSelectionChanged = false;
                 // Runs on every path, including the early return, so SelectedColumn always
                 // reflects the final selection, or -1 when nothing is selected.
                 _indexSelectedColumn = SelectedCells.Count > 0 ? SelectedCells[0].ColumnIndex : -1;
