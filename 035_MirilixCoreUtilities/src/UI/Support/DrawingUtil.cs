@@ -284,8 +284,7 @@ namespace Mirilix.Core.Utilities.UI.Support
                     iY = pBoundingBox.Y + ((pBoundingBox.Height - iButtonHeight) / 2);
                     break;
                 case (DrawingJustificationEnu.Center):
-                    // pBoundingBox.X is added twice here, unlike the other two cases.
-                    iX = pBoundingBox.X + ((pBoundingBox.Width - iButtonWidth) / 2) + pBoundingBox.X;
+                    iX = pBoundingBox.X + ((pBoundingBox.Width - iButtonWidth) / 2);
                     iY = pBoundingBox.Y + ((pBoundingBox.Height - iButtonHeight) / 2);
                     break;
                 case (DrawingJustificationEnu.Right):
