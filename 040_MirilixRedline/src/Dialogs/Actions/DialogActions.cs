@@ -172,6 +172,7 @@ namespace Mirilix.Redline.Dialogs.Actions
 										float fBottom = pfParams[3];
 										m_oRectangle = RectangleF.FromLTRB(fLeft, fBottom, fRight, fTop);
 									}
+									SetGetRectangleStatusLabel();
 									bGoodActionSet = true;
 									break;
 
@@ -471,6 +472,7 @@ namespace Mirilix.Redline.Dialogs.Actions
 				switch (eResult)
 				{
 					case DialogResult.OK:
+						oDialog.Dispose();
 						return oDialog.Action;
 
 					case DialogResult.Retry:
@@ -489,6 +491,7 @@ namespace Mirilix.Redline.Dialogs.Actions
 						break;
 
 					case DialogResult.Cancel:
+						oDialog.Dispose();
 						return null;
 				}
 			}
