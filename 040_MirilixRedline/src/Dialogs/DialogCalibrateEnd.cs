@@ -236,7 +236,7 @@ namespace Mirilix.Redline.Dialogs
                 MeasureUnit oMUOld = comboBoxTargetUnits.SelectedItem as MeasureUnit;
                 int iPOld = m_oMeasureTab.MeasureUnitManager.LookupPrecisionValue(oMUOld).Precision;
 
-                textBoxTargetScale.Text = oMUOld.Format(f, 1);
+                textBoxTargetScale.Text = oMUOld.Format(f, iPOld);
             }
         }
 
