@@ -224,6 +224,7 @@ namespace Mirilix.Redline.Dialogs
             int x = 5;
             int y = 5;
             int num = this.colors.Length;
+            this.colorPanels = new Panel[num];
             for (int i = 0; i < num; i++) {
                 this.colorPanels[i] = new Panel();
                 this.colorPanels[i].Height = 16;
