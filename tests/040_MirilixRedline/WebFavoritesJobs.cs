@@ -1,5 +1,10 @@
+using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml;
+using Mirilix.Redline.Dialogs;
 using Mirilix.Redline.Support.Web;
 using Xunit;
 
@@ -23,6 +28,25 @@ namespace Mirilix.Tests.Redline
 
             Assert.Equal(new[] { "", "Specs" }, manager.WebFavoritesList.Select(item => item.Text).ToArray());
             Assert.Equal("http://example.com/plans", manager.WebFavoritesList[0].ToolTipText);
+        }
+
+        [Fact]
+        public void DraggingAFavoriteOntoAnEmptyHomeListMovesIt()
+        {
+            ListViewItem favorite = new ListViewItem("Plans") { ToolTipText = "http://example.com/plans" };
+            using (DialogEditFavorites dialog = new DialogEditFavorites(new List<ListViewItem> { favorite }, new List<ListViewItem>(), new WebFavoritesManager()))
+            {
+                dialog.Show();
+                favorite.Selected = true;
+                ListView homePages = (ListView)dialog.Controls.Find("listViewHomePages", true).Single();
+                Point drop = homePages.PointToScreen(new Point(10, 10));
+
+                typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(homePages,
+                    new object[] { new DragEventArgs(new DataObject("reorderFav"), 0, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.Move) });
+
+                Assert.Empty(dialog.Favorites);
+                Assert.Same(favorite, dialog.HomePages.Cast<ListViewItem>().Single());
+            }
         }
     }
 }

@@ -428,7 +428,7 @@ namespace Mirilix.Redline.Dialogs
         string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
         // Only the first dropped file decides whether the cursor allows the drop. The drop handler
         // then filters every path to .url on its own.
-        if (Path.GetExtension(paths[0]) == ".url")
+        if (string.Equals(Path.GetExtension(paths[0]), ".url", StringComparison.OrdinalIgnoreCase))
           e.Effect = DragDropEffects.Link;
         else
           e.Effect = DragDropEffects.None;
@@ -442,7 +442,7 @@ namespace Mirilix.Redline.Dialogs
         string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
         // Non-.url files in a mixed drop are skipped silently.
         foreach (string p in paths)
-          if (Path.GetExtension(p) == ".url")
+          if (string.Equals(Path.GetExtension(p), ".url", StringComparison.OrdinalIgnoreCase))
             addFav(p, false);
       }
       else
@@ -518,7 +518,7 @@ namespace Mirilix.Redline.Dialogs
             // Retrieve the node at the drop location.
             int addLocAdjust = 0;
             ListViewItem targetNode = _lvFavorites.GetItemAt(targetPoint.X, targetPoint.Y);
-            if (targetNode == null)
+            if (targetNode == null && _lvFavorites.Items.Count > 0)
             {
               // check if we're below the last item in the list, if so, move us to the bottom of the list
               Point rect = _lvFavorites.Items[_lvFavorites.Items.Count - 1].Position;
@@ -537,7 +537,7 @@ namespace Mirilix.Redline.Dialogs
             _lvHomePages.Items.Remove(draggedNode);
             // Across lists there is no old index to correct for. The item goes before the target,
             // and only a drop below the last item (addLocAdjust = 1) appends it at the end.
-            int newLocation = targetNode.Index + addLocAdjust;
+            int newLocation = targetNode == null ? 0 : targetNode.Index + addLocAdjust;
 
             _lvFavorites.Items.Insert(newLocation, draggedNode);
             _lvFavorites.Items[newLocation].Selected = true;
@@ -570,7 +570,7 @@ namespace Mirilix.Redline.Dialogs
       else if (e.Data.GetDataPresent(DataFormats.FileDrop))
       {
         string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
-        if (Path.GetExtension(paths[0]) == ".url")
+        if (string.Equals(Path.GetExtension(paths[0]), ".url", StringComparison.OrdinalIgnoreCase))
           e.Effect = DragDropEffects.Link;
         else
           e.Effect = DragDropEffects.None;
@@ -583,7 +583,7 @@ namespace Mirilix.Redline.Dialogs
       {
         string[] paths = (string[])e.Data.GetData(DataFormats.FileDrop);
         foreach (string p in paths)
-          if (Path.GetExtension(p) == ".url")
+          if (string.Equals(Path.GetExtension(p), ".url", StringComparison.OrdinalIgnoreCase))
             addFav(p, true);
       }
       else
@@ -652,7 +652,7 @@ namespace Mirilix.Redline.Dialogs
             // Retrieve the node at the drop location.
             int addLocAdjust = 0;
             ListViewItem targetNode = _lvHomePages.GetItemAt(targetPoint.X, targetPoint.Y);
-            if (targetNode == null)
+            if (targetNode == null && _lvHomePages.Items.Count > 0)
             {
               // check if we're below the last item in the list, if so, move us to the bottom of the list
               Point rect = _lvHomePages.Items[_lvHomePages.Items.Count - 1].Position;
@@ -671,7 +671,7 @@ namespace Mirilix.Redline.Dialogs
             _lvFavorites.Items.Remove(draggedNode);
             // Same rule as the home-to-favorites move: insert before the target, or append when
             // dropped below the last item.
-            int newLocation = targetNode.Index + addLocAdjust;
+            int newLocation = targetNode == null ? 0 : targetNode.Index + addLocAdjust;
 
             _lvHomePages.Items.Insert(newLocation, draggedNode);
             _lvHomePages.Items[newLocation].Selected = true;
@@ -994,6 +994,7 @@ namespace Mirilix.Redline.Dialogs
             _lvFavorites.Items.Add(lvi);
         }
       }
+      sdlg.Dispose();
     }
 
     private void ImportIEFavorites()
