@@ -138,8 +138,8 @@ namespace Mirilix.Redline.Dialogs
                     }
                     else
                     {
-                        DialogMessage pDialog = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Err, string.Format(Properties.Resources.RenameAlreadyExistError, SaveName));
-                        pDialog.ShowDialog(this);
+                        using (DialogMessage pDialog = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Err, string.Format(Properties.Resources.RenameAlreadyExistError, SaveName)))
+                            pDialog.ShowDialog(this);
                         // Any result other than None closes a modal form, so the caller gets No
                         // here and must treat it as a refusal.
                         DialogResult = DialogResult.No;
@@ -166,8 +166,8 @@ namespace Mirilix.Redline.Dialogs
 						textBoxSave.Text = textBoxSave.Text.Trim();
 						if (textBoxSave.Text.Length == 0)
 						{
-							DialogMessage pDialog = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Err, Properties.Resources.EmptyNameError);
-							pDialog.ShowDialog(this);
+							using (DialogMessage pDialog = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Err, Properties.Resources.EmptyNameError))
+								pDialog.ShowDialog(this);
 							return false;
 						}
 					}
@@ -232,9 +232,9 @@ namespace Mirilix.Redline.Dialogs
 
 					if (bInvalidName)
 					{
-						DialogMessage pDialog = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Err,
-							Properties.Resources.InvalidCharacterMessage);
-						pDialog.ShowDialog(this);
+						using (DialogMessage pDialog = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Err,
+							Properties.Resources.InvalidCharacterMessage))
+							pDialog.ShowDialog(this);
 
 						foreach (char c in illegalChars)
 						{
