@@ -243,13 +243,13 @@ namespace Mirilix.Redline.Dialogs.DocumentPropertyControls
 			greaterThanQuestion=4,		// '?>'
 			lessThanSlash=5,			// '</'
 			greaterThanSlash=6,			// '/>'
-			quote=7,					// '
+			quote=7,					// ' or "
 			/// <summary>
 			/// Tokens are produced only for the kinds listed in the tokenizer table;
 			/// lessThanQuestion through eof are matched by the parser against these values.
 			/// </summary>
 			whiteSpace=8,				// [ \n\r\t]+
-			id=9,						// [^{whitespace}<>=/]+
+			id=9,						// [^{whitespace}<>=/]+ or a lone /
 			equals=10,					// '='
 			eof=11						// end of input
 		}
@@ -439,9 +439,9 @@ namespace Mirilix.Redline.Dialogs.DocumentPropertyControls
 					// '>'
 					Eat(RDFTokenType.greaterThan);
 					
-					// Body text is any run of id and whitespace tokens, so it ends at the first
+					// Body text is any run of id, quote and whitespace tokens, so it ends at the first
 					// '<' or '='.
-					if (Match(RDFTokenType.id) || Match(RDFTokenType.whiteSpace))
+					if (Match(RDFTokenType.id) || Match(RDFTokenType.quote) || Match(RDFTokenType.whiteSpace))
 					{
 						// body
 						// store the indexes of the body text
@@ -451,7 +451,7 @@ namespace Mirilix.Redline.Dialogs.DocumentPropertyControls
 
 						NextToken();
 						
-						while(Match(RDFTokenType.id) || Match(RDFTokenType.whiteSpace))
+						while(Match(RDFTokenType.id) || Match(RDFTokenType.quote) || Match(RDFTokenType.whiteSpace))
 						{
 							textEnd = NextToken().EndIndex;
 						}
@@ -500,7 +500,7 @@ namespace Mirilix.Redline.Dialogs.DocumentPropertyControls
 			// these regular expressions must be in the order of preference and filtering
 			// so that the tokenizing algorithm selects the appropriate tokens
 			//															<?	?>	</	/>	=	>	<	"' <tab>\n\r	[^<>/=' <tab>\n\r]*
-			private static Regex regexQuote			= new Regex(@"'[^']*'", RegexOptions.Compiled);
+			private static Regex regexQuote			= new Regex(@"'[^']*'|""[^""]*""", RegexOptions.Compiled);
 			private static Regex regexWhiteSpace	= new Regex(@"[ \n\r\t]+", RegexOptions.Compiled);
 			private static Regex regexStart			= new Regex(@"<\?", RegexOptions.Compiled);
 			private static Regex regexEnd			= new Regex(@"\?>", RegexOptions.Compiled);
@@ -509,7 +509,7 @@ namespace Mirilix.Redline.Dialogs.DocumentPropertyControls
 			private static Regex regexGt			= new Regex(@">", RegexOptions.Compiled);
 			private static Regex regexLt			= new Regex(@"<", RegexOptions.Compiled);
 			private static Regex regexEquals		= new Regex(@"=", RegexOptions.Compiled);
-			private static Regex regexID			= new Regex(@"[^ =\r\n\t<>/]+", RegexOptions.Compiled);
+			private static Regex regexID			= new Regex(@"[^ =\r\n\t<>/]+|/", RegexOptions.Compiled);
 		
 			// this is filled in from the code above
 			private static RDFTokenType[] tokenKinds;
