@@ -114,7 +114,7 @@ namespace Mirilix.Redline.Dialogs.DocumentSecurity
 				// Picking an existing name overwrites that preset, and in that case pNew is false.
 				pNew = !m_oDocSecurityPolicyList.ContainsKey(pName);
 				m_oCurrentDocSecurityPolicy.SetName(pName);
-				m_oDocSecurityPolicyList[pName] = m_oCurrentDocSecurityPolicy;
+				m_oDocSecurityPolicyList[pName] = m_oCurrentDocSecurityPolicy.Clone();
 				return true;
 			}
 			return false;
