@@ -699,14 +699,14 @@ namespace Mirilix.Redline.Dialogs.Layers
                         theMax = float.Parse(textBoxZoomRangeMax.Text) / 100.0F;
                     }
 
-                    // keep the range within 0-1200%
+                    // keep the range within 0-12000%
                     if (theMin < 0)
                         theMin = 0;
 
-                    // An empty maximum (float.MaxValue) is also clamped here, so it is stored as
-                    // 12.0 and later shows as "1200".
-                    if (theMax > 12.0F)
-                        theMax = 12.0F;
+                    // An empty maximum (float.MaxValue) is not clamped here, so it stays
+                    // unbounded and later shows as an empty box.
+                    if (theMax != float.MaxValue && theMax > 120.0F)
+                        theMax = 120.0F;
 
 
                     OCUsage oUsage = selectedOCGroup.CreateUsage();
