@@ -134,7 +134,7 @@ namespace Mirilix.Redline.Dialogs.Markup
 		{
 			pBuilder.Append('[');
 
-			// Example: rows A and B give "[A " + XPath_AndString + " B]"; one row gives "[A]"; no
+			// Example: rows A and B give "[A or B]"; one row gives "[A]"; no
 			// rows give "[]".
 			for (int i = 0; i < m_oConditions.Count; ++i)
 			{
@@ -142,7 +142,7 @@ namespace Mirilix.Redline.Dialogs.Markup
 
 				if (i != m_oConditions.Count - 1)
 				{
-					pBuilder.Append(String.Concat(" ", Resources.XPath_AndString, " "));
+					pBuilder.Append(" or ");
 				}
 			}
 
