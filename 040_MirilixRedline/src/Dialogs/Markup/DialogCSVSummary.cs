@@ -90,7 +90,7 @@ namespace Mirilix.Redline.Dialogs.Markup
             {
                 DialogMessage msg = new DialogMessage(this.m_oRedline, DialogMessage.DialogMessageEnum.Msg); 
                 msg.Statement = Resources.pleaseTypeAValidPageRange;
-                msg.ShowDialog(this); this.DialogResult = DialogResult.None;
+                msg.ShowDialog(this); msg.Dispose(); this.DialogResult = DialogResult.None;
                 return;
             }
 
