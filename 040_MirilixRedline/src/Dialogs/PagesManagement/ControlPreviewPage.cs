@@ -545,11 +545,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					g.ResetClip();
 					if (oNewBitmap != null)
 					{
+						if (m_oPreviewImage != null)
+						{
+							m_oPreviewImage.Dispose();
+						}
 						m_fPreviewImageScale = fScale;
 						m_oPreviewImage = oNewBitmap;
 					}
 				}
 				g.Dispose();
+				if (!bResult)
+				{
+					oNewBitmap.Dispose();
+				}
 			}
 			finally
 			{
@@ -618,6 +626,29 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				AbortPreviewSweeten();
+				if (TryEnter(2))
+				{
+					try
+					{
+						if (m_oPreviewImage != null)
+						{
+							m_oPreviewImage.Dispose();
+						}
+						m_oPreviewImage = null;
+					}
+					finally
+					{
+						Monitor.Exit(m_oSyncRoot);
+					}
+				}
+				if (m_oSweetenTimer != null)
+				{
+					m_oSweetenTimer.Dispose();
+				}
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
