@@ -493,9 +493,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 						break;
 					case 90:
 					case 270:
-                        // Height minus Bottom equals Y for a normal rectangle, so this X is the
+                        // This X is the
                         // media origin's Y in the rotated view, plus the left margin in points.
-                        X = (pMediaRect.Height - pMediaRect.Bottom + this.Left * 72) * pScale;
+                        X = (pMediaRect.Top + this.Left * 72) * pScale;
                         Y = (pMediaRect.Left + this.Top * 72) * pScale;
                         w = (pMediaRect.Height - (this.Left + this.Right) * 72) * pScale;
                         h = (pMediaRect.Width - (this.Top + this.Bottom) * 72) * pScale;
@@ -591,7 +591,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 				// Despite their names, pScale and pScaleExtra are used as the new display X and Y
 				// positions. The box keeps its size and only moves; at 90 or 270 degrees the
 				// coordinates and sides are swapped to match the rotated frame.
-				if ((pPageRotation % 180) == 90)
+				if (((pPageRotation + 360) % 180) == 90)
 				{
 					_Rect.X = pScaleExtra;
 					_Rect.Y = pScale;
@@ -701,7 +701,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 
                 // For 90 and 270 degrees the display sides run across the other page axis, so a
                 // width change moves the bottom offset instead of the right.
-                if ((pPageRotation % 180) == 90)
+                if (((pPageRotation + 360) % 180) == 90)
                 {
                     Bottom += _OldWidth;
                     Right += _OldHeight;
@@ -730,7 +730,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
                 Top *= pNewScale / pOldScale;
                 Left *= pNewScale / pOldScale;
 
-                if ((pPageRotation % 180) == 90)
+                if (((pPageRotation + 360) % 180) == 90)
                 {
                     // Rebuilds the unscaled inner width, applies the new scale, and makes Right
                     // whatever is left of the new media box. The result is not clamped, so it can
