@@ -117,6 +117,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 			//This will fill in the page with the color
 			e.Graphics.FillPath(oFillBrush, path);
 			oFillBrush.Dispose();
+			path.Dispose();
 
 			foreach (CropPageSetupItem.BoxOffsetType oCropType in oBoxOffsetTypes)
 			{
