@@ -92,7 +92,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             m_oProgress.OnProgressCancel += ProcessCancel;
             m_oProgress.OnProgressClose += CleanUpProcessing;
             // The Documents collection is shared, so this handler stays attached until
-            // CleanUpProcessing removes it.
+            // CleanUpProcessing or the closing of this dialog removes it.
             m_oRedline.Documents.OnProgressLoad += m_oRedline_Documents_OnProgressLoad;
 
             // Text, image and vector content are all redacted until the Advanced dialog changes
@@ -195,6 +195,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             // save changes to preferences
             PreferenceKeg.RedactionDeleteMarkupMode     = (int)m_oRedactionOptions.DeleteMarkupMode;
+            PreferenceKeg.RedactionDeleteFormFieldMode  = (int)m_oRedactionOptions.DeleteFormFieldMode;
             PreferenceKeg.RedactionDeleteBookmarks      = m_oRedactionOptions.DeleteBookmarks;
             PreferenceKeg.RedactionDeleteMetadata       = m_oRedactionOptions.DeleteMetadata;
             PreferenceKeg.RedactionDeleteHyperlinks     = m_oRedactionOptions.DeleteHyperlinks;
@@ -336,6 +337,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             }
 
             base.CleanUp();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (m_oRedline != null)
+                m_oRedline.Documents.OnProgressLoad -= m_oRedline_Documents_OnProgressLoad;
+            base.OnFormClosed(e);
         }
 
         /// <summary>
@@ -528,7 +536,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                     oDoc.PriorityLockExit(1f);
             }
 
-            return true;
+            return breaklock;
         }
 
         private void buttonAdvanced_Click(object sender, EventArgs e)
