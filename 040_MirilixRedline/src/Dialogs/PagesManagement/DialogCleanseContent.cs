@@ -121,6 +121,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             base.CleanUp();
         }
 
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (m_oRedline != null)
+                m_oRedline.Documents.OnProgressLoad -= new Documents.ProgressPageHandler(Documents_OnProgressPage);
+            base.OnFormClosed(e);
+        }
+
         #region Events
 
         private void mDiagProgress_OnProgressClose()
@@ -248,8 +255,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // A new page object means the previous page finished, so the counter moves on by one.
             if (pPage != mCurrentProcessingPage)
             {
+                if (mCurrentProcessingPage != null)
+                    mPageCounter++;
                 mCurrentProcessingPage = pPage;
-                mPageCounter++;
             }
             // Overall progress is finished pages plus the fraction of the current one, e.g. with 4
             // pages, 2 done and 0.5 into the third gives (0.5 + 2) * 0.25 = 0.625.
