@@ -975,8 +975,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                     // The name is read before the item is removed from the list. It is the key
                     // used to delete the preset from the settings manager.
                     string sKey = comboBoxDocType.Text;
-                    m_oRedline.ComparisonSettingsManager().DeleteCompareSettings(sKey);
+                    m_oRedline.ComparisonSettingsManager().DeleteCompareSettings(sKey.Replace("*", ""));
                     m_oRedline.ComparisonSettingsManager().SelectTempSetting(comboBoxDocType.SelectedIndex);
+                    m_oTempItem = m_oRedline.ComparisonSettingsManager().TempItem;
                     comboBoxDocType.Items.Remove(sKey);
                     // Selecting entry 0 with events off keeps the change handler from running
                     // CheckDirty or loading a preset during the delete.
