@@ -238,6 +238,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			checkBoxTimeStamp.Checked = pTimestamps;
 			checkBoxDateStamp.Checked = pDateStamps;
 			checkBoxSaveBatchCompareReport.Checked = pAutoSave;
+			checkBoxOverwriteOldBatchReport.Enabled = pAutoSave;
 			checkBoxOverwriteOldBatchReport.Checked = pOverwrite;
 			textBoxTitle.Text = pTitle;		
 		}
