@@ -165,7 +165,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             {
                 m_oRedline.DoErrorMessage(Resources.CannotDeleteAllPagesFromDoc);
                 this.DialogResult = DialogResult.None;
-                CleanUp();
                 return;
             }
 
@@ -270,6 +269,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
         void InternalCloseEvent(object sender, FormClosedEventArgs e)
         {
+            m_oRedline.Documents.OnProgressDoc -= new Documents.ProgressDocHandler(InternalApplyProgress);
             Application.DoEvents();
 
             // Results are opened only after a successful run. A failure to open one file is
@@ -362,9 +362,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         public static bool ApplyExtractPages(Redline pRedline, Document pDoc, List<int> pages, List<string> filenames, 
             bool pDeletePages, int pProgressID)
         {
+            Document aPDFDoc = null;
             try
             {
-                Document aPDFDoc = null;
 
                 if (pDoc == null || pages == null || filenames == null || filenames.Count == 0)
                 {
@@ -396,6 +396,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                         // this method may be called from the progress worker.
                         pRedline.Invoke(new Documents.DocumentSaveHandler(aPDFDoc.Save), new object[] { PreferenceKeg.DocumentSaveMode, -1 });
                         pRedline.Invoke(new Documents.DocumentHandlerBool(pRedline.Documents.Close), new object[] { aPDFDoc, true });
+                        aPDFDoc = null;
                     }
                 }
                 else
@@ -410,6 +411,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
                     pRedline.Invoke(new Documents.DocumentSaveHandler(aPDFDoc.Save), new object[] { PreferenceKeg.DocumentSaveMode, -1 });
                     pRedline.Invoke(new Documents.DocumentHandlerBool(pRedline.Documents.Close), new object[] { aPDFDoc, true });
+                    aPDFDoc = null;
                 }
 
 
@@ -436,6 +438,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 // ever see success or failure.
                 DradeZa.Util.PDFUtil.Report.Err(anEe);
                 pRedline.Invoke(new Redline.RedlineHandlerString(pRedline.DoErrorMessage), new object[] { anEe.Message });
+                if (aPDFDoc != null)
+                {
+                    pRedline.Invoke(new Documents.DocumentHandlerBool(pRedline.Documents.Close), new object[] { aPDFDoc, true });
+                }
                 return false;
             }
         }
