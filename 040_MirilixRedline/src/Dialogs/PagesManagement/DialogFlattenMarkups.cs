@@ -655,6 +655,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		}
 
 
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			m_oRedline.Documents.OnProgressLoad -= new Documents.ProgressPageHandler(Documents_OnProgressLoad);
+			base.OnFormClosed(e);
+		}
+
+
 		private void ProgressCleanup()
 		{
 			m_oProgressDialog.OnProgressProcess -= new DialogProgress.ProgressProcess(m_oProgressDialog_OnProgressProcess);
@@ -767,9 +774,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			}
 
 			// Overall progress in 0..1: each page gets an equal share, and pPercent is that page's
-			// own fraction. With 4 pages, page 2 at half done gives (0.5 + 2) * 0.25 = 0.625, so
-			// the count is taken as the number of pages already begun.
-			m_oProgressDialog.Progress = (pPercent + m_oLastPage) * m_nProgressIndividual;
+			// own fraction. With 4 pages, page 2 at half done gives (0.5 + 1) * 0.25 = 0.375, so
+			// the count is taken as the number of pages already finished.
+			m_oProgressDialog.Progress = (pPercent + m_oLastPage - 1) * m_nProgressIndividual;
 		}
 
 
