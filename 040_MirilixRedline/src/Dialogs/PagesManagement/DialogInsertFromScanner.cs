@@ -83,7 +83,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				this.comboBoxLocation.SelectedIndex = 0;
 				this.pageIndex = pPageIndex;
 			}
-			this.comboBoxLocation.SelectedIndex = 0;
 			this.textBoxPageNumber.Text = (this.pageIndex + 1).ToString();
 			this.labelOfPages.Text = Mirilix.Redline.Properties.Resources.ᐁᐌ() + " " + this.document.DocCatalog.Pages.Count.ToString();
 			this.groupBoxLocation.Text = string.Format(Mirilix.Redline.Properties.Resources.ᘧ(), System.IO.Path.GetFileName(this.document.FileName));
@@ -91,9 +90,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			this.progressDialog.OnProgressProcess += new DialogProgress.ProgressProcess(this.ScanAndInsert);
 			this.progressDialog.OnProgressCancel += new DialogProgress.ProgressProcess(this.ProgressCancel);
 			this.progressDialog.OnProgressClose += new DialogProgress.ProgressProcess(this.ProgressClose);
-			// Released again in ProgressClose, so the handler on the shared Documents object does
-			// not outlive the scan.
-			base.m_oRedline.Documents.OnProgressDoc += new DradeZa.Documents.ProgressDocHandler(this.DocumentProgress);
 			return true;
 		}
 
@@ -179,6 +175,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			this.progressDialog.Message = Mirilix.Redline.Properties.Resources.ᘡ();
 			this.inserted = false;
 			this.replacePages = (this.comboBoxLocation.SelectedIndex == 2);
+			// Released again in ProgressClose, so the handler on the shared Documents object does
+			// not outlive the scan.
+			base.m_oRedline.Documents.OnProgressDoc += new DradeZa.Documents.ProgressDocHandler(this.DocumentProgress);
 			// ShowDialog blocks while ScanAndInsert runs through OnProgressProcess, so inserted is
 			// read only after it returns.
 			this.progressDialog.ShowDialog(this);
