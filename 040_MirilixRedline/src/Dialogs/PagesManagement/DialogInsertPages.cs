@@ -442,9 +442,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					this.m_nPageSelected = _Location;
 				}
 				this.Text = (this.m_bIsInsertLayeredPage ? Resources.InsertLayeredPageTitle() : Resources.InsertPagesTitle());
-				// Overrides the index chosen in the branches above, so the first combo entry is
-				// always the default here.
-				this.comboBoxLocation.SelectedIndex = 0;
 			}
 			this.textBoxPageNumber.Text = (this.m_nPageSelected + 1).ToString();
 			this.labelOfPages.Text = Resources.OfPagesLabel() + " " + this.m_document.DocCatalog.Pages.Count.ToString();
@@ -1165,9 +1162,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			catch (Exception ex)
 			{
 				PDFUtil.Report.Err(ex);
+				return false;
 			}
-			// Returns true even when an insert throws, because the exception is only reported.
-			// Only the guard above gives false and cancels the transaction.
+			// Returns false when the guard above fails or an insert throws, which cancels the
+			// transaction.
 			return true;
 		}
 
@@ -1220,6 +1218,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			catch (Exception ex)
 			{
 				PDFUtil.Report.Err(ex);
+				return false;
 			}
 			return true;
 		}
