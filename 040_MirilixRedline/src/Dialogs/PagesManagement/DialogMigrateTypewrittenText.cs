@@ -236,6 +236,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			base.CleanUp();
 		}
 
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			Redline.Core.Documents.OnProgressLoad -= new DradeZa.HandlerPageProgress(Documents_OnProgressLoad);
+			base.OnFormClosed(e);
+		}
+
 		void m_oProgress_OnProgressClose(DialogProgress pDialog)
 		{
 			// Removal with a new delegate works because delegates compare equal by target and
@@ -265,14 +271,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			{
 				// The count rises on the first event for each page, so it already includes the
 				// page in progress. With 4 pages the increment is 0.25, and on the second page
-				// progress is (pPercentage + 2) * 0.25.
+				// progress is (pPercentage + 1) * 0.25.
 				if (pPage != m_oLastPageProcessed)
 				{
 					m_oLastPageProcessed = pPage;
 					m_iProcessPageCount++;
 				}
 
-				m_oProgress.Progress = (pPercentage + m_iProcessPageCount) * m_fProgressIncrement;
+				m_oProgress.Progress = (pPercentage + m_iProcessPageCount - 1) * m_fProgressIncrement;
 			}
 		}
 
