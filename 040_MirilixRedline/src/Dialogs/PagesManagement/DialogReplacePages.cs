@@ -389,8 +389,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			m_refDialogProgress.OnProgressClose +=
 				new DialogProgress.ProgressProcess( DoProcessClose );
 
-			// This subscription is removed only in DoProcessClose, so it remains attached if the
-			// progress dialog never closes through that path.
+			// This subscription is removed in DoProcessClose, which also runs when the dialog
+			// is cancelled.
 			m_oRedline.Documents.OnProgressDoc +=
 				new Documents.ProgressDocHandler( OnProgressDoc );
 
@@ -587,10 +587,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 				m_bInputIsUpdating = true;
 				m_TextBoxOutStartPage.Text = m_nStartOutNew.ToString();
-				if( m_nStartInCurrent > m_nEndInCurrent )
+				if( m_nStartOutNew > m_nEndOutNew )
 				{
-					m_nEndInCurrent = m_nStartInCurrent;
-					m_TextBoxInEndPage.Text = m_nEndInCurrent.ToString();
+					m_nEndOutNew = m_nStartOutNew;
+					m_TextBoxOutEndPage.Text = m_nEndOutNew.ToString();
 				}
 				m_bInputIsUpdating = false;
 				// Once the user edits the new range by hand, it is no longer overwritten by
@@ -819,6 +819,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 		private void OnbuttonCancelClick( object sender, System.EventArgs e )
 		{
+			DoProcessClose();
 			Cleanup();
 		}
 	}
