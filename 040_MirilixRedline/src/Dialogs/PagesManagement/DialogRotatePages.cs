@@ -444,6 +444,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                     tmpDlg.ShowDialog(m_oRedline);
                     CleanUp();
                 }
+                tmpDlg.Dispose();
 
                 DialogResult = DialogResult.None;
 
