@@ -88,29 +88,29 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		/// </summary>
 		private void InitBlendModeCombo()
 		{
-			comboBoxBlendMode.Items.Clear();
+			m_oComboBoxBlendMode.Items.Clear();
 
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Normal));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Multiply));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Screen));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Overlay));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.SoftLight));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.HardLight));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.ColorDodge));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.ColorBurn));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Darken));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Lighten));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Difference));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Exclusion));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Hue));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Saturation));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Color));
-			comboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Luminosity));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Normal));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Multiply));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Screen));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Overlay));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.SoftLight));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.HardLight));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.ColorDodge));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.ColorBurn));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Darken));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Lighten));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Difference));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Exclusion));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Hue));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Saturation));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Color));
+			m_oComboBoxBlendMode.Items.Add(new BlendModeItem(BlendModeEnum.Luminosity));
 		}
 
 		private BlendModeItem GetBlendModeItem(BlendModeEnum pBlendMode)
 		{
-			foreach (BlendModeItem item in comboBoxBlendMode.Items)
+			foreach (BlendModeItem item in m_oComboBoxBlendMode.Items)
 			{
 				if (item.BlendMode == pBlendMode)
 					return item;
@@ -726,8 +726,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 							// Brief pause before re-reading the file that was just written,
 							// because another process may still hold it.
 							System.Threading.Thread.Sleep(100); // pseudo hack for windows locking the file we just tried to read sometimes.
-							RefreshStampPreview();
 						}
+						RefreshStampPreview();
 						break;
 				}
 			}
@@ -833,6 +833,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				Document doc = (Document) item.Document;
 				List<int> pageRange = item.Pages;
 
+				m_oApplied = false;
 				m_oRedline.ProcessManager.Begin(doc, Resources.strl_stampAlertText, true, null);
 
 				try
@@ -910,6 +911,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		{
 			if( disposing )
 			{
+				StampUtil.OnStampDirectoryChange -= m_StampUtil_OnStampDirectoryChange;
+				if (m_oStampWatcher != null) m_oStampWatcher.Dispose();
 				if (components != null) components.Dispose();
 			}
 			base.Dispose( disposing );
