@@ -104,6 +104,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter
       if (!ValidateAndRemoveIllegalChars(true))
       {
         this.DialogResult = DialogResult.None;
+        return;
       }
 
       // Only a changed name that matches another saved setting asks for confirmation; keeping the
@@ -114,6 +115,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter
         oDialogQuestion.SetupQuestion(Properties.Resources.dlgQuestionHeaderFooterNameDuplicated_Title, 
           Properties.Resources.dlgQuestionHeaderFooterNameDuplicated_Message, DialogQuestion.DialogQuestionEnum.Yes_No);
         DialogResult dr = oDialogQuestion.ShowDialog(this);
+        oDialogQuestion.Dispose();
         if (dr != System.Windows.Forms.DialogResult.Yes)
           this.DialogResult = DialogResult.None;
       }
@@ -166,6 +168,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter
             DialogMessage oMsg = new DialogMessage(this.m_oRedline, DialogMessage.DialogMessageEnum.Err,
               Properties.Resources.dlgMessageHeaderFooterSettingNameEmpty);
             oMsg.ShowDialog(this);
+            oMsg.Dispose();
             // An empty name counts as invalid and the dialog reports it before any character
             // check.
             return false;
@@ -211,6 +214,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter
           DialogMessage oMsg = new DialogMessage(this.m_oRedline, DialogMessage.DialogMessageEnum.Err, 
             Properties.Resources.dlgMessageHeaderFooterSettingNameError);
           oMsg.ShowDialog(this);
+          oMsg.Dispose();
 
           foreach (char c in oBadString)
             this.textBoxSave.Text = this.textBoxSave.Text.Replace(new String(c, 1), "");
