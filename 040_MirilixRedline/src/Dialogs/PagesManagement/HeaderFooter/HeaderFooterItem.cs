@@ -217,23 +217,23 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter
 		}
 
 		/// <summary>
-		/// The copy gets its own arrays and its own Margins clone, but the PageHeaderFooter objects
-		/// and the font item are shared with the source, so editing a template through one item
-		/// changes the other.
+		/// The copy gets its own arrays, its own PageHeaderFooter objects built from the source
+		/// templates and its own Margins clone; the font item is shared with the source.
 		/// </summary>
 		private HeaderFooterItem(HeaderFooterItem pCopy)
 		{
 			m_PRedline = pCopy.m_PRedline;
 			m_Name = pCopy.m_Name;
 			m_IsDirty = pCopy.m_IsDirty;
+			m_FitContentInMargins = pCopy.m_FitContentInMargins;
 
 			m_PageHeader = new PageHeaderFooter[3];
 			m_PageFooter = new PageHeaderFooter[3];
 
 			for (int i = 0; i < 3; i++)
 			{
-				m_PageHeader[i] = pCopy.m_PageHeader[i];
-				m_PageFooter[i] = pCopy.m_PageFooter[i];
+				m_PageHeader[i] = (pCopy.m_PageHeader[i] != null) ? new PageHeaderFooter(m_PRedline.AutoScripts, pCopy.m_PageHeader[i].Template, (PageHeaderFooter.PageHeaderFooterJustificationEnum)i) : null;
+				m_PageFooter[i] = (pCopy.m_PageFooter[i] != null) ? new PageHeaderFooter(m_PRedline.AutoScripts, pCopy.m_PageFooter[i].Template, (PageHeaderFooter.PageHeaderFooterJustificationEnum)(i + 3)) : null;
 			}
 
 			m_PFontItem = pCopy.m_PFontItem;
