@@ -208,7 +208,7 @@ namespace Mirilix.Redline.Dialogs.Preferences
 		//Pref info
 		private string mProfilePath;
 		/// <summary>
-		/// FullPath resolves the stored location against this folder. It starts as the profile path
+		/// Titles are turned into file names in this folder. It starts as the profile path
 		/// and becomes the folder of the last browsed file.
 		/// </summary>
 		private string mLocationBase;
@@ -339,7 +339,7 @@ namespace Mirilix.Redline.Dialogs.Preferences
 				if(openFileDialog.ShowDialog(this) == DialogResult.OK)
 				{
 					mLocationBase = System.IO.Path.GetDirectoryName(openFileDialog.FileName);
-					FileLocation = openFileDialog.FileName;
+					FileLocation = TransformedPath(openFileDialog.FileName);
 				}
 			}
 		}
@@ -437,7 +437,7 @@ namespace Mirilix.Redline.Dialogs.Preferences
 
 		public string FullPath
 		{
-			get { return Win32Util.GetFullPath(mLocationBase, FileLocation); }
+			get { return Win32Util.GetFullPath(mProfilePath, FileLocation); }
 		}
 		#endregion  //Properties //////////////////////////////////////////////////////////////////////////////////////////
 
