@@ -217,8 +217,9 @@ namespace Mirilix.Redline.Dialogs.Preferences
                 "Units",
                 UnitsManager.UnitsEnuToString(UnitsManager.UnitsEnu.Inches));
             // Falls back to inches when the stored string matches no item's ToString. The loop
-            // then leaves m_eUnits at inches and SelectedItem unchanged.
+            // then leaves m_eUnits and SelectedItem at inches.
             m_eUnits = UnitsManager.UnitsEnu.Inches;
+            comboBoxUnits.SelectedItem = m_oUnitsInches;
             foreach (ComboBoxItemUnits oComboBoxItemUnits in comboBoxUnits.Items)
             {
                 if (oComboBoxItemUnits.ToString() == sUnits)
@@ -469,9 +470,12 @@ namespace Mirilix.Redline.Dialogs.Preferences
             m_oRedline.PreferencesDictionary.SetBool("Markup", "EnableTextHighlighting", checkBoxEnableTextHighlighting.Checked);
             m_oRedline.PreferencesDictionary.SetBool("Markup", "ZoomFitMarkups", checkBoxZoomFitMarkups.Checked);
             m_oRedline.PreferencesDictionary.SetBool("Markup", "AutoSetAsDefault", checkBoxAutoSetAsDefault.Checked);
-            // Unboxes the selected int. The list holds only ints, so this assumes an item is
-            // selected.
-            m_oRedline.PreferencesDictionary.SetInt("Printing", "MaxDPI", (Int32)(comboBoxMaximumPrintDPI.SelectedItem));
+            // Unboxes the selected int. The list holds only ints. With no selection the stored
+            // value is kept.
+            if (comboBoxMaximumPrintDPI.SelectedItem != null)
+            {
+                m_oRedline.PreferencesDictionary.SetInt("Printing", "MaxDPI", (Int32)(comboBoxMaximumPrintDPI.SelectedItem));
+            }
 
             // Runs after the dictionary writes, so the profile switch happens once all values are
             // set.
@@ -914,7 +918,7 @@ namespace Mirilix.Redline.Dialogs.Preferences
                         {
                             saveFileDialog.FileName = sSourceFile;
                             saveFileDialog.Filter = "Mirilix Profiles|*.bpx";
-                            if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
+                            if (saveFileDialog.ShowDialog(this) == DialogResult.OK && !Win32Util.ComparePaths(sSourceFile, saveFileDialog.FileName))
                             {
                                 // File.Copy without overwrite throws on an existing target, so the
                                 // file the save dialog confirmed is deleted first.
@@ -940,51 +944,56 @@ namespace Mirilix.Redline.Dialogs.Preferences
         /// </summary>
         private void buttonProfileAdd_Click(object sender, EventArgs e)
         {
-            DialogInputBox oDialogInputBox = new DialogInputBox(m_oRedline, Properties.Resources.ᐽ(), Properties.Resources.ᗃ(), Properties.Resources.ᕄ() + ":");
-            oDialogInputBox.Image = DialogBoxImageEnu.Message;
-
-            if (oDialogInputBox.ShowDialog(this) == DialogResult.OK)
+            using (DialogInputBox oDialogInputBox = new DialogInputBox(m_oRedline, Properties.Resources.ᐽ(), Properties.Resources.ᗃ(), Properties.Resources.ᕄ() + ":"))
             {
-                // The name becomes a file name, so any invalid file-name character rejects it.
-                Char[] aoInvalid = IOPath.GetInvalidFileNameChars();
-                String sNewName = oDialogInputBox.Value;
+                oDialogInputBox.Image = DialogBoxImageEnu.Message;
 
-                if (sNewName.LastIndexOfAny(aoInvalid) > -1)
+                if (oDialogInputBox.ShowDialog(this) == DialogResult.OK)
                 {
-                    this.m_oRedline.DoErrorMessage(Properties.Resources.ᖈ());
-                    return;
+                    // The name becomes a file name, so any invalid file-name character rejects it.
+                    Char[] aoInvalid = IOPath.GetInvalidFileNameChars();
+                    String sNewName = oDialogInputBox.Value;
+
+                    if (sNewName.LastIndexOfAny(aoInvalid) > -1)
+                    {
+                        this.m_oRedline.DoErrorMessage(Properties.Resources.ᖈ());
+                        return;
+                    }
+
+                    String sFinalPath = IOPath.Combine(textBoxProfileLocation.Text, sNewName + ".bpx");
+
+                    if (System.IO.File.Exists(sFinalPath))
+                    {
+                        this.m_oRedline.DoErrorMessage(Properties.Resources.ᖅ());
+                        return;
+                    }
+
+                    // Creating the profile file can fail. It is reported, and the lists are left
+                    // unchanged.
+                    if (!this.m_oRedline.ᐌ().ᐁ().dzk(sFinalPath))
+                    {
+                        this.m_oRedline.DoErrorMessage(Properties.Resources.ᒊ());
+                        return;
+                    }
+
+                    RefreshProfiles();
+
+                    // Flags the previously active profile item. Its use of MarkToNotSave is outside
+                    // this file.
+                    if (m_oActiveProfile != null)
+                    {
+                        m_oActiveProfile.MarkToNotSave = true;
+                    }
+
+                    // the profiles combo box searches for a profile item whose name is the specified text
+                    comboBoxProfiles.Text = sNewName;
+
+                    ProfileManager oProfileManager = m_oRedline.ᐌ().ᐁ();
+                    // The folder is pushed to the manager before activating, so the new name resolves
+                    // in the folder shown in the dialog.
+                    oProfileManager.ProfilePath = textBoxProfileLocation.Text;
+                    oProfileManager.ActivateProfile(sNewName);
                 }
-
-                String sFinalPath = IOPath.Combine(textBoxProfileLocation.Text, sNewName + ".bpx");
-
-                if (System.IO.File.Exists(sFinalPath))
-                {
-                    this.m_oRedline.DoErrorMessage(Properties.Resources.ᖅ());
-                    return;
-                }
-
-                // Creating the profile file can fail. It is reported, and the lists are left
-                // unchanged.
-                if (!this.m_oRedline.ᐌ().ᐁ().dzk(sFinalPath))
-                {
-                    this.m_oRedline.DoErrorMessage(Properties.Resources.ᒊ());
-                    return;
-                }
-
-                RefreshProfiles();
-
-                // Flags the previously active profile item. Its use of MarkToNotSave is outside
-                // this file.
-                m_oActiveProfile.MarkToNotSave = true;
-
-                // the profiles combo box searches for a profile item whose name is the specified text
-                comboBoxProfiles.Text = sNewName;
-
-                ProfileManager oProfileManager = m_oRedline.ᐌ().ᐁ();
-                // The folder is pushed to the manager before activating, so the new name resolves
-                // in the folder shown in the dialog.
-                oProfileManager.ProfilePath = textBoxProfileLocation.Text;
-                oProfileManager.ActivateProfile(sNewName);
             }
         }
 
@@ -2646,6 +2655,7 @@ namespace Mirilix.Redline.Dialogs.Preferences
             resources.ApplyResources(this.checkBoxPenAutoRecongizeText, "checkBoxPenAutoRecongizeText");
             this.checkBoxPenAutoRecongizeText.Name = "checkBoxPenAutoRecongizeText";
             this.checkBoxPenAutoRecongizeText.UseVisualStyleBackColor = true;
+            this.checkBoxPenAutoRecongizeText.CheckedChanged += new System.EventHandler(this.checkBoxPenAutoRecongizeText_CheckedChanged);
             // 
             // checkBoxPenUseTabletCursors
             // 
