@@ -64,6 +64,8 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
             this.checkBoxOpenActionURIInWebTab.Checked = PreferenceKeg.WebShowActionURIInTab;
             this.checkBoxOpenWebPdfsSplitView.Checked = PreferenceKeg.WebOpenPDFSplitView;
             this.checkBoxUseStandardFavorites.Checked = PreferenceKeg.WebUseStandardFavorites;
+            this.textBoxStandardFavoritesPath.Enabled = this.checkBoxUseStandardFavorites.Checked;
+            this.buttonBrowseStandardFavorites.Enabled = this.checkBoxUseStandardFavorites.Checked;
             this.textBoxStandardFavoritesPath.Text = PreferenceKeg.WebStandardFavoritesPath;
             this.checkBoxShowScriptErrors.Checked = PreferenceKeg.WebShowScriptErrors;
         }
@@ -119,6 +121,7 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
                                                            DialogMessage.DialogMessageEnum.Warn,
                                                            sText);
                 oMessage.ShowDialog(this);
+                oMessage.Dispose();
             }
         }
 
