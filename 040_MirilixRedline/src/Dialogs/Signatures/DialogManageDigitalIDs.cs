@@ -469,10 +469,20 @@ namespace Mirilix.Redline.Dialogs.Signatures
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 				{
 					X509Certificate2 certificate = id.Certificate;
-					byte[] buffer = certificate.Export(X509ContentType.Cert);
-					System.IO.FileStream fileStream = new System.IO.FileStream(dialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
-					fileStream.Write(buffer, 0, buffer.Length);
-					fileStream.Close();
+					Mirilix.Redline.Support.Security.DigitalIDManager.DigitalIDPFX digitalIDPFX = id as Mirilix.Redline.Support.Security.DigitalIDManager.DigitalIDPFX;
+					if ((certificate == null) && (digitalIDPFX != null) && (digitalIDPFX.Status != Mirilix.Redline.Support.Security.DigitalIDManager.DigitalIDPFX.DigitalIDPFXStatusEnum.Unavailable) && digitalIDPFX.Login(this))
+					{
+						certificate = id.Certificate;
+					}
+					if (certificate != null)
+					{
+						byte[] buffer = certificate.Export(X509ContentType.Cert);
+						using (System.IO.FileStream fileStream = new System.IO.FileStream(dialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read))
+						{
+							fileStream.Write(buffer, 0, buffer.Length);
+							fileStream.Close();
+						}
+					}
 				}
 				// The status text is re-read whether or not the save dialog was accepted.
 				ListViewItem item = this.listView.SelectedItems[0];
