@@ -358,7 +358,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 
         private void listView_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Delete)
+            if (e.KeyCode == Keys.Delete && this.buttonDelete.Enabled)
             {
                 // The Delete key goes through the same confirmation as the Delete button.
                 DeleteIdentity();
