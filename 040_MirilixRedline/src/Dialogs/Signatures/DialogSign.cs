@@ -53,6 +53,10 @@ namespace Mirilix.Redline.Dialogs.Signatures
             {
                 this.components.Dispose();
             }
+            if (disposing && (this.previewTimer != null))
+            {
+                this.previewTimer.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -571,6 +575,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
 
         private void DialogSign_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
         {
+            this.previewTimer.Enabled = false;
             // Close is called only when Open succeeded in DialogSign_Load.
             if (!this.managerOpenFailed)
             {
