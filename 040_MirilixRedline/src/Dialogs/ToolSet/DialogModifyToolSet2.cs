@@ -83,8 +83,9 @@ namespace Mirilix.Redline.Dialogs.ToolSet
             if (a != null)
             {
                 // Carriage returns are shown as the two characters \r so the contents fit a
-                // single-line grid cell. UndoReplaceString reverses this when the cell is edited.
-                return a.Replace("\r", "\\r");
+                // single-line grid cell, and backslashes are doubled. UndoReplaceString reverses
+                // this when the cell is edited.
+                return a.Replace("\\", "\\\\").Replace("\r", "\\r");
             }
             else
             {
@@ -96,7 +97,20 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         {
             if (a != null)
             {
-                return a.Replace("\\r", "\r");
+                System.Text.StringBuilder lBuilder = new System.Text.StringBuilder(a.Length);
+                for (int i = 0; i < a.Length; i++)
+                {
+                    if (a[i] == '\\' && i + 1 < a.Length && (a[i + 1] == 'r' || a[i + 1] == '\\'))
+                    {
+                        lBuilder.Append(a[i + 1] == 'r' ? '\r' : '\\');
+                        i++;
+                    }
+                    else
+                    {
+                        lBuilder.Append(a[i]);
+                    }
+                }
+                return lBuilder.ToString();
             }
             else
             {
