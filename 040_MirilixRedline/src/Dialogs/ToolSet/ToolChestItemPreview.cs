@@ -19,6 +19,12 @@ namespace Mirilix.Redline.Dialogs.ToolSet
             if(disposing && (components != null)) {
                 components.Dispose();
             }
+            if(disposing) {
+                if(m_oImage != null) {
+                    m_oImage.Dispose();
+                    m_oImage = null;
+                }
+            }
             base.Dispose(disposing);
         }
 
