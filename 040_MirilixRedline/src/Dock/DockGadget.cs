@@ -25,6 +25,12 @@ namespace Mirilix.Redline.Dock
             if (disposing && (this.components != null))
                 this.components.Dispose();
 
+            if (disposing && mBMP != null)
+            {
+                mBMP.Dispose();
+                mBMP = null;
+            }
+
             base.Dispose(disposing);
         }
 
@@ -115,6 +121,9 @@ namespace Mirilix.Redline.Dock
             m.RotateAt(90, center);
             g.Transform = m;
             g.FillPath(Brushes.White, gp);
+
+            m.Dispose();
+            gp.Dispose();
         }
         internal void SetBitmap(Bitmap pBMP)
         {
