@@ -293,6 +293,11 @@ namespace Mirilix.Redline.Dock
 					}
 				}
 
+				if (pDockTab.DockParent == this && m_aTabs.IndexOf(pDockTab) < iIndex)
+				{
+					iIndex--;
+				}
+
 				InsertTab(pDockTab, iIndex);
 			}
 		}
