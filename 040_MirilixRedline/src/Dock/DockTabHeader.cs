@@ -432,6 +432,7 @@ namespace Mirilix.Redline.Dock
                 }
 
                 e.Graphics.FillPath(ColorUtil.BB_COLOR_TABLE.BrushControlLight, gp);
+                gp.Dispose();
             }
 
             switch (_Orientation)
@@ -510,6 +511,8 @@ namespace Mirilix.Redline.Dock
                         // The transform is reset so that the separator line below is drawn in
                         // unrotated coordinates.
                         e.Graphics.ResetTransform();
+                        TransformWorldMatrix.Dispose();
+                        drawArea.Dispose();
                     }
 
                     if (drawLineUnder == true)
