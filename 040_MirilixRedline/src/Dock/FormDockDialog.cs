@@ -200,10 +200,11 @@ namespace Mirilix.Redline.Dock
 		public void SaveUserSettings( System.Xml.XmlTextWriter pXmlTextWriter )
 		{
 			pXmlTextWriter.WriteStartElement( "DockFloat" );
-			pXmlTextWriter.WriteElementString( "X", Location.X.ToString() );
-			pXmlTextWriter.WriteElementString( "Y", Location.Y.ToString() );
-			pXmlTextWriter.WriteElementString( "Width", Width.ToString() );
-			pXmlTextWriter.WriteElementString( "Height", Height.ToString() );
+			Rectangle rBounds = ( WindowState == FormWindowState.Normal ) ? Bounds : RestoreBounds;
+			pXmlTextWriter.WriteElementString( "X", rBounds.X.ToString() );
+			pXmlTextWriter.WriteElementString( "Y", rBounds.Y.ToString() );
+			pXmlTextWriter.WriteElementString( "Width", rBounds.Width.ToString() );
+			pXmlTextWriter.WriteElementString( "Height", rBounds.Height.ToString() );
 			pXmlTextWriter.WriteElementString( "Maximized", ( WindowState == FormWindowState.Maximized ).ToString() );
 
 			m_refRoot.SaveUserSettings( pXmlTextWriter );
