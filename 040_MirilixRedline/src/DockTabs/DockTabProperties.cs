@@ -882,6 +882,10 @@ namespace Mirilix.Redline.DockTabs
 
         public override void SaveUserSettings(XmlTextWriter pXmlTextWriter)
         {
+            if (m_oActiveAnnotationPanel != null)
+            {
+                m_oActiveAnnotationPanel.GetCollapse(out mCollapseGeneral, out mCollapseAppearance, out mCollapseLayout, out mCollapseOptions);
+            }
             pXmlTextWriter.WriteElementString("CollapseGeneral", mCollapseGeneral.ToString());
             pXmlTextWriter.WriteElementString("CollapseAppearance", mCollapseAppearance.ToString());
             pXmlTextWriter.WriteElementString("CollapseLayout", mCollapseLayout.ToString());
