@@ -104,7 +104,7 @@ namespace Mirilix.Redline.DockTabs
         /// </summary>
         private void scrollPanel_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (!scrollPanel.Bounds.Contains(e.Location))
+            if (!scrollPanel.ClientRectangle.Contains(e.Location))
             {
                 Redline.Core.InputManager.MouseWheel(scrollPanel, e);
             }
@@ -199,6 +199,7 @@ namespace Mirilix.Redline.DockTabs
                 {
                     _remotePackageViews.Remove(rpview);
                     scrollPanel.Controls.Remove(rpview);
+                    rpview.Dispose();
                     break;
                 }
             }
