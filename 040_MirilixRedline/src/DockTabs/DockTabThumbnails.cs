@@ -449,6 +449,7 @@ namespace Mirilix.Redline.DockTabs
             // 
             this.printPagesToolStripMenuItem1.Name = "printPagesToolStripMenuItem1";
             resources.ApplyResources(this.printPagesToolStripMenuItem1, "printPagesToolStripMenuItem1");
+            this.printPagesToolStripMenuItem1.Click += new EventHandler(this.printPages_Click);
             // 
             // toolStripSeparator11
             // 
