@@ -162,6 +162,13 @@ namespace Mirilix.Redline.DockTabs
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                if (m_timeStampTimer != null)
+                    m_timeStampTimer.Dispose();
+                if (m_scrollTimer != null)
+                    m_scrollTimer.Dispose();
+            }
             if (disposing && components != null)
             {
                 components.Dispose();
@@ -736,7 +743,8 @@ namespace Mirilix.Redline.DockTabs
                 }
 
 
-                AddToolChestViewToolSet(false, destinationPath, false, pSilent);
+                if (!AddToolChestViewToolSet(false, destinationPath, false, pSilent))
+                    return false;
 
                 return true;
 
@@ -914,19 +922,19 @@ namespace Mirilix.Redline.DockTabs
         /// </summary>
         void m_redline_OnRedlineClosing()
         {
-            try
+            foreach (ToolChestView tcv in m_toolChestViews)
             {
-                foreach (ToolChestView tcv in m_toolChestViews)
+                try
                 {
                     if (tcv is ToolChestViewToolSet)
                     {
                         (tcv as ToolChestViewToolSet).SaveFileFromMetaData(true, true);
                     }
                 }
-            }
-            catch (Exception globalExp)
-            {
-                PDFUtil.Report.Err(globalExp);
+                catch (Exception globalExp)
+                {
+                    PDFUtil.Report.Err(globalExp);
+                }
             }
         }
 
@@ -1921,7 +1929,7 @@ namespace Mirilix.Redline.DockTabs
             TimeSpan st = now - m_lastPressed;
             m_lastPressed = now;
 
-            if (st.TotalMilliseconds < 1200)
+            if (pNum >= 0 && m_nPressed >= 0 && st.TotalMilliseconds < 1200)
                 m_nPressed = (m_nPressed * 10) + pNum;
             else
                 m_nPressed = pNum;
@@ -2420,7 +2428,7 @@ namespace Mirilix.Redline.DockTabs
                         break;
                     case DockSideEnu.None:
                         {
-                            Rectangle rect = this.Bounds;
+                            Rectangle rect = this.ClientRectangle;
                             dockOutClick = !rect.Contains(e.Location);
                         }
                         break;
