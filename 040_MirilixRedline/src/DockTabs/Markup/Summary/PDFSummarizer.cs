@@ -574,7 +574,7 @@ namespace Mirilix.Redline.DockTabs.Markup.Summary
 
 					if (c == m_oDockTabMarkup.ColumnSubject)
 					{
-						oAnnotInfoHeaders.Add(Properties.Resources.IN_REPLY_TO + ": ");
+						oAnnotInfoHeaders.Add(oHeaders[i] + ": ");
 						oAnnotInfo.Add(oSubItem.GetSummaryString());
 					}
 					else if (c == m_oDockTabMarkup.ColumnLock)
