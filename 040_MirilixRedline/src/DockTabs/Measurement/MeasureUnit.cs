@@ -157,7 +157,7 @@ namespace Mirilix.Redline.DockTabs.Measurement
                      ePrecision /= 10;
                   }
                   if (eDecimalPlaces > 0)
-                     aFormatString.Append(System.Windows.Forms.Application.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                     aFormatString.Append('.');
                   for (int j = 0; j < eDecimalPlaces; j++)
                   {
                      aFormatString.Append('0');
@@ -205,12 +205,12 @@ namespace Mirilix.Redline.DockTabs.Measurement
                   double eFractionalRemainder = Math.Round((eConvertRemainder * eDoublePrecision) % eDoublePrecision);
 
                   // The next unit's fraction rounds up to a whole. That unit is bumped, and each
-                  // time it reaches its Conversion count it wraps and adds one to this unit's
+                  // time it reaches the ratio between the two units it wraps and adds one to this unit's
                   // integer. pValue is then rebuilt so the last pass prints the carried value.
                   if (eFractionalRemainder == eDoublePrecision)
                   {
                      eConvertRemainder++;
-                     for (; eConvertRemainder >= eNextMeasureUnit.Conversion; eConvertRemainder -= eNextMeasureUnit.Conversion)
+                     for (; eConvertRemainder >= eConversion; eConvertRemainder -= eConversion)
                      {
                         eIntegerValue++;
                      }
