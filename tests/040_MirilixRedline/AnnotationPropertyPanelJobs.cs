@@ -1,3 +1,4 @@
+extern alias revu100;
 using System;
 using System.Drawing;
 using System.IO;
@@ -9,6 +10,7 @@ using Mirilix.Framework.View;
 using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Tests.Framework;
 using Xunit;
+using LinkPanel = revu100::Mirilix.Redline.DockTabs.PropertyPanels.AnnotationLinkPropertyPanel;
 
 namespace Mirilix.Tests.Redline
 {
@@ -41,12 +43,13 @@ namespace Mirilix.Tests.Redline
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Annots [4 0 R 5 0 R 6 0 R 7 0 R 8 0 R] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Annots [4 0 R 5 0 R 6 0 R 7 0 R 8 0 R 9 0 R] >>",
                 "<< /Type /Annot /Subtype /StrikeOut /Rect [10 10 110 30] /QuadPoints [10 30 110 30 10 10 110 10] /Subj (Cross-Out) /T (J. Smith) /Contents (drop this) /C [1 0 0] /CA 0.5 >>",
                 "<< /Type /Annot /Subtype /Caret /Rect [150 10 170 30] /Subj (Inserted Text) /T (A. Jones) /C [0 0 1] /CA 0.75 >>",
                 "<< /Type /Annot /Subtype /Text /Rect [200 100 220 120] /Name /Key /Subj (Note) /T (A. Jones) /Contents (see sheet 4) /C [1 1 0] /CA 0.6 >>",
                 "<< /Type /Annot /Subtype /Line /Rect [150 190 250 210] /L [150 200 250 200] /Subj (Line) /T (A. Jones) /C [0 0 1] /CA 0.8 /BS << /W 2 >> >>",
                 "<< /Type /Annot /Subtype /Ink /Rect [20 200 120 280] /InkList [[20 200 60 240] [80 240 120 280]] /Subj (Pen) /T (A. Jones) /C [0 1 0] /CA 0.9 /BS << /W 3 >> >>",
+                "<< /Type /Annot /Subtype /Link /Rect [300 250 380 280] /BS << /W 20 >> >>",
             }));
             m_oHost.Activate(ctx);
             ctx.ActivePageIndex = 0;
@@ -228,6 +231,23 @@ namespace Mirilix.Tests.Redline
 
                 Assert.Equal("Star", note.Name);
                 Assert.Equal("see sheet 4", note.Contents);
+            }
+        }
+
+        /// <summary>
+        /// The link panel shows a link's border in its thickness box, which goes up to 12: a wider
+        /// border shows as 12.
+        /// </summary>
+        [Fact]
+        public void TheLinkPanelShowsABorderWiderThanTwelveAsTwelve()
+        {
+            AnnotationHyperlink link = LoadPage().Annotations.OfType<AnnotationHyperlink>().Single();
+
+            using (LinkPanel panel = Show<LinkPanel>(link))
+            {
+                Assert.True(Find<CheckBox>(panel, "checkBoxLinkVisible").Checked);
+                Assert.Equal(12m, Find<NumericUpDown>(panel, "numericUpDownThickness").Value);
+                Assert.Equal(20f, link.BorderWidth);
             }
         }
     }
