@@ -1160,7 +1160,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             switch (key)
             {
                 case Keys.Return:
-                    float fontSize = float.Parse(this.comboBoxFontSize.Text);
+                    float fontSize;
+                    if (!float.TryParse(this.comboBoxFontSize.Text, out fontSize))
+                    {
+                        break;
+                    }
 
                     if (fontSize < 1.0f)
                     {
@@ -1171,6 +1175,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                         fontSize = 144.0f;
                     }
 
+                    this.comboBoxFontSize.Text = fontSize.ToString();
                     this.UpdateAnnotation();
                     break;
 
@@ -1231,6 +1236,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             DialogRedactionCodeEditor d = new DialogRedactionCodeEditor(m_oRedline.RedactionCodes);
 
             d.ShowDialog(m_oRedline);
+            d.Dispose();
 
             this.ManualFontNameCache = false;
             this.RefreshDisplay();
