@@ -213,7 +213,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             // because Value would reject it.
                             float minimumScale = decimal.ToSingle(numericUpDownScale.Minimum) / 100;
                             float maximumScale = decimal.ToSingle(numericUpDownScale.Maximum) / 100;
-                            if (sX >= minimumScale && sY <= maximumScale) // it is looking for a BETWEEN
+                            if (sX >= minimumScale && sX <= maximumScale) // it is looking for a BETWEEN
                                 numericUpDownScale.Value = (decimal)(sX * 100);
                             else
                                 numericUpDownScale.Text = (sX * 100) + "";
