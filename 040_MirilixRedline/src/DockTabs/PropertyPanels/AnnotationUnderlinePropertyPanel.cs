@@ -117,6 +117,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void Style_IndexChanged(object sender, EventArgs e)
         {
             UpdateAnnotation();
+
+            // Update Caption
+            if (!m_bLoading)
+                RefreshDisplay();
         }
 
         #endregion
