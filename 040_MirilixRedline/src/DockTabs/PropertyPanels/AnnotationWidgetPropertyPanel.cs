@@ -796,6 +796,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         private void comboBoxWidgetStyle_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (m_bLoading)
+                return;
             UpdateAnnotation();
         }
 
