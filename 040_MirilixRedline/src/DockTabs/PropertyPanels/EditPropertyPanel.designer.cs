@@ -780,7 +780,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void OnComboBoxFontSize_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode != Keys.Enter) { return; }
-            float fSize = float.Parse(comboBoxFontSize.Text);
+            float fSize;
+            if (!float.TryParse(comboBoxFontSize.Text, out fSize)) { return; }
             if (fSize < 1f) { fSize = 8; }
             if (fSize > 144f) { fSize = 144f; }
 
@@ -812,7 +813,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void OnComboBoxHorizontalScaling_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode != Keys.Enter) { return; }
-            float fScale = float.Parse(comboBoxHorizontalScaling.Text.Replace("%", ""));
+            float fScale;
+            if (!float.TryParse(comboBoxHorizontalScaling.Text.Replace("%", ""), out fScale)) { return; }
             if (fScale < 10) { fScale = 10f; }
             if (fScale > 1000f) { fScale = 1000f; }
             try { m_bIgnoreEvents = true; comboBoxHorizontalScaling.Text = fScale.ToString() + "%"; }
@@ -846,7 +848,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void OnComboBoxCharacterSpacing_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode != Keys.Enter) { return; }
-            float fSpace = float.Parse(comboBoxCharacterSpacing.Text);
+            float fSpace;
+            if (!float.TryParse(comboBoxCharacterSpacing.Text, out fSpace)) { return; }
             if (fSpace < -10f) { fSpace = -10f; }
             if (fSpace > 10f) { fSpace = 10f; }
             try { m_bIgnoreEvents = true; comboBoxCharacterSpacing.Text = fSpace.ToString(); }
@@ -880,7 +883,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void OnComboBoxWordSpacing_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode != Keys.Enter) { return; }
-            float fSpace = float.Parse(comboBoxWordSpacing.Text);
+            float fSpace;
+            if (!float.TryParse(comboBoxWordSpacing.Text, out fSpace)) { return; }
             if (fSpace < -10f) { fSpace = -10f; }
             if (fSpace > 10f) { fSpace = 10f; }
             try { m_bIgnoreEvents = true; comboBoxWordSpacing.Text = fSpace.ToString(); }
@@ -914,7 +918,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void OnComboBoxBaselineOffset_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode != Keys.Enter) { return; }
-            float fSpace = float.Parse(comboBoxBaselineOffset.Text);
+            float fSpace;
+            if (!float.TryParse(comboBoxBaselineOffset.Text, out fSpace)) { return; }
             if (fSpace < -144f) { fSpace = -144f; }
             if (fSpace > 144f) { fSpace = 144f; }
             try { m_bIgnoreEvents = true; comboBoxBaselineOffset.Text = fSpace.ToString(); }
@@ -964,7 +969,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void OnComboBoxOutlineWidth_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode != Keys.Enter) { return; }
-            float fWidth = float.Parse(comboBoxOutlineWidth.Text);
+            float fWidth;
+            if (!float.TryParse(comboBoxOutlineWidth.Text, out fWidth)) { return; }
             if (fWidth < 0.1f) { fWidth = 0.1f; }
             if (fWidth > 10f) { fWidth = 10f; }
             try { m_bIgnoreEvents = true; comboBoxOutlineWidth.Text = fWidth.ToString(); }
