@@ -142,7 +142,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 				if ( openFileDialog.ShowDialog( this ) == DialogResult.OK )
 				{
 					_strBrowseDirPath = System.IO.Path.GetDirectoryName( openFileDialog.FileName );
-					CurrentFileName = openFileDialog.FileName;
+					CurrentFileName = GetUIPath( openFileDialog.FileName );
 				}
 			}
 		}
@@ -228,7 +228,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 
 		public string FullPath
 		{
-			get { return Win32Util.GetFullPath( _strBrowseDirPath, CurrentFileName ); }
+			get { return Win32Util.GetFullPath( _strStartFilePath, CurrentFileName ); }
 		}
 
 		private void OnAbsoluteRelative_CheckedChanged( object sender, EventArgs e )
