@@ -78,6 +78,12 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
                 {
                     components.Dispose();
                 }
+
+                if (m_previewBrush != null)
+                {
+                    m_previewBrush.Dispose();
+                    m_previewBrush = null;
+                }
             }
 
             base.Dispose(disposing);
@@ -684,6 +690,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
                 if (found != null)
                 {
                     m_oRedline.DoErrorMessage(string.Format(Resources.ThereIsAlreadyAHatchPatternCalled0, o.Value));
+                    o.Dispose();
                     return;
                 }
 
@@ -695,6 +702,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
                 m_listView_Patterns.Items.Add(item);
                 item.Selected = true;
             }
+
+            o.Dispose();
         }
 
         //======================================================================
