@@ -65,8 +65,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 
 		private void ManageClick(object sender, EventArgs e)
 		{
-			DialogManageHatchSets dialogManageHatchSets = new DialogManageHatchSets(this.redline, this);
-			dialogManageHatchSets.ShowDialog(this.redline);
+			using (DialogManageHatchSets dialogManageHatchSets = new DialogManageHatchSets(this.redline, this))
+			{
+				dialogManageHatchSets.ShowDialog(this.redline);
+			}
 			this.RefreshMenu();
 		}
 
@@ -229,17 +231,19 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 			{
 				if (!pSilent)
 				{
-					DialogQuestion dialogQuestion = new DialogQuestion();
-					dialogQuestion.SetRedline(this.redline);
-					dialogQuestion.SetupQuestion(Mirilix.Redline.Properties.Resources.ᐁᐚ(), Mirilix.Redline.Properties.Resources.ᗺ(), DialogQuestion.DialogQuestionEnum.Yes_No);
-					if (dialogQuestion.ShowDialog(this.redline) == DialogResult.Yes)
+					using (DialogQuestion dialogQuestion = new DialogQuestion())
 					{
-						if (!sameFile)
-							File.Delete(text);
-					}
-					else
-					{
-						return false;
+						dialogQuestion.SetRedline(this.redline);
+						dialogQuestion.SetupQuestion(Mirilix.Redline.Properties.Resources.ᐁᐚ(), Mirilix.Redline.Properties.Resources.ᗺ(), DialogQuestion.DialogQuestionEnum.Yes_No);
+						if (dialogQuestion.ShowDialog(this.redline) == DialogResult.Yes)
+						{
+							if (!sameFile)
+								File.Delete(text);
+						}
+						else
+						{
+							return false;
+						}
 					}
 				}
 				else
