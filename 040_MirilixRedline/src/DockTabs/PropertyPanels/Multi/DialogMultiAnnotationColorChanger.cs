@@ -412,6 +412,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
 
                 pItem.Draw(oPDFGraphics, fZoomRatio, Redline.BaseScaleX);
 
+                oPDFGraphics.Dispose();
+
                 return bitmap;
             }
             return null;
@@ -502,6 +504,20 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
             if (disposing && (components != null))
             {
                 this.components.Dispose();
+            }
+
+            if (disposing)
+            {
+                if (this.m_pPreviewBeforeBitmap != null)
+                {
+                    this.m_pPreviewBeforeBitmap.Dispose();
+                    this.m_pPreviewBeforeBitmap = null;
+                }
+                if (this.m_pPreviewAfterBitmap != null)
+                {
+                    this.m_pPreviewAfterBitmap.Dispose();
+                    this.m_pPreviewAfterBitmap = null;
+                }
             }
 
             base.Dispose(disposing);
