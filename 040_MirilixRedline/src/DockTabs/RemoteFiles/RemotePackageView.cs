@@ -53,6 +53,18 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             {
                 components.Dispose();
             }
+            if( disposing && ( m_oRedline != null ) )
+            {
+                m_oRedline.Documents.OnProgressDownload     -= new HandlerRemoteDocumentProgress( this.Documents_OnProgressDownload );
+                m_oRedline.Documents.OnProgressDownloadReset-= new HandlerRemoteDocumentProgress( this.Documents_OnProgressDownloadReset );
+                m_oRedline.Documents.OnProgressPost         -= new HandlerRemoteDocumentProgress( this.Documents_OnProgressPost );
+                m_oRedline.Documents.OnProgressPostReset    -= new HandlerRemoteDocumentProgress( this.Documents_OnProgressPostReset );
+                m_oRedline.Documents.OnRemoteDocumentDownloadFinish -= new HandlerRemoteDocument( this.Documents_OnDocumentRemoteDownload );
+                m_oRedline.Documents.OnRemoteDocumentDetach -= new HandlerDocument( this.Documents_OnDocumentRemoteDetach );
+                m_oRedline.Documents.OnRemotePackageActivate -= new HandlerRemotePackage( this.Documents_OnRemotePackageActivate );
+                m_oRedline.OnDocumentContextSwitch -= new Mirilix.Framework.View.HandlerDocumentContext( this.Redline_OnDocumentContextSwitch );
+                m_oRedline.Documents.OnDocClosed -= new HandlerDocumentBool( Documents_OnDocClosed );
+            }
             base.Dispose( disposing );
         }
         private void InitializeComponent()
@@ -432,7 +444,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                     Rectangle oRegionUpdate = loopInstructions.Box;
                     // Grown by one pixel on each side so the row's edge is repainted too.
                     oRegionUpdate.Inflate( 1, 1 );
-                    this.Invalidate( new Region( oRegionUpdate ) );
+                    this.Invalidate( oRegionUpdate );
                     break;
                 }
             }
