@@ -205,7 +205,7 @@ namespace Mirilix.Redline.DockTabs.ToolChest
 				{
 					myDisplayMode = value;
 					Refresh(false);
-					MyToolChestView.SetDirty();
+					SetDirty();
 				}
 			}
 		}
@@ -245,6 +245,8 @@ namespace Mirilix.Redline.DockTabs.ToolChest
 			if (myGraphics != null)
 				myGraphics.Dispose();
 			myGraphics = null;
+			if (myImage != null)
+				myImage.Dispose();
 			myImage = null;
 
 			CreateObject(myRectangle);
