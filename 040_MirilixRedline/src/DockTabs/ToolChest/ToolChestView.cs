@@ -1184,9 +1184,8 @@ namespace Mirilix.Redline.DockTabs.ToolChest
 		{
 			lock (m_oSyncRoot)
 			{
-				// pAllowChanges is true here. An empty point is assumed to miss the boxes, so only
-				// the hover is cleared.
-				ShowHover(Point.Empty, true);
+				// pAllowChanges is false here, so only the hover is cleared.
+				ShowHover(Point.Empty, false);
 			}
 		}
 
