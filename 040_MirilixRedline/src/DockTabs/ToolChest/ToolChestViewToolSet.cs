@@ -211,10 +211,10 @@ public class ToolChestViewToolSet : ToolChestView
 			finally
 			{
 				m_oGracePeriod = null;
+				// Called even after an error or an early return.
+				m_oDockTabToolChest.LoadingFileSucceeded();
 			}
 		}
-		// Called even after an error or an early return.
-		m_oDockTabToolChest.LoadingFileSucceeded();
 	}
 	
 	/// <summary>
@@ -243,7 +243,7 @@ public class ToolChestViewToolSet : ToolChestView
 				}
 
 				long time = File.GetLastWriteTimeUtc(FullPath).Ticks;
-				if (m_lTimeStamp < time)
+				if (m_lTimeStamp < time && !m_bDirty && m_eLoadStatus != ToolSetLoadStatus.Loading)
 				{
 					LoadFromFile(true);
 					Redline.AddTimeMessage("Toolchest Reloaded");
@@ -325,23 +325,30 @@ public class ToolChestViewToolSet : ToolChestView
 				FileStream stream = new FileStream(spath, FileMode.Create,
 				                                   FileAccess.ReadWrite,
 				                                   FileShare.Read);
-				XmlTextWriter writer = new XmlTextWriter(stream, Encoding.UTF8);
-				writer.Formatting = Formatting.Indented;
-				writer.Indentation = 2;
-				writer.WriteStartDocument();
-				
-				writer.WriteStartElement("MirilixRevuToolSet");
-				writer.WriteAttributeString("Version", 1.0.ToString(PDFUtil.NFI));
-				
-				writer.WriteElementString("Title", PDFUtil.StringToZippedHexString(m_sTitle));
+				try
+				{
+					XmlTextWriter writer = new XmlTextWriter(stream, Encoding.UTF8);
+					writer.Formatting = Formatting.Indented;
+					writer.Indentation = 2;
+					writer.WriteStartDocument();
+					
+					writer.WriteStartElement("MirilixRevuToolSet");
+					writer.WriteAttributeString("Version", 1.0.ToString(PDFUtil.NFI));
+					
+					writer.WriteElementString("Title", PDFUtil.StringToZippedHexString(m_sTitle));
 
-				SaveUserSettings(writer);
-				
-				writer.WriteEndElement();
+					SaveUserSettings(writer);
+					
+					writer.WriteEndElement();
 
-				writer.WriteEndDocument();
-				
-				writer.Close();
+					writer.WriteEndDocument();
+					
+					writer.Close();
+				}
+				finally
+				{
+					stream.Close();
+				}
 
 				// Taking the time after the write keeps our own save from triggering a reload.
 				m_lTimeStamp = File.GetLastWriteTimeUtc(spath).Ticks;
