@@ -69,8 +69,8 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 
 				// If the lock file doesn't exist
 				if( !File.Exists( m_sLockName ) ) {
-					// A missing lock file returns false here, and pCheckFileNotExist is not read.
-					return false;
+					// A missing lock file returns pCheckFileNotExist.
+					return pCheckFileNotExist;
 				}
 
 				// Create a document object
@@ -190,31 +190,32 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 				}
 
 				// Create our lock file...
-				FileStream oStream = new FileStream( m_sLockName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read );
+				using( FileStream oStream = new FileStream( m_sLockName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read ) ) {
 
-				// Create our xml tool set file writer
-				XmlTextWriter oLockWriter = new XmlTextWriter( oStream, Encoding.UTF8 );
-				oLockWriter.Formatting = Formatting.Indented;
-				oLockWriter.Indentation = 2;
+					// Create our xml tool set file writer
+					XmlTextWriter oLockWriter = new XmlTextWriter( oStream, Encoding.UTF8 );
+					oLockWriter.Formatting = Formatting.Indented;
+					oLockWriter.Indentation = 2;
 
-				// Write the document
-				oLockWriter.WriteStartDocument();
+					// Write the document
+					oLockWriter.WriteStartDocument();
 
-				// Write an attribute to identify this and version
-				oLockWriter.WriteStartElement( "MirilixRevuToolSetLock" );
+					// Write an attribute to identify this and version
+					oLockWriter.WriteStartElement( "MirilixRevuToolSetLock" );
 
-				// Write the version number
-				oLockWriter.WriteAttributeString( "Version", 1.0.ToString( PDFUtil.NFI ) );
+					// Write the version number
+					oLockWriter.WriteAttributeString( "Version", 1.0.ToString( PDFUtil.NFI ) );
 
-				// Write the user name and the computer name
-				oLockWriter.WriteElementString( "UserName", GetLocalUser() );
-				oLockWriter.WriteElementString( "ComputerName", GetLocalComputer() );
+					// Write the user name and the computer name
+					oLockWriter.WriteElementString( "UserName", GetLocalUser() );
+					oLockWriter.WriteElementString( "ComputerName", GetLocalComputer() );
 
-				oLockWriter.WriteEndElement();
-				oLockWriter.WriteEndDocument();
+					oLockWriter.WriteEndElement();
+					oLockWriter.WriteEndDocument();
 
-				// Closing the writer also closes the stream, so the file is released.
-				oLockWriter.Close();
+					// Closing the writer also closes the stream, so the file is released.
+					oLockWriter.Close();
+				}
 
 				return true;
 
