@@ -56,17 +56,19 @@ namespace Mirilix.Redline.JavaScript
 
 		public Boolean Println(IntPtr cx, IntPtr obj, UInt32 argc, Int32[] argv, ref Int32 rval)
 		{
-			// Called off the UI thread, the line isn't printed and rval is left unset, yet true is
-			// still returned.
+			// Converts the first argument to a string with the script engine before printing
+			// it; called off the UI thread, the line is printed on the UI thread.
+			IntPtr text = JavaScriptEngine.JS_ValueToString(cx, argv[0]);
+			String luaText = JavaScriptEngine.JS_GetStringBytes(text);
 			if (!consoleTab.InvokeRequired)
 			{
-				// Converts the first argument to a string with the script engine before printing
-				// it.
-				IntPtr text = JavaScriptEngine.JS_ValueToString(cx, argv[0]);
-				String luaText = JavaScriptEngine.JS_GetStringBytes(text);
 				consoleTab.PrintLine(luaText);
-				rval = JavaScriptEngine.BOOLEAN_TO_JSVAL(true);
 			}
+			else
+			{
+				consoleTab.BeginInvoke(new Action<String>(delegate(String s) { consoleTab.PrintLine(s); }), luaText);
+			}
+			rval = JavaScriptEngine.BOOLEAN_TO_JSVAL(true);
 
 			return true;
 		}
