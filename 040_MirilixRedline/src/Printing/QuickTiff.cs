@@ -253,6 +253,8 @@ namespace Mirilix.Redline.Printing
       moDialogProgress.Progress = 0;
       moDialogProgress.Message = Properties.Resources.dlgMessageInitializingExport;
 
+      Bitmap global = null;
+
       try
       {
         List<Page> pLockList = new List<Page>();
@@ -298,8 +300,6 @@ namespace Mirilix.Redline.Printing
           ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.ColorDepth, 32L);
           ep.Param[x] = new EncoderParameter(enc, (long)EncoderValue.MultiFrame);
         }
-
-        Bitmap global = null;
 
         int p2 = 0;
 
@@ -379,6 +379,7 @@ namespace Mirilix.Redline.Printing
             {
               ep.Param[x] = new EncoderParameter(enc, (long)EncoderValue.FrameDimensionPage);
               global.SaveAdd(bmp, ep);
+              bmp.Dispose();
             }
 
             moDialogProgress.Progress = (miPrevPage + 1) * mfProgInc;
@@ -395,6 +396,8 @@ namespace Mirilix.Redline.Printing
           {
             ep.Param[x] = new EncoderParameter(enc, (long)EncoderValue.Flush);
             global.SaveAdd(ep);
+            global.Dispose();
+            global = null;
           }
 
           p2++;
@@ -422,6 +425,17 @@ namespace Mirilix.Redline.Printing
         PDFUtil.Report.Err(exp);
         // Shown by ShowDialog once the progress dialog has closed.
         msException = exp.Message;
+        // A multi-frame save that did not complete is closed and its partial file removed.
+        if (global != null)
+        {
+          global.Dispose();
+          try
+          {
+            File.Delete(msFile);
+          }
+          catch (IOException) { }
+          catch (UnauthorizedAccessException) { }
+        }
       }
       finally
       {
