@@ -785,9 +785,13 @@ namespace Mirilix.Redline
 		}
 		internal void DocumentReset_Annotations( Document document )
 		{
-			PDFDocumentTab pdfTab = ActiveViewManager.ActiveTab as PDFDocumentTab;
+			PDFDocumentTab pdfTab = ActiveViewManager.GetTab( document ) as PDFDocumentTab;
 			if ( pdfTab == null )
+			{
+				DocumentReset_FormFlags( document );
+				document.RebuildAnnotations( );
 				return;
+			}
 
 			Annotation activeAnnotation = pdfTab.View.ActiveAnnotation;
 			string activeAnnotationName = null;
