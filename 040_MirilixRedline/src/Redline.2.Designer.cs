@@ -195,7 +195,7 @@ namespace Mirilix.Redline
                                 }
                             }
                         }
-                        float zoom = float.Parse(stringBuilder.ToString());
+                        float zoom = float.Parse(stringBuilder.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
                         if (zoom < 1.0)
                         {
