@@ -193,8 +193,10 @@ namespace Mirilix.Redline
 
             if (activeDocument.DocSecurityFlags.CanComment || activeDocument.DocSecurityFlags.CanFillFormFields)
             {
-                DialogSpellCheck dialogSpellCheck = new DialogSpellCheck(this);
-                dialogSpellCheck.ShowDialog(this);
+                using (DialogSpellCheck dialogSpellCheck = new DialogSpellCheck(this))
+                {
+                    dialogSpellCheck.ShowDialog(this);
+                }
             }
         }
 
