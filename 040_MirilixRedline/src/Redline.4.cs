@@ -1152,7 +1152,10 @@ namespace Mirilix.Redline
                         result = (pDocument.SaveAsText(pSelectedPages, pFileName, this.ActiveViewManager.ID));
 
                         // open the text file in its default application
-                        Process.Start(pFileName);
+                        if (result)
+                        {
+                            Process.Start(pFileName);
+                        }
                     }
                 }
             }
