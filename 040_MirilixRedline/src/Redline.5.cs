@@ -124,6 +124,7 @@ namespace Mirilix.Redline {
         lHeaderFooter.ShowDialog(this);
         RefreshDocument();
       }
+      lHeaderFooter.Dispose();
     }
 
     /// <summary>
@@ -173,6 +174,7 @@ namespace Mirilix.Redline {
       }
       else if (dialogStamp.Init(this, pActivePage.Doc, pActivePage.Index, pSelectedPages))
         dialogStamp.ShowDialog(this);
+      dialogStamp.Dispose();
     }
 
     public void DocumentMarkupSpellingMistakes(Page pActivePage, List<int> pSelectedPages) {
@@ -185,6 +187,7 @@ namespace Mirilix.Redline {
       }
       else if (lMarkupSpellingMistakes.Init(this, pActivePage.Doc, pActivePage.Index, pSelectedPages))
         lMarkupSpellingMistakes.ShowDialog(this);
+      lMarkupSpellingMistakes.Dispose();
     }
 
 
@@ -198,6 +201,7 @@ namespace Mirilix.Redline {
       }
       else if (lCreateHyperlinks.Init(this, pActivePage.Doc, pActivePage.Index, pSelectedPages))
         lCreateHyperlinks.ShowDialog(this);
+      lCreateHyperlinks.Dispose();
     }
 
     /// <summary>
@@ -797,6 +801,7 @@ namespace Mirilix.Redline {
         lDocProp.CurrentTab = pTab;
         lDocProp.SetRedline(this);
         lDocProp.ShowDialog(this);
+        lDocProp.Dispose();
 
         HandleWatermarks();
 
