@@ -87,7 +87,7 @@ namespace Mirilix.Redline
             fItem03.Image = alternate ? Properties.Resources.Icon02Alt : Properties.Resources.Icon02;
             fItem04.Image = alternate ? Properties.Resources.Icon03Alt : Properties.Resources.Icon03;
             fItem05.Image = alternate ? Properties.Resources.Icon04Alt : Properties.Resources.Icon04;
-            fItem06.Image = alternate ? Properties.Resources.Icon05 : Properties.Resources.Icon05;
+            fItem06.Image = alternate ? Properties.Resources.Icon05Alt : Properties.Resources.Icon05;
             fItem07.Image = alternate ? Properties.Resources.Icon06Alt : Properties.Resources.Icon06;
             fItem08.Image = alternate ? Properties.Resources.Icon07Alt : Properties.Resources.Icon07;
             fItem09.Image = alternate ? Properties.Resources.Icon08Alt : Properties.Resources.Icon08;
