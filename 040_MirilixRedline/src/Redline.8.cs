@@ -30,6 +30,8 @@ namespace Mirilix.Redline
 
         public static event RedlineHandlerForm OnShowFormRequest;
 
+        private System.Threading.ThreadExceptionEventHandler mThreadExceptionHandler;
+
         public Redline()
         {
             PaintCounter = 3;
@@ -43,9 +45,9 @@ namespace Mirilix.Redline
 
             PDF.Util.PDFUtil.Report.StartLog("Revu.log", DEMO_TITLE_VERSION_EXTN, ver, SerialNumber, true);
 
-            // This subscribes to a static event, so the handler keeps this control reachable for
-            // as long as the Documents type holds it.
-            PDF.Documents.OnProcessInvoke += delegate (DradeZa.Documents.Handler UIHandler) { EventPerform(UIHandler); };
+            // This subscribes to a static event; the handler is removed again when this control
+            // is disposed.
+            PDF.Documents.OnProcessInvoke += EventPerform;
             mDocMan_OnProcessInvoke();
 
             m_strAppName.Text = Properties.Resources.RevuString() + " " + Utilities.Brand.BrandManager.ProductNameShort;
@@ -57,9 +59,15 @@ namespace Mirilix.Redline
             mMouseWheelTimer.Tick += delegate (object obj, EventArgs e) { HandleMouseWheelTimerTick(obj, e); };
             mMouseWheelTimerEnabled = false;
 
-            // Application.ThreadException is static as well; every Redline instance built adds one
-            // more handler.
-            Application.ThreadException += delegate(object obj, System.Threading.ThreadExceptionEventArgs e) { UnhandledException(obj, e); };
+            // Application.ThreadException is static as well; the handler is removed again when
+            // this control is disposed.
+            mThreadExceptionHandler = delegate(object obj, System.Threading.ThreadExceptionEventArgs e) { UnhandledException(obj, e); };
+            Application.ThreadException += mThreadExceptionHandler;
+            this.Disposed += delegate(object obj, EventArgs e)
+            {
+                PDF.Documents.OnProcessInvoke -= EventPerform;
+                Application.ThreadException -= mThreadExceptionHandler;
+            };
 
             mClosingDocOnly = false;
 
