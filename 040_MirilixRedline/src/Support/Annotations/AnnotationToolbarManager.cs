@@ -40,6 +40,7 @@ namespace Mirilix.Redline.Support.Annotations
         private ToolStripButton showGridButton, snapToGridButton, snapToContentButton, reuseButton, synchronizeViewsButton;
         private ContextMenuStrip stampContextMenu;
         private StampWatcher stampWatcher;
+        private Bitmap linePreviewBitmap;
         #endregion
 
         #region Constructor and Initialization
@@ -340,10 +341,10 @@ namespace Mirilix.Redline.Support.Annotations
                 StampMenuItem newStampToolbarMenuItem = new StampMenuItem(redline, pFileName);
                 newStampToolbarMenuItem.Image = pImage;
                 int insertIndex = -1;
-                // Scans only the stamp rows between the two leading items and the four trailing
-                // command items, so a new stamp is placed in case-insensitive file-name order
-                // among the existing stamps.
-                for (int i = 2; i < stampContextMenu.Items.Count - 3; i++)
+                // Scans only the stamp rows after slot 0 and before the four trailing command
+                // items, so a new stamp is placed in case-insensitive file-name order among the
+                // existing stamps.
+                for (int i = 1; i < stampContextMenu.Items.Count - 3; i++)
                 {
                     StampMenuItem stampMenuItem = stampContextMenu.Items[i] as StampMenuItem;
                     if (stampMenuItem != null)
@@ -658,13 +659,25 @@ namespace Mirilix.Redline.Support.Annotations
             // new entry.
             if (!(stampContextMenu.Items[0] is ToolStripSeparator))
             {
+                ToolStripItem oldContextItem = stampContextMenu.Items[0];
                 stampContextMenu.Items.RemoveAt(0);
+                if (!(oldContextItem is StampMenuItem) && oldContextItem.Image != null)
+                {
+                    oldContextItem.Image.Dispose();
+                }
+                oldContextItem.Dispose();
             }
             stampContextMenu.Items.Insert(0, tsmiContextMenu);
 
             if (!(redline.bgw.DropDownItems[0] is ToolStripSeparator))
             {
+                ToolStripItem oldToolbarItem = redline.bgw.DropDownItems[0];
                 redline.bgw.DropDownItems.RemoveAt(0);
+                if (!(oldToolbarItem is StampMenuItem) && oldToolbarItem.Image != null)
+                {
+                    oldToolbarItem.Image.Dispose();
+                }
+                oldToolbarItem.Dispose();
             }
             redline.bgw.DropDownItems.Insert(0, tsmiToolbarMenu);
         }
@@ -1844,6 +1857,7 @@ namespace Mirilix.Redline.Support.Annotations
             if (ddCount == 0)
             {
                 sdd.AddRange(AnnotationPropertyManager.ett);
+                ddCount = sdd.Count;
             }
             if (required)
             {
@@ -2008,6 +2022,11 @@ namespace Mirilix.Redline.Support.Annotations
             // Layout is suspended around the image swap so the strip does not re-layout twice.
             redline.ᐦ().ᐉ().SuspendLayout();
             redline.ᐦ().ᐁ().Image = bmp;
+            if (linePreviewBitmap != null)
+            {
+                linePreviewBitmap.Dispose();
+            }
+            linePreviewBitmap = bmp;
             redline.ᐦ().ᐉ().ResumeLayout();
         }
 
