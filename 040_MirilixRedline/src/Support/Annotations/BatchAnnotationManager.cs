@@ -263,7 +263,7 @@ namespace Mirilix.Redline.Support.Annotations
                 // Marshalled to the UI thread the same way as Begin.
                 myRedline.Invoke(new BatchAnnotManEnd(End), new object[] { pDoc, pText, pImage });
             }
-            else if (myBatchedDocuments.TryGetValue(pDoc, out BatchAnnotationDoc foundBatch))
+            else if (pDoc != null && myBatchedDocuments.TryGetValue(pDoc, out BatchAnnotationDoc foundBatch))
             {
                 // Inner Ends only decrement the count. OnEndBatch, TransactionEnd and ResumeLines
                 // happen only when the outermost level closes.
@@ -315,7 +315,7 @@ namespace Mirilix.Redline.Support.Annotations
             {
                 myRedline.Invoke(new BatchAnnotManEnd(Cancel), new object[] { pDoc, pText, pImage });
             }
-            else if (myBatchedDocuments.TryGetValue(pDoc, out BatchAnnotationDoc foundBatch))
+            else if (pDoc != null && myBatchedDocuments.TryGetValue(pDoc, out BatchAnnotationDoc foundBatch))
             {
                 if (foundBatch.NestSubtract())
                 {//nest is finished
