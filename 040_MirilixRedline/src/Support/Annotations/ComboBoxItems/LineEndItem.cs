@@ -132,7 +132,7 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
             e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
             e.Graphics.DrawLine(p, p0, p1);
             // Clips to the item bounds so a large end shape cannot paint over neighbouring items.
-            e.Graphics.Clip = new Region(e.Bounds);
+            using (Region clipRegion = new Region(e.Bounds)) { e.Graphics.Clip = clipRegion; }
             GraphicsPath g = null;
             if (myStart)
             {
@@ -149,7 +149,7 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
             // Mirrors around the item's centre line, y' = 2*centerY - y, so the end path is
             // flipped vertically. With centerY 28, y=20 maps to 36. Points on the centre line stay
             // put.
-            e.Graphics.MultiplyTransform(new Matrix(1, 0, 0, -1, 0, (e.Bounds.Y + e.Bounds.Height / 2) * 2f));
+            using (Matrix mirror = new Matrix(1, 0, 0, -1, 0, (e.Bounds.Y + e.Bounds.Height / 2) * 2f)) { e.Graphics.MultiplyTransform(mirror); }
             // Only closed shapes are filled. Open arrows, butt and slash are stroked only.
             switch (myLineEndEnu)
             {
@@ -165,6 +165,8 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
             // The saved transform is restored and the clip reset, because the Graphics object is
             // shared with the rest of the owner-draw pass.
             e.Graphics.Transform = t;
+            t.Dispose();
+            g.Dispose();
             e.Graphics.ResetClip();
             if (itemBackColor != null)
             {
@@ -182,8 +184,8 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
         }
         public override int GetHashCode()
         {
-            // This hash is not derived from LineEndEnu, so equal items can hash differently.
-            return base.GetHashCode();
+            // This hash is derived from LineEndEnu, so equal items hash alike.
+            return myLineEndEnu.GetHashCode();
         }
     }
 }
