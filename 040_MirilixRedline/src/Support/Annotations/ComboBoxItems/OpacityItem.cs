@@ -112,12 +112,12 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
         #region Object
         public override Boolean Equals(Object obj)
         {
-            // Equality is by exact opacity value, while the hash code comes from the base object.
+            // Equality is by exact opacity value, and the hash code comes from the same value.
             return (obj is OpacityItem && (obj as OpacityItem).Opacity == m_fOpacity);
         }
         public override Int32 GetHashCode()
         {
-            return base.GetHashCode();
+            return m_fOpacity.GetHashCode();
         }
         #endregion
     }
