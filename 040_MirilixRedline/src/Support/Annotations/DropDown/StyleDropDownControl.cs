@@ -79,10 +79,15 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
 		/// <param name="pItem"></param>
 		public void Remove(AStyleItem pItem)
 		{
-			this._items.Remove(pItem);
-			// Shrinks the height even when the item was not in the list, which can leave height
-			// and count out of step.
-			this.Height -= _rowHeight;
+			int _index = this._items.IndexOf(pItem);
+			if (this._items.Remove(pItem))
+			{
+				if (_index < this._selectIndex)
+					this._selectIndex--;
+				// Shrinks the height only when the item was in the list, keeping height
+				// and count in step.
+				this.Height -= _rowHeight;
+			}
 		}
 
 
