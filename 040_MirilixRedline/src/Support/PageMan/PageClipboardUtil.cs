@@ -24,6 +24,8 @@ namespace Mirilix.Redline.Support.PageMan
                     pRedline.Cursor = Cursors.WaitCursor;
 
                     Document tempDoc = pRedline.Documents.CreateTempDocument("CopyBuffer.pdf");
+                    try
+                    {
 
                     // Selected pages go in after page 1 of the new temp document; that first page
                     // is then deleted by index 0, so only the copied pages remain.
@@ -61,9 +63,12 @@ namespace Mirilix.Redline.Support.PageMan
 
                     Clipboard.SetData("Mirilix PDF Copy Pages", storeData.ToString());
 
-                    pRedline.Documents.Close(tempDoc);
-
                     return true;
+                    }
+                    finally
+                    {
+                        pRedline.Documents.Close(tempDoc);
+                    }
                 }
                 finally
                 {
