@@ -223,11 +223,17 @@ namespace Mirilix.Redline.Dialogs.Profiles
                                         // In international builds the display name is stored
                                         // inside the profile file. It is rewritten so the list
                                         // shows the new name rather than the old one.
-                                        if (LocalizationUtil.IsInternational)
+                                        try
                                         {
-                                            Mirilix.Redline.Support.Preferences.ProfileItem.ChangeDisplayName(newfile, str2);
+                                            if (LocalizationUtil.IsInternational)
+                                            {
+                                                Mirilix.Redline.Support.Preferences.ProfileItem.ChangeDisplayName(newfile, str2);
+                                            }
                                         }
-                                        this.RefreshProfiles();
+                                        finally
+                                        {
+                                            this.RefreshProfiles();
+                                        }
                                     }
                                 }
                             }

@@ -109,6 +109,7 @@ namespace Mirilix.Redline.Support.Preferences
 			}
 			catch
 			{
+				throw;
 			}
 		}
 		#endregion Public Static Functions
