@@ -831,8 +831,8 @@ namespace Mirilix.Redline.Support.Toolbar
 
 			mToolStripButtons[ToolbarButtonEnu.AlignLeft].Image = USE_ALTERNATE_ICONS ? Properties.Resources.after_align_left_alt_small : Properties.Resources.after_align_left_small;
 			mToolStripButtons[ToolbarButtonEnu.AlignTop].Image = USE_ALTERNATE_ICONS ? Properties.Resources.after_align_right_alt_small : Properties.Resources.after_align_right_small;
-			mToolStripButtons[ToolbarButtonEnu.AlignRight].Image = USE_ALTERNATE_ICONS ? Properties.Resources.after_align_center1_alt_small : Properties.Resources.after_align_center2_small;
-			mToolStripButtons[ToolbarButtonEnu.AlignBottom].Image = USE_ALTERNATE_ICONS ? Properties.Resources.after_align_center2_alt_small : Properties.Resources.after_align_center1_small;
+			mToolStripButtons[ToolbarButtonEnu.AlignRight].Image = USE_ALTERNATE_ICONS ? Properties.Resources.after_align_center2_alt_small : Properties.Resources.after_align_center2_small;
+			mToolStripButtons[ToolbarButtonEnu.AlignBottom].Image = USE_ALTERNATE_ICONS ? Properties.Resources.after_align_center1_alt_small : Properties.Resources.after_align_center1_small;
 			mToolStripButtons[ToolbarButtonEnu.MirrorHorizontal].Image = USE_ALTERNATE_ICONS ? Properties.Resources.after_flip_horizontal_alt_small : Properties.Resources.after_flip_horizontal_small;
 			mToolStripButtons[ToolbarButtonEnu.MirrorVertical].Image = USE_ALTERNATE_ICONS ? Properties.Resources.after_flip_vertical_alt_small : Properties.Resources.after_flip_vertical_small;
 			
