@@ -213,11 +213,11 @@ namespace Mirilix.Core.Utilities.UI
         }
         else
         {
-          string leadingTrailingWhitespacesRe = @"^[ \r\n\t].+[ \r\n\t]$";
+          string leadingTrailingWhitespacesRe = @"^[ \r\n\t]|[ \r\n\t]$";
           Match matchWs = Regex.Match(certName, leadingTrailingWhitespacesRe);
           if (matchWs.Success)
           {
-            m_oErrorProvider.SetError(m_oDepartmentNameTextBox, "Enter a valid Department Name");
+            m_oErrorProvider.SetError(m_oFriendlyNameTextBox, "Enter a valid Friendly Name");
             e.Cancel = true;
           }
           else
