@@ -87,8 +87,8 @@ namespace Mirilix.Core.Utilities.UI.DropDown
         #region Members
 
         /// <summary>
-        /// Keyed by button and shared across all drop-downs. Entries are never removed here, so an
-        /// attached button stays referenced for the life of the process.
+        /// Keyed by button and shared across all drop-downs. An entry is removed when its button
+        /// is disposed.
         /// </summary>
         private static Dictionary<Button, ColorDropDownOptions> BUTTON_REGISTRY = new Dictionary<Button, ColorDropDownOptions>();
         /// <summary>
@@ -334,13 +334,21 @@ namespace Mirilix.Core.Utilities.UI.DropDown
             BUTTON_REGISTRY[pButton] = oOptions;
             pButton.Click -= new EventHandler(pButton_Click);
             pButton.Click += new EventHandler(pButton_Click);
+            pButton.Disposed -= new EventHandler(pButton_Disposed);
+            pButton.Disposed += new EventHandler(pButton_Disposed);
             // The strike-through image is kept in step with BackColor only for buttons that allow
             // transparency.
             if (pTransparentAllowed)
             {
+                pButton.BackColorChanged -= new EventHandler(pButton_BackColorChanged);
                 pButton.BackColorChanged += new EventHandler(pButton_BackColorChanged);
                 UpdateButtonTransparentImage(pButton);
             }
+        }
+
+        private static void pButton_Disposed(object sender, EventArgs e)
+        {
+            BUTTON_REGISTRY.Remove((Button)sender);
         }
 
         private static void pButton_BackColorChanged(object sender, EventArgs e)
