@@ -64,7 +64,7 @@ namespace Mirilix.Stamp.StampEditor2.Controls
 
         /// <summary>
         /// Static and shared by all panels. Buttons are held for the life of the process, and
-        /// attaching the same button again replaces its options but adds a second Click handler.
+        /// attaching the same button again replaces its options and keeps a single Click handler.
         /// </summary>
         private static Dictionary<Button, WPFColorDropDownOptions> BUTTON_REGISTRY = new Dictionary<Button, WPFColorDropDownOptions>();
         /// <summary>
@@ -77,6 +77,7 @@ namespace Mirilix.Stamp.StampEditor2.Controls
         {
             WPFColorDropDownOptions oOptions = new WPFColorDropDownOptions(pButton, pTransparentAllowed, pCustomAllowed, pEyeDropperAllowed, pOnSelection);
             BUTTON_REGISTRY[pButton] = oOptions;
+            pButton.Click -= pButton_Click;
             pButton.Click += pButton_Click;
         }
 

@@ -207,6 +207,12 @@ namespace Mirilix.Redline.DropDown {
             //Add on-click to the control
             pButton.Click -= new System.EventHandler(AttachClick);
             pButton.Click += new System.EventHandler(AttachClick);
+            pButton.Disposed -= new System.EventHandler(AttachDisposed);
+            pButton.Disposed += new System.EventHandler(AttachDisposed);
+        }
+
+        private static void AttachDisposed(object pSender, EventArgs pEventArgs) {
+            m_mDropdownOptions.Remove((Button)pSender);
         }
 
         private static void AttachClick(object pSender, EventArgs pEventArgs) {
@@ -245,8 +251,7 @@ namespace Mirilix.Redline.DropDown {
 
 
         /// <summary>
-        /// Holds options for every attached button for the life of the process; entries are never
-        /// removed here.
+        /// Holds options for every attached button; an entry is removed when its button is disposed.
         /// </summary>
         private static Dictionary<Button, BDropDownOptions> m_mDropdownOptions = new Dictionary<Button, BDropDownOptions>();
 
