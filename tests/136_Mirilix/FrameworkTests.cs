@@ -200,6 +200,21 @@ namespace Mirilix.Tests.Framework
             Assert.Equal("P1", found);
         }
 
+        [Fact]
+        public void AQuestionsCheckBoxTurnedOnBeforeShowingSitsUnderTheTextInAGrownForm()
+        {
+            using (var dialog = new Mirilix.Framework.Dialogs.DialogQuestion())
+            {
+                dialog.SetupQuestion("Close", "Close the document?", Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.Yes_No);
+                int height = dialog.Height;
+
+                dialog.CheckBoxVisible = true;
+
+                Assert.True(dialog.Height > height);
+                Assert.True(dialog.Controls.OfType<CheckBox>().Single().Top > dialog.Controls["textBoxStatement"].Bottom);
+            }
+        }
+
         // A lock the rich-text store cannot grant at once is answered with the native HRESULTs: a refused
         // synchronous request is a failure code, a queued read-write request is TS_S_ASYNC (0x40300).
         [Fact]

@@ -32,6 +32,7 @@ namespace Mirilix.Framework.Dialogs
 		}
 
 		private CheckBox checkBox;
+		private bool m_bCheckBoxVisible;
 		private Button buttonThird;
 
 		public DialogQuestion()
@@ -125,11 +126,12 @@ namespace Mirilix.Framework.Dialogs
 		/// </summary>
 		public bool CheckBoxVisible
 		{
-			get { return checkBox.Visible; }
+			get { return m_bCheckBoxVisible; }
 			set
 			{
-				if (checkBox.Visible == value)
+				if (m_bCheckBoxVisible == value)
 					return;
+				m_bCheckBoxVisible = value;
 				checkBox.Visible = value;
 				// Statement places the check box under the text and grows the form to fit it.
 				Statement = Statement;
@@ -156,7 +158,7 @@ namespace Mirilix.Framework.Dialogs
 
 		protected override Control AdditionalControl
 		{
-			get { return (checkBox != null && checkBox.Visible) ? checkBox : null; }
+			get { return (checkBox != null && m_bCheckBoxVisible) ? checkBox : null; }
 		}
 
 		/// <summary>
