@@ -75,7 +75,8 @@ namespace Mirilix.Framework.Dialogs
 				}
 				else
 				{
-					new DialogMessage(DialogMessage.DialogMessageEnum.Err, string.Format(Resources.StrAlreadyExists, SaveName)).ShowDialog(this);
+					using (DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Err, string.Format(Resources.StrAlreadyExists, SaveName)))
+						dialogMessage.ShowDialog(this);
 					DialogResult = DialogResult.No;
 				}
 			}
@@ -100,7 +101,8 @@ namespace Mirilix.Framework.Dialogs
 						textBoxSave.Text = textBoxSave.Text.Trim();
 						if (textBoxSave.Text.Length == 0)
 						{
-							new DialogMessage(DialogMessage.DialogMessageEnum.Err, Resources.StrBlankSettings).ShowDialog(this);
+							using (DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Err, Resources.StrBlankSettings))
+								dialogMessage.ShowDialog(this);
 							return false;
 						}
 					}
@@ -144,7 +146,8 @@ namespace Mirilix.Framework.Dialogs
 					}
 					if (result)
 					{
-						new DialogMessage(DialogMessage.DialogMessageEnum.Err, Resources.StrInvalidCharacterSave).ShowDialog(this);
+						using (DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Err, Resources.StrInvalidCharacterSave))
+							dialogMessage.ShowDialog(this);
 						foreach (char c2 in list)
 						{
 							textBoxSave.Text = textBoxSave.Text.Replace(new string(c2, 1), "");
