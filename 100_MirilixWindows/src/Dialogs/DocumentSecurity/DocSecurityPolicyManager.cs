@@ -126,7 +126,7 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
                 pRtnName = dialog.SaveName;
                 pAdded = !m_oSavedItemsDict.ContainsKey(pRtnName);
                 m_oCurrentItem.Save(pRtnName);
-                m_oSavedItemsDict[pRtnName] = m_oCurrentItem;
+                m_oSavedItemsDict[pRtnName] = m_oCurrentItem.Clone();
                 if (pAdded)
                 {
                     OnUpdated?.Invoke();
