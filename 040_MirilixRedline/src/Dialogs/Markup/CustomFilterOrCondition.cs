@@ -359,7 +359,7 @@ namespace Mirilix.Redline.Dialogs.Markup
             pBuilder.Append(' ');
 
             string valueString = this.CustomValue;
-            if (valueString == null)
+            if (string.IsNullOrEmpty(valueString))
             {
                 ATLSubItem valueSubItem = this.Value;
                 if (valueSubItem != null)
