@@ -242,7 +242,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 			sbAppend.Append(text);
 			sbAppend.Append(' ');
 			string text2 = CustomValue;
-			if (text2 == null)
+			if (string.IsNullOrEmpty(text2))
 			{
 				ATLSubItem value = Value;
 				if (value != null)
