@@ -161,6 +161,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
                 DialogMessage dlg = new DialogMessage(DialogMessage.DialogMessageEnum.Msg);
                 dlg.Statement = Resources.StrErrNoPagesToSummarize;
                 dlg.ShowDialog(this);
+                dlg.Dispose();
 
                 if (pOut != null)
                 {
