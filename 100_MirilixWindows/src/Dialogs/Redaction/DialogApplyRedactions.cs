@@ -103,7 +103,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
             m_oDialogProgress.OnProgressCancel += new Dialogs.DialogProgressViewModel.ProgressProcess(m_oDialogProgress_OnProgressCancel);
             m_oDialogProgress.OnProgressClose += new Dialogs.DialogProgressViewModel.ProgressProcess(m_oDialogProgress_OnProgressClose);
             // This subscribes to a static event, so the event keeps a reference to this dialog
-            // until OnProgressClose removes the handler.
+            // until OnProgressClose or the closing of this dialog removes the handler.
             Redline.Core.Documents.OnProgressLoad += new HandlerPageProgress(Documents_OnProgressPage);
 
             m_bRedactText = true;
@@ -374,6 +374,12 @@ namespace Mirilix.Windows.Dialogs.Redaction
             base.CleanUp();
         }
 
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            Redline.Core.Documents.OnProgressLoad -= new HandlerPageProgress(Documents_OnProgressPage);
+            base.OnFormClosed(e);
+        }
+
         #endregion
 
 
@@ -550,7 +556,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
                 if (PriorityLocked) pDoc.PriorityLockExit(1.0f);
             }
 
-            return true;
+            return PriorityLocked;
         }
 
         private void buttonAdvanced_Click(object sender, EventArgs e)
