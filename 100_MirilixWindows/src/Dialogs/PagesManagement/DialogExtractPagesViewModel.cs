@@ -115,7 +115,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             m_oDialogProgress.OnProgressProcess += this.ProcessExtraction;
             m_oDialogProgress.OnProgressCancel += this.OnProgressCancel;
             // A static event holds this instance until CleanUpProgress detaches it after the
-            // progress task runs.
+            // progress task runs, or OnWindowClosed does.
             Redline.Core.Documents.OnProgressDoc += OnProgressDoc;
 
             DeletePages = DradeZa.APreferences.Keg.ExtractPagesDeletePageAfter;
@@ -473,6 +473,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             pDialogProgress.OnProgressProcess -= this.ProcessExtraction;
             pDialogProgress.OnProgressCancel -= this.OnProgressCancel;
             Redline.Core.Documents.OnProgressDoc -= OnProgressDoc;
+        }
+
+        public override void OnWindowClosed()
+        {
+            Redline.Core.Documents.OnProgressDoc -= OnProgressDoc;
+            base.OnWindowClosed();
         }
 
         /// <summary>
