@@ -458,9 +458,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 // bSwapping records whether the width and height fields currently hold landscape
                 // values. When the custom size is active, switching orientation swaps the typed
                 // numbers back into the right members rather than reloading them from the item.
-                // The boxes show centimetres when metric is selected, but the values go into
-                // m_nwidth and m_nheight as typed, and the update calls below then scale them by
-                // 2.54.
+                // The boxes show centimetres when metric is selected, so typed values are converted
+                // to inches before the update calls below scale them back by 2.54.
                 if (radioButtonPortrait.Checked)
                 {
                     if (textBoxWidth.Enabled && !string.IsNullOrEmpty(textBoxWidth.Text))
@@ -475,6 +474,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                             float.TryParse(textBoxHeight.Text, out m_nheight);
                             float.TryParse(textBoxWidth.Text, out m_nwidth);
                         }
+                        convertTypedToInches();
                     }
                     else
                     {
@@ -500,6 +500,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                             float.TryParse(textBoxHeight.Text, out m_nheight);
                             float.TryParse(textBoxWidth.Text, out m_nwidth);
                         }
+                        convertTypedToInches();
                     }
                     else
                     {
@@ -526,6 +527,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 m_nheight = adjustedHeight / 25.4f;
             }
 
+        }
+        private void convertTypedToInches()
+        {
+            if (_unit == PreferenceKeg.UnitsEnu.Metric)
+            {
+                m_nwidth = m_nwidth / 2.54f;
+                m_nheight = m_nheight / 2.54f;
+            }
         }
         private void radioButtonPage_CheckedChanged(object sender, EventArgs e)
         {
@@ -648,7 +657,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                             dlg.SetupQuestion(Properties.Resources.DocumentOpenActionChangeTitle,
                                 Properties.Resources.DocumentOpenActionChangeQuestion.Replace("\\r\\n", "\r\n"),
                                 DialogQuestion.DialogQuestionEnum.Yes_No);
-                            if (dlg.ShowDialog(this) == DialogResult.Yes)
+                            DialogResult answer = dlg.ShowDialog(this);
+                            dlg.Dispose();
+                            if (answer == DialogResult.Yes)
                             {
                                 m_doc.DocCatalog.DeleteOpenAction(true);
                             }
