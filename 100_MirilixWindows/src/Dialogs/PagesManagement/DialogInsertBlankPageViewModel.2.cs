@@ -543,7 +543,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         {
                             DialogQuestion question = new DialogQuestion();
                             question.SetupQuestion(CoreLoc.Translated.StrDeleteOpenAction, CoreLoc.Translated.StrDeleteOpenActionQuestion.Replace("\\r\\n", "\r\n"), DialogQuestion.DialogQuestionEnum.Yes_No);
-                            if (question.ShowDialog() == System.Windows.Forms.DialogResult.Yes)
+                            System.Windows.Forms.DialogResult answer = question.ShowDialog();
+                            question.Dispose();
+                            if (answer == System.Windows.Forms.DialogResult.Yes)
                             {
                                 _document.DocCatalog.DeleteOpenAction(true);
                             }
