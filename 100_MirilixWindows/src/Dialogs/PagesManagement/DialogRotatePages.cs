@@ -234,6 +234,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 					dialog.ShowDialog(Mirilix.Framework.Redline.Core.ParentWindow);
 					CleanUp();
 				}
+				dialog.Dispose();
 
 				DialogResult = DialogResult.None;
 				return false;
