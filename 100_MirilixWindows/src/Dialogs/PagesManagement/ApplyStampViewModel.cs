@@ -978,6 +978,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 }
                 Document lExecutionDoc = lDoc.Document;
                 List<int> lPages = lDoc.Pages;
+                _success = false;
                 //-------------------------------
                 // Set up for undo history
                 Redline.Core.BatchAnnotationManager.Begin(lExecutionDoc, CoreLoc.Translated.StrApplyStamp, true);
