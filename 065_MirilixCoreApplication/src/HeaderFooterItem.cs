@@ -84,9 +84,8 @@ namespace Mirilix.Core.Application
             _tempDocGetter = pTempDocumentGetter;
         }
         /// <summary>
-        /// The copy shares the six PageHeaderFooter objects and the font item with the source. Only
-        /// the margins are cloned, so changing a template through the copy also changes it in the
-        /// original.
+        /// The copy gets its own PageHeaderFooter objects built from the source templates and its
+        /// own margins clone; the font item is shared with the source.
         /// </summary>
         private HeaderFooterItem(HeaderFooterItem pCopy)
         {
@@ -97,8 +96,8 @@ namespace Mirilix.Core.Application
             m_oFooterData = new PageHeaderFooter[3];
             for (int i = 0; i < 3; ++i)
             {
-                m_oHeaderData[i] = pCopy.m_oHeaderData[i];
-                m_oFooterData[i] = pCopy.m_oFooterData[i];
+                m_oHeaderData[i] = pCopy.m_oHeaderData[i] != null ? new PageHeaderFooter(pCopy._tempDocGetter.Invoke(), pCopy.m_oHeaderData[i].Template, (PageHeaderFooter.PageHeaderFooterJustificationEnum)i) : null;
+                m_oFooterData[i] = pCopy.m_oFooterData[i] != null ? new PageHeaderFooter(pCopy._tempDocGetter.Invoke(), pCopy.m_oFooterData[i].Template, (PageHeaderFooter.PageHeaderFooterJustificationEnum)(i + 3)) : null;
             }
 
             this.m_oFontItem = pCopy.m_oFontItem;

@@ -38,5 +38,22 @@ namespace Mirilix.Tests.CoreApplication
             Assert.Equal("Stamp", saved.Element("HeaderFooterName").Value);
             Assert.Null(saved.Element("FooterLeft"));
         }
+
+        [Fact]
+        public void EditingATemplateOfAChosenPresetLeavesTheSavedPresetUnchanged()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            var manager = new HeaderFooterManagerBase(() => null);
+            manager.LoadUserSettings(XElement.Parse(
+                "<HeaderFooter><HeaderFooterItem><Font PostscriptName=\"Helvetica\" /><HeaderLeft>Page &lt;&lt;1&gt;&gt;</HeaderLeft>" +
+                "<HeaderFooterName>Stamp</HeaderFooterName></HeaderFooterItem></HeaderFooter>"));
+
+            manager.SetItem(1, "Stamp");
+            manager.CurrentItem.SetPageHeadersTemplete(0, "Draft");
+            manager.SetItem(1, "Stamp");
+
+            Assert.Equal("Page <<1>>", manager.CurrentItem.PageHeaders[0].Template);
+        }
     }
 }

@@ -114,16 +114,16 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter
             m_Name = pCopy.m_Name;
             // The copy starts with the same dirty state as the source.
             m_IsDirty = pCopy.m_IsDirty;
-            // New arrays are made, but the template objects in them are shared with the source
-            // item, so changing a template in place through one item changes the other too.
+            // New arrays are made, with template objects of their own built from the source's
+            // templates.
             m_PageHeaders = new PageHeaderFooter[3];
             m_PageFooters = new PageHeaderFooter[3];
             for (int i = 0; i < 3; i++)
             {
-                m_PageHeaders[i] = pCopy.m_PageHeaders[i];
-                m_PageFooters[i] = pCopy.m_PageFooters[i];
+                m_PageHeaders[i] = pCopy.m_PageHeaders[i] != null ? new PageHeaderFooter(Redline.Core.TempDocument, pCopy.m_PageHeaders[i].Template, (PageHeaderFooter.PageHeaderFooterJustificationEnum)i) : null;
+                m_PageFooters[i] = pCopy.m_PageFooters[i] != null ? new PageHeaderFooter(Redline.Core.TempDocument, pCopy.m_PageFooters[i].Template, (PageHeaderFooter.PageHeaderFooterJustificationEnum)(i + 3)) : null;
             }
-            // The font item is also shared, while the margins are cloned so margin edits on the
+            // The font item is shared, while the margins are cloned so margin edits on the
             // copy stay separate.
             m_FontItem = pCopy.m_FontItem;
             m_FontSize = pCopy.m_FontSize;
