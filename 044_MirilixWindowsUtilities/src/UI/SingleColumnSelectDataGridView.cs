@@ -58,6 +58,7 @@ namespace Mirilix.Windows.Utilities.UI
         /// <param name="e">arguments</param>
         protected override void OnSelectionChanged(System.EventArgs e)
         {
+            bool bEntered = false;
             try
             {
                 if (_isInOnSelectionChanged
@@ -68,6 +69,7 @@ namespace Mirilix.Windows.Utilities.UI
                 }
 
                 _isInOnSelectionChanged = true;
+                bEntered = true;
 
                 // The previously selected column wins, so a selection extended into another column
                 // snaps back to the column already in use.
@@ -88,6 +90,10 @@ namespace Mirilix.Windows.Utilities.UI
             }
             finally
             {
+                if (bEntered)
+                {
+                    _isInOnSelectionChanged = false;
+                }
                 // use this var to keep track of what the previously selected column was
                 _indexSelectedColumn = (SelectedCells.Count > 0) ? SelectedCells[0].ColumnIndex : -1;
                 // The finally also runs on the early returns, so the tracked column and the base

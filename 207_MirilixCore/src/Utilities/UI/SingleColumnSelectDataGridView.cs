@@ -48,6 +48,7 @@ namespace Mirilix.Core.Utilities.UI
 
         protected override void OnSelectionChanged(EventArgs e)
         {
+            bool bEntered = false;
             try
             {
                 // ClearSelection and setting Selected raise SelectionChanged again. The flag stops
@@ -56,6 +57,7 @@ namespace Mirilix.Core.Utilities.UI
                     return;
 
                 _isInOnSelectionChanged = true;
+                bEntered = true;
                 // Prefers the column of the previous selection, so dragging sideways keeps the
                 // original column. It falls back to the first selected cell.
                 var columnIndex = _indexSelectedColumn >= 0 ? _indexSelectedColumn : SelectedCells[0].ColumnIndex;
@@ -74,6 +76,8 @@ namespace Mirilix.Core.Utilities.UI
             }
             finally
             {
+                if (bEntered)
+                    _isInOnSelectionChanged = false;
                 // This also runs on the early returns, so SelectedColumn always matches the
                 // current selection, or -1 when nothing is selected.
                 _indexSelectedColumn = SelectedCells.Count > 0 ? SelectedCells[0].ColumnIndex : -1;
