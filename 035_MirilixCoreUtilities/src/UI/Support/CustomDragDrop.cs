@@ -104,8 +104,8 @@ namespace Mirilix.Core.Utilities.UI.Support
         {
             if (_currentlyDragging)
             {
-                // DisplayRectangle is in client coordinates, the same as the mouse arguments.
-                if (TargetControl.DisplayRectangle.Contains(pMouseEventArgs.X, pMouseEventArgs.Y))
+                // ClientRectangle is in client coordinates, the same as the mouse arguments.
+                if (TargetControl.ClientRectangle.Contains(pMouseEventArgs.X, pMouseEventArgs.Y))
                 {
                     // We're somewhere we can drop the item, check if we need to fire the DragEnter event
                     if (_firedLeave)
