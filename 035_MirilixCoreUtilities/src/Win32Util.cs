@@ -118,7 +118,7 @@ namespace Mirilix.Core.Utilities
                     // "C:\Prog" both give "C:\Prog\Revu".
                     if (lsAppPath.EndsWith("\\"))
                         lsAppPath += lsAppName;
-                    else
+                    else if (lsAppPath.Length > 0)
                         lsAppPath = lsAppPath + "\\" + lsAppName;
                 }
             }
