@@ -106,15 +106,14 @@ namespace Mirilix.Windows.Utilities
                 RegistryKey rkSettings = Registry.LocalMachine.OpenSubKey(alternateDllFolder, false);
                 if (rkSettings != null)
                 {
-                    // An absent InstallFolder value yields "" here, so the result becomes "\Revu"
-                    // rather than empty; callers see a non-empty string in that case.
+                    // An absent or empty InstallFolder value leaves the result "".
                     revuAlternateFolder = (string)rkSettings.GetValue("InstallFolder", "");
                     rkSettings.Close();
                     // The separator check keeps exactly one backslash between the install folder
                     // and "Revu" whether or not the registry value ends with one.
                     if (revuAlternateFolder.EndsWith("\\"))
                         revuAlternateFolder = revuAlternateFolder + revSysFolder;
-                    else
+                    else if (revuAlternateFolder.Length > 0)
                         revuAlternateFolder = revuAlternateFolder + "\\" + revSysFolder;
                 }
             }               
@@ -134,8 +133,8 @@ namespace Mirilix.Windows.Utilities
             // older install's folder.
 
             string revuAlternateFolder = GetAlternateSystem32DllFolder("2019");
-            // An empty folder means the registry key could not be opened, so the DLL directory is
-            // left unchanged and the message below is returned.
+            // An empty folder means the registry key or its InstallFolder could not be read, so the
+            // DLL directory is left unchanged and the message below is returned.
             if (!string.IsNullOrEmpty(revuAlternateFolder))
             {   
                 // .NET already internally sets the dll search order:

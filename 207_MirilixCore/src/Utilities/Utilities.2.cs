@@ -248,8 +248,7 @@ namespace Mirilix.Core.Utilities
                 RegistryKey oRegInstall = Registry.LocalMachine.OpenSubKey(strKeyBase, false);
                 if (oRegInstall != null)
                 {
-                    // A missing value becomes "", which still gets "\Revu" appended. The result is
-                    // then "\Revu" rather than empty.
+                    // A missing or empty value leaves the result "".
                     path = (string)oRegInstall.GetValue("InstallFolder", "");
                     oRegInstall.Close();
 
@@ -257,7 +256,7 @@ namespace Mirilix.Core.Utilities
                     {
                         path += strDllFolder;
                     }
-                    else
+                    else if (path.Length > 0)
                     {
                         path = path + @"\" + strDllFolder;
                     }

@@ -92,13 +92,13 @@ namespace Mirilix.Core.Utilities
 
                 if (key != null)
                 {
-                    // Example: "C:\Prog\X\" becomes "C:\Prog\X\Revu". An absent InstallFolder
-                    // still gets the suffix, which gives "\Revu".
+                    // Example: "C:\Prog\X\" becomes "C:\Prog\X\Revu". An absent or empty
+                    // InstallFolder stays "".
                     alternateFolder = (string)key.GetValue("InstallFolder", "");
                     key.Close();
                     if (alternateFolder.EndsWith("\\"))
                         alternateFolder += revuSubDir;
-                    else
+                    else if (alternateFolder.Length > 0)
                         alternateFolder += "\\" + revuSubDir;
                 }
             }
