@@ -730,8 +730,8 @@ namespace Mirilix.Redline.Dialogs.Preferences
 
         /// <summary>
         /// Sets the grid spinner for the current units: at most 2.0 in steps of 0.025 for inches,
-        /// at most 5.0 in steps of 0.1 for centimetres. Values above the maximum are clamped;
-        /// values below the spinner's Minimum are not handled here.
+        /// at most 5.0 in steps of 0.1 for centimetres. Values above the maximum or below the
+        /// spinner's Minimum are clamped.
         /// </summary>
         private void SetGridSpacing(Single fValue)
         {
@@ -750,6 +750,10 @@ namespace Mirilix.Redline.Dialogs.Preferences
             if (fValue > fMaximum)
             {
                 fValue = fMaximum;
+            }
+            if ((Decimal)fValue < numericUpDownGridSpacing.Minimum)
+            {
+                fValue = Decimal.ToSingle(numericUpDownGridSpacing.Minimum);
             }
             // Maximum is set before Value, so a value up to the new maximum is accepted even when
             // it is above the old maximum.
