@@ -118,6 +118,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                     }
                 }
             }
+            box.Dispose();
         }
 
         private void browseToolStripMenuItem_Click(object sender, EventArgs e)
