@@ -71,6 +71,8 @@ namespace Mirilix.Windows.Dialogs.Preferences
 			this.checkBoxOpenActionURIInWebTab.Checked = APreferences.Keg.WebShowActionURIInTab;
 			this.checkBoxOpenWebPdfsSplitView.Checked = APreferences.Keg.WebOpenPDFSplitView;
 			this.checkBoxUseStandardFavorites.Checked = APreferences.Keg.WebUseStandardFavorites;
+			this.textBoxStandardFavoritesPath.Enabled = this.checkBoxUseStandardFavorites.Checked;
+			this.buttonBrowseStandardFavorites.Enabled = this.checkBoxUseStandardFavorites.Checked;
 			this.textBoxStandardFavoritesPath.Text = APreferences.Keg.WebStandardFavoritesPath;
 			this.checkBoxShowScriptErrors.Checked = APreferences.Keg.WebShowScriptErrors;
 		}
@@ -115,6 +117,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
 				{
 					this.checkBoxShowScriptErrors.Checked = true;
 				}
+				dialogMessage.Dispose();
 			}
 		}
 
