@@ -458,7 +458,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
                     // which matches the .cer extension offered.
                     byte[] bytes = X509Cert.Export(System.Security.Cryptography.X509Certificates.X509ContentType.Cert);
                     // FileMode.Create overwrites an existing file of the same name.
-                    System.IO.FileStream fs = new System.IO.FileStream(dlg.FileName, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
+                    using System.IO.FileStream fs = new System.IO.FileStream(dlg.FileName, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
                     fs.Write(bytes, 0, bytes.Length);
                     fs.Close();
                 }
