@@ -345,6 +345,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 
 		private void DialogSignFormClosed(object sender, FormClosedEventArgs e)
 		{
+			_UpdatePreviewTimer.Enabled = false;
             if (!_LoadError) _IDManager.Close();
 		}
 
@@ -681,6 +682,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 				{
 					components.Dispose();
 				}
+				_UpdatePreviewTimer?.Dispose();
 			}
 			base.Dispose( disposing );
 		}
