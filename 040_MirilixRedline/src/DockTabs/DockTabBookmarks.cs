@@ -971,7 +971,7 @@ namespace Mirilix.Redline.DockTabs
 			{
 				PDFDocumentTab docTab = m_oDocumentManager.ActiveViewManager.GetTab(pDoc) as PDFDocumentTab;
 				if (docTab != null)
-					RebuildOutline(docTab, m_bNoBookmarkReference);
+					RebuildOutline(docTab, true);
 			}
 		}
 
@@ -1430,6 +1430,7 @@ namespace Mirilix.Redline.DockTabs
 					UnloadControlsForDoc(oDoc);
 					m_oRedline.UpdateDocumentState();
 				}
+				dlg.Dispose();
 			}
 		}
 
