@@ -631,14 +631,14 @@ namespace Mirilix.Framework.Tabs
 
         public void RebuildOutline(Document pDoc)
         {
-            // When an action was cancelled no rebuild happens; otherwise the flag read below is
-            // always false, so this overload never uses reference bookmarks.
+            // When an action was cancelled no rebuild happens; otherwise the old nodes are passed
+            // as reference bookmarks.
             if (!m_bCancelledAction)
             {
                 DocumentContext vDocumentContext = Redline.Core.FindDocumentContext(pDoc);
                 if (vDocumentContext != null)
                 {
-                    RebuildOutline(vDocumentContext, m_bCancelledAction);
+                    RebuildOutline(vDocumentContext, true);
                 }
             }
         }
