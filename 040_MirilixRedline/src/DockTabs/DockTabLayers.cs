@@ -572,6 +572,7 @@ namespace Mirilix.Redline.DockTabs
 				this.toolStripComboBoxConfiguration.Items.Add(oCConfiguration2);
 				this.toolStripComboBoxConfiguration.SelectedItem = oCConfiguration2;
 			}
+			dialogInputBox.Dispose();
 			this.m_oRedline.SetActiveTool();
 		}
 		private void toolStripButtonDeleteConfiguration_Click(object sender, EventArgs e)
@@ -702,7 +703,7 @@ namespace Mirilix.Redline.DockTabs
 		/// </summary>
 		private void showToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			bool p_bShow = !this.showToolStripMenuItem.Checked;
+			bool p_bShow = this.showToolStripMenuItem.CheckState != CheckState.Checked;
 			List<TLNode> selectedNodes = this.tlView.SelectedNodes;
 			if (selectedNodes.Count > 0)
 			{
@@ -751,11 +752,12 @@ namespace Mirilix.Redline.DockTabs
 					this.m_oRedline.UpdateView();
 					this.RefreshLayers();
 				}
+				dialogLayerProperties.Dispose();
 			}
 		}
 		/// <summary>
-		/// Escape takes the same path as Enter, because applyChangesToPhantomTextbox is called with
-		/// false here too.
+		/// Escape cancels the edit, because applyChangesToPhantomTextbox is called with true
+		/// there.
 		/// </summary>
 		private void textBoxPhantom_KeyDown(object sender, KeyEventArgs e)
 		{
@@ -770,7 +772,7 @@ namespace Mirilix.Redline.DockTabs
 			}
 			else if (e.KeyCode == Keys.Escape)
 			{
-				this.applyChangesToPhantomTextbox(false);
+				this.applyChangesToPhantomTextbox(true);
 			}
 		}
 		private void textBoxPhantom_Leave(object sender, EventArgs e)
