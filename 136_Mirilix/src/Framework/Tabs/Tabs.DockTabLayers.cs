@@ -215,7 +215,7 @@ namespace Mirilix.Framework.Tabs
 		/// </summary>
 		private void ShowLayer_Click(object sender, EventArgs e)
 		{
-			bool show = !(sender as ToolStripMenuItem).Checked;
+			bool show = (sender as ToolStripMenuItem).CheckState != CheckState.Checked;
 			List<TLNode> selectedNodes = tlView.SelectedNodes;
 			if (selectedNodes.Count > 0)
 			{
@@ -1200,6 +1200,7 @@ namespace Mirilix.Framework.Tabs
 				comboBoxConfigs.Items.Add(oCConfiguration);
 				comboBoxConfigs.SelectedItem = oCConfiguration;
 			}
+			dialogInputBox.Dispose();
 			Redline.Core.RefreshDisplay();
 		}
 
