@@ -1198,6 +1198,8 @@ namespace Mirilix.Redline.DockTabs
                 }
             }
 
+            tlView.Rebuild(false);
+
             // Update the Selection
             List<Annotation> anns = m_rpdPDFPageViewer.AnnotationProperties.ActiveAnnotations;
             if (anns == null || anns.Count == 0)
