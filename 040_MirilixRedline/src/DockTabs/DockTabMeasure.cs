@@ -320,7 +320,7 @@ namespace Mirilix.Redline.DockTabs
         {
             // A wheel event outside the panel's bounds is handed to the shared wheel handling
             // instead of scrolling this panel.
-            if (!scrollPanel.Bounds.Contains(e.Location))
+            if (!scrollPanel.ClientRectangle.Contains(e.Location))
             {
                 m_oRedline.RedlineUtilities.MouseWheel(scrollPanel, e);
             }

@@ -2125,7 +2125,7 @@ namespace Mirilix.Redline.DockTabs
         private void panelMain_MouseWheel( object sender, MouseEventArgs e )
         {
             // Wheel events outside the panel go to the tool chest.
-            if( !this.panelMain.Bounds.Contains( e.Location ) )
+            if( !this.panelMain.ClientRectangle.Contains( e.Location ) )
             {
                 m_oRedline.ToolChestManager.MouseWheel( this.panelMain, e );
             }
