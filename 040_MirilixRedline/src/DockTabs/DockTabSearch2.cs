@@ -1296,7 +1296,9 @@ namespace Mirilix.Redline.DockTabs
             l_oDialog.SetRedline( m_oRedline );
             l_oDialog.SetupQuestion(Resources.openSearchResultRedactions, Resources.doYouWishToOpenTheRedactionTool, DialogQuestion.DialogQuestionEnum.Yes_No);
             
-            if ( l_oDialog.ShowDialog( this ) == DialogResult.Yes )
+            DialogResult l_oAnswer = l_oDialog.ShowDialog( this );
+            l_oDialog.Dispose();
+            if ( l_oAnswer == DialogResult.Yes )
             {
                 Document l_oDoc = pTouched[0];
                 m_oRedline.DockContainer.DocumentManager.SetActiveDocDisplay( l_oDoc );
@@ -1763,6 +1765,7 @@ namespace Mirilix.Redline.DockTabs
             DialogSearchAndReplace l_oDialog = new DialogSearchAndReplace( m_oRedline, m_oSearchTerms );
             if ( l_oDialog.ShowDialog( m_oRedline ) != DialogResult.OK )
             {
+                l_oDialog.Dispose();
                 return;
             }
 
@@ -1770,6 +1773,7 @@ namespace Mirilix.Redline.DockTabs
             // The fallback font is kept only when the dialog's font mode is Use. Otherwise it is
             // null, and characters without a glyph end the match as a failure.
             m_oReplacementFont = l_oDialog.FontMode == DialogSearchAndReplace.FontReplaceModeEnum.Use ? l_oDialog.FallbackFont : null;
+            l_oDialog.Dispose();
 
             // The process mode and cancel flag are fields because DoReplaceTextProcess runs as a
             // dialog callback and cannot receive arguments.
@@ -1882,6 +1886,7 @@ namespace Mirilix.Redline.DockTabs
                 m_oManager.SetResultsPlayable( l_oDoc );
 
                 l_oDocsToRefresh.Add(l_oDoc);
+                Boolean l_oCancelled = false;
                 try
                 {
                     // All pages of one document are edited inside one transaction that rebuilds on
@@ -1938,7 +1943,8 @@ namespace Mirilix.Redline.DockTabs
                 }
                 finally
                 {
-                    if (m_oCancelProcess)
+                    l_oCancelled = m_oCancelProcess;
+                    if (l_oCancelled)
                     {
                         l_oDoc.TransactionCancelInvoke(m_oRedline, true);
                     }
@@ -1950,7 +1956,10 @@ namespace Mirilix.Redline.DockTabs
 
                 
                 //Remove the processed items from the view.
-                m_oTreeListView.Invoke(new RemoveProcssedNodesHandler(RemoveProcessedNodesFromResult), new object[] { l_oNodes});
+                if (!l_oCancelled)
+                {
+                    m_oTreeListView.Invoke(new RemoveProcssedNodesHandler(RemoveProcessedNodesFromResult), new object[] { l_oNodes});
+                }
 
                 l_oProcessed++;
                 m_oDialogProgress.Progress = l_oFullPart * l_oProcessed;
@@ -2020,9 +2029,8 @@ namespace Mirilix.Redline.DockTabs
 
                 try
                 {
-                    // This flag is set once per page, not once per match. After the first
-                    // character is inserted it stays false for every later match on the page, so
-                    // first-letter casing is copied only for the page's first match.
+                    // This flag is reset for every match, so first-letter casing is copied for
+                    // each match on the page.
                     Boolean l_oIsFirstChar = true;
                     //Var declared outside of loop to improve performance
                     RectangleF l_oTransformRect = default(RectangleF);
@@ -2034,6 +2042,7 @@ namespace Mirilix.Redline.DockTabs
                         if ( l_oPDFText.Match.Count <= 0 ) continue;
 
                         PDFTextChar l_oFirstMatchChar = l_oPDFText.Match[0];
+                        l_oIsFirstChar = true;
 
                         // The match counts as all upper only when every UTF-16 unit is upper case.
                         // Digits, spaces or punctuation make it false. For example, a match on
@@ -2061,7 +2070,7 @@ namespace Mirilix.Redline.DockTabs
 
                             // Casing rule: an all-upper match turns the whole replacement upper,
                             // so "ACME" replaced by "foo" gives "FOO". Otherwise only the first
-                            // inserted character on the page copies the case of the match's first
+                            // inserted character of each match copies the case of the match's first
                             // character.
                             if (l_oAllUpper)
                             {
