@@ -355,12 +355,16 @@ namespace Mirilix.Windows.Tabs
 			DialogSearchAndReplace pDlg = new DialogSearchAndReplace(this.m_sSearchTerms, _messageManager);
 
 			if (pDlg.ShowDialog(Redline.Core.ParentWindow) != DialogResult.OK)
+			{
+				pDlg.Dispose();
 				return;
+			}
 
 			m_sReplaceText = pDlg.ReplacementText;
 			// A fallback font is kept only when the dialog's font mode is Use, and null means no
 			// fallback.
 			m_oFallbackFont = (pDlg.FontMode == DialogSearchAndReplace.FontReplaceModeEnum.Use ? pDlg.FallbackFont : null);
+			pDlg.Dispose();
 			m_oReplaceProcessMode = pProcessMode;
 			// Reset here because the cancel handler only ever sets this flag.
 			m_bUserCancel = false;
