@@ -219,8 +219,7 @@ namespace Mirilix.Windows.Tabs
 
                 // The forceRelative flag is true, so the stored path becomes relative when the
                 // copy sits directly in the configuration folder.
-                AddToolChestViewToolSet(false, toolSetPath, false, pSilent, false, true);
-                return true;
+                return AddToolChestViewToolSet(false, toolSetPath, false, pSilent, false, true);
             }
             catch (Exception oException)
             {

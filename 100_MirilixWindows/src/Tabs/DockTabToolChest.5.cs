@@ -128,7 +128,7 @@ namespace Mirilix.Windows.Tabs
 					bMouseLeft = e.X > Width + 10;
 					break;
 				case DockSideEnu.None:
-					bMouseLeft = !Bounds.Contains(e.Location);
+					bMouseLeft = !ClientRectangle.Contains(e.Location);
 					break;
 				case DockSideEnu.Right:
 					bMouseLeft = e.X < -10;

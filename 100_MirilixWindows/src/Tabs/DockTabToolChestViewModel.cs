@@ -1289,11 +1289,8 @@ namespace Mirilix.Windows.Tabs
                 }
 
                 // pForceRelative is true, so a file in the configuration folder is stored by a
-                // relative path. The return value is not checked; true here means the file was
-                // copied.
-                AddToolSet(false, newPath, false, pSilent, false, true);
-               
-                return true;
+                // relative path.
+                return AddToolSet(false, newPath, false, pSilent, false, true);
             }
             catch (Exception ex)
             {
