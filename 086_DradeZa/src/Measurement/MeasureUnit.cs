@@ -340,10 +340,10 @@ namespace DradeZa.Measurement
                         if (nu == dPrecision )
                         {
                             dTemp += 1; 
-                            while ( dTemp >= oNextMeasureUnit.Conversion )
+                            while ( dTemp >= fAdditionalConversion )
                             {
                                 dInt++;
-                                dTemp -= oNextMeasureUnit.Conversion;
+                                dTemp -= fAdditionalConversion;
                             }
                             dTemp = (float)Math.Truncate(dTemp);
                             pValue = (float)(dTemp / fAdditionalConversion);

@@ -266,10 +266,10 @@ namespace Mirilix.Windows.Tabs.Measurement
 						if (pFractional == pPrecisionB)
 						{
 							pFractionalValue++;
-							while (pFractionalValue >= pMeasureUnitItemB.Conversion)
+							while (pFractionalValue >= pFactor)
 							{
 								pIntegral++;
-								pFractionalValue -= pMeasureUnitItemB.Conversion;
+								pFractionalValue -= pFactor;
 							}
 							pFractionalValue = (float)Math.Truncate(pFractionalValue);
 							pValue = (float)(pFractionalValue / pFactor);
