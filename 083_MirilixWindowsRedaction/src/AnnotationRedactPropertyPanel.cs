@@ -588,6 +588,7 @@ namespace Mirilix.Windows.Redaction {
 							if (p > 144f) {
 								p = 144f;
 							}
+							this.comboBoxFontSize.Text = p.ToString();
 						}
 
 						this.UpdateAnnotation();
@@ -634,6 +635,7 @@ namespace Mirilix.Windows.Redaction {
 		private void buttonEditCodes_Click(object sender, EventArgs e) {
 			DialogRedactionCodeEditor dlg = new DialogRedactionCodeEditor(Revu.Application.RedactionManager.RedactionCodeManager);
 			dlg.ShowDialog(Redline.Core.ParentWindow);
+			dlg.Dispose();
 
 			// The editor can change the sets, so the panel is refreshed afterwards to pick up the
 			// edits.
