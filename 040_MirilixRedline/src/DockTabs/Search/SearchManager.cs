@@ -209,6 +209,9 @@ namespace Mirilix.Redline.DockTabs.Search {
                         // Only the first entry for the page's document is processed.
                         if (resultDoc.Results.Count == 0) {
                             mResultDocs.RemoveAt(i);
+                            if (!mRedline.Documents.Contains(resultDoc.Doc)) {
+                                mRedline.Documents.Close(resultDoc.Doc, false);
+                            }
                         }
                         if (OnSearchResultObsoleteComplete != null) {
                             OnSearchResultObsoleteComplete();
