@@ -303,7 +303,11 @@ namespace Mirilix.Viewer
             // A document left with no results is dropped from m_oResults; the loop breaks right
             // after, so removing index i does not skip a later entry.
             if (resultDoc.Results.Count == 0)
+            {
               m_oResults.RemoveAt(i);
+              if (!Core.Documents.Contains(resultDoc.Document))
+                Core.Documents.Close(resultDoc.Document, false);
+            }
 
             // Fired once per document, after all results for the unloaded page have been removed,
             // so listeners can refresh once rather than per result.

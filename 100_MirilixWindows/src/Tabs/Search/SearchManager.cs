@@ -451,6 +451,10 @@ namespace Mirilix.Windows.Tabs.Search
                         if (oDoc.Results.Count == 0)
                         {
                             m_oResults.RemoveAt(i);
+                            if (m_bAllowClose && !Redline.Core.Documents.Contains(oDoc.Document))
+                            {
+                                Redline.Core.Documents.Close(oDoc.Document, false, false, false);
+                            }
                         }
 
                         if (OnSearchResultObsoleteComplete != null)
