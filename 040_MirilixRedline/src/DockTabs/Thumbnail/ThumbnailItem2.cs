@@ -322,6 +322,7 @@ public class ThumbnailItem2
 																	 Redline.BaseScaleX, true,
 																	 PageCachedImageType.CachedImage_Content))
 			{
+				grr.Dispose();
 				return false;
 			}
 		}
