@@ -1233,6 +1233,17 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
                 backThread.Dispose();
                 scrollThread.Dispose();
                 redrawTimer.Dispose();
+                toolTip.Dispose();
+                if (apdfBuffer != null)
+                {
+                    apdfBuffer.Dispose();
+                    apdfBuffer = null;
+                }
+                if (doubleBuffer != null)
+                {
+                    doubleBuffer.Dispose();
+                    doubleBuffer = null;
+                }
             }
             base.Dispose(disposing);
         }
