@@ -1561,6 +1561,17 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 m_oTimer.Dispose();
                 m_oTimerDrag.Dispose();
                 m_oTimerIdle.Dispose();
+                m_oToolTip.Dispose();
+                if (m_oAGFBuffer != null)
+                {
+                    ((IDisposable)m_oAGFBuffer).Dispose();
+                    m_oAGFBuffer = null;
+                }
+                if (m_ofBuffer != null)
+                {
+                    ((IDisposable)m_ofBuffer).Dispose();
+                    m_ofBuffer = null;
+                }
             }
 
             base.Dispose(disposing);

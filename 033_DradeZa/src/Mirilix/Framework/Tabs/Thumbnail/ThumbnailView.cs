@@ -1238,6 +1238,17 @@ namespace Mirilix.Framework.Tabs.Thumbnail
         m_PageUpdateTimer.Dispose();
         m_ThumbnailTimer.Dispose();
         m_IdleTimer.Dispose();
+        m_ToolTip.Dispose();
+        if (m_ViewGraphics != null)
+        {
+          m_ViewGraphics.Dispose();
+          m_ViewGraphics = null;
+        }
+        if (m_ViewImage != null)
+        {
+          m_ViewImage.Dispose();
+          m_ViewImage = null;
+        }
       }
       base.Dispose(disposing);
     }
