@@ -430,6 +430,7 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
 				g2.FillPath(pathGradientBrush, graphicsPath);
 				g2.DrawPath(Pens.DarkGray, graphicsPath);
 				pathGradientBrush.Dispose();
+				graphicsPath.Dispose();
 			}
 			return result;
 		}
