@@ -336,8 +336,7 @@ namespace Mirilix.Core.Application.Annotations
         /// <param name="pSuspendRefresh">Returns whether update should be suspended until batch complete</param>
         public void Begin(Document pDoc, string pTransaction, bool pSilent, BatchRebuildType pRebuildType, PagePosition pPagePos, bool pSuspendRefresh, bool pRemoteLoading)
         {
-            // A null document is ignored here. End and Cancel with null throw from the dictionary
-            // lookup.
+            // A null document is ignored here, as it is by End and Cancel.
             if (pDoc != null)
             {
                 BatchAnnotationDoc nBatchDoc;
@@ -384,7 +383,7 @@ namespace Mirilix.Core.Application.Annotations
             BatchAnnotationDoc nBatchDoc;
 
             // End on a document with no open batch does nothing.
-            if (m_oBatchAnnotDict.TryGetValue(pDoc, out nBatchDoc))
+            if (pDoc != null && m_oBatchAnnotDict.TryGetValue(pDoc, out nBatchDoc))
             {
                 //call before calling the end batch to allow developers to add an event 
                 //before the batch ends
@@ -454,7 +453,7 @@ namespace Mirilix.Core.Application.Annotations
             // Cancel with no open batch does nothing. Inner Cancels only decrement the depth, so
             // nothing rolls back until the outermost one; until then the batch keeps collecting
             // events.
-            if (m_oBatchAnnotDict.TryGetValue(pDoc, out nBatchDoc))
+            if (pDoc != null && m_oBatchAnnotDict.TryGetValue(pDoc, out nBatchDoc))
             {
                 //call before calling the end batch to allow developers to add an event 
                 //before the batch ends

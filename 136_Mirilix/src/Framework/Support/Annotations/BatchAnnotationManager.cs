@@ -268,7 +268,7 @@ namespace Mirilix.Framework.Support.Annotations
 				return;
 			}
 			BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
-			if (this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
+			if (pDoc != null && this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
 			{
 				try
 				{
@@ -622,13 +622,13 @@ namespace Mirilix.Framework.Support.Annotations
 		private void EndBatch(Document pDoc, string pText, bool pNamed, string pImageName)
 		{
 			BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
-			if (this.OnBeforeEndBatch != null && this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.IsOutermost)
+			if (this.OnBeforeEndBatch != null && pDoc != null && this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.IsOutermost)
 			{
 				this.OnBeforeEndBatch(new List<BatchAnnotationManager.AnnEventItem>(batchAnnotationDoc.AnnotEventList), string.IsNullOrEmpty(pText) ? pDoc.TransactionText : pText, batchAnnotationDoc.Silent, false, batchAnnotationDoc.RemoteLoading);
 			}
 			// Inner End calls only lower the nesting count. An End without an open batch does
 			// nothing, so no transaction is ended for it.
-			if (this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
+			if (pDoc != null && this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
 			{
 				try
 				{
