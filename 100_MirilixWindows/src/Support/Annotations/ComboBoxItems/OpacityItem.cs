@@ -170,14 +170,13 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
         /// <param name="obj">Other object to compare with.</param>
         public override bool Equals(object obj)
         {
-            // Equality compares exact floats; GetHashCode is the base one, so equal items may hash
-            // differently.
+            // Equality compares exact floats, and GetHashCode comes from the same value.
             return obj is OpacityItem && (obj as OpacityItem).Opacity == m_fOpacity;
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_fOpacity.GetHashCode();
         }
 
         #endregion Override Methods
