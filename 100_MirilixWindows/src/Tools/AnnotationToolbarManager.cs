@@ -442,9 +442,9 @@ namespace Mirilix.Windows.Tools
 				oItem.SetImage(pImage);
 
 				int iInsertIndex = -1;
-				// New stamps are inserted by lower-case file name. The search skips the first two
-				// items, the default stamp and its separator, and the last three fixed commands.
-				for (int i = 2; i < oStampDropDownItems.Count - 3; i++)
+				// New stamps are inserted by lower-case file name. The search skips the first item,
+				// the default stamp or the separator, and the last three fixed commands.
+				for (int i = 1; i < oStampDropDownItems.Count - 3; i++)
 				{
 					StampMenuItem smt = oStampDropDownItems[i] as StampMenuItem;
 					if (smt != null)
@@ -826,7 +826,13 @@ namespace Mirilix.Windows.Tools
 				// repeated opens do not stack default entries.
 				if (!(stampMenu.DropDownItems[0] is ToolStripSeparator))
 				{
+					ToolStripItem oOldItem = stampMenu.DropDownItems[0];
 					stampMenu.DropDownItems.RemoveAt(0);
+					if (!(oOldItem is StampMenuItem))
+					{
+						oOldItem.Image?.Dispose();
+					}
+					oOldItem.Dispose();
 				}
 				stampItem.Enabled = CanEnableStampsMenu;
 				stampMenu.DropDownItems.Insert(0, stampItem);
