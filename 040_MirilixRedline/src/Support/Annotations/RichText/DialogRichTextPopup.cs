@@ -101,7 +101,7 @@ namespace Mirilix.Redline.Support.Annotations.RichText
 
                     // Checked after the loop, once the form has closed. Dirty is read from the
                     // disposed form's control, so it must not depend on live window handles.
-                    if (Current.RichTextControl.RichTextEditor.Dirty)
+                    if (!Current.CanceledEdits && Current.RichTextControl.RichTextEditor.Dirty)
                     {
                         try
                         {
@@ -123,8 +123,8 @@ namespace Mirilix.Redline.Support.Annotations.RichText
                         }
                     }
 
-                    // An Escape or forced close still commits a dirty edit to the annotation
-                    // above. It then reports false, so callers see no edit.
+                    // An Escape or forced close discards the edit above and reports false, so
+                    // callers see no edit.
                     edited = (!Current.CanceledEdits && Current.RichTextControl.RichTextEditor.Dirty);
                 }
 
@@ -172,8 +172,7 @@ namespace Mirilix.Redline.Support.Annotations.RichText
             // Shift position to remain in work area
             var workArea = Screen.GetWorkingArea(pControl);
 
-            // Only the right and bottom edges are corrected. A form pushed past the left or top of
-            // the work area stays there.
+            // The right and bottom edges are corrected first, then the left and top edges.
             if (this.Right > workArea.Right)
             {
                 this.Location = new Point(this.Location.X - (this.Right - workArea.Right), this.Location.Y);
@@ -182,6 +181,16 @@ namespace Mirilix.Redline.Support.Annotations.RichText
             if (this.Bottom > workArea.Bottom)
             {
                 this.Location = new Point(this.Location.X, this.Location.Y - (this.Bottom - workArea.Bottom));
+            }
+
+            if (this.Left < workArea.Left)
+            {
+                this.Location = new Point(workArea.Left, this.Location.Y);
+            }
+
+            if (this.Top < workArea.Top)
+            {
+                this.Location = new Point(this.Location.X, workArea.Top);
             }
 
             // Add the initial text
