@@ -190,7 +190,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             // Centres the popup on the requested point, then pulls it left and up so that it fits
             // inside the screen working area. For example, a 308 px wide form centred at x=1800
             // would have Right=1954. On a 1920 px working area it is shifted 34 px left, to
-            // X=1612. Left and top overflow are not corrected.
+            // X=1612. Left and top overflow are then corrected the same way.
             Location = new Point(pLocation.X - Width/2 , pLocation.Y - Height/2);
 
             Rectangle lRect = Screen.GetWorkingArea(pControl);
@@ -201,6 +201,14 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             if (Bottom > lRect.Bottom)
             {
                 Location = new Point(Location.X, Location.Y - (Bottom - lRect.Bottom));
+            }
+            if (Left < lRect.Left)
+            {
+                Location = new Point(lRect.Left, Location.Y);
+            }
+            if (Top < lRect.Top)
+            {
+                Location = new Point(Location.X, lRect.Top);
             }
 
             richTextControl.RichText = pRichText;
