@@ -326,7 +326,9 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
                     DialogQuestion dq = new DialogQuestion();
                     dq.SetupQuestion(CoreLoc.Translated.StrOverwriteHatchSet,
                         CoreLoc.Translated.StrHatchSetAlreadyExistsWouldYouLikeToOverwrite, DialogQuestion.DialogQuestionEnum.Yes_No);
-                    if (dq.ShowDialog(Redline.Core.ParentWindow) == DialogResult.Yes)
+                    DialogResult answer = dq.ShowDialog(Redline.Core.ParentWindow);
+                    dq.Dispose();
+                    if (answer == DialogResult.Yes)
                     {
                         if (!sameFile)
                             File.Delete(target);
