@@ -90,7 +90,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
                     // X509ContentType.Cert exports only the public certificate, without the
                     // private key.
                     byte[] certData = cert.Export(X509ContentType.Cert);
-                    FileStream fs = new FileStream(sTempCertPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                    using FileStream fs = new FileStream(sTempCertPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                     fs.Write(certData, 0, certData.Length);
                     fs.Close();
                     EmailAttachment.Email(this.Handle, "Exported Certificate (" + m_DigitalID.Subject.CommonName + ")", "Message", sTempCertPath);
@@ -105,7 +105,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
                     if (dlg.ShowDialog(this) == DialogResult.OK)
                     {
                         byte[] certData = cert.Export(X509ContentType.Cert);
-                        FileStream fs = new FileStream(dlg.FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                        using FileStream fs = new FileStream(dlg.FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                         fs.Write(certData, 0, certData.Length);
                         fs.Close();
                     }
