@@ -92,7 +92,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
           // X509ContentType.Cert exports only the public certificate, never the private key.
           byte[] pData = oCert.Export(X509ContentType.Cert);
 
-          FileStream oStream = new FileStream(sPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+          using FileStream oStream = new FileStream(sPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
           oStream.Write(pData, 0, pData.Length);
           oStream.Close();
 
@@ -109,7 +109,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
           {
             byte[] pData = oCert.Export(X509ContentType.Cert);
 
-            FileStream oStream = new FileStream(oSave.FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+            using FileStream oStream = new FileStream(oSave.FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
             oStream.Write(pData, 0, pData.Length);
             oStream.Close();
           }
