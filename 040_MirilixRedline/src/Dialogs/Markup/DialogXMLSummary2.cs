@@ -74,6 +74,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 				DialogMessage _Dialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg);
 				_Dialog.Statement = Mirilix.Properties.Resources.StrErrNoPagesToSummarize;
 				_Dialog.ShowDialog(this);
+				_Dialog.Dispose();
 				DialogResult = DialogResult.None;
 				return;
 			}

@@ -272,6 +272,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 				DialogMessage dlgMsg = new DialogMessage(DialogMessage.DialogMessageEnum.Msg);
 				dlgMsg.Statement = Resources.StrErrNoPagesToSummarize;
 				dlgMsg.ShowDialog(this);
+				dlgMsg.Dispose();
 				DialogResult = DialogResult.None;
 				return;
 			}

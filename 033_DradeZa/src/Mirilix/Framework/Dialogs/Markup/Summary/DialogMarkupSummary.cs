@@ -619,9 +619,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
             // there are no pages.
             List<int> pages = GetPagesList();
             if (pages.Count == 0) {
-                new DialogMessage(DialogMessage.DialogMessageEnum.Msg) {
+                using (DialogMessage msg = new DialogMessage(DialogMessage.DialogMessageEnum.Msg) {
                     Statement = Resources.StrErrNoPagesToSummarize 
-                }.ShowDialog(this);
+                })
+                    msg.ShowDialog(this);
 
                 if (oDmsDoc != null)
                     oDmsDoc.CheckInCommentDlg(-1);
