@@ -218,6 +218,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CompareDocuments
             if (dialog.ShowDialog(pVisual) == DialogResult.OK)
             {
                 pNewConfigName = dialog.SaveName;
+                dialog.Dispose();
                 pNewConfigAdded = !this._comparisonSettingsItems.ContainsKey(pNewConfigName);
 
                 if (pNewConfigAdded) { pCompareType = (this._comparisonSettingsItems.Count + 1); }
@@ -227,6 +228,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CompareDocuments
                 return true;
             }
 
+            dialog.Dispose();
             return false;
         }
 
