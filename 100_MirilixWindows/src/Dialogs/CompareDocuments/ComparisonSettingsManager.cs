@@ -370,8 +370,10 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                     // selection.
                     PresetSelected = PresetItems.FirstOrDefault(p => string.Equals(p.Name, dcs.SaveName));
                 }
+                dcs.Dispose();
                 return true;
             }
+            dcs.Dispose();
             return false;
         }
         internal bool SavePreset(string pNewName)
@@ -388,6 +390,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
             {
                 var presetIndex = -1;
                 var newName = dcs.SaveName;
+                dcs.Dispose();
                 var isNew = !_savedConfigsDict.ContainsKey(newName);
                 if (isNew)
                 {
@@ -411,6 +414,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                 PresetSelected = PresetItems.FirstOrDefault(p => string.Equals(p.Name, newName));
                 return true;
             }
+            dcs.Dispose();
             return false;
         }
 

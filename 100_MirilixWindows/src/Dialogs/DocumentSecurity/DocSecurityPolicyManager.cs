@@ -124,6 +124,7 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
             if (dialog.ShowDialog(pOwner) == DialogResult.OK)
             {
                 pRtnName = dialog.SaveName;
+                dialog.Dispose();
                 pAdded = !m_oSavedItemsDict.ContainsKey(pRtnName);
                 m_oCurrentItem.Save(pRtnName);
                 m_oSavedItemsDict[pRtnName] = m_oCurrentItem.Clone();
@@ -135,6 +136,7 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
                 return true;
             }
 
+            dialog.Dispose();
             return false;
         }
 
