@@ -312,10 +312,13 @@ namespace Mirilix.Redline.Support.PageMan
 			_timer.Stop();
 
 			PageManagerItem _item = null;
-			// This lookup runs without the lock, unlike collection and document close.
-			if ( _pageHistory.TryGetValue(pPage, out _item) )
+			// This lookup runs under the lock, like collection and document close.
+			lock ( _pageHistoryLock )
 			{
-				_item.MarkUnloaded();
+				if ( _pageHistory.TryGetValue(pPage, out _item) )
+				{
+					_item.MarkUnloaded();
+				}
 			}
 
 			_timer.Start();
@@ -330,10 +333,13 @@ namespace Mirilix.Redline.Support.PageMan
 			_timer.Stop();
 
 			PageManagerItem _item = null;
-			if ( _pageHistory.TryGetValue(pPage, out _item) )
+			lock ( _pageHistoryLock )
 			{
-				if ( _item != null )
-					_item.MarkDrawn();
+				if ( _pageHistory.TryGetValue(pPage, out _item) )
+				{
+					if ( _item != null )
+						_item.MarkDrawn();
+				}
 			}
 
 			_timer.Start();
@@ -352,8 +358,8 @@ namespace Mirilix.Redline.Support.PageMan
 				// make a list of pages to dump
 				foreach ( Page _pg in pList )
 				{
-					// Duplicates are gathered once so that every copy can be removed. List.Remove
-					// takes out only the first match.
+					// Duplicates are gathered once; List.Remove takes out only the first match, so
+					// it is repeated below until every copy is gone.
 					if ( _pg != null && _pg.Doc == pDoc && !_exiledList.Contains(_pg) )
 						_exiledList.Add(_pg);
 				}
@@ -361,7 +367,7 @@ namespace Mirilix.Redline.Support.PageMan
 				foreach ( Page _pg in _exiledList )
 				{
 					_pageHistory.Remove(_pg);
-					pList.Remove(_pg);
+					while ( pList.Remove(_pg) ) { }
 				}
 			}
 		}
