@@ -415,13 +415,16 @@ namespace Mirilix.Framework.Support.PageMan
 
             PageManagerItem deAllocatePageItem = null;
 
-            if (pageItems.TryGetValue(pPage, out deAllocatePageItem))
+            lock (syncRoot)
             {
-                // Text data and the rendered page share one item. The item is marked unloaded only
-                // when the page itself is no longer loaded.
-                if (!pPage.Loaded)
+                if (pageItems.TryGetValue(pPage, out deAllocatePageItem))
                 {
-                    deAllocatePageItem.MarkUnloaded();
+                    // Text data and the rendered page share one item. The item is marked unloaded
+                    // only when the page itself is no longer loaded.
+                    if (!pPage.Loaded)
+                    {
+                        deAllocatePageItem.MarkUnloaded();
+                    }
                 }
             }
 
@@ -480,9 +483,12 @@ namespace Mirilix.Framework.Support.PageMan
 
             PageManagerItem deAllocatePageItem = null;
 
-            if (pageItems.TryGetValue(pPage, out deAllocatePageItem))
+            lock (syncRoot)
             {
-                deAllocatePageItem.MarkUnloaded();
+                if (pageItems.TryGetValue(pPage, out deAllocatePageItem))
+                {
+                    deAllocatePageItem.MarkUnloaded();
+                }
             }
 
             collectionTimer.Start();
@@ -493,9 +499,12 @@ namespace Mirilix.Framework.Support.PageMan
             collectionTimer.Stop();
 
             PageManagerItem pageItem = null;
-            if (pageItems.TryGetValue(pPage, out pageItem) && pageItem != null)
+            lock (syncRoot)
             {
-                pageItem.Activate();
+                if (pageItems.TryGetValue(pPage, out pageItem) && pageItem != null)
+                {
+                    pageItem.Activate();
+                }
             }
 
             collectionTimer.Start();
@@ -503,7 +512,7 @@ namespace Mirilix.Framework.Support.PageMan
 
         /// <summary>
         /// Removes every page of the document from the given list and from pageItems. Null pages
-        /// are skipped, and a page listed twice is dropped only once.
+        /// are skipped, and a page listed twice is dropped from the list every time it appears.
         /// </summary>
         private void RemoveDocumentPages(Document pDocument, List<Page> pPageList)
         {
@@ -522,7 +531,7 @@ namespace Mirilix.Framework.Support.PageMan
                 foreach (Page page in pagesToUnload)
                 {
                     pageItems.Remove(page);
-                    pPageList.Remove(page);
+                    while (pPageList.Remove(page)) { }
                 }
             }
         }
