@@ -161,7 +161,10 @@ namespace Mirilix.Redline.Support.SpellCheck
                 return;
 
             DradeZa.PreferenceKeg.AddSpellingCustomWord(m_Dictionary.Name, pWord);
-            hunspell_add(m_Handle, pWord);
+            lock (m_oLock)
+            {
+                hunspell_add(m_Handle, pWord);
+            }
         }
 
         /// <summary>
@@ -594,6 +597,7 @@ namespace Mirilix.Redline.Support.SpellCheck
                 }
                 else
                 {
+                    PDFTextChar oLast = oNext;
                     oNext = oNext.Next;
                     ++iWordChars;
                     // Only the third and fourth characters of a run are looked at, for "www" and
@@ -602,7 +606,7 @@ namespace Mirilix.Redline.Support.SpellCheck
                     {
                         case 3:
                             {
-                                PDFTextChar oCharW3 = oNext.Previous;
+                                PDFTextChar oCharW3 = oLast;
                                 PDFTextChar oCharW2 = oCharW3.Previous;
                                 PDFTextChar oCharW1 = oCharW2.Previous;
                                 //We should never spellcheck a word if it contains three characters and consists of 'www'
@@ -617,7 +621,7 @@ namespace Mirilix.Redline.Support.SpellCheck
 
                         case 4:
                             {
-                                PDFTextChar oCharH3 = oNext.Previous;
+                                PDFTextChar oCharH3 = oLast;
                                 PDFTextChar oCharH2 = oCharH3.Previous;
                                 PDFTextChar oCharH1 = oCharH2.Previous;
                                 PDFTextChar oCharH0 = oCharH1.Previous;
