@@ -275,7 +275,9 @@ namespace Mirilix.Framework.Support.SpellCheck {
             // The word is encoded with the dictionary encoding and sent as a null-terminated byte
             // string; the buffer is freed right after the call.
             IntPtr wordPtr = AllocString(pWord);
-            hunspell_add(this.portableObject, wordPtr);
+            lock (this.portableObjectLock) {
+                hunspell_add(this.portableObject, wordPtr);
+            }
             FreeString(wordPtr);
         }
 
