@@ -84,6 +84,7 @@ namespace Mirilix.Redline.Support.SpellCheck
         {
             // Every failure ends in null. Invalid or duplicate cultures also show an error
             // message, and unexpected exceptions are only logged.
+            string lsCreatedPath = null;
             try
             {
                 //If we don't have a dictionary list, load it.
@@ -155,9 +156,10 @@ namespace Mirilix.Redline.Support.SpellCheck
                     m_oRedline.DoErrorMessage(string.Format(Resources.SpellManager_DictionaryExists, lCI.DisplayName));
                     return null;
                 }
-                // The folder is created before extraction begins, so it still exists if extraction
-                // throws.
+                // The folder is created before extraction begins; it is removed again if the import
+                // fails.
                 Directory.CreateDirectory(lsDictionaryPath);
+                lsCreatedPath = lsDictionaryPath;
 
                 //Create stream
                 using System.IO.FileStream lFileStream = new System.IO.FileStream(pFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
@@ -172,7 +174,7 @@ namespace Mirilix.Redline.Support.SpellCheck
                         // overwrites the earlier.
                         string lsOutId = lsDictionaryPath + "\\" + Path.GetFileName(lTheEntry.Name);
                         // create a file for the zip file. 
-                        if (!string.IsNullOrEmpty(lsOutId))
+                        if (!string.IsNullOrEmpty(Path.GetFileName(lTheEntry.Name)))
                         {
                             using System.IO.FileStream lStream = new System.IO.FileStream(lsOutId, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
                             int lSize = 4096;
@@ -204,6 +206,17 @@ namespace Mirilix.Redline.Support.SpellCheck
             catch (Exception leException)
             {
                 PDFUtil.Report.Err(leException);
+                if (lsCreatedPath != null)
+                {
+                    try
+                    {
+                        Directory.Delete(lsCreatedPath, true);
+                    }
+                    catch (Exception leDeleteException)
+                    {
+                        PDFUtil.Report.Err(leDeleteException);
+                    }
+                }
                 return null;
             }
         }
