@@ -55,6 +55,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
         /// Reads in a (Packaged) Dictionary
         /// </summary>
         public SpellDictionary ImportDictionary(string pFileName) {
+            string createdDirectory = null;
             try {
                 if (this.mo_LocalDictionaries == null) {
                     try {
@@ -110,6 +111,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
 
                 // Create the new directory
                 Directory.CreateDirectory(directory);
+                createdDirectory = directory;
 
                 // Setup Input Stream
                 using FileStream instream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -145,13 +147,20 @@ namespace Mirilix.Framework.Support.SpellCheck {
 
                 zipinstream.Close();
                 // The constructor throws unless the archive supplied exactly one .aff and one
-                // .dic; the outer catch then returns null and leaves the folder in place.
+                // .dic; the outer catch then removes the folder and returns null.
                 SpellDictionary dictionary = new SpellDictionary(culture, directory);
                 this.mo_LocalDictionaries.Add(dictionary);
 
                 return dictionary;
             } catch (Exception ex) {
                 PDFUtil.Report.Err(ex);
+                if (createdDirectory != null) {
+                    try {
+                        Directory.Delete(createdDirectory, true);
+                    } catch (Exception deleteEx) {
+                        PDFUtil.Report.Err(deleteEx);
+                    }
+                }
                 return null;
             }
         }
