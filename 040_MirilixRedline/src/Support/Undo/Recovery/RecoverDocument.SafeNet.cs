@@ -21,8 +21,8 @@ namespace Mirilix.Redline.Support.Undo.Recovery
 
 		private const int kMaxPath = 260;
 		/// <summary>
-		/// Record size: two Int32 (8 bytes) plus three Int64 (24 bytes) plus 260 one-byte chars is
-		/// 292; this holds only while every path character encodes to one byte.
+		/// Record size: two Int32 (8 bytes) plus three Int64 (24 bytes) plus a 260-byte UTF-8 path
+		/// field is 292.
 		/// </summary>
 		private const int kMaxFileSize = 292;
 		private const string kNewDocument = "<new>";
@@ -179,8 +179,8 @@ namespace Mirilix.Redline.Support.Undo.Recovery
 			long lFileLength = br.ReadInt64();
 			long lFileModified = br.ReadInt64();
 			long lFileCreated = br.ReadInt64();
-			// The path field is a fixed 260 chars padded with NUL, hence the trim.
-			m_sNewPath = (new string(br.ReadChars(kMaxPath))).Trim('\0');
+			// The path field is a fixed 260 bytes padded with NUL, hence the trim.
+			m_sNewPath = Encoding.UTF8.GetString(br.ReadBytes(kMaxPath)).Trim('\0');
 
 			// An id of -1 marks a slot freed by WriteClosed.
 			if (m_nId == -1)
@@ -215,10 +215,10 @@ namespace Mirilix.Redline.Support.Undo.Recovery
 		private void Write(bool pIsClosed)
 		{
 			Document doc = m_UndoDocument.PDFDocument;
-			// A name too long for the 260-char field is not logged at all, so no slot is claimed
+			// A name too long for the 260-byte field is not logged at all, so no slot is claimed
 			// for it and the fixed record layout holds.
 			if ((m_lPositionFile == -1 || !pIsClosed)
-				&& (doc.IsNew ? kNewDocument.Length : 0) + doc.FullFileName.Length > kMaxPath)
+				&& (doc.IsNew ? kNewDocument.Length : 0) + Encoding.UTF8.GetByteCount(doc.FullFileName) > kMaxPath)
 			{
 				return;
 			}
@@ -251,9 +251,10 @@ namespace Mirilix.Redline.Support.Undo.Recovery
 					sb.Append(kNewDocument);
 					sb.Append(doc.FullFileName);
 
-					bw.Write(sb.ToString().ToCharArray());
-					// Pads the name to exactly 260 chars.
-					char[] cFill = new char[kMaxPath - kNewDocument.Length - doc.FullFileName.Length];
+					byte[] bName = Encoding.UTF8.GetBytes(sb.ToString());
+					bw.Write(bName);
+					// Pads the name to exactly 260 bytes.
+					char[] cFill = new char[kMaxPath - bName.Length];
 					bw.Write(cFill);
 				}
 				else
@@ -263,8 +264,9 @@ namespace Mirilix.Redline.Support.Undo.Recovery
 					bw.Write(fi.Length);
 					bw.Write(fi.LastWriteTime.Ticks);
 					bw.Write(fi.CreationTime.Ticks);
-					bw.Write(doc.FullFileName.ToCharArray());
-					char[] cFill = new char[kMaxPath - doc.FullFileName.Length];
+					byte[] bName = Encoding.UTF8.GetBytes(doc.FullFileName);
+					bw.Write(bName);
+					char[] cFill = new char[kMaxPath - bName.Length];
 					bw.Write(cFill);
 				}
 			}
