@@ -527,7 +527,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 				}
 
 				// Only a newer write time triggers a reload. An older or equal time is ignored.
-				if (m_dTimeStamp < timeStamp)
+				if (m_dTimeStamp < timeStamp && !m_bDirty && m_eLoadStatus != ToolSetLoadStatus.Loading)
 				{
 					//The file's been modified, but we haven't reloaded it into the application.
 					LoadFromFile(true);
