@@ -766,7 +766,7 @@ namespace Mirilix.Redline.JavaScript
         {
             // Exactly two arguments are required, whether given positionally or as one options
             // object that ProcessOptionalParameters expands.
-            if (argc < 2) { return ThrowError(cx, JSErrorEnum.NotEnoughArgumentsError); }
+            if (argc < 2 && !(argc == 1 && JavaScriptEngine.JSVAL_IS_OBJECT(argv[0]))) { return ThrowError(cx, JSErrorEnum.NotEnoughArgumentsError); }
             if (argc > 2) { return ThrowError(cx, JSErrorEnum.TooManyArgumentsError); }
 
             // Get Optional Paramters 
