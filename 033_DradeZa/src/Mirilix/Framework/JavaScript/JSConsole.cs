@@ -5,8 +5,8 @@ using Mirilix.JavaScript;
 namespace Mirilix.Framework.JavaScript
 {
     /// <summary>
-    /// Script-facing "console" object; every method returns true, so a missing panel or a
-    /// wrong-thread call never raises a script error.
+    /// Script-facing "console" object; every method returns true, so a missing panel never
+    /// raises a script error.
     /// </summary>
     public class JSConsole : JSObject
     {
@@ -69,15 +69,18 @@ namespace Mirilix.Framework.JavaScript
 
             if (m_dtjsc != null)
             {
-                // Printing only runs on the panel's own thread; calls from other threads are
-                // dropped without marshalling.
+                // argv[0] is read without checking argc, relying on the arity of 1 declared for
+                // "println".
+                IntPtr arg0 = JavaScriptEngine.JS_ValueToString(cx, argv[0]);
+                string text = JavaScriptEngine.JS_GetStringBytes(arg0);
+                // Calls from other threads are printed on the panel's own thread.
                 if (!m_dtjsc.InvokeRequired)
                 {
-                    // argv[0] is read without checking argc, relying on the arity of 1 declared
-                    // for "println".
-                    IntPtr arg0 = JavaScriptEngine.JS_ValueToString(cx, argv[0]);
-                    string text = JavaScriptEngine.JS_GetStringBytes(arg0);
                     m_dtjsc.PrintLine(text);
+                }
+                else
+                {
+                    m_dtjsc.BeginInvoke(new Action<string>(m_dtjsc.PrintLine), text);
                 }
             }
             return true;
