@@ -433,8 +433,8 @@ namespace Mirilix.Redline.JavaScript
 		}
 
 		/// <summary>
-		/// Throws on any argument. There is no null check on the tab, so a document without a tab
-		/// raises an exception here.
+		/// Throws on any argument. A document without a tab is left as it is and the call still
+		/// succeeds.
 		/// </summary>
 		bool BringToFront(nint pContext, nint pObj, uint pArgc, int[] pArgv, ref int pRval)
 		{
@@ -444,6 +444,10 @@ namespace Mirilix.Redline.JavaScript
 			}
 
 			PDFDocumentTab lTab = m_Redline.FindPDFDocumentTab(m_JSDoc.Doc);
+			if (lTab == null)
+			{
+				return true;
+			}
 			lTab.GroupDocumentTabControl.ActiveTab = lTab;
 			m_Redline.DockContainer.DocumentManager.MakeFloatingDocumentActice(lTab.GroupDocumentTabControl);
 
