@@ -328,16 +328,19 @@ namespace Mirilix.Redline.Printing
                                     Bitmap bmp2 = image2.GetBitmap(new IntPtr(buf2));
                                     bmp2.SetResolution(mResolution, mResolution);
 
-                                    if (mCancel)
-                                        break;
-
-                                    myEncoderParameters.Param[encoderParamIndex] = new EncoderParameter(myEncoder, (long)EncoderValue.FrameDimensionPage);
-                                    bmp.SaveAdd(bmp2, myEncoderParameters);
+                                    if (!mCancel)
+                                    {
+                                        myEncoderParameters.Param[encoderParamIndex] = new EncoderParameter(myEncoder, (long)EncoderValue.FrameDimensionPage);
+                                        bmp.SaveAdd(bmp2, myEncoderParameters);
+                                    }
+                                    bmp2.Dispose();
                                 }
 
                                 image2.UnlockBits();
                                 image2.Dispose();
                                 image2 = null;
+                                if (mCancel)
+                                    break;
                                 ++mDocPageCounter;
                             }
 
@@ -362,25 +365,26 @@ namespace Mirilix.Redline.Printing
                             image = this.GetImage(mDoc.DocCatalog.Pages[mSelectedPages[mDocPageCounter]], saveAsType);
                             fixed (byte* buf = image.LockBits())
                             {
-                                // A cancel exits while the bits are still locked, and UnlockBits
-                                // below is skipped for that page.
-                                if (mCancel)
-                                    break;
+                                // A cancel skips saving this page, and its bits are still
+                                // unlocked below.
+                                if (!mCancel)
+                                {
+                                    bmp = image.GetBitmap(new IntPtr(buf));
+                                    bmp.SetResolution(mResolution, mResolution);
 
-                                bmp = image.GetBitmap(new IntPtr(buf));
-                                bmp.SetResolution(mResolution, mResolution);
-
-                                string filename = GetPageNumberingFilename();
-                                bmp.Save(filename, codecInfo, myEncoderParameters);
-                                bmp.Dispose();
-                                tmpFilenames.Add(filename);
+                                    string filename = GetPageNumberingFilename();
+                                    bmp.Save(filename, codecInfo, myEncoderParameters);
+                                    bmp.Dispose();
+                                    tmpFilenames.Add(filename);
+                                }
                             }
+
+                            image.UnlockBits();
+                            image.Dispose();
 
                             if (mCancel)
                                 break;
 
-                            image.UnlockBits();
-                            image.Dispose();
                             ++mDocPageCounter;
                         }
                     }
@@ -521,6 +525,8 @@ namespace Mirilix.Redline.Printing
         private unsafe ADrawImage GetImage(Page pPage, SaveAsType pSaveType)
         {
             ADrawImage cImage = null;
+            Bitmap bmp = null;
+            APDFGraphics g = null;
             try
             {
                 SetProgMsg();
@@ -530,10 +536,10 @@ namespace Mirilix.Redline.Printing
 
                 fixed (byte *buf = cImage.LockBits())
                 {
-                    Bitmap bmp = cImage.GetBitmap(new IntPtr(buf));
+                    bmp = cImage.GetBitmap(new IntPtr(buf));
                     bmp.SetResolution(mResolution, mResolution);
 
-                    APDFGraphics g = APDFGraphics.FromImage(bmp, APDFGraphicsType.Free);
+                    g = APDFGraphics.FromImage(bmp, APDFGraphicsType.Free);
                     g.ScaleTransform(mResolution / 72.0f, mResolution / 72.0f);
                     mDlgProg.Progress = mDocPageCounter * mProgInc;
 
@@ -557,7 +563,9 @@ namespace Mirilix.Redline.Printing
                     }
 
                     g.Dispose();
+                    g = null;
                     bmp.Dispose();
+                    bmp = null;
                 }
 
                 switch (mColorspace)
@@ -570,7 +578,8 @@ namespace Mirilix.Redline.Printing
 
                 mDlgProg.Progress = (mDocPageCounter + 1) * mProgInc;
             }
-            catch (ArgumentException) { throw new Exception(Resources.FailedToCreateImg); }
+            catch (ArgumentException) { ReleaseImage(g, bmp, cImage); throw new Exception(Resources.FailedToCreateImg); }
+            catch { ReleaseImage(g, bmp, cImage); throw; }
             finally
             {
                 Annotation.FORCE_NODIMMING = false;
@@ -580,6 +589,13 @@ namespace Mirilix.Redline.Printing
             }
 
             return cImage;
+        }
+
+        private static void ReleaseImage(APDFGraphics pG, Bitmap pBmp, ADrawImage pImage)
+        {
+            if (pG != null) pG.Dispose();
+            if (pBmp != null) pBmp.Dispose();
+            if (pImage != null) pImage.Dispose();
         }
 
         private void SetProgMsg()
