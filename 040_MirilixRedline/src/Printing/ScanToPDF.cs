@@ -131,6 +131,7 @@ namespace Mirilix.Redline.Printing {
         private void ScanThread() {
 
             String lImagePath = null;
+            Process lScanProcess = null;
             try {
                 lImagePath = System.IO.Path.GetTempFileName();
                 // GetTempFileName creates an empty .tmp file. It is deleted and its extension
@@ -145,7 +146,7 @@ namespace Mirilix.Redline.Printing {
                 lStartInfo.CreateNoWindow = true;
                 lStartInfo.UseShellExecute = false;
 
-                Process lScanProcess = new Process();
+                lScanProcess = new Process();
                 lScanProcess.StartInfo = lStartInfo;
                 lScanProcess.Start();
 
@@ -218,6 +219,8 @@ namespace Mirilix.Redline.Printing {
                 mRedline.DoErrorMessage(Properties.Resources.ᐖ() + "\r\n" + lErr.Message);
                 if (lImagePath != null)
                     DeleteScanFiles(lImagePath);
+                if (lScanProcess != null)
+                    lScanProcess.Dispose();
             } finally {
                 // Clearing this marks the scan as finished. The wait loops poll it, and StartScan
                 // refuses a new scan while it is set. It must be cleared on every path, including
