@@ -990,9 +990,12 @@ namespace Mirilix.Framework
                     {
                         _container.StatusMessage = string.Format(Properties.Resources.StrSaveMsg, System.IO.Path.GetFileName(pFileName));
                         rSaved = pDocument.SaveAsText(pPages, pFileName, ActiveDocumentView.DocumentCanvas.ProgressID);
-                        // The saved text file is opened even when SaveAsText reported false. An
+                        // The saved text file is opened only when SaveAsText reported success. An
                         // exception here is reported and the result stays as set.
-                        Process.Start(pFileName);
+                        if (rSaved)
+                        {
+                            Process.Start(pFileName);
+                        }
                     }
                 }
             }
