@@ -148,6 +148,7 @@ namespace Mirilix.Viewer
 				dialogDocumentProperties.SetLocation(latestPath);
 			}
 			dialogDocumentProperties.ShowDialog();
+			dialogDocumentProperties.Dispose();
 		}
 
 		/// <summary>

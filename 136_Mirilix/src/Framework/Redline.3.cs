@@ -954,6 +954,7 @@ namespace Mirilix.Framework
                 dialog.Document = this.ActiveDocument;
                 dialog.CurrentTab = pTab;
                 dialog.ShowDialog(this.Container.ParentWindow);
+                dialog.Dispose();
                 this.DoDocumentStructureChanged();
                 this.RefreshDisplay();
             }
