@@ -59,8 +59,6 @@ namespace Mirilix.Core.Utilities.UI
 
                 foreach (int iRow in arrRows)
                     Rows[iRow].Cells[iColumn].Selected = true;
-
-                _isInOnSelectionChanged = false;
             }
             finally
             {

@@ -85,8 +85,6 @@ namespace Mirilix.Windows.Utilities.UI
                     // A row that had several selected cells just selects the same cell again.
                     Rows[index].Cells[indexColumn].Selected = true;
                 }
-
-                _isInOnSelectionChanged = false;
             }
             finally
             {

@@ -71,8 +71,6 @@ namespace Mirilix.Core.Utilities.UI
                 {
                     Rows[rowIndex].Cells[columnIndex].Selected = true;
                 }
-
-                _isInOnSelectionChanged = false;
             }
             finally
             {
