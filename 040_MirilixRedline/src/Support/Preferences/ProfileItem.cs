@@ -78,39 +78,32 @@ namespace Mirilix.Redline.Support.Preferences
 
 		public static void ChangeDisplayName(string pPath, string pName)
 		{
-			try
+			//load the xml
+			XmlDocument oXmlDoc = new XmlDocument();
+			oXmlDoc.XmlResolver = null;
+			oXmlDoc.Load(pPath);
+
+			XmlNode oRevuProfile = oXmlDoc.SelectSingleNode("RevuProfile");
+
+			if (oRevuProfile != null)
 			{
-				//load the xml
-				XmlDocument oXmlDoc = new XmlDocument();
-				oXmlDoc.XmlResolver = null;
-				oXmlDoc.Load(pPath);
+				XmlNode oAttribute = oRevuProfile.Attributes.GetNamedItem("Name");
 
-				XmlNode oRevuProfile = oXmlDoc.SelectSingleNode("RevuProfile");
-
-				if (oRevuProfile != null)
+				if (oAttribute != null)
 				{
-					XmlNode oAttribute = oRevuProfile.Attributes.GetNamedItem("Name");
-
-					if (oAttribute != null)
-					{
-						oAttribute.Value = pName;
-					}
-					else
-					{
-						// Adds the attribute with no namespace when the profile lacks one.
-						oAttribute = oXmlDoc.CreateNode(XmlNodeType.Attribute, "Name", "");
-						oAttribute.Value = pName;
-						oRevuProfile.Attributes.SetNamedItem(oAttribute);
-					}
+					oAttribute.Value = pName;
 				}
+				else
+				{
+					// Adds the attribute with no namespace when the profile lacks one.
+					oAttribute = oXmlDoc.CreateNode(XmlNodeType.Attribute, "Name", "");
+					oAttribute.Value = pName;
+					oRevuProfile.Attributes.SetNamedItem(oAttribute);
+				}
+			}
 
-				//save ourselves
-				oXmlDoc.Save(pPath);
-			}
-			catch
-			{
-				throw;
-			}
+			//save ourselves
+			oXmlDoc.Save(pPath);
 		}
 		#endregion Public Static Functions
 
