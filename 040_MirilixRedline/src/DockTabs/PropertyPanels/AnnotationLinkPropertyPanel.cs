@@ -280,7 +280,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels {
 					checkBoxLinkVisible.Checked = bBorderVisible;
 
 					if( bBorderVisible ) {
-						numericUpDownThickness.Value = Math.Max( numericUpDownThickness.Minimum, Math.Min( numericUpDownThickness.Maximum, (decimal)fBorderWidth ) );
+						numericUpDownThickness.Value = Clamp( numericUpDownThickness, (decimal)fBorderWidth );
 					} else {
 						// When the border is hidden, the thickness shows 1, the Minimum set in the
 						// constructor, so it holds a valid value if the border is turned on.

@@ -324,7 +324,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             UpdateAnnotation();
         }
 
-        private static decimal Clamp(NumericUpDown pControl, decimal pValue)
+        protected static decimal Clamp(NumericUpDown pControl, decimal pValue)
         {
             return Math.Max(pControl.Minimum, Math.Min(pControl.Maximum, pValue));
         }
