@@ -29,7 +29,7 @@ namespace Mirilix.Redline.Dialogs
         /// <summary>
         /// One swatch panel per colour, indexed like colors.
         /// </summary>
-        private Panel[] colorPanels = new Panel[40];
+        private Panel[] colorPanels;
         private Button buttonCustom;
         private static Color[] defaultColors;
         private Color[] colors;
