@@ -172,9 +172,10 @@ namespace Mirilix.Redline.Support.SpellCheck
                         // Path.GetFileName flattens the archive, so entries with the same name in
                         // different folders are written to the same file, and the later one
                         // overwrites the earlier.
-                        string lsOutId = lsDictionaryPath + "\\" + Path.GetFileName(lTheEntry.Name);
+                        string lsEntryName = Path.GetFileName(lTheEntry.Name);
+                        string lsOutId = lsDictionaryPath + "\\" + lsEntryName;
                         // create a file for the zip file. 
-                        if (!string.IsNullOrEmpty(Path.GetFileName(lTheEntry.Name)))
+                        if (!string.IsNullOrEmpty(lsEntryName))
                         {
                             using System.IO.FileStream lStream = new System.IO.FileStream(lsOutId, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
                             int lSize = 4096;
