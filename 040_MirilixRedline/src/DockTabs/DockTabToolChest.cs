@@ -743,10 +743,7 @@ namespace Mirilix.Redline.DockTabs
                 }
 
 
-                if (!AddToolChestViewToolSet(false, destinationPath, false, pSilent))
-                    return false;
-
-                return true;
+                return AddToolChestViewToolSet(false, destinationPath, false, pSilent);
 
 
             }
