@@ -209,7 +209,7 @@ namespace Mirilix.Redline.Dialogs.Preferences
 		private string mProfilePath;
 		/// <summary>
 		/// Titles are turned into file names in this folder. It starts as the profile path
-		/// and becomes the folder of the last browsed file.
+		/// and becomes the folder of the file last browsed for a new set.
 		/// </summary>
 		private string mLocationBase;
 		/// <summary>
@@ -338,7 +338,6 @@ namespace Mirilix.Redline.Dialogs.Preferences
 			
 				if(openFileDialog.ShowDialog(this) == DialogResult.OK)
 				{
-					mLocationBase = System.IO.Path.GetDirectoryName(openFileDialog.FileName);
 					FileLocation = TransformedPath(openFileDialog.FileName);
 				}
 			}

@@ -141,7 +141,6 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 				}
 				if ( openFileDialog.ShowDialog( this ) == DialogResult.OK )
 				{
-					_strBrowseDirPath = System.IO.Path.GetDirectoryName( openFileDialog.FileName );
 					CurrentFileName = GetUIPath( openFileDialog.FileName );
 				}
 			}
