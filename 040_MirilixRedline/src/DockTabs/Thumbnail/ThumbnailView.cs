@@ -124,19 +124,27 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
         {
             if (doubleBuffer == null || doubleBufferSize != this.Size)
             {
-                if (apdfBuffer != null)
-                {
-                    apdfBuffer.Dispose();
-                    apdfBuffer = null;
-                }
-                if (doubleBuffer != null)
-                {
-                    doubleBuffer.Dispose();
-                    doubleBuffer = null;
-                }
+                ReleaseBuffer();
                 doubleBufferSize = this.Size;
                 doubleBuffer = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppArgb);
                 apdfBuffer = APDFGraphics.FromImage(doubleBuffer, APDFGraphicsType.Default);
+            }
+        }
+
+        /// <summary>
+        /// Disposes the graphics wrapper before the bitmap it draws into.
+        /// </summary>
+        private void ReleaseBuffer()
+        {
+            if (apdfBuffer != null)
+            {
+                apdfBuffer.Dispose();
+                apdfBuffer = null;
+            }
+            if (doubleBuffer != null)
+            {
+                doubleBuffer.Dispose();
+                doubleBuffer = null;
             }
         }
 
@@ -1234,16 +1242,7 @@ namespace Mirilix.Redline.DockTabs.Thumbnail
                 scrollThread.Dispose();
                 redrawTimer.Dispose();
                 toolTip.Dispose();
-                if (apdfBuffer != null)
-                {
-                    apdfBuffer.Dispose();
-                    apdfBuffer = null;
-                }
-                if (doubleBuffer != null)
-                {
-                    doubleBuffer.Dispose();
-                    doubleBuffer = null;
-                }
+                ReleaseBuffer();
             }
             base.Dispose(disposing);
         }

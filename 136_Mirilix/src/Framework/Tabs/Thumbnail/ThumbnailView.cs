@@ -234,21 +234,27 @@ namespace Mirilix.Framework.Tabs.Thumbnail
             // matches the client size, so DrawImageUnscaled at 0,0 covers the whole control.
             if (m_ofBuffer == null || m_ofBuffer.Size.ToGDI() != this.Size)
             {
-                // The graphics object was created from the bitmap, so it is disposed first.
-                if (m_oAGFBuffer != null)
-                {
-                    ((IDisposable)m_oAGFBuffer).Dispose();
-                    m_oAGFBuffer = null;
-                }        
-
-                if (m_ofBuffer != null)
-                {
-                    ((IDisposable)m_ofBuffer).Dispose();
-                    m_ofBuffer = null;
-                }
-
+                ReleaseBuffer();
                 m_ofBuffer = new PDFBitmapGDI(this.Width, this.Height, PDFPixelFormat.Format32bppArgb);
                 m_oAGFBuffer = APDFGraphics.FromImage(m_ofBuffer, APDFGraphicsType.Normal);
+            }
+        }
+
+        /// <summary>
+        /// Disposes the buffer. The graphics object was created from the bitmap, so it is disposed
+        /// first.
+        /// </summary>
+        private void ReleaseBuffer()
+        {
+            if (m_oAGFBuffer != null)
+            {
+                ((IDisposable)m_oAGFBuffer).Dispose();
+                m_oAGFBuffer = null;
+            }
+            if (m_ofBuffer != null)
+            {
+                ((IDisposable)m_ofBuffer).Dispose();
+                m_ofBuffer = null;
             }
         }
 
@@ -1562,16 +1568,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 m_oTimerDrag.Dispose();
                 m_oTimerIdle.Dispose();
                 m_oToolTip.Dispose();
-                if (m_oAGFBuffer != null)
-                {
-                    ((IDisposable)m_oAGFBuffer).Dispose();
-                    m_oAGFBuffer = null;
-                }
-                if (m_ofBuffer != null)
-                {
-                    ((IDisposable)m_ofBuffer).Dispose();
-                    m_ofBuffer = null;
-                }
+                ReleaseBuffer();
             }
 
             base.Dispose(disposing);

@@ -141,19 +141,23 @@ namespace Mirilix.Framework.Tabs.Thumbnail
     {
       if (m_ViewImage == null || m_ViewImageSize != this.Size)
       {
-        if (m_ViewGraphics != null)
-        {
-          m_ViewGraphics.Dispose();
-          m_ViewGraphics = null;
-        }
-        if (m_ViewImage != null)
-        {
-          m_ViewImage.Dispose();
-          m_ViewImage = null;
-        }
+        ReleaseViewImage();
         m_ViewImageSize = this.Size;
         m_ViewImage     = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppArgb);
         m_ViewGraphics  = APDFGraphics.FromImage(m_ViewImage, APDFGraphicsType.Thumbnail);
+      }
+    }
+    private void ReleaseViewImage()
+    {
+      if (m_ViewGraphics != null)
+      {
+        m_ViewGraphics.Dispose();
+        m_ViewGraphics = null;
+      }
+      if (m_ViewImage != null)
+      {
+        m_ViewImage.Dispose();
+        m_ViewImage = null;
       }
     }
     public void SetThumbnailViewInfo (ThumbnailViewInfo pThumbnailViewInfo, VScrollBar pScrollBar, int pBoxSize,
@@ -1239,16 +1243,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
         m_ThumbnailTimer.Dispose();
         m_IdleTimer.Dispose();
         m_ToolTip.Dispose();
-        if (m_ViewGraphics != null)
-        {
-          m_ViewGraphics.Dispose();
-          m_ViewGraphics = null;
-        }
-        if (m_ViewImage != null)
-        {
-          m_ViewImage.Dispose();
-          m_ViewImage = null;
-        }
+        ReleaseViewImage();
       }
       base.Dispose(disposing);
     }
