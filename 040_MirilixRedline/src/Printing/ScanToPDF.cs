@@ -169,7 +169,6 @@ namespace Mirilix.Redline.Printing {
                 //if we waited more than 5 minutes, give up
                 if (!lScanProcess.HasExited && lPingCount >= INTERFACE_PING_MAX) {
                     lScanProcess.Kill();
-                    lScanProcess.Dispose();
                     mRedline.DoErrorMessage(Properties.Resources.ᐗ());
                     DeleteScanFiles(lImagePath);
                     return;
@@ -210,18 +209,15 @@ namespace Mirilix.Redline.Printing {
                 // delete the scan files as well.
                 DeleteScanFiles(lImagePath);
 
-                lScanProcess.Dispose();
-                lScanProcess = null;
-
             } catch (Exception lErr) {
 
                 PDFUtil.Report.Err(lErr);
                 mRedline.DoErrorMessage(Properties.Resources.ᐖ() + "\r\n" + lErr.Message);
                 if (lImagePath != null)
                     DeleteScanFiles(lImagePath);
+            } finally {
                 if (lScanProcess != null)
                     lScanProcess.Dispose();
-            } finally {
                 // Clearing this marks the scan as finished. The wait loops poll it, and StartScan
                 // refuses a new scan while it is set. It must be cleared on every path, including
                 // early returns and exceptions.
