@@ -657,29 +657,23 @@ namespace Mirilix.Redline.Support.Annotations
             // Slot 0 holds either the separator made by RebuildStampMenus or an earlier last-used
             // item. Only the last-used item is removed, so the separator always stays below the
             // new entry.
-            if (!(stampContextMenu.Items[0] is ToolStripSeparator))
-            {
-                ToolStripItem oldContextItem = stampContextMenu.Items[0];
-                stampContextMenu.Items.RemoveAt(0);
-                if (!(oldContextItem is StampMenuItem) && oldContextItem.Image != null)
-                {
-                    oldContextItem.Image.Dispose();
-                }
-                oldContextItem.Dispose();
-            }
-            stampContextMenu.Items.Insert(0, tsmiContextMenu);
+            ReplaceLastUsedItem(stampContextMenu.Items, tsmiContextMenu);
+            ReplaceLastUsedItem(redline.bgw.DropDownItems, tsmiToolbarMenu);
+        }
 
-            if (!(redline.bgw.DropDownItems[0] is ToolStripSeparator))
+        private static void ReplaceLastUsedItem(ToolStripItemCollection pItems, ToolStripItem pNewItem)
+        {
+            if (!(pItems[0] is ToolStripSeparator))
             {
-                ToolStripItem oldToolbarItem = redline.bgw.DropDownItems[0];
-                redline.bgw.DropDownItems.RemoveAt(0);
-                if (!(oldToolbarItem is StampMenuItem) && oldToolbarItem.Image != null)
+                ToolStripItem oldItem = pItems[0];
+                pItems.RemoveAt(0);
+                if (!(oldItem is StampMenuItem) && oldItem.Image != null)
                 {
-                    oldToolbarItem.Image.Dispose();
+                    oldItem.Image.Dispose();
                 }
-                oldToolbarItem.Dispose();
+                oldItem.Dispose();
             }
-            redline.bgw.DropDownItems.Insert(0, tsmiToolbarMenu);
+            pItems.Insert(0, pNewItem);
         }
 
         private void LastUsedStamp_Click(object pSender, EventArgs eArgs)
