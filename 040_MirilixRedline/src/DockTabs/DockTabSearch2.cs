@@ -2029,9 +2029,6 @@ namespace Mirilix.Redline.DockTabs
 
                 try
                 {
-                    // This flag is reset for every match, so first-letter casing is copied for
-                    // each match on the page.
-                    Boolean l_oIsFirstChar = true;
                     //Var declared outside of loop to improve performance
                     RectangleF l_oTransformRect = default(RectangleF);
 
@@ -2042,7 +2039,9 @@ namespace Mirilix.Redline.DockTabs
                         if ( l_oPDFText.Match.Count <= 0 ) continue;
 
                         PDFTextChar l_oFirstMatchChar = l_oPDFText.Match[0];
-                        l_oIsFirstChar = true;
+                        // Set for every match, so first-letter casing is copied for each match on
+                        // the page.
+                        Boolean l_oIsFirstChar = true;
 
                         // The match counts as all upper only when every UTF-16 unit is upper case.
                         // Digits, spaces or punctuation make it false. For example, a match on
