@@ -348,7 +348,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
             pRtnName = null;
             pAdded = false;
             pOwner = pOwner ?? Redline.Core.ParentWindow;
-            DialogSaveName dcs = new DialogSaveName();
+            using DialogSaveName dcs = new DialogSaveName();
             dcs.SetSaveSettingList(CoreLoc.Translated.StrSaveDocumentComparisonSettings, CoreLoc.Translated.StrSaveDocumentComparisonSettingsAs, new List<string>(_savedConfigsDict.Keys), pName, false, true);
             if (dcs.ShowDialog(pOwner) == System.Windows.Forms.DialogResult.OK)
             {
@@ -370,10 +370,8 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                     // selection.
                     PresetSelected = PresetItems.FirstOrDefault(p => string.Equals(p.Name, dcs.SaveName));
                 }
-                dcs.Dispose();
                 return true;
             }
-            dcs.Dispose();
             return false;
         }
         internal bool SavePreset(string pNewName)
@@ -384,13 +382,12 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                 return false;
             }
 
-            DialogSaveName dcs = new DialogSaveName();
+            using DialogSaveName dcs = new DialogSaveName();
             dcs.SetSaveSettingList(CoreLoc.Translated.StrSaveDocumentComparisonSettings, CoreLoc.Translated.StrSaveDocumentComparisonSettingsAs, _savedConfigsDict.Keys.ToList(), pNewName, false, true);
             if (dcs.ShowDialog(Redline.Core.ParentWindow) == System.Windows.Forms.DialogResult.OK)
             {
                 var presetIndex = -1;
                 var newName = dcs.SaveName;
-                dcs.Dispose();
                 var isNew = !_savedConfigsDict.ContainsKey(newName);
                 if (isNew)
                 {
@@ -414,7 +411,6 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                 PresetSelected = PresetItems.FirstOrDefault(p => string.Equals(p.Name, newName));
                 return true;
             }
-            dcs.Dispose();
             return false;
         }
 

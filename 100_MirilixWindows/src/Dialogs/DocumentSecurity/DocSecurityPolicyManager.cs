@@ -116,7 +116,7 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
         {
             pRtnName = null;
             pAdded = false;
-            var dialog = new DialogSaveName();
+            using var dialog = new DialogSaveName();
 
             dialog.SetSaveSettingList(CoreLoc.Translated.StrSaveDocumentSecurityPolicy, CoreLoc.Translated.StrSaveDocumentSecurityPolicyAs,
                 new List<string>(m_oSavedItemsDict.Keys), pName, false, true);
@@ -124,7 +124,6 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
             if (dialog.ShowDialog(pOwner) == DialogResult.OK)
             {
                 pRtnName = dialog.SaveName;
-                dialog.Dispose();
                 pAdded = !m_oSavedItemsDict.ContainsKey(pRtnName);
                 m_oCurrentItem.Save(pRtnName);
                 m_oSavedItemsDict[pRtnName] = m_oCurrentItem.Clone();
@@ -136,7 +135,6 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
                 return true;
             }
 
-            dialog.Dispose();
             return false;
         }
 

@@ -212,13 +212,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CompareDocuments
             pNewConfigName = null;
             pNewConfigAdded = false;
 
-            DialogSaveName dialog = new DialogSaveName();
+            using DialogSaveName dialog = new DialogSaveName();
             dialog.SetSaveSettingList(this._pRedline, Resources.CompareSettingsText, new List<String>(this._comparisonSettingsItems.Keys), pConfigName, false, true);
 
             if (dialog.ShowDialog(pVisual) == DialogResult.OK)
             {
                 pNewConfigName = dialog.SaveName;
-                dialog.Dispose();
                 pNewConfigAdded = !this._comparisonSettingsItems.ContainsKey(pNewConfigName);
 
                 if (pNewConfigAdded) { pCompareType = (this._comparisonSettingsItems.Count + 1); }
@@ -228,7 +227,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CompareDocuments
                 return true;
             }
 
-            dialog.Dispose();
             return false;
         }
 
