@@ -1292,13 +1292,11 @@ namespace Mirilix.Redline.DockTabs
         private void DoTouched( List<Document> pTouched )
         {
             if ( pTouched.Count == 0 ) return;
-            DialogQuestion l_oDialog = new DialogQuestion();
+            using DialogQuestion l_oDialog = new DialogQuestion();
             l_oDialog.SetRedline( m_oRedline );
             l_oDialog.SetupQuestion(Resources.openSearchResultRedactions, Resources.doYouWishToOpenTheRedactionTool, DialogQuestion.DialogQuestionEnum.Yes_No);
             
-            DialogResult l_oAnswer = l_oDialog.ShowDialog( this );
-            l_oDialog.Dispose();
-            if ( l_oAnswer == DialogResult.Yes )
+            if ( l_oDialog.ShowDialog( this ) == DialogResult.Yes )
             {
                 Document l_oDoc = pTouched[0];
                 m_oRedline.DockContainer.DocumentManager.SetActiveDocDisplay( l_oDoc );
@@ -1762,10 +1760,9 @@ namespace Mirilix.Redline.DockTabs
 
         private void DoReplaceText(Mirilix.Redline.DockTabs.DockTabSearch2.ProcessModeEnum pMode)
         {
-            DialogSearchAndReplace l_oDialog = new DialogSearchAndReplace( m_oRedline, m_oSearchTerms );
+            using DialogSearchAndReplace l_oDialog = new DialogSearchAndReplace( m_oRedline, m_oSearchTerms );
             if ( l_oDialog.ShowDialog( m_oRedline ) != DialogResult.OK )
             {
-                l_oDialog.Dispose();
                 return;
             }
 
@@ -1773,7 +1770,6 @@ namespace Mirilix.Redline.DockTabs
             // The fallback font is kept only when the dialog's font mode is Use. Otherwise it is
             // null, and characters without a glyph end the match as a failure.
             m_oReplacementFont = l_oDialog.FontMode == DialogSearchAndReplace.FontReplaceModeEnum.Use ? l_oDialog.FallbackFont : null;
-            l_oDialog.Dispose();
 
             // The process mode and cancel flag are fields because DoReplaceTextProcess runs as a
             // dialog callback and cannot receive arguments.

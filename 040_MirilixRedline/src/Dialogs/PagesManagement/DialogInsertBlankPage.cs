@@ -652,14 +652,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                         // action.
                         if (page != null && m_location <= page.Index)
                         {
-                            DialogQuestion dlg = new DialogQuestion();
+                            using DialogQuestion dlg = new DialogQuestion();
                             dlg.SetRedline(m_oRedline);
                             dlg.SetupQuestion(Properties.Resources.DocumentOpenActionChangeTitle,
                                 Properties.Resources.DocumentOpenActionChangeQuestion.Replace("\\r\\n", "\r\n"),
                                 DialogQuestion.DialogQuestionEnum.Yes_No);
-                            DialogResult answer = dlg.ShowDialog(this);
-                            dlg.Dispose();
-                            if (answer == DialogResult.Yes)
+                            if (dlg.ShowDialog(this) == DialogResult.Yes)
                             {
                                 m_doc.DocCatalog.DeleteOpenAction(true);
                             }

@@ -541,11 +541,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         Page destPage = actionGoTo.Destination.Page;
                         if (destPage != null && activePage <= destPage.Index)
                         {
-                            DialogQuestion question = new DialogQuestion();
+                            using DialogQuestion question = new DialogQuestion();
                             question.SetupQuestion(CoreLoc.Translated.StrDeleteOpenAction, CoreLoc.Translated.StrDeleteOpenActionQuestion.Replace("\\r\\n", "\r\n"), DialogQuestion.DialogQuestionEnum.Yes_No);
-                            System.Windows.Forms.DialogResult answer = question.ShowDialog();
-                            question.Dispose();
-                            if (answer == System.Windows.Forms.DialogResult.Yes)
+                            if (question.ShowDialog() == System.Windows.Forms.DialogResult.Yes)
                             {
                                 _document.DocCatalog.DeleteOpenAction(true);
                             }

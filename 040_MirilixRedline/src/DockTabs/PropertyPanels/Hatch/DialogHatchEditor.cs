@@ -678,7 +678,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
         //======================================================================
         private void OnAdd(object sender, EventArgs e)
         {
-            DialogInputBox o = new DialogInputBox(Resources.Add, "", Resources.Name + ":");
+            using DialogInputBox o = new DialogInputBox(Resources.Add, "", Resources.Name + ":");
             o.Image = Dialog.DialogBoxImageEnu.Message;
 
             if (o.ShowDialog(this) == DialogResult.OK)
@@ -690,7 +690,6 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
                 if (found != null)
                 {
                     m_oRedline.DoErrorMessage(string.Format(Resources.ThereIsAlreadyAHatchPatternCalled0, o.Value));
-                    o.Dispose();
                     return;
                 }
 
@@ -702,8 +701,6 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
                 m_listView_Patterns.Items.Add(item);
                 item.Selected = true;
             }
-
-            o.Dispose();
         }
 
         //======================================================================

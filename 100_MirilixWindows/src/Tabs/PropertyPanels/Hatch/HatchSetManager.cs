@@ -323,12 +323,10 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
             {
                 if (!pSilent)
                 {// check with the user before overwriting an existing HatchSet
-                    DialogQuestion dq = new DialogQuestion();
+                    using DialogQuestion dq = new DialogQuestion();
                     dq.SetupQuestion(CoreLoc.Translated.StrOverwriteHatchSet,
                         CoreLoc.Translated.StrHatchSetAlreadyExistsWouldYouLikeToOverwrite, DialogQuestion.DialogQuestionEnum.Yes_No);
-                    DialogResult answer = dq.ShowDialog(Redline.Core.ParentWindow);
-                    dq.Dispose();
-                    if (answer == DialogResult.Yes)
+                    if (dq.ShowDialog(Redline.Core.ParentWindow) == DialogResult.Yes)
                     {
                         if (!sameFile)
                             File.Delete(target);
