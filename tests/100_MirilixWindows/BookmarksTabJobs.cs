@@ -23,7 +23,7 @@ namespace Mirilix.Tests.Part100
         public BookmarksTabJobs()
         {
             m_oHost = RedlineContainer.Host;
-            // The program's features register the toolbar's "create bookmarks" command (Features.9.cs).
+            // The program's features register the toolbar's "create bookmarks" command (Features.Document.cs).
             try
             {
                 Assert.NotNull(Redline.Core.FeatureManager["Document.CreateBookmarks"]);
