@@ -1,6 +1,6 @@
 // Stand-in for the FsLexYacc runtime's Microsoft.FSharp.Text.Lexing namespace (LexBuffer<char>, Position,
 // UnicodeTables). The runtime is not served by any registry here; this holds only what Mirilix.FormCalc's
-// Lexer.2.cs and FormCalcParser.2.cs call. Unlike the real runtime, UnicodeTables does not walk fslex's
+// Lexer.NonPartial.cs and FormCalcParser.EvaluateOverloads.cs call. Unlike the real runtime, UnicodeTables does not walk fslex's
 // generated state tables: it is given the matcher that stands in for them (a.g.FormCalc.Lexer), which returns
 // the rule number and the length of the longest match; Interpret then moves the buffer past that lexeme.
 using System;
