@@ -63,18 +63,18 @@ namespace Mirilix.Redline.Dialogs
 					// Split at the last colon so a location containing colons stays whole, e.g.
 					// "a:b:c" shows name "c" and location "a:b". With no colon the whole string is
 					// the name and the location is empty.
-					int num = file.LastIndexOf(':');
-					string text = file;
-					string text2 = "";
-					if (num > -1)
+					int colonIndex = file.LastIndexOf(':');
+					string name = file;
+					string location = "";
+					if (colonIndex > -1)
 					{
-						text2 = file.Substring(0, num);
-						text = file.Substring(num + 1);
+						location = file.Substring(0, colonIndex);
+						name = file.Substring(colonIndex + 1);
 					}
 					listViewItem = new System.Windows.Forms.ListViewItem(new string[]
 					{
-						text,
-						text2
+						name,
+						location
 					});
 				}
 				this.listViewFiles.Items.Add(listViewItem);

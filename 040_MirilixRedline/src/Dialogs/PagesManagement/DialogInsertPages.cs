@@ -396,8 +396,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			this.checkBoxIncludeFileAttachments.Checked = false;
 			this.checkBoxMergeDocProperties.Checked = false;
 			int height;
-			int num;
-			int num2;
+			int buttonGap;
+			int bottomMargin;
 			if (this.m_bIsDocWithoutPages)
 			{
 				this.Text = (this.m_bIsInsertLayeredPage ? Resources.NewLayeredPageDocumentTitle() : Resources.NewDocumentFromFilesTitle());
@@ -409,11 +409,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				this.groupBoxLcation.Visible = false;
 				this.checkBoxIncludeFileAttachments.Checked = true;
 				height = this.groupBoxInsertFiles.Height;
-				num = this.buttonOK.Top - this.groupBoxLcation.Bottom;
-				num2 = this.Height - this.buttonOK.Bottom;
+				buttonGap = this.buttonOK.Top - this.groupBoxLcation.Bottom;
+				bottomMargin = this.Height - this.buttonOK.Bottom;
 				// Shrinks the form by the height of the hidden location group and keeps the
 				// original gap above and below the OK buttons.
-				this.Height = this.groupBoxInsertFiles.Bottom + num + this.buttonOK.Height + num2;
+				this.Height = this.groupBoxInsertFiles.Bottom + buttonGap + this.buttonOK.Height + bottomMargin;
 				this.groupBoxInsertFiles.Height = height;
 			}
 			else
@@ -446,17 +446,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			this.textBoxPageNumber.Text = (this.m_nPageSelected + 1).ToString();
 			this.labelOfPages.Text = Resources.OfPagesLabel() + " " + this.m_document.DocCatalog.Pages.Count.ToString();
 			this.groupBoxLcation.Text = string.Format(Resources.InsertLocationFormat(), Path.GetFileName(this.m_document.FileName));
-			bool flag = false;
+			bool done = false;
 			// Repeats the file dialog until at least one usable document is added, or the user
 			// cancels, which returns false.
-			while (!flag)
+			while (!done)
 			{
-				bool flag2 = false;
+				bool haveItems = false;
 				if (_Files == null)
 				{
 					if (this.listViewInsertFiles.Items.Count > 0 || this.TryAddOpenFiles())
 					{
-						flag2 = true;
+						haveItems = true;
 					}
 					else
 					{
@@ -477,15 +477,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				}
 				this.m_documents = new Documents();
 				this.m_documents.OnPromptPassword += new HandlerDocumentPassword(Redline.Core.DocumentsOnPromptPassword);
-				if (flag2)
+				if (haveItems)
 				{
-					flag = true;
+					done = true;
 				}
 				else
 				{
 					// Returns false when every chosen file failed to open or does not allow
 					// assembly, which shows the file dialog again.
-					flag = this.TryAdInsertFileFiles(_Files);
+					done = this.TryAdInsertFileFiles(_Files);
 				}
 				this.openFileDialog.FileName = null;
 				_Files = null;
@@ -586,19 +586,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			try
 			{
 				List<Document> list = new List<Document>();
-				string[] array = _Files;
-				for (int i = 0; i < array.Length; i++)
+				string[] files = _Files;
+				for (int i = 0; i < files.Length; i++)
 				{
-					string text = array[i];
+					string fileName = files[i];
 					try
 					{
 						// Documents already open in the main application are reused. Only the
 						// others are opened into m_documents, which Cleanup closes.
-						Document document = Redline.Core.Documents[text];
+						Document document = Redline.Core.Documents[fileName];
 						if (document == null)
 						{
 							Documents.DocumentOpenResultEnu openResult;
-							document = this.m_documents.Open(text, out openResult);
+							document = this.m_documents.Open(fileName, out openResult);
 							if (openResult != Documents.DocumentOpenResultEnu.Success)
 							{
 								// A file that fails to open is skipped without a message.
@@ -641,12 +641,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		{
 			if (!this.m_bSkipEvents)
 			{
-				int num = this.m_nPageSelected;
+				int pageNumber = this.m_nPageSelected;
 				try
 				{
 					if (this.textBoxPageNumber.Text.Length > 0)
 					{
-						num = int.Parse(this.textBoxPageNumber.Text);
+						pageNumber = int.Parse(this.textBoxPageNumber.Text);
 					}
 					else
 					{
@@ -660,9 +660,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				}
 				// Accepts only 1 to the page count. Any other value, including text int.Parse
 				// rejects, puts back the last valid page.
-				if (num <= this.m_document.DocCatalog.Pages.Count && num > 0)
+				if (pageNumber <= this.m_document.DocCatalog.Pages.Count && pageNumber > 0)
 				{
-					this.m_nPageSelected = num;
+					this.m_nPageSelected = pageNumber;
 				}
 				// The flag stops the write-back from firing this handler again.
 				this.m_bSkipEvents = true;
@@ -734,10 +734,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				this.buttonSort.Enabled = false;
 				this.buttonOK.Enabled = false;
 			}
-			int num = -1;
+			int pageCount = -1;
 			if (this.m_document != null)
 			{
-				num = this.m_document.DocCatalog.Pages.Count;
+				pageCount = this.m_document.DocCatalog.Pages.Count;
 			}
 			if (this.radioButtonFirst.Checked)
 			{
@@ -746,11 +746,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					// Interleaving needs a target page after each inserted one. This threshold
 					// allows it from 2 pages when inserting at the first page in this mode, and
 					// from 1 page in the other mode.
-					this.checkBoxInterleavePages.Enabled = (num > 1);
+					this.checkBoxInterleavePages.Enabled = (pageCount > 1);
 				}
 				else
 				{
-					this.checkBoxInterleavePages.Enabled = (num > 0);
+					this.checkBoxInterleavePages.Enabled = (pageCount > 0);
 				}
 			}
 			else if (this.radioButtonLast.Checked)
@@ -761,22 +761,22 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				}
 				else
 				{
-					this.checkBoxInterleavePages.Enabled = (num > 0);
+					this.checkBoxInterleavePages.Enabled = (pageCount > 0);
 				}
 			}
 			else
 			{
-				int num2 = -1;
-				int.TryParse(this.textBoxPageNumber.Text, out num2);
+				int enteredPage = -1;
+				int.TryParse(this.textBoxPageNumber.Text, out enteredPage);
 				if (this.comboBoxLocation.SelectedIndex == 0)
 				{
 					// Uses the raw text of the box. If TryParse fails it returns 0, which always
 					// enables the box.
-					this.checkBoxInterleavePages.Enabled = (num2 <= num - 1);
+					this.checkBoxInterleavePages.Enabled = (enteredPage <= pageCount - 1);
 				}
 				else
 				{
-					this.checkBoxInterleavePages.Enabled = (num2 <= num);
+					this.checkBoxInterleavePages.Enabled = (enteredPage <= pageCount);
 				}
 			}
 			if (!this.checkBoxInterleavePages.Enabled)
@@ -849,12 +849,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			ListView.SelectedListViewItemCollection selectedItems = this.listViewInsertFiles.SelectedItems;
 			if (selectedItems.Count > 0)
 			{
-				int num = selectedItems[0].Index;
-				if (num > 0)
+				int index = selectedItems[0].Index;
+				if (index > 0)
 				{
-					ListViewItem value = this.listViewInsertFiles.Items[num];
+					ListViewItem value = this.listViewInsertFiles.Items[index];
 					this.listViewInsertFiles.Items.Remove(value);
-					this.listViewInsertFiles.Items.Insert(--num, value);
+					this.listViewInsertFiles.Items.Insert(--index, value);
 				}
 			}
 			this.listViewInsertFiles.Focus();
@@ -865,12 +865,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			ListView.SelectedListViewItemCollection selectedItems = this.listViewInsertFiles.SelectedItems;
 			if (selectedItems.Count > 0)
 			{
-				int num = selectedItems[0].Index;
-				if (num < this.listViewInsertFiles.Items.Count - 1)
+				int index = selectedItems[0].Index;
+				if (index < this.listViewInsertFiles.Items.Count - 1)
 				{
-					ListViewItem value = this.listViewInsertFiles.Items[num];
+					ListViewItem value = this.listViewInsertFiles.Items[index];
 					this.listViewInsertFiles.Items.Remove(value);
-					this.listViewInsertFiles.Items.Insert(++num, value);
+					this.listViewInsertFiles.Items.Insert(++index, value);
 				}
 			}
 			this.listViewInsertFiles.Focus();
@@ -881,20 +881,20 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			ListView.SelectedListViewItemCollection selectedItems = this.listViewInsertFiles.SelectedItems;
 			if (selectedItems.Count > 0)
 			{
-				int num = selectedItems[0].Index;
+				int index = selectedItems[0].Index;
 				foreach (ListViewItem item in selectedItems)
 				{
 					this.listViewInsertFiles.Items.Remove(item);
 				}
 				// After a delete, the selection moves to the item that took the removed one's
 				// place, or to the new last item. Nothing is selected when the list is empty.
-				while (num > this.listViewInsertFiles.Items.Count - 1)
+				while (index > this.listViewInsertFiles.Items.Count - 1)
 				{
-					num--;
+					index--;
 				}
-				if (num > -1)
+				if (index > -1)
 				{
-					this.listViewInsertFiles.Items[num].Selected = true;
+					this.listViewInsertFiles.Items[index].Selected = true;
 				}
 			}
 			this.listViewInsertFiles.Focus();
@@ -1117,7 +1117,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				{
 					return false;
 				}
-				int num = pLocation;
+				int interleaveLocation = pLocation;
 				UpdateHyperlinkPageMap pageMap;
 				for (int i = 0; i < pInsertFileDataList.Count; i++)
 				{
@@ -1129,29 +1129,29 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					List<int> pagesList = insertFileData.Pages;
 					if (pInterleavePages)
 					{
-						bool flag = true;
+						bool isFirstPage = true;
 						foreach (int current in pagesList)
 						{
 							List<int> pPgLst = new List<int>
 							{
 								current
 							};
-							pDoc.DocCatalog.Pages.Insert(num, insertFileData.Document, pPgLst, pIncludeBookmarks && flag, pIncludeFileAttach && flag, pMergeDocProp && flag, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, pBookmarkPageOffset, out pageMap, pOutlineItemsToPostProcess);
+							pDoc.DocCatalog.Pages.Insert(interleaveLocation, insertFileData.Document, pPgLst, pIncludeBookmarks && isFirstPage, pIncludeFileAttach && isFirstPage, pMergeDocProp && isFirstPage, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, pBookmarkPageOffset, out pageMap, pOutlineItemsToPostProcess);
 							pPageMaps?.Add(pageMap);
 							// Steps by two because each inserted page is followed by one existing
 							// page of the target. Inserting at 0 and then 2 gives new, old, new,
 							// old.
-							num += 2;
+							interleaveLocation += 2;
 							// Bookmarks, attachments and properties are merged only with the first
 							// page of each file, so a file's page-by-page inserts bring them in
 							// once.
-							flag = false;
+							isFirstPage = false;
 						}
 					}
 					else
 					{
 						// Inserts at pLocation, which moves past each earlier file's pages, so the
-						// files come out in list order. In interleave mode the position num runs
+						// files come out in list order. In interleave mode the position interleaveLocation runs
 						// on its own and carries over between files.
 						pDoc.DocCatalog.Pages.Insert(pLocation, insertFileData.Document, pagesList, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, pBookmarkPageOffset, out pageMap, pOutlineItemsToPostProcess);
 						pPageMaps?.Add(pageMap);
@@ -1177,8 +1177,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				{
 					return false;
 				}
-				float num = 0f;
-				float num2 = 0f;
+				float maxHeight = 0f;
+				float maxWidth = 0f;
 				for (int i = 0; i < pInsertFileDataList.Count; i++)
 				{
 					InsertFileData insertFileData = pInsertFileDataList[i];
@@ -1186,24 +1186,24 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					Pages pages = insertFileData.Document.DocCatalog.Pages;
 					foreach (int current in pagesList)
 					{
-						if (pages[current].Height > num)
+						if (pages[current].Height > maxHeight)
 						{
-							num = pages[current].Height;
+							maxHeight = pages[current].Height;
 						}
-						if (pages[current].Width > num2)
+						if (pages[current].Width > maxWidth)
 						{
-							num2 = pages[current].Width;
+							maxWidth = pages[current].Width;
 						}
 					}
 				}
 				// Page sizes are divided by 72, so PageInsert is given the largest width and
 				// height in inches (612 by 792 gives 8.5 by 11).
-				num /= 72f;
-				num2 /= 72f;
+				maxHeight /= 72f;
+				maxWidth /= 72f;
 				// With pAddToActivePage no page is created and the layers go onto the page already
 				// at pLocation. Otherwise the new blank page is made large enough to hold the
 				// biggest source page.
-				if (pAddToActivePage || pDoc.DocCatalog.Pages.Insert(pLocation, num2, num, 1, Page.PageStyleEnum.Blank))
+				if (pAddToActivePage || pDoc.DocCatalog.Pages.Insert(pLocation, maxWidth, maxHeight, 1, Page.PageStyleEnum.Blank))
 				{
 					for (int j = 0; j < pInsertFileDataList.Count; j++)
 					{
@@ -1310,16 +1310,16 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					// Only documents that allow both extraction and SaveAsRemote are offered.
 					if (current.DocSecurityFlags.CanExtract && current.DocSecurityFlags.CanSaveAsRemote)
 					{
-						bool flag = false;
+						bool alreadyListed = false;
 						foreach (InsertFileItem insertFileItem in this.listViewInsertFiles.Items)
 						{
 							if (string.Compare(insertFileItem.FileName, current.FileName, true) == 0)
 							{
-								flag = true;
+								alreadyListed = true;
 								break;
 							}
 						}
-						if (!flag)
+						if (!alreadyListed)
 						{
 							this.listViewInsertFiles.Items.Add(new InsertFileItem(current));
 						}
@@ -1345,16 +1345,16 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				{
 					if (document.DocSecurityFlags.CanExtract && document.DocSecurityFlags.CanSaveAsRemote)
 					{
-						bool flag = false;
+						bool alreadyListed = false;
 						foreach (InsertFileItem insertFileItem in this.listViewInsertFiles.Items)
 						{
 							if (string.Compare(insertFileItem.FileName, document.FileName, true) == 0)
 							{
-								flag = true;
+								alreadyListed = true;
 								break;
 							}
 						}
-						if (!flag)
+						if (!alreadyListed)
 						{
 							bool result = true;
 							return result;

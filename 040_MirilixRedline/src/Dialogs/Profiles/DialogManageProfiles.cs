@@ -551,12 +551,12 @@ namespace Mirilix.Redline.Dialogs.Profiles
             // Export, delete and rename act only when exactly one list item is selected, matching
             // the checks in their click handlers. flag2 is always false here, so it never disables
             // anything.
-            bool flag = (this.listViewProfiles.SelectedItems != null) && (this.listViewProfiles.SelectedItems.Count == 1);
+            bool hasSingleSelection = (this.listViewProfiles.SelectedItems != null) && (this.listViewProfiles.SelectedItems.Count == 1);
             bool flag2 = false;
-            this.buttonProfileExport.Enabled = flag;
-            this.checkBoxIncludeDependencies.Enabled = flag;
-            this.buttonProfileDelete.Enabled = flag && !flag2;
-            this.buttonProfileEdit.Enabled = flag && !flag2;
+            this.buttonProfileExport.Enabled = hasSingleSelection;
+            this.checkBoxIncludeDependencies.Enabled = hasSingleSelection;
+            this.buttonProfileDelete.Enabled = hasSingleSelection && !flag2;
+            this.buttonProfileEdit.Enabled = hasSingleSelection && !flag2;
         }
     }
 }

@@ -46,8 +46,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 		/// </summary>
 		private void ControlEnabledChanged_EventHandler(object s, EventArgs e)
 		{
-			var flag = !this.mIgnoreEnabledChanged;
-			if (flag)
+			var shouldRecord = !this.mIgnoreEnabledChanged;
+			if (shouldRecord)
 			{
 				var control = s as Control;
 				if (control != null)
@@ -68,8 +68,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 			{
 				if (pEnabled)
 				{
-					var flag2 = control.Tag != null && control.Tag is bool;
-					if (flag2)
+					var hasStoredState = control.Tag != null && control.Tag is bool;
+					if (hasStoredState)
 					{
 						control.Enabled = (bool) control.Tag;
 					}
@@ -168,8 +168,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 		protected override void OnMouseClick(MouseEventArgs e)
 		{
 			// Only clicks inside the header band toggle; clicks below reach the base panel.
-			var flag = e.Y < this.mHeaderHeight;
-			if (flag)
+			var isInHeader = e.Y < this.mHeaderHeight;
+			if (isInHeader)
 			{
 				this.Collapsed = !this.mCollapsed;
 			}
@@ -205,18 +205,18 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 				this.mCollapsed,
 				DrawingUtil.DrawingJustificationEnu.Left);
 
-			var flag3 = this.Text != null;
-			if (flag3)
+			var hasText = this.Text != null;
+			if (hasText)
 			{
-				var num = rectangle2.X + rectangle2.Width + 8;
+				var textLeft = rectangle2.X + rectangle2.Width + 8;
 				var y = rectangle.Y;
-				var num2 = width - num;
+				var textWidth = width - textLeft;
 				var height = rectangle.Height;
 				// The caption is skipped when the button leaves no room for it.
-				var flag4 = num2 > 0;
-				if (flag4)
+				var hasRoom = textWidth > 0;
+				if (hasRoom)
 				{
-					var rectangle3 = new Rectangle(num, y, num2, height);
+					var rectangle3 = new Rectangle(textLeft, y, textWidth, height);
 					DrawingUtil.DrawText(pGraphics,
 						this.Font,
 						this.Text,
