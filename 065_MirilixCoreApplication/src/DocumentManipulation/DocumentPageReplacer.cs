@@ -43,7 +43,7 @@ namespace Mirilix.Core.Application.DocumentManipulation
         /// </summary>
         public bool ReplacePages(Document pDestDoc, List<int> pReplacePages, Document pSrcDoc, List<int> pInsertPages, bool pPageContentOnly, int pProgressID, bool shouldProtectTags = false)
         {
-            bool flag = true;
+            bool success = true;
             try
             {
                 // The transaction is started before the null check, so a null destination document
@@ -55,7 +55,7 @@ namespace Mirilix.Core.Application.DocumentManipulation
                 }
                 // Example: replacing pages 4 to 6 with two source pages inserts them at index 4
                 // after the deletion.
-                int num = pReplacePages[0];
+                int insertIndex = pReplacePages[0];
                 if (!ReportProgressAndCheckCancellation(0.1f, Resources.StrDeletePages))
                 {
                     pDestDoc.TransactionCancelInvoke(Factory.Worker.GetInvoker(), true);
@@ -79,8 +79,8 @@ namespace Mirilix.Core.Application.DocumentManipulation
                 {
                     // Tags of the replaced pages are captured before deletion so they can be put
                     // back on the inserted pages.
-                    bool flag2 = shouldProtectTags && pDestDoc.DocCatalog.Pages.Any((Page page) => page.HasTags());
-                    List<List<Tag>> list = flag2 ? pReplacePages.Select((int index) => pDestDoc.DocCatalog.Pages[index].Tags).ToList() : null;
+                    bool protectTags = shouldProtectTags && pDestDoc.DocCatalog.Pages.Any((Page page) => page.HasTags());
+                    List<List<Tag>> list = protectTags ? pReplacePages.Select((int index) => pDestDoc.DocCatalog.Pages[index].Tags).ToList() : null;
                     if (!ReportProgressAndCheckCancellation(0.2f, Resources.StrDeletePages))
                     {
                         pDestDoc.TransactionCancelInvoke(Factory.Worker.GetInvoker(), true);
@@ -88,30 +88,30 @@ namespace Mirilix.Core.Application.DocumentManipulation
                     }
                     DocumentPageDeleter.DeletePages(pDestDoc, pReplacePages, pTempDelete: false, pAllowAllPagesToBeDeleted: true, pBypassAllowEdits: false);
                     _progressCallback(0.33f, string.Format(Resources.StrInsertingPagesFromX, Path.GetFileName(pSrcDoc.BaseFileName)));
-                    pDestDoc.DocCatalog.Pages.Insert(num, pSrcDoc, pInsertPages, pCopyBookmarks: false, pCopyFileAttach: false, pMergeDocProp: false, pMergeLayers: false, pUseFileNameAsPageLabel: false, pProgressID);
+                    pDestDoc.DocCatalog.Pages.Insert(insertIndex, pSrcDoc, pInsertPages, pCopyBookmarks: false, pCopyFileAttach: false, pMergeDocProp: false, pMergeLayers: false, pUseFileNameAsPageLabel: false, pProgressID);
                     if (list != null)
                     {
                         // Reapplying tags by position reads list[i] for each inserted page that has
                         // a matching replaced page; any further inserted pages keep their own tags.
                         for (int i = 0; i < pInsertPages.Count && i < list.Count; i++)
                         {
-                            int index2 = num + i;
+                            int index2 = insertIndex + i;
                             pDestDoc.DocCatalog.Pages[index2].DeleteTags();
                             pDestDoc.DocCatalog.Pages[index2].AddTags(list[i]);
                         }
                     }
                 }
                 _progressCallback(0.99f, Resources.StrFinishing);
-                flag = true;
+                success = true;
             }
             catch (Exception pException)
             {
                 PDFUtil.Report.Err(pException);
-                flag = false;
+                success = false;
             }
             finally
             {
-                if (flag)
+                if (success)
                 {
                     pDestDoc.TransactionEnd();
                 }
@@ -126,7 +126,7 @@ namespace Mirilix.Core.Application.DocumentManipulation
             {
                 _pagesChangedAction(_getDocumentContextFunction(pDestDoc), pReplacePages[0], arg3: false);
             }));
-            return flag;
+            return success;
         }
 
         /// <summary>
