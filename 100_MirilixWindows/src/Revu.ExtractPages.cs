@@ -100,15 +100,15 @@ namespace Mirilix.Windows
 			bool result;
 			try
 			{
-				BBPointF[] array;
+				BBPointF[] regionPoints;
 				Page page;
-				bool flag = Revu.Application.GetRegion(out page, out array, false);
-				if (flag)
+				bool hasRegion = Revu.Application.GetRegion(out page, out regionPoints, false);
+				if (hasRegion)
 				{
-					pPageRangeItem.Region = array;
+					pPageRangeItem.Region = regionPoints;
 					pPageRangeItem.ForceRangeToSinglePage(page.Index);
 				}
-				result = flag;
+				result = hasRegion;
 			}
 			finally
 			{
@@ -195,10 +195,10 @@ namespace Mirilix.Windows
 								// UserUnit. Example: UserUnit 2, point (100, 50) becomes (50, 25).
 								if (pIsDestDoc && pPage != null && pPage.UserUnit != 1f)
 								{
-									float num = 1f / documentContext.ActivePage.UserUnit;
+									float userUnitScale = 1f / documentContext.ActivePage.UserUnit;
 									for (int i = 0; i < pPoints.Length; i++)
 									{
-										pPoints[i] = new BBPointF(pPoints[i].X * num, pPoints[i].Y * num);
+										pPoints[i] = new BBPointF(pPoints[i].X * userUnitScale, pPoints[i].Y * userUnitScale);
 									}
 								}
 								// If the user switched documents while picking, the view that
@@ -502,8 +502,8 @@ namespace Mirilix.Windows
 		/// </summary>
 		public bool ExtractPages(Document pDoc, List<int> pages, ADMSFolder pDMSFolder, List<string> filenames, bool pDeletePages, int pProgressID, List<SplitItem> pSplitItems, bool pUpdateToRelativePaths, bool pUpdateExistingRelativePaths, bool pOverwriteExistingFiles, bool bCheckDigSig = true)
 		{
-			bool flag = false;
-			return this.ExtractPages(pDoc, pages, pDMSFolder, filenames, pDeletePages, pProgressID, ref flag, pSplitItems, pUpdateToRelativePaths, pUpdateExistingRelativePaths, pOverwriteExistingFiles, false, bCheckDigSig, false);
+			bool cancel = false;
+			return this.ExtractPages(pDoc, pages, pDMSFolder, filenames, pDeletePages, pProgressID, ref cancel, pSplitItems, pUpdateToRelativePaths, pUpdateExistingRelativePaths, pOverwriteExistingFiles, false, bCheckDigSig, false);
 		}
 
 		/// <summary>
@@ -519,12 +519,12 @@ namespace Mirilix.Windows
 			{
 				return pDestinationPageBeforeDelete;
 			}
-			int num = 0;
-			foreach (int num2 in pOriginalPages)
+			int deletedBefore = 0;
+			foreach (int originalPage in pOriginalPages)
 			{
-				if (num2 >= pDestinationPageBeforeDelete)
+				if (originalPage >= pDestinationPageBeforeDelete)
 				{
-					if (num2 == pDestinationPageBeforeDelete)
+					if (originalPage == pDestinationPageBeforeDelete)
 					{
 						return 0;
 					}
@@ -533,10 +533,10 @@ namespace Mirilix.Windows
 				}
 				else
 				{
-					num++;
+					deletedBefore++;
 				}
 			}
-			return pDestinationPageBeforeDelete - num;
+			return pDestinationPageBeforeDelete - deletedBefore;
 		}
 
 		/// <summary>
@@ -556,16 +556,16 @@ namespace Mirilix.Windows
 			{
 				return;
 			}
-			// Sorted in place, so the caller's list stays sorted afterwards. Original page num2 is
-			// paired with new page num, which holds only when the pages were inserted in ascending
+			// Sorted in place, so the caller's list stays sorted afterwards. Original page originalPage is
+			// paired with new page newPageIndex, which holds only when the pages were inserted in ascending
 			// order.
 			pOriginalPages.Sort();
 			IList<AnnotationHyperlink> list = new List<AnnotationHyperlink>();
 			IList<AnnotationHyperlink> list2 = new List<AnnotationHyperlink>();
-			int num = 0;
-			foreach (int num2 in pOriginalPages)
+			int newPageIndex = 0;
+			foreach (int originalPage in pOriginalPages)
 			{
-				Page page = pOriginalDoc.DocCatalog.Pages[num2];
+				Page page = pOriginalDoc.DocCatalog.Pages[originalPage];
 				page.Annotations.Load(false, true);
 				foreach (Annotation annotation in page.Annotations)
 				{
@@ -574,7 +574,7 @@ namespace Mirilix.Windows
 						list.Add(annotation as AnnotationHyperlink);
 					}
 				}
-				Page page2 = pPage.Document.DocCatalog.Pages[num++];
+				Page page2 = pPage.Document.DocCatalog.Pages[newPageIndex++];
 				page2.Annotations.Load(true, true);
 				foreach (Annotation annotation2 in page2.Annotations)
 				{
@@ -625,22 +625,22 @@ namespace Mirilix.Windows
 						// Same output file: the link already points inside this file and is kept.
 						if (!(pSourceFileName == splitItem.FileName))
 						{
-							bool flag = pUpdateToRelativePaths;
-							bool flag2 = true;
-							string text = PDFFactory.Worker.GetPDFPathResolver().ResolveActionDestinationPath(pPage, pSourceFileName, pUpdateToRelativePaths, splitItem.FileName, out flag, out flag2);
-							// flag2 from the resolver chooses between a remote page link and a
+							bool isRelative = pUpdateToRelativePaths;
+							bool supportsGoToR = true;
+							string destinationPath = PDFFactory.Worker.GetPDFPathResolver().ResolveActionDestinationPath(pPage, pSourceFileName, pUpdateToRelativePaths, splitItem.FileName, out isRelative, out supportsGoToR);
+							// supportsGoToR from the resolver chooses between a remote page link and a
 							// plain launch of the file, which carries no page.
-							if (flag2)
+							if (supportsGoToR)
 							{
 								ActionGoToR actionGoToR = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
-								actionGoToR.EditRaw(i2, text, flag, destination.DesintationType, destination.Params, false);
+								actionGoToR.EditRaw(i2, destinationPath, isRelative, destination.DesintationType, destination.Params, false);
 								list2[i].DeleteAllChildren();
 								list2[i].ActionClick = actionGoToR;
 							}
 							else
 							{
 								ActionLaunch actionLaunch = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.Launch) as ActionLaunch;
-								actionLaunch.Edit(text);
+								actionLaunch.Edit(destinationPath);
 								list2[i].DeleteAllChildren();
 								list2[i].ActionClick = actionLaunch;
 							}
@@ -660,22 +660,22 @@ namespace Mirilix.Windows
 								break;
 							}
 						}
-						bool flag3;
-						bool flag4;
-						string text2 = PDFFactory.Worker.GetPDFPathResolver().ResolveActionDestinationPath(pPage, fileName, pUpdateToRelativePaths, pOriginalDoc.FileName, out flag3, out flag4);
-						if (flag4)
+						bool originalIsRelative;
+						bool originalSupportsGoToR;
+						string originalPath = PDFFactory.Worker.GetPDFPathResolver().ResolveActionDestinationPath(pPage, fileName, pUpdateToRelativePaths, pOriginalDoc.FileName, out originalIsRelative, out originalSupportsGoToR);
+						if (originalSupportsGoToR)
 						{
 							ActionGoToR actionGoToR2 = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 							// The source page index is shifted to account for pages that will be
 							// deleted from the source.
-							actionGoToR2.EditRaw(this.ExtractPages_UpdateHyperlinksForDeletedPages(destination.Page.Index, pOriginalPages, pDeletePages), text2, flag3, destination.DesintationType, destination.Params, false);
+							actionGoToR2.EditRaw(this.ExtractPages_UpdateHyperlinksForDeletedPages(destination.Page.Index, pOriginalPages, pDeletePages), originalPath, originalIsRelative, destination.DesintationType, destination.Params, false);
 							list2[i].DeleteAllChildren();
 							list2[i].ActionClick = actionGoToR2;
 						}
 						else
 						{
 							ActionLaunch actionLaunch2 = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.Launch) as ActionLaunch;
-							actionLaunch2.Edit(text2);
+							actionLaunch2.Edit(originalPath);
 							list2[i].DeleteAllChildren();
 							list2[i].ActionClick = actionLaunch2;
 						}
@@ -698,7 +698,7 @@ namespace Mirilix.Windows
 				OCGroup activeOCGroup = pDoc.ActiveOCGroup;
 				IMainThreadInvoker invoker = this.GetInvoker();
 				Document document = null;
-				bool flag = true;
+				bool success = true;
 				if (pDoc == null || pages == null || filenames == null || filenames.Count == 0)
 				{
 					result = false;
@@ -717,16 +717,16 @@ namespace Mirilix.Windows
 							Documents documents = new Documents(null);
 							for (int i = 0; i < pages.Count; i++)
 							{
-								string text = filenames[i];
+								string fileName = filenames[i];
 								if (pDMSFolder != null)
 								{
 									// For a DMS folder the file is written to a temp path and
 									// uploaded after saving.
-									text = pDMSFolder.GetTempFileName(text);
+									fileName = pDMSFolder.GetTempFileName(fileName);
 								}
 								List<int> list = new List<int>();
 								list.Add(pages[i]);
-								document = documents.CreateNewDocument(text, false);
+								document = documents.CreateNewDocument(fileName, false);
 								document.CopyDocDataForExtract(pDoc, pExcludeLayersWithoutMarkup);
 								if (!document.DocCatalog.Pages.Insert(0, pDoc, list, false, bCopyFileAttach, false, true, false, pProgressID, bCheckDigSig))
 								{
@@ -771,9 +771,9 @@ namespace Mirilix.Windows
 									});
 								}
 								// Save and close run through the invoker on the main thread. A
-								// failed save clears flag, while the remaining files are still
+								// failed save clears success, while the remaining files are still
 								// written.
-								flag &= (bool)invoker.Invoke(new HandlerSave(document.Save), new object[]
+								success &= (bool)invoker.Invoke(new HandlerSave(document.Save), new object[]
 								{
 									APreferences.Keg.DocumentSaveMode,
 									-1
@@ -785,13 +785,13 @@ namespace Mirilix.Windows
 									false,
 									false
 								});
-								if (pDMSFolder != null && pDMSFolder.CreateNewDocument(text, pOverwriteExistingFiles, true, false) == null)
+								if (pDMSFolder != null && pDMSFolder.CreateNewDocument(fileName, pOverwriteExistingFiles, true, false) == null)
 								{
 									// A failed upload blanks this entry instead of stopping, so
 									// the caller can tell which files are missing, and no source
 									// pages are deleted.
 									filenames[i] = string.Empty;
-									flag &= !pDeletePages;
+									success &= !pDeletePages;
 								}
 								// Checked after each file. Files already written stay on disk.
 								if (pCancel)
@@ -809,18 +809,18 @@ namespace Mirilix.Windows
 					}
 					else
 					{
-						string text2;
+						string singleFileName;
 						if (pDMSFolder != null)
 						{
-							text2 = pDMSFolder.GetTempFileName(filenames[0]);
+							singleFileName = pDMSFolder.GetTempFileName(filenames[0]);
 						}
 						else
 						{
-							text2 = filenames[0];
+							singleFileName = filenames[0];
 						}
 						Documents documents2 = new Documents(null);
 						documents2.OnShouldClearSignatures += this.Documents_OnShouldClearSignatures;
-						document = documents2.CreateNewDocument(text2, false);
+						document = documents2.CreateNewDocument(singleFileName, false);
 						document.CopyDocDataForExtract(pDoc, pExcludeLayersWithoutMarkup);
 						if (!document.DocCatalog.Pages.Insert(0, pDoc, pages, false, bCopyFileAttach, false, true, false, pProgressID, bCheckDigSig))
 						{
@@ -862,8 +862,8 @@ namespace Mirilix.Windows
 									pages
 								});
 							}
-							// The save result is recorded in flag, as in the multi-file branch.
-							flag = (bool)invoker.Invoke(new HandlerSave(document.Save), new object[]
+							// The save result is recorded in success, as in the multi-file branch.
+							success = (bool)invoker.Invoke(new HandlerSave(document.Save), new object[]
 							{
 								APreferences.Keg.DocumentSaveMode,
 								-1
@@ -882,7 +882,7 @@ namespace Mirilix.Windows
 							});
 							if (pDMSFolder != null && !(invoker.Invoke(new Func<string, bool, bool, bool, ADMSDocument>(pDMSFolder.CreateNewDocument), new object[]
 							{
-								text2,
+								singleFileName,
 								pOverwriteExistingFiles,
 								true,
 								false
@@ -892,7 +892,7 @@ namespace Mirilix.Windows
 							}
 						}
 					}
-					if (!flag)
+					if (!success)
 					{
 						result = false;
 					}

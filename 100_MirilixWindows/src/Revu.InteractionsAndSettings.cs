@@ -207,15 +207,15 @@ namespace Mirilix.Windows
     /// </summary>
     public void LoadUserSettings(XElement pXel)
     {
-      bool flag = false;
-      // Toolbar settings load first because they set flag by reference. When it comes back true,
+      bool skipMenuBar = false;
+      // Toolbar settings load first because they set skipMenuBar by reference. When it comes back true,
       // the saved MenuBar element is skipped. SaveUserSettings also writes the toolbars first.
-      this.m_oToolbarManager.LoadToolbarUserSetting(pXel, ref flag, this.m_oRevuControl);
+      this.m_oToolbarManager.LoadToolbarUserSetting(pXel, ref skipMenuBar, this.m_oRevuControl);
       XElement xelement1 = (XElement) null;
       XElement element1 = pXel.Element((XName) "MenuBar");
-      // A missing MenuBar element, or a true flag, leaves the menu strip as it is. A MenuBar
+      // A missing MenuBar element, or a true skipMenuBar, leaves the menu strip as it is. A MenuBar
       // element with no Visible child shows it.
-      if (element1 != null && !flag)
+      if (element1 != null && !skipMenuBar)
       {
         xelement1 = element1.Element((XName) "Visible");
         // bool.Parse accepts only "True" or "False", in any case and with surrounding white space.
@@ -235,18 +235,18 @@ namespace Mirilix.Windows
         xelement1 = element2.Element((XName) "Visible");
         // Unlike the other bars, a StatusBar element with no Visible child hides the status strip
         // instead of showing it.
-        bool flag1 = xelement1 != null && bool.Parse(xelement1.Value);
+        bool statusBarVisible = xelement1 != null && bool.Parse(xelement1.Value);
         // Visible is assigned only when it differs from the current state.
-        if (this.m_oRevuControl.statusStrip.Visible != flag1)
-          this.m_oRevuControl.statusStrip.Visible = flag1;
+        if (this.m_oRevuControl.statusStrip.Visible != statusBarVisible)
+          this.m_oRevuControl.statusStrip.Visible = statusBarVisible;
       }
       XElement element3 = pXel.Element((XName) "NavigationBar");
       if (element3 != null)
       {
         xelement1 = element3.Element((XName) "Visible");
         // A NavigationBar element with no Visible child turns the navigation bar on.
-        bool flag2 = xelement1 == null || bool.Parse(xelement1.Value);
-        this.m_oRevuControl.MainWorkspaceContainerControl.UseNavBar = flag2;
+        bool useNavBar = xelement1 == null || bool.Parse(xelement1.Value);
+        this.m_oRevuControl.MainWorkspaceContainerControl.UseNavBar = useNavBar;
       }
       XElement element4 = pXel.Element((XName) "DynamicPropertiesBar");
       if (element4 != null)

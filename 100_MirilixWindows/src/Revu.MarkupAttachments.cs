@@ -86,14 +86,14 @@ namespace Mirilix.Windows
                                     // The target is made relative to the document's own remote URI
                                     // and then URL-decoded, so the launch action stores a readable
                                     // relative path rather than an escaped URI string.
-                                    string text = WebUtil.BBUrlDecode(uri.MakeRelativeUri(new Uri(pURI)).ToString());
+                                    string relativePath = WebUtil.BBUrlDecode(uri.MakeRelativeUri(new Uri(pURI)).ToString());
                                     // An existing launch action is edited in place. Any other
                                     // action type, or none, is replaced by a new launch action.
                                     if (!(pOldAction is ActionLaunch pLaunch))
                                     {
                                           pLaunch = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.Launch) as ActionLaunch;
                                     }
-                                    pLaunch.Edit(text);
+                                    pLaunch.Edit(relativePath);
                                     return pLaunch;
                               }
                         }
@@ -263,7 +263,7 @@ namespace Mirilix.Windows
                   }
                   List<AnnotationMarkup> list = new List<AnnotationMarkup>();
                   BSIActionItem bSIActionItem = null;
-                  bool flag = false;
+                  bool needsNewAction = false;
                   // The loop collects the top-level markups and checks whether they all point to
                   // the same action item.
                   foreach (Annotation pAnnotation in pAnnotations)
@@ -283,7 +283,7 @@ namespace Mirilix.Windows
                               {
                                     // The selected markups carry different actions, so no single
                                     // shared action can be edited in place.
-                                    flag = true;
+                                    needsNewAction = true;
                               }
                               list.Add(annotationMarkup);
                         }
@@ -292,21 +292,21 @@ namespace Mirilix.Windows
                   // created.
                   if (bSIActionItem == null)
                   {
-                        flag = true;
+                        needsNewAction = true;
                   }
                   // The shared action is also used by markups outside this selection. Editing it
                   // in place would change those markups too, so a separate copy is made instead.
-                  if (!flag && bSIActionItem.RefrerenceCount != list.Count)
+                  if (!needsNewAction && bSIActionItem.RefrerenceCount != list.Count)
                   {
-                        flag = true;
+                        needsNewAction = true;
                   }
                   // The action belongs to a Tool Chest item. Editing it in place would alter that
                   // tool, so a copy is made instead.
-                  if (!flag && (DockTabs["Tool Chest"] as DockTabToolChest).ActionFindToolChestItem(bSIActionItem.ActionID) != null)
+                  if (!needsNewAction && (DockTabs["Tool Chest"] as DockTabToolChest).ActionFindToolChestItem(bSIActionItem.ActionID) != null)
                   {
-                        flag = true;
+                        needsNewAction = true;
                   }
-                  bool flag2 = false;
+                  bool actionChanged = false;
                   try
                   {
                         // With the Always rebuild type, the markups are rebuilt when the batch
@@ -314,12 +314,12 @@ namespace Mirilix.Windows
                         BatchAnnotationManager.Begin(document, CoreLoc.Translated.StrEditAction, false, BatchAnnotationManagerBase.BatchRebuildType.Always, pDocumentContext.GetPagePosition());
                         // In-place edit: the single shared action is replaced on its item, so
                         // every selected markup picks up the change.
-                        if (!flag)
+                        if (!needsNewAction)
                         {
                               AAction action2 = pActionProvider(document, bSIActionItem.AAction);
                               if (action2 != null)
                               {
-                                    flag2 = true;
+                                    actionChanged = true;
                                     bSIActionItem.AAction = action2;
                               }
                               // The return still runs the finally block, which commits the batch
@@ -338,7 +338,7 @@ namespace Mirilix.Windows
                         AAction aAction = pActionProvider(document, pCopyAction);
                         if (aAction != null)
                         {
-                              flag2 = true;
+                              actionChanged = true;
                               // The new action item is given fresh unique ids and is attached to
                               // each selected top-level markup.
                               bSIActionItem = document.DocCatalog.CreateBSIActions().CreateAction(aAction, PDFUtil.BuildUniqueID(), PDFUtil.BuildUniqueID());
@@ -353,7 +353,7 @@ namespace Mirilix.Windows
                   {
                         // The batch is committed only when the provider returned an action.
                         // Otherwise it is cancelled, so a declined edit leaves no undo step.
-                        if (flag2)
+                        if (actionChanged)
                         {
                               BatchAnnotationManager.End(document);
                         }
@@ -429,9 +429,9 @@ namespace Mirilix.Windows
                   }
                   try
                   {
-                        int num = PhotoPreviewModel.ExportAll(ParentWindow, activeDocumentContext.Document.Annotations.GetMarkupsWithCapture(), _messageManager, DMSManager);
+                        int exportedCount = PhotoPreviewModel.ExportAll(ParentWindow, activeDocumentContext.Document.Annotations.GetMarkupsWithCapture(), _messageManager, DMSManager);
                         Analytics.EventTrack(AnalyticsCategory.Export, "ExportMarkupsWithCapture");
-                        Analytics.EventTrack(AnalyticsCategory.Export, "CaptureFilesExported", num);
+                        Analytics.EventTrack(AnalyticsCategory.Export, "CaptureFilesExported", exportedCount);
                   }
                   catch (Exception pException)
                   {
@@ -667,12 +667,12 @@ namespace Mirilix.Windows
                         case DialogResult.OK:
                               if (pFiles != null)
                               {
-                                    string[] array = new string[pFiles.Count];
-                                    for (int num = 0; num < pFiles.Count; num++)
+                                    string[] fileNames = new string[pFiles.Count];
+                                    for (int index = 0; index < pFiles.Count; index++)
                                     {
-                                          array[num] = pFiles[num].LocalFileName;
+                                          fileNames[index] = pFiles[index].LocalFileName;
                                     }
-                                    document.Annotations.ImportComments(array, false, false, DocumentsOnPromptPassword);
+                                    document.Annotations.ImportComments(fileNames, false, false, DocumentsOnPromptPassword);
                                     DoViewRefresh(document, GraphicsUtil.RefreshFlags.PDF);
                                     Analytics.EventTrack(AnalyticsCategory.Export, "ImportMarkups");
                               }

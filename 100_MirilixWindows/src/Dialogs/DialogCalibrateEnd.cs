@@ -77,21 +77,21 @@ namespace Mirilix.Windows.Dialogs
 			{
 				inputDistance.Units = measureUnitManager.MeasureUnitsTarget;
 				inputDistance.SelectedUnit = measureSource.ScaleTargetUnit;
-				float num = default(float);
+				float targetValue = default(float);
 				// If the stored target does not parse, the input keeps its initial 0.
-				if (Measure.TryParseNumber(measureSource.ScaleTargetValue, out num, true))
+				if (Measure.TryParseNumber(measureSource.ScaleTargetValue, out targetValue, true))
 				{
-					inputDistance.NumericValue = num;
+					inputDistance.NumericValue = targetValue;
 				}
 				if (LocalizationUtil.IsInternational)
 				{
 					Padding padding = buttonOK.Padding;
-					int num2 = padding.Right + buttonCancel.Padding.Left;
+					int buttonGap = padding.Right + buttonCancel.Padding.Left;
 					// Localized button text can widen OK until it overlaps Cancel. OK is then
 					// moved left, keeping both paddings between the two buttons.
-					if (buttonCancel.Visible && buttonOK.Visible && buttonOK.Right + num2 > buttonCancel.Left)
+					if (buttonCancel.Visible && buttonOK.Visible && buttonOK.Right + buttonGap > buttonCancel.Left)
 					{
-						buttonOK.Left = buttonCancel.Left - (buttonOK.Width + num2);
+						buttonOK.Left = buttonCancel.Left - (buttonOK.Width + buttonGap);
 					}
 				}
 			}

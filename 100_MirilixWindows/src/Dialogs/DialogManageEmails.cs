@@ -97,10 +97,10 @@ namespace Mirilix.Windows.Dialogs
 		{
 			comboBoxTemplate.Items.Clear();
 			comboBoxTemplate.Items.Add(NewTemplateItem);
-			string text = textBoxLocation.Text;
-			if (Directory.Exists(text))
+			string folder = textBoxLocation.Text;
+			if (Directory.Exists(folder))
 			{
-				string[] files = Directory.GetFiles(text, "*.xml");
+				string[] files = Directory.GetFiles(folder, "*.xml");
 				foreach (string path in files)
 				{
 					comboBoxTemplate.Items.Add(Path.GetFileNameWithoutExtension(path));
@@ -188,12 +188,12 @@ namespace Mirilix.Windows.Dialogs
 			emailTemplate.Bcc = list3;
 			emailTemplate.Subject = textBoxSubject.Text;
 			emailTemplate.Body = textBoxMessage.Text;
-			string text = textBoxLocation.Text;
-			if (!Directory.Exists(text))
+			string folder = textBoxLocation.Text;
+			if (!Directory.Exists(folder))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(folder);
 			}
-			string path = Path.Combine(text, name + ".xml");
+			string path = Path.Combine(folder, name + ".xml");
 			emailTemplate.Save(path);
 			modified = false;
 			return true;
@@ -239,10 +239,9 @@ namespace Mirilix.Windows.Dialogs
 
 		private List<string> SplitAddresses(string text)
 		{
-			string[] array = text.Split(';', ',', ' ', ':');
+			string[] parts = text.Split(';', ',', ' ', ':');
 			List<string> list = new List<string>();
-			string[] array2 = array;
-			foreach (string address in array2)
+			foreach (string address in parts)
 			{
 				if (address.Length > 0 & address.Length < 255)
 				{

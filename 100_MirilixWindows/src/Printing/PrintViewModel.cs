@@ -2270,7 +2270,7 @@ namespace Mirilix.Windows.Printing
                     AutoPaperSize = _currentPrintSetup.AutoPaperSize;
                     // Auto settings are worked out from the page being previewed.
                     _currentPrintSetup.ProcessAutoSettings(previewPage);
-                    StringBuilder text = new StringBuilder();
+                    StringBuilder builder = new StringBuilder();
                     // Once a preview has been drawn, the size shown is the one that draw used, not
                     // the current setup's size.
                     PageSize shownSize = _lastPreviewedPrintSetup != null ? _lastPreviewedPrintSetup.PageSize : _currentPrintSetup.PageSize;
@@ -2281,18 +2281,18 @@ namespace Mirilix.Windows.Printing
                         // converts to the application units.
                         float width = Redline.Core.UnitsManager.ConvertPointsToUnits(shownSize.Width / 100f * 72f);
                         float height = Redline.Core.UnitsManager.ConvertPointsToUnits(shownSize.Height / 100f * 72f);
-                        text.Append(width.ToString("0.00"));
-                        text.Append("  x  ");
-                        text.Append(height.ToString("0.00"));
-                        text.Append(' ');
-                        text.Append(APreferences.UnitsEnuToString(APreferences.Keg.ApplicationUnits));
-                        ActivePaperSize = text.ToString();
+                        builder.Append(width.ToString("0.00"));
+                        builder.Append("  x  ");
+                        builder.Append(height.ToString("0.00"));
+                        builder.Append(' ');
+                        builder.Append(APreferences.UnitsEnuToString(APreferences.Keg.ApplicationUnits));
+                        ActivePaperSize = builder.ToString();
                     }
                     else
                     {
                         ActivePaperSize = "0 x 0";
                     }
-                    text.Length = 0;
+                    builder.Length = 0;
                     // Example: label "iv" on the fourth page, shown second of ten listed pages,
                     // gives "iv [4] (2 of 10)". A label equal to the page number is not repeated,
                     // and a null label shows the number alone.
@@ -2301,27 +2301,27 @@ namespace Mirilix.Windows.Printing
                     string pageNumber = (previewPage != null ? previewPage.Index + 1 : 1).ToString();
                     if (pageLabel != null)
                     {
-                        text.Append(pageLabel);
+                        builder.Append(pageLabel);
                         if (pageLabel != pageNumber)
                         {
-                            text.Append(" [");
-                            text.Append(pageNumber);
-                            text.Append(']');
+                            builder.Append(" [");
+                            builder.Append(pageNumber);
+                            builder.Append(']');
                         }
                     }
                     else
                     {
-                        text.Append(pageNumber);
+                        builder.Append(pageNumber);
                     }
                     // PreviewPageIndex is a position in the page list, so it is shown one-based.
-                    text.Append(" (");
-                    text.Append(CurrentDocItem.PreviewPageIndex + 1);
-                    text.Append(' ');
-                    text.Append(CoreLoc.Translated.StrOf);
-                    text.Append(' ');
-                    text.Append(pageCount);
-                    text.Append(')');
-                    ActivePageLabel = text.ToString();
+                    builder.Append(" (");
+                    builder.Append(CurrentDocItem.PreviewPageIndex + 1);
+                    builder.Append(' ');
+                    builder.Append(CoreLoc.Translated.StrOf);
+                    builder.Append(' ');
+                    builder.Append(pageCount);
+                    builder.Append(')');
+                    ActivePageLabel = builder.ToString();
                     if (_refreshPreviewTimer == null)
                     {
                         // This timer gives a 250 ms debounce. StartRefreshPreview stops and
@@ -2681,29 +2681,29 @@ namespace Mirilix.Windows.Printing
         private void UpdateProcessText(Page pPage)
         {
             List<int> pages = _currentJob.PDFPrintSetup.Pages;
-            StringBuilder text = new StringBuilder();
-            text.Append(CoreLoc.Translated.StrPrintingDocument);
-            text.Append(' ');
-            text.Append(_curJobIndex + 1);
-            text.Append(' ');
-            text.Append(CoreLoc.Translated.StrOf);
-            text.Append(' ');
-            text.Append(_printJobs.Count);
-            text.Append(" (");
-            text.Append(Path.GetFileName(_currentJob.Document.FileName));
-            text.Append(')');
-            _dialogProgress.Message = text.ToString();
-            text.Length = 0;
-            text.Append(CoreLoc.Translated.StrPage);
-            text.Append(' ');
+            StringBuilder builder = new StringBuilder();
+            builder.Append(CoreLoc.Translated.StrPrintingDocument);
+            builder.Append(' ');
+            builder.Append(_curJobIndex + 1);
+            builder.Append(' ');
+            builder.Append(CoreLoc.Translated.StrOf);
+            builder.Append(' ');
+            builder.Append(_printJobs.Count);
+            builder.Append(" (");
+            builder.Append(Path.GetFileName(_currentJob.Document.FileName));
+            builder.Append(')');
+            _dialogProgress.Message = builder.ToString();
+            builder.Length = 0;
+            builder.Append(CoreLoc.Translated.StrPage);
+            builder.Append(' ');
             // The page position shown is one-based within the job's own page list, not the
             // document's page number.
-            text.Append(pages.IndexOf(pPage.Index) + 1);
-            text.Append(' ');
-            text.Append(CoreLoc.Translated.StrOf);
-            text.Append(' ');
-            text.Append(pages.Count);
-            _dialogProgress.SecondaryMessage = text.ToString();
+            builder.Append(pages.IndexOf(pPage.Index) + 1);
+            builder.Append(' ');
+            builder.Append(CoreLoc.Translated.StrOf);
+            builder.Append(' ');
+            builder.Append(pages.Count);
+            _dialogProgress.SecondaryMessage = builder.ToString();
         }
 
         private void DialogProgressOnProgressProcess(DialogProgressViewModel pDialogProgressProcess)

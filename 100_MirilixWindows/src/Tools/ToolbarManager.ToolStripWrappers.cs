@@ -117,23 +117,23 @@ public partial class ToolbarManager
         {
             List<ToolStripRowWrapper> list = new List<ToolStripRowWrapper>(m_oRowHash.Values);
             list.Sort(new ToolStripRowWrapperComparer());
-            int num = 0;
-            int num2 = -1;
-            int num3 = 0;
+            int rowIndex = 0;
+            int nextRowOffset = -1;
+            int offsetShift = 0;
             if (pMigrateFromMenuBar && m_oPanel.Dock == DockStyle.Top)
             {
-                int num4 = int.MaxValue;
+                int minOffset = int.MaxValue;
                 foreach (ToolStripRowWrapper item in list)
                 {
-                    if (item.Offset < num4)
+                    if (item.Offset < minOffset)
                     {
-                        num4 = item.Offset;
+                        minOffset = item.Offset;
                     }
                 }
                 // When migrating from the menu bar on a top panel, all offsets are shifted so the
                 // smallest one becomes zero. That closes the gap the menu bar used to fill. With
                 // offsets 24 and 49, the shift is -24.
-                num3 = -num4;
+                offsetShift = -minOffset;
             }
             foreach (ToolStripRowWrapper item2 in list)
             {
@@ -141,35 +141,35 @@ public partial class ToolbarManager
                 List<ToolStripWrapper> toolStrips = item2.ToolStrips;
                 // Starting position within a row. It is replaced by the panel's row margin for
                 // every dock side except Fill and None.
-                int num5 = 3;
+                int position = 3;
                 // Each row is pushed down by its index plus one, so rows that were stored at close
                 // offsets stay apart. For example, the third row stored at 50 is requested at 50 +
                 // 2 + 1 = 53 before snapping.
-                int num6 = item2.Offset + num + 1;
+                int rowOffset = item2.Offset + rowIndex + 1;
                 switch (m_oPanel.Dock)
                 {
                     case DockStyle.Bottom:
-                        num5 = m_oPanel.RowMargin.Left;
+                        position = m_oPanel.RowMargin.Left;
                         break;
                     case DockStyle.Top:
-                        num5 = m_oPanel.RowMargin.Left;
-                        num6 += num3;
+                        position = m_oPanel.RowMargin.Left;
+                        rowOffset += offsetShift;
                         break;
                     case DockStyle.Left:
                     case DockStyle.Right:
-                        num5 = m_oPanel.RowMargin.Top;
+                        position = m_oPanel.RowMargin.Top;
                         break;
                 }
-                if (num2 == -1)
+                if (nextRowOffset == -1)
                 {
-                    num2 = num6;
+                    nextRowOffset = rowOffset;
                 }
                 if (pAllowYOffsetUpdating)
                 {
                     // With offset updating on, the stored offset is ignored. Each row starts where
                     // the previous one ended, advanced by the first strip's height (or width on a
                     // vertical panel).
-                    num6 = num2;
+                    rowOffset = nextRowOffset;
                 }
                 for (int i = 0; i < toolStrips.Count; i++)
                 {
@@ -190,16 +190,16 @@ public partial class ToolbarManager
                                 // 38 becomes round(1.52) * 25 = 50. The float is widened to
                                 // double, so Math.Round rounds exact halves to even: 12.5 / 25 =
                                 // 0.5 gives 0.
-                                num6 = (int)Math.Round((float)num6 / (float)height) * height;
+                                rowOffset = (int)Math.Round((float)rowOffset / (float)height) * height;
                             }
                             if (toolStrip.Visible)
                             {
-                                m_oPanel.Join(toolStrip, num5, num6);
-                                num5 += toolStrip.Width;
+                                m_oPanel.Join(toolStrip, position, rowOffset);
+                                position += toolStrip.Width;
                             }
                             else
                             {
-                                toolStrip.Location = new Point(num5, num6);
+                                toolStrip.Location = new Point(position, rowOffset);
                                 // Records which side a hidden strip belongs to, so it can be
                                 // docked there again when shown.
                                 toolStrip.Tag = ((m_oPanel.Dock != DockStyle.Top) ? BOTTOM_TAG : TOP_TAG);
@@ -212,12 +212,12 @@ public partial class ToolbarManager
                                 // On a vertical panel the row offset is the X coordinate and the
                                 // running position is Y, so the arguments are swapped compared
                                 // with the horizontal case.
-                                m_oPanel.Join(toolStrip, num6, num5);
-                                num5 += toolStrip.Height;
+                                m_oPanel.Join(toolStrip, rowOffset, position);
+                                position += toolStrip.Height;
                             }
                             else
                             {
-                                toolStrip.Location = new Point(num6, num5);
+                                toolStrip.Location = new Point(rowOffset, position);
                                 toolStrip.Tag = ((m_oPanel.Dock != DockStyle.Left) ? RIGHT_TAG : LEFT_TAG);
                             }
                             break;
@@ -229,15 +229,15 @@ public partial class ToolbarManager
                     {
                         case DockStyle.Bottom:
                         case DockStyle.Top:
-                            num2 += toolStrips[0].ToolStrip.Height;
+                            nextRowOffset += toolStrips[0].ToolStrip.Height;
                             break;
                         case DockStyle.Left:
                         case DockStyle.Right:
-                            num2 += toolStrips[0].ToolStrip.Width;
+                            nextRowOffset += toolStrips[0].ToolStrip.Width;
                             break;
                     }
                 }
-                num++;
+                rowIndex++;
             }
         }
     }

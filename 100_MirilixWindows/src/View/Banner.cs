@@ -145,25 +145,25 @@ public class Banner : UserControl
 		}
 		// Width is one square button height for the image plus the measured text width, when
 		// present.
-		int num = 0;
+		int buttonWidth = 0;
 		if (!string.IsNullOrEmpty(CloseButton.ImageName))
 		{
-			num = _buttonHeight;
+			buttonWidth = _buttonHeight;
 		}
 		if (!string.IsNullOrEmpty(CloseButton.Text))
 		{
-			num += TextRenderer.MeasureText(CloseButton.Text, CloseButton.Font).Width;
+			buttonWidth += TextRenderer.MeasureText(CloseButton.Text, CloseButton.Font).Width;
 		}
-		CloseButton.Size = new Size(num, _buttonHeight);
+		CloseButton.Size = new Size(buttonWidth, _buttonHeight);
 		// Right-aligns the close button with the same gap on the right as above and below it, e.g.
 		// Width 800, Height 40, button 26 high gives a 7 pixel gap and Left 767 for a 26-wide
 		// icon.
-		int num2 = Width - CloseButton.Width - (Height - CloseButton.Height) / 2;
+		int buttonLeft = Width - CloseButton.Width - (Height - CloseButton.Height) / 2;
 		if (!string.IsNullOrEmpty(CloseButton.Text))
 		{
-			num2 -= FormsUtil.ScaleUIHiRes(10);
+			buttonLeft -= FormsUtil.ScaleUIHiRes(10);
 		}
-		CloseButton.Location = new Point(num2, Height / 2 - CloseButton.Size.Height / 2);
+		CloseButton.Location = new Point(buttonLeft, Height / 2 - CloseButton.Size.Height / 2);
 		CloseButton.Click += documentContext.BannerInfo.closeButtonEventHandler;
 	}
 
@@ -199,16 +199,16 @@ public class Banner : UserControl
 		NoButton.Text = CoreLoc.Translated.StrNo;
 		// No starts after Yes, so InitYesButton must run first; this position is refined later in
 		// the constructor.
-		int num = YesButton.Right + FormsUtil.ScaleUIHiRes(10);
-		if (num + NoButton.Width > CloseButton.Left - FormsUtil.ScaleUIHiRes(10))
+		int buttonLeft = YesButton.Right + FormsUtil.ScaleUIHiRes(10);
+		if (buttonLeft + NoButton.Width > CloseButton.Left - FormsUtil.ScaleUIHiRes(10))
 		{
-			num = CloseButton.Left - NoButton.Width - FormsUtil.ScaleUIHiRes(10);
+			buttonLeft = CloseButton.Left - NoButton.Width - FormsUtil.ScaleUIHiRes(10);
 		}
-		if (num < 0)
+		if (buttonLeft < 0)
 		{
 			NoButton.Visible = false;
 		}
-		NoButton.Location = new Point(num, CloseButton.Top);
+		NoButton.Location = new Point(buttonLeft, CloseButton.Top);
 		NoButton.Click += documentContext.BannerInfo.noButtonEventHandler;
 	}
 
@@ -226,16 +226,16 @@ public class Banner : UserControl
 		YesButton.Text = CoreLoc.Translated.StrYes;
 		// Yes starts right after the label but is pulled left to clear the close button; a
 		// negative left edge means there is no room and it is hidden.
-		int num = _label.Right + FormsUtil.ScaleUIHiRes(5);
-		if (num + YesButton.Width > CloseButton.Left - FormsUtil.ScaleUIHiRes(10))
+		int buttonLeft = _label.Right + FormsUtil.ScaleUIHiRes(5);
+		if (buttonLeft + YesButton.Width > CloseButton.Left - FormsUtil.ScaleUIHiRes(10))
 		{
-			num = CloseButton.Left - YesButton.Width - FormsUtil.ScaleUIHiRes(10);
+			buttonLeft = CloseButton.Left - YesButton.Width - FormsUtil.ScaleUIHiRes(10);
 		}
-		if (num < 0)
+		if (buttonLeft < 0)
 		{
 			YesButton.Visible = false;
 		}
-		YesButton.Location = new Point(num, CloseButton.Top);
+		YesButton.Location = new Point(buttonLeft, CloseButton.Top);
 		YesButton.Click += documentContext.BannerInfo.yesButtonEventHandler;
 	}
 
@@ -253,16 +253,16 @@ public class Banner : UserControl
 		OKButton.Text = CoreLoc.Translated.StrOK1;
 		// OK is placed like Yes, relative to the label and the close button only; Yes/No positions
 		// are not considered.
-		int num = _label.Right + FormsUtil.ScaleUIHiRes(5);
-		if (num + OKButton.Width > CloseButton.Left - FormsUtil.ScaleUIHiRes(10))
+		int buttonLeft = _label.Right + FormsUtil.ScaleUIHiRes(5);
+		if (buttonLeft + OKButton.Width > CloseButton.Left - FormsUtil.ScaleUIHiRes(10))
 		{
-			num = CloseButton.Left - OKButton.Width - FormsUtil.ScaleUIHiRes(10);
+			buttonLeft = CloseButton.Left - OKButton.Width - FormsUtil.ScaleUIHiRes(10);
 		}
-		if (num < 0)
+		if (buttonLeft < 0)
 		{
 			OKButton.Visible = false;
 		}
-		OKButton.Location = new Point(num, CloseButton.Top);
+		OKButton.Location = new Point(buttonLeft, CloseButton.Top);
 		OKButton.Click += documentContext.BannerInfo.okButtonEventHandler;
 	}
 

@@ -241,9 +241,9 @@ internal class DragManager
 			{
 				// When maximized, the rectangle is shrunk to at most the image size and centred,
 				// e.g. 1920x1080 with a 400x300 image gives (760,390,400,300).
-				int num = Math.Min(pRectangle.Width, m_oFloaterImage.Width);
-				int num2 = Math.Min(pRectangle.Height, m_oFloaterImage.Height);
-				pRectangle = new Rectangle(pRectangle.X + (pRectangle.Width - num) / 2, pRectangle.Y + (pRectangle.Height - num2) / 2, num, num2);
+				int width = Math.Min(pRectangle.Width, m_oFloaterImage.Width);
+				int height = Math.Min(pRectangle.Height, m_oFloaterImage.Height);
+				pRectangle = new Rectangle(pRectangle.X + (pRectangle.Width - width) / 2, pRectangle.Y + (pRectangle.Height - height) / 2, width, height);
 			}
 			m_oDragFloatHandler(pRectangle, m_oActivePreview.WindowState);
 		}

@@ -21,9 +21,9 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
     /// </summary>
     private void RefreshLabel(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pGroupOnly, Annotation pPrimary)
     {
-      bool flag = (pProperties & AnnotationPropertyEnu.Label) == AnnotationPropertyEnu.Label;
-      ((Control)labelLabel).Enabled = (((Control)textBoxLabel).Enabled = flag);
-      if (flag)
+      bool hasLabelProperty = (pProperties & AnnotationPropertyEnu.Label) == AnnotationPropertyEnu.Label;
+      ((Control)labelLabel).Enabled = (((Control)textBoxLabel).Enabled = hasLabelProperty);
+      if (hasLabelProperty)
       {
         if (pGroupOnly)
         {
@@ -38,39 +38,39 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         }
         else
         {
-          bool flag2 = false;
-          string text = null;
+          bool hasFirst = false;
+          string commonLabel = null;
           using List<Annotation>.Enumerator enumerator = pAnnotations.GetEnumerator();
           while (enumerator.MoveNext())
           {
             Annotation current = enumerator.Current;
             // Annotations that lack label support, or aren't markups, are skipped and don't count
-            // as a mismatch. If none qualify, text stays null and the box is cleared.
+            // as a mismatch. If none qualify, commonLabel stays null and the box is cleared.
             if ((current.SupportedProperties & AnnotationPropertyEnu.Label) != AnnotationPropertyEnu.Label || !(current is AnnotationMarkup annotationMarkup2))
             {
               continue;
             }
             string label = annotationMarkup2.Label;
-            if (!flag2)
+            if (!hasFirst)
             {
-              text = label;
-              flag2 = true;
+              commonLabel = label;
+              hasFirst = true;
             }
-            else if (label != text)
+            else if (label != commonLabel)
             {
               // null stands for a mixed value, so a mixed selection and a selection with no labels
               // look the same: an empty box.
-              text = null;
+              commonLabel = null;
               break;
             }
           }
-          if (text == null)
+          if (commonLabel == null)
           {
             ((Control)textBoxLabel).Text = "";
           }
           else
           {
-            ((Control)textBoxLabel).Text = text;
+            ((Control)textBoxLabel).Text = commonLabel;
           }
         }
       }
@@ -104,21 +104,21 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
       {
         // With several markups, the comments show only when every markup has the same raw rich
         // text. Comparing RichTextRaw strings avoids comparing rich text objects by reference.
-        bool flag = false;
-        string text = null;
+        bool hasFirst = false;
+        string commonRichText = null;
         foreach (Annotation pAnnotation in pAnnotations)
         {
           if (pAnnotation is AnnotationMarkup annotationMarkup2)
           {
             string richTextRaw = annotationMarkup2.RichTextRaw;
-            if (!flag)
+            if (!hasFirst)
             {
-              text = richTextRaw;
-              flag = true;
+              commonRichText = richTextRaw;
+              hasFirst = true;
             }
-            else if (richTextRaw != text)
+            else if (richTextRaw != commonRichText)
             {
-              text = null;
+              commonRichText = null;
               break;
             }
           }
@@ -126,9 +126,9 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         // The control is bound to the shared temporary annotation, not to any selected markup, so
         // edits made in the box don't touch the selection directly.
         AnnotationMarkup tempRichTextAnnotation = Redline.Core.EditTextManager.TempRichTextAnnotation;
-        if (text != null)
+        if (commonRichText != null)
         {
-          tempRichTextAnnotation.RichTextRaw = text;
+          tempRichTextAnnotation.RichTextRaw = commonRichText;
           // Contents is rebuilt from the flat text so it agrees with the rich text just loaded.
           tempRichTextAnnotation.UpdateContentsFromRichText(tempRichTextAnnotation.RichText.GetFlatText());
         }
@@ -146,21 +146,21 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
     private void RefreshLock(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties)
     {
-      bool flag = false;
-      bool flag2 = false;
+      bool hasFirst = false;
+      bool firstLocked = false;
       // An empty list leaves the box unchecked, not indeterminate.
       bool checkState = false;
       foreach (Annotation pAnnotation in pAnnotations)
       {
         // Read-only counts as locked here, so a locked markup and a read-only markup do not
         // produce a mixed state.
-        bool flag3 = pAnnotation.Locked || pAnnotation.ReadOnly;
-        if (!flag)
+        bool isLocked = pAnnotation.Locked || pAnnotation.ReadOnly;
+        if (!hasFirst)
         {
-          flag2 = flag3;
-          flag = true;
+          firstLocked = isLocked;
+          hasFirst = true;
         }
-        else if (flag3 != flag2)
+        else if (isLocked != firstLocked)
         {
           checkState = true;
           break;
@@ -172,64 +172,64 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
       }
       else
       {
-        ((CheckBox)checkBoxLock).Checked = flag2;
+        ((CheckBox)checkBoxLock).Checked = firstLocked;
       }
     }
 
     private void RefreshShowCaption(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties)
     {
-      bool flag = (pProperties & AnnotationPropertyEnu.ShowCaption) == AnnotationPropertyEnu.ShowCaption;
-      ((Control)checkBoxShowCaption).Enabled = flag;
-      if (flag)
+      bool hasShowCaption = (pProperties & AnnotationPropertyEnu.ShowCaption) == AnnotationPropertyEnu.ShowCaption;
+      ((Control)checkBoxShowCaption).Enabled = hasShowCaption;
+      if (hasShowCaption)
       {
-        bool flag2 = false;
-        bool flag3 = false;
+        bool hasFirst = false;
+        bool firstCaption = false;
         bool checkState = false;
         foreach (Annotation pAnnotation in pAnnotations)
         {
-          bool flag4 = false;
-          bool flag5 = false;
+          bool caption = false;
+          bool supportsCaption = false;
 
           // A line counts only when it supports captions; the other measure types are taken as
           // they are. Anything that matches no type is left out of the comparison.
           if (pAnnotation is AnnotationLine ann_line && ann_line.SupportedProperties.HasFlag(AnnotationPropertyEnu.ShowCaption))
           {
-            flag4 = ann_line.Caption;
-            flag5 = true;
+            caption = ann_line.Caption;
+            supportsCaption = true;
           }
           if (pAnnotation is AnnotationMeasurePerimeter annotationMeasurePerimeter)
           {
-            flag4 = annotationMeasurePerimeter.Caption;
-            flag5 = true;
+            caption = annotationMeasurePerimeter.Caption;
+            supportsCaption = true;
           }
           if (pAnnotation is AnnotationMeasureAngle annotationMeasureAngle)
           {
-            flag4 = annotationMeasureAngle.Caption;
-            flag5 = true;
+            caption = annotationMeasureAngle.Caption;
+            supportsCaption = true;
           }
           if (pAnnotation is AnnotationMeasureArea annotationMeasureArea)
           {
-            flag4 = annotationMeasureArea.Caption;
-            flag5 = true;
+            caption = annotationMeasureArea.Caption;
+            supportsCaption = true;
           }
           if (pAnnotation is AnnotationMeasureRadius annotationMeasureRadius)
           {
-            flag4 = annotationMeasureRadius.Caption;
-            flag5 = true;
+            caption = annotationMeasureRadius.Caption;
+            supportsCaption = true;
           }
           if (pAnnotation is AnnotationMeasureDiameter annotationMeasureDiameter)
           {
-            flag4 = annotationMeasureDiameter.Caption;
-            flag5 = true;
+            caption = annotationMeasureDiameter.Caption;
+            supportsCaption = true;
           }
-          if (flag5)
+          if (supportsCaption)
           {
-            if (!flag2)
+            if (!hasFirst)
             {
-              flag3 = flag4;
-              flag2 = true;
+              firstCaption = caption;
+              hasFirst = true;
             }
-            else if (flag4 != flag3)
+            else if (caption != firstCaption)
             {
               checkState = true;
               break;
@@ -238,7 +238,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         }
         // In WinForms, Checked is already true while the state is Indeterminate, so setting it to
         // true keeps the mixed state. In the other branch the state is reset to Unchecked first so
-        // that Checked = flag3 gives a plain checked or unchecked box.
+        // that Checked = firstCaption gives a plain checked or unchecked box.
         if (checkState)
         {
           ((CheckBox)checkBoxShowCaption).CheckState = CheckState.Indeterminate;
@@ -247,7 +247,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         else
         {
           ((CheckBox)checkBoxShowCaption).CheckState = CheckState.Unchecked;
-          ((CheckBox)checkBoxShowCaption).Checked = flag3;
+          ((CheckBox)checkBoxShowCaption).Checked = firstCaption;
         }
       }
       else
@@ -279,7 +279,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
     private bool CanEditCaption(List<Annotation> pAnnotations)
     {
       bool result = true;
-      bool flag = false;
+      bool firstHasSlope = false;
       Type type = null;
       m_oMeasurement = null;
       foreach (Annotation pAnnotation in pAnnotations)
@@ -290,12 +290,12 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
           {
             type = annotationMarkup.GetType();
             m_oMeasurement = annotationMarkup;
-            flag = HasSlope(annotationMarkup);
+            firstHasSlope = HasSlope(annotationMarkup);
             continue;
           }
           // Same type alone isn't enough: measurement kinds or slope settings that differ would
           // need different caption editors.
-          if (pAnnotation.GetType() == type && annotationMarkup.MeasurementTypes == m_oMeasurement.MeasurementTypes && HasSlope(annotationMarkup) == flag)
+          if (pAnnotation.GetType() == type && annotationMarkup.MeasurementTypes == m_oMeasurement.MeasurementTypes && HasSlope(annotationMarkup) == firstHasSlope)
           {
             continue;
           }
@@ -316,9 +316,9 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
     /// </summary>
     private void RefreshSegmentTextCheckBoxes(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties)
     {
-      bool flag = true;
-      bool flag2 = false;
-      bool flag3 = true;
+      bool canEditSegments = true;
+      bool showSegmentValues = false;
+      bool alignOnSegment = true;
       bool checkState = false;
       for (int i = 0; i < pAnnotations.Count; i++)
       {
@@ -327,31 +327,31 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         // One unsupported item, such as a sloped area, disables the whole group of controls.
         if (annotationMeasurePerimeter == null && annotationMeasureArea == null || (annotationMeasureArea != null && HasSlope(annotationMeasureArea)))
         {
-          flag = false;
+          canEditSegments = false;
           break;
         }
         if (i == 0)
         {
-          flag2 = (annotationMeasureArea != null ? annotationMeasureArea.ShowSegmentValues : annotationMeasurePerimeter.ShowSegmentValues);
-          flag3 = (annotationMeasureArea != null ? annotationMeasureArea.AlignOnSegment : annotationMeasurePerimeter.AlignOnSegment);
+          showSegmentValues = (annotationMeasureArea != null ? annotationMeasureArea.ShowSegmentValues : annotationMeasurePerimeter.ShowSegmentValues);
+          alignOnSegment = (annotationMeasureArea != null ? annotationMeasureArea.AlignOnSegment : annotationMeasurePerimeter.AlignOnSegment);
           continue;
         }
-        if (annotationMeasurePerimeter != null && annotationMeasurePerimeter.ShowSegmentValues != flag2 || annotationMeasureArea != null && annotationMeasureArea.ShowSegmentValues != flag2)
+        if (annotationMeasurePerimeter != null && annotationMeasurePerimeter.ShowSegmentValues != showSegmentValues || annotationMeasureArea != null && annotationMeasureArea.ShowSegmentValues != showSegmentValues)
         {
           checkState = true;
         }
         // A different alignment can't be shown in a radio pair, so it disables the controls
         // instead of showing a mixed value.
-        if (annotationMeasurePerimeter != null && annotationMeasurePerimeter.AlignOnSegment != flag3 || annotationMeasureArea != null && annotationMeasureArea.AlignOnSegment != flag3)
+        if (annotationMeasurePerimeter != null && annotationMeasurePerimeter.AlignOnSegment != alignOnSegment || annotationMeasureArea != null && annotationMeasureArea.AlignOnSegment != alignOnSegment)
         {
-          flag = false;
+          canEditSegments = false;
           break;
         }
       }
       // This stops the change handlers from writing back to the markups while the controls are set
       // here. It must be turned on again at the end.
       m_bCanUpdateSegmentText = false;
-      ((Control)checkBoxShowSegmentValues).Enabled = flag;
+      ((Control)checkBoxShowSegmentValues).Enabled = canEditSegments;
       if (checkState)
       {
         ((CheckBox)checkBoxShowSegmentValues).CheckState = CheckState.Indeterminate;
@@ -360,12 +360,12 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
       else
       {
         ((CheckBox)checkBoxShowSegmentValues).CheckState = CheckState.Unchecked;
-        ((CheckBox)checkBoxShowSegmentValues).Checked = flag2;
+        ((CheckBox)checkBoxShowSegmentValues).Checked = showSegmentValues;
       }
-      ((Control)radioButtonAlignOnSegment).Enabled = (flag2 && flag);
-      ((RadioButton)radioButtonAlignOnSegment).Checked = flag3;
-      ((Control)radioButtonAlignHorizontal).Enabled = (flag2 && flag);
-      ((RadioButton)radioButtonAlignHorizontal).Checked = !flag3;
+      ((Control)radioButtonAlignOnSegment).Enabled = (showSegmentValues && canEditSegments);
+      ((RadioButton)radioButtonAlignOnSegment).Checked = alignOnSegment;
+      ((Control)radioButtonAlignHorizontal).Enabled = (showSegmentValues && canEditSegments);
+      ((RadioButton)radioButtonAlignHorizontal).Checked = !alignOnSegment;
       m_bCanUpdateSegmentText = true;
     }
 
@@ -765,16 +765,16 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
     /// </summary>
     protected override void numericUpDownRotation_ValueChanged(object sender, EventArgs e)
     {
-      float num = decimal.ToSingle(((NumericUpDown)numericUpDownRotation).Value);
-      if (num < 0f)
+      float angle = decimal.ToSingle(((NumericUpDown)numericUpDownRotation).Value);
+      if (angle < 0f)
       {
-        num += 360f;
+        angle += 360f;
       }
-      if (num >= 360f)
+      if (angle >= 360f)
       {
-        num -= 360f;
+        angle -= 360f;
       }
-      ((NumericUpDown)numericUpDownRotation).Value = new decimal(num);
+      ((NumericUpDown)numericUpDownRotation).Value = new decimal(angle);
       m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.Rotation;
       UpdateAnnotation();
     }
@@ -794,14 +794,14 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
       List<Annotation> activeAnnotations = ActiveAnnotations;
       Annotation pGroupMarkup = null;
       List<AnnotationMarkup> list = null;
-      bool flag = AnnotationMarkup.IsGroupOnly(activeAnnotations, out pGroupMarkup, out list);
+      bool isGroupOnly = AnnotationMarkup.IsGroupOnly(activeAnnotations, out pGroupMarkup, out list);
       try
       {
         // The page position is stored with the batch. It is null when there is no active document
         // context.
         var pagePosition = Redline.Core.ActiveDocumentContext?.GetPagePosition();
 
-        if (flag)
+        if (isGroupOnly)
         {
           Redline.Core.BatchAnnotationManager.Begin(document, Mirilix.Core.Localization.CoreLoc.Translated.StrUngroupMarkups, pagePosition);
           if (pGroupMarkup is AnnotationMarkup annotationMarkup)

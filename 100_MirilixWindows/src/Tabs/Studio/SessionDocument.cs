@@ -437,7 +437,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public override int Draw(Graphics pGraphics, Font pFont, Font pFontBold, int pOffset, int pRowHeight, Rectangle pDrawRect)
         {
             // The left margin of 4 is scaled to the screen DPI.
-            int num = FormsUtil.ScaleUIHiRes(4);
+            int leftMargin = FormsUtil.ScaleUIHiRes(4);
             // The row bounds are stored on every paint, including paints where the row is clipped
             // out. Hit testing and the context menu position read these bounds.
             this.m_rBounds = new Rectangle(0, pOffset, pDrawRect.Width, pRowHeight);
@@ -462,8 +462,8 @@ namespace Mirilix.Windows.Tabs.Studio
                 Size smallSizeUIHiRes = FormsUtil.ImageScalingSizeSmall;
                 // The text rectangle starts after the icon and stops 24 (scaled) short of the
                 // right edge, which leaves room for the row buttons.
-                Rectangle rectangle = new Rectangle(num + smallSizeUIHiRes.Width + FormsUtil.ScaleUIHiRes(4), pOffset, pDrawRect.Width - num - FormsUtil.ScaleUIHiRes(4) - smallSizeUIHiRes.Width - FormsUtil.ScaleUIHiRes(24), pRowHeight);
-                pGraphics.DrawImage(RecentItemFile.ICON_PDF, new Rectangle(new Point(num, pOffset + (pRowHeight - smallSizeUIHiRes.Height) / 2), smallSizeUIHiRes));
+                Rectangle rectangle = new Rectangle(leftMargin + smallSizeUIHiRes.Width + FormsUtil.ScaleUIHiRes(4), pOffset, pDrawRect.Width - leftMargin - FormsUtil.ScaleUIHiRes(4) - smallSizeUIHiRes.Width - FormsUtil.ScaleUIHiRes(24), pRowHeight);
+                pGraphics.DrawImage(RecentItemFile.ICON_PDF, new Rectangle(new Point(leftMargin, pOffset + (pRowHeight - smallSizeUIHiRes.Height) / 2), smallSizeUIHiRes));
                 TextFormatFlags flags = TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding;
                 Color color = foreColor;
                 switch (this.remoteDocument.Status)
@@ -512,12 +512,12 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             if (pPrompt)
             {
-                string text = string.Format(Windows.Properties.Resources.StrAreYouSureRemoveFileFromSession, FileName);
+                string message = string.Format(Windows.Properties.Resources.StrAreYouSureRemoveFileFromSession, FileName);
                 var dialog = new DialogQuestion()
                 {
                     DiaglogMsgType = DialogMessage.DialogMessageEnum.Err,
                 };
-                dialog.SetupQuestion(Windows.Properties.Resources.StrRemoveFileFromSession, text,
+                dialog.SetupQuestion(Windows.Properties.Resources.StrRemoveFileFromSession, message,
                                      DialogQuestion.DialogQuestionEnum.Yes_No);
                 dialog.FocusCancel = true;
                 // The dialog is reused for the second question about a local copy. Cancel at
@@ -526,8 +526,8 @@ namespace Mirilix.Windows.Tabs.Studio
                 if (dialog.ShowDialog(Core.ParentControl) != DialogResult.Yes)
                     return false;
                 dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Question;
-                text = string.Format(Windows.Properties.Resources.StrWouldYouLikeToSaveALocalCopy, FileName);
-                dialog.SetupQuestion(Windows.Properties.Resources.StrRemoveFileFromSession, text, DialogQuestion.DialogQuestionEnum.Yes_No_Cancel);
+                message = string.Format(Windows.Properties.Resources.StrWouldYouLikeToSaveALocalCopy, FileName);
+                dialog.SetupQuestion(Windows.Properties.Resources.StrRemoveFileFromSession, message, DialogQuestion.DialogQuestionEnum.Yes_No_Cancel);
                 DialogResult dialogResult = dialog.ShowDialog(Core.ParentControl);
                 if (dialogResult == DialogResult.Cancel)
                     return false;
@@ -620,7 +620,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                     else
                     {
-                        bool flag = true;
+                        bool downloaded = true;
                         // A Ready document already has its file, views and markups, so the whole
                         // transfer is skipped and it goes straight to opening.
                         if (this.remoteDocument.Status != ARemoteDocument.StatusEnum.Ready)
@@ -632,7 +632,7 @@ namespace Mirilix.Windows.Tabs.Studio
                             // markup phase can fill the rest of the bar.
                             this.remoteDocument.ProgressReset(this.remoteDocument.TotalFileSizeAndRSize);
                             string localPath = this.GetLocalPath();
-                            bool flag2 = false;
+                            bool isCached = false;
                             // A cached file is reused only when its length matches and the CRC
                             // checks out. A file that fails either test is deleted so the download
                             // starts from an empty path.
@@ -645,7 +645,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                     {
                                         if (tempFileStream.CheckCRC())
                                         {
-                                            flag2 = true;
+                                            isCached = true;
                                         }
                                         else
                                         {
@@ -663,7 +663,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                     File.Delete(localPath);
                                 }
                             }
-                            if (!flag2)
+                            if (!isCached)
                             {
                                 IDownloadOperation downloadOperation = null;
                                 if (this.GetStorageLocationType() == StorageLocationType.AmazonS3Cloud)
@@ -701,7 +701,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                     }
                                 };
                                 pCancellationToken.ThrowIfCancellationRequested();
-                                flag = downloadOperation.Download(localPath, progressCallback);
+                                downloaded = downloadOperation.Download(localPath, progressCallback);
                                 pCancellationToken.ThrowIfCancellationRequested();
                             }
                             else
@@ -710,10 +710,10 @@ namespace Mirilix.Windows.Tabs.Studio
                                 this.remoteDocument.ProgressAdd(this.remoteDocument.Size);
                                 this.sessionDocuments.Session.Invalidate();
                                 StudioContainer.Instance.DoDocumentProgressEvent();
-                                flag = true;
+                                downloaded = true;
                             }
                         }
-                        if (flag && this.sessionDocuments.Session.Active)
+                        if (downloaded && this.sessionDocuments.Session.Active)
                         {
                             // Views, then sequences, then markups are fetched, with a cancellation
                             // check between each stage. 3D views are fetched only on version 2.0 or
@@ -761,11 +761,11 @@ namespace Mirilix.Windows.Tabs.Studio
                                 // only when opening has cleared the followee. Otherwise the
                                 // requested page position is applied.
                                 int followee = this.sessionDocuments.Session.SessionAttendees.Followee;
-                                bool flag3 = followee >= 0;
-                                this.remoteDocument.OpenDocument(Mirilix.Framework.Dependencies.Extensions.GetInvoker(pInvokeControl), this.localFilePath, !flag3);
+                                bool isFollowing = followee >= 0;
+                                this.remoteDocument.OpenDocument(Mirilix.Framework.Dependencies.Extensions.GetInvoker(pInvokeControl), this.localFilePath, !isFollowing);
                                 if (this.sessionDocuments.Session.Active)
                                 {
-                                    if (flag3 && this.sessionDocuments.Session.SessionAttendees.Followee < 0)
+                                    if (isFollowing && this.sessionDocuments.Session.SessionAttendees.Followee < 0)
                                         pInvokeControl.BeginInvoke((Delegate)new HandlerInt(this.sessionDocuments.Session.SessionAttendees.Follow), new object[] { (object)followee });
                                     else
                                         pInvokeControl.BeginInvoke((Delegate)new HandlerStringStringBoolBool(this.SetPagePosition), new object[4] { (object)pPagePosition, null, (object)false, (object)false });
@@ -958,9 +958,9 @@ namespace Mirilix.Windows.Tabs.Studio
         }
         private void MenuItemReplace(object sender, EventArgs e)
         {
-            string text = string.Format(Windows.Properties.Resources.StrAreYouSureReplaceFile, FileName);
+            string message = string.Format(Windows.Properties.Resources.StrAreYouSureReplaceFile, FileName);
             var dialogQuestion = new DialogQuestion();
-            dialogQuestion.SetupQuestion(Windows.Properties.Resources.StrReplaceFileInSession, text, DialogQuestion.DialogQuestionEnum.Yes_No);
+            dialogQuestion.SetupQuestion(Windows.Properties.Resources.StrReplaceFileInSession, message, DialogQuestion.DialogQuestionEnum.Yes_No);
             if (dialogQuestion.ShowDialog(Core.ParentControl) != DialogResult.Yes)
                 return;
             // The replacement is re-uploaded from the document's original source location.
@@ -1084,33 +1084,33 @@ namespace Mirilix.Windows.Tabs.Studio
                 // before its context is looked up.
                 Revu.Application.Invoke(new Action(Application.DoEvents));
                 DocumentContext documentContext = Core.FindDocumentContext(this.remoteDocument.Document);
-                bool flag = false;
+                bool saveCanceled = false;
                 Document document2 = this.remoteDocument.Document;
                 if (document2 != null)
                 {
-                    while (!flag && !this.remoteDocument.Document.SaveAs(pFilePath, new HashSet<string>(pUserSet),
+                    while (!saveCanceled && !this.remoteDocument.Document.SaveAs(pFilePath, new HashSet<string>(pUserSet),
                         DradeZa.APreferences.Keg.DocumentSaveMode, (documentContext != null) ? documentContext.DocumentCanvas.ProgressID : -1))
                     {
                         Core.DoErrorMessage(string.Format(Windows.Properties.Resources.StrCouldNotSaveFile, pFilePath));
-                        bool flag2 = true;
-                        while (flag2)
+                        bool keepPrompting = true;
+                        while (keepPrompting)
                         {
-                            string text = this.PromptSaveFilePath(pFilePath);
-                            if (string.IsNullOrEmpty(text))
+                            string newFilePath = this.PromptSaveFilePath(pFilePath);
+                            if (string.IsNullOrEmpty(newFilePath))
                             {
                                 var dialogQuestion = new DialogQuestion();
                                 dialogQuestion.SetupQuestion(Windows.Properties.Resources.StrMarkupsWillBeLost,
                                     Windows.Properties.Resources.StrCancelingSaveWillLoseSessionMarkups, DialogQuestion.DialogQuestionEnum.Yes_No);
                                 if (dialogQuestion.ShowDialog(Core.ParentControl) == DialogResult.Yes)
                                 {
-                                    flag2 = false;
-                                    flag = true;
+                                    keepPrompting = false;
+                                    saveCanceled = true;
                                 }
                             }
                             else
                             {
-                                pFilePath = text;
-                                flag2 = false;
+                                pFilePath = newFilePath;
+                                keepPrompting = false;
                             }
                         }
                     }
@@ -1145,23 +1145,23 @@ namespace Mirilix.Windows.Tabs.Studio
                     this.Download(Core.ParentControl, true, null);
                 }
                 Revu.Application.Invoke(new Action(Application.DoEvents));
-                bool flag = false;
-                string text = this.remoteDocument.SourceLocation;
-                string sourceLocation = text;
+                bool reopenFromDms = false;
+                string filePath = this.remoteDocument.SourceLocation;
+                string sourceLocation = filePath;
                 DocumentContext documentContext = Core.FindDocumentContext(this.remoteDocument.Document);
-                bool flag2 = false;
-                bool flag4 = flag = (Core.DMSManager.IsADMS(text) || text == "Studio Projects");
-                if (flag4)
+                bool saveCanceled = false;
+                bool isDms = reopenFromDms = (Core.DMSManager.IsADMS(filePath) || filePath == "Studio Projects");
+                if (isDms)
                 {
                     string documentFileName = this.remoteDocument.Document.FileName;
-                    if (!Core.DMSManager.CheckOut(text, out text) || text == null)
+                    if (!Core.DMSManager.CheckOut(filePath, out filePath) || filePath == null)
                     {
                         Core.DoErrorMessage(string.Format(Windows.Properties.Resources.StrCouldNotSaveFile, documentFileName));
-                        bool flag5 = true;
-                        while (flag5)
+                        bool keepPrompting = true;
+                        while (keepPrompting)
                         {
-                            string text2 = this.PromptSaveFilePath(System.IO.Path.GetFileName(documentFileName));
-                            if (string.IsNullOrEmpty(text2))
+                            string newFileName = this.PromptSaveFilePath(System.IO.Path.GetFileName(documentFileName));
+                            if (string.IsNullOrEmpty(newFileName))
                             {
                                 var dialogQuestion = new DialogQuestion();
                                 dialogQuestion.SetupQuestion(Windows.Properties.Resources.StrMarkupsWillBeLost,
@@ -1169,32 +1169,32 @@ namespace Mirilix.Windows.Tabs.Studio
                                     DialogQuestion.DialogQuestionEnum.Yes_No);
                                 if (dialogQuestion.ShowDialog(Core.ParentControl) == DialogResult.Yes)
                                 {
-                                    flag5 = false;
-                                    flag2 = true;
+                                    keepPrompting = false;
+                                    saveCanceled = true;
                                 }
                             }
                             else
                             {
-                                documentFileName = text2;
-                                flag5 = false;
+                                documentFileName = newFileName;
+                                keepPrompting = false;
                             }
                         }
-                        text = documentFileName;
-                        flag = false;
+                        filePath = documentFileName;
+                        reopenFromDms = false;
                     }
                 }
                 // The Document is read after Download has run, and it may still be null at this
                 // point.
                 document = this.remoteDocument.Document;
-                if (!flag2)
+                if (!saveCanceled)
                 {
-                    this.SaveAs(text, false, new HashSet<string>(pUserSet));
+                    this.SaveAs(filePath, false, new HashSet<string>(pUserSet));
                 }
                 if (pCloseFile)
                 {
                     document.Documents.Close(document, false);
                 }
-                else if (flag)
+                else if (reopenFromDms)
                 {
                     document.Documents.Close(document, false);
                     DradeZa.Documents.DocumentOpenResultEnu openResult;

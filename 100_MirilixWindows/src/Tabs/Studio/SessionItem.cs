@@ -73,14 +73,14 @@ namespace Mirilix.Windows.Tabs.Studio
 				int daysLeft = DaysLeft;
 				if (Archived)
 				{
-					string text = Path + "\r\n" + Resources.StrInactive;
+					string inactiveText = Path + "\r\n" + Resources.StrInactive;
 					// Only the unit word changes between plural and singular; a count of 1, 0 or a
 					// negative number all take the singular unit.
 					if (daysLeft > 1)
 					{
-						return string.Format("{0}\r\n{1}", text, string.Format(Resources.StrSessionWillBeDeleteIn, daysLeft, Resources.StrDays));
+						return string.Format("{0}\r\n{1}", inactiveText, string.Format(Resources.StrSessionWillBeDeleteIn, daysLeft, Resources.StrDays));
 					}
-					return string.Format("{0}\r\n{1}", text, string.Format(Resources.StrSessionWillBeDeleteIn, daysLeft, Resources.StrDay));
+					return string.Format("{0}\r\n{1}", inactiveText, string.Format(Resources.StrSessionWillBeDeleteIn, daysLeft, Resources.StrDay));
 				}
 				// Live sessions show the inactivity warning only when three days or fewer remain;
 				// otherwise the tooltip is just the name and ID.
@@ -103,8 +103,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				TimeSpan timeSpan = expirationDate - DateTime.UtcNow;
 				// Ceiling counts any started day as a whole day, so 2.1 days left gives 3 and 0.5
 				// days gives 1; once the expiration has passed, the result is zero or negative.
-				int num = (int)Math.Ceiling(timeSpan.TotalDays);
-				return num;
+				return (int)Math.Ceiling(timeSpan.TotalDays);
 			}
 		}
 
@@ -194,7 +193,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			// Each date falls back to tick 0, which is DateTime.MinValue, when its key is missing
 			// or does not parse, because TryParse writes 0 on failure. The value is reset before
 			// each key so one date can never leak into the next.
-			long num = 0L;
+			long ticks = 0L;
 			// PublicID, Name, Owner and AttendeeName are required; the indexer throws
 			// KeyNotFoundException if any is absent. Owner counts as true only for the exact
 			// string "1".
@@ -204,21 +203,21 @@ namespace Mirilix.Windows.Tabs.Studio
 			userName = pData["AttendeeName"];
 			if (pData.TryGetValue("LastConnected", out string value))
 			{
-				long.TryParse(value, out num);
+				long.TryParse(value, out ticks);
 			}
-			lastConnected = new DateTime(num);
-			num = 0L;
+			lastConnected = new DateTime(ticks);
+			ticks = 0L;
 			if (pData.TryGetValue("LastActivity", out value))
 			{
-				long.TryParse(value, out num);
+				long.TryParse(value, out ticks);
 			}
-			lastActivity = new DateTime(num);
-			num = 0L;
+			lastActivity = new DateTime(ticks);
+			ticks = 0L;
 			if (pData.TryGetValue("ExpirationDate", out value))
 			{
-				long.TryParse(value, out num);
+				long.TryParse(value, out ticks);
 			}
-			expirationDate = new DateTime(num);
+			expirationDate = new DateTime(ticks);
 			// A missing or unparsable Status leaves 0, which is not the archived value 2.
 			status = 0;
 			if (pData.TryGetValue("Status", out string value2))
@@ -285,27 +284,27 @@ namespace Mirilix.Windows.Tabs.Studio
 					pGraphics.FillRectangle(ColorUtil.BB_COLOR_TABLE.BrushSelection, m_rBounds);
 					foreColor = ColorUtil.BB_COLOR_TABLE.SelectedTextColor;
 				}
-				int num = 0;
-				int num2 = 0;
+				int idColumnWidth = 0;
+				int extraWidth = 0;
 				// When the area is narrower than 250 scaled units, the text widths grow by the
 				// shortfall, but by no more than 20. For example, a width of 240 adds 10 units.
 				if (pDrawRect.Width < FormsUtil.ScaleUIHiRes(250))
 				{
-					num2 = FormsUtil.ScaleUIHiRes(250) - pDrawRect.Width;
+					extraWidth = FormsUtil.ScaleUIHiRes(250) - pDrawRect.Width;
 				}
-				if (num2 > FormsUtil.ScaleUIHiRes(20))
+				if (extraWidth > FormsUtil.ScaleUIHiRes(20))
 				{
-					num2 = FormsUtil.ScaleUIHiRes(20);
+					extraWidth = FormsUtil.ScaleUIHiRes(20);
 				}
 				// The right-aligned ID column is 90 wide only when the area is wider than 180;
 				// otherwise its rectangle has zero width.
 				if (pDrawRect.Width > FormsUtil.ScaleUIHiRes(180))
 				{
-					num = FormsUtil.ScaleUIHiRes(90);
+					idColumnWidth = FormsUtil.ScaleUIHiRes(90);
 				}
 				Image image = GetSessionIcon();
 				Size imageScalingSize = FormsUtil.ImageScalingSize;
-				Rectangle r = new Rectangle(FILE_INDENT + imageScalingSize.Width + FormsUtil.ScaleUIHiRes(4), pOffset, pDrawRect.Width - FILE_INDENT - FormsUtil.ScaleUIHiRes(4) - imageScalingSize.Width - FormsUtil.ScaleUIHiRes(24) - num + num2, pRowHeight);
+				Rectangle r = new Rectangle(FILE_INDENT + imageScalingSize.Width + FormsUtil.ScaleUIHiRes(4), pOffset, pDrawRect.Width - FILE_INDENT - FormsUtil.ScaleUIHiRes(4) - imageScalingSize.Width - FormsUtil.ScaleUIHiRes(24) - idColumnWidth + extraWidth, pRowHeight);
 				r.Offset(Indentation, 0);
 				Rectangle rectangle = new Rectangle(new Point(FILE_INDENT, pOffset + (pRowHeight - imageScalingSize.Height) / 2), imageScalingSize);
 				rectangle.Offset(Indentation, 0);
@@ -319,7 +318,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				pGraphics.DrawImage(image, rectangle);
 				TextFormatFlags flags = TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding;
 				TextRenderer.DrawText(pGraphics, sessionName, font, r, foreColor, flags);
-				r = new Rectangle(pDrawRect.Width - num + num2 - FormsUtil.ScaleUIHiRes(24), pOffset, num, pRowHeight);
+				r = new Rectangle(pDrawRect.Width - idColumnWidth + extraWidth - FormsUtil.ScaleUIHiRes(24), pOffset, idColumnWidth, pRowHeight);
 				flags = TextFormatFlags.EndEllipsis | TextFormatFlags.Right | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding;
 				TextRenderer.DrawText(pGraphics, sessionId, font, r, foreColor, flags);
 				if (font != pFont)
@@ -432,14 +431,14 @@ namespace Mirilix.Windows.Tabs.Studio
 			IStudioClient studioClient = StudioManager.Client;
 			// The owner's email is included in parentheses only when the client allows showing it;
 			// otherwise that format slot is empty.
-			string text = (studioClient.ShowEmail ? StudioManager.Credentials.Email : string.Empty);
-			if (!string.IsNullOrEmpty(text))
+			string emailSuffix = (studioClient.ShowEmail ? StudioManager.Credentials.Email : string.Empty);
+			if (!string.IsNullOrEmpty(emailSuffix))
 			{
-				text = " (" + text + ")";
+				emailSuffix = " (" + emailSuffix + ")";
 			}
-			string text2 = "https://" + DradeZa.APreferences.Keg.StudioURL + "/join.html?ID=" + sessionId;
-			string text3 = string.Format(Resources.StrStudioSessionInviteMessage, userName, text, sessionName, sessionId, text2);
-			Clipboard.SetText(text3);
+			string joinUrl = "https://" + DradeZa.APreferences.Keg.StudioURL + "/join.html?ID=" + sessionId;
+			string message = string.Format(Resources.StrStudioSessionInviteMessage, userName, emailSuffix, sessionName, sessionId, joinUrl);
+			Clipboard.SetText(message);
 		}
 
 		private void CopySessionId(object a, EventArgs b)

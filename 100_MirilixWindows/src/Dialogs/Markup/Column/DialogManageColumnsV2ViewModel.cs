@@ -247,19 +247,19 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     {
         get
         {
-            bool flag = _deletedCustomColumnItems.Count > 0 || _reordered;
-            if (!flag)
+            bool isDirty = _deletedCustomColumnItems.Count > 0 || _reordered;
+            if (!isDirty)
             {
                 foreach (BSIUserDefinedItemListItem item in _userCustomColumnItems)
                 {
                     if (item.Dirty)
                     {
-                        flag = true;
+                        isDirty = true;
                         break;
                     }
                 }
             }
-            return flag;
+            return isDirty;
         }
     }
 
@@ -543,9 +543,9 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     {
         CheckCalculationOrder();
         List<BSIUserDefinedItemListItem> list = new List<BSIUserDefinedItemListItem>();
-        for (int num = _columnItems.Count - 1; num >= 0; num--)
+        for (int index = _columnItems.Count - 1; index >= 0; index--)
         {
-            ColumnListItem item = _columnItems[num];
+            ColumnListItem item = _columnItems[index];
             if (item.BuiltIn)
             {
                 continue;
@@ -557,7 +557,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
             int displayOrder = item.DisplayOrder;
             if (displayOrder >= _userCustomColumnItems.Count)
             {
-                _columnItems.RemoveAt(num);
+                _columnItems.RemoveAt(index);
                 continue;
             }
 
@@ -1002,12 +1002,12 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
         // True exactly when the column is not a TLColumnUserDefined. Such columns get DisplayOrder
         // -1.
         bool isCustomColumn = !(pColumn is TLColumnUserDefined);
-        int num = -1;
+        int displayOrder = -1;
         if (!isCustomColumn)
         {
-            num = ((TLColumnUserDefined)pColumn).DisplayOrder;
+            displayOrder = ((TLColumnUserDefined)pColumn).DisplayOrder;
         }
-        ColumnListItem item = new ColumnListItem(pColumn.Text, pColumn.SerializationKey, pColumn.DisplayType, isCustomColumn, pAvailableInMarkupsList, pColumn.Visible, num);
+        ColumnListItem item = new ColumnListItem(pColumn.Text, pColumn.SerializationKey, pColumn.DisplayType, isCustomColumn, pAvailableInMarkupsList, pColumn.Visible, displayOrder);
         item.PropertyChanged += new PropertyChangedEventHandler(BatchSummaryColumnItem_PropertyChanged);
         _columnItems.Add(item);
     }
@@ -1036,17 +1036,17 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     /// </summary>
     protected override void OnOkExecute(object arg)
     {
-        bool flag = false;
+        bool hasVisibleBuiltIn = false;
         foreach (ColumnListItem item in ColumnItems)
         {
             TLColumn builtInColumn = DockTabMarkup.GetBuiltInColumn(item.Key);
             if (item.Checked && item.BuiltIn == true && builtInColumn != null && builtInColumn.Visible)
             {
-                flag = true;
+                hasVisibleBuiltIn = true;
                 break;
             }
         }
-        if (!flag)
+        if (!hasVisibleBuiltIn)
         {
             MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.strWarning, CoreLoc.Translated.ErrStrAtLeastOneBuiltInColumnMustBeVisible, AlertButtons.Ok, AlertIcons.Warning);
             viewModel.DialogService.ShowModal(viewModel);
@@ -1147,14 +1147,14 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
                 bsiColumns = _doc.DocCatalog.CreateBSIColumns();
             }
             List<(int, decimal?, decimal?)> list = new List<(int, decimal?, decimal?)>();
-            for (int num = 0; num < _userCustomColumnItems.Count; num++)
+            for (int index = 0; index < _userCustomColumnItems.Count; index++)
             {
-                BSIUserDefinedItemListItem bSIUserDefinedItemListItem = _userCustomColumnItems[num];
+                BSIUserDefinedItemListItem bSIUserDefinedItemListItem = _userCustomColumnItems[index];
                 Dictionary<string, string> data = bSIUserDefinedItemListItem.Data;
                 // DisplayOrder is overwritten with the row's position in the dialog, so the saved
                 // order always matches the list as shown. SortColumnItems below runs only after
                 // every entry has been written.
-                data["DisplayOrder"] = num.ToString();
+                data["DisplayOrder"] = index.ToString();
                 switch (bSIUserDefinedItemListItem.LoadStatus)
                 {
                     case BSIColumnItemLoadStatus.Loaded:
@@ -1186,7 +1186,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
                 }
             }
             bsiColumns.SortColumnItems();
-            bool flag = false;
+            bool refreshNeeded = false;
             foreach (DradeZa.Page page in _doc.DocCatalog.Pages)
             {
                 page.Annotations.Load(false, true);
@@ -1220,10 +1220,10 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
                     }
                     // Only annotations whose label references user-defined columns get the old
                     // column list and the extra reformat pass. Every annotation is still rebuilt.
-                    bool flag2 = annotation is AnnotationMarkup annotationMarkup && annotationMarkup.LabelReferencesColumn("UserDefined");
+                    bool referencesUserDefined = annotation is AnnotationMarkup annotationMarkup && annotationMarkup.LabelReferencesColumn("UserDefined");
                     try
                     {
-                        if (flag2)
+                        if (referencesUserDefined)
                         {
                             annotation.PrevBsiColumnItems = newColumnSet;
                         }
@@ -1235,15 +1235,15 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
                         // annotation, even if Rebuild throws.
                         annotation.PrevBsiColumnItems = null;
                     }
-                    if (flag2)
+                    if (referencesUserDefined)
                     {
                         annotation.EditReformatMeasureRebuild();
-                        flag = true;
+                        refreshNeeded = true;
                     }
                 }
             }
             // One view refresh after all pages, rather than one per changed annotation.
-            if (flag)
+            if (refreshNeeded)
             {
                 Redline.Core.DoViewRefresh(_doc);
             }
@@ -1258,8 +1258,8 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     private void LogCreateCustomColumnAnalytics(string pSubtype)
     {
         // Event name is "CreateCustom" followed directly by the subtype, with no separator.
-        string text = string.Format("{0}{1}", "CreateCustom", pSubtype);
-        _analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Markup, text);
+        string eventName = string.Format("{0}{1}", "CreateCustom", pSubtype);
+        _analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Markup, eventName);
     }
 
     private void SelectedCustomColumnItemChanged()

@@ -115,21 +115,21 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 				Revu.Application.RevuControl.WaitCursor();
 				this.Controller.Execute();
 				TimeSpan timeSpan = TimeSpan.FromMilliseconds(250.0);
-				long num = delay.Ticks / timeSpan.Ticks;
-				bool flag = false;
-				for (long num2 = 0L; num2 < num; num2 += 1L)
+				long waitSteps = delay.Ticks / timeSpan.Ticks;
+				bool signaled = false;
+				for (long step = 0L; step < waitSteps; step += 1L)
 				{
 					// Pumps pending messages while waiting, and once more after the signal, so the
 					// handlers queued by BeginInvoke have set DialogResult before it is read.
 					global::System.Windows.Forms.Application.DoEvents();
-					flag = this.Controller.Model.Signal.WaitOne(timeSpan);
-					if (flag)
+					signaled = this.Controller.Model.Signal.WaitOne(timeSpan);
+					if (signaled)
 					{
 						global::System.Windows.Forms.Application.DoEvents();
 						break;
 					}
 				}
-				if (flag)
+				if (signaled)
 				{
 					// The task finished inside the delay, so the DialogResult already set by the
 					// success or failure handler is returned and the form is never shown.

@@ -221,7 +221,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 			{
 				// The change is detected before the write, so an event is raised only when a
 				// different action was committed.
-				bool flag = value != this.Action;
+				bool actionChanged = value != this.Action;
 				try
 				{
 					if (value == null)
@@ -237,7 +237,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 					// previous one stays and the set is reset.
 					this._toolSet.Commit();
 					this._action = value;
-					if (flag)
+					if (actionChanged)
 					{
 						this.RaisePropertyChanged("Action");
 					}
@@ -473,9 +473,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 				// Resources must be mapped before the raw data is rewritten, because the rewrite
 				// uses the map.
 				Dictionary<string, string> dictionary = this.UpdateResources();
-				string text = this._copyItem.CopyItemItems[0].getData();
-				text = ToolSetItemModelBTA.ReplacePointers(text, dictionary);
-				this._toolSetItem.SetRaw(text);
+				string rawData = this._copyItem.CopyItemItems[0].getData();
+				rawData = ToolSetItemModelBTA.ReplacePointers(rawData, dictionary);
+				this._toolSetItem.SetRaw(rawData);
 				this._toolSetItem.SetX(this._copyItem.CopyItemItems[0].GetOffset().X);
 				this._toolSetItem.SetY(this._copyItem.CopyItemItems[0].GetOffset().Y);
 				List<ToolSetItemChild> list = this._toolSetItem.Children();
@@ -483,9 +483,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 				// least Count - 1 children, or the indexing throws.
 				for (int i = 1; i < this._copyItem.CopyItemItems.Count; i++)
 				{
-					text = this._copyItem.CopyItemItems[i].getData();
-					text = ToolSetItemModelBTA.ReplacePointers(text, dictionary);
-					list[i - 1].SetRaw(text);
+					rawData = this._copyItem.CopyItemItems[i].getData();
+					rawData = ToolSetItemModelBTA.ReplacePointers(rawData, dictionary);
+					list[i - 1].SetRaw(rawData);
 					list[i - 1].SetX(this._copyItem.CopyItemItems[i].GetOffset().X);
 					list[i - 1].SetY(this._copyItem.CopyItemItems[i].GetOffset().Y);
 				}
@@ -529,15 +529,15 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 			{
 				if (resourceMap.ContainsKey(updatedResourceId))
 				{
-					string text = null;
-					if (this._copyItem.Context.GlobalPDFRes.Get(updatedResourceId, out text))
+					string resourceData = null;
+					if (this._copyItem.Context.GlobalPDFRes.Get(updatedResourceId, out resourceData))
 					{
 						ToolResource toolResource = this._toolSetItem.Resources().FirstOrDefault((ToolResource r) => {
 							return r.Id() == resourceMap[updatedResourceId];
 						});
 						if (toolResource == null)
 						{
-							ToolResourceInput value = new ToolResourceInput(resourceMap[updatedResourceId], text);
+							ToolResourceInput value = new ToolResourceInput(resourceMap[updatedResourceId], resourceData);
 							this._toolSetItem.AddResource(value);
 							// Taking the id off oldIds keeps the final removal loop from deleting
 							// the resource just added.
@@ -545,14 +545,14 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 						}
 						else
 						{
-							string text2 = text;
-							text2 = ToolSetItemModelBTA.ReplacePointers(text2, resourceMap);
-							string text3 = toolResource.Data();
+							string mappedData = resourceData;
+							mappedData = ToolSetItemModelBTA.ReplacePointers(mappedData, resourceMap);
+							string storedData = toolResource.Data();
 							// Data that differs from the stored copy only by its last newline
 							// counts as unchanged, so the resource is not rewritten.
-							if (text2 != text3 && (text2.LastIndexOf('\n') < 0 || text2.Remove(text2.LastIndexOf('\n'), 1) != text3))
+							if (mappedData != storedData && (mappedData.LastIndexOf('\n') < 0 || mappedData.Remove(mappedData.LastIndexOf('\n'), 1) != storedData))
 							{
-								toolResource.SetData(text2);
+								toolResource.SetData(mappedData);
 							}
 							oldIds.Remove(resourceMap[updatedResourceId]);
 						}
@@ -560,10 +560,10 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 				}
 				else
 				{
-					string text = null;
-					if (this._copyItem.Context.GlobalPDFRes.Get(updatedResourceId, out text))
+					string resourceData = null;
+					if (this._copyItem.Context.GlobalPDFRes.Get(updatedResourceId, out resourceData))
 					{
-						ToolResourceInput value2 = new ToolResourceInput(updatedResourceId, text);
+						ToolResourceInput value2 = new ToolResourceInput(updatedResourceId, resourceData);
 						this._toolSetItem.AddResource(value2);
 					}
 				}
@@ -593,20 +593,20 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 				{
 					return;
 				}
-				string text = this._toolSetItem.Resources().FirstOrDefault((ToolResource i) => {
+				string originalData = this._toolSetItem.Resources().FirstOrDefault((ToolResource i) => {
 					return i.Id() == originalResourceId;
 				})?.Data();
-				if (text == null)
+				if (originalData == null)
 				{
 					return;
 				}
-				string text2;
-				if (!this._copyItem.Context.GlobalPDFRes.Get(updatedResourceId, out text2))
+				string updatedData;
+				if (!this._copyItem.Context.GlobalPDFRes.Get(updatedResourceId, out updatedData))
 				{
 					return;
 				}
-				DradeZa.PDFTypes.PDFObject originalDict = DradeZa.PDFTypes.PDFObject.ParseData(text);
-				DradeZa.PDFTypes.PDFObject updatedDict = DradeZa.PDFTypes.PDFObject.ParseData(text2);
+				DradeZa.PDFTypes.PDFObject originalDict = DradeZa.PDFTypes.PDFObject.ParseData(originalData);
+				DradeZa.PDFTypes.PDFObject updatedDict = DradeZa.PDFTypes.PDFObject.ParseData(updatedData);
 				Dictionary<string, string> dictionary = new Dictionary<string, string>();
 				DradeZa.PDFTypes.PDFDictionary pdfdictionary;
 				DradeZa.PDFTypes.PDFDictionary pdfdictionary2;
@@ -647,28 +647,28 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 		{
 			lock (this._syncRoot)
 			{
-				foreach (string text in updatedDict.GetKeys())
+				foreach (string key in updatedDict.GetKeys())
 				{
 					DradeZa.PDFTypes.PDFName pdfname;
-					if ((pdfname = (updatedDict[text] as DradeZa.PDFTypes.PDFName)) != null && pdfname.Value.StartsWith("BBObjPtr_"))
+					if ((pdfname = (updatedDict[key] as DradeZa.PDFTypes.PDFName)) != null && pdfname.Value.StartsWith("BBObjPtr_"))
 					{
-						if (originalDict.ContainsKey(text))
+						if (originalDict.ContainsKey(key))
 						{
 							DradeZa.PDFTypes.PDFName pdfname2;
-							if ((pdfname2 = (originalDict[text] as DradeZa.PDFTypes.PDFName)) != null && pdfname2.Value.StartsWith("BBObjPtr_"))
+							if ((pdfname2 = (originalDict[key] as DradeZa.PDFTypes.PDFName)) != null && pdfname2.Value.StartsWith("BBObjPtr_"))
 							{
 								string item = pdfname2.Value.Replace("BBObjPtr_", "");
-								string text2 = pdfname.Value.Replace("BBObjPtr_", "");
-								if (!conflicts.Contains(text2))
+								string pointerId = pdfname.Value.Replace("BBObjPtr_", "");
+								if (!conflicts.Contains(pointerId))
 								{
-									if (!resourceMap.ContainsKey(text2))
+									if (!resourceMap.ContainsKey(pointerId))
 									{
-										resourceMap.Add(text2, item);
+										resourceMap.Add(pointerId, item);
 									}
-									else if (resourceMap[text2] != item)
+									else if (resourceMap[pointerId] != item)
 									{
-										conflicts.Add(text2);
-										resourceMap.Remove(text2);
+										conflicts.Add(pointerId);
+										resourceMap.Remove(pointerId);
 									}
 								}
 							}
@@ -677,10 +677,10 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 					else
 					{
 						DradeZa.PDFTypes.PDFDictionary pdfdictionary;
-						if ((pdfdictionary = (updatedDict[text] as DradeZa.PDFTypes.PDFDictionary)) != null && originalDict.ContainsKey(text))
+						if ((pdfdictionary = (updatedDict[key] as DradeZa.PDFTypes.PDFDictionary)) != null && originalDict.ContainsKey(key))
 						{
 							DradeZa.PDFTypes.PDFDictionary pdfdictionary2;
-							if ((pdfdictionary2 = (originalDict[text] as DradeZa.PDFTypes.PDFDictionary)) != null)
+							if ((pdfdictionary2 = (originalDict[key] as DradeZa.PDFTypes.PDFDictionary)) != null)
 							{
 								this.MapDictResources(pdfdictionary2, pdfdictionary, resourceMap, conflicts);
 							}
@@ -688,10 +688,10 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 						else
 						{
 							DradeZa.PDFTypes.PDFArray pdfarray;
-							if ((pdfarray = (updatedDict[text] as DradeZa.PDFTypes.PDFArray)) != null && originalDict.ContainsKey(text))
+							if ((pdfarray = (updatedDict[key] as DradeZa.PDFTypes.PDFArray)) != null && originalDict.ContainsKey(key))
 							{
 								DradeZa.PDFTypes.PDFArray pdfarray2;
-								if ((pdfarray2 = (originalDict[text] as DradeZa.PDFTypes.PDFArray)) != null)
+								if ((pdfarray2 = (originalDict[key] as DradeZa.PDFTypes.PDFArray)) != null)
 								{
 									this.MapArrayResources(pdfarray2, pdfarray, resourceMap, conflicts);
 								}
@@ -718,17 +718,17 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 						if ((pdfname2 = (originalArray[i] as DradeZa.PDFTypes.PDFName)) != null && pdfname2.Value.StartsWith("BBObjPtr_"))
 						{
 							string item = pdfname2.Value.Replace("BBObjPtr_", "");
-							string text = pdfname.Value.Replace("BBObjPtr_", "");
-							if (!conflicts.Contains(text))
+							string pointerId = pdfname.Value.Replace("BBObjPtr_", "");
+							if (!conflicts.Contains(pointerId))
 							{
-								if (!resourceMap.ContainsKey(text))
+								if (!resourceMap.ContainsKey(pointerId))
 								{
-									resourceMap.Add(text, item);
+									resourceMap.Add(pointerId, item);
 								}
-								else if (resourceMap[text] != item)
+								else if (resourceMap[pointerId] != item)
 								{
-									conflicts.Add(text);
-									resourceMap.Remove(text);
+									conflicts.Add(pointerId);
+									resourceMap.Remove(pointerId);
 								}
 							}
 						}

@@ -531,13 +531,13 @@ namespace Mirilix.Windows.View.Input.Add
 				// Witness and dimension offsets follow zoom. At an effective scale of 2, the
 				// dimension line sits 20 pixels and the witness tips 24 pixels off the measured
 				// line.
-				float num = documentContext.Scale * Redline.BaseScaleX;
-				BBPointF normalFromLine = GraphicUtil.GetNormalFromLine(ScreenStartPoint, ScreenTempPoint, 10f * num);
+				float scale = documentContext.Scale * Redline.BaseScaleX;
+				BBPointF normalFromLine = GraphicUtil.GetNormalFromLine(ScreenStartPoint, ScreenTempPoint, 10f * scale);
 				// Measured from the opposite end with a negated distance, so both offsets fall on
 				// the same side of the line.
-				BBPointF normalFromLine2 = GraphicUtil.GetNormalFromLine(ScreenTempPoint, ScreenStartPoint, -10f * num);
-				BBPointF normalFromLine3 = GraphicUtil.GetNormalFromLine(ScreenStartPoint, ScreenTempPoint, 12f * num);
-				BBPointF normalFromLine4 = GraphicUtil.GetNormalFromLine(ScreenTempPoint, ScreenStartPoint, -12f * num);
+				BBPointF normalFromLine2 = GraphicUtil.GetNormalFromLine(ScreenTempPoint, ScreenStartPoint, -10f * scale);
+				BBPointF normalFromLine3 = GraphicUtil.GetNormalFromLine(ScreenStartPoint, ScreenTempPoint, 12f * scale);
+				BBPointF normalFromLine4 = GraphicUtil.GetNormalFromLine(ScreenTempPoint, ScreenStartPoint, -12f * scale);
 				ScreenStartMidPoint = BBPoint.Round(normalFromLine);
 				ScreenEndMidPoint = BBPoint.Round(normalFromLine2);
 				ScreenStartTopPoint = BBPoint.Round(normalFromLine3);
@@ -596,19 +596,19 @@ namespace Mirilix.Windows.View.Input.Add
 			case AnnotationLine.LineTypeEnum.LineArrow:
 				if (!(ScreenStartPoint == ScreenTempPoint))
 				{
-					float num = pDocumentCanvas.DocumentContext.Scale * Redline.BaseScaleX;
+					float scale = pDocumentCanvas.DocumentContext.Scale * Redline.BaseScaleX;
 					LineEndEnum pLineEnd = LineEndEnum.OpenArrow;
 					AnnotationLine annotationLine = Redline.Core.TempAnnotation as AnnotationLine;
-					float num2 = 1f;
+					float lineEndScale = 1f;
 					if (annotationLine != null)
 					{
 						pLineEnd = annotationLine.EndLine;
 						// The arrow head size comes from EndLineScale when it is positive,
 						// otherwise from the border width. Size = 3 × zoom × factor, so a factor
 						// of 0.5 at zoom 1 gives 1.5.
-						num2 = ((!(annotationLine.EndLineScale > 0f)) ? annotationLine.BorderWidth : annotationLine.EndLineScale);
+						lineEndScale = ((!(annotationLine.EndLineScale > 0f)) ? annotationLine.BorderWidth : annotationLine.EndLineScale);
 					}
-					IPDFGraphicsPath iPDFGraphicsPath = pGraphics.CreateGraphicsPathEndPoint(ScreenTempPoint, ScreenStartPoint, pLineEnd, 3f * num * num2);
+					IPDFGraphicsPath iPDFGraphicsPath = pGraphics.CreateGraphicsPathEndPoint(ScreenTempPoint, ScreenStartPoint, pLineEnd, 3f * scale * lineEndScale);
 					pGraphics.DrawLine(iPDFPen, ScreenStartPoint, ScreenTempPoint);
 					pGraphics.DrawPath(iPDFPen, iPDFGraphicsPath);
 					// Only closed end shapes are filled. Open shapes are stroked only.

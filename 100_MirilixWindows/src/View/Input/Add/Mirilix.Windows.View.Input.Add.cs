@@ -292,16 +292,16 @@ namespace Mirilix.Windows.View.Input.Add
 			float pTargetUnitConversionY = 1f;
 			if (ParseMeasureNumbers(pSourceMeasure, out pBaseScaleX, out pBaseUnitConversionX, out pTargetScaleX, out pTargetUnitConversionX, out pBaseScaleY, out pBaseUnitConversionY, out pTargetScaleY, out pTargetUnitConversionY) && ParseMeasureNumbers(pDestMeasure, out var pBaseScaleX2, out var pBaseUnitConversionX2, out var pTargetScaleX2, out var pTargetUnitConversionX2, out var pBaseScaleY2, out var pBaseUnitConversionY2, out var pTargetScaleY2, out var pTargetUnitConversionY2))
 			{
-				float num = pPDFLengthX * pBaseUnitConversionX;
-				float num2 = num * (pTargetScaleX / pBaseScaleX);
-				float num3 = num2 / pTargetUnitConversionX;
-				float num4 = num3 * pTargetUnitConversionX2;
-				pNewLengthX = num4 * (pBaseScaleX2 / pTargetScaleX2) / pBaseUnitConversionX2;
-				float num5 = pPDFLengthY * pBaseUnitConversionY;
-				float num6 = num5 * (pTargetScaleY / pBaseScaleY);
-				float num7 = num6 / pTargetUnitConversionY;
-				float num8 = num7 * pTargetUnitConversionY2;
-				pNewLengthY = num8 * (pBaseScaleY2 / pTargetScaleY2) / pBaseUnitConversionY2;
+				float baseLengthX = pPDFLengthX * pBaseUnitConversionX;
+				float targetLengthX = baseLengthX * (pTargetScaleX / pBaseScaleX);
+				float worldLengthX = targetLengthX / pTargetUnitConversionX;
+				float destTargetLengthX = worldLengthX * pTargetUnitConversionX2;
+				pNewLengthX = destTargetLengthX * (pBaseScaleX2 / pTargetScaleX2) / pBaseUnitConversionX2;
+				float baseLengthY = pPDFLengthY * pBaseUnitConversionY;
+				float targetLengthY = baseLengthY * (pTargetScaleY / pBaseScaleY);
+				float worldLengthY = targetLengthY / pTargetUnitConversionY;
+				float destTargetLengthY = worldLengthY * pTargetUnitConversionY2;
+				pNewLengthY = destTargetLengthY * (pBaseScaleY2 / pTargetScaleY2) / pBaseUnitConversionY2;
 			}
 			else
 			{
@@ -435,29 +435,29 @@ namespace Mirilix.Windows.View.Input.Add
 			StudioRemoteDocument studioRemoteDocument = documentContext.Document.RemoteDocument as StudioRemoteDocument;
 			if (studioRemoteDocument != null && (studioRemoteDocument as ARemoteDocument).MarkupSizeLimit.HasValue)
 			{
-				long num = copyItem.ComputeSize();
+				long markupSize = copyItem.ComputeSize();
 				ARemoteDocument aRemoteDocument = studioRemoteDocument;
 				long? markupSizeLimit = aRemoteDocument.MarkupSizeLimit;
 				// Lifted comparison with a long?; the null case is already excluded by the
 				// HasValue check above.
-				if (num > markupSizeLimit)
+				if (markupSize > markupSizeLimit)
 				{
-					string text = ServerConfiguration.FormatByteSize(num);
+					string sizeText = ServerConfiguration.FormatByteSize(markupSize);
 					aRemoteDocument = studioRemoteDocument;
 					markupSizeLimit = aRemoteDocument.MarkupSizeLimit;
-					string text2 = ServerConfiguration.FormatByteSize(markupSizeLimit.Value);
-					_messageManager.DoErrorMessage(string.Format(CoreLoc.Translated.ErrStudioMarkupLimitExceeded, text, text2));
+					string limitText = ServerConfiguration.FormatByteSize(markupSizeLimit.Value);
+					_messageManager.DoErrorMessage(string.Format(CoreLoc.Translated.ErrStudioMarkupLimitExceeded, sizeText, limitText));
 					base.InputManager.SetDefaultInteraction();
 					return;
 				}
 			}
 			BBPointF pdfPoint = documentCanvas.ScreenToPDF(m_oMousePoint);
 			pdfPoint = UnitsManager.GetSnapPointPDF(documentCanvas, pdfPoint);
-			System.Drawing.Image text3 = null;
+			System.Drawing.Image markupImage = null;
 			string pUndoMessage = CoreLoc.Translated.StrPaste;
 			if (pNewAnnotations.Count > 0 && pNewAnnotations[0] is AnnotationMarkup annotationMarkup)
 			{
-				text3 = AnnotationImages.GetImage(annotationMarkup);
+				markupImage = AnnotationImages.GetImage(annotationMarkup);
 				pUndoMessage = CoreLoc.Translated.StrAdd + " " + annotationMarkup.DisplayText;
 			}
 			_tca = selectedItem.Action;
@@ -475,24 +475,24 @@ namespace Mirilix.Windows.View.Input.Add
 			{
 				if (selectedItem.ToolChestView.DoMarkupScale || MeasurementHelpers.DoAnnotationsRequireScale(selectedItem.Annotations))
 				{
-					if (!(await CheckScaleAndPasteMeasurement(documentContext, AddSequencesForFreeTextAndAddActionItemsForPrimaryMarkups, copyItem, activePage, pdfPoint, text3, pSelectPastedItem, selectedItem.ToolChestView.DoMarkupScale, e)))
+					if (!(await CheckScaleAndPasteMeasurement(documentContext, AddSequencesForFreeTextAndAddActionItemsForPrimaryMarkups, copyItem, activePage, pdfPoint, markupImage, pSelectPastedItem, selectedItem.ToolChestView.DoMarkupScale, e)))
 					{
 						return;
 					}
 				}
 				else
 				{
-					copyItem.PasteItem(activePage, documentContext, pdfPoint, true, pUndoMessage, text3, pSelectPastedItem, false, AddSequencesForFreeTextAndAddActionItemsForPrimaryMarkups, out pNewAnnotations);
+					copyItem.PasteItem(activePage, documentContext, pdfPoint, true, pUndoMessage, markupImage, pSelectPastedItem, false, AddSequencesForFreeTextAndAddActionItemsForPrimaryMarkups, out pNewAnnotations);
 				}
 			}
 			else if (selectedItem.ToolChestView.DoMarkupScale || MeasurementHelpers.DoAnnotationsRequireScale(selectedItem.Annotations))
 			{
-				if (!(await CheckScaleAndPasteMeasurement(documentContext, AssignUniqueIDsToLegendsAndReformatMeasures, copyItem, activePage, pdfPoint, text3, pSelectPastedItem, selectedItem.ToolChestView.DoMarkupScale, e)))
+				if (!(await CheckScaleAndPasteMeasurement(documentContext, AssignUniqueIDsToLegendsAndReformatMeasures, copyItem, activePage, pdfPoint, markupImage, pSelectPastedItem, selectedItem.ToolChestView.DoMarkupScale, e)))
 				{
 					return;
 				}
 			}
-			else if (copyItem.PasteItem(activePage, documentContext, pdfPoint, true, pUndoMessage, text3, pSelectPastedItem, false, AssignUniqueIDsToLegendsAndReformatMeasures, out pNewAnnotations))
+			else if (copyItem.PasteItem(activePage, documentContext, pdfPoint, true, pUndoMessage, markupImage, pSelectPastedItem, false, AssignUniqueIDsToLegendsAndReformatMeasures, out pNewAnnotations))
 			{
 				foreach (Annotation item in pNewAnnotations)
 				{

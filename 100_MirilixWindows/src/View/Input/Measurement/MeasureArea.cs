@@ -408,10 +408,10 @@ namespace Mirilix.Windows.View.Input.Measurement
 		{
 			List<PolyPointItem> list = ClonePDFVerts();
 			MeasureDataDisplayCase measureDataDisplayCase = DetermineMeasureDataInteractionState(list);
-			float num = 0f;
-			float num2 = 0f;
-			double num3 = 1.0;
-			bool flag = false;
+			float depth = 0f;
+			float volumeFactor = 0f;
+			double slopeFactor = 1.0;
+			bool hasSlope = false;
 			AnnotationMarkup annotationMarkup = Redline.Core.TempAnnotation as AnnotationMarkup;
 			// After creation the temp annotation no longer carries the shape, so slope and depth
 			// are read from the created annotation instead.
@@ -421,26 +421,26 @@ namespace Mirilix.Windows.View.Input.Measurement
 			}
 			if (annotationMarkup != null)
 			{
-				// Every area and volume figure below is divided by this factor, and num3 stays 1.0
+				// Every area and volume figure below is divided by this factor, and slopeFactor stays 1.0
 				// when there is no annotation. When a slope is set, the length fields show "-"
 				// because flat lengths would not match the sloped area.
-				num3 = MeasurementHelpers.GetSlopePitchFactor(annotationMarkup.SlopeType, annotationMarkup.Slope, annotationMarkup.PitchRun);
-				flag = annotationMarkup.Slope != 0f;
+				slopeFactor = MeasurementHelpers.GetSlopePitchFactor(annotationMarkup.SlopeType, annotationMarkup.Slope, annotationMarkup.PitchRun);
+				hasSlope = annotationMarkup.Slope != 0f;
 			}
 			if (_isVolume)
 			{
 				MeasureUnit measureUnit = MeasureUnitHelper.DefaultTargetUnit;
-				float num4 = 0f;
+				float targetUnitConversion = 0f;
 				if (annotationMarkup != null)
 				{
-					num = annotationMarkup.Depth;
+					depth = annotationMarkup.Depth;
 					measureUnit = (MeasureUnitHelper.FindMatchingUnit(annotationMarkup.GetCulturallyInvariantDepthUnit(), MeasureUnitHelper.TargetMeasureUnits) ?? measureUnit);
-					num4 = annotationMarkup.Measure.TargetUnitConversion;
+					targetUnitConversion = annotationMarkup.Measure.TargetUnitConversion;
 				}
 				// The volume multiplier is depth converted to the measure's target unit. For
 				// example, depth 2 with TargetUnitConversion 12 and a depth-unit conversion of 1
-				// gives 24. num4 stays 0 with no annotation, which makes the volume 0.
-				num2 = num * num4 / measureUnit.FirstMeasureUnit.Conversion;
+				// gives 24. targetUnitConversion stays 0 with no annotation, which makes the volume 0.
+				volumeFactor = depth * targetUnitConversion / measureUnit.FirstMeasureUnit.Conversion;
 			}
 			int count = list.Count;
 			AnnotationMeasureArea lastCreatedAnnotation = _lastCreatedAnnotation;
@@ -467,25 +467,25 @@ namespace Mirilix.Windows.View.Input.Measurement
 				break;
 			case MeasureDataDisplayCase.RectangleSelectWithScale:
 			{
-				float num8 = GraphicUtil.GetAreaScaled(list[0].Point, PDFMousePoint, measure);
+				float area = GraphicUtil.GetAreaScaled(list[0].Point, PDFMousePoint, measure);
 				// A zero depth forces the volume to 0 instead of multiplying by a possibly
-				// non-zero num2.
-				if (_isVolume && BBMath.IsZero(num))
+				// non-zero volumeFactor.
+				if (_isVolume && BBMath.IsZero(depth))
 				{
-					num8 = 0f;
+					area = 0f;
 				}
 				else if (_isVolume)
 				{
-					num8 *= num2;
+					area *= volumeFactor;
 				}
-				num8 = (float)((double)num8 / num3);
-				float num9 = GraphicUtil.LineLengthScaled(list[0], new PolyPointItem(list[0].Point.X, PDFMousePoint.Y), measure);
-				float num10 = GraphicUtil.LineLengthScaled(new PolyPointItem(list[0].Point.X, PDFMousePoint.Y), PDFMousePoint, measure);
-				float num11 = num10 + num9;
-				num11 += GraphicUtil.LineLengthScaled(PDFMousePoint, new BBPointF(PDFMousePoint.X, list[0].Point.Y), measure);
-				num11 += GraphicUtil.LineLengthScaled(new PolyPointItem(PDFMousePoint.X, list[0].Point.Y), list[0], measure);
+				area = (float)((double)area / slopeFactor);
+				float height = GraphicUtil.LineLengthScaled(list[0], new PolyPointItem(list[0].Point.X, PDFMousePoint.Y), measure);
+				float width = GraphicUtil.LineLengthScaled(new PolyPointItem(list[0].Point.X, PDFMousePoint.Y), PDFMousePoint, measure);
+				float perimeter = width + height;
+				perimeter += GraphicUtil.LineLengthScaled(PDFMousePoint, new BBPointF(PDFMousePoint.X, list[0].Point.Y), measure);
+				perimeter += GraphicUtil.LineLengthScaled(new PolyPointItem(PDFMousePoint.X, list[0].Point.Y), list[0], measure);
 				_dataDisplay.UpdateLabels(1);
-				_dataDisplay.UpdateData(flag ? "-" : measure.FormatDistanceScaled(num10), flag ? "-" : measure.FormatDistanceScaled(num9), flag ? "-" : measure.FormatDistanceScaled(num11), _isVolume ? measure.FormatVolumeScaled(num8) : measure.FormatAreaScaled(num8));
+				_dataDisplay.UpdateData(hasSlope ? "-" : measure.FormatDistanceScaled(width), hasSlope ? "-" : measure.FormatDistanceScaled(height), hasSlope ? "-" : measure.FormatDistanceScaled(perimeter), _isVolume ? measure.FormatVolumeScaled(area) : measure.FormatAreaScaled(area));
 				break;
 			}
 			case MeasureDataDisplayCase.RectangleSelectWithoutScale:
@@ -499,16 +499,16 @@ namespace Mirilix.Windows.View.Input.Measurement
 				// the shape as if the user clicked now. count still holds the number of placed
 				// vertices.
 				list.Add(new PolyPointItem(bBPointF));
-				float num5 = GraphicUtil.GetAreaScaled(list, measure);
-				if (_isVolume && BBMath.IsZero(num))
+				float area = GraphicUtil.GetAreaScaled(list, measure);
+				if (_isVolume && BBMath.IsZero(depth))
 				{
-					num5 = 0f;
+					area = 0f;
 				}
 				else if (_isVolume)
 				{
-					num5 *= num2;
+					area *= volumeFactor;
 				}
-				num5 = (float)((double)num5 / num3);
+				area = (float)((double)area / slopeFactor);
 				float value = 0f;
 				// With at least two placed vertices, the angle is measured between the previous
 				// segment and the segment toward the mouse, in screen space. With one vertex, a
@@ -524,18 +524,18 @@ namespace Mirilix.Windows.View.Input.Measurement
 					bBPointF = ActiveDocumentCanvas.PDFToScreen(list[count - 1].Point);
 					value = GraphicUtil.VectorAngle(new BBPointF(bBPointF.X, bBPointF.Y + 10f) - bBPointF, ScreenMousePoint - bBPointF);
 				}
-				float num6 = GraphicUtil.LineLengthScaled(LastPDFVert, PDFMousePoint, measure);
-				float num7 = 0f;
+				float segmentLength = GraphicUtil.LineLengthScaled(LastPDFVert, PDFMousePoint, measure);
+				float perimeter = 0f;
 				// The perimeter is the placed segments, plus the segment to the mouse, plus the
 				// closing segment back to the first vertex.
 				for (int i = 0; i < count - 1; i++)
 				{
-					num7 += GraphicUtil.LineLengthScaled(list[i], list[i + 1], measure);
+					perimeter += GraphicUtil.LineLengthScaled(list[i], list[i + 1], measure);
 				}
-				num7 += num6;
-				num7 += GraphicUtil.LineLengthScaled(PDFMousePoint, FirstPDFVert, measure);
+				perimeter += segmentLength;
+				perimeter += GraphicUtil.LineLengthScaled(PDFMousePoint, FirstPDFVert, measure);
 				_dataDisplay.UpdateLabels(0);
-				_dataDisplay.UpdateData(measure.FormatAngleScaled(value), flag ? "-" : measure.FormatDistanceScaled(num6), flag ? "-" : measure.FormatDistanceScaled(num7), _isVolume ? measure.FormatVolumeScaled(num5) : measure.FormatAreaScaled(num5));
+				_dataDisplay.UpdateData(measure.FormatAngleScaled(value), hasSlope ? "-" : measure.FormatDistanceScaled(segmentLength), hasSlope ? "-" : measure.FormatDistanceScaled(perimeter), _isVolume ? measure.FormatVolumeScaled(area) : measure.FormatAreaScaled(area));
 				break;
 			}
 			case MeasureDataDisplayCase.PolygonSelectWithoutScale:
@@ -557,102 +557,102 @@ namespace Mirilix.Windows.View.Input.Measurement
 			}
 			case MeasureDataDisplayCase.LingeringGhostRectangleAnnotation:
 			{
-				float num20 = GraphicUtil.GetAreaScaled(list, measure);
-				if (_isVolume && BBMath.IsZero(num))
+				float area = GraphicUtil.GetAreaScaled(list, measure);
+				if (_isVolume && BBMath.IsZero(depth))
 				{
-					num20 = 0f;
+					area = 0f;
 				}
 				else if (_isVolume)
 				{
-					num20 *= num2;
+					area *= volumeFactor;
 				}
-				num20 = (float)((double)num20 / num3);
+				area = (float)((double)area / slopeFactor);
 				float val = list.Min((PolyPointItem x) => x.Point.X);
 				float val2 = list.Min((PolyPointItem x) => x.Point.Y);
 				float val3 = list.Max((PolyPointItem x) => x.Point.X);
 				float val4 = list.Max((PolyPointItem x) => x.Point.Y);
 				// Width and height come from the bounding box along one axis only, so a shape
 				// given as four points still reports its side lengths.
-				float num21 = GraphicUtil.LineLengthScaled(new BBPointF(0f, val2), new BBPointF(0f, val4), measure);
-				float num22 = GraphicUtil.LineLengthScaled(new BBPointF(val, 0f), new BBPointF(val3, 0f), measure);
-				float num23 = 0f;
+				float height = GraphicUtil.LineLengthScaled(new BBPointF(0f, val2), new BBPointF(0f, val4), measure);
+				float width = GraphicUtil.LineLengthScaled(new BBPointF(val, 0f), new BBPointF(val3, 0f), measure);
+				float perimeter = 0f;
 				for (int j = 0; j < list.Count; j++)
 				{
 					// The modulo wraps the last point back to the first, which includes the
 					// closing edge in the perimeter.
-					num23 += GraphicUtil.LineLengthScaled(list[j], list[(j + 1) % count], measure);
+					perimeter += GraphicUtil.LineLengthScaled(list[j], list[(j + 1) % count], measure);
 				}
 				_dataDisplay.UpdateLabels(1);
-				_dataDisplay.UpdateData(flag ? "-" : measure.FormatDistanceScaled(num22), flag ? "-" : measure.FormatDistanceScaled(num21), flag ? "-" : measure.FormatDistanceScaled(num23), _isVolume ? measure.FormatVolumeScaled(num20) : measure.FormatAreaScaled(num20));
+				_dataDisplay.UpdateData(hasSlope ? "-" : measure.FormatDistanceScaled(width), hasSlope ? "-" : measure.FormatDistanceScaled(height), hasSlope ? "-" : measure.FormatDistanceScaled(perimeter), _isVolume ? measure.FormatVolumeScaled(area) : measure.FormatAreaScaled(area));
 				break;
 			}
 			case MeasureDataDisplayCase.LingeringGhostPolygonAnnotation:
 			{
-				float num18 = GraphicUtil.GetAreaScaled(list, measure);
-				if (_isVolume && BBMath.IsZero(num))
+				float area = GraphicUtil.GetAreaScaled(list, measure);
+				if (_isVolume && BBMath.IsZero(depth))
 				{
-					num18 = 0f;
+					area = 0f;
 				}
 				else if (_isVolume)
 				{
-					num18 *= num2;
+					area *= volumeFactor;
 				}
-				num18 = (float)((double)num18 / num3);
+				area = (float)((double)area / slopeFactor);
 				float value3 = 0f;
 				for (int k = 0; k < list.Count; k++)
 				{
 					value3 += GraphicUtil.LineLengthScaled(list[k], list[(k + 1) % count], measure);
 				}
 				_dataDisplay.UpdateLabels(0);
-				_dataDisplay.UpdateData("", "", flag ? "-" : measure.FormatDistanceScaled(value3), _isVolume ? measure.FormatVolumeScaled(num18) : measure.FormatAreaScaled(num18));
+				_dataDisplay.UpdateData("", "", hasSlope ? "-" : measure.FormatDistanceScaled(value3), _isVolume ? measure.FormatVolumeScaled(area) : measure.FormatAreaScaled(area));
 				break;
 			}
 			case MeasureDataDisplayCase.PostRectangleSelectAnnotationCreation:
 			{
-				float num17 = GraphicUtil.GetAreaScaled(list, measure);
-				if (_isVolume && BBMath.IsZero(num))
+				float area = GraphicUtil.GetAreaScaled(list, measure);
+				if (_isVolume && BBMath.IsZero(depth))
 				{
-					num17 = 0f;
+					area = 0f;
 				}
 				else if (_isVolume)
 				{
-					num17 *= num2;
+					area *= volumeFactor;
 				}
-				num17 = (float)((double)num17 / num3);
+				area = (float)((double)area / slopeFactor);
 				float val5 = list.Min((PolyPointItem x) => x.Point.X);
 				float val6 = list.Min((PolyPointItem x) => x.Point.Y);
 				float val7 = list.Max((PolyPointItem x) => x.Point.X);
 				float val8 = list.Max((PolyPointItem x) => x.Point.Y);
-				float num19 = GraphicUtil.LineLengthScaled(new BBPointF(0f, val6), new BBPointF(0f, val8), measure);
-				float num18 = GraphicUtil.LineLengthScaled(new BBPointF(val5, 0f), new BBPointF(val7, 0f), measure);
+				float height = GraphicUtil.LineLengthScaled(new BBPointF(0f, val6), new BBPointF(0f, val8), measure);
+				float width = GraphicUtil.LineLengthScaled(new BBPointF(val5, 0f), new BBPointF(val7, 0f), measure);
 				float value4 = 0f;
 				for (int l = 0; l < list.Count; l++)
 				{
 					value4 += GraphicUtil.LineLengthScaled(list[l], list[(l + 1) % count], measure);
 				}
 				_dataDisplay.UpdateLabels(1);
-				_dataDisplay.UpdateData(flag ? "-" : measure.FormatDistanceScaled(num18), flag ? "-" : measure.FormatDistanceScaled(num19), flag ? "-" : measure.FormatDistanceScaled(value4), _isVolume ? measure.FormatVolumeScaled(num17) : measure.FormatAreaScaled(num17));
+				_dataDisplay.UpdateData(hasSlope ? "-" : measure.FormatDistanceScaled(width), hasSlope ? "-" : measure.FormatDistanceScaled(height), hasSlope ? "-" : measure.FormatDistanceScaled(value4), _isVolume ? measure.FormatVolumeScaled(area) : measure.FormatAreaScaled(area));
 				break;
 			}
 			case MeasureDataDisplayCase.PostPolygonSelectAnnotationCreation:
 			{
-				float num12 = GraphicUtil.GetAreaScaled(list, measure);
-				if (_isVolume && BBMath.IsZero(num))
+				float area = GraphicUtil.GetAreaScaled(list, measure);
+				if (_isVolume && BBMath.IsZero(depth))
 				{
-					num12 = 0f;
+					area = 0f;
 				}
 				else if (_isVolume)
 				{
-					num12 *= num2;
+					area *= volumeFactor;
 				}
-				num12 = (float)((double)num12 / num3);
-				float num13 = 0f;
+				area = (float)((double)area / slopeFactor);
+				float perimeter = 0f;
 				for (int m = 0; m < list.Count; m++)
 				{
-					num13 += GraphicUtil.LineLengthScaled(list[m], list[(m + 1) % count], measure);
+					perimeter += GraphicUtil.LineLengthScaled(list[m], list[(m + 1) % count], measure);
 				}
 				_dataDisplay.UpdateLabels(0);
-				_dataDisplay.UpdateData("", "", flag ? "-" : measure.FormatDistanceScaled(num13), _isVolume ? measure.FormatVolumeScaled(num12) : measure.FormatAreaScaled(num12));
+				_dataDisplay.UpdateData("", "", hasSlope ? "-" : measure.FormatDistanceScaled(perimeter), _isVolume ? measure.FormatVolumeScaled(area) : measure.FormatAreaScaled(area));
 				break;
 			}
 			case MeasureDataDisplayCase.Unrecognized:
@@ -824,11 +824,11 @@ namespace Mirilix.Windows.View.Input.Measurement
 			Measure measure = (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure;
 			if (measure != null)
 			{
-				float num = 0f;
+				float area = 0f;
 				BBPointF empty = BBPointF.Empty;
 				if (m_eDragMode == PolyDragModeEnum.Rectangle)
 				{
-					num = GraphicUtil.GetAreaScaled(m_oPDFVerts[0].Point, PDFMousePoint, measure);
+					area = GraphicUtil.GetAreaScaled(m_oPDFVerts[0].Point, PDFMousePoint, measure);
 					BBRectangleF bBRectangleF = GraphicUtil.FindBoundingBoxPoints(m_oPDFVerts[0].Point, PDFMousePoint);
 					empty = ActiveDocumentCanvas.PDFToScreen(new BBPointF(bBRectangleF.Left + bBRectangleF.Width / 2f, bBRectangleF.Top + bBRectangleF.Height / 2f));
 				}
@@ -837,48 +837,48 @@ namespace Mirilix.Windows.View.Input.Measurement
 					BBPointF point = PDFMousePoint;
 					List<PolyPointItem> pointList = ClonePDFVerts();
 					pointList.Add(new PolyPointItem(point));
-					num = GraphicUtil.GetAreaScaled(pointList, measure);
+					area = GraphicUtil.GetAreaScaled(pointList, measure);
 				}
 				else
 				{
-					num = GraphicUtil.GetAreaScaled(m_oPDFVerts, measure);
+					area = GraphicUtil.GetAreaScaled(m_oPDFVerts, measure);
 				}
 				// The midpoint is computed only when an area is shown. Rectangle mode already set
 				// it from the drag box, and polygon modes use the placed vertices' bounding box.
-				if (num > 0f)
+				if (area > 0f)
 				{
 					if (empty.IsEmpty)
 					{
 						BBRectangleF bBRectangleF2 = GraphicUtil.FindBoundingBoxPoints(m_oPDFVerts);
 						empty = ActiveDocumentCanvas.PDFToScreen(new BBPointF(bBRectangleF2.Left + bBRectangleF2.Width / 2f, bBRectangleF2.Top + bBRectangleF2.Height / 2f));
 					}
-					float num2 = 0f;
+					float depth = 0f;
 					if (_isVolume)
 					{
 						MeasureUnit measureUnit;
-						float num4;
+						float targetUnitConversion;
 						if (Redline.Core.TempAnnotation is AnnotationMarkup annotationMarkup)
 						{
-							num2 = annotationMarkup.Depth;
+							depth = annotationMarkup.Depth;
 							measureUnit = MeasureUnitHelper.FindMatchingUnit(annotationMarkup.GetCulturallyInvariantDepthUnit(), MeasureUnitHelper.TargetMeasureUnits);
-							num4 = annotationMarkup.Measure.TargetUnitConversion;
+							targetUnitConversion = annotationMarkup.Measure.TargetUnitConversion;
 						}
 						else
 						{
-							num2 = 0f;
+							depth = 0f;
 							measureUnit = MeasureUnitHelper.DefaultTargetUnit;
-							num4 = 0f;
+							targetUnitConversion = 0f;
 						}
-						float num5 = num2 * num4 / measureUnit.FirstMeasureUnit.Conversion;
-						// num5/num2 is the unit factor per unit of depth. For example, depth 2
-						// with num5 24 scales the area by 12, and DrawVolumeText is given the
+						float volumeFactor = depth * targetUnitConversion / measureUnit.FirstMeasureUnit.Conversion;
+						// volumeFactor/depth is the unit factor per unit of depth. For example, depth 2
+						// with volumeFactor 24 scales the area by 12, and DrawVolumeText is given the
 						// depth separately. A zero depth shows 0 and avoids division by zero.
-						num = ((!BBMath.IsZero(num2)) ? (num * (num5 / num2)) : 0f);
-						_textRect = MeasurementInteractionTextRenderHelper.DrawVolumeText(pGraphics, empty, measure, num, num2);
+						area = ((!BBMath.IsZero(depth)) ? (area * (volumeFactor / depth)) : 0f);
+						_textRect = MeasurementInteractionTextRenderHelper.DrawVolumeText(pGraphics, empty, measure, area, depth);
 					}
 					else
 					{
-						_textRect = MeasurementInteractionTextRenderHelper.DrawAreaText(pGraphics, empty, measure, num);
+						_textRect = MeasurementInteractionTextRenderHelper.DrawAreaText(pGraphics, empty, measure, area);
 					}
 				}
 			}
@@ -917,15 +917,15 @@ namespace Mirilix.Windows.View.Input.Measurement
 				result = true;
 				foreach (PolyPointItem pCutoutPoint in pCutoutPoints)
 				{
-					bool flag = false;
+					bool hasMatch = false;
 					foreach (PolyPointItem item in pAreaMeasurementPoint)
 					{
 						if (item.Point == pCutoutPoint.Point)
 						{
-							flag = true;
+							hasMatch = true;
 						}
 					}
-					if (!flag)
+					if (!hasMatch)
 					{
 						result = false;
 					}
@@ -986,7 +986,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				return;
 			}
 			List<List<PolyPointItem>> list = new List<List<PolyPointItem>>();
-			bool flag = false;
+			bool isOverCutout = false;
 			foreach (Annotation annotation in activePage.Annotations)
 			{
 				// Only visible, editable area measurements whose Cutouts and CutoutRegions lists
@@ -1026,13 +1026,13 @@ namespace Mirilix.Windows.View.Input.Measurement
 							AddCutoutPoints(annotationMeasureArea, i, list, _cutoutPoints);
 						}
 					}
-					flag = true;
+					isOverCutout = true;
 					break;
 				}
 			}
 			// Leaving all cutouts ends hover mode, which restores the measure cursor and stops the
 			// gray fill.
-			if (!flag && _cutoutPoints.Count > 0)
+			if (!isOverCutout && _cutoutPoints.Count > 0)
 			{
 				_cutoutPoints.Clear();
 			}
@@ -1040,7 +1040,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
 		public void BuildTempAnnotation(PolygonMeasureIntentEnum pIntent)
 		{
-			bool flag = false;
+			bool needsRebuild = false;
 			if (CheckCleanTempAnnotation<AnnotationMeasureArea>())
 			{
 				AnnotationMeasureArea annotationMeasureArea = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureArea, null) as AnnotationMeasureArea;
@@ -1105,7 +1105,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				// The configured annotation is added again as the template for TempAnnotation, and
 				// the original is then deleted from the temp page. Only the copy is kept.
 				Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureArea, annotationMeasureArea);
-				flag = true;
+				needsRebuild = true;
 				Redline.Core.TempPage.Annotations.Delete(annotationMeasureArea);
 			}
 			// Subject and label from the measurement context apply only when no tool chest item is
@@ -1124,10 +1124,10 @@ namespace Mirilix.Windows.View.Input.Measurement
 				}
 				if ((_measurementCreationContext.UseSubject || _measurementCreationContext.UseLabel) && (!string.IsNullOrEmpty(_measurementCreationContext.Subject?.Trim()) || !string.IsNullOrEmpty(_measurementCreationContext.Label?.Trim())))
 				{
-					flag = true;
+					needsRebuild = true;
 				}
 			}
-			if (flag)
+			if (needsRebuild)
 			{
 				Redline.Core.TempAnnotation.Rebuild();
 			}

@@ -25,9 +25,9 @@ namespace Mirilix.Windows.View.Input.Measurement
 		internal static BBPointF DrawDistanceText(APDFGraphics pGraphics, BBPointF pScreenPoint1, BBPointF pScreenPoint2, Measure pMeasure, float pLength,
 			float pTotalSegmentLength = 0f)
 		{
-			string text = pMeasure.FormatDistanceScaled(pLength);
-			string text2 = (pTotalSegmentLength == 0f) ? null : pMeasure.FormatDistanceScaled(pTotalSegmentLength);
-			return DrawText(pGraphics, pScreenPoint1, pScreenPoint2, pMeasure, text, text2);
+			string lengthText = pMeasure.FormatDistanceScaled(pLength);
+			string totalLengthText = (pTotalSegmentLength == 0f) ? null : pMeasure.FormatDistanceScaled(pTotalSegmentLength);
+			return DrawText(pGraphics, pScreenPoint1, pScreenPoint2, pMeasure, lengthText, totalLengthText);
 		}
 
 		/// <summary>
@@ -84,17 +84,17 @@ namespace Mirilix.Windows.View.Input.Measurement
 		/// <returns>BBRectangleF</returns>
 		private static BBRectangleF DrawText(APDFGraphics pGraphics, BBPointF pScreenPoint, Measure pMeasure, string pText)
 		{
-			int num = 16;
+			int fontSize = 16;
 			AFont font = PDFFactory.Worker.GetFontCache().Helvetica.Font;
 			// MeasureStringWidth is multiplied by the font size, so the result is in pixels; at
 			// size 16 a 0.5-em-per-char string of 10 chars is 80 px.
-			float num2 = FontRenderer.MeasureStringWidth(font, pText, num) * (float)num;
+			float textWidth = FontRenderer.MeasureStringWidth(font, pText, fontSize) * (float)fontSize;
 			// Centres the text horizontally on the point and moves its baseline half a font size
 			// down.
-			BBPointF bBPointF = new BBPointF(pScreenPoint.X - num2 / 2f, pScreenPoint.Y + (float)(num / 2));
+			BBPointF bBPointF = new BBPointF(pScreenPoint.X - textWidth / 2f, pScreenPoint.Y + (float)(fontSize / 2));
 			pGraphics.TranslateTransform(bBPointF.X, bBPointF.Y);
-			pGraphics.ScaleTransform((float)num, (float)num);
-			BBRectangleF result = FontRenderer.DrawString(pGraphics, font, pGraphics.CreateBrush(PDFColors.Black), pText, num);
+			pGraphics.ScaleTransform((float)fontSize, (float)fontSize);
+			BBRectangleF result = FontRenderer.DrawString(pGraphics, font, pGraphics.CreateBrush(PDFColors.Black), pText, fontSize);
 			pGraphics.ResetTransform();
 			return result;
 		}
@@ -119,11 +119,10 @@ namespace Mirilix.Windows.View.Input.Measurement
 			// The angle is subtracted from 360 so RotateTransform turns the text to follow the
 			// line in screen coordinates.
 			float pAngle = 360f - GraphicUtil.AngleCircle(pScreenPoint2, pScreenPoint1, bBPointF);
-			int num = 16;
+			int fontSize = 16;
 			AFontItem cBItem = PDFFactory.Worker.GetFontCache().Helvetica;
 			HashSet<char> hashSet = new HashSet<char>();
-			string text = pText;
-			foreach (char c in text)
+			foreach (char c in pText)
 			{
 				if (!hashSet.Contains(c))
 				{
@@ -142,28 +141,28 @@ namespace Mirilix.Windows.View.Input.Measurement
 				}
 			}
 			AFont font = cBItem.Font;
-			float num2 = FontRenderer.MeasureStringWidth(font, pText, num) * (float)num;
-			float num3 = GraphicUtil.LineLength(pScreenPoint1, pScreenPoint2);
+			float textWidth = FontRenderer.MeasureStringWidth(font, pText, fontSize) * (float)fontSize;
+			float lineLength = GraphicUtil.LineLength(pScreenPoint1, pScreenPoint2);
 			BBPointF result = BBPointF.Empty;
-			float num4 = (float)num * 1.5f;
+			float indent = (float)fontSize * 1.5f;
 			// The label is drawn only when the text width plus 1.5 × font size (24 px at size 16)
 			// fits inside the screen length of the line. Otherwise nothing is drawn and an empty
 			// point is returned.
-			if (num2 + num4 < num3)
+			if (textWidth + indent < lineLength)
 			{
 				if (pTotalSegmentLengthText != null)
 				{
 					// The returned point lies one text width and one indent past where the total
 					// label is centred. Callers can use it to place following content. It stays
 					// empty when there is no total text.
-					result = GraphicUtil.GetLineIndent(pScreenPoint1, pScreenPoint2, 0f - num3 - num2 / 2f - num4 - num2);
+					result = GraphicUtil.GetLineIndent(pScreenPoint1, pScreenPoint2, 0f - lineLength - textWidth / 2f - indent - textWidth);
 				}
 				// Both labels reuse the segment text's width, so a total text of a different
 				// length is placed as if it had the same width.
-				DrawText(pGraphics, pScreenPoint1, pScreenPoint2, pText, pIsTotalSegmentLength: false, num3, num2, num4, num, pAngle, font);
+				DrawText(pGraphics, pScreenPoint1, pScreenPoint2, pText, pIsTotalSegmentLength: false, lineLength, textWidth, indent, fontSize, pAngle, font);
 				if (pTotalSegmentLengthText != null)
 				{
-					DrawText(pGraphics, pScreenPoint1, pScreenPoint2, pTotalSegmentLengthText, pIsTotalSegmentLength: true, num3, num2, num4, num, pAngle, font);
+					DrawText(pGraphics, pScreenPoint1, pScreenPoint2, pTotalSegmentLengthText, pIsTotalSegmentLength: true, lineLength, textWidth, indent, fontSize, pAngle, font);
 				}
 			}
 			return result;

@@ -167,16 +167,16 @@ internal class MarkupPainter : IPainter
 		{
 			// The value defaults to 1 (fully opaque) for supporting markups that are neither
 			// shapes nor free text.
-			float num = 1f;
+			float opacity = 1f;
 			if (_markup is AnnotationShapeBase)
 			{
-				num = ((AnnotationShapeBase)_markup).OpacityFill;
+				opacity = ((AnnotationShapeBase)_markup).OpacityFill;
 			}
 			else if (_markup is AnnotationFreeText)
 			{
-				num = ((AnnotationFreeText)_markup).OpacityFill;
+				opacity = ((AnnotationFreeText)_markup).OpacityFill;
 			}
-			return num;
+			return opacity;
 		}
 		return null;
 	}
@@ -597,45 +597,45 @@ internal class MarkupPainter : IPainter
 		AnnotationMeasureArea annotationMeasureArea = _markup as AnnotationMeasureArea;
 		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ShowCaption))
 		{
-			bool? flag = null;
+			bool? caption = null;
 			// These type checks are not exclusive, so if a markup matches more than one type, the
 			// last match decides the caption value.
 			AnnotationLine annotationLine = _markup as AnnotationLine;
 			if (annotationLine != null)
 			{
-				flag = annotationLine.Caption;
+				caption = annotationLine.Caption;
 			}
 			AnnotationMeasurePerimeter annotationMeasurePerimeter = _markup as AnnotationMeasurePerimeter;
 			if (annotationMeasurePerimeter != null)
 			{
-				flag = annotationMeasurePerimeter.Caption;
+				caption = annotationMeasurePerimeter.Caption;
 			}
 			AnnotationMeasureAngle annotationMeasureAngle = _markup as AnnotationMeasureAngle;
 			if (annotationMeasureAngle != null)
 			{
-				flag = annotationMeasureAngle.Caption;
+				caption = annotationMeasureAngle.Caption;
 			}
 			if (annotationMeasureArea != null)
 			{
-				flag = annotationMeasureArea.Caption;
+				caption = annotationMeasureArea.Caption;
 			}
 			AnnotationMeasureRadius annotationMeasureRadius = _markup as AnnotationMeasureRadius;
 			if (annotationMeasureRadius != null)
 			{
-				flag = annotationMeasureRadius.Caption;
+				caption = annotationMeasureRadius.Caption;
 			}
 			AnnotationMeasureDiameter annotationMeasureDiameter = _markup as AnnotationMeasureDiameter;
 			if (annotationMeasureDiameter != null)
 			{
-				flag = annotationMeasureDiameter.Caption;
+				caption = annotationMeasureDiameter.Caption;
 			}
-			if (flag.HasValue && !properties.showCaptionMismatch)
+			if (caption.HasValue && !properties.showCaptionMismatch)
 			{
 				if (!properties.showCaption.HasValue)
 				{
-					properties.showCaption = flag;
+					properties.showCaption = caption;
 				}
-				else if (properties.showCaption.Value != flag.Value)
+				else if (properties.showCaption.Value != caption.Value)
 				{
 					properties.showCaptionMismatch = true;
 					properties.showCaption = null;
@@ -644,28 +644,28 @@ internal class MarkupPainter : IPainter
 		}
 		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ShowAllMeasurements))
 		{
-			bool? flag2 = null;
+			bool? captionEx = null;
 			if (annotationMeasureArea != null)
 			{
-				flag2 = annotationMeasureArea.CaptionEx;
+				captionEx = annotationMeasureArea.CaptionEx;
 			}
 			AnnotationMeasureRadius annotationMeasureRadius2 = _markup as AnnotationMeasureRadius;
 			if (annotationMeasureRadius2 != null)
 			{
-				flag2 = annotationMeasureRadius2.CaptionEx;
+				captionEx = annotationMeasureRadius2.CaptionEx;
 			}
 			AnnotationMeasureDiameter annotationMeasureDiameter2 = _markup as AnnotationMeasureDiameter;
 			if (annotationMeasureDiameter2 != null)
 			{
-				flag2 = annotationMeasureDiameter2.CaptionEx;
+				captionEx = annotationMeasureDiameter2.CaptionEx;
 			}
-			if (flag2.HasValue && !properties.showAllMeasurementsMismatch)
+			if (captionEx.HasValue && !properties.showAllMeasurementsMismatch)
 			{
 				if (!properties.showAllMeasurements.HasValue)
 				{
-					properties.showAllMeasurements = flag2;
+					properties.showAllMeasurements = captionEx;
 				}
-				else if (properties.showAllMeasurements.Value != flag2.Value)
+				else if (properties.showAllMeasurements.Value != captionEx.Value)
 				{
 					properties.showAllMeasurementsMismatch = true;
 					properties.showAllMeasurements = null;
