@@ -83,12 +83,12 @@ namespace Mirilix.Framework.Dialogs
 		private void UpdateItem(ListViewItem item)
 		{
 			RecoverDocument recoverDocument = item.Tag as RecoverDocument;
-			string text = recoverDocument.FullFileName;
+			string filePath = recoverDocument.FullFileName;
 			// For "<new>" entries the prefix is stripped from the shown name, and the path column
 			// shows StrRecoverPathNew instead of a directory.
-			if (text.StartsWith("<new>"))
+			if (filePath.StartsWith("<new>"))
 			{
-				item.Text = text.Substring("<new>".Length);
+				item.Text = filePath.Substring("<new>".Length);
 				// The first call adds the path and status columns, and later calls overwrite them.
 				// The count check stops repeat calls from appending extra columns.
 				if (item.SubItems.Count < 3)
@@ -103,27 +103,27 @@ namespace Mirilix.Framework.Dialogs
 				}
 				return;
 			}
-			string text2 = recoverDocument.RemoteFileName;
+			string remoteFileName = recoverDocument.RemoteFileName;
 			// When RemoteFileName gives a non-empty value, it replaces the path and is shown without its
 			// extension, so "C:\a\b.pdf" shows as "b". Otherwise the file name keeps its
 			// extension.
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(remoteFileName))
 			{
-				text = text2;
-				item.Text = Path.GetFileNameWithoutExtension(text);
+				filePath = remoteFileName;
+				item.Text = Path.GetFileNameWithoutExtension(filePath);
 			}
 			else
 			{
-				item.Text = Path.GetFileName(text);
+				item.Text = Path.GetFileName(filePath);
 			}
 			if (item.SubItems.Count < 3)
 			{
-				item.SubItems.Add(Path.GetDirectoryName(text));
+				item.SubItems.Add(Path.GetDirectoryName(filePath));
 				item.SubItems.Add(recoverDocument.RecoverStateString);
 			}
 			else
 			{
-				item.SubItems[1].Text = Path.GetDirectoryName(text);
+				item.SubItems[1].Text = Path.GetDirectoryName(filePath);
 				item.SubItems[2].Text = recoverDocument.RecoverStateString;
 			}
 		}

@@ -356,11 +356,11 @@ namespace Mirilix.Framework.Tabs {
   /// </summary>
   internal bool ᐁ(int a, Point e, Point g) {
    if (g.Y < a) {
-    int num = g.Y - e.Y;
+    int deltaY = g.Y - e.Y;
     try {
      this.SuspendLayout();
-     int num2 = this.aqm.Height + num;
-     if (num2 < this.aqm.HeaderHeight) {
+     int newHeight = this.aqm.Height + deltaY;
+     if (newHeight < this.aqm.HeaderHeight) {
       this.aqm.Collapsed = true;
       this.apt = 0.25f;
       this.aqm.SetHeight((int)(this.apt * base.Height));
@@ -371,8 +371,8 @@ namespace Mirilix.Framework.Tabs {
       this.aqm.Collapsed = false;
       this.aqm.SetHeight(this.aqm.HeaderHeight);
      }
-     this.aqm.SetHeight(this.aqm.Height + num);
-     this.aqb.SetHeight(this.aqb.Height - num);
+     this.aqm.SetHeight(this.aqm.Height + deltaY);
+     this.aqb.SetHeight(this.aqb.Height - deltaY);
      this.apt = ((float)this.aqm.Height) / ((float)base.Height);
     } finally {
      this.ResumeLayout();
@@ -388,8 +388,8 @@ namespace Mirilix.Framework.Tabs {
     Point point2 = new Point(location.X, this.aqn.Top + e.Y);
     if (this.apv) {
      // Lowest Y the splitter may reach: the panel height minus both headers and the aqn strip.
-     int num = ((base.Height - this.aqb.HeaderHeight) - this.aqn.Height) - this.aqm.HeaderHeight;
-     if (!this.ᐁ(num, this.apu, point2)) {
+     int limitY = ((base.Height - this.aqb.HeaderHeight) - this.aqn.Height) - this.aqm.HeaderHeight;
+     if (!this.ᐁ(limitY, this.apu, point2)) {
       return;
      }
     } else if (e.Location.Y < 4) {

@@ -189,34 +189,34 @@ namespace Mirilix.Framework.Tabs
 				List<ToolStripItem> list = new List<ToolStripItem>();
 				list.Add(new ToolStripMenuItem(Resources.StrShowAllParts, null, ShowAllMenu_Click));
 				List<TLNode> selectedNodes = aqk.SelectedNodes;
-				// num counts checked (visible) parts, num2 counts transparent overrides, and num3
+				// visibleCount counts checked (visible) parts, transparentCount counts transparent overrides, and selectedCount
 				// holds the selection size, or -1 when nothing is selected. hashSet collects the
 				// distinct override modes used. All of these drive the check states and decide
 				// which items appear. For example, 3 selected parts with 2 checked show both Show
 				// (2 < 3) and Hide (2 > 0).
-				int num = 0;
-				int num2 = 0;
-				int num3 = -1;
+				int visibleCount = 0;
+				int transparentCount = 0;
+				int selectedCount = -1;
 				HashSet<RenderMode3D.RenderModeEnum> hashSet = new HashSet<RenderMode3D.RenderModeEnum>();
 				if (selectedNodes != null && selectedNodes.Count > 0)
 				{
 					list.Add(new ToolStripMenuItem(Resources.StrResetSelectedParts, null, ResetSelectedMenu_Click));
-					// num3 counts every selected node, including nodes that are not model nodes.
-					// Those extra nodes are not counted in num or num2, so Show can appear and
+					// selectedCount counts every selected node, including nodes that are not model nodes.
+					// Those extra nodes are not counted in visibleCount or transparentCount, so Show can appear and
 					// Transparent can show as indeterminate even when every model part is visible
 					// or transparent.
-					num3 = selectedNodes.Count;
+					selectedCount = selectedNodes.Count;
 					foreach (TLNode item in selectedNodes)
 					{
 						if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode)
 						{
 							if (tLSubItemModel3DNode.Checked)
 							{
-								num++;
+								visibleCount++;
 							}
 							if (tLSubItemModel3DNode.Part.RenderModeOverriddenAs(RenderMode3D.RenderModeEnum.Transparent))
 							{
-								num2++;
+								transparentCount++;
 							}
 							if (!hashSet.Contains(tLSubItemModel3DNode.Part.OverrideRenderMode))
 							{
@@ -232,11 +232,11 @@ namespace Mirilix.Framework.Tabs
 					list.Add(new ToolStripMenuItem(Resources.StrCenterPart, null, CenterMenu_Click));
 					list.Add(new ToolStripMenuItem(Resources.StrZoomToPart, null, FitMenu_Click));
 					list.Add(new ToolStripSeparator());
-					if (num < num3)
+					if (visibleCount < selectedCount)
 					{
 						list.Add(new ToolStripMenuItem(Resources.StrShow, null, ShowMenu_Click));
 					}
-					if (num > 0)
+					if (visibleCount > 0)
 					{
 						list.Add(new ToolStripMenuItem(Resources.StrHide, null, HideMenu_Click));
 					}
@@ -246,11 +246,11 @@ namespace Mirilix.Framework.Tabs
 					// Unchecked when no selected part is transparent, Checked only when every
 					// selected node is, and Indeterminate for a mix. TransparentMenu_Click reads
 					// this state back to decide which way to toggle.
-					if (num2 == 0)
+					if (transparentCount == 0)
 					{
 						toolStripMenuItem.CheckState = CheckState.Unchecked;
 					}
-					else if (num2 == num3)
+					else if (transparentCount == selectedCount)
 					{
 						toolStripMenuItem.CheckState = CheckState.Checked;
 					}

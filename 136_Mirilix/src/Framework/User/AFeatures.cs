@@ -571,22 +571,22 @@ namespace Mirilix.Framework.User
             // called again after any of these change.
             FeatureManager features = Redline.Core.FeatureManager;
             Mirilix.Framework.View.DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
-            // A missing context counts as no document. flag means a document is open, and the
+            // A missing context counts as no document. hasDocument means a document is open, and the
             // security flags fall back to SECURITY_FLAGS_NONE.
             DradeZa.Document document = ((activeDocumentContext != null) ? activeDocumentContext.Document : null);
-            bool flag = document != null;
-            DradeZa.Security.DocSecurityFlags docSecurityFlags = (flag ? document.DocSecurityFlags : DradeZa.Security.DocSecurityFlags.SECURITY_FLAGS_NONE);
+            bool hasDocument = document != null;
+            DradeZa.Security.DocSecurityFlags docSecurityFlags = (hasDocument ? document.DocSecurityFlags : DradeZa.Security.DocSecurityFlags.SECURITY_FLAGS_NONE);
             string key = Redline.Core.InputManager.CurrentInteraction.Key;
             // Needs a document that permits form filling and has an AcroForm in its catalog. The
             // checks run left to right and stop at the first false one.
-            features[FormToggleHighlightFields].Enabled = flag && docSecurityFlags.CanFillFormFields && document.DocCatalog != null && document.DocCatalog.AcroForm != null;
+            features[FormToggleHighlightFields].Enabled = hasDocument && docSecurityFlags.CanFillFormFields && document.DocCatalog != null && document.DocCatalog.AcroForm != null;
             features[FormToggleHighlightFields].Checked = APreferences.Keg.FormsHighlight;
-            features[Pan].Enabled = flag;
+            features[Pan].Enabled = hasDocument;
             features[Pan].Checked = key == "PanZoom";
             // Enabling and checking the page-set commands is left to DockTabPageSet, because those
             // commands are only registered when this is not a CES build.
             Framework.Tabs.DockTabPageSet.RefreshDisplaySetFeatures();
-            features[Select].Enabled = flag;
+            features[Select].Enabled = hasDocument;
             features[Select].Checked = key == Select;
             // These depend only on the security flags, so with no document they show whatever
             // SECURITY_FLAGS_NONE permits.
@@ -597,11 +597,11 @@ namespace Mirilix.Framework.User
             features[SelectText].Checked = key == "SelectText";
             features[Snapshot].Enabled = docSecurityFlags.CanCopy;
             features[Snapshot].Checked = key == "SelectSnapshot";
-            features[SignatureValidateAll].Enabled = flag && document.DocCatalog != null && document.DocCatalog.AcroForm != null;
-            features[ToggleFlags].Enabled = flag;
-            // flag is tested first so DocumentView is never read when there is no context.
-            features[ToggleFlags].Checked = flag && !activeDocumentContext.DocumentView.FlagsCollapsed;
-            features[ToggleRulers].Enabled = flag;
+            features[SignatureValidateAll].Enabled = hasDocument && document.DocCatalog != null && document.DocCatalog.AcroForm != null;
+            features[ToggleFlags].Enabled = hasDocument;
+            // hasDocument is tested first so DocumentView is never read when there is no context.
+            features[ToggleFlags].Checked = hasDocument && !activeDocumentContext.DocumentView.FlagsCollapsed;
+            features[ToggleRulers].Enabled = hasDocument;
             features[ToggleRulers].Checked = APreferences.Keg.ShowRulers;
             features[ToggleGrid].Checked = APreferences.Keg.ShowGrid;
             features[ToggleSnapToGrid].Checked = APreferences.Keg.SnapToGrid;
@@ -609,44 +609,44 @@ namespace Mirilix.Framework.User
             features[ToggleSnapToMarkup].Checked = APreferences.Keg.SnapToMarkup;
             Mirilix.Framework.View.ZoomFitEnu zoomFitEnu = (Mirilix.Framework.View.ZoomFitEnu)((activeDocumentContext != null) ? ((int)activeDocumentContext.ScaleType) : 4);
             PageLayoutEnum pageLayoutEnum = ((activeDocumentContext != null) ? activeDocumentContext.DocumentView.PageLayout : PageLayoutEnum.None);
-            features[ViewOneFullPage].Enabled = flag;
+            features[ViewOneFullPage].Enabled = hasDocument;
             // One full page is checked only when the fit is Page and the layout is SinglePage, so
             // Fit Page can be checked on its own.
             features[ViewOneFullPage].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Page && pageLayoutEnum == PageLayoutEnum.SinglePage;
-            features[ViewScrollingPages].Enabled = flag;
+            features[ViewScrollingPages].Enabled = hasDocument;
             features[ViewScrollingPages].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Width && pageLayoutEnum == PageLayoutEnum.OneColumn;
-            features[ViewActualSize].Enabled = flag;
+            features[ViewActualSize].Enabled = hasDocument;
             features[ViewActualSize].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Actual;
-            features[ViewFitPage].Enabled = flag;
+            features[ViewFitPage].Enabled = hasDocument;
             features[ViewFitPage].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Page;
-            features[ViewFitWidth].Enabled = flag;
+            features[ViewFitWidth].Enabled = hasDocument;
             features[ViewFitWidth].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Width;
-            features[ViewGoToPage].Enabled = flag;
-            features[ViewSingle].Enabled = flag;
+            features[ViewGoToPage].Enabled = hasDocument;
+            features[ViewSingle].Enabled = hasDocument;
             features[ViewLineWeights].Checked = !APreferences.Keg.LineWeightsOn;
-            features[ViewLineWeights].Enabled = flag;
+            features[ViewLineWeights].Enabled = hasDocument;
             features[ViewSingle].Checked = pageLayoutEnum == PageLayoutEnum.SinglePage;
-            features[ViewContinuous].Enabled = flag;
+            features[ViewContinuous].Enabled = hasDocument;
             features[ViewContinuous].Checked = pageLayoutEnum == PageLayoutEnum.OneColumn;
-            features[ViewSideBySide].Enabled = flag;
+            features[ViewSideBySide].Enabled = hasDocument;
             features[ViewSideBySide].Checked = pageLayoutEnum == PageLayoutEnum.TwoPageRight || pageLayoutEnum == PageLayoutEnum.TwoPageLeft;
-            features[ViewSideBySideContinuous].Enabled = flag;
+            features[ViewSideBySideContinuous].Enabled = hasDocument;
             features[ViewSideBySideContinuous].Checked = pageLayoutEnum == PageLayoutEnum.TwoColumnRight || pageLayoutEnum == PageLayoutEnum.TwoColumnLeft;
-            features[ViewShowCoverPageInSideBySide].Enabled = flag;
+            features[ViewShowCoverPageInSideBySide].Enabled = hasDocument;
             features[ViewShowCoverPageInSideBySide].Checked = APreferences.Keg.DocumentShowCoverPageSideBySide;
-            int num = activeDocumentContext != null ? activeDocumentContext.ActivePageIndex : 0;
+            int pageIndex = activeDocumentContext != null ? activeDocumentContext.ActivePageIndex : 0;
             // The page count is read only when a context exists, which avoids dereferencing a null
             // document chain.
             int count = activeDocumentContext != null ? activeDocumentContext.Document.DocCatalog.Pages.Count : 0;
-            // Plain page navigation: with no document both num and count are 0, so 0 < -1 is false
+            // Plain page navigation: with no document both pageIndex and count are 0, so 0 < -1 is false
             // and Next stays disabled. On page 3 of 5 (index 2), 2 < 4 enables Next and 2 > 0
             // enables Previous.
-            bool flag2 = num < count - 1;
-            bool flag3 = num > 0;
+            bool canGoNext = pageIndex < count - 1;
+            bool canGoPrevious = pageIndex > 0;
             // First and Last start out tied to Previous and Next. The page-set branch below can
             // replace all four values.
-            bool flag4 = flag3;
-            bool flag5 = flag2;
+            bool canGoFirst = canGoPrevious;
+            bool canGoLast = canGoNext;
             Framework.Tabs.DockTabPageSet dockTabPageSet2 = Redline.Core.DockTabs["Sets"] as Framework.Tabs.DockTabPageSet;
             // When the active document belongs to the open page set, navigation follows the set's
             // item order, not the document's own page order.
@@ -662,7 +662,7 @@ namespace Mirilix.Framework.User
                     pageSetItem2 = pageSetBEXFile.NextPageSetItem(pageSetItem2, true);
                 }
                 while (pageSetItem2 != null && (pageSetItem2.IsCategoryItem() || !pageSetItem2.m_bIsVisible));
-                flag2 = pageSetItem2 != null;
+                canGoNext = pageSetItem2 != null;
                 Framework.Tabs.PageSet.PageSetItem pageSetItem3 = null;
                 // Same walk backwards. pageSetItem is moved along with each step, so every call
                 // begins at the item just returned and the loop keeps moving instead of fetching
@@ -673,29 +673,29 @@ namespace Mirilix.Framework.User
                     pageSetItem = pageSetItem3;
                 }
                 while (pageSetItem3 != null && (pageSetItem3.IsCategoryItem() || !pageSetItem3.m_bIsVisible));
-                flag3 = pageSetItem3 != null;
+                canGoPrevious = pageSetItem3 != null;
                 // Only one category item at the head of the set is skipped here. If the next item
-                // is also a category, or is hidden, flag4 ends up false.
+                // is also a category, or is hidden, canGoFirst ends up false.
                 pageSetItem = pageSetBEXFile.FirstPageSetItem(true);
                 if (pageSetItem != null && pageSetItem.IsCategoryItem())
                 {
                     pageSetItem = pageSetBEXFile.NextPageSetItem(pageSetItem, true);
                 }
-                flag4 = pageSetItem != null && !pageSetItem.IsCategoryItem() && pageSetItem.m_bIsVisible;
-                // The last item gets no skipping at all. If it is a category item or hidden, flag5
+                canGoFirst = pageSetItem != null && !pageSetItem.IsCategoryItem() && pageSetItem.m_bIsVisible;
+                // The last item gets no skipping at all. If it is a category item or hidden, canGoLast
                 // is false.
                 pageSetItem = pageSetBEXFile.LastPageSetItem();
-                flag5 = pageSetItem != null && !pageSetItem.IsCategoryItem() && pageSetItem.m_bIsVisible;
+                canGoLast = pageSetItem != null && !pageSetItem.IsCategoryItem() && pageSetItem.m_bIsVisible;
             }
-            features[ViewPagePrevious].Enabled = flag3;
-            features[ViewPageNext].Enabled = flag2;
+            features[ViewPagePrevious].Enabled = canGoPrevious;
+            features[ViewPageNext].Enabled = canGoNext;
             // First needs Previous as well, so it is disabled when already at the first reachable
             // page. Last needs Next in the same way.
-            features[ViewPageFirst].Enabled = flag4 && flag3;
-            features[ViewPageLast].Enabled = flag5 && flag2;
-            features[ViewRotateCounterclockwise].Enabled = flag;
-            features[ViewRotateClockwise].Enabled = flag;
-            features[Zoom].Enabled = flag;
+            features[ViewPageFirst].Enabled = canGoFirst && canGoPrevious;
+            features[ViewPageLast].Enabled = canGoLast && canGoNext;
+            features[ViewRotateCounterclockwise].Enabled = hasDocument;
+            features[ViewRotateClockwise].Enabled = hasDocument;
+            features[Zoom].Enabled = hasDocument;
             features[Zoom].Checked = key == "ZoomRectangle";
             // The 0.003 margin keeps ZoomIn from staying enabled when Scale sits a float rounding
             // step below MaximumZoom.

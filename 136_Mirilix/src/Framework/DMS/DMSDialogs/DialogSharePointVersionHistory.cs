@@ -88,10 +88,10 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 						if (dataRow != null && dataRow2 != null && dataRow != dataRow2)
 						{
 							DataTable dataTable;
-							bool flag = this.dms.RestoreVersion(this.textBoxFilePath.Text, (string)dataRow["version"], (string)dataRow2["created"], out dataTable);
+							bool restored = this.dms.RestoreVersion(this.textBoxFilePath.Text, (string)dataRow["version"], (string)dataRow2["created"], out dataTable);
 							// The list is rebuilt from the returned table only on success; on
 							// failure the old rows stay shown.
-							if (flag)
+							if (restored)
 							{
 								this.versionData = dataTable;
 								this.BuildVersionList();
@@ -120,8 +120,8 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 						if (dataRow != null)
 						{
 							DataTable dataTable;
-							bool flag = this.dms.DeleteVersion(this.textBoxFilePath.Text, (string)dataRow["version"], out dataTable);
-							if (flag)
+							bool deleted = this.dms.DeleteVersion(this.textBoxFilePath.Text, (string)dataRow["version"], out dataTable);
+							if (deleted)
 							{
 								this.versionData = dataTable;
 								this.BuildVersionList();
@@ -183,32 +183,32 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 						sharePointVersionItem.IsLatestVersion = true;
 					}
 					sharePointVersionItem.Text = (string)dataRow["version"];
-					string text = (string)dataRow["created"];
+					string createdText = (string)dataRow["created"];
 					DateTime d;
 					// A created value that does not parse leaves d at DateTime.MinValue, so that
 					// minimum date is shown instead of an error.
-					DateTime.TryParse(text, out d);
-					text = d.ToShortDateString() + " " + d.ToShortTimeString();
-					sharePointVersionItem.SubItems.Add(text);
+					DateTime.TryParse(createdText, out d);
+					createdText = d.ToShortDateString() + " " + d.ToShortTimeString();
+					sharePointVersionItem.SubItems.Add(createdText);
 					sharePointVersionItem.SubItems.Add((string)dataRow["createdBy"]);
 					// versionSize is taken as a digit string counted in KB; separators go in from
 					// the right, e.g. "1234567" becomes "1,234,567 KB" and "512" becomes "512 KB".
-					string text2 = (string)dataRow["versionSize"];
+					string sizeText = (string)dataRow["versionSize"];
 					// Only two separators are ever inserted, so values of ten digits or more keep
 					// an ungrouped head.
-					if (text2.Length > 6)
+					if (sizeText.Length > 6)
 					{
-						text2 = text2.Insert(text2.Length - 6, ",");
+						sizeText = sizeText.Insert(sizeText.Length - 6, ",");
 					}
-					if (text2.Length > 3)
+					if (sizeText.Length > 3)
 					{
-						text2 = text2.Insert(text2.Length - 3, ",") + " KB";
+						sizeText = sizeText.Insert(sizeText.Length - 3, ",") + " KB";
 					}
 					else
 					{
-						text2 += " KB";
+						sizeText += " KB";
 					}
-					sharePointVersionItem.SubItems.Add(text2);
+					sharePointVersionItem.SubItems.Add(sizeText);
 					sharePointVersionItem.SubItems.Add((string)dataRow["versionComments"]);
 					list.Add(sharePointVersionItem);
 				}

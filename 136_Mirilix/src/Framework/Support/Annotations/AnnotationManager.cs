@@ -206,7 +206,7 @@ namespace Mirilix.Framework.Support.Annotations
 		public bool LoadAnnotationsCancel(Document pDocument)
 		{
 			AnnotationManager.LoadStatus loadStatus = AnnotationManager.LoadStatus.None;
-			int num = 0;
+			int waitCount = 0;
 			if ((loadStatus = this.GetLoadStatus(pDocument)) != AnnotationManager.LoadStatus.None)
 			{
 				AnnotationManager.LoadStatus loadStatus2 = loadStatus;
@@ -225,7 +225,7 @@ namespace Mirilix.Framework.Support.Annotations
 						this.TrySetLoadStatus(pDocument, AnnotationManager.LoadStatus.Loading, AnnotationManager.LoadStatus.Canceling);
 						// Blocks the calling thread for up to 100 polls of 100 ms, about 10
 						// seconds. The loop also ends if the entry is removed meanwhile.
-						while (this.GetLoadStatus(pDocument) == AnnotationManager.LoadStatus.Canceling && num++ < 100)
+						while (this.GetLoadStatus(pDocument) == AnnotationManager.LoadStatus.Canceling && waitCount++ < 100)
 						{
 							Thread.Sleep(100);
 						}
@@ -283,14 +283,14 @@ namespace Mirilix.Framework.Support.Annotations
 			// Cancelled batches are replayed too, since the list parameters are not inspected, so
 			// attachment lists follow the queued events whatever the outcome.
 			this.m_suspendAnnLoad = false;
-			bool flag = false;
-			bool flag2 = false;
+			bool attachmentsChanged = false;
+			bool calloutAdded = false;
 			foreach (BatchAnnotationManager.AnnEventItem annEventItem in a)
 			{
 				if (annEventItem.Annotation is AnnotationFileAttachment)
 				{
 					List<AnnotationFileAttachment> fileAttachments = this.GetAttachList(annEventItem.Annotation.Document, true);
-					flag = true;
+					attachmentsChanged = true;
 					switch (annEventItem.ItemType)
 					{
 					case BatchAnnotationManager.AnnEventEnum.Add:
@@ -308,15 +308,15 @@ namespace Mirilix.Framework.Support.Annotations
 					AnnotationFreeText annotationFreeText = annEventItem.Annotation as AnnotationFreeText;
 					if (annotationFreeText != null && annotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
 					{
-						flag2 = true;
+						calloutAdded = true;
 					}
 				}
 			}
-			if (flag)
+			if (attachmentsChanged)
 			{
 				this.HandleFileAttachmentLoad();
 			}
-			if (flag2)
+			if (calloutAdded)
 			{
 				foreach (DocumentView documentView in Redline.Core.DocumentViews)
 				{

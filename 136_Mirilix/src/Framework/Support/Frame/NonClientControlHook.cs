@@ -72,14 +72,14 @@ namespace Mirilix.Framework.Support.Frame
 									{
 										IntPtr lParam = m.LParam;
 										int lParam2 = lParam.ToInt32();
-										short num = (short)(lParam2 & 65535);
-										short num2 = (short)(lParam2 >> 16 & 65535);
+										short cursorX = (short)(lParam2 & 65535);
+										short cursorY = (short)(lParam2 >> 16 & 65535);
 										Rectangle rectangle = this.control.Bounds;
 										rectangle = this.control.Parent != null ? this.control.Parent.RectangleToScreen(rectangle) : rectangle;
 										// Transparent only in the 16x16 square at the bottom-right
 										// corner of the control, so the form can resize from
 										// there.
-										if ((int)num > rectangle.Right - 16 && (int)num <= rectangle.Right && (int)num2 > rectangle.Bottom - 16 && (int)num2 <= rectangle.Bottom)
+										if ((int)cursorX > rectangle.Right - 16 && (int)cursorX <= rectangle.Right && (int)cursorY > rectangle.Bottom - 16 && (int)cursorY <= rectangle.Bottom)
 										{
 											m.Result = new IntPtr(-1);
 											return;

@@ -366,14 +366,14 @@ namespace Mirilix.Framework.Support.Units
 			pIsCenter = false;
 			// Each kind of snap needs both the caller's permission and the preference or its
 			// override to be on.
-			bool flag = this._usingContentSnapping && pContentSnapping;
-			bool flag2 = this._usingMarkupSnapping && pMarkupSnapping;
+			bool useContentSnapping = this._usingContentSnapping && pContentSnapping;
+			bool useMarkupSnapping = this._usingMarkupSnapping && pMarkupSnapping;
 			// Markup segments are passed to the content search only for the Markup snap type.
 			// Other markup types are handled by TrySnapAnnotation.
-			bool pIncludeSegments = flag2 && this._snapTypeMarkup == SnapData.SnapTypeEnum.Markup;
+			bool pIncludeSegments = useMarkupSnapping && this._snapTypeMarkup == SnapData.SnapTypeEnum.Markup;
 			BBPointF pSnapResult;
 			bool pGuidePoints;
-			if (pPage.TrySnapContent(pSourcePDFPoint, pSnapAngle, flag, pIncludeSegments, pRotate, pWidgetSize, pScale, out pSnapResult, out pGuidePoints))
+			if (pPage.TrySnapContent(pSourcePDFPoint, pSnapAngle, useContentSnapping, pIncludeSegments, pRotate, pWidgetSize, pScale, out pSnapResult, out pGuidePoints))
 			{
 				this._markupSnapped = false;
 				this._contentSnapped = true;
@@ -385,7 +385,7 @@ namespace Mirilix.Framework.Support.Units
 			// The annotation search receives both the raw point and the grid-snapped point. When
 			// it fails, the snap flags are left as they were, and the callers clear them
 			// afterwards.
-			if (flag2 && pPage.TrySnapAnnotation(this._snapTypeMarkup, pSnapAngle, this._additionalSnapPoints, pSourcePDFPoint, pSnapPDFPoint, pWidgetSize, out pSnapResult, out list, out pIsCenter, pCenterPoint))
+			if (useMarkupSnapping && pPage.TrySnapAnnotation(this._snapTypeMarkup, pSnapAngle, this._additionalSnapPoints, pSourcePDFPoint, pSnapPDFPoint, pWidgetSize, out pSnapResult, out list, out pIsCenter, pCenterPoint))
 			{
 				this._contentSnapped = false;
 				this._markupSnapped = true;
@@ -443,49 +443,49 @@ namespace Mirilix.Framework.Support.Units
 					BBPointF bbpointF = pPoint;
 					if (APreferences.Keg.SnapToGrid)
 					{
-						float num = this.GridSpacingInPoints;
+						float gridSpacing = this.GridSpacingInPoints;
 						BBRectangleF mediaBox = activePage.CropBox;
-						float num2;
-						float num3;
-						float num4;
-						float num5;
+						float pageHeight;
+						float pageWidth;
+						float offsetX;
+						float offsetY;
 						// These offsets align the grid to the page edge that the rotation puts at
 						// the origin. For example, with Height 792 and a spacing of 36, 792 / 36 =
 						// 22 exactly, so the Y offset is 792 − 792 − 36 = −36.
 						switch (activePage.Rotate % 360)
 						{
 						case 0:
-							num2 = (float)activePage.Height;
-							num4 = 0f;
-							num5 = num2 - (float)((int)(num2 / num) * num) - num;
+							pageHeight = (float)activePage.Height;
+							offsetX = 0f;
+							offsetY = pageHeight - (float)((int)(pageHeight / gridSpacing) * gridSpacing) - gridSpacing;
 							break;
 						case 90:
-							num4 = 0f;
-							num5 = 0f;
+							offsetX = 0f;
+							offsetY = 0f;
 							break;
 						case 180:
-							num3 = (float)activePage.Width;
-							num4 = num3 - (float)((int)(num3 / num) * num) - num;
-							num5 = 0f;
+							pageWidth = (float)activePage.Width;
+							offsetX = pageWidth - (float)((int)(pageWidth / gridSpacing) * gridSpacing) - gridSpacing;
+							offsetY = 0f;
 							break;
 						case 270:
-							num3 = (float)activePage.Width;
-							num2 = (float)activePage.Height;
-							num4 = num3 - (float)((int)(num3 / num) * num) - num;
-							num5 = num2 - (float)((int)(num2 / num) * num) - num;
+							pageWidth = (float)activePage.Width;
+							pageHeight = (float)activePage.Height;
+							offsetX = pageWidth - (float)((int)(pageWidth / gridSpacing) * gridSpacing) - gridSpacing;
+							offsetY = pageHeight - (float)((int)(pageHeight / gridSpacing) * gridSpacing) - gridSpacing;
 							break;
 						default:
-							num4 = 0f;
-							num5 = 0f;
+							offsetX = 0f;
+							offsetY = 0f;
 							break;
 						}
 						// Adding half a cell and then truncating rounds to the nearest grid line.
 						// For example, X = 50 with a spacing of 36 and no offset gives (50 + 18) /
 						// 36 = 1.88, which truncates to 1 and so to 36. The int cast truncates
 						// toward zero, so for points below the origin this rounds differently.
-						float num6 = (float)((int)((pPoint.X - mediaBox.X - num4 + num / 2f) / num) * num) + num4 + mediaBox.X;
-						float num7 = (float)((int)((pPoint.Y - mediaBox.Y - num5 + num / 2f) / num) * num) + num5 + mediaBox.Y;
-						bbpointF = new BBPointF(num6, num7);
+						float snappedX = (float)((int)((pPoint.X - mediaBox.X - offsetX + gridSpacing / 2f) / gridSpacing) * gridSpacing) + offsetX + mediaBox.X;
+						float snappedY = (float)((int)((pPoint.Y - mediaBox.Y - offsetY + gridSpacing / 2f) / gridSpacing) * gridSpacing) + offsetY + mediaBox.Y;
+						bbpointF = new BBPointF(snappedX, snappedY);
 						this._lastSnapGridPDFPoint = bbpointF;
 					}
 					if (pAllowSnapContent || pAllowSnapToMarkup)
@@ -597,73 +597,73 @@ namespace Mirilix.Framework.Support.Units
 					{
 						float scaledWidth = documentContext.GetScaledWidth();
 						float scaledHeight = documentContext.GetScaledHeight();
-						float num = documentContext.Offset.X;
-						float num2 = documentContext.Offset.Y;
-						float num3;
-						float num4;
+						float originX = documentContext.Offset.X;
+						float originY = documentContext.Offset.Y;
+						float pageWidth;
+						float pageHeight;
 						// At 90 and 270 degrees the page's width and height swap on screen.
 						switch (documentContext.Rotation % 360)
 						{
 						case 90:
 						case 270:
-							num3 = (float)documentContext.ActivePage.Height;
-							num4 = (float)documentContext.ActivePage.Width;
+							pageWidth = (float)documentContext.ActivePage.Height;
+							pageHeight = (float)documentContext.ActivePage.Width;
 							break;
 						default:
-							num3 = (float)documentContext.ActivePage.Width;
-							num4 = (float)documentContext.ActivePage.Height;
+							pageWidth = (float)documentContext.ActivePage.Width;
+							pageHeight = (float)documentContext.ActivePage.Height;
 							break;
 						}
 						float pointSpacing = this.GridSpacingInPoints;
-						float num5 = num3 / pointSpacing;
-						float num6 = num4 / pointSpacing;
+						float columnCount = pageWidth / pointSpacing;
+						float rowCount = pageHeight / pointSpacing;
 						// This is the size of one grid cell in screen pixels. The same value is
 						// used for both axes, so cells are square. For example, a scaledWidth of
 						// 1224 for 612 pt with a 36 pt spacing gives 1224 / 17 = 72 pixels.
-						float num7 = scaledWidth / (num3 / pointSpacing);
-						float num8 = (float)((int)num5) * num7;
-						float num9 = (float)((int)num6) * num7;
+						float cellSize = scaledWidth / (pageWidth / pointSpacing);
+						float wholeCellsWidth = (float)((int)columnCount) * cellSize;
+						float wholeCellsHeight = (float)((int)rowCount) * cellSize;
 						// This is the partial cell left over at the far edge. For rotations that
 						// put that edge at the origin, the grid origin is moved by this amount so
 						// whole cells line up with the visible page edge.
-						float num10 = scaledWidth - num8;
-						float num13 = scaledHeight - num9;
+						float remainderX = scaledWidth - wholeCellsWidth;
+						float remainderY = scaledHeight - wholeCellsHeight;
 						switch (documentContext.Rotation % 360)
 						{
 						case 90:
-							num += num10;
+							originX += remainderX;
 							break;
 						case 180:
-							num += num10;
-							num2 += num13;
+							originX += remainderX;
+							originY += remainderY;
 							break;
 						case 270:
-							num2 += num13;
+							originY += remainderY;
 							break;
 						}
-						int num11;
+						int snappedX;
 						// A separate branch handles points left of or above the origin. The int
 						// cast truncates toward zero, so subtracting half a cell there still
 						// rounds to the nearest line. For example, −50 with a cell of 36 gives
 						// (−50 − 18) / 36 = −1.88, which becomes −1 and so −36.
-						if ((float)pPoint.X > num)
+						if ((float)pPoint.X > originX)
 						{
-							num11 = (int)((float)((int)(((float)pPoint.X - num + num7 / 2f) / num7)) * num7 + num);
+							snappedX = (int)((float)((int)(((float)pPoint.X - originX + cellSize / 2f) / cellSize)) * cellSize + originX);
 						}
 						else
 						{
-							num11 = (int)((float)((int)(((float)pPoint.X - num + -(num7 / 2f)) / num7)) * num7 + num);
+							snappedX = (int)((float)((int)(((float)pPoint.X - originX + -(cellSize / 2f)) / cellSize)) * cellSize + originX);
 						}
-						int num12;
-						if ((float)pPoint.Y > num2)
+						int snappedY;
+						if ((float)pPoint.Y > originY)
 						{
-							num12 = (int)((float)((int)(((float)pPoint.Y - num2 + num7 / 2f) / num7)) * num7 + num2);
+							snappedY = (int)((float)((int)(((float)pPoint.Y - originY + cellSize / 2f) / cellSize)) * cellSize + originY);
 						}
 						else
 						{
-							num12 = (int)((float)((int)(((float)pPoint.Y - num2 + -(num7 / 2f)) / num7)) * num7 + num2);
+							snappedY = (int)((float)((int)(((float)pPoint.Y - originY + -(cellSize / 2f)) / cellSize)) * cellSize + originY);
 						}
-						bbpoint = new BBPoint(num11, num12);
+						bbpoint = new BBPoint(snappedX, snappedY);
 						this._lastSnapGridPDFPoint = pDocumentCanvas.ScreenToPDF(bbpoint);
 					}
 					if (pAllowSnapContent || pAllowSnapToMarkup)
@@ -749,62 +749,62 @@ namespace Mirilix.Framework.Support.Units
 					{
 						float scaledWidth = documentContext.GetScaledWidth();
 						float scaledHeight = documentContext.GetScaledHeight();
-						float num = documentContext.Offset.X;
-						float num2 = documentContext.Offset.Y;
-						float num3;
-						float num4;
+						float originX = documentContext.Offset.X;
+						float originY = documentContext.Offset.Y;
+						float pageWidth;
+						float pageHeight;
 						switch (documentContext.Rotation % 360)
 						{
 						case 90:
 						case 270:
-							num3 = (float)documentContext.ActivePage.Height;
-							num4 = (float)documentContext.ActivePage.Width;
+							pageWidth = (float)documentContext.ActivePage.Height;
+							pageHeight = (float)documentContext.ActivePage.Width;
 							break;
 						default:
-							num3 = (float)documentContext.ActivePage.Width;
-							num4 = (float)documentContext.ActivePage.Height;
+							pageWidth = (float)documentContext.ActivePage.Width;
+							pageHeight = (float)documentContext.ActivePage.Height;
 							break;
 						}
 						float pointSpacing = this.GridSpacingInPoints;
-						float num5 = num3 / pointSpacing;
-						float num6 = num4 / pointSpacing;
-						float num7 = scaledWidth / (num3 / pointSpacing);
-						float num8 = (float)((int)num5) * num7;
-						float num9 = (float)((int)num6) * num7;
-						float num10 = scaledWidth - num8;
-						float num13 = scaledHeight - num9;
+						float columnCount = pageWidth / pointSpacing;
+						float rowCount = pageHeight / pointSpacing;
+						float cellSize = scaledWidth / (pageWidth / pointSpacing);
+						float wholeCellsWidth = (float)((int)columnCount) * cellSize;
+						float wholeCellsHeight = (float)((int)rowCount) * cellSize;
+						float remainderX = scaledWidth - wholeCellsWidth;
+						float remainderY = scaledHeight - wholeCellsHeight;
 						switch (documentContext.Rotation % 360)
 						{
 						case 90:
-							num += num10;
+							originX += remainderX;
 							break;
 						case 180:
-							num += num10;
-							num2 += num13;
+							originX += remainderX;
+							originY += remainderY;
 							break;
 						case 270:
-							num2 += num13;
+							originY += remainderY;
 							break;
 						}
-						float num11;
-						if (pPoint.X > num)
+						float snappedX;
+						if (pPoint.X > originX)
 						{
-							num11 = (float)((int)((pPoint.X - num + num7 / 2f) / num7) * num7 + num);
+							snappedX = (float)((int)((pPoint.X - originX + cellSize / 2f) / cellSize) * cellSize + originX);
 						}
 						else
 						{
-							num11 = (float)((int)((pPoint.X - num + -(num7 / 2f)) / num7) * num7 + num);
+							snappedX = (float)((int)((pPoint.X - originX + -(cellSize / 2f)) / cellSize) * cellSize + originX);
 						}
-						float num12;
-						if (pPoint.Y > num2)
+						float snappedY;
+						if (pPoint.Y > originY)
 						{
-							num12 = (float)((int)((pPoint.Y - num2 + num7 / 2f) / num7) * num7 + num2);
+							snappedY = (float)((int)((pPoint.Y - originY + cellSize / 2f) / cellSize) * cellSize + originY);
 						}
 						else
 						{
-							num12 = (float)((int)((pPoint.Y - num2 + -(num7 / 2f)) / num7) * num7 + num2);
+							snappedY = (float)((int)((pPoint.Y - originY + -(cellSize / 2f)) / cellSize) * cellSize + originY);
 						}
-						bbpointF = new BBPointF(num11, num12);
+						bbpointF = new BBPointF(snappedX, snappedY);
 						this._lastSnapGridPDFPoint = pDocumentCanvas.ScreenToPDF(bbpointF);
 					}
 					if (pAllowSnapContent || pAllowSnapToMarkup)
@@ -884,62 +884,62 @@ namespace Mirilix.Framework.Support.Units
 					{
 						float scaledWidth = documentContext.GetScaledWidth();
 						float scaledHeight = documentContext.GetScaledHeight();
-						float num = documentContext.Offset.X;
-						float num2 = documentContext.Offset.Y;
-						float num3;
-						float num4;
+						float originX = documentContext.Offset.X;
+						float originY = documentContext.Offset.Y;
+						float pageWidth;
+						float pageHeight;
 						switch (documentContext.Rotation % 360)
 						{
 						case 90:
 						case 270:
-							num3 = (float)documentContext.ActivePage.Height;
-							num4 = (float)documentContext.ActivePage.Width;
+							pageWidth = (float)documentContext.ActivePage.Height;
+							pageHeight = (float)documentContext.ActivePage.Width;
 							break;
 						default:
-							num3 = (float)documentContext.ActivePage.Width;
-							num4 = (float)documentContext.ActivePage.Height;
+							pageWidth = (float)documentContext.ActivePage.Width;
+							pageHeight = (float)documentContext.ActivePage.Height;
 							break;
 						}
 						float pointSpacing = this.GridSpacingInPoints;
-						float num5 = num3 / pointSpacing;
-						float num6 = num4 / pointSpacing;
-						float num7 = scaledWidth / (num3 / pointSpacing);
-						float num8 = (float)((int)num5) * num7;
-						float num9 = (float)((int)num6) * num7;
-						float num10 = scaledWidth - num8;
-						float num11 = scaledHeight - num9;
+						float columnCount = pageWidth / pointSpacing;
+						float rowCount = pageHeight / pointSpacing;
+						float cellSize = scaledWidth / (pageWidth / pointSpacing);
+						float wholeCellsWidth = (float)((int)columnCount) * cellSize;
+						float wholeCellsHeight = (float)((int)rowCount) * cellSize;
+						float remainderX = scaledWidth - wholeCellsWidth;
+						float remainderY = scaledHeight - wholeCellsHeight;
 						switch (documentContext.Rotation % 360)
 						{
 						case 90:
-							num += num10;
+							originX += remainderX;
 							break;
 						case 180:
-							num += num10;
-							num2 += num11;
+							originX += remainderX;
+							originY += remainderY;
 							break;
 						case 270:
-							num2 += num11;
+							originY += remainderY;
 							break;
 						}
-						int num12;
-						if ((float)e.X > num)
+						int snappedX;
+						if ((float)e.X > originX)
 						{
-							num12 = (int)((float)((int)(((float)e.X - num + num7 / 2f) / num7)) * num7 + num);
+							snappedX = (int)((float)((int)(((float)e.X - originX + cellSize / 2f) / cellSize)) * cellSize + originX);
 						}
 						else
 						{
-							num12 = (int)((float)((int)(((float)e.X - num + -(num7 / 2f)) / num7)) * num7 + num);
+							snappedX = (int)((float)((int)(((float)e.X - originX + -(cellSize / 2f)) / cellSize)) * cellSize + originX);
 						}
-						int num13;
-						if ((float)e.Y > num2)
+						int snappedY;
+						if ((float)e.Y > originY)
 						{
-							num13 = (int)((float)((int)(((float)e.Y - num2 + num7 / 2f) / num7)) * num7 + num2);
+							snappedY = (int)((float)((int)(((float)e.Y - originY + cellSize / 2f) / cellSize)) * cellSize + originY);
 						}
 						else
 						{
-							num13 = (int)((float)((int)(((float)e.Y - num2 + -(num7 / 2f)) / num7)) * num7 + num2);
+							snappedY = (int)((float)((int)(((float)e.Y - originY + -(cellSize / 2f)) / cellSize)) * cellSize + originY);
 						}
-						bbpoint = new BBPoint(num12, num13);
+						bbpoint = new BBPoint(snappedX, snappedY);
 						this._lastSnapGridPDFPoint = pDocumentCanvas.ScreenToPDF(bbpoint);
 					}
 					if (pAllowSnapContent || pAllowSnapMarkup)

@@ -310,15 +310,15 @@ namespace Mirilix.Framework.View.BB3D
         internal static void ApplyMarkupView(AnnotationMarkup a, out View3D view)
         {
             view = null;
-            bool flag = false;
+            bool hasControl = false;
             if (Redline.Core != null)
             {
                 DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
                 if (activeDocumentContext != null)
                 {
                     BB3DControl bB3DControl = activeDocumentContext.DocumentCanvas.Get3DControl(a.Annotation3D);
-                    flag = (bB3DControl != null && !bB3DControl.IsDisposed);
-                    if (flag)
+                    hasControl = (bB3DControl != null && !bB3DControl.IsDisposed);
+                    if (hasControl)
                     {
                         view = bB3DControl.Scene.RenderState.BuildView3D((IEnumerable<SceneNode>)null, false);
                         bB3DControl.Scene.SetAsCurrentView(a.View3D, false);
@@ -326,7 +326,7 @@ namespace Mirilix.Framework.View.BB3D
                     }
                 }
             }
-            if (!flag)
+            if (!hasControl)
             {
                 a.Annotation3D.Scene.SetAsCurrentView(a.View3D, false);
             }
@@ -334,22 +334,22 @@ namespace Mirilix.Framework.View.BB3D
 
         internal static void RestoreMarkupView(AnnotationMarkup a, View3D view)
         {
-            bool flag = false;
+            bool hasControl = false;
             if (Redline.Core != null)
             {
                 DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
                 if (activeDocumentContext != null)
                 {
                     BB3DControl bB3DControl = activeDocumentContext.DocumentCanvas.Get3DControl(a.Annotation3D);
-                    flag = (bB3DControl != null);
-                    if (flag)
+                    hasControl = (bB3DControl != null);
+                    if (hasControl)
                     {
                         bB3DControl.CommandCenter.m_Scene.SetAsCurrentView(view, false);
                     }
                 }
             }
             // Without a control the markup's own view is reapplied, not the saved view.
-            if (!flag)
+            if (!hasControl)
             {
                 a.Annotation3D.Scene.SetAsCurrentView(a.View3D, false);
             }
@@ -615,12 +615,12 @@ namespace Mirilix.Framework.View.BB3D
             }
             View3D view = null;
             this.m_Scene.CheckOverMarkupIndicator(a, out view);
-            bool flag = view != null;
+            bool isOverIndicator = view != null;
             // State and repaint only change on entering, leaving, or moving between indicators.
             // Hover events over the same indicator only redo the tooltip and click handling.
-            if (flag != this.m_bOverMarkupIndicator || (flag && this.m_strLastOverMarkupViewName != view.InternalName))
+            if (isOverIndicator != this.m_bOverMarkupIndicator || (isOverIndicator && this.m_strLastOverMarkupViewName != view.InternalName))
             {
-                if (flag)
+                if (isOverIndicator)
                 {
                     this.LastOverMarkupView = view;
                     this.m_strLastOverMarkupViewName = view.InternalName;
@@ -635,7 +635,7 @@ namespace Mirilix.Framework.View.BB3D
                 this.m_bOverMarkupIndicator = (view != null);
                 this.m_Scene.InvalidateAll();
             }
-            if (flag)
+            if (isOverIndicator)
             {
                 if (g)
                 {
@@ -649,7 +649,7 @@ namespace Mirilix.Framework.View.BB3D
                 }
             }
             // True only for a click on an indicator, which tells OnMouseUp to skip part selection.
-            return flag && e;
+            return isOverIndicator && e;
         }
 
         private void SelectViewInTree(View3D a)
@@ -685,37 +685,37 @@ namespace Mirilix.Framework.View.BB3D
                 this.InteractionSpin(pMouseLocation, BBVector3.UnitY);
                 return;
             }
-            float num = 0f;
-            float num2 = 0f;
-            float num3 = 0f;
+            float yaw = 0f;
+            float pitch = 0f;
+            float roll = 0f;
             BBPoint pB = new BBPoint(this.m_Scene.RenderState.SelectedRenderer.Width / 2, this.m_Scene.RenderState.SelectedRenderer.Height / 2);
             float pLength = GraphicUtil.LineLength((BBPointF)pB, (BBPointF)pMouseLocation.ToBB());
-            float num4 = 1f;
+            float yawPitchWeight = 1f;
             // Outside 90% of the half-height the yaw/pitch weight is forced to zero, so only roll
             // around the view axis remains near the edges.
             if (pLength > (float)pB.Y * 0.9f)
             {
-                num4 = 0f;
+                yawPitchWeight = 0f;
             }
             else
             {
                 // The sensitivity falls off with distance from the viewport centre: sin(pi/2 * (1
                 // - d/h)) where h is half the height. At the centre (d = 0) it is 1, giving pure
                 // yaw/pitch; at d = h/2 it is about 0.71; past 0.9*h it is 0, giving pure roll.
-                num4 = (float)Math.Sin(1.5707963267948966 * (1.0 - (double)(pLength / (float)pB.Y)));
+                yawPitchWeight = (float)Math.Sin(1.5707963267948966 * (1.0 - (double)(pLength / (float)pB.Y)));
             }
-            if (num4 > 0f)
+            if (yawPitchWeight > 0f)
             {
-                num = (float)(pMouseLocation.X - this.m_MouseCurrent.X);
-                num2 = (float)(this.m_MouseCurrent.Y - pMouseLocation.Y);
+                yaw = (float)(pMouseLocation.X - this.m_MouseCurrent.X);
+                pitch = (float)(this.m_MouseCurrent.Y - pMouseLocation.Y);
             }
             switch (this.GetFixDirection(pMouseLocation))
             {
                 case FixDirectionEnum.PitchOnly:
-                    num = 0f;
+                    yaw = 0f;
                     break;
                 case FixDirectionEnum.RotationOnly:
-                    num2 = 0f;
+                    pitch = 0f;
                     break;
             }
             BBVector2 bBVector = new BBVector2((double)(pMouseLocation.X - pB.X), (double)(pMouseLocation.Y - pB.Y));
@@ -725,24 +725,24 @@ namespace Mirilix.Framework.View.BB3D
             // roll step of nearly 2*pi.
             if (((bBVector2.Y < 0.0 && bBVector.Y >= 0.0) || (bBVector2.Y >= 0.0 && bBVector.Y < 0.0)) && bBVector2.X < 0.0)
             {
-                // The roll is weighted by (1 - num4), so it is zero at the centre and at full
+                // The roll is weighted by (1 - yawPitchWeight), so it is zero at the centre and at full
                 // strength beyond 90% of the half-height.
-                num3 = (float)(Math.Atan2(bBVector2.Y, bBVector2.X) + Math.Atan2(bBVector.Y, bBVector.X)) * (1f - num4);
+                roll = (float)(Math.Atan2(bBVector2.Y, bBVector2.X) + Math.Atan2(bBVector.Y, bBVector.X)) * (1f - yawPitchWeight);
             }
             else
             {
-                num3 = (float)(Math.Atan2(bBVector.Y, bBVector.X) - Math.Atan2(bBVector2.Y, bBVector2.X)) * (1f - num4);
+                roll = (float)(Math.Atan2(bBVector.Y, bBVector.X) - Math.Atan2(bBVector2.Y, bBVector2.X)) * (1f - yawPitchWeight);
             }
             // This is a quarter of a degree in radians (pi/720). For example, a 40 px horizontal
             // drag gives 40 * 0.004363 = 0.1745 rad, about 10 degrees of yaw, or 1 degree with
             // Ctrl held.
-            float num5 = 0.004363323f;
-            float num6 = 1f;
+            float radiansPerPixel = 0.004363323f;
+            float speedFactor = 1f;
             if (Redline.Core.InputManager.CTRLDown)
             {
-                num6 = 0.1f;
+                speedFactor = 0.1f;
             }
-            this.m_Scene.RenderState.RotationYawPitchRoll(num5 * num * num6, num5 * num2 * num6, num3 * num6, true);
+            this.m_Scene.RenderState.RotationYawPitchRoll(radiansPerPixel * yaw * speedFactor, radiansPerPixel * pitch * speedFactor, roll * speedFactor, true);
             this.m_MouseCurrent = pMouseLocation.ToBB();
             this.m_Scene.InvalidateAll();
         }
@@ -750,50 +750,50 @@ namespace Mirilix.Framework.View.BB3D
         public void InteractionSpin(Point pMouseLocation, BBVector3 pAxisInCameraSpace)
         {
             this.m_Scene.ShowRotationCenter = true;
-            float num = 0f;
-            float num2 = 0f;
-            double num3;
-            double num4;
-            double num5;
-            MatrixUtil.GetRotationParts(this.m_Scene.RenderState.View, out num4, out num3, out num5);
-            float num6 = 0.017453292f;
+            float turnDelta = 0f;
+            float pitchDelta = 0f;
+            double yaw;
+            double pitch;
+            double roll;
+            MatrixUtil.GetRotationParts(this.m_Scene.RenderState.View, out pitch, out yaw, out roll);
+            float radiansPerDegree = 0.017453292f;
             // Horizontal drag turns at a quarter degree per pixel, and vertical drag at half a
             // degree per pixel.
-            num = (float)(pMouseLocation.X - this.m_MouseCurrent.X) * num6 / 4f;
-            num2 = (float)(this.m_MouseCurrent.Y - pMouseLocation.Y) * num6 / 2f;
+            turnDelta = (float)(pMouseLocation.X - this.m_MouseCurrent.X) * radiansPerDegree / 4f;
+            pitchDelta = (float)(this.m_MouseCurrent.Y - pMouseLocation.Y) * radiansPerDegree / 2f;
             switch (this.GetFixDirection(pMouseLocation))
             {
                 case FixDirectionEnum.PitchOnly:
-                    num = 0f;
+                    turnDelta = 0f;
                     break;
                 case FixDirectionEnum.RotationOnly:
-                    num2 = 0f;
+                    pitchDelta = 0f;
                     break;
             }
             BBVector3 bBVector = pAxisInCameraSpace;
             // The pitch delta is zeroed when it would carry the spin angle across 0 within 0.01
             // rad, from either side. This keeps the view from flipping over the pole; the sign
             // test on the axis Z picks which direction counts as moving toward the pole.
-            if (num4 > 0.0)
+            if (pitch > 0.0)
             {
-                if ((bBVector.Z < 0.0 && num2 > 0f && num4 - (double)num2 < 0.009999999776482582) || (bBVector.Z > 0.0 && num2 < 0f && num4 + (double)num2 < 0.009999999776482582))
+                if ((bBVector.Z < 0.0 && pitchDelta > 0f && pitch - (double)pitchDelta < 0.009999999776482582) || (bBVector.Z > 0.0 && pitchDelta < 0f && pitch + (double)pitchDelta < 0.009999999776482582))
                 {
-                    num2 = 0f;
+                    pitchDelta = 0f;
                 }
             }
             else
             {
-                if ((bBVector.Z > 0.0 && num2 > 0f && num4 + (double)num2 > -0.009999999776482582) || (bBVector.Z < 0.0 && num2 < 0f && num4 - (double)num2 > -0.009999999776482582))
+                if ((bBVector.Z > 0.0 && pitchDelta > 0f && pitch + (double)pitchDelta > -0.009999999776482582) || (bBVector.Z < 0.0 && pitchDelta < 0f && pitch - (double)pitchDelta > -0.009999999776482582))
                 {
-                    num2 = 0f;
+                    pitchDelta = 0f;
                 }
             }
-            float num7 = 1f;
+            float speedFactor = 1f;
             if (Redline.Core.InputManager.CTRLDown)
             {
-                num7 = 0.1f;
+                speedFactor = 0.1f;
             }
-            this.m_Scene.RenderState.RotationSpin(num2 * num7, num * num7, bBVector, true);
+            this.m_Scene.RenderState.RotationSpin(pitchDelta * speedFactor, turnDelta * speedFactor, bBVector, true);
             this.m_MouseCurrent = pMouseLocation.ToBB();
             this.m_Scene.InvalidateAll();
         }
@@ -801,21 +801,21 @@ namespace Mirilix.Framework.View.BB3D
         public void InteractionPan(Point pMouseLocation)
         {
             this.m_Scene.ShowRotationCenter = true;
-            float num = (float)(this.m_MouseCurrent.X - pMouseLocation.X);
-            float num2 = (float)(this.m_MouseCurrent.Y - pMouseLocation.Y);
-            float num3 = Redline.Core.InputManager.CTRLDown ? 0.1f : 1f;
+            float deltaX = (float)(this.m_MouseCurrent.X - pMouseLocation.X);
+            float deltaY = (float)(this.m_MouseCurrent.Y - pMouseLocation.Y);
+            float speedFactor = Redline.Core.InputManager.CTRLDown ? 0.1f : 1f;
             switch (this.GetFixDirection(pMouseLocation))
             {
                 case FixDirectionEnum.PitchOnly:
-                    num = 0f;
+                    deltaX = 0f;
                     break;
                 case FixDirectionEnum.RotationOnly:
-                    num2 = 0f;
+                    deltaY = 0f;
                     break;
             }
             // Pixels are converted to normalized device units, where the full width spans 2. For
             // example, a 100 px drag in an 800 px viewport pans 0.25.
-            this.m_Scene.RenderState.Pan(num / (float)this.m_Scene.RenderState.SelectedRenderer.Width * 2f * num3, num2 / (float)this.m_Scene.RenderState.SelectedRenderer.Height * 2f * num3);
+            this.m_Scene.RenderState.Pan(deltaX / (float)this.m_Scene.RenderState.SelectedRenderer.Width * 2f * speedFactor, deltaY / (float)this.m_Scene.RenderState.SelectedRenderer.Height * 2f * speedFactor);
             this.m_MouseCurrent = pMouseLocation.ToBB();
             this.m_Scene.InvalidateAll();
         }
@@ -828,23 +828,23 @@ namespace Mirilix.Framework.View.BB3D
 
         public void InteractionZoom(Point pMouseLocation)
         {
-            float num = (float)(this.m_MouseCurrent.Y - pMouseLocation.Y);
-            float num2 = 0f;
-            float num3 = Redline.Core.InputManager.CTRLDown ? 0.1f : 1f;
+            float deltaY = (float)(this.m_MouseCurrent.Y - pMouseLocation.Y);
+            float zoomAmount = 0f;
+            float speedFactor = Redline.Core.InputManager.CTRLDown ? 0.1f : 1f;
             switch (this.m_Scene.RenderState.Projection.Type)
             {
                 case Projection3D.ProjectionTypeEnum.Orthographic:
                     // In orthogonal mode the scale factor is 1 + 4*dy/height. For example,
                     // dragging 60 px up in a 600 px viewport scales by 1.4. A drag over a quarter
                     // of the height downward gives a factor of zero or less.
-                    num2 = 1f + num / (float)this.m_Scene.RenderState.SelectedRenderer.Height * 4f * num3;
-                    this.m_Scene.RenderState.ScaleProjection(num2, this.m_sphereSelectHelper, this.TransformingParts);
+                    zoomAmount = 1f + deltaY / (float)this.m_Scene.RenderState.SelectedRenderer.Height * 4f * speedFactor;
+                    this.m_Scene.RenderState.ScaleProjection(zoomAmount, this.m_sphereSelectHelper, this.TransformingParts);
                     break;
                 case Projection3D.ProjectionTypeEnum.Perspective:
                     // In perspective mode the zoom step is -50*dy/height. Shift is passed through
                     // as false, which changes how ScaledZoom applies the step.
-                    num2 = -num / (float)this.m_Scene.RenderState.SelectedRenderer.Height * 50f * num3;
-                    this.m_Scene.RenderState.ScaledZoom(num2, !Redline.Core.InputManager.SHIFTDown, this.m_sphereSelectHelper, this.TransformingParts);
+                    zoomAmount = -deltaY / (float)this.m_Scene.RenderState.SelectedRenderer.Height * 50f * speedFactor;
+                    this.m_Scene.RenderState.ScaledZoom(zoomAmount, !Redline.Core.InputManager.SHIFTDown, this.m_sphereSelectHelper, this.TransformingParts);
                     break;
             }
             this.m_MouseCurrent = pMouseLocation.ToBB();
@@ -854,24 +854,24 @@ namespace Mirilix.Framework.View.BB3D
         public void InteractionCamera(Point pMouseLocation)
         {
             this.m_Scene.ShowRotationCenter = true;
-            float num = 0.017453292f;
+            float radiansPerDegree = 0.017453292f;
             // Camera turns use a quarter degree per pixel on both axes. For example, a 20 px drag
             // gives 5 degrees, or 0.5 degrees with Ctrl held.
-            float num2 = (float)(pMouseLocation.X - this.m_MouseCurrent.X) * num / 4f;
-            float num3 = -(float)(pMouseLocation.Y - this.m_MouseCurrent.Y) * num / 4f;
+            float turnDelta = (float)(pMouseLocation.X - this.m_MouseCurrent.X) * radiansPerDegree / 4f;
+            float pitchDelta = -(float)(pMouseLocation.Y - this.m_MouseCurrent.Y) * radiansPerDegree / 4f;
             switch (this.GetFixDirection(pMouseLocation))
             {
                 case FixDirectionEnum.PitchOnly:
-                    num2 = 0f;
+                    turnDelta = 0f;
                     break;
                 case FixDirectionEnum.RotationOnly:
-                    num3 = 0f;
+                    pitchDelta = 0f;
                     break;
             }
-            double num4;
-            double num5;
-            double num6;
-            BBMatrix44 bBMatrix = MatrixUtil.GetRotationParts(this.m_Scene.RenderState.View, out num5, out num4, out num6);
+            double yaw;
+            double pitch;
+            double roll;
+            BBMatrix44 bBMatrix = MatrixUtil.GetRotationParts(this.m_Scene.RenderState.View, out pitch, out yaw, out roll);
             // The timer runs while the camera drag continues, so the turn axis chosen at the start
             // of the drag stays fixed. A running timer is stopped and restarted, and the axis is
             // only recomputed once the timer has lapsed.
@@ -899,8 +899,8 @@ namespace Mirilix.Framework.View.BB3D
             // keeps it running while m_bMouseNavMotion is set.
             this.m_timerHoldRotateCenter.Start();
             BBVector3 axisInCameraSpace = BBVector3.TransformCoordinate(this.m_turnCenter, ref bBMatrix);
-            float num7 = Redline.Core.InputManager.CTRLDown ? 0.1f : 1f;
-            this.m_Scene.RenderState.RotationSpin(num3 * num7, num2 * num7, axisInCameraSpace, false);
+            float speedFactor = Redline.Core.InputManager.CTRLDown ? 0.1f : 1f;
+            this.m_Scene.RenderState.RotationSpin(pitchDelta * speedFactor, turnDelta * speedFactor, axisInCameraSpace, false);
             this.m_MouseCurrent = pMouseLocation.ToBB();
             this.m_Scene.InvalidateAll();
         }
@@ -951,27 +951,27 @@ namespace Mirilix.Framework.View.BB3D
             {
                 View3DSelectRay projectionRay = this.m_Scene.RenderState.GetProjectionRay(this.m_Scene.RenderState.SelectedRenderer, this.m_MousePoint, true);
                 BBRay bBRay = projectionRay.GetRay(false);
-                double num;
+                double hitDistance;
                 APart3D apart3D = null;
-                apart3D = this.m_Scene.PartGroup.FindClosestPart(projectionRay, false, out num);
+                apart3D = this.m_Scene.PartGroup.FindClosestPart(projectionRay, false, out hitDistance);
                 if (apart3D == null)
                 {
                     projectionRay = this.m_Scene.RenderState.GetProjectionRay(this.m_Scene.RenderState.SelectedRenderer, this.m_MousePoint, false);
                     bBRay = projectionRay.GetRay(false);
                     BBPlane bBPlane = new BBPlane(this.m_Scene.PartGroup.Center, v);
-                    bBRay.Intersect(bBPlane, out num);
+                    bBRay.Intersect(bBPlane, out hitDistance);
                 }
-                this.m_multiSelectCenter = (projectionRay.GetNear() + bBRay.Direction * num);
+                this.m_multiSelectCenter = (projectionRay.GetNear() + bBRay.Direction * hitDistance);
             }
             View3DSelectRay projectionRay2 = this.m_Scene.RenderState.GetProjectionRay(this.m_Scene.RenderState.SelectedRenderer, a.ToBB(), false);
             BBRay bBRay2 = projectionRay2.GetRay(false);
-            double num2;
+            double dragDistance;
             // The drag point is projected onto a view-facing plane through the centre, so the
             // radius or half-size follows screen movement.
             BBPlane bBPlane2 = new BBPlane(this.m_multiSelectCenter.Value, v);
-            bBRay2.Intersect(bBPlane2, out num2);
-            BBVector3 position = bBRay2.Origin + bBRay2.Direction * num2;
-            bool flag = this.m_Scene.PartGroup.GetSelectedParts().Count > 0;
+            bBRay2.Intersect(bBPlane2, out dragDistance);
+            BBVector3 position = bBRay2.Origin + bBRay2.Direction * dragDistance;
+            bool hasSelection = this.m_Scene.PartGroup.GetSelectedParts().Count > 0;
             if (!Redline.Core.InputManager.SHIFTDown)
             {
                 this.m_Scene.PartGroup.Selected = false;
@@ -982,15 +982,15 @@ namespace Mirilix.Framework.View.BB3D
                 BBVector3 offset = position - this.m_multiSelectCenter.Value;
                 // The cube's half-size is the largest axis offset. For example, an offset of
                 // (3,-5,1) gives 5 and an axis-aligned cube 10 wide.
-                float num3 = (float)Math.Max(Math.Abs(offset.X), Math.Max(Math.Abs(offset.Y), Math.Abs(offset.Z)));
-                this.m_sphereSelectHelper = Part3DMesh.CreateCube(this.m_Scene.RenderState.SelectedRenderer, "SelectCube", BBMatrix44.Translation(this.m_multiSelectCenter.Value), num3, ColorUtil.BB_BLUE10.ToBBColor4());
+                float halfSize = (float)Math.Max(Math.Abs(offset.X), Math.Max(Math.Abs(offset.Y), Math.Abs(offset.Z)));
+                this.m_sphereSelectHelper = Part3DMesh.CreateCube(this.m_Scene.RenderState.SelectedRenderer, "SelectCube", BBMatrix44.Translation(this.m_multiSelectCenter.Value), halfSize, ColorUtil.BB_BLUE10.ToBBColor4());
                 List<BBPlane> list2 = new List<BBPlane>(10);
-                list2.Add(new BBPlane(this.m_multiSelectCenter.Value + BBVector3.UnitX * (double)num3, -BBVector3.UnitX));
-                list2.Add(new BBPlane(this.m_multiSelectCenter.Value - BBVector3.UnitX * (double)num3, BBVector3.UnitX));
-                list2.Add(new BBPlane(this.m_multiSelectCenter.Value + BBVector3.UnitY * (double)num3, -BBVector3.UnitY));
-                list2.Add(new BBPlane(this.m_multiSelectCenter.Value - BBVector3.UnitY * (double)num3, BBVector3.UnitY));
-                list2.Add(new BBPlane(this.m_multiSelectCenter.Value + BBVector3.UnitZ * (double)num3, -BBVector3.UnitZ));
-                list2.Add(new BBPlane(this.m_multiSelectCenter.Value - BBVector3.UnitZ * (double)num3, BBVector3.UnitZ));
+                list2.Add(new BBPlane(this.m_multiSelectCenter.Value + BBVector3.UnitX * (double)halfSize, -BBVector3.UnitX));
+                list2.Add(new BBPlane(this.m_multiSelectCenter.Value - BBVector3.UnitX * (double)halfSize, BBVector3.UnitX));
+                list2.Add(new BBPlane(this.m_multiSelectCenter.Value + BBVector3.UnitY * (double)halfSize, -BBVector3.UnitY));
+                list2.Add(new BBPlane(this.m_multiSelectCenter.Value - BBVector3.UnitY * (double)halfSize, BBVector3.UnitY));
+                list2.Add(new BBPlane(this.m_multiSelectCenter.Value + BBVector3.UnitZ * (double)halfSize, -BBVector3.UnitZ));
+                list2.Add(new BBPlane(this.m_multiSelectCenter.Value - BBVector3.UnitZ * (double)halfSize, BBVector3.UnitZ));
                 if (this.m_Scene.CrossSectionEnabled)
                 {
                     foreach (SectionPlane current in this.m_Scene.RenderState.CrossSectionManager.SectionPlaneList)
@@ -1004,9 +1004,9 @@ namespace Mirilix.Framework.View.BB3D
             }
             else
             {
-                double num4 = BBVector3.Distance(position, this.m_multiSelectCenter.Value);
-                this.m_sphereSelectHelper = Part3DMesh.CreateSphereShiny(this.m_Scene.RenderState.SelectedRenderer, "SelectSphere", num4, 32, 32, ColorUtil.BB_BLUE10.ToBBColor4()).CreateParentNode(BBMatrix44.Translation(this.m_multiSelectCenter.Value));
-                list = this.m_Scene.PartGroup.SelectPartsInBoundingSphere(new BBBoundingSphere(this.m_multiSelectCenter.Value, num4), a.X < this.m_MousePoint.X);
+                double radius = BBVector3.Distance(position, this.m_multiSelectCenter.Value);
+                this.m_sphereSelectHelper = Part3DMesh.CreateSphereShiny(this.m_Scene.RenderState.SelectedRenderer, "SelectSphere", radius, 32, 32, ColorUtil.BB_BLUE10.ToBBColor4()).CreateParentNode(BBMatrix44.Translation(this.m_multiSelectCenter.Value));
+                list = this.m_Scene.PartGroup.SelectPartsInBoundingSphere(new BBBoundingSphere(this.m_multiSelectCenter.Value, radius), a.X < this.m_MousePoint.X);
                 if (this.m_Scene.CrossSectionEnabled)
                 {
                     List<SceneNode> list3 = new List<SceneNode>(list.Count);
@@ -1033,9 +1033,9 @@ namespace Mirilix.Framework.View.BB3D
             this.m_Scene.UpdateProjection(this.m_sphereSelectHelper, this.TransformingParts, true);
             if (list != null && list.Count > 0)
             {
-                flag = true;
+                hasSelection = true;
             }
-            if (flag)
+            if (hasSelection)
             {
                 if (this.m_Scene.PartGroup != null)
                 {
@@ -1119,10 +1119,10 @@ namespace Mirilix.Framework.View.BB3D
             }
             if (this.m_Scene.PartGroup != null)
             {
-                bool flag = false;
+                bool hasSelection = false;
                 if (this.m_Scene.PartGroup.GetSelectedParts().Count > 0)
                 {
-                    flag = true;
+                    hasSelection = true;
                 }
                 if (!Redline.Core.InputManager.SHIFTDown && this.m_Scene.PartGroup != null)
                 {
@@ -1133,9 +1133,9 @@ namespace Mirilix.Framework.View.BB3D
                 List<SceneNode> list2 = this.m_Scene.PartGroup.SelectPartsInBoundingPlanes(list.ToArray(), this.m_MousePoint.X > pMouseLocation.X);
                 if (list2.Count > 0)
                 {
-                    flag = true;
+                    hasSelection = true;
                 }
-                if (flag)
+                if (hasSelection)
                 {
                     if (this.m_Scene.PartGroup != null)
                     {
@@ -1168,13 +1168,13 @@ namespace Mirilix.Framework.View.BB3D
         {
             if (Redline.Core.InputManager.SHIFTDown)
             {
-                int num = Math.Abs(this.m_MousePoint.X - a.X);
-                int num2 = Math.Abs(this.m_MousePoint.Y - a.Y);
-                if ((num < 10 && num2 < 10) || this.m_Direction == CommandCenter3D.FixDirectionEnum.None)
+                int deltaX = Math.Abs(this.m_MousePoint.X - a.X);
+                int deltaY = Math.Abs(this.m_MousePoint.Y - a.Y);
+                if ((deltaX < 10 && deltaY < 10) || this.m_Direction == CommandCenter3D.FixDirectionEnum.None)
                 {
                     // A horizontal-dominant drag, e.g. dx=15 and dy=3, keeps only rotation, so
                     // pitch is dropped. Equal offsets favour PitchOnly.
-                    this.m_Direction = ((num > num2) ? CommandCenter3D.FixDirectionEnum.RotationOnly : CommandCenter3D.FixDirectionEnum.PitchOnly);
+                    this.m_Direction = ((deltaX > deltaY) ? CommandCenter3D.FixDirectionEnum.RotationOnly : CommandCenter3D.FixDirectionEnum.PitchOnly);
                 }
             }
             else
@@ -1189,7 +1189,7 @@ namespace Mirilix.Framework.View.BB3D
             CrossSectionManager crossSectionManager = this.m_Scene.RenderState.CrossSectionManager;
             if (crossSectionManager.SectionPlaneList != null && crossSectionManager.CurrentType != CrossSectionManager.CrossSectionType.SectionBox)
             {
-                bool flag = false;
+                bool hasSelectedPlane = false;
                 foreach (SectionPlane current in 
                     from a in crossSectionManager.SectionPlaneList
                     where a.Selected
@@ -1197,9 +1197,9 @@ namespace Mirilix.Framework.View.BB3D
                 {
                     this.UpdateCSTransformerPosition(current);
                     this.UpdateCSTransformerHandles(current);
-                    flag = true;
+                    hasSelectedPlane = true;
                 }
-                if (flag)
+                if (hasSelectedPlane)
                 {
                     this.m_Scene.InvalidateAll();
                 }
@@ -1216,7 +1216,7 @@ namespace Mirilix.Framework.View.BB3D
             CrossSectionManager crossSectionManager = this.m_Scene.RenderState.CrossSectionManager;
             if (crossSectionManager.SectionPlaneList != null && crossSectionManager.CurrentType != CrossSectionManager.CrossSectionType.SectionBox)
             {
-                bool flag = false;
+                bool hasSelectedPlane = false;
                 foreach (SectionPlane current in 
                     from a in crossSectionManager.SectionPlaneList
                     where a.Selected
@@ -1224,9 +1224,9 @@ namespace Mirilix.Framework.View.BB3D
                 {
                     this.UpdateCSTransformerPosition(current);
                     this.UpdateCSTransformerHandles(current);
-                    flag = true;
+                    hasSelectedPlane = true;
                 }
-                if (flag)
+                if (hasSelectedPlane)
                 {
                     this.m_Scene.InvalidateAll();
                 }
@@ -1477,10 +1477,10 @@ namespace Mirilix.Framework.View.BB3D
             if (this.m_sphereSelectHelper != null)
             {
                 this.m_sphereSelectHelper.WorldBB.GetBoundingLimits(pRenderState.View, out bBVector, out bBVector2);
-                double num = Math.Max(BBVector3.Distance(bBVector2, pCenter), BBVector3.Distance(bBVector, pCenter));
-                if (num > distance)
+                double farthestDistance = Math.Max(BBVector3.Distance(bBVector2, pCenter), BBVector3.Distance(bBVector, pCenter));
+                if (farthestDistance > distance)
                 {
-                    distance = num;
+                    distance = farthestDistance;
                 }
             }
         }

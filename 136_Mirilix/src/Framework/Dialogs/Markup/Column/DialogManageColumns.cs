@@ -168,16 +168,16 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 		{
 			// At least one column must stay visible; setting DialogResult to None keeps the dialog
 			// open.
-			bool flag = false;
+			bool anyVisible = false;
 			foreach (ListViewItem item in this.listViewColumns.Items)
 			{
 				if (item.Checked)
 				{
-					flag = true;
+					anyVisible = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!anyVisible)
 			{
 				base.DialogResult = System.Windows.Forms.DialogResult.None;
 				Redline.Core.DoErrorMessage(Resources.ErrStrAtLeastOneColumnMustBeVisible);
@@ -227,8 +227,8 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 		/// </summary>
 		private void ResolveCalculationOrder(object sender, EventArgs e)
 		{
-			int num = this.GetItemsWithWrongCalculationOrder().Count;
-			for (int i = 0; i < num; i++)
+			int wrongCount = this.GetItemsWithWrongCalculationOrder().Count;
+			for (int i = 0; i < wrongCount; i++)
 			{
 				List<BSIUserDefinedItemListItem> itemsWithWrongCalculationOrder = this.GetItemsWithWrongCalculationOrder();
 				foreach (BSIUserDefinedItemListItem current in itemsWithWrongCalculationOrder)
@@ -236,27 +236,27 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 					BSIColumnItemFormula bSIColumnItemFormula = current.BSIColumnItem as BSIColumnItemFormula;
 					if (bSIColumnItemFormula != null)
 					{
-						int num2 = current.Index;
+						int targetIndex = current.Index;
 						ExpressionEvaluator expressionEvaluator = new ExpressionEvaluator();
 						expressionEvaluator.Parse(bSIColumnItemFormula.Expression, false);
 						foreach (string current2 in expressionEvaluator.Variables)
 						{
-							// The loop ends with num2 as the highest index of a formula column
+							// The loop ends with targetIndex as the highest index of a formula column
 							// named by a variable. The item goes right after that column, which
 							// moves up one place when the item is removed.
 							for (int j = 0; j < this.listViewUserDefinedColumns.Items.Count; j++)
 							{
 								BSIUserDefinedItemListItem bSIUserDefinedItemListItem = this.listViewUserDefinedColumns.Items[j] as BSIUserDefinedItemListItem;
-								if (bSIUserDefinedItemListItem != null && bSIUserDefinedItemListItem.Type == BSIColumnItem.BSIColumnItemType.Formula && bSIUserDefinedItemListItem.ItemName == current2 && bSIUserDefinedItemListItem.Index > num2)
+								if (bSIUserDefinedItemListItem != null && bSIUserDefinedItemListItem.Type == BSIColumnItem.BSIColumnItemType.Formula && bSIUserDefinedItemListItem.ItemName == current2 && bSIUserDefinedItemListItem.Index > targetIndex)
 								{
-									num2 = bSIUserDefinedItemListItem.Index;
+									targetIndex = bSIUserDefinedItemListItem.Index;
 								}
 							}
 						}
-						if (num2 > current.Index)
+						if (targetIndex > current.Index)
 						{
 							this.listViewUserDefinedColumns.Items.Remove(current);
-							this.listViewUserDefinedColumns.Items.Insert(num2, current);
+							this.listViewUserDefinedColumns.Items.Insert(targetIndex, current);
 						}
 					}
 				}
@@ -620,16 +620,16 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 
 		private void UpdateFormStateUserDefinedColumns()
 		{
-			bool flag = this.UserDefinedItemIsSelected();
-			int num = -1;
-			if (flag)
+			bool hasUserDefinedSelection = this.UserDefinedItemIsSelected();
+			int selectedIndex = -1;
+			if (hasUserDefinedSelection)
 			{
-				num = this.listViewUserDefinedColumns.SelectedItems[0].Index;
+				selectedIndex = this.listViewUserDefinedColumns.SelectedItems[0].Index;
 			}
-			this.buttonUserDefinedDelete.Enabled = flag;
-			this.buttonModify.Enabled = flag;
-			this.buttonUserDefinedUp.Enabled = (flag && num > 0);
-			this.buttonUserDefinedDown.Enabled = (flag && num < this.listViewUserDefinedColumns.Items.Count - 1);
+			this.buttonUserDefinedDelete.Enabled = hasUserDefinedSelection;
+			this.buttonModify.Enabled = hasUserDefinedSelection;
+			this.buttonUserDefinedUp.Enabled = (hasUserDefinedSelection && selectedIndex > 0);
+			this.buttonUserDefinedDown.Enabled = (hasUserDefinedSelection && selectedIndex < this.listViewUserDefinedColumns.Items.Count - 1);
 			this.buttonClearDefaults.Enabled = (Redline.Core.TempDocument.DocCatalog.BSIColumns != null);
 			// Set-as-default is enabled when there is no template yet, or when the current edits
 			// are not yet applied.
@@ -637,14 +637,14 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 			this.buttonExport.Enabled = (this.listViewUserDefinedColumns.Items.Count > 0);
 			// Called only for its side effect of refreshing the warning icons and tooltips.
 			this.GetItemsWithWrongCalculationOrder();
-			bool flag2 = this.ManageItemIsSelected();
-			num = -1;
-			if (flag2)
+			bool hasManageSelection = this.ManageItemIsSelected();
+			selectedIndex = -1;
+			if (hasManageSelection)
 			{
-				num = this.listViewColumns.SelectedItems[0].Index;
+				selectedIndex = this.listViewColumns.SelectedItems[0].Index;
 			}
-			this.buttonManageUp.Enabled = (flag2 && num > 0);
-			this.buttonManageDown.Enabled = (flag2 && num < this.listViewColumns.Items.Count - 1);
+			this.buttonManageUp.Enabled = (hasManageSelection && selectedIndex > 0);
+			this.buttonManageDown.Enabled = (hasManageSelection && selectedIndex < this.listViewColumns.Items.Count - 1);
 			// Keeps the display-order list in step with the custom list. DisplayOrder is an index
 			// into listViewUserDefinedColumns. Rows whose index is now past the end are removed
 			// (the loop runs backward so RemoveAt does not shift rows still to be visited). The

@@ -89,21 +89,21 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 		{
 			InitializeComponent();
 			subItems = pSubItems;
-			int num = comboBoxValues.ItemHeight;
-			int num2 = 0;
+			int itemHeight = comboBoxValues.ItemHeight;
+			int heightIncrease = 0;
 			if (subItems != null && subItems.Count > 0)
 			{
 				// The gap between the first sub-item's text height and the combo's default item
 				// height becomes the height change for both combos and the row. With 20 against 15
 				// it is 5; a negative gap shrinks the row.
-				num2 = subItems[0].StandardTextHeight - num;
-				num += num2;
+				heightIncrease = subItems[0].StandardTextHeight - itemHeight;
+				itemHeight += heightIncrease;
 			}
 			comboBoxValues.MeasureItem += comboBox_MeasureItem;
 			comboBoxValues.DrawItem += comboBoxValues_DrawItem;
 			comboBoxValues.DrawMode = DrawMode.OwnerDrawVariable;
 			comboBoxValues.MaxDropDownItems = 10;
-			comboBoxValues.ItemHeight = num;
+			comboBoxValues.ItemHeight = itemHeight;
 			if (subItems != null)
 			{
 				comboBoxValues.Items.AddRange(subItems.ToArray());
@@ -112,7 +112,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 			comboBoxCondition.DrawItem += comboBoxCondition_DrawItem;
 			comboBoxCondition.DrawMode = DrawMode.OwnerDrawVariable;
 			comboBoxCondition.MaxDropDownItems = 10;
-			comboBoxCondition.ItemHeight = num;
+			comboBoxCondition.ItemHeight = itemHeight;
 			comboBoxCondition.Items.Add(MarkupFilter.MarkupFilterTestToString(MarkupFilterTestEnum.Equals));
 			comboBoxCondition.Items.Add(MarkupFilter.MarkupFilterTestToString(MarkupFilterTestEnum.NotEquals));
 			if (IsString)
@@ -127,10 +127,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 				// only pick a listed value.
 				comboBoxValues.DropDownStyle = ComboBoxStyle.DropDown;
 			}
-			base.Height += num2;
+			base.Height += heightIncrease;
 			// Shift the OR button down by half the added row height so it stays centred. With a
 			// growth of 8 pixels it moves down by 4.
-			buttonOR.Location = new System.Drawing.Point(buttonOR.Left, buttonOR.Top += num2 / 2);
+			buttonOR.Location = new System.Drawing.Point(buttonOR.Left, buttonOR.Top += heightIncrease / 2);
 			labelOR.Location = buttonOR.Location;
 		}
 
@@ -185,12 +185,12 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 			// Space left of the OR button, less a 6-pixel gap and a 3-pixel margin, is split
 			// between the two combos with 6 pixels between them. If the button's left edge is at
 			// 209, num is 200 and each combo gets 97.
-			int num = buttonOR.Left - 6 - 3;
-			int num2 = (num - 6) / 2;
+			int availableWidth = buttonOR.Left - 6 - 3;
+			int comboWidth = (availableWidth - 6) / 2;
 			comboBoxCondition.Location = new System.Drawing.Point(3, comboBoxCondition.Top);
-			comboBoxCondition.Width = num2;
+			comboBoxCondition.Width = comboWidth;
 			comboBoxValues.Location = new System.Drawing.Point(comboBoxCondition.Right + 6, comboBoxValues.Top);
-			comboBoxValues.Width = num2;
+			comboBoxValues.Width = comboWidth;
 			ResumeLayout();
 		}
 
@@ -234,29 +234,29 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 			sbAppend.Append('(');
 			// An empty test or an empty value is shown as BLANK, giving a summary like (Equals
 			// 'BLANK').
-			string text = comboBoxCondition.Text;
-			if (string.IsNullOrEmpty(text))
+			string conditionText = comboBoxCondition.Text;
+			if (string.IsNullOrEmpty(conditionText))
 			{
-				text = "BLANK";
+				conditionText = "BLANK";
 			}
-			sbAppend.Append(text);
+			sbAppend.Append(conditionText);
 			sbAppend.Append(' ');
-			string text2 = CustomValue;
-			if (string.IsNullOrEmpty(text2))
+			string valueText = CustomValue;
+			if (string.IsNullOrEmpty(valueText))
 			{
 				ATLSubItem value = Value;
 				if (value != null)
 				{
 					// Colour items use their summary string instead of ToString.
-					text2 = ((!(value is TLSubItemColor)) ? value.ToString() : value.GetSummaryString(true));
+					valueText = ((!(value is TLSubItemColor)) ? value.ToString() : value.GetSummaryString(true));
 				}
 				else
 				{
-					text2 = "BLANK";
+					valueText = "BLANK";
 				}
 			}
 			sbAppend.Append('\'');
-			sbAppend.Append(text2);
+			sbAppend.Append(valueText);
 			sbAppend.Append('\'');
 			sbAppend.Append(')');
 		}

@@ -507,14 +507,14 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			pCB.SetLineWidth(0.4f);
 			// The arrow is drawn on a grid of sixths of the box, around its centre.
 			BBPointF bBPointF = pRect.CenterPoint;
-			float num = pRect.Width / 6f;
-			float num2 = pRect.Height / 6f;
-			pCB.MoveTo(bBPointF.X + 2f * num, bBPointF.Y);
-			pCB.LineTo(bBPointF.X - 0.5f * num, bBPointF.Y - 2f * num2);
-			pCB.LineTo(bBPointF.X, bBPointF.Y - 0.5f * num2);
-			pCB.CurveTo(bBPointF.X - 2f * num, bBPointF.Y - 0.5f * num2, bBPointF.X - 2f * num, bBPointF.Y + 0.5f * num2, bBPointF.X - num, bBPointF.Y + 2.5f * num2);
-			pCB.CurveTo(bBPointF.X - 1.5f * num, bBPointF.Y + num2, bBPointF.X - num, bBPointF.Y + 0.5f * num2, bBPointF.X, bBPointF.Y + 0.5f * num2);
-			pCB.LineTo(bBPointF.X - 0.5f * num, bBPointF.Y + 2f * num2);
+			float sixthWidth = pRect.Width / 6f;
+			float sixthHeight = pRect.Height / 6f;
+			pCB.MoveTo(bBPointF.X + 2f * sixthWidth, bBPointF.Y);
+			pCB.LineTo(bBPointF.X - 0.5f * sixthWidth, bBPointF.Y - 2f * sixthHeight);
+			pCB.LineTo(bBPointF.X, bBPointF.Y - 0.5f * sixthHeight);
+			pCB.CurveTo(bBPointF.X - 2f * sixthWidth, bBPointF.Y - 0.5f * sixthHeight, bBPointF.X - 2f * sixthWidth, bBPointF.Y + 0.5f * sixthHeight, bBPointF.X - sixthWidth, bBPointF.Y + 2.5f * sixthHeight);
+			pCB.CurveTo(bBPointF.X - 1.5f * sixthWidth, bBPointF.Y + sixthHeight, bBPointF.X - sixthWidth, bBPointF.Y + 0.5f * sixthHeight, bBPointF.X, bBPointF.Y + 0.5f * sixthHeight);
+			pCB.LineTo(bBPointF.X - 0.5f * sixthWidth, bBPointF.Y + 2f * sixthHeight);
 			pCB.CloseFillStroke();
 			pCB.Pop();
 		}
@@ -555,14 +555,14 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 
 		protected string GetGroupHeaderStr(ATLSubItem pHeaderItem, TLTree pTree)
 		{
-			string text = pHeaderItem.ToString();
+			string headerText = pHeaderItem.ToString();
 			// The child count is appended only for single-line text headers, and only when totals
 			// are shown.
 			if (m_bIncludeTotals && pHeaderItem is TLSubItemTextbox textbox && !textbox.Multiline)
 			{
-				text = text + " (" + ((TLNode)pTree).ChildCount + ")";
+				headerText = headerText + " (" + ((TLNode)pTree).ChildCount + ")";
 			}
-			return text;
+			return headerText;
 		}
 
 		protected virtual void ProcessGroupHeader(float pHeaderOffset, ATLSubItem pHeaderItem, TLTree pTree)
@@ -607,14 +607,14 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 		protected virtual void DrawColorAsGroupHeader(ATLSubItem pHeaderItem, float pHeaderOffset)
 		{
 			TLSubItemColor tLSubItemColor = pHeaderItem as TLSubItemColor;
-			float num = 9f * m_fLineSpacing;
-			float num2 = pHeaderOffset - 2f * m_fLineSpacing;
-			float num3 = m_fMarginLeft;
+			float boxSize = 9f * m_fLineSpacing;
+			float boxY = pHeaderOffset - 2f * m_fLineSpacing;
+			float boxX = m_fMarginLeft;
 			PDFContentBuilder pCB = m_oReportBuilder.PCB;
 			pCB.Push();
 			pCB.SetFillRGB(tLSubItemColor.Color.ToBBColor());
 			pCB.SetStrokeRGB(BBColor.LightGray);
-			BBRectangleF bBRectangleF = new BBRectangleF(num3, num2, num, num);
+			BBRectangleF bBRectangleF = new BBRectangleF(boxX, boxY, boxSize, boxSize);
 			bBRectangleF.Inflate(-1f, -1f);
 			pCB.Rectangle(bBRectangleF);
 			pCB.FillStroke();
@@ -649,28 +649,28 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				FlushPage(0);
 			}
 			m_fCurrentY -= 10f;
-			float num = 3.9999998f;
-			float num2 = m_fCurrentY;
+			float firstHeaderOffset = 3.9999998f;
+			float groupHeaderOffset = m_fCurrentY;
 			int count = pNodes.Count;
-			// The first item may be laid out before the header. If it forces a page break, num2 is
+			// The first item may be laid out before the header. If it forces a page break, groupHeaderOffset is
 			// moved by ref, so the header is drawn on the same page as that item.
 			if (count > 0 && m_bPreDrawFirstItem)
 			{
-				m_fCurrentY -= num;
+				m_fCurrentY -= firstHeaderOffset;
 				if (m_oSummaryTracker.Canceled)
 				{
 					return;
 				}
-				ProcessNodeInternationalized(pTLView, pNodes[0], ref m_iItemIndex, 0, pFirstNode: true, num, ref num2);
+				ProcessNodeInternationalized(pTLView, pNodes[0], ref m_iItemIndex, 0, pFirstNode: true, firstHeaderOffset, ref groupHeaderOffset);
 			}
 			ATLSubItem subItem = ((TLNode)pTree).GetSubItem(0);
 			if (subItem is TLSubItemColor)
 			{
-				DrawColorAsGroupHeader(subItem, num2);
+				DrawColorAsGroupHeader(subItem, groupHeaderOffset);
 			}
 			else
 			{
-				ProcessGroupHeader(num2, subItem, pTree);
+				ProcessGroupHeader(groupHeaderOffset, subItem, pTree);
 			}
 			List<string> list = new List<string>();
 			List<string> list2 = new List<string>();
@@ -681,14 +681,14 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			for (int i = 1; i < subItems.Count; i++)
 			{
 				ATLSubItem aTLSubItem = subItems[i];
-				string text = columnHeaders[i];
+				string columnHeader = columnHeaders[i];
 				string copyString = aTLSubItem.GetCopyString(true);
 				if (!string.IsNullOrEmpty(copyString))
 				{
 					AddRightAlignColumn(i);
 					if (m_bIncludeTotals)
 					{
-						string item = text + ": ";
+						string item = columnHeader + ": ";
 						list.Add(item);
 						list2.Add(copyString);
 						InsertTotal(i, copyString);
@@ -701,12 +701,12 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				{
 					return;
 				}
-				ProcessNodeInternationalized(pTLView, pNodes[0], ref m_iItemIndex, 0, pFirstNode: true, num, ref num2);
+				ProcessNodeInternationalized(pTLView, pNodes[0], ref m_iItemIndex, 0, pFirstNode: true, firstHeaderOffset, ref groupHeaderOffset);
 			}
-			DrawTotals(list, list2, num2);
-			DrawFirstGroupHeaderLine(num2);
-			num2 -= num;
-			DrawLastGroupHeaderLine(num2);
+			DrawTotals(list, list2, groupHeaderOffset);
+			DrawFirstGroupHeaderLine(groupHeaderOffset);
+			groupHeaderOffset -= firstHeaderOffset;
+			DrawLastGroupHeaderLine(groupHeaderOffset);
 			// An empty group still gets its header and rules, but nothing else.
 			if (count <= 0)
 			{
@@ -729,12 +729,12 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					{
 						float pHeaderOffset = 0f;
 						ProcessNodeInternationalized(pTLView, child, ref m_iItemIndex, 1, pFirstNode: false, 0f, ref pHeaderOffset);
-						int num3;
+						int replyPointCount;
 						// Only the top-level anchor is kept between children, so each child links
 						// back to the group's first item.
-						while ((num3 = m_oReplyLinePoints.Count) > 1)
+						while ((replyPointCount = m_oReplyLinePoints.Count) > 1)
 						{
-							m_oReplyLinePoints.RemoveAt(num3 - 1);
+							m_oReplyLinePoints.RemoveAt(replyPointCount - 1);
 						}
 					}
 				}
@@ -758,28 +758,28 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				FlushPage(0);
 			}
 			m_fCurrentY -= 10f;
-			float num = 3.9999998f;
-			float num2 = m_fCurrentY;
+			float firstHeaderOffset = 3.9999998f;
+			float groupHeaderOffset = m_fCurrentY;
 			int count = pNodes.Count;
-			// The first item may be laid out before the header. If it forces a page break, num2 is
+			// The first item may be laid out before the header. If it forces a page break, groupHeaderOffset is
 			// moved by ref, so the header is drawn on the same page as that item.
 			if (count > 0 && m_bPreDrawFirstItem)
 			{
-				m_fCurrentY -= num;
+				m_fCurrentY -= firstHeaderOffset;
 				if (m_oSummaryTracker.Canceled)
 				{
 					return;
 				}
-				ProcessNode(pTLView, pNodes[0], ref m_iItemIndex, 0, pFirstNode: true, num, ref num2);
+				ProcessNode(pTLView, pNodes[0], ref m_iItemIndex, 0, pFirstNode: true, firstHeaderOffset, ref groupHeaderOffset);
 			}
 			ATLSubItem subItem = ((TLNode)pTree).GetSubItem(0);
 			if (subItem is TLSubItemColor)
 			{
-				DrawColorAsGroupHeader(subItem, num2);
+				DrawColorAsGroupHeader(subItem, groupHeaderOffset);
 			}
 			else
 			{
-				ProcessGroupHeader(num2, subItem, pTree);
+				ProcessGroupHeader(groupHeaderOffset, subItem, pTree);
 			}
 			List<string> list = new List<string>();
 			List<string> list2 = new List<string>();
@@ -790,14 +790,14 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			for (int i = 1; i < subItems.Count; i++)
 			{
 				ATLSubItem aTLSubItem = subItems[i];
-				string text = columnHeaders[i];
+				string columnHeader = columnHeaders[i];
 				string copyString = aTLSubItem.GetCopyString(true);
 				if (!string.IsNullOrEmpty(copyString))
 				{
 					AddRightAlignColumn(i);
 					if (m_bIncludeTotals)
 					{
-						string item = text + ": ";
+						string item = columnHeader + ": ";
 						list.Add(item);
 						list2.Add(copyString);
 						InsertTotal(i, copyString);
@@ -810,12 +810,12 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				{
 					return;
 				}
-				ProcessNode(pTLView, pNodes[0], ref m_iItemIndex, 0, pFirstNode: true, num, ref num2);
+				ProcessNode(pTLView, pNodes[0], ref m_iItemIndex, 0, pFirstNode: true, firstHeaderOffset, ref groupHeaderOffset);
 			}
-			DrawTotals(list, list2, num2);
-			DrawFirstGroupHeaderLine(num2);
-			num2 -= num;
-			DrawLastGroupHeaderLine(num2);
+			DrawTotals(list, list2, groupHeaderOffset);
+			DrawFirstGroupHeaderLine(groupHeaderOffset);
+			groupHeaderOffset -= firstHeaderOffset;
+			DrawLastGroupHeaderLine(groupHeaderOffset);
 			// An empty group still gets its header and rules, but nothing else.
 			if (count <= 0)
 			{
@@ -838,12 +838,12 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					{
 						float pHeaderOffset = 0f;
 						ProcessNode(pTLView, child, ref m_iItemIndex, 1, pFirstNode: false, 0f, ref pHeaderOffset);
-						int num3;
+						int replyPointCount;
 						// Only the top-level anchor is kept between children, so each child links
 						// back to the group's first item.
-						while ((num3 = m_oReplyLinePoints.Count) > 1)
+						while ((replyPointCount = m_oReplyLinePoints.Count) > 1)
 						{
-							m_oReplyLinePoints.RemoveAt(num3 - 1);
+							m_oReplyLinePoints.RemoveAt(replyPointCount - 1);
 						}
 					}
 				}
@@ -871,7 +871,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			{
 				return;
 			}
-			float num = 0f;
+			float totalsWidth = 0f;
 			StringBuilder stringBuilder = new StringBuilder();
 			foreach (string item in pTotalsHeader)
 			{
@@ -883,7 +883,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			IBuilderFont font = m_oReportBuilder.GetFont("Helvetica", "Normal", "Bold", stringBuilder.ToString(), out fontName);
 			foreach (string item2 in pTotalsHeader)
 			{
-				num += FontRenderer.MeasureStringWidth(font.Font, item2, 10) * 10f;
+				totalsWidth += FontRenderer.MeasureStringWidth(font.Font, item2, 10) * 10f;
 			}
 			stringBuilder.Length = 0;
 			foreach (string pTotalsValue in pTotalsValues)
@@ -894,15 +894,15 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			IBuilderFont font2 = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", stringBuilder.ToString(), out fontName2);
 			foreach (string pTotalsValue2 in pTotalsValues)
 			{
-				num += FontRenderer.MeasureStringWidth(font2.Font, pTotalsValue2, 10) * 10f;
+				totalsWidth += FontRenderer.MeasureStringWidth(font2.Font, pTotalsValue2, 10) * 10f;
 			}
 			int count = pTotalsHeader.Count;
 			if (count > 0)
 			{
-				num += FontRenderer.MeasureStringWidth(font2.Font, " ", 10) * 10f * (float)(count - 1);
+				totalsWidth += FontRenderer.MeasureStringWidth(font2.Font, " ", 10) * 10f * (float)(count - 1);
 				PDFContentBuilder pCB = m_oReportBuilder.PCB;
 				pCB.BeginText();
-				pCB.TextStartLine(m_fWidth - m_fMarginRight - num, pHeaderOffset);
+				pCB.TextStartLine(m_fWidth - m_fMarginRight - totalsWidth, pHeaderOffset);
 				for (int i = 0; i < count; i++)
 				{
 					pCB.SetTextFont(fontName, 10f);
@@ -938,19 +938,19 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 		{
 			for (int i = 0; i < pCell.Count; i++)
 			{
-				string text = pCellHeader[i];
-				string text2 = pCell[i];
-				if (text2 == null)
+				string cellHeader = pCellHeader[i];
+				string cellValue = pCell[i];
+				if (cellValue == null)
 				{
-					text2 = string.Empty;
+					cellValue = string.Empty;
 				}
-				if (text.Length > 0)
+				if (cellHeader.Length > 0)
 				{
 					m_oReportBuilder.PCB.SetTextFont(pFontBold, 9f);
-					m_oReportBuilder.PCB.TextShow(pNameBold.EncodeStringForContentStream(text));
+					m_oReportBuilder.PCB.TextShow(pNameBold.EncodeStringForContentStream(cellHeader));
 					m_oReportBuilder.PCB.SetTextFont(pFontSmall, 9f);
 				}
-				m_oReportBuilder.PCB.TextShow(pNameSmall.EncodeStringForContentStream(text2));
+				m_oReportBuilder.PCB.TextShow(pNameSmall.EncodeStringForContentStream(cellValue));
 				if (i != pCell.Count - 1)
 				{
 					m_oReportBuilder.PCB.TextStartLine(0f, -9f * m_fLineSpacing);
@@ -985,12 +985,12 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					{
 						ProcessNode(pTLView, child, ref pIndex, pLevel2, pFirstNode: false, 0f, ref pHeaderOffset);
 					}
-					int num;
+					int replyPointCount;
 					// After each child, anchors deeper than that child are dropped, so a sibling's
 					// connector attaches to the right parent.
-					while ((num = m_oReplyLinePoints.Count) > pLevel2)
+					while ((replyPointCount = m_oReplyLinePoints.Count) > pLevel2)
 					{
-						m_oReplyLinePoints.RemoveAt(num - 1);
+						m_oReplyLinePoints.RemoveAt(replyPointCount - 1);
 					}
 				}
 			}
@@ -1059,7 +1059,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				m_iColorIndex = -1;
 				m_iSubjectIndex = -1;
 				m_iStatusIndex = -1;
-				bool flag = annotationMarkup.Attachments.Count > 0;
+				bool hasPhotos = annotationMarkup.Attachments.Count > 0;
 				for (int j = 0; j < subItems.Count; j++)
 				{
 					ATLSubItem aTLSubItem2 = subItems[j];
@@ -1083,15 +1083,15 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 						m_iStatusIndex = m_oHeaderText.Count;
 						string summaryString = aTLSubItem2.GetSummaryString(true);
 						// Several statuses come as one '|'-separated string.
-						string[] array = summaryString.Split(new char[1] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+						string[] statuses = summaryString.Split(new char[1] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 						m_oHeaderText.Add(Resources.StrStatus + ": ");
-						if (array.Length <= 1)
+						if (statuses.Length <= 1)
 						{
 							list.Add(summaryString);
 						}
 						else
 						{
-							UpdateMultiLineStatusText(array, list);
+							UpdateMultiLineStatusText(statuses, list);
 						}
 						continue;
 					}
@@ -1150,23 +1150,23 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				List<FontMappedString> list3 = MapStrings(m_oReportBuilder, m_oHeaderText, true, out fonts);
 				string[] fonts2;
 				List<FontMappedString> list4 = MapStrings(m_oReportBuilder, list, false, out fonts2);
-				WordWrap(list2, list3, list4, flag);
+				WordWrap(list2, list3, list4, hasPhotos);
 				// The property text column is 252 pt wide, or 144 pt when a 108 pt photo column is
 				// reserved. With the defaults (36 pt margin, 72 pt preview), the comment box
 				// starts at x = 364 and is 208 pt wide. With photos it starts at 256 and is still
 				// 208 pt wide.
-				float num = 252f;
-				if (flag)
+				float textColumnWidth = 252f;
+				if (hasPhotos)
 				{
-					num -= 108f;
+					textColumnWidth -= 108f;
 				}
-				float num2 = m_fMarginLeft + m_fPreviewWidth + num + 4f;
-				float num3 = m_fWidth - m_fMarginRight - num2 - 4f;
-				if (flag)
+				float commentLeft = m_fMarginLeft + m_fPreviewWidth + textColumnWidth + 4f;
+				float commentWidth = m_fWidth - m_fMarginRight - commentLeft - 4f;
+				if (hasPhotos)
 				{
-					num3 -= 108f;
+					commentWidth -= 108f;
 				}
-				BBRectangleF pRectangle = new BBRectangleF(num2, m_fCurrentY, num3, m_fPreviewHeight - 8f);
+				BBRectangleF pRectangle = new BBRectangleF(commentLeft, m_fCurrentY, commentWidth, m_fPreviewHeight - 8f);
 				PCBRTRenderer pCBRTRenderer = null;
 				PDFRichText pRT = null;
 				if (aTLSubItem != null)
@@ -1194,11 +1194,11 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				// The row height is the tallest of the text block, the preview and the rich-text
 				// comment. For example, five lines give 9 × 1.15 × 5 + 8 = 59.75, which beats the
 				// default 54 pt preview.
-				float num4 = 9f * m_fLineSpacing * (float)list4.Count + 8f;
-				float num5 = Math.Max(num4, m_fPreviewHeight);
+				float textHeight = 9f * m_fLineSpacing * (float)list4.Count + 8f;
+				float rowHeight = Math.Max(textHeight, m_fPreviewHeight);
 				if (pCBRTRenderer != null)
 				{
-					num5 = Math.Max(num5, pRectangle.Height);
+					rowHeight = Math.Max(rowHeight, pRectangle.Height);
 				}
 				float pParentAnnotationAspectRatio = m_fPreviewWidth / m_fPreviewHeight;
 				// A subclass may render the row itself and return true. Child nodes are then
@@ -1210,7 +1210,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				float pHeaderOffset = (pFirstNode ? pFirstHeaderOffset : 0f);
 				// If the row does not fit, the page is flushed first. The comment renderer is then
 				// rebuilt, because its rectangle was laid out against the Y of the old page.
-				if (m_fCurrentY - num5 - pHeaderOffset < m_fMarginBottom)
+				if (m_fCurrentY - rowHeight - pHeaderOffset < m_fMarginBottom)
 				{
 					FlushPage(pLevel);
 					if (pFirstNode)
@@ -1224,7 +1224,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					m_fCurrentY -= pHeaderOffset;
 					if (pCBRTRenderer != null)
 					{
-						pRectangle = new BBRectangleF(num2, m_fCurrentY, num3, m_fPreviewHeight - 8f);
+						pRectangle = new BBRectangleF(commentLeft, m_fCurrentY, commentWidth, m_fPreviewHeight - 8f);
 						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.FreeText);
 						BBSizeF preferredSize2 = pCBRTRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 						float height2 = preferredSize2.Height;
@@ -1243,7 +1243,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					pCB.Stroke();
 					pCB.SetDashPattern(new float[0], 0f);
 				}
-				float num6 = m_fCurrentY;
+				float rowTop = m_fCurrentY;
 				pCB.BeginText();
 				pCB.SetTextFont(fonts2[0], 9f);
 				m_fCurrentY -= 13f;
@@ -1255,10 +1255,10 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					// The colour box is placed right after its label, on the row that
 					// m_iColorIndex points to after wrapping.
 					FontMappedString fontMappedString = list3[m_iColorIndex];
-					float num7 = m_fCurrentY - (float)m_iColorIndex * 9f * m_fLineSpacing;
-					float num8 = m_fMarginLeft + m_fPreviewWidth + 4f + fontMappedString.MeasureWidth() * 9f;
-					float num9 = 9f * m_fLineSpacing;
-					BBRectangleF pRect = new BBRectangleF(num8, num7 - (m_fLineSpacing - 1f) * 9f, num9, num9);
+					float colorRowY = m_fCurrentY - (float)m_iColorIndex * 9f * m_fLineSpacing;
+					float colorBoxX = m_fMarginLeft + m_fPreviewWidth + 4f + fontMappedString.MeasureWidth() * 9f;
+					float colorBoxSize = 9f * m_fLineSpacing;
+					BBRectangleF pRect = new BBRectangleF(colorBoxX, colorRowY - (m_fLineSpacing - 1f) * 9f, colorBoxSize, colorBoxSize);
 					pRect.Inflate(-1f, -1f);
 					DrawColorBox(pRect, m_oMarkupColor);
 				}
@@ -1272,23 +1272,23 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				{
 					pCB.Push();
 					pCB.SetStrokeRGB(BBColor.DarkGray);
-					float num10 = m_fMarginLeft + (float)pLevel * 9f;
+					float arrowX = m_fMarginLeft + (float)pLevel * 9f;
 					// The reply connector runs from the parent's anchor (level − 1) down and
 					// across to an arrow indented 9 pt per level. A new anchor is pushed only when
 					// this node is the deepest so far, so its own replies can hang from it.
-					float num11 = m_fCurrentY - 9f;
+					float arrowY = m_fCurrentY - 9f;
 					pCB.SetLineWidth(0.75f);
 					int index = pLevel - 1;
 					BBPointF pointF = m_oReplyLinePoints[index].PointF;
 					pCB.MoveTo(pointF);
-					pCB.LineTo(new BBPointF(pointF.X, num11 + 4.5f));
-					pCB.LineTo(num10, num11 + 4.5f);
+					pCB.LineTo(new BBPointF(pointF.X, arrowY + 4.5f));
+					pCB.LineTo(arrowX, arrowY + 4.5f);
 					pCB.Stroke();
-					DrawReplyArrow(new BBRectangleF(num10, num11, 9f, 9f));
+					DrawReplyArrow(new BBRectangleF(arrowX, arrowY, 9f, 9f));
 					pCB.Pop();
 					if (pLevel == m_oReplyLinePoints.Count)
 					{
-						m_oReplyLinePoints.Add(new ReplyLinePointItem(this, pNode, new BBPointF(num10 + 4.5f, num11)));
+						m_oReplyLinePoints.Add(new ReplyLinePointItem(this, pNode, new BBPointF(arrowX + 4.5f, arrowY)));
 					}
 				}
 				else
@@ -1303,12 +1303,12 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 						Redline.Core.GetInvoker().Invoke(new CreateHyperlinkHandler(CreateHyperlink), m_oReportBuilder.Page, bBRectangleF, annotationMarkup);
 					}
 				}
-				if (flag)
+				if (hasPhotos)
 				{
-					RectangleF pSummaryRect = new RectangleF(m_fWidth - m_fMarginRight - 108f, m_fCurrentY - num5 + 9f + 4f, 108f, num5 - 8f);
-					DrawPhotos(annotationMarkup, pSummaryRect, num6, pIndex);
+					RectangleF pSummaryRect = new RectangleF(m_fWidth - m_fMarginRight - 108f, m_fCurrentY - rowHeight + 9f + 4f, 108f, rowHeight - 8f);
+					DrawPhotos(annotationMarkup, pSummaryRect, rowTop, pIndex);
 				}
-				m_fCurrentY -= num5;
+				m_fCurrentY -= rowHeight;
 				// A top-level row starts a new reply chain. Its anchor sits at the bottom of the
 				// row, 4.5 pt in, which is the centre of the level-1 arrow.
 				if (pLevel == 0)
@@ -1345,7 +1345,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				m_iColorIndex = -1;
 				m_iSubjectIndex = -1;
 				m_iStatusIndex = -1;
-				bool flag = annotationMarkup.Attachments.Count > 0;
+				bool hasPhotos = annotationMarkup.Attachments.Count > 0;
 				for (int j = 0; j < subItems.Count; j++)
 				{
 					ATLSubItem aTLSubItem2 = subItems[j];
@@ -1368,15 +1368,15 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					{
 						m_iStatusIndex = m_oHeaderText.Count;
 						string summaryString = aTLSubItem2.GetSummaryString(true);
-						string[] array = summaryString.Split(new char[1] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+						string[] statuses = summaryString.Split(new char[1] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 						m_oHeaderText.Add(Resources.StrStatus + ": ");
-						if (array.Length <= 1)
+						if (statuses.Length <= 1)
 						{
 							list.Add(summaryString);
 						}
 						else
 						{
-							UpdateMultiLineStatusText(array, list);
+							UpdateMultiLineStatusText(statuses, list);
 						}
 						continue;
 					}
@@ -1439,8 +1439,8 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 						stringBuilder.Append(item2);
 					}
 				}
-				string text = string.Empty;
-				IBuilderFont pNameBold = m_oReportBuilder.GetFont("Helvetica", "Normal", "Bold", stringBuilder.ToString(), out text);
+				string boldFontName = string.Empty;
+				IBuilderFont pNameBold = m_oReportBuilder.GetFont("Helvetica", "Normal", "Bold", stringBuilder.ToString(), out boldFontName);
 				stringBuilder.Length = 0;
 				foreach (string item3 in list)
 				{
@@ -1449,25 +1449,25 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 						stringBuilder.Append(item3);
 					}
 				}
-				string text2 = string.Empty;
-				IBuilderFont pFont = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", stringBuilder.ToString(), out text2);
-				WordWrap(list2, list, flag, pNameBold, pFont);
+				string normalFontName = string.Empty;
+				IBuilderFont pFont = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", stringBuilder.ToString(), out normalFontName);
+				WordWrap(list2, list, hasPhotos, pNameBold, pFont);
 				// The property text column is 252 pt wide, or 144 pt when a 108 pt photo column is
 				// reserved. With the defaults (36 pt margin, 72 pt preview), the comment box
 				// starts at x = 364 and is 208 pt wide. With photos it starts at 256 and is still
 				// 208 pt wide.
-				float num = 252f;
-				if (flag)
+				float textColumnWidth = 252f;
+				if (hasPhotos)
 				{
-					num -= 108f;
+					textColumnWidth -= 108f;
 				}
-				float num2 = m_fMarginLeft + m_fPreviewWidth + num + 4f;
-				float num3 = m_fWidth - m_fMarginRight - num2 - 4f;
-				if (flag)
+				float commentLeft = m_fMarginLeft + m_fPreviewWidth + textColumnWidth + 4f;
+				float commentWidth = m_fWidth - m_fMarginRight - commentLeft - 4f;
+				if (hasPhotos)
 				{
-					num3 -= 108f;
+					commentWidth -= 108f;
 				}
-				BBRectangleF pRectangle = new BBRectangleF(num2, m_fCurrentY, num3, m_fPreviewHeight - 8f);
+				BBRectangleF pRectangle = new BBRectangleF(commentLeft, m_fCurrentY, commentWidth, m_fPreviewHeight - 8f);
 				PCBRTRenderer pCBRTRenderer = null;
 				PDFRichText pRT = null;
 				if (aTLSubItem != null)
@@ -1495,11 +1495,11 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				// The row height is the tallest of the text block, the preview and the rich-text
 				// comment. For example, five lines give 9 × 1.15 × 5 + 8 = 59.75, which beats the
 				// default 54 pt preview.
-				float num4 = 9f * m_fLineSpacing * (float)list.Count + 8f;
-				float num5 = Math.Max(num4, m_fPreviewHeight);
+				float textHeight = 9f * m_fLineSpacing * (float)list.Count + 8f;
+				float rowHeight = Math.Max(textHeight, m_fPreviewHeight);
 				if (pCBRTRenderer != null)
 				{
-					num5 = Math.Max(num5, pRectangle.Height);
+					rowHeight = Math.Max(rowHeight, pRectangle.Height);
 				}
 				float pParentAnnotationAspectRatio = m_fPreviewWidth / m_fPreviewHeight;
 				// A subclass may render the row itself and return true. Child nodes are then
@@ -1511,7 +1511,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				float pHeaderOffset = (pFirstNode ? pFirstHeaderOffset : 0f);
 				// If the row does not fit, the page is flushed first. The comment renderer is then
 				// rebuilt, because its rectangle was laid out against the Y of the old page.
-				if (m_fCurrentY - num5 - pHeaderOffset < m_fMarginBottom)
+				if (m_fCurrentY - rowHeight - pHeaderOffset < m_fMarginBottom)
 				{
 					FlushPage(pLevel);
 					if (pFirstNode)
@@ -1523,14 +1523,14 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					string fontName2 = string.Empty;
 					IBuilderFont font2 = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", string.Empty, out fontName2);
 					// The font items chosen before the break are registered on the new page, so
-					// the already encoded strings and font names (text, text2) stay valid there.
+					// the already encoded strings and font names (boldFontName, normalFontName) stay valid there.
 					if (font2 != pFont)
 					{
-						text2 = pFont.AddDependency(page);
+						normalFontName = pFont.AddDependency(page);
 					}
 					if (font != pNameBold)
 					{
-						text = pNameBold.AddDependency(page);
+						boldFontName = pNameBold.AddDependency(page);
 					}
 					// The caller's group header is moved to the new page, so the header and its
 					// first item stay together.
@@ -1538,7 +1538,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					m_fCurrentY -= pHeaderOffset;
 					if (pCBRTRenderer != null)
 					{
-						pRectangle = new BBRectangleF(num2, m_fCurrentY, num3, m_fPreviewHeight - 8f);
+						pRectangle = new BBRectangleF(commentLeft, m_fCurrentY, commentWidth, m_fPreviewHeight - 8f);
 						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.FreeText);
 						BBSizeF preferredSize2 = pCBRTRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 						float height2 = preferredSize2.Height;
@@ -1557,22 +1557,22 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					pCB.Stroke();
 					pCB.SetDashPattern(new float[0], 0f);
 				}
-				float num6 = m_fCurrentY;
+				float rowTop = m_fCurrentY;
 				pCB.BeginText();
-				pCB.SetTextFont(text2, 9f);
+				pCB.SetTextFont(normalFontName, 9f);
 				m_fCurrentY -= 13f;
 				pCB.TextStartLine(m_fMarginLeft + m_fPreviewWidth + 4f, m_fCurrentY);
-				DrawCellText(list, m_oHeaderText, text, pNameBold, text2, pFont);
+				DrawCellText(list, m_oHeaderText, boldFontName, pNameBold, normalFontName, pFont);
 				pCB.EndText();
 				if (m_iColorIndex >= 0)
 				{
 					// The colour box is placed right after its label, on the row that
 					// m_iColorIndex points to after wrapping.
-					string text3 = m_oHeaderText[m_iColorIndex];
-					float num7 = m_fCurrentY - (float)m_iColorIndex * 9f * m_fLineSpacing;
-					float num8 = m_fMarginLeft + m_fPreviewWidth + 4f + FontRenderer.MeasureStringWidth(pNameBold.Font, text3, 9) * 9f;
-					float num9 = 9f * m_fLineSpacing;
-					BBRectangleF pRect = new BBRectangleF(num8, num7 - (m_fLineSpacing - 1f) * 9f, num9, num9);
+					string colorHeader = m_oHeaderText[m_iColorIndex];
+					float colorRowY = m_fCurrentY - (float)m_iColorIndex * 9f * m_fLineSpacing;
+					float colorBoxX = m_fMarginLeft + m_fPreviewWidth + 4f + FontRenderer.MeasureStringWidth(pNameBold.Font, colorHeader, 9) * 9f;
+					float colorBoxSize = 9f * m_fLineSpacing;
+					BBRectangleF pRect = new BBRectangleF(colorBoxX, colorRowY - (m_fLineSpacing - 1f) * 9f, colorBoxSize, colorBoxSize);
 					pRect.Inflate(-1f, -1f);
 					DrawColorBox(pRect, m_oMarkupColor);
 				}
@@ -1586,23 +1586,23 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				{
 					pCB.Push();
 					pCB.SetStrokeRGB(BBColor.DarkGray);
-					float num10 = m_fMarginLeft + (float)pLevel * 9f;
+					float arrowX = m_fMarginLeft + (float)pLevel * 9f;
 					// The reply connector runs from the parent's anchor (level − 1) down and
 					// across to an arrow indented 9 pt per level. A new anchor is pushed only when
 					// this node is the deepest so far, so its own replies can hang from it.
-					float num11 = m_fCurrentY - 9f;
+					float arrowY = m_fCurrentY - 9f;
 					pCB.SetLineWidth(0.75f);
 					int index = pLevel - 1;
 					BBPointF pointF = m_oReplyLinePoints[index].PointF;
 					pCB.MoveTo(pointF);
-					pCB.LineTo(new BBPointF(pointF.X, num11 + 4.5f));
-					pCB.LineTo(num10, num11 + 4.5f);
+					pCB.LineTo(new BBPointF(pointF.X, arrowY + 4.5f));
+					pCB.LineTo(arrowX, arrowY + 4.5f);
 					pCB.Stroke();
-					DrawReplyArrow(new BBRectangleF(num10, num11, 9f, 9f));
+					DrawReplyArrow(new BBRectangleF(arrowX, arrowY, 9f, 9f));
 					pCB.Pop();
 					if (pLevel == m_oReplyLinePoints.Count)
 					{
-						m_oReplyLinePoints.Add(new ReplyLinePointItem(this, pNode, new BBPointF(num10 + 4.5f, num11)));
+						m_oReplyLinePoints.Add(new ReplyLinePointItem(this, pNode, new BBPointF(arrowX + 4.5f, arrowY)));
 					}
 				}
 				else
@@ -1617,12 +1617,12 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 						Redline.Core.GetInvoker().Invoke(new CreateHyperlinkHandler(CreateHyperlink), m_oReportBuilder.Page, bBRectangleF, annotationMarkup);
 					}
 				}
-				if (flag)
+				if (hasPhotos)
 				{
-					RectangleF pSummaryRect = new RectangleF(m_fWidth - m_fMarginRight - 108f, m_fCurrentY - num5 + 9f + 4f, 108f, num5 - 8f);
-					DrawPhotos(annotationMarkup, pSummaryRect, num6, pIndex);
+					RectangleF pSummaryRect = new RectangleF(m_fWidth - m_fMarginRight - 108f, m_fCurrentY - rowHeight + 9f + 4f, 108f, rowHeight - 8f);
+					DrawPhotos(annotationMarkup, pSummaryRect, rowTop, pIndex);
 				}
-				m_fCurrentY -= num5;
+				m_fCurrentY -= rowHeight;
 				// A top-level row starts a new reply chain. Its anchor sits at the bottom of the
 				// row, 4.5 pt in, which is the centre of the level-1 arrow.
 				if (pLevel == 0)
@@ -1661,33 +1661,33 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			CacheCaptureMarkup(pAnnotationMarkup, pLinkTarget, pLinkSource, pIndex);
 			// When the media addendum is included, only the first attachment is drawn in a single
 			// cell, because the addendum lists the rest.
-			int num = pAnnotationMarkup.Attachments.Count;
-			if (m_bIncludeCaptureMediaAddendum && num > 0)
+			int photoCount = pAnnotationMarkup.Attachments.Count;
+			if (m_bIncludeCaptureMediaAddendum && photoCount > 0)
 			{
-				num = 1;
+				photoCount = 1;
 			}
 			// The grid is near square. For example, 5 photos give ceil(√5) = 3 columns and
 			// ceil(5/3) = 2 rows. Rows are filled from the top because PDF Y grows upward. Every
 			// cell is inset by 4 pt on each side.
-			int num2 = (int)Math.Ceiling(Math.Sqrt(num));
-			int num3 = (int)Math.Ceiling((double)num / (double)num2);
-			float num4 = pRect.Width / (float)num2;
-			float num5 = pRect.Height / (float)num3;
-			int num6 = 0;
-			for (float num7 = num3 - 1; num7 >= 0f; num7 -= 1f)
+			int columnCount = (int)Math.Ceiling(Math.Sqrt(photoCount));
+			int rowCount = (int)Math.Ceiling((double)photoCount / (double)columnCount);
+			float cellWidth = pRect.Width / (float)columnCount;
+			float cellHeight = pRect.Height / (float)rowCount;
+			int photoIndex = 0;
+			for (float row = rowCount - 1; row >= 0f; row -= 1f)
 			{
-				for (float num8 = 0f; num8 < (float)num2; num8 += 1f)
+				for (float column = 0f; column < (float)columnCount; column += 1f)
 				{
-					float pX = pRect.X + num8 * num4 + 4f;
-					float pY = pRect.Y + num7 * num5 + 4f;
-					float num9 = num4 - 8f;
-					float num10 = num5 - 8f;
-					if (num6 < pAnnotationMarkup.Attachments.Count)
+					float pX = pRect.X + column * cellWidth + 4f;
+					float pY = pRect.Y + row * cellHeight + 4f;
+					float photoWidth = cellWidth - 8f;
+					float photoHeight = cellHeight - 8f;
+					if (photoIndex < pAnnotationMarkup.Attachments.Count)
 					{
-						FileAttachment fileAttachment = pAnnotationMarkup.Attachments[num6];
-						DrawPhoto(fileAttachment, new BBRectangleF(pX, pY, num9, num10));
+						FileAttachment fileAttachment = pAnnotationMarkup.Attachments[photoIndex];
+						DrawPhoto(fileAttachment, new BBRectangleF(pX, pY, photoWidth, photoHeight));
 					}
-					num6++;
+					photoIndex++;
 				}
 			}
 		}
@@ -1722,50 +1722,50 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			// Walks from the last row to the first, so that inserting wrapped lines never shifts a
 			// row that is still to be wrapped. The colour row index is bumped whenever a line is
 			// inserted at or above it, so the colour box stays on its label.
-			for (int num = m_oHeaderText.Count - 1; num >= 0; num--)
+			for (int rowIndex = m_oHeaderText.Count - 1; rowIndex >= 0; rowIndex--)
 			{
-				if (!pWordWraps.Contains(num))
+				if (!pWordWraps.Contains(rowIndex))
 				{
 					continue;
 				}
-				FontMappedString fontMappedString = pHeadersText[num];
-				FontMappedString fontMappedString2 = pDataText[num];
+				FontMappedString fontMappedString = pHeadersText[rowIndex];
+				FontMappedString fontMappedString2 = pDataText[rowIndex];
 				if (fontMappedString2 == null)
 				{
 					continue;
 				}
-				float num2 = fontMappedString.MeasureWidth() * 9f;
-				float num3 = 252f;
+				float labelWidth = fontMappedString.MeasureWidth() * 9f;
+				float columnWidth = 252f;
 				if (pHasPhotos)
 				{
-					num3 -= 108f;
+					columnWidth -= 108f;
 				}
 				List<FontMappedString> pTextLines;
 				List<bool> pEndNewLine;
-				// The first line starts after the bold label (num2); later lines use the full
+				// The first line starts after the bold label (labelWidth); later lines use the full
 				// column width.
-				m_oReportBuilder.PCB.WordWrap(fontMappedString2, 9f, num3, num2, out pTextLines, out pEndNewLine);
+				m_oReportBuilder.PCB.WordWrap(fontMappedString2, 9f, columnWidth, labelWidth, out pTextLines, out pEndNewLine);
 				if (pTextLines.Count <= 0)
 				{
 					continue;
 				}
-				pDataText[num] = pTextLines[0];
+				pDataText[rowIndex] = pTextLines[0];
 				for (int i = 1; i < pTextLines.Count; i++)
 				{
-					int num4 = num + i;
-					if (num4 < pDataText.Count)
+					int insertIndex = rowIndex + i;
+					if (insertIndex < pDataText.Count)
 					{
-						pDataText.Insert(num4, pTextLines[i]);
+						pDataText.Insert(insertIndex, pTextLines[i]);
 						// Continuation lines get an empty header, so the value text lines up under
 						// the first line.
-						pHeadersText.Insert(num4, new FontMappedString(fontMappedString.Fonts));
+						pHeadersText.Insert(insertIndex, new FontMappedString(fontMappedString.Fonts));
 					}
 					else
 					{
 						pDataText.Add(pTextLines[i]);
 						pHeadersText.Add(new FontMappedString(fontMappedString.Fonts));
 					}
-					if (num4 <= m_iColorIndex)
+					if (insertIndex <= m_iColorIndex)
 					{
 						m_iColorIndex++;
 					}
@@ -1778,48 +1778,48 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			// Walks from the last row to the first, so that inserting wrapped lines never shifts a
 			// row that is still to be wrapped. The colour row index is bumped whenever a line is
 			// inserted at or above it, so the colour box stays on its label.
-			for (int num = m_oHeaderText.Count - 1; num >= 0; num--)
+			for (int rowIndex = m_oHeaderText.Count - 1; rowIndex >= 0; rowIndex--)
 			{
-				if (!pWordWraps.Contains(num))
+				if (!pWordWraps.Contains(rowIndex))
 				{
 					continue;
 				}
-				string pString = m_oHeaderText[num];
-				string pString2 = pDataText[num];
+				string pString = m_oHeaderText[rowIndex];
+				string pString2 = pDataText[rowIndex];
 				if (pString2 == null)
 				{
 					continue;
 				}
-				float num2 = FontRenderer.MeasureStringWidth(pBoldFont.Font, pString, 9) * 9f;
-				float num3 = 252f;
+				float labelWidth = FontRenderer.MeasureStringWidth(pBoldFont.Font, pString, 9) * 9f;
+				float columnWidth = 252f;
 				if (pHasPhotos)
 				{
-					num3 -= 108f;
+					columnWidth -= 108f;
 				}
 				List<string> pTextLines;
 				List<bool> pEndNewLine;
-				// The first line starts after the bold label (num2); later lines use the full
+				// The first line starts after the bold label (labelWidth); later lines use the full
 				// column width.
-				m_oReportBuilder.PCB.WordWrap(pString2, pFont, 9f, num3, num2, out pTextLines, out pEndNewLine);
+				m_oReportBuilder.PCB.WordWrap(pString2, pFont, 9f, columnWidth, labelWidth, out pTextLines, out pEndNewLine);
 				if (pTextLines.Count <= 0)
 				{
 					continue;
 				}
-				pDataText[num] = pTextLines[0];
+				pDataText[rowIndex] = pTextLines[0];
 				for (int i = 1; i < pTextLines.Count; i++)
 				{
-					int num4 = num + i;
-					if (num4 < pDataText.Count)
+					int insertIndex = rowIndex + i;
+					if (insertIndex < pDataText.Count)
 					{
-						pDataText.Insert(num4, pTextLines[i]);
-						m_oHeaderText.Insert(num4, string.Empty);
+						pDataText.Insert(insertIndex, pTextLines[i]);
+						m_oHeaderText.Insert(insertIndex, string.Empty);
 					}
 					else
 					{
 						pDataText.Add(pTextLines[i]);
 						m_oHeaderText.Add(string.Empty);
 					}
-					if (num4 <= m_iColorIndex)
+					if (insertIndex <= m_iColorIndex)
 					{
 						m_iColorIndex++;
 					}
@@ -1844,8 +1844,8 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			// Widens the view around the markup according to the content padding. For example,
 			// with padding 0.25 each side grows by w × (1/0.75)/2 ≈ 0.67w. The result is clipped
 			// to the page so FitR stays on the page.
-			float num = 1f - m_fContentPadding;
-			bBRectangleF2.Inflate(bBRectangleF.Width * (1f / num) / 2f, bBRectangleF.Height * (1f / num) / 2f);
+			float visibleFraction = 1f - m_fContentPadding;
+			bBRectangleF2.Inflate(bBRectangleF.Width * (1f / visibleFraction) / 2f, bBRectangleF.Height * (1f / visibleFraction) / 2f);
 			bBRectangleF2.Intersect(pTarget.Page.MediaBox);
 			actionGoTo.EditFitR(pTarget.Page, bBRectangleF2);
 			// For 3D markups a chained action then restores the saved 3D view.
@@ -1867,17 +1867,17 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				{
 					AttachMediaAsLinked = m_bAttachMediaAsLinked
 				};
-				float num = m_fWidth;
-				float num2 = m_fHeight;
+				float pageWidth = m_fWidth;
+				float pageHeight = m_fHeight;
 				// The addendum is always laid out in portrait, whatever the report orientation.
-				if (num > num2)
+				if (pageWidth > pageHeight)
 				{
-					float num3 = num;
-					num = num2;
-					num2 = num3;
+					float swap = pageWidth;
+					pageWidth = pageHeight;
+					pageHeight = swap;
 				}
-				pDFCaptureMediaSummarizer.Width = num;
-				pDFCaptureMediaSummarizer.Height = num2;
+				pDFCaptureMediaSummarizer.Width = pageWidth;
+				pDFCaptureMediaSummarizer.Height = pageHeight;
 				pDFCaptureMediaSummarizer.MarginLeft = m_fMarginLeft;
 				pDFCaptureMediaSummarizer.MarginRight = m_fMarginRight;
 				pDFCaptureMediaSummarizer.MarginTop = m_fMarginTop;
