@@ -158,65 +158,65 @@ namespace Mirilix.Viewer
 		public bool EditDocument()
 		{
 			Document activeDocument = Mirilix.Framework.Redline.Core.ActiveDocument;
-			string text = activeDocument.FullFileName;
-			string extension = Path.GetExtension(text);
+			string filePath = activeDocument.FullFileName;
+			string extension = Path.GetExtension(filePath);
 			// Quoted arguments pass the source URL and its parameters on to the editor process.
-			string text2 = $"/sourceurl:{QuoteArgument(Convert.ToString(View.ViewSourceURL))} /sourceurlparameters:{QuoteArgument(Convert.ToString(View.ViewSourceURLParameters))}";
+			string arguments = $"/sourceurl:{QuoteArgument(Convert.ToString(View.ViewSourceURL))} /sourceurlparameters:{QuoteArgument(Convert.ToString(View.ViewSourceURLParameters))}";
 			// A non-PDF file is first copied into the temp folder under a .pdf name, preferring
 			// the viewer's latest file name.
 			if (extension.ToLower() != ".pdf")
 			{
-				string text3 = string.Empty;
+				string tempFilePath = string.Empty;
 				if (Mirilix.Framework.Redline.Core.Container is View)
 				{
-					text3 = (Mirilix.Framework.Redline.Core.Container as View).LatestFileName;
+					tempFilePath = (Mirilix.Framework.Redline.Core.Container as View).LatestFileName;
 				}
 				string fileNameWithoutExtension = string.Empty;
-				if (string.IsNullOrEmpty(text3))
+				if (string.IsNullOrEmpty(tempFilePath))
 				{
-					fileNameWithoutExtension = Path.GetFileNameWithoutExtension(text);
-					text3 = fileNameWithoutExtension + ".pdf";
+					fileNameWithoutExtension = Path.GetFileNameWithoutExtension(filePath);
+					tempFilePath = fileNameWithoutExtension + ".pdf";
 				}
-				fileNameWithoutExtension = Path.GetFileNameWithoutExtension(text3);
+				fileNameWithoutExtension = Path.GetFileNameWithoutExtension(tempFilePath);
 				string tempPath = Mirilix.Framework.Redline.Core.Documents.TempPath;
-				string directoryName = Path.GetDirectoryName(text);
+				string directoryName = Path.GetDirectoryName(filePath);
 				directoryName += "\\";
 				try
 				{
-					int num = 0;
+					int attempt = 0;
 					string arg = string.Empty;
 					// Picks the first free name, e.g. "a.pdf", then "a[1].pdf", "a[2].pdf"; after
 					// 10000 tries the last name is deleted and reused.
-					while (num < 10000)
+					while (attempt < 10000)
 					{
-						text3 = tempPath + fileNameWithoutExtension + arg + ".pdf";
-						if (!File.Exists(text3))
+						tempFilePath = tempPath + fileNameWithoutExtension + arg + ".pdf";
+						if (!File.Exists(tempFilePath))
 						{
 							break;
 						}
-						num++;
-						arg = "[" + num + "]";
+						attempt++;
+						arg = "[" + attempt + "]";
 					}
-					if (File.Exists(text3))
+					if (File.Exists(tempFilePath))
 					{
-						File.Delete(text3);
+						File.Delete(tempFilePath);
 					}
-					File.Copy(text, text3);
+					File.Copy(filePath, tempFilePath);
 				}
 				catch (Exception)
 				{
 				}
 				// If copying failed, the original non-PDF path is kept and launched.
-				if (File.Exists(text3))
+				if (File.Exists(tempFilePath))
 				{
-					text = text3;
+					filePath = tempFilePath;
 				}
 			}
 			try
 			{
-				if (File.Exists(text))
+				if (File.Exists(filePath))
 				{
-					OpenProcess(text, text2);
+					OpenProcess(filePath, arguments);
 				}
 			}
 			catch
@@ -408,12 +408,12 @@ namespace Mirilix.Viewer
 			Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(name);
 			if (registryKey != null)
 			{
-				string text = (string)registryKey.GetValue(name2);
-				if (!string.IsNullOrEmpty(text))
+				string version = (string)registryKey.GetValue(name2);
+				if (!string.IsNullOrEmpty(version))
 				{
 					// Reads only the first digit of the version string, so "11.0" reads as 1 and
 					// "10.x" as 1, while "9.x" reads as 9.
-					char c = text[0];
+					char c = version[0];
 					if (c >= '1' && c <= '9')
 					{
 						result = c - 48;
@@ -454,16 +454,16 @@ namespace Mirilix.Viewer
 			StringBuilder pFileName = new StringBuilder();
 			IntPtr zero = IntPtr.Zero;
 			// Same dialog flags as in the attachment save below; they must stay equal.
-			int num = 8423426;
-			string text = "Default.pdf";
+			int dialogFlags = 8423426;
+			string defaultFileName = "Default.pdf";
 			if (Mirilix.Framework.Redline.Core.Container is View)
 			{
-				text = GetSaveAsFileName();
+				defaultFileName = GetSaveAsFileName();
 			}
 			string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 			// Zero means the user chose a target; the state handle then passes to IESaveFile,
 			// which is cancelled if it returns nonzero.
-			if (IEFrame.IEShowSaveFileDialog(Process.GetCurrentProcess().MainWindowHandle, text, folderPath, pFilter, pExtentionName, 1, num, out pFileName, ref zero) == 0)
+			if (IEFrame.IEShowSaveFileDialog(Process.GetCurrentProcess().MainWindowHandle, defaultFileName, folderPath, pFilter, pExtentionName, 1, dialogFlags, out pFileName, ref zero) == 0)
 			{
 				Document activeDocument = Mirilix.Framework.Redline.Core.ActiveDocument;
 				// The document is copied to a temp file first, and the browser moves that copy to
@@ -525,11 +525,11 @@ namespace Mirilix.Viewer
 				string empty = string.Empty;
 				StringBuilder pFileName = new StringBuilder(50, 256);
 				IntPtr zero = IntPtr.Zero;
-				int num = 8423426;
+				int dialogFlags = 8423426;
 				// Throws if AttachmentFile is null; SaveAttachmentFile catches and logs it.
 				string fileName = args.AttachmentFile.FileName;
 				string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-				if (IEFrame.IEShowSaveFileDialog(Process.GetCurrentProcess().MainWindowHandle, fileName, folderPath, pFilter, empty, 1, num, out pFileName, ref zero) == 0)
+				if (IEFrame.IEShowSaveFileDialog(Process.GetCurrentProcess().MainWindowHandle, fileName, folderPath, pFilter, empty, 1, dialogFlags, out pFileName, ref zero) == 0)
 				{
 					string tempFileName = Path.GetTempFileName();
 					if (args.AttachmentFile.ExtractFileTo(tempFileName))
