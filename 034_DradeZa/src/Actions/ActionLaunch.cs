@@ -105,13 +105,13 @@ public class ActionLaunch : AAction
 
 	private void UpdateFileSpec(string pPath, bool pRelative)
 	{
-		string text = pPath;
+		string path = pPath;
 		bool pIsEmbedded = Uri.TryCreate(pPath.Replace('\\', '/'), UriKind.Absolute, out var result) && !result.IsFile;
 		if (pRelative)
 		{
-			string text2 = text;
-			text = PDFFactory.Worker.GetPDFPathResolver().GetRelativePathForAction(m_oDoc, text, ref pIsEmbedded);
-			if (text2 == text)
+			string originalPath = path;
+			path = PDFFactory.Worker.GetPDFPathResolver().GetRelativePathForAction(m_oDoc, path, ref pIsEmbedded);
+			if (originalPath == path)
 			{
 				m_oDict["TEMP_RELATIVE"] = new PDFBool(pVal: true);
 			}
@@ -119,20 +119,20 @@ public class ActionLaunch : AAction
 		if (m_oDict["F"] is PDFDictionary pDict)
 		{
 			PDFFileSpec pDFFileSpec = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, pDict);
-			pDFFileSpec.Edit(text);
+			pDFFileSpec.Edit(path);
 			pDFFileSpec.SetUri(pIsEmbedded);
 			return;
 		}
-		string text3 = text;
-		IFileSource fileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(text);
+		string specPath = path;
+		IFileSource fileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(path);
 		if (fileSource.IsOnMappedDrive())
 		{
-			text3 = fileSource.GetUNCPath().FilePath;
+			specPath = fileSource.GetUNCPath().FilePath;
 		}
-		PDFFileSpec pDFFileSpec2 = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, text3, true, false);
-		if (text3 != text)
+		PDFFileSpec pDFFileSpec2 = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, specPath, true, false);
+		if (specPath != path)
 		{
-			pDFFileSpec2.Description = text;
+			pDFFileSpec2.Description = path;
 		}
 		if (pIsEmbedded)
 		{
@@ -216,14 +216,14 @@ public class ActionLaunch : AAction
 		bool pIsInvalid = false;
 		try
 		{
-			string text = null;
-			string text2 = null;
-			pIsInvalid = GetPath(out text, out text2);
-			if (pIsInvalid && !PDFFactory.Worker.GetPDFPathResolver().LaunchPath(m_oDoc, text, text2, pIsOpenAction, out var openResult))
+			string fileName = null;
+			string parameters = null;
+			pIsInvalid = GetPath(out fileName, out parameters);
+			if (pIsInvalid && !PDFFactory.Worker.GetPDFPathResolver().LaunchPath(m_oDoc, fileName, parameters, pIsOpenAction, out var openResult))
 			{
 				if (openResult == Documents.DocumentOpenResultEnu.FileNotFound)
 				{
-					m_oDoc.Documents.DoDocError(m_oDoc, string.Format(Resources.ErrStrFileDoesntExist, text));
+					m_oDoc.Documents.DoDocError(m_oDoc, string.Format(Resources.ErrStrFileDoesntExist, fileName));
 				}
 				return false;
 			}
@@ -248,12 +248,12 @@ public class ActionLaunch : AAction
 	{
 		get
 		{
-			string text = Resources.MsgUnknown;
+			string description = Resources.MsgUnknown;
 			if (GetPath(out var pFileName, out var _))
 			{
-				text = pFileName;
+				description = pFileName;
 			}
-			return text;
+			return description;
 		}
 	}
 

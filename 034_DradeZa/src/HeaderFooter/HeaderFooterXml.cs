@@ -54,16 +54,16 @@ namespace DradeZa.HeaderFooter
 
 		private static void WriteNumDigits(XmlWriter pXmlWriter, string pTemplate, char pSeparator, bool pMissingComponent)
 		{
-			int num = 0;
-			int num2 = pTemplate.IndexOf(pSeparator);
+			int digitCount = 0;
+			int separatorIndex = pTemplate.IndexOf(pSeparator);
 			if (!pMissingComponent)
 			{
 				// The digit count is the number of letters before the next separator. For
 				// "MM/dd/yyyy" with '/' that is 2; a part with no separator after it counts to the
 				// end of the string.
-				num = ((num2 > -1) ? num2 : pTemplate.Length);
+				digitCount = ((separatorIndex > -1) ? separatorIndex : pTemplate.Length);
 			}
-			pXmlWriter.WriteAttributeString("format", num.ToString());
+			pXmlWriter.WriteAttributeString("format", digitCount.ToString());
 		}
 
 		private void WriteDateComponent(XmlWriter pXmlWriter, string pTemplate, char pSeparator, bool pMissingComponent, ref string componentsToProcess)
@@ -79,10 +79,10 @@ namespace DradeZa.HeaderFooter
 			}
 			// Each date letter is crossed off the pending "Mdy" set so that WriteDateNode knows
 			// which parts the template left out.
-			int num = componentsToProcess.IndexOf(c);
-			if (num > -1)
+			int letterIndex = componentsToProcess.IndexOf(c);
+			if (letterIndex > -1)
 			{
-				componentsToProcess = componentsToProcess.Remove(num, 1);
+				componentsToProcess = componentsToProcess.Remove(letterIndex, 1);
 			}
 			string localName = _dateNodeNames.ContainsKey(c) ? _dateNodeNames[c] : string.Empty;
 			pXmlWriter.WriteStartElement(localName);
@@ -92,49 +92,49 @@ namespace DradeZa.HeaderFooter
 
 		private void WriteDateNode(XmlWriter pXmlWriter, string pTemplate)
 		{
-			string text = "/ ,:";
-			string text2 = pTemplate.Replace("<<", "");
-			text2 = text2.Replace(">>", "");
+			string separators = "/ ,:";
+			string remaining = pTemplate.Replace("<<", "");
+			remaining = remaining.Replace(">>", "");
 			pXmlWriter.WriteStartElement("Date");
 			string componentsToProcess = "Mdy";
-			int num = 0;
+			int charIndex = 0;
 			bool pMissingComponent = false;
 			do
 			{
 				// Each pass takes the first separator still left; with none, the '*' placeholder
 				// makes the component run to the end of the string.
-				int num2 = text2.IndexOfAny(text.ToCharArray());
-				char c = (num2 > -1) ? text2[num2] : '*';
-				WriteDateComponent(pXmlWriter, text2, c, pMissingComponent, ref componentsToProcess);
+				int separatorIndex = remaining.IndexOfAny(separators.ToCharArray());
+				char c = (separatorIndex > -1) ? remaining[separatorIndex] : '*';
+				WriteDateComponent(pXmlWriter, remaining, c, pMissingComponent, ref componentsToProcess);
 				// Once no separator remains, the loop runs over the date parts ("Mdy") that never
 				// appeared, so the XML always ends with Month, Day and Year; those extra parts are
 				// written with a format of 0.
-				num = text2.IndexOf(c);
-				if (num == -1)
+				charIndex = remaining.IndexOf(c);
+				if (charIndex == -1)
 				{
-					text2 = componentsToProcess;
+					remaining = componentsToProcess;
 					pMissingComponent = true;
 				}
-				else if (num == 0)
+				else if (charIndex == 0)
 				{
-					text2 = text2.Remove(0, 1);
+					remaining = remaining.Remove(0, 1);
 				}
-				else if (num > 0)
+				else if (charIndex > 0)
 				{
-					text2 = text2.Substring(num);
+					remaining = remaining.Substring(charIndex);
 				}
 			}
-			while (componentsToProcess.Length > 0 || text2.Length > 0);
+			while (componentsToProcess.Length > 0 || remaining.Length > 0);
 			pXmlWriter.WriteEndElement();
 		}
 
 		private void WriteHeaderFooterToken(XmlWriter pXmlWriter, string pToken, string pPosition)
 		{
-			string text = pToken.Replace("<<", "");
-			text = text.Replace(">>", "");
+			string tokenName = pToken.Replace("<<", "");
+			tokenName = tokenName.Replace(">>", "");
 			// Bates Number tokens and the file-data keys are left out of the element content; they
 			// survive only through the Template attribute.
-			if (text.Contains("Bates Number") || _fileDataKeys.Contains(text))
+			if (tokenName.Contains("Bates Number") || _fileDataKeys.Contains(tokenName))
 			{
 				return;
 			}
@@ -161,8 +161,8 @@ namespace DradeZa.HeaderFooter
 			}
 			// The Template attribute stores << and >> as (( and )); GetHeaderFooterTemplates turns
 			// them back when it reads the XML.
-			string text = pPageHeaderFooter.Template.Replace("<<", "((");
-			text = text.Replace(">>", "))");
+			string escapedTemplate = pPageHeaderFooter.Template.Replace("<<", "((");
+			escapedTemplate = escapedTemplate.Replace(">>", "))");
 			if (!pPageHeaderFooter.Template.Contains("<<"))
 			{
 				pXmlWriter.WriteElementString(pPosition, pPageHeaderFooter.Template);
@@ -179,7 +179,7 @@ namespace DradeZa.HeaderFooter
 				}, StringSplitOptions.RemoveEmptyEntries));
 			}
 			pXmlWriter.WriteStartElement(pPosition);
-			pXmlWriter.WriteAttributeString("Template", text);
+			pXmlWriter.WriteAttributeString("Template", escapedTemplate);
 			foreach (string item in list)
 			{
 				WriteHeaderFooterToken(pXmlWriter, item.Replace('\u0001', '|'), pPosition);
@@ -198,20 +198,20 @@ namespace DradeZa.HeaderFooter
 			}
 			pXmlWriter.WriteAttributeString("type", value);
 			pXmlWriter.WriteAttributeString("size", pFontSize.ToString("0.0"));
-			string text = pFontItem.FamilyName;
+			string fontName = pFontItem.FamilyName;
 			if (pFontItem.Bold || pFontItem.Italic)
 			{
-				text += ",";
+				fontName += ",";
 			}
 			if (pFontItem.Bold)
 			{
-				text += "Bold";
+				fontName += "Bold";
 			}
 			if (pFontItem.Italic)
 			{
-				text += "Italic";
+				fontName += "Italic";
 			}
-			pXmlWriter.WriteAttributeString("name", text);
+			pXmlWriter.WriteAttributeString("name", fontName);
 			if (pUnderline)
 			{
 				pXmlWriter.WriteAttributeString("underline", "true");
@@ -222,11 +222,11 @@ namespace DradeZa.HeaderFooter
 		private void WriteColor(XmlWriter pXmlWriter, BBColor pFontColor)
 		{
 			pXmlWriter.WriteStartElement("Color");
-			float num = (float)(int)pFontColor.R / 255f;
-			string value = num.ToString("0.0");
+			float red = (float)(int)pFontColor.R / 255f;
+			string value = red.ToString("0.0");
 			pXmlWriter.WriteAttributeString("r", value);
-			float num2 = (float)(int)pFontColor.B / 255f;
-			value = num2.ToString("0.0");
+			float blue = (float)(int)pFontColor.B / 255f;
+			value = blue.ToString("0.0");
 			pXmlWriter.WriteAttributeString("b", value);
 			value = ((float)(int)pFontColor.G / 255f).ToString("0.0");
 			pXmlWriter.WriteAttributeString("g", value);
@@ -249,21 +249,21 @@ namespace DradeZa.HeaderFooter
 			end = "-1";
 			// The step between pages is 1 when every page is in the range and 2 otherwise (odd or
 			// even pages). Example: 3,5,7 with step 2 gives start 3 and end 7.
-			int num = (pPageRange.PageRangeInfo == PageRangeFlags.All) ? 1 : 2;
+			int step = (pPageRange.PageRangeInfo == PageRangeFlags.All) ? 1 : 2;
 			// Only runs with an even step count as a range. Fewer than two pages, every page of
 			// the document, or a gap all give -1/-1.
 			if (pPages.Count >= 2 && pPages.Count != pTotalPagesInDoc)
 			{
-				bool flag = true;
+				bool isRange = true;
 				for (int i = 1; i < pPages.Count; i++)
 				{
-					if (pPages[i] != pPages[i - 1] + num)
+					if (pPages[i] != pPages[i - 1] + step)
 					{
-						flag = false;
+						isRange = false;
 						break;
 					}
 				}
-				if (flag)
+				if (isRange)
 				{
 					start = pPages[0].ToString();
 					end = pPages[pPages.Count - 1].ToString();
@@ -403,13 +403,13 @@ namespace DradeZa.HeaderFooter
 			// gives offset 4. A value that is not a number throws.
 			if (pTemplate.Contains("1#") || pTemplate.Contains("1 of n") || pTemplate.Contains("1/n") || pTemplate.Contains("Page"))
 			{
-				int num = pTemplate.IndexOf('#') + 1;
-				if (num > 0)
+				int offsetStart = pTemplate.IndexOf('#') + 1;
+				if (offsetStart > 0)
 				{
-					int num2 = pTemplate.IndexOf('>', num);
-					if (num2 > -1)
+					int offsetEnd = pTemplate.IndexOf('>', offsetStart);
+					if (offsetEnd > -1)
 					{
-						value = pTemplate.Substring(num, num2 - num);
+						value = pTemplate.Substring(offsetStart, offsetEnd - offsetStart);
 						value = (Convert.ToInt32(value) - 1).ToString();
 					}
 				}
@@ -471,13 +471,13 @@ namespace DradeZa.HeaderFooter
 			{
 				pFontSize = (float)Convert.ToDouble(value);
 			}
-			string text = "false";
+			string underline = "false";
 			XAttribute xAttribute = arg.Attribute("underline");
 			if (xAttribute != null)
 			{
-				text = xAttribute.Value;
+				underline = xAttribute.Value;
 			}
-			pUnderline = (text == "true");
+			pUnderline = (underline == "true");
 		}
 
 		public BBColor GetFontColor()
@@ -508,9 +508,9 @@ namespace DradeZa.HeaderFooter
 			{
 				// Here start and end are zero-based, so one is added to each to give the
 				// "start-end" text.
-				int num = Convert.ToInt32(value) + 1;
-				int num2 = Convert.ToInt32(value2) + 1;
-				pSelectedPagesText = num + "-" + num2;
+				int startPage = Convert.ToInt32(value) + 1;
+				int endPage = Convert.ToInt32(value2) + 1;
+				pSelectedPagesText = startPage + "-" + endPage;
 				pPageRangeType |= PageRangeFlags.Custom;
 			}
 		}
@@ -599,9 +599,9 @@ namespace DradeZa.HeaderFooter
 
 		private bool AppendDateElement(char pChar, string pCount, ref string pTemplate)
 		{
-			int num = 0;
-			num = Convert.ToInt32(pCount);
-			pTemplate = pTemplate + new string(pChar, num);
+			int repeatCount = 0;
+			repeatCount = Convert.ToInt32(pCount);
+			pTemplate = pTemplate + new string(pChar, repeatCount);
 			return true;
 		}
 
@@ -638,8 +638,8 @@ namespace DradeZa.HeaderFooter
 			}
 			else if (pElement.Value != null)
 			{
-				string text = (pElement.Value == "Page") ? "<<" : string.Empty;
-				pTemplate = pTemplate + text + pElement.Value;
+				string prefix = (pElement.Value == "Page") ? "<<" : string.Empty;
+				pTemplate = pTemplate + prefix + pElement.Value;
 			}
 		}
 
@@ -649,10 +649,10 @@ namespace DradeZa.HeaderFooter
 			XAttribute xAttribute2 = pElement.Attribute("offset");
 			if (xAttribute2 != null)
 			{
-				int num = Convert.ToInt32(xAttribute2.Value) + 1;
-				if (num != 1)
+				int offsetNumber = Convert.ToInt32(xAttribute2.Value) + 1;
+				if (offsetNumber != 1)
 				{
-					pOffset = "#" + num;
+					pOffset = "#" + offsetNumber;
 				}
 			}
 			AppendValueToTemplate(pElement, xAttribute, pChildIndex, ref pTemplate);

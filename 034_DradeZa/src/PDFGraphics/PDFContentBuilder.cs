@@ -142,8 +142,8 @@ namespace DradeZa.PDFGraphics
 
 		private void WriteStringNS(string pString)
 		{
-			byte[] array = PDFUtil.StrToByte(pString);
-			Write(array, 0, array.Length);
+			byte[] bytes = PDFUtil.StrToByte(pString);
+			Write(bytes, 0, bytes.Length);
 		}
 
 		/// <summary>
@@ -152,30 +152,30 @@ namespace DradeZa.PDFGraphics
 		/// </summary>
 		public void WriteString(string pString)
 		{
-			byte[] array = PDFUtil.StrToByte(pString);
-			Write(array, 0, array.Length);
+			byte[] bytes = PDFUtil.StrToByte(pString);
+			Write(bytes, 0, bytes.Length);
 			WriteByte(32);
 		}
 
 		private void WriteFloat(float pFloat)
 		{
-			float num = Math.Abs(pFloat);
-			string text;
+			float magnitude = Math.Abs(pFloat);
+			string formatted;
 			// Tiny magnitudes are written as 0 to avoid exponent notation.
-			if (num < 0.0001f)
+			if (magnitude < 0.0001f)
 			{
-				text = "0";
+				formatted = "0";
 			}
-			else if (num >= 1E+07f)
+			else if (magnitude >= 1E+07f)
 			{
 				// Large magnitudes use a whole-number format to avoid exponent notation.
-				text = pFloat.ToString(".", PDFUtil.NFI);
+				formatted = pFloat.ToString(".", PDFUtil.NFI);
 			}
 			else
 			{
-				text = pFloat.ToString(PDFUtil.NFI);
+				formatted = pFloat.ToString(PDFUtil.NFI);
 			}
-			WriteString(text);
+			WriteString(formatted);
 		}
 
 		private void WriteInt(int pInt)
@@ -370,84 +370,83 @@ namespace DradeZa.PDFGraphics
 		{
 			for (int i = 0; i < pSegments.Count; i++)
 			{
-				BBPointF[] array = pSegments[i];
-				int[] array2 = pPressure[i];
-				int num = array.Length;
-				bool flag = false;
-				bool flag2 = false;
+				BBPointF[] points = pSegments[i];
+				int[] pressures = pPressure[i];
+				int pointCount = points.Length;
+				bool needsFill = false;
+				bool isDot = false;
 				// Short segments whose extent is smaller than the pen width are drawn as a filled
 				// dot so they don't collapse into a sliver.
-				if (num > 0 && num < 16)
+				if (pointCount > 0 && pointCount < 16)
 				{
-					int num2 = 0;
-					int[] array3 = array2;
-					foreach (int num3 in array3)
+					int maxPressure = 0;
+					foreach (int pressure in pressures)
 					{
-						if (num3 > num2)
+						if (pressure > maxPressure)
 						{
-							num2 = num3;
+							maxPressure = pressure;
 						}
 					}
-					float num4 = (float)num2 / (float)pPressureLevels * pWidth;
-					BBRectangleF bBRectangleF = GraphicUtil.FindBoundingBoxPoints(array);
-					if (bBRectangleF.Width < num4 && bBRectangleF.Height < num4)
+					float dotSize = (float)maxPressure / (float)pPressureLevels * pWidth;
+					BBRectangleF bBRectangleF = GraphicUtil.FindBoundingBoxPoints(points);
+					if (bBRectangleF.Width < dotSize && bBRectangleF.Height < dotSize)
 					{
 						BBPointF bBPointF = GraphicUtil.FindCenter(bBRectangleF);
-						float val = (float)num2 / (float)pPressureLevels * pWidth / 2f;
+						float val = (float)maxPressure / (float)pPressureLevels * pWidth / 2f;
 						float val2 = Math.Max(bBRectangleF.Width / 2f, bBRectangleF.Height / 2f);
 						float pRadius = Math.Max(val, val2);
 						Ellipse(bBPointF, pRadius);
-						flag2 = true;
-						flag = true;
+						isDot = true;
+						needsFill = true;
 					}
 				}
 				// A single-point segment has no edge to outline, because the first point also
 				// counts as the last, so only the dot above can draw it.
-				if (num > 1 && !flag2)
+				if (pointCount > 1 && !isDot)
 				{
-					flag = true;
-					int num5 = num * 2;
-					BBPointF[] array4 = new BBPointF[num5];
+					needsFill = true;
+					int outlineCount = pointCount * 2;
+					BBPointF[] outline = new BBPointF[outlineCount];
 					BBPointF bBPointF2 = BBPointF.Empty;
 					BBPointF bBPointF3 = BBPointF.Empty;
-					for (int j = 0; j < num; j++)
+					for (int j = 0; j < pointCount; j++)
 					{
-						float num6 = pWidth / 2f;
-						if (j < array2.Length)
+						float halfWidth = pWidth / 2f;
+						if (j < pressures.Length)
 						{
-							num6 = (float)array2[j] / (float)pPressureLevels * pWidth / 2f;
+							halfWidth = (float)pressures[j] / (float)pPressureLevels * pWidth / 2f;
 						}
-						bool flag3 = j == 0;
-						bool flag4 = j == num - 1;
+						bool isFirst = j == 0;
+						bool isLast = j == pointCount - 1;
 						BBPointF bBPointF4 = BBPointF.Empty;
 						BBPointF bBPointF5 = BBPointF.Empty;
-						BBPointF bBPointF6 = array[j];
-						if (flag3)
+						BBPointF bBPointF6 = points[j];
+						if (isFirst)
 						{
-							BBPointF pInP = array[j + 1];
-							bBPointF4 = GraphicUtil.GetNormalFromLine(bBPointF6, pInP, 0f - num6);
-							bBPointF5 = GraphicUtil.GetNormalFromLine(bBPointF6, pInP, num6);
+							BBPointF pInP = points[j + 1];
+							bBPointF4 = GraphicUtil.GetNormalFromLine(bBPointF6, pInP, 0f - halfWidth);
+							bBPointF5 = GraphicUtil.GetNormalFromLine(bBPointF6, pInP, halfWidth);
 						}
-						else if (flag4)
+						else if (isLast)
 						{
-							BBPointF pInP2 = array[j - 1];
-							bBPointF4 = GraphicUtil.GetNormalFromLine(pInP2, bBPointF6, 0f - num6);
-							bBPointF5 = GraphicUtil.GetNormalFromLine(pInP2, bBPointF6, num6);
+							BBPointF pInP2 = points[j - 1];
+							bBPointF4 = GraphicUtil.GetNormalFromLine(pInP2, bBPointF6, 0f - halfWidth);
+							bBPointF5 = GraphicUtil.GetNormalFromLine(pInP2, bBPointF6, halfWidth);
 						}
 						else
 						{
-							BBPointF pInP3 = array[j - 1];
-							BBPointF pInP4 = array[j + 1];
+							BBPointF pInP3 = points[j - 1];
+							BBPointF pInP4 = points[j + 1];
 							if (bBPointF2.IsEmpty)
 							{
-								bBPointF2 = GraphicUtil.GetNormalFromLine(pInP3, bBPointF6, 0f - num6);
+								bBPointF2 = GraphicUtil.GetNormalFromLine(pInP3, bBPointF6, 0f - halfWidth);
 							}
 							if (bBPointF3.IsEmpty)
 							{
-								bBPointF3 = GraphicUtil.GetNormalFromLine(pInP3, bBPointF6, num6);
+								bBPointF3 = GraphicUtil.GetNormalFromLine(pInP3, bBPointF6, halfWidth);
 							}
-							BBPointF normalFromLine = GraphicUtil.GetNormalFromLine(bBPointF6, pInP4, 0f - num6);
-							BBPointF normalFromLine2 = GraphicUtil.GetNormalFromLine(bBPointF6, pInP4, num6);
+							BBPointF normalFromLine = GraphicUtil.GetNormalFromLine(bBPointF6, pInP4, 0f - halfWidth);
+							BBPointF normalFromLine2 = GraphicUtil.GetNormalFromLine(bBPointF6, pInP4, halfWidth);
 							// Interior offsets average the normals of the incoming and outgoing
 							// edges to approximate a miter.
 							bBPointF4 = GraphicUtil.MidPoint(bBPointF2, normalFromLine);
@@ -457,42 +456,42 @@ namespace DradeZa.PDFGraphics
 						}
 						if (j > 0)
 						{
-							BBPointF bBPointF7 = array[j - 1];
-							BBPointF pInL = array4[(j - 1) * 2];
-							BBPointF pInL2 = array4[(j - 1) * 2 + 1];
+							BBPointF bBPointF7 = points[j - 1];
+							BBPointF pInL = outline[(j - 1) * 2];
+							BBPointF pInL2 = outline[(j - 1) * 2 + 1];
 							// When an offset edge crosses the spine, both ends are pulled to their
 							// midpoint to avoid a self-intersecting outline.
 							if (GraphicUtil.LinesCross(bBPointF7, pInL, bBPointF6, bBPointF4))
 							{
 								BBPointF bBPointF8 = GraphicUtil.MidPoint(pInL, bBPointF4);
 								bBPointF4 = bBPointF8;
-								array4[(j - 1) * 2] = bBPointF8;
+								outline[(j - 1) * 2] = bBPointF8;
 							}
 							else if (GraphicUtil.LinesCross(bBPointF7, pInL2, bBPointF6, bBPointF5))
 							{
 								bBPointF5 = GraphicUtil.MidPoint(pInL2, bBPointF5);
-								array4[(j - 1) * 2 + 1] = bBPointF5;
+								outline[(j - 1) * 2 + 1] = bBPointF5;
 							}
 						}
-						array4[j * 2] = bBPointF4;
-						array4[j * 2 + 1] = bBPointF5;
+						outline[j * 2] = bBPointF4;
+						outline[j * 2 + 1] = bBPointF5;
 					}
-					BBPointF pInP5 = array4[0];
-					MoveTo(array4[0]);
+					BBPointF pInP5 = outline[0];
+					MoveTo(outline[0]);
 					// The outline runs forward along the even-index side, then back along the
 					// odd-index side, skipping repeated points.
-					for (int k = 2; k < num5; k += 2)
+					for (int k = 2; k < outlineCount; k += 2)
 					{
-						BBPointF bBPointF9 = array4[k];
+						BBPointF bBPointF9 = outline[k];
 						if (!GraphicUtil.ComparePoints(pInP5, bBPointF9))
 						{
 							LineTo(bBPointF9);
 							pInP5 = bBPointF9;
 						}
 					}
-					for (int num7 = num5 - 1; num7 >= 0; num7 -= 2)
+					for (int index = outlineCount - 1; index >= 0; index -= 2)
 					{
-						BBPointF bBPointF10 = array4[num7];
+						BBPointF bBPointF10 = outline[index];
 						if (!GraphicUtil.ComparePoints(pInP5, bBPointF10))
 						{
 							LineTo(bBPointF10);
@@ -500,7 +499,7 @@ namespace DradeZa.PDFGraphics
 						}
 					}
 				}
-				if (flag)
+				if (needsFill)
 				{
 					ClosePath();
 					Fill();
@@ -550,13 +549,13 @@ namespace DradeZa.PDFGraphics
 
 		public void Ellipse(BBRectangleF pRect)
 		{
-			float num = pRect.Width / 2f;
-			float num2 = pRect.Height / 2f;
-			MoveTo(pRect.X + num, pRect.Y);
-			CurveTo(pRect.X + num + num * KAPPA, pRect.Y, pRect.X + pRect.Width, pRect.Y + num2 - num2 * KAPPA, pRect.X + pRect.Width, pRect.Y + num2);
-			CurveTo(pRect.X + pRect.Width, pRect.Y + num2 + num2 * KAPPA, pRect.X + num + num * KAPPA, pRect.Y + pRect.Height, pRect.X + num, pRect.Y + pRect.Height);
-			CurveTo(pRect.X + num - num * KAPPA, pRect.Y + pRect.Height, pRect.X, pRect.Y + num2 + num2 * KAPPA, pRect.X, pRect.Y + num2);
-			CurveTo(pRect.X, pRect.Y + num2 - num2 * KAPPA, pRect.X + num - num * KAPPA, pRect.Y, pRect.X + num, pRect.Y);
+			float radiusX = pRect.Width / 2f;
+			float radiusY = pRect.Height / 2f;
+			MoveTo(pRect.X + radiusX, pRect.Y);
+			CurveTo(pRect.X + radiusX + radiusX * KAPPA, pRect.Y, pRect.X + pRect.Width, pRect.Y + radiusY - radiusY * KAPPA, pRect.X + pRect.Width, pRect.Y + radiusY);
+			CurveTo(pRect.X + pRect.Width, pRect.Y + radiusY + radiusY * KAPPA, pRect.X + radiusX + radiusX * KAPPA, pRect.Y + pRect.Height, pRect.X + radiusX, pRect.Y + pRect.Height);
+			CurveTo(pRect.X + radiusX - radiusX * KAPPA, pRect.Y + pRect.Height, pRect.X, pRect.Y + radiusY + radiusY * KAPPA, pRect.X, pRect.Y + radiusY);
+			CurveTo(pRect.X, pRect.Y + radiusY - radiusY * KAPPA, pRect.X + radiusX - radiusX * KAPPA, pRect.Y, pRect.X + radiusX, pRect.Y);
 			ClosePath();
 		}
 
@@ -571,33 +570,33 @@ namespace DradeZa.PDFGraphics
 				pStartAngle = (float)(Math.PI / 180.0 * pStartAngle);
 				pWedgeAngle = (float)(Math.PI / 180.0 * pWedgeAngle);
 			}
-			float num = (float)Math.PI / 2f;
-			bool flag = true;
+			float quarterTurn = (float)Math.PI / 2f;
+			bool isFirst = true;
 			BBPointF bBPointF = BBPointF.Empty;
 			do
 			{
-				float num2 = pWedgeAngle;
-				if (pWedgeAngle > num)
+				float sweep = pWedgeAngle;
+				if (pWedgeAngle > quarterTurn)
 				{
-					num2 = num;
+					sweep = quarterTurn;
 				}
-				float num3 = pStartAngle + num2;
+				float endAngle = pStartAngle + sweep;
 				// Handle length uses tan(a/2) scaled by KAPPA; for a quarter turn tan(45°) = 1,
 				// giving the circle constant.
-				float num4 = (float)(pRadius * Math.Tan(num2 / 2f));
-				if (flag)
+				float handleLength = (float)(pRadius * Math.Tan(sweep / 2f));
+				if (isFirst)
 				{
 					bBPointF = new BBPointF((float)(pRadius * Math.Cos(pStartAngle)) + pCenter.X, (float)(pRadius * Math.Sin(pStartAngle)) + pCenter.Y);
 					MoveTo(bBPointF);
-					flag = false;
+					isFirst = false;
 				}
-				BBPointF bBPointF2 = new BBPointF((float)(pRadius * Math.Cos(num3)) + pCenter.X, (float)(pRadius * Math.Sin(num3)) + pCenter.Y);
-				BBPointF normalFromLine = GraphicUtil.GetNormalFromLine(bBPointF, pCenter, num4);
-				BBPointF lineIndent = GraphicUtil.GetLineIndent(bBPointF, normalFromLine, (0f - num4) * KAPPA);
-				BBPointF lineIndent2 = GraphicUtil.GetLineIndent(bBPointF2, normalFromLine, (0f - num4) * KAPPA);
+				BBPointF bBPointF2 = new BBPointF((float)(pRadius * Math.Cos(endAngle)) + pCenter.X, (float)(pRadius * Math.Sin(endAngle)) + pCenter.Y);
+				BBPointF normalFromLine = GraphicUtil.GetNormalFromLine(bBPointF, pCenter, handleLength);
+				BBPointF lineIndent = GraphicUtil.GetLineIndent(bBPointF, normalFromLine, (0f - handleLength) * KAPPA);
+				BBPointF lineIndent2 = GraphicUtil.GetLineIndent(bBPointF2, normalFromLine, (0f - handleLength) * KAPPA);
 				CurveTo(lineIndent.X, lineIndent.Y, lineIndent2.X, lineIndent2.Y, bBPointF2.X, bBPointF2.Y);
-				pWedgeAngle -= num;
-				pStartAngle += num2;
+				pWedgeAngle -= quarterTurn;
+				pStartAngle += sweep;
 				bBPointF = bBPointF2;
 			}
 			while (pWedgeAngle > 0f);
@@ -768,16 +767,15 @@ namespace DradeZa.PDFGraphics
 		public void TextShow(object[] pArray)
 		{
 			PDFArray pDFArray = new PDFArray();
-			object[] array = pArray;
-			foreach (object obj in array)
+			foreach (object element in pArray)
 			{
-				if (obj is float)
+				if (element is float)
 				{
-					pDFArray.Add(new PDFNumberFloat((float)obj));
+					pDFArray.Add(new PDFNumberFloat((float)element));
 				}
-				else if (obj is string)
+				else if (element is string)
 				{
-					pDFArray.Add(new PDFString(obj as string, PDFStringEncodeEnum.NONE));
+					pDFArray.Add(new PDFString(element as string, PDFStringEncodeEnum.NONE));
 				}
 			}
 			WriteString(pDFArray.ToPDFString());
@@ -860,8 +858,7 @@ namespace DradeZa.PDFGraphics
 
 		public void SetStrokeColor(params float[] pParams)
 		{
-			float[] array = pParams;
-			foreach (float pFloat in array)
+			foreach (float pFloat in pParams)
 			{
 				WriteFloat(pFloat);
 			}
@@ -876,8 +873,7 @@ namespace DradeZa.PDFGraphics
 
 		public void SetFillColor(params float[] pParams)
 		{
-			float[] array = pParams;
-			foreach (float pFloat in array)
+			foreach (float pFloat in pParams)
 			{
 				WriteFloat(pFloat);
 			}
@@ -1073,11 +1069,10 @@ namespace DradeZa.PDFGraphics
 
 		public int DrawTable(PDFFontItem pFontHeader, PDFFontItem pFontCells, string pFontHeaderResource, string pFontCellsResource, float pFontSize, float pX, float pY, float pHeight, float[] pHeaderWidths, string[] pHeaders, string[,] pData, bool pShowLines, bool[] pRightAlignNumbers, int pStartIndex, RowHandler pRowHandler, float pLineHeightFactor = 1f, float pFirstLineFactor = 1f, bool pWordWrapHeaders = true, bool pGrayLines = false, bool pDrawHorzLines = false, bool[] pIsGroupHeader = null, Dictionary<int, float> pExtraRowHeights = null, List<PDFFontItem> pFontItems = null, object pTag = null)
 		{
-			float num = 0f;
-			float[] array = pHeaderWidths;
-			foreach (float num2 in array)
+			float tableWidth = 0f;
+			foreach (float width in pHeaderWidths)
 			{
-				num += num2;
+				tableWidth += width;
 			}
 			float headerHeight = GetHeaderHeight(pFontHeader, pFontSize);
 			if (pShowLines)
@@ -1086,113 +1081,113 @@ namespace DradeZa.PDFGraphics
 				{
 					SetStrokeRGB(BBColor.DarkGray);
 				}
-				BBRectangleF pRect = new BBRectangleF(pX, pY - pHeight, num, pHeight);
+				BBRectangleF pRect = new BBRectangleF(pX, pY - pHeight, tableWidth, pHeight);
 				Rectangle(pRect);
 				Stroke();
-				DrawLine(pX, pY - headerHeight, pX + num, pY - headerHeight);
+				DrawLine(pX, pY - headerHeight, pX + tableWidth, pY - headerHeight);
 			}
-			float num3 = pY - headerHeight;
-			float num4 = pX;
+			float rowTop = pY - headerHeight;
+			float cellX = pX;
 			if (pGrayLines)
 			{
 				SetStrokeRGB(BBColor.DarkGray);
 			}
 			for (int j = 0; j < pHeaderWidths.Length; j++)
 			{
-				float num5 = pHeaderWidths[j];
-				string text = pHeaders[j];
-				if (!string.IsNullOrEmpty(text))
+				float headerWidth = pHeaderWidths[j];
+				string headerText = pHeaders[j];
+				if (!string.IsNullOrEmpty(headerText))
 				{
 					BeginText();
 					SetTextFont(pFontHeaderResource, pFontSize);
-					TextAlignEnum pAlignment = ((pRightAlignNumbers[j] && NUMBER_MONEY_REGEX.IsMatch(text)) ? TextAlignEnum.Right : TextAlignEnum.Left);
+					TextAlignEnum pAlignment = ((pRightAlignNumbers[j] && NUMBER_MONEY_REGEX.IsMatch(headerText)) ? TextAlignEnum.Right : TextAlignEnum.Left);
 					// Cell text width is the column width minus TABLE_PADDING on both sides (2*4).
-					float num6 = num5 - 8f;
+					float headerTextWidth = headerWidth - 8f;
 					List<string> pLines;
 					List<bool> pLineReturns;
 					if (pWordWrapHeaders)
 					{
-						WordWrap(text, pFontHeader, pFontSize, num6, 0f, out pLines, out pLineReturns);
+						WordWrap(headerText, pFontHeader, pFontSize, headerTextWidth, 0f, out pLines, out pLineReturns);
 					}
 					else
 					{
-						UpdateHeaderText(text, pFontHeader, pFontSize, num5, out pLines, out pLineReturns);
+						UpdateHeaderText(headerText, pFontHeader, pFontSize, headerWidth, out pLines, out pLineReturns);
 					}
-					DrawCell(pLines, pLineReturns, pFontHeader, pFontSize, pAlignment, new BBPointF(num4 + 4f, pY - GetTextOffset(pFontHeader, pFontSize)), num6);
+					DrawCell(pLines, pLineReturns, pFontHeader, pFontSize, pAlignment, new BBPointF(cellX + 4f, pY - GetTextOffset(pFontHeader, pFontSize)), headerTextWidth);
 					EndText();
 				}
-				num4 += num5;
+				cellX += headerWidth;
 				if (pShowLines && pExtraRowHeights == null && j < pHeaderWidths.Length - 1)
 				{
-					MoveTo(num4, pY);
-					LineTo(num4, pY - pHeight);
+					MoveTo(cellX, pY);
+					LineTo(cellX, pY - pHeight);
 					Stroke();
 				}
 			}
-			int num7 = 0;
+			int rowCount = 0;
 			if (pData != null)
 			{
-				num7 = pData.GetUpperBound(0) + 1;
+				rowCount = pData.GetUpperBound(0) + 1;
 				// Nominal single-line row height. Example: size 10 and factor 1 give 10*1.15+4 =
 				// 15.5.
-				float num8 = pLineHeightFactor * pFontSize * 1.15f + 4f;
+				float nominalRowHeight = pLineHeightFactor * pFontSize * 1.15f + 4f;
 				// Baseline offset below the header line; for size 10 it is 15.5*0.5+4 = 11.75.
-				float num9 = num8 * 0.5f + 0.4f * pFontSize;
-				float num10 = num3 - num9;
-				for (int k = pStartIndex; k < num7; k++)
+				float baselineOffset = nominalRowHeight * 0.5f + 0.4f * pFontSize;
+				float baselineY = rowTop - baselineOffset;
+				for (int k = pStartIndex; k < rowCount; k++)
 				{
 					List<List<string>> list = new List<List<string>>();
 					List<List<bool>> list2 = new List<List<bool>>();
 					PDFFontItem pFont = ((pFontItems != null) ? pFontItems[k] : pFontCells);
-					int num11 = 1;
+					int maxLineCount = 1;
 					for (int l = 0; l < pHeaderWidths.Length; l++)
 					{
-						float num12 = pHeaderWidths[l];
+						float cellWidth = pHeaderWidths[l];
 						string pText = pData[k, l];
-						float num13 = num12 - 8f;
+						float cellTextWidth = cellWidth - 8f;
 						List<string> pLines3;
 						List<bool> pLineReturns3;
-						WordWrap(pText, pFont, pFontSize, num13, 0f, out pLines3, out pLineReturns3);
+						WordWrap(pText, pFont, pFontSize, cellTextWidth, 0f, out pLines3, out pLineReturns3);
 						list.Add(pLines3);
 						list2.Add(pLineReturns3);
-						if (pLines3.Count > num11)
+						if (pLines3.Count > maxLineCount)
 						{
-							num11 = pLines3.Count;
+							maxLineCount = pLines3.Count;
 						}
 					}
 					// Row height is the tallest wrapped cell. Single-line rows use the line-height
 					// factor, and multi-line rows get 9 extra points in place of it.
-					float num14 = (float)num11 * pFontSize * 1.15f;
-					if (num11 == 1)
+					float rowHeight = (float)maxLineCount * pFontSize * 1.15f;
+					if (maxLineCount == 1)
 					{
-						num14 *= pLineHeightFactor;
+						rowHeight *= pLineHeightFactor;
 					}
-					num14 += 4f;
-					if (num11 > 1)
+					rowHeight += 4f;
+					if (maxLineCount > 1)
 					{
-						num14 += 9f;
+						rowHeight += 9f;
 					}
 					float value = 0f;
 					if (pExtraRowHeights != null && pExtraRowHeights.TryGetValue(k, out value))
 					{
-						num14 += value;
+						rowHeight += value;
 					}
 					// A page break occurs when the next row would cross the bottom edge pY -
 					// pHeight. A group header also needs room for one following row, so it is not
 					// left alone at the bottom. The first row is always drawn, so a row taller
 					// than the page cannot loop forever.
-					if ((k > pStartIndex && num10 - num14 < pY - pHeight) || (pIsGroupHeader != null && pIsGroupHeader[k] && k > pStartIndex && num10 - 2f * num14 < pY - pHeight))
+					if ((k > pStartIndex && baselineY - rowHeight < pY - pHeight) || (pIsGroupHeader != null && pIsGroupHeader[k] && k > pStartIndex && baselineY - 2f * rowHeight < pY - pHeight))
 					{
 						if (pShowLines && pExtraRowHeights != null)
 						{
-							num4 = pX;
+							cellX = pX;
 							for (int m = 0; m < pHeaderWidths.Length; m++)
 							{
 								if (m < pHeaderWidths.Length - 1)
 								{
-									num4 += pHeaderWidths[m];
-									MoveTo(num4, num10 + num9);
-									LineTo(num4, pY - pHeight);
+									cellX += pHeaderWidths[m];
+									MoveTo(cellX, baselineY + baselineOffset);
+									LineTo(cellX, pY - pHeight);
 									Stroke();
 								}
 							}
@@ -1201,22 +1196,22 @@ namespace DradeZa.PDFGraphics
 						// on the next page by passing it as pStartIndex.
 						return k;
 					}
-					num4 = pX + 4f;
+					cellX = pX + 4f;
 					for (int n = 0; n < pHeaderWidths.Length; n++)
 					{
 						List<string> list3 = list[n];
 						List<bool> list4 = list2[n];
-						float num15 = pHeaderWidths[n];
-						BBPointF point = new BBPointF(num4, num10);
+						float columnWidth = pHeaderWidths[n];
+						BBPointF point = new BBPointF(cellX, baselineY);
 						// A cell of the form %name% draws the named XObject scaled to one text
 						// line height, not text.
 						if (list3.Count == 1 && list3[0].StartsWith("%") && list3[0].EndsWith("%"))
 						{
-							string text2 = list3[0].Substring(1, list3[0].Length - 2);
-							float num16 = pFontSize * 1.15f;
+							string xObjectName = list3[0].Substring(1, list3[0].Length - 2);
+							float lineHeight = pFontSize * 1.15f;
 							Push();
-							TransformMatrix(num16 / 72f, 0f, 0f, num16 / 72f, point.X + 2f, point.Y - 2f);
-							Do(text2);
+							TransformMatrix(lineHeight / 72f, 0f, 0f, lineHeight / 72f, point.X + 2f, point.Y - 2f);
+							Do(xObjectName);
 							Pop();
 						}
 						else
@@ -1230,10 +1225,10 @@ namespace DradeZa.PDFGraphics
 							{
 								SetTextFont(pFont.ResourceName, pFontSize);
 							}
-							string text3 = pData[k, n];
-							TextAlignEnum pAlignment2 = ((pRightAlignNumbers[n] && NUMBER_MONEY_REGEX.IsMatch(text3)) ? TextAlignEnum.Right : TextAlignEnum.Left);
-							DrawCell(list3, list4, pFont, pFontSize, pAlignment2, point, num15 - 8f);
-							BBPointF item = new BBPointF(point.X, num3);
+							string cellText = pData[k, n];
+							TextAlignEnum pAlignment2 = ((pRightAlignNumbers[n] && NUMBER_MONEY_REGEX.IsMatch(cellText)) ? TextAlignEnum.Right : TextAlignEnum.Left);
+							DrawCell(list3, list4, pFont, pFontSize, pAlignment2, point, columnWidth - 8f);
+							BBPointF item = new BBPointF(point.X, rowTop);
 							// Cell locations are collected only for the current row so that
 							// pRowHandler can query them through GetCellLocation. They are cleared
 							// after the handler returns.
@@ -1242,53 +1237,53 @@ namespace DradeZa.PDFGraphics
 						}
 						if (n < pHeaders.Length - 1)
 						{
-							num4 += num15;
+							cellX += columnWidth;
 						}
 						if (pShowLines && pExtraRowHeights != null && n < pHeaderWidths.Length - 1)
 						{
-							MoveTo(num4 - 4f, num10 + num9);
+							MoveTo(cellX - 4f, baselineY + baselineOffset);
 							// Vertical separators exclude any extra row height taken from
 							// pExtraRowHeights.
-							LineTo(num4 - 4f, num10 + num9 - (num14 - value));
+							LineTo(cellX - 4f, baselineY + baselineOffset - (rowHeight - value));
 							Stroke();
 						}
 					}
-					num3 -= num14;
+					rowTop -= rowHeight;
 					if (pDrawHorzLines)
 					{
-						DrawLine(pX, num3, pX + num, num3);
+						DrawLine(pX, rowTop, pX + tableWidth, rowTop);
 						if (value > 0f)
 						{
-							float num17 = num3 + value;
-							DrawLine(pX, num17, pX + num, num17);
+							float extraLineY = rowTop + value;
+							DrawLine(pX, extraLineY, pX + tableWidth, extraLineY);
 						}
 					}
 					// A false return from the handler stops the table; returning the row count
 					// marks all rows as done.
-					if (pRowHandler != null && !pRowHandler(k, new BBRectangleF(pX, num10 - num14 + pFontSize * 1.15f + GetTextDescent(pFont, pFontSize), num, num14), pTag))
+					if (pRowHandler != null && !pRowHandler(k, new BBRectangleF(pX, baselineY - rowHeight + pFontSize * 1.15f + GetTextDescent(pFont, pFontSize), tableWidth, rowHeight), pTag))
 					{
 						m_oCellLocations.Clear();
-						return num7;
+						return rowCount;
 					}
 					m_oCellLocations.Clear();
-					num10 -= num14;
+					baselineY -= rowHeight;
 				}
 				if (pShowLines && pExtraRowHeights != null)
 				{
-					num4 = pX;
-					for (int num18 = 0; num18 < pHeaderWidths.Length; num18++)
+					cellX = pX;
+					for (int column = 0; column < pHeaderWidths.Length; column++)
 					{
-						if (num18 < pHeaderWidths.Length - 1)
+						if (column < pHeaderWidths.Length - 1)
 						{
-							num4 += pHeaderWidths[num18];
-							MoveTo(num4, num10 + num9);
-							LineTo(num4, pY - pHeight);
+							cellX += pHeaderWidths[column];
+							MoveTo(cellX, baselineY + baselineOffset);
+							LineTo(cellX, pY - pHeight);
 							Stroke();
 						}
 					}
 				}
 			}
-			return num7;
+			return rowCount;
 		}
 
 		/// <summary>
@@ -1297,18 +1292,18 @@ namespace DradeZa.PDFGraphics
 		/// </summary>
 		private void UpdateHeaderText(string pText, PDFFontItem pFontHeader, float pFontSize, float pColumnWidth, out List<string> pLines, out List<bool> pLineReturns)
 		{
-			string text = pText;
-			string text2 = pText;
-			float num = MeasureString(pText, pFontHeader, pFontSize);
-			float num2 = pColumnWidth - 8f;
-			while (num > num2 && text.Length > 0)
+			string truncated = pText;
+			string displayText = pText;
+			float textWidth = MeasureString(pText, pFontHeader, pFontSize);
+			float availableWidth = pColumnWidth - 8f;
+			while (textWidth > availableWidth && truncated.Length > 0)
 			{
-				text = text.Remove(text.Length - 1, 1);
-				text2 = text + "...";
-				num = MeasureString(text2, pFontHeader, pFontSize);
+				truncated = truncated.Remove(truncated.Length - 1, 1);
+				displayText = truncated + "...";
+				textWidth = MeasureString(displayText, pFontHeader, pFontSize);
 			}
 			pLines = new List<string>();
-			pLines.Add(text2);
+			pLines.Add(displayText);
 			pLineReturns = new List<bool>();
 			pLineReturns.Add(true);
 		}
@@ -1337,64 +1332,64 @@ namespace DradeZa.PDFGraphics
 				pLineReturns.Add(false);
 				return;
 			}
-			float num = 0f;
-			int num2 = 0;
-			int num3 = 0;
+			float lineWidth = 0f;
+			int breakIndex = 0;
+			int lineStart = 0;
 			for (int i = 0; i < stringWithFonts.Text.Length; i++)
 			{
 				char c = stringWithFonts.Text[i];
 				if (i > 0 && stringWithFonts.Text[i - 1] == ' ')
 				{
-					num2 = i;
+					breakIndex = i;
 				}
-				bool flag = c == '\r';
-				if (flag)
+				bool isReturn = c == '\r';
+				if (isReturn)
 				{
-					num2 = i;
+					breakIndex = i;
 				}
-				float num4 = (float)stringWithFonts.GetCharacterWidth(i) * pFontSize;
-				float num5 = num + num4 - (float)((pLines.Count == 0) ? (pWidth - pFirstLineOffset) : pWidth);
-				if (flag || num5 > 0f)
+				float charWidth = (float)stringWithFonts.GetCharacterWidth(i) * pFontSize;
+				float overflow = lineWidth + charWidth - (float)((pLines.Count == 0) ? (pWidth - pFirstLineOffset) : pWidth);
+				if (isReturn || overflow > 0f)
 				{
-					num = 0f;
-					int num6 = -1;
-					if (num2 > num3)
+					lineWidth = 0f;
+					int lineEnd = -1;
+					if (breakIndex > lineStart)
 					{
-						num6 = num2;
+						lineEnd = breakIndex;
 					}
 					else if (i > 0)
 					{
-						num6 = i;
+						lineEnd = i;
 					}
-					if (num6 > num3)
+					if (lineEnd > lineStart)
 					{
-						FontMappedString item = stringWithFonts.Substring(num3, num6 - num3);
+						FontMappedString item = stringWithFonts.Substring(lineStart, lineEnd - lineStart);
 						pLines.Add(item);
-						pLineReturns.Add(flag);
-						num3 = num6;
+						pLineReturns.Add(isReturn);
+						lineStart = lineEnd;
 						// Rewinds so the text after the break is measured again from zero width.
-						i = num6 - 1;
-						if (flag)
+						i = lineEnd - 1;
+						if (isReturn)
 						{
-							num3++;
+							lineStart++;
 							i++;
 						}
 					}
 					else
 					{
 						pLines.Add(new FontMappedString(stringWithFonts.Fonts));
-						pLineReturns.Add(flag);
-						num3++;
+						pLineReturns.Add(isReturn);
+						lineStart++;
 					}
 				}
 				else
 				{
-					num += num4;
+					lineWidth += charWidth;
 				}
 			}
-			if (num3 < stringWithFonts.Text.Length)
+			if (lineStart < stringWithFonts.Text.Length)
 			{
-				FontMappedString item2 = stringWithFonts.Substring(num3);
+				FontMappedString item2 = stringWithFonts.Substring(lineStart);
 				pLines.Add(item2);
 				pLineReturns.Add(true);
 			}
@@ -1413,12 +1408,12 @@ namespace DradeZa.PDFGraphics
 				pLineReturns.Add(false);
 				return;
 			}
-			float num = 0f;
-			int num2 = 0;
-			int num3 = 0;
-			bool flag = false;
-			int num4 = -1;
-			float num5 = 0f;
+			float lineWidth = 0f;
+			int breakIndex = 0;
+			int lineStart = 0;
+			bool inToken = false;
+			int tokenStart = -1;
+			float tokenX = 0f;
 			for (int i = 0; i < pText.Length; i++)
 			{
 				char c = pText[i];
@@ -1427,37 +1422,37 @@ namespace DradeZa.PDFGraphics
 				// the text does not match.
 				if (!string.IsNullOrEmpty(pTokenIdentifier) && pTokenIdentifier[0] == c)
 				{
-					bool flag2 = true;
+					bool isMarker = true;
 					for (int j = 1; j < pTokenIdentifier.Length; j++)
 					{
 						if (j + i >= pText.Length || pText[j + i] != pText[i])
 						{
-							flag2 = false;
+							isMarker = false;
 							break;
 						}
 					}
-					if (flag2)
+					if (isMarker)
 					{
 						// An opening marker records where the token text starts and the width
 						// consumed so far; the closing marker emits the token with its X offset
 						// and width measured on the current line.
-						if (flag)
+						if (inToken)
 						{
 							WordWrapToken item = new WordWrapToken
 							{
-								Token = pText.Substring(num4, i - num4),
-								X = num5,
-								Width = num - num5,
+								Token = pText.Substring(tokenStart, i - tokenStart),
+								X = tokenX,
+								Width = lineWidth - tokenX,
 								Line = pLines.Count
 							};
 							pTokens.Add(item);
-							flag = false;
+							inToken = false;
 						}
 						else
 						{
-							num4 = i + pTokenIdentifier.Length;
-							num5 = num;
-							flag = true;
+							tokenStart = i + pTokenIdentifier.Length;
+							tokenX = lineWidth;
+							inToken = true;
 						}
 						// Skips the rest of the marker so it never contributes width or becomes a
 						// break point.
@@ -1469,56 +1464,56 @@ namespace DradeZa.PDFGraphics
 				// trailing space and the next line starts on the following word.
 				if (i > 0 && pText[i - 1] == ' ')
 				{
-					num2 = i;
+					breakIndex = i;
 				}
-				bool flag3 = c == '\r';
-				if (flag3)
+				bool isReturn = c == '\r';
+				if (isReturn)
 				{
-					num2 = i;
+					breakIndex = i;
 				}
-				float num6 = pFont.GetWidth(c) * pFontSize;
+				float charWidth = pFont.GetWidth(c) * pFontSize;
 				// The first line is shorter by pFirstLineOffset. Example: width 100 and offset 30
 				// give 70 on line one and 100 on the later lines.
-				float num7 = num + num6 - (float)((pLines.Count == 0) ? (pWidth - pFirstLineOffset) : pWidth);
-				if (flag3 || num7 > 0f)
+				float overflow = lineWidth + charWidth - (float)((pLines.Count == 0) ? (pWidth - pFirstLineOffset) : pWidth);
+				if (isReturn || overflow > 0f)
 				{
-					num = 0f;
-					int num8 = -1;
-					if (num2 > num3)
+					lineWidth = 0f;
+					int lineEnd = -1;
+					if (breakIndex > lineStart)
 					{
 						// Breaks at the last word boundary on this line; with no boundary the word
 						// is split at the current character, so an overlong word is cut mid-word
 						// rather than overflowing.
-						num8 = num2;
+						lineEnd = breakIndex;
 					}
 					else if (i > 0)
 					{
-						num8 = i;
+						lineEnd = i;
 					}
-					if (num8 > num3)
+					if (lineEnd > lineStart)
 					{
-						string item2 = pText.Substring(num3, num8 - num3);
+						string item2 = pText.Substring(lineStart, lineEnd - lineStart);
 						if (!string.IsNullOrEmpty(pTokenIdentifier) && !string.IsNullOrEmpty(item2))
 						{
 							item2 = item2.Replace(pTokenIdentifier, "");
 						}
 						pLines.Add(item2);
-						pLineReturns.Add(flag3);
-						num3 = num8;
+						pLineReturns.Add(isReturn);
+						lineStart = lineEnd;
 						// Rewinds the loop so the characters after the break are measured again
-						// for the new line; the loop increment lands on num8.
-						i = num8 - 1;
+						// for the new line; the loop increment lands on lineEnd.
+						i = lineEnd - 1;
 						// A token opened after the break point is dropped from pending state,
 						// because its start belongs to text that is re-scanned on the next line.
-						if (flag && i < num4)
+						if (inToken && i < tokenStart)
 						{
-							flag = false;
+							inToken = false;
 						}
-						if (flag3)
+						if (isReturn)
 						{
 							// A carriage return is consumed here so it never appears at the start
 							// of the next line.
-							num3++;
+							lineStart++;
 							i++;
 						}
 					}
@@ -1528,25 +1523,25 @@ namespace DradeZa.PDFGraphics
 						// the line, an empty line is emitted and one character is skipped so the
 						// loop always advances.
 						pLines.Add(string.Empty);
-						pLineReturns.Add(flag3);
-						num3++;
+						pLineReturns.Add(isReturn);
+						lineStart++;
 					}
 				}
 				else
 				{
-					num += num6;
+					lineWidth += charWidth;
 				}
 			}
 			// The remainder after the last break becomes the final line and is flagged as ending
 			// in a return.
-			if (num3 < pText.Length)
+			if (lineStart < pText.Length)
 			{
-				string text = pText.Substring(num3);
-				if (!string.IsNullOrEmpty(pTokenIdentifier) && !string.IsNullOrEmpty(text))
+				string lastLine = pText.Substring(lineStart);
+				if (!string.IsNullOrEmpty(pTokenIdentifier) && !string.IsNullOrEmpty(lastLine))
 				{
-					text = text.Replace(pTokenIdentifier, "");
+					lastLine = lastLine.Replace(pTokenIdentifier, "");
 				}
-				pLines.Add(text);
+				pLines.Add(lastLine);
 				pLineReturns.Add(true);
 			}
 		}
@@ -1566,45 +1561,45 @@ namespace DradeZa.PDFGraphics
 				pLineReturns.Add(false);
 				return;
 			}
-			float num = 0f;
-			int num2 = 0;
-			int num3 = 0;
-			bool flag = false;
-			int num4 = -1;
-			float num5 = 0f;
+			float lineWidth = 0f;
+			int breakIndex = 0;
+			int lineStart = 0;
+			bool inToken = false;
+			int tokenStart = -1;
+			float tokenX = 0f;
 			for (int i = 0; i < pText.Length; i++)
 			{
 				char c = pText[i];
 				if (!string.IsNullOrEmpty(pTokenIdentifier) && pTokenIdentifier[0] == c)
 				{
-					bool flag2 = true;
+					bool isMarker = true;
 					for (int j = 1; j < pTokenIdentifier.Length; j++)
 					{
 						if (j + i >= pText.Length || pText[j + i] != pText[i])
 						{
-							flag2 = false;
+							isMarker = false;
 							break;
 						}
 					}
-					if (flag2)
+					if (isMarker)
 					{
-						if (flag)
+						if (inToken)
 						{
 							WordWrapToken item = new WordWrapToken
 							{
-								Token = pText.Substring(num4, i - num4),
-								X = num5,
-								Width = num - num5,
+								Token = pText.Substring(tokenStart, i - tokenStart),
+								X = tokenX,
+								Width = lineWidth - tokenX,
 								Line = pLines.Count
 							};
 							pTokens.Add(item);
-							flag = false;
+							inToken = false;
 						}
 						else
 						{
-							num4 = i + pTokenIdentifier.Length;
-							num5 = num;
-							flag = true;
+							tokenStart = i + pTokenIdentifier.Length;
+							tokenX = lineWidth;
+							inToken = true;
 						}
 						i += pTokenIdentifier.Length - 1;
 						continue;
@@ -1612,82 +1607,82 @@ namespace DradeZa.PDFGraphics
 				}
 				if (i > 0 && pText[i - 1] == ' ')
 				{
-					num2 = i;
+					breakIndex = i;
 				}
-				bool flag3 = c == '\r';
-				if (flag3)
+				bool isReturn = c == '\r';
+				if (isReturn)
 				{
-					num2 = i;
+					breakIndex = i;
 				}
-				float num6 = (float)pFont.GetWidth(c) * pFontSize;
-				float num7 = num + num6 - (float)((pLines.Count == 0) ? (pWidth - pFirstLineOffset) : pWidth);
-				if (flag3 || num7 > 0f)
+				float charWidth = (float)pFont.GetWidth(c) * pFontSize;
+				float overflow = lineWidth + charWidth - (float)((pLines.Count == 0) ? (pWidth - pFirstLineOffset) : pWidth);
+				if (isReturn || overflow > 0f)
 				{
-					num = 0f;
-					int num8 = -1;
-					if (num2 > num3)
+					lineWidth = 0f;
+					int lineEnd = -1;
+					if (breakIndex > lineStart)
 					{
-						num8 = num2;
+						lineEnd = breakIndex;
 					}
 					else if (i > 0)
 					{
-						num8 = i;
+						lineEnd = i;
 					}
-					if (num8 > num3)
+					if (lineEnd > lineStart)
 					{
-						string item2 = pText.Substring(num3, num8 - num3);
+						string item2 = pText.Substring(lineStart, lineEnd - lineStart);
 						if (!string.IsNullOrEmpty(pTokenIdentifier) && !string.IsNullOrEmpty(item2))
 						{
 							item2 = item2.Replace(pTokenIdentifier, "");
 						}
 						pLines.Add(item2);
-						pLineReturns.Add(flag3);
-						num3 = num8;
-						i = num8 - 1;
-						if (flag && i < num4)
+						pLineReturns.Add(isReturn);
+						lineStart = lineEnd;
+						i = lineEnd - 1;
+						if (inToken && i < tokenStart)
 						{
-							flag = false;
+							inToken = false;
 						}
-						if (flag3)
+						if (isReturn)
 						{
-							num3++;
+							lineStart++;
 							i++;
 						}
 					}
 					else
 					{
 						pLines.Add(string.Empty);
-						pLineReturns.Add(flag3);
-						num3++;
+						pLineReturns.Add(isReturn);
+						lineStart++;
 					}
 				}
 				else
 				{
-					num += num6;
+					lineWidth += charWidth;
 				}
 			}
-			if (num3 < pText.Length)
+			if (lineStart < pText.Length)
 			{
-				string text = pText.Substring(num3);
-				if (!string.IsNullOrEmpty(pTokenIdentifier) && !string.IsNullOrEmpty(text))
+				string lastLine = pText.Substring(lineStart);
+				if (!string.IsNullOrEmpty(pTokenIdentifier) && !string.IsNullOrEmpty(lastLine))
 				{
-					text = text.Replace(pTokenIdentifier, "");
+					lastLine = lastLine.Replace(pTokenIdentifier, "");
 				}
-				pLines.Add(text);
+				pLines.Add(lastLine);
 				pLineReturns.Add(true);
 			}
 		}
 
 		public float MeasureString(string pText, PDFFontItem pFont, float pFontSize)
 		{
-			float num = 0f;
+			float totalWidth = 0f;
 			string text = pText;
 			for (int i = 0; i < text.Length; i++)
 			{
 				char pChar = text[i];
-				num += (float)pFont.GetWidth(pChar) * pFontSize;
+				totalWidth += (float)pFont.GetWidth(pChar) * pFontSize;
 			}
-			return num;
+			return totalWidth;
 		}
 
 		/// <summary>
@@ -1709,25 +1704,25 @@ namespace DradeZa.PDFGraphics
 					break;
 				case TextAlignEnum.Center:
 				{
-					float num4 = MeasureString(pText, pFont, pFontSize);
-					x2 = x + (pWidth - num4) / 2f;
+					float textWidth = MeasureString(pText, pFont, pFontSize);
+					x2 = x + (pWidth - textWidth) / 2f;
 					TextStartLine(x2, y);
 					break;
 				}
 				case TextAlignEnum.Right:
 				{
-					float num3 = MeasureString(pText, pFont, pFontSize);
-					x2 = x + pWidth - num3;
+					float textWidth = MeasureString(pText, pFont, pFontSize);
+					x2 = x + pWidth - textWidth;
 					TextStartLine(x2, y);
 					break;
 				}
 				}
 				for (int i = 0; i < pLines.Count; i++)
 				{
-					string text = pLines[i];
+					string line = pLines[i];
 					_ = pLineReturns[i];
-					float num5 = MeasureString(text.Trim(), pFont, pFontSize);
-					TextShow(pFont.EncodeStringForContentStream(text));
+					float lineTextWidth = MeasureString(line.Trim(), pFont, pFontSize);
+					TextShow(pFont.EncodeStringForContentStream(line));
 					if (i >= pLines.Count - 1)
 					{
 						continue;
@@ -1740,18 +1735,18 @@ namespace DradeZa.PDFGraphics
 						break;
 					case TextAlignEnum.Center:
 					{
-						num5 = MeasureString(pText2, pFont, pFontSize);
-						float num2 = x + (pWidth - num5) / 2f;
-						TextStartLine(num2 - x2, (0f - pFontSize) * 1.15f);
-						x2 = num2;
+						lineTextWidth = MeasureString(pText2, pFont, pFontSize);
+						float lineX = x + (pWidth - lineTextWidth) / 2f;
+						TextStartLine(lineX - x2, (0f - pFontSize) * 1.15f);
+						x2 = lineX;
 						break;
 					}
 					case TextAlignEnum.Right:
 					{
-						num5 = MeasureString(pText2, pFont, pFontSize);
-						float num2 = x + pWidth - num5;
-						TextStartLine(num2 - x2, (0f - pFontSize) * 1.15f);
-						x2 = num2;
+						lineTextWidth = MeasureString(pText2, pFont, pFontSize);
+						float lineX = x + pWidth - lineTextWidth;
+						TextStartLine(lineX - x2, (0f - pFontSize) * 1.15f);
+						x2 = lineX;
 						break;
 					}
 					}
@@ -1768,11 +1763,11 @@ namespace DradeZa.PDFGraphics
 
 		private float GetTextOffset(PDFFontItem pFont, float pFontSize)
 		{
-			float num = GetHeaderHeight(pFont, pFontSize);
-			float num2 = pFont.Ascent / 1000f * pFontSize;
+			float headerHeight = GetHeaderHeight(pFont, pFontSize);
+			float ascent = pFont.Ascent / 1000f * pFontSize;
 			// Centres the ascent inside the header band and returns the baseline drop from the
 			// top.
-			return (num - num2) / 2f + num2;
+			return (headerHeight - ascent) / 2f + ascent;
 		}
 
 		private float GetTextDescent(PDFFontItem pFont, float pFontSize)

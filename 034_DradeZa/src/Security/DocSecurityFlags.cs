@@ -187,13 +187,13 @@ public class DocSecurityFlags
         }
 
         StreamReader streamReader = new StreamReader(pXFAStream.DeCompress(pDoc));
-        string text = streamReader.ReadToEnd();
-        int num = text.IndexOf('<');
-        int num2 = text.LastIndexOf('>');
+        string xml = streamReader.ReadToEnd();
+        int xmlStart = xml.IndexOf('<');
+        int xmlEnd = xml.LastIndexOf('>');
         // Only the text from the first '<' to the last '>' is parsed, so bytes before or after the
         // XML packet are dropped. Newlines are removed before loading. If either bracket is
         // missing, the index is -1 and Substring throws.
-        XElement root = XDocument.Load(new MemoryStream(PDFUtil.StrToByte(text.Substring(num, num2 - num + 1).Replace("\n", "")))).Root;
+        XElement root = XDocument.Load(new MemoryStream(PDFUtil.StrToByte(xml.Substring(xmlStart, xmlEnd - xmlStart + 1).Replace("\n", "")))).Root;
         if (root != null)
         {
             XAttribute xAttribute = null;
@@ -595,16 +595,16 @@ public class DocSecurityFlags
             }
 
             // A package item is limited by its package's print right as well as its own.
-            bool flag = !IsPackageItem || PackageFlags.FlagPrintDoc;
-            bool flag2 = (m_eFlags & PrivilegesFlags.Bit3) == PrivilegesFlags.Bit3;
+            bool packageAllows = !IsPackageItem || PackageFlags.FlagPrintDoc;
+            bool allowed = (m_eFlags & PrivilegesFlags.Bit3) == PrivilegesFlags.Bit3;
             // The remote document can only take away a right the bits grant; it is never asked
             // when the bit is clear. The other flag checks follow the same rule.
-            if (m_oRemoteDocument != null && flag2)
+            if (m_oRemoteDocument != null && allowed)
             {
-                flag2 = m_oRemoteDocument.FlagPrintDoc;
+                allowed = m_oRemoteDocument.FlagPrintDoc;
             }
 
-            return flag2 && flag;
+            return allowed && packageAllows;
         }
     }
 
@@ -631,12 +631,12 @@ public class DocSecurityFlags
 
         // When pCheckReader is false, view mode is ignored. CanRevert and CanAddSignatureFields
         // rely on this.
-        bool flag = pCheckReader && _isInViewMode;
-        bool flag2 = !flag && (!IsPackageItem || PackageFlags.FlagModifyDoc);
-        bool flag3 = !flag && (m_eFlags & PrivilegesFlags.Bit4) == PrivilegesFlags.Bit4;
-        if (m_oRemoteDocument != null && flag3)
+        bool inViewMode = pCheckReader && _isInViewMode;
+        bool packageAllows = !inViewMode && (!IsPackageItem || PackageFlags.FlagModifyDoc);
+        bool allowed = !inViewMode && (m_eFlags & PrivilegesFlags.Bit4) == PrivilegesFlags.Bit4;
+        if (m_oRemoteDocument != null && allowed)
         {
-            flag3 = m_oRemoteDocument.FlagModifyDoc;
+            allowed = m_oRemoteDocument.FlagModifyDoc;
         }
 
         DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
@@ -646,16 +646,16 @@ public class DocSecurityFlags
             {
                 if (pCheckSignature && (pBypassAllowEdits || !APreferences.Keg.AllowEditsToSignedFiles))
                 {
-                    flag3 = false;
+                    allowed = false;
                 }
             }
             else
             {
-                flag3 = false;
+                allowed = false;
             }
         }
 
-        return flag3 && flag2;
+        return allowed && packageAllows;
     }
 
     public bool FlagModifyDocNoDMS
@@ -667,11 +667,11 @@ public class DocSecurityFlags
                 return false;
             }
 
-            bool flag = !_isInViewMode && (!IsPackageItem || PackageFlags.FlagModifyDoc);
-            bool flag2 = !_isInViewMode && (m_eFlags & PrivilegesFlags.Bit4) == PrivilegesFlags.Bit4;
-            if (m_oRemoteDocument != null && flag2)
+            bool packageAllows = !_isInViewMode && (!IsPackageItem || PackageFlags.FlagModifyDoc);
+            bool allowed = !_isInViewMode && (m_eFlags & PrivilegesFlags.Bit4) == PrivilegesFlags.Bit4;
+            if (m_oRemoteDocument != null && allowed)
             {
-                flag2 = !_isInViewMode && m_oRemoteDocument.FlagModifyDoc;
+                allowed = !_isInViewMode && m_oRemoteDocument.FlagModifyDoc;
             }
 
             DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
@@ -681,16 +681,16 @@ public class DocSecurityFlags
                 {
                     if (!APreferences.Keg.AllowEditsToSignedFiles)
                     {
-                        flag2 = false;
+                        allowed = false;
                     }
                 }
                 else
                 {
-                    flag2 = false;
+                    allowed = false;
                 }
             }
 
-            return flag2 && flag;
+            return allowed && packageAllows;
         }
     }
 
@@ -722,29 +722,29 @@ public class DocSecurityFlags
             return false;
         }
 
-        bool flag = !IsPackageItem || PackageFlags.FlagCommenting;
-        bool flag2 = (m_eFlags & PrivilegesFlags.Bit6) == PrivilegesFlags.Bit6;
+        bool packageAllows = !IsPackageItem || PackageFlags.FlagCommenting;
+        bool allowed = (m_eFlags & PrivilegesFlags.Bit6) == PrivilegesFlags.Bit6;
         // Only a document with no remote document and that is not a PhantomDocument is limited by
         // view mode here. A remote or phantom document asks the remote side instead.
         if (m_oRemoteDocument != null)
         {
-            if (flag2)
+            if (allowed)
             {
-                flag2 = m_oRemoteDocument.FlagCommenting;
+                allowed = m_oRemoteDocument.FlagCommenting;
             }
         }
         else if (m_oDoc is PhantomDocument)
         {
-            if (m_oDoc.RemoteDocument != null && flag2)
+            if (m_oDoc.RemoteDocument != null && allowed)
             {
-                flag2 = m_oDoc.RemoteDocument.FlagCommenting;
+                allowed = m_oDoc.RemoteDocument.FlagCommenting;
             }
         }
         else
         {
-            bool flag3 = pCheckReader && _isInViewMode;
-            flag &= !flag3;
-            flag2 &= !flag3;
+            bool inViewMode = pCheckReader && _isInViewMode;
+            packageAllows &= !inViewMode;
+            allowed &= !inViewMode;
         }
 
         // Commenting survives None, Approval and ApprovalLocked signatures. Any other kind, such
@@ -752,10 +752,10 @@ public class DocSecurityFlags
         DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
         if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.DigitalSignature && eDigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
         {
-            flag2 = false;
+            allowed = false;
         }
 
-        return flag2 && flag;
+        return allowed && packageAllows;
     }
 
     public bool FlagCommentingNoDMS
@@ -767,28 +767,28 @@ public class DocSecurityFlags
                 return false;
             }
 
-            bool flag = !_isInViewMode && (!IsPackageItem || PackageFlags.FlagCommenting);
-            bool flag2 = !_isInViewMode && (m_eFlags & PrivilegesFlags.Bit6) == PrivilegesFlags.Bit6;
+            bool packageAllows = !_isInViewMode && (!IsPackageItem || PackageFlags.FlagCommenting);
+            bool allowed = !_isInViewMode && (m_eFlags & PrivilegesFlags.Bit6) == PrivilegesFlags.Bit6;
             if (m_oRemoteDocument != null)
             {
-                if (flag2)
+                if (allowed)
                 {
-                    flag2 = m_oRemoteDocument.FlagCommenting;
+                    allowed = m_oRemoteDocument.FlagCommenting;
                 }
             }
             else
             {
-                flag &= !_isInViewMode;
-                flag2 &= !_isInViewMode;
+                packageAllows &= !_isInViewMode;
+                allowed &= !_isInViewMode;
             }
 
             DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
             if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.DigitalSignature && eDigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
             {
-                flag2 = false;
+                allowed = false;
             }
 
-            return flag2 && flag;
+            return allowed && packageAllows;
         }
     }
 
@@ -900,11 +900,11 @@ public class DocSecurityFlags
             return false;
         }
 
-        bool flag = !_isInViewMode && (!IsPackageItem || PackageFlags.FlagAssembleDoc);
-        bool flag2 = !_isInViewMode && (m_eFlags & PrivilegesFlags.Bit11) == PrivilegesFlags.Bit11;
-        if (m_oRemoteDocument != null && flag2)
+        bool packageAllows = !_isInViewMode && (!IsPackageItem || PackageFlags.FlagAssembleDoc);
+        bool allowed = !_isInViewMode && (m_eFlags & PrivilegesFlags.Bit11) == PrivilegesFlags.Bit11;
+        if (m_oRemoteDocument != null && allowed)
         {
-            flag2 = !_isInViewMode && m_oRemoteDocument.FlagAssembleDoc;
+            allowed = !_isInViewMode && m_oRemoteDocument.FlagAssembleDoc;
         }
 
         DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
@@ -916,16 +916,16 @@ public class DocSecurityFlags
                 // preference allows edits to signed files.
                 if (pBypassAllowEdits || !APreferences.Keg.AllowEditsToSignedFiles)
                 {
-                    flag2 = false;
+                    allowed = false;
                 }
             }
             else
             {
-                flag2 = false;
+                allowed = false;
             }
         }
 
-        return flag2 && flag;
+        return allowed && packageAllows;
     }
 
     public bool FlagAssembleDocNoDMS
@@ -937,11 +937,11 @@ public class DocSecurityFlags
                 return false;
             }
 
-            bool flag = !_isInViewMode && (!IsPackageItem || PackageFlags.FlagAssembleDoc);
-            bool flag2 = !_isInViewMode && (m_eFlags & PrivilegesFlags.Bit11) == PrivilegesFlags.Bit11;
-            if (m_oRemoteDocument != null && flag2)
+            bool packageAllows = !_isInViewMode && (!IsPackageItem || PackageFlags.FlagAssembleDoc);
+            bool allowed = !_isInViewMode && (m_eFlags & PrivilegesFlags.Bit11) == PrivilegesFlags.Bit11;
+            if (m_oRemoteDocument != null && allowed)
             {
-                flag2 = !_isInViewMode && m_oRemoteDocument.FlagAssembleDoc;
+                allowed = !_isInViewMode && m_oRemoteDocument.FlagAssembleDoc;
             }
 
             DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
@@ -958,11 +958,11 @@ public class DocSecurityFlags
                 }
                 else
                 {
-                    flag2 = false;
+                    allowed = false;
                 }
             }
 
-            return flag2 && flag;
+            return allowed && packageAllows;
         }
     }
 
@@ -973,14 +973,14 @@ public class DocSecurityFlags
     {
         get
         {
-            bool flag = !IsPackageItem || PackageFlags.FlagPrintDocHigh;
-            bool flag2 = (m_eFlags & PrivilegesFlags.Bit12) == PrivilegesFlags.Bit12;
-            if (m_oRemoteDocument != null && flag2)
+            bool packageAllows = !IsPackageItem || PackageFlags.FlagPrintDocHigh;
+            bool allowed = (m_eFlags & PrivilegesFlags.Bit12) == PrivilegesFlags.Bit12;
+            if (m_oRemoteDocument != null && allowed)
             {
-                flag2 = m_oRemoteDocument.FlagPrintDocHigh;
+                allowed = m_oRemoteDocument.FlagPrintDocHigh;
             }
 
-            return flag2 && flag;
+            return allowed && packageAllows;
         }
     }
 

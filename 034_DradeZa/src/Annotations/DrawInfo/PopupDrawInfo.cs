@@ -60,28 +60,28 @@ namespace DradeZa.Annotations.DrawInfo
         private BBRectangleF GetRect(BBRectangleF pRect, int pDocRotation, float pScale, float pBaseScale)
         {
             BBRectangleF bbRectangleF = pRect;
-            float num = pScale / pBaseScale;
-            bbRectangleF.Height /= num;
-            bbRectangleF.Width /= num;
+            float scaleRatio = pScale / pBaseScale;
+            bbRectangleF.Height /= scaleRatio;
+            bbRectangleF.Width /= scaleRatio;
             // The sum is taken modulo 360, so a page rotation of 270 plus a document rotation of
             // 180 gives 90. Any value other than 90, 180 or 270 falls to the unrotated case.
             switch ((this.PageInfo.Rotation + pDocRotation) % 360)
             {
                 case 90:
-                    bbRectangleF.Y += bbRectangleF.Height * num;
+                    bbRectangleF.Y += bbRectangleF.Height * scaleRatio;
                     bbRectangleF = new BBRectangleF(bbRectangleF.X, bbRectangleF.Y, bbRectangleF.Height, bbRectangleF.Width);
                     break;
                 case 180:
                     bbRectangleF.X -= bbRectangleF.Width;
-                    bbRectangleF.Y += bbRectangleF.Height * num;
+                    bbRectangleF.Y += bbRectangleF.Height * scaleRatio;
                     break;
                 case 270:
                     bbRectangleF.X -= bbRectangleF.Height;
-                    bbRectangleF.Y += bbRectangleF.Height * num - bbRectangleF.Width;
+                    bbRectangleF.Y += bbRectangleF.Height * scaleRatio - bbRectangleF.Width;
                     bbRectangleF = new BBRectangleF(bbRectangleF.X, bbRectangleF.Y, bbRectangleF.Height, bbRectangleF.Width);
                     break;
                 default:
-                    bbRectangleF.Y += bbRectangleF.Height * num - bbRectangleF.Height;
+                    bbRectangleF.Y += bbRectangleF.Height * scaleRatio - bbRectangleF.Height;
                     break;
             }
             return bbRectangleF;
@@ -109,14 +109,14 @@ namespace DradeZa.Annotations.DrawInfo
                         bbRectangleF1.Offset(0.0f, cropBox.Top + 36f - bbRectangleF1.Top);
                     // 15.8 is the height of one header line; it is doubled when author and date
                     // get a second line under the subject.
-                    float num1 = 15.8f;
+                    float headerHeight = 15.8f;
                     if (APreferences.Keg.ShowAuthorAndDateInPopups)
-                        num1 *= 2f;
-                    float num2 = bbRectangleF1.Top + bbRectangleF1.Height / 2f;
-                    // Flips the y axis about the box's vertical centre, so y = num2 + d maps to
-                    // num2 - d and the box stays in place while text draws upright. The page
+                        headerHeight *= 2f;
+                    float centerY = bbRectangleF1.Top + bbRectangleF1.Height / 2f;
+                    // Flips the y axis about the box's vertical centre, so y = centerY + d maps to
+                    // centerY - d and the box stays in place while text draws upright. The page
                     // rotation is then undone about the box centre.
-                    var pMatrix = new BBMatrix(1f, 0.0f, 0.0f, -1f, 0.0f, 2f * num2);
+                    var pMatrix = new BBMatrix(1f, 0.0f, 0.0f, -1f, 0.0f, 2f * centerY);
                     var pPoint = GraphicUtil.FindCenter(bbRectangleF1);
                     pMatrix.RotateAt(-this.PageInfo.Rotation, pPoint);
                     // After undoing a 90 or 270 page rotation, the box is rebuilt around the same
@@ -126,15 +126,15 @@ namespace DradeZa.Annotations.DrawInfo
                     g.MultiplyTransform(pMatrix);
                     // Maps the opacity preference from a percentage to a byte: 50 gives (int)(0.5
                     // * 255) = 127. Values outside 0 to 100 wrap when cast to byte.
-                    int num3 = (int)((double)APreferences.Keg.PrintPopupsOpacity / 100.0 * (double)byte.MaxValue);
-                    g.FillOpacity = (byte)num3;
+                    int opacity = (int)((double)APreferences.Keg.PrintPopupsOpacity / 100.0 * (double)byte.MaxValue);
+                    g.FillOpacity = (byte)opacity;
                     g.DoTransparencyChange();
                     var fillColor = this.ParentFilterColor;
                     g.FillColor = fillColor;
-                    BBRectangleF pRectangle1 = new BBRectangleF(bbRectangleF1.X, bbRectangleF1.Top, bbRectangleF1.Width, num1);
+                    BBRectangleF pRectangle1 = new BBRectangleF(bbRectangleF1.X, bbRectangleF1.Top, bbRectangleF1.Width, headerHeight);
                     g.FillRectangle(pRectangle1);
                     g.FillColor = BBColor.White;
-                    BBRectangleF pRectangle2 = new BBRectangleF(bbRectangleF1.X, bbRectangleF1.Top + num1, bbRectangleF1.Width, bbRectangleF1.Height - num1);
+                    BBRectangleF pRectangle2 = new BBRectangleF(bbRectangleF1.X, bbRectangleF1.Top + headerHeight, bbRectangleF1.Width, bbRectangleF1.Height - headerHeight);
                     g.FillRectangle(pRectangle2);
                     // Only the header and body fills are translucent; opacity goes back to full
                     // before the outline and text are drawn.
@@ -142,12 +142,12 @@ namespace DradeZa.Annotations.DrawInfo
                     g.DoTransparencyChange();
                     IPDFPen pen = g.CreatePen(PDFColors.Black);
                     g.DrawRectangle(pen, bbRectangleF1);
-                    g.DrawLine(pen, bbRectangleF1.X, bbRectangleF1.Top + num1, bbRectangleF1.X + bbRectangleF1.Width, bbRectangleF1.Top + num1);
+                    g.DrawLine(pen, bbRectangleF1.X, bbRectangleF1.Top + headerHeight, bbRectangleF1.X + bbRectangleF1.Width, bbRectangleF1.Top + headerHeight);
                     pen.Dispose();
                     // Header text is white on a dark filter colour and black otherwise, so it
                     // stays readable.
-                    bool flag = BBColor.IsDark(fillColor);
-                    var brush = g.CreateBrush(flag ? BBColor.White : BBColor.Black);
+                    bool isDarkFill = BBColor.IsDark(fillColor);
+                    var brush = g.CreateBrush(isDarkFill ? BBColor.White : BBColor.Black);
                     string parentSubject = this.ParentSubject;
                     string parentTitle = this.ParentTitle;
                     var stringBuilder = new StringBuilder();
@@ -183,24 +183,24 @@ namespace DradeZa.Annotations.DrawInfo
                     }
                     if (!string.IsNullOrEmpty(parentTitle))
                     {
-                        float num4 = FontRenderer.MeasureStringWidth(font, parentTitle, 12) * 12f;
+                        float titleWidth = FontRenderer.MeasureStringWidth(font, parentTitle, 12) * 12f;
                         if (APreferences.Keg.ShowAuthorAndDateInPopups)
                         {
-                            g.TranslateTransform(bbRectangleF1.X + 2f, bbRectangleF1.Y + num1 / 2f + 12f);
+                            g.TranslateTransform(bbRectangleF1.X + 2f, bbRectangleF1.Y + headerHeight / 2f + 12f);
                             g.ScaleTransform(12f, 12f);
                             FontRenderer.DrawString(g, font, brush, parentTitle, 12);
                             g.Transform = transform;
                             // The date uses the current culture's short date and time pattern and
                             // is right-aligned on the second header line.
                             string str = this.ParentCreationDate.ToString("g");
-                            float num5 = FontRenderer.MeasureStringWidth(font, str, 12) * 12f;
-                            g.TranslateTransform(bbRectangleF1.Right - num5 - 2f, bbRectangleF1.Y + num1 / 2f + 12f);
+                            float dateWidth = FontRenderer.MeasureStringWidth(font, str, 12) * 12f;
+                            g.TranslateTransform(bbRectangleF1.Right - dateWidth - 2f, bbRectangleF1.Y + headerHeight / 2f + 12f);
                             g.ScaleTransform(12f, 12f);
                             FontRenderer.DrawString(g, font, brush, str, 12);
                         }
                         else
                         {
-                            g.TranslateTransform(bbRectangleF1.Right - num4 - 2f, bbRectangleF1.Y + 12f);
+                            g.TranslateTransform(bbRectangleF1.Right - titleWidth - 2f, bbRectangleF1.Y + 12f);
                             g.ScaleTransform(12f, 12f);
                             FontRenderer.DrawString(g, font, brush, parentTitle, 12);
                         }
@@ -212,22 +212,22 @@ namespace DradeZa.Annotations.DrawInfo
                     var deviceRtRenderer = new DeviceRTRenderer(parentRichText, pRectangle2, ARTRenderer.DisplayModeEnu.Editor, g);
                     // Overflow is measured before clipping. Text taller than the body is cut off
                     // by the clip and marked with the folded-corner glyph below.
-                    bool flag1 = (double)deviceRtRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal).Height > (double)pRectangle2.Height;
+                    bool isOverflowing = (double)deviceRtRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal).Height > (double)pRectangle2.Height;
                     // The clip is left in place; FinalizeGS in the finally block restores the
                     // state.
                     g.IntersectClip(pRectangle2);
                     deviceRtRenderer.Render(ARTRenderer.RenderModeEnu.Normal);
-                    if (flag1)
+                    if (isOverflowing)
                     {
                         // Draws an 18-point folded corner at the bottom right using two light gray
                         // triangles and a gray outline along the fold.
-                        float num4 = 18f;
+                        float cornerSize = 18f;
                         var path1 = g.CreateGraphicsPath();
                         path1.AddLines(new BBPointF[3]
                         {
-              new BBPointF(bbRectangleF1.Right - num4, bbRectangleF1.Bottom - num4),
-              new BBPointF(bbRectangleF1.Right, bbRectangleF1.Bottom - num4),
-              new BBPointF(bbRectangleF1.Right - num4, bbRectangleF1.Bottom)
+              new BBPointF(bbRectangleF1.Right - cornerSize, bbRectangleF1.Bottom - cornerSize),
+              new BBPointF(bbRectangleF1.Right, bbRectangleF1.Bottom - cornerSize),
+              new BBPointF(bbRectangleF1.Right - cornerSize, bbRectangleF1.Bottom)
                         });
                         using (var brush1 = g.CreateBrush(PDFColors.LightGray))
                             g.FillPath(brush1, path1);
@@ -235,8 +235,8 @@ namespace DradeZa.Annotations.DrawInfo
                         var path2 = g.CreateGraphicsPath();
                         path2.AddLines(new BBPointF[3]
                         {
-              new BBPointF(bbRectangleF1.Right - num4, bbRectangleF1.Bottom),
-              new BBPointF(bbRectangleF1.Right, bbRectangleF1.Bottom - num4),
+              new BBPointF(bbRectangleF1.Right - cornerSize, bbRectangleF1.Bottom),
+              new BBPointF(bbRectangleF1.Right, bbRectangleF1.Bottom - cornerSize),
               new BBPointF(bbRectangleF1.Right, bbRectangleF1.Bottom)
                         });
                         using (var brush2 = g.CreateBrush(PDFColors.LightGray))
@@ -245,9 +245,9 @@ namespace DradeZa.Annotations.DrawInfo
                         var path3 = g.CreateGraphicsPath();
                         path3.AddLines(new BBPointF[3]
                         {
-              new BBPointF(bbRectangleF1.Right - num4, bbRectangleF1.Bottom),
-              new BBPointF(bbRectangleF1.Right - num4, bbRectangleF1.Bottom - num4),
-              new BBPointF(bbRectangleF1.Right, bbRectangleF1.Bottom - num4)
+              new BBPointF(bbRectangleF1.Right - cornerSize, bbRectangleF1.Bottom),
+              new BBPointF(bbRectangleF1.Right - cornerSize, bbRectangleF1.Bottom - cornerSize),
+              new BBPointF(bbRectangleF1.Right, bbRectangleF1.Bottom - cornerSize)
                         });
                         var pen1 = g.CreatePen(PDFColors.Gray);
                         g.DrawPath(pen1, path3);

@@ -25,23 +25,23 @@ namespace DradeZa.Annotations.DrawInfo
         /// </summary>
         public override bool Draw(APDFGraphics g, CancellationToken cancel, BBRectangleF pRectangle, int pRotation, float pScale, float pBaseScale, DrawParams pDrawParams = null, global::Mirilix.Core.PDF.IRenderServicePrioritySync pauseEvents = null)
         {
-            bool flag1 = true;
+            bool drawn = true;
             if (pDrawParams == null)
                 pDrawParams = new DrawParams();
-            bool flag2 = this.m_oField != null && this.m_oField.IsHighlight(g);
-            bool flag3 = this.m_oField != null && this.m_oField.IsXFASignature;
+            bool isHighlighted = this.m_oField != null && this.m_oField.IsHighlight(g);
+            bool isXFASignature = this.m_oField != null && this.m_oField.IsXFASignature;
             // The stored appearance is used only when the document is open, the highlight is off,
             // and the form does not ask for appearances to be regenerated. XFA signatures use the
             // stored appearance even when regeneration is requested.
-            if (this.HasNormalAppearanceStream && !this.Annotation.Document.IsClosed && (!this.Annotation.Document.DocCatalog.AcroForm.NeedAppearances | flag3) && !flag2)
+            if (this.HasNormalAppearanceStream && !this.Annotation.Document.IsClosed && (!this.Annotation.Document.DocCatalog.AcroForm.NeedAppearances | isXFASignature) && !isHighlighted)
             {
                 g.PushGS(GSCloneEnum.Matrix);
-                flag1 = base.Draw(g, cancel, pRectangle, pRotation, pScale, pBaseScale, pDrawParams, pauseEvents);
+                drawn = base.Draw(g, cancel, pRectangle, pRotation, pScale, pBaseScale, pDrawParams, pauseEvents);
                 g.PopGS();
             }
             // A false result from the appearance drawing skips the highlight and the field
             // content.
-            if (flag1)
+            if (drawn)
             {
                 g.PushGS(GSCloneEnum.Matrix);
                 this.InitGraphics(g, null, pRectangle, pRotation, pScale, pBaseScale);
@@ -71,7 +71,7 @@ namespace DradeZa.Annotations.DrawInfo
                     }
                 }
             }
-            return flag1;
+            return drawn;
         }
     }
 }

@@ -29,11 +29,11 @@ namespace DradeZa.PDFGraphics3D.Scene
     {
       if (pOther == this)
         return 0;
-      int num1 = pOther.m_oBoundingBox.Minimum.Z.CompareTo(this.m_oBoundingBox.Minimum.Z);
-      int num2 = this.m_oBoundingBox.Maximum.Z.CompareTo(pOther.m_oBoundingBox.Maximum.Z);
-      if (num1 < 0 && num2 < 0)
+      int minComparison = pOther.m_oBoundingBox.Minimum.Z.CompareTo(this.m_oBoundingBox.Minimum.Z);
+      int maxComparison = this.m_oBoundingBox.Maximum.Z.CompareTo(pOther.m_oBoundingBox.Maximum.Z);
+      if (minComparison < 0 && maxComparison < 0)
         return -1;
-      return num1 > 0 && num2 > 0 ? 1 : num1;
+      return minComparison > 0 && maxComparison > 0 ? 1 : minComparison;
     }
   }
 }

@@ -789,8 +789,8 @@ namespace DradeZa.Util.Report
                         else
                         {
                             m_oPCB.BeginText();
-                            string text2 = pData[j, i];
-                            TextAlignEnum horizontalAlign = (pRightAlignNumbers[i] && NUMBER_MONEY_REGEX.IsMatch(text2)) ? TextAlignEnum.Right : TextAlignEnum.Left;
+                            string cellText = pData[j, i];
+                            TextAlignEnum horizontalAlign = (pRightAlignNumbers[i] && NUMBER_MONEY_REGEX.IsMatch(cellText)) ? TextAlignEnum.Right : TextAlignEnum.Left;
                             DrawCell(cellLines, cellLineReturns, pOptions.FontSize, horizontalAlign, location2, columnWidth - (TABLE_PADDING + TABLE_PADDING), rsrcNames2);
                             BBPointF pCell = new BBPointF(location2.X, y);
                             m_oCellLocations.Add(pCell);
@@ -968,17 +968,17 @@ namespace DradeZa.Util.Report
                     for (int i = 0; i < pHeaderWidths.Length; i++)
                     {
                         float columnWidth = pHeaderWidths[i];
-                        string text = pData[j, i];
+                        string cellText = pData[j, i];
                         // Null cells become empty for wrapping, and are also treated as empty by
                         // the number match below.
-                        if (text == null)
+                        if (cellText == null)
                         {
-                            text = string.Empty;
+                            cellText = string.Empty;
                         }
                         float width = columnWidth - (TABLE_PADDING + TABLE_PADDING);
                         List<string> cellLines;
                         List<bool> cellLineReturns;
-                        WordWrap(text, textFont, pOptions.FontSize, width, 0f, out cellLines, out cellLineReturns);
+                        WordWrap(cellText, textFont, pOptions.FontSize, width, 0f, out cellLines, out cellLineReturns);
                         rowData.Add(cellLines);
                         rowLineReturns.Add(cellLineReturns);
 
@@ -1074,8 +1074,8 @@ namespace DradeZa.Util.Report
                         {
                             m_oPCB.BeginText();
                             m_oPCB.SetTextFont(cellResourceName, pOptions.FontSize);
-                            string text2 = pData[j, i] ?? string.Empty;
-                            TextAlignEnum horizontalAlign = (pRightAlignNumbers[i] && NUMBER_MONEY_REGEX.IsMatch(text2)) ? TextAlignEnum.Right : TextAlignEnum.Left;
+                            string cellText = pData[j, i] ?? string.Empty;
+                            TextAlignEnum horizontalAlign = (pRightAlignNumbers[i] && NUMBER_MONEY_REGEX.IsMatch(cellText)) ? TextAlignEnum.Right : TextAlignEnum.Left;
                             DrawCell(cellLines, cellLineReturns, textFont, pOptions.FontSize, horizontalAlign, location2, columnWidth - (TABLE_PADDING + TABLE_PADDING));
                             BBPointF pCell = new BBPointF(location2.X, y);
                             m_oCellLocations.Add(pCell);
@@ -1189,7 +1189,7 @@ namespace DradeZa.Util.Report
         private void UpdateHeaderText(string pText, IBuilderFont pFontHeader, float pFontSize, float pColumnWidth, out List<string> pLines, out List<bool> pLineReturns)
         {
             string tempText = pText;
-            string text = pText;
+            string displayText = pText;
             float tmpWidth = MeasureString(pText, pFontHeader, pFontSize);
             float width = pColumnWidth - (TABLE_PADDING + TABLE_PADDING);
             // If even the ellipsis alone is wider than the column, the text runs out and Remove
@@ -1197,12 +1197,12 @@ namespace DradeZa.Util.Report
             while (tmpWidth > width)
             {
                 tempText = tempText.Remove(tempText.Length - 1, 1);
-                text = tempText + "...";
-                tmpWidth = MeasureString(text, pFontHeader, pFontSize);
+                displayText = tempText + "...";
+                tmpWidth = MeasureString(displayText, pFontHeader, pFontSize);
             }
 
             pLines = new List<string>();
-            pLines.Add(text);
+            pLines.Add(displayText);
             pLineReturns = new List<bool>();
             pLineReturns.Add(true);
         }
@@ -1542,8 +1542,8 @@ namespace DradeZa.Util.Report
                 {
                     line = pLines[k];
                     Boolean retn = pLineReturns[k];
-                    String text = line.Trim();
-                    lineLen = MeasureString(text, pFont, pFontSize);
+                    String trimmedLine = line.Trim();
+                    lineLen = MeasureString(trimmedLine, pFont, pFontSize);
                     // The line is encoded untrimmed, matching the width used for centred and right
                     // alignment.
                     m_oPCB.TextShow(pFont.EncodeStringForContentStream(line));

@@ -256,9 +256,9 @@ namespace DradeZa.Fonts.Type1.Standard14
 			{
 				return Standard14.Standard14Enu.Helvetica;
 			}
-			string text = pResourceName.ToLower();
+			string lowerName = pResourceName.ToLower();
 			Standard14.Standard14Enu result;
-			switch (text)
+			switch (lowerName)
 			{
 				case "cour":
 					result = Standard14.Standard14Enu.Courier;
@@ -462,10 +462,10 @@ namespace DradeZa.Fonts.Type1.Standard14
 		public static List<StandardFontItem> GetFontMatchItems()
 		{
 			List<StandardFontItem> list = new List<StandardFontItem>();
-			Standard14.Standard14Enu[] array = (Standard14.Standard14Enu[])Enum.GetValues(typeof(Standard14.Standard14Enu));
-			for (int i = 0; i < array.Length; i++)
+			Standard14.Standard14Enu[] fontValues = (Standard14.Standard14Enu[])Enum.GetValues(typeof(Standard14.Standard14Enu));
+			for (int i = 0; i < fontValues.Length; i++)
 			{
-				Standard14.Standard14Enu pEnu = array[i];
+				Standard14.Standard14Enu pEnu = fontValues[i];
 				list.Add(new StandardFontItem(pEnu));
 			}
 			return list;
@@ -646,195 +646,195 @@ namespace DradeZa.Fonts.Type1.Standard14
 				pDocument.Edit(pFontDict);
 				pDocument.Edit(pDFDictionary);
 				Stream stream = null;
-				bool flag = false;
-				bool flag2 = false;
-				bool flag3 = false;
-				bool flag4 = false;
-				float num = 0f;
-				float num2 = 0f;
-				float num3 = 0f;
-				float num4 = 0f;
-				float num5 = 0f;
-				float num6 = 0f;
-				float num7 = 0f;
-				// In each case, num is CapHeight, num2 is Ascent and num3 is Descent. num4 to num7
-				// are the FontBBox left, bottom, right and top, all in 1000-unit glyph space. Only
-				// this switch decides which names can be embedded. Symbol and ZapfDingbats have no
-				// alternate spelling here.
+				bool isSymbolic = false;
+				bool isFixedPitch = false;
+				bool isItalic = false;
+				bool isSerif = false;
+				float capHeight = 0f;
+				float ascent = 0f;
+				float descent = 0f;
+				float bboxLeft = 0f;
+				float bboxBottom = 0f;
+				float bboxRight = 0f;
+				float bboxTop = 0f;
+				// In each case, capHeight is CapHeight, ascent is Ascent and descent is Descent.
+				// bboxLeft to bboxTop are the FontBBox left, bottom, right and top, all in 1000-unit
+				// glyph space. Only this switch decides which names can be embedded. Symbol and
+				// ZapfDingbats have no alternate spelling here.
 				switch (pFontName)
 				{
 					case Standard14.COURIER:
 					case Standard14.COURIER_ALTERNATE:
-						flag2 = true;
-						flag4 = true;
+						isFixedPitch = true;
+						isSerif = true;
 						stream = Standard14.LoadFont(Standard14.FILE_COURIER);
-						num = 562f;
-						num2 = 629f;
-						num3 = -157f;
-						num4 = -23f;
-						num5 = -250f;
-						num6 = 715f;
-						num7 = 805f;
+						capHeight = 562f;
+						ascent = 629f;
+						descent = -157f;
+						bboxLeft = -23f;
+						bboxBottom = -250f;
+						bboxRight = 715f;
+						bboxTop = 805f;
 						break;
 					case Standard14.COURIER_BOLD:
 					case Standard14.COURIER_BOLD_ALTERNATE:
-						flag2 = true;
-						flag4 = true;
+						isFixedPitch = true;
+						isSerif = true;
 						stream = Standard14.LoadFont(Standard14.FILE_COURIER_BOLD);
-						num = 562f;
-						num2 = 629f;
-						num3 = -157f;
-						num4 = -113f;
-						num5 = -250f;
-						num6 = 749f;
-						num7 = 801f;
+						capHeight = 562f;
+						ascent = 629f;
+						descent = -157f;
+						bboxLeft = -113f;
+						bboxBottom = -250f;
+						bboxRight = 749f;
+						bboxTop = 801f;
 						break;
 					case Standard14.COURIER_OBLIQUE:
 					case Standard14.COURIER_OBLIQUE_ALTERNATE:
-						flag2 = true;
-						flag3 = true;
-						flag4 = true;
+						isFixedPitch = true;
+						isItalic = true;
+						isSerif = true;
 						stream = Standard14.LoadFont(Standard14.FILE_COURIER_OBLIQUE);
-						num = 562f;
-						num2 = 629f;
-						num3 = -157f;
-						num4 = -27f;
-						num5 = -250f;
-						num6 = 849f;
-						num7 = 805f;
+						capHeight = 562f;
+						ascent = 629f;
+						descent = -157f;
+						bboxLeft = -27f;
+						bboxBottom = -250f;
+						bboxRight = 849f;
+						bboxTop = 805f;
 						break;
 					case Standard14.COURIER_BOLDOBLIQUE:
 					case Standard14.COURIER_BOLDOBLIQUE_ALTERNATE:
-						flag2 = true;
-						flag3 = true;
-						flag4 = true;
+						isFixedPitch = true;
+						isItalic = true;
+						isSerif = true;
 						stream = Standard14.LoadFont(Standard14.FILE_COURIER_BOLDOBLIQUE);
-						num = 562f;
-						num2 = 629f;
-						num3 = -157f;
-						num4 = -57f;
-						num5 = -250f;
-						num6 = 869f;
-						num7 = 801f;
+						capHeight = 562f;
+						ascent = 629f;
+						descent = -157f;
+						bboxLeft = -57f;
+						bboxBottom = -250f;
+						bboxRight = 869f;
+						bboxTop = 801f;
 						break;
 					case Standard14.HELVETICA:
 					case Standard14.HELVETICA_ALTERNATE:
 						stream = Standard14.LoadFont(Standard14.FILE_HELVETICA);
-						num = 718f;
-						num2 = 718f;
-						num3 = -207f;
-						num4 = -166f;
-						num5 = -225f;
-						num6 = 1000f;
-						num7 = 931f;
+						capHeight = 718f;
+						ascent = 718f;
+						descent = -207f;
+						bboxLeft = -166f;
+						bboxBottom = -225f;
+						bboxRight = 1000f;
+						bboxTop = 931f;
 						break;
 					case Standard14.HELVETICA_BOLD:
 					case Standard14.HELVETICA_BOLD_ALTERNATE:
 						stream = Standard14.LoadFont(Standard14.FILE_HELVETICA_BOLD);
-						num = 718f;
-						num2 = 718f;
-						num3 = -207f;
-						num4 = -170f;
-						num5 = -228f;
-						num6 = 1003f;
-						num7 = 962f;
+						capHeight = 718f;
+						ascent = 718f;
+						descent = -207f;
+						bboxLeft = -170f;
+						bboxBottom = -228f;
+						bboxRight = 1003f;
+						bboxTop = 962f;
 						break;
 					case Standard14.HELVETICA_OBLIQUE:
 					case Standard14.HELVETICA_OBLIQUE_ALTERNATE:
-						flag3 = true;
+						isItalic = true;
 						stream = Standard14.LoadFont(Standard14.FILE_HELVETICA_OBLIQUE);
-						num = 718f;
-						num2 = 718f;
-						num3 = -207f;
-						num4 = -170f;
-						num5 = -225f;
-						num6 = 1116f;
-						num7 = 931f;
+						capHeight = 718f;
+						ascent = 718f;
+						descent = -207f;
+						bboxLeft = -170f;
+						bboxBottom = -225f;
+						bboxRight = 1116f;
+						bboxTop = 931f;
 						break;
 					case Standard14.HELVETICA_BOLDOBLIQUE:
 					case Standard14.HELVETICA_BOLDOBLIQUE_ALTERNATE:
-						flag3 = true;
+						isItalic = true;
 						stream = Standard14.LoadFont(Standard14.FILE_HELVETICA_BOLDOBLIQUE);
-						num = 718f;
-						num2 = 718f;
-						num3 = -207f;
-						num4 = -174f;
-						num5 = -228f;
-						num6 = 1114f;
-						num7 = 962f;
+						capHeight = 718f;
+						ascent = 718f;
+						descent = -207f;
+						bboxLeft = -174f;
+						bboxBottom = -228f;
+						bboxRight = 1114f;
+						bboxTop = 962f;
 						break;
 					case Standard14.SYMBOL:
-						flag = true;
+						isSymbolic = true;
 						stream = Standard14.LoadFont(Standard14.FILE_SYMBOL);
-						num = 1010f;
-						num2 = 1010f;
-						num3 = -293f;
-						num4 = -180f;
-						num5 = -293f;
-						num6 = 1090f;
-						num7 = 1010f;
+						capHeight = 1010f;
+						ascent = 1010f;
+						descent = -293f;
+						bboxLeft = -180f;
+						bboxBottom = -293f;
+						bboxRight = 1090f;
+						bboxTop = 1010f;
 						break;
 					case Standard14.TIMES:
 					case Standard14.TIMES_ALTERNATE:
-						flag4 = true;
+						isSerif = true;
 						stream = Standard14.LoadFont(Standard14.FILE_TIMES);
-						num = 662f;
-						num2 = 683f;
-						num3 = -217f;
-						num4 = -168f;
-						num5 = -218f;
-						num6 = 1000f;
-						num7 = 898f;
+						capHeight = 662f;
+						ascent = 683f;
+						descent = -217f;
+						bboxLeft = -168f;
+						bboxBottom = -218f;
+						bboxRight = 1000f;
+						bboxTop = 898f;
 						break;
 					case Standard14.TIMES_BOLD:
 					case Standard14.TIMES_BOLD_ALTERNATE:
-						flag4 = true;
+						isSerif = true;
 						stream = Standard14.LoadFont(Standard14.FILE_TIMES_BOLD);
-						num = 676f;
-						num2 = 683f;
-						num3 = -217f;
-						num4 = -168f;
-						num5 = -218f;
-						num6 = 1000f;
-						num7 = 935f;
+						capHeight = 676f;
+						ascent = 683f;
+						descent = -217f;
+						bboxLeft = -168f;
+						bboxBottom = -218f;
+						bboxRight = 1000f;
+						bboxTop = 935f;
 						break;
 					case Standard14.TIMES_OBLIQUE:
 					case Standard14.TIMES_OBLIQUE_ALTERNATE:
-						flag3 = true;
-						flag4 = true;
+						isItalic = true;
+						isSerif = true;
 						stream = Standard14.LoadFont(Standard14.FILE_TIMES_OBLIQUE);
-						num = 653f;
-						num2 = 683f;
-						num3 = -217f;
-						num4 = -169f;
-						num5 = -217f;
-						num6 = 1010f;
-						num7 = 883f;
+						capHeight = 653f;
+						ascent = 683f;
+						descent = -217f;
+						bboxLeft = -169f;
+						bboxBottom = -217f;
+						bboxRight = 1010f;
+						bboxTop = 883f;
 						break;
 					case Standard14.TIMES_BOLDOBLIQUE:
 					case Standard14.TIMES_BOLDOBLIQUE_ALTERNATE:
-						flag3 = true;
-						flag4 = true;
+						isItalic = true;
+						isSerif = true;
 						stream = Standard14.LoadFont(Standard14.FILE_TIMES_BOLDOBLIQUE);
-						num = 669f;
-						num2 = 683f;
-						num3 = -217f;
-						num4 = -200f;
-						num5 = -218f;
-						num6 = 996f;
-						num7 = 921f;
+						capHeight = 669f;
+						ascent = 683f;
+						descent = -217f;
+						bboxLeft = -200f;
+						bboxBottom = -218f;
+						bboxRight = 996f;
+						bboxTop = 921f;
 						break;
 
 					case Standard14.ZAPFDINGBATS:
-						flag = true;
+						isSymbolic = true;
 						stream = Standard14.LoadFont(Standard14.FILE_ZAPFDINGBATS);
-						num = 820f;
-						num2 = 820f;
-						num3 = -143f;
-						num4 = -1f;
-						num5 = -143f;
-						num6 = 981f;
-						num7 = 820f;
+						capHeight = 820f;
+						ascent = 820f;
+						descent = -143f;
+						bboxLeft = -1f;
+						bboxBottom = -143f;
+						bboxRight = 981f;
+						bboxTop = 820f;
 						break;
 					default:
 						return false;
@@ -845,34 +845,34 @@ namespace DradeZa.Fonts.Type1.Standard14
 				// FixedPitch, 2 Serif, 4 Symbolic, 32 Nonsymbolic and 64 Italic. Exactly one of
 				// Symbolic or Nonsymbolic is always set. For example, Courier-BoldOblique gives
 				// 1|2|32|64 = 99, and Symbol gives 4.
-				int num8 = 0;
-				if (flag2)
+				int fontFlags = 0;
+				if (isFixedPitch)
 				{
-					num8 |= 1;
+					fontFlags |= 1;
 				}
-				if (flag4)
+				if (isSerif)
 				{
-					num8 |= 2;
+					fontFlags |= 2;
 				}
-				if (flag)
+				if (isSymbolic)
 				{
-					num8 |= 4;
+					fontFlags |= 4;
 				}
 				else
 				{
-					num8 |= 32;
+					fontFlags |= 32;
 				}
-				if (flag3)
+				if (isItalic)
 				{
-					num8 |= 64;
+					fontFlags |= 64;
 				}
-				pDFDictionary["Flags"] = new PDFNumberInt(num8);
+				pDFDictionary["Flags"] = new PDFNumberInt(fontFlags);
 				Mirilix.PostScript.PSInterpreter pSInterpreter = new Mirilix.PostScript.PSInterpreter();
 				Type1Font type1Font = new Type1Font(PDFFactory.Worker.GetFontServiceProvider(), pSInterpreter, stream);
 				// This resolves the font's Encoding entry against the program's own encodings. The
 				// result is indexed 0 to 255 below, so it must hold at least 256 entries of
 				// PSName.
-				PSArray list = Type1Encoding.ParseEncoding(pDocument, pDocument.GetXRefItem(pFontDict["Encoding"]), type1Font.Encodings, false, flag);
+				PSArray list = Type1Encoding.ParseEncoding(pDocument, pDocument.GetXRefItem(pFontDict["Encoding"]), type1Font.Encodings, false, isSymbolic);
 				PDFArray pDFArray = new PDFArray();
 				Dictionary<int, IGlyph> dictionary = new Dictionary<int, IGlyph>();
 				Dictionary<int, float> dictionary2 = new Dictionary<int, float>();
@@ -881,7 +881,7 @@ namespace DradeZa.Fonts.Type1.Standard14
 				// no width, get 0.
 				for (int i = 0; i < 256; i++)
 				{
-					int num9 = 0;
+					int width = 0;
 					string name = (list[i] as PSName).Name;
 					// A character the caller actually used but that has no glyph in this encoding
 					// is reported through pMissingGlyphs. Embedding still goes ahead.
@@ -896,29 +896,29 @@ namespace DradeZa.Fonts.Type1.Standard14
 					{
 						IGlyphBuilder glyphBuilder = PDFFactory.Worker.GetFontServiceProvider().GetGlyphBuilder();
 						type1Font.GetGlyfHelper(glyphBuilder, list, dictionary, dictionary2, i, 0f);
-						float num10;
-						if (dictionary2.TryGetValue(i, out num10))
+						float glyphWidth;
+						if (dictionary2.TryGetValue(i, out glyphWidth))
 						{
 							// Widths are stored in thousandths of text space and truncated toward
 							// zero. A glyph width of 0.6 becomes 600, and 0.5559 becomes 555.
-							num9 = (int)(num10 * 1000f);
+							width = (int)(glyphWidth * 1000f);
 						}
 					}
-					pDFArray.Add(num9);
+					pDFArray.Add(width);
 				}
 				pFontDict["FirstChar"] = new PDFNumberInt(0);
 				pFontDict["LastChar"] = new PDFNumberInt(255);
 				pFontDict["Widths"] = pDFArray;
 				PDFArray pDFArray2 = new PDFArray();
-				pDFArray2.Add(new PDFNumberFloat(num4));
-				pDFArray2.Add(new PDFNumberFloat(num5));
-				pDFArray2.Add(new PDFNumberFloat(num6));
-				pDFArray2.Add(new PDFNumberFloat(num7));
+				pDFArray2.Add(new PDFNumberFloat(bboxLeft));
+				pDFArray2.Add(new PDFNumberFloat(bboxBottom));
+				pDFArray2.Add(new PDFNumberFloat(bboxRight));
+				pDFArray2.Add(new PDFNumberFloat(bboxTop));
 				pDFDictionary["FontBBox"] = pDFArray2;
 				pDFDictionary["ItalicAngle"] = new PDFNumberFloat(type1Font.ItalicAngle);
-				pDFDictionary["Ascent"] = new PDFNumberFloat(num2);
-				pDFDictionary["Descent"] = new PDFNumberFloat(num3);
-				pDFDictionary["CapHeight"] = new PDFNumberFloat(num);
+				pDFDictionary["Ascent"] = new PDFNumberFloat(ascent);
+				pDFDictionary["Descent"] = new PDFNumberFloat(descent);
+				pDFDictionary["CapHeight"] = new PDFNumberFloat(capHeight);
 				pDFDictionary["StemV"] = new PDFNumberFloat(type1Font.StdVW);
 				// The interpreter is reset only on the success path here. If an exception is
 				// thrown above, the reset is skipped, unlike in LoadStandardFont.
@@ -927,7 +927,7 @@ namespace DradeZa.Fonts.Type1.Standard14
 				// used for the length scan starts at byte 0.
 				stream.Position = 0L;
 				PDFBlockStream pDFBlockStream = new PDFBlockStream(PDFUtil.StreamToBuffer(stream, 4096));
-				byte[] array = new byte[]
+				byte[] eexecMarker = new byte[]
 				{
 					101,
 					101,
@@ -936,31 +936,31 @@ namespace DradeZa.Fonts.Type1.Standard14
 					99
 				};
 				// Length1 counts the bytes up to and including the marker sequence above. With the
-				// marker ending at offset 5999, num11 is 6000.
-				int num11 = pDFBlockStream.IndexOf(array) + array.Length;
+				// marker ending at offset 5999, length1 is 6000.
+				int length1 = pDFBlockStream.IndexOf(eexecMarker) + eexecMarker.Length;
 				// Starting from the last byte of value 48, this walks back over a run of bytes
-				// valued 48 or 13. The +1 then makes num12 the first byte of that trailing run. So
+				// valued 48 or 13. The +1 then makes trailerStart the first byte of that trailing run. So
 				// Length2 covers the bytes between the marker and the trailing run, and Length3
-				// covers the run itself. For example, a 40000-byte program with num11 = 6000 and
-				// num12 = 39400 gives Length2 = 33400 and Length3 = 600. The three lengths always
+				// covers the run itself. For example, a 40000-byte program with length1 = 6000 and
+				// trailerStart = 39400 gives Length2 = 33400 and Length3 = 600. The three lengths always
 				// add up to the buffer length.
-				int num12 = pDFBlockStream.LastIndexOf((byte)48);
-				while (pDFBlockStream[num12] == 48 || pDFBlockStream[num12] == 13)
+				int trailerStart = pDFBlockStream.LastIndexOf((byte)48);
+				while (pDFBlockStream[trailerStart] == 48 || pDFBlockStream[trailerStart] == 13)
 				{
-					num12--;
+					trailerStart--;
 				}
-				num12++;
-				int num13 = num12 - num11;
-				int num14 = (int)pDFBlockStream.Length - num12;
+				trailerStart++;
+				int length2 = trailerStart - length1;
+				int length3 = (int)pDFBlockStream.Length - trailerStart;
 				PDFStream pDFStream = new PDFStream();
 				// The full program is stored Flate-compressed. Length1, Length2 and Length3
 				// describe the uncompressed layout.
 				pDFStream.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME, null);
 				pDFStream.Compress(pDocument, stream);
 				stream.Dispose();
-				pDFStream["Length1"] = new PDFNumberInt(num11);
-				pDFStream["Length2"] = new PDFNumberInt(num13);
-				pDFStream["Length3"] = new PDFNumberInt(num14);
+				pDFStream["Length1"] = new PDFNumberInt(length1);
+				pDFStream["Length2"] = new PDFNumberInt(length2);
+				pDFStream["Length3"] = new PDFNumberInt(length3);
 				pDFDictionary["FontFile"] = pDocument.Add(pDFStream).GetXRefPtr();
 			}
 			return result;

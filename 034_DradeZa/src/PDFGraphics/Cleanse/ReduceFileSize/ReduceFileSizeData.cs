@@ -372,9 +372,9 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                             }
                             else if (cspace is PDFArray)
                             {
-                                foreach (PDFObject obj2 in ((cspace as PDFArray)).Where(x => x is PDFXRefPtr))
+                                foreach (PDFObject cspacePtr in ((cspace as PDFArray)).Where(x => x is PDFXRefPtr))
                                 {
-                                    PDFObject actual = m_oDocument.GetXRefItem(obj2 as PDFXRefPtr);
+                                    PDFObject actual = m_oDocument.GetXRefItem(cspacePtr as PDFXRefPtr);
                                     m_iColorSpaceSize += PDFObject.GetSize(m_oDocument, actual, m_oCountedObjects);
                                 }
                             }
