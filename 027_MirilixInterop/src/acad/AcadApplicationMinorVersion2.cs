@@ -48,10 +48,10 @@ namespace Mirilix.Interop.acad
 				// declared on this class. For a COM object it returns the runtime COM type, which
 				// dispatches by name.
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Visible", BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("Visible", BindingFlags.GetProperty, null, m_oThis, null);
 				// Unboxing needs the exact boxed type. If the application returns anything other
 				// than a bool, this throws InvalidCastException.
-				return (bool)obj;
+				return (bool)result;
 			}
 			set
 			{
@@ -65,8 +65,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Name", BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Name", BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -75,8 +75,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Caption", BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Caption", BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -85,10 +85,10 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Application", BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("Application", BindingFlags.GetProperty, null, m_oThis, null);
 				// Builds a new wrapper on each read. Two reads give different instances, so
 				// compare them with == (handle equality), not ReferenceEquals.
-				return new AcadApplication(obj);
+				return new AcadApplication(result);
 			}
 		}
 
@@ -97,8 +97,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("ActiveDocument", BindingFlags.GetProperty, null, m_oThis, null);
-				return new AcadDocument(obj);
+				object result = type.InvokeMember("ActiveDocument", BindingFlags.GetProperty, null, m_oThis, null);
+				return new AcadDocument(result);
 			}
 			set
 			{
@@ -114,8 +114,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("FullName", BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("FullName", BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -124,8 +124,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Height", BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("Height", BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 			set
 			{
@@ -139,8 +139,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("WindowLeft", BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("WindowLeft", BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 			set
 			{
@@ -154,8 +154,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Path", BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Path", BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -164,8 +164,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("LocaleId", BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("LocaleId", BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 		}
 
@@ -174,8 +174,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("WindowTop", BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("WindowTop", BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 			set
 			{
@@ -189,8 +189,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Version", BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Version", BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -199,8 +199,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Width", BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("Width", BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 			set
 			{
@@ -214,8 +214,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Preferences", BindingFlags.GetProperty, null, m_oThis, null);
-				return new AcadPreferences(obj);
+				object result = type.InvokeMember("Preferences", BindingFlags.GetProperty, null, m_oThis, null);
+				return new AcadPreferences(result);
 			}
 		}
 
@@ -224,8 +224,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("StatusId", BindingFlags.GetProperty, null, m_oThis, null);
-				return (bool)obj;
+				object result = type.InvokeMember("StatusId", BindingFlags.GetProperty, null, m_oThis, null);
+				return (bool)result;
 			}
 		}
 
@@ -234,8 +234,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("VBE", BindingFlags.GetProperty, null, m_oThis, null);
-				return obj;
+				object result = type.InvokeMember("VBE", BindingFlags.GetProperty, null, m_oThis, null);
+				return result;
 			}
 		}
 
@@ -244,8 +244,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("MenuGroups", BindingFlags.GetProperty, null, m_oThis, null);
-				return new AcadMenuGroups(obj);
+				object result = type.InvokeMember("MenuGroups", BindingFlags.GetProperty, null, m_oThis, null);
+				return new AcadMenuGroups(result);
 			}
 		}
 
@@ -254,8 +254,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("MenuBar", BindingFlags.GetProperty, null, m_oThis, null);
-				return new AcadMenuBar(obj);
+				object result = type.InvokeMember("MenuBar", BindingFlags.GetProperty, null, m_oThis, null);
+				return new AcadMenuBar(result);
 			}
 		}
 
@@ -264,8 +264,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Documents", BindingFlags.GetProperty, null, m_oThis, null);
-				return new AcadDocuments(obj);
+				object result = type.InvokeMember("Documents", BindingFlags.GetProperty, null, m_oThis, null);
+				return new AcadDocuments(result);
 			}
 		}
 
@@ -274,10 +274,10 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("WindowState", BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("WindowState", BindingFlags.GetProperty, null, m_oThis, null);
 				// Unboxing to the enum works only when the boxed value has the enum's underlying
 				// type.
-				return (AcWindowState)obj;
+				return (AcWindowState)result;
 			}
 			set
 			{
@@ -291,15 +291,15 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("HWND", BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("HWND", BindingFlags.GetProperty, null, m_oThis, null);
 				// In a 32-bit process the handle comes back as a boxed int. Unboxing that straight
 				// to long throws, so it is unboxed as int and then widened. For example, a boxed
 				// int 107188 becomes the long 107188. Negative values keep their sign.
 				if (IntPtr.Size == 4)
 				{
-					obj = (long)(int)obj;
+					result = (long)(int)result;
 				}
-				return (long)obj;
+				return (long)result;
 			}
 		}
 
@@ -650,8 +650,7 @@ namespace Mirilix.Interop.acad
 		public virtual void LoadArx(string Name)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[1] { Name };
-			object[] pArgs = array;
+			object[] pArgs = new object[1] { Name };
 			type.InvokeMember("LoadArx", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 		}
 
@@ -666,8 +665,7 @@ namespace Mirilix.Interop.acad
 		public virtual void UnloadArx(string Name)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[1] { Name };
-			object[] pArgs = array;
+			object[] pArgs = new object[1] { Name };
 			type.InvokeMember("UnloadArx", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 		}
 
@@ -692,8 +690,7 @@ namespace Mirilix.Interop.acad
 		public virtual void Zoom(int Type, ref object vParams)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[2] { Type, vParams };
-			object[] pArgs = array;
+			object[] pArgs = new object[2] { Type, vParams };
 			ParameterModifier[] pModifiers = new ParameterModifier[1]
 			{
 				new ParameterModifier(2)
@@ -712,32 +709,28 @@ namespace Mirilix.Interop.acad
 		public virtual void LoadDVB(string Name)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[1] { Name };
-			object[] pArgs = array;
+			object[] pArgs = new object[1] { Name };
 			type.InvokeMember("LoadDVB", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 		}
 
 		public virtual void UnloadDVB(string Name)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[1] { Name };
-			object[] pArgs = array;
+			object[] pArgs = new object[1] { Name };
 			type.InvokeMember("UnloadDVB", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 		}
 
 		public virtual void Eval(string Expression)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[1] { Expression };
-			object[] pArgs = array;
+			object[] pArgs = new object[1] { Expression };
 			type.InvokeMember("Eval", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 		}
 
 		public virtual void RunMacro(string MacroPath)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[1] { MacroPath };
-			object[] pArgs = array;
+			object[] pArgs = new object[1] { MacroPath };
 			type.InvokeMember("RunMacro", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 		}
 
@@ -760,24 +753,21 @@ namespace Mirilix.Interop.acad
 			Type type = m_oThis.GetType();
 			// Center is passed through as it is. Its shape is whatever the application accepts for
 			// a point.
-			object[] array = new object[2] { Center, Magnify };
-			object[] pArgs = array;
+			object[] pArgs = new object[2] { Center, Magnify };
 			type.InvokeMember("ZoomCenter", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 		}
 
 		public virtual void ZoomScaled(double scale, AcZoomScaleType ScaleType)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[2] { scale, ScaleType };
-			object[] pArgs = array;
+			object[] pArgs = new object[2] { scale, ScaleType };
 			type.InvokeMember("ZoomScaled", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 		}
 
 		public virtual void ZoomWindow(object LowerLeft, object UpperRight)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[2] { LowerLeft, UpperRight };
-			object[] pArgs = array;
+			object[] pArgs = new object[2] { LowerLeft, UpperRight };
 			type.InvokeMember("ZoomWindow", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
 		}
 
@@ -792,8 +782,8 @@ namespace Mirilix.Interop.acad
 		{
 			Type type = m_oThis.GetType();
 			object[] pArgs = new object[0];
-			object obj = type.InvokeMember("GetAcadState", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
-			return new AcadState(obj);
+			object result = type.InvokeMember("GetAcadState", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
+			return new AcadState(result);
 		}
 
 		public virtual void ZoomPrevious()
@@ -812,8 +802,8 @@ namespace Mirilix.Interop.acad
 		{
 			Type type = m_oThis.GetType();
 			object[] pArgs = new object[0];
-			object obj = type.InvokeMember("ToString", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
-			return (string)obj;
+			object result = type.InvokeMember("ToString", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
+			return (string)result;
 		}
 
 		public virtual object GetLifetimeService()
@@ -835,10 +825,9 @@ namespace Mirilix.Interop.acad
 		public virtual System.Runtime.Remoting.ObjRef CreateObjRef(Type requestedType)
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[1] { requestedType };
-			object[] pArgs = array;
-			object obj = type.InvokeMember("CreateObjRef", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
-			return (System.Runtime.Remoting.ObjRef)obj;
+			object[] pArgs = new object[1] { requestedType };
+			object result = type.InvokeMember("CreateObjRef", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
+			return (System.Runtime.Remoting.ObjRef)result;
 		}
 
 		public virtual bool Equals(object obj)
@@ -846,18 +835,17 @@ namespace Mirilix.Interop.acad
 			Type type = m_oThis.GetType();
 			// Another wrapper passed as obj is replaced by the handle it holds before it goes to
 			// the application.
-			object[] array = new object[1] { obj is AcadApplicationMinorVersion2 ? ((AcadApplicationMinorVersion2)obj).MirilixInteropHandle : obj };
-			object[] pArgs = array;
-			object obj2 = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
-			return (bool)obj2;
+			object[] pArgs = new object[1] { obj is AcadApplicationMinorVersion2 ? ((AcadApplicationMinorVersion2)obj).MirilixInteropHandle : obj };
+			object result = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
+			return (bool)result;
 		}
 
 		public virtual int GetHashCode()
 		{
 			Type type = m_oThis.GetType();
 			object[] pArgs = new object[0];
-			object obj = type.InvokeMember("GetHashCode", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
-			return (int)obj;
+			object result = type.InvokeMember("GetHashCode", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
+			return (int)result;
 		}
 
 		public virtual Type GetType()
@@ -866,8 +854,8 @@ namespace Mirilix.Interop.acad
 			// method being defined.
 			Type type = m_oThis.GetType();
 			object[] pArgs = new object[0];
-			object obj = type.InvokeMember("GetType", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
-			return (Type)obj;
+			object result = type.InvokeMember("GetType", BindingFlags.InvokeMethod, null, m_oThis, pArgs);
+			return (Type)result;
 		}
 	}
 }

@@ -100,8 +100,8 @@ namespace Mirilix.Interop.acad
 				// then call the member by name through InvokeMember. Names and argument order must
 				// match the host's member exactly, because nothing is checked at compile time.
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Handle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Handle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -110,8 +110,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("ObjectName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("ObjectName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -120,10 +120,10 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("ObjectID", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("ObjectID", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
 				// The unboxing cast only succeeds when the host returns a boxed long. Any other
 				// numeric type throws InvalidCastException.
-				return (long)obj;
+				return (long)result;
 			}
 		}
 
@@ -153,8 +153,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("HasExtensionDictionary", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (bool)obj;
+				object result = type.InvokeMember("HasExtensionDictionary", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (bool)result;
 			}
 		}
 
@@ -163,8 +163,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("OwnerID", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (long)obj;
+				object result = type.InvokeMember("OwnerID", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (long)result;
 			}
 		}
 
@@ -203,8 +203,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Layer", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Layer", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -218,8 +218,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Linetype", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Linetype", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -233,8 +233,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("LinetypeScale", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("LinetypeScale", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 			set
 			{
@@ -248,8 +248,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Visible", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (bool)obj;
+				object result = type.InvokeMember("Visible", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (bool)result;
 			}
 			set
 			{
@@ -263,8 +263,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("PlotStyleName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("PlotStyleName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -278,9 +278,9 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Lineweight", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("Lineweight", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
 				// The boxed value returned by the host is unboxed straight into the enum.
-				return (ACAD_LWEIGHT)obj;
+				return (ACAD_LWEIGHT)result;
 			}
 			set
 			{
@@ -294,8 +294,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("EntityTransparency", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("EntityTransparency", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -319,8 +319,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Material", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Material", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -334,8 +334,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("EntityName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("EntityName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -344,8 +344,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("EntityType", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("EntityType", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 		}
 
@@ -354,8 +354,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("color", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (ACAD_COLOR)obj;
+				object result = type.InvokeMember("color", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (ACAD_COLOR)result;
 			}
 			set
 			{
@@ -409,8 +409,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Radius", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("Radius", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 			set
 			{
@@ -424,8 +424,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("StartAngle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("StartAngle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 			set
 			{
@@ -439,8 +439,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("EndAngle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("EndAngle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 			set
 			{
@@ -454,8 +454,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("TotalAngle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("TotalAngle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 		}
 
@@ -464,8 +464,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("ArcLength", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("ArcLength", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 		}
 
@@ -474,8 +474,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Thickness", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("Thickness", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 			set
 			{
@@ -489,8 +489,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				System.Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Area", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("Area", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 		}
 
@@ -528,10 +528,10 @@ namespace Mirilix.Interop.acad
 		public virtual object Offset(double Distance)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
+			object[] args;
 			// Arguments are passed in the host method's parameter order. The returned object is
 			// the host's result, unwrapped.
-			object result = type.InvokeMember("Offset", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[1] { Distance });
+			object result = type.InvokeMember("Offset", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[1] { Distance });
 			return result;
 		}
 
@@ -542,12 +542,12 @@ namespace Mirilix.Interop.acad
 			XDataType = null;
 			XDataValue = null;
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			System.Reflection.ParameterModifier[] array4;
+			object[] args;
+			System.Reflection.ParameterModifier[] modifiers;
 			// The ParameterModifier marks arguments 1 and 2 as by-reference, so the host writes
 			// XDataType and XDataValue back into this array. AppName at index 0 stays by-value.
 			// Without the modifier both outputs would come back as the nulls passed in.
-			type.InvokeMember("GetXData", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[3] { AppName, XDataType, XDataValue }, array4 = new System.Reflection.ParameterModifier[1]
+			type.InvokeMember("GetXData", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[3] { AppName, XDataType, XDataValue }, modifiers = new System.Reflection.ParameterModifier[1]
 			{
 				new System.Reflection.ParameterModifier(3)
 				{
@@ -557,132 +557,132 @@ namespace Mirilix.Interop.acad
 			}, System.Globalization.CultureInfo.CurrentCulture, null);
 			// The results are read from the argument array, not from the out parameters.
 			// InvokeMember writes by-reference results into the array it was given.
-			XDataType = array[1];
-			XDataValue = array[2];
+			XDataType = args[1];
+			XDataValue = args[2];
 		}
 
 		public virtual void SetXData(object XDataType, object XDataValue)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			type.InvokeMember("SetXData", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[2] { XDataType, XDataValue });
+			object[] args;
+			type.InvokeMember("SetXData", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[2] { XDataType, XDataValue });
 		}
 
 		public virtual void Delete()
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
+			object[] args;
 			// An empty argument array calls a host method that takes no parameters.
-			type.InvokeMember("Delete", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[0]);
+			type.InvokeMember("Delete", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[0]);
 		}
 
 		public virtual AcadDictionary GetExtensionDictionary()
 		{
 			System.Type type = m_oThis.GetType();
 			object nativeObject;
-			object[] array;
-			nativeObject = type.InvokeMember("GetExtensionDictionary", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[0]);
+			object[] args;
+			nativeObject = type.InvokeMember("GetExtensionDictionary", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[0]);
 			return new AcadDictionary(nativeObject);
 		}
 
 		public virtual void Erase()
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			type.InvokeMember("Erase", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[0]);
+			object[] args;
+			type.InvokeMember("Erase", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[0]);
 		}
 
 		public virtual object ArrayPolar(int NumberOfObjects, double AngleToFill, object CenterPoint)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
+			object[] args;
 			// The result is returned exactly as the host produced it, without wrapping.
-			object result = type.InvokeMember("ArrayPolar", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[3] { NumberOfObjects, AngleToFill, CenterPoint });
+			object result = type.InvokeMember("ArrayPolar", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[3] { NumberOfObjects, AngleToFill, CenterPoint });
 			return result;
 		}
 
 		public virtual object ArrayRectangular(int NumberOfRows, int NumberOfColumns, int NumberOfLevels, double DistBetweenRows, double DistBetweenCols, double DistBetweenLevels)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			object result = type.InvokeMember("ArrayRectangular", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[6] { NumberOfRows, NumberOfColumns, NumberOfLevels, DistBetweenRows, DistBetweenCols, DistBetweenLevels });
+			object[] args;
+			object result = type.InvokeMember("ArrayRectangular", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[6] { NumberOfRows, NumberOfColumns, NumberOfLevels, DistBetweenRows, DistBetweenCols, DistBetweenLevels });
 			return result;
 		}
 
 		public virtual void Highlight(bool HighlightFlag)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			type.InvokeMember("Highlight", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[1] { HighlightFlag });
+			object[] args;
+			type.InvokeMember("Highlight", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[1] { HighlightFlag });
 		}
 
 		public virtual object Copy()
 		{
 			System.Type type = m_oThis.GetType();
 			object result;
-			object[] array;
+			object[] args;
 			// The result is the host's copy, unwrapped. Wrap it with the explicit conversion or
 			// the constructor to use this class's members.
-			result = type.InvokeMember("Copy", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[0]);
+			result = type.InvokeMember("Copy", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[0]);
 			return result;
 		}
 
 		public virtual void Move(object FromPoint, object ToPoint)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			type.InvokeMember("Move", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[2] { FromPoint, ToPoint });
+			object[] args;
+			type.InvokeMember("Move", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[2] { FromPoint, ToPoint });
 		}
 
 		public virtual void Rotate(object BasePoint, double RotationAngle)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			type.InvokeMember("Rotate", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[2] { BasePoint, RotationAngle });
+			object[] args;
+			type.InvokeMember("Rotate", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[2] { BasePoint, RotationAngle });
 		}
 
 		public virtual void Rotate3D(object Point1, object Point2, double RotationAngle)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			type.InvokeMember("Rotate3D", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[3] { Point1, Point2, RotationAngle });
+			object[] args;
+			type.InvokeMember("Rotate3D", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[3] { Point1, Point2, RotationAngle });
 		}
 
 		public virtual object Mirror(object Point1, object Point2)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			object result = type.InvokeMember("Mirror", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[2] { Point1, Point2 });
+			object[] args;
+			object result = type.InvokeMember("Mirror", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[2] { Point1, Point2 });
 			return result;
 		}
 
 		public virtual object Mirror3D(object Point1, object Point2, object point3)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			object result = type.InvokeMember("Mirror3D", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[3] { Point1, Point2, point3 });
+			object[] args;
+			object result = type.InvokeMember("Mirror3D", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[3] { Point1, Point2, point3 });
 			return result;
 		}
 
 		public virtual void ScaleEntity(object BasePoint, double ScaleFactor)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			type.InvokeMember("ScaleEntity", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[2] { BasePoint, ScaleFactor });
+			object[] args;
+			type.InvokeMember("ScaleEntity", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[2] { BasePoint, ScaleFactor });
 		}
 
 		public virtual void TransformBy(object TransformationMatrix)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			type.InvokeMember("TransformBy", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[1] { TransformationMatrix });
+			object[] args;
+			type.InvokeMember("TransformBy", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[1] { TransformationMatrix });
 		}
 
 		public virtual void Update()
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			type.InvokeMember("Update", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[0]);
+			object[] args;
+			type.InvokeMember("Update", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[0]);
 		}
 
 		public virtual void GetBoundingBox(out object MinPoint, out object MaxPoint)
@@ -690,11 +690,11 @@ namespace Mirilix.Interop.acad
 			MinPoint = null;
 			MaxPoint = null;
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			System.Reflection.ParameterModifier[] array3;
+			object[] args;
+			System.Reflection.ParameterModifier[] modifiers;
 			// Both slots are marked by-reference, so MinPoint and MaxPoint come back through
-			// array[0] and array[1] once the call returns.
-			type.InvokeMember("GetBoundingBox", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[2] { MinPoint, MaxPoint }, array3 = new System.Reflection.ParameterModifier[1]
+			// args[0] and args[1] once the call returns.
+			type.InvokeMember("GetBoundingBox", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[2] { MinPoint, MaxPoint }, modifiers = new System.Reflection.ParameterModifier[1]
 			{
 				new System.Reflection.ParameterModifier(2)
 				{
@@ -702,15 +702,15 @@ namespace Mirilix.Interop.acad
 					[1] = true
 				}
 			}, System.Globalization.CultureInfo.CurrentCulture, null);
-			MinPoint = array[0];
-			MaxPoint = array[1];
+			MinPoint = args[0];
+			MaxPoint = args[1];
 		}
 
 		public virtual object IntersectWith(object IntersectObject, AcExtendOption option)
 		{
 			System.Type type = m_oThis.GetType();
-			object[] array;
-			object result = type.InvokeMember("IntersectWith", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[2] { IntersectObject, option });
+			object[] args;
+			object result = type.InvokeMember("IntersectWith", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[2] { IntersectObject, option });
 			return result;
 		}
 
@@ -720,8 +720,8 @@ namespace Mirilix.Interop.acad
 		public virtual string ToString()
 		{
 			System.Type type = m_oThis.GetType();
-			object obj = type.InvokeMember("ToString", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[0]);
-			return (string)obj;
+			object result = type.InvokeMember("ToString", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[0]);
+			return (string)result;
 		}
 
 		/// <summary>
@@ -745,10 +745,10 @@ namespace Mirilix.Interop.acad
 		public virtual System.Runtime.Remoting.ObjRef CreateObjRef(System.Type requestedType)
 		{
 			System.Type type = m_oThis.GetType();
-			object obj;
-			object[] array;
-			obj = type.InvokeMember("CreateObjRef", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[1] { requestedType });
-			return (System.Runtime.Remoting.ObjRef)obj;
+			object result;
+			object[] args;
+			result = type.InvokeMember("CreateObjRef", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[1] { requestedType });
+			return (System.Runtime.Remoting.ObjRef)result;
 		}
 
 		/// <summary>
@@ -758,10 +758,10 @@ namespace Mirilix.Interop.acad
 		public virtual new bool Equals(object obj)
 		{
 			System.Type type = m_oThis.GetType();
-			object obj2;
-			object[] array;
-			obj2 = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, array = new object[1] { obj is AcadArc ? ((AcadArc)obj).MirilixInteropHandle : obj });
-			return (bool)obj2;
+			object result;
+			object[] args;
+			result = type.InvokeMember("Equals", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, args = new object[1] { obj is AcadArc ? ((AcadArc)obj).MirilixInteropHandle : obj });
+			return (bool)result;
 		}
 
 		/// <summary>
@@ -771,8 +771,8 @@ namespace Mirilix.Interop.acad
 		public virtual int GetHashCode()
 		{
 			System.Type type = m_oThis.GetType();
-			object obj = type.InvokeMember("GetHashCode", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[0]);
-			return (int)obj;
+			object result = type.InvokeMember("GetHashCode", System.Reflection.BindingFlags.InvokeMethod, null, m_oThis, new object[0]);
+			return (int)result;
 		}
 
 		/// <summary>

@@ -105,8 +105,8 @@ namespace Mirilix.Interop.acad
 				// wrapped object. The result is then unboxed to the declared type, so the wrapped
 				// side must return exactly that type.
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Handle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Handle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -115,8 +115,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("ObjectName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("ObjectName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -125,10 +125,10 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("ObjectID", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("ObjectID", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
 				// Unboxing requires a value boxed as long. A value boxed as int throws
 				// InvalidCastException instead of widening.
-				return (long)obj;
+				return (long)result;
 			}
 		}
 
@@ -149,10 +149,10 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Database", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("Database", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
 				// Every read builds a new AcadDatabase, so two reads give two distinct wrapper
 				// instances.
-				return new AcadDatabase(obj);
+				return new AcadDatabase(result);
 			}
 		}
 
@@ -161,8 +161,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("HasExtensionDictionary", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (bool)obj;
+				object result = type.InvokeMember("HasExtensionDictionary", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (bool)result;
 			}
 		}
 
@@ -171,8 +171,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("OwnerID", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (long)obj;
+				object result = type.InvokeMember("OwnerID", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (long)result;
 			}
 		}
 
@@ -191,8 +191,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("TrueColor", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return new AcadAcCmColor(obj);
+				object result = type.InvokeMember("TrueColor", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return new AcadAcCmColor(result);
 			}
 			set
 			{
@@ -213,8 +213,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Layer", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Layer", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -233,8 +233,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Linetype", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Linetype", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -253,8 +253,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("LinetypeScale", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("LinetypeScale", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 			set
 			{
@@ -273,8 +273,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Visible", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (bool)obj;
+				object result = type.InvokeMember("Visible", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (bool)result;
 			}
 			set
 			{
@@ -293,8 +293,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("PlotStyleName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("PlotStyleName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -313,10 +313,10 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Lineweight", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("Lineweight", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
 				// Unboxing to the enum works only if the boxed value has the enum's underlying
 				// type. Values outside the named members pass through unchecked.
-				return (ACAD_LWEIGHT)obj;
+				return (ACAD_LWEIGHT)result;
 			}
 			set
 			{
@@ -335,8 +335,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("EntityTransparency", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("EntityTransparency", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -355,8 +355,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Hyperlinks", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return new AcadHyperlinks(obj);
+				object result = type.InvokeMember("Hyperlinks", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return new AcadHyperlinks(result);
 			}
 		}
 
@@ -365,8 +365,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Material", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Material", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 			set
 			{
@@ -385,8 +385,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("EntityName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("EntityName", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -395,8 +395,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("EntityType", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("EntityType", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 		}
 
@@ -409,8 +409,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("color", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (ACAD_COLOR)obj;
+				object result = type.InvokeMember("color", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (ACAD_COLOR)result;
 			}
 			set
 			{
@@ -429,8 +429,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("SurfaceType", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("SurfaceType", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 
@@ -439,8 +439,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("UIsolineDensity", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("UIsolineDensity", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 			set
 			{
@@ -459,8 +459,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("VIsolineDensity", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("VIsolineDensity", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 			set
 			{
@@ -479,8 +479,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("WireframeType", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (AcWireframeType)obj;
+				object result = type.InvokeMember("WireframeType", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (AcWireframeType)result;
 			}
 			set
 			{
@@ -499,8 +499,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("MaintainAssociativity", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("MaintainAssociativity", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 			set
 			{
@@ -519,8 +519,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("ShowAssociativity", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (bool)obj;
+				object result = type.InvokeMember("ShowAssociativity", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (bool)result;
 			}
 			set
 			{
@@ -583,8 +583,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Height", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("Height", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 			set
 			{
@@ -603,8 +603,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("TaperAngle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
-				return (double)obj;
+				object result = type.InvokeMember("TaperAngle", System.Reflection.BindingFlags.GetProperty, null, m_oThis, null);
+				return (double)result;
 			}
 			set
 			{
@@ -660,9 +660,9 @@ namespace Mirilix.Interop.acad
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			System.Reflection.Binder binder = null;
 			object target = m_oThis;
-			object[] obj = new object[3] { AppName, XDataType, XDataValue };
+			object[] args = new object[3] { AppName, XDataType, XDataValue };
 			// Marks slots 1 and 2 as by-reference so the wrapped method's outputs are written back
-			// into obj. Slot 0, AppName, stays by value. Without these marks the values read after
+			// into args. Slot 0, AppName, stays by value. Without these marks the values read after
 			// the call would still be null.
 			System.Reflection.ParameterModifier parameterModifier = new System.Reflection.ParameterModifier(3);
 			parameterModifier[1] = true;
@@ -671,11 +671,11 @@ namespace Mirilix.Interop.acad
 			// Used when arguments are coerced. The binder is null, so the default binder applies.
 			System.Globalization.CultureInfo cultureInfo = System.Globalization.CultureInfo.CurrentCulture;
 			string[] namedParameters = null;
-			type2.InvokeMember(name, invokeAttr, binder, target, obj, modifiers, cultureInfo, namedParameters);
+			type2.InvokeMember(name, invokeAttr, binder, target, args, modifiers, cultureInfo, namedParameters);
 			// Read after the call because InvokeMember writes the by-reference results into this
 			// same array.
-			XDataType = obj[1];
-			XDataValue = obj[2];
+			XDataType = args[1];
+			XDataValue = args[2];
 		}
 
 		/// <summary>
@@ -711,8 +711,8 @@ namespace Mirilix.Interop.acad
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
 			object[] args = new object[0];
-			object obj = type2.InvokeMember(name, invokeAttr, null, target, args);
-			return new AcadDictionary(obj);
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
+			return new AcadDictionary(result);
 		}
 
 		public virtual void Erase()
@@ -736,8 +736,8 @@ namespace Mirilix.Interop.acad
 			string name = "ArrayPolar";
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
-			object[] obj = new object[3] { NumberOfObjects, AngleToFill, CenterPoint };
-			object result = type2.InvokeMember(name, invokeAttr, null, target, obj);
+			object[] args = new object[3] { NumberOfObjects, AngleToFill, CenterPoint };
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
 			return result;
 		}
 
@@ -748,8 +748,8 @@ namespace Mirilix.Interop.acad
 			string name = "ArrayRectangular";
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
-			object[] obj = new object[6] { NumberOfRows, NumberOfColumns, NumberOfLevels, DistBetweenRows, DistBetweenCols, DistBetweenLevels };
-			object result = type2.InvokeMember(name, invokeAttr, null, target, obj);
+			object[] args = new object[6] { NumberOfRows, NumberOfColumns, NumberOfLevels, DistBetweenRows, DistBetweenCols, DistBetweenLevels };
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
 			return result;
 		}
 
@@ -823,8 +823,8 @@ namespace Mirilix.Interop.acad
 			string name = "Mirror";
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
-			object[] obj = new object[2] { Point1, Point2 };
-			object result = type2.InvokeMember(name, invokeAttr, null, target, obj);
+			object[] args = new object[2] { Point1, Point2 };
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
 			return result;
 		}
 
@@ -835,8 +835,8 @@ namespace Mirilix.Interop.acad
 			string name = "Mirror3D";
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
-			object[] obj = new object[3] { Point1, Point2, point3 };
-			object result = type2.InvokeMember(name, invokeAttr, null, target, obj);
+			object[] args = new object[3] { Point1, Point2, point3 };
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
 			return result;
 		}
 
@@ -887,17 +887,17 @@ namespace Mirilix.Interop.acad
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			System.Reflection.Binder binder = null;
 			object target = m_oThis;
-			object[] obj = new object[2] { MinPoint, MaxPoint };
+			object[] args = new object[2] { MinPoint, MaxPoint };
 			System.Reflection.ParameterModifier parameterModifier = new System.Reflection.ParameterModifier(2);
 			parameterModifier[0] = true;
 			parameterModifier[1] = true;
 			System.Reflection.ParameterModifier[] modifiers = new System.Reflection.ParameterModifier[1] { parameterModifier };
 			System.Globalization.CultureInfo cultureInfo = System.Globalization.CultureInfo.CurrentCulture;
 			string[] namedParameters = null;
-			type2.InvokeMember(name, invokeAttr, binder, target, obj, modifiers, cultureInfo, namedParameters);
+			type2.InvokeMember(name, invokeAttr, binder, target, args, modifiers, cultureInfo, namedParameters);
 			// Both bounds are read back from the array that the call wrote into.
-			MinPoint = obj[0];
-			MaxPoint = obj[1];
+			MinPoint = args[0];
+			MaxPoint = args[1];
 		}
 
 		public virtual object IntersectWith(object IntersectObject, AcExtendOption option)
@@ -907,8 +907,8 @@ namespace Mirilix.Interop.acad
 			string name = "IntersectWith";
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
-			object[] obj = new object[2] { IntersectObject, option };
-			object result = type2.InvokeMember(name, invokeAttr, null, target, obj);
+			object[] args = new object[2] { IntersectObject, option };
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
 			return result;
 		}
 
@@ -926,8 +926,8 @@ namespace Mirilix.Interop.acad
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
 			object[] args = new object[0];
-			object obj = type2.InvokeMember(name, invokeAttr, null, target, args);
-			return (string)obj;
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
+			return (string)result;
 		}
 
 		public virtual object GetLifetimeService()
@@ -964,8 +964,8 @@ namespace Mirilix.Interop.acad
 			string name = "CreateObjRef";
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
-			object[] obj = new object[1] { requestedType };
-			object result = type2.InvokeMember(name, invokeAttr, null, target, obj);
+			object[] args = new object[1] { requestedType };
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
 			return (System.Runtime.Remoting.ObjRef)result;
 		}
 
@@ -981,9 +981,9 @@ namespace Mirilix.Interop.acad
 			string name = "Equals";
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
-			object[] obj2 = new object[1] { obj is AcadExtrudedSurface ? ((AcadExtrudedSurface)obj).MirilixInteropHandle : obj };
-			object obj3 = type2.InvokeMember(name, invokeAttr, null, target, obj2);
-			return (bool)obj3;
+			object[] args = new object[1] { obj is AcadExtrudedSurface ? ((AcadExtrudedSurface)obj).MirilixInteropHandle : obj };
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
+			return (bool)result;
 		}
 
 		/// <summary>
@@ -998,8 +998,8 @@ namespace Mirilix.Interop.acad
 			System.Reflection.BindingFlags invokeAttr = System.Reflection.BindingFlags.InvokeMethod;
 			object target = m_oThis;
 			object[] args = new object[0];
-			object obj = type2.InvokeMember(name, invokeAttr, null, target, args);
-			return (int)obj;
+			object result = type2.InvokeMember(name, invokeAttr, null, target, args);
+			return (int)result;
 		}
 
 		/// <summary>

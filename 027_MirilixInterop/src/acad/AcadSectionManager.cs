@@ -73,8 +73,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Handle", BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("Handle", BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 		public virtual string ObjectName
@@ -82,8 +82,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("ObjectName", BindingFlags.GetProperty, null, m_oThis, null);
-				return (string)obj;
+				object result = type.InvokeMember("ObjectName", BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)result;
 			}
 		}
 		public virtual long ObjectID
@@ -91,10 +91,10 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("ObjectID", BindingFlags.GetProperty, null, m_oThis, null);
+				object result = type.InvokeMember("ObjectID", BindingFlags.GetProperty, null, m_oThis, null);
 				// An unboxing cast succeeds only when the late-bound result is boxed as exactly
 				// this type.
-				return (long)obj;
+				return (long)result;
 			}
 		}
 		public virtual object Application
@@ -110,8 +110,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Database", BindingFlags.GetProperty, null, m_oThis, null);
-				return new AcadDatabase(obj);
+				object result = type.InvokeMember("Database", BindingFlags.GetProperty, null, m_oThis, null);
+				return new AcadDatabase(result);
 			}
 		}
 		public virtual bool HasExtensionDictionary
@@ -119,8 +119,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("HasExtensionDictionary", BindingFlags.GetProperty, null, m_oThis, null);
-				return (bool)obj;
+				object result = type.InvokeMember("HasExtensionDictionary", BindingFlags.GetProperty, null, m_oThis, null);
+				return (bool)result;
 			}
 		}
 		public virtual long OwnerID
@@ -128,8 +128,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("OwnerID", BindingFlags.GetProperty, null, m_oThis, null);
-				return (long)obj;
+				object result = type.InvokeMember("OwnerID", BindingFlags.GetProperty, null, m_oThis, null);
+				return (long)result;
 			}
 		}
 		public virtual object Document
@@ -145,8 +145,8 @@ namespace Mirilix.Interop.acad
 			get
 			{
 				Type type = m_oThis.GetType();
-				object obj = type.InvokeMember("Count", BindingFlags.GetProperty, null, m_oThis, null);
-				return (int)obj;
+				object result = type.InvokeMember("Count", BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)result;
 			}
 		}
 		public virtual object MirilixInteropHandle
@@ -171,96 +171,96 @@ namespace Mirilix.Interop.acad
 			XDataType = null;
 			XDataValue = null;
 		    var type = m_oThis.GetType();
-			object[] array;
+			object[] args;
 			ParameterModifier[] modifiers;
-			object[] array2 = new object[3];
-			array2[0] = AppName;
-			array2[1] = XDataType;
-			array2[2] = XDataValue;
-			array = array2;
+			object[] argValues = new object[3];
+			argValues[0] = AppName;
+			argValues[1] = XDataType;
+			argValues[2] = XDataValue;
+			args = argValues;
 			// Slots 1 and 2 are marked by-reference so the late-bound call writes its results back
 			// into the array; without this, both outputs stay null.
 			ParameterModifier parameterModifier = new ParameterModifier(3);
 			parameterModifier[1] = true;
 			parameterModifier[2] = true;
-			ParameterModifier[] array3 = new ParameterModifier[1];
-			array3[0] = parameterModifier;
-			modifiers = array3;
-			type.InvokeMember("GetXData", BindingFlags.InvokeMethod, null, m_oThis, array, modifiers,
+			ParameterModifier[] modifierArray = new ParameterModifier[1];
+			modifierArray[0] = parameterModifier;
+			modifiers = modifierArray;
+			type.InvokeMember("GetXData", BindingFlags.InvokeMethod, null, m_oThis, args, modifiers,
 				CultureInfo.CurrentCulture, null);
 			// Results are read from the array, not from the locals, because only the array entries
 			// are updated by the call.
-			XDataType = array[1];
-			XDataValue = array[2];
+			XDataType = args[1];
+			XDataValue = args[2];
 		}
 		public virtual void SetXData(object XDataType, object XDataValue)
 		{
 			Type type = m_oThis.GetType();
-			object[] array;
-			object[] array2 = new object[2];
-			array2[0] = XDataType;
-			array2[1] = XDataValue;
-			array = array2;
-			type.InvokeMember("SetXData", BindingFlags.InvokeMethod, null, m_oThis, array);
+			object[] args;
+			object[] argValues = new object[2];
+			argValues[0] = XDataType;
+			argValues[1] = XDataValue;
+			args = argValues;
+			type.InvokeMember("SetXData", BindingFlags.InvokeMethod, null, m_oThis, args);
 		}
 		public virtual void Delete()
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			type.InvokeMember("Delete", BindingFlags.InvokeMethod, null, m_oThis, array);
+			object[] args = new object[0];
+			type.InvokeMember("Delete", BindingFlags.InvokeMethod, null, m_oThis, args);
 		}
 		public virtual AcadDictionary GetExtensionDictionary()
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			object obj = type.InvokeMember("GetExtensionDictionary", BindingFlags.InvokeMethod, null, m_oThis, array);
-			return new AcadDictionary(obj);
+			object[] args = new object[0];
+			object result = type.InvokeMember("GetExtensionDictionary", BindingFlags.InvokeMethod, null, m_oThis, args);
+			return new AcadDictionary(result);
 		}
 		public virtual void Erase()
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			type.InvokeMember("Erase", BindingFlags.InvokeMethod, null, m_oThis, array);
+			object[] args = new object[0];
+			type.InvokeMember("Erase", BindingFlags.InvokeMethod, null, m_oThis, args);
 		}
 		public virtual IAcadSection Item(object Index)
 		{
 			Type type = m_oThis.GetType();
-			object[] array;
-			object obj;
-			object[] array2 = new object[1];
-			array2[0] = Index;
-			array = array2;
+			object[] args;
+			object result;
+			object[] argValues = new object[1];
+			argValues[0] = Index;
+			args = argValues;
 			// The index is passed through unchanged, and the result is wrapped without a null
 			// check.
-			obj = type.InvokeMember("Item", BindingFlags.InvokeMethod, null, m_oThis, array);
-			return new AcadSection(obj);
+			result = type.InvokeMember("Item", BindingFlags.InvokeMethod, null, m_oThis, args);
+			return new AcadSection(result);
 		}
 		public virtual IEnumerator GetEnumerator()
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			object obj = type.InvokeMember("GetEnumerator", BindingFlags.InvokeMethod, null, m_oThis, array);
+			object[] args = new object[0];
+			object result = type.InvokeMember("GetEnumerator", BindingFlags.InvokeMethod, null, m_oThis, args);
 			// Wraps the CAD enumerator so each item is handed out as IAcadSection.
-			InteropGenericEnumerator<IAcadSection> interopGenericEnumerator = new InteropGenericEnumerator<IAcadSection>((IEnumerator)obj);
+			InteropGenericEnumerator<IAcadSection> interopGenericEnumerator = new InteropGenericEnumerator<IAcadSection>((IEnumerator)result);
 			return interopGenericEnumerator;
 		}
 		public virtual IAcadSection GetLiveSection()
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			object obj = type.InvokeMember("GetLiveSection", BindingFlags.InvokeMethod, null, m_oThis, array);
-			return new AcadSection(obj);
+			object[] args = new object[0];
+			object result = type.InvokeMember("GetLiveSection", BindingFlags.InvokeMethod, null, m_oThis, args);
+			return new AcadSection(result);
 		}
 		public virtual string GetUniqueSectionName(string pBaseName)
 		{
 			Type type = m_oThis.GetType();
-			object[] array;
-			object obj;
-			object[] array2 = new object[1];
-			array2[0] = pBaseName;
-			array = array2;
-			obj = type.InvokeMember("GetUniqueSectionName", BindingFlags.InvokeMethod, null, m_oThis, array);
-			return (string)obj;
+			object[] args;
+			object result;
+			object[] argValues = new object[1];
+			argValues[0] = pBaseName;
+			args = argValues;
+			result = type.InvokeMember("GetUniqueSectionName", BindingFlags.InvokeMethod, null, m_oThis, args);
+			return (string)result;
 		}
 		/// <summary>
 		/// Declared virtual rather than override, so this hides the Object member; a call through
@@ -270,61 +270,61 @@ namespace Mirilix.Interop.acad
 		public virtual string ToString()
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			object obj = type.InvokeMember("ToString", BindingFlags.InvokeMethod, null, m_oThis, array);
-			return (string)obj;
+			object[] args = new object[0];
+			object result = type.InvokeMember("ToString", BindingFlags.InvokeMethod, null, m_oThis, args);
+			return (string)result;
 		}
 		public virtual object GetLifetimeService()
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			object result = type.InvokeMember("GetLifetimeService", BindingFlags.InvokeMethod, null, m_oThis, array);
+			object[] args = new object[0];
+			object result = type.InvokeMember("GetLifetimeService", BindingFlags.InvokeMethod, null, m_oThis, args);
 			return result;
 		}
 		public virtual object InitializeLifetimeService()
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			object result = type.InvokeMember("InitializeLifetimeService", BindingFlags.InvokeMethod, null, m_oThis, array);
+			object[] args = new object[0];
+			object result = type.InvokeMember("InitializeLifetimeService", BindingFlags.InvokeMethod, null, m_oThis, args);
 			return result;
 		}
 		public virtual ObjRef CreateObjRef(Type requestedType)
 		{
 			Type type = m_oThis.GetType();
-			object[] array;
-			object obj;
-			object[] array2 = new object[1];
-			array2[0] = requestedType;
-			array = array2;
-			obj = type.InvokeMember("CreateObjRef", BindingFlags.InvokeMethod, null, m_oThis, array);
-			return (ObjRef)obj;
+			object[] args;
+			object result;
+			object[] argValues = new object[1];
+			argValues[0] = requestedType;
+			args = argValues;
+			result = type.InvokeMember("CreateObjRef", BindingFlags.InvokeMethod, null, m_oThis, args);
+			return (ObjRef)result;
 		}
 		public virtual bool Equals(object obj)
 		{
 			Type type = m_oThis.GetType();
-			object[] array;
-			object obj2;
-			object[] array2 = new object[1];
-			array2[0] = obj is AcadSectionManager ? ((AcadSectionManager)obj).MirilixInteropHandle : obj;
-			array = array2;
-			obj2 = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, array);
-			return (bool)obj2;
+			object[] args;
+			object result;
+			object[] argValues = new object[1];
+			argValues[0] = obj is AcadSectionManager ? ((AcadSectionManager)obj).MirilixInteropHandle : obj;
+			args = argValues;
+			result = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, args);
+			return (bool)result;
 		}
 		public virtual int GetHashCode()
 		{
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			object obj = type.InvokeMember("GetHashCode", BindingFlags.InvokeMethod, null, m_oThis, array);
-			return (int)obj;
+			object[] args = new object[0];
+			object result = type.InvokeMember("GetHashCode", BindingFlags.InvokeMethod, null, m_oThis, args);
+			return (int)result;
 		}
 		public virtual Type GetType()
 		{
 			// m_oThis is typed object, so this call resolves to the wrapped object's own GetType,
 			// not to the member being defined here.
 			Type type = m_oThis.GetType();
-			object[] array = new object[0];
-			object obj = type.InvokeMember("GetType", BindingFlags.InvokeMethod, null, m_oThis, array);
-			return (Type)obj;
+			object[] args = new object[0];
+			object result = type.InvokeMember("GetType", BindingFlags.InvokeMethod, null, m_oThis, args);
+			return (Type)result;
 		}
 	}
 }
