@@ -118,27 +118,27 @@ namespace Mirilix.Fonts.Type1.BuildChar
                 }
                 else if (opcode == 255) // 5 byte fixed as integer / 65536
                 {
-                    short num1 = 0;
-                    ushort num2 = 0;
+                    short integerPart = 0;
+                    ushort fractionPart = 0;
                     int x1 = pStream.ReadByte();
                     int x2 = pStream.ReadByte();
                     int x3 = pStream.ReadByte();
                     int x4 = pStream.ReadByte();
-                    num1 += (short)(x1 << 8);
-                    num1 += (short)x2;
-                    num2 += (ushort)(x3 << 8);
-                    num2 += (ushort)x4;
-                    double result = num1 + (num2 / 65536.0);
+                    integerPart += (short)(x1 << 8);
+                    integerPart += (short)x2;
+                    fractionPart += (ushort)(x3 << 8);
+                    fractionPart += (ushort)x4;
+                    double result = integerPart + (fractionPart / 65536.0);
                     PushDouble(result);
                 }
                 else if (opcode == 28) // 3 byte signed int
                 {
-                    short num1 = 0;
+                    short value = 0;
                     int x1 = pStream.ReadByte();
                     int x2 = pStream.ReadByte();
-                    num1 += (short)(x1 << 8);
-                    num1 += (short)x2;
-                    PushDouble(num1);
+                    value += (short)(x1 << 8);
+                    value += (short)x2;
+                    PushDouble(value);
                 }
 				else
 				{
