@@ -37,11 +37,11 @@ namespace Mirilix.IFC
 			if (iFCEntityTokenList != null && iFCEntityTokenList.Children != null)
 			{
 				int position2 = 0;
-				int num = 0;
-				int num2 = iFCEntityTokenList.Children.Count();
-				// num caps the loop at one pass per child, so a face parser that does not advance
+				int passCount = 0;
+				int childCount = iFCEntityTokenList.Children.Count();
+				// passCount caps the loop at one pass per child, so a face parser that does not advance
 				// cannot loop forever; a child that fails to parse still adds a null entry.
-				while (num++ < num2 && position2 < num2)
+				while (passCount++ < childCount && position2 < childCount)
 				{
 					IfcFace item = (IfcFace)IfcFace.GenerateIfcFaceFromEntityTokenList(iFCEntityTokenList.Children, ref position2);
 					CfsFaces.Add(item);
@@ -116,10 +116,10 @@ namespace Mirilix.IFC
 			{
 				count = 0;
 			}
-			int num = count;
+			int faceCount = count;
 			// Entries are replaced in place, so indices stay aligned and Count does not change
 			// during the loop.
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < faceCount; i++)
 			{
 				if (CfsFaces[i] != null && CfsFaces[i].IsReference())
 				{

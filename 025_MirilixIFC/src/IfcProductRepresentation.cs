@@ -31,8 +31,8 @@ namespace Mirilix.IFC
             this.Name = (IfcLabel)IfcLabel.GenerateIfcLabelFromEntityTokenList(entityTokens, ref position, -1);
             this.Description = (IfcText)IfcText.GenerateIfcTextFromEntityTokenList(entityTokens, ref position, -1);
             int i = 0;
-            int num = 0;
-            int num2 = 0;
+            int childCount = 0;
+            int passCount = 0;
             IFCEntityTokenList iFCEntityTokenList = null;
             // The list is always created, so after reading it is empty rather than null when no
             // list token is present.
@@ -43,11 +43,11 @@ namespace Mirilix.IFC
             if (iFCEntityTokenList != null && iFCEntityTokenList.Children != null)
             {
                 i = 0;
-                num2 = 0;
-                num = iFCEntityTokenList.Children.Count<IFCEntityToken>();
-                // Two bounds stop the loop: i stops it once the children are used up, and num2
+                passCount = 0;
+                childCount = iFCEntityTokenList.Children.Count<IFCEntityToken>();
+                // Two bounds stop the loop: i stops it once the children are used up, and passCount
                 // caps it at one pass per child in case a reader does not advance.
-                while (num2++ < num && i < num)
+                while (passCount++ < childCount && i < childCount)
                 {
                     IfcRepresentation item = (IfcRepresentation)IfcRepresentation.GenerateIfcRepresentationFromEntityTokenList(iFCEntityTokenList.Children, ref i, -1);
                     // A null result, such as from an optional child, is still added, so list order
@@ -91,8 +91,8 @@ namespace Mirilix.IFC
             }
             IfcProductRepresentation ifcProductRepresentation = new IfcProductRepresentation(index);
             position++;
-            int num = 0;
-            ifcProductRepresentation.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref num);
+            int childPosition = 0;
+            ifcProductRepresentation.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref childPosition);
             return ifcProductRepresentation;
         }
         /// <summary>
