@@ -42,34 +42,34 @@ namespace Mirilix.Fonts.TrueType.Table
         {
             pFoundPlatformID = -1;
             pFoundPlatformSpecificID = -1;
-            int num1 = -1;
-            int num2 = -1;
+            int fallbackPlatformID = -1;
+            int fallbackSpecificID = -1;
             if (pPlatformID == 3 && pPlatformSpecificID == 1)
             {
-                num1 = 3;
-                num2 = 0;
+                fallbackPlatformID = 3;
+                fallbackSpecificID = 0;
             }
             else if (pPlatformID == 3 && pPlatformSpecificID == 0)
             {
-                num1 = 1;
-                num2 = 0;
+                fallbackPlatformID = 1;
+                fallbackSpecificID = 0;
             }
             else if (pPlatformID == 1 && pPlatformSpecificID == 0)
             {
-                num1 = 0;
-                num2 = 0;
+                fallbackPlatformID = 0;
+                fallbackSpecificID = 0;
             }
             else
                 return false;
-            if (this.HasEncoding(num1, num2))
+            if (this.HasEncoding(fallbackPlatformID, fallbackSpecificID))
             {
-                pFoundPlatformID = num1;
-                pFoundPlatformSpecificID = num2;
+                pFoundPlatformID = fallbackPlatformID;
+                pFoundPlatformSpecificID = fallbackSpecificID;
                 return true;
             }
             else
             {
-                return this.FindEncoding(num1, num2, out pFoundPlatformID, out pFoundPlatformSpecificID);
+                return this.FindEncoding(fallbackPlatformID, fallbackSpecificID, out pFoundPlatformID, out pFoundPlatformSpecificID);
             }
         }
 
@@ -102,8 +102,8 @@ namespace Mirilix.Fonts.TrueType.Table
                     Array instance = Array.CreateInstance(typeof(int), this.m_oEncodingTables[index].Lookup.Count);
                     this.m_oEncodingTables[index].Lookup.Keys.CopyTo(instance, 0);
                     Array.Sort(instance);
-                    int num = instance.Length > 0 ? (int)instance.GetValue(0) : 0;
-                    return num >> 8;
+                    int lowestCode = instance.Length > 0 ? (int)instance.GetValue(0) : 0;
+                    return lowestCode >> 8;
                 }
             }
             return 0;
@@ -136,16 +136,16 @@ namespace Mirilix.Fonts.TrueType.Table
         {
             this.m_oTTStream.Position = (long)this.m_oTde.Offset;
             this.m_oTTStream.ReadUShort();
-            ushort num1 = this.m_oTTStream.ReadUShort();
-            this.m_oEncodingTables = new TTCmap.EncodingTable[(int)num1];
-            for (int index = 0; index < (int)num1; ++index)
+            ushort tableCount = this.m_oTTStream.ReadUShort();
+            this.m_oEncodingTables = new TTCmap.EncodingTable[(int)tableCount];
+            for (int index = 0; index < (int)tableCount; ++index)
             {
-                ushort num2 = this.m_oTTStream.ReadUShort();
+                ushort pPlatformID = this.m_oTTStream.ReadUShort();
                 ushort pPlatformSpecificID = this.m_oTTStream.ReadUShort();
                 uint pOffset = this.m_oTTStream.ReadULong();
-                this.m_oEncodingTables[index] = new TTCmap.EncodingTable(this.m_oTTStream, num2, pPlatformSpecificID, pOffset);
+                this.m_oEncodingTables[index] = new TTCmap.EncodingTable(this.m_oTTStream, pPlatformID, pPlatformSpecificID, pOffset);
             }
-            for (int index = 0; index < (int)num1; ++index)
+            for (int index = 0; index < (int)tableCount; ++index)
             {
                 this.m_oTTStream.Position = (long)(this.m_oTde.Offset + this.m_oEncodingTables[index].Offset);
                 this.m_oEncodingTables[index].Parse();
@@ -157,28 +157,25 @@ namespace Mirilix.Fonts.TrueType.Table
             pLength = 0U;
             pWriteStream.WriteUShort((ushort)0);
             pWriteStream.WriteUShort((ushort)1);
-            uint num1 = pLength + 4U;
-            pLength = num1;
+            pLength = pLength + 4U;
             foreach (TTCmap.EncodingTable encodingTable in this.m_oEncodingTables)
             {
                 if ((int)encodingTable.PlatformID == pPlatformID && (int)encodingTable.PlatformSpecificID == pPlatformSpecificID)
                 {
                     pWriteStream.WriteUShort((ushort)pPlatformID);
                     pWriteStream.WriteUShort((ushort)pPlatformSpecificID);
-                    uint num2 = pLength + 8U;
-                    pLength = num2;
+                    pLength = pLength + 8U;
                     pWriteStream.WriteULong(pLength);
                     uint length = encodingTable.Length;
-                    uint num3 = pLength + length;
-                    pLength = num3;
+                    pLength = pLength + length;
                     this.m_oTTStream.Position = (long)(this.m_oTde.Offset + encodingTable.Offset);
-                    byte[] numArray = new byte[256];
+                    byte[] buffer = new byte[256];
                     while (length > 0U)
                     {
-                        int pLength1 = this.m_oTTStream.Read(numArray, 0, (int)Math.Min((long)length, (long)numArray.Length));
+                        int pLength1 = this.m_oTTStream.Read(buffer, 0, (int)Math.Min((long)length, (long)buffer.Length));
                         length -= (uint)pLength1;
                         if (pLength1 > 0)
-                            pWriteStream.WriteBytes(numArray, pLength1);
+                            pWriteStream.WriteBytes(buffer, pLength1);
                     }
                 }
             }
@@ -276,78 +273,78 @@ namespace Mirilix.Fonts.TrueType.Table
                             {
                                 this.m_oStream.ReadUShort();
                                 this.m_oStream.ReadUShort();
-                                byte[] numArray = this.m_oStream.ReadBytes(256U);
-                                for (int index = 0; index < numArray.Length; ++index)
-                                    this.m_oLookup.Add((object)index, (object)(int)numArray[index]);
+                                byte[] glyphIds = this.m_oStream.ReadBytes(256U);
+                                for (int index = 0; index < glyphIds.Length; ++index)
+                                    this.m_oLookup.Add((object)index, (object)(int)glyphIds[index]);
                                 break;
                             }
                         case 4:
                             {
-                                ushort num1 = this.m_oStream.ReadUShort();
+                                ushort subtableLength = this.m_oStream.ReadUShort();
                                 this.m_oStream.ReadUShort();
-                                ushort num2 = this.m_oStream.ReadUShort();
+                                ushort segCountX2 = this.m_oStream.ReadUShort();
                                 this.m_oStream.ReadUShort();
                                 this.m_oStream.ReadUShort();
                                 this.m_oStream.ReadUShort();
-                                int num3 = (int)num2 / 2;
-                                ushort[] numArray1 = new ushort[num3];
+                                int segCount = (int)segCountX2 / 2;
+                                ushort[] endCodes = new ushort[segCount];
                                 int index2 = 0;
-                                while (index2 < num3)
+                                while (index2 < segCount)
                                 {
-                                    numArray1[index2] = this.m_oStream.ReadUShort();
+                                    endCodes[index2] = this.m_oStream.ReadUShort();
                                     ++index2;
                                 }
                                 this.m_oStream.ReadUShort();
-                                ushort[] numArray2 = new ushort[num3];
+                                ushort[] startCodes = new ushort[segCount];
                                 int index3 = 0;
-                                while (index3 < num3)
+                                while (index3 < segCount)
                                 {
-                                    numArray2[index3] = this.m_oStream.ReadUShort();
+                                    startCodes[index3] = this.m_oStream.ReadUShort();
                                     ++index3;
                                 }
-                                ushort[] numArray3 = new ushort[num3];
+                                ushort[] idDeltas = new ushort[segCount];
                                 int index4 = 0;
-                                while (index4 < num3)
+                                while (index4 < segCount)
                                 {
-                                    numArray3[index4] = this.m_oStream.ReadUShort();
+                                    idDeltas[index4] = this.m_oStream.ReadUShort();
                                     ++index4;
                                 }
-                                ushort[] numArray4 = new ushort[num3];
+                                ushort[] idRangeOffsets = new ushort[segCount];
                                 int index5 = 0;
-                                while (index5 < num3)
+                                while (index5 < segCount)
                                 {
-                                    numArray4[index5] = this.m_oStream.ReadUShort();
+                                    idRangeOffsets[index5] = this.m_oStream.ReadUShort();
                                     ++index5;
                                 }
-                                int[] numArray5 = new int[(int)num1 / 2 - 8 - num3 * 4];
+                                int[] glyphIds = new int[(int)subtableLength / 2 - 8 - segCount * 4];
                                 int index6 = 0;
-                                while (index6 < numArray5.Length)
+                                while (index6 < glyphIds.Length)
                                 {
-                                    numArray5[index6] = (int)this.m_oStream.ReadUShort();
+                                    glyphIds[index6] = (int)this.m_oStream.ReadUShort();
                                     ++index6;
                                 }
-                                for (int index7 = 0; index7 < num3; ++index7)
+                                for (int index7 = 0; index7 < segCount; ++index7)
                                 {
-                                    for (int index8 = (int)numArray2[index7]; index8 <= (int)numArray1[index7]; ++index8)
+                                    for (int index8 = (int)startCodes[index7]; index8 <= (int)endCodes[index7]; ++index8)
                                     {
                                         if (index8 == (int)ushort.MaxValue)
                                             break;
-                                        int num4;
-                                        if ((int)numArray4[index7] == 0)
+                                        int glyphId;
+                                        if ((int)idRangeOffsets[index7] == 0)
                                         {
-                                            num4 = index8 + (int)numArray3[index7] & (int)ushort.MaxValue;
+                                            glyphId = index8 + (int)idDeltas[index7] & (int)ushort.MaxValue;
                                         }
                                         else
                                         {
-                                            int index9 = index7 + (int)numArray4[index7] / 2 - num3 + index8 - (int)numArray2[index7];
-                                            if (index9 < 0 || index9 >= numArray5.Length)
+                                            int index9 = index7 + (int)idRangeOffsets[index7] / 2 - segCount + index8 - (int)startCodes[index7];
+                                            if (index9 < 0 || index9 >= glyphIds.Length)
                                                 continue;
-                                            num4 = numArray5[index9] == 0 ? 0 : numArray5[index9] + (int)numArray3[index7] & (int)ushort.MaxValue;
+                                            glyphId = glyphIds[index9] == 0 ? 0 : glyphIds[index9] + (int)idDeltas[index7] & (int)ushort.MaxValue;
                                         }
                                         int codeMask = (int)ushort.MaxValue;
                                         if ((int)this.m_nPlatformID == 3 && (int)this.m_nPlatformSpecificID == 0)
                                             codeMask = (int)byte.MaxValue;
-                                        this.m_oLookup[(object)(index8 & codeMask)] = (object)num4;
+                                        this.m_oLookup[(object)(index8 & codeMask)] = (object)glyphId;
                                     }
                                 }
                                 break;
@@ -359,11 +356,11 @@ namespace Mirilix.Fonts.TrueType.Table
                                 this.m_oStream.ReadUShort();
                                 this.m_oStream.ReadUShort();
                                 ushort pStartCharIndex = this.m_oStream.ReadUShort();
-                                ushort num5 = this.m_oStream.ReadUShort();
-                                for (int index7 = 0; index7 < (int)num5; ++index7)
+                                ushort entryCount = this.m_oStream.ReadUShort();
+                                for (int index7 = 0; index7 < (int)entryCount; ++index7)
                                 {
-                                    ushort num4 = this.m_oStream.ReadUShort();
-                                    this.m_oLookup.Add((object)(index7 + (int)pStartCharIndex), (object)(int)num4);
+                                    ushort glyphId = this.m_oStream.ReadUShort();
+                                    this.m_oLookup.Add((object)(index7 + (int)pStartCharIndex), (object)(int)glyphId);
                                 }
                                 break;
                             }

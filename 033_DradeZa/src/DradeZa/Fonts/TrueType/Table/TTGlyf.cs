@@ -42,14 +42,14 @@ namespace Mirilix.Fonts.TrueType.Table
         private void ProcessCompositeComponents(int pOffset, HashSet<int> pIndexList, Stack<KeyValuePair<int, int>> pPending)
         {
             this.m_oTTStream.Position = (long)(this.m_nTableOffset + pOffset);
-            short num1 = this.m_oTTStream.ReadShort();
-            if ((int)num1 >= 0)
+            short contourCount = this.m_oTTStream.ReadShort();
+            if ((int)contourCount >= 0)
                 return;
-            int num2 = 0;
-            while (num2 < 4)
+            int bboxIndex = 0;
+            while (bboxIndex < 4)
             {
                 this.m_oTTStream.ReadShort();
-                ++num2;
+                ++bboxIndex;
             }
             TTGlyf.CompositeFlag compositeFlag;
             do
@@ -125,27 +125,27 @@ namespace Mirilix.Fonts.TrueType.Table
                     pEndPoints[index1] = this.m_oTTStream.ReadUShort();
                     ++index1;
                 }
-                ushort num1 = this.m_oTTStream.ReadUShort();
-                this.m_oTTStream.ReadBytes(num1);
-                pHasInstructions = (int)num1 > 0;
+                ushort instructionLength = this.m_oTTStream.ReadUShort();
+                this.m_oTTStream.ReadBytes(instructionLength);
+                pHasInstructions = (int)instructionLength > 0;
                 pPointNum = 0;
                 if ((int)pContourNum > 0)
                 {
-                    byte num3;
+                    byte pointFlag;
                     do
                     {
-                        num3 = (byte)this.m_oTTStream.ReadByte();
-                        pFlags.Add(num3);
+                        pointFlag = (byte)this.m_oTTStream.ReadByte();
+                        pFlags.Add(pointFlag);
                         ++pPointNum;
-                        if (((int)num3 & 8) == 8)
+                        if (((int)pointFlag & 8) == 8)
                         {
-                            byte num4 = (byte)this.m_oTTStream.ReadByte();
-                            int num5 = 0;
-                            while (num5 < (int)num4)
+                            byte repeatCount = (byte)this.m_oTTStream.ReadByte();
+                            int repeatIndex = 0;
+                            while (repeatIndex < (int)repeatCount)
                             {
-                                pFlags.Add(num3);
+                                pFlags.Add(pointFlag);
                                 ++pPointNum;
-                                ++num5;
+                                ++repeatIndex;
                             }
                         }
                     }
@@ -156,26 +156,26 @@ namespace Mirilix.Fonts.TrueType.Table
                 int index2 = 0;
                 while (index2 < pPointNum)
                 {
-                    byte num3 = pFlags[index2];
-                    bool flag1 = ((int)num3 & 2) == 2;
-                    bool flag2 = ((int)num3 & 16) == 16;
-                    if (!flag1 && flag2)
+                    byte pointFlag = pFlags[index2];
+                    bool isShort = ((int)pointFlag & 2) == 2;
+                    bool isSameOrPositive = ((int)pointFlag & 16) == 16;
+                    if (!isShort && isSameOrPositive)
                     {
                         if (index2 != 0)
                             pX[index2] = (short)0;
                     }
                     else
                     {
-                        short num4;
-                        if (flag1)
+                        short delta;
+                        if (isShort)
                         {
-                            num4 = (short)(byte)this.m_oTTStream.ReadByte();
-                            if (!flag2)
-                                num4 *= (short)-1;
+                            delta = (short)(byte)this.m_oTTStream.ReadByte();
+                            if (!isSameOrPositive)
+                                delta *= (short)-1;
                         }
                         else
-                            num4 = this.m_oTTStream.ReadShort();
-                        pX[index2] = num4;
+                            delta = this.m_oTTStream.ReadShort();
+                        pX[index2] = delta;
                     }
                     if (index2 != 0)
                         pX[index2] += pX[index2 - 1];
@@ -184,26 +184,26 @@ namespace Mirilix.Fonts.TrueType.Table
                 int index3 = 0;
                 while (index3 < pPointNum)
                 {
-                    byte num3 = pFlags[index3];
-                    bool flag1 = ((int)num3 & 4) == 4;
-                    bool flag2 = ((int)num3 & 32) == 32;
-                    if (!flag1 && flag2)
+                    byte pointFlag = pFlags[index3];
+                    bool isShort = ((int)pointFlag & 4) == 4;
+                    bool isSameOrPositive = ((int)pointFlag & 32) == 32;
+                    if (!isShort && isSameOrPositive)
                     {
                         if (index3 != 0)
                             pY[index3] = (short)0;
                     }
                     else
                     {
-                        short num4;
-                        if (flag1)
+                        short delta;
+                        if (isShort)
                         {
-                            num4 = (short)(byte)this.m_oTTStream.ReadByte();
-                            if (!flag2)
-                                num4 *= (short)-1;
+                            delta = (short)(byte)this.m_oTTStream.ReadByte();
+                            if (!isSameOrPositive)
+                                delta *= (short)-1;
                         }
                         else
-                            num4 = this.m_oTTStream.ReadShort();
-                        pY[index3] = num4;
+                            delta = this.m_oTTStream.ReadShort();
+                        pY[index3] = delta;
                     }
                     if (index3 != 0)
                         pY[index3] += pY[index3 - 1];
@@ -217,8 +217,8 @@ namespace Mirilix.Fonts.TrueType.Table
                 List<int> intList2 = new List<int>();
                 List<ushort> ushortList = new List<ushort>();
                 pContourNum = (short)0;
-                float num1 = this.m_oFont.GetScale();
-                bool flag = false;
+                float fontScale = this.m_oFont.GetScale();
+                bool componentsHaveInstructions = false;
                 do
                 {
                     ushort pFlagShort = this.m_oTTStream.ReadUShort();
@@ -260,54 +260,54 @@ namespace Mirilix.Fonts.TrueType.Table
                         flags = new List<byte>();
                     }
                     if (hasInstructions)
-                        flag = true;
+                        componentsHaveInstructions = true;
                     this.m_oTTStream.Position = position;
-                    short num5;
-                    short num6;
+                    short arg1;
+                    short arg2;
                     if (compositeFlag.Arg1And2AreWords)
                     {
-                        num5 = this.m_oTTStream.ReadShort();
-                        num6 = this.m_oTTStream.ReadShort();
+                        arg1 = this.m_oTTStream.ReadShort();
+                        arg2 = this.m_oTTStream.ReadShort();
                     }
                     else
                     {
-                        num5 = (short)(sbyte)this.m_oTTStream.ReadByte();
-                        num6 = (short)(sbyte)this.m_oTTStream.ReadByte();
+                        arg1 = (short)(sbyte)this.m_oTTStream.ReadByte();
+                        arg2 = (short)(sbyte)this.m_oTTStream.ReadByte();
                     }
-                    float num7 = 0.0f;
-                    float num8 = 0.0f;
+                    float offsetX = 0.0f;
+                    float offsetY = 0.0f;
                     if (compositeFlag.ArgsAreXYValues)
                     {
-                        num7 = (float)num5 * num1;
-                        num8 = (float)num6 * num1;
+                        offsetX = (float)arg1 * fontScale;
+                        offsetY = (float)arg2 * fontScale;
                     }
-                    float num9 = 1f;
-                    float num10 = 1f;
-                    float num11 = 0.0f;
-                    float num12 = 0.0f;
+                    float xScale = 1f;
+                    float yScale = 1f;
+                    float scale01 = 0.0f;
+                    float scale10 = 0.0f;
                     if (compositeFlag.WeHaveAScale)
                     {
-                        num9 = this.m_oTTStream.ReadF2Dot14();
-                        num10 = num9;
+                        xScale = this.m_oTTStream.ReadF2Dot14();
+                        yScale = xScale;
                     }
                     else if (compositeFlag.WeHaveAnXAndYScale)
                     {
-                        num9 = this.m_oTTStream.ReadF2Dot14();
-                        num10 = this.m_oTTStream.ReadF2Dot14();
+                        xScale = this.m_oTTStream.ReadF2Dot14();
+                        yScale = this.m_oTTStream.ReadF2Dot14();
                     }
                     else if (compositeFlag.WeHaveATwoByTwo)
                     {
-                        num9 = this.m_oTTStream.ReadF2Dot14();
-                        num11 = this.m_oTTStream.ReadF2Dot14();
-                        num12 = this.m_oTTStream.ReadF2Dot14();
-                        num10 = this.m_oTTStream.ReadF2Dot14();
+                        xScale = this.m_oTTStream.ReadF2Dot14();
+                        scale01 = this.m_oTTStream.ReadF2Dot14();
+                        scale10 = this.m_oTTStream.ReadF2Dot14();
+                        yScale = this.m_oTTStream.ReadF2Dot14();
                     }
                     for (int pointIndex = 0; pointIndex < pointNum; ++pointIndex)
                     {
-                        float num13 = (float)xs[pointIndex] * num1;
-                        float num14 = (float)ys[pointIndex] * num1;
-                        intList1.Add(FixedPoint.FloatToF26Dot6(num9 * num13 + num12 * num14 + num7));
-                        intList2.Add(FixedPoint.FloatToF26Dot6(num11 * num13 + num10 * num14 + num8));
+                        float pointX = (float)xs[pointIndex] * fontScale;
+                        float pointY = (float)ys[pointIndex] * fontScale;
+                        intList1.Add(FixedPoint.FloatToF26Dot6(xScale * pointX + scale10 * pointY + offsetX));
+                        intList2.Add(FixedPoint.FloatToF26Dot6(scale01 * pointX + yScale * pointY + offsetY));
                     }
                     foreach (ushort endPoint in endPoints)
                         ushortList.Add((ushort)((uint)endPoint + (uint)pPointNum));
@@ -316,15 +316,15 @@ namespace Mirilix.Fonts.TrueType.Table
                     pFlags.AddRange((IEnumerable<byte>)flags);
                 }
                 while (compositeFlag.MoreComponents);
-                if (compositeFlag.WeHaveInstructions && !flag)
+                if (compositeFlag.WeHaveInstructions && !componentsHaveInstructions)
                 {
                     pHasInstructions = true;
                     ushort pNumInstructions = this.m_oTTStream.ReadUShort();
                     byte[] instructions = this.m_oTTStream.ReadBytes(pNumInstructions);
                     TTFont.LongHorMetric metric = this.m_oFont.GetLongHorMetric(pIndex);
-                    int num2 = (int)pXMin - (int)metric.LeftSideBearing;
-                    intList1.Add(FixedPoint.FloatToF26Dot6((float)num2 * num1));
-                    intList1.Add(FixedPoint.FloatToF26Dot6((float)(num2 + (int)metric.AdvanceWidth) * num1));
+                    int originX = (int)pXMin - (int)metric.LeftSideBearing;
+                    intList1.Add(FixedPoint.FloatToF26Dot6((float)originX * fontScale));
+                    intList1.Add(FixedPoint.FloatToF26Dot6((float)(originX + (int)metric.AdvanceWidth) * fontScale));
                     intList2.Add(0);
                     intList2.Add(0);
                     pFlags.Add((byte)0);
@@ -338,8 +338,8 @@ namespace Mirilix.Fonts.TrueType.Table
                 int index = 0;
                 while (index < pPointNum)
                 {
-                    pX[index] = (short)((double)FixedPoint.F26Dot6ToFloat(intList1[index]) / (double)num1);
-                    pY[index] = (short)((double)FixedPoint.F26Dot6ToFloat(intList2[index]) / (double)num1);
+                    pX[index] = (short)((double)FixedPoint.F26Dot6ToFloat(intList1[index]) / (double)fontScale);
+                    pY[index] = (short)((double)FixedPoint.F26Dot6ToFloat(intList2[index]) / (double)fontScale);
                     ++index;
                 }
             }
@@ -407,19 +407,19 @@ namespace Mirilix.Fonts.TrueType.Table
                     int pStart = 0;
                     int pSize = 0;
                     int index = 0;
-                    int num1 = 0;
-                    while (num1 < pPointNum)
+                    int pointIndex = 0;
+                    while (pointIndex < pPointNum)
                     {
                         ++pSize;
-                        if (num1 == pPointNum || num1 == (int)pEndPoints[index])
+                        if (pointIndex == pPointNum || pointIndex == (int)pEndPoints[index])
                         {
                             this.AddContour(pX, pY, pFlags, path, pStart, pSize);
                             path.CloseFigure();
-                            pStart = num1 + 1;
+                            pStart = pointIndex + 1;
                             pSize = 0;
                             ++index;
                         }
-                        ++num1;
+                        ++pointIndex;
                     }
                     ttgpGlyph = new TTGPGlyph(path, (int)((float)pXMin / this.m_fUnitsPerEm * 1000f), (int)((float)pYMin / this.m_fUnitsPerEm * 1000f), (int)((float)pXMax / this.m_fUnitsPerEm * 1000f), (int)((float)pYMax / this.m_fUnitsPerEm * 1000f));
                     this.m_oGlyphCache[pOffset] = ttgpGlyph;
@@ -432,8 +432,8 @@ namespace Mirilix.Fonts.TrueType.Table
         {
             int index = 0;
             PointF pointF = PointF.Empty;
-            int num1 = pSize;
-            while (index < num1)
+            int pointCount = pSize;
+            while (index < pointCount)
             {
                 int index1 = pStart + index % pSize;
                 int index2 = pStart + (index + 1) % pSize;
@@ -450,7 +450,7 @@ namespace Mirilix.Fonts.TrueType.Table
                         int index3 = pStart + pSize - 1;
                         PointF pointF3 = this.ToPoint(pX[index3], pY[index3]);
                         pointF = ((int)pFlags[index3] & 1) != 1 ? new PointF((float)(((double)pointF1.X + (double)pointF3.X) / 2.0), (float)(((double)pointF1.Y + (double)pointF3.Y) / 2.0)) : pointF3;
-                        --num1;
+                        --pointCount;
                     }
                 }
                 if (((int)pFlags[index1] & 1) == 1)
