@@ -91,28 +91,28 @@ namespace Mirilix.Core.NORTEVEX.PRC
 		{
 			while (pBitCount > 0)
 			{
-				// Positive num means the value overflows the current byte by num bits; zero means
+				// A positive overflowBits is how many bits the value overflows the current byte by; zero means
 				// it fills it exactly. Example: 3 bits pending plus 5 new bits gives 0.
-				int num = pBitCount + m_iRemainderBits - 8;
-				if (num == 0)
+				int overflowBits = pBitCount + m_iRemainderBits - 8;
+				if (overflowBits == 0)
 				{
 					m_uRemainder |= pValue;
 					m_iRemainderBits = 0;
 					pBitCount = 0;
 				}
-				else if (num < 0)
+				else if (overflowBits < 0)
 				{
-					m_uRemainder |= pValue << -num;
+					m_uRemainder |= pValue << -overflowBits;
 					m_iRemainderBits += pBitCount;
 					pBitCount = 0;
 				}
 				else
 				{
-					// Takes the high bits that fit the current byte and keeps the low num bits for
+					// Takes the high bits that fit the current byte and keeps the low overflowBits bits for
 					// the next pass.
-					uint num2 = pValue >> num;
-					m_uRemainder |= num2;
-					pValue -= num2 << num;
+					uint highBits = pValue >> overflowBits;
+					m_uRemainder |= highBits;
+					pValue -= highBits << overflowBits;
 					pBitCount -= (8 - m_iRemainderBits);
 					m_iRemainderBits = 0;
 				}
@@ -266,12 +266,12 @@ namespace Mirilix.Core.NORTEVEX.PRC
 		/// </summary>
 		public byte GetNumberOfBitsUsedToStoreInteger(int pValue)
 		{
-			byte num = (byte)(GetNumberOfBitsUsedToStoreUnsignedInteger((uint)Math.Abs(pValue)) + 1);
-			if (num > 2)
+			byte bitCount = (byte)(GetNumberOfBitsUsedToStoreUnsignedInteger((uint)Math.Abs(pValue)) + 1);
+			if (bitCount > 2)
 			{
-				num++;
+				bitCount++;
 			}
-			return num;
+			return bitCount;
 		}
 
 		/// <summary>
@@ -613,15 +613,15 @@ namespace Mirilix.Core.NORTEVEX.PRC
 					bytes[0] = 1;
 				}
 
-				int num = bytes[0];
+				int previousWidth = bytes[0];
 				for (int i = 1; i < pIndexArray.Length; i++)
 				{
 					// Later elements are stored as differences. Each width is stored as the change
 					// from the previous width, so it can be negative.
-					int num2 = pIndexArray[i] - pIndexArray[i - 1];
-					int num3 = (int)(GetNumberOfBitsUsedToStoreUnsignedInteger((uint)Math.Abs(num2)) + 1);
-					bytes[i] = (byte)(num3 - num);
-					num = num3;
+					int delta = pIndexArray[i] - pIndexArray[i - 1];
+					int width = (int)(GetNumberOfBitsUsedToStoreUnsignedInteger((uint)Math.Abs(delta)) + 1);
+					bytes[i] = (byte)(width - previousWidth);
+					previousWidth = width;
 				}
 			}
 
@@ -636,18 +636,18 @@ namespace Mirilix.Core.NORTEVEX.PRC
 				{
 					this.WriteIntegerWithVariableBitNumber(pIndexArray[0], bytes[0]);
 				}
-				int num4 = (int)bytes[0];
+				int currentWidth = (int)bytes[0];
 				for (int j = 1; j < pIndexArray.Length; j++)
 				{
-					int num5 = (int)bytes[j];
-					if ((num5 & 128) > 0)
+					int widthChange = (int)bytes[j];
+					if ((widthChange & 128) > 0)
 					{
 						// Reinterprets the stored byte as signed to recover a negative width
 						// change.
-						num5 = (int)((sbyte)num5);
+						widthChange = (int)((sbyte)widthChange);
 					}
-					num4 += num5;
-					this.WriteIntegerWithVariableBitNumber(pIndexArray[j] - pIndexArray[j - 1], (byte)num4);
+					currentWidth += widthChange;
+					this.WriteIntegerWithVariableBitNumber(pIndexArray[j] - pIndexArray[j - 1], (byte)currentWidth);
 				}
 			}
 		}

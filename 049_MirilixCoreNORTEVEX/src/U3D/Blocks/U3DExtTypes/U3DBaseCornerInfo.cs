@@ -60,13 +60,13 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                 U3DShadingDescription shadingDescription1 = cLODMesh1.MeshDescription.ShadingDescriptions[(int)pShadingID];
                 // Diffuse and Specular are compared by equality, so a shading with both colours
                 // must be stored as Both.
-                bool flag1 = ((shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Diffuse) || (shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Both));
-                if (flag1)
+                bool hasDiffuse = ((shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Diffuse) || (shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Both));
+                if (hasDiffuse)
                 {
                     DiffuseColorIndex = pU3DBlockCLODBaseMeshContinuation.ReadCompressedStaticU32(baseMeshDescription1.DiffuseColorCount);
                 }
-                bool flag2 = ((shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Specular) || (shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Both));
-                if (flag2)
+                bool hasSpecular = ((shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Specular) || (shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Both));
+                if (hasSpecular)
                 {
                     SpecularColorIndex = pU3DBlockCLODBaseMeshContinuation.ReadCompressedStaticU32(baseMeshDescription1.SpecularColorCount);
                 }
