@@ -922,18 +922,18 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	{
 		Dictionary<string, FlattenMarkupPopupPropertiyItem> dictionary = new Dictionary<string, FlattenMarkupPopupPropertiyItem>();
 		// An absent count reads as 0 and yields an empty dictionary.
-		int num = Get<int>(KEY_FLATTEN_PROPERTY_COUNT, 0);
-		for (int i = 0; i < num; i++)
+		int slotCount = Get<int>(KEY_FLATTEN_PROPERTY_COUNT, 0);
+		for (int i = 0; i < slotCount; i++)
 		{
-			string text = i.ToString();
-			string text2 = Get<string>(KEY_FLATTEN_PROPERTY_KEY + text, null);
-			int num2 = Get<int>(KEY_FLATTEN_PROPERTY_INDEX + text, -1);
-			bool flag = Get<bool>(KEY_FLATTEN_PROPERTY_CHECKED + text, false);
+			string slot = i.ToString();
+			string key = Get<string>(KEY_FLATTEN_PROPERTY_KEY + slot, null);
+			int propertyIndex = Get<int>(KEY_FLATTEN_PROPERTY_INDEX + slot, -1);
+			bool isChecked = Get<bool>(KEY_FLATTEN_PROPERTY_CHECKED + slot, false);
 			// A slot with no stored key, or with an index below zero (including a missing index,
 			// which reads as -1), is skipped. If two slots hold the same key, the later slot wins.
-			if (text2 != null && num2 >= 0)
+			if (key != null && propertyIndex >= 0)
 			{
-				dictionary[text2] = new FlattenMarkupPopupPropertiyItem(num2, flag);
+				dictionary[key] = new FlattenMarkupPopupPropertiyItem(propertyIndex, isChecked);
 			}
 		}
 		return dictionary;
@@ -946,18 +946,18 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	/// </summary>
 	public void SetFlattenPopupProperties(Dictionary<string, FlattenMarkupPopupPropertiyItem> pProperties)
 	{
-		int num = Get<int>(KEY_FLATTEN_PROPERTY_COUNT, 0);
+		int storedCount = Get<int>(KEY_FLATTEN_PROPERTY_COUNT, 0);
 		// Only runs when the list shrinks, so the slots from the new count up to the old count are
 		// removed and do not linger in the store. Slots below the new count are overwritten by the
 		// loop below.
-		if (num > pProperties.Count)
+		if (storedCount > pProperties.Count)
 		{
-			for (int i = pProperties.Count; i < num; i++)
+			for (int i = pProperties.Count; i < storedCount; i++)
 			{
-				string text = i.ToString();
-				Remove(KEY_FLATTEN_PROPERTY_KEY + text);
-				Remove(KEY_FLATTEN_PROPERTY_INDEX + text);
-				Remove(KEY_FLATTEN_PROPERTY_CHECKED + text);
+				string slot = i.ToString();
+				Remove(KEY_FLATTEN_PROPERTY_KEY + slot);
+				Remove(KEY_FLATTEN_PROPERTY_INDEX + slot);
+				Remove(KEY_FLATTEN_PROPERTY_CHECKED + slot);
 			}
 		}
 		// Example: two entries, "A" with index 2 and checked, then "B" with index 0, store count 2
@@ -967,13 +967,13 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		List<string> list = new List<string>(pProperties.Keys);
 		for (int j = 0; j < list.Count; j++)
 		{
-			string text = j.ToString();
-			string text2 = list[j];
-			int index = pProperties[text2].Index;
-			bool @checked = pProperties[text2].Checked;
-			Set(KEY_FLATTEN_PROPERTY_KEY + text, text2);
-			Set(KEY_FLATTEN_PROPERTY_INDEX + text, index);
-			Set(KEY_FLATTEN_PROPERTY_CHECKED + text, @checked);
+			string slot = j.ToString();
+			string key = list[j];
+			int index = pProperties[key].Index;
+			bool @checked = pProperties[key].Checked;
+			Set(KEY_FLATTEN_PROPERTY_KEY + slot, key);
+			Set(KEY_FLATTEN_PROPERTY_INDEX + slot, index);
+			Set(KEY_FLATTEN_PROPERTY_CHECKED + slot, @checked);
 		}
 	}
 

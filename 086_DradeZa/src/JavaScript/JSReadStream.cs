@@ -35,33 +35,33 @@ namespace DradeZa.JavaScript
 				// Caps the buffer for large counts; a count of 200000 is read in chunks of 81920,
 				// 81920 and 36160.
 				const int chunkSize = 81920;
-				byte[] array = new byte[Math.Min(count, chunkSize)];
+				byte[] buffer = new byte[Math.Min(count, chunkSize)];
 				StringBuilder stringBuilder = new StringBuilder();
 				// Starting at -1 lets the loop run at least once. With count 0 the loop does not
-				// run, so num stays -1 and the stream is not closed.
-				int num = -1;
-				int num2 = 0;
-				while (num != 0 && num2 < count)
+				// run, so bytesRead stays -1 and the stream is not closed.
+				int bytesRead = -1;
+				int totalRead = 0;
+				while (bytesRead != 0 && totalRead < count)
 				{
 					// Read may return fewer bytes than asked for, so the loop continues until
 					// count bytes are read or Read returns 0.
-					num = this.m_oStream.Read(array, 0, Math.Min(array.Length, count - num2));
-					for (int i = 0; i < num; i++)
+					bytesRead = this.m_oStream.Read(buffer, 0, Math.Min(buffer.Length, count - totalRead));
+					for (int i = 0; i < bytesRead; i++)
 					{
-						string text = Convert.ToString(array[i], 16);
+						string hex = Convert.ToString(buffer[i], 16);
 						// Convert.ToString(b, 16) drops the leading zero, giving "a" for 10, so
 						// one is added to keep two digits per byte.
-						if (text.Length == 1)
+						if (hex.Length == 1)
 						{
 							stringBuilder.Append('0');
 						}
-						stringBuilder.Append(text);
+						stringBuilder.Append(hex);
 					}
-					num2 += num;
+					totalRead += bytesRead;
 				}
 				// A zero return means end of stream. The stream is disposed at once, so every
 				// later read returns an empty string.
-				if (num == 0)
+				if (bytesRead == 0)
 				{
 					this.m_oStream.Dispose();
 					this.m_oStream = null;

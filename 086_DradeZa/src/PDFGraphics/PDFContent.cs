@@ -1285,22 +1285,22 @@ namespace DradeZa.PDFGraphics
                                         // dash commands are ignored and lines keep the previous
                                         // dash state.
                                         if (!dashPatterns || !(g.InitialScale > 0.225f)) break;
-                                        var array = gc.CommandData[0] as PDFArray;
+                                        var dashArray = gc.CommandData[0] as PDFArray;
                                         var fOffset = (float)gc.CommandData[1];
-                                        if (array.Length == 0) // Dash Pattern disabled (Work around for Adobe product)
+                                        if (dashArray.Length == 0) // Dash Pattern disabled (Work around for Adobe product)
                                         {
                                             g.NonDashedLineWidthRestore();
                                             g.StrokeDashStyle = PDFDashStyle.Solid;
                                             break;
                                         }
                                         g.StrokeDashStyle = PDFDashStyle.Custom;
-                                        var nPairs = array.Length;
+                                        var nPairs = dashArray.Length;
                                         // An odd count is repeated once. Example: [3 2 1]
                                         // becomes [3 2 1 3 2 1].
                                         var pPats = new float[nPairs % 2 == 0 ? nPairs : nPairs * 2];
                                         for (var i = 0; i < pPats.Length; i++)
                                         {
-                                            pPats[i] = (array[i % nPairs] as PDFNumber).ValueFloat;
+                                            pPats[i] = (dashArray[i % nPairs] as PDFNumber).ValueFloat;
                                         }
                                         g.StrokeDashPattern = pPats;
                                         g.StrokeDashOffset = g.IsPrinting ? 0 : fOffset; // Crashes and especially slow printing
@@ -1316,9 +1316,9 @@ namespace DradeZa.PDFGraphics
                                         }
                                         else
                                         {
-                                            var array6 = (float[])objMatrix; //Make copy 
-                                            cm = new BBMatrix(array6[0], array6[1], array6[2], array6[3], array6[4],
-                                                array6[5]);
+                                            var matrixValues = (float[])objMatrix; //Make copy 
+                                            cm = new BBMatrix(matrixValues[0], matrixValues[1], matrixValues[2], matrixValues[3], matrixValues[4],
+                                                matrixValues[5]);
                                             gc.CommandData[0] = cm;
                                         }
                                         try

@@ -38,132 +38,132 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             // Background width is the row pitch of the soft-mask buffer. A pixel's mask byte is at
             // (row * width + column) in background coordinates.
-            int num1 = pPDFGraphics.BackgroundRectangle.Width;
+            int backgroundWidth = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
-            bool flag = pDimParams.IsNone;
+            bool noDimming = pDimParams.IsNone;
             // Simple writes pixels directly. Mid needs compositing with the destination. Full also
             // needs the soft mask or dimming, so it takes the most expensive ProcessColor
             // overload.
-            if (!flag || SMaskData != null)
+            if (!noDimming || SMaskData != null)
                 colorType = ColorType.Full;
             else if ((int)pPDFGraphics.FillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
-            // num3 and num5 are how many source pixels one output pixel covers vertically and
+            // rowSpan and colSpan are how many source pixels one output pixel covers vertically and
             // horizontally. They are clamped to at least 1 so that when enlarging, each output
             // pixel still reads one whole source pixel.
-            float num2 = yScale;
-            float num3 = num2 >= 1.0 ? num2 : 1f;
-            float num4 = xScale;
-            float num5 = num4 >= 1.0 ? num4 : 1f;
-            // num6 turns the weighted sum into an average. With xScale 2.5 and yScale 2, one
-            // output pixel covers 5 source pixels, so num6 is 0.2.
-            float num6 = 1f / (num5 * num3);
-            // For each output column, numArray1 and numArray2 hold the first and last source
-            // column it covers. numArray3 and numArray4 hold how much of those two edge columns
+            float rawYScale = yScale;
+            float rowSpan = rawYScale >= 1.0 ? rawYScale : 1f;
+            float rawXScale = xScale;
+            float colSpan = rawXScale >= 1.0 ? rawXScale : 1f;
+            // sumScale turns the weighted sum into an average. With xScale 2.5 and yScale 2, one
+            // output pixel covers 5 source pixels, so sumScale is 0.2.
+            float sumScale = 1f / (colSpan * rowSpan);
+            // For each output column, spanStarts and spanEnds hold the first and last source
+            // column it covers. startWeights and endWeights hold how much of those two edge columns
             // falls inside it.
-            int[] numArray1 = new int[width];
-            int[] numArray2 = new int[width];
-            float[] numArray3 = new float[width];
-            float[] numArray4 = new float[width];
+            int[] spanStarts = new int[width];
+            int[] spanEnds = new int[width];
+            float[] startWeights = new float[width];
+            float[] endWeights = new float[width];
             // The weight arrays have one more entry than there are pixels, because the end index
             // is written before it is clamped and can equal m_iHeight or m_iWidth.
-            float[] numArray5 = new float[this.m_iHeight + 1];
-            float[] numArray6 = new float[this.m_iWidth + 1];
+            float[] rowWeights = new float[this.m_iHeight + 1];
+            float[] colWeights = new float[this.m_iWidth + 1];
             // Every weight starts at 1. Later only the two edge entries of each footprint are
             // overwritten, so columns and rows strictly inside a footprint count fully.
             for (int index = this.m_iHeight; index >= 0; --index)
-                numArray5[index] = 1f;
+                rowWeights[index] = 1f;
             for (int index = this.m_iWidth; index >= 0; --index)
-                numArray6[index] = 1f;
+                colWeights[index] = 1f;
             // This is the source x where the first output column starts. Each column's footprint
             // begins exactly where the previous one ended, so partial edge pixels are split
             // between neighbours and not counted twice.
-            float num7 = (float)offsetX * xScale;
+            float srcX = (float)offsetX * xScale;
             for (int index1 = 0; index1 < width; ++index1)
             {
-                float num8 = num7 + num5;
-                int num9 = (int)num7;
-                int num10 = (int)num8;
+                float nextSrcX = srcX + colSpan;
+                int firstCol = (int)srcX;
+                int lastCol = (int)nextSrcX;
                 // Example: a footprint from 2.5 to 5.0 gives column 2 weight 0.5, columns 3 and 4
                 // weight 1, and column 5 weight 0.0, which totals 2.5.
-                numArray3[index1] = 1f - (num7 - (float)num9);
+                startWeights[index1] = 1f - (srcX - (float)firstCol);
                 // A footprint that runs past the right edge is cut back to the last column, and
                 // that column is given full weight.
-                if (num10 >= this.m_iWidth)
+                if (lastCol >= this.m_iWidth)
                 {
-                    numArray4[index1] = 1f;
-                    num10 = this.m_iWidth - 1;
+                    endWeights[index1] = 1f;
+                    lastCol = this.m_iWidth - 1;
                 }
                 else
-                    numArray4[index1] = num8 - (float)num10;
-                numArray1[index1] = num9;
-                numArray2[index1] = num10;
-                num7 = num8;
+                    endWeights[index1] = nextSrcX - (float)lastCol;
+                spanStarts[index1] = firstCol;
+                spanEnds[index1] = lastCol;
+                srcX = nextSrcX;
             }
-            float num11 = (float)offsetY;
+            float srcY = (float)offsetY;
             byte[] data = this.m_oData;
             for (int index1 = 0; index1 < height; ++index1)
             {
                 // Offset of this output row's first pixel in the soft-mask buffer.
-                int num8 = (pBmpRect.Y + index1) * num1 + pBmpRect.X;
+                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
                 // Points at the 32-bit destination row. stride is the byte pitch of the locked
                 // bitmap.
-                int* numPtr = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
-                float num9 = num11 + num3;
-                int index2 = (int)num11;
-                int num10 = (int)num9;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                float nextSrcY = srcY + rowSpan;
+                int index2 = (int)srcY;
+                int lastRow = (int)nextSrcY;
                 // The vertical edge weights are set once per output row and hold for every column
                 // of that row.
-                numArray5[index2] = 1f - (num11 - (float)index2);
-                // This is stored before num10 is clamped, which is why numArray5 has m_iHeight + 1
+                rowWeights[index2] = 1f - (srcY - (float)index2);
+                // This is stored before lastRow is clamped, which is why rowWeights has m_iHeight + 1
                 // entries.
-                numArray5[num10] = num9 - (float)num10;
-                if (num10 >= this.m_iHeight)
-                    num10 = this.m_iHeight - 1;
-                num11 = num9;
+                rowWeights[lastRow] = nextSrcY - (float)lastRow;
+                if (lastRow >= this.m_iHeight)
+                    lastRow = this.m_iHeight - 1;
+                srcY = nextSrcY;
                 int index3 = index2 * this.m_iStride;
                 for (int index4 = 0; index4 < width; ++index4)
                 {
-                    int index5 = numArray1[index4];
-                    int index6 = numArray2[index4];
+                    int index5 = spanStarts[index4];
+                    int index6 = spanEnds[index4];
                     // The end weight is written after the start weight, so a footprint whose first
                     // and last column are the same uses the end weight.
-                    numArray6[index5] = numArray3[index4];
-                    numArray6[index6] = numArray4[index4];
+                    colWeights[index5] = startWeights[index4];
+                    colWeights[index6] = endWeights[index4];
                     int index7 = index3;
-                    float num12 = 0.0f;
-                    float num13 = 0.0f;
-                    float num14 = 0.0f;
-                    for (int index8 = index2; index8 <= num10; ++index8)
+                    float blueSum = 0.0f;
+                    float greenSum = 0.0f;
+                    float redSum = 0.0f;
+                    for (int index8 = index2; index8 <= lastRow; ++index8)
                     {
                         for (int index9 = index5; index9 <= index6; ++index9)
                         {
-                            float num15 = numArray6[index9] * numArray5[index8];
+                            float weight = colWeights[index9] * rowWeights[index8];
                             // Three bytes per source pixel. The byte at offset 0 goes into the low
                             // byte of the result and the byte at offset 2 into bits 16 to 23,
                             // matching the layout of a 32-bit destination pixel.
                             int index10 = index7 + index9 * 3;
-                            float num16 = num12 + (float)data[index10] * num15;
-                            float num17 = num13 + (float)data[index10 + 1] * num15;
-                            float num18 = num14 + (float)data[index10 + 2] * num15;
-                            num12 = num16;
-                            num13 = num17;
-                            num14 = num18;
+                            float newBlueSum = blueSum + (float)data[index10] * weight;
+                            float newGreenSum = greenSum + (float)data[index10 + 1] * weight;
+                            float newRedSum = redSum + (float)data[index10 + 2] * weight;
+                            blueSum = newBlueSum;
+                            greenSum = newGreenSum;
+                            redSum = newRedSum;
                         }
                         index7 += this.m_iStride;
                     }
                     switch (colorType)
                     {
                         case ColorType.Simple:
-                            // The three averaged channels are packed as (num14 << 16) | (num13 <<
-                            // 8) | num12, under the fill opacity in the top byte.
-                            numPtr[index4] = OpacityShift | (((int)((double)num14 * (double)num6) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6));
+                            // The three averaged channels are packed as (redSum << 16) | (greenSum <<
+                            // 8) | blueSum, under the fill opacity in the top byte.
+                            destRow[index4] = OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
                             break;
                         case ColorType.Mid:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], OpacityShift | (((int)((double)num14 * (double)num6) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6)), blendMode);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode);
                             break;
                         case ColorType.Full:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], SMaskData != null ? SMaskData[num8 + index4] : byte.MaxValue, OpacityShift | (((int)((double)num14 * (double)num6) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6)), blendMode, pDimParams);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode, pDimParams);
                             break;
                     }
                 }
@@ -190,7 +190,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int fillOpacity = (int)pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
             Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
-            int num1 = pPDFGraphics.BackgroundRectangle.Width;
+            int backgroundWidth = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             // Unlike the 24-bit path, m_eTransparencyFlags does not push this path to Mid, because
             // the source carries its own alpha.
@@ -198,122 +198,122 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 colorType = ColorType.Full;
             else if (fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 colorType = ColorType.Mid;
-            float num2 = yScale;
-            float num3 = num2 >= 1.0 ? num2 : 1f;
-            float num4 = xScale;
-            float num5 = num4 >= 1.0 ? num4 : 1f;
-            float num6 = 1f / (num5 * num3);
-            int[] numArray1 = new int[width];
-            int[] numArray2 = new int[width];
-            float[] numArray3 = new float[width];
-            float[] numArray4 = new float[width];
-            float[] numArray5 = new float[this.m_iHeight + 1];
-            float[] numArray6 = new float[this.m_iWidth + 1];
+            float rawYScale = yScale;
+            float rowSpan = rawYScale >= 1.0 ? rawYScale : 1f;
+            float rawXScale = xScale;
+            float colSpan = rawXScale >= 1.0 ? rawXScale : 1f;
+            float sumScale = 1f / (colSpan * rowSpan);
+            int[] spanStarts = new int[width];
+            int[] spanEnds = new int[width];
+            float[] startWeights = new float[width];
+            float[] endWeights = new float[width];
+            float[] rowWeights = new float[this.m_iHeight + 1];
+            float[] colWeights = new float[this.m_iWidth + 1];
             for (int index = this.m_iHeight; index >= 0; --index)
-                numArray5[index] = 1f;
+                rowWeights[index] = 1f;
             for (int index = this.m_iWidth; index >= 0; --index)
-                numArray6[index] = 1f;
-            float num7 = (float)offsetX * xScale;
+                colWeights[index] = 1f;
+            float srcX = (float)offsetX * xScale;
             for (int index1 = 0; index1 < width; ++index1)
             {
-                float num8 = num7 + num5;
-                int num9 = (int)num7;
-                int num10 = (int)num8;
-                numArray3[index1] = 1f - (num7 - (float)num9);
-                if (num10 >= this.m_iWidth)
+                float nextSrcX = srcX + colSpan;
+                int firstCol = (int)srcX;
+                int lastCol = (int)nextSrcX;
+                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                if (lastCol >= this.m_iWidth)
                 {
-                    numArray4[index1] = 1f;
-                    num10 = this.m_iWidth - 1;
+                    endWeights[index1] = 1f;
+                    lastCol = this.m_iWidth - 1;
                 }
                 else
-                    numArray4[index1] = num8 - (float)num10;
-                numArray1[index1] = num9;
-                numArray2[index1] = num10;
-                num7 = num8;
+                    endWeights[index1] = nextSrcX - (float)lastCol;
+                spanStarts[index1] = firstCol;
+                spanEnds[index1] = lastCol;
+                srcX = nextSrcX;
             }
-            float num11 = (float)offsetY;
+            float srcY = (float)offsetY;
             byte[] data = this.m_oData;
             for (int index1 = 0; index1 < height; ++index1)
             {
-                int num8 = (pBmpRect.Y + index1) * num1 + pBmpRect.X;
-                int* numPtr = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
-                float num9 = num11 + num3;
-                int index2 = (int)num11;
-                int num10 = (int)num9;
-                numArray5[index2] = 1f - (num11 - (float)index2);
-                numArray5[num10] = num9 - (float)num10;
-                if (num10 >= this.m_iHeight)
-                    num10 = this.m_iHeight - 1;
-                num11 = num9;
+                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                float nextSrcY = srcY + rowSpan;
+                int index2 = (int)srcY;
+                int lastRow = (int)nextSrcY;
+                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[lastRow] = nextSrcY - (float)lastRow;
+                if (lastRow >= this.m_iHeight)
+                    lastRow = this.m_iHeight - 1;
+                srcY = nextSrcY;
                 int index3 = index2 * this.m_iStride;
                 for (int index4 = 0; index4 < width; ++index4)
                 {
-                    int index5 = numArray1[index4];
-                    int index6 = numArray2[index4];
-                    numArray6[index5] = numArray3[index4];
-                    numArray6[index6] = numArray4[index4];
+                    int index5 = spanStarts[index4];
+                    int index6 = spanEnds[index4];
+                    colWeights[index5] = startWeights[index4];
+                    colWeights[index6] = endWeights[index4];
                     int index7 = index3;
-                    float num12 = 0.0f;
-                    float num13 = 0.0f;
-                    float num14 = 0.0f;
-                    float num15 = 0.0f;
-                    for (int index8 = index2; index8 <= num10; ++index8)
+                    float blueSum = 0.0f;
+                    float greenSum = 0.0f;
+                    float redSum = 0.0f;
+                    float alphaSum = 0.0f;
+                    for (int index8 = index2; index8 <= lastRow; ++index8)
                     {
                         for (int index9 = index5; index9 <= index6; ++index9)
                         {
-                            float num16 = numArray6[index9] * numArray5[index8];
+                            float weight = colWeights[index9] * rowWeights[index8];
                             // Four bytes per source pixel. The fourth byte is the alpha, averaged
                             // the same way as the colours.
                             int index10 = index7 + index9 * 4;
-                            float num17 = num12 + (float)data[index10] * num16;
-                            float num18 = num13 + (float)data[index10 + 1] * num16;
-                            float num19 = num14 + (float)data[index10 + 2] * num16;
-                            float num20 = num15 + (float)data[index10 + 3] * num16;
-                            num12 = num17;
-                            num13 = num18;
-                            num14 = num19;
-                            num15 = num20;
+                            float newBlueSum = blueSum + (float)data[index10] * weight;
+                            float newGreenSum = greenSum + (float)data[index10 + 1] * weight;
+                            float newRedSum = redSum + (float)data[index10 + 2] * weight;
+                            float newAlphaSum = alphaSum + (float)data[index10 + 3] * weight;
+                            blueSum = newBlueSum;
+                            greenSum = newGreenSum;
+                            redSum = newRedSum;
+                            alphaSum = newAlphaSum;
                         }
                         index7 += this.m_iStride;
                     }
                     if (fillOpacity != 0)
                     {
-                        int num16;
+                        int alphaBits;
                         if (fillOpacity == (int)byte.MaxValue)
                         {
                             // The averaged alpha is rounded and placed in bits 8 to 15. The two
                             // later shifts by 8 move it into bits 24 to 31.
-                            num16 = (byte)((double)num15 * (double)num6 + 0.5) * 256;
+                            alphaBits = (byte)((double)alphaSum * (double)sumScale + 0.5) * 256;
                         }
                         else
                         {
                             // Source alpha is scaled by the fill opacity. Example: alpha 128 and
                             // opacity 128 give 16384 & 0xFF00 = 0x4000, which ends up as alpha 64.
-                            num16 = (byte)((double)num15 * (double)num6 + 0.5);
-                            if (num16 == 0)
+                            alphaBits = (byte)((double)alphaSum * (double)sumScale + 0.5);
+                            if (alphaBits == 0)
                                 continue;
-                            if (num16 == (int)byte.MaxValue)
-                                num16 = fillOpacity * 256;
+                            if (alphaBits == (int)byte.MaxValue)
+                                alphaBits = fillOpacity * 256;
                             else
-                                num16 = num16 * fillOpacity & 65280;
+                                alphaBits = alphaBits * fillOpacity & 65280;
                         }
                         switch (colorType)
                         {
                             case ColorType.Simple:
                                 // 65280 means alpha 255, so the pixel is opaque and can be written
                                 // without blending.
-                                if (num16 == 65280)
+                                if (alphaBits == 65280)
                                 {
-                                    numPtr[index4] = -16777216 | (((int)((double)num14 * (double)num6) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6));
+                                    destRow[index4] = -16777216 | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
                                     break;
                                 }
-                                numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], ((num16 | (int)((double)num14 * (double)num6)) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6), blendMode);
+                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
                                 break;
                             case ColorType.Mid:
-                                numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], ((num16 | (int)((double)num14 * (double)num6)) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6), blendMode);
+                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
                                 break;
                             case ColorType.Full:
-                                numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], SMaskData != null ? SMaskData[num8 + index4] : byte.MaxValue, ((num16 | (int)((double)num14 * (double)num6)) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6), blendMode, pDimParams);
+                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode, pDimParams);
                                 break;
                         }
                     }
@@ -340,80 +340,80 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
             Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
-            int num1 = pPDFGraphics.BackgroundRectangle.Width;
+            int backgroundWidth = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             if (SMaskData != null)
                 colorType = ColorType.Full;
             else if ((int)fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
-            float num2 = yScale;
-            float num3 = num2 >= 1.0 ? num2 : 1f;
-            float num4 = xScale;
-            float num5 = num4 >= 1.0 ? num4 : 1f;
+            float rawYScale = yScale;
+            float rowSpan = rawYScale >= 1.0 ? rawYScale : 1f;
+            float rawXScale = xScale;
+            float colSpan = rawXScale >= 1.0 ? rawXScale : 1f;
             // With 100 in place of 1, the averaged coverage of set bits becomes a palette index
             // from 0 (no bits set) to 100 (all bits set).
-            float num6 = 100f / (num5 * num3);
-            int[] numArray1 = new int[width];
-            int[] numArray2 = new int[width];
-            float[] numArray3 = new float[width];
-            float[] numArray4 = new float[width];
-            float[] numArray5 = new float[this.m_iHeight + 1];
-            float[] numArray6 = new float[this.m_iWidth + 1];
+            float sumScale = 100f / (colSpan * rowSpan);
+            int[] spanStarts = new int[width];
+            int[] spanEnds = new int[width];
+            float[] startWeights = new float[width];
+            float[] endWeights = new float[width];
+            float[] rowWeights = new float[this.m_iHeight + 1];
+            float[] colWeights = new float[this.m_iWidth + 1];
             for (int index = this.m_iHeight; index >= 0; --index)
-                numArray5[index] = 1f;
+                rowWeights[index] = 1f;
             for (int index = this.m_iWidth; index >= 0; --index)
-                numArray6[index] = 1f;
-            float num7 = (float)offsetX * xScale;
+                colWeights[index] = 1f;
+            float srcX = (float)offsetX * xScale;
             for (int index1 = 0; index1 < width; ++index1)
             {
-                float num8 = num7 + num5;
-                int num9 = (int)num7;
-                int num10 = (int)num8;
-                numArray3[index1] = 1f - (num7 - (float)num9);
-                if (num10 >= this.m_iWidth)
+                float nextSrcX = srcX + colSpan;
+                int firstCol = (int)srcX;
+                int lastCol = (int)nextSrcX;
+                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                if (lastCol >= this.m_iWidth)
                 {
-                    numArray4[index1] = 1f;
-                    num10 = this.m_iWidth - 1;
+                    endWeights[index1] = 1f;
+                    lastCol = this.m_iWidth - 1;
                 }
                 else
-                    numArray4[index1] = num8 - (float)num10;
-                numArray1[index1] = num9;
-                numArray2[index1] = num10;
-                num7 = num8;
+                    endWeights[index1] = nextSrcX - (float)lastCol;
+                spanStarts[index1] = firstCol;
+                spanEnds[index1] = lastCol;
+                srcX = nextSrcX;
             }
-            float num11 = (float)offsetY;
+            float srcY = (float)offsetY;
             byte[] data = this.m_oData;
             // Output rows are filled bottom-up while the source row position still advances
             // forward, so source row 0 ends up on the last output row.
             for (int index1 = height - 1; index1 >= 0; --index1)
             {
-                int num8 = (pBmpRect.Y + index1) * num1 + pBmpRect.X;
-                int* numPtr = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
-                float num9 = num11 + num3;
-                int index2 = (int)num11;
-                int num10 = (int)num9;
-                numArray5[index2] = 1f - (num11 - (float)index2);
-                numArray5[num10] = num9 - (float)num10;
-                if (num10 >= this.m_iHeight)
-                    num10 = this.m_iHeight - 1;
-                num11 = num9;
+                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                float nextSrcY = srcY + rowSpan;
+                int index2 = (int)srcY;
+                int lastRow = (int)nextSrcY;
+                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[lastRow] = nextSrcY - (float)lastRow;
+                if (lastRow >= this.m_iHeight)
+                    lastRow = this.m_iHeight - 1;
+                srcY = nextSrcY;
                 int index3 = index2 * this.m_iStride;
                 for (int index4 = 0; index4 < width; ++index4)
                 {
-                    int index5 = numArray1[index4];
-                    int index6 = numArray2[index4];
-                    numArray6[index5] = numArray3[index4];
-                    numArray6[index6] = numArray4[index4];
+                    int index5 = spanStarts[index4];
+                    int index6 = spanEnds[index4];
+                    colWeights[index5] = startWeights[index4];
+                    colWeights[index6] = endWeights[index4];
                     int index7 = index3;
-                    float num12 = 0.0f;
-                    for (int index8 = index2; index8 <= num10; ++index8)
+                    float coverage = 0.0f;
+                    for (int index8 = index2; index8 <= lastRow; ++index8)
                     {
                         for (int index9 = index5; index9 <= index6; ++index9)
                         {
                             // Bits are packed most significant first: column 0 tests bit 7 of its
                             // byte and column 7 tests bit 0.
                             if (((int)data[index7 + (index9 >> 3)] & 1 << (~index9 & 7)) > 0)
-                                num12 += numArray6[index9] * numArray5[index8];
+                                coverage += colWeights[index9] * rowWeights[index8];
                         }
                         index7 += this.m_iStride;
                     }
@@ -422,15 +422,15 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         case ColorType.Simple:
                             // m_oAlaisPalette maps coverage to a finished packed colour, so no
                             // per-channel arithmetic is needed.
-                            numPtr[index4] = this.m_oAlaisPalette[(int)((double)num12 * (double)num6)];
+                            destRow[index4] = this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)];
                             break;
                         case ColorType.Mid:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], this.m_oAlaisPalette[(int)((double)num12 * (double)num6)], blendMode);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode);
                             break;
                         case ColorType.Full:
                             // Dimming is never applied to 1-bit images. pDimParams does not affect
                             // colorType here, and DimParams.None is passed.
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], SMaskData != null ? SMaskData[num8 + index4] : byte.MaxValue, this.m_oAlaisPalette[(int)((double)num12 * (double)num6)], blendMode, DimParams.None);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode, DimParams.None);
                             break;
                     }
                 }
@@ -456,106 +456,106 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
             Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
-            int num1 = pPDFGraphics.BackgroundRectangle.Width;
+            int backgroundWidth = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             if (SMaskData != null)
                 colorType = ColorType.Full;
             else if ((int)fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
-            float num2 = yScale;
-            float num3 = num2 >= 1.0 ? num2 : 1f;
-            float num4 = xScale;
-            float num5 = num4 >= 1.0 ? num4 : 1f;
-            float num6 = 1f / (num5 * num3);
-            int[] numArray1 = new int[width];
-            int[] numArray2 = new int[width];
-            float[] numArray3 = new float[width];
-            float[] numArray4 = new float[width];
-            float[] numArray5 = new float[this.m_iHeight + 1];
-            float[] numArray6 = new float[this.m_iWidth + 1];
+            float rawYScale = yScale;
+            float rowSpan = rawYScale >= 1.0 ? rawYScale : 1f;
+            float rawXScale = xScale;
+            float colSpan = rawXScale >= 1.0 ? rawXScale : 1f;
+            float sumScale = 1f / (colSpan * rowSpan);
+            int[] spanStarts = new int[width];
+            int[] spanEnds = new int[width];
+            float[] startWeights = new float[width];
+            float[] endWeights = new float[width];
+            float[] rowWeights = new float[this.m_iHeight + 1];
+            float[] colWeights = new float[this.m_iWidth + 1];
             for (int index = this.m_iHeight; index >= 0; --index)
-                numArray5[index] = 1f;
+                rowWeights[index] = 1f;
             for (int index = this.m_iWidth; index >= 0; --index)
-                numArray6[index] = 1f;
-            float num7 = (float)offsetX * xScale;
+                colWeights[index] = 1f;
+            float srcX = (float)offsetX * xScale;
             for (int index1 = 0; index1 < width; ++index1)
             {
-                float num8 = num7 + num5;
-                int num9 = (int)num7;
-                int num10 = (int)num8;
-                numArray3[index1] = 1f - (num7 - (float)num9);
-                if (num10 >= this.m_iWidth)
+                float nextSrcX = srcX + colSpan;
+                int firstCol = (int)srcX;
+                int lastCol = (int)nextSrcX;
+                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                if (lastCol >= this.m_iWidth)
                 {
-                    numArray4[index1] = 1f;
-                    num10 = this.m_iWidth - 1;
+                    endWeights[index1] = 1f;
+                    lastCol = this.m_iWidth - 1;
                 }
                 else
-                    numArray4[index1] = num8 - (float)num10;
-                numArray1[index1] = num9;
-                numArray2[index1] = num10;
-                num7 = num8;
+                    endWeights[index1] = nextSrcX - (float)lastCol;
+                spanStarts[index1] = firstCol;
+                spanEnds[index1] = lastCol;
+                srcX = nextSrcX;
             }
-            float num11 = (float)offsetY;
+            float srcY = (float)offsetY;
             // The temporary palette already includes fill opacity and dimming. Splitting it into
             // channel masks lets each channel be averaged as its shifted value and then masked
             // back into place.
-            int[] numArray7 = this.BuildTempPalette(fillOpacity, pDimParams);
-            int[] numArray8 = new int[256];
-            int[] numArray9 = new int[256];
-            int[] numArray10 = new int[256];
-            int[] numArray11 = new int[256];
-            for (int index1 = 0; index1 < numArray7.Length; ++index1)
+            int[] palette = this.BuildTempPalette(fillOpacity, pDimParams);
+            int[] redParts = new int[256];
+            int[] greenParts = new int[256];
+            int[] blueParts = new int[256];
+            int[] alphaParts = new int[256];
+            for (int index1 = 0; index1 < palette.Length; ++index1)
             {
-                int num8 = numArray7[index1];
-                numArray10[index1] = num8 & (int)byte.MaxValue;
-                numArray9[index1] = num8 & 65280;
-                numArray8[index1] = num8 & 16711680;
-                numArray11[index1] = (num8 >> 24) & (int)byte.MaxValue;
+                int paletteColor = palette[index1];
+                blueParts[index1] = paletteColor & (int)byte.MaxValue;
+                greenParts[index1] = paletteColor & 65280;
+                redParts[index1] = paletteColor & 16711680;
+                alphaParts[index1] = (paletteColor >> 24) & (int)byte.MaxValue;
             }
             byte[] data = this.m_oData;
             for (int index1 = height - 1; index1 >= 0; --index1)
             {
-                int num8 = (pBmpRect.Y + index1) * num1 + pBmpRect.X;
-                int* numPtr = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
-                float num9 = num11 + num3;
-                int index2 = (int)num11;
-                int num10 = (int)num9;
-                numArray5[index2] = 1f - (num11 - (float)index2);
-                numArray5[num10] = num9 - (float)num10;
-                if (num10 >= this.m_iHeight)
-                    num10 = this.m_iHeight - 1;
-                num11 = num9;
+                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                float nextSrcY = srcY + rowSpan;
+                int index2 = (int)srcY;
+                int lastRow = (int)nextSrcY;
+                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[lastRow] = nextSrcY - (float)lastRow;
+                if (lastRow >= this.m_iHeight)
+                    lastRow = this.m_iHeight - 1;
+                srcY = nextSrcY;
                 int index3 = index2 * this.m_iStride;
                 for (int index4 = 0; index4 < width; ++index4)
                 {
-                    int index5 = numArray1[index4];
-                    int index6 = numArray2[index4];
-                    numArray6[index5] = numArray3[index4];
-                    numArray6[index6] = numArray4[index4];
+                    int index5 = spanStarts[index4];
+                    int index6 = spanEnds[index4];
+                    colWeights[index5] = startWeights[index4];
+                    colWeights[index6] = endWeights[index4];
                     int index7 = index3;
-                    float num12 = 0.0f;
-                    float num13 = 0.0f;
-                    float num14 = 0.0f;
-                    float num15 = 0.0f;
-                    for (int index8 = index2; index8 <= num10; ++index8)
+                    float blueSum = 0.0f;
+                    float greenSum = 0.0f;
+                    float redSum = 0.0f;
+                    float alphaSum = 0.0f;
+                    for (int index8 = index2; index8 <= lastRow; ++index8)
                     {
                         for (int index9 = index5; index9 <= index6; ++index9)
                         {
-                            float num16 = numArray6[index9] * numArray5[index8];
+                            float weight = colWeights[index9] * rowWeights[index8];
                             int index10 = (int)data[index7 + index9];
-                            float num17 = num12 + (float)numArray10[index10] * num16;
-                            float num18 = num13 + (float)numArray9[index10] * num16;
-                            float num19 = num14 + (float)numArray8[index10] * num16;
+                            float newBlueSum = blueSum + (float)blueParts[index10] * weight;
+                            float newGreenSum = greenSum + (float)greenParts[index10] * weight;
+                            float newRedSum = redSum + (float)redParts[index10] * weight;
                             // The alpha sum is only needed when the result is composited. Simple
                             // output is always written fully opaque.
                             if (colorType != ColorType.Simple)
                             {
-                                float num20 = num15 + (float)numArray11[index10] * num16;
-                                num15 = num20;
+                                float newAlphaSum = alphaSum + (float)alphaParts[index10] * weight;
+                                alphaSum = newAlphaSum;
                             }
-                            num12 = num17;
-                            num13 = num18;
-                            num14 = num19;
+                            blueSum = newBlueSum;
+                            greenSum = newGreenSum;
+                            redSum = newRedSum;
                         }
                         index7 += this.m_iStride;
                     }
@@ -564,13 +564,13 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         case ColorType.Simple:
                             // After scaling, each channel sum is masked to its own byte so that
                             // rounding spill does not leak into the neighbouring channel.
-                            numPtr[index4] = -16777216 | (int)((double)num14 * (double)num6) & 16711680 | (int)((double)num13 * (double)num6) & 65280 | (int)((double)num12 * (double)num6) & (int)byte.MaxValue;
+                            destRow[index4] = -16777216 | (int)((double)redSum * (double)sumScale) & 16711680 | (int)((double)greenSum * (double)sumScale) & 65280 | (int)((double)blueSum * (double)sumScale) & (int)byte.MaxValue;
                             break;
                         case ColorType.Mid:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], ((int)((double)num15 * (double)num6) & (int)byte.MaxValue) << 24 | (int)((double)num14 * (double)num6) & 16711680 | (int)((double)num13 * (double)num6) & 65280 | (int)((double)num12 * (double)num6) & (int)byte.MaxValue, blendMode);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((int)((double)alphaSum * (double)sumScale) & (int)byte.MaxValue) << 24 | (int)((double)redSum * (double)sumScale) & 16711680 | (int)((double)greenSum * (double)sumScale) & 65280 | (int)((double)blueSum * (double)sumScale) & (int)byte.MaxValue, blendMode);
                             break;
                         case ColorType.Full:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], SMaskData != null ? SMaskData[num8 + index4] : byte.MaxValue, ((int)((double)num15 * (double)num6) & (int)byte.MaxValue) << 24 | (int)((double)num14 * (double)num6) & 16711680 | (int)((double)num13 * (double)num6) & 65280 | (int)((double)num12 * (double)num6) & (int)byte.MaxValue, blendMode, DimParams.None);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, ((int)((double)alphaSum * (double)sumScale) & (int)byte.MaxValue) << 24 | (int)((double)redSum * (double)sumScale) & 16711680 | (int)((double)greenSum * (double)sumScale) & 65280 | (int)((double)blueSum * (double)sumScale) & (int)byte.MaxValue, blendMode, DimParams.None);
                             break;
                     }
                 }
@@ -596,96 +596,96 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int OpacityShift = (int)pPDFGraphics.FillOpacity << 24;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
             Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
-            int num1 = pPDFGraphics.BackgroundRectangle.Width;
+            int backgroundWidth = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
-            bool flag = pDimParams.IsNone;
-            if (!flag || SMaskData != null)
+            bool noDimming = pDimParams.IsNone;
+            if (!noDimming || SMaskData != null)
                 colorType = ColorType.Full;
             else if ((int)pPDFGraphics.FillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
-            float num2 = yScale;
-            float num3 = num2 >= 1.0 ? num2 : 1f;
-            float num4 = xScale;
-            float num5 = num4 >= 1.0 ? num4 : 1f;
-            float num6 = 1f / (num5 * num3);
-            int[] numArray1 = new int[width];
-            int[] numArray2 = new int[width];
-            float[] numArray3 = new float[width];
-            float[] numArray4 = new float[width];
-            float[] numArray5 = new float[this.m_iHeight + 1];
-            float[] numArray6 = new float[this.m_iWidth + 1];
+            float rawYScale = yScale;
+            float rowSpan = rawYScale >= 1.0 ? rawYScale : 1f;
+            float rawXScale = xScale;
+            float colSpan = rawXScale >= 1.0 ? rawXScale : 1f;
+            float sumScale = 1f / (colSpan * rowSpan);
+            int[] spanStarts = new int[width];
+            int[] spanEnds = new int[width];
+            float[] startWeights = new float[width];
+            float[] endWeights = new float[width];
+            float[] rowWeights = new float[this.m_iHeight + 1];
+            float[] colWeights = new float[this.m_iWidth + 1];
             for (int index = this.m_iHeight; index >= 0; --index)
-                numArray5[index] = 1f;
+                rowWeights[index] = 1f;
             for (int index = this.m_iWidth; index >= 0; --index)
-                numArray6[index] = 1f;
-            float num7 = (float)offsetX * xScale;
+                colWeights[index] = 1f;
+            float srcX = (float)offsetX * xScale;
             for (int index1 = 0; index1 < width; ++index1)
             {
-                float num8 = num7 + num5;
-                int num9 = (int)num7;
-                int num10 = (int)num8;
-                numArray3[index1] = 1f - (num7 - (float)num9);
-                if (num10 >= this.m_iWidth)
+                float nextSrcX = srcX + colSpan;
+                int firstCol = (int)srcX;
+                int lastCol = (int)nextSrcX;
+                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                if (lastCol >= this.m_iWidth)
                 {
-                    numArray4[index1] = 1f;
-                    num10 = this.m_iWidth - 1;
+                    endWeights[index1] = 1f;
+                    lastCol = this.m_iWidth - 1;
                 }
                 else
-                    numArray4[index1] = num8 - (float)num10;
-                numArray1[index1] = num9;
-                numArray2[index1] = num10;
-                num7 = num8;
+                    endWeights[index1] = nextSrcX - (float)lastCol;
+                spanStarts[index1] = firstCol;
+                spanEnds[index1] = lastCol;
+                srcX = nextSrcX;
             }
-            float num11 = (float)offsetY;
+            float srcY = (float)offsetY;
             byte[] data = this.m_oData;
             for (int index1 = height - 1; index1 >= 0; --index1)
             {
-                int num8 = (pBmpRect.Y + index1) * num1 + pBmpRect.X;
-                int* numPtr = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
-                float num9 = num11 + num3;
-                int index2 = (int)num11;
-                int num10 = (int)num9;
-                numArray5[index2] = 1f - (num11 - (float)index2);
-                numArray5[num10] = num9 - (float)num10;
-                if (num10 >= this.m_iHeight)
-                    num10 = this.m_iHeight - 1;
-                num11 = num9;
+                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                float nextSrcY = srcY + rowSpan;
+                int index2 = (int)srcY;
+                int lastRow = (int)nextSrcY;
+                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[lastRow] = nextSrcY - (float)lastRow;
+                if (lastRow >= this.m_iHeight)
+                    lastRow = this.m_iHeight - 1;
+                srcY = nextSrcY;
                 int index3 = index2 * this.m_iStride;
                 for (int index4 = 0; index4 < width; ++index4)
                 {
-                    int index5 = numArray1[index4];
-                    int index6 = numArray2[index4];
-                    numArray6[index5] = numArray3[index4];
-                    numArray6[index6] = numArray4[index4];
+                    int index5 = spanStarts[index4];
+                    int index6 = spanEnds[index4];
+                    colWeights[index5] = startWeights[index4];
+                    colWeights[index6] = endWeights[index4];
                     int index7 = index3;
-                    float num12 = 0.0f;
-                    float num13 = 0.0f;
-                    float num14 = 0.0f;
-                    for (int index8 = index2; index8 <= num10; ++index8)
+                    float blueSum = 0.0f;
+                    float greenSum = 0.0f;
+                    float redSum = 0.0f;
+                    for (int index8 = index2; index8 <= lastRow; ++index8)
                     {
                         for (int index9 = index5; index9 <= index6; ++index9)
                         {
-                            float num15 = numArray6[index9] * numArray5[index8];
+                            float weight = colWeights[index9] * rowWeights[index8];
                             int index10 = index7 + index9 * 3;
-                            float num16 = num12 + (float)data[index10] * num15;
-                            float num17 = num13 + (float)data[index10 + 1] * num15;
-                            float num18 = num14 + (float)data[index10 + 2] * num15;
-                            num12 = num16;
-                            num13 = num17;
-                            num14 = num18;
+                            float newBlueSum = blueSum + (float)data[index10] * weight;
+                            float newGreenSum = greenSum + (float)data[index10 + 1] * weight;
+                            float newRedSum = redSum + (float)data[index10 + 2] * weight;
+                            blueSum = newBlueSum;
+                            greenSum = newGreenSum;
+                            redSum = newRedSum;
                         }
                         index7 += this.m_iStride;
                     }
                     switch (colorType)
                     {
                         case ColorType.Simple:
-                            numPtr[index4] = OpacityShift | (((int)((double)num14 * (double)num6) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6));
+                            destRow[index4] = OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
                             break;
                         case ColorType.Mid:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], OpacityShift | (((int)((double)num14 * (double)num6) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6)), blendMode);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode);
                             break;
                         case ColorType.Full:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], SMaskData != null ? SMaskData[num8 + index4] : byte.MaxValue, OpacityShift | (((int)((double)num14 * (double)num6) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6)), blendMode, pDimParams);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode, pDimParams);
                             break;
                     }
                 }
@@ -711,120 +711,120 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int fillOpacity = (int)pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
             Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
-            int num1 = pPDFGraphics.BackgroundRectangle.Width;
+            int backgroundWidth = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             if (!pDimParams.IsNone || SMaskData != null)
                 colorType = ColorType.Full;
             else if (fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 colorType = ColorType.Mid;
-            float num2 = yScale;
-            float num3 = num2 >= 1.0 ? num2 : 1f;
-            float num4 = xScale;
-            float num5 = num4 >= 1.0 ? num4 : 1f;
-            float num6 = 1f / (num5 * num3);
-            int[] numArray1 = new int[width];
-            int[] numArray2 = new int[width];
-            float[] numArray3 = new float[width];
-            float[] numArray4 = new float[width];
-            float[] numArray5 = new float[this.m_iHeight + 1];
-            float[] numArray6 = new float[this.m_iWidth + 1];
+            float rawYScale = yScale;
+            float rowSpan = rawYScale >= 1.0 ? rawYScale : 1f;
+            float rawXScale = xScale;
+            float colSpan = rawXScale >= 1.0 ? rawXScale : 1f;
+            float sumScale = 1f / (colSpan * rowSpan);
+            int[] spanStarts = new int[width];
+            int[] spanEnds = new int[width];
+            float[] startWeights = new float[width];
+            float[] endWeights = new float[width];
+            float[] rowWeights = new float[this.m_iHeight + 1];
+            float[] colWeights = new float[this.m_iWidth + 1];
             for (int index = this.m_iHeight; index >= 0; --index)
-                numArray5[index] = 1f;
+                rowWeights[index] = 1f;
             for (int index = this.m_iWidth; index >= 0; --index)
-                numArray6[index] = 1f;
-            float num7 = (float)offsetX * xScale;
+                colWeights[index] = 1f;
+            float srcX = (float)offsetX * xScale;
             for (int index1 = 0; index1 < width; ++index1)
             {
-                float num8 = num7 + num5;
-                int num9 = (int)num7;
-                int num10 = (int)num8;
-                numArray3[index1] = 1f - (num7 - (float)num9);
-                if (num10 >= this.m_iWidth)
+                float nextSrcX = srcX + colSpan;
+                int firstCol = (int)srcX;
+                int lastCol = (int)nextSrcX;
+                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                if (lastCol >= this.m_iWidth)
                 {
-                    numArray4[index1] = 1f;
-                    num10 = this.m_iWidth - 1;
+                    endWeights[index1] = 1f;
+                    lastCol = this.m_iWidth - 1;
                 }
                 else
-                    numArray4[index1] = num8 - (float)num10;
-                numArray1[index1] = num9;
-                numArray2[index1] = num10;
-                num7 = num8;
+                    endWeights[index1] = nextSrcX - (float)lastCol;
+                spanStarts[index1] = firstCol;
+                spanEnds[index1] = lastCol;
+                srcX = nextSrcX;
             }
-            float num11 = (float)offsetY;
+            float srcY = (float)offsetY;
             byte[] data = this.m_oData;
             for (int index1 = height - 1; index1 >= 0; --index1)
             {
-                int num8 = (pBmpRect.Y + index1) * num1 + pBmpRect.X;
-                int* numPtr = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
-                float num9 = num11 + num3;
-                int index2 = (int)num11;
-                int num10 = (int)num9;
-                numArray5[index2] = 1f - (num11 - (float)index2);
-                numArray5[num10] = num9 - (float)num10;
-                if (num10 >= this.m_iHeight)
-                    num10 = this.m_iHeight - 1;
-                num11 = num9;
+                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                float nextSrcY = srcY + rowSpan;
+                int index2 = (int)srcY;
+                int lastRow = (int)nextSrcY;
+                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[lastRow] = nextSrcY - (float)lastRow;
+                if (lastRow >= this.m_iHeight)
+                    lastRow = this.m_iHeight - 1;
+                srcY = nextSrcY;
                 int index3 = index2 * this.m_iStride;
                 for (int index4 = 0; index4 < width; ++index4)
                 {
-                    int index5 = numArray1[index4];
-                    int index6 = numArray2[index4];
-                    numArray6[index5] = numArray3[index4];
-                    numArray6[index6] = numArray4[index4];
+                    int index5 = spanStarts[index4];
+                    int index6 = spanEnds[index4];
+                    colWeights[index5] = startWeights[index4];
+                    colWeights[index6] = endWeights[index4];
                     int index7 = index3;
-                    float num12 = 0.0f;
-                    float num13 = 0.0f;
-                    float num14 = 0.0f;
-                    float num15 = 0.0f;
-                    for (int index8 = index2; index8 <= num10; ++index8)
+                    float blueSum = 0.0f;
+                    float greenSum = 0.0f;
+                    float redSum = 0.0f;
+                    float alphaSum = 0.0f;
+                    for (int index8 = index2; index8 <= lastRow; ++index8)
                     {
                         for (int index9 = index5; index9 <= index6; ++index9)
                         {
-                            float num16 = numArray6[index9] * numArray5[index8];
+                            float weight = colWeights[index9] * rowWeights[index8];
                             int index10 = index7 + index9 * 4;
-                            float num17 = num12 + (float)data[index10] * num16;
-                            float num18 = num13 + (float)data[index10 + 1] * num16;
-                            float num19 = num14 + (float)data[index10 + 2] * num16;
-                            float num20 = num15 + (float)data[index10 + 3] * num16;
-                            num12 = num17;
-                            num13 = num18;
-                            num14 = num19;
-                            num15 = num20;
+                            float newBlueSum = blueSum + (float)data[index10] * weight;
+                            float newGreenSum = greenSum + (float)data[index10 + 1] * weight;
+                            float newRedSum = redSum + (float)data[index10 + 2] * weight;
+                            float newAlphaSum = alphaSum + (float)data[index10 + 3] * weight;
+                            blueSum = newBlueSum;
+                            greenSum = newGreenSum;
+                            redSum = newRedSum;
+                            alphaSum = newAlphaSum;
                         }
                         index7 += this.m_iStride;
                     }
                     if (fillOpacity != 0)
                     {
-                        int num16;
+                        int alphaBits;
                         if (fillOpacity == (int)byte.MaxValue)
                         {
-                            num16 = (byte)((double)num15 * (double)num6 + 0.5) * 256;
+                            alphaBits = (byte)((double)alphaSum * (double)sumScale + 0.5) * 256;
                         }
                         else
                         {
-                            num16 = (byte)((double)num15 * (double)num6 + 0.5);
-                            if (num16 == 0)
+                            alphaBits = (byte)((double)alphaSum * (double)sumScale + 0.5);
+                            if (alphaBits == 0)
                                 continue;
-                            if (num16 == (int)byte.MaxValue)
-                                num16 = fillOpacity * 256;
+                            if (alphaBits == (int)byte.MaxValue)
+                                alphaBits = fillOpacity * 256;
                             else
-                                num16 = num16 * fillOpacity & 65280;
+                                alphaBits = alphaBits * fillOpacity & 65280;
                         }
                         switch (colorType)
                         {
                             case ColorType.Simple:
-                                if (num16 == 65280)
+                                if (alphaBits == 65280)
                                 {
-                                    numPtr[index4] = -16777216 | (((int)((double)num14 * (double)num6) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6));
+                                    destRow[index4] = -16777216 | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
                                     break;
                                 }
-                                numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], ((num16 | (int)((double)num14 * (double)num6)) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6), blendMode);
+                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
                                 break;
                             case ColorType.Mid:
-                                numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], ((num16 | (int)((double)num14 * (double)num6)) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6), blendMode);
+                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
                                 break;
                             case ColorType.Full:
-                                numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], SMaskData != null ? SMaskData[num8 + index4] : byte.MaxValue, ((num16 | (int)((double)num14 * (double)num6)) << 8 | (int)((double)num13 * (double)num6)) << 8 | (int)((double)num12 * (double)num6), blendMode, pDimParams);
+                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode, pDimParams);
                                 break;
                         }
                     }
@@ -851,95 +851,95 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
             Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
-            int num1 = pPDFGraphics.BackgroundRectangle.Width;
+            int backgroundWidth = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             if (SMaskData != null)
                 colorType = ColorType.Full;
             else if ((int)fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
-            float num2 = yScale;
-            float num3 = num2 >= 1.0 ? num2 : 1f;
-            float num4 = xScale;
-            float num5 = num4 >= 1.0 ? num4 : 1f;
-            float num6 = 100f / (num5 * num3);
-            int[] numArray1 = new int[width];
-            int[] numArray2 = new int[width];
-            float[] numArray3 = new float[width];
-            float[] numArray4 = new float[width];
-            float[] numArray5 = new float[this.m_iHeight + 1];
-            float[] numArray6 = new float[this.m_iWidth + 1];
+            float rawYScale = yScale;
+            float rowSpan = rawYScale >= 1.0 ? rawYScale : 1f;
+            float rawXScale = xScale;
+            float colSpan = rawXScale >= 1.0 ? rawXScale : 1f;
+            float sumScale = 100f / (colSpan * rowSpan);
+            int[] spanStarts = new int[width];
+            int[] spanEnds = new int[width];
+            float[] startWeights = new float[width];
+            float[] endWeights = new float[width];
+            float[] rowWeights = new float[this.m_iHeight + 1];
+            float[] colWeights = new float[this.m_iWidth + 1];
             for (int index = this.m_iHeight; index >= 0; --index)
-                numArray5[index] = 1f;
+                rowWeights[index] = 1f;
             for (int index = this.m_iWidth; index >= 0; --index)
-                numArray6[index] = 1f;
+                colWeights[index] = 1f;
             // In the 90 degree layout, output columns walk source rows and output rows walk source
             // columns.
-            float num7 = (float)(-offsetY * yScale);
+            float srcY = (float)(-offsetY * yScale);
             // Footprints are stored from the last output column backwards, so the first source row
             // lands on the rightmost column.
             int index1 = width;
             for (int index2 = 0; index2 < width; ++index2)
             {
-                float num8 = num7 + num3;
-                int num9 = (int)num7;
-                int num10 = (int)num8;
-                numArray3[--index1] = 1f - (num7 - (float)num9);
-                if (num10 >= this.m_iHeight)
+                float nextSrcY = srcY + rowSpan;
+                int firstRow = (int)srcY;
+                int lastRow = (int)nextSrcY;
+                startWeights[--index1] = 1f - (srcY - (float)firstRow);
+                if (lastRow >= this.m_iHeight)
                 {
-                    numArray4[index1] = 1f;
-                    num10 = this.m_iHeight - 1;
+                    endWeights[index1] = 1f;
+                    lastRow = this.m_iHeight - 1;
                 }
                 else
-                    numArray4[index1] = num8 - (float)num10;
-                numArray1[index1] = num9;
-                numArray2[index1] = num10;
-                num7 = num8;
+                    endWeights[index1] = nextSrcY - (float)lastRow;
+                spanStarts[index1] = firstRow;
+                spanEnds[index1] = lastRow;
+                srcY = nextSrcY;
             }
-            float num11 = (float)offsetX;
+            float srcX = (float)offsetX;
             byte[] data = this.m_oData;
             for (int index2 = 0; index2 < height; ++index2)
             {
-                int num8 = (pBmpRect.Y + index2) * num1 + pBmpRect.X;
-                int* numPtr = (int*)((IntPtr)bmpData.Scan0 + index2 * stride);
-                float num9 = num11 + num5;
-                int index3 = (int)num11;
-                int num10 = (int)num9;
+                int maskOffset = (pBmpRect.Y + index2) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index2 * stride);
+                float nextSrcX = srcX + colSpan;
+                int index3 = (int)srcX;
+                int lastCol = (int)nextSrcX;
                 // Here the horizontal source weights change once per output row, and the vertical
                 // ones change per output column.
-                numArray6[index3] = 1f - (num11 - (float)index3);
-                numArray6[num10] = num9 - (float)num10;
-                if (num10 >= this.m_iWidth)
-                    num10 = this.m_iWidth - 1;
-                num11 = num9;
+                colWeights[index3] = 1f - (srcX - (float)index3);
+                colWeights[lastCol] = nextSrcX - (float)lastCol;
+                if (lastCol >= this.m_iWidth)
+                    lastCol = this.m_iWidth - 1;
+                srcX = nextSrcX;
                 for (int index4 = 0; index4 < width; ++index4)
                 {
-                    int index5 = numArray1[index4];
-                    int index6 = numArray2[index4];
-                    numArray5[index5] = numArray3[index4];
-                    numArray5[index6] = numArray4[index4];
+                    int index5 = spanStarts[index4];
+                    int index6 = spanEnds[index4];
+                    rowWeights[index5] = startWeights[index4];
+                    rowWeights[index6] = endWeights[index4];
                     // Each output pixel restarts at the first source row of its own footprint,
                     // because consecutive columns move through different source rows.
                     int index7 = index5 * this.m_iStride;
-                    float num12 = 0.0f;
+                    float coverage = 0.0f;
                     for (int index8 = index5; index8 <= index6; ++index8)
                     {
-                        for (int index9 = index3; index9 <= num10; ++index9)
+                        for (int index9 = index3; index9 <= lastCol; ++index9)
                         {
                             if (((int)data[index7 + (index9 >> 3)] & 1 << (~index9 & 7)) > 0)
-                                num12 += numArray6[index9] * numArray5[index8];
+                                coverage += colWeights[index9] * rowWeights[index8];
                         }
                         index7 += this.m_iStride;
                     }
                     switch (colorType)
                     {
                         case ColorType.Simple:
-                            numPtr[index4] = this.m_oAlaisPalette[(int)((double)num12 * (double)num6)];
+                            destRow[index4] = this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)];
                             break;
                         case ColorType.Mid:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], this.m_oAlaisPalette[(int)((double)num12 * (double)num6)], blendMode);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode);
                             break;
                         case ColorType.Full:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], SMaskData != null ? SMaskData[num8 + index4] : byte.MaxValue, this.m_oAlaisPalette[(int)((double)num12 * (double)num6)], blendMode, DimParams.None);
+                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode, DimParams.None);
                             break;
                     }
                 }

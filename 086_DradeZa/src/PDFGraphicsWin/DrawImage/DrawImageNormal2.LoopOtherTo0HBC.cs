@@ -92,7 +92,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 sampleLine[ux] = 1.0f;
             }
 
-            bool flag3 = false;
+            bool isClipped = false;
 
             byte[] imgData = m_oData;
             float scaleX   = cm[0];
@@ -131,7 +131,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         int rowIndex2 = (int)rowFinal2;
                         // Only the two edge cells get fractional weights, such as 1-(2.3-2)=0.7 at
                         // the start and 5.3-5=0.3 at the end. A box that reaches or passes an
-                        // image edge is clamped, and flag3 switches the pixel to sum-normalised
+                        // image edge is clamped, and isClipped switches the pixel to sum-normalised
                         // averaging.
                         if (rowIndex1 > 0)
                         {
@@ -140,7 +140,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             rowIndex1 = 0;
-                            flag3 = true;
+                            isClipped = true;
                         }
                         if (rowIndex2 < m_iHeight)
                         {
@@ -149,7 +149,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             rowIndex2 = m_iHeight - 1;
-                            flag3 = true;
+                            isClipped = true;
                         }
                         int stride_loop = rowIndex1 * m_iStride;
 
@@ -164,7 +164,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             colIndex1 = 0;
-                            flag3 = true;
+                            isClipped = true;
                         }
                         if (colIndex2 < m_iWidth)//the index is valid
                         {
@@ -173,7 +173,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             colIndex2 = m_iWidth - 1;
-                            flag3 = true;
+                            isClipped = true;
                         }
 
                         float flagBlue = 0.0f;
@@ -184,7 +184,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         // An unclipped box is divided by the nominal area. A clipped box is
                         // divided by its actual summed weight a, otherwise edge pixels would fade
                         // toward black.
-                        if (!flag3)
+                        if (!isClipped)
                         {
                             for (int i = rowIndex1; i <= rowIndex2; ++i)
                             {
@@ -224,9 +224,9 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         }
                         else
                         {
-                            // flag3 is reset here so that only boxes that really clip take the
+                            // isClipped is reset here so that only boxes that really clip take the
                             // slower path.
-                            flag3 = false;
+                            isClipped = false;
                             float a = 0.0f;
                             for (int i = rowIndex1; i <= rowIndex2; ++i)
                             {
@@ -318,7 +318,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 sampleLine[ux] = 1;
             }
 
-            bool flag3 = false;
+            bool isClipped = false;
 
             byte[] imgData = m_oData;
             float scaleX   = cm[0];
@@ -353,7 +353,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         }
                         else
                         {
-                            flag3 = true;
+                            isClipped = true;
                             rowIndex1 = 0;
                         }
                         if (rowIndex2 < m_iHeight)
@@ -363,7 +363,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             rowIndex2 = m_iHeight - 1;
-                            flag3 = true;
+                            isClipped = true;
                         }
                         int stride_loop = rowIndex1 * m_iStride;
 
@@ -378,7 +378,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             colIndex1 = 0;
-                            flag3 = true;
+                            isClipped = true;
                         }
                         if (colIndex2 < m_iWidth)//the index is valid
                         {
@@ -387,14 +387,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             colIndex2 = m_iWidth - 1;
-                            flag3 = true;
+                            isClipped = true;
                         }
 
                         float flagBlue = 0.0f;
                         float flagGreen = 0.0f;
                         float flagRed = 0.0f;
                         float area;
-                        if (!flag3)
+                        if (!isClipped)
                         {
                             for (int i = rowIndex1; i <= rowIndex2; ++i)
                             {
@@ -403,10 +403,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                     area = sampleLine[j] * scanLine[i];
                                     // Source bytes are in B, G, R order, three per pixel, and rows
                                     // advance by m_iStride.
-                                    int flag5 = stride_loop + j * 3; // 3 Bytes per pixel 
-                                    flagBlue += imgData[flag5] * area;
-                                    flagGreen += imgData[flag5 + 1] * area;
-                                    flagRed += imgData[flag5 + 2] * area;
+                                    int pixelOffset = stride_loop + j * 3; // 3 Bytes per pixel 
+                                    flagBlue += imgData[pixelOffset] * area;
+                                    flagGreen += imgData[pixelOffset + 1] * area;
+                                    flagRed += imgData[pixelOffset + 2] * area;
                                 }
                                 stride_loop += m_iStride;
                             }
@@ -434,16 +434,16 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             // In the clipped case, this sum holds the covered weight used as the
                             // divisor, not an alpha value.
                             float flagAlpha = 0.0f;
-                            flag3 = false;
+                            isClipped = false;
                             for (int i = rowIndex1; i <= rowIndex2; ++i)
                             {
                                 for (int j = colIndex1; j <= colIndex2; ++j)
                                 {
                                     flagAlpha += area = sampleLine[j] * scanLine[i];
-                                    int flag6 = stride_loop + j * 3; // 3 Bytes per pixel 
-                                    flagBlue += imgData[flag6] * area;
-                                    flagGreen += imgData[flag6 + 1] * area;
-                                    flagRed += imgData[flag6 + 2] * area;
+                                    int pixelOffset = stride_loop + j * 3; // 3 Bytes per pixel 
+                                    flagBlue += imgData[pixelOffset] * area;
+                                    flagGreen += imgData[pixelOffset + 1] * area;
+                                    flagRed += imgData[pixelOffset + 2] * area;
                                 }
                                 stride_loop += m_iStride;
                             }
@@ -517,7 +517,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 sampleLine[ux] = 1;
             }
 
-            bool flag3 = false;
+            bool isClipped = false;
 
             byte[] imgData = m_oData;
             float scaleX = cm[0];
@@ -556,7 +556,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             rowIndex1 = 0;
-                            flag3 = true;
+                            isClipped = true;
                         }
                         if (rowIndex2 < m_iHeight)
                         {
@@ -565,7 +565,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             rowIndex2 = m_iHeight - 1;
-                            flag3 = true;
+                            isClipped = true;
                         }
                         int stride_loop = rowIndex1 * m_iStride;
 
@@ -580,7 +580,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             colIndex1 = 0;
-                            flag3 = true;
+                            isClipped = true;
                         }
                         if (colIndex2 < m_iWidth)//the index is valid
                         {
@@ -589,14 +589,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             colIndex2 = m_iWidth - 1;
-                            flag3 = true;
+                            isClipped = true;
                         }
                         float flagAlpha = 0.0f;
                         float flagBlue = 0.0f;
                         float flagGreen = 0.0f;
                         float flagRed = 0.0f;
                         float area;
-                        if (!flag3)
+                        if (!isClipped)
                         {
                             for (int i = rowIndex1; i <= rowIndex2; ++i)
                             {
@@ -680,7 +680,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         else
                         {
                             float a = 0.0f;
-                            flag3 = false;
+                            isClipped = false;
                             int alpha2;
                             for (int i = rowIndex1; i <= rowIndex2; ++i)
                             {
