@@ -82,8 +82,8 @@ namespace Mirilix.Admin.Library
             process.Start();
             StreamReader standardOutput = process.StandardOutput;
             string end = standardOutput.ReadToEnd();
-            int num = pTimeout * 1000;
-            process.WaitForExit(num);
+            int timeoutMs = pTimeout * 1000;
+            process.WaitForExit(timeoutMs);
             return end;
         }
 
@@ -220,9 +220,9 @@ namespace Mirilix.Admin.Library
                 // clear it.
                 if (!revuDefaultPdfViewer && !value)
                     return;
-                // flag1 suppresses the error dialog. It is set in silent mode, or when the request
+                // suppressErrorDialog is set in silent mode, or when the request
                 // matches the current state.
-                bool flag1 = this.Silent || revuDefaultPdfViewer == value;
+                bool suppressErrorDialog = this.Silent || revuDefaultPdfViewer == value;
                 try
                 {
                     RegistryKey registryKey1 = (RegistryKey)null;
@@ -251,7 +251,7 @@ namespace Mirilix.Admin.Library
                         str6 = string.Format("{{117045B3-1040-416E-82BD-EC7474DD{0}}}", (object)AdminManager.DominantRevuYear);
                     RegistryKey registryKey9 = Registry.ClassesRoot.CreateSubKey(".pdf");
                     RegistryKey registryKey10 = Registry.ClassesRoot.CreateSubKey(".fdf");
-                    bool flag2 = false;
+                    bool associationChanged = false;
                     if (value)
                     {
                         bool pOtherViewerEnabled;
@@ -261,10 +261,10 @@ namespace Mirilix.Admin.Library
                         if (this.m_bForceClearUserChoice || !this.PreserveUserChoice && !AdminManager.IsRevuDefaultPDFUserChoice((string)null, out pOtherViewerEnabled))
                         {
                             this.ClearOrRestorePDFUserChoice(true, this.m_bForceClearUserChoice, this.Silent);
-                            flag2 = true;
+                            associationChanged = true;
                         }
                         else
-                            flag2 = !revuDefaultPdfViewer;
+                            associationChanged = !revuDefaultPdfViewer;
                         registryKey9.SetValue("Content Type", (object)"application/pdf");
                         RegistryKey registryKey11 = registryKey9.CreateSubKey(AdminManager.REVU_SHELL_KEY);
                         RegistryKey registryKey12 = registryKey11.CreateSubKey("ShellNew");
@@ -348,8 +348,8 @@ namespace Mirilix.Admin.Library
                             {
                                 IntPtr phkResult;
                                 AdvApi32.SAREnum samDesired = AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WRITE;
-                                int num = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, "Software\\Microsoft\\Windows\\CurrentVersion\\PreviewHandlers", 0U, samDesired, out phkResult);
-                                if (num == 0 && phkResult != IntPtr.Zero)
+                                int openResult = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, "Software\\Microsoft\\Windows\\CurrentVersion\\PreviewHandlers", 0U, samDesired, out phkResult);
+                                if (openResult == 0 && phkResult != IntPtr.Zero)
                                 {
                                     int lpData1 = AdvApi32.RegSetValueEx(phkResult, str6, 0, 1U, str13, str13.Length * 2);
                                     AdvApi32.RegCloseKey(phkResult);
@@ -380,8 +380,8 @@ namespace Mirilix.Admin.Library
                         catch
                         {
                         }
-                        // flag1 is passed as the silent flag to the launcher fixup.
-                        this.FixupRevuLauncherReg(flag1);
+                        // suppressErrorDialog is passed as the silent flag to the launcher fixup.
+                        this.FixupRevuLauncherReg(suppressErrorDialog);
                         registryKey10.SetValue("Content Type", (object)"application/vnd.fdf");
                         RegistryKey registryKey13 = registryKey10.CreateSubKey(AdminManager.REVU_SHELL_FDF_KEY);
                         RegistryKey registryKey14 = registryKey13.CreateSubKey("ShellNew");
@@ -416,7 +416,7 @@ namespace Mirilix.Admin.Library
                     }
                     else
                     {
-                        flag2 = revuDefaultPdfViewer;
+                        associationChanged = revuDefaultPdfViewer;
                         RegistryKey registryKey15 = registryKey9.CreateSubKey(AdminManager.REVU_SHELL_KEY);
                         // When turning Revu off, the saved OldDefault is restored as the .pdf
                         // default, which may be empty, and then Revu's ProgID trees are removed.
@@ -446,10 +446,10 @@ namespace Mirilix.Admin.Library
                         {
                             IntPtr phkResult;
                             AdvApi32.SAREnum samDesired = AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WRITE;
-                            int num = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, "Software\\Microsoft\\Windows\\CurrentVersion\\PreviewHandlers", 0U, samDesired, out phkResult);
-                            if (num == 0 && phkResult != IntPtr.Zero)
+                            int openResult = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, "Software\\Microsoft\\Windows\\CurrentVersion\\PreviewHandlers", 0U, samDesired, out phkResult);
+                            if (openResult == 0 && phkResult != IntPtr.Zero)
                             {
-                                int num2 = AdvApi32.RegDeleteValue(phkResult, str6);
+                                int deleteResult = AdvApi32.RegDeleteValue(phkResult, str6);
                                 AdvApi32.RegCloseKey(phkResult);
                             }
                         }
@@ -488,14 +488,14 @@ namespace Mirilix.Admin.Library
                     }
                     // Explorer is told about the association change only when something was
                     // actually switched.
-                    if (!flag2)
+                    if (!associationChanged)
                         return;
                     // 134217728 is SHCNE_ASSOCCHANGED.
                     Mirilix.Core.Utilities.Interop.Shell32.SHChangeNotify(134217728U, 0U, IntPtr.Zero, IntPtr.Zero);
                 }
                 catch (Exception ex)
                 {
-                    if (!flag1)
+                    if (!suppressErrorDialog)
                         MessageBox.Show((IWin32Window)this.ParentForm, Properties.Resources.MsgErrorSettingDefaultViewer + "\r\n" + ex.Message, UtilitiesFactory.Worker.GetBrand().SubProductAdmin, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     AdminManager.log.Err("AdminManager.RevuDefaultPDFViewer", (string)null, ex);
                 }
@@ -585,7 +585,7 @@ namespace Mirilix.Admin.Library
                 // Version 6.2 or later is treated as the newer Windows. There, the user choice is
                 // not deleted directly. Instead, the Default Programs page may be opened.
                 bool isWin10 = Environment.OSVersion.Version >= new Version(6, 2);
-                bool flag1 = false;
+                bool anyHiveChanged = false;
                 // The Default Programs page is shown at most once. The flag is passed by reference
                 // so that the helper can turn it off after the first user.
                 bool pShowWindowsTenDefaults = isWin10 && !pSilent;
@@ -596,7 +596,7 @@ namespace Mirilix.Admin.Library
                     foreach (string subKeyName in Registry.Users.GetSubKeyNames())
                     {
                         if (this.ClearUserChoiceHelper(subKeyName, isWin10, pRestore, pForceAllUsers, ref pShowWindowsTenDefaults))
-                            flag1 = true;
+                            anyHiveChanged = true;
                     }
                     if (pForceAllUsers)
                     {
@@ -637,7 +637,7 @@ namespace Mirilix.Admin.Library
                     AdminManager.log.Err("AdminManager.ClearOrRestorePDFUserChoice", (string)null, ex);
                 }
                 // The current-user fallback runs only when no loaded hive reported a change.
-                if (flag1)
+                if (anyHiveChanged)
                     return;
                 this.ClearUserChoiceHelper("", isWin10, pRestore, pForceAllUsers, ref pShowWindowsTenDefaults);
             }
@@ -703,8 +703,8 @@ namespace Mirilix.Admin.Library
         {
             try
             {
-                bool flag1 = false;
-                bool flag2 = false;
+                bool useImportVerb = false;
+                bool setEditFlags = false;
                 bool pIsProtocol = false;
                 // ".bax", ".bhx", ".blx", ".bpx" and ".btx" get an Import verb label. ".bfx" gets
                 // EditFlags. "mirilix" and "studio" are URL protocols, with no extension key.
@@ -715,10 +715,10 @@ namespace Mirilix.Admin.Library
                     case ".blx":
                     case ".bpx":
                     case ".btx":
-                        flag1 = true;
+                        useImportVerb = true;
                         break;
                     case ".bfx":
-                        flag2 = true;
+                        setEditFlags = true;
                         break;
                     case "mirilix":
                     case "studio":
@@ -756,7 +756,7 @@ namespace Mirilix.Admin.Library
                     registryKey4.SetValue("EditFlags", (object)2, RegistryValueKind.DWord);
                     registryKey4.SetValue("URL Protocol", (object)"");
                 }
-                else if (flag2)
+                else if (setEditFlags)
                     registryKey4.SetValue("EditFlags", (object)new byte[4]
                     {
             (byte) 0,
@@ -768,7 +768,7 @@ namespace Mirilix.Admin.Library
                 registryKey5.SetValue((string)null, (object)pIconPath);
                 RegistryKey registryKey6 = registryKey4.CreateSubKey("shell");
                 RegistryKey registryKey7 = registryKey6.CreateSubKey("Open");
-                if (flag1)
+                if (useImportVerb)
                     registryKey7.SetValue((string)null, (object)Properties.Resources.StrImport);
                 RegistryKey registryKey8 = registryKey7.CreateSubKey("command");
                 registryKey8.SetValue((string)null, (object)string.Format("\"{0}\" \"%1\"", (object)pRevuExePath));
@@ -797,26 +797,26 @@ namespace Mirilix.Admin.Library
 
         public static bool IsRevuDefaultPDFViewer()
         {
-            bool flag = false;
+            bool isDefault = false;
             try
             {
                 RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(".pdf");
                 if (registryKey != null)
                 {
                     string str = (string)registryKey.GetValue((string)null, (object)"");
-                    flag = str == "RedlinePDFfile";
+                    isDefault = str == "RedlinePDFfile";
                     registryKey.Close();
                 }
             }
             catch (Exception ex)
             {
             }
-            return flag;
+            return isDefault;
         }
 
         private bool IsRevuDefaultPDFViewer64()
         {
-            bool flag = Environment.Is64BitOperatingSystem;
+            bool is64Bit = Environment.Is64BitOperatingSystem;
             try
             {
                 // The 64-bit state is inferred from the icon path. A path containing "(x86)" means
@@ -828,14 +828,14 @@ namespace Mirilix.Admin.Library
                     registryKey.Close();
                     if (str != null && Environment.Is64BitOperatingSystem)
                         return !str.Contains("(x86)");
-                    return flag;
+                    return is64Bit;
                 }
             }
             catch (Exception ex)
             {
                 AdminManager.log.Err("AdminManager.IsRevuDefaultPDFViewer64", (string)null, ex);
             }
-            return flag;
+            return is64Bit;
         }
 
         public void MoveOldShortcuts(bool pInstalling, bool pDeleteMode = false)
@@ -1071,7 +1071,7 @@ namespace Mirilix.Admin.Library
           ref string pPath,
           string subFolder)
         {
-            bool flag = true;
+            bool succeeded = true;
             pPath = Path.Combine(pPath, subFolder);
             try
             {
@@ -1081,17 +1081,17 @@ namespace Mirilix.Admin.Library
             catch (Exception ex)
             {
                 AdminManager.log.Err((string)null, (string)null, ex);
-                flag = false;
+                succeeded = false;
             }
-            return flag;
+            return succeeded;
         }
 
         private bool CheckIfContains(ZipEntry theEntry, string firstString, string secondString)
         {
-            bool flag = false;
+            bool contains = false;
             if (theEntry.Name.Contains(firstString) || theEntry.Name.Contains(secondString))
-                flag = true;
-            return flag;
+                contains = true;
+            return contains;
         }
 
         public void RestoreRevuSettings(string pZipPath)
@@ -1211,18 +1211,18 @@ namespace Mirilix.Admin.Library
             // from either bitness.
             AdvApi32.SAREnum samDesired = IntPtr.Size == 4 ? AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WOW64_64KEY : AdvApi32.SAREnum.KEY_READ;
             IntPtr phkResult;
-            int num = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, AdminManager.REG_KEY_MIRILIX, 0U, samDesired, out phkResult);
-            if (num == 0 && phkResult != IntPtr.Zero)
+            int openResult = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, AdminManager.REG_KEY_MIRILIX, 0U, samDesired, out phkResult);
+            if (openResult == 0 && phkResult != IntPtr.Zero)
             {
                 uint lpType = 0;
                 int size = -1;
                 // The first query gets the byte size, and the second fills a buffer of that size.
                 AdvApi32.RegQueryValueEx(phkResult, INSTALL_FOLDER, 0, ref lpType, IntPtr.Zero, ref size);
-                IntPtr num1 = Marshal.AllocHGlobal(size);
-                AdvApi32.RegQueryValueEx(phkResult, INSTALL_FOLDER, 0, ref lpType, num1, ref size);
+                IntPtr folderBuffer = Marshal.AllocHGlobal(size);
+                AdvApi32.RegQueryValueEx(phkResult, INSTALL_FOLDER, 0, ref lpType, folderBuffer, ref size);
                 // pAdminUser starts the user-level admin program (it takes /instlabs and /uninstlabs) instead of the administrator.
-                fileName = Marshal.PtrToStringAuto(num1) + (pAdminUser ? "\\Pushbutton PDF\\Mirilix Plugins Admin User.exe" : "\\Pushbutton PDF\\Mirilix Plugins Administrator.exe");
-                Marshal.FreeHGlobal(num1);
+                fileName = Marshal.PtrToStringAuto(folderBuffer) + (pAdminUser ? "\\Pushbutton PDF\\Mirilix Plugins Admin User.exe" : "\\Pushbutton PDF\\Mirilix Plugins Administrator.exe");
+                Marshal.FreeHGlobal(folderBuffer);
                 AdvApi32.RegCloseKey(phkResult);
             }
             if (string.IsNullOrEmpty(fileName))
@@ -1248,7 +1248,7 @@ namespace Mirilix.Admin.Library
 
         public bool RelaunchRevu()
         {
-            bool flag = true;
+            bool started = true;
             try
             {
                 string revuLaunchFolder = GenericRegistryValues.RevuLaunchFolder;
@@ -1262,15 +1262,15 @@ namespace Mirilix.Admin.Library
                 if (process == null || process.HasExited)
                 {
                     AdminManager.log.Warn("AdminManager.RelaunchRevu", "Could not start the process using path: " + str);
-                    flag = false;
+                    started = false;
                 }
             }
             catch (Exception ex)
             {
                 AdminManager.log.Err("AdminManager.RelaunchRevu", "Could not start the process.", ex);
-                flag = false;
+                started = false;
             }
-            return flag;
+            return started;
         }
 
         public static void SendToMirilixPluginsAdministrator(string[] args)
