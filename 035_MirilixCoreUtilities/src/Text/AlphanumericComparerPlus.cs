@@ -48,13 +48,13 @@ namespace Mirilix.Core.Utilities.Text
 				index++;
 
 				// Runs longer than int range fail TryParse and are compared as text instead.
-				if (int.TryParse(item1, out var num1))
+				if (int.TryParse(item1, out var number1))
 				{
-					if (int.TryParse(item2, out var num2))
+					if (int.TryParse(item2, out var number2))
 					{
 						// Subtraction can overflow for values of opposite extremes; only the sign
 						// matters to callers.
-						int value = num1 - num2;
+						int value = number1 - number2;
 						if (value == 0)
 						{
 							// Equal numbers with different widths: shorter first, so "7" before
@@ -77,7 +77,7 @@ namespace Mirilix.Core.Utilities.Text
 				}
 				else
 				{
-					if (int.TryParse(item2, out var num2))
+					if (int.TryParse(item2, out var number2))
 					{
 						return 1;
 					}
