@@ -232,41 +232,41 @@ internal partial class Module1
         PrintUtil.List list = new PrintUtil.List ();
         // Each paper name occupies a fixed 64-character slot, so the byte count is count × 64 × 2.
         // For example, 10 papers give 640 characters and 1280 bytes.
-        uint num1 = (uint)((int)DeviceCapabilitiesW (printer, port, (ushort)16, (char*)null, (_devicemodeW*)null) * 64);
-        uint num2;
+        uint nameSlotChars = (uint)((int)DeviceCapabilitiesW (printer, port, (ushort)16, (char*)null, (_devicemodeW*)null) * 64);
+        uint nameBufferBytes;
         // If doubling would overflow, the size is pinned to uint.MaxValue so the allocation fails
         // rather than coming back too small.
-        if (num1 <= (uint)int.MaxValue)
-            num2 = num1 << 1;
+        if (nameSlotChars <= (uint)int.MaxValue)
+            nameBufferBytes = nameSlotChars << 1;
         else
-            num2 = uint.MaxValue;
-        char* ptr1 = (char*)Module1.@new (num2);
+            nameBufferBytes = uint.MaxValue;
+        char* ptr1 = (char*)Module1.@new (nameBufferBytes);
         // This count drives the loop below, so only names actually returned are read.
-        int num3 = (int)DeviceCapabilitiesW (printer, port, (ushort)16, ptr1, (_devicemodeW*)null);
-        uint num4 = (uint)DeviceCapabilitiesW (printer, port, (ushort)3, (char*)null, (_devicemodeW*)null);
-        uint num5;
+        int namesFilled = (int)DeviceCapabilitiesW (printer, port, (ushort)16, ptr1, (_devicemodeW*)null);
+        uint sizeCount = (uint)DeviceCapabilitiesW (printer, port, (ushort)3, (char*)null, (_devicemodeW*)null);
+        uint sizeBufferBytes;
         // Each size is a POINT of two 32-bit values, 8 bytes per paper. The limit is uint.MaxValue
         // / 8, so above it the size saturates instead of wrapping. For example, 10 papers need 80
         // bytes.
-        if (num4 <= 536870911U)
-            num5 = num4 << 3;
+        if (sizeCount <= 536870911U)
+            sizeBufferBytes = sizeCount << 3;
         else
-            num5 = uint.MaxValue;
-        tagPOINT* ptr2 = (tagPOINT*)Module1.@new (num5);
-        uint num6 = (uint)DeviceCapabilitiesW (printer, port, (ushort)3, (char*)ptr2, (_devicemodeW*)null);
+            sizeBufferBytes = uint.MaxValue;
+        tagPOINT* ptr2 = (tagPOINT*)Module1.@new (sizeBufferBytes);
+        uint sizesFilled = (uint)DeviceCapabilitiesW (printer, port, (ushort)3, (char*)ptr2, (_devicemodeW*)null);
         // Paper numbers are 16-bit values, 2 bytes each. For example, 10 papers need 20 bytes.
-        uint num7 = (uint)DeviceCapabilitiesW (printer, port, (ushort)2, (char*)null, (_devicemodeW*)null);
-        uint num8;
-        if (num7 <= (uint)int.MaxValue)
-            num8 = num7 << 1;
+        uint paperNumberCount = (uint)DeviceCapabilitiesW (printer, port, (ushort)2, (char*)null, (_devicemodeW*)null);
+        uint paperNumberBytes;
+        if (paperNumberCount <= (uint)int.MaxValue)
+            paperNumberBytes = paperNumberCount << 1;
         else
-            num8 = uint.MaxValue;
-        System.UInt16* ptr3 = (System.UInt16*)Module1.@new (num8);
-        int num9 = (int)DeviceCapabilitiesW (printer, port, (ushort)2, (char*)ptr3, (_devicemodeW*)null);
-        int num10 = 0;
+            paperNumberBytes = uint.MaxValue;
+        System.UInt16* ptr3 = (System.UInt16*)Module1.@new (paperNumberBytes);
+        int paperNumbersFilled = (int)DeviceCapabilitiesW (printer, port, (ushort)2, (char*)ptr3, (_devicemodeW*)null);
+        int paperIndex = 0;
         // Zero or a negative name count adds nothing and returns an empty list. The buffers are
         // still released below.
-        if (0 < num9)
+        if (0 < paperNumbersFilled)
         {
             char* ptr4 = ptr1;
             do
@@ -274,13 +274,13 @@ internal partial class Module1
                 // The first POINT value becomes the Size's first argument and the second becomes
                 // its second. Entry i lives at byte offset i × 8 in the size buffer and at byte
                 // offset i × 2 in the number buffer.
-                list.@add (new PrintUtil.Paper (new string (ptr4), new PrintUtil.Size (*(uint*)((byte*)ptr2 + num10 * 8), *(uint*)((byte*)ptr2 + num10 * 8 + 4)), *(ushort*)((byte*)ptr3 + num10 * 2)));
-                num10 = num10 + 1;
+                list.@add (new PrintUtil.Paper (new string (ptr4), new PrintUtil.Size (*(uint*)((byte*)ptr2 + paperIndex * 8), *(uint*)((byte*)ptr2 + paperIndex * 8 + 4)), *(ushort*)((byte*)ptr3 + paperIndex * 2)));
+                paperIndex = paperIndex + 1;
                 // Moves to the next name by stepping 128 bytes, one 64-character slot. Names
                 // shorter than the slot end at their own terminator, so new string stops there.
                 ptr4 = (char*)((byte*)ptr4 + 128);
             }
-            while (num10 < num9);
+            while (paperIndex < paperNumbersFilled);
         }
         // All three buffers are owned here and released before returning. The Paper objects hold
         // only managed copies.
@@ -443,9 +443,9 @@ internal partial class Module1
             return;
         // The decrement is taken before the exit callback runs, but ef runs only when this was the
         // last outstanding reference.
-        int num = System.Threading.Interlocked.Decrement (ref Module1.cf) == 0 ? 1 : 0;
+        int isLastReference = System.Threading.Interlocked.Decrement (ref Module1.cf) == 0 ? 1 : 0;
         Module1._app_exit_callback ();
-        if ((byte)num == 0)
+        if ((byte)isLastReference == 0)
             return;
         Module1.ef ();
     }
@@ -456,9 +456,9 @@ internal partial class Module1
     {
         try
         {
-            int num = System.Threading.Interlocked.Decrement (ref Module1.cf) != 0 ? 0 : 1;
+            int isLastReference = System.Threading.Interlocked.Decrement (ref Module1.cf) != 0 ? 0 : 1;
             Module1.RunAppExitCallback ();
-            if (num == 0)
+            if (isLastReference == 0)
                 return;
             Module1.ef ();
         }
@@ -594,16 +594,16 @@ internal partial class Module1
     internal unsafe static int _initatexit_m()
     {
         bool flag = true;
-        int num1 = 0;
+        int result = 0;
         if (AcquireLock() == flag)
         {
-            System.IntPtr num2 = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-            cv = (delegate*<void>*)num2.ToPointer();
+            System.IntPtr tableMemory = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
+            cv = (delegate*<void>*)tableMemory.ToPointer();
             cu = cv;
             ct = 32U;
-            num1 = 1;
+            result = 1;
         }
-        return num1;
+        return result;
     }
 
     /// <summary>
@@ -615,9 +615,9 @@ internal partial class Module1
     {
         if (!(AcquireLock() == true))
             return 1;
-        System.IntPtr num = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-        Module1.__onexitbegin_app_domain = (delegate*<void>*)num.ToPointer();
-        Module1.__onexitend_app_domain = (delegate*<void>*)num.ToPointer();
+        System.IntPtr tableMemory = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
+        Module1.__onexitbegin_app_domain = (delegate*<void>*)tableMemory.ToPointer();
+        Module1.__onexitend_app_domain = (delegate*<void>*)tableMemory.ToPointer();
         Module1.__exit_list_size_app_domain = 32U;
         return 1;
     }
@@ -639,10 +639,10 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal unsafe static ValueType GetHandleValue(b.am* root)
     {
-        uint num = (uint)*(int*) root;
-        if ((int)num != 0)
+        uint handleValue = (uint)*(int*) root;
+        if ((int)handleValue != 0)
         {
-            System.IntPtr gcHandle = new System.IntPtr(num);
+            System.IntPtr gcHandle = new System.IntPtr(handleValue);
             return (ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(gcHandle);
         }
         else
