@@ -217,11 +217,11 @@ namespace Mirilix.FormCalc
                         // This is the case tag: plain is 0, EQ is 1 and NE is 2. It must match the
                         // first index in the CompilationMapping Field attributes and the seeds in
                         // GetHashCode.
-                        int num = this is NEEqualityExpression ? 2 : (this is EQEqualityExpression ? 1 : 0);
+                        int thisTag = this is NEEqualityExpression ? 2 : (this is EQEqualityExpression ? 1 : 0);
                         int y = obj is NEEqualityExpression ? 2 : (obj is EQEqualityExpression ? 1 : 0);
                         // Equal tags mean obj is the same case as this, which is what the casts
                         // below depend on.
-                        if (num == y)
+                        if (thisTag == y)
                         {
                             EQEqualityExpression eqThis = this as EQEqualityExpression;
                             if (eqThis != null)
@@ -255,7 +255,7 @@ namespace Mirilix.FormCalc
                         }
                         // When the cases differ, the tag decides the order, so plain < EQ < NE.
                         // For example, EQ against NE gives 1 - 2 = -1.
-                        return num - y;
+                        return thisTag - y;
                     }
                     // Any non-null node sorts after null.
                     return 1;
@@ -280,19 +280,19 @@ namespace Mirilix.FormCalc
                 // The cast throws InvalidCastException for a foreign type. The caller's comp is
                 // passed to every child comparison, so a custom comparer applies at every depth of
                 // the tree.
-                equalityExpression obj2 = (equalityExpression)obj;
+                equalityExpression other = (equalityExpression)obj;
                 if (this != null)
                 {
                     if ((equalityExpression)obj != null)
                     {
-                        int num2 = this is NEEqualityExpression ? 2 : (this is EQEqualityExpression ? 1 : 0);
-                        int y = obj2 is NEEqualityExpression ? 2 : (obj2 is EQEqualityExpression ? 1 : 0);
-                        if (num2 == y)
+                        int thisTag = this is NEEqualityExpression ? 2 : (this is EQEqualityExpression ? 1 : 0);
+                        int y = other is NEEqualityExpression ? 2 : (other is EQEqualityExpression ? 1 : 0);
+                        if (thisTag == y)
                         {
                             EQEqualityExpression eqThis = this as EQEqualityExpression;
                             if (eqThis != null)
                             {
-                                EQEqualityExpression eqOther = (EQEqualityExpression)obj2;
+                                EQEqualityExpression eqOther = (EQEqualityExpression)other;
                                 // This follows the same item1-then-item2 order as the generic
                                 // overload, so both overloads sort nodes identically.
                                 int result = eqThis.item1.CompareTo((object)eqOther.item1, comp);
@@ -305,7 +305,7 @@ namespace Mirilix.FormCalc
                             NEEqualityExpression neThis = this as NEEqualityExpression;
                             if (neThis != null)
                             {
-                                NEEqualityExpression neOther = (NEEqualityExpression)obj2;
+                                NEEqualityExpression neOther = (NEEqualityExpression)other;
                                 int result = neThis.item1.CompareTo((object)neOther.item1, comp);
                                 if (result != 0)
                                 {
@@ -314,14 +314,14 @@ namespace Mirilix.FormCalc
                                 return neThis.item2.CompareTo((object)neOther.item2, comp);
                             }
                             EqualityExpression plainThis = (EqualityExpression)this;
-                            EqualityExpression plainOther = (EqualityExpression)obj2;
+                            EqualityExpression plainOther = (EqualityExpression)other;
                             return plainThis.item.CompareTo((object)plainOther.item, comp);
                         }
-                        return num2 - y;
+                        return thisTag - y;
                     }
                     return 1;
                 }
-                if ((equalityExpression)obj2 != null)
+                if ((equalityExpression)other != null)
                 {
                     return -1;
                 }
@@ -333,36 +333,36 @@ namespace Mirilix.FormCalc
             {
                 if (this != null)
                 {
-                    int num = 0;
+                    int hashCode = 0;
                     EQEqualityExpression eqThis = this as EQEqualityExpression;
                     if (eqThis != null)
                     {
                         // The seed is the case tag, the same numbering CompareTo uses. An EQ node
                         // and an NE node with equal children therefore start from different seeds
                         // and get different hashes.
-                        num = 1;
+                        hashCode = 1;
                         // The hash starts from the case tag and mixes item2 before item1. Swapping
                         // that order changes every hash value. For an EQ node the seed is 1, so (1
                         // << 6) + (1 >> 2) = 64 and the first step gives -1640531527 + hash(item2)
                         // + 64.
-                        num = -1640531527 + (eqThis.item2.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-                        num = -1640531527 + (eqThis.item1.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-                        return num;
+                        hashCode = -1640531527 + (eqThis.item2.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+                        hashCode = -1640531527 + (eqThis.item1.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+                        return hashCode;
                     }
                     NEEqualityExpression neThis = this as NEEqualityExpression;
                     if (neThis != null)
                     {
-                        num = 2;
-                        num = -1640531527 + (neThis.item2.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-                        num = -1640531527 + (neThis.item1.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-                        return num;
+                        hashCode = 2;
+                        hashCode = -1640531527 + (neThis.item2.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+                        hashCode = -1640531527 + (neThis.item1.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+                        return hashCode;
                     }
                     EqualityExpression plainThis = (EqualityExpression)this;
                     // With seed 0 both shift terms are 0, so the plain case hashes to -1640531527
                     // + hash(item).
-                    num = 0;
-                    num = -1640531527 + (plainThis.item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-                    return num;
+                    hashCode = 0;
+                    hashCode = -1640531527 + (plainThis.item.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+                    return hashCode;
                 }
                 return 0;
             }
@@ -385,9 +385,9 @@ namespace Mirilix.FormCalc
                     {
                         // When the cases differ the result is false without examining any
                         // children, even if the operands match.
-                        int num = this is NEEqualityExpression ? 2 : (this is EQEqualityExpression ? 1 : 0);
+                        int thisTag = this is NEEqualityExpression ? 2 : (this is EQEqualityExpression ? 1 : 0);
                         int y = other is NEEqualityExpression ? 2 : (other is EQEqualityExpression ? 1 : 0);
-                        if (num == y)
+                        if (thisTag == y)
                         {
                             EQEqualityExpression eqThis = this as EQEqualityExpression;
                             if (eqThis != null)
@@ -420,9 +420,9 @@ namespace Mirilix.FormCalc
                 {
                     if (obj != null)
                     {
-                        int num = this is NEEqualityExpression ? 2 : (this is EQEqualityExpression ? 1 : 0);
+                        int thisTag = this is NEEqualityExpression ? 2 : (this is EQEqualityExpression ? 1 : 0);
                         int y = obj is NEEqualityExpression ? 2 : (obj is EQEqualityExpression ? 1 : 0);
-                        if (num == y)
+                        if (thisTag == y)
                         {
                             EQEqualityExpression eqThis = this as EQEqualityExpression;
                             if (eqThis != null)
@@ -454,10 +454,10 @@ namespace Mirilix.FormCalc
             {
                 // A null argument or any object that is not an equalityExpression gives false.
                 // Only equalityExpression arguments reach the structural check.
-                equalityExpression obj2 = obj as equalityExpression;
-                if (obj2 != null)
+                equalityExpression other = obj as equalityExpression;
+                if (other != null)
                 {
-                    return Equals(obj2);
+                    return Equals(other);
                 }
                 return false;
             }
@@ -543,9 +543,9 @@ namespace Mirilix.FormCalc
                 {
                     if (obj != null)
                     {
-                        int num2 = this is CombinedLogicalAndExpression ? 1 : 0;
+                        int thisTag = this is CombinedLogicalAndExpression ? 1 : 0;
                         int y = obj is CombinedLogicalAndExpression ? 1 : 0;
-                        if (num2 == y)
+                        if (thisTag == y)
                         {
                             // There are only two tags, so a node that is not plain is Combined.
                             // The equal tags make obj Combined as well.
@@ -555,10 +555,10 @@ namespace Mirilix.FormCalc
                                 CombinedLogicalAndExpression combinedOther = (CombinedLogicalAndExpression)obj;
                                 // The left-hand chain is compared first and item2 only breaks a
                                 // tie. This recurses once per && in the chain.
-                                int num = combinedThis.item1.CompareTo((object)combinedOther.item1, LanguagePrimitives.GenericComparer);
-                                if (num != 0)
+                                int item1Order = combinedThis.item1.CompareTo((object)combinedOther.item1, LanguagePrimitives.GenericComparer);
+                                if (item1Order != 0)
                                 {
-                                    return num;
+                                    return item1Order;
                                 }
                                 return combinedThis.item2.CompareTo((object)combinedOther.item2, LanguagePrimitives.GenericComparer);
                             }
@@ -567,7 +567,7 @@ namespace Mirilix.FormCalc
                             return plainThis.item.CompareTo((object)plainOther.item, LanguagePrimitives.GenericComparer);
                         }
                         // A plain node sorts before a Combined one: 0 - 1 = -1.
-                        return num2 - y;
+                        return thisTag - y;
                     }
                     // A non-null node sorts after null.
                     return 1;

@@ -106,11 +106,11 @@ namespace Mirilix.FormCalc {
         return this.CompareTo((simpleExpression)obj);
       }
       public int CompareTo(object obj, IComparer comp) {
-        var obj2 = (simpleExpression)obj;
+        var other = (simpleExpression)obj;
         return
           this == null ? (simpleExpression)obj == null ? 0 : -1 :
           (simpleExpression)obj == null ? 1 :
-          this.item.CompareTo((object)obj2.item, comp);
+          this.item.CompareTo((object)other.item, comp);
       }
 
       public int GetHashCode(IEqualityComparer comp) {

@@ -70,42 +70,42 @@ namespace Mirilix.FormCalc
                     return 0;
                 else
                 {
-                    int num = default(int);
+                    int hashCode = default(int);
                     switch (Tag)
                     {
                     case 0:
                     default:
                         {
                             var expression = (Mirilix.FormCalc.AST.unaryExpression.UnaryExpression)this;
-                            num = 0;
+                            hashCode = 0;
                             // Each case mixes its tag seed with the child's hash as (seed << 6) +
                             // (seed >> 2) + (-1640531527) + childHash, with unchecked wraparound.
                             // For tag 1 that is 64 + 0 - 1640531527 = -1640531463, plus the
                             // child's hash. The seed differs per case, so POS x, NEG x and NOT x
                             // hash differently even though they share the same child.
-                            num = (((((num) << 6) + ((num) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
-                            return num;
+                            hashCode = (((((hashCode) << 6) + ((hashCode) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
+                            return hashCode;
                         }
                     case 1:
                         {
                             var expression = (Mirilix.FormCalc.AST.unaryExpression.POSUnaryExpression)this;
-                            num = 1;
-                            num = (((((num) << 6) + ((num) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
-                            return num;
+                            hashCode = 1;
+                            hashCode = (((((hashCode) << 6) + ((hashCode) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
+                            return hashCode;
                         }
                     case 2:
                         {
                             var expression = (Mirilix.FormCalc.AST.unaryExpression.NEGUnaryExpression)this;
-                            num = 2;
-                            num = (((((num) << 6) + ((num) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
-                            return num;
+                            hashCode = 2;
+                            hashCode = (((((hashCode) << 6) + ((hashCode) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
+                            return hashCode;
                         }
                     case 3:
                         {
                             var expression = (Mirilix.FormCalc.AST.unaryExpression.NOTUnaryExpression)this;
-                            num = 3;
-                            num = (((((num) << 6) + ((num) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
-                            return num;
+                            hashCode = 3;
+                            hashCode = (((((hashCode) << 6) + ((hashCode) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
+                            return hashCode;
                         }
                     }
                 }
@@ -547,7 +547,7 @@ namespace Mirilix.FormCalc
                     return 0;
                 else
                 {
-                    int num1 = default(int);
+                    int hashCode = default(int);
                     
                     switch (Tag)
                     {
@@ -555,31 +555,31 @@ namespace Mirilix.FormCalc
                     default:
                         {
                             var expression = (MultiplicativeExpression)this;
-                            num1 = 0;
+                            hashCode = 0;
                             // The plain case uses seed 0: (0 << 6) + (0 >> 2) = 0, so the hash is
                             // -1640531527 plus the child's hash.
-                            num1 = (((((num1) << 6) + ((num1) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
-                            return num1;
+                            hashCode = (((((hashCode) << 6) + ((hashCode) >> 2)) + (-1640531527)) + expression.item.GetHashCode(comp));
+                            return hashCode;
                         }
                     case 1:
                         {
                             var expression = (MULMultiplicativeExpression)this;
-                            num1 = 1;
+                            hashCode = 1;
                             // The two children are folded in the order item2, then item1. The
                             // result of the first fold becomes the seed for the second. Swapping
                             // the two lines changes every hash value, though equal nodes still get
                             // equal hashes.
-                            num1 = (((((num1) << 6) + ((num1) >> 2)) + (-1640531527)) + expression.item2.GetHashCode(comp));
-                            num1 = (((((num1) << 6) + ((num1) >> 2)) + (-1640531527)) + expression.item1.GetHashCode(comp));
-                            return num1;
+                            hashCode = (((((hashCode) << 6) + ((hashCode) >> 2)) + (-1640531527)) + expression.item2.GetHashCode(comp));
+                            hashCode = (((((hashCode) << 6) + ((hashCode) >> 2)) + (-1640531527)) + expression.item1.GetHashCode(comp));
+                            return hashCode;
                         }
                     case 2:
                         {
                             var expression = (DIVMultiplicativeExpression)this;
-                            num1 = 2;
-                            num1 = (((((num1) << 6) + ((num1) >> 2)) + (-1640531527)) + expression.item2.GetHashCode(comp));
-                            num1 = (((((num1) << 6) + ((num1) >> 2)) + (-1640531527)) + expression.item1.GetHashCode(comp));
-                            return num1;
+                            hashCode = 2;
+                            hashCode = (((((hashCode) << 6) + ((hashCode) >> 2)) + (-1640531527)) + expression.item2.GetHashCode(comp));
+                            hashCode = (((((hashCode) << 6) + ((hashCode) >> 2)) + (-1640531527)) + expression.item1.GetHashCode(comp));
+                            return hashCode;
                         }
                     }
                 }
