@@ -173,22 +173,22 @@ namespace Mirilix.Core.XFA.Common
         /// </summary>
         private void FillFromString(string query, bool urlencoded)
         {
-            int num = query != null ? query.Length : 0;
+            int queryLength = query != null ? query.Length : 0;
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < queryLength; i++)
             {
                 int startIndex = i;
                 // Position of the first '=' in this segment, or -1 when there is none.
-                int num4 = -1;
+                int equalsIndex = -1;
 
-                while (i < num)
+                while (i < queryLength)
                 {
                     char ch = query[i];
                     if (ch == '=')
                     {
-                        if (num4 < 0)
+                        if (equalsIndex < 0)
                         {
-                            num4 = i;
+                            equalsIndex = i;
                         }
                     }
                     else if (ch == '&')
@@ -201,10 +201,10 @@ namespace Mirilix.Core.XFA.Common
                 }
                 string str = null;
                 string str2 = null;
-                if (num4 >= 0)
+                if (equalsIndex >= 0)
                 {
-                    str = query.Substring(startIndex, num4 - startIndex);
-                    str2 = query.Substring(num4 + 1, (i - num4) - 1);
+                    str = query.Substring(startIndex, equalsIndex - startIndex);
+                    str2 = query.Substring(equalsIndex + 1, (i - equalsIndex) - 1);
                 }
                 else
                 {
@@ -221,7 +221,7 @@ namespace Mirilix.Core.XFA.Common
                     this.Add(str, str2);
                 }
                 // A trailing '&' adds one final (null, empty) pair, so "a=1&" gives two entries.
-                if ((i == (num - 1)) && (query[i] == '&'))
+                if ((i == (queryLength - 1)) && (query[i] == '&'))
                 {
                     Add(null, string.Empty);
                 }
