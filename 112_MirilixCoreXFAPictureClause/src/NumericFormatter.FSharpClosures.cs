@@ -476,13 +476,13 @@ namespace Mirilix.Core.XFA.PictureClause
             }
             public int CompareTo(object obj, IComparer comp)
             {
-                NumericFormatter.radixOmitType obj2 = (NumericFormatter.radixOmitType)obj;
+                NumericFormatter.radixOmitType other = (NumericFormatter.radixOmitType)obj;
                 if (this != null)
                 {
                     if ((NumericFormatter.radixOmitType)obj != null)
                     {
                         int tag = this._tag;
-                        int tag2 = obj2._tag;
+                        int tag2 = other._tag;
                         if (tag == tag2)
                         {
                             return 0;
