@@ -17,7 +17,7 @@ namespace Mirilix.Studio
 
         protected override void ExecuteInternal()
         {
-            var num = -1;
+            var resultCode = -1;
             string errorMessage = null;
             try
             {
@@ -48,7 +48,7 @@ namespace Mirilix.Studio
                             var endPoint = Encoder.ParseEndPoint(serverUser.EndPoint);
                             Server.Send(endPoint, StringEncryptor.ᐁ("ᒮᒪᒫ"), new string[] { StringEncryptor.ᐁ("ᒪᒫᒽ"), num2.ToString() });
                             ClearUserSession(serverUser);
-                            ProcessExitSession(serverUser, session, out num, out errorMessage, StringEncryptor.ᐁ("ᒵᓎᓏᓝᒉᒼᓎᓜᓜᓒᓘᓗ"));
+                            ProcessExitSession(serverUser, session, out resultCode, out errorMessage, StringEncryptor.ᐁ("ᒵᓎᓏᓝᒉᒼᓎᓜᓜᓒᓘᓗ"));
                         }
                     }
                     if (finalizingUser != null)
@@ -61,11 +61,11 @@ namespace Mirilix.Studio
             catch (Exception exception)
             {
                 errorMessage = string.Format(StringEncryptor.ᐁ("ᒪᓗᒉᓞᓗᓔᓗᓘᓠᓗᒉᓎᓛᓛᓘᓛᒉᓑᓊᓜᒉᓘᓌᓌᓞᓛᓎᓍᒣᒉᓤᒙᓦ"), exception);
-                num = 99998;
+                resultCode = 99998;
             }
             finally
             {
-                this.Log(StringEncryptor.ᐁ("ᒯᓒᓗᓊᓕᓒᓣᓎᒉᒼᓎᓜᓜᓒᓘᓗ"), num, errorMessage, new string[0]);
+                this.Log(StringEncryptor.ᐁ("ᒯᓒᓗᓊᓕᓒᓣᓎᒉᒼᓎᓜᓜᓒᓘᓗ"), resultCode, errorMessage, new string[0]);
             }
         }
     }

@@ -47,41 +47,41 @@ namespace Mirilix.Studio.Collaboration
 
         public Transport Decode(byte[] pBuffer, int pBytes)
         {
-            bool flag = false;
+            bool inQuotes = false;
             StringBuilder builder = new StringBuilder();
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
             string str = null;
-            bool flag2 = false;
+            bool escaped = false;
             string pCommand = string.Empty;
             foreach (char ch in Encoding.UTF8.GetString(pBuffer, 0, pBytes))
             {
                 switch (ch)
                 {
                     case ' ':
-                        if (flag)
+                        if (inQuotes)
                         {
                             builder.Append(ch);
                         }
                         break;
 
                     case '"':
-                        if (flag)
+                        if (inQuotes)
                         {
-                            if (flag2)
+                            if (escaped)
                             {
                                 builder.Append(ch);
                                 break;
                             }
-                            flag = false;
+                            inQuotes = false;
                         }
                         else
                         {
-                            flag = true;
+                            inQuotes = true;
                         }
                         break;
 
                     case '{':
-                        if (flag)
+                        if (inQuotes)
                         {
                             builder.Append(ch);
                         }
@@ -92,7 +92,7 @@ namespace Mirilix.Studio.Collaboration
                         break;
 
                     case '}':
-                        if (flag)
+                        if (inQuotes)
                         {
                             builder.Append(ch);
                         }
@@ -110,7 +110,7 @@ namespace Mirilix.Studio.Collaboration
                         break;
 
                     case ',':
-                        if (flag)
+                        if (inQuotes)
                         {
                             builder.Append(ch);
                         }
@@ -124,7 +124,7 @@ namespace Mirilix.Studio.Collaboration
                         break;
 
                     case ':':
-                        if (flag)
+                        if (inQuotes)
                         {
                             builder.Append(ch);
                         }
@@ -140,20 +140,20 @@ namespace Mirilix.Studio.Collaboration
                         break;
 
                     case '\\':
-                        if (!flag)
+                        if (!inQuotes)
                         {
                             throw new Exception("Invalid transport JSON");
                         }
-                        if (!flag2)
+                        if (!escaped)
                         {
-                            flag2 = true;
+                            escaped = true;
                             continue;
                         }
                         builder.Append(ch);
                         break;
 
                     default:
-                        if (flag)
+                        if (inQuotes)
                         {
                             builder.Append(ch);
                         }
@@ -163,7 +163,7 @@ namespace Mirilix.Studio.Collaboration
                         }
                         break;
                 }
-                flag2 = false;
+                escaped = false;
             }
             return new Transport(pCommand, dictionary);
         }
