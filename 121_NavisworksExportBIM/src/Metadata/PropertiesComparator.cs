@@ -11,15 +11,15 @@ namespace NavisworksExportBIM.Metadata
 		/// </summary>
 		public override bool Equals(Property x, Property y)
 		{
-			Property obj1 = (Property)x;
-			Property obj2 = (Property)y;
-			return (obj1.Name.Equals(obj2.Name) && obj1.Value.Equals(obj2.Value) && obj1.Unit.Equals(obj2.Unit));
+			Property property1 = x;
+			Property property2 = y;
+			return (property1.Name.Equals(property2.Name) && property1.Value.Equals(property2.Value) && property1.Unit.Equals(property2.Unit));
 		}
 
 		public override int GetHashCode(Property obj)
 		{
-			Property obj2 = (Property)obj;
-			return obj2.Name.GetHashCode() ^ obj2.Value.GetHashCode() ^ obj2.Unit.GetHashCode();
+			Property property = obj;
+			return property.Name.GetHashCode() ^ property.Value.GetHashCode() ^ property.Unit.GetHashCode();
 
 		}
 	}
