@@ -5,14 +5,14 @@ internal static class StringDecoder
         /// </summary>
         internal static string Decode(string encoded)
         {
-            char[] array = encoded.ToCharArray();
-            char[] array2 = array;
-            for (int i = array.Length; i > 0; i--)
+            char[] chars = encoded.ToCharArray();
+            char[] source = chars;
+            for (int i = chars.Length; i > 0; i--)
             {
-                array[i - 1] = (char)(array2[i - 1] - 5225);
-                array2 = array;
+                chars[i - 1] = (char)(source[i - 1] - 5225);
+                source = chars;
             }
             // Interned, so equal results share one instance.
-            return string.Intern(new string(array));
+            return string.Intern(new string(chars));
         }
 }

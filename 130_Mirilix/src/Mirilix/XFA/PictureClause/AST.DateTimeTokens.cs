@@ -347,9 +347,9 @@ namespace Mirilix.XFA.PictureClause
         {
           if (obj != null)
           {
-            int num = this._tag;
+            int thisTag = this._tag;
             int tag1 = obj._tag;
-            if (num == tag1)
+            if (thisTag == tag1)
             {
               if (this.Tag == 17)
               {
@@ -361,14 +361,14 @@ namespace Mirilix.XFA.PictureClause
                 // same way the IComparer overload below does when given that comparer.
                 IComparer structuralComparer = LanguagePrimitives.GenericComparer;
                 AST.commonToken local = dateCommonToken1.item;
-                AST.commonToken obj1 = dateCommonToken2.item;
-                return local.CompareTo((object) obj1, structuralComparer);
+                AST.commonToken otherItem = dateCommonToken2.item;
+                return local.CompareTo((object) otherItem, structuralComparer);
               }
               return 0;
             }
             // Tags of dateToken run from 0 to 17, so this difference stays between -17 and 17 and
             // cannot overflow; callers should rely only on its sign.
-            return num - tag1;
+            return thisTag - tag1;
           }
           return 1;
         }
@@ -396,21 +396,21 @@ namespace Mirilix.XFA.PictureClause
         {
           if ((AST.dateToken) obj != null)
           {
-            int num = this._tag;
+            int thisTag = this._tag;
             int tag1 = t._tag;
-            if (num == tag1)
+            if (thisTag == tag1)
             {
               if (this.Tag == 17)
               {
                 AST.dateToken.DATE_COMMON_TOKEN dateCommonToken1 = (AST.dateToken.DATE_COMMON_TOKEN) this;
                 AST.dateToken.DATE_COMMON_TOKEN dateCommonToken2 = (AST.dateToken.DATE_COMMON_TOKEN) t;
                 AST.commonToken local = dateCommonToken1.item;
-                AST.commonToken obj1 = dateCommonToken2.item;
-                return local.CompareTo((object) obj1, comp);
+                AST.commonToken otherItem = dateCommonToken2.item;
+                return local.CompareTo((object) otherItem, comp);
               }
               return 0;
             }
-            return num - tag1;
+            return thisTag - tag1;
           }
           return 1;
         }
@@ -427,71 +427,71 @@ namespace Mirilix.XFA.PictureClause
       {
         if (this != null)
         {
-          int num1 = 0;
+          int hashCode = 0;
           // For cases 0 to 16 the hash is simply the tag, so equal nullary cases always hash
           // alike.
           switch (this.Tag)
           {
             case 0:
-              num1 = 0;
+              hashCode = 0;
               break;
             case 1:
-              num1 = 1;
+              hashCode = 1;
               break;
             case 2:
-              num1 = 2;
+              hashCode = 2;
               break;
             case 3:
-              num1 = 3;
+              hashCode = 3;
               break;
             case 4:
-              num1 = 4;
+              hashCode = 4;
               break;
             case 5:
-              num1 = 5;
+              hashCode = 5;
               break;
             case 6:
-              num1 = 6;
+              hashCode = 6;
               break;
             case 7:
-              num1 = 7;
+              hashCode = 7;
               break;
             case 8:
-              num1 = 8;
+              hashCode = 8;
               break;
             case 9:
-              num1 = 9;
+              hashCode = 9;
               break;
             case 10:
-              num1 = 10;
+              hashCode = 10;
               break;
             case 11:
-              num1 = 11;
+              hashCode = 11;
               break;
             case 12:
-              num1 = 12;
+              hashCode = 12;
               break;
             case 13:
-              num1 = 13;
+              hashCode = 13;
               break;
             case 14:
-              num1 = 14;
+              hashCode = 14;
               break;
             case 15:
-              num1 = 15;
+              hashCode = 15;
               break;
             case 16:
-              num1 = 16;
+              hashCode = 16;
               break;
             case 17:
               AST.dateToken.DATE_COMMON_TOKEN dateCommonToken = (AST.dateToken.DATE_COMMON_TOKEN) this;
-              int num2 = 17;
+              int caseTag = 17;
               // Nullary cases hash to their tag alone, so this case mixes in the item's hash to
               // spread values. With item hash 0 it gives -1640531527 + (1088 + 4) = -1640530435.
-              num1 = -1640531527 + (dateCommonToken.item.GetHashCode(comp) + ((num2 << 6) + (num2 >> 2)));
+              hashCode = -1640531527 + (dateCommonToken.item.GetHashCode(comp) + ((caseTag << 6) + (caseTag >> 2)));
               break;
           }
-          return num1;
+          return hashCode;
         }
         return 0;
       }
@@ -513,19 +513,19 @@ namespace Mirilix.XFA.PictureClause
           AST.dateToken dateToken = obj as AST.dateToken;
           if (dateToken != null)
           {
-            int num = this._tag;
+            int thisTag = this._tag;
             int tag = dateToken._tag;
-            if (num == tag)
+            if (thisTag == tag)
             {
               if (this.Tag == 17)
               {
                 AST.dateToken.DATE_COMMON_TOKEN dateCommonToken1 = (AST.dateToken.DATE_COMMON_TOKEN) this;
                 AST.dateToken.DATE_COMMON_TOKEN dateCommonToken2 = (AST.dateToken.DATE_COMMON_TOKEN) dateToken;
                 AST.commonToken local = dateCommonToken1.item;
-                AST.commonToken obj1 = dateCommonToken2.item;
+                AST.commonToken otherItem = dateCommonToken2.item;
                 // The caller's comparer is passed down so structural equality reaches into the
                 // wrapped commonToken.
-                return local.Equals((object) obj1, comp);
+                return local.Equals((object) otherItem, comp);
               }
               return true;
             }
@@ -542,9 +542,9 @@ namespace Mirilix.XFA.PictureClause
         {
           if (obj != null)
           {
-            int num = this._tag;
+            int thisTag = this._tag;
             int tag1 = obj._tag;
-            if (num == tag1)
+            if (thisTag == tag1)
             {
               if (this.Tag == 17)
               {

@@ -177,31 +177,31 @@ namespace Mirilix.XFA.PictureClause
         {
           if (obj != null)
           {
-            int num1;
-            int num2;
+            int thisTag;
+            int otherTag;
             if (!(this is SimpleCompoundPictureClauseLiteral))
             {
               if (this is SimpleCompoundPictureClauseComment)
-                num1 = 1;
+                thisTag = 1;
               else
-                num1 = 0;
+                thisTag = 0;
             }
             else
-              num1 = 2;
+              thisTag = 2;
             simpleCompoundPictureClause pictureClause1 = obj;
             if (!(pictureClause1 is SimpleCompoundPictureClauseLiteral))
             {
               if (pictureClause1 is SimpleCompoundPictureClauseComment)
-                num2 = 1;
+                otherTag = 1;
               else
-                num2 = 0;
+                otherTag = 0;
             }
             else
-              num2 = 2;
+              otherTag = 2;
             // Cases sort by tag: simple before comment before literal. When the cases differ, the
             // result is the tag difference, from -2 to 2 (a literal against a simple gives 2), so
             // callers must test only the sign.
-            if (num1 == num2)
+            if (thisTag == otherTag)
             {
               simpleCompoundPictureClause pictureClause2 = this;
               if (pictureClause2 is SimpleCompoundPictureClauseComment)
@@ -234,7 +234,7 @@ namespace Mirilix.XFA.PictureClause
               return pictureClause5.CompareTo((object) pictureClause6, genericComparer);
             }
             else
-              return num1 - num2;
+              return thisTag - otherTag;
           }
           else
             return 1;
@@ -261,28 +261,28 @@ namespace Mirilix.XFA.PictureClause
         {
           if ((simpleCompoundPictureClause) obj != null)
           {
-            int num1;
-            int num2;
+            int thisTag;
+            int otherTag;
             if (!(this is SimpleCompoundPictureClauseLiteral))
             {
               if (this is SimpleCompoundPictureClauseComment)
-                num1 = 1;
+                thisTag = 1;
               else
-                num1 = 0;
+                thisTag = 0;
             }
             else
-              num1 = 2;
+              thisTag = 2;
             simpleCompoundPictureClause pictureClause1 = pictureClause;
             if (!(pictureClause1 is SimpleCompoundPictureClauseLiteral))
             {
               if (pictureClause1 is SimpleCompoundPictureClauseComment)
-                num2 = 1;
+                otherTag = 1;
               else
-                num2 = 0;
+                otherTag = 0;
             }
             else
-              num2 = 2;
-            if (num1 == num2)
+              otherTag = 2;
+            if (thisTag == otherTag)
             {
               simpleCompoundPictureClause pictureClause2 = this;
               if (pictureClause2 is SimpleCompoundPictureClauseComment)
@@ -310,7 +310,7 @@ namespace Mirilix.XFA.PictureClause
               return pictureClause5.CompareTo((object) pictureClause6, comp);
             }
             else
-              return num1 - num2;
+              return thisTag - otherTag;
           }
           else
             return 1;
@@ -334,8 +334,8 @@ namespace Mirilix.XFA.PictureClause
             // Tag 1 adds (1 << 6) + (1 >> 2) = 64, so a comment hashes to -1640531527 + string
             // hash + 64. The sum can overflow and wraps in an unchecked build. A null comment
             // counts its string hash as 0.
-            int num2 = -1640531527 + (hash1 + ((tag1 << 6) + (tag1 >> 2)));
-            return num2;
+            int commentHash = -1640531527 + (hash1 + ((tag1 << 6) + (tag1 >> 2)));
+            return commentHash;
           }
           if (this is SimpleCompoundPictureClauseLiteral)
           {
@@ -345,15 +345,15 @@ namespace Mirilix.XFA.PictureClause
             int hash2 = item2 != null ? item2.GetHashCode() : 0;
             // Tag 2 adds (2 << 6) + (2 >> 2) = 128 + 0 = 128, so a literal and a comment with the
             // same text still hash differently.
-            int num3 = -1640531527 + (hash2 + ((tag2 << 6) + (tag2 >> 2)));
-            return num3;
+            int literalHash = -1640531527 + (hash2 + ((tag2 << 6) + (tag2 >> 2)));
+            return literalHash;
           }
           simpleCompoundPictureClause.SimpleCompoundPictureClause pictureClause = (simpleCompoundPictureClause.SimpleCompoundPictureClause) this;
           int tag = 0;
           // Tag 0 adds nothing, so the result is -1640531527 plus the nested hash. This case has
           // no null guard, unlike the string cases, so the simple case needs a non-null item.
-          int num1 = (-1640531527 + (pictureClause.item.GetHashCode(comp) + ((tag << 6) + (tag >> 2))));
-          return num1;
+          int simpleHash = (-1640531527 + (pictureClause.item.GetHashCode(comp) + ((tag << 6) + (tag >> 2))));
+          return simpleHash;
         }
         else
           return 0;
@@ -375,28 +375,28 @@ namespace Mirilix.XFA.PictureClause
           simpleCompoundPictureClause pictureClause = obj as simpleCompoundPictureClause;
           if (pictureClause != null)
           {
-            int num1;
-            int num2;
+            int thisTag;
+            int otherTag;
             if (!(this is SimpleCompoundPictureClauseLiteral))
             {
               if (this is SimpleCompoundPictureClauseComment)
-                num1 = 1;
+                thisTag = 1;
               else
-                num1 = 0;
+                thisTag = 0;
             }
             else
-              num1 = 2;
+              thisTag = 2;
             simpleCompoundPictureClause pictureClause1 = pictureClause;
             if (!(pictureClause1 is SimpleCompoundPictureClauseLiteral))
             {
               if (pictureClause1 is SimpleCompoundPictureClauseComment)
-                num2 = 1;
+                otherTag = 1;
               else
-                num2 = 0;
+                otherTag = 0;
             }
             else
-              num2 = 2;
-            if (num1 == num2)
+              otherTag = 2;
+            if (thisTag == otherTag)
             {
               simpleCompoundPictureClause pictureClause2 = this;
               if (pictureClause2 is SimpleCompoundPictureClauseComment)
@@ -435,28 +435,28 @@ namespace Mirilix.XFA.PictureClause
         {
           if (obj != null)
           {
-            int num1;
-            int num2;
+            int thisTag;
+            int otherTag;
             if (!(this is SimpleCompoundPictureClauseLiteral))
             {
               if (this is SimpleCompoundPictureClauseComment)
-                num1 = 1;
+                thisTag = 1;
               else
-                num1 = 0;
+                thisTag = 0;
             }
             else
-              num1 = 2;
+              thisTag = 2;
             simpleCompoundPictureClause pictureClause = obj;
             if (!(pictureClause is SimpleCompoundPictureClauseLiteral))
             {
               if (pictureClause is SimpleCompoundPictureClauseComment)
-                num2 = 1;
+                otherTag = 1;
               else
-                num2 = 0;
+                otherTag = 0;
             }
             else
-              num2 = 2;
-            if (num1 == num2)
+              otherTag = 2;
+            if (thisTag == otherTag)
             {
               simpleCompoundPictureClause pictureClause1 = this;
               if (pictureClause1 is SimpleCompoundPictureClauseComment)

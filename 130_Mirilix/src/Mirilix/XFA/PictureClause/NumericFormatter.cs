@@ -201,19 +201,19 @@ namespace Mirilix.XFA.PictureClause
         {
             // This throws on text that is not a number in the US number format. It is reached only
             // after splitAndObserveInput has validated the input.
-            double num = Double.Parse(input, LocaleInfo.EN_US_NUMFORMAT);
+            double value = Double.Parse(input, LocaleInfo.EN_US_NUMFORMAT);
 
             // With no fraction positions, the value is always rounded to a whole number, using
             // half-to-even (2.5 gives 2, 3.5 gives 4).
             if (digitsAfterRadix == 0)
             {
-                num = Math.Round(num, digitsAfterRadix); 
-                return num.ToString(LocaleInfo.EN_US_NUMFORMAT);
+                value = Math.Round(value, digitsAfterRadix); 
+                return value.ToString(LocaleInfo.EN_US_NUMFORMAT);
             }
-            else if(num - Math.Floor(num) != 0 && (!input.EndsWith(StringDecoder.Decode("ᒙ")) || input.Length - input.IndexOf('.') - 1 > digitsAfterRadix))
+            else if(value - Math.Floor(value) != 0 && (!input.EndsWith(StringDecoder.Decode("ᒙ")) || input.Length - input.IndexOf('.') - 1 > digitsAfterRadix))
             {
-                num = Math.Round(num, digitsAfterRadix);
-                return num.ToString(LocaleInfo.EN_US_NUMFORMAT);
+                value = Math.Round(value, digitsAfterRadix);
+                return value.ToString(LocaleInfo.EN_US_NUMFORMAT);
             }
 
             return input;
@@ -287,46 +287,46 @@ namespace Mirilix.XFA.PictureClause
 
                 Tuple<string, int> result = NumericFormatter.convertExponent(npc, input, i, pc, pcAfter);
                 int exponent = result.Item2;
-                string num = result.Item1;
-                int decimalIndex = num.IndexOf('.');
+                string numberText = result.Item1;
+                int decimalIndex = numberText.IndexOf('.');
 
                 if (decimalIndex > -1)
                 {
-                    return new Tuple<string, string, int>(num.Substring(0, decimalIndex), num.Substring(decimalIndex + 1), exponent);
+                    return new Tuple<string, string, int>(numberText.Substring(0, decimalIndex), numberText.Substring(decimalIndex + 1), exponent);
                 }
                 else
                 {
-                    return new Tuple<string, string, int>(num, string.Empty, exponent);
+                    return new Tuple<string, string, int>(numberText, string.Empty, exponent);
                 }
             }
             else if (ListModule.Exists<AST.numToken>(new NumericFormatter.PercentTokenPredicate(), npc))
             {
                 Tuple<string, int> result = NumericFormatter.convertPercent(npc, input, pcAfter);
                 int exponent = result.Item2;
-                string num = result.Item1;
-                int decimalIndex = num.IndexOf('.');
+                string numberText = result.Item1;
+                int decimalIndex = numberText.IndexOf('.');
 
                 if (decimalIndex > -1)
                 {
-                    return new Tuple<string, string, int>(num.Substring(0, decimalIndex), num.Substring(decimalIndex + 1), exponent);
+                    return new Tuple<string, string, int>(numberText.Substring(0, decimalIndex), numberText.Substring(decimalIndex + 1), exponent);
                 }
                 else
                 {
-                    return new Tuple<string, string, int>(num, string.Empty, exponent);
+                    return new Tuple<string, string, int>(numberText, string.Empty, exponent);
                 }
             }
             else
             {
-                string num = NumericFormatter.roundNum(npc, input, pcAfter);
-                int decimalIndex = num.IndexOf('.');
+                string numberText = NumericFormatter.roundNum(npc, input, pcAfter);
+                int decimalIndex = numberText.IndexOf('.');
 
                 if (decimalIndex > -1)
                 {
-                    return new Tuple<string, string, int>(num.Substring(0, decimalIndex), num.Substring(decimalIndex + 1), 0);
+                    return new Tuple<string, string, int>(numberText.Substring(0, decimalIndex), numberText.Substring(decimalIndex + 1), 0);
                 }
                 else
                 {
-                    return new Tuple<string, string, int>(num, string.Empty, 0);
+                    return new Tuple<string, string, int>(numberText, string.Empty, 0);
                 }
 
             }
@@ -738,8 +738,8 @@ namespace Mirilix.XFA.PictureClause
             {
                 if (this == null)
                 {
-                    object obj2 = obj;
-                    if (obj2 == null)
+                    object other = obj;
+                    if (other == null)
                     {
                         return 0;
                     }
@@ -747,20 +747,20 @@ namespace Mirilix.XFA.PictureClause
                 }
                 else
                 {
-                    object obj3 = obj;
-                    if (obj3 == null)
+                    object other = obj;
+                    if (other == null)
                     {
                         return 1;
                     }
-                    int num = this.tag;
-                    int num2 = obj.tag;
-                    if (num == num2)
+                    int thisTag = this.tag;
+                    int otherTag = obj.tag;
+                    if (thisTag == otherTag)
                     {
                         return 0;
                     }
                     // The ordering is the tag difference, so OMIT_ALWAYS sorts before
                     // OMIT_PERMITTED, which sorts before OMIT_NEVER.
-                    return num - num2;
+                    return thisTag - otherTag;
                 }
             }
 
@@ -790,13 +790,13 @@ namespace Mirilix.XFA.PictureClause
                     {
                         return 1;
                     }
-                    int num = this.tag;
-                    int num2 = radixOmitType.tag;
-                    if (num == num2)
+                    int thisTag = this.tag;
+                    int otherTag = radixOmitType.tag;
+                    if (thisTag == otherTag)
                     {
                         return 0;
                     }
-                    return num - num2;
+                    return thisTag - otherTag;
                 }
             }
 
@@ -840,9 +840,9 @@ namespace Mirilix.XFA.PictureClause
                     radixOmitType radixOmitType = obj as radixOmitType;
                     if (radixOmitType != null)
                     {
-                        int num = this.tag;
-                        int num2 = radixOmitType.tag;
-                        return num == num2;
+                        int thisTag = this.tag;
+                        int otherTag = radixOmitType.tag;
+                        return thisTag == otherTag;
                     }
                     return false;
                 }
@@ -857,9 +857,9 @@ namespace Mirilix.XFA.PictureClause
                 {
                     if (obj != null)
                     {
-                        int num = this.tag;
-                        int num2 = obj.tag;
-                        return num == num2;
+                        int thisTag = this.tag;
+                        int otherTag = obj.tag;
+                        return thisTag == otherTag;
                     }
                     return false;
                 }
