@@ -278,12 +278,12 @@ namespace Mirilix.FormCalc
           return (object)obj == null ? 0 : -1;
         if ((object)obj == null)
           return 1;
-        int num1 = this._tag;
+        int thisTag = this._tag;
         int tag = obj._tag;
         // Different cases never look at their fields. The sign of the tag difference decides the
         // result on its own.
-        if (num1 != tag)
-          return num1 - tag;
+        if (thisTag != tag)
+          return thisTag - tag;
         switch (this.Tag)
         {
           case 0:
@@ -305,11 +305,11 @@ namespace Mirilix.FormCalc
             // the chain.
             accessor item1_1 = accessorDot1.item1;
             accessor item1_2 = accessorDot2.item1;
-            int num2 = item1_1.CompareTo((object)item1_2, genericComparer2);
-            if (num2 < 0)
-              return num2;
-            if (num2 > 0)
-              return num2;
+            int dotOrder = item1_1.CompareTo((object)item1_2, genericComparer2);
+            if (dotOrder < 0)
+              return dotOrder;
+            if (dotOrder > 0)
+              return dotOrder;
             IComparer genericComparer3 = LanguagePrimitives.GenericComparer;
             container container3 = accessorDot1.item2;
             container container4 = accessorDot2.item2;
@@ -320,11 +320,11 @@ namespace Mirilix.FormCalc
             IComparer genericComparer4 = LanguagePrimitives.GenericComparer;
             accessor item1_3 = accessorDotDot1.item1;
             accessor item1_4 = accessorDotDot2.item1;
-            int num3 = item1_3.CompareTo((object)item1_4, genericComparer4);
-            if (num3 < 0)
-              return num3;
-            if (num3 > 0)
-              return num3;
+            int dotDotOrder = item1_3.CompareTo((object)item1_4, genericComparer4);
+            if (dotDotOrder < 0)
+              return dotDotOrder;
+            if (dotDotOrder > 0)
+              return dotDotOrder;
             IComparer genericComparer5 = LanguagePrimitives.GenericComparer;
             container container5 = accessorDotDot1.item2;
             container container6 = accessorDotDot2.item2;
@@ -335,11 +335,11 @@ namespace Mirilix.FormCalc
             IComparer genericComparer6 = LanguagePrimitives.GenericComparer;
             accessor item1_5 = accessorDotSharp1.item1;
             accessor item1_6 = accessorDotSharp2.item1;
-            int num4 = item1_5.CompareTo((object)item1_6, genericComparer6);
-            if (num4 < 0)
-              return num4;
-            if (num4 > 0)
-              return num4;
+            int dotSharpOrder = item1_5.CompareTo((object)item1_6, genericComparer6);
+            if (dotSharpOrder < 0)
+              return dotSharpOrder;
+            if (dotSharpOrder > 0)
+              return dotSharpOrder;
             IComparer genericComparer7 = LanguagePrimitives.GenericComparer;
             container container7 = accessorDotSharp1.item2;
             container container8 = accessorDotSharp2.item2;
@@ -369,10 +369,10 @@ namespace Mirilix.FormCalc
           return (object)other == null ? 0 : -1;
         if ((object)other == null)
           return 1;
-        int num1 = this._tag;
+        int thisTag = this._tag;
         int tag = other._tag;
-        if (num1 != tag)
-          return num1 - tag;
+        if (thisTag != tag)
+          return thisTag - tag;
         switch (this.Tag)
         {
           case 0:
@@ -386,11 +386,11 @@ namespace Mirilix.FormCalc
             accessor.AccessorDot accessorDot2 = (accessor.AccessorDot)other;
             accessor item1_1 = accessorDot1.item1;
             accessor item1_2 = accessorDot2.item1;
-            int num2 = item1_1.CompareTo((object)item1_2, comp);
-            if (num2 < 0)
-              return num2;
-            if (num2 > 0)
-              return num2;
+            int dotOrder = item1_1.CompareTo((object)item1_2, comp);
+            if (dotOrder < 0)
+              return dotOrder;
+            if (dotOrder > 0)
+              return dotOrder;
             container container3 = accessorDot1.item2;
             container container4 = accessorDot2.item2;
             return container3.CompareTo((object)container4, comp);
@@ -399,11 +399,11 @@ namespace Mirilix.FormCalc
             accessor.AccessorDotDot accessorDotDot2 = (accessor.AccessorDotDot)other;
             accessor item1_3 = accessorDotDot1.item1;
             accessor item1_4 = accessorDotDot2.item1;
-            int num3 = item1_3.CompareTo((object)item1_4, comp);
-            if (num3 < 0)
-              return num3;
-            if (num3 > 0)
-              return num3;
+            int dotDotOrder = item1_3.CompareTo((object)item1_4, comp);
+            if (dotDotOrder < 0)
+              return dotDotOrder;
+            if (dotDotOrder > 0)
+              return dotDotOrder;
             container container5 = accessorDotDot1.item2;
             container container6 = accessorDotDot2.item2;
             return container5.CompareTo((object)container6, comp);
@@ -412,11 +412,11 @@ namespace Mirilix.FormCalc
             accessor.AccessorDotSharp accessorDotSharp2 = (accessor.AccessorDotSharp)other;
             accessor item1_5 = accessorDotSharp1.item1;
             accessor item1_6 = accessorDotSharp2.item1;
-            int num4 = item1_5.CompareTo((object)item1_6, comp);
-            if (num4 < 0)
-              return num4;
-            if (num4 > 0)
-              return num4;
+            int dotSharpOrder = item1_5.CompareTo((object)item1_6, comp);
+            if (dotSharpOrder < 0)
+              return dotSharpOrder;
+            if (dotSharpOrder > 0)
+              return dotSharpOrder;
             container container7 = accessorDotSharp1.item2;
             container container8 = accessorDotSharp2.item2;
             return container7.CompareTo((object)container8, comp);
@@ -482,11 +482,11 @@ namespace Mirilix.FormCalc
         accessor other = obj as accessor;
         if ((object)other == null)
           return false;
-        int num = this._tag;
+        int thisTag = this._tag;
         int tag = other._tag;
         // Equal values must produce equal hashes. Tag and fields are checked here exactly as
         // GetHashCode mixes them.
-        if (num != tag)
+        if (thisTag != tag)
           return false;
         switch (this.Tag)
         {
@@ -574,9 +574,9 @@ namespace Mirilix.FormCalc
           return (object)obj == null;
         if ((object)obj == null)
           return false;
-        int num = this._tag;
+        int thisTag = this._tag;
         int tag = obj._tag;
-        if (num != tag)
+        if (thisTag != tag)
           return false;
         switch (this.Tag)
         {
@@ -612,9 +612,9 @@ namespace Mirilix.FormCalc
       /// </summary>
       public sealed override bool Equals(object obj)
       {
-        accessor obj1 = obj as accessor;
-        if ((object)obj1 != null)
-          return this.Equals(obj1);
+        accessor other = obj as accessor;
+        if ((object)other != null)
+          return this.Equals(other);
         return false;
       }
 

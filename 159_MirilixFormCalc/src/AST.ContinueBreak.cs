@@ -218,11 +218,11 @@ namespace Mirilix.FormCalc
         }
         else
         {
-          int num = this._tag;
+          int thisTag = this._tag;
           int tag = obj._tag;
           // Only equal tags make the casts below valid. Each branch casts both sides to the same
           // case type and compares the payloads.
-          if (num == tag)
+          if (thisTag == tag)
           {
             switch (this.Tag)
             {
@@ -232,62 +232,62 @@ namespace Mirilix.FormCalc
                 // taking an IComparer passes the caller's comparer through instead.
                 IComparer genericComparer1 = LanguagePrimitives.GenericComparer;
                 AST.declarationExpression item1 = index1.item;
-                AST.declarationExpression obj1 = ((AST.expression.ExpressionDeclarationExpression) obj).item;
-                return item1.CompareTo((object) obj1, genericComparer1);
+                AST.declarationExpression otherItem1 = ((AST.expression.ExpressionDeclarationExpression) obj).item;
+                return item1.CompareTo((object) otherItem1, genericComparer1);
               case 1:
                 AST.expression.ExpressionIfExpression index2 = (AST.expression.ExpressionIfExpression) this;
                 IComparer genericComparer2 = LanguagePrimitives.GenericComparer;
                 AST.ifExpression item2 = index2.item;
-                AST.ifExpression obj2 = ((AST.expression.ExpressionIfExpression) obj).item;
-                return item2.CompareTo((object) obj2, genericComparer2);
+                AST.ifExpression otherItem2 = ((AST.expression.ExpressionIfExpression) obj).item;
+                return item2.CompareTo((object) otherItem2, genericComparer2);
               case 2:
                 AST.expression.ExpressionWhileExpression index3 = (AST.expression.ExpressionWhileExpression) this;
                 IComparer genericComparer3 = LanguagePrimitives.GenericComparer;
                 AST.whileExpression item3 = index3.item;
-                AST.whileExpression obj3 = ((AST.expression.ExpressionWhileExpression) obj).item;
-                return item3.CompareTo((object) obj3, genericComparer3);
+                AST.whileExpression otherItem3 = ((AST.expression.ExpressionWhileExpression) obj).item;
+                return item3.CompareTo((object) otherItem3, genericComparer3);
               case 3:
                 AST.expression.ExpressionAssignmentExpression index4 = (AST.expression.ExpressionAssignmentExpression) this;
                 IComparer genericComparer4 = LanguagePrimitives.GenericComparer;
                 AST.assignmentExpression item4 = index4.item;
-                AST.assignmentExpression obj4 = ((AST.expression.ExpressionAssignmentExpression) obj).item;
-                return item4.CompareTo((object) obj4, genericComparer4);
+                AST.assignmentExpression otherItem4 = ((AST.expression.ExpressionAssignmentExpression) obj).item;
+                return item4.CompareTo((object) otherItem4, genericComparer4);
               case 4:
                 AST.expression.ExpressionForExpression index5 = (AST.expression.ExpressionForExpression) this;
                 IComparer genericComparer5 = LanguagePrimitives.GenericComparer;
                 AST.forExpression item5 = index5.item;
-                AST.forExpression obj5 = ((AST.expression.ExpressionForExpression) obj).item;
-                return item5.CompareTo((object) obj5, genericComparer5);
+                AST.forExpression otherItem5 = ((AST.expression.ExpressionForExpression) obj).item;
+                return item5.CompareTo((object) otherItem5, genericComparer5);
               case 5:
                 AST.expression.ExpressionForEachExpression index6 = (AST.expression.ExpressionForEachExpression) this;
                 IComparer genericComparer6 = LanguagePrimitives.GenericComparer;
                 AST.forEachExpression item6 = index6.item;
-                AST.forEachExpression obj6 = ((AST.expression.ExpressionForEachExpression) obj).item;
-                return item6.CompareTo((object) obj6, genericComparer6);
+                AST.forEachExpression otherItem6 = ((AST.expression.ExpressionForEachExpression) obj).item;
+                return item6.CompareTo((object) otherItem6, genericComparer6);
               case 6:
                 AST.expression.ExpressionSimpleExpression index7 = (AST.expression.ExpressionSimpleExpression) this;
                 IComparer genericComparer7 = LanguagePrimitives.GenericComparer;
                 AST.simpleExpression item7 = index7.item;
-                AST.simpleExpression obj7 = ((AST.expression.ExpressionSimpleExpression) obj).item;
-                return item7.CompareTo((object) obj7, genericComparer7);
+                AST.simpleExpression otherItem7 = ((AST.expression.ExpressionSimpleExpression) obj).item;
+                return item7.CompareTo((object) otherItem7, genericComparer7);
               case 7:
                 AST.expression.ExpressionContinueExpression index8 = (AST.expression.ExpressionContinueExpression) this;
                 IComparer genericComparer8 = LanguagePrimitives.GenericComparer;
                 AST.continueExpression item8 = index8.item;
-                AST.continueExpression obj8 = ((AST.expression.ExpressionContinueExpression) obj).item;
-                return item8.CompareTo((object) obj8, genericComparer8);
+                AST.continueExpression otherItem8 = ((AST.expression.ExpressionContinueExpression) obj).item;
+                return item8.CompareTo((object) otherItem8, genericComparer8);
               case 8:
                 AST.expression.ExpressionBreakExpression index9 = (AST.expression.ExpressionBreakExpression) this;
                 IComparer genericComparer9 = LanguagePrimitives.GenericComparer;
                 AST.breakExpression item9 = index9.item;
-                AST.breakExpression obj9 = ((AST.expression.ExpressionBreakExpression) obj).item;
-                return item9.CompareTo((object) obj9, genericComparer9);
+                AST.breakExpression otherItem9 = ((AST.expression.ExpressionBreakExpression) obj).item;
+                return item9.CompareTo((object) otherItem9, genericComparer9);
             }
           }
           // Different cases are ordered by tag alone, before any payload is looked at. For
           // example, an if (tag 1) against a break (tag 8) gives 1 - 8 = -7, so callers must test
           // only the sign. Tags stay within 0 to 8, so the subtraction cannot overflow.
-          return num - tag;
+          return thisTag - tag;
         }
       }
 
@@ -313,9 +313,9 @@ namespace Mirilix.FormCalc
         }
         else
         {
-          int num = this._tag;
+          int thisTag = this._tag;
           int tag = expression._tag;
-          if (num == tag)
+          if (thisTag == tag)
           {
             switch (this.Tag)
             {
@@ -323,61 +323,61 @@ namespace Mirilix.FormCalc
                 AST.expression.ExpressionDeclarationExpression index1 = (AST.expression.ExpressionDeclarationExpression) this;
                 AST.expression.ExpressionDeclarationExpression index2 = (AST.expression.ExpressionDeclarationExpression) expression;
                 AST.declarationExpression item1 = index1.item;
-                AST.declarationExpression obj1 = index2.item;
-                return item1.CompareTo((object) obj1, comp);
+                AST.declarationExpression otherItem1 = index2.item;
+                return item1.CompareTo((object) otherItem1, comp);
               case 1:
                 AST.expression.ExpressionIfExpression index3 = (AST.expression.ExpressionIfExpression) this;
                 AST.expression.ExpressionIfExpression index4 = (AST.expression.ExpressionIfExpression) expression;
                 AST.ifExpression item2 = index3.item;
-                AST.ifExpression obj2 = index4.item;
-                return item2.CompareTo((object) obj2, comp);
+                AST.ifExpression otherItem2 = index4.item;
+                return item2.CompareTo((object) otherItem2, comp);
               case 2:
                 AST.expression.ExpressionWhileExpression index5 = (AST.expression.ExpressionWhileExpression) this;
                 AST.expression.ExpressionWhileExpression index6 = (AST.expression.ExpressionWhileExpression) expression;
                 AST.whileExpression item3 = index5.item;
-                AST.whileExpression obj3 = index6.item;
-                return item3.CompareTo((object) obj3, comp);
+                AST.whileExpression otherItem3 = index6.item;
+                return item3.CompareTo((object) otherItem3, comp);
               case 3:
                 AST.expression.ExpressionAssignmentExpression index7 = (AST.expression.ExpressionAssignmentExpression) this;
                 AST.expression.ExpressionAssignmentExpression index8 = (AST.expression.ExpressionAssignmentExpression) expression;
                 AST.assignmentExpression item4 = index7.item;
-                AST.assignmentExpression obj4 = index8.item;
-                return item4.CompareTo((object) obj4, comp);
+                AST.assignmentExpression otherItem4 = index8.item;
+                return item4.CompareTo((object) otherItem4, comp);
               case 4:
                 AST.expression.ExpressionForExpression index9 = (AST.expression.ExpressionForExpression) this;
                 AST.expression.ExpressionForExpression index10 = (AST.expression.ExpressionForExpression) expression;
                 AST.forExpression item5 = index9.item;
-                AST.forExpression obj5 = index10.item;
-                return item5.CompareTo((object) obj5, comp);
+                AST.forExpression otherItem5 = index10.item;
+                return item5.CompareTo((object) otherItem5, comp);
               case 5:
                 AST.expression.ExpressionForEachExpression index11 = (AST.expression.ExpressionForEachExpression) this;
                 AST.expression.ExpressionForEachExpression index12 = (AST.expression.ExpressionForEachExpression) expression;
                 AST.forEachExpression item6 = index11.item;
-                AST.forEachExpression obj6 = index12.item;
-                return item6.CompareTo((object) obj6, comp);
+                AST.forEachExpression otherItem6 = index12.item;
+                return item6.CompareTo((object) otherItem6, comp);
               case 6:
                 AST.expression.ExpressionSimpleExpression index13 = (AST.expression.ExpressionSimpleExpression) this;
                 AST.expression.ExpressionSimpleExpression index14 = (AST.expression.ExpressionSimpleExpression) expression;
                 AST.simpleExpression item7 = index13.item;
-                AST.simpleExpression obj7 = index14.item;
-                return item7.CompareTo((object) obj7, comp);
+                AST.simpleExpression otherItem7 = index14.item;
+                return item7.CompareTo((object) otherItem7, comp);
               case 7:
                 AST.expression.ExpressionContinueExpression index15 = (AST.expression.ExpressionContinueExpression) this;
                 AST.expression.ExpressionContinueExpression index16 = (AST.expression.ExpressionContinueExpression) expression;
                 AST.continueExpression item8 = index15.item;
-                AST.continueExpression obj8 = index16.item;
-                return item8.CompareTo((object) obj8, comp);
+                AST.continueExpression otherItem8 = index16.item;
+                return item8.CompareTo((object) otherItem8, comp);
               case 8:
                 AST.expression.ExpressionBreakExpression index17 = (AST.expression.ExpressionBreakExpression) this;
                 AST.expression.ExpressionBreakExpression index18 = (AST.expression.ExpressionBreakExpression) expression;
                 AST.breakExpression item9 = index17.item;
-                AST.breakExpression obj9 = index18.item;
-                return item9.CompareTo((object) obj9, comp);
+                AST.breakExpression otherItem9 = index18.item;
+                return item9.CompareTo((object) otherItem9, comp);
             }
           }
           // As in the overload above, mismatched cases are ordered by tag difference, and the
           // caller's comparer is never consulted for them.
-          return num - tag;
+          return thisTag - tag;
         }
       }
 
