@@ -148,22 +148,22 @@ namespace Mirilix.Script.Commands
             // A margin that fails to parse keeps the value the new Margins object already holds.
             if (base.m_oParameters.Count >= 10)
             {
-                float num;
-                if (float.TryParse(base.m_oParameters[6], out num))
+                float margin;
+                if (float.TryParse(base.m_oParameters[6], out margin))
                 {
-                    margins.Left = num;
+                    margins.Left = margin;
                 }
-                if (float.TryParse(base.m_oParameters[7], out num))
+                if (float.TryParse(base.m_oParameters[7], out margin))
                 {
-                    margins.Top = num;
+                    margins.Top = margin;
                 }
-                if (float.TryParse(base.m_oParameters[8], out num))
+                if (float.TryParse(base.m_oParameters[8], out margin))
                 {
-                    margins.Right = num;
+                    margins.Right = margin;
                 }
-                if (float.TryParse(base.m_oParameters[9], out num))
+                if (float.TryParse(base.m_oParameters[9], out margin))
                 {
-                    margins.Bottom = num;
+                    margins.Bottom = margin;
                 }
             }
 
@@ -259,8 +259,8 @@ namespace Mirilix.Script.Commands
             {
                 // The registry access is tried up to 3 times, one second apart. After the last
                 // failure the exception is rethrown.
-                int num2 = 3;
-                while (num2 > 0)
+                int attemptsLeft = 3;
+                while (attemptsLeft > 0)
                 {
                     try
                     {
@@ -277,12 +277,12 @@ namespace Mirilix.Script.Commands
                             }
                         }
                         // Success ends the retry loop.
-                        num2 = 0;
+                        attemptsLeft = 0;
                     }
                     catch (Exception)
                     {
-                        num2--;
-                        if (num2 <= 0)
+                        attemptsLeft--;
+                        if (attemptsLeft <= 0)
                         {
                             throw;
                         }
