@@ -205,24 +205,24 @@ namespace Mirilix.Utilities.GUI
 					Type optionsType = type.GetNestedType(LookupStrings.DecodeString("ᒯᒸᒼ"), BindingFlags.NonPublic);
 					Type eventsType = typeof(FileDialog).GetNestedType(LookupStrings.DecodeString("ᒿᓒᓜᓝᓊᒭᓒᓊᓕᓘᓐᒮᓟᓎᓗᓝᓜ"), BindingFlags.NonPublic);
 
-					object obj = this.m_fileDialog.GetType().GetMethod(LookupStrings.DecodeString("ᒬᓛᓎᓊᓝᓎᒿᓒᓜᓝᓊᒭᓒᓊᓕᓘᓐ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(this.m_fileDialog, null);
+					object vistaDialog = this.m_fileDialog.GetType().GetMethod(LookupStrings.DecodeString("ᒬᓛᓎᓊᓝᓎᒿᓒᓜᓝᓊᒭᓒᓊᓕᓘᓐ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(this.m_fileDialog, null);
 
 					this.m_fileDialog.GetType().GetMethod(LookupStrings.DecodeString("ᒸᓗᒫᓎᓏᓘᓛᓎᒿᓒᓜᓝᓊᒭᓒᓊᓕᓘᓐ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(this.m_fileDialog, new object[]
 					{
-						obj
+						vistaDialog
 					});
 
-					uint num = (uint)typeof(FileDialog).GetMethod(LookupStrings.DecodeString("ᒰᓎᓝᒸᓙᓝᓒᓘᓗᓜ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(this.m_fileDialog, null);
+					uint options = (uint)typeof(FileDialog).GetMethod(LookupStrings.DecodeString("ᒰᓎᓝᒸᓙᓝᓒᓘᓗᓜ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(this.m_fileDialog, null);
 
-					uint num2 = (uint)optionsType.GetField(LookupStrings.DecodeString("ᒯᒸᒼᓈᒹᒲᒬᒴᒯᒸᒵᒭᒮᒻᒼ")).GetValue(null);
+					uint pickFoldersOption = (uint)optionsType.GetField(LookupStrings.DecodeString("ᒯᒸᒼᓈᒹᒲᒬᒴᒯᒸᒵᒭᒮᒻᒼ")).GetValue(null);
 
 					// Adds the folder-picking option bit to the options the file dialog already
 					// computed, keeping its other settings.
-					num |= num2;
+					options |= pickFoldersOption;
 
-					dialogType.GetMethod(LookupStrings.DecodeString("ᒼᓎᓝᒸᓙᓝᓒᓘᓗᓜ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(obj, new object[]
+					dialogType.GetMethod(LookupStrings.DecodeString("ᒼᓎᓝᒸᓙᓝᓒᓘᓗᓜ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(vistaDialog, new object[]
 					{
-						num
+						options
 					});
 
 					ConstructorInfo constructor = eventsType.GetConstructor(new Type[]
@@ -230,39 +230,39 @@ namespace Mirilix.Utilities.GUI
 						this.m_fileDialog.GetType()
 					});
 
-					object obj2 = constructor.Invoke(new object[]
+					object dialogEvents = constructor.Invoke(new object[]
 					{
 						this.m_fileDialog
 					});
 
 					// The second slot is filled in by the call, so the array must be kept and read
 					// back afterwards to get the cookie.
-					object[] array = new object[] { obj2, 0u };
+					object[] adviseArgs = new object[] { dialogEvents, 0u };
 
-					dialogType.GetMethod(LookupStrings.DecodeString("ᒪᓍᓟᓒᓜᓎ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(obj, array);
+					dialogType.GetMethod(LookupStrings.DecodeString("ᒪᓍᓟᓒᓜᓎ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(vistaDialog, adviseArgs);
 
-					uint cookie = (uint)array[1];
+					uint cookie = (uint)adviseArgs[1];
 
 					try
 					{
 						// A null owner passes IntPtr.Zero, which shows the dialog without an owner
 						// window.
 						IntPtr handle = pOwner != null ? pOwner.Handle : IntPtr.Zero;
-						result = (int)dialogType.GetMethod(LookupStrings.DecodeString("ᒼᓑᓘᓠ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(obj, new object[]
+						result = (int)dialogType.GetMethod(LookupStrings.DecodeString("ᒼᓑᓘᓠ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(vistaDialog, new object[]
 						{
 							handle
 						});
 					}
 					finally
 					{
-						dialogType.GetMethod(LookupStrings.DecodeString("ᒾᓗᓊᓍᓟᓒᓜᓎ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(obj, new object[]
+						dialogType.GetMethod(LookupStrings.DecodeString("ᒾᓗᓊᓍᓟᓒᓜᓎ"), BBFolderBrowserDialog.s_bindingFlags).Invoke(vistaDialog, new object[]
 						{
 							cookie
 						});
 
 						// Keeps the events object reachable until the native dialog is released,
 						// because the dialog holds it only through the advise cookie.
-						GC.KeepAlive(obj2);
+						GC.KeepAlive(dialogEvents);
 					}
 
 					// Only a zero return counts as OK; any other value, including the -1 left when
@@ -320,16 +320,16 @@ namespace Mirilix.Utilities.GUI
 				TypeConverter.StandardValuesCollection standardValues = base.GetStandardValues(context);
 				ArrayList arrayList = new ArrayList();
 				int count = standardValues.Count;
-				bool flag = false;
+				bool personalAdded = false;
 				for (int i = 0; i < count; i++)
 				{
 					// Keeps only the first Personal entry, since more than one enum name shares
 					// that value and the editor list would otherwise show it twice.
 					if (standardValues[i] is Environment.SpecialFolder && standardValues[i].Equals(Environment.SpecialFolder.Personal))
 					{
-						if (!flag)
+						if (!personalAdded)
 						{
-							flag = true;
+							personalAdded = true;
 							arrayList.Add(standardValues[i]);
 						}
 					}

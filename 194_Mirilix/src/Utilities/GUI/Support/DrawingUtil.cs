@@ -511,7 +511,7 @@ namespace Mirilix.Utilities.GUI.Support
                 // Let the text write itself to the target area.
 
 
-                string text2 = text;
+                string tail = text;
 
                 // Searches for the longest tail of the text narrower than workingWidthText. It
                 // starts at the midpoint and, while the tail is too wide, moves the start forward
@@ -525,11 +525,11 @@ namespace Mirilix.Utilities.GUI.Support
                 // Start measuring were the input text starts. If the size of this string
                 // is greater than the bounding box then we truncate the string to the beginning,
                 // otherwise we truncate starting at the end.
-                while (text2.Length > 0)
+                while (tail.Length > 0)
                 {
-                    text2 = text.Substring(index);
+                    tail = text.Substring(index);
 
-                    Size sizeOfSubstring = TextRenderer.MeasureText(g, text2, font, pBounding.Size, pFlags);
+                    Size sizeOfSubstring = TextRenderer.MeasureText(g, tail, font, pBounding.Size, pFlags);
 
                     truncatedWidth = sizeOfSubstring.Width;
                     // The comparison is strict, so the kept tail is always narrower than
@@ -550,19 +550,19 @@ namespace Mirilix.Utilities.GUI.Support
                                 break;
                             }
 
-                            text2 = test;
+                            tail = test;
                             truncatedWidth = sizeOfSubstring.Width;
                         }
 
                         break;
                     }
-                    else if (text2.Length > 1)
+                    else if (tail.Length > 1)
                     {
-                        index += text2.Length / 2;
+                        index += tail.Length / 2;
                     }
                     else
                     {
-                        // Reaching the end of the text empties text2 and ends the loop, and then
+                        // Reaching the end of the text empties tail and ends the loop, and then
                         // nothing is drawn.
                         index++;
                     }
@@ -572,13 +572,13 @@ namespace Mirilix.Utilities.GUI.Support
                 // is placed directly to its left. For example, bounds at X 0 and width 200, with
                 // an ellipsis of 12 and a tail of 150, put the ellipsis at 38 and the tail from 50
                 // to 200.
-                if (text2.Length > 0)
+                if (tail.Length > 0)
                 {
                     // Draw the ellipsis at the beginning
                     TextRenderer.DrawText(g, "...", font, new Rectangle(pBounding.X + (pBounding.Width - truncatedWidth - workingWidthEllipsis), pBounding.Y, spaceNPW.Width, pBounding.Height), color, pFlags | TextFormatFlags.NoPadding);
 
                     // Draw the truncated text
-                    TextRenderer.DrawText(g, text2, font, new Rectangle(pBounding.X + workingWidthEllipsis, pBounding.Y, workingWidthText, pBounding.Height), color, pFlags | TextFormatFlags.Right);
+                    TextRenderer.DrawText(g, tail, font, new Rectangle(pBounding.X + workingWidthEllipsis, pBounding.Y, workingWidthText, pBounding.Height), color, pFlags | TextFormatFlags.Right);
                 }
             }
         }
