@@ -316,20 +316,20 @@
           }
           else
           {
-            int num = 0;
+            int hashCode = 0;
             if (Tag == 20)
             {
               NUM_COMMON_TOKEN numCommonToken = (NUM_COMMON_TOKEN)this;
-              int num1 = 20;
-              int num2 = -1640531527 + (numCommonToken.item.GetHashCode(comp) + ((num1 << 6) + (num1 >> 2)));
-              return num2;
+              int caseTag = 20;
+              int commonTokenHash = -1640531527 + (numCommonToken.item.GetHashCode(comp) + ((caseTag << 6) + (caseTag >> 2)));
+              return commonTokenHash;
             }
             // Any tag outside 0..19 that is not 20 falls through and hashes to 0.
             if (Tag >= 0 && Tag < 20)
             {
-              num = Tag;
+              hashCode = Tag;
             }
-            return num;
+            return hashCode;
           }
         }
 
@@ -660,19 +660,19 @@
           }
           else
           {
-            int num = 0;
+            int hashCode = 0;
             if (Tag == 5)
             {
               TEXT_COMMON_TOKEN textCommonToken = (TEXT_COMMON_TOKEN)this;
-              int num1 = 5;
-              int num2 = -1640531527 + (textCommonToken.item.GetHashCode(comp) + ((num1 << 6) + (num1 >> 2)));
-              return num2;
+              int caseTag = 5;
+              int commonTokenHash = -1640531527 + (textCommonToken.item.GetHashCode(comp) + ((caseTag << 6) + (caseTag >> 2)));
+              return commonTokenHash;
             }
             if (Tag >= 0 && Tag < 5)
             {
-              num = Tag;
+              hashCode = Tag;
             }
-            return num;
+            return hashCode;
           }
         }
 

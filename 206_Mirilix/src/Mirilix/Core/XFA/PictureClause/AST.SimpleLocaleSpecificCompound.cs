@@ -96,9 +96,9 @@ namespace Mirilix.Core.XFA.PictureClause
 
                 // Uses the same ranking as Tag (literal 2, comment 1, anything else 0), checked
                 // inline instead of reading Tag.
-                int num = (!(this is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(this is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
-                int num2 = (!(obj is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(obj is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
-                if (num == num2)
+                int thisRank = (!(this is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(this is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
+                int otherRank = (!(obj is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(obj is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
+                if (thisRank == otherRank)
                 {
                     simpleLocaleSpecificCompoundPictureClause simpleLocaleSpecificCompoundPictureClause2 = this;
                     if (simpleLocaleSpecificCompoundPictureClause2 is SimpleLocaleSpecificCompoundPictureClause)
@@ -123,7 +123,7 @@ namespace Mirilix.Core.XFA.PictureClause
                 }
                 // Ranks run from 0 to 2, so the result lies between -2 and 2. Callers should test
                 // only its sign.
-                return num - num2;
+                return thisRank - otherRank;
             }
 
             /// <summary>
@@ -151,9 +151,9 @@ namespace Mirilix.Core.XFA.PictureClause
                 {
                     return 1;
                 }
-                int num = (!(this is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(this is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
-                int num2 = (!(simpleLocaleSpecificCompoundPictureClause is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(simpleLocaleSpecificCompoundPictureClause is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
-                if (num == num2)
+                int thisRank = (!(this is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(this is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
+                int otherRank = (!(simpleLocaleSpecificCompoundPictureClause is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(simpleLocaleSpecificCompoundPictureClause is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
+                if (thisRank == otherRank)
                 {
                     simpleLocaleSpecificCompoundPictureClause2 = this;
                     if (simpleLocaleSpecificCompoundPictureClause2 is SimpleLocaleSpecificCompoundPictureClause)
@@ -174,7 +174,7 @@ namespace Mirilix.Core.XFA.PictureClause
                     SimpleLocaleSpecificCompoundPictureClauseLiteral simpleLocaleSpecificCompoundPictureClauseLiteral2 = (SimpleLocaleSpecificCompoundPictureClauseLiteral)(object)simpleLocaleSpecificCompoundPictureClause;
                     return string.CompareOrdinal(simpleLocaleSpecificCompoundPictureClauseLiteral.item, simpleLocaleSpecificCompoundPictureClauseLiteral2.item);
                 }
-                return num - num2;
+                return thisRank - otherRank;
             }
 
             /// <summary>
@@ -185,39 +185,39 @@ namespace Mirilix.Core.XFA.PictureClause
             /// </summary>
             public int GetHashCode(IEqualityComparer comp)
             {
-                object obj;
-                int num = 0;
-                if ((obj = this) == null)
+                object self;
+                int hashCode = 0;
+                if ((self = this) == null)
                 {
-                    num = 0;
+                    hashCode = 0;
                 }
-                else if (!(obj is SimpleLocaleSpecificCompoundPictureClause simpleLocaleSpecificCompoundPictureClause))
+                else if (!(self is SimpleLocaleSpecificCompoundPictureClause simpleLocaleSpecificCompoundPictureClause))
                 {
-                    if (!(obj is SimpleLocaleSpecificCompoundPictureClauseComment simpleLocaleSpecificCompoundPictureClauseComment))
+                    if (!(self is SimpleLocaleSpecificCompoundPictureClauseComment simpleLocaleSpecificCompoundPictureClauseComment))
                     {
-                        if (obj is SimpleLocaleSpecificCompoundPictureClauseLiteral simpleLocaleSpecificCompoundPictureClauseLiteral)
+                        if (self is SimpleLocaleSpecificCompoundPictureClauseLiteral simpleLocaleSpecificCompoundPictureClauseLiteral)
                         {
-                            num = 2;
+                            hashCode = 2;
                             // A null string contributes 0, so a null literal hashes to -1640531527
                             // + 128.
-                            num = -1640531527 + (((simpleLocaleSpecificCompoundPictureClauseLiteral.item != null) ? simpleLocaleSpecificCompoundPictureClauseLiteral.item.GetHashCode() : 0) + ((num << 6) + (num >> 2)));
+                            hashCode = -1640531527 + (((simpleLocaleSpecificCompoundPictureClauseLiteral.item != null) ? simpleLocaleSpecificCompoundPictureClauseLiteral.item.GetHashCode() : 0) + ((hashCode << 6) + (hashCode >> 2)));
                         }
                     }
                     else
                     {
-                        num = 1;
-                        num = -1640531527 + (((simpleLocaleSpecificCompoundPictureClauseComment.item != null) ? simpleLocaleSpecificCompoundPictureClauseComment.item.GetHashCode() : 0) + ((num << 6) + (num >> 2)));
+                        hashCode = 1;
+                        hashCode = -1640531527 + (((simpleLocaleSpecificCompoundPictureClauseComment.item != null) ? simpleLocaleSpecificCompoundPictureClauseComment.item.GetHashCode() : 0) + ((hashCode << 6) + (hashCode >> 2)));
                     }
                 }
                 else
                 {
-                    num = 0;
+                    hashCode = 0;
                     // The pattern item is hashed with the supplied comparer and without a null
                     // check, so this case expects a non-null item.
-                    num = -1640531527 + (simpleLocaleSpecificCompoundPictureClause.item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+                    hashCode = -1640531527 + (simpleLocaleSpecificCompoundPictureClause.item.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
                 }
 
-                return num;
+                return hashCode;
             }
 
             /// <summary>
@@ -234,33 +234,33 @@ namespace Mirilix.Core.XFA.PictureClause
             /// </summary>
             public bool Equals(object obj, IEqualityComparer comp)
             {
-                object obj2;
-                if ((obj2 = this) != null)
+                object self;
+                if ((self = this) != null)
                 {
                     // Objects of any other type yield null here and compare unequal.
-                    object obj3 = obj as simpleLocaleSpecificCompoundPictureClause;
-                    if (obj3 != null)
+                    object other = obj as simpleLocaleSpecificCompoundPictureClause;
+                    if (other != null)
                     {
-                        int num = (!(this is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(this is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
-                        int num2 = (!(obj3 is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(obj3 is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
-                        if (num == num2)
+                        int thisRank = (!(this is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(this is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
+                        int otherRank = (!(other is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(other is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
+                        if (thisRank == otherRank)
                         {
-                            if (!(obj2 is SimpleLocaleSpecificCompoundPictureClause simpleLocaleSpecificCompoundPictureClause))
+                            if (!(self is SimpleLocaleSpecificCompoundPictureClause simpleLocaleSpecificCompoundPictureClause))
                             {
-                                if (obj2 is SimpleLocaleSpecificCompoundPictureClauseComment simpleLocaleSpecificCompoundPictureClauseComment)
+                                if (self is SimpleLocaleSpecificCompoundPictureClauseComment simpleLocaleSpecificCompoundPictureClauseComment)
                                 {
-                                    SimpleLocaleSpecificCompoundPictureClauseComment item = (SimpleLocaleSpecificCompoundPictureClauseComment)(object)obj3;
+                                    SimpleLocaleSpecificCompoundPictureClauseComment item = (SimpleLocaleSpecificCompoundPictureClauseComment)(object)other;
                                     // Strings are compared ordinally and case-sensitively, and two
                                     // null strings are equal.
                                     return string.Equals(simpleLocaleSpecificCompoundPictureClauseComment.item, item.item);
                                 }
-                                SimpleLocaleSpecificCompoundPictureClauseLiteral simpleLocaleSpecificCompoundPictureClauseLiteral = (SimpleLocaleSpecificCompoundPictureClauseLiteral)obj2;
-                                SimpleLocaleSpecificCompoundPictureClauseLiteral item2 = (SimpleLocaleSpecificCompoundPictureClauseLiteral)(object)obj3;
+                                SimpleLocaleSpecificCompoundPictureClauseLiteral simpleLocaleSpecificCompoundPictureClauseLiteral = (SimpleLocaleSpecificCompoundPictureClauseLiteral)self;
+                                SimpleLocaleSpecificCompoundPictureClauseLiteral item2 = (SimpleLocaleSpecificCompoundPictureClauseLiteral)(object)other;
                                 return string.Equals(simpleLocaleSpecificCompoundPictureClauseLiteral.item, item2.item);
                             }
-                            SimpleLocaleSpecificCompoundPictureClause simpleLocaleSpecificCompoundPictureClause2 = (SimpleLocaleSpecificCompoundPictureClause)(object)obj3;
+                            SimpleLocaleSpecificCompoundPictureClause simpleLocaleSpecificCompoundPictureClause2 = (SimpleLocaleSpecificCompoundPictureClause)(object)other;
                             // Only the pattern case uses the supplied comparer.
-                            return ((SimpleLocaleSpecificCompoundPictureClause)obj2).item.Equals(simpleLocaleSpecificCompoundPictureClause2.item, comp);
+                            return ((SimpleLocaleSpecificCompoundPictureClause)self).item.Equals(simpleLocaleSpecificCompoundPictureClause2.item, comp);
                         }
                     }
                     return false;
@@ -281,9 +281,9 @@ namespace Mirilix.Core.XFA.PictureClause
                 {
                     if (obj != null)
                     {
-                        int num = (!(this is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(this is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
-                        int num2 = (!(obj is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(obj is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
-                        if (num == num2)
+                        int thisRank = (!(this is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(this is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
+                        int otherRank = (!(obj is SimpleLocaleSpecificCompoundPictureClauseLiteral)) ? ((!(obj is SimpleLocaleSpecificCompoundPictureClauseComment)) ? 0 : 1) : 2;
+                        if (thisRank == otherRank)
                         {
                             simpleLocaleSpecificCompoundPictureClause = this;
                             if (!(simpleLocaleSpecificCompoundPictureClause is SimpleLocaleSpecificCompoundPictureClause))
@@ -315,10 +315,10 @@ namespace Mirilix.Core.XFA.PictureClause
             /// </summary>
             public sealed override bool Equals(object obj)
             {
-                object obj2 = obj as simpleLocaleSpecificCompoundPictureClause;
-                if (obj2 != null)
+                object other = obj as simpleLocaleSpecificCompoundPictureClause;
+                if (other != null)
                 {
-                    return Equals((simpleLocaleSpecificCompoundPictureClause)obj2);
+                    return Equals((simpleLocaleSpecificCompoundPictureClause)other);
                 }
                 return false;
             }

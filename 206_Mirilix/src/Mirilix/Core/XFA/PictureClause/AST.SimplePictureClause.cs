@@ -221,13 +221,13 @@ namespace Mirilix.Core.XFA.PictureClause
       /// </summary>
       public int CompareTo(object obj, IComparer comp)
       {
-        globalToken obj2 = (globalToken)obj;
+        globalToken other = (globalToken)obj;
         if ((object)this != null)
         {
-          if ((object)obj2 != null)
+          if ((object)other != null)
           {
             int thisTag = this._tag;
-            int tagObj = obj2._tag;
+            int tagObj = other._tag;
             if (thisTag == tagObj)
             {
               return 0;
@@ -244,7 +244,7 @@ namespace Mirilix.Core.XFA.PictureClause
         }
         else
         {
-          if ((object)obj2 != null)
+          if ((object)other != null)
           {
             return -1;
           }
@@ -304,11 +304,11 @@ namespace Mirilix.Core.XFA.PictureClause
       {
         if ((object)this != null)
         {
-          globalToken obj2 = obj as globalToken;
-          if (obj2 != null)
+          globalToken other = obj as globalToken;
+          if (other != null)
           {
             int thisTag = this._tag;
-            int tagObj = obj2._tag;
+            int tagObj = other._tag;
             return thisTag == tagObj;
           }
           else
@@ -346,10 +346,10 @@ namespace Mirilix.Core.XFA.PictureClause
       /// </summary>
       public sealed override bool Equals(object obj)
       {
-        globalToken obj2 = obj as globalToken;
-        if (obj2 != null)
+        globalToken other = obj as globalToken;
+        if (other != null)
         {
-          return this.Equals(obj2);
+          return this.Equals(other);
         }
         else
         {
@@ -630,16 +630,16 @@ namespace Mirilix.Core.XFA.PictureClause
       /// </summary>
       public int CompareTo(object obj,IComparer comp)
       {
-        simplePictureClause obj2 = (simplePictureClause)obj;
+        simplePictureClause other = (simplePictureClause)obj;
         if ((object)this != null)
         {
-          if ((object)obj2 != null)
+          if ((object)other != null)
           {
             int thisTag = this._tag;
-            int tagObj = obj2._tag;
+            int tagObj = other._tag;
             if (thisTag == tagObj)
             {
-              return AST.CompareSameCaseWith(comp,this,obj2,null);
+              return AST.CompareSameCaseWith(comp,this,other,null);
             }
             else
             {
@@ -653,7 +653,7 @@ namespace Mirilix.Core.XFA.PictureClause
         }
         else
         {
-          if ((object)obj2 != null)
+          if ((object)other != null)
           {
             return -1;
           }
@@ -690,14 +690,14 @@ namespace Mirilix.Core.XFA.PictureClause
       {
         if ((object)this != null)
         {
-          simplePictureClause obj2 = obj as simplePictureClause;
-          if (obj2 != null)
+          simplePictureClause other = obj as simplePictureClause;
+          if (other != null)
           {
             int thisTag = this._tag;
-            int tagObj = obj2._tag;
+            int tagObj = other._tag;
             if (thisTag == tagObj)
             {
-              return AST.EqualsSameCase(this,obj2,comp,null);
+              return AST.EqualsSameCase(this,other,comp,null);
             }
             else
             {
@@ -813,12 +813,11 @@ namespace Mirilix.Core.XFA.PictureClause
       /// </summary>
       public sealed override bool Equals(object obj)
       {
-        simplePictureClause obj2 = obj as simplePictureClause;
-        if (obj2 != null)
+        simplePictureClause other = obj as simplePictureClause;
+        if (other != null)
         {
-          simplePictureClause _unique_this = obj2;
-          simplePictureClause obj3 = _unique_this;
-          return this.Equals(obj3);
+          simplePictureClause _unique_this = other;
+          return this.Equals(_unique_this);
         }
         else
         {
