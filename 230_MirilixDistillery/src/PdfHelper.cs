@@ -152,15 +152,15 @@ namespace Mirilix.Distillery
 			{
 				rotation = 0f - rotation;
 				BBRectangleF rect = new BBRectangleF(0f, 0f, size.Width * scale, size.Height * scale);
-				BBPointF[] array = GraphicUtil.RectangleFToPointFArray(rect);
+				BBPointF[] corners = GraphicUtil.RectangleFToPointFArray(rect);
 				BBMatrix identity = BBMatrix.Identity;
 				identity.RotateAt(rotation, GraphicUtil.FindCenter(rect));
-				identity.TransformPoints(array);
-				BBRectangleF bBRectangleF = GraphicUtil.FindBoundingBoxPoints(array);
-				float num = rect.X - bBRectangleF.X;
-				float num2 = rect.Y - bBRectangleF.Y;
-				x += num;
-				y += num2;
+				identity.TransformPoints(corners);
+				BBRectangleF bBRectangleF = GraphicUtil.FindBoundingBoxPoints(corners);
+				float offsetX = rect.X - bBRectangleF.X;
+				float offsetY = rect.Y - bBRectangleF.Y;
+				x += offsetX;
+				y += offsetY;
 			}
 			page.Annotations.Load(false, true);
 			// blendMode is cast straight to the enum with no range check.
@@ -374,10 +374,10 @@ namespace Mirilix.Distillery
 			{
 				PDFCleanseColorProcess pDFCleanseColorProcess = page.ProcessColorBegin(-1);
 				ColorInterpolation colorScale = new ColorInterpolation(toBlackColor, toWhiteColor);
-				int num = toBlackColor.ToArgb();
+				int blackArgb = toBlackColor.ToArgb();
 				foreach (CleanseColorItem value in pDFCleanseColorProcess.ColorDictionary.Values)
 				{
-					value.SetNewColorWhiteCheck(num);
+					value.SetNewColorWhiteCheck(blackArgb);
 				}
 				pDFCleanseColorProcess.SetColorScaleImage(colorScale, true);
 				pDFCleanseColorProcess.RunProcess();
@@ -399,48 +399,48 @@ namespace Mirilix.Distillery
 			BBRectangleF artBox = page.ArtBox;
 			float zoom = 1f;
 			BBPointF pageOffset = page.PageOffset;
-			float num = (float)pageSetup.GetDouble("PaperWidth");
-			float num2 = (float)pageSetup.GetDouble("PaperHeight");
+			float paperWidth = (float)pageSetup.GetDouble("PaperWidth");
+			float paperHeight = (float)pageSetup.GetDouble("PaperHeight");
 			// A zero paper width or height in the setup leaves the page unchanged.
-			if (num == 0f || num2 == 0f)
+			if (paperWidth == 0f || paperHeight == 0f)
 			{
 				return;
 			}
 			if (orientation == 0)
 			{
-				if (num > num2)
+				if (paperWidth > paperHeight)
 				{
-					float num3 = num;
-					num = num2;
-					num2 = num3;
+					float swap = paperWidth;
+					paperWidth = paperHeight;
+					paperHeight = swap;
 				}
 			}
-			else if (num2 > num)
+			else if (paperHeight > paperWidth)
 			{
-				float num4 = num2;
-				num2 = num;
-				num = num4;
+				float swap = paperHeight;
+				paperHeight = paperWidth;
+				paperWidth = swap;
 			}
-			if (num == mediaBox.Width && num2 == mediaBox.Height)
+			if (paperWidth == mediaBox.Width && paperHeight == mediaBox.Height)
 			{
 				return;
 			}
-			float num5 = num / (mediaBox.Width - (float)pageSetup.GetDouble("PaperMarginLeft") - (float)pageSetup.GetDouble("PaperMarginRight"));
-			float num6 = num2 / (mediaBox.Height - (float)pageSetup.GetDouble("PaperMarginLeft") - (float)pageSetup.GetDouble("PaperMarginRight"));
-			if (num6 < num5)
+			float widthRatio = paperWidth / (mediaBox.Width - (float)pageSetup.GetDouble("PaperMarginLeft") - (float)pageSetup.GetDouble("PaperMarginRight"));
+			float heightRatio = paperHeight / (mediaBox.Height - (float)pageSetup.GetDouble("PaperMarginLeft") - (float)pageSetup.GetDouble("PaperMarginRight"));
+			if (heightRatio < widthRatio)
 			{
-				zoom = num6;
+				zoom = heightRatio;
 			}
 			else
 			{
-				zoom = num5;
+				zoom = widthRatio;
 			}
 			// Centres the scaled content on the new sheet; an offset that would be negative is
 			// held at 0.
-			pageOffset.X = Math.Max(0f, pageOffset.X + (num - mediaBox.Width * zoom) / 2f);
-			pageOffset.Y = Math.Max(0f, pageOffset.Y + (num2 - mediaBox.Height * zoom) / 2f);
-			mediaBox.Width = num;
-			mediaBox.Height = num2;
+			pageOffset.X = Math.Max(0f, pageOffset.X + (paperWidth - mediaBox.Width * zoom) / 2f);
+			pageOffset.Y = Math.Max(0f, pageOffset.Y + (paperHeight - mediaBox.Height * zoom) / 2f);
+			mediaBox.Width = paperWidth;
+			mediaBox.Height = paperHeight;
 			// All five page boxes become the new media box, so any earlier crop, trim, bleed or
 			// art box is dropped.
 			BBRectangleF artBox2 = (bleedBox = (trimBox = (cropBox = mediaBox)));
@@ -512,13 +512,13 @@ namespace Mirilix.Distillery
 			for (; outline != null; outline = outline.Next)
 			{
 				CleanOutlineTitles(outline.First);
-				string text = outline.Title;
-				text = text.Replace("\r", "");
-				text = text.Replace("\n", "");
-				text = text.Replace("\f", "");
-				text = text.Replace("\t", " ");
-				text = text.Replace("\v", "");
-				outline.Title = text;
+				string title = outline.Title;
+				title = title.Replace("\r", "");
+				title = title.Replace("\n", "");
+				title = title.Replace("\f", "");
+				title = title.Replace("\t", " ");
+				title = title.Replace("\v", "");
+				outline.Title = title;
 			}
 		}
 
