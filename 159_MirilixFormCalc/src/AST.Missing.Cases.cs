@@ -1,5 +1,5 @@
-// Case classes, Tags tables and Is*/Tag members of the decompiled unions in AST.cs, AST.2.cs, AST.3.cs (159) and
-// AST.cs, AST.2.cs, AST.4.cs (102), as the unions' other members name them (New* factories, Tag switches,
+// Case classes, Tags tables and Is*/Tag members of the decompiled unions in AST.cs, AST.ContainerAndAccessor.cs, AST.ForExpressionTarget.cs (159) and
+// AST.cs, AST.ContainerAndAccessor.cs, AST.ForExpressionUptoDownto.cs (102), as the unions' other members name them (New* factories, Tag switches,
 // CompareTo/Equals casts) and as the Evaluator, SymbolTable, ExtractDependingAccessors and BuiltinFunctions read
 // them.
 using System;

@@ -253,7 +253,7 @@ namespace Mirilix.FormCalc
             }
         }
 
-        /// <summary>The rest of containerList (AST.2.cs holds its ContainerList case and debug proxies).</summary>
+        /// <summary>The rest of containerList (AST.ContainerAndAccessor.cs holds its ContainerList case and debug proxies).</summary>
         public abstract partial class containerList : Node<containerList>
         {
             public static class Tags

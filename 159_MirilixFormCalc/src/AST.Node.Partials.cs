@@ -1,4 +1,4 @@
-// These decompiled unions (102's AST.cs and AST.4.cs, 159's AST.5.cs) lost some of the comparison/equality
+// These decompiled unions (102's AST.cs and AST.ForExpressionUptoDownto.cs, 159's AST.ElseIfExpression.cs) lost some of the comparison/equality
 // members their interface lists name (Equals(T), Equals(object, IEqualityComparer), CompareTo(object,
 // IComparer), ...). AST.Node<T> (AST.Missing.cs) supplies the F# structural forms of the missing ones; the
 // members each file still has are its own and take precedence.

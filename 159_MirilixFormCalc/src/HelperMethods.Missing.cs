@@ -1,4 +1,4 @@
-// The Invoke of HelperMethods.2.cs's closure ConvergenceTest (the TakeWhile test of ConvergedValue). Its rule is
+// The Invoke of HelperMethods.Financial.cs's closure ConvergenceTest (the TakeWhile test of ConvergedValue). Its rule is
 // the one HelperMethods.cs states for the same search (ExceedsTolerance): a pair of successive estimates is kept
 // while they still differ by more than 1e-05.
 using System;
@@ -21,7 +21,7 @@ namespace Mirilix.FormCalc
 namespace Mirilix.FormCalc
 {
     // Both HelperMethods files call these: the Newton step of the annual-rate search (HelperMethods.cs
-    // names it ApplyNewtonsMethodIteration, HelperMethods.2.cs si) on the residual RateResidual states,
+    // names it ApplyNewtonsMethodIteration, HelperMethods.Financial.cs si) on the residual RateResidual states,
     // and the net-present-value sum.
     public static partial class HelperMethods
     {

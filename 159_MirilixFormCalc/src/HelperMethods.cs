@@ -7,7 +7,7 @@ namespace Mirilix.FormCalc
 {
     public static partial class HelperMethods
     {
-        // FindAnnualPercentageRate ... FindNumberOfPeriodsNeededForFutureValue: built once, from HelperMethods.2.cs (same members).
+        // FindAnnualPercentageRate ... FindNumberOfPeriodsNeededForFutureValue: built once, from HelperMethods.Financial.cs (same members).
         private const int MaximumIterations = 50000;
 
         private const double ConvergenceTolerance = 1e-05;

@@ -13,7 +13,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.ReservedWords;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.ReservedWords;
             }
         }
 
@@ -21,7 +21,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.Operators;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.Operators;
             }
         }
 
@@ -29,7 +29,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.Constants;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.Constants;
             }
         }
 
@@ -37,7 +37,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.Functions;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.Functions;
             }
         }
 
@@ -45,7 +45,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.Statements;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.Statements;
             }
         }
 
@@ -53,7 +53,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.Separators;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.Separators;
             }
         }
 
@@ -61,7 +61,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.Conversions;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.Conversions;
             }
         }
 
@@ -69,7 +69,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.StateTransitions;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.StateTransitions;
             }
         }
 
@@ -77,7 +77,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.StateActions;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.StateActions;
             }
         }
 
@@ -85,7 +85,7 @@ namespace Mirilix.FormCalc
         {
             get
             {
-                return global::a.g.FormCalc.Lexer.UnicodeCategories;
+                return global::Mirilix.FormCalc.StartupCode.Lexer.UnicodeCategories;
             }
         }
 

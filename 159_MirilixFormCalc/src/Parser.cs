@@ -1,5 +1,5 @@
-// The parser module Mirilix.FormCalc.Parser (its token union and its `start` entry point): FormCalcParser.2.cs
-// calls Parser.start(lexer, lexbuf) and Lexer.2.cs / a.g.FormCalc.Lexer build Parser.token values. It is a
+// The parser module Mirilix.FormCalc.Parser (its token union and its `start` entry point): FormCalcParser.EvaluateOverloads.cs
+// calls Parser.start(lexer, lexbuf) and Lexer.NonPartial.cs / Mirilix.FormCalc.StartupCode.Lexer build Parser.token values. It is a
 // recursive-descent parser for the FormCalc grammar of the XFA specification, building the AST node types the
 // Evaluator walks. Not covered: return/throw/exit statements (the AST has no node for them).
 using System;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 
-namespace a.g.FormCalc
+namespace Mirilix.FormCalc.StartupCode
 {
     /// <summary>
     /// Shared mutable state for every caller in the process; nothing here locks it, so concurrent

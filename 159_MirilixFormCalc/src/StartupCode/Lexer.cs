@@ -1,4 +1,4 @@
-// Mirilix.FormCalc.Lexer (Lexer.2.cs) reads its token maps from here (ReservedWords, Operators, Constants,
+// Mirilix.FormCalc.Lexer (Lexer.NonPartial.cs) reads its token maps from here (ReservedWords, Operators, Constants,
 // Functions, Statements, Separators, Conversions) and runs UnicodeCategories.Interpret to get the number of the
 // rule that matched (0-17, the cases of its switch). Instead of fslex's state tables, UnicodeCategories is given
 // MatchRule below, a longest-match scanner for FormCalc's lexical rules (XFA spec): keywords, operators,
@@ -10,7 +10,7 @@ using Microsoft.FSharp.Text.Lexing;
 using Mirilix.FormCalc;
 using T = Mirilix.FormCalc.Parser.token;
 
-namespace a.g.FormCalc
+namespace Mirilix.FormCalc.StartupCode
 {
     internal static class Lexer
     {
