@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.ApplicationServices (acmgd/accoremgd): AutoCAD is a host program and is
-// not rebuilt. Only the members that the G20 add-ins call. The documents are the ones a test (playing the host)
+// not rebuilt. Only the members that the AutoCAD add-ins call. The documents are the ones a test (playing the host)
 // opens through DocumentManager.Add.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's collection types in Autodesk.AutoCAD.Geometry (acdbmgd.dll): AutoCAD is a host program
-// and is not rebuilt. Only the types that the G20 add-ins name.
+// and is not rebuilt. Only the types that the AutoCAD add-ins name.
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.Colors (acdbmgd.dll): AutoCAD is a host program and is not rebuilt.
-// Only the members that the G20 add-ins call.
+// Only the members that the AutoCAD add-ins call.
 namespace Autodesk.AutoCAD.Colors
 {
     public enum ColorMethod : byte { ByLayer = 192, ByBlock = 193, ByColor = 194, ByAci = 195, ByPen = 196, Foreground = 197, None = 200 }

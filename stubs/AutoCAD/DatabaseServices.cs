@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.DatabaseServices (acdbmgd.dll): AutoCAD is a host program and is not
-// rebuilt. Only the members that the G20 add-ins call. Objects live in an in-memory Database: a test plays the
+// rebuilt. Only the members that the AutoCAD add-ins call. Objects live in an in-memory Database: a test plays the
 // host's part by adding objects to it and reading them back through a transaction, as AutoCAD's drawing does.
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 // Stand-in for AutoCAD's drawing structure in Autodesk.AutoCAD.DatabaseServices (acdbmgd.dll): block table
 // records, block references, layouts and plot settings, dictionaries, extended data (result buffers), viewports,
 // fields and hyperlinks, MText fragments. AutoCAD is a host program and is not rebuilt; only the members that the
-// G20 add-ins' extraction processors call. The objects are plain holders: a test plays the host's part by filling
+// AutoCAD add-ins' extraction processors call. The objects are plain holders: a test plays the host's part by filling
 // them into the in-memory Database.
 using System;
 using System.Collections;

@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's entity classes in Autodesk.AutoCAD.DatabaseServices (acdbmgd.dll): AutoCAD is a host
-// program and is not rebuilt. Only the members that the G20 add-ins call or name.
+// program and is not rebuilt. Only the members that the AutoCAD add-ins call or name.
 using System;
 using System.Collections.Generic;
 

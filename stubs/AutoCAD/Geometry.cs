@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.Geometry (acdbmgd.dll): AutoCAD is a host program and is not rebuilt.
-// Only the members that the G20 add-ins call (points, collections, matrix identity and equality).
+// Only the members that the AutoCAD add-ins call (points, collections, matrix identity and equality).
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.GraphicsInterface (acdbmgd.dll): AutoCAD is a host program and is not
-// rebuilt. Only the members that the G20 add-ins call or override: the drawing contexts that an entity's
+// rebuilt. Only the members that the AutoCAD add-ins call or override: the drawing contexts that an entity's
 // WorldDraw/ViewportDraw writes its graphics to. The bases do nothing; the add-in's overrides do the work.
 using System;
 using System.Collections.Generic;

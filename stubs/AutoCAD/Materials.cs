@@ -1,6 +1,6 @@
 // Stand-in for AutoCAD's material maps and textures (Autodesk.AutoCAD.DatabaseServices), the 3D faces and the
 // boundary-representation mesher (Autodesk.AutoCAD.BoundaryRepresentation, acdbmgdbrep.dll): AutoCAD is a host
-// program and is not rebuilt. Only the members that the G20 add-ins' mesh and texture generators (145) call; the
+// program and is not rebuilt. Only the members that the AutoCAD add-ins' mesh and texture generators (145) call; the
 // objects are plain holders that a test (playing the host) fills. Meshing a solid needs AutoCAD's modeler, so the
 // mesher answers no elements for a body it was not handed.
 using System;

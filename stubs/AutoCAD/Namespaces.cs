@@ -1,5 +1,5 @@
 // Stand-in for two namespaces of AutoCAD's .NET API, Autodesk.AutoCAD.Internal (AcMgdInternal) and
-// Autodesk.AutoCAD.Windows (acmgd): AutoCAD is a host program and is not rebuilt. The G20 files that come in only
+// Autodesk.AutoCAD.Windows (acmgd): AutoCAD is a host program and is not rebuilt. The add-in files that come in only
 // import these namespaces (using directives) and call nothing in them; a namespace exists in C# only with a type
 // in it, so each holds one of AutoCAD's own class names, with no members; Windows also holds the main window's
 // handle that the add-ins parent their dialogs to.

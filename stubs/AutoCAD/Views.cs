@@ -1,6 +1,6 @@
 // Stand-in for AutoCAD's views, viewports' lighting, lights, the sun and the home view (Autodesk.AutoCAD.
 // DatabaseServices, GraphicsInterface; acdbmgd.dll), and the entity kinds the 3D export tells apart by type:
-// AutoCAD is a host program and is not rebuilt. Only the members that the G20 add-ins' 3D export (145's Exporter)
+// AutoCAD is a host program and is not rebuilt. Only the members that the AutoCAD add-ins' 3D export (145's Exporter)
 // calls; plain holders that a test (playing the host) fills in the in-memory Database.
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
