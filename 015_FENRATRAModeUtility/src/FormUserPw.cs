@@ -1,4 +1,4 @@
-// FENRATRA_Mode_Utility.getValidAccountInfo (and 264's ServerConfigTool.2.cs, in the same words) shows it modally,
+// FENRATRA_Mode_Utility.getValidAccountInfo (and 264's ServerConfigTool.InstallModes.cs, in the same words) shows it modally,
 // reads Username and Password, and sets Error before showing it again; OK means "check this existing account", Yes
 // "create this new account", anything else cancels.
 using System;

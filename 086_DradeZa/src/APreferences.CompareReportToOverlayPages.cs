@@ -24,7 +24,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	/// through Set. A matching _Default property repeats that fallback, so when a default changes,
 	/// the getter and its _Default must change together.
 	/// </summary>
-#if REPEATED_DECLARATION // repeats P CompareSplitScreen kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareSplitScreen kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public bool CompareSplitScreen
 	{
 		get
@@ -46,7 +46,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
-#if REPEATED_DECLARATION // repeats P CompareForceDimmer kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareForceDimmer kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public bool CompareForceDimmer
 	{
 		get
@@ -68,7 +68,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
-#if REPEATED_DECLARATION // repeats P CompareReportEnabled kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareReportEnabled kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public bool CompareReportEnabled
 	{
 		get
@@ -82,7 +82,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P CompareReportType_Default kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareReportType_Default kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public int CompareReportType_Default
 	{
 		get
@@ -92,7 +92,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P CompareReportType kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareReportType kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public int CompareReportType
 	{
 		get
@@ -114,7 +114,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
-#if REPEATED_DECLARATION // repeats P CompareReportOpenFile kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareReportOpenFile kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public bool CompareReportOpenFile
 	{
 		get
@@ -136,7 +136,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
-#if REPEATED_DECLARATION // repeats P CompareReportUseHeaders kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareReportUseHeaders kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public bool CompareReportUseHeaders
 	{
 		get
@@ -161,7 +161,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	/// <summary>
 	/// The fallback is an empty string, not null.
 	/// </summary>
-#if REPEATED_DECLARATION // repeats P CompareReportFilename kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareReportFilename kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public string CompareReportFilename
 	{
 		get
@@ -183,7 +183,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
-#if REPEATED_DECLARATION // repeats P CompareReportCreateHyperlinks kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareReportCreateHyperlinks kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public bool CompareReportCreateHyperlinks
 	{
 		get
@@ -205,7 +205,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
-#if REPEATED_DECLARATION // repeats P CompareReportCreateTimestamps kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareReportCreateTimestamps kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public bool CompareReportCreateTimestamps
 	{
 		get
@@ -227,7 +227,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
-#if REPEATED_DECLARATION // repeats P CompareReportCreateDatestamps kept in 086_DradeZa/src/APreferences.12.cs
+#if REPEATED_DECLARATION // repeats P CompareReportCreateDatestamps kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompareReport.cs
 	public bool CompareReportCreateDatestamps
 	{
 		get

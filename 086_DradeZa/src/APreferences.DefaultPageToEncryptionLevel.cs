@@ -18,10 +18,10 @@ namespace DradeZa
         /// Each setting pairs a _Default property with a getter that passes that default to Get.
         /// Setters write the value through Set with no range check here.
         /// </summary>
-#if REPEATED_DECLARATION // repeats P DefaultPageCount_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P DefaultPageCount_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public int DefaultPageCount_Default => 1;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P DefaultPageCount kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P DefaultPageCount kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public int DefaultPageCount
         {
             get { return Get(KEY_DEFAULT_PAGE_COUNT, DefaultPageCount_Default); }
@@ -33,7 +33,7 @@ namespace DradeZa
 
         #region Misc settings
 
-#if REPEATED_DECLARATION // repeats P TabletPenInputCAPS_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P TabletPenInputCAPS_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public bool TabletPenInputCAPS_Default => false;
 #endif // REPEATED_DECLARATION
         public bool TabletPenInputCAPS
@@ -42,7 +42,7 @@ namespace DradeZa
             set { Set(KEY_TABLET_PEN_INPUT_CAPS, value); }
         }
 
-#if REPEATED_DECLARATION // repeats P ShowRulers_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P ShowRulers_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public bool ShowRulers_Default => false;
 #endif // REPEATED_DECLARATION
         public bool ShowRulers
@@ -51,7 +51,7 @@ namespace DradeZa
             set { Set(KEY_SHOW_RULERS, value); }
         }
 
-#if REPEATED_DECLARATION // repeats P InitialOpenDirectory_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P InitialOpenDirectory_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public string InitialOpenDirectory_Default => null;
 #endif // REPEATED_DECLARATION
         public string InitialOpenDirectory
@@ -62,10 +62,10 @@ namespace DradeZa
             set { Set(KEY_INITIAL_OPEN_DIRECTORY, value); }
         }
 
-#if REPEATED_DECLARATION // repeats P InitialOpenDirectoryBEX_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P InitialOpenDirectoryBEX_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public string InitialOpenDirectoryBEX_Default => null;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P InitialOpenDirectoryBEX kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P InitialOpenDirectoryBEX kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public string InitialOpenDirectoryBEX
         {
             get { return Get(KEY_INITIAL_OPEN_DIRECTORY_BEX, (string) InitialOpenDirectoryBEX_Default); }
@@ -73,10 +73,10 @@ namespace DradeZa
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P InitialCreateDirectory_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P InitialCreateDirectory_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public string InitialCreateDirectory_Default => null;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P InitialCreateDirectory kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P InitialCreateDirectory kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public string InitialCreateDirectory
         {
             get { return Get(KEY_INITIAL_CREATE_DIRRECTORY, (string) InitialCreateDirectory_Default); }
@@ -84,7 +84,7 @@ namespace DradeZa
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LastPageRotation_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P LastPageRotation_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public int LastPageRotation_Default => DEFAULT_LAST_PAGE_ROTATION;
 #endif // REPEATED_DECLARATION
         public int LastPageRotation
@@ -95,7 +95,7 @@ namespace DradeZa
             set { Set(KEY_LAST_PAGE_ROTATION, value); }
         }
 
-#if REPEATED_DECLARATION // repeats P AutoMarkOCRFavorNumbers_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRFavorNumbers_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public bool AutoMarkOCRFavorNumbers_Default => false;
 #endif // REPEATED_DECLARATION
         public bool AutoMarkOCRFavorNumbers
@@ -104,7 +104,7 @@ namespace DradeZa
             set { Set(KEY_AUTOMARK_OCR_FAVOR_NUMBERS, value); }
         }
 
-#if REPEATED_DECLARATION // repeats P AutoMarkOCRFixDollarSigns_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRFixDollarSigns_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public bool AutoMarkOCRFixDollarSigns_Default => false;
 #endif // REPEATED_DECLARATION
         public bool AutoMarkOCRFixDollarSigns
@@ -113,7 +113,7 @@ namespace DradeZa
             set { Set(KEY_AUTOMARK_OCR_FIX_DOLLAR_SIGNS, value); }
         }
 
-#if REPEATED_DECLARATION // repeats P AutoMarkOCRKeepTempFiles_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRKeepTempFiles_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
         public bool AutoMarkOCRKeepTempFiles_Default => false;
 #endif // REPEATED_DECLARATION
         public bool AutoMarkOCRKeepTempFiles

@@ -409,7 +409,7 @@ namespace DradeZa
         /// <summary>
         /// Size of the signature
         /// </summary>
-#if REPEATED_DECLARATION // repeats P SignSealSignatureSize kept in 086_DradeZa/src/APreferences.6.cs
+#if REPEATED_DECLARATION // repeats P SignSealSignatureSize kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompare.cs
         public BBSize SignSealSignatureSize
         {
             get
@@ -577,7 +577,7 @@ namespace DradeZa
         /// Gets the default font family for sign and seal, based on the language
         /// </summary>
         /// <returns>The font family first tested for from SignSealFontFamily</returns>
-#if REPEATED_DECLARATION // repeats M GetDefaultSignSealFontFamily() kept in 086_DradeZa/src/APreferences.6.cs
+#if REPEATED_DECLARATION // repeats M GetDefaultSignSealFontFamily() kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompare.cs
         public string GetDefaultSignSealFontFamily()
         {
             try
@@ -623,7 +623,7 @@ namespace DradeZa
         /// <summary>
         /// Font family to be used in the signature stamp
         /// </summary>
-#if REPEATED_DECLARATION // repeats P SignSealFontFamily kept in 086_DradeZa/src/APreferences.6.cs
+#if REPEATED_DECLARATION // repeats P SignSealFontFamily kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompare.cs
         public string SignSealFontFamily
         {
             // The default is computed before the lookup on every read, even when a value is
@@ -645,7 +645,7 @@ namespace DradeZa
         /// <summary>
         /// Size of the font in points, from GraphicsConstants.FONT_SIZE_PTS
         /// </summary>
-#if REPEATED_DECLARATION // repeats P SignSealFontSize kept in 086_DradeZa/src/APreferences.6.cs
+#if REPEATED_DECLARATION // repeats P SignSealFontSize kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompare.cs
         public float SignSealFontSize
         {
             get { return this.Get<float>(KEY_SIGN_SEAL_FONT_SIZE, DEFAULT_KEY_SIGN_SEAL_FONT_SIZE); }
@@ -656,7 +656,7 @@ namespace DradeZa
         /// <summary>
         /// Color of the date text
         /// </summary>
-#if REPEATED_DECLARATION // repeats P SignSealDateColor kept in 086_DradeZa/src/APreferences.6.cs
+#if REPEATED_DECLARATION // repeats P SignSealDateColor kept in 086_DradeZa/src/APreferences.MarkupSummaryToCompare.cs
         public BBColor SignSealDateColor
         {
             // The color is persisted as a packed ARGB integer and defaults to black when the key
@@ -1061,7 +1061,7 @@ namespace DradeZa
             set { this.Set(KEY_COMPARE_SPLIT_SCREEN, value); }
         }
 
-#if REPEATED_DECLARATION // repeats P CompareForceDimmer_Default kept in 086_DradeZa/src/APreferences.7.cs
+#if REPEATED_DECLARATION // repeats P CompareForceDimmer_Default kept in 086_DradeZa/src/APreferences.CompareReportToOverlayPages.cs
         public bool CompareForceDimmer_Default { get { return false; } }
 #endif // REPEATED_DECLARATION
 
@@ -1077,7 +1077,7 @@ namespace DradeZa
        /// <summary>
         /// The default value for CompareReportEnabled.
        /// </summary>
-#if REPEATED_DECLARATION // repeats P CompareReportEnabled_Default kept in 086_DradeZa/src/APreferences.7.cs
+#if REPEATED_DECLARATION // repeats P CompareReportEnabled_Default kept in 086_DradeZa/src/APreferences.CompareReportToOverlayPages.cs
         public bool CompareReportEnabled_Default { get { return false; } }
 #endif // REPEATED_DECLARATION
 
@@ -1107,7 +1107,7 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportOpenFile
         /// </summary>
-#if REPEATED_DECLARATION // repeats P CompareReportOpenFile_Default kept in 086_DradeZa/src/APreferences.7.cs
+#if REPEATED_DECLARATION // repeats P CompareReportOpenFile_Default kept in 086_DradeZa/src/APreferences.CompareReportToOverlayPages.cs
         public bool CompareReportOpenFile_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
@@ -1125,7 +1125,7 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportUseHeaders
         /// </summary>
-#if REPEATED_DECLARATION // repeats P CompareReportUseHeaders_Default kept in 086_DradeZa/src/APreferences.7.cs
+#if REPEATED_DECLARATION // repeats P CompareReportUseHeaders_Default kept in 086_DradeZa/src/APreferences.CompareReportToOverlayPages.cs
         public bool CompareReportUseHeaders_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
@@ -1141,7 +1141,7 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportFilename
         /// </summary>
-#if REPEATED_DECLARATION // repeats P CompareReportFilename_Default kept in 086_DradeZa/src/APreferences.7.cs
+#if REPEATED_DECLARATION // repeats P CompareReportFilename_Default kept in 086_DradeZa/src/APreferences.CompareReportToOverlayPages.cs
         public string CompareReportFilename_Default { get { return ""; } }
 #endif // REPEATED_DECLARATION
 
@@ -1158,7 +1158,7 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportCreateHyperlinks
         /// </summary>
-#if REPEATED_DECLARATION // repeats P CompareReportCreateHyperlinks_Default kept in 086_DradeZa/src/APreferences.7.cs
+#if REPEATED_DECLARATION // repeats P CompareReportCreateHyperlinks_Default kept in 086_DradeZa/src/APreferences.CompareReportToOverlayPages.cs
         public bool CompareReportCreateHyperlinks_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
@@ -1174,7 +1174,7 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportCreateTimestamps
         /// </summary>
-#if REPEATED_DECLARATION // repeats P CompareReportCreateTimestamps_Default kept in 086_DradeZa/src/APreferences.7.cs
+#if REPEATED_DECLARATION // repeats P CompareReportCreateTimestamps_Default kept in 086_DradeZa/src/APreferences.CompareReportToOverlayPages.cs
         public bool CompareReportCreateTimestamps_Default { get { return false; } }
 #endif // REPEATED_DECLARATION
 
@@ -1190,7 +1190,7 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportCreateDatestamps
         /// </summary>
-#if REPEATED_DECLARATION // repeats P CompareReportCreateDatestamps_Default kept in 086_DradeZa/src/APreferences.7.cs
+#if REPEATED_DECLARATION // repeats P CompareReportCreateDatestamps_Default kept in 086_DradeZa/src/APreferences.CompareReportToOverlayPages.cs
         public bool CompareReportCreateDatestamps_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
@@ -1206,7 +1206,7 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportAutoSave
         /// </summary>
-#if REPEATED_DECLARATION // repeats P CompareReportAutoSave_Default kept in 086_DradeZa/src/APreferences.7.cs
+#if REPEATED_DECLARATION // repeats P CompareReportAutoSave_Default kept in 086_DradeZa/src/APreferences.CompareReportToOverlayPages.cs
         public bool CompareReportAutoSave_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 

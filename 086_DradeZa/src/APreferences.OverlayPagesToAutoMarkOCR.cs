@@ -31,11 +31,11 @@ namespace DradeZa
 #if REPEATED_DECLARATION // repeats P DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE = 1;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P OverlayPagesScaleRelative_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesScaleRelative_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int OverlayPagesScaleRelative_Default { get { return DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P OverlayPagesScaleRelative kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesScaleRelative kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int OverlayPagesScaleRelative
 		{
 			// Also serves as the default for LayerAddPagesScaleRelative.
@@ -48,11 +48,11 @@ namespace DradeZa
 #if REPEATED_DECLARATION // repeats P DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM = 1;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetXFrom_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetXFrom_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int OverlayPagesOffsetXFrom_Default { get { return DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetXFrom kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetXFrom kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int OverlayPagesOffsetXFrom
 		{
 			// Also serves as the default for LayerAddPagesOffsetXFrom.
@@ -65,12 +65,12 @@ namespace DradeZa
 #if REPEATED_DECLARATION // repeats P DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM = 1;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetYFrom_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetYFrom_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int OverlayPagesOffsetYFrom_Default { get { return DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM; } }
 #endif // REPEATED_DECLARATION
 
 
-#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetYFrom kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetYFrom kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int OverlayPagesOffsetYFrom
 		{
 			// Also serves as the default for LayerAddPagesOffsetYFrom.
@@ -107,7 +107,7 @@ namespace DradeZa
 #endif // REPEATED_DECLARATION
 		public bool ShowManualAlignPoints_Default { get { return DEFAULT_SHOW_MANUAL_ALIGN_POINTS; } }
 
-#if REPEATED_DECLARATION // repeats P ShowManualAlignPoints kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P ShowManualAlignPoints kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool ShowManualAlignPoints
 		{
 			get { return Get<bool>(KEY_SHOW_MANUAL_ALIGN_POINTS, DEFAULT_SHOW_MANUAL_ALIGN_POINTS); }
@@ -115,11 +115,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 		
-#if REPEATED_DECLARATION // repeats P Offset_Preview_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P Offset_Preview_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool Offset_Preview_Default { get { return DEFAULT_OFFSET_PREVIEW; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P OffsetPreview kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P OffsetPreview kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool OffsetPreview
 		{
 			get { return Get<bool>(KEY_OFFSET_PREVIEW, DEFAULT_OFFSET_PREVIEW); }
@@ -127,7 +127,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P Offset_Copies_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P Offset_Copies_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public uint Offset_Copies_Default { get { return DEFAULT_OFFSET_COPIES; } }
 #endif // REPEATED_DECLARATION
 
@@ -141,7 +141,7 @@ namespace DradeZa
 			set { Set(KEY_OFFSET_COPIES, (float)value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P Offset_Distance_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P Offset_Distance_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float Offset_Distance_Default { get { return DEFAULT_OFFSET_DISTANCE; } }
 #endif // REPEATED_DECLARATION
 
@@ -152,11 +152,11 @@ namespace DradeZa
 		}
 
 		// Layer Add Pages colors
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor1_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor1_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor1_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR1; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor1 kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor1 kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor1
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR1, DEFAULT_LAYER_ADD_PAGES_COLOR1); }
@@ -164,11 +164,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor2_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor2_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor2_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR2; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor2 kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor2 kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor2
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR2, DEFAULT_LAYER_ADD_PAGES_COLOR2); }
@@ -176,11 +176,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor3_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor3_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor3_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR3; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor3 kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor3 kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor3
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR3, DEFAULT_LAYER_ADD_PAGES_COLOR3); }
@@ -188,11 +188,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor4_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor4_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor4_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR4; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor4 kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor4 kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor4
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR4, DEFAULT_LAYER_ADD_PAGES_COLOR4); }
@@ -200,11 +200,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor5_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor5_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor5_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR5; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor5 kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor5 kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor5
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR5, DEFAULT_LAYER_ADD_PAGES_COLOR5); }
@@ -212,11 +212,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor6_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor6_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor6_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR6; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor6 kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor6 kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor6
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR6, DEFAULT_LAYER_ADD_PAGES_COLOR6); }
@@ -224,11 +224,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor7_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor7_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor7_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR7; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor7 kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor7 kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor7
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR7, DEFAULT_LAYER_ADD_PAGES_COLOR7); }
@@ -236,11 +236,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor8_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor8_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor8_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR8; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesColor8 kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor8 kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesColor8
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR8, DEFAULT_LAYER_ADD_PAGES_COLOR8); }
@@ -252,11 +252,11 @@ namespace DradeZa
 		/// Used both as the _Default value and as the getter's fallback, so the two stay in step.
 		/// </summary>
 		public const int DEFAULT_LAYER_ADD_PAGES_PAGE_RANGE = 2;
-#if REPEATED_DECLARATION // repeats P LayerAddPagesPageRangeType_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesPageRangeType_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesPageRangeType_Default { get { return DEFAULT_LAYER_ADD_PAGES_PAGE_RANGE; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesPageRangeType kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesPageRangeType kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesPageRangeType
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_PAGE_RANGE_TYPE, DEFAULT_LAYER_ADD_PAGES_PAGE_RANGE); }
@@ -266,11 +266,11 @@ namespace DradeZa
 
 
 		public const int DEFAULT_LAYER_ADD_PAGES_LAYER_NAME = 0;
-#if REPEATED_DECLARATION // repeats P LayerAddPagesLayerNameType_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesLayerNameType_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesLayerNameType_Default { get { return DEFAULT_LAYER_ADD_PAGES_LAYER_NAME; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesLayerNameType kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesLayerNameType kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesLayerNameType
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_LAYER_NAME_TYPE, DEFAULT_LAYER_ADD_PAGES_LAYER_NAME); }
@@ -279,11 +279,11 @@ namespace DradeZa
 #endif // REPEATED_DECLARATION
 
 		// Layer Add Pages background color
-#if REPEATED_DECLARATION // repeats P LayerAddPagesBackgroundColor_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesBackgroundColor_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesBackgroundColor_Default { get { return DEFAULT_LAYER_ADD_PAGES_BACKGROUND_COLOR; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesBackgroundColor kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesBackgroundColor kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesBackgroundColor
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_BACKGROUND_COLOR, DEFAULT_LAYER_ADD_PAGES_BACKGROUND_COLOR); }
@@ -329,7 +329,7 @@ namespace DradeZa
 #endif // REPEATED_DECLARATION
 		public float LayerAddPagesDefaultOpacity_Default { get { return DEFAULT_LAYER_ADD_PAGES_OPACITY; } }
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesDefaultOpacity kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesDefaultOpacity kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float LayerAddPagesDefaultOpacity
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_OPACITY, DEFAULT_LAYER_ADD_PAGES_OPACITY); }
@@ -356,11 +356,11 @@ namespace DradeZa
 		/// The default is a literal rather than a named constant, so it must be kept in step with
 		/// the fallback in the getter below.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats P LayerAddPagesRotation_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesRotation_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float LayerAddPagesRotation_Default { get { return 0.0f; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesRotation kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesRotation kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float LayerAddPagesRotation
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_ROTATION, 0f); }
@@ -371,11 +371,11 @@ namespace DradeZa
 		/// <summary>
 		/// Must stay equal to the 1.0f fallback used in LayerAddPagesScale.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats P LayerAddPagesScale_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScale_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float LayerAddPagesScale_Default { get { return 1.0f; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesScale kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScale kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float LayerAddPagesScale
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_SCALE, 1.0f); }
@@ -386,11 +386,11 @@ namespace DradeZa
 		/// <summary>
 		/// Must stay equal to the false fallback used in LayerAddPagesScaleAdjustment.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleAdjustment_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleAdjustment_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool LayerAddPagesScaleAdjustment_Default { get { return false; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleAdjustment kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleAdjustment kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool LayerAddPagesScaleAdjustment
 		{
 			get { return Get<bool>(KEY_LAYER_ADD_PAGES_SCALE_ADJUSTMENT, false); }
@@ -401,11 +401,11 @@ namespace DradeZa
 		/// <summary>
 		/// Must stay equal to the 0.0f fallbacks used for both offset getters.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetX_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetX_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float LayerAddPagesOffsetX_Default { get { return 0.0f; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetX kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetX kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float LayerAddPagesOffsetX
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_OFFSET_X, 0.0f); }
@@ -413,11 +413,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetY_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetY_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float LayerAddPagesOffsetY_Default { get { return 0.0f; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetY kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetY kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float LayerAddPagesOffsetY
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_OFFSET_Y, 0.0f); }
@@ -438,11 +438,11 @@ namespace DradeZa
 			set { Set(KEY_LAYER_ADD_PAGES_OFFSET_UNITS, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleRelative_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleRelative_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesScaleRelative_Default { get { return DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleRelative kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleRelative kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesScaleRelative
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_SCALE_RELATIVE, DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE); }
@@ -450,11 +450,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetXFrom_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetXFrom_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesOffsetXFrom_Default { get { return DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetXFrom kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetXFrom kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesOffsetXFrom
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_OFFSET_X_FROM, DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM); }
@@ -462,11 +462,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetYFrom_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetYFrom_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesOffsetYFrom_Default { get { return DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetYFrom kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetYFrom kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int LayerAddPagesOffsetYFrom
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_OFFSET_Y_FROM, DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM); }
@@ -482,7 +482,7 @@ namespace DradeZa
 #endif // REPEATED_DECLARATION
 		public bool ShowStudioAgreement_Default { get { return DEFAULT_SHOW_STUDIO_AGREEMENT; } }
 
-#if REPEATED_DECLARATION // repeats P ShowStudioAgreement kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P ShowStudioAgreement kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool ShowStudioAgreement
 		{
 			get { return Get<bool>(KEY_SHOW_STUDIO_AGREEMENT, DEFAULT_SHOW_STUDIO_AGREEMENT); }
@@ -513,11 +513,11 @@ namespace DradeZa
 		/// <summary>
 		/// Holds a delimited list of specific Studio servers.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats P StudioIgnoredServersList_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioIgnoredServersList_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioIgnoredServersList_Default { get { return String.Empty; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioIgnoredServersList kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioIgnoredServersList kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioIgnoredServersList
 		{
 			// An empty list is the default, so callers must handle an empty string meaning no
@@ -531,7 +531,7 @@ namespace DradeZa
 		/// Checks the environment flags in a fixed order: dev wins over QA, and QA is checked
 		/// before stage. If no flag is set, the production host is returned.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats P DefaultStudioUrl kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P DefaultStudioUrl kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string DefaultStudioUrl
 		{
 			get
@@ -556,21 +556,21 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P UseDevGDS kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P UseDevGDS kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool UseDevGDS
 		{
 			get { return Get(KEY_STUDIO_DEV_GDS, false); }
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P UseQaGDS kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P UseQaGDS kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool UseQaGDS
 		{
 			get { return Get(KEY_STUDIO_QA_GDS, false); }
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P UseStageGDS kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P UseStageGDS kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool UseStageGDS
 		{
 			get { return Get(KEY_STUDIO_STAGE_GDS, false); }
@@ -582,7 +582,7 @@ namespace DradeZa
 		/// nothing or an empty string was saved, even though StudioURL would then return the
 		/// production host.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats P StudioHasNoUrl kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioHasNoUrl kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool StudioHasNoUrl
 		{
 			get { return string.IsNullOrEmpty(Get(KEY_STUDIO_URL, String.Empty)); }
@@ -599,11 +599,11 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_URL, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P StudioUkUrl_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioUkUrl_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioUkUrl_Default { get { return "mirilixstudio.co.uk"; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioUkUrl kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioUkUrl kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioUkUrl
 		{
 			get { return Get("mirilixstudio.co.uk", "mirilixstudio.co.uk"); }
@@ -611,11 +611,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioProductionUrl_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioProductionUrl_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioProductionUrl_Default { get { return "studio.mirilix.com"; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioToolbarIntegrationOnly_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioToolbarIntegrationOnly_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool StudioToolbarIntegrationOnly_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
@@ -629,11 +629,11 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_TOOLBAR_INTEGRATION_ONLY, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P StudioForceProxyUse_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioForceProxyUse_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool StudioForceProxyUse_Default { get { return false; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioForceProxyUse kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioForceProxyUse kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool StudioForceProxyUse
 		{
 			get { return Get<bool>(KEY_STUDIO_FORCE_PROXY_USE, false); }
@@ -668,7 +668,7 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_CURRENT_TAB_VIEW, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P StudioProjectsFilterMode kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioProjectsFilterMode kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioProjectsFilterMode
 		{
 			get { return Get(KEY_STUDIO_PROJECTS_FILTERMODE, ""); }
@@ -676,7 +676,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioProjectsSortMode kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioProjectsSortMode kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioProjectsSortMode
 		{
 			get { return Get(KEY_STUDIO_PROJECTS_SORTMODE, ""); }
@@ -684,7 +684,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioProjectsSortOrder kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioProjectsSortOrder kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioProjectsSortOrder
 		{
 			get { return Get(KEY_STUDIO_PROJECTS_SORTORDER, ""); }
@@ -692,7 +692,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioSessionsFilterMode kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioSessionsFilterMode kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioSessionsFilterMode
 		{
 			get { return Get(KEY_STUDIO_SESSIONS_FILTERMODE, ""); }
@@ -700,7 +700,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioSessionsSortMode kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioSessionsSortMode kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioSessionsSortMode
 		{
 			get { return Get(KEY_STUDIO_SESSIONS_SORTMODE, ""); }
@@ -708,7 +708,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioSessionsSortOrder kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioSessionsSortOrder kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string StudioSessionsSortOrder
 		{
 			get { return Get(KEY_STUDIO_SESSIONS_SORTORDER, ""); }
@@ -716,7 +716,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioCloseRelatedDocsWithProjectDashboard kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioCloseRelatedDocsWithProjectDashboard kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool StudioCloseRelatedDocsWithProjectDashboard
 		{
 			get { return Get(KEY_STUDIO_CLOSE_DOCS_WITH_DASHBOARD, false); }
@@ -731,7 +731,7 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_OPEN_DOCS_SPLIT_VIEW, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P StudioRequireOfflinePIN kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioRequireOfflinePIN kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool StudioRequireOfflinePIN
 		{
 			get { return Get(KEY_STUDIO_REQUIRE_OFFLINE_PIN, false); }
@@ -761,7 +761,7 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_DASHBOARD_SPLIT_RATIO, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P StudioDocumentsExplorerShowDetails kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P StudioDocumentsExplorerShowDetails kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool StudioDocumentsExplorerShowDetails
 		{
 			get { return Get(KEY_STUDIO_DOCUMENTS_EXPLORER_SHOW_DETAILS, false); }
@@ -773,11 +773,11 @@ namespace DradeZa
 
 		#region Session Configuration
 
-#if REPEATED_DECLARATION // repeats P SessionUserEmail_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionUserEmail_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string SessionUserEmail_Default { get { return ""; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionUserEmail kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionUserEmail kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string SessionUserEmail
 		{
 			get { return Get<string>(KEY_SESSION_USER_EMAIL, ""); }
@@ -788,7 +788,7 @@ namespace DradeZa
 		/// <summary>
 		/// Evaluated on every read, so an unset session name follows the current value of UserName.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats P SessionUserName_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionUserName_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string SessionUserName_Default { get { return UserName; } }
 #endif // REPEATED_DECLARATION
 
@@ -799,7 +799,7 @@ namespace DradeZa
 			set { Set(KEY_SESSION_USER_NAME, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P SessionUserPassword_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionUserPassword_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string SessionUserPassword_Default { get { return ""; } }
 #endif // REPEATED_DECLARATION
 
@@ -850,11 +850,11 @@ namespace DradeZa
 			}
 		}
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeeSave_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeSave_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeeSave_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeeSave kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeSave kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeeSave
 		{
 			get { return Get<bool>(KEY_SESSION_ATTENDEE_SAVE, true); }
@@ -862,11 +862,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeePrint_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeePrint_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeePrint_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeePrint kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeePrint kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeePrint
 		{
 			get { return Get<bool>(KEY_SESSION_ATTENDEE_PRINT, true); }
@@ -874,11 +874,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkup_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkup_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeeMarkup_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkup kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkup kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeeMarkup
 		{
 			get { return Get<bool>(KEY_SESSION_ATTENDEE_MARKUP, true); }
@@ -886,11 +886,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkupAlert_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkupAlert_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeeMarkupAlert_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkupAlert kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkupAlert kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeeMarkupAlert
 		{
 			get { return Get<bool>(KEY_SESSION_ATTENDEE_MARKUP_ALERT, true); }
@@ -898,7 +898,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeeAddDocuments_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeAddDocuments_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeeAddDocuments_Default
 		{
 			get { return false; }
@@ -913,7 +913,7 @@ namespace DradeZa
 			set { Set(KEY_SESSION_ATTENDEE_ADD_DOCUMENTS, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P SessionAttendeeLoginPasswordRequired_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeLoginPasswordRequired_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionAttendeeLoginPasswordRequired_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
@@ -924,11 +924,11 @@ namespace DradeZa
 			set { Set(KEY_SESSION_ATTENDEE_LOGIN_PASSWORD_REQUIRED, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P SessionEmailNotification_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionEmailNotification_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionEmailNotification_Default { get { return false; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionEmailNotification kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionEmailNotification kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionEmailNotification
 		{
 			get { return Get<bool>(KEY_SESSION_EMAIL_NOTIFICATION, false); }
@@ -936,7 +936,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionRememberPassword_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionRememberPassword_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionRememberPassword_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
@@ -948,11 +948,11 @@ namespace DradeZa
 			set { Set(KEY_SESSION_REMEMBER_PASSWORD, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P SessionEnableSounds_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionEnableSounds_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionEnableSounds_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionEnableSounds kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionEnableSounds kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionEnableSounds
 		{
 			get { return Get<bool>(KEY_SESSION_ENABLE_SOUNDS, true); }
@@ -960,11 +960,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionEnableFlash_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionEnableFlash_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionEnableFlash_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionEnableFlash kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionEnableFlash kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public bool SessionEnableFlash
 		{
 			get { return Get<bool>(KEY_SESSION_ENABLE_FLASH, true); }
@@ -972,11 +972,11 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionStatuses_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionStatuses_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string SessionStatuses_Default { get { return ""; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionStatuses kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionStatuses kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string SessionStatuses
 		{
 			get { return Get<string>(KEY_SESSION_STATUSES, ""); }
@@ -985,11 +985,11 @@ namespace DradeZa
 #endif // REPEATED_DECLARATION
 
 		public const int SESSION_FILE_SORTORDER_DEFAULT = 4;
-#if REPEATED_DECLARATION // repeats P SessionFileSortOrder_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionFileSortOrder_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int SessionFileSortOrder_Default { get { return SESSION_FILE_SORTORDER_DEFAULT; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P SessionFileSortOrder kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P SessionFileSortOrder kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int SessionFileSortOrder
 		{
 			// The fallback is the shared constant, which also backs SessionFileSortOrder_Default.
@@ -1058,11 +1058,11 @@ namespace DradeZa
         }
 
 
-#if REPEATED_DECLARATION // repeats P DefaultTemplateName_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P DefaultTemplateName_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string DefaultTemplateName_Default { get { return DEFAULT_DEFAULT_TEMPLATE_NAME; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P DefaultTemplateName kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P DefaultTemplateName kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public string DefaultTemplateName
 		{
 			get { return Get<string>(KEY_DEFAULT_TEMPLATE_NAME, DEFAULT_DEFAULT_TEMPLATE_NAME); }
@@ -1070,7 +1070,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P DefaultPageWidth_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P DefaultPageWidth_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float DefaultPageWidth_Default { get { return DEFAULT_DEFAULT_PAGE_WIDTH; } }
 #endif // REPEATED_DECLARATION
 
@@ -1082,11 +1082,11 @@ namespace DradeZa
 			set { Set(KEY_DEFAULT_PAGE_WIDTH, value); }
 		}
 
-#if REPEATED_DECLARATION // repeats P DefaultPageHeight_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P DefaultPageHeight_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float DefaultPageHeight_Default { get { return DEFAULT_DEFAULT_PAGE_HEIGHT; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P DefaultPageHeight kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P DefaultPageHeight kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public float DefaultPageHeight
 		{
 			get { return Get<float>(KEY_DEFAULT_PAGE_HEIGHT, DEFAULT_DEFAULT_PAGE_HEIGHT); }
@@ -1100,11 +1100,11 @@ namespace DradeZa
 #if REPEATED_DECLARATION // repeats P DEFAULT_DEFAULT_PAGE_STYLE kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_DEFAULT_PAGE_STYLE = 0;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P DefaultPageStyle_Default kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P DefaultPageStyle_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int DefaultPageStyle_Default { get { return DEFAULT_DEFAULT_PAGE_STYLE; } }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P DefaultPageStyle kept in 086_DradeZa/src/APreferences.8.cs
+#if REPEATED_DECLARATION // repeats P DefaultPageStyle kept in 086_DradeZa/src/APreferences.OverlayPagesToDefaultPage.cs
 		public int DefaultPageStyle
 		{
 			get { return Get<int>(KEY_DEFAULT_PAGE_STYLE, DEFAULT_DEFAULT_PAGE_STYLE); }
@@ -1129,7 +1129,7 @@ namespace DradeZa
 
 		public bool TabletPenInputCAPS_Default { get { return false; } }
 
-#if REPEATED_DECLARATION // repeats P TabletPenInputCAPS kept in 086_DradeZa/src/APreferences.9.cs
+#if REPEATED_DECLARATION // repeats P TabletPenInputCAPS kept in 086_DradeZa/src/APreferences.DefaultPageToEncryptionLevel.cs
 		public bool TabletPenInputCAPS
 		{
 			get { return Get<bool>(KEY_TABLET_PEN_INPUT_CAPS, false); }
@@ -1139,7 +1139,7 @@ namespace DradeZa
 
 		public bool ShowRulers_Default { get { return false; } }
 
-#if REPEATED_DECLARATION // repeats P ShowRulers kept in 086_DradeZa/src/APreferences.9.cs
+#if REPEATED_DECLARATION // repeats P ShowRulers kept in 086_DradeZa/src/APreferences.DefaultPageToEncryptionLevel.cs
 		public bool ShowRulers
 		{
 			get { return Get<bool>(KEY_SHOW_RULERS, false); }
@@ -1153,7 +1153,7 @@ namespace DradeZa
 		/// </summary>
 		public string InitialOpenDirectory_Default { get { return null; } }
 
-#if REPEATED_DECLARATION // repeats P InitialOpenDirectory kept in 086_DradeZa/src/APreferences.9.cs
+#if REPEATED_DECLARATION // repeats P InitialOpenDirectory kept in 086_DradeZa/src/APreferences.DefaultPageToEncryptionLevel.cs
 		public string InitialOpenDirectory
 		{
 			// Returns null until a directory has been saved.
@@ -1182,7 +1182,7 @@ namespace DradeZa
 
 		public int LastPageRotation_Default { get { return DEFAULT_LAST_PAGE_ROTATION; } }
 
-#if REPEATED_DECLARATION // repeats P LastPageRotation kept in 086_DradeZa/src/APreferences.9.cs
+#if REPEATED_DECLARATION // repeats P LastPageRotation kept in 086_DradeZa/src/APreferences.DefaultPageToEncryptionLevel.cs
 		public int LastPageRotation
 		{
 			get { return Get<int>(KEY_LAST_PAGE_ROTATION, DEFAULT_LAST_PAGE_ROTATION); }
@@ -1194,7 +1194,7 @@ namespace DradeZa
 
 		public bool AutoMarkOCRFavorNumbers_Default { get { return false; } }
 
-#if REPEATED_DECLARATION // repeats P AutoMarkOCRFavorNumbers kept in 086_DradeZa/src/APreferences.9.cs
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRFavorNumbers kept in 086_DradeZa/src/APreferences.DefaultPageToEncryptionLevel.cs
 		public bool AutoMarkOCRFavorNumbers
 		{
 			get { return Get<bool>(KEY_AUTOMARK_OCR_FAVOR_NUMBERS, false); }
@@ -1204,7 +1204,7 @@ namespace DradeZa
 
 		public bool AutoMarkOCRFixDollarSigns_Default { get { return false; } }
 
-#if REPEATED_DECLARATION // repeats P AutoMarkOCRFixDollarSigns kept in 086_DradeZa/src/APreferences.9.cs
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRFixDollarSigns kept in 086_DradeZa/src/APreferences.DefaultPageToEncryptionLevel.cs
 		public bool AutoMarkOCRFixDollarSigns
 		{
 			get { return Get<bool>(KEY_AUTOMARK_OCR_FIX_DOLLAR_SIGNS, false); }

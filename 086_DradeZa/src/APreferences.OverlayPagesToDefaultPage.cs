@@ -118,7 +118,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// Units are a bare int with 0 as the fallback. What each number selects is decided by the code
   /// that reads it.
   /// </summary>
-#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetUnits kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetUnits kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public int OverlayPagesOffsetUnits {
     // Default : 0
     get { return (int)this.Get(APreferences.KEY_OVERLAY_PAGES_OFFSET_UNITS, 0); }
@@ -168,10 +168,10 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   }
 
 
-#if REPEATED_DECLARATION // repeats P OverlayPagesIncludeFlattenedMarkups_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesIncludeFlattenedMarkups_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool OverlayPagesIncludeFlattenedMarkups_Default { get { return false; } }
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P OverlayPagesIncludeFlattenedMarkups kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesIncludeFlattenedMarkups kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool OverlayPagesIncludeFlattenedMarkups {
     get { return this.Get(KEY_OVERLAY_PAGES_INCLUDE_FLATTENED_MARKUPS, false); }
     set { this.Set(KEY_OVERLAY_PAGES_INCLUDE_FLATTENED_MARKUPS, value); }
@@ -179,10 +179,10 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
 #endif // REPEATED_DECLARATION
 
 
-#if REPEATED_DECLARATION // repeats P OverlayPagesAdvancedColorShading_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesAdvancedColorShading_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool OverlayPagesAdvancedColorShading_Default { get { return true; } }
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P OverlayPagesAdvancedColorShading kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P OverlayPagesAdvancedColorShading kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool OverlayPagesAdvancedColorShading {
     get { return this.Get(KEY_OVERLAY_PAGES_ADVANCED_COLOR_SHADING, true); }
     set { this.Set(KEY_OVERLAY_PAGES_ADVANCED_COLOR_SHADING, value); }
@@ -190,7 +190,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
 #endif // REPEATED_DECLARATION
 
 
-#if REPEATED_DECLARATION // repeats P ShowManualAlignPoints_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P ShowManualAlignPoints_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool ShowManualAlignPoints_Default {
     // Default : true
     get { return true; }
@@ -227,7 +227,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// round-trip exactly; for example 3 is written as 3f and read back as 3. Larger counts can come
   /// back as a neighbouring integer.
   /// </summary>
-#if REPEATED_DECLARATION // repeats P OffsetCopies kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P OffsetCopies kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public uint OffsetCopies {
     // Default : APreferences.DEFAULT_OFFSET_COPIES
     get { return (uint)this.Get(APreferences.KEY_OFFSET_COPIES, (float)APreferences.DEFAULT_OFFSET_COPIES); }
@@ -240,7 +240,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     // Default : APreferences.DEFAULT_OFFSET_DISTANCE
     get { return APreferences.DEFAULT_OFFSET_DISTANCE; }
   }
-#if REPEATED_DECLARATION // repeats P OffsetDistance kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P OffsetDistance kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public float OffsetDistance {
     // Default : APreferences.DEFAULT_OFFSET_DISTANCE
     get { return this.Get(APreferences.KEY_OFFSET_DISTANCE, APreferences.DEFAULT_OFFSET_DISTANCE); }
@@ -362,7 +362,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
 
 
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesBlendMode_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesBlendMode_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public BlendModeEnum LayerAddPagesBlendMode_Default {
     // Default : BlendModeEnum.Normal
     get { return BlendModeEnum.Normal; }
@@ -372,7 +372,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// Same int storage as the overlay blend mode, but with Normal as the fallback instead of
   /// Multiply.
   /// </summary>
-#if REPEATED_DECLARATION // repeats P LayerAddPagesBlendMode kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesBlendMode kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public BlendModeEnum LayerAddPagesBlendMode {
     // Default : BlendModeEnum.Normal
     get { return (BlendModeEnum)this.Get(APreferences.KEY_LAYER_ADD_PAGES_BLENDMODE, (int)BlendModeEnum.Normal); }
@@ -381,7 +381,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
 #endif // REPEATED_DECLARATION
 
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesDefaultOpacity_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesDefaultOpacity_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public float LayerAddPagesDefaultOpacity_Default {
     // Default : 1f
     get { return 1f; }
@@ -394,13 +394,13 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   }
 
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesIncludeFlattenedMarkups_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesIncludeFlattenedMarkups_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool LayerAddPagesIncludeFlattenedMarkups_Default {
     // Default : false
     get { return false; }
   }
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P LayerAddPagesIncludeFlattenedMarkups kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesIncludeFlattenedMarkups kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool LayerAddPagesIncludeFlattenedMarkups {
     // Default : false
     get { return this.Get(APreferences.KEY_LAYER_ADD_PAGES_INCLUDE_FLATTENED_MARKUPS, false); }
@@ -464,13 +464,13 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   }
 
 
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetUnits_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetUnits_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public int LayerAddPagesOffsetUnits_Default {
     // Default : 0
     get { return 0; }
   }
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetUnits kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetUnits kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public int LayerAddPagesOffsetUnits {
     // Default : 0
     get { return this.Get(KEY_LAYER_ADD_PAGES_OFFSET_UNITS, 0); }
@@ -511,7 +511,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     set { this.Set(APreferences.KEY_LAYER_ADD_PAGES_OFFSET_Y_FROM, (int)value); }
   }
 
-#if REPEATED_DECLARATION // repeats P ShowStudioAgreement_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P ShowStudioAgreement_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool ShowStudioAgreement_Default {
     get { return true; }
   }
@@ -525,14 +525,14 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// Both cache strings fall back to empty and have no _Default twin. An empty result means nothing
   /// has been cached under the key.
   /// </summary>
-#if REPEATED_DECLARATION // repeats P StudioServerCache kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioServerCache kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public string StudioServerCache {
     get { return this.Get(APreferences.KEY_STUDIO_CACHE, ""); }
     set { this.Set(APreferences.KEY_STUDIO_CACHE, value); }
   }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioSDKServerCache kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioSDKServerCache kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public string StudioSDKServerCache {
     get { return this.Get(APreferences.KEY_STUDIOSDK_CACHE, ""); }
     set { this.Set(APreferences.KEY_STUDIOSDK_CACHE, value); }
@@ -594,12 +594,12 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   public bool StudioHasNoUrl {
     get { return string.IsNullOrEmpty(this.Get(APreferences.KEY_STUDIO_URL, string.Empty)); }
   }
-#if REPEATED_DECLARATION // repeats P StudioURL_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioURL_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public string StudioURL_Default {
     get { return "collab-prod.example"; }
   }
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P StudioURL kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioURL kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public string StudioURL {
     get { return this.Get(APreferences.KEY_STUDIO_URL, "collab-prod.example"); }
     set { this.Set(APreferences.KEY_STUDIO_URL, value); }
@@ -628,7 +628,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     // Default : true
     get { return true; }
   }
-#if REPEATED_DECLARATION // repeats P StudioToolbarIntegrationOnly kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioToolbarIntegrationOnly kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool StudioToolbarIntegrationOnly {
     // Default : true
     get { return this.Get(APreferences.KEY_STUDIO_TOOLBAR_INTEGRATION_ONLY, true); }
@@ -652,7 +652,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// An empty string means no sort order has been saved. The meaning of any non-empty text is left
   /// to the code that reads it.
   /// </summary>
-#if REPEATED_DECLARATION // repeats P SessionListSortOrder kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P SessionListSortOrder kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public string SessionListSortOrder {
     // Default : empty string
     get { return this.Get(APreferences.KEY_SESSIONLIST_SORTORDER, ""); }
@@ -660,7 +660,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P ProjectListSortOrder kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P ProjectListSortOrder kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public string ProjectListSortOrder {
     // Default : empty string
     get { return this.Get(APreferences.KEY_PROJECTLIST_SORTORDER, ""); }
@@ -668,7 +668,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioCurrentTabViewMode kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioCurrentTabViewMode kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public string StudioCurrentTabViewMode {
     // Default : empty string
     get { return this.Get(APreferences.KEY_STUDIO_CURRENT_TAB_VIEW, ""); }
@@ -722,7 +722,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     set { this.Set(APreferences.KEY_STUDIO_CLOSE_DOCS_WITH_DASHBOARD, value); }
   }
 
-#if REPEATED_DECLARATION // repeats P StudioOpenProjectDocsSplitView kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioOpenProjectDocsSplitView kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool StudioOpenProjectDocsSplitView {
     // Default : true
     get { return this.Get(APreferences.KEY_STUDIO_OPEN_DOCS_SPLIT_VIEW, true); }
@@ -736,7 +736,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     set { this.Set(APreferences.KEY_STUDIO_REQUIRE_OFFLINE_PIN, value); }
   }
 
-#if REPEATED_DECLARATION // repeats P StudioUseMyRevuLoginCredentials kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioUseMyRevuLoginCredentials kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool StudioUseMyRevuLoginCredentials {
     // Default : true
     get { return this.Get(APreferences.KEY_STUDIO_USE_MY_REVU_LOGIN_CREDENTIALS, true); }
@@ -744,7 +744,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P StudioPromptChooseServer kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioPromptChooseServer kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool StudioPromptChooseServer {
     // Default : true
     get { return this.Get(APreferences.KEY_STUDIO_PROMPT_CHOOSE_SERVER, true); }
@@ -755,7 +755,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// <summary>
   /// The fallback constant carries a KEY_ prefix but is passed as the default value, not as a key.
   /// </summary>
-#if REPEATED_DECLARATION // repeats P StudioDashboardSplitRatio kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P StudioDashboardSplitRatio kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public float StudioDashboardSplitRatio {
     get { return this.Get(APreferences.KEY_STUDIO_DASHBOARD_SPLIT_RATIO, APreferences.KEY_STUDIO_DASHBOARD_SPLIT_RATIO_DEFAULT); }
     set { this.Set(APreferences.KEY_STUDIO_DASHBOARD_SPLIT_RATIO, value); }
@@ -869,7 +869,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   public string SessionUserName_Default {
     get { return this.UserName; }
   }
-#if REPEATED_DECLARATION // repeats P SessionUserName kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P SessionUserName kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public string SessionUserName {
     get { return this.Get(APreferences.KEY_SESSION_USER_NAME, this.SessionUserName_Default); }
     set { this.Set(APreferences.KEY_SESSION_USER_NAME, value); }
@@ -887,7 +887,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
 	/// instance. With the flag off, or on any exception, the getter returns an empty string, so
 	/// callers cannot tell "nothing saved" from "read failed".
 	/// </summary>
-#if REPEATED_DECLARATION // repeats P SessionUserPassword kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P SessionUserPassword kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
 	public string SessionUserPassword {
 		// Default : empty string
 		get {
@@ -966,7 +966,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     // Default : false
     get { return false; }
   }
-#if REPEATED_DECLARATION // repeats P SessionAttendeeAddDocuments kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeAddDocuments kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool SessionAttendeeAddDocuments {
     // Default : false
     get { return this.Get(APreferences.KEY_SESSION_ATTENDEE_ADD_DOCUMENTS, false); }
@@ -982,7 +982,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     // Default : true
     get { return true; }
   }
-#if REPEATED_DECLARATION // repeats P SessionAttendeeLoginPasswordRequired kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P SessionAttendeeLoginPasswordRequired kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool SessionAttendeeLoginPasswordRequired {
     // Default : true
     get { return this.Get(APreferences.KEY_SESSION_ATTENDEE_LOGIN_PASSWORD_REQUIRED, true); }
@@ -1008,7 +1008,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// This instance flag is separate from the Keg flag that SessionUserPassword checks. Changing it
   /// here affects the password only through Keg.
   /// </summary>
-#if REPEATED_DECLARATION // repeats P SessionRememberPassword kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P SessionRememberPassword kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public bool SessionRememberPassword {
     // Default : true
     get { return this.Get(APreferences.KEY_SESSION_REMEMBER_PASSWORD, true); }
@@ -1064,7 +1064,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// Returns a new object on each call, so callers may modify it without affecting later reads or
   /// the stored options.
   /// </summary>
-#if REPEATED_DECLARATION // repeats P MigrateTypewrittenTextOptions_Default kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P MigrateTypewrittenTextOptions_Default kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public MigrateTypewrittenTextOptions MigrateTypewrittenTextOptions_Default
   {
     get { return new MigrateTypewrittenTextOptions(); }
@@ -1075,7 +1075,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// matching field of a freshly constructed default. Editing the returned object changes nothing
   /// stored; assign it back through the setter.
   /// </summary>
-#if REPEATED_DECLARATION // repeats P MigrateTypewrittenTextOptions kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P MigrateTypewrittenTextOptions kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public MigrateTypewrittenTextOptions MigrateTypewrittenTextOptions {
     get {
       MigrateTypewrittenTextOptions defaultoptions = new MigrateTypewrittenTextOptions();
@@ -1111,7 +1111,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     // Default : DEFAULT_DEFAULT_PAGE_WIDTH
     get { return APreferences.DEFAULT_DEFAULT_PAGE_WIDTH; }
   }
-#if REPEATED_DECLARATION // repeats P DefaultPageWidth kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P DefaultPageWidth kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
   public float DefaultPageWidth {
     // Default : DEFAULT_DEFAULT_PAGE_WIDTH
     get { return this.Get(APreferences.KEY_DEFAULT_PAGE_WIDTH, APreferences.DEFAULT_DEFAULT_PAGE_WIDTH); }

@@ -125,7 +125,7 @@ namespace DradeZa
 			}
 		}
 
-#if REPEATED_DECLARATION // repeats P FloorToolScale kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats P FloorToolScale kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		public float FloorToolScale
 		{
 			get
@@ -139,7 +139,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P FloorToolColor kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats P FloorToolColor kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		public BBColor FloorToolColor
 		{
 			get
@@ -153,7 +153,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P UseLooseEdgeSensitivity kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats P UseLooseEdgeSensitivity kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		public APreferences.EdgeSensitivityEnum UseLooseEdgeSensitivity
 		{
 			get
@@ -170,7 +170,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M ConvertEdgeSensitivityToEnum(bool) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M ConvertEdgeSensitivityToEnum(bool) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		private APreferences.EdgeSensitivityEnum ConvertEdgeSensitivityToEnum(bool edgeSensitivity)
 		{
 			return edgeSensitivity ? APreferences.EdgeSensitivityEnum.Low : APreferences.EdgeSensitivityEnum.High;
@@ -181,7 +181,7 @@ namespace DradeZa
 		/// Only Low maps to true. Every other member is saved as false and reads back as High, so a
 		/// third enum member cannot round-trip through this key.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats M ConvertEdgeSensitivityToBool(APreferences.EdgeSensitivityEnum) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M ConvertEdgeSensitivityToBool(APreferences.EdgeSensitivityEnum) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		private bool ConvertEdgeSensitivityToBool(APreferences.EdgeSensitivityEnum edgeSensitivity)
 		{
 			return edgeSensitivity == APreferences.EdgeSensitivityEnum.Low;
@@ -228,7 +228,7 @@ namespace DradeZa
 
 		public APreferences.PhotoDragDropBehaviorEnu PhotoDragDropBehavior_Default => DEFAULT_TABLET_PHOTO_DRAGDROP_BEHAVIOR;
 
-#if REPEATED_DECLARATION // repeats P PhotoDragDropBehavior kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats P PhotoDragDropBehavior kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		public APreferences.PhotoDragDropBehaviorEnu PhotoDragDropBehavior
 		{
 			get
@@ -272,7 +272,7 @@ namespace DradeZa
 
 		public APreferences.CameraToolResolutionEnu VideoToolResolution_Default => DEFAULT_TABLET_VIDEO_RESOLUTION;
 
-#if REPEATED_DECLARATION // repeats P VideoToolResolution kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats P VideoToolResolution kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		public APreferences.CameraToolResolutionEnu VideoToolResolution
 		{
 			get
@@ -289,7 +289,7 @@ namespace DradeZa
 
 		public APreferences.CameraToolResolutionEnu CaptureImageResolution_Default => DEFAULT_CAPTURE_IMAGE_RESOLUTION;
 
-#if REPEATED_DECLARATION // repeats P CaptureImageResolution kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats P CaptureImageResolution kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		public APreferences.CameraToolResolutionEnu CaptureImageResolution
 		{
 			get
@@ -474,7 +474,7 @@ namespace DradeZa
 
 		public string StudioSessionReportSessionID_Default => "";
 
-#if REPEATED_DECLARATION // repeats P StudioSessionReportSessionID kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats P StudioSessionReportSessionID kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		public string StudioSessionReportSessionID
 		{
 			get
@@ -790,7 +790,7 @@ namespace DradeZa
 
 		private static bool s_bLoaded = false;
 
-#if REPEATED_DECLARATION // repeats P USER_DATA_FOLDER kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats P USER_DATA_FOLDER kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		private static readonly string USER_DATA_FOLDER = LocalDirectorySource.GetSpecialFolderPath(BBFolders.AppData);
 #endif // REPEATED_DECLARATION
 
@@ -801,7 +801,7 @@ namespace DradeZa
 		/// summary title, the 3D bounding box flag, the maximum zoom and the invert background
 		/// colour.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats M .cctor() kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M .cctor() kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		static APreferences()
 		{
 			// The user name, culture and region are captured once, on first use of the type. Later

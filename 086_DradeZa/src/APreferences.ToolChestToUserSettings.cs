@@ -43,10 +43,10 @@ namespace DradeZa {
 
         #region Static fields
         //---------------------------------------------------------------------------
-#if REPEATED_DECLARATION // repeats P OS_LABEL kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P OS_LABEL kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         private static readonly string OS_LABEL = "";
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P s_bLoaded kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P s_bLoaded kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         private static bool s_bLoaded = false;
 #endif // REPEATED_DECLARATION
         private static readonly string USER_DATA_FOLDER = LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBUserData);
@@ -54,7 +54,7 @@ namespace DradeZa {
         /// <summary>
         /// After the directory transition, we need to convert direction preferences once if we were ever on 21.1.
         /// </summary>
-#if REPEATED_DECLARATION // repeats P TransitionDirectionConversionNeeded kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P TransitionDirectionConversionNeeded kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public static bool TransitionDirectionConversionNeeded { get; set; } = false; //2069
 #endif // REPEATED_DECLARATION
         #endregion
@@ -223,41 +223,41 @@ namespace DradeZa {
 
         #region ToolChest
         //---------------------------------------------------------------------------
-#if REPEATED_DECLARATION // repeats P ToolChestColumn0Width_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P ToolChestColumn0Width_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int ToolChestColumn0Width_Default => DEFAULT_TOOLCHEST_COLUMN0_WIDTH;
 #endif // REPEATED_DECLARATION
         /// <summary>
         /// Both the getter and the default return the constant, so this width is never read from or
         /// written to the store.
         /// </summary>
-#if REPEATED_DECLARATION // repeats P ToolChestColumn0Width kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P ToolChestColumn0Width kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int ToolChestColumn0Width => DEFAULT_TOOLCHEST_COLUMN0_WIDTH; // Hard coded!
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P ToolChestColumn1Width_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P ToolChestColumn1Width_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int ToolChestColumn1Width_Default => 120;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P ToolChestColumn1Width kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P ToolChestColumn1Width kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int ToolChestColumn1Width {
             get => Get(KEY_TOOLCHEST_COLUMN1_WIDTH, 120);
             set => Set(KEY_TOOLCHEST_COLUMN1_WIDTH, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P ToolChestColumn2Width_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P ToolChestColumn2Width_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int ToolChestColumn2Width_Default => 120;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P ToolChestColumn2Width kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P ToolChestColumn2Width kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int ToolChestColumn2Width {
             get => Get(KEY_TOOLCHEST_COLUMN2_WIDTH, 120);
             set => Set(KEY_TOOLCHEST_COLUMN2_WIDTH, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P ToolChestColumn3Width_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P ToolChestColumn3Width_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int ToolChestColumn3Width_Default => DEFAULT_TOOLCHEST_COLUMN3_WIDTH;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P ToolChestColumn3Width kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P ToolChestColumn3Width kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int ToolChestColumn3Width {
             get => Get(KEY_TOOLCHEST_COLUMN3_WIDTH, DEFAULT_TOOLCHEST_COLUMN3_WIDTH);
             set => Set(KEY_TOOLCHEST_COLUMN3_WIDTH, value);
@@ -267,14 +267,14 @@ namespace DradeZa {
 
         #region WallTool
         //---------------------------------------------------------------------------
-#if REPEATED_DECLARATION // repeats P WallToolScale kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P WallToolScale kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public float WallToolScale {
             get => Get(WALL_TOOL_SCALE, 1f);
             set => Set(WALL_TOOL_SCALE, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P WallToolColor kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P WallToolColor kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public BBColor WallToolColor {
             // The colour is stored as a packed ARGB integer and rebuilt on each read.
             get => BBColor.FromArgb(Get(WALL_TOOL_COLOR, DEFAULT_WALL_TOOL_COLOR));
@@ -325,14 +325,14 @@ namespace DradeZa {
         /// <summary>
         /// Returns and sets how fast the fill progress indicator moves.
         /// </summary>
-#if REPEATED_DECLARATION // repeats P FillSpeed kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P FillSpeed kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public float FillSpeed {
             get => Get(FILL_SPEED, DEFAULT_FILL_SPEED);
             set => Set(FILL_SPEED, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P RoomExtractionDPI kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P RoomExtractionDPI kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int RoomExtractionDPI {
             get => Get(ROOM_EX_DPI, 300);
             set => Set(ROOM_EX_DPI, value);
@@ -341,7 +341,7 @@ namespace DradeZa {
         /// <summary>
         /// Returns whether the user wants to hide the highlight markups.
         /// </summary>
-#if REPEATED_DECLARATION // repeats P HideMarkups kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P HideMarkups kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool HideMarkups {
             get => Get(HIDE_MARKUPS, true);
             set => Set(HIDE_MARKUPS, value);
@@ -351,7 +351,7 @@ namespace DradeZa {
 
         #region PhotoDragDropBehaviorEnu
 
-#if REPEATED_DECLARATION // repeats P PhotoDragDropBehavior_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P PhotoDragDropBehavior_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public PhotoDragDropBehaviorEnu PhotoDragDropBehavior_Default => DEFAULT_TABLET_PHOTO_DRAGDROP_BEHAVIOR;
 #endif // REPEATED_DECLARATION
         public PhotoDragDropBehaviorEnu PhotoDragDropBehavior {
@@ -374,10 +374,10 @@ namespace DradeZa {
 
         #region CameraToolResolutionEnu
 
-#if REPEATED_DECLARATION // repeats P CameraToolResolution_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P CameraToolResolution_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public CameraToolResolutionEnu CameraToolResolution_Default => DEFAULT_TABLET_CAMERA_RESOLUTION;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P CameraToolResolution kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P CameraToolResolution kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public CameraToolResolutionEnu CameraToolResolution {
             // The getter returns the cached field, not the store. The setter updates both, so
             // setting a value here and setting it directly on the store are not equivalent.
@@ -389,7 +389,7 @@ namespace DradeZa {
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P VideoToolResolution_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P VideoToolResolution_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public CameraToolResolutionEnu VideoToolResolution_Default => DEFAULT_TABLET_VIDEO_RESOLUTION;
 #endif // REPEATED_DECLARATION
         public CameraToolResolutionEnu VideoToolResolution {
@@ -402,7 +402,7 @@ namespace DradeZa {
             }
         }
 
-#if REPEATED_DECLARATION // repeats P CaptureImageResolution_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P CaptureImageResolution_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public CameraToolResolutionEnu CaptureImageResolution_Default => DEFAULT_CAPTURE_IMAGE_RESOLUTION;
 #endif // REPEATED_DECLARATION
         public CameraToolResolutionEnu CaptureImageResolution {
@@ -419,10 +419,10 @@ namespace DradeZa {
 
         #region CameraToolReverseOnPortrait
 
-#if REPEATED_DECLARATION // repeats P CameraToolReverseOnPortrait_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P CameraToolReverseOnPortrait_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool CameraToolReverseOnPortrait_Default => false;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P CameraToolReverseOnPortrait kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P CameraToolReverseOnPortrait kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool CameraToolReverseOnPortrait {
             get => Get(KEY_TABLET_CAMERA_REVERSE_ON_PORTRAIT, false);
             set => Set(KEY_TABLET_CAMERA_REVERSE_ON_PORTRAIT, value);
@@ -433,10 +433,10 @@ namespace DradeZa {
 
         #region CameraDevice
 
-#if REPEATED_DECLARATION // repeats P CameraDevice_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P CameraDevice_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public string CameraDevice_Default => "";
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P CameraDevice kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P CameraDevice kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public string CameraDevice {
             get => Get(KEY_CAMERA_DEVICE, "");
             set => Set(KEY_CAMERA_DEVICE, value);
@@ -447,10 +447,10 @@ namespace DradeZa {
 
         #region CameraMode
 
-#if REPEATED_DECLARATION // repeats P CameraMode_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P CameraMode_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int CameraMode_Default => 0;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P CameraMode kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P CameraMode kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int CameraMode {
             get => Get(KEY_CAMERA_MODE, 0);
             set => Set(KEY_CAMERA_MODE, value);
@@ -460,90 +460,90 @@ namespace DradeZa {
         #endregion CameraMode
         #region Batchmatch settings
         //-----------------------------------------------------------------------------
-#if REPEATED_DECLARATION // repeats P BatchMatchCapsSensitive_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchCapsSensitive_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchCapsSensitive_Default => false;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P BatchMatchCapsSensitive kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchCapsSensitive kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchCapsSensitive {
             get => Get(KEY_BATCHMATCH_CAPS_SENSITIVE, false);
             set => Set(KEY_BATCHMATCH_CAPS_SENSITIVE, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P BatchMatchTypeIndex_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchTypeIndex_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int BatchMatchTypeIndex_Default => 0;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P BatchMatchTypeIndex kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchTypeIndex kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int BatchMatchTypeIndex {
             get => Get(KEY_BATCHMATCH_TYPE_INDEX, 0);
             set => Set(KEY_BATCHMATCH_TYPE_INDEX, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetMode_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetMode_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int BatchMatchSlipSheetMode_Default => 1;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetMode kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetMode kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int BatchMatchSlipSheetMode {
             get => Get(KEY_BATCHMATCH_SLIPSHEET_MODE, 1);
             set => Set(KEY_BATCHMATCH_SLIPSHEET_MODE, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetCopyMarkups_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetCopyMarkups_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetCopyMarkups_Default => true;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetCopyMarkups kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetCopyMarkups kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetCopyMarkups {
             get => Get(KEY_BATCHMATCH_SLIPSHEET_COPY_MARKUPS, true);
             set => Set(KEY_BATCHMATCH_SLIPSHEET_COPY_MARKUPS, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetUnflattenBeforeCopy_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetUnflattenBeforeCopy_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetUnflattenBeforeCopy_Default => true;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetUnflattenBeforeCopy kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetUnflattenBeforeCopy kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetUnflattenBeforeCopy {
             get => Get(KEY_BATCHMATCH_SLIPSHEET_UNFLATTEN_BEFORE_COPY, true);
             set => Set(KEY_BATCHMATCH_SLIPSHEET_UNFLATTEN_BEFORE_COPY, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetFlattenAfterCopy_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetFlattenAfterCopy_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetFlattenAfterCopy_Default => false;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetFlattenAfterCopy kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetFlattenAfterCopy kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetFlattenAfterCopy {
             get => Get(KEY_BATCHMATCH_SLIPSHEET_FLATTEN_AFTER_COPY, false);
             set => Set(KEY_BATCHMATCH_SLIPSHEET_FLATTEN_AFTER_COPY, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetStampRevisions_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetStampRevisions_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetStampRevisions_Default => true;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetStampRevisions kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetStampRevisions kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetStampRevisions {
             get => Get(KEY_BATCHMATCH_SLIPSHEET_STAMP_REVISIONS, true);
             set => Set(KEY_BATCHMATCH_SLIPSHEET_STAMP_REVISIONS, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P BatchMatchMinExpectedLabelLength_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchMinExpectedLabelLength_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int BatchMatchMinExpectedLabelLength_Default => 4;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P BatchMatchMinExpectedLabelLength kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchMinExpectedLabelLength kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int BatchMatchMinExpectedLabelLength {
             get => Get(KEY_BATCHMATCH_MIN_EXPECTED_LABEL_LENGTH, 4);
             set => Set(KEY_BATCHMATCH_MIN_EXPECTED_LABEL_LENGTH, value);
         }
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetInsertRedirectDestinations_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetInsertRedirectDestinations_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetInsertRedirectDestinations_Default => true;
 #endif // REPEATED_DECLARATION
-#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetInsertRedirectDestinations kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P BatchMatchSlipSheetInsertRedirectDestinations kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public bool BatchMatchSlipSheetInsertRedirectDestinations {
             get => Get(KEY_BATCHMATCH_SLIPSHEET_INSERT_REDIRECT_DESTINATIONS, true);
             set => Set(KEY_BATCHMATCH_SLIPSHEET_INSERT_REDIRECT_DESTINATIONS, value);
@@ -552,7 +552,7 @@ namespace DradeZa {
         #endregion
         #region StudioSessionReport
 
-#if REPEATED_DECLARATION // repeats P StudioSessionReportSessionID_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P StudioSessionReportSessionID_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public string StudioSessionReportSessionID_Default => "";
 #endif // REPEATED_DECLARATION
         public string StudioSessionReportSessionID {
@@ -561,7 +561,7 @@ namespace DradeZa {
             set => Set(KEY_SESSION_REPORT_SESSION_ID, value);
         }
 
-#if REPEATED_DECLARATION // repeats P StudioSessionReportReportType_Default kept in 086_DradeZa/src/APreferences.11.cs
+#if REPEATED_DECLARATION // repeats P StudioSessionReportReportType_Default kept in 086_DradeZa/src/APreferences.ToolChestToFonts.cs
         public int StudioSessionReportReportType_Default => 0;
 #endif // REPEATED_DECLARATION
         #endregion
@@ -738,7 +738,7 @@ namespace DradeZa {
             // getters can read them back whatever the current culture is.
             s_oDictionary[pKey] = pValue.ToString(PDFUtil.NFI);
         }
-#if REPEATED_DECLARATION // repeats M Set(string,bool) kept in 086_DradeZa/src/APreferences.10.cs
+#if REPEATED_DECLARATION // repeats M Set(string,bool) kept in 086_DradeZa/src/APreferences.UserSettings.cs
         protected void Set(string pKey, bool pValue) {
             s_oDictionary[pKey] = pValue.ToString();
         }

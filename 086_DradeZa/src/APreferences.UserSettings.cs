@@ -367,7 +367,7 @@ namespace DradeZa
 				pXmlTextWriter.WriteEndElement();
 		}
 
-#if REPEATED_DECLARATION // repeats M Import(string) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Import(string) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		public PreferenceImportResultEnu Import(string pFileName)
 		{
 			try
@@ -447,7 +447,7 @@ namespace DradeZa
 		/// text, not just in its own field. Empty values are skipped because string.Replace throws
 		/// on an empty search string. A parse failure propagates to the caller.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats M StripServerCacheData(string) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M StripServerCacheData(string) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		private string StripServerCacheData(string studioServerCacheData)
 		{
 			var cachedJObj = JSONObject.ParseJSON(studioServerCacheData);
@@ -483,7 +483,7 @@ namespace DradeZa
 		/// </summary>
 		/// <param name="pFileName"></param>
 		/// <returns>true on success</returns>
-#if REPEATED_DECLARATION // repeats M Export(string) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Export(string) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		public bool Export(string pFileName)
 		{
 			try
@@ -525,28 +525,28 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M Contains(string) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Contains(string) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected bool Contains(string pKey)
 		{
 			return s_oDictionary.ContainsKey(pKey);
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M Remove(string) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Remove(string) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected bool Remove(string pKey)
 		{
 			return s_oDictionary.Remove(pKey);
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M Set(string,string) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Set(string,string) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected void Set(string pKey, string pValue)
 		{
 			s_oDictionary[pKey] = pValue;
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M Set(string,int) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Set(string,int) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected void Set(string pKey, int pValue)
 		{
 			s_oDictionary[pKey] = pValue.ToString(PDFUtil.NFI);
@@ -559,14 +559,14 @@ namespace DradeZa
 			s_oDictionary[pKey] = pValue.ToString();
 		}
 
-#if REPEATED_DECLARATION // repeats M Set(string,float) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Set(string,float) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected void Set(string pKey, float pValue)
 		{
 			s_oDictionary[pKey] = pValue.ToString(PDFUtil.NFI);
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M Get(string,string) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Get(string,string) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected string Get(string pKey, string pDefault)
 		{
 			string stValue;
@@ -577,7 +577,7 @@ namespace DradeZa
 		/// <summary>
 		/// A missing or unparseable value returns the default and never throws.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats M Get(string,int) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Get(string,int) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected int Get(string pKey, int pDefault)
 		{
 			string stValue;
@@ -586,7 +586,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M GetNullable(string,int?) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M GetNullable(string,int?) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected int? GetNullable(string pKey, int? pDefault)
 		{
 			string stValue;
@@ -595,7 +595,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M Get(string,short) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Get(string,short) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected short Get(string pKey, short pDefault)
 		{
 			string stValue;
@@ -604,7 +604,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M Get(string,bool) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Get(string,bool) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected bool Get(string pKey, bool pDefault)
 		{
 			string stValue;
@@ -613,7 +613,7 @@ namespace DradeZa
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M Get(string,float) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Get(string,float) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected float Get(string pKey, float pDefault)
 		{
 			string stValue;
@@ -627,7 +627,7 @@ namespace DradeZa
 		/// Only the upper bound is checked. A value above pMax gives pDefault, and any value at or
 		/// below it passes unchanged.
 		/// </summary>
-#if REPEATED_DECLARATION // repeats M Limit(int,int,int) kept in 086_DradeZa/src/APreferences.3.2.cs
+#if REPEATED_DECLARATION // repeats M Limit(int,int,int) kept in 086_DradeZa/src/APreferences.ToolChestToUserSettings.cs
 		protected int Limit(int pVal, int pMax, int pDefault)
 		{
 			return (pVal <= pMax) ? pVal : pDefault;

@@ -4420,7 +4420,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     /// <summary>
     /// Default value for key.
     /// </summary>
-#if REPEATED_DECLARATION // repeats P DEFAULT_LAYER_ADD_PAGES_BLENDMODE kept in 086_DradeZa/src/APreferences.2.2.cs
+#if REPEATED_DECLARATION // repeats P DEFAULT_LAYER_ADD_PAGES_BLENDMODE kept in 086_DradeZa/src/APreferences.OverlayPagesToAutoMarkOCR.cs
     private const Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum DEFAULT_LAYER_ADD_PAGES_BLENDMODE = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 #endif // REPEATED_DECLARATION
 

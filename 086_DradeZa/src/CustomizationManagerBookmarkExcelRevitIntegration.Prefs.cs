@@ -274,7 +274,7 @@ namespace DradeZa
             ErrorException,
         }
 
-#if REPEATED_DECLARATION // repeats P PreferenceSharePointAuthMode kept in 086_DradeZa/src/APreferences.3.cs
+#if REPEATED_DECLARATION // repeats P PreferenceSharePointAuthMode kept in 086_DradeZa/src/APreferences.DMSSharePointToExport.cs
         public enum PreferenceSharePointAuthMode
         {
             Legacy = 0,
@@ -334,7 +334,7 @@ namespace DradeZa
             Unlimited = -1,
             f25 = 25 // appended: 25 frames a second (each member's value is its rate)
         }
-#if REPEATED_DECLARATION // repeats P WheelModeEnum kept in 086_DradeZa/src/APreferences.9.cs
+#if REPEATED_DECLARATION // repeats P WheelModeEnum kept in 086_DradeZa/src/APreferences.DefaultPageToEncryptionLevel.cs
         public enum WheelModeEnum { Isolate, Build, Select }
 #endif // REPEATED_DECLARATION
 

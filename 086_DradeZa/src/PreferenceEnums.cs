@@ -148,7 +148,7 @@ namespace DradeZa
 namespace Mirilix.Types.Core.Enums
 {
     /// <summary>Page size of a markup summary report as the newer preference code names it. The
-    /// same key's metric default is 4 in the other copies (034, APreferences.11.cs), Letter 0.</summary>
+    /// same key's metric default is 4 in the other copies (034, APreferences.ToolChestToFonts.cs), Letter 0.</summary>
     public enum PageSizeOption
     {
         Letter = 0,

@@ -2,7 +2,7 @@ using System;
 
 namespace Mirilix.Core.XFA.PictureClause
 {
-	// HelperOperations.2.cs and TimeHelper.cs call the first two helpers; InputParser calls matchAnyCharacter
+	// HelperOperations.Current.cs and TimeHelper.cs call the first two helpers; InputParser calls matchAnyCharacter
 	// and matchAnyCharacterReversed for the "?" global token.
 	public static partial class HelperOperations
 	{

@@ -1,4 +1,4 @@
-// splitAndObserveInput and outputFormatAfterRadix, which NumericFormatter.2.cs calls:
+// splitAndObserveInput and outputFormatAfterRadix, which NumericFormatter.FSharpClosures.cs calls:
 //  - splitAndObserveInput: only numbers are accepted (en-US number rules, else FormatException) and the text is
 //    split at the first decimal point into (before, after, radix present).
 //  - outputFormatAfterRadix: the fraction-side twin of outputFormatNumToken. The fraction digits come in reading order,

@@ -1,11 +1,11 @@
-// The picture-clause parser: the grammar of the Parser module's FParsec forms (Parser.cs, Parser.2.cs,
+// The picture-clause parser: the grammar of the Parser module's FParsec forms (Parser.cs, Parser.StaticConstructor.cs,
 // parser_pictureclause_CS.cs here, Parser.cs in 206_Mirilix), read with a plain backtracking reader:
 //  - token tables, literal sets and predefined names as 206_Mirilix's Parser.cs sets them up (longer tokens first);
 //  - shared tokens: a quoted comment ('text', '' for a quote), a global token (? * +), a literal of the category;
 //  - a simple clause is tried as text, num, date, time, null, zero in that order and must take the whole input;
 //  - keyword forms date{..} time{..} num{..} text{..} null{..} zero{..} (one category, literals between them),
 //    mixed date{..}/time{..} compounds, predefined names (date.short{} ...), locale forms (date(fr_FR){..},
-//    date.short(fr_FR){}), and alternates joined by "|"; pictureClause tries them in Parser.2.cs's order.
+//    date.short(fr_FR){}), and alternates joined by "|"; pictureClause tries them in Parser.StaticConstructor.cs's order.
 // Callers: PictureClauseParser (Parser.test with textPictureClause / numPictureClause / datePictureClause /
 // timePictureClause / pictureClause), OutputFormatter, InputParser and TranslatePredefined (Parser.test(pictureClause)).
 // A pattern that none of the forms accepts is a FormatException, which PictureClauseParser's callers treat as

@@ -172,7 +172,7 @@ namespace SelviDex
 		}
 
 		// The four-argument form for an application page setup, named by its file and name
-		// (GUI/PageSetupBase.2.cs and Batch/BatchCommandManagerRedux.cs call it). It keeps the two under the
+		// (GUI/PageSetupBase.WholeClass.cs and Batch/BatchCommandManagerRedux.cs call it). It keeps the two under the
 		// keys the AutoCAD page-setup tab (094) reads them from, then initializes by type as the
 		// two-argument form does.
 		public virtual bool Initialize(ANativeDoc pNativeDoc, pbPageSetupTypeEnu pPageSetupType, string pFileName, string pName)

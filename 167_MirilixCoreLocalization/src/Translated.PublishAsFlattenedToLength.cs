@@ -15,7 +15,7 @@ namespace Mirilix.Core.Localization
 		/// Mirilix helps improve our products by automatically sending usage data to us. 
 		/// Do you agree to participate?
 		/// </summary>
-		// Repeat: Translated.15.cs declares this member, reading the translated resource; built once there.
+		// Repeat: Translated.FlattenPolylineToHiddenPrintable.cs declares this member, reading the translated resource; built once there.
 		// public string StrHelpMirilixImproveByAutomaticallySendingUsageData { get; } = $"{nameof(StrHelpMirilixImproveByAutomaticallySendingUsageData)} - Backport From Translation Package";
 
 		/// <summary>

@@ -6,7 +6,7 @@ namespace Mirilix.Interop.acad
 {
     #region Context ID's
     //8D12A15C-0373-4ADF-A96F-F7C591873E6E
-#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.9.cs; built there once
+#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.IAcadSplineToSweptSurface.cs; built there once
     [System.Runtime.InteropServices.Guid("8D12A15C-0373-4ADF-A96F-F7C591873E6E")]
     public interface IAcadSubEntity
     {
@@ -204,7 +204,7 @@ namespace Mirilix.Interop.acad
 
     #region Context ID's
     //E1AB8D4E-4EC9-4D1E-B4F9-13EEC5098487
-#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.9.cs; built there once
+#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.IAcadSplineToSweptSurface.cs; built there once
     [System.Runtime.InteropServices.Guid("E1AB8D4E-4EC9-4D1E-B4F9-13EEC5098487")]
     public interface IAcadSubEntSolidFace
     {
@@ -387,7 +387,7 @@ namespace Mirilix.Interop.acad
 
     #region Context ID's
     //F89008FD-424A-41C5-AB1B-36B09DEF1143
-#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.9.cs; built there once
+#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.IAcadSplineToSweptSurface.cs; built there once
     [System.Runtime.InteropServices.Guid("F89008FD-424A-41C5-AB1B-36B09DEF1143")]
     public interface IAcadSubEntSolidEdge
     {
@@ -550,7 +550,7 @@ namespace Mirilix.Interop.acad
 
     #region Context ID's
     //DD5E8531-612A-4FAC-9708-16A2B46A3C13
-#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.9.cs; built there once
+#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.IAcadSplineToSweptSurface.cs; built there once
     [System.Runtime.InteropServices.Guid("DD5E8531-612A-4FAC-9708-16A2B46A3C13")]
     public interface IAcadSubEntSolidVertex
     {

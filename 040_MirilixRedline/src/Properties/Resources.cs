@@ -23,7 +23,7 @@ namespace Mirilix.Redline.Properties {
         /// ResourceManager, which then uses the current thread's CurrentUICulture.
         /// </summary>
         private static global::System.Globalization.CultureInfo resourceCulture;
-        // Resources.3.Designer.cs, Resources.5.Designer.cs and Resources.Designer.cs read the culture under this name
+        // Resources.CutPagesToEditProperties.Designer.cs, Resources.LoggedOutToRemotePackageWaiting.Designer.cs and Resources.Designer.cs read the culture under this name
         private static global::System.Globalization.CultureInfo fzi => resourceCulture;
         
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]

@@ -15,7 +15,7 @@ namespace DradeZa.JavaScript
 {
 	public partial class JSApp
 	{
-#if REPEATED_DECLARATION // repeats P Checkbox kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats P Checkbox kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public class Checkbox
 		{
 			public String cMsg;
@@ -24,11 +24,11 @@ namespace DradeZa.JavaScript
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats P m_oContext kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats P m_oContext kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		AJavaScriptContext m_oContext;
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M .ctor(AJavaScriptContext) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M .ctor(AJavaScriptContext) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public JSApp( AJavaScriptContext pContext )
 		{
 			m_oContext = pContext;
@@ -243,7 +243,7 @@ namespace DradeZa.JavaScript
 			return result;
 		}
 
-#if REPEATED_DECLARATION // repeats M beep(int) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M beep(int) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public void beep( int nType = 4 )
 		{
 			PDFFactory.Worker.GetJSAppProvider().Beep( nType );
@@ -277,14 +277,14 @@ namespace DradeZa.JavaScript
 			return PDFFactory.Worker.GetJSAppProvider().ExecDialog( this, monitor, inheritDialog, parentDoc );
 		}
 
-#if REPEATED_DECLARATION // repeats M execMenuItem(string) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M execMenuItem(string) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public Boolean execMenuItem( string command )
 		{
 			return PDFFactory.Worker.GetJSAppProvider().ExecuteCommand( m_oContext, command );
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M getNthPluginName(object[]) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M getNthPluginName(object[]) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public object getNthPluginName( params object[] a )
 		{
 			throw new JSError( JSErrorEnum.FeatureNotAllowed );
@@ -319,7 +319,7 @@ namespace DradeZa.JavaScript
 			return result;
 		}
 
-#if REPEATED_DECLARATION // repeats M getString(string,string) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M getString(string,string) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public string getString(string key1, string key2)
 		{
 			string value = "";
@@ -374,14 +374,14 @@ namespace DradeZa.JavaScript
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M goBack() kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M goBack() kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public void goBack()
 		{
 			PDFFactory.Worker.GetJSAppProvider().PreviousView();
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M goForward() kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M goForward() kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public void goForward()
 		{
 			PDFFactory.Worker.GetJSAppProvider().NextView();
@@ -389,7 +389,7 @@ namespace DradeZa.JavaScript
 #endif // REPEATED_DECLARATION
 
 		//* Launch a well formed hyperlink
-#if REPEATED_DECLARATION // repeats M launchURL(String,bool) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M launchURL(String,bool) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public void launchURL( String url, bool newFrame = false )
 		{
 			PDFFactory.Worker.GetJSAppProvider().LaunchURL( m_oContext, url );
@@ -409,7 +409,7 @@ namespace DradeZa.JavaScript
 			);
 		}
 
-#if REPEATED_DECLARATION // repeats M mailMsg(bool,String,String,String,String,String) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M mailMsg(bool,String,String,String,String,String) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public bool mailMsg( bool bUI, String cTo = null, String cCc = null, String cBcc = null, String cSubject = null, String cMsg = null )
 		{
 			return PDFFactory.Worker.GetJSAppProvider().Mail( bUI, cTo, cCc, cBcc, cSubject, cMsg );
@@ -461,7 +461,7 @@ namespace DradeZa.JavaScript
 			return PDFFactory.Worker.GetJSAppProvider().Open( m_oContext, parentDoc, cPath, bHidden, cDest )?.Proxy;
 		}
 
-#if REPEATED_DECLARATION // repeats M popUpMenu(object[]) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M popUpMenu(object[]) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public String popUpMenu( params object[] args )
 		{
 			return PDFFactory.Worker.GetJSAppProvider().PopUpMenu( args );
@@ -469,14 +469,14 @@ namespace DradeZa.JavaScript
 #endif // REPEATED_DECLARATION
 
 		//* A scripting alternative to popUpMenu(). The received text string is the menu item’s cExec string, which is passed to a call to execMenuItem.
-#if REPEATED_DECLARATION // repeats M popUpMenuEx(object[]) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M popUpMenuEx(object[]) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public String popUpMenuEx(params object[] args)
 		{
 			return PDFFactory.Worker.GetJSAppProvider().PopupMenuEx(args);
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M response(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M response(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public String response( ScriptObject alertObject )
 		{
 			return response(
@@ -489,7 +489,7 @@ namespace DradeZa.JavaScript
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M response(string,string,string,bool,string) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M response(string,string,string,bool,string) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public string response(string cQuestion, string cTitle = null, string cDefault = "", bool bPassword = false, string cLabel = "")
 		{
 			cQuestion = cQuestion.Replace("\r\n", "\n").Replace("\n", "\r\n");
@@ -512,14 +512,14 @@ namespace DradeZa.JavaScript
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M setInterval(String,int) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M setInterval(String,int) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public ScriptObject setInterval( String script, int milliseconds )
 		{
 			return ProcessSetInterval( script, milliseconds, false );
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M setTimeOut(String,int) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M setTimeOut(String,int) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public ScriptObject setTimeOut( String script, int milliseconds )
 		{
 			return ProcessSetInterval( script, milliseconds, true );
@@ -534,14 +534,14 @@ namespace DradeZa.JavaScript
 			return jst.Proxy = m_oContext.SetInterval( jst );
 		}
 
-#if REPEATED_DECLARATION // repeats M beginPriv() kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M beginPriv() kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public void beginPriv()
 		{
 			m_oContext.RaisePrivileges();
 		}
 #endif // REPEATED_DECLARATION
 
-#if REPEATED_DECLARATION // repeats M endPriv() kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M endPriv() kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public void endPriv()
 		{
 			m_oContext.LowerPrivileges();
@@ -560,7 +560,7 @@ namespace DradeZa.JavaScript
 			return m_oContext.TrustFunction( func );
 		}
 
-#if REPEATED_DECLARATION // repeats M trustPropagatorFunction(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
+#if REPEATED_DECLARATION // repeats M trustPropagatorFunction(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.Methods.cs
 		public ScriptObject trustPropagatorFunction( ScriptObject func )
 		{
 			if ( m_oContext.HasPrivileges( allowEscalation: false, trusted: true ) == false )

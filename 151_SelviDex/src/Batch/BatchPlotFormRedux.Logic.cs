@@ -1,5 +1,5 @@
 // The third piece of BatchPlotFormRedux, beside BatchPlotFormRedux.cs (drag-and-drop and status handlers)
-// and BatchPlotFormRedux.2.cs (the designer half): the constructor that Batch/BatchCommandManagerRedux.cs
+// and BatchPlotFormRedux.Designer.cs (the designer half): the constructor that Batch/BatchCommandManagerRedux.cs
 // calls (new BatchPlotFormRedux(this), then IsAutocad, ProcessBatchWizard(true) and ShowDialog in its Show
 // loop), the other IBatchPlotForm members, the controls the designer half fills, the handlers it wires and
 // the state they share. Each does what its name and menu text say by handing the work to the manager (the
@@ -59,7 +59,7 @@ public partial class BatchPlotFormRedux : Form, IBatchPlotForm
 
 	#endregion
 
-	#region Designer fields (filled by InitializeComponent in BatchPlotFormRedux.2.cs)
+	#region Designer fields (filled by InitializeComponent in BatchPlotFormRedux.Designer.cs)
 
 	private MenuStrip m_oMenuStrip;
 	private ToolStripMenuItem fileToolStripMenuItem;

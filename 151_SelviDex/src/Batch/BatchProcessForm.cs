@@ -1,4 +1,4 @@
-// Its caller, BatchCommandManagerRedux (and its other copy BatchCommandManagerRedux.2.cs), creates
+// Its caller, BatchCommandManagerRedux (and its other copy BatchCommandManagerRedux.OlderForm.cs), creates
 // one, fills it with the command queue before the run (ShowStatus), names the command in progress
 // (UpdateStatus), counts each command done (FinishItem), asks after each command whether the user
 // cancelled (Check: true stops the rest of the batch) and hides it at the end.

@@ -108,7 +108,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         /// <summary>
         /// Last dim value we used to award the palette.
         /// </summary>
-        private DradeZa.PDFGraphics.DimParams m_oAlaisPaletteLastDimParams; // the dim parameters (086 DrawImageNormal2.2.cs compares them whole)
+        private DradeZa.PDFGraphics.DimParams m_oAlaisPaletteLastDimParams; // the dim parameters (086 DrawImageNormal2.DrawToFast.cs compares them whole)
 
         /// <summary>
         /// The alaised palette we cache.

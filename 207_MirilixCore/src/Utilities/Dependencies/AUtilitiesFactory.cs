@@ -71,7 +71,7 @@ namespace Mirilix.Core.Utilities.Dependencies
             string pContents, string pMediType, int pOverrideTimeout = -1);
 
         /// <summary>
-        /// Creates a POST web request (IUtilitiesFactory.2.cs names it). The proxy follows WebUtil.ProxyRequired; the user agent is set for HTTP requests;
+        /// Creates a POST web request (IUtilitiesFactory.OlderForm.cs names it). The proxy follows WebUtil.ProxyRequired; the user agent is set for HTTP requests;
         /// timeout and content length are set only when positive.
         /// </summary>
         public virtual System.Net.WebRequest CreateWebRequest(Uri pUri, string pOverrideUserAgent, int pOverrideTimeout = -1, long pOverrideContentLength = -1L)

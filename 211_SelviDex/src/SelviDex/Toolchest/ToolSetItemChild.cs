@@ -247,7 +247,7 @@ public class ToolSetItemChild: IToolSetItemChild, IDisposable {
 
 }
 
-// Left out of the build: repeats IToolSetItemChild, built from toolchest.3.cs.
+// Left out of the build: repeats IToolSetItemChild, built from toolchest.SequenceConverters.cs.
 #if SELVIDEX_DUPLICATE_COPY
 interface IToolSetItemChild {
     String Id();
@@ -722,7 +722,7 @@ public class UserConfigCollection: IUserConfigCollection, IDisposable {
         
 }
 
-// Left out of the build: repeats IUserConfigCollection, built from toolchest.3.cs.
+// Left out of the build: repeats IUserConfigCollection, built from toolchest.SequenceConverters.cs.
 #if SELVIDEX_DUPLICATE_COPY
 interface IUserConfigCollection {
     

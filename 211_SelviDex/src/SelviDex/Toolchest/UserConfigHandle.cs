@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Diagnostics.CodeAnalysis;
 
 namespace SelviDex.Toolchest {
-// Left out of the build: repeats IUserConfigHandle, built from toolchest.3.cs.
+// Left out of the build: repeats IUserConfigHandle, built from toolchest.SequenceConverters.cs.
 #if SELVIDEX_DUPLICATE_COPY
 public interface IUserConfigHandle {
     Task<ChangeEvent> Changed();

@@ -124,7 +124,7 @@ public record ActionType {
 
 
 
-// Left out of the build: repeats FfiConverterTypeActionType, built from SelviDex.Toolchest.2.cs, whose optional dms/params match the callers (GoToR params may be null).
+// Left out of the build: repeats FfiConverterTypeActionType, built from SelviDex.Toolchest.FfiConverters.cs, whose optional dms/params match the callers (GoToR params may be null).
 #if SELVIDEX_DUPLICATE_COPY
 class FfiConverterTypeActionType : FfiConverterRustBuffer<ActionType> {
     public static FfiConverterTypeActionType INSTANCE = new FfiConverterTypeActionType();
