@@ -227,28 +227,28 @@ namespace Mirilix.Admin.Library
                 {
                     RegistryKey registryKey1 = (RegistryKey)null;
                     RegistryKey registryKey2 = (RegistryKey)null;
-                    RegistryKey registryKey3 = (RegistryKey)null;
-                    RegistryKey registryKey5 = (RegistryKey)null;
-                    RegistryKey registryKey6 = (RegistryKey)null;
-                    RegistryKey registryKey7 = (RegistryKey)null;
-                    RegistryKey registryKey8 = (RegistryKey)null;
-                    string empty1 = string.Empty;
+                    RegistryKey commandKey = (RegistryKey)null;
+                    RegistryKey fdfCommandKey = (RegistryKey)null;
+                    RegistryKey fdfOpenKey = (RegistryKey)null;
+                    RegistryKey fdfShellKey = (RegistryKey)null;
+                    RegistryKey fdfIconKey = (RegistryKey)null;
+                    string installFolder = string.Empty;
                     string pDocIconPath;
-                    string sViewerExePath = this.GetViewerExePath(empty1, out pDocIconPath);
+                    string sViewerExePath = this.GetViewerExePath(installFolder, out pDocIconPath);
                     string path = string.Format(AdminManager.SHORTCUTS_SUFFIX_FMT, (object)AdminManager.DominantRevuVersion);
-                    string str5 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), path, "RevuFDF.ico,0");
+                    string fdfIconPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), path, "RevuFDF.ico,0");
                     // When the viewer executable is missing, no association is touched, so a
                     // broken install cannot be registered as the default.
                     if (!File.Exists(sViewerExePath))
                         return;
-                    string str6 = (string)null;
-                    string str7 = AdminManager.DominantRevuVersion;
+                    string previewHandlerClsid = (string)null;
+                    string dominantVersion = AdminManager.DominantRevuVersion;
                     // Version "2016" uses a fixed preview handler CLSID. Later versions build it
                     // from the year. For example, "17" gives a GUID ending in "DD2017}".
-                    if (str7 == "2016")
-                        str6 = AdminManager.PREV_HANDLER_GUID_CLSID_2016;
+                    if (dominantVersion == "2016")
+                        previewHandlerClsid = AdminManager.PREV_HANDLER_GUID_CLSID_2016;
                     else
-                        str6 = string.Format("{{117045B3-1040-416E-82BD-EC7474DD{0}}}", (object)AdminManager.DominantRevuYear);
+                        previewHandlerClsid = string.Format("{{117045B3-1040-416E-82BD-EC7474DD{0}}}", (object)AdminManager.DominantRevuYear);
                     RegistryKey registryKey9 = Registry.ClassesRoot.CreateSubKey(".pdf");
                     RegistryKey registryKey10 = Registry.ClassesRoot.CreateSubKey(".fdf");
                     bool associationChanged = false;
@@ -266,19 +266,19 @@ namespace Mirilix.Admin.Library
                         else
                             associationChanged = !revuDefaultPdfViewer;
                         registryKey9.SetValue("Content Type", (object)"application/pdf");
-                        RegistryKey registryKey11 = registryKey9.CreateSubKey(AdminManager.REVU_SHELL_KEY);
-                        RegistryKey registryKey12 = registryKey11.CreateSubKey("ShellNew");
+                        RegistryKey pdfRevuShellKey = registryKey9.CreateSubKey(AdminManager.REVU_SHELL_KEY);
+                        RegistryKey pdfShellNewKey = pdfRevuShellKey.CreateSubKey("ShellNew");
                         // The previous .pdf ProgID is saved as OldDefault only on the first switch
                         // to Revu. Otherwise a repeated call would record Revu's own ProgID as the
                         // one to restore.
                         if (!revuDefaultPdfViewer)
                         {
-                            string str8 = (string)registryKey9.GetValue((string)null, (object)"");
-                            if (str8 != "")
-                                registryKey11.SetValue("OldDefault", (object)str8);
+                            string oldPdfProgId = (string)registryKey9.GetValue((string)null, (object)"");
+                            if (oldPdfProgId != "")
+                                pdfRevuShellKey.SetValue("OldDefault", (object)oldPdfProgId);
                         }
-                        registryKey12.Close();
-                        registryKey11.Close();
+                        pdfShellNewKey.Close();
+                        pdfRevuShellKey.Close();
                         registryKey9.SetValue((string)null, (object)AdminManager.REVU_SHELL_KEY);
                         registryKey9.Close();
                         registryKey9 = Registry.ClassesRoot.CreateSubKey(AdminManager.REVU_SHELL_KEY);
@@ -297,48 +297,48 @@ namespace Mirilix.Admin.Library
                         registryKey1.SetValue((string)null, (object)"Open");
                         // Open passes the file and any extra arguments. Print uses /p, and PrintTo
                         // uses /pt with the printer, driver and port placeholders.
-                        string str9 = "\"" + sViewerExePath + "\" \"%1\" %*";
+                        string openCommand = "\"" + sViewerExePath + "\" \"%1\" %*";
                         registryKey2 = registryKey1.CreateSubKey("Open");
-                        registryKey3 = registryKey2.CreateSubKey("Command");
-                        registryKey3.SetValue((string)null, (object)str9);
-                        registryKey3.Close();
+                        commandKey = registryKey2.CreateSubKey("Command");
+                        commandKey.SetValue((string)null, (object)openCommand);
+                        commandKey.Close();
                         registryKey2.Close();
-                        string str10 = "\"" + sViewerExePath + "\" /p \"%1\"";
+                        string printCommand = "\"" + sViewerExePath + "\" /p \"%1\"";
                         registryKey2 = registryKey1.CreateSubKey("Print");
-                        registryKey3 = registryKey2.CreateSubKey("Command");
-                        registryKey3.SetValue((string)null, (object)str10);
-                        registryKey3.Close();
+                        commandKey = registryKey2.CreateSubKey("Command");
+                        commandKey.SetValue((string)null, (object)printCommand);
+                        commandKey.Close();
                         registryKey2.Close();
-                        string str11 = "\"" + sViewerExePath + "\" /pt \"%1\" \"%2\" \"%3\" \"%4\"";
+                        string printToCommand = "\"" + sViewerExePath + "\" /pt \"%1\" \"%2\" \"%3\" \"%4\"";
                         registryKey2 = registryKey1.CreateSubKey("PrintTo");
-                        registryKey3 = registryKey2.CreateSubKey("Command");
-                        registryKey3.SetValue((string)null, (object)str11);
-                        registryKey3.Close();
+                        commandKey = registryKey2.CreateSubKey("Command");
+                        commandKey.SetValue((string)null, (object)printToCommand);
+                        commandKey.Close();
                         registryKey2.Close();
                         registryKey1.Close();
                         registryKey1 = registryKey9.CreateSubKey("shellex");
                         registryKey2 = registryKey1.CreateSubKey("{8895B1C6-B41F-4C1C-A562-0D564250836F}");
-                        registryKey2.SetValue((string)null, (object)str6);
+                        registryKey2.SetValue((string)null, (object)previewHandlerClsid);
                         registryKey2.Close();
                         registryKey1.Close();
                         registryKey9.Close();
-                        string str12 = AdminManager.REG_KEY_APPLICATIONS_REVU;
-                        registryKey9 = Registry.ClassesRoot.CreateSubKey(str12);
+                        string applicationsKeyName = AdminManager.REG_KEY_APPLICATIONS_REVU;
+                        registryKey9 = Registry.ClassesRoot.CreateSubKey(applicationsKeyName);
                         registryKey1 = registryKey9.CreateSubKey("shell");
                         registryKey2 = registryKey1.CreateSubKey("Open");
-                        registryKey3 = registryKey2.CreateSubKey("Command");
-                        registryKey3.SetValue((string)null, (object)str9);
-                        registryKey3.Close();
+                        commandKey = registryKey2.CreateSubKey("Command");
+                        commandKey.SetValue((string)null, (object)openCommand);
+                        commandKey.Close();
                         registryKey2.Close();
                         registryKey1.Close();
                         registryKey9.Close();
                         try
                         {
-                            string str13 = "Mirilix Revu Previewer";
+                            string previewerName = "Mirilix Revu Previewer";
                             registryKey9 = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\PreviewHandlers", true);
                             if (registryKey9 != null)
                             {
-                                registryKey9.SetValue(str6, (object)str13);
+                                registryKey9.SetValue(previewHandlerClsid, (object)previewerName);
                                 registryKey9.Close();
                             }
                             // A 64-bit process also writes the value through the native registry
@@ -351,7 +351,7 @@ namespace Mirilix.Admin.Library
                                 int openResult = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, "Software\\Microsoft\\Windows\\CurrentVersion\\PreviewHandlers", 0U, samDesired, out phkResult);
                                 if (openResult == 0 && phkResult != IntPtr.Zero)
                                 {
-                                    int lpData1 = AdvApi32.RegSetValueEx(phkResult, str6, 0, 1U, str13, str13.Length * 2);
+                                    int setResult = AdvApi32.RegSetValueEx(phkResult, previewHandlerClsid, 0, 1U, previewerName, previewerName.Length * 2);
                                     AdvApi32.RegCloseKey(phkResult);
                                 }
                             }
@@ -365,13 +365,13 @@ namespace Mirilix.Admin.Library
                             registryKey9 = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\FileExts\\.pdf", true);
                             if (registryKey9 != null)
                             {
-                                string str14 = registryKey9.GetValue("Progid", (object)"") as string;
-                                if (!string.IsNullOrEmpty(str14))
+                                string userProgId = registryKey9.GetValue("Progid", (object)"") as string;
+                                if (!string.IsNullOrEmpty(userProgId))
                                 {
                                     // The Explorer FileExts ProgID is redirected only when one is
                                     // present, and the old one is saved once, on the first switch.
                                     if (!revuDefaultPdfViewer)
-                                        registryKey9.SetValue("OldDefault", (object)str14);
+                                        registryKey9.SetValue("OldDefault", (object)userProgId);
                                     registryKey9.SetValue("Progid", (object)AdminManager.REVU_SHELL_KEY);
                                 }
                                 registryKey9.Close();
@@ -383,32 +383,32 @@ namespace Mirilix.Admin.Library
                         // suppressErrorDialog is passed as the silent flag to the launcher fixup.
                         this.FixupRevuLauncherReg(suppressErrorDialog);
                         registryKey10.SetValue("Content Type", (object)"application/vnd.fdf");
-                        RegistryKey registryKey13 = registryKey10.CreateSubKey(AdminManager.REVU_SHELL_FDF_KEY);
-                        RegistryKey registryKey14 = registryKey13.CreateSubKey("ShellNew");
+                        RegistryKey fdfRevuShellKey = registryKey10.CreateSubKey(AdminManager.REVU_SHELL_FDF_KEY);
+                        RegistryKey fdfShellNewKey = fdfRevuShellKey.CreateSubKey("ShellNew");
                         if (!revuDefaultPdfViewer)
                         {
-                            string str15 = (string)registryKey10.GetValue((string)null, (object)"");
-                            if (str15 != "")
-                                registryKey13.SetValue("OldDefault", (object)str15);
+                            string oldFdfProgId = (string)registryKey10.GetValue((string)null, (object)"");
+                            if (oldFdfProgId != "")
+                                fdfRevuShellKey.SetValue("OldDefault", (object)oldFdfProgId);
                         }
-                        registryKey14.Close();
-                        registryKey13.Close();
+                        fdfShellNewKey.Close();
+                        fdfRevuShellKey.Close();
                         registryKey10.SetValue((string)null, (object)AdminManager.REVU_SHELL_FDF_KEY);
                         registryKey10.Close();
                         registryKey10 = Registry.ClassesRoot.CreateSubKey(AdminManager.REVU_SHELL_FDF_KEY);
                         registryKey10.SetValue((string)null, (object)"FDF Document");
-                        registryKey8 = registryKey10.CreateSubKey("DefaultIcon");
-                        registryKey8.SetValue((string)null, (object)str5);
-                        registryKey8.Close();
-                        registryKey7 = registryKey10.CreateSubKey("shell");
-                        registryKey7.SetValue((string)null, (object)"Open");
-                        string str16 = "\"" + sViewerExePath + "\" \"%1\"";
-                        registryKey6 = registryKey7.CreateSubKey("Open");
-                        registryKey5 = registryKey6.CreateSubKey("Command");
-                        registryKey5.SetValue((string)null, (object)str16);
-                        registryKey5.Close();
-                        registryKey6.Close();
-                        registryKey7.Close();
+                        fdfIconKey = registryKey10.CreateSubKey("DefaultIcon");
+                        fdfIconKey.SetValue((string)null, (object)fdfIconPath);
+                        fdfIconKey.Close();
+                        fdfShellKey = registryKey10.CreateSubKey("shell");
+                        fdfShellKey.SetValue((string)null, (object)"Open");
+                        string fdfOpenCommand = "\"" + sViewerExePath + "\" \"%1\"";
+                        fdfOpenKey = fdfShellKey.CreateSubKey("Open");
+                        fdfCommandKey = fdfOpenKey.CreateSubKey("Command");
+                        fdfCommandKey.SetValue((string)null, (object)fdfOpenCommand);
+                        fdfCommandKey.Close();
+                        fdfOpenKey.Close();
+                        fdfShellKey.Close();
                         registryKey10.Close();
                         // Custom extensions and URL protocols are re-pointed to the same viewer
                         // exe that was used for .pdf.
@@ -417,12 +417,12 @@ namespace Mirilix.Admin.Library
                     else
                     {
                         associationChanged = revuDefaultPdfViewer;
-                        RegistryKey registryKey15 = registryKey9.CreateSubKey(AdminManager.REVU_SHELL_KEY);
+                        RegistryKey pdfRevuShellKey = registryKey9.CreateSubKey(AdminManager.REVU_SHELL_KEY);
                         // When turning Revu off, the saved OldDefault is restored as the .pdf
                         // default, which may be empty, and then Revu's ProgID trees are removed.
-                        string str = (string)(registryKey15.GetValue("OldDefault", (object)"") ?? (object)"");
-                        registryKey15.Close();
-                        registryKey9.SetValue((string)null, (object)str);
+                        string oldDefault = (string)(pdfRevuShellKey.GetValue("OldDefault", (object)"") ?? (object)"");
+                        pdfRevuShellKey.Close();
+                        registryKey9.SetValue((string)null, (object)oldDefault);
                         registryKey9.DeleteSubKeyTree(AdminManager.REVU_SHELL_KEY);
                         registryKey9.Close();
                         registryKey9 = Registry.ClassesRoot;
@@ -434,7 +434,7 @@ namespace Mirilix.Admin.Library
                             registryKey9 = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\PreviewHandlers", true);
                             if (registryKey9 != null)
                             {
-                                registryKey9.DeleteValue(str6);
+                                registryKey9.DeleteValue(previewHandlerClsid);
                                 registryKey9.Close();
                             }
                         }
@@ -449,7 +449,7 @@ namespace Mirilix.Admin.Library
                             int openResult = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, "Software\\Microsoft\\Windows\\CurrentVersion\\PreviewHandlers", 0U, samDesired, out phkResult);
                             if (openResult == 0 && phkResult != IntPtr.Zero)
                             {
-                                int deleteResult = AdvApi32.RegDeleteValue(phkResult, str6);
+                                int deleteResult = AdvApi32.RegDeleteValue(phkResult, previewHandlerClsid);
                                 AdvApi32.RegCloseKey(phkResult);
                             }
                         }
@@ -462,14 +462,14 @@ namespace Mirilix.Admin.Library
                             registryKey9 = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\FileExts\\.pdf", true);
                             if (registryKey9 != null)
                             {
-                                string str17 = registryKey9.GetValue("Progid", (object)"") as string;
-                                if (!string.IsNullOrEmpty(str17))
+                                string userProgId = registryKey9.GetValue("Progid", (object)"") as string;
+                                if (!string.IsNullOrEmpty(userProgId))
                                 {
                                     // The FileExts ProgID is restored from the OldDefault value
                                     // saved when Revu took over, or set to empty when there is
                                     // none.
-                                    str = (string)registryKey9.GetValue("OldDefault", (object)"");
-                                    registryKey9.SetValue("Progid", (object)str);
+                                    oldDefault = (string)registryKey9.GetValue("OldDefault", (object)"");
+                                    registryKey9.SetValue("Progid", (object)oldDefault);
                                 }
                                 registryKey9.Close();
                             }
@@ -477,10 +477,10 @@ namespace Mirilix.Admin.Library
                         catch
                         {
                         }
-                        RegistryKey registryKey16 = registryKey10.CreateSubKey(AdminManager.REVU_SHELL_FDF_KEY);
-                        string str18 = (string)registryKey16.GetValue("OldDefault", (object)"");
-                        registryKey16.Close();
-                        registryKey10.SetValue((string)null, (object)str18);
+                        RegistryKey fdfRevuShellKey = registryKey10.CreateSubKey(AdminManager.REVU_SHELL_FDF_KEY);
+                        string oldFdfDefault = (string)fdfRevuShellKey.GetValue("OldDefault", (object)"");
+                        fdfRevuShellKey.Close();
+                        registryKey10.SetValue((string)null, (object)oldFdfDefault);
                         registryKey10.DeleteSubKeyTree(AdminManager.REVU_SHELL_FDF_KEY);
                         registryKey10.Close();
                         registryKey10 = Registry.ClassesRoot;
@@ -504,38 +504,38 @@ namespace Mirilix.Admin.Library
 
         private void FixupRevuLauncherReg(bool bSilent)
         {
-            RegistryKey registryKey1 = (RegistryKey)null;
-            RegistryKey registryKey2 = (RegistryKey)null;
+            RegistryKey appIdKey = (RegistryKey)null;
+            RegistryKey launcherKey = (RegistryKey)null;
             try
             {
-                string str = (string)null;
+                string launcherAppId = (string)null;
                 string dominantRevuVersion = AdminManager.DominantRevuVersion;
                 // The launcher AppID follows the same rule as the preview handler: a fixed value
                 // for "2016", and a year-based suffix for other versions.
                 if (dominantRevuVersion == "2016")
-                    str = AdminManager.SHAREPOINT_LAUNCHER_APPID_2016;
+                    launcherAppId = AdminManager.SHAREPOINT_LAUNCHER_APPID_2016;
                 else
-                    str = string.Format("{{8A1F385F-E164-4CD9-B201-CACEF46A{0}}}", (object)AdminManager.DominantRevuYear);
-                registryKey1 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\AppID", true);
-                if (registryKey1 != null)
+                    launcherAppId = string.Format("{{8A1F385F-E164-4CD9-B201-CACEF46A{0}}}", (object)AdminManager.DominantRevuYear);
+                appIdKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\AppID", true);
+                if (appIdKey != null)
                 {
-                    registryKey2 = registryKey1.CreateSubKey("RevuLauncher.DLL", RegistryKeyPermissionCheck.ReadWriteSubTree);
-                    registryKey2?.SetValue("AppID", (object)str);
-                    registryKey2?.Close();
-                    registryKey2 = (RegistryKey)null;
+                    launcherKey = appIdKey.CreateSubKey("RevuLauncher.DLL", RegistryKeyPermissionCheck.ReadWriteSubTree);
+                    launcherKey?.SetValue("AppID", (object)launcherAppId);
+                    launcherKey?.Close();
+                    launcherKey = (RegistryKey)null;
                 }
                 // On x64, the AppID is also written under the WOW6432Node view, so that 32-bit COM
                 // lookups resolve the launcher.
                 if (Win32Util.IsX64)
                 {
-                    registryKey1?.Close();
-                    registryKey1 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\Wow6432Node\\AppID", true);
-                    if (registryKey1 != null)
+                    appIdKey?.Close();
+                    appIdKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Classes\\Wow6432Node\\AppID", true);
+                    if (appIdKey != null)
                     {
-                        registryKey2 = registryKey1.CreateSubKey("RevuLauncher.DLL", RegistryKeyPermissionCheck.ReadWriteSubTree);
-                        registryKey2.SetValue("AppID", (object)str);
-                        registryKey2.Close();
-                        registryKey2 = (RegistryKey)null;
+                        launcherKey = appIdKey.CreateSubKey("RevuLauncher.DLL", RegistryKeyPermissionCheck.ReadWriteSubTree);
+                        launcherKey.SetValue("AppID", (object)launcherAppId);
+                        launcherKey.Close();
+                        launcherKey = (RegistryKey)null;
                     }
                 }
             }
@@ -545,8 +545,8 @@ namespace Mirilix.Admin.Library
             }
             finally
             {
-                registryKey1?.Close();
-                registryKey2?.Close();
+                appIdKey?.Close();
+                launcherKey?.Close();
             }
         }
 
@@ -664,15 +664,15 @@ namespace Mirilix.Admin.Library
                 // Revu\Revu.exe layout used elsewhere.
                 pInstallFolder = Path.Combine(pInstallFolder, this.m_sExeName);
             }
-            string str = Path.Combine(pInstallFolder, this.m_sExeName + ".exe");
+            string exePath = Path.Combine(pInstallFolder, this.m_sExeName + ".exe");
             // The 32-bit exe is chosen only when 64-bit is not wanted and that exe exists.
             // Otherwise Revu.exe is used.
             if (!this.IsRevu64Bit && File.Exists(Path.Combine(pInstallFolder, this.m_sExe32Name + ".exe")))
-                str = Path.Combine(pInstallFolder, this.m_sExe32Name + ".exe");
+                exePath = Path.Combine(pInstallFolder, this.m_sExe32Name + ".exe");
             // The document icon path carries the ",0" resource index that DefaultIcon values
             // expect.
             pDocIconPath = Path.Combine(pInstallFolder, "Blue\\RevuDoc.ico,0");
-            return str;
+            return exePath;
         }
 
         private void SetViewerFileAssociations(string pExePath, string pIcoPath)
@@ -682,15 +682,15 @@ namespace Mirilix.Admin.Library
             if (string.IsNullOrEmpty(pExePath))
                 pExePath = this.GetViewerExePath((string)null, out pIcoPath);
             string path = string.Format(AdminManager.SHORTCUTS_SUFFIX_FMT, (object)UtilitiesFactory.Worker.GetBrand().ProductYear);
-            string str = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), path);
-            this.RepairFileAssociation(".bax", Properties.Resources.StrBaxTitle, Path.Combine(str, "RevuExport.ico,0"), pExePath);
-            this.RepairFileAssociation(".bex", Properties.Resources.StrBexTitle, Path.Combine(str, "Set.ico,0"), pExePath);
-            this.RepairFileAssociation(".bfx", Properties.Resources.StrBfxTitle, Path.Combine(str, "RevuPackage.ico,0"), pExePath);
-            this.RepairFileAssociation(".bhx", Properties.Resources.StrBhxTitle, Path.Combine(str, "RevuHatchPatternSet.ico,0"), pExePath);
-            this.RepairFileAssociation(".blx", Properties.Resources.StrBlxTitle, Path.Combine(str, "RevuLineStyleSet.ico,0"), pExePath);
-            this.RepairFileAssociation(".bpx", Properties.Resources.StrBpxTitle, Path.Combine(str, "RevuProfile.ico,0"), pExePath);
-            this.RepairFileAssociation(".btx", Properties.Resources.StrBtxTitle, Path.Combine(str, "RevuToolSet.ico,0"), pExePath);
-            RepairFileAssociation(".studio", Properties.Resources.StrDotStudioTitle, Path.Combine(str, "studio-document.ico,0"), pExePath);
+            string iconFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), path);
+            this.RepairFileAssociation(".bax", Properties.Resources.StrBaxTitle, Path.Combine(iconFolder, "RevuExport.ico,0"), pExePath);
+            this.RepairFileAssociation(".bex", Properties.Resources.StrBexTitle, Path.Combine(iconFolder, "Set.ico,0"), pExePath);
+            this.RepairFileAssociation(".bfx", Properties.Resources.StrBfxTitle, Path.Combine(iconFolder, "RevuPackage.ico,0"), pExePath);
+            this.RepairFileAssociation(".bhx", Properties.Resources.StrBhxTitle, Path.Combine(iconFolder, "RevuHatchPatternSet.ico,0"), pExePath);
+            this.RepairFileAssociation(".blx", Properties.Resources.StrBlxTitle, Path.Combine(iconFolder, "RevuLineStyleSet.ico,0"), pExePath);
+            this.RepairFileAssociation(".bpx", Properties.Resources.StrBpxTitle, Path.Combine(iconFolder, "RevuProfile.ico,0"), pExePath);
+            this.RepairFileAssociation(".btx", Properties.Resources.StrBtxTitle, Path.Combine(iconFolder, "RevuToolSet.ico,0"), pExePath);
+            RepairFileAssociation(".studio", Properties.Resources.StrDotStudioTitle, Path.Combine(iconFolder, "studio-document.ico,0"), pExePath);
             this.RepairFileAssociation("mirilix", "URL:Mirilix Protocol", pIcoPath, pExePath);
             this.RepairFileAssociation("studio", "URL:Mirilix Studio Protocol", pIcoPath, pExePath);
         }
@@ -735,48 +735,48 @@ namespace Mirilix.Admin.Library
                 }
                 else
                 {
-                    RegistryKey registryKey = Registry.ClassesRoot.CreateSubKey(pExtension);
-                    registryKey.SetValue((string)null, (object)name);
-                    RegistryKey subKey = registryKey.CreateSubKey(name);
-                    RegistryKey registryKey2 = subKey.CreateSubKey("ShellNew");
-                    RegistryKey registryKey3 = registryKey.CreateSubKey("PersistentHandler");
-                    registryKey3.SetValue((string)null, (object)"{5e941d80-bf96-11cd-b579-08002b30bfeb}");
-                    registryKey3.Close();
-                    registryKey2.Close();
+                    RegistryKey extensionKey = Registry.ClassesRoot.CreateSubKey(pExtension);
+                    extensionKey.SetValue((string)null, (object)name);
+                    RegistryKey subKey = extensionKey.CreateSubKey(name);
+                    RegistryKey shellNewKey = subKey.CreateSubKey("ShellNew");
+                    RegistryKey persistentHandlerKey = extensionKey.CreateSubKey("PersistentHandler");
+                    persistentHandlerKey.SetValue((string)null, (object)"{5e941d80-bf96-11cd-b579-08002b30bfeb}");
+                    persistentHandlerKey.Close();
+                    shellNewKey.Close();
                     subKey.Close();
-                    registryKey.Close();
+                    extensionKey.Close();
                 }
-                RegistryKey registryKey4 = Registry.ClassesRoot.CreateSubKey(name);
-                registryKey4.SetValue((string)null, (object)pTitle);
+                RegistryKey progIdKey = Registry.ClassesRoot.CreateSubKey(name);
+                progIdKey.SetValue((string)null, (object)pTitle);
                 if (pIsProtocol)
                 {
                     // These values mark the key as a URL protocol handler. The empty "URL
                     // Protocol" value is what Windows looks for.
-                    registryKey4.SetValue("BrowserFlags", (object)8, RegistryValueKind.DWord);
-                    registryKey4.SetValue("EditFlags", (object)2, RegistryValueKind.DWord);
-                    registryKey4.SetValue("URL Protocol", (object)"");
+                    progIdKey.SetValue("BrowserFlags", (object)8, RegistryValueKind.DWord);
+                    progIdKey.SetValue("EditFlags", (object)2, RegistryValueKind.DWord);
+                    progIdKey.SetValue("URL Protocol", (object)"");
                 }
                 else if (setEditFlags)
-                    registryKey4.SetValue("EditFlags", (object)new byte[4]
+                    progIdKey.SetValue("EditFlags", (object)new byte[4]
                     {
             (byte) 0,
             (byte) 0,
             (byte) 1,
             (byte) 0
                     }, RegistryValueKind.Binary);
-                RegistryKey registryKey5 = registryKey4.CreateSubKey("DefaultIcon");
-                registryKey5.SetValue((string)null, (object)pIconPath);
-                RegistryKey registryKey6 = registryKey4.CreateSubKey("shell");
-                RegistryKey registryKey7 = registryKey6.CreateSubKey("Open");
+                RegistryKey iconKey = progIdKey.CreateSubKey("DefaultIcon");
+                iconKey.SetValue((string)null, (object)pIconPath);
+                RegistryKey shellKey = progIdKey.CreateSubKey("shell");
+                RegistryKey openKey = shellKey.CreateSubKey("Open");
                 if (useImportVerb)
-                    registryKey7.SetValue((string)null, (object)Properties.Resources.StrImport);
-                RegistryKey registryKey8 = registryKey7.CreateSubKey("command");
-                registryKey8.SetValue((string)null, (object)string.Format("\"{0}\" \"%1\"", (object)pRevuExePath));
-                registryKey8.Close();
-                registryKey7.Close();
-                registryKey6.Close();
-                registryKey5.Close();
-                registryKey4.Close();
+                    openKey.SetValue((string)null, (object)Properties.Resources.StrImport);
+                RegistryKey commandKey = openKey.CreateSubKey("command");
+                commandKey.SetValue((string)null, (object)string.Format("\"{0}\" \"%1\"", (object)pRevuExePath));
+                commandKey.Close();
+                openKey.Close();
+                shellKey.Close();
+                iconKey.Close();
+                progIdKey.Close();
             }
             catch (Exception ex)
             {
@@ -803,8 +803,8 @@ namespace Mirilix.Admin.Library
                 RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(".pdf");
                 if (registryKey != null)
                 {
-                    string str = (string)registryKey.GetValue((string)null, (object)"");
-                    isDefault = str == "RedlinePDFfile";
+                    string progId = (string)registryKey.GetValue((string)null, (object)"");
+                    isDefault = progId == "RedlinePDFfile";
                     registryKey.Close();
                 }
             }
@@ -824,10 +824,10 @@ namespace Mirilix.Admin.Library
                 RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(Path.Combine("RedlinePDFfile", "DefaultIcon"));
                 if (registryKey != null)
                 {
-                    string str = registryKey.GetValue((string)null) as string;
+                    string iconPath = registryKey.GetValue((string)null) as string;
                     registryKey.Close();
-                    if (str != null && Environment.Is64BitOperatingSystem)
-                        return !str.Contains("(x86)");
+                    if (iconPath != null && Environment.Is64BitOperatingSystem)
+                        return !iconPath.Contains("(x86)");
                     return is64Bit;
                 }
             }
@@ -842,8 +842,8 @@ namespace Mirilix.Admin.Library
         {
             try
             {
-                string path1 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Microsoft\\Windows\\Start Menu\\Programs\\Mirilix Software");
-                string path2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Mirilix Software\\Cached Shortcuts");
+                string startMenuFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Microsoft\\Windows\\Start Menu\\Programs\\Mirilix Software");
+                string cachedShortcutsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Mirilix Software\\Cached Shortcuts");
                 if (pInstalling)
                 {
                     // Moving shortcuts on install applies only when more than one version is
@@ -851,110 +851,110 @@ namespace Mirilix.Admin.Library
                     if (AdminManager.RevuVersions.Count <= 1)
                         return;
                     string sourceDirName = string.Empty;
-                    foreach (string str in AdminManager.RevuVersions)
+                    foreach (string version in AdminManager.RevuVersions)
                     {
-                        if (str == "2015")
-                            sourceDirName = string.Format("{0} {1}", (object)"Revu", (object)str);
+                        if (version == "2015")
+                            sourceDirName = string.Format("{0} {1}", (object)"Revu", (object)version);
                     }
                     if (string.IsNullOrEmpty(sourceDirName))
                         return;
                     AdminManager.log.Debug("MoveOldShortcuts", "Moving Revu 2015 shortcuts to new subfolder");
-                    string destDirName = Path.Combine(path1, sourceDirName);
+                    string destDirName = Path.Combine(startMenuFolder, sourceDirName);
                     if (Directory.Exists(sourceDirName))
                         return;
-                    string path3 = Path.Combine(destDirName, Properties.Resources.StrHelp);
-                    string path = Path.Combine(path3, "eXtreme");
-                    string[] filesSafe1 = BBDirectory.GetFilesSafe(path1, "*", SearchOption.TopDirectoryOnly);
+                    string helpFolder = Path.Combine(destDirName, Properties.Resources.StrHelp);
+                    string extremeFolder = Path.Combine(helpFolder, "eXtreme");
+                    string[] shortcutFiles = BBDirectory.GetFilesSafe(startMenuFolder, "*", SearchOption.TopDirectoryOnly);
                     Directory.CreateDirectory(destDirName);
-                    foreach (string path4 in filesSafe1)
+                    foreach (string shortcutFile in shortcutFiles)
                     {
-                        string fileName = Path.GetFileName(path4);
+                        string fileName = Path.GetFileName(shortcutFile);
                         string destFileName = Path.Combine(destDirName, fileName);
                         // The Administrator shortcut is kept aside in the Cached Shortcuts folder
                         // instead of the version subfolder. The uninstall branch moves it back.
                         if (fileName == "Mirilix Administrator.lnk")
                         {
-                            destFileName = Path.Combine(path2, "Mirilix Administrator.lnk");
-                            if (!Directory.Exists(path2))
-                                Directory.CreateDirectory(path2);
+                            destFileName = Path.Combine(cachedShortcutsFolder, "Mirilix Administrator.lnk");
+                            if (!Directory.Exists(cachedShortcutsFolder))
+                                Directory.CreateDirectory(cachedShortcutsFolder);
                         }
-                        File.Move(path4, destFileName);
+                        File.Move(shortcutFile, destFileName);
                     }
-                    string path5 = Path.Combine(path1, Properties.Resources.StrHelp);
-                    if (Directory.Exists(path5))
+                    string oldHelpFolder = Path.Combine(startMenuFolder, Properties.Resources.StrHelp);
+                    if (Directory.Exists(oldHelpFolder))
                     {
-                        foreach (string str in BBDirectory.GetFilesSafe(path5, "*", SearchOption.AllDirectories))
+                        foreach (string helpFile in BBDirectory.GetFilesSafe(oldHelpFolder, "*", SearchOption.AllDirectories))
                         {
-                            string fileName = Path.GetFileName(str);
+                            string fileName = Path.GetFileName(helpFile);
                             string destFileName = Path.Combine(destDirName, fileName);
                             // Help files keep their eXtreme or Help subfolder under the new
                             // version folder. All other files go to its root.
-                            if (Path.GetDirectoryName(str).EndsWith("eXtreme"))
+                            if (Path.GetDirectoryName(helpFile).EndsWith("eXtreme"))
                             {
-                                if (!Directory.Exists(path))
-                                    Directory.CreateDirectory(path);
-                                destFileName = Path.Combine(path, fileName);
+                                if (!Directory.Exists(extremeFolder))
+                                    Directory.CreateDirectory(extremeFolder);
+                                destFileName = Path.Combine(extremeFolder, fileName);
                             }
-                            else if (Path.GetDirectoryName(str).EndsWith(Properties.Resources.StrHelp))
+                            else if (Path.GetDirectoryName(helpFile).EndsWith(Properties.Resources.StrHelp))
                             {
-                                if (!Directory.Exists(path3))
-                                    Directory.CreateDirectory(path3);
-                                destFileName = Path.Combine(path3, fileName);
+                                if (!Directory.Exists(helpFolder))
+                                    Directory.CreateDirectory(helpFolder);
+                                destFileName = Path.Combine(helpFolder, fileName);
                             }
-                            File.Move(str, destFileName);
+                            File.Move(helpFile, destFileName);
                         }
                     }
-                    if (!Directory.Exists(Path.Combine(path1, Properties.Resources.StrHelp)))
+                    if (!Directory.Exists(Path.Combine(startMenuFolder, Properties.Resources.StrHelp)))
                         return;
-                    Directory.Delete(Path.Combine(path1, Properties.Resources.StrHelp), true);
+                    Directory.Delete(Path.Combine(startMenuFolder, Properties.Resources.StrHelp), true);
                 }
                 else
                 {
-                    foreach (string str1 in Directory.GetDirectories(path1))
+                    foreach (string versionFolder in Directory.GetDirectories(startMenuFolder))
                     {
                         // The reverse branch processes only the "Revu 2015" folder, then stops
                         // after the first match.
-                        if (!(Path.GetFileName(str1) != "Revu 2015"))
+                        if (!(Path.GetFileName(versionFolder) != "Revu 2015"))
                         {
-                            string str2 = Path.Combine(Path.GetDirectoryName(str1), Properties.Resources.StrHelp);
-                            string str3 = Path.Combine(str2, "eXtreme");
-                            foreach (string path6 in BBDirectory.GetFilesSafe(str1, "*", SearchOption.AllDirectories))
+                            string rootHelpFolder = Path.Combine(Path.GetDirectoryName(versionFolder), Properties.Resources.StrHelp);
+                            string rootExtremeFolder = Path.Combine(rootHelpFolder, "eXtreme");
+                            foreach (string versionFile in BBDirectory.GetFilesSafe(versionFolder, "*", SearchOption.AllDirectories))
                             {
                                 if (pDeleteMode)
                                 {
-                                    File.Delete(path6);
+                                    File.Delete(versionFile);
                                 }
                                 else
                                 {
-                                    string fileName = Path.GetFileName(path6);
-                                    string destFileName = Path.Combine(path1, fileName);
-                                    if (Path.GetDirectoryName(path6).EndsWith("eXtreme"))
+                                    string fileName = Path.GetFileName(versionFile);
+                                    string destFileName = Path.Combine(startMenuFolder, fileName);
+                                    if (Path.GetDirectoryName(versionFile).EndsWith("eXtreme"))
                                     {
-                                        if (!Directory.Exists(str3))
-                                            Directory.CreateDirectory(str3);
-                                        destFileName = Path.Combine(str3, fileName);
+                                        if (!Directory.Exists(rootExtremeFolder))
+                                            Directory.CreateDirectory(rootExtremeFolder);
+                                        destFileName = Path.Combine(rootExtremeFolder, fileName);
                                     }
-                                    else if (Path.GetDirectoryName(path6).EndsWith(Properties.Resources.StrHelp))
+                                    else if (Path.GetDirectoryName(versionFile).EndsWith(Properties.Resources.StrHelp))
                                     {
-                                        if (!Directory.Exists(str2))
-                                            Directory.CreateDirectory(str2);
-                                        destFileName = Path.Combine(str2, fileName);
+                                        if (!Directory.Exists(rootHelpFolder))
+                                            Directory.CreateDirectory(rootHelpFolder);
+                                        destFileName = Path.Combine(rootHelpFolder, fileName);
                                     }
-                                    File.Move(path6, destFileName);
+                                    File.Move(versionFile, destFileName);
                                 }
                             }
-                            string path7 = Path.Combine(path2, "Mirilix Administrator.lnk");
-                            if (File.Exists(path7))
+                            string adminShortcutPath = Path.Combine(cachedShortcutsFolder, "Mirilix Administrator.lnk");
+                            if (File.Exists(adminShortcutPath))
                             {
                                 if (pDeleteMode)
-                                    File.Delete(path7);
+                                    File.Delete(adminShortcutPath);
                                 else
-                                    File.Move(path7, Path.Combine(path1, "Mirilix Administrator.lnk"));
+                                    File.Move(adminShortcutPath, Path.Combine(startMenuFolder, "Mirilix Administrator.lnk"));
                                 // Directory.Delete without recursion throws when the cached folder
                                 // still holds other files, and the outer catch logs that.
-                                Directory.Delete(path2);
+                                Directory.Delete(cachedShortcutsFolder);
                             }
-                            Directory.Delete(str1, true);
+                            Directory.Delete(versionFolder, true);
                             break;
                         }
                     }
@@ -975,14 +975,14 @@ namespace Mirilix.Admin.Library
                 if (string.IsNullOrEmpty(pRevuPrefsPath) || !File.Exists(pRevuPrefsPath))
                     return;
                 string path = string.Format("Mirilix Software\\Mirilix Revu\\{0}\\Revu\\RevuPreferences.xml", (object)UtilitiesFactory.Worker.GetBrand().ProductYear);
-                string str1 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), path);
-                string directoryName = Path.GetDirectoryName(str1);
+                string prefsFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), path);
+                string directoryName = Path.GetDirectoryName(prefsFilePath);
                 if (!Directory.Exists(directoryName))
                     Directory.CreateDirectory(directoryName);
-                File.Copy(pRevuPrefsPath, str1, true);
+                File.Copy(pRevuPrefsPath, prefsFilePath, true);
                 // The copied preferences file is made writable, so that Revu can later save over a
                 // read-only source copy.
-                new FileInfo(str1).IsReadOnly = false;
+                new FileInfo(prefsFilePath).IsReadOnly = false;
             }
             catch (Exception ex)
             {
@@ -1044,14 +1044,14 @@ namespace Mirilix.Admin.Library
         {
             try
             {
-                string name1 = "HKEY_LOCAL_MACHINE\\" + AdminConst.REG_KEY_MIRILIX_BASE;
-                string name2 = "HKEY_LOCAL_MACHINE\\" + AdminConst.REG_KEY_MIRILIX_WOW;
+                string baseKeyName = "HKEY_LOCAL_MACHINE\\" + AdminConst.REG_KEY_MIRILIX_BASE;
+                string wowKeyName = "HKEY_LOCAL_MACHINE\\" + AdminConst.REG_KEY_MIRILIX_WOW;
                 // The stored value is the inverse: disabling analytics writes TrackingAllowed as
                 // 0.
-                Registry.SetValue(name1, "TrackingAllowed", (object)!value, RegistryValueKind.DWord);
+                Registry.SetValue(baseKeyName, "TrackingAllowed", (object)!value, RegistryValueKind.DWord);
                 if (!Environment.Is64BitOperatingSystem)
                     return;
-                Registry.SetValue(name2, "TrackingAllowed", (object)!value, RegistryValueKind.DWord);
+                Registry.SetValue(wowKeyName, "TrackingAllowed", (object)!value, RegistryValueKind.DWord);
             }
             catch (Exception ex)
             {
@@ -1184,14 +1184,14 @@ namespace Mirilix.Admin.Library
         {
             // Each node must exist, or an exception is thrown. RestoreRevuSettings catches and
             // logs that.
-            XmlNode xmlNode1 = doc.SelectSingleNode("//Record[@Key='ProfileManager']/Path");
-            XmlNode xmlNode2 = doc.SelectSingleNode("//Record[@Key='Search']/Folder");
-            XmlNode xmlNode3 = doc.SelectSingleNode("//Record[@Key='FileManager']/Explorer/ValidPath");
-            XmlNode xmlNode4 = doc.SelectSingleNode("//Record[@Key='Eula']/User");
-            xmlNode1.InnerText = PreferenceCan.GetPreferenceCanLocation();
-            xmlNode2.InnerText = Environment.GetEnvironmentVariable("USERPROFILE") + "\\Documents";
-            xmlNode3.InnerText = Environment.GetEnvironmentVariable("USERPROFILE") + "\\Documents";
-            xmlNode4.InnerText = Environment.UserName;
+            XmlNode profileManagerPathNode = doc.SelectSingleNode("//Record[@Key='ProfileManager']/Path");
+            XmlNode searchFolderNode = doc.SelectSingleNode("//Record[@Key='Search']/Folder");
+            XmlNode explorerValidPathNode = doc.SelectSingleNode("//Record[@Key='FileManager']/Explorer/ValidPath");
+            XmlNode eulaUserNode = doc.SelectSingleNode("//Record[@Key='Eula']/User");
+            profileManagerPathNode.InnerText = PreferenceCan.GetPreferenceCanLocation();
+            searchFolderNode.InnerText = Environment.GetEnvironmentVariable("USERPROFILE") + "\\Documents";
+            explorerValidPathNode.InnerText = Environment.GetEnvironmentVariable("USERPROFILE") + "\\Documents";
+            eulaUserNode.InnerText = Environment.UserName;
         }
 
 
@@ -1257,11 +1257,11 @@ namespace Mirilix.Admin.Library
                     AdminManager.log.Warn("AdminManager.RelaunchRevu", "Could not get revu path from registry.");
                     return false;
                 }
-                string str = Path.Combine(revuLaunchFolder, this.m_sExeName + ".exe");
-                Process process = Process.Start(str);
+                string exePath = Path.Combine(revuLaunchFolder, this.m_sExeName + ".exe");
+                Process process = Process.Start(exePath);
                 if (process == null || process.HasExited)
                 {
-                    AdminManager.log.Warn("AdminManager.RelaunchRevu", "Could not start the process using path: " + str);
+                    AdminManager.log.Warn("AdminManager.RelaunchRevu", "Could not start the process using path: " + exePath);
                     started = false;
                 }
             }
