@@ -77,8 +77,8 @@ namespace Mirilix.IFC
 				position++;
 				IFCEntityTokenList entityList = entityTokens[position] as IFCEntityTokenList;
 				if( entityList == null ) return null;
-				int index2 = 0;
-				ifcColumnTypeEnum.GenerateMembersFromEntityTokens(entityList.Children, ref index2);
+				int childPosition = 0;
+				ifcColumnTypeEnum.GenerateMembersFromEntityTokens(entityList.Children, ref childPosition);
 				// Skips the parameter list once its children have been read with their own index.
 				position++;
 			}

@@ -66,8 +66,8 @@ namespace Mirilix.IFC
 				position++;
 				IFCEntityTokenList entityList = entityTokens[position] as IFCEntityTokenList;
 				if( entityList == null ) return null;
-				int index2 = 0;
-				ifcComplexNumber.GenerateMembersFromEntityTokens(entityList.Children, ref index2);
+				int childPosition = 0;
+				ifcComplexNumber.GenerateMembersFromEntityTokens(entityList.Children, ref childPosition);
 				position++;
 			}
 			else

@@ -88,8 +88,8 @@ namespace Mirilix.IFC
 			IfcComplexProperty ifcComplexProperty = new IfcComplexProperty(index);
 
 			position++;
-			int index2 = 0;
-			ifcComplexProperty.GenerateMembersFromEntityTokens(entityList.Children, ref index2);
+			int childPosition = 0;
+			ifcComplexProperty.GenerateMembersFromEntityTokens(entityList.Children, ref childPosition);
 
 			return ifcComplexProperty;
 		}

@@ -83,8 +83,8 @@ namespace Mirilix.IFC
 			IfcCompositeCurve ifcCompositeCurve = new IfcCompositeCurve(index);
 
 			position++;
-			int index2 = 0;
-			ifcCompositeCurve.GenerateMembersFromEntityTokens(entityList.Children, ref index2);
+			int childPosition = 0;
+			ifcCompositeCurve.GenerateMembersFromEntityTokens(entityList.Children, ref childPosition);
 
 			return ifcCompositeCurve;
 		}

@@ -67,8 +67,8 @@ namespace Mirilix.IFC
 			IfcCompositeCurveSegment ifcCompositeCurveSegment = new IfcCompositeCurveSegment(index);
 
 			position++;
-			int index2 = 0;
-			ifcCompositeCurveSegment.GenerateMembersFromEntityTokens(entityList.Children, ref index2);
+			int childPosition = 0;
+			ifcCompositeCurveSegment.GenerateMembersFromEntityTokens(entityList.Children, ref childPosition);
 
 			return ifcCompositeCurveSegment;
 		}

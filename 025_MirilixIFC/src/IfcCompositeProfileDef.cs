@@ -82,8 +82,8 @@ namespace Mirilix.IFC
 			IfcCompositeProfileDef ifcCompositeProfileDef = new IfcCompositeProfileDef(index);
 
 			position++;
-			int index2 = 0;
-			ifcCompositeProfileDef.GenerateMembersFromEntityTokens(entityList.Children, ref index2);
+			int childPosition = 0;
+			ifcCompositeProfileDef.GenerateMembersFromEntityTokens(entityList.Children, ref childPosition);
 
 			return ifcCompositeProfileDef;
 		}

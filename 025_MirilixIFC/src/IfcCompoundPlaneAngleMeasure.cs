@@ -67,8 +67,8 @@ namespace Mirilix.IFC
 				position++;
 				IFCEntityTokenList entityList = entityTokens[position] as IFCEntityTokenList;
 				if (entityList == null) return null;
-				int index2 = 0;
-				ifcCompoundPlaneAngleMeasure.GenerateMembersFromEntityTokens(entityList.Children, ref index2);
+				int childPosition = 0;
+				ifcCompoundPlaneAngleMeasure.GenerateMembersFromEntityTokens(entityList.Children, ref childPosition);
 				position++;
 			}
 			else

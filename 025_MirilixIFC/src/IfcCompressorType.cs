@@ -64,8 +64,8 @@ namespace Mirilix.IFC
 			// The caller's position moves past the parameter list; its children use their own
 			// counter.
 			position++;
-			int index2 = 0;
-			ifcCompressorType.GenerateMembersFromEntityTokens(entityList.Children, ref index2);
+			int childPosition = 0;
+			ifcCompressorType.GenerateMembersFromEntityTokens(entityList.Children, ref childPosition);
 
 			return ifcCompressorType;
 		}

@@ -37,7 +37,7 @@ namespace Mirilix.IFC
             MainPlaneAngle = (IfcPlaneAngleMeasure)IfcPlaneAngleMeasure.GenerateIfcPlaneAngleMeasureFromEntityTokenList(entityTokens, ref position);
 
             //LIST[1:?] OF IfcPlaneAngleMeasure SecondaryPlaneAngle;
-            int i = 0, index2 = 0, count2 = 0;
+            int i = 0, childCount = 0, passCount = 0;
             IFCEntityTokenList clist = null;
             SecondaryPlaneAngle = new List<IfcPlaneAngleMeasure>();
             // Each list occupies one token; a token that is not a list leaves the list empty but
@@ -46,11 +46,11 @@ namespace Mirilix.IFC
             if (clist != null && clist.Children != null)
             {
                 i = 0;
-                count2 = 0;
-                index2 = clist.Children.Count();
-                // count2 caps iterations at the child count, so a generator that does not advance
+                passCount = 0;
+                childCount = clist.Children.Count();
+                // passCount caps iterations at the child count, so a generator that does not advance
                 // i cannot loop forever.
-                while (count2++ < index2 && i < index2)
+                while (passCount++ < childCount && i < childCount)
                 {
                     IfcPlaneAngleMeasure oSecondaryPlaneAngle = (IfcPlaneAngleMeasure)IfcPlaneAngleMeasure.GenerateIfcPlaneAngleMeasureFromEntityTokenList(clist.Children, ref i);
                     // Null results from optional children are added too, keeping positions aligned
@@ -65,9 +65,9 @@ namespace Mirilix.IFC
             if (clist != null && clist.Children != null)
             {
                 i = 0;
-                count2 = 0;
-                index2 = clist.Children.Count();
-                while (count2++ < index2 && i < index2)
+                passCount = 0;
+                childCount = clist.Children.Count();
+                while (passCount++ < childCount && i < childCount)
                 {
                     IfcLuminousIntensityDistributionMeasure oLuminousIntensity = (IfcLuminousIntensityDistributionMeasure)IfcLuminousIntensityDistributionMeasure.GenerateIfcLuminousIntensityDistributionMeasureFromEntityTokenList(clist.Children, ref i);
                     LuminousIntensity.Add(oLuminousIntensity);
@@ -112,8 +112,8 @@ namespace Mirilix.IFC
             }
             IfcLightDistributionData ret = new IfcLightDistributionData(index);
             position++;
-            int index2 = 0;
-            ret.GenerateMembersFromEntityTokens(list.Children, ref index2);
+            int childPosition = 0;
+            ret.GenerateMembersFromEntityTokens(list.Children, ref childPosition);
             return ret;
         }
 

@@ -67,8 +67,8 @@ namespace Mirilix.IFC
                 {
                     return null;
                 }
-                int index2 = 0;
-                ret.GenerateMembersFromEntityTokens(list.Children, ref index2);
+                int childPosition = 0;
+                ret.GenerateMembersFromEntityTokens(list.Children, ref childPosition);
                 position++;
             }
             else

@@ -69,8 +69,8 @@ namespace Mirilix.IFC
             }
             IfcLightFixtureType ret = new IfcLightFixtureType(index);
             position++;
-            int index2 = 0;
-            ret.GenerateMembersFromEntityTokens(list.Children, ref index2);
+            int childPosition = 0;
+            ret.GenerateMembersFromEntityTokens(list.Children, ref childPosition);
             return ret;
         }
 

@@ -69,7 +69,7 @@ namespace Mirilix.IFC
                 {
                 // Each list block uses its own scope so the counters can be reused with the same
                 // names.
-                int num = 0;
+                int childPosition = 0;
                 int count = 0;
                 int i = 0;
                 IFCEntityTokenList entityTokenList = null;
@@ -80,22 +80,22 @@ namespace Mirilix.IFC
 				entityTokenList = entityTokens[position++] as IFCEntityTokenList;
 				if (entityTokenList != null && entityTokenList.Children != null)
 				{
-					num = 0;
+					childPosition = 0;
 					i = 0;
 					count = entityTokenList.Children.Count();
-					// i caps the loop at one pass per child, so a parser that does not advance num
-					// cannot loop forever. num < count stops early once the children are used up.
-					while (i++ < count && num < count)
+					// i caps the loop at one pass per child, so a parser that does not advance childPosition
+					// cannot loop forever. childPosition < count stops early once the children are used up.
+					while (i++ < count && childPosition < count)
 					{
-						// num indexes into the child list, not the outer token list, so the outer
+						// childPosition indexes into the child list, not the outer token list, so the outer
 						// position is not affected.
-						IfcLabel member = (IfcLabel)IfcLabel.GenerateIfcLabelFromEntityTokenList(entityTokenList.Children, ref num);
+						IfcLabel member = (IfcLabel)IfcLabel.GenerateIfcLabelFromEntityTokenList(entityTokenList.Children, ref childPosition);
 						MiddleNames.Add(member);
 					}
 				}
                 }
                 {
-                int num = 0;
+                int childPosition = 0;
                 int count = 0;
                 int i = 0;
                 IFCEntityTokenList entityTokenList = null;
@@ -105,18 +105,18 @@ namespace Mirilix.IFC
 				entityTokenList = entityTokens[position++] as IFCEntityTokenList;
 				if (entityTokenList != null && entityTokenList.Children != null)
 				{
-					num = 0;
+					childPosition = 0;
 					i = 0;
 					count = entityTokenList.Children.Count();
-					while (i++ < count && num < count)
+					while (i++ < count && childPosition < count)
 					{
-						IfcLabel member = (IfcLabel)IfcLabel.GenerateIfcLabelFromEntityTokenList(entityTokenList.Children, ref num);
+						IfcLabel member = (IfcLabel)IfcLabel.GenerateIfcLabelFromEntityTokenList(entityTokenList.Children, ref childPosition);
 						PrefixTitles.Add(member);
 					}
 				}
                 }
                 {
-                int num = 0;
+                int childPosition = 0;
                 int count = 0;
                 int i = 0;
                 IFCEntityTokenList entityTokenList = null;
@@ -125,18 +125,18 @@ namespace Mirilix.IFC
 				entityTokenList = entityTokens[position++] as IFCEntityTokenList;
 				if (entityTokenList != null && entityTokenList.Children != null)
 				{
-					num = 0;
+					childPosition = 0;
 					i = 0;
 					count = entityTokenList.Children.Count();
-					while (i++ < count && num < count)
+					while (i++ < count && childPosition < count)
 					{
-						IfcLabel member = (IfcLabel)IfcLabel.GenerateIfcLabelFromEntityTokenList(entityTokenList.Children, ref num);
+						IfcLabel member = (IfcLabel)IfcLabel.GenerateIfcLabelFromEntityTokenList(entityTokenList.Children, ref childPosition);
 						SuffixTitles.Add(member);
 					}
 				}
                 }
                 {
-                int num = 0;
+                int childPosition = 0;
                 int count = 0;
                 int i = 0;
                 IFCEntityTokenList entityTokenList = null;
@@ -147,18 +147,18 @@ namespace Mirilix.IFC
 				entityTokenList = entityTokens[position++] as IFCEntityTokenList;
 				if (entityTokenList != null && entityTokenList.Children != null)
 				{
-					num = 0;
+					childPosition = 0;
 					i = 0;
 					count = entityTokenList.Children.Count();
-					while (i++ < count && num < count)
+					while (i++ < count && childPosition < count)
 					{
-						IfcActorRole member = (IfcActorRole)IfcActorRole.GenerateIfcActorRoleFromEntityTokenList(entityTokenList.Children, ref num);
+						IfcActorRole member = (IfcActorRole)IfcActorRole.GenerateIfcActorRoleFromEntityTokenList(entityTokenList.Children, ref childPosition);
 						Roles.Add(member);
 					}
 				}
                 }
                 {
-                int num = 0;
+                int childPosition = 0;
                 int count = 0;
                 int i = 0;
                 IFCEntityTokenList entityTokenList = null;
@@ -167,12 +167,12 @@ namespace Mirilix.IFC
 				entityTokenList = entityTokens[position++] as IFCEntityTokenList;
 				if (entityTokenList != null && entityTokenList.Children != null)
 				{
-					num = 0;
+					childPosition = 0;
 					i = 0;
 					count = entityTokenList.Children.Count();
-					while (i++ < count && num < count)
+					while (i++ < count && childPosition < count)
 					{
-						IfcAddress member = (IfcAddress)IfcAddress.GenerateIfcAddressFromEntityTokenList(entityTokenList.Children, ref num);
+						IfcAddress member = (IfcAddress)IfcAddress.GenerateIfcAddressFromEntityTokenList(entityTokenList.Children, ref childPosition);
 						Addresses.Add(member);
 					}
 				}

@@ -51,7 +51,7 @@ namespace Mirilix.IFC
 				// position by the same rule.
 				TheOrganization = (IfcOrganization)IfcOrganization.GenerateIfcOrganizationFromEntityTokenList(entityTokens, ref position);
                 {
-                int num = 0;
+                int childPosition = 0;
                 int count = 0;
                 int i = 0;
                 IFCEntityTokenList entityTokenList = null;
@@ -62,14 +62,14 @@ namespace Mirilix.IFC
 				entityTokenList = entityTokens[position++] as IFCEntityTokenList;
 				if (entityTokenList != null && entityTokenList.Children != null)
 				{
-					num = 0;
+					childPosition = 0;
 					i = 0;
 					count = entityTokenList.Children.Count();
 					// At most one pass per child, so a child parser that does not advance cannot
 					// loop without end.
-					while (i++ < count && num < count)
+					while (i++ < count && childPosition < count)
 					{
-						IfcActorRole member = (IfcActorRole)IfcActorRole.GenerateIfcActorRoleFromEntityTokenList(entityTokenList.Children, ref num);
+						IfcActorRole member = (IfcActorRole)IfcActorRole.GenerateIfcActorRoleFromEntityTokenList(entityTokenList.Children, ref childPosition);
 						Roles.Add(member);
 					}
 				}

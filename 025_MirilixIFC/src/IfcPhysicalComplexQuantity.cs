@@ -49,7 +49,7 @@ namespace Mirilix.IFC
             // token.
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
                 {
-                int num = 0;
+                int childPosition = 0;
                 int count = 0;
                 int i = 0;
                 IFCEntityTokenList entityTokenList = null;
@@ -60,15 +60,15 @@ namespace Mirilix.IFC
 				entityTokenList = entityTokens[position++] as IFCEntityTokenList;
 				if (entityTokenList != null && entityTokenList.Children != null)
 				{
-					num = 0;
+					childPosition = 0;
 					i = 0;
 					count = entityTokenList.Children.Count();
-					// One pass at most per child; num moves through the children only.
-					while (i++ < count && num < count)
+					// One pass at most per child; childPosition moves through the children only.
+					while (i++ < count && childPosition < count)
 					{
 						// Each child may be inline, a reference placeholder, or null when
 						// optional. Children are parsed as the base quantity type.
-						IfcPhysicalQuantity member = (IfcPhysicalQuantity)IfcPhysicalQuantity.GenerateIfcPhysicalQuantityFromEntityTokenList(entityTokenList.Children, ref num);
+						IfcPhysicalQuantity member = (IfcPhysicalQuantity)IfcPhysicalQuantity.GenerateIfcPhysicalQuantityFromEntityTokenList(entityTokenList.Children, ref childPosition);
 						HasQuantities.Add(member);
 					}
 				}

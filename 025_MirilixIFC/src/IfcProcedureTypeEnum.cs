@@ -83,8 +83,8 @@ namespace Mirilix.IFC
                     // position sits on the non-list token.
                     return null;
                 }
-                int num = 0;
-                ifcProcedureTypeEnum.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref num);
+                int childPosition = 0;
+                ifcProcedureTypeEnum.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref childPosition);
                 position++;
             }
             else

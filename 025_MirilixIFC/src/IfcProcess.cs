@@ -68,10 +68,10 @@ namespace Mirilix.IFC
             }
             IfcProcess ifcProcess = new IfcProcess(index);
             position++;
-            int num = 0;
+            int childPosition = 0;
             // Attributes are read from the list's children starting at zero, independent of the
             // outer position.
-            ifcProcess.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref num);
+            ifcProcess.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref childPosition);
             return ifcProcess;
         }
         public override void ResolveReferences(Dictionary<int, IFCBasicObject> objectDictionary)

@@ -64,8 +64,8 @@ namespace Mirilix.IFC
             // The whole attribute list counts as one token of the outer sequence, so a single step
             // moves past it.
             position++;
-            int num = 0;
-            ifcProductDefinitionShape.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref num);
+            int childPosition = 0;
+            ifcProductDefinitionShape.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref childPosition);
             return ifcProductDefinitionShape;
         }
         public override void ResolveReferences(Dictionary<int, IFCBasicObject> objectDictionary)

@@ -75,10 +75,10 @@ namespace Mirilix.IFC
             }
             IfcProductsOfCombustionProperties ifcProductsOfCombustionProperties = new IfcProductsOfCombustionProperties(index);
             position++;
-            int num = 0;
+            int childPosition = 0;
             // Child attributes are indexed from zero within the list, separate from the outer
             // position.
-            ifcProductsOfCombustionProperties.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref num);
+            ifcProductsOfCombustionProperties.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref childPosition);
             return ifcProductsOfCombustionProperties;
         }
         /// <summary>

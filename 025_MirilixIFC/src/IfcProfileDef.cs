@@ -67,8 +67,8 @@ namespace Mirilix.IFC
             }
             IfcProfileDef ifcProfileDef = new IfcProfileDef(index);
             position++;
-            int num = 0;
-            ifcProfileDef.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref num);
+            int childPosition = 0;
+            ifcProfileDef.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref childPosition);
             return ifcProfileDef;
         }
         /// <summary>

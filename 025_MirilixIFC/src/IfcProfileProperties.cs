@@ -68,8 +68,8 @@ namespace Mirilix.IFC
             }
             IfcProfileProperties ifcProfileProperties = new IfcProfileProperties(index);
             position++;
-            int num = 0;
-            ifcProfileProperties.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref num);
+            int childPosition = 0;
+            ifcProfileProperties.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref childPosition);
             return ifcProfileProperties;
         }
         /// <summary>

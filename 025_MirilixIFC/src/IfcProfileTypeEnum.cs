@@ -68,8 +68,8 @@ namespace Mirilix.IFC
                     // Only the type token has been consumed when this null is returned.
                     return null;
                 }
-                int num = 0;
-                ifcProfileTypeEnum.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref num);
+                int childPosition = 0;
+                ifcProfileTypeEnum.GenerateMembersFromEntityTokens(iFCEntityTokenList.Children, ref childPosition);
                 position++;
             }
             else

@@ -100,8 +100,8 @@ namespace Mirilix.IFC
                     return null;
                 }
 
-                var index2 = 0;
-                result.GenerateMembersFromEntityTokens( tokenList.Children, ref index2 );
+                var childPosition = 0;
+                result.GenerateMembersFromEntityTokens( tokenList.Children, ref childPosition );
                 position++;
                 return result;
             }

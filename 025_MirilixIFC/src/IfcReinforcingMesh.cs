@@ -91,8 +91,8 @@ namespace Mirilix.IFC
             position++;
             // Members are read from the nested children with a fresh counter starting at zero,
             // independent of the outer position.
-            int index2 = 0;
-            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref index2 );
+            int childPosition = 0;
+            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref childPosition );
             return localObject;
         }
 

@@ -60,8 +60,8 @@ namespace Mirilix.IFC
             IfcRelAggregates localObject = new IfcRelAggregates( index );   
             position++;
             // Children are read starting at zero, separate from the outer position.
-            int index2 = 0;
-            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref index2 );
+            int childPosition = 0;
+            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref childPosition );
             return localObject;
         }
 

@@ -83,8 +83,8 @@ namespace Mirilix.IFC
                 return null;
             IfcRelAssigns localObject = new IfcRelAssigns( index );   
             position++;
-            int index2 = 0;
-            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref index2 );
+            int childPosition = 0;
+            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref childPosition );
             return localObject;
         }
 

@@ -63,8 +63,8 @@ namespace Mirilix.IFC
                 return null;
             IfcRelAssignsTasks localObject = new IfcRelAssignsTasks( index );   
             position++;
-            int index2 = 0;
-            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref index2 );
+            int childPosition = 0;
+            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref childPosition );
             return localObject;
         }
 

@@ -66,8 +66,8 @@ namespace Mirilix.IFC
                 return null;
             IfcRelAssignsToActor localObject = new IfcRelAssignsToActor( index );   
             position++;
-            int index2 = 0;
-            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref index2 );
+            int childPosition = 0;
+            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref childPosition );
             return localObject;
         }
 

@@ -61,8 +61,8 @@ namespace Mirilix.IFC
                 return null;
             IfcRelAssignsToGroup localObject = new IfcRelAssignsToGroup( index );   
             position++;
-            int index2 = 0;
-            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref index2 );
+            int childPosition = 0;
+            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref childPosition );
             return localObject;
         }
 

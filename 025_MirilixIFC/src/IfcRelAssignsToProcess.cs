@@ -64,8 +64,8 @@ namespace Mirilix.IFC
                 return null;
             IfcRelAssignsToProcess localObject = new IfcRelAssignsToProcess( index );   
             position++;
-            int index2 = 0;
-            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref index2 );
+            int childPosition = 0;
+            localObject.GenerateMembersFromEntityTokens( entityList.Children , ref childPosition );
             return localObject;
         }
 

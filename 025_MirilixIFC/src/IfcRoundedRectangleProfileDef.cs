@@ -64,12 +64,12 @@ namespace Mirilix.IFC
             {
                 // Not a typed instance: a non-negative index means a reference to another object,
                 // kept as a placeholder until ResolveReferences links it.
-                int index1 = IFCDataTransformation.GetReferenceIndex(buffer);
-                if (index1 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(buffer);
+                if (referenceIndex >= 0)
                 {
                     position ++;
 
-                    return new IfcRoundedRectangleProfileDef(new IFCObjectReference(index1));
+                    return new IfcRoundedRectangleProfileDef(new IFCObjectReference(referenceIndex));
                 }
             }
 

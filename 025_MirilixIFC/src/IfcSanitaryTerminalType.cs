@@ -61,12 +61,12 @@ namespace Mirilix.IFC
             {
                 // A non-negative reference index yields a placeholder to be linked later in
                 // ResolveReferences.
-                int index1 = IFCDataTransformation.GetReferenceIndex(buffer);
-                if (index1 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(buffer);
+                if (referenceIndex >= 0)
                 {
                     position ++;
 
-                    return new IfcSanitaryTerminalType(new IFCObjectReference(index1));
+                    return new IfcSanitaryTerminalType(new IFCObjectReference(referenceIndex));
                 }
             }
 

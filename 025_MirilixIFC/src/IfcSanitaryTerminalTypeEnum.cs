@@ -95,12 +95,12 @@ namespace Mirilix.IFC
             }
             else
             {
-                int index1 = IFCDataTransformation.GetReferenceIndex(buffer);
-                if (index1 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(buffer);
+                if (referenceIndex >= 0)
                 {
                     position ++;
 
-                    return new IfcSanitaryTerminalTypeEnum(new IFCObjectReference(index1));
+                    return new IfcSanitaryTerminalTypeEnum(new IFCObjectReference(referenceIndex));
                 }
 
                 // Plain form: the current token itself holds the dotted value and is consumed

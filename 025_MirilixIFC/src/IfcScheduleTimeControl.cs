@@ -118,12 +118,12 @@ namespace Mirilix.IFC
             {
                 // A non-negative reference index gives a placeholder linked later in
                 // ResolveReferences.
-                int index1 = IFCDataTransformation.GetReferenceIndex(buffer);
-                if (index1 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(buffer);
+                if (referenceIndex >= 0)
                 {
                     position ++;
 
-                    return new IfcScheduleTimeControl(new IFCObjectReference(index1));
+                    return new IfcScheduleTimeControl(new IFCObjectReference(referenceIndex));
                 }
             }
 

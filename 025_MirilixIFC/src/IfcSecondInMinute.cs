@@ -71,12 +71,12 @@ namespace Mirilix.IFC
             else
             {
                 // A non-negative reference index yields a placeholder instead of a value.
-                int index1 = IFCDataTransformation.GetReferenceIndex(buffer);
-                if (index1 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(buffer);
+                if (referenceIndex >= 0)
                 {
                     position ++;
 
-                    return new IfcSecondInMinute(new IFCObjectReference(index1));
+                    return new IfcSecondInMinute(new IFCObjectReference(referenceIndex));
                 }
 
                 // Plain form: the current token is the number itself and is consumed here.

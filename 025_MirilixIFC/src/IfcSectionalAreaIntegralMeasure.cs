@@ -71,12 +71,12 @@ namespace Mirilix.IFC
             else
             {
                 // A non-negative reference index gives a placeholder to be linked later.
-                int index1 = IFCDataTransformation.GetReferenceIndex(buffer);
-                if (index1 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(buffer);
+                if (referenceIndex >= 0)
                 {
                     position ++;
 
-                    return new IfcSectionalAreaIntegralMeasure(new IFCObjectReference(index1));
+                    return new IfcSectionalAreaIntegralMeasure(new IFCObjectReference(referenceIndex));
                 }
 
                 // Plain form: the current token holds the number itself.

@@ -111,13 +111,13 @@ namespace Mirilix.IFC
             {
                 // A token that is not the type name may be a reference to another entity; a
                 // negative result means it is not.
-                int index2 = IFCDataTransformation.GetReferenceIndex(entityTokenString);
-                if (index2 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(entityTokenString);
+                if (referenceIndex >= 0)
                 {
                     // A reference uses one token; the placeholder it returns is filled in when
                     // references are resolved.
                     position++;
-                    return new IfcSpecularRoughness((new IFCObjectReference(index2)));
+                    return new IfcSpecularRoughness((new IFCObjectReference(referenceIndex)));
                 }
 
                 // Otherwise the token is read directly as a bare value, which advances the
@@ -223,11 +223,11 @@ namespace Mirilix.IFC
             {
                 // When the token is neither the type name nor a reference, it falls through and is
                 // expected to be the attribute list itself.
-                int index2 = IFCDataTransformation.GetReferenceIndex(entityTokenString);
-                if (index2 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(entityTokenString);
+                if (referenceIndex >= 0)
                 {
                     position++;
-                    return new IfcSphere((new IFCObjectReference(index2)));
+                    return new IfcSphere((new IFCObjectReference(referenceIndex)));
                 }
             }
 

@@ -93,11 +93,11 @@ namespace Mirilix.IFC
             {
                 // A negative index means the token is not a reference, so it is read as the
                 // attribute list.
-                int index2 = IFCDataTransformation.GetReferenceIndex(entityTokenString);
-                if (index2 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(entityTokenString);
+                if (referenceIndex >= 0)
                 {
                     position++;
-                    return new IfcStackTerminalType((new IFCObjectReference(index2)));
+                    return new IfcStackTerminalType((new IFCObjectReference(referenceIndex)));
                 }
             }
 

@@ -135,11 +135,11 @@ namespace Mirilix.IFC
             {
                 // A negative index means the token is not a reference, so it is parsed as a bare
                 // enum literal.
-                int index2 = IFCDataTransformation.GetReferenceIndex(entityTokenString);
-                if (index2 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(entityTokenString);
+                if (referenceIndex >= 0)
                 {
                     position++;
-                    return new IfcStackTerminalTypeEnum((new IFCObjectReference(index2)));
+                    return new IfcStackTerminalTypeEnum((new IFCObjectReference(referenceIndex)));
                 }
                 // A bare enum token such as .COWL. is read directly and advances the position.
                 thisObject.GenerateMembersFromEntityTokens(entityTokens, ref position);

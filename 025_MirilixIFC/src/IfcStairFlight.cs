@@ -118,11 +118,11 @@ namespace Mirilix.IFC
             {
                 // When the token is neither the type name nor a reference, it is treated as the
                 // attribute list itself.
-                int index2 = IFCDataTransformation.GetReferenceIndex(entityTokenString);
-                if (index2 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(entityTokenString);
+                if (referenceIndex >= 0)
                 {
                     position++;
-                    return new IfcStairFlight((new IFCObjectReference(index2)));
+                    return new IfcStairFlight((new IFCObjectReference(referenceIndex)));
                 }
             }
 

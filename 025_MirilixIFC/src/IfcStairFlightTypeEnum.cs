@@ -140,11 +140,11 @@ namespace Mirilix.IFC
             {
                 // A negative index means the token is not a reference, so it is parsed as a bare
                 // literal.
-                int index2 = IFCDataTransformation.GetReferenceIndex(entityTokenString);
-                if (index2 >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(entityTokenString);
+                if (referenceIndex >= 0)
                 {
                     position++;
-                    return new IfcStairFlightTypeEnum((new IFCObjectReference(index2)));
+                    return new IfcStairFlightTypeEnum((new IFCObjectReference(referenceIndex)));
                 }
                 // A bare literal such as .SPIRAL. is read directly and advances the position.
                 thisObject.GenerateMembersFromEntityTokens(entityTokens, ref position);
