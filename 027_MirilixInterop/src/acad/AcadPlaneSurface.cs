@@ -450,11 +450,11 @@ namespace Mirilix.Interop.acad
             Type type = this.m_oThis.GetType();
             // Arguments are positional, so this order must match the parameter order of the
             // late-bound ArrayPolar.
-            object[] objArray = new object[3];
-            objArray[0] = NumberOfObjects;
-            objArray[1] = AngleToFill;
-            objArray[2] = CenterPoint;
-            object[] args = objArray;
+            object[] callArgs = new object[3];
+            callArgs[0] = NumberOfObjects;
+            callArgs[1] = AngleToFill;
+            callArgs[2] = CenterPoint;
+            object[] args = callArgs;
             // The result is returned as is, without wrapping.
             return type.InvokeMember("ArrayPolar", BindingFlags.InvokeMethod, null, this.m_oThis, args);
         }
@@ -464,14 +464,14 @@ namespace Mirilix.Interop.acad
             Type type = this.m_oThis.GetType();
             // As with ArrayPolar, these six slots are positional: rows, columns, levels, then the
             // three spacings.
-            object[] objArray = new object[6];
-            objArray[0] = NumberOfRows;
-            objArray[1] = NumberOfColumns;
-            objArray[2] = NumberOfLevels;
-            objArray[3] = DistBetweenRows;
-            objArray[4] = DistBetweenCols;
-            objArray[5] = DistBetweenLevels;
-            object[] args = objArray;
+            object[] callArgs = new object[6];
+            callArgs[0] = NumberOfRows;
+            callArgs[1] = NumberOfColumns;
+            callArgs[2] = NumberOfLevels;
+            callArgs[3] = DistBetweenRows;
+            callArgs[4] = DistBetweenCols;
+            callArgs[5] = DistBetweenLevels;
+            object[] args = callArgs;
             return type.InvokeMember("ArrayRectangular", BindingFlags.InvokeMethod, null, this.m_oThis, args);
         }
 
@@ -518,10 +518,10 @@ namespace Mirilix.Interop.acad
             MinPoint = null;
             MaxPoint = null;
             Type type = this.m_oThis.GetType();
-            object[] objArray = new object[2];
-            objArray[0] = MinPoint;
-            objArray[1] = MaxPoint;
-            object[] args = objArray;
+            object[] callArgs = new object[2];
+            callArgs[0] = MinPoint;
+            callArgs[1] = MaxPoint;
+            object[] args = callArgs;
             // Both slots are marked by-reference so the binder passes them as reference
             // parameters. Without this the results are not written back, and args would still hold
             // null after the call.
@@ -575,11 +575,11 @@ namespace Mirilix.Interop.acad
             XDataType = null;
             XDataValue = null;
             Type type = this.m_oThis.GetType();
-            object[] objArray = new object[3];
-            objArray[0] = AppName;
-            objArray[1] = XDataType;
-            objArray[2] = XDataValue;
-            object[] args = objArray;
+            object[] callArgs = new object[3];
+            callArgs[0] = AppName;
+            callArgs[1] = XDataType;
+            callArgs[2] = XDataValue;
+            object[] args = callArgs;
             // Slot 0 (AppName) stays by value. Only slots 1 and 2 are marked by-reference so the
             // type and value arrays come back through args.
             ParameterModifier[] modifiers = new ParameterModifier[] { new ParameterModifier(3) };
