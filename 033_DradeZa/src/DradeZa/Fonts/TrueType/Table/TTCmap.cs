@@ -172,10 +172,10 @@ namespace Mirilix.Fonts.TrueType.Table
                     byte[] buffer = new byte[256];
                     while (length > 0U)
                     {
-                        int pLength1 = this.m_oTTStream.Read(buffer, 0, (int)Math.Min((long)length, (long)buffer.Length));
-                        length -= (uint)pLength1;
-                        if (pLength1 > 0)
-                            pWriteStream.WriteBytes(buffer, pLength1);
+                        int bytesRead = this.m_oTTStream.Read(buffer, 0, (int)Math.Min((long)length, (long)buffer.Length));
+                        length -= (uint)bytesRead;
+                        if (bytesRead > 0)
+                            pWriteStream.WriteBytes(buffer, bytesRead);
                     }
                 }
             }
@@ -288,63 +288,63 @@ namespace Mirilix.Fonts.TrueType.Table
                                 this.m_oStream.ReadUShort();
                                 int segCount = (int)segCountX2 / 2;
                                 ushort[] endCodes = new ushort[segCount];
-                                int index2 = 0;
-                                while (index2 < segCount)
+                                int endCodeIndex = 0;
+                                while (endCodeIndex < segCount)
                                 {
-                                    endCodes[index2] = this.m_oStream.ReadUShort();
-                                    ++index2;
+                                    endCodes[endCodeIndex] = this.m_oStream.ReadUShort();
+                                    ++endCodeIndex;
                                 }
                                 this.m_oStream.ReadUShort();
                                 ushort[] startCodes = new ushort[segCount];
-                                int index3 = 0;
-                                while (index3 < segCount)
+                                int startCodeIndex = 0;
+                                while (startCodeIndex < segCount)
                                 {
-                                    startCodes[index3] = this.m_oStream.ReadUShort();
-                                    ++index3;
+                                    startCodes[startCodeIndex] = this.m_oStream.ReadUShort();
+                                    ++startCodeIndex;
                                 }
                                 ushort[] idDeltas = new ushort[segCount];
-                                int index4 = 0;
-                                while (index4 < segCount)
+                                int deltaIndex = 0;
+                                while (deltaIndex < segCount)
                                 {
-                                    idDeltas[index4] = this.m_oStream.ReadUShort();
-                                    ++index4;
+                                    idDeltas[deltaIndex] = this.m_oStream.ReadUShort();
+                                    ++deltaIndex;
                                 }
                                 ushort[] idRangeOffsets = new ushort[segCount];
-                                int index5 = 0;
-                                while (index5 < segCount)
+                                int rangeOffsetIndex = 0;
+                                while (rangeOffsetIndex < segCount)
                                 {
-                                    idRangeOffsets[index5] = this.m_oStream.ReadUShort();
-                                    ++index5;
+                                    idRangeOffsets[rangeOffsetIndex] = this.m_oStream.ReadUShort();
+                                    ++rangeOffsetIndex;
                                 }
                                 int[] glyphIds = new int[(int)subtableLength / 2 - 8 - segCount * 4];
-                                int index6 = 0;
-                                while (index6 < glyphIds.Length)
+                                int glyphIdIndex = 0;
+                                while (glyphIdIndex < glyphIds.Length)
                                 {
-                                    glyphIds[index6] = (int)this.m_oStream.ReadUShort();
-                                    ++index6;
+                                    glyphIds[glyphIdIndex] = (int)this.m_oStream.ReadUShort();
+                                    ++glyphIdIndex;
                                 }
-                                for (int index7 = 0; index7 < segCount; ++index7)
+                                for (int segIndex = 0; segIndex < segCount; ++segIndex)
                                 {
-                                    for (int index8 = (int)startCodes[index7]; index8 <= (int)endCodes[index7]; ++index8)
+                                    for (int charCode = (int)startCodes[segIndex]; charCode <= (int)endCodes[segIndex]; ++charCode)
                                     {
-                                        if (index8 == (int)ushort.MaxValue)
+                                        if (charCode == (int)ushort.MaxValue)
                                             break;
                                         int glyphId;
-                                        if ((int)idRangeOffsets[index7] == 0)
+                                        if ((int)idRangeOffsets[segIndex] == 0)
                                         {
-                                            glyphId = index8 + (int)idDeltas[index7] & (int)ushort.MaxValue;
+                                            glyphId = charCode + (int)idDeltas[segIndex] & (int)ushort.MaxValue;
                                         }
                                         else
                                         {
-                                            int index9 = index7 + (int)idRangeOffsets[index7] / 2 - segCount + index8 - (int)startCodes[index7];
-                                            if (index9 < 0 || index9 >= glyphIds.Length)
+                                            int rangeGlyphIndex = segIndex + (int)idRangeOffsets[segIndex] / 2 - segCount + charCode - (int)startCodes[segIndex];
+                                            if (rangeGlyphIndex < 0 || rangeGlyphIndex >= glyphIds.Length)
                                                 continue;
-                                            glyphId = glyphIds[index9] == 0 ? 0 : glyphIds[index9] + (int)idDeltas[index7] & (int)ushort.MaxValue;
+                                            glyphId = glyphIds[rangeGlyphIndex] == 0 ? 0 : glyphIds[rangeGlyphIndex] + (int)idDeltas[segIndex] & (int)ushort.MaxValue;
                                         }
                                         int codeMask = (int)ushort.MaxValue;
                                         if ((int)this.m_nPlatformID == 3 && (int)this.m_nPlatformSpecificID == 0)
                                             codeMask = (int)byte.MaxValue;
-                                        this.m_oLookup[(object)(index8 & codeMask)] = (object)glyphId;
+                                        this.m_oLookup[(object)(charCode & codeMask)] = (object)glyphId;
                                     }
                                 }
                                 break;
@@ -357,10 +357,10 @@ namespace Mirilix.Fonts.TrueType.Table
                                 this.m_oStream.ReadUShort();
                                 ushort pStartCharIndex = this.m_oStream.ReadUShort();
                                 ushort entryCount = this.m_oStream.ReadUShort();
-                                for (int index7 = 0; index7 < (int)entryCount; ++index7)
+                                for (int entryIndex = 0; entryIndex < (int)entryCount; ++entryIndex)
                                 {
                                     ushort glyphId = this.m_oStream.ReadUShort();
-                                    this.m_oLookup.Add((object)(index7 + (int)pStartCharIndex), (object)(int)glyphId);
+                                    this.m_oLookup.Add((object)(entryIndex + (int)pStartCharIndex), (object)(int)glyphId);
                                 }
                                 break;
                             }

@@ -60,10 +60,10 @@ namespace Mirilix.Fonts.TrueType.Table
                 if (!pIndexList.Contains((int)pIndex))
                     pIndexList.Add((int)pIndex);
                 long position = this.m_oTTStream.Position;
-                int pOffset1;
-                int pEndOffset1;
-                if (this.m_oFont.GetGlyphOffsets((int)pIndex, out pOffset1, out pEndOffset1))
-                    pPending.Push(new KeyValuePair<int, int>(pOffset1, pEndOffset1));
+                int componentOffset;
+                int componentEndOffset;
+                if (this.m_oFont.GetGlyphOffsets((int)pIndex, out componentOffset, out componentEndOffset))
+                    pPending.Push(new KeyValuePair<int, int>(componentOffset, componentEndOffset));
                 this.m_oTTStream.Position = position;
                 if (compositeFlag.Arg1And2AreWords)
                 {
@@ -119,11 +119,11 @@ namespace Mirilix.Fonts.TrueType.Table
             if ((int)pContourNum >= 0)
             {
                 pEndPoints = new ushort[(int)pContourNum];
-                int index1 = 0;
-                while (index1 < (int)pContourNum)
+                int contourIndex = 0;
+                while (contourIndex < (int)pContourNum)
                 {
-                    pEndPoints[index1] = this.m_oTTStream.ReadUShort();
-                    ++index1;
+                    pEndPoints[contourIndex] = this.m_oTTStream.ReadUShort();
+                    ++contourIndex;
                 }
                 ushort instructionLength = this.m_oTTStream.ReadUShort();
                 this.m_oTTStream.ReadBytes(instructionLength);
@@ -153,16 +153,16 @@ namespace Mirilix.Fonts.TrueType.Table
                 }
                 pX = new short[pPointNum];
                 pY = new short[pPointNum];
-                int index2 = 0;
-                while (index2 < pPointNum)
+                int xPointIndex = 0;
+                while (xPointIndex < pPointNum)
                 {
-                    byte pointFlag = pFlags[index2];
+                    byte pointFlag = pFlags[xPointIndex];
                     bool isShort = ((int)pointFlag & 2) == 2;
                     bool isSameOrPositive = ((int)pointFlag & 16) == 16;
                     if (!isShort && isSameOrPositive)
                     {
-                        if (index2 != 0)
-                            pX[index2] = (short)0;
+                        if (xPointIndex != 0)
+                            pX[xPointIndex] = (short)0;
                     }
                     else
                     {
@@ -175,22 +175,22 @@ namespace Mirilix.Fonts.TrueType.Table
                         }
                         else
                             delta = this.m_oTTStream.ReadShort();
-                        pX[index2] = delta;
+                        pX[xPointIndex] = delta;
                     }
-                    if (index2 != 0)
-                        pX[index2] += pX[index2 - 1];
-                    ++index2;
+                    if (xPointIndex != 0)
+                        pX[xPointIndex] += pX[xPointIndex - 1];
+                    ++xPointIndex;
                 }
-                int index3 = 0;
-                while (index3 < pPointNum)
+                int yPointIndex = 0;
+                while (yPointIndex < pPointNum)
                 {
-                    byte pointFlag = pFlags[index3];
+                    byte pointFlag = pFlags[yPointIndex];
                     bool isShort = ((int)pointFlag & 4) == 4;
                     bool isSameOrPositive = ((int)pointFlag & 32) == 32;
                     if (!isShort && isSameOrPositive)
                     {
-                        if (index3 != 0)
-                            pY[index3] = (short)0;
+                        if (yPointIndex != 0)
+                            pY[yPointIndex] = (short)0;
                     }
                     else
                     {
@@ -203,18 +203,18 @@ namespace Mirilix.Fonts.TrueType.Table
                         }
                         else
                             delta = this.m_oTTStream.ReadShort();
-                        pY[index3] = delta;
+                        pY[yPointIndex] = delta;
                     }
-                    if (index3 != 0)
-                        pY[index3] += pY[index3 - 1];
-                    ++index3;
+                    if (yPointIndex != 0)
+                        pY[yPointIndex] += pY[yPointIndex - 1];
+                    ++yPointIndex;
                 }
             }
             else
             {
                 TTGlyf.CompositeFlag compositeFlag = (TTGlyf.CompositeFlag)null;
-                List<int> intList1 = new List<int>();
-                List<int> intList2 = new List<int>();
+                List<int> xCoords = new List<int>();
+                List<int> yCoords = new List<int>();
                 List<ushort> ushortList = new List<ushort>();
                 pContourNum = (short)0;
                 float fontScale = this.m_oFont.GetScale();
@@ -306,8 +306,8 @@ namespace Mirilix.Fonts.TrueType.Table
                     {
                         float pointX = (float)xs[pointIndex] * fontScale;
                         float pointY = (float)ys[pointIndex] * fontScale;
-                        intList1.Add(FixedPoint.FloatToF26Dot6(xScale * pointX + scale10 * pointY + offsetX));
-                        intList2.Add(FixedPoint.FloatToF26Dot6(scale01 * pointX + yScale * pointY + offsetY));
+                        xCoords.Add(FixedPoint.FloatToF26Dot6(xScale * pointX + scale10 * pointY + offsetX));
+                        yCoords.Add(FixedPoint.FloatToF26Dot6(scale01 * pointX + yScale * pointY + offsetY));
                     }
                     foreach (ushort endPoint in endPoints)
                         ushortList.Add((ushort)((uint)endPoint + (uint)pPointNum));
@@ -323,13 +323,13 @@ namespace Mirilix.Fonts.TrueType.Table
                     byte[] instructions = this.m_oTTStream.ReadBytes(pNumInstructions);
                     TTFont.LongHorMetric metric = this.m_oFont.GetLongHorMetric(pIndex);
                     int originX = (int)pXMin - (int)metric.LeftSideBearing;
-                    intList1.Add(FixedPoint.FloatToF26Dot6((float)originX * fontScale));
-                    intList1.Add(FixedPoint.FloatToF26Dot6((float)(originX + (int)metric.AdvanceWidth) * fontScale));
-                    intList2.Add(0);
-                    intList2.Add(0);
+                    xCoords.Add(FixedPoint.FloatToF26Dot6((float)originX * fontScale));
+                    xCoords.Add(FixedPoint.FloatToF26Dot6((float)(originX + (int)metric.AdvanceWidth) * fontScale));
+                    yCoords.Add(0);
+                    yCoords.Add(0);
                     pFlags.Add((byte)0);
                     pFlags.Add((byte)0);
-                    GlyfData pGlyfData = new GlyfData(intList1, intList2, pFlags, (int)pContourNum, ushortList);
+                    GlyfData pGlyfData = new GlyfData(xCoords, yCoords, pFlags, (int)pContourNum, ushortList);
                     this.m_oFont.GetInterpreter().Run(instructions, (int)pNumInstructions, Interpreter.ProgramEnum.Glyf, pGlyfData);
                 }
                 pEndPoints = ushortList.ToArray();
@@ -338,8 +338,8 @@ namespace Mirilix.Fonts.TrueType.Table
                 int index = 0;
                 while (index < pPointNum)
                 {
-                    pX[index] = (short)((double)FixedPoint.F26Dot6ToFloat(intList1[index]) / (double)fontScale);
-                    pY[index] = (short)((double)FixedPoint.F26Dot6ToFloat(intList2[index]) / (double)fontScale);
+                    pX[index] = (short)((double)FixedPoint.F26Dot6ToFloat(xCoords[index]) / (double)fontScale);
+                    pY[index] = (short)((double)FixedPoint.F26Dot6ToFloat(yCoords[index]) / (double)fontScale);
                     ++index;
                 }
             }
@@ -435,63 +435,63 @@ namespace Mirilix.Fonts.TrueType.Table
             int pointCount = pSize;
             while (index < pointCount)
             {
-                int index1 = pStart + index % pSize;
-                int index2 = pStart + (index + 1) % pSize;
-                if (index1 == index2)
+                int curIndex = pStart + index % pSize;
+                int nextIndex = pStart + (index + 1) % pSize;
+                if (curIndex == nextIndex)
                     return;
-                PointF pointF1 = this.ToPoint(pX[index1], pY[index1]);
-                PointF pointF2 = this.ToPoint(pX[index2], pY[index2]);
+                PointF curPoint = this.ToPoint(pX[curIndex], pY[curIndex]);
+                PointF followingPoint = this.ToPoint(pX[nextIndex], pY[nextIndex]);
                 if (index == 0)
                 {
-                    if (((int)pFlags[index1] & 1) == 1)
-                        pointF = pointF1;
+                    if (((int)pFlags[curIndex] & 1) == 1)
+                        pointF = curPoint;
                     else
                     {
-                        int index3 = pStart + pSize - 1;
-                        PointF pointF3 = this.ToPoint(pX[index3], pY[index3]);
-                        pointF = ((int)pFlags[index3] & 1) != 1 ? new PointF((float)(((double)pointF1.X + (double)pointF3.X) / 2.0), (float)(((double)pointF1.Y + (double)pointF3.Y) / 2.0)) : pointF3;
+                        int lastIndex = pStart + pSize - 1;
+                        PointF lastPoint = this.ToPoint(pX[lastIndex], pY[lastIndex]);
+                        pointF = ((int)pFlags[lastIndex] & 1) != 1 ? new PointF((float)(((double)curPoint.X + (double)lastPoint.X) / 2.0), (float)(((double)curPoint.Y + (double)lastPoint.Y) / 2.0)) : lastPoint;
                         --pointCount;
                     }
                 }
-                if (((int)pFlags[index1] & 1) == 1)
+                if (((int)pFlags[curIndex] & 1) == 1)
                 {
-                    if (((int)pFlags[index2] & 1) == 1)
+                    if (((int)pFlags[nextIndex] & 1) == 1)
                     {
-                        if (!GraphicUtil.ComparePoints(new Mirilix.Core.Graphics.BBPointF(pointF.X, pointF.Y), new Mirilix.Core.Graphics.BBPointF(pointF2.X, pointF2.Y)))
-                            pPath.AddLine(pointF, pointF2);
-                        pointF = pointF2;
+                        if (!GraphicUtil.ComparePoints(new Mirilix.Core.Graphics.BBPointF(pointF.X, pointF.Y), new Mirilix.Core.Graphics.BBPointF(followingPoint.X, followingPoint.Y)))
+                            pPath.AddLine(pointF, followingPoint);
+                        pointF = followingPoint;
                         ++index;
                     }
                     else
                     {
-                        int index3 = pStart + (index + 2) % pSize;
-                        PointF nextPoint = this.ToPoint(pX[index3], pY[index3]);
-                        if (((int)pFlags[index3] & 1) == 1)
+                        int afterNextIndex = pStart + (index + 2) % pSize;
+                        PointF nextPoint = this.ToPoint(pX[afterNextIndex], pY[afterNextIndex]);
+                        if (((int)pFlags[afterNextIndex] & 1) == 1)
                         {
-                            this.AddQuadraticCurve(pPath, pointF, pointF2, nextPoint);
+                            this.AddQuadraticCurve(pPath, pointF, followingPoint, nextPoint);
                             pointF = nextPoint;
                         }
                         else
                         {
-                            PointF pointF3 = new PointF((float)(((double)pointF2.X + (double)nextPoint.X) / 2.0), (float)(((double)pointF2.Y + (double)nextPoint.Y) / 2.0));
-                            this.AddQuadraticCurve(pPath, pointF, pointF2, pointF3);
-                            pointF = pointF3;
+                            PointF midPoint = new PointF((float)(((double)followingPoint.X + (double)nextPoint.X) / 2.0), (float)(((double)followingPoint.Y + (double)nextPoint.Y) / 2.0));
+                            this.AddQuadraticCurve(pPath, pointF, followingPoint, midPoint);
+                            pointF = midPoint;
                         }
                         index += 2;
                     }
                 }
                 else
                 {
-                    if (((int)pFlags[index2] & 1) == 1)
+                    if (((int)pFlags[nextIndex] & 1) == 1)
                     {
-                        this.AddQuadraticCurve(pPath, pointF, pointF1, pointF2);
-                        pointF = pointF2;
+                        this.AddQuadraticCurve(pPath, pointF, curPoint, followingPoint);
+                        pointF = followingPoint;
                     }
                     else
                     {
-                        PointF pointF3 = new PointF((float)(((double)pointF1.X + (double)pointF2.X) / 2.0), (float)(((double)pointF1.Y + (double)pointF2.Y) / 2.0));
-                        this.AddQuadraticCurve(pPath, pointF, pointF1, pointF3);
-                        pointF = pointF3;
+                        PointF midPoint = new PointF((float)(((double)curPoint.X + (double)followingPoint.X) / 2.0), (float)(((double)curPoint.Y + (double)followingPoint.Y) / 2.0));
+                        this.AddQuadraticCurve(pPath, pointF, curPoint, midPoint);
+                        pointF = midPoint;
                     }
                     ++index;
                 }
@@ -520,9 +520,9 @@ namespace Mirilix.Fonts.TrueType.Table
 
         private void AddQuadraticCurve(GraphicsPath pPath, PointF pStart, PointF pControl, PointF pEnd)
         {
-            PointF point1 = new PointF(pStart.X + (float)(2.0 * (double)(pControl.X - pStart.X) / 3.0), pStart.Y + (float)(2.0 * (double)(pControl.Y - pStart.Y) / 3.0));
-            PointF point2 = new PointF(pControl.X + (pEnd.X - pControl.X) / 3f, pControl.Y + (pEnd.Y - pControl.Y) / 3f);
-            pPath.AddBezier(pStart, point1, point2, pEnd);
+            PointF firstControl = new PointF(pStart.X + (float)(2.0 * (double)(pControl.X - pStart.X) / 3.0), pStart.Y + (float)(2.0 * (double)(pControl.Y - pStart.Y) / 3.0));
+            PointF secondControl = new PointF(pControl.X + (pEnd.X - pControl.X) / 3f, pControl.Y + (pEnd.Y - pControl.Y) / 3f);
+            pPath.AddBezier(pStart, firstControl, secondControl, pEnd);
         }
 
         internal class CompositeFlag
