@@ -569,9 +569,9 @@ namespace DradeZa.Annotations
                         // Number columns are clamped to their limits. For example, with a minimum
                         // of 0 and a maximum of 10, the stored "12" becomes "10" and "-3" becomes
                         // "0". Empty or unparsable text is left alone.
-                        string str = ((PDFString)arr[idx]).Value;
+                        string cellText = ((PDFString)arr[idx]).Value;
                         decimal number;
-                        if (!string.IsNullOrEmpty(str) && decimal.TryParse(str, System.Globalization.NumberStyles.Number, PDFUtil.NFI, out number))
+                        if (!string.IsNullOrEmpty(cellText) && decimal.TryParse(cellText, System.Globalization.NumberStyles.Number, PDFUtil.NFI, out number))
                         {
                             decimal? setTo = null;
                             if (common.HasMin && number < common.Min)
@@ -659,11 +659,11 @@ namespace DradeZa.Annotations
                         if (item.Name == variable)
                         {
                             // we need to use the index of the column data array, if we done have it (because of an undefined col, etc) then we can't get a value
-                            PDFString str = pColumnData[item.RealIndex] as PDFString;
-                            if (str != null)
+                            PDFString cellString = pColumnData[item.RealIndex] as PDFString;
+                            if (cellString != null)
                             {
                                 // if we're dealing with numeric for the value, work with it, otherwise use the value
-                                string data = new PDFTextString(str).Value;
+                                string data = new PDFTextString(cellString).Value;
                                 Decimal val = 0;
                                 BSIColumnItemChoice choice = item as BSIColumnItemChoice;
                                 if (choice != null)
@@ -761,8 +761,8 @@ namespace DradeZa.Annotations
                         {
                             // The value is rounded to the measurement's display precision, so the
                             // formula uses the number the user sees and not the raw float.
-                            Decimal num = Measure.Round(val, prec);
-                            pVariableHash.Add(variable, num);
+                            Decimal roundedValue = Measure.Round(val, prec);
+                            pVariableHash.Add(variable, roundedValue);
                         }
                         else
                             return false; // not something we can calc

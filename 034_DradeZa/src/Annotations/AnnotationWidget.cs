@@ -355,9 +355,9 @@ namespace DradeZa.Annotations
 		public override BBRectangleF CalculateNewRectangle(ControlPoint pControlPoint, BBPointF pPoint)
 		{
 			ControlPointData pControlPointData = this.ControlPointData;
-			BBPointF hPoint1 = BBPointF.Empty;
-			BBPointF hPoint2 = BBPointF.Empty;
-			BBPointF hPoint3	= BBPointF.Empty;
+			BBPointF hNewLL = BBPointF.Empty;
+			BBPointF hNewUL = BBPointF.Empty;
+			BBPointF hNewLR	= BBPointF.Empty;
 			BBPointF hPoint = BBPointF.Empty;
 			BBPointF dragPoint	= pPoint;
 			BBPointF hLL		= pControlPointData.ControlPointLowerLeft.PointF;
@@ -369,67 +369,67 @@ namespace DradeZa.Annotations
 			// rectangle.
 			if(pControlPoint == pControlPointData.ControlPointLowerLeft)
 			{
-				hPoint1 = dragPoint;
-				hPoint2 = new BBPointF(dragPoint.X, hUL.Y);
-				hPoint3 = new BBPointF(hLR.X, dragPoint.Y);
+				hNewLL = dragPoint;
+				hNewUL = new BBPointF(dragPoint.X, hUL.Y);
+				hNewLR = new BBPointF(hLR.X, dragPoint.Y);
 				pControlPointData.AnchorPoint = pControlPointData.ControlPointUpperRight;
 			}
 			else if(pControlPoint == pControlPointData.ControlPointLowerRight)
 			{
-				hPoint3 = dragPoint;
+				hNewLR = dragPoint;
 				BBPointF hTempPoint = new BBPointF(dragPoint.X, hUR.Y);
-				hPoint1 = new BBPointF(hLL.X, dragPoint.Y);
-				hPoint2 = hUL;
+				hNewLL = new BBPointF(hLL.X, dragPoint.Y);
+				hNewUL = hUL;
 				pControlPointData.AnchorPoint = pControlPointData.ControlPointUpperLeft;
 			}
 			else if(pControlPoint == pControlPointData.ControlPointUpperLeft)
 			{
-				hPoint2 = dragPoint;
-				hPoint1 = new BBPointF(dragPoint.X, hLL.Y);
+				hNewUL = dragPoint;
+				hNewLL = new BBPointF(dragPoint.X, hLL.Y);
 				BBPointF hTempPoint = new BBPointF(hUR.X, dragPoint.Y);
-				hPoint3 = hLR;
+				hNewLR = hLR;
 				pControlPointData.AnchorPoint = pControlPointData.ControlPointLowerRight;
 			}
 			else if(pControlPoint == pControlPointData.ControlPointUpperRight)
 			{
-				hPoint3 = new BBPointF(dragPoint.X, hLR.Y);
-				hPoint2 = new BBPointF(hUL.X, dragPoint.Y);
-				hPoint1 = hLL;
+				hNewLR = new BBPointF(dragPoint.X, hLR.Y);
+				hNewUL = new BBPointF(hUL.X, dragPoint.Y);
+				hNewLL = hLL;
 				pControlPointData.AnchorPoint = pControlPointData.ControlPointLowerLeft;
 
 			}
 			else if(pControlPoint == pControlPointData.ControlPointStretchLeft)
 			{
-				hPoint1 = new BBPointF(dragPoint.X, hLL.Y);
-				hPoint2 = new BBPointF(dragPoint.X, hUL.Y);
-				hPoint3 = hLR;
+				hNewLL = new BBPointF(dragPoint.X, hLL.Y);
+				hNewUL = new BBPointF(dragPoint.X, hUL.Y);
+				hNewLR = hLR;
 				pControlPointData.AnchorPoint = pControlPointData.ControlPointUpperRight;
 			}
 			else if(pControlPoint == pControlPointData.ControlPointStretchRight)
 			{
-				hPoint1 = hLL;
-				hPoint2 = hUL;
-				hPoint3 = new BBPointF(dragPoint.X, hLR.Y);
+				hNewLL = hLL;
+				hNewUL = hUL;
+				hNewLR = new BBPointF(dragPoint.X, hLR.Y);
 				BBPointF hTempPoint = new BBPointF(dragPoint.X, hUR.Y);
 				pControlPointData.AnchorPoint = pControlPointData.ControlPointUpperLeft;
 			}
 			else if(pControlPoint == pControlPointData.ControlPointStretchTop)
 			{
-				hPoint1 = hLL;
-				hPoint2 = new BBPointF(hUL.X, dragPoint.Y);
-				hPoint3 = hLR;
+				hNewLL = hLL;
+				hNewUL = new BBPointF(hUL.X, dragPoint.Y);
+				hNewLR = hLR;
 				BBPointF hTempPoint = new BBPointF(hUR.X, dragPoint.Y);
 				pControlPointData.AnchorPoint = pControlPointData.ControlPointLowerLeft;
 			}
 			else if(pControlPoint == pControlPointData.ControlPointStretchBottom)
 			{
-				hPoint1 = new BBPointF(hLL.X, dragPoint.Y);
-				hPoint2 = hUL;
-				hPoint3 = new BBPointF(hLR.X, dragPoint.Y);
+				hNewLL = new BBPointF(hLL.X, dragPoint.Y);
+				hNewUL = hUL;
+				hNewLR = new BBPointF(hLR.X, dragPoint.Y);
 				pControlPointData.AnchorPoint = pControlPointData.ControlPointUpperLeft;
 			}
 
-			return BBRectangleF.FromLTRB(Math.Min(hPoint1.X, hPoint3.X), Math.Min(hPoint1.Y, hPoint2.Y), Math.Max(hPoint1.X, hPoint3.X), Math.Max(hPoint1.Y, hPoint2.Y));
+			return BBRectangleF.FromLTRB(Math.Min(hNewLL.X, hNewLR.X), Math.Min(hNewLL.Y, hNewUL.Y), Math.Max(hNewLL.X, hNewLR.X), Math.Max(hNewLL.Y, hNewUL.Y));
 		}
 		public override void MoveControlPoint(ControlPoint pControlPoint, BBPointF pPoint)
 		{
@@ -625,10 +625,10 @@ namespace DradeZa.Annotations
 							// only.
 							if(a != null && a.Length == 2) 
 							{
-								PDFNumber num = a[0] as PDFNumber;
-								m_fIconProportionFractionLeft = num == null ? .5f : num.ValueFloat;
-								num = a[1] as PDFNumber;
-								m_fIconProportionFractionBottom = num == null ? .5f : num.ValueFloat;
+								PDFNumber fractionNumber = a[0] as PDFNumber;
+								m_fIconProportionFractionLeft = fractionNumber == null ? .5f : fractionNumber.ValueFloat;
+								fractionNumber = a[1] as PDFNumber;
+								m_fIconProportionFractionBottom = fractionNumber == null ? .5f : fractionNumber.ValueFloat;
 							}
 							else
 							{
@@ -704,8 +704,8 @@ namespace DradeZa.Annotations
 						{
 							case GCommandEnum.TextFontSize:
 							{
-								float a0 = (float)command.CommandData[0];
-								m_fFontSize = a0;
+								float fFontSize = (float)command.CommandData[0];
+								m_fFontSize = fFontSize;
 								m_sFontResource = (String)command.CommandData[1];
 							}
 							break;

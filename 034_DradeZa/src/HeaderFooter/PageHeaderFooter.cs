@@ -294,8 +294,8 @@ namespace DradeZa.HeaderFooter
                         // The value is right-aligned to the given width with spaces, and the
                         // spaces are then turned into zeros. For example, width 6 and value 103
                         // give "000103". Width 0 applies no padding.
-                        String num = String.Format("{0," + width.ToString() + "}", pagenum).Replace(' ', '0');
-                        sb.AppendFormat(num);
+                        String paddedPageNum = String.Format("{0," + width.ToString() + "}", pagenum).Replace(' ', '0');
+                        sb.AppendFormat(paddedPageNum);
                         if (parms.Length > 3)
                         {
                             sb.Append(parms[3]);
@@ -778,18 +778,18 @@ namespace DradeZa.HeaderFooter
                 {
                     case PageHeaderFooterJustificationEnum.TopCenter:
                     case PageHeaderFooterJustificationEnum.BottomCenter:
-                        float newOffset = (maxWidth - realWidth) / 2;
+                        float centeredOffset = (maxWidth - realWidth) / 2;
                         // diff is the change from the previous line's horizontal offset, because
                         // text positions are relative to the previous line. Left-aligned lines
                         // keep diff at 0.
-                        diff = newOffset - offset;
-                        offset = newOffset;
+                        diff = centeredOffset - offset;
+                        offset = centeredOffset;
                         break;
                     case PageHeaderFooterJustificationEnum.TopRight:
                     case PageHeaderFooterJustificationEnum.BottomRight:
-                        float newOffset2 = (maxWidth - realWidth);
-                        diff = newOffset2 - offset;
-                        offset = newOffset2;
+                        float rightOffset = (maxWidth - realWidth);
+                        diff = rightOffset - offset;
+                        offset = rightOffset;
                         break;
                     case PageHeaderFooterJustificationEnum.TopLeft:
                     case PageHeaderFooterJustificationEnum.BottomLeft:

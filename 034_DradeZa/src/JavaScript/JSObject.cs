@@ -872,7 +872,7 @@ namespace DradeZa.JavaScript
             
             if (!this.jsFuncToNativeOld.ContainsKey(value.ToObject)) return true;
             System.IntPtr oObj = jsFuncToNativeOld[value.ToObject].OriginalObj;
-            JSNativeOld jsNative2 = jsFuncToNativeOld[value.ToObject].jsNativeOld;
+            JSNativeOld jsNative = jsFuncToNativeOld[value.ToObject].jsNativeOld;
             System.IntPtr[] args = new IntPtr[argc];
             for (int i = 0; i < (long)(argc); i++)
             {
@@ -885,7 +885,7 @@ namespace DradeZa.JavaScript
             {
                 // Managed exceptions must not unwind into the native engine. Any exception is
                 // reported, and false is returned so the script call fails.
-                return jsNative2(cx, oObj, argc, args, ref vp);
+                return jsNative(cx, oObj, argc, args, ref vp);
             }
             catch (Exception ex)
             {
@@ -1175,10 +1175,10 @@ namespace DradeZa.JavaScript
                                 {
                                     if (JavaScriptEngine.JSVAL_IS_NUMBER(value))
                                     {
-                                        double num = 0;
-                                        if (JavaScriptEngine.JS_ValueToNumber(cx, value, ref num))
+                                        double componentValue = 0;
+                                        if (JavaScriptEngine.JS_ValueToNumber(cx, value, ref componentValue))
                                         {
-                                            components[i] = (float)num;
+                                            components[i] = (float)componentValue;
                                         }
                                         else
                                         {
@@ -1346,17 +1346,17 @@ namespace DradeZa.JavaScript
             IntPtr arrayObj = JavaScriptEngine.JS_NewArrayObject(cx, 0, IntPtr.Zero);
             IntPtr arrayVal = JavaScriptEngine.OBJECT_TO_JSVAL(arrayObj);
             IntPtr attrVal = IntPtr.Zero;
-            double num = pRect.Left;
-            JavaScriptEngine.JS_NewNumberValue(cx, num, ref attrVal);
+            double edge = pRect.Left;
+            JavaScriptEngine.JS_NewNumberValue(cx, edge, ref attrVal);
             JavaScriptEngine.JS_SetElement(cx, arrayObj, 0, ref attrVal);
-            num = pRect.Top;
-            JavaScriptEngine.JS_NewNumberValue(cx, num, ref attrVal);
+            edge = pRect.Top;
+            JavaScriptEngine.JS_NewNumberValue(cx, edge, ref attrVal);
             JavaScriptEngine.JS_SetElement(cx, arrayObj, 1, ref attrVal);
-            num = pRect.Right;
-            JavaScriptEngine.JS_NewNumberValue(cx, num, ref attrVal);
+            edge = pRect.Right;
+            JavaScriptEngine.JS_NewNumberValue(cx, edge, ref attrVal);
             JavaScriptEngine.JS_SetElement(cx, arrayObj, 2, ref attrVal);
-            num = pRect.Bottom;
-            JavaScriptEngine.JS_NewNumberValue(cx, num, ref attrVal);
+            edge = pRect.Bottom;
+            JavaScriptEngine.JS_NewNumberValue(cx, edge, ref attrVal);
             JavaScriptEngine.JS_SetElement(cx, arrayObj, 3, ref attrVal);
             return arrayVal;
         }
@@ -1366,17 +1366,17 @@ namespace DradeZa.JavaScript
             IntPtr arrayObj = JavaScriptEngine.JS_NewArrayObject(cx, 0, IntPtr.Zero);
             JavaScriptEngine.SetObjectRVal(cx, arrayObj, ref vp);
             IntPtr attrVal = IntPtr.Zero;
-            double num = pRect.Left;
-            JavaScriptEngine.JS_NewNumberValue(cx, num, ref attrVal);
+            double edge = pRect.Left;
+            JavaScriptEngine.JS_NewNumberValue(cx, edge, ref attrVal);
             JavaScriptEngine.JS_SetElement(cx, arrayObj, 0, ref attrVal);
-            num = pRect.Top;
-            JavaScriptEngine.JS_NewNumberValue(cx, num, ref attrVal);
+            edge = pRect.Top;
+            JavaScriptEngine.JS_NewNumberValue(cx, edge, ref attrVal);
             JavaScriptEngine.JS_SetElement(cx, arrayObj, 1, ref attrVal);
-            num = pRect.Right;
-            JavaScriptEngine.JS_NewNumberValue(cx, num, ref attrVal);
+            edge = pRect.Right;
+            JavaScriptEngine.JS_NewNumberValue(cx, edge, ref attrVal);
             JavaScriptEngine.JS_SetElement(cx, arrayObj, 2, ref attrVal);
-            num = pRect.Bottom;
-            JavaScriptEngine.JS_NewNumberValue(cx, num, ref attrVal);
+            edge = pRect.Bottom;
+            JavaScriptEngine.JS_NewNumberValue(cx, edge, ref attrVal);
             JavaScriptEngine.JS_SetElement(cx, arrayObj, 3, ref attrVal);
         }
         /// <summary>

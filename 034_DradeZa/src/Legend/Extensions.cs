@@ -39,30 +39,30 @@ namespace DradeZa.Legend
         /// </summary>
         public static BBColor? TryGetIntColor(this PDFDictionary dict, string key)
         {
-            PDFNumber num = dict[key] as PDFNumber;
-            if (num != null && num.IsInteger)
+            PDFNumber number = dict[key] as PDFNumber;
+            if (number != null && number.IsInteger)
             {
-                return BBColor.FromArgb(num.ValueInt);
+                return BBColor.FromArgb(number.ValueInt);
             }
             return null;
         }
 
         public static int? TryGetInt(this PDFDictionary dict, string key)
         {
-            PDFNumber num = dict[key] as PDFNumber;
-            if (num != null && num.IsInteger)
+            PDFNumber number = dict[key] as PDFNumber;
+            if (number != null && number.IsInteger)
             {
-                return num.ValueInt;
+                return number.ValueInt;
             }
             return null;
         }
 
         public static BBColor GetIntColor(this PDFDictionary dict, string key, BBColor defaultValue)
         {
-            PDFNumber num = dict[key] as PDFNumber;
-            if (num!=null && num.IsInteger)
+            PDFNumber number = dict[key] as PDFNumber;
+            if (number!=null && number.IsInteger)
             {
-                return BBColor.FromArgb(num.ValueInt);
+                return BBColor.FromArgb(number.ValueInt);
             }
             return defaultValue;
         }
@@ -73,10 +73,10 @@ namespace DradeZa.Legend
         /// </summary>
         public static int GetInt(this PDFDictionary dict, string key, int defaultValue = 0)
         {
-            PDFNumber num = dict[key] as PDFNumber;
-            if (num != null && num.IsInteger)
+            PDFNumber number = dict[key] as PDFNumber;
+            if (number != null && number.IsInteger)
             {
-                return num.ValueInt;
+                return number.ValueInt;
             }
             return defaultValue;
         }
@@ -87,28 +87,28 @@ namespace DradeZa.Legend
         /// </summary>
         public static float? TryGetFloat(this PDFDictionary dict, string key)
         {
-            PDFNumber num = dict[key] as PDFNumber;
-            if (num != null)
+            PDFNumber number = dict[key] as PDFNumber;
+            if (number != null)
             {
-                if (num.IsInteger)
+                if (number.IsInteger)
                 {
-                    return num.ValueInt;
+                    return number.ValueInt;
                 }
-                return num.ValueFloat;
+                return number.ValueFloat;
             }
             return null;
         }
 
         public static float GetFloat(this PDFDictionary dict, string key, float defaultValue = 0)
         {
-            PDFNumber num = dict[key] as PDFNumber;
-            if (num != null)
+            PDFNumber number = dict[key] as PDFNumber;
+            if (number != null)
             {
-                if (num.IsInteger)
+                if (number.IsInteger)
                 {
-                    return num.ValueInt;
+                    return number.ValueInt;
                 }
-                return num.ValueFloat;
+                return number.ValueFloat;
             }
             return defaultValue;
         }
@@ -139,10 +139,10 @@ namespace DradeZa.Legend
         /// </summary>
         public static string TryGetString(this PDFDictionary dict, string key)
         {
-            PDFString str = dict[key] as PDFString;
-            if (str != null)
+            PDFString pdfString = dict[key] as PDFString;
+            if (pdfString != null)
             {
-                return new PDFTextString(str).Value;
+                return new PDFTextString(pdfString).Value;
             }
             PDFName name = dict[key] as PDFName;
             if (name != null)
@@ -154,10 +154,10 @@ namespace DradeZa.Legend
 
         public static string GetString(this PDFDictionary dict, string key, string defaultValue = "")
         {
-            PDFString str = dict[key] as PDFString;
-            if (str != null)
+            PDFString pdfString = dict[key] as PDFString;
+            if (pdfString != null)
             {
-                return new PDFTextString(str).Value;
+                return new PDFTextString(pdfString).Value;
             }
             PDFName name = dict[key] as PDFName;
             if (name != null)

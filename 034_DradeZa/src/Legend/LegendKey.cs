@@ -331,10 +331,10 @@ namespace DradeZa.Legend
             _type = (AnnotationTypeEnu)(dict.GetInt(KEY_TYPE, -2));
 
             _additionalData = new List<string>();
-            var dictValue = (dict[KEY_ADDITIONAL_DATA] as PDFArray);
-            if (dictValue != null)
+            var additionalDataArray = (dict[KEY_ADDITIONAL_DATA] as PDFArray);
+            if (additionalDataArray != null)
             {
-                _additionalData = dictValue.OfType<PDFString>()
+                _additionalData = additionalDataArray.OfType<PDFString>()
                 .Select(
                     str => new PDFTextString(str).Value)
                 .ToList();
@@ -400,22 +400,22 @@ namespace DradeZa.Legend
 
             _countAppearanceHash = dict.TryGetString(KEY_COUNT_APPEARANCE);
 
-            var dictValue2 = dict.TryGetIntColor(KEY_LINE_COLOR);
-            if (dictValue2 != null)
+            var lineColor = dict.TryGetIntColor(KEY_LINE_COLOR);
+            if (lineColor != null)
             {
-                _lineColor = (BBColor)dictValue2;
+                _lineColor = (BBColor)lineColor;
             }
 
-            var dictValue3 = dict.TryGetIntColor(KEY_LINE_END_COLOR);
-            if (dictValue3 != null)
+            var lineEndColor = dict.TryGetIntColor(KEY_LINE_END_COLOR);
+            if (lineEndColor != null)
             {
-                _lineEndColor = (BBColor)dictValue3;
+                _lineEndColor = (BBColor)lineEndColor;
             }
             
-            var dictValue4 = dict.TryGetIntColor(KEY_TEXT_COLOR);
-            if (dictValue4 != null)
+            var textColor = dict.TryGetIntColor(KEY_TEXT_COLOR);
+            if (textColor != null)
             {
-                _textColor = (BBColor)dictValue4;
+                _textColor = (BBColor)textColor;
             }
 
             var freeTextType = dict.TryGetInt(KEY_FREE_TEXT_TYPE);
@@ -1282,16 +1282,16 @@ namespace DradeZa.Legend
                                                            formObject,
                                                            bounds);
 
-                        var point1 = stretchedBounds2x.Location;
-                        var point2 = new BBPointF(stretchedBounds2x.X + stretchedBounds2x.Width, bounds.Y + stretchedBounds2x.Height);
+                        var lineStart = stretchedBounds2x.Location;
+                        var lineEnd = new BBPointF(stretchedBounds2x.X + stretchedBounds2x.Width, bounds.Y + stretchedBounds2x.Height);
                         // A dimension line is drawn level along the top edge and runs one and a
                         // half widths, leaving room for its leaders.
                         if (_lineType != null && _lineType == AnnotationLine.LineTypeEnum.LineDimension)
                         {
-                            //point1 left
-                            point1 = new BBPointF(stretchedBounds2x.X, stretchedBounds2x.Y + stretchedBounds2x.Height);
-                            //point2 right side, 1/2 width away
-                            point2 = new BBPointF(stretchedBounds2x.X + stretchedBounds2x.Width*3/2,
+                            //lineStart left
+                            lineStart = new BBPointF(stretchedBounds2x.X, stretchedBounds2x.Y + stretchedBounds2x.Height);
+                            //lineEnd right side, 1/2 width away
+                            lineEnd = new BBPointF(stretchedBounds2x.X + stretchedBounds2x.Width*3/2,
                                 stretchedBounds2x.Y + stretchedBounds2x.Height);
                         }
                         // Used for both the line points and the leader options, so the two agree.
@@ -1299,7 +1299,7 @@ namespace DradeZa.Legend
                         var options = new AnnotationLine.LineAppearanceOptions
                         {
                             LineType = _lineType.GetValueOrDefault(),
-                            LinePoints = new AnnotationLine.LinePoints(point1, point2, _lineType.GetValueOrDefault(), (LineEndEnum)_startLine, (LineEndEnum)_endLine, _borderWidth, leaderLength),
+                            LinePoints = new AnnotationLine.LinePoints(lineStart, lineEnd, _lineType.GetValueOrDefault(), (LineEndEnum)_startLine, (LineEndEnum)_endLine, _borderWidth, leaderLength),
                             Color = _color,
                             Opacity = _opacity,
                             InteriorColor = _fillColor,

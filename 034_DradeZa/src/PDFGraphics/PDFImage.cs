@@ -1236,12 +1236,12 @@ namespace DradeZa.PDFGraphics
                     var values = new float[matteArray.Length];
                     for (int i = 0; i < matteArray.Length; i++)
                     {
-                        var num = _xrefResolver.GetXRefItem(matteArray[i]) as PDFNumber;
-                        if (num == null)
+                        var matteComponent = _xrefResolver.GetXRefItem(matteArray[i]) as PDFNumber;
+                        if (matteComponent == null)
                         {
                             return null;
                         }
-                        values[i] = num.ValueFloat;
+                        values[i] = matteComponent.ValueFloat;
                     }
 
                     return pColorSpace.ParseColor(values);
@@ -1782,8 +1782,8 @@ namespace DradeZa.PDFGraphics
 
                 for (int j = min; j <= max; j++)
                 {
-                    var j2 = (byte)j;
-                    colors.Add((unchecked((int)0xff000000)) | (int)(j2 << 8 | j2) << 8 | j2);
+                    var grayByte = (byte)j;
+                    colors.Add((unchecked((int)0xff000000)) | (int)(grayByte << 8 | grayByte) << 8 | grayByte);
                 }
             }
             else

@@ -1283,7 +1283,7 @@ namespace DradeZa.Security
             Array.Copy(data, 0, key, 0, iBitSize);
 
             // step (e)
-            byte[] data2 = null;
+            byte[] bUserPassword = null;
 
             // Copy of the "Computing the encryption dictionary's "U" (user password) value (Algorithm 3.4 & 3.5 of 3.3.4, page 26-28).
             byte[] tkey = new byte[key.Length];
@@ -1296,24 +1296,24 @@ namespace DradeZa.Security
                     {
                         tkey[j] = (byte)((key[j] ^ (byte)((uint)i & 0xFF)) & 0xFF);
                     }
-                    if (data2 == null)
+                    if (bUserPassword == null)
                     {
-                        data2 = StrToByteArr(OwnerPassword);
+                        bUserPassword = StrToByteArr(OwnerPassword);
                     }
-                    m_oManager.RC4.ComputeData(data2, tkey);
+                    m_oManager.RC4.ComputeData(bUserPassword, tkey);
                 }
             }
             else
             {
                 // step (e)
-                data2 = StrToByteArr(OwnerPassword);
-                m_oManager.RC4.ComputeData(data2, key);
+                bUserPassword = StrToByteArr(OwnerPassword);
+                m_oManager.RC4.ComputeData(bUserPassword, key);
             }
 
-            string str2 = ByteArrToStr(data2);
-            m_bIsOwner = CheckUserPassword(str2);
+            string sUserPassword = ByteArrToStr(bUserPassword);
+            m_bIsOwner = CheckUserPassword(sUserPassword);
             if (m_bIsOwner)
-                m_sUserPassword = StripPadding(str2); //User pass was used to authenticate against owner password, thus we have now found the true user password
+                m_sUserPassword = StripPadding(sUserPassword); //User pass was used to authenticate against owner password, thus we have now found the true user password
             return m_bIsOwner;
         }
 

@@ -173,8 +173,8 @@ namespace DradeZa.PDFGraphics.Cleanse
                         try
                         {
                             
-                            int num = lParseToken.ToIntBin4();
-                            switch (num)
+                            int lOperatorCode = lParseToken.ToIntBin4();
+                            switch (lOperatorCode)
                             {
                                 case 119:
                                     AddCmdItem(119, lCommandIndex, 1, lParameters);
@@ -900,10 +900,10 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 bool lHasText = false;
                                 for (int j = i + 1; j < (i + 7); j++)
                                 {
-                                    ParseCommandItem lTmp2 = m_oParseCmdItemList[j];
-                                    if (lTmp2.Command == 81)
+                                    ParseCommandItem lFollowingItem = m_oParseCmdItemList[j];
+                                    if (lFollowingItem.Command == 81)
                                         break;
-                                    else if (lTmp2.Command == 16980)
+                                    else if (lFollowingItem.Command == 16980)
                                     {
                                         lHasText = true;
                                         lCleanseCount++;

@@ -71,22 +71,22 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
             for (int i = 0; i < vTrianglesCount; i++)
             {
                 int ibStartIndex = i * 3;
-                int index1 = (int)pIndexBuffer[ibStartIndex];
-                int index2 = (int)pIndexBuffer[ibStartIndex + 1];
-                int index3 = (int)pIndexBuffer[ibStartIndex + 2];
+                int vVertexA = (int)pIndexBuffer[ibStartIndex];
+                int vVertexB = (int)pIndexBuffer[ibStartIndex + 1];
+                int vVertexC = (int)pIndexBuffer[ibStartIndex + 2];
 
-                // Both edges start at index2, so the normal is -(p2-p1) x (p2-p3). The sign flip
+                // Both edges start at vVertexB, so the normal is -(pB-pA) x (pB-pC). The sign flip
                 // keeps it facing the same way as the winding the index buffer uses.
-                BBVector3 v1 = pPositionNormals[index2 * 2] - pPositionNormals[index1 * 2];
-                BBVector3 v2 = pPositionNormals[index2 * 2] - pPositionNormals[index3 * 2];
+                BBVector3 v1 = pPositionNormals[vVertexB * 2] - pPositionNormals[vVertexA * 2];
+                BBVector3 v2 = pPositionNormals[vVertexB * 2] - pPositionNormals[vVertexC * 2];
                 BBVector3 vNormal = -BBVector3.Cross(v1, v2);
                 // A degenerate triangle (collinear or repeated points) gives a zero cross product
                 // here.
                 vNormal.Normalize();
 
-                sharedCorners[index1].AddCorner(ibStartIndex, vNormal, 0.9f);
-                sharedCorners[index2].AddCorner(ibStartIndex + 1, vNormal, 0.9f);
-                sharedCorners[index3].AddCorner(ibStartIndex + 2, vNormal, 0.9f);
+                sharedCorners[vVertexA].AddCorner(ibStartIndex, vNormal, 0.9f);
+                sharedCorners[vVertexB].AddCorner(ibStartIndex + 1, vNormal, 0.9f);
+                sharedCorners[vVertexC].AddCorner(ibStartIndex + 2, vNormal, 0.9f);
             }
 
             // This pass writes the averaged normal into the original slot. Then it adds one new
@@ -127,23 +127,23 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 
             for (int i = 0; i < pIndexBuffer.Length; i += 3)
             {
-                int index1 = (int)pIndexBuffer[i + 0];
-                int index2 = (int)pIndexBuffer[i + 1];
-                int index3 = (int)pIndexBuffer[i + 2];
+                int vVertexA = (int)pIndexBuffer[i + 0];
+                int vVertexB = (int)pIndexBuffer[i + 1];
+                int vVertexC = (int)pIndexBuffer[i + 2];
 
                 // The edges are normalized before the cross product, so a zero-length edge makes
                 // the face normal undefined.
-                BBVector3 v1 = BBVector3.Normalize(pPositions[index2] - pPositions[index1]);
-                BBVector3 v2 = BBVector3.Normalize(pPositions[index3] - pPositions[index1]);
+                BBVector3 v1 = BBVector3.Normalize(pPositions[vVertexB] - pPositions[vVertexA]);
+                BBVector3 v2 = BBVector3.Normalize(pPositions[vVertexC] - pPositions[vVertexA]);
                 BBVector3 vertexNormal = BBVector3.Cross(v1, v2);
                 vertexNormal.Normalize();
 
-                vNormals[index1] += vertexNormal;
-                vNormals[index2] += vertexNormal;
-                vNormals[index3] += vertexNormal;
-                vVertexCounter[index1]++;
-                vVertexCounter[index2]++;
-                vVertexCounter[index3]++;
+                vNormals[vVertexA] += vertexNormal;
+                vNormals[vVertexB] += vertexNormal;
+                vNormals[vVertexC] += vertexNormal;
+                vVertexCounter[vVertexA]++;
+                vVertexCounter[vVertexB]++;
+                vVertexCounter[vVertexC]++;
             }
             List<BBVector3> vFinalNormals = new List<BBVector3>(pPositions.Count);
             for (int i = 0; i < pPositions.Count; i++)
@@ -338,22 +338,22 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
                 for (int i = 0; i < vInnerTriangleCount; i++)
                 {
                     int ibStartIndex = i * 3;
-                    int index1 = (int)vNewIABuffer[ibStartIndex];
-                    int index2 = (int)vNewIABuffer[ibStartIndex + 1];
-                    int index3 = (int)vNewIABuffer[ibStartIndex + 2];
+                    int vVertexA = (int)vNewIABuffer[ibStartIndex];
+                    int vVertexB = (int)vNewIABuffer[ibStartIndex + 1];
+                    int vVertexC = (int)vNewIABuffer[ibStartIndex + 2];
 
                     // Field 0 of each record is the position index.
-                    BBVector3 v1 = vPositions[(int)vPNCBuffer[index1 * vNumFloatsPerVertex]];
-                    BBVector3 v2 = vPositions[(int)vPNCBuffer[index2 * vNumFloatsPerVertex]];
-                    BBVector3 v3 = vPositions[(int)vPNCBuffer[index3 * vNumFloatsPerVertex]];
+                    BBVector3 v1 = vPositions[(int)vPNCBuffer[vVertexA * vNumFloatsPerVertex]];
+                    BBVector3 v2 = vPositions[(int)vPNCBuffer[vVertexB * vNumFloatsPerVertex]];
+                    BBVector3 v3 = vPositions[(int)vPNCBuffer[vVertexC * vNumFloatsPerVertex]];
                     BBVector3 v12 = v2 - v1;
                     BBVector3 v23 = v2 - v3;
                     BBVector3 vNormal = -BBVector3.Cross(v12, v23);
                     vNormal.Normalize();
 
-                    sharedCorners[index1].AddCorner(ibStartIndex, vNormal, 0.9f);
-                    sharedCorners[index2].AddCorner(ibStartIndex + 1, vNormal, 0.9f);
-                    sharedCorners[index3].AddCorner(ibStartIndex + 2, vNormal, 0.9f);
+                    sharedCorners[vVertexA].AddCorner(ibStartIndex, vNormal, 0.9f);
+                    sharedCorners[vVertexB].AddCorner(ibStartIndex + 1, vNormal, 0.9f);
+                    sharedCorners[vVertexC].AddCorner(ibStartIndex + 2, vNormal, 0.9f);
                 }
 
                 foreach (var corner in sharedCorners)

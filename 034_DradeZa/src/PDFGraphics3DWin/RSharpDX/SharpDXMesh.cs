@@ -367,37 +367,37 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 
 				for (int i = 0; i < indexArr.Count; i += 3)
 				{
-					uint index1 = indexArr[i];
-					uint index2 = indexArr[i + 1];
-					uint index3 = indexArr[i + 2];
+					uint sourceIndexA = indexArr[i];
+					uint sourceIndexB = indexArr[i + 1];
+					uint sourceIndexC = indexArr[i + 2];
 
 					// Each corner either reuses the vertex already copied for that source index or
 					// appends a new one. The value it gets is the local index that is stored.
 					uint newIndex = 0;
 					//Append vertex 1
-					if (!remappedIndices.TryGetValue(index1, out newIndex))
+					if (!remappedIndices.TryGetValue(sourceIndexA, out newIndex))
 					{
 						newIndex = (uint)vertices.Count;
-						vertices.Add(pVertexArr[index1]);
-						remappedIndices.Add(index1, newIndex);
+						vertices.Add(pVertexArr[sourceIndexA]);
+						remappedIndices.Add(sourceIndexA, newIndex);
 					}
 					indexBufferArr.Add(newIndex);
 
 					//Append vertex 2
-					if (!remappedIndices.TryGetValue(index2, out newIndex))
+					if (!remappedIndices.TryGetValue(sourceIndexB, out newIndex))
 					{
 						newIndex = (uint)vertices.Count;
-						vertices.Add(pVertexArr[index2]);
-						remappedIndices.Add(index2, newIndex);
+						vertices.Add(pVertexArr[sourceIndexB]);
+						remappedIndices.Add(sourceIndexB, newIndex);
 					}
 					indexBufferArr.Add(newIndex);
 
 					//Append vertex 3
-					if (!remappedIndices.TryGetValue(index3, out newIndex))
+					if (!remappedIndices.TryGetValue(sourceIndexC, out newIndex))
 					{
 						newIndex = (uint)vertices.Count;
-						vertices.Add(pVertexArr[index3]);
-						remappedIndices.Add(index3, newIndex);
+						vertices.Add(pVertexArr[sourceIndexC]);
+						remappedIndices.Add(sourceIndexC, newIndex);
 					}
 					indexBufferArr.Add(newIndex);
 

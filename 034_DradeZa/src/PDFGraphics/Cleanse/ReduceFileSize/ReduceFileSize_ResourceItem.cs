@@ -253,14 +253,14 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 			// The owning page objects are marked visited first so that references from them do not
 			// keep this resource alive; they are unmarked afterwards so the shared set can be
 			// reused for the next resource.
-			foreach (ResourceItemCounter current in this.m_oResCountDict.Values)
+			foreach (ResourceItemCounter counter in this.m_oResCountDict.Values)
 			{
-				pVisitedSet.Add(current.DocObject.PDFXRefPtr);
+				pVisitedSet.Add(counter.DocObject.PDFXRefPtr);
 			}
 			int sizeUnused = this.GetSizeUnused(this.m_oResObj, pXRefTree, pVisitedSet);
-			foreach (ResourceItemCounter current2 in this.m_oResCountDict.Values)
+			foreach (ResourceItemCounter counter in this.m_oResCountDict.Values)
 			{
-				pVisitedSet.Remove(current2.DocObject.PDFXRefPtr);
+				pVisitedSet.Remove(counter.DocObject.PDFXRefPtr);
 			}
 			return sizeUnused;
 		}
@@ -293,60 +293,60 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 					return 0;
 				}
 			}
-			int num = 0;
+			int unusedSize = 0;
 			if (pObj is PDFStream)
 			{
 				PDFStream pDFStream = pObj as PDFStream;
-				foreach (PDFXRefPtr current in PDFObject.GetReferences(pObj))
+				foreach (PDFXRefPtr xRefPtr in PDFObject.GetReferences(pObj))
 				{
-					num += this.GetSizeUnused(this.m_oDocument.GetXRefItem(current), pXRefTree, pVisitedSet);
+					unusedSize += this.GetSizeUnused(this.m_oDocument.GetXRefItem(xRefPtr), pXRefTree, pVisitedSet);
 				}
 				// Size of a stream counts its data bytes, its dictionary text and a fixed 18 bytes
 				// of framing around the stream body.
-				num += (int)pDFStream.DataBlock.Length + pDFStream.ToPDFStringDictOnly().Length + 18;
+				unusedSize += (int)pDFStream.DataBlock.Length + pDFStream.ToPDFStringDictOnly().Length + 18;
 			}
 			else
 			{
 				if (pObj is PDFDictionary)
 				{
 					PDFDictionary pDFDictionary = pObj as PDFDictionary;
-					foreach (PDFXRefPtr current2 in PDFObject.GetReferences(pObj))
+					foreach (PDFXRefPtr xRefPtr in PDFObject.GetReferences(pObj))
 					{
-						num += this.GetSizeUnused(this.m_oDocument.GetXRefItem(current2), pXRefTree, pVisitedSet);
+						unusedSize += this.GetSizeUnused(this.m_oDocument.GetXRefItem(xRefPtr), pXRefTree, pVisitedSet);
 					}
-					num += pDFDictionary.ToPDFString().Length;
+					unusedSize += pDFDictionary.ToPDFString().Length;
 				}
 				else
 				{
 					if (pObj is PDFArray)
 					{
 						PDFArray pDFArray = pObj as PDFArray;
-						foreach (PDFXRefPtr current3 in PDFObject.GetReferences(pObj))
+						foreach (PDFXRefPtr xRefPtr in PDFObject.GetReferences(pObj))
 						{
-							num += this.GetSizeUnused(this.m_oDocument.GetXRefItem(current3), pXRefTree, pVisitedSet);
+							unusedSize += this.GetSizeUnused(this.m_oDocument.GetXRefItem(xRefPtr), pXRefTree, pVisitedSet);
 						}
-						num += pDFArray.ToPDFString().Length;
+						unusedSize += pDFArray.ToPDFString().Length;
 					}
 					else
 					{
 						if (pObj != null)
 						{
-							num += pObj.ToPDFString().Length;
+							unusedSize += pObj.ToPDFString().Length;
 						}
 					}
 				}
 			}
-			return num;
+			return unusedSize;
 		}
 
 		internal int GetResourceEntrySizeSum()
 		{
-			int num = 0;
+			int entrySizeSum = 0;
 			foreach (ResourceItemCounter current in this.m_oResCountDict.Values)
 			{
-				num += current.GetEntrySize();
+				entrySizeSum += current.GetEntrySize();
 			}
-			return num;
+			return entrySizeSum;
 		}
 
 		internal void DropUnused(ReduceFileSizeData pReduceFileSizeData)
@@ -407,21 +407,21 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 						PDFObject pDFObject = pDFArray[1];
 						if (pDFObject is PDFArray)
 						{
-							PDFXRefPtr pDFXRefPtr2 = (pDFObject as PDFArray)[1] as PDFXRefPtr;
-							XRefNode xRefNode2 = pReduceFileSizeData.GetXRefNode(pDFXRefPtr2);
-							PDFObject xRefItem2 = this.m_oDocument.GetXRefItem(pDFXRefPtr2);
-							if (xRefItem2 == null)
+							PDFXRefPtr baseProfileRef = (pDFObject as PDFArray)[1] as PDFXRefPtr;
+							XRefNode baseProfileNode = pReduceFileSizeData.GetXRefNode(baseProfileRef);
+							PDFObject baseProfileItem = this.m_oDocument.GetXRefItem(baseProfileRef);
+							if (baseProfileItem == null)
 							{
 								return;
 							}
-							ICCBased iCCBased2 = colorSpaceFactory.CreateICCBased(this.m_oDocument, xRefItem2 as PDFDictionary);
+							ICCBased baseIccBased = colorSpaceFactory.CreateICCBased(this.m_oDocument, baseProfileItem as PDFDictionary);
 							// Only the base element is replaced; the rest of the array is kept as
 							// is.
-							pDFArray[1] = new PDFName(iCCBased2.AlternateColorSpace.Name, false);
-							PDFXRef xRef2 = this.m_oDocument.GetXRef(pDFArray.PDFXRefPtr);
-							if (xRefNode2 != null)
+							pDFArray[1] = new PDFName(baseIccBased.AlternateColorSpace.Name, false);
+							PDFXRef colorSpaceXRef = this.m_oDocument.GetXRef(pDFArray.PDFXRefPtr);
+							if (baseProfileNode != null)
 							{
-								xRefNode2.RemoveReference(xRef2);
+								baseProfileNode.RemoveReference(colorSpaceXRef);
 								return;
 							}
 						}
@@ -429,23 +429,23 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 						{
 							if (pDFObject is PDFXRefPtr)
 							{
-								PDFXRefPtr pDFXRefPtr3 = pDFObject as PDFXRefPtr;
-								PDFObject xRefItem3 = this.m_oDocument.GetXRefItem(pDFXRefPtr3);
-								if (xRefItem3 is PDFArray)
+								PDFXRefPtr baseArrayRef = pDFObject as PDFXRefPtr;
+								PDFObject baseArrayItem = this.m_oDocument.GetXRefItem(baseArrayRef);
+								if (baseArrayItem is PDFArray)
 								{
-									PDFXRefPtr pDFXRefPtr4 = (xRefItem3 as PDFArray)[1] as PDFXRefPtr;
-									XRefNode xRefNode3 = pReduceFileSizeData.GetXRefNode(pDFXRefPtr3);
-									PDFObject xRefItem4 = this.m_oDocument.GetXRefItem(pDFXRefPtr4);
-									if (xRefItem4 == null)
+									PDFXRefPtr baseProfileRef = (baseArrayItem as PDFArray)[1] as PDFXRefPtr;
+									XRefNode baseArrayNode = pReduceFileSizeData.GetXRefNode(baseArrayRef);
+									PDFObject baseProfileItem = this.m_oDocument.GetXRefItem(baseProfileRef);
+									if (baseProfileItem == null)
 									{
 										return;
 									}
-									ICCBased iCCBased3 = colorSpaceFactory.CreateICCBased(this.m_oDocument, xRefItem4 as PDFDictionary);
-									pDFArray[1] = new PDFName(iCCBased3.AlternateColorSpace.Name, false);
-									PDFXRef xRef3 = this.m_oDocument.GetXRef(pDFArray.PDFXRefPtr);
-									if (xRefNode3 != null)
+									ICCBased baseIccBased = colorSpaceFactory.CreateICCBased(this.m_oDocument, baseProfileItem as PDFDictionary);
+									pDFArray[1] = new PDFName(baseIccBased.AlternateColorSpace.Name, false);
+									PDFXRef colorSpaceXRef = this.m_oDocument.GetXRef(pDFArray.PDFXRefPtr);
+									if (baseArrayNode != null)
 									{
-										xRefNode3.RemoveReference(xRef3);
+										baseArrayNode.RemoveReference(colorSpaceXRef);
 									}
 								}
 							}
@@ -494,62 +494,62 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 			{
 				if (this.m_iSize == -1)
 				{
-					PDFDictionary pDFDictionary = this.m_oResObj as PDFDictionary;
+					PDFDictionary fontDict = this.m_oResObj as PDFDictionary;
 					if (this.m_oDocument != null)
 					{
 						// A font with a descriptor is handled as a simple font; without one,
 						// DescendantFonts is tried.
-						PDFDictionary pDFDictionary2 = this.m_oDocument.GetXRefItem(pDFDictionary["FontDescriptor"]) as PDFDictionary;
-						if (pDFDictionary2 != null)
+						PDFDictionary fontDescriptor = this.m_oDocument.GetXRefItem(fontDict["FontDescriptor"]) as PDFDictionary;
+						if (fontDescriptor != null)
 						{
-							if (pDFDictionary2.ContainsKey("FontFile"))
+							if (fontDescriptor.ContainsKey("FontFile"))
 							{
-								this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(pDFDictionary2["FontFile"]));
+								this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(fontDescriptor["FontFile"]));
 							}
 							else
 							{
-								if (pDFDictionary2.ContainsKey("FontFile2"))
+								if (fontDescriptor.ContainsKey("FontFile2"))
 								{
-									this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(pDFDictionary2["FontFile2"]));
+									this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(fontDescriptor["FontFile2"]));
 								}
 								else
 								{
-									if (pDFDictionary2.ContainsKey("FontFile3"))
+									if (fontDescriptor.ContainsKey("FontFile3"))
 									{
-										this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(pDFDictionary2["FontFile3"]));
+										this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(fontDescriptor["FontFile3"]));
 									}
 								}
 							}
 						}
 						else
 						{
-							PDFArray pDFArray = this.m_oDocument.GetXRefItem(pDFDictionary["DescendantFonts"]) as PDFArray;
-							if (pDFArray != null)
+							PDFArray descendantFonts = this.m_oDocument.GetXRefItem(fontDict["DescendantFonts"]) as PDFArray;
+							if (descendantFonts != null)
 							{
 								this.m_iSize = 0;
-								foreach (PDFObject pDFObject in pDFArray)
+								foreach (PDFObject descendantFontRef in descendantFonts)
 								{
-									pDFDictionary = (this.m_oDocument.GetXRefItem(pDFObject) as PDFDictionary);
+									fontDict = (this.m_oDocument.GetXRefItem(descendantFontRef) as PDFDictionary);
 									if (this.m_oDocument != null)
 									{
-										pDFDictionary2 = (this.m_oDocument.GetXRefItem(pDFObject) as PDFDictionary);
-										pDFDictionary2 = (this.m_oDocument.GetXRefItem(pDFDictionary["FontDescriptor"]) as PDFDictionary);
-										if (pDFDictionary2 != null)
+										fontDescriptor = (this.m_oDocument.GetXRefItem(descendantFontRef) as PDFDictionary);
+										fontDescriptor = (this.m_oDocument.GetXRefItem(fontDict["FontDescriptor"]) as PDFDictionary);
+										if (fontDescriptor != null)
 										{
-											if (pDFDictionary2.ContainsKey("FontFile"))
+											if (fontDescriptor.ContainsKey("FontFile"))
 											{
-												this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(pDFDictionary2["FontFile"]));
+												this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(fontDescriptor["FontFile"]));
 											}
 											else
 											{
-												if (pDFDictionary2.ContainsKey("FontFile2"))
+												if (fontDescriptor.ContainsKey("FontFile2"))
 												{
-													this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(pDFDictionary2["FontFile2"]));
+													this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(fontDescriptor["FontFile2"]));
 												}
 											}
-											if (pDFDictionary2.ContainsKey("FontFile3"))
+											if (fontDescriptor.ContainsKey("FontFile3"))
 											{
-												this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(pDFDictionary2["FontFile3"]));
+												this.m_iSize = PDFObject.GetSize(this.m_oDocument, this.m_oDocument.GetXRefItem(fontDescriptor["FontFile3"]));
 											}
 										}
 									}
@@ -566,23 +566,23 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 		{
 			get
 			{
-				PDFDictionary pDFDictionary = this.m_oResObj as PDFDictionary;
+				PDFDictionary fontDict = this.m_oResObj as PDFDictionary;
 				if (this.m_oDocument != null)
 				{
-					PDFDictionary pDFDictionary2 = this.m_oDocument.GetXRefItem(pDFDictionary["FontDescriptor"]) as PDFDictionary;
-					if (pDFDictionary2 != null)
+					PDFDictionary fontDescriptor = this.m_oDocument.GetXRefItem(fontDict["FontDescriptor"]) as PDFDictionary;
+					if (fontDescriptor != null)
 					{
-						if (pDFDictionary2.ContainsKey("FontFile"))
+						if (fontDescriptor.ContainsKey("FontFile"))
 						{
-							return this.m_oDocument.GetXRefItem(pDFDictionary2["FontFile"]) as PDFStream;
+							return this.m_oDocument.GetXRefItem(fontDescriptor["FontFile"]) as PDFStream;
 						}
-						if (pDFDictionary2.ContainsKey("FontFile2"))
+						if (fontDescriptor.ContainsKey("FontFile2"))
 						{
-							return this.m_oDocument.GetXRefItem(pDFDictionary2["FontFile2"]) as PDFStream;
+							return this.m_oDocument.GetXRefItem(fontDescriptor["FontFile2"]) as PDFStream;
 						}
-						if (pDFDictionary2.ContainsKey("FontFile3"))
+						if (fontDescriptor.ContainsKey("FontFile3"))
 						{
-							return this.m_oDocument.GetXRefItem(pDFDictionary2["FontFile3"]) as PDFStream;
+							return this.m_oDocument.GetXRefItem(fontDescriptor["FontFile3"]) as PDFStream;
 						}
 					}
 				}
@@ -594,13 +594,13 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 		{
 			get
 			{
-				PDFDictionary pDFDictionary = this.m_oResObj as PDFDictionary;
+				PDFDictionary fontDict = this.m_oResObj as PDFDictionary;
 				if (this.m_oDocument != null)
 				{
-					PDFDictionary pDFDictionary2 = this.m_oDocument.GetXRefItem(pDFDictionary["FontDescriptor"]) as PDFDictionary;
-					if (pDFDictionary2 != null && pDFDictionary2.ContainsKey("Flags"))
+					PDFDictionary fontDescriptor = this.m_oDocument.GetXRefItem(fontDict["FontDescriptor"]) as PDFDictionary;
+					if (fontDescriptor != null && fontDescriptor.ContainsKey("Flags"))
 					{
-						PDFNumber pDFNumber = this.m_oDocument.GetXRefItem(pDFDictionary2["Flags"]) as PDFNumber;
+						PDFNumber pDFNumber = this.m_oDocument.GetXRefItem(fontDescriptor["Flags"]) as PDFNumber;
 						if (pDFNumber != null)
 						{
 							return pDFNumber.ValueInt;
@@ -619,21 +619,21 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 		internal override void UpdateUsage(DocObject pDocObject, string pResName)
 		{
 			base.UpdateUsage(pDocObject, pResName);
-			PDFDictionary pDFDictionary = this.m_oResObj as PDFDictionary;
-			if (pDFDictionary != null)
+			PDFDictionary fontDict = this.m_oResObj as PDFDictionary;
+			if (fontDict != null)
 			{
-				PDFName pDFName = pDFDictionary["BaseFont"] as PDFName;
+				PDFName baseFontName = fontDict["BaseFont"] as PDFName;
 				// A "+" in BaseFont marks a subset font, which is never classed as Embedded and so
 				// is kept.
-				if (pDFName != null && pDFName.Value.IndexOf('+') > -1)
+				if (baseFontName != null && baseFontName.Value.IndexOf('+') > -1)
 				{
 					this.m_eFontType = ResourceFontType.Subsetted;
 					return;
 				}
-				PDFName pDFName2 = pDFDictionary["Subtype"] as PDFName;
-				if (pDFName2 != null)
+				PDFName subtypeName = fontDict["Subtype"] as PDFName;
+				if (subtypeName != null)
 				{
-					string value = pDFName2.Value;
+					string value = subtypeName.Value;
 					if (value == "TrueType" || value == "Type1")
 					{
 						// Flag bit value 4 is the symbolic bit; symbolic fonts keep their program
@@ -655,32 +655,32 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 		{
 			if (this.m_eFontType == ResourceFontType.Embedded)
 			{
-				PDFDictionary pDFDictionary = this.m_oResObj as PDFDictionary;
+				PDFDictionary fontDict = this.m_oResObj as PDFDictionary;
 				if (this.m_oDocument != null)
 				{
-					PDFDictionary pDFDictionary2 = this.m_oDocument.GetXRefItem(pDFDictionary["FontDescriptor"]) as PDFDictionary;
-					if (pDFDictionary2 != null)
+					PDFDictionary fontDescriptor = this.m_oDocument.GetXRefItem(fontDict["FontDescriptor"]) as PDFDictionary;
+					if (fontDescriptor != null)
 					{
 						// The descriptor is marked for editing before the key is removed; the
 						// reference is dropped from the tree before the entry, while the pointer
 						// can still be read from the dictionary.
-						this.m_oDocument.Edit(pDFDictionary2.PDFXRefPtrRoot);
-						if (pDFDictionary2.ContainsKey("FontFile"))
+						this.m_oDocument.Edit(fontDescriptor.PDFXRefPtrRoot);
+						if (fontDescriptor.ContainsKey("FontFile"))
 						{
-							pXRefTree.RemoveXReference(pDFDictionary2["FontFile"] as PDFXRefPtr, pDFDictionary2);
-							pDFDictionary2.Remove("FontFile");
+							pXRefTree.RemoveXReference(fontDescriptor["FontFile"] as PDFXRefPtr, fontDescriptor);
+							fontDescriptor.Remove("FontFile");
 							return;
 						}
-						if (pDFDictionary2.ContainsKey("FontFile2"))
+						if (fontDescriptor.ContainsKey("FontFile2"))
 						{
-							pXRefTree.RemoveXReference(pDFDictionary2["FontFile2"] as PDFXRefPtr, pDFDictionary2);
-							pDFDictionary2.Remove("FontFile2");
+							pXRefTree.RemoveXReference(fontDescriptor["FontFile2"] as PDFXRefPtr, fontDescriptor);
+							fontDescriptor.Remove("FontFile2");
 							return;
 						}
-						if (pDFDictionary2.ContainsKey("FontFile3"))
+						if (fontDescriptor.ContainsKey("FontFile3"))
 						{
-							pXRefTree.RemoveXReference(pDFDictionary2["FontFile3"] as PDFXRefPtr, pDFDictionary2);
-							pDFDictionary2.Remove("FontFile3");
+							pXRefTree.RemoveXReference(fontDescriptor["FontFile3"] as PDFXRefPtr, fontDescriptor);
+							fontDescriptor.Remove("FontFile3");
 						}
 					}
 				}
