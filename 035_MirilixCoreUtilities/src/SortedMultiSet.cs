@@ -93,9 +93,9 @@ namespace Mirilix.Core.Utilities
             {
                 throw new ArgumentException();
             }
-            int num = this._dict[item] - 1;
-            this._dict[item] = num;
-            if (num == 0)
+            int remainingCount = this._dict[item] - 1;
+            this._dict[item] = remainingCount;
+            if (remainingCount == 0)
             {
                 this._dict.Remove(item);
             }

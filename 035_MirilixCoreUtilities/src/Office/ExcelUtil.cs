@@ -612,9 +612,9 @@ namespace Mirilix.Core.Utilities.Office
 				}
 				return true;
 			}
-			catch (System.Exception ex2)
+			catch (System.Exception ex)
 			{
-				pError = ex2.ToString();
+				pError = ex.ToString();
 				return false;
 			}
 		}
@@ -703,9 +703,9 @@ namespace Mirilix.Core.Utilities.Office
 					} // if loaded doc
 				} // foreach pdfGuid tied to my fileset
 			}
-			catch (System.Exception ex2)
+			catch (System.Exception ex)
 			{
-				pError = ex2.ToString();
+				pError = ex.ToString();
 			}
 			return dctMarkupProperties;
 		}
@@ -814,13 +814,13 @@ namespace Mirilix.Core.Utilities.Office
 						// identify the other pdfs in fileset only for processing load limits
 						if (pdfsInFileset.Count == 0)
 						{
-							foreach (XmlNode node2 in filesets.ChildNodes)
+							foreach (XmlNode filesetNode in filesets.ChildNodes)
 							{
-								if (node2.Attributes[FILESET_GUID].Value == filesetGuid)
+								if (filesetNode.Attributes[FILESET_GUID].Value == filesetGuid)
 								{
-									foreach (XmlNode node3 in node2.ChildNodes)
+									foreach (XmlNode fileNode in filesetNode.ChildNodes)
 									{
-										pdfsInFileset.Add(node3.Attributes[PDF_PATH].Value);
+										pdfsInFileset.Add(fileNode.Attributes[PDF_PATH].Value);
 									}
 									break;
 								}
@@ -845,18 +845,18 @@ namespace Mirilix.Core.Utilities.Office
 				// sometimes the guid+link row remains but the fileset is missing - cover this case so the UI isn't confused
 				if (linksToFromExcel.Count > 0) 
 				{
-					foreach (string linkGuid2 in linksToFromExcel)
+					foreach (string unmatchedLinkGuid in linksToFromExcel)
 					{
-						BbLiveLinkItem linkItem = new BbLiveLinkItem(pSheetName, string.Empty, string.Empty, pLinkGuids[linkGuid2],
-							linkGuid2, string.Empty, null, false, false, false);
+						BbLiveLinkItem linkItem = new BbLiveLinkItem(pSheetName, string.Empty, string.Empty, pLinkGuids[unmatchedLinkGuid],
+							unmatchedLinkGuid, string.Empty, null, false, false, false);
 						lstLinkItems.Add(linkItem);
 					}
 				}
 				return lstLinkItems;
 			}
-			catch (System.Exception ex2)
+			catch (System.Exception ex)
 			{
-				pError = ex2.ToString();
+				pError = ex.ToString();
 				return null;
 			}
 		}
@@ -909,9 +909,9 @@ namespace Mirilix.Core.Utilities.Office
 					}
 				}
 			}
-			catch (System.Exception ex2)
+			catch (System.Exception ex)
 			{
-				pError = ex2.ToString();
+				pError = ex.ToString();
 			}
 
 			return defaultPdfPathsPages;
@@ -1206,11 +1206,11 @@ namespace Mirilix.Core.Utilities.Office
 						filesetGuid = node.Attributes[FILESET_GUID].Value;
 						if (string.IsNullOrEmpty(pFilesetGuid) || pFilesetGuid == filesetGuid)
 						{
-							foreach (XmlNode node2 in node.ChildNodes)
+							foreach (XmlNode fileNode in node.ChildNodes)
 							{
-								if (node2.Attributes[PDF_PATH].Value == pPdfPath)
+								if (fileNode.Attributes[PDF_PATH].Value == pPdfPath)
 								{
-									string pageRange = node2.Attributes[PAGE_RANGE].Value;
+									string pageRange = fileNode.Attributes[PAGE_RANGE].Value;
 									// I don't believe this can happen but...
 									if (!relevantFilesets.ContainsKey(filesetGuid))
 									{
@@ -1499,9 +1499,9 @@ namespace Mirilix.Core.Utilities.Office
 				}
 				return string.Empty;
 			}
-			catch (System.Exception ex2)
+			catch (System.Exception ex)
 			{
-				return ex2.ToString();
+				return ex.ToString();
 			}
 		}
 
@@ -1617,9 +1617,9 @@ namespace Mirilix.Core.Utilities.Office
 				}
 				return string.Empty;
 			}
-			catch (System.Exception ex2)
+			catch (System.Exception ex)
 			{
-				return ex2.ToString();
+				return ex.ToString();
 			}
 		}
 		
