@@ -223,9 +223,9 @@ namespace Mirilix.Redline.Dialogs
         private void InitializeColors() {
             int x = 5;
             int y = 5;
-            int num = this.colors.Length;
-            this.colorPanels = new Panel[num];
-            for (int i = 0; i < num; i++) {
+            int colorCount = this.colors.Length;
+            this.colorPanels = new Panel[colorCount];
+            for (int i = 0; i < colorCount; i++) {
                 this.colorPanels[i] = new Panel();
                 this.colorPanels[i].Height = 16;
                 this.colorPanels[i].Width = 16;
@@ -346,10 +346,10 @@ namespace Mirilix.Redline.Dialogs
                 // Custom colours are kept in preferences as a Count plus entries Color0, Color1,
                 // ... holding the ints that ColorDialog.CustomColors uses (the preferences' CustomColors).
                 // An entry that is not there reads as 0.
-                int[] array = APreferences.Keg.CustomColors;
+                int[] savedColors = APreferences.Keg.CustomColors;
                 // With no saved colours, the dialog keeps its own custom-colour list.
-                if (array != null) {
-                    this.colorDialog.CustomColors = array;
+                if (savedColors != null) {
+                    this.colorDialog.CustomColors = savedColors;
                 }
                 this.colorDialog.Color = this.selectedColor;
                 if (this.colorDialog.ShowDialog(this.FindForm()) == DialogResult.OK) {

@@ -77,17 +77,17 @@ namespace Mirilix.Redline.Dialogs.Profiles
             if (box.ShowDialog(this) == DialogResult.OK)
             {
                 char[] invalidFileNameChars = Path.GetInvalidFileNameChars();
-                string str = box.Value;
+                string profileName = box.Value;
                 // Any invalid file-name character anywhere in the name rejects it, because the
                 // name becomes the file name "<name>.bpx" in the profile folder. An empty name
                 // passes this check, and the file would then be ".bpx".
-                if (str.LastIndexOfAny(invalidFileNameChars) > -1)
+                if (profileName.LastIndexOfAny(invalidFileNameChars) > -1)
                 {
                     this.m_oMessageManager.DoErrorMessage(Resources.Shock());
                 }
                 else
                 {
-                    string path = Path.Combine(this.textBoxProfileLocation.Text, str + ".bpx");
+                    string path = Path.Combine(this.textBoxProfileLocation.Text, profileName + ".bpx");
                     // An existing file with the same name is never overwritten. Add, rename and
                     // import all refuse a name already present in the folder.
                     if (File.Exists(path))
@@ -108,13 +108,13 @@ namespace Mirilix.Redline.Dialogs.Profiles
                         {
                             this.m_activeProfile.MarkToNotSave = true;
                         }
-                        this.comboBoxProfiles.Text = str;
+                        this.comboBoxProfiles.Text = profileName;
                         ProfileManager profileManager = this.Profiles;
                         // ProfilePath must be set before ActivateProfile so the name is resolved
                         // in the folder shown in the dialog, which may differ from the manager's
                         // current path.
                         profileManager.ProfilePath = this.textBoxProfileLocation.Text;
-                        profileManager.ActivateProfile(str);
+                        profileManager.ActivateProfile(profileName);
                     }
                 }
             }
@@ -203,14 +203,14 @@ namespace Mirilix.Redline.Dialogs.Profiles
                             if (box.ShowDialog(this) == DialogResult.OK)
                             {
                                 char[] invalidFileNameChars = Path.GetInvalidFileNameChars();
-                                string str2 = box.Value;
-                                if (str2.LastIndexOfAny(invalidFileNameChars) > -1)
+                                string newProfileName = box.Value;
+                                if (newProfileName.LastIndexOfAny(invalidFileNameChars) > -1)
                                 {
                                     this.m_oMessageManager.DoErrorMessage(Resources.Shock());
                                 }
                                 else
                                 {
-                                    string newfile = Path.Combine(this.textBoxProfileLocation.Text, str2 + ".bpx");
+                                    string newfile = Path.Combine(this.textBoxProfileLocation.Text, newProfileName + ".bpx");
                                     if (File.Exists(newfile))
                                     {
                                         this.m_oMessageManager.DoErrorMessage(Resources.Skein());
@@ -228,7 +228,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                                         {
                                             if (LocalizationUtil.IsInternational)
                                             {
-                                                Mirilix.Redline.Support.Preferences.ProfileItem.ChangeDisplayName(newfile, str2);
+                                                Mirilix.Redline.Support.Preferences.ProfileItem.ChangeDisplayName(newfile, newProfileName);
                                             }
                                         }
                                         finally
@@ -289,25 +289,25 @@ namespace Mirilix.Redline.Dialogs.Profiles
                 this.openFileDialog.Filter = Resources.CreateProgressInstance();
                 if (this.openFileDialog.ShowDialog(this) == DialogResult.OK)
                 {
-                    string str = this.openFileDialog.FileName;
+                    string sourceFilePath = this.openFileDialog.FileName;
                     // The imported file keeps its original file name, so importing "a.bpx" twice
                     // into the same folder fails the existence check the second time.
-                    string str2 = Path.Combine(this.textBoxProfileLocation.Text, Path.GetFileName(str));
-                    if (File.Exists(str2))
+                    string targetFilePath = Path.Combine(this.textBoxProfileLocation.Text, Path.GetFileName(sourceFilePath));
+                    if (File.Exists(targetFilePath))
                     {
                         this.m_oMessageManager.DoErrorMessage(Resources.Skein());
                     }
                     else
                     {
-                        string str3;
+                        string importedName;
                         // The false argument and the returned name come from ProfileManager. Only
                         // the returned name is used here, to track the import.
-                        this.Profiles.ImportInternal(str, str2, false, out str3);
+                        this.Profiles.ImportInternal(sourceFilePath, targetFilePath, false, out importedName);
                         // Remembers the display name that ImportInternal reports for each imported
                         // profile. Save checks this set; the set lives only as long as the dialog.
-                        if (!this.m_hsImportedProfiles.Contains(str3))
+                        if (!this.m_hsImportedProfiles.Contains(importedName))
                         {
-                            this.m_hsImportedProfiles.Add(str3);
+                            this.m_hsImportedProfiles.Add(importedName);
                         }
                         this.RefreshProfiles();
                     }
@@ -537,10 +537,10 @@ namespace Mirilix.Redline.Dialogs.Profiles
             // settings would be saved over the file that was just imported.
             if (this.m_hsImportedProfiles.Contains(pItem.DisplayName))
             {
-                ProfileItem item3 = profileManager.ActiveProfile;
-                if ((item3 != null) && (pItem.DisplayName == item3.DisplayName))
+                ProfileItem activeProfile = profileManager.ActiveProfile;
+                if ((activeProfile != null) && (pItem.DisplayName == activeProfile.DisplayName))
                 {
-                    item3.MarkToNotSave = true;
+                    activeProfile.MarkToNotSave = true;
                 }
             }
             profileManager.ActivateProfile(pItem.ProfileName);
