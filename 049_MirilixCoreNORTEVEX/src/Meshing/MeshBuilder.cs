@@ -371,11 +371,11 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                     // never reduced below three.
                     if (_loop.Count > 3)
                     {
-                        BBVector2 b1 = _uv - _previousUV;
-                        b1.Normalize();
-                        BBVector2 b2 = _nextUV - _uv;
-                        b2.Normalize();
-                        double _dot = BBVector2.Dot(b1, b2);
+                        BBVector2 _prevDir = _uv - _previousUV;
+                        _prevDir.Normalize();
+                        BBVector2 _nextDir = _nextUV - _uv;
+                        _nextDir.Normalize();
+                        double _dot = BBVector2.Dot(_prevDir, _nextDir);
                         // A dot product of about -1 means the next direction reverses the previous
                         // one, a spike of zero width. Such a vertex would give a degenerate
                         // sliver.
@@ -631,17 +631,17 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             BBVector2 __tmpPoint = pPoints[_baseIndex].UV;
             foreach (int i in _unused)
             {
-                BBVector2 _tmpP1 = pPoints[i].UV - __tmpPoint;
-                double _tmpDistSq = _tmpP1.LengthSquared();
+                BBVector2 _fromBase = pPoints[i].UV - __tmpPoint;
+                double _tmpDistSq = _fromBase.LengthSquared();
                 if (_tmpDistSq > _tmpDist)
                 {
                     _tmpDist = _tmpDistSq;
                     _tmpMax = i;
                 }
             }
-            int _tmpIndex1 = _tmpMax;
-            _unused.Remove(_tmpIndex1);
-            BBVector2 _secondPoint = pPoints[_tmpIndex1].UV;
+            int _secondIndex = _tmpMax;
+            _unused.Remove(_secondIndex);
+            BBVector2 _secondPoint = pPoints[_secondIndex].UV;
             _tmpDist = double.MinValue;
             _tmpMax = 0;
             foreach (int i in _unused)
@@ -654,19 +654,19 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                 }
             }
 
-            int _tmpIndex2 = _tmpMax;
-            _unused.Remove(_tmpIndex2);
+            int _thirdIndex = _tmpMax;
+            _unused.Remove(_thirdIndex);
 
             Edge _fe = new();
             _fe.index1 = _baseIndex;
-            _fe.index2 = _tmpIndex1;
-            // Points with a positive cross product lie outside edge 0→_tmpIndex1 and belong to
+            _fe.index2 = _secondIndex;
+            // Points with a positive cross product lie outside edge 0→_secondIndex and belong to
             // that edge for further splitting.
             foreach (int _other in _unused)
             {
-                BBVector2 _p1 = pPoints[_other].UV - __tmpPoint;
-                BBVector2 _p2 = _secondPoint - __tmpPoint;
-                double _res = BBVector2.Cross(_p1, _p2);
+                BBVector2 _toPoint = pPoints[_other].UV - __tmpPoint;
+                BBVector2 _edgeDir = _secondPoint - __tmpPoint;
+                double _res = BBVector2.Cross(_toPoint, _edgeDir);
                 if (_res > 0)
                 {
                     _fe.AssociatedPoints.Add(_other);
@@ -680,13 +680,13 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             }
 
             Edge _se = new();
-            _se.index1 = _tmpIndex1;
-            _se.index2 = _tmpIndex2;
+            _se.index1 = _secondIndex;
+            _se.index2 = _thirdIndex;
             foreach (int _other in _unused)
             {
-                BBVector2 _p1 = pPoints[_other].UV - pPoints[_se.index1].UV;
-                BBVector2 _p2 = pPoints[_se.index2].UV - pPoints[_se.index1].UV;
-                double _res = BBVector2.Cross(_p1, _p2);
+                BBVector2 _toPoint = pPoints[_other].UV - pPoints[_se.index1].UV;
+                BBVector2 _edgeDir = pPoints[_se.index2].UV - pPoints[_se.index1].UV;
+                double _res = BBVector2.Cross(_toPoint, _edgeDir);
                 if (_res > 0)
                 {
                     _se.AssociatedPoints.Add(_other);
@@ -698,13 +698,13 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             }
 
             Edge _te = new();
-            _te.index1 = _tmpIndex2;
+            _te.index1 = _thirdIndex;
             _te.index2 = _baseIndex;
             foreach (int _other in _unused)
             {
-                BBVector2 _p1 = pPoints[_other].UV - pPoints[_te.index1].UV;
-                BBVector2 _p2 = pPoints[_te.index2].UV - pPoints[_te.index1].UV;
-                double _res = BBVector2.Cross(_p1, _p2);
+                BBVector2 _toPoint = pPoints[_other].UV - pPoints[_te.index1].UV;
+                BBVector2 _edgeDir = pPoints[_te.index2].UV - pPoints[_te.index1].UV;
+                double _res = BBVector2.Cross(_toPoint, _edgeDir);
                 if (_res > 0)
                 {
                     _te.AssociatedPoints.Add(_other);
@@ -748,46 +748,46 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                         // add edges, remove old edge
                         // add points to associated edge if appropriate
                         _removeEdges.Add(_edge);
-                        Edge _edge1 = new();
-                        _edge1.index1 = _edge.index1;
-                        _edge1.index2 = _farthestIndex;
+                        Edge _firstHalf = new();
+                        _firstHalf.index1 = _edge.index1;
+                        _firstHalf.index2 = _farthestIndex;
                         // only have to check non-included points
                         foreach (int _index in _edge.AssociatedPoints)
                         {
-                            BBVector2 _p1 = pPoints[_index].UV - pPoints[_edge1.index1].UV;
-                            BBVector2 _p2 = pPoints[_edge1.index2].UV - pPoints[_edge1.index1].UV;
-                            double _res = BBVector2.Cross(_p1, _p2);
+                            BBVector2 _toPoint = pPoints[_index].UV - pPoints[_firstHalf.index1].UV;
+                            BBVector2 _edgeDir = pPoints[_firstHalf.index2].UV - pPoints[_firstHalf.index1].UV;
+                            double _res = BBVector2.Cross(_toPoint, _edgeDir);
                             // A small positive threshold keeps points almost on the new edge from
                             // forcing endless splitting.
                             if (_res > 0.0001)
                             {
                                 _edgeAdded = true;
-                                _edge1.AssociatedPoints.Add(_index);
+                                _firstHalf.AssociatedPoints.Add(_index);
                             }
                         }
-                        _addEdges.Add(_edge1);
-                        foreach (int i in _edge1.AssociatedPoints)
+                        _addEdges.Add(_firstHalf);
+                        foreach (int i in _firstHalf.AssociatedPoints)
                         {
                             _edge.AssociatedPoints.Remove(i);
                         }
 
-                        Edge _edge2 = new();
-                        _edge2.index1 = _farthestIndex;
-                        _edge2.index2 = _edge.index2;
+                        Edge _secondHalf = new();
+                        _secondHalf.index1 = _farthestIndex;
+                        _secondHalf.index2 = _edge.index2;
                         // only have to check non-included points
                         foreach (int _index in _edge.AssociatedPoints)
                         {
-                            BBVector2 _p1 = pPoints[_index].UV - pPoints[_edge2.index1].UV;
-                            BBVector2 _p2 = pPoints[_edge2.index2].UV - pPoints[_edge2.index1].UV;
-                            double _res = BBVector2.Cross(_p1, _p2);
+                            BBVector2 _toPoint = pPoints[_index].UV - pPoints[_secondHalf.index1].UV;
+                            BBVector2 _edgeDir = pPoints[_secondHalf.index2].UV - pPoints[_secondHalf.index1].UV;
+                            double _res = BBVector2.Cross(_toPoint, _edgeDir);
                             if (_res > 0.0001)
                             {
                                 _edgeAdded = true;
-                                _edge2.AssociatedPoints.Add(_index);
+                                _secondHalf.AssociatedPoints.Add(_index);
                             }
                         }
-                        _addEdges.Add(_edge2);
-                        foreach (int i in _edge2.AssociatedPoints)
+                        _addEdges.Add(_secondHalf);
+                        foreach (int i in _secondHalf.AssociatedPoints)
                         {
                             _edge.AssociatedPoints.Remove(i);
                         }
@@ -836,10 +836,10 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
         private double DistanceSquaredToLine(BBVector2 firstPoint, BBVector2 secondPoint, BBVector2 testPoint)
         {
-            BBVector2 _p1 = secondPoint - firstPoint;
-            _p1.Normalize();
-            BBVector2 _p2 = testPoint - firstPoint;
-            return BBVector2.Cross(_p1, _p2);
+            BBVector2 _lineDir = secondPoint - firstPoint;
+            _lineDir.Normalize();
+            BBVector2 _toTest = testPoint - firstPoint;
+            return BBVector2.Cross(_lineDir, _toTest);
         }
 
         /// <summary>

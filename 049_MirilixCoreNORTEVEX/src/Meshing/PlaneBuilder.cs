@@ -54,9 +54,9 @@ namespace Mirilix.Core.NORTEVEX.Meshing
       }
       if (longestLoopIndex != 0)
       {
-        List<BBVector3> tempLoop2 = pVertexLoops[longestLoopIndex];
+        List<BBVector3> longestLoop = pVertexLoops[longestLoopIndex];
         pVertexLoops[longestLoopIndex] = pVertexLoops[0];
-        pVertexLoops[0] = tempLoop2;
+        pVertexLoops[0] = longestLoop;
       }
     }
 
@@ -224,29 +224,29 @@ namespace Mirilix.Core.NORTEVEX.Meshing
       {
         for (int vLoop = 0; vLoop < pVertexLoops[pLoop].Count;)
         {
-          int vert1 = vLoop++ + baseInd;
+          int startVert = vLoop++ + baseInd;
           // The modulo makes the last vertex connect back to the first, which closes each wall
           // ring.
-          int vert2 = vLoop % pVertexLoops[pLoop].Count + baseInd;
+          int endVert = vLoop % pVertexLoops[pLoop].Count + baseInd;
           // Each edge becomes a quad of two triangles, wound to match the cap orientation picked
           // above.
           if (reverseWinding)
           {
-            indexList.Add(vert1);
-            indexList.Add(vert1 + totalVerts);
-            indexList.Add(vert2);
-            indexList.Add(vert1 + totalVerts);
-            indexList.Add(vert2 + totalVerts);
-            indexList.Add(vert2);
+            indexList.Add(startVert);
+            indexList.Add(startVert + totalVerts);
+            indexList.Add(endVert);
+            indexList.Add(startVert + totalVerts);
+            indexList.Add(endVert + totalVerts);
+            indexList.Add(endVert);
           }
           else
           {
-            indexList.Add(vert1);
-            indexList.Add(vert2);
-            indexList.Add(vert1 + totalVerts);
-            indexList.Add(vert1 + totalVerts);
-            indexList.Add(vert2);
-            indexList.Add(vert2 + totalVerts);
+            indexList.Add(startVert);
+            indexList.Add(endVert);
+            indexList.Add(startVert + totalVerts);
+            indexList.Add(startVert + totalVerts);
+            indexList.Add(endVert);
+            indexList.Add(endVert + totalVerts);
           }
 
         }
@@ -384,16 +384,16 @@ namespace Mirilix.Core.NORTEVEX.Meshing
         }
       }
 
-      int index1            = tempIndex;
-      toProcess.Remove(index1);
-      var vert1             = pPoints[index1];
+      int firstSeed         = tempIndex;
+      toProcess.Remove(firstSeed);
+      var firstSeedPos      = pPoints[firstSeed];
       tempDistSq            = float.MinValue;
       tempIndex             = 0;
       // The second seed is the point farthest from the first, and the third below is the point
       // farthest from the line through both, which gives a large reference triangle.
       foreach (var item in toProcess)
       {
-        var temp            = pPoints[item] - vert1;
+        var temp            = pPoints[item] - firstSeedPos;
         double distSq       = temp.LengthSquared();
         if (distSq > tempDistSq)
         {
@@ -401,15 +401,15 @@ namespace Mirilix.Core.NORTEVEX.Meshing
           tempIndex         = item;
         }
       }
-      int index2            = tempIndex;
-      toProcess.Remove(index2);
-      var vert2             = pPoints[index2];
+      int secondSeed        = tempIndex;
+      toProcess.Remove(secondSeed);
+      var secondSeedPos     = pPoints[secondSeed];
       tempDistSq            = float.MinValue;
       tempIndex             = 0;
 
       foreach (var item in toProcess)
       {
-        double distSq       = BBVector3.GetDistanceSquaredToLine(vert1, vert2, pPoints[item]);
+        double distSq       = BBVector3.GetDistanceSquaredToLine(firstSeedPos, secondSeedPos, pPoints[item]);
         if (distSq > tempDistSq)
         {
           tempDistSq        = distSq;
@@ -419,27 +419,27 @@ namespace Mirilix.Core.NORTEVEX.Meshing
       toProcess.Remove(tempIndex);
       // nOff gives the orientation of the seed triangle; the side tests below compare each point
       // against it by sign.
-      var nOff              = BBVector3.Cross(vert2 - vert1, pPoints[tempIndex] - vert2);
+      var nOff              = BBVector3.Cross(secondSeedPos - firstSeedPos, pPoints[tempIndex] - secondSeedPos);
 
       var edge1             = new Edge();
-      edge1.index1          = index1;
-      edge1.index2          = index2;
+      edge1.index1          = firstSeed;
+      edge1.index2          = secondSeed;
       foreach (var item in toProcess)
       {
         // A point falls to an edge when it lies outside that edge with respect to nOff; points
         // inside the triangle belong to no edge and are dropped.
-        if (BBVector3.Dot(BBVector3.Cross(pPoints[item] - vert1, vert2 - vert1), nOff) > 0)
+        if (BBVector3.Dot(BBVector3.Cross(pPoints[item] - firstSeedPos, secondSeedPos - firstSeedPos), nOff) > 0)
           edge1.AssociatedPoints.Add(item);
       }
       foreach (var item in edge1.AssociatedPoints)
         toProcess.Remove(item);
 
       var edge2             = new Edge();
-      edge2.index1          = index2;
+      edge2.index1          = secondSeed;
       edge2.index2          = tempIndex;
       foreach (var item in toProcess)
       {
-        if (BBVector3.Dot(BBVector3.Cross(pPoints[item] - vert2, pPoints[tempIndex] - vert2), nOff) > 0)
+        if (BBVector3.Dot(BBVector3.Cross(pPoints[item] - secondSeedPos, pPoints[tempIndex] - secondSeedPos), nOff) > 0)
           edge2.AssociatedPoints.Add(item);
       }
       foreach (var item in edge2.AssociatedPoints)
@@ -447,10 +447,10 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
       var edge3             = new Edge();
       edge3.index1          = tempIndex;
-      edge3.index2          = index1;
+      edge3.index2          = firstSeed;
       foreach (var item in toProcess)
       {
-        if (BBVector3.Dot(BBVector3.Cross(pPoints[item] - pPoints[tempIndex], vert1 - pPoints[tempIndex]), nOff) > 0)
+        if (BBVector3.Dot(BBVector3.Cross(pPoints[item] - pPoints[tempIndex], firstSeedPos - pPoints[tempIndex]), nOff) > 0)
           edge3.AssociatedPoints.Add(item);
       }
       foreach (var item in edge3.AssociatedPoints)

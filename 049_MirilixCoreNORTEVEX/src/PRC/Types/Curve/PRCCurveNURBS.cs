@@ -785,14 +785,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 		private BBVector3 GetTangnet_HodographFormula(double pParam)
 		{
 			var span = FindSpan(pParam);
-			BBVector3 num = BBVector3.Zero;
+			BBVector3 tangent = BBVector3.Zero;
 
 			for (int i = 1; i < ControlPointCount; ++i)
 			{
-				num += HodographLambda(i, pParam, span) * (ControlPoints[i].To3DIgnoreW() - ControlPoints[i - 1].To3DIgnoreW());
+				tangent += HodographLambda(i, pParam, span) * (ControlPoints[i].To3DIgnoreW() - ControlPoints[i - 1].To3DIgnoreW());
 			}
 
-			return num;
+			return tangent;
 
 		}
 
@@ -806,7 +806,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 		private double HodographLambda(int i, double u, int I)
 		{
 			var k = (int)Degree;
-			double num = 0.0, denom = 0.0;
+			double numerator = 0.0, denom = 0.0;
 
 			for (int j = I - k + 1; j <= i - 1; j++)
 			{
@@ -827,14 +827,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 						denom += Numl * ControlPoints[l].W;
 					}
 
-					num += (((N_Prime(l, k, I, u) * Numj) - (Numl * pNumj)) * ControlPoints[j].W * ControlPoints[l].W);
+					numerator += (((N_Prime(l, k, I, u) * Numj) - (Numl * pNumj)) * ControlPoints[j].W * ControlPoints[l].W);
 				}
 
 			}
 
 			if (denom != 0.0)
-				num /= (denom * denom);
-			return num;
+				numerator /= (denom * denom);
+			return numerator;
 		}
 
 		/// <summary>
@@ -847,22 +847,22 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 		/// <returns></returns>
 		private double N_Prime(int i, int k, int span, double u)
 		{
-			double num = 0.0;
-			var denom1 = Knots[i + k - 1] - Knots[i - 1];
+			double derivative = 0.0;
+			var leftDenom = Knots[i + k - 1] - Knots[i - 1];
 
-			var denom2 = Knots[i + k] - Knots[i];
-			if (denom1 != 0.0)
+			var rightDenom = Knots[i + k] - Knots[i];
+			if (leftDenom != 0.0)
 			{
-				num += k * N(i, k - 1, span, u) / denom1;
+				derivative += k * N(i, k - 1, span, u) / leftDenom;
 			}
 
-			if (denom2 != 0.0)
+			if (rightDenom != 0.0)
 			{
-				num -= k * N(i + 1, k - 1, span, u) / denom2;
+				derivative -= k * N(i + 1, k - 1, span, u) / rightDenom;
 
 			}
 
-			return num;
+			return derivative;
 
 
 		}
@@ -882,22 +882,22 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 				return i == span ? 1 : 0;
 			}
 
-			double num = 0;
+			double basisValue = 0;
 
-			var denom1 = Knots[i + k - 1] - Knots[i - 1];
-			var denom2 = Knots[i + k] - Knots[i];
+			var leftDenom = Knots[i + k - 1] - Knots[i - 1];
+			var rightDenom = Knots[i + k] - Knots[i];
 			var numW = u - Knots[i - 1];
 			var numWButTheOtherWay = Knots[i + k] - u;
 
-			if (denom1 != 0.0)
+			if (leftDenom != 0.0)
 			{
-				num += (numW * N(i, k - 1, span, u) / denom1);
+				basisValue += (numW * N(i, k - 1, span, u) / leftDenom);
 			}
-			if (denom2 != 0.0)
+			if (rightDenom != 0.0)
 			{
-				num += numWButTheOtherWay * N(i + 1, k - 1, span, u) / denom2;
+				basisValue += numWButTheOtherWay * N(i + 1, k - 1, span, u) / rightDenom;
 			}
-			return num;
+			return basisValue;
 		}
 
 		/// <summary>
