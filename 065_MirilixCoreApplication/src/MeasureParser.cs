@@ -387,17 +387,17 @@ namespace Mirilix.Core.Application
     {
         public UnitsParser(List<MeasureUnit> units)
         {
-            List<Parser> units2 = new List<Parser>();
+            List<Parser> unitParsers = new List<Parser>();
 
             foreach (MeasureUnit unitType in units)
             {
-                units2.Add(new UnitParser(unitType));
+                unitParsers.Add(new UnitParser(unitType));
             }
 
             m_listParsers = new List<Parser>
             {
                 new OptionalParser(new CharParser(' ')),
-                new DisjunctionParser(units2, null)
+                new DisjunctionParser(unitParsers, null)
             };
             // Position 0 holds the optional space, so the unit is at index 1.
             m_funcCreate = (List<object> list) => { return list[1]; };

@@ -108,10 +108,10 @@ namespace Mirilix.Core.Application
             ReplacePagesTask = Task.Run(delegate
             {
                 // The literal is passed through as the progress ID.
-                bool num = replacer.ReplacePages(CurrentDoc, CurrentDocPageRange, NewDoc, NewDocPageRange, ReplacePageContentOnly, 100002);
+                bool pagesReplaced = replacer.ReplacePages(CurrentDoc, CurrentDocPageRange, NewDoc, NewDocPageRange, ReplacePageContentOnly, 100002);
                 // The source document is closed and the preference saved only after success
                 // without cancellation, so a cancelled run leaves the source open.
-                if (num && !CancellationTokenSource.IsCancellationRequested)
+                if (pagesReplaced && !CancellationTokenSource.IsCancellationRequested)
                 {
                     _descriptor.Documents.Close(NewDoc, false);
                     WritePreferences();
@@ -138,23 +138,23 @@ namespace Mirilix.Core.Application
         /// </summary>
         public ReplacePagesErrorEnu ValidatePages()
         {
-            bool num = true;
-            int pFirst = (AreTherePagesToAdd(CurrentDocPageRange) ? CurrentDocPageRange[0] : (-1));
-            int pLast = (AreTherePagesToAdd(CurrentDocPageRange) ? CurrentDocPageRange[CurrentDocPageRange.Count - 1] : (-1));
-            int pFirst2 = (AreTherePagesToAdd(NewDocPageRange) ? NewDocPageRange[0] : (-1));
-            int pLast2 = (AreTherePagesToAdd(NewDocPageRange) ? NewDocPageRange[NewDocPageRange.Count - 1] : (-1));
+            bool isValid = true;
+            int currentFirstPage = (AreTherePagesToAdd(CurrentDocPageRange) ? CurrentDocPageRange[0] : (-1));
+            int currentLastPage = (AreTherePagesToAdd(CurrentDocPageRange) ? CurrentDocPageRange[CurrentDocPageRange.Count - 1] : (-1));
+            int newFirstPage = (AreTherePagesToAdd(NewDocPageRange) ? NewDocPageRange[0] : (-1));
+            int newLastPage = (AreTherePagesToAdd(NewDocPageRange) ? NewDocPageRange[NewDocPageRange.Count - 1] : (-1));
             // Example: a range 2 to 5 in a five-page document fails because index 5 is not below
             // the count of 5.
-            num &= IsRangeWithinBounds(pFirst, pLast, CurrentDoc.Pages.Count) && IsRangeWithinBounds(pFirst2, pLast2, NewDoc.Pages.Count);
-            num &= ValidPageRange(pFirst, pLast) && ValidPageRange(pFirst2, pLast2);
-            if (!num)
+            isValid &= IsRangeWithinBounds(currentFirstPage, currentLastPage, CurrentDoc.Pages.Count) && IsRangeWithinBounds(newFirstPage, newLastPage, NewDoc.Pages.Count);
+            isValid &= ValidPageRange(currentFirstPage, currentLastPage) && ValidPageRange(newFirstPage, newLastPage);
+            if (!isValid)
             {
                 return ReplacePagesErrorEnu.InvalidPageRange;
             }
             // Content-only replacement pairs pages one to one, so both ranges need the same
             // length.
-            num &= CheckPageCountEqualIfReplacingPageContent();
-            if (!num)
+            isValid &= CheckPageCountEqualIfReplacingPageContent();
+            if (!isValid)
             {
                 return ReplacePagesErrorEnu.ReplaceContentPagesDontMatch;
             }

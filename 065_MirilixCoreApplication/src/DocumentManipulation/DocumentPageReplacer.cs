@@ -80,7 +80,7 @@ namespace Mirilix.Core.Application.DocumentManipulation
                     // Tags of the replaced pages are captured before deletion so they can be put
                     // back on the inserted pages.
                     bool protectTags = shouldProtectTags && pDestDoc.DocCatalog.Pages.Any((Page page) => page.HasTags());
-                    List<List<Tag>> list = protectTags ? pReplacePages.Select((int index) => pDestDoc.DocCatalog.Pages[index].Tags).ToList() : null;
+                    List<List<Tag>> replacedPageTags = protectTags ? pReplacePages.Select((int index) => pDestDoc.DocCatalog.Pages[index].Tags).ToList() : null;
                     if (!ReportProgressAndCheckCancellation(0.2f, Resources.StrDeletePages))
                     {
                         pDestDoc.TransactionCancelInvoke(Factory.Worker.GetInvoker(), true);
@@ -89,15 +89,15 @@ namespace Mirilix.Core.Application.DocumentManipulation
                     DocumentPageDeleter.DeletePages(pDestDoc, pReplacePages, pTempDelete: false, pAllowAllPagesToBeDeleted: true, pBypassAllowEdits: false);
                     _progressCallback(0.33f, string.Format(Resources.StrInsertingPagesFromX, Path.GetFileName(pSrcDoc.BaseFileName)));
                     pDestDoc.DocCatalog.Pages.Insert(insertIndex, pSrcDoc, pInsertPages, pCopyBookmarks: false, pCopyFileAttach: false, pMergeDocProp: false, pMergeLayers: false, pUseFileNameAsPageLabel: false, pProgressID);
-                    if (list != null)
+                    if (replacedPageTags != null)
                     {
-                        // Reapplying tags by position reads list[i] for each inserted page that has
+                        // Reapplying tags by position reads replacedPageTags[i] for each inserted page that has
                         // a matching replaced page; any further inserted pages keep their own tags.
-                        for (int i = 0; i < pInsertPages.Count && i < list.Count; i++)
+                        for (int i = 0; i < pInsertPages.Count && i < replacedPageTags.Count; i++)
                         {
-                            int index2 = insertIndex + i;
-                            pDestDoc.DocCatalog.Pages[index2].DeleteTags();
-                            pDestDoc.DocCatalog.Pages[index2].AddTags(list[i]);
+                            int pageIndex = insertIndex + i;
+                            pDestDoc.DocCatalog.Pages[pageIndex].DeleteTags();
+                            pDestDoc.DocCatalog.Pages[pageIndex].AddTags(replacedPageTags[i]);
                         }
                     }
                 }

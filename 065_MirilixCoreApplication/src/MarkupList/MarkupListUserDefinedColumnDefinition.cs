@@ -123,12 +123,12 @@ namespace Mirilix.Core.Application.MarkupList
                         DateFormat = date.Format;
                     }
 
-                    if (value is BSIColumnItemNumeric num)
+                    if (value is BSIColumnItemNumeric numeric)
                     {
-                        Totals = num.Totals;
-                        Format = num.Format;
-                        Currency = num.Currency;
-                        Precision = num.Precision;
+                        Totals = numeric.Totals;
+                        Format = numeric.Format;
+                        Currency = numeric.Currency;
+                        Precision = numeric.Precision;
                     }
 
                     // Max and Min are overwritten only when the item defines them. Otherwise they

@@ -42,25 +42,25 @@ namespace Mirilix.Core.Application.MarkupList
                 return "";
             }
 
-            decimal num;
+            decimal number;
             if (Data is string)
             {
-                if(!DradeZa.Columns.BSIColumnItemNumeric.TryParse((string)Data, out num))
+                if(!DradeZa.Columns.BSIColumnItemNumeric.TryParse((string)Data, out number))
                 {
                     return "";
                 }
             }
             else
             {
-                num = Convert.ToDecimal(Data);
+                number = Convert.ToDecimal(Data);
             }
 
             var definition = Column as MarkupListUserDefinedColumnDefinition;
 
             // If our column definition is not user defined, dont use any formatting
             if (definition != null)
-                return DradeZa.Columns.BSIColumnItemNumeric.EncodeNumberForDisplay(num, definition.Format, definition.Currency, definition.Precision);
-            return num.ToString();
+                return DradeZa.Columns.BSIColumnItemNumeric.EncodeNumberForDisplay(number, definition.Format, definition.Currency, definition.Precision);
+            return number.ToString();
         }
 
         public override string GetCopyString(bool pIncludeFormatting = true, bool pIncludeUnits = true)
@@ -74,23 +74,23 @@ namespace Mirilix.Core.Application.MarkupList
             // precision. Copy text follows the same rule.
             if (!pIncludeFormatting)
             {
-                decimal num = 0M;
+                decimal number = 0M;
                 if (Data is null)
                 {
                     return "";
                 }
                 if (Data is string) 
                 {
-                    if(!DradeZa.Columns.BSIColumnItemNumeric.TryParse((string)Data, out num))
+                    if(!DradeZa.Columns.BSIColumnItemNumeric.TryParse((string)Data, out number))
                     {
                         return "";
                     }
                 }
                 else
                 {
-                    num = Convert.ToDecimal(Data);
+                    number = Convert.ToDecimal(Data);
                 }
-                return num.ToString();
+                return number.ToString();
             }
             return ToString();
         }
@@ -105,13 +105,13 @@ namespace Mirilix.Core.Application.MarkupList
             if (Data is string)
             {
                 decimal val = 0;
-                string str  = (string)Data;
+                string numberText  = (string)Data;
                 // Drops leading characters until a digit or '-', so a prefix such as "$" in
                 // "$12.50" is removed before parsing.
-                while (str.Length > 0 && !Char.IsDigit(str[0]) && str[0] != '-')
-                    str = str.Substring(1);
+                while (numberText.Length > 0 && !Char.IsDigit(numberText[0]) && numberText[0] != '-')
+                    numberText = numberText.Substring(1);
 
-                DradeZa.Columns.BSIColumnItemNumeric.TryParse(str, out val);
+                DradeZa.Columns.BSIColumnItemNumeric.TryParse(numberText, out val);
                 return val;
             }
 

@@ -455,7 +455,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                                 DialogService.ShowModal(progressVm);
                             }));
 
-                            double num = 0;
+                            double progressCount = 0;
                             try
                             {
                             foreach (DomainEmail email in Emails)
@@ -465,9 +465,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                                 // rather than the sends.
                                 MainThreadInvoker.BeginInvoke((Action)(() =>
                                 {
-                                    progressVm.Progress = (num++) / Emails.Count * 100d;
+                                    progressVm.Progress = (progressCount++) / Emails.Count * 100d;
                                     progressVm.SecondaryMessage = email.Email;
-                                    progressVm.ProgressBarMessage = $"{num}/{Emails.Count}";
+                                    progressVm.ProgressBarMessage = $"{progressCount}/{Emails.Count}";
                                 }));
 
                                 // Cancellation is checked before each send. Invitations already

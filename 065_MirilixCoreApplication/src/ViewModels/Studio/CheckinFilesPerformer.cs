@@ -239,18 +239,18 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     {
                         checkinException = ex;
                     }
-                    catch (ProjectDoesNotContainFileException ex2)
+                    catch (ProjectDoesNotContainFileException ex)
                     {
-                        checkinException = ex2;
+                        checkinException = ex;
                     }
-                    catch (PermissionDeniedException ex3)
+                    catch (PermissionDeniedException ex)
                     {
                         DialogService.PresentMessage(CoreLoc.Translated.StrPermissionDenied, DialogMessageEnum.Err);
-                        checkinException = ex3;
+                        checkinException = ex;
                     }
-                    catch (Exception ex4)
+                    catch (Exception ex)
                     {
-                        checkinException = ex4;
+                        checkinException = ex;
                     }
 
                     // The stream must be closed before the temp files are deleted below.
@@ -341,11 +341,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 List<CaptureImageDocument> list = ProjectViewModel.Documents
                     .Where(a => a.RemoteDocument is CaptureImageDocument).Select(a => a.RemoteDocument)
                     .OfType<CaptureImageDocument>().ToList();
-                foreach (var item2 in list)
+                foreach (var captureDocument in list)
                 {
-                    if (item2.HostDocument.BaseFileName == workingCopy)
+                    if (captureDocument.HostDocument.BaseFileName == workingCopy)
                     {
-                        item2.Document.Documents.Close(item2.Document, false, false, false);
+                        captureDocument.Document.Documents.Close(captureDocument.Document, false, false, false);
                     }
                 }
 

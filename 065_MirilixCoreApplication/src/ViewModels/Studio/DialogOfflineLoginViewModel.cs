@@ -156,11 +156,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                // Each digit is a separate string, so "1"+"2"+"3"+"4" gives "1234". Leading zeros
                // survive because the joined string, not the parsed number, is sent.
                string offlinePIN = PINDigit1 + PINDigit2 + PINDigit3 + PINDigit4;
-               int num;
+               int pinValue;
                // The parsed value is discarded; the parse only decides whether the joined text is
                // numeric. Non-numeric input is sent as the no-password marker instead of the typed
                // text.
-               if (int.TryParse(offlinePIN, out num))
+               if (int.TryParse(offlinePIN, out pinValue))
                {
                   oStudioCredentials = new StudioCredentials(UserEmail, string.Empty, _credentialType, offlinePIN);
                }
