@@ -216,8 +216,8 @@ internal partial class Module1
     {
         // DC_COLORDEVICE gives 1 for a colour printer. Any other non-zero result, including -1 for
         // an error, also counts as colour here.
-        int num = DeviceCapabilitiesW (printer, port, (ushort)22, (char*)null, (_devicemodeW*)null) != 0 ? 1 : 0;
-        return (byte)num != 0;
+        int isColor = DeviceCapabilitiesW (printer, port, (ushort)22, (char*)null, (_devicemodeW*)null) != 0 ? 1 : 0;
+        return (byte)isColor != 0;
     }
 
     /// <summary>
@@ -240,9 +240,9 @@ internal partial class Module1
             nameBufferBytes = nameSlotChars << 1;
         else
             nameBufferBytes = uint.MaxValue;
-        char* ptr1 = (char*)Module1.@new (nameBufferBytes);
+        char* nameBuffer = (char*)Module1.@new (nameBufferBytes);
         // This count drives the loop below, so only names actually returned are read.
-        int namesFilled = (int)DeviceCapabilitiesW (printer, port, (ushort)16, ptr1, (_devicemodeW*)null);
+        int namesFilled = (int)DeviceCapabilitiesW (printer, port, (ushort)16, nameBuffer, (_devicemodeW*)null);
         uint sizeCount = (uint)DeviceCapabilitiesW (printer, port, (ushort)3, (char*)null, (_devicemodeW*)null);
         uint sizeBufferBytes;
         // Each size is a POINT of two 32-bit values, 8 bytes per paper. The limit is uint.MaxValue
@@ -252,8 +252,8 @@ internal partial class Module1
             sizeBufferBytes = sizeCount << 3;
         else
             sizeBufferBytes = uint.MaxValue;
-        tagPOINT* ptr2 = (tagPOINT*)Module1.@new (sizeBufferBytes);
-        uint sizesFilled = (uint)DeviceCapabilitiesW (printer, port, (ushort)3, (char*)ptr2, (_devicemodeW*)null);
+        tagPOINT* sizeBuffer = (tagPOINT*)Module1.@new (sizeBufferBytes);
+        uint sizesFilled = (uint)DeviceCapabilitiesW (printer, port, (ushort)3, (char*)sizeBuffer, (_devicemodeW*)null);
         // Paper numbers are 16-bit values, 2 bytes each. For example, 10 papers need 20 bytes.
         uint paperNumberCount = (uint)DeviceCapabilitiesW (printer, port, (ushort)2, (char*)null, (_devicemodeW*)null);
         uint paperNumberBytes;
@@ -261,32 +261,32 @@ internal partial class Module1
             paperNumberBytes = paperNumberCount << 1;
         else
             paperNumberBytes = uint.MaxValue;
-        System.UInt16* ptr3 = (System.UInt16*)Module1.@new (paperNumberBytes);
-        int paperNumbersFilled = (int)DeviceCapabilitiesW (printer, port, (ushort)2, (char*)ptr3, (_devicemodeW*)null);
+        System.UInt16* paperNumberBuffer = (System.UInt16*)Module1.@new (paperNumberBytes);
+        int paperNumbersFilled = (int)DeviceCapabilitiesW (printer, port, (ushort)2, (char*)paperNumberBuffer, (_devicemodeW*)null);
         int paperIndex = 0;
         // Zero or a negative name count adds nothing and returns an empty list. The buffers are
         // still released below.
         if (0 < paperNumbersFilled)
         {
-            char* ptr4 = ptr1;
+            char* namePtr = nameBuffer;
             do
             {
                 // The first POINT value becomes the Size's first argument and the second becomes
                 // its second. Entry i lives at byte offset i × 8 in the size buffer and at byte
                 // offset i × 2 in the number buffer.
-                list.@add (new PrintUtil.Paper (new string (ptr4), new PrintUtil.Size (*(uint*)((byte*)ptr2 + paperIndex * 8), *(uint*)((byte*)ptr2 + paperIndex * 8 + 4)), *(ushort*)((byte*)ptr3 + paperIndex * 2)));
+                list.@add (new PrintUtil.Paper (new string (namePtr), new PrintUtil.Size (*(uint*)((byte*)sizeBuffer + paperIndex * 8), *(uint*)((byte*)sizeBuffer + paperIndex * 8 + 4)), *(ushort*)((byte*)paperNumberBuffer + paperIndex * 2)));
                 paperIndex = paperIndex + 1;
                 // Moves to the next name by stepping 128 bytes, one 64-character slot. Names
                 // shorter than the slot end at their own terminator, so new string stops there.
-                ptr4 = (char*)((byte*)ptr4 + 128);
+                namePtr = (char*)((byte*)namePtr + 128);
             }
             while (paperIndex < paperNumbersFilled);
         }
         // All three buffers are owned here and released before returning. The Paper objects hold
         // only managed copies.
-        Module1.delete ((void*)ptr2);
-        Module1.delete ((void*)ptr1);
-        Module1.delete ((void*)ptr3);
+        Module1.delete ((void*)sizeBuffer);
+        Module1.delete ((void*)nameBuffer);
+        Module1.delete ((void*)paperNumberBuffer);
         return list;
     }
 
@@ -298,26 +298,26 @@ internal partial class Module1
 
     internal static bool IsDllMainReasonValid()
     {
-        int num = Module1.__native_dllmain_reason != uint.MaxValue ? 1 : 0;
-        return (byte)num != 0;
+        int isValid = Module1.__native_dllmain_reason != uint.MaxValue ? 1 : 0;
+        return (byte)isValid != 0;
     }
 
   	internal static bool IsDllMainReasonAttach()
 	{
-        int num = Module1.__native_dllmain_reason == 1U ? 1 : 0;
-        return (byte)num != 0;
+        int isAttach = Module1.__native_dllmain_reason == 1U ? 1 : 0;
+        return (byte)isAttach != 0;
     }
 
     internal static bool IsDllMainReasonDetach()
     {
-        int num = Module1.__native_dllmain_reason == 0U ? 1 : 0;
-        return (byte)num != 0;
+        int isDetach = Module1.__native_dllmain_reason == 0U ? 1 : 0;
+        return (byte)isDetach != 0;
     }
 
     internal static bool IsVcclritReasonValid()
     {
-        int num = Module1.__native_vcclrit_reason != uint.MaxValue ? 1 : 0;
-        return (byte)num != 0;
+        int isValid = Module1.__native_vcclrit_reason != uint.MaxValue ? 1 : 0;
+        return (byte)isValid != 0;
     }
 
     /// <summary>
@@ -328,8 +328,8 @@ internal partial class Module1
     {
         if ((int)Module1.__native_dllmain_reason == -1 || (int)Module1.__native_vcclrit_reason != -1)
             return true;
-        int num = (uint)Module1.__native_dllmain_reason <= 1U ? 0 : 1;
-        return (byte)num != 0;
+        int needsInit = (uint)Module1.__native_dllmain_reason <= 1U ? 0 : 1;
+        return (byte)needsInit != 0;
     }
 
     internal unsafe static int NoOpCallback(void *cookie)
@@ -340,8 +340,8 @@ internal partial class Module1
 
     internal static bool NeedsUninitialize()
     {
-        int num = (dj() && !cc) || (dk() && !ce && Module1.__native_startup_state == __enative_startup_state.__uninitialized) ? 1 : 0;
-        return (byte)num != 0;
+        int needsUninitialize = (dj() && !cc) || (dk() && !ce && Module1.__native_startup_state == __enative_startup_state.__uninitialized) ? 1 : 0;
+        return (byte)needsUninitialize != 0;
     }
 
     internal static bool IsInitFlagSet()
