@@ -1658,19 +1658,19 @@ namespace DradeZa.Remote
                 // The target is the markup just above the selection's highest member. At the top
                 // of the page with several selected markups, the index steps back one, so the
                 // target becomes the selection's own top member.
-                Int32 index2 = allPageMarkups.IndexOf(sortedMarkups[sortedMarkups.Count - 1]) + 1;
-                if (index2 == allPageMarkups.Count)
+                Int32 targetIndex = allPageMarkups.IndexOf(sortedMarkups[sortedMarkups.Count - 1]) + 1;
+                if (targetIndex == allPageMarkups.Count)
                 {
                     if (sortedMarkups.Count == 1)
                         return null; // can't move, we are at the very top
-                    index2--; // we shouldn't try and move it above itself, so move the target up one.
+                    targetIndex--; // we shouldn't try and move it above itself, so move the target up one.
                 }
-                StudioRemoteMarkup target2 = allPageMarkups[index2];
+                StudioRemoteMarkup targetMarkup = allPageMarkups[targetIndex];
 
                 // If the markup just above the selection belongs to a group, the target becomes
                 // the group member with the highest sort key. The selection then lands above the
                 // whole group instead of splitting it.
-                HashSet<AnnotationMarkup> hash = AnnotationMarkup.GetGroupHash(target2.Markup);
+                HashSet<AnnotationMarkup> hash = AnnotationMarkup.GetGroupHash(targetMarkup.Markup);
 
                 if (hash != null)
                 {
@@ -1681,8 +1681,8 @@ namespace DradeZa.Remote
                         if (hash.Contains(m.Markup) && m.SortKey > sortKey)
                         {
                             sortKey = m.SortKey;
-                            index2 = i;
-                            target2 = m;
+                            targetIndex = i;
+                            targetMarkup = m;
                         }
                     }
                 }
@@ -1690,10 +1690,10 @@ namespace DradeZa.Remote
 
                 foreach (StudioRemoteMarkup m in sortedMarkups)
                 {
-                    Double newSortKey = pMoveHandler(m_iDocumentID, m.MarkupID, target2.MarkupID);
+                    Double newSortKey = pMoveHandler(m_iDocumentID, m.MarkupID, targetMarkup.MarkupID);
                     m.SortKey = newSortKey;
                     orderUpdates[m.MarkupID] = newSortKey;
-                    target2 = m;
+                    targetMarkup = m;
                 }
 
                 allPageMarkups.Sort();
@@ -1758,16 +1758,16 @@ namespace DradeZa.Remote
 
                 // The markup just below the selection's lowest member decides the target. A single
                 // markup already at the bottom cannot move, so null is returned.
-                Int32 index2 = allPageMarkups.IndexOf(sortedMarkups[0]) - 1;
-                if (index2 < 0 && sortedMarkups.Count == 1)
+                Int32 targetIndex = allPageMarkups.IndexOf(sortedMarkups[0]) - 1;
+                if (targetIndex < 0 && sortedMarkups.Count == 1)
                     return null; // we can't move, we are already at the bottom.
                 
-                if(index2 >= 0 )
+                if(targetIndex >= 0 )
                 {
                     // If the markup just below the selection is grouped, the index moves to the
                     // group member with the lowest sort key. The decrement that follows then
                     // targets the markup below the entire group, so the group is never split.
-                    HashSet<AnnotationMarkup> hash = AnnotationMarkup.GetGroupHash(allPageMarkups[index2].Markup);
+                    HashSet<AnnotationMarkup> hash = AnnotationMarkup.GetGroupHash(allPageMarkups[targetIndex].Markup);
                 
                     if (hash != null)
                     {
@@ -1778,7 +1778,7 @@ namespace DradeZa.Remote
                             if (hash.Contains(m.Markup) && m.SortKey < sortKey)
                             {
                                 sortKey = m.SortKey;
-                                index2 = i;
+                                targetIndex = i;
                             }
                         }
                     }
@@ -1786,15 +1786,15 @@ namespace DradeZa.Remote
 
                 // The target is one step below the chosen position. When that falls under zero, -1
                 // is passed, which the handler receives as "no markup below".
-                index2--;
-                Int32 target2 = index2 >= 0 ? allPageMarkups[index2].MarkupID : -1;
+                targetIndex--;
+                Int32 targetID = targetIndex >= 0 ? allPageMarkups[targetIndex].MarkupID : -1;
                 // Every selected markup gets the same target, from top to bottom. Each one is
                 // therefore placed directly above the target and below the one handled before it,
                 // which keeps their relative order.
                 sortedMarkups.Reverse();
                 foreach (StudioRemoteMarkup m in sortedMarkups)
                 {
-                    Double newSortKey = pMoveHandler(m_iDocumentID, m.MarkupID, target2);
+                    Double newSortKey = pMoveHandler(m_iDocumentID, m.MarkupID, targetID);
                     m.SortKey = newSortKey;
                     orderUpdates[m.MarkupID] = newSortKey;
                 }

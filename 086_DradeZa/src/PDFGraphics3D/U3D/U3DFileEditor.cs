@@ -371,15 +371,15 @@ namespace DradeZa.PDFGraphics3D.U3D
             // first tries "mesh3".
             baseName = baseName ?? "modelResource_";
 
-            int num = _lastSavedModelCounter + 1;
-            string uniqueName = baseName + num;
+            int suffixNumber = _lastSavedModelCounter + 1;
+            string uniqueName = baseName + suffixNumber;
 
             while (Skeleton.ModelPalette.ContainsKey(uniqueName))
             {
-                uniqueName = baseName + (++num);
+                uniqueName = baseName + (++suffixNumber);
             }
 
-            _lastSavedModelCounter = num;
+            _lastSavedModelCounter = suffixNumber;
             return uniqueName;
         }
 
@@ -391,15 +391,15 @@ namespace DradeZa.PDFGraphics3D.U3D
         {
             string baseName = "shader_";
 
-            int num = _lastSavedShaderCounter + 1;
-            string uniqueName = baseName + num;
+            int suffixNumber = _lastSavedShaderCounter + 1;
+            string uniqueName = baseName + suffixNumber;
 
             while (Skeleton.ShaderPalette.ContainsKey(uniqueName))
             {
-                uniqueName = baseName + (++num);
+                uniqueName = baseName + (++suffixNumber);
             }
 
-            _lastSavedShaderCounter = num;
+            _lastSavedShaderCounter = suffixNumber;
             return uniqueName;
         }
 
@@ -408,8 +408,8 @@ namespace DradeZa.PDFGraphics3D.U3D
         {
             string baseName = "material_";
             
-            int num = _lastSavedMaterialCounter + 1;
-            string uniqueName = baseName + num;
+            int suffixNumber = _lastSavedMaterialCounter + 1;
+            string uniqueName = baseName + suffixNumber;
 
             // The name is kept free in the shader, material and texture palettes alike, so one
             // name never refers to two kinds of block.
@@ -417,9 +417,9 @@ namespace DradeZa.PDFGraphics3D.U3D
                    || Skeleton.MaterialPalette.ContainsKey(uniqueName)
                    || Skeleton.TexturePalette.ContainsKey(uniqueName))
             {
-                uniqueName = baseName + (++num);
+                uniqueName = baseName + (++suffixNumber);
             }
-            _lastSavedMaterialCounter = num;
+            _lastSavedMaterialCounter = suffixNumber;
 
             var materialResource = U3DBlockMaterialResource.GetDefault(null);
             materialResource.SetName(uniqueName);

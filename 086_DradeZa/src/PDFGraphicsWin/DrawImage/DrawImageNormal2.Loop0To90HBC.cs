@@ -79,91 +79,91 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // begins exactly where the previous one ended, so partial edge pixels are split
             // between neighbours and not counted twice.
             float srcX = (float)offsetX * xScale;
-            for (int index1 = 0; index1 < width; ++index1)
+            for (int outCol = 0; outCol < width; ++outCol)
             {
                 float nextSrcX = srcX + colSpan;
                 int firstCol = (int)srcX;
                 int lastCol = (int)nextSrcX;
                 // Example: a footprint from 2.5 to 5.0 gives column 2 weight 0.5, columns 3 and 4
                 // weight 1, and column 5 weight 0.0, which totals 2.5.
-                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                startWeights[outCol] = 1f - (srcX - (float)firstCol);
                 // A footprint that runs past the right edge is cut back to the last column, and
                 // that column is given full weight.
                 if (lastCol >= this.m_iWidth)
                 {
-                    endWeights[index1] = 1f;
+                    endWeights[outCol] = 1f;
                     lastCol = this.m_iWidth - 1;
                 }
                 else
-                    endWeights[index1] = nextSrcX - (float)lastCol;
-                spanStarts[index1] = firstCol;
-                spanEnds[index1] = lastCol;
+                    endWeights[outCol] = nextSrcX - (float)lastCol;
+                spanStarts[outCol] = firstCol;
+                spanEnds[outCol] = lastCol;
                 srcX = nextSrcX;
             }
             float srcY = (float)offsetY;
             byte[] data = this.m_oData;
-            for (int index1 = 0; index1 < height; ++index1)
+            for (int outRow = 0; outRow < height; ++outRow)
             {
                 // Offset of this output row's first pixel in the soft-mask buffer.
-                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
+                int maskOffset = (pBmpRect.Y + outRow) * backgroundWidth + pBmpRect.X;
                 // Points at the 32-bit destination row. stride is the byte pitch of the locked
                 // bitmap.
-                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + outRow * stride);
                 float nextSrcY = srcY + rowSpan;
-                int index2 = (int)srcY;
+                int firstRow = (int)srcY;
                 int lastRow = (int)nextSrcY;
                 // The vertical edge weights are set once per output row and hold for every column
                 // of that row.
-                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[firstRow] = 1f - (srcY - (float)firstRow);
                 // This is stored before lastRow is clamped, which is why rowWeights has m_iHeight + 1
                 // entries.
                 rowWeights[lastRow] = nextSrcY - (float)lastRow;
                 if (lastRow >= this.m_iHeight)
                     lastRow = this.m_iHeight - 1;
                 srcY = nextSrcY;
-                int index3 = index2 * this.m_iStride;
-                for (int index4 = 0; index4 < width; ++index4)
+                int firstRowOffset = firstRow * this.m_iStride;
+                for (int outCol = 0; outCol < width; ++outCol)
                 {
-                    int index5 = spanStarts[index4];
-                    int index6 = spanEnds[index4];
+                    int spanStart = spanStarts[outCol];
+                    int spanEnd = spanEnds[outCol];
                     // The end weight is written after the start weight, so a footprint whose first
                     // and last column are the same uses the end weight.
-                    colWeights[index5] = startWeights[index4];
-                    colWeights[index6] = endWeights[index4];
-                    int index7 = index3;
+                    colWeights[spanStart] = startWeights[outCol];
+                    colWeights[spanEnd] = endWeights[outCol];
+                    int rowOffset = firstRowOffset;
                     float blueSum = 0.0f;
                     float greenSum = 0.0f;
                     float redSum = 0.0f;
-                    for (int index8 = index2; index8 <= lastRow; ++index8)
+                    for (int srcRow = firstRow; srcRow <= lastRow; ++srcRow)
                     {
-                        for (int index9 = index5; index9 <= index6; ++index9)
+                        for (int srcCol = spanStart; srcCol <= spanEnd; ++srcCol)
                         {
-                            float weight = colWeights[index9] * rowWeights[index8];
+                            float weight = colWeights[srcCol] * rowWeights[srcRow];
                             // Three bytes per source pixel. The byte at offset 0 goes into the low
                             // byte of the result and the byte at offset 2 into bits 16 to 23,
                             // matching the layout of a 32-bit destination pixel.
-                            int index10 = index7 + index9 * 3;
-                            float newBlueSum = blueSum + (float)data[index10] * weight;
-                            float newGreenSum = greenSum + (float)data[index10 + 1] * weight;
-                            float newRedSum = redSum + (float)data[index10 + 2] * weight;
+                            int pixelOffset = rowOffset + srcCol * 3;
+                            float newBlueSum = blueSum + (float)data[pixelOffset] * weight;
+                            float newGreenSum = greenSum + (float)data[pixelOffset + 1] * weight;
+                            float newRedSum = redSum + (float)data[pixelOffset + 2] * weight;
                             blueSum = newBlueSum;
                             greenSum = newGreenSum;
                             redSum = newRedSum;
                         }
-                        index7 += this.m_iStride;
+                        rowOffset += this.m_iStride;
                     }
                     switch (colorType)
                     {
                         case ColorType.Simple:
                             // The three averaged channels are packed as (redSum << 16) | (greenSum <<
                             // 8) | blueSum, under the fill opacity in the top byte.
-                            destRow[index4] = OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
+                            destRow[outCol] = OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
                             break;
                         case ColorType.Mid:
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode);
                             break;
                         case ColorType.Full:
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode, pDimParams);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], SMaskData != null ? SMaskData[maskOffset + outCol] : byte.MaxValue, OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode, pDimParams);
                             break;
                     }
                 }
@@ -214,67 +214,67 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             for (int index = this.m_iWidth; index >= 0; --index)
                 colWeights[index] = 1f;
             float srcX = (float)offsetX * xScale;
-            for (int index1 = 0; index1 < width; ++index1)
+            for (int outCol = 0; outCol < width; ++outCol)
             {
                 float nextSrcX = srcX + colSpan;
                 int firstCol = (int)srcX;
                 int lastCol = (int)nextSrcX;
-                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                startWeights[outCol] = 1f - (srcX - (float)firstCol);
                 if (lastCol >= this.m_iWidth)
                 {
-                    endWeights[index1] = 1f;
+                    endWeights[outCol] = 1f;
                     lastCol = this.m_iWidth - 1;
                 }
                 else
-                    endWeights[index1] = nextSrcX - (float)lastCol;
-                spanStarts[index1] = firstCol;
-                spanEnds[index1] = lastCol;
+                    endWeights[outCol] = nextSrcX - (float)lastCol;
+                spanStarts[outCol] = firstCol;
+                spanEnds[outCol] = lastCol;
                 srcX = nextSrcX;
             }
             float srcY = (float)offsetY;
             byte[] data = this.m_oData;
-            for (int index1 = 0; index1 < height; ++index1)
+            for (int outRow = 0; outRow < height; ++outRow)
             {
-                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
-                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                int maskOffset = (pBmpRect.Y + outRow) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + outRow * stride);
                 float nextSrcY = srcY + rowSpan;
-                int index2 = (int)srcY;
+                int firstRow = (int)srcY;
                 int lastRow = (int)nextSrcY;
-                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[firstRow] = 1f - (srcY - (float)firstRow);
                 rowWeights[lastRow] = nextSrcY - (float)lastRow;
                 if (lastRow >= this.m_iHeight)
                     lastRow = this.m_iHeight - 1;
                 srcY = nextSrcY;
-                int index3 = index2 * this.m_iStride;
-                for (int index4 = 0; index4 < width; ++index4)
+                int firstRowOffset = firstRow * this.m_iStride;
+                for (int outCol = 0; outCol < width; ++outCol)
                 {
-                    int index5 = spanStarts[index4];
-                    int index6 = spanEnds[index4];
-                    colWeights[index5] = startWeights[index4];
-                    colWeights[index6] = endWeights[index4];
-                    int index7 = index3;
+                    int spanStart = spanStarts[outCol];
+                    int spanEnd = spanEnds[outCol];
+                    colWeights[spanStart] = startWeights[outCol];
+                    colWeights[spanEnd] = endWeights[outCol];
+                    int rowOffset = firstRowOffset;
                     float blueSum = 0.0f;
                     float greenSum = 0.0f;
                     float redSum = 0.0f;
                     float alphaSum = 0.0f;
-                    for (int index8 = index2; index8 <= lastRow; ++index8)
+                    for (int srcRow = firstRow; srcRow <= lastRow; ++srcRow)
                     {
-                        for (int index9 = index5; index9 <= index6; ++index9)
+                        for (int srcCol = spanStart; srcCol <= spanEnd; ++srcCol)
                         {
-                            float weight = colWeights[index9] * rowWeights[index8];
+                            float weight = colWeights[srcCol] * rowWeights[srcRow];
                             // Four bytes per source pixel. The fourth byte is the alpha, averaged
                             // the same way as the colours.
-                            int index10 = index7 + index9 * 4;
-                            float newBlueSum = blueSum + (float)data[index10] * weight;
-                            float newGreenSum = greenSum + (float)data[index10 + 1] * weight;
-                            float newRedSum = redSum + (float)data[index10 + 2] * weight;
-                            float newAlphaSum = alphaSum + (float)data[index10 + 3] * weight;
+                            int pixelOffset = rowOffset + srcCol * 4;
+                            float newBlueSum = blueSum + (float)data[pixelOffset] * weight;
+                            float newGreenSum = greenSum + (float)data[pixelOffset + 1] * weight;
+                            float newRedSum = redSum + (float)data[pixelOffset + 2] * weight;
+                            float newAlphaSum = alphaSum + (float)data[pixelOffset + 3] * weight;
                             blueSum = newBlueSum;
                             greenSum = newGreenSum;
                             redSum = newRedSum;
                             alphaSum = newAlphaSum;
                         }
-                        index7 += this.m_iStride;
+                        rowOffset += this.m_iStride;
                     }
                     if (fillOpacity != 0)
                     {
@@ -304,16 +304,16 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                 // without blending.
                                 if (alphaBits == 65280)
                                 {
-                                    destRow[index4] = -16777216 | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
+                                    destRow[outCol] = -16777216 | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
                                     break;
                                 }
-                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
+                                destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
                                 break;
                             case ColorType.Mid:
-                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
+                                destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
                                 break;
                             case ColorType.Full:
-                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode, pDimParams);
+                                destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], SMaskData != null ? SMaskData[maskOffset + outCol] : byte.MaxValue, ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode, pDimParams);
                                 break;
                         }
                     }
@@ -364,73 +364,73 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             for (int index = this.m_iWidth; index >= 0; --index)
                 colWeights[index] = 1f;
             float srcX = (float)offsetX * xScale;
-            for (int index1 = 0; index1 < width; ++index1)
+            for (int outCol = 0; outCol < width; ++outCol)
             {
                 float nextSrcX = srcX + colSpan;
                 int firstCol = (int)srcX;
                 int lastCol = (int)nextSrcX;
-                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                startWeights[outCol] = 1f - (srcX - (float)firstCol);
                 if (lastCol >= this.m_iWidth)
                 {
-                    endWeights[index1] = 1f;
+                    endWeights[outCol] = 1f;
                     lastCol = this.m_iWidth - 1;
                 }
                 else
-                    endWeights[index1] = nextSrcX - (float)lastCol;
-                spanStarts[index1] = firstCol;
-                spanEnds[index1] = lastCol;
+                    endWeights[outCol] = nextSrcX - (float)lastCol;
+                spanStarts[outCol] = firstCol;
+                spanEnds[outCol] = lastCol;
                 srcX = nextSrcX;
             }
             float srcY = (float)offsetY;
             byte[] data = this.m_oData;
             // Output rows are filled bottom-up while the source row position still advances
             // forward, so source row 0 ends up on the last output row.
-            for (int index1 = height - 1; index1 >= 0; --index1)
+            for (int outRow = height - 1; outRow >= 0; --outRow)
             {
-                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
-                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                int maskOffset = (pBmpRect.Y + outRow) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + outRow * stride);
                 float nextSrcY = srcY + rowSpan;
-                int index2 = (int)srcY;
+                int firstRow = (int)srcY;
                 int lastRow = (int)nextSrcY;
-                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[firstRow] = 1f - (srcY - (float)firstRow);
                 rowWeights[lastRow] = nextSrcY - (float)lastRow;
                 if (lastRow >= this.m_iHeight)
                     lastRow = this.m_iHeight - 1;
                 srcY = nextSrcY;
-                int index3 = index2 * this.m_iStride;
-                for (int index4 = 0; index4 < width; ++index4)
+                int firstRowOffset = firstRow * this.m_iStride;
+                for (int outCol = 0; outCol < width; ++outCol)
                 {
-                    int index5 = spanStarts[index4];
-                    int index6 = spanEnds[index4];
-                    colWeights[index5] = startWeights[index4];
-                    colWeights[index6] = endWeights[index4];
-                    int index7 = index3;
+                    int spanStart = spanStarts[outCol];
+                    int spanEnd = spanEnds[outCol];
+                    colWeights[spanStart] = startWeights[outCol];
+                    colWeights[spanEnd] = endWeights[outCol];
+                    int rowOffset = firstRowOffset;
                     float coverage = 0.0f;
-                    for (int index8 = index2; index8 <= lastRow; ++index8)
+                    for (int srcRow = firstRow; srcRow <= lastRow; ++srcRow)
                     {
-                        for (int index9 = index5; index9 <= index6; ++index9)
+                        for (int srcCol = spanStart; srcCol <= spanEnd; ++srcCol)
                         {
                             // Bits are packed most significant first: column 0 tests bit 7 of its
                             // byte and column 7 tests bit 0.
-                            if (((int)data[index7 + (index9 >> 3)] & 1 << (~index9 & 7)) > 0)
-                                coverage += colWeights[index9] * rowWeights[index8];
+                            if (((int)data[rowOffset + (srcCol >> 3)] & 1 << (~srcCol & 7)) > 0)
+                                coverage += colWeights[srcCol] * rowWeights[srcRow];
                         }
-                        index7 += this.m_iStride;
+                        rowOffset += this.m_iStride;
                     }
                     switch (colorType)
                     {
                         case ColorType.Simple:
                             // m_oAlaisPalette maps coverage to a finished packed colour, so no
                             // per-channel arithmetic is needed.
-                            destRow[index4] = this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)];
+                            destRow[outCol] = this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)];
                             break;
                         case ColorType.Mid:
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode);
                             break;
                         case ColorType.Full:
                             // Dimming is never applied to 1-bit images. pDimParams does not affect
                             // colorType here, and DimParams.None is passed.
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode, DimParams.None);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], SMaskData != null ? SMaskData[maskOffset + outCol] : byte.MaxValue, this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode, DimParams.None);
                             break;
                     }
                 }
@@ -478,21 +478,21 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             for (int index = this.m_iWidth; index >= 0; --index)
                 colWeights[index] = 1f;
             float srcX = (float)offsetX * xScale;
-            for (int index1 = 0; index1 < width; ++index1)
+            for (int outCol = 0; outCol < width; ++outCol)
             {
                 float nextSrcX = srcX + colSpan;
                 int firstCol = (int)srcX;
                 int lastCol = (int)nextSrcX;
-                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                startWeights[outCol] = 1f - (srcX - (float)firstCol);
                 if (lastCol >= this.m_iWidth)
                 {
-                    endWeights[index1] = 1f;
+                    endWeights[outCol] = 1f;
                     lastCol = this.m_iWidth - 1;
                 }
                 else
-                    endWeights[index1] = nextSrcX - (float)lastCol;
-                spanStarts[index1] = firstCol;
-                spanEnds[index1] = lastCol;
+                    endWeights[outCol] = nextSrcX - (float)lastCol;
+                spanStarts[outCol] = firstCol;
+                spanEnds[outCol] = lastCol;
                 srcX = nextSrcX;
             }
             float srcY = (float)offsetY;
@@ -504,73 +504,73 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int[] greenParts = new int[256];
             int[] blueParts = new int[256];
             int[] alphaParts = new int[256];
-            for (int index1 = 0; index1 < palette.Length; ++index1)
+            for (int paletteIndex = 0; paletteIndex < palette.Length; ++paletteIndex)
             {
-                int paletteColor = palette[index1];
-                blueParts[index1] = paletteColor & (int)byte.MaxValue;
-                greenParts[index1] = paletteColor & 65280;
-                redParts[index1] = paletteColor & 16711680;
-                alphaParts[index1] = (paletteColor >> 24) & (int)byte.MaxValue;
+                int paletteColor = palette[paletteIndex];
+                blueParts[paletteIndex] = paletteColor & (int)byte.MaxValue;
+                greenParts[paletteIndex] = paletteColor & 65280;
+                redParts[paletteIndex] = paletteColor & 16711680;
+                alphaParts[paletteIndex] = (paletteColor >> 24) & (int)byte.MaxValue;
             }
             byte[] data = this.m_oData;
-            for (int index1 = height - 1; index1 >= 0; --index1)
+            for (int outRow = height - 1; outRow >= 0; --outRow)
             {
-                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
-                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                int maskOffset = (pBmpRect.Y + outRow) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + outRow * stride);
                 float nextSrcY = srcY + rowSpan;
-                int index2 = (int)srcY;
+                int firstRow = (int)srcY;
                 int lastRow = (int)nextSrcY;
-                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[firstRow] = 1f - (srcY - (float)firstRow);
                 rowWeights[lastRow] = nextSrcY - (float)lastRow;
                 if (lastRow >= this.m_iHeight)
                     lastRow = this.m_iHeight - 1;
                 srcY = nextSrcY;
-                int index3 = index2 * this.m_iStride;
-                for (int index4 = 0; index4 < width; ++index4)
+                int firstRowOffset = firstRow * this.m_iStride;
+                for (int outCol = 0; outCol < width; ++outCol)
                 {
-                    int index5 = spanStarts[index4];
-                    int index6 = spanEnds[index4];
-                    colWeights[index5] = startWeights[index4];
-                    colWeights[index6] = endWeights[index4];
-                    int index7 = index3;
+                    int spanStart = spanStarts[outCol];
+                    int spanEnd = spanEnds[outCol];
+                    colWeights[spanStart] = startWeights[outCol];
+                    colWeights[spanEnd] = endWeights[outCol];
+                    int rowOffset = firstRowOffset;
                     float blueSum = 0.0f;
                     float greenSum = 0.0f;
                     float redSum = 0.0f;
                     float alphaSum = 0.0f;
-                    for (int index8 = index2; index8 <= lastRow; ++index8)
+                    for (int srcRow = firstRow; srcRow <= lastRow; ++srcRow)
                     {
-                        for (int index9 = index5; index9 <= index6; ++index9)
+                        for (int srcCol = spanStart; srcCol <= spanEnd; ++srcCol)
                         {
-                            float weight = colWeights[index9] * rowWeights[index8];
-                            int index10 = (int)data[index7 + index9];
-                            float newBlueSum = blueSum + (float)blueParts[index10] * weight;
-                            float newGreenSum = greenSum + (float)greenParts[index10] * weight;
-                            float newRedSum = redSum + (float)redParts[index10] * weight;
+                            float weight = colWeights[srcCol] * rowWeights[srcRow];
+                            int colorIndex = (int)data[rowOffset + srcCol];
+                            float newBlueSum = blueSum + (float)blueParts[colorIndex] * weight;
+                            float newGreenSum = greenSum + (float)greenParts[colorIndex] * weight;
+                            float newRedSum = redSum + (float)redParts[colorIndex] * weight;
                             // The alpha sum is only needed when the result is composited. Simple
                             // output is always written fully opaque.
                             if (colorType != ColorType.Simple)
                             {
-                                float newAlphaSum = alphaSum + (float)alphaParts[index10] * weight;
+                                float newAlphaSum = alphaSum + (float)alphaParts[colorIndex] * weight;
                                 alphaSum = newAlphaSum;
                             }
                             blueSum = newBlueSum;
                             greenSum = newGreenSum;
                             redSum = newRedSum;
                         }
-                        index7 += this.m_iStride;
+                        rowOffset += this.m_iStride;
                     }
                     switch (colorType)
                     {
                         case ColorType.Simple:
                             // After scaling, each channel sum is masked to its own byte so that
                             // rounding spill does not leak into the neighbouring channel.
-                            destRow[index4] = -16777216 | (int)((double)redSum * (double)sumScale) & 16711680 | (int)((double)greenSum * (double)sumScale) & 65280 | (int)((double)blueSum * (double)sumScale) & (int)byte.MaxValue;
+                            destRow[outCol] = -16777216 | (int)((double)redSum * (double)sumScale) & 16711680 | (int)((double)greenSum * (double)sumScale) & 65280 | (int)((double)blueSum * (double)sumScale) & (int)byte.MaxValue;
                             break;
                         case ColorType.Mid:
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((int)((double)alphaSum * (double)sumScale) & (int)byte.MaxValue) << 24 | (int)((double)redSum * (double)sumScale) & 16711680 | (int)((double)greenSum * (double)sumScale) & 65280 | (int)((double)blueSum * (double)sumScale) & (int)byte.MaxValue, blendMode);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], ((int)((double)alphaSum * (double)sumScale) & (int)byte.MaxValue) << 24 | (int)((double)redSum * (double)sumScale) & 16711680 | (int)((double)greenSum * (double)sumScale) & 65280 | (int)((double)blueSum * (double)sumScale) & (int)byte.MaxValue, blendMode);
                             break;
                         case ColorType.Full:
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, ((int)((double)alphaSum * (double)sumScale) & (int)byte.MaxValue) << 24 | (int)((double)redSum * (double)sumScale) & 16711680 | (int)((double)greenSum * (double)sumScale) & 65280 | (int)((double)blueSum * (double)sumScale) & (int)byte.MaxValue, blendMode, DimParams.None);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], SMaskData != null ? SMaskData[maskOffset + outCol] : byte.MaxValue, ((int)((double)alphaSum * (double)sumScale) & (int)byte.MaxValue) << 24 | (int)((double)redSum * (double)sumScale) & 16711680 | (int)((double)greenSum * (double)sumScale) & 65280 | (int)((double)blueSum * (double)sumScale) & (int)byte.MaxValue, blendMode, DimParams.None);
                             break;
                     }
                 }
@@ -619,73 +619,73 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             for (int index = this.m_iWidth; index >= 0; --index)
                 colWeights[index] = 1f;
             float srcX = (float)offsetX * xScale;
-            for (int index1 = 0; index1 < width; ++index1)
+            for (int outCol = 0; outCol < width; ++outCol)
             {
                 float nextSrcX = srcX + colSpan;
                 int firstCol = (int)srcX;
                 int lastCol = (int)nextSrcX;
-                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                startWeights[outCol] = 1f - (srcX - (float)firstCol);
                 if (lastCol >= this.m_iWidth)
                 {
-                    endWeights[index1] = 1f;
+                    endWeights[outCol] = 1f;
                     lastCol = this.m_iWidth - 1;
                 }
                 else
-                    endWeights[index1] = nextSrcX - (float)lastCol;
-                spanStarts[index1] = firstCol;
-                spanEnds[index1] = lastCol;
+                    endWeights[outCol] = nextSrcX - (float)lastCol;
+                spanStarts[outCol] = firstCol;
+                spanEnds[outCol] = lastCol;
                 srcX = nextSrcX;
             }
             float srcY = (float)offsetY;
             byte[] data = this.m_oData;
-            for (int index1 = height - 1; index1 >= 0; --index1)
+            for (int outRow = height - 1; outRow >= 0; --outRow)
             {
-                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
-                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                int maskOffset = (pBmpRect.Y + outRow) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + outRow * stride);
                 float nextSrcY = srcY + rowSpan;
-                int index2 = (int)srcY;
+                int firstRow = (int)srcY;
                 int lastRow = (int)nextSrcY;
-                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[firstRow] = 1f - (srcY - (float)firstRow);
                 rowWeights[lastRow] = nextSrcY - (float)lastRow;
                 if (lastRow >= this.m_iHeight)
                     lastRow = this.m_iHeight - 1;
                 srcY = nextSrcY;
-                int index3 = index2 * this.m_iStride;
-                for (int index4 = 0; index4 < width; ++index4)
+                int firstRowOffset = firstRow * this.m_iStride;
+                for (int outCol = 0; outCol < width; ++outCol)
                 {
-                    int index5 = spanStarts[index4];
-                    int index6 = spanEnds[index4];
-                    colWeights[index5] = startWeights[index4];
-                    colWeights[index6] = endWeights[index4];
-                    int index7 = index3;
+                    int spanStart = spanStarts[outCol];
+                    int spanEnd = spanEnds[outCol];
+                    colWeights[spanStart] = startWeights[outCol];
+                    colWeights[spanEnd] = endWeights[outCol];
+                    int rowOffset = firstRowOffset;
                     float blueSum = 0.0f;
                     float greenSum = 0.0f;
                     float redSum = 0.0f;
-                    for (int index8 = index2; index8 <= lastRow; ++index8)
+                    for (int srcRow = firstRow; srcRow <= lastRow; ++srcRow)
                     {
-                        for (int index9 = index5; index9 <= index6; ++index9)
+                        for (int srcCol = spanStart; srcCol <= spanEnd; ++srcCol)
                         {
-                            float weight = colWeights[index9] * rowWeights[index8];
-                            int index10 = index7 + index9 * 3;
-                            float newBlueSum = blueSum + (float)data[index10] * weight;
-                            float newGreenSum = greenSum + (float)data[index10 + 1] * weight;
-                            float newRedSum = redSum + (float)data[index10 + 2] * weight;
+                            float weight = colWeights[srcCol] * rowWeights[srcRow];
+                            int pixelOffset = rowOffset + srcCol * 3;
+                            float newBlueSum = blueSum + (float)data[pixelOffset] * weight;
+                            float newGreenSum = greenSum + (float)data[pixelOffset + 1] * weight;
+                            float newRedSum = redSum + (float)data[pixelOffset + 2] * weight;
                             blueSum = newBlueSum;
                             greenSum = newGreenSum;
                             redSum = newRedSum;
                         }
-                        index7 += this.m_iStride;
+                        rowOffset += this.m_iStride;
                     }
                     switch (colorType)
                     {
                         case ColorType.Simple:
-                            destRow[index4] = OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
+                            destRow[outCol] = OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
                             break;
                         case ColorType.Mid:
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode);
                             break;
                         case ColorType.Full:
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode, pDimParams);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], SMaskData != null ? SMaskData[maskOffset + outCol] : byte.MaxValue, OpacityShift | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale)), blendMode, pDimParams);
                             break;
                     }
                 }
@@ -733,65 +733,65 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             for (int index = this.m_iWidth; index >= 0; --index)
                 colWeights[index] = 1f;
             float srcX = (float)offsetX * xScale;
-            for (int index1 = 0; index1 < width; ++index1)
+            for (int outCol = 0; outCol < width; ++outCol)
             {
                 float nextSrcX = srcX + colSpan;
                 int firstCol = (int)srcX;
                 int lastCol = (int)nextSrcX;
-                startWeights[index1] = 1f - (srcX - (float)firstCol);
+                startWeights[outCol] = 1f - (srcX - (float)firstCol);
                 if (lastCol >= this.m_iWidth)
                 {
-                    endWeights[index1] = 1f;
+                    endWeights[outCol] = 1f;
                     lastCol = this.m_iWidth - 1;
                 }
                 else
-                    endWeights[index1] = nextSrcX - (float)lastCol;
-                spanStarts[index1] = firstCol;
-                spanEnds[index1] = lastCol;
+                    endWeights[outCol] = nextSrcX - (float)lastCol;
+                spanStarts[outCol] = firstCol;
+                spanEnds[outCol] = lastCol;
                 srcX = nextSrcX;
             }
             float srcY = (float)offsetY;
             byte[] data = this.m_oData;
-            for (int index1 = height - 1; index1 >= 0; --index1)
+            for (int outRow = height - 1; outRow >= 0; --outRow)
             {
-                int maskOffset = (pBmpRect.Y + index1) * backgroundWidth + pBmpRect.X;
-                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index1 * stride);
+                int maskOffset = (pBmpRect.Y + outRow) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + outRow * stride);
                 float nextSrcY = srcY + rowSpan;
-                int index2 = (int)srcY;
+                int firstRow = (int)srcY;
                 int lastRow = (int)nextSrcY;
-                rowWeights[index2] = 1f - (srcY - (float)index2);
+                rowWeights[firstRow] = 1f - (srcY - (float)firstRow);
                 rowWeights[lastRow] = nextSrcY - (float)lastRow;
                 if (lastRow >= this.m_iHeight)
                     lastRow = this.m_iHeight - 1;
                 srcY = nextSrcY;
-                int index3 = index2 * this.m_iStride;
-                for (int index4 = 0; index4 < width; ++index4)
+                int firstRowOffset = firstRow * this.m_iStride;
+                for (int outCol = 0; outCol < width; ++outCol)
                 {
-                    int index5 = spanStarts[index4];
-                    int index6 = spanEnds[index4];
-                    colWeights[index5] = startWeights[index4];
-                    colWeights[index6] = endWeights[index4];
-                    int index7 = index3;
+                    int spanStart = spanStarts[outCol];
+                    int spanEnd = spanEnds[outCol];
+                    colWeights[spanStart] = startWeights[outCol];
+                    colWeights[spanEnd] = endWeights[outCol];
+                    int rowOffset = firstRowOffset;
                     float blueSum = 0.0f;
                     float greenSum = 0.0f;
                     float redSum = 0.0f;
                     float alphaSum = 0.0f;
-                    for (int index8 = index2; index8 <= lastRow; ++index8)
+                    for (int srcRow = firstRow; srcRow <= lastRow; ++srcRow)
                     {
-                        for (int index9 = index5; index9 <= index6; ++index9)
+                        for (int srcCol = spanStart; srcCol <= spanEnd; ++srcCol)
                         {
-                            float weight = colWeights[index9] * rowWeights[index8];
-                            int index10 = index7 + index9 * 4;
-                            float newBlueSum = blueSum + (float)data[index10] * weight;
-                            float newGreenSum = greenSum + (float)data[index10 + 1] * weight;
-                            float newRedSum = redSum + (float)data[index10 + 2] * weight;
-                            float newAlphaSum = alphaSum + (float)data[index10 + 3] * weight;
+                            float weight = colWeights[srcCol] * rowWeights[srcRow];
+                            int pixelOffset = rowOffset + srcCol * 4;
+                            float newBlueSum = blueSum + (float)data[pixelOffset] * weight;
+                            float newGreenSum = greenSum + (float)data[pixelOffset + 1] * weight;
+                            float newRedSum = redSum + (float)data[pixelOffset + 2] * weight;
+                            float newAlphaSum = alphaSum + (float)data[pixelOffset + 3] * weight;
                             blueSum = newBlueSum;
                             greenSum = newGreenSum;
                             redSum = newRedSum;
                             alphaSum = newAlphaSum;
                         }
-                        index7 += this.m_iStride;
+                        rowOffset += this.m_iStride;
                     }
                     if (fillOpacity != 0)
                     {
@@ -815,16 +815,16 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             case ColorType.Simple:
                                 if (alphaBits == 65280)
                                 {
-                                    destRow[index4] = -16777216 | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
+                                    destRow[outCol] = -16777216 | (((int)((double)redSum * (double)sumScale) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale));
                                     break;
                                 }
-                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
+                                destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
                                 break;
                             case ColorType.Mid:
-                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
+                                destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode);
                                 break;
                             case ColorType.Full:
-                                destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode, pDimParams);
+                                destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], SMaskData != null ? SMaskData[maskOffset + outCol] : byte.MaxValue, ((alphaBits | (int)((double)redSum * (double)sumScale)) << 8 | (int)((double)greenSum * (double)sumScale)) << 8 | (int)((double)blueSum * (double)sumScale), blendMode, pDimParams);
                                 break;
                         }
                     }
@@ -877,69 +877,69 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             float srcY = (float)(-offsetY * yScale);
             // Footprints are stored from the last output column backwards, so the first source row
             // lands on the rightmost column.
-            int index1 = width;
-            for (int index2 = 0; index2 < width; ++index2)
+            int targetCol = width;
+            for (int spanIndex = 0; spanIndex < width; ++spanIndex)
             {
                 float nextSrcY = srcY + rowSpan;
                 int firstRow = (int)srcY;
                 int lastRow = (int)nextSrcY;
-                startWeights[--index1] = 1f - (srcY - (float)firstRow);
+                startWeights[--targetCol] = 1f - (srcY - (float)firstRow);
                 if (lastRow >= this.m_iHeight)
                 {
-                    endWeights[index1] = 1f;
+                    endWeights[targetCol] = 1f;
                     lastRow = this.m_iHeight - 1;
                 }
                 else
-                    endWeights[index1] = nextSrcY - (float)lastRow;
-                spanStarts[index1] = firstRow;
-                spanEnds[index1] = lastRow;
+                    endWeights[targetCol] = nextSrcY - (float)lastRow;
+                spanStarts[targetCol] = firstRow;
+                spanEnds[targetCol] = lastRow;
                 srcY = nextSrcY;
             }
             float srcX = (float)offsetX;
             byte[] data = this.m_oData;
-            for (int index2 = 0; index2 < height; ++index2)
+            for (int outRow = 0; outRow < height; ++outRow)
             {
-                int maskOffset = (pBmpRect.Y + index2) * backgroundWidth + pBmpRect.X;
-                int* destRow = (int*)((IntPtr)bmpData.Scan0 + index2 * stride);
+                int maskOffset = (pBmpRect.Y + outRow) * backgroundWidth + pBmpRect.X;
+                int* destRow = (int*)((IntPtr)bmpData.Scan0 + outRow * stride);
                 float nextSrcX = srcX + colSpan;
-                int index3 = (int)srcX;
+                int firstCol = (int)srcX;
                 int lastCol = (int)nextSrcX;
                 // Here the horizontal source weights change once per output row, and the vertical
                 // ones change per output column.
-                colWeights[index3] = 1f - (srcX - (float)index3);
+                colWeights[firstCol] = 1f - (srcX - (float)firstCol);
                 colWeights[lastCol] = nextSrcX - (float)lastCol;
                 if (lastCol >= this.m_iWidth)
                     lastCol = this.m_iWidth - 1;
                 srcX = nextSrcX;
-                for (int index4 = 0; index4 < width; ++index4)
+                for (int outCol = 0; outCol < width; ++outCol)
                 {
-                    int index5 = spanStarts[index4];
-                    int index6 = spanEnds[index4];
-                    rowWeights[index5] = startWeights[index4];
-                    rowWeights[index6] = endWeights[index4];
+                    int spanStart = spanStarts[outCol];
+                    int spanEnd = spanEnds[outCol];
+                    rowWeights[spanStart] = startWeights[outCol];
+                    rowWeights[spanEnd] = endWeights[outCol];
                     // Each output pixel restarts at the first source row of its own footprint,
                     // because consecutive columns move through different source rows.
-                    int index7 = index5 * this.m_iStride;
+                    int rowOffset = spanStart * this.m_iStride;
                     float coverage = 0.0f;
-                    for (int index8 = index5; index8 <= index6; ++index8)
+                    for (int srcRow = spanStart; srcRow <= spanEnd; ++srcRow)
                     {
-                        for (int index9 = index3; index9 <= lastCol; ++index9)
+                        for (int srcCol = firstCol; srcCol <= lastCol; ++srcCol)
                         {
-                            if (((int)data[index7 + (index9 >> 3)] & 1 << (~index9 & 7)) > 0)
-                                coverage += colWeights[index9] * rowWeights[index8];
+                            if (((int)data[rowOffset + (srcCol >> 3)] & 1 << (~srcCol & 7)) > 0)
+                                coverage += colWeights[srcCol] * rowWeights[srcRow];
                         }
-                        index7 += this.m_iStride;
+                        rowOffset += this.m_iStride;
                     }
                     switch (colorType)
                     {
                         case ColorType.Simple:
-                            destRow[index4] = this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)];
+                            destRow[outCol] = this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)];
                             break;
                         case ColorType.Mid:
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode);
                             break;
                         case ColorType.Full:
-                            destRow[index4] = APDFGraphics.ProcessColor(destRow[index4], SMaskData != null ? SMaskData[maskOffset + index4] : byte.MaxValue, this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode, DimParams.None);
+                            destRow[outCol] = APDFGraphics.ProcessColor(destRow[outCol], SMaskData != null ? SMaskData[maskOffset + outCol] : byte.MaxValue, this.m_oAlaisPalette[(int)((double)coverage * (double)sumScale)], blendMode, DimParams.None);
                             break;
                     }
                 }
