@@ -477,7 +477,7 @@ namespace Mirilix.Windows.Support
 
                 // Reading the property creates the temp document set and _tempDocument, which
                 // ReadMarkups merges into; the count itself is unused.
-                int num = TempDocuments.Count;
+                int tempDocumentCount = TempDocuments.Count;
 
                 MultiDocMarkupList mdml = ReadMarkups(_redline.GetInvoker(), pPageRangeDoc, _tempDocument, false); //don't apply filter here
                 foreach (var multiDocColumn in mdml.MultiDocumentColumns)
@@ -568,7 +568,7 @@ namespace Mirilix.Windows.Support
             {
                 // Reading the property creates _tempDocument before ReadMarkups uses it; the
                 // finally block closes and clears it again, so each call starts with a new one.
-                int num = TempDocuments.Count;
+                int tempDocumentCount = TempDocuments.Count;
                 //only want to read markups when we need to
                 //we can pass MDML in here if we read markups once
                 if (pMdml == null)
@@ -801,18 +801,18 @@ namespace Mirilix.Windows.Support
                 else if (pColumn.ColumnType == MarkupListColumnType.Number)
                 {
                     string txt = pRawData;
-                    MarkupListUserDefinedColumnDefinition num = pColumn as MarkupListUserDefinedColumnDefinition;
-                    if (num != null)
+                    MarkupListUserDefinedColumnDefinition columnDefinition = pColumn as MarkupListUserDefinedColumnDefinition;
+                    if (columnDefinition != null)
                     {
-                        if (num.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percentage)
+                        if (columnDefinition.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percentage)
                         {
                             isPercentage = true;
                             // Percent values are stored as fractions, so "25%" becomes 0.25.
                             txt = txt.Replace("%", string.Empty);
                         }
-                        else if (num.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Currency)
+                        else if (columnDefinition.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Currency)
                         {
-                            string localizedCurrency = BSIColumnItemNumeric.LookupSymbol(num.Currency);
+                            string localizedCurrency = BSIColumnItemNumeric.LookupSymbol(columnDefinition.Currency);
                             txt = txt.Replace(localizedCurrency, string.Empty);
                         }
                     }

@@ -168,9 +168,9 @@ namespace Mirilix.Windows.Support
                 }
                 else
                 {
-                    Exception ex2 = ex.GetInitialException();
+                    Exception initialException = ex.GetInitialException();
 
-                    PDF.Util.PDFUtil.Report.Err("Translator", "Unexpected error with translation service", ex2);
+                    PDF.Util.PDFUtil.Report.Err("Translator", "Unexpected error with translation service", initialException);
 
                     messageManager.DoErrorMessage(CoreLoc.Translated.ErrStrUnexpectedError);
                 }

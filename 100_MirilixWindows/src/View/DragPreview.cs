@@ -150,15 +150,15 @@ internal class DragPreview : Form
 		base.Width = pBitmap.Width;
 		base.Height = pBitmap.Height;
 		IntPtr dc = User32.GetDC(IntPtr.Zero);
-		IntPtr intPtr = GDI32.CreateCompatibleDC(dc);
-		IntPtr intPtr2 = IntPtr.Zero;
-		IntPtr ptr = IntPtr.Zero;
+		IntPtr memoryDC = GDI32.CreateCompatibleDC(dc);
+		IntPtr hBitmap = IntPtr.Zero;
+		IntPtr oldBitmap = IntPtr.Zero;
 		try
 		{
 			// Per-pixel alpha is kept, and AlphaFormat 1 with ULW_ALPHA (2) blends by it; a
 			// constant alpha of 255 adds no further fading.
-			intPtr2 = pBitmap.GetHbitmap(Color.FromArgb(0));
-			ptr = GDI32.SelectObject(intPtr, intPtr2);
+			hBitmap = pBitmap.GetHbitmap(Color.FromArgb(0));
+			oldBitmap = GDI32.SelectObject(memoryDC, hBitmap);
 			User32.SIZE size = new User32.SIZE(pBitmap.Width, pBitmap.Height);
 			base.Location = pLocation;
 			int x = pLocation.X;
@@ -170,19 +170,19 @@ internal class DragPreview : Form
 			pblend.BlendFlags = 0;
 			pblend.SourceConstantAlpha = byte.MaxValue;
 			pblend.AlphaFormat = 1;
-			User32.UpdateLayeredWindow(base.Handle, dc, ref pptDst, ref size, intPtr, ref pptSrc, 0, ref pblend, 2);
+			User32.UpdateLayeredWindow(base.Handle, dc, ref pptDst, ref size, memoryDC, ref pptSrc, 0, ref pblend, 2);
 		}
 		finally
 		{
 			// GDI handles are freed in every path; the old object is reselected before the bitmap
 			// is deleted.
 			User32.ReleaseDC(IntPtr.Zero, dc);
-			if (intPtr2 != IntPtr.Zero)
+			if (hBitmap != IntPtr.Zero)
 			{
-				GDI32.SelectObject(intPtr, ptr);
-				GDI32.DeleteObject(intPtr2);
+				GDI32.SelectObject(memoryDC, oldBitmap);
+				GDI32.DeleteObject(hBitmap);
 			}
-			GDI32.DeleteDC(intPtr);
+			GDI32.DeleteDC(memoryDC);
 		}
 	}
 

@@ -50,15 +50,15 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
 				{
 					foreach (ListViewItem.ListViewSubItem subItem in item.SubItems)
 					{
-						int num = item.SubItems.IndexOf(subItem);
+						int columnIndex = item.SubItems.IndexOf(subItem);
 						ListViewItemStates listViewItemStates = ListViewItemStates.Default;
 						if (item.Selected)
 						{
 							listViewItemStates = ListViewItemStates.Selected;
 						}
 						// The column is picked by the subitem's position within its item.
-						DrawListViewSubItemEventArgs e2 = new DrawListViewSubItemEventArgs(e.Graphics, subItem.Bounds, item, subItem, item.Index, num, base.Columns[num], listViewItemStates);
-						this.OnDrawSubItem(e2);
+						DrawListViewSubItemEventArgs subItemArgs = new DrawListViewSubItemEventArgs(e.Graphics, subItem.Bounds, item, subItem, item.Index, columnIndex, base.Columns[columnIndex], listViewItemStates);
+						this.OnDrawSubItem(subItemArgs);
 					}
 				}
 			}

@@ -1282,12 +1282,12 @@ namespace Mirilix.Windows.Dialogs.Layers
                         // shaded by factors from 1.0 down to about 0.3 in steps of 0.1, about
                         // eight shades per colour; opaque black and fully transparent are appended
                         // after them.
-                        for (int index1 = 0; index1 < 7; index1++)
+                        for (int colorIndex = 0; colorIndex < 7; colorIndex++)
                         {
-                            BBColor color = GetPrefLineColor(index1);
-                            for (float index2 = 1f; (double)index2 > 0.25; index2 -= 0.1f)
+                            BBColor color = GetPrefLineColor(colorIndex);
+                            for (float shadeFactor = 1f; (double)shadeFactor > 0.25; shadeFactor -= 0.1f)
                             {
-                                Color colorEntry = Color.FromArgb(color.A, (byte)((double)color.R * (double)index2), (byte)((double)color.G * (double)index2), (byte)((double)color.B * (double)index2));
+                                Color colorEntry = Color.FromArgb(color.A, (byte)((double)color.R * (double)shadeFactor), (byte)((double)color.G * (double)shadeFactor), (byte)((double)color.B * (double)shadeFactor));
                                 colorList.Add(colorEntry);
                             }
                         }

@@ -105,12 +105,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             string shortName1 = item1?.Text ?? x.ShortFileName;
             string shortName2 = item2?.Text ?? y.ShortFileName;
 
-            int num = string.Compare(shortName1, shortName2, System.StringComparison.InvariantCultureIgnoreCase);
+            int comparison = string.Compare(shortName1, shortName2, System.StringComparison.InvariantCultureIgnoreCase);
 
             if (this.SortDirection == SortDirections.Ascending)
-                return num;
+                return comparison;
             else
-                return num * -1;
+                return comparison * -1;
         }
         
         /// <summary>
@@ -123,12 +123,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             long size1 = item1?.FileSize ?? x.Document?.FileSource?.GetFileSize() ?? 0;
             long size2 = item2?.FileSize ?? y.Document?.FileSource?.GetFileSize() ?? 0;
-            int num = size1.CompareTo(size2);
+            int comparison = size1.CompareTo(size2);
 
             if (this.SortDirection == SortDirections.Ascending)
-                return num;
+                return comparison;
             else
-                return num * -1;
+                return comparison * -1;
         }
 
         public override void Move(int oldIndex, int newIndex)

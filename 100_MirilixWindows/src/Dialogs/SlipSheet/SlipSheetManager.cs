@@ -491,17 +491,17 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 				if (savedActions.Count > 0) {
 					// A saved action is restored only where the current action is not already a
 					// GoTo and the annotation's UniqueID matches one saved from the source page.
-					foreach (Annotation annotation2 in pTargetDoc.DocCatalog.Pages[pTargetPages[0]].Annotations) {
-						if (annotation2 is AnnotationHyperlink) {
-							if (annotation2.ActionClick != null && !(annotation2.ActionClick is ActionGoTo) && savedActions.ContainsKey(annotation2.UniqueID)) {
-								(savedActions[annotation2.UniqueID] as ActionGoTo).EnableDocumentTransaction();
-								annotation2.ActionClick = savedActions[annotation2.UniqueID];
+					foreach (Annotation targetAnnotation in pTargetDoc.DocCatalog.Pages[pTargetPages[0]].Annotations) {
+						if (targetAnnotation is AnnotationHyperlink) {
+							if (targetAnnotation.ActionClick != null && !(targetAnnotation.ActionClick is ActionGoTo) && savedActions.ContainsKey(targetAnnotation.UniqueID)) {
+								(savedActions[targetAnnotation.UniqueID] as ActionGoTo).EnableDocumentTransaction();
+								targetAnnotation.ActionClick = savedActions[targetAnnotation.UniqueID];
 							}
-						} else if (UpdateHyperlinks.AnnotHasMarkupAction(annotation2)) {
-							AnnotationMarkup annotationMarkup = annotation2 as AnnotationMarkup;
-							if (!(annotationMarkup.Action.AAction is ActionGoTo) && savedActions.ContainsKey(annotation2.UniqueID)) {
-								(savedActions[annotation2.UniqueID] as ActionGoTo).EnableDocumentTransaction();
-								annotationMarkup.Action.AAction = savedActions[annotation2.UniqueID];
+						} else if (UpdateHyperlinks.AnnotHasMarkupAction(targetAnnotation)) {
+							AnnotationMarkup annotationMarkup = targetAnnotation as AnnotationMarkup;
+							if (!(annotationMarkup.Action.AAction is ActionGoTo) && savedActions.ContainsKey(targetAnnotation.UniqueID)) {
+								(savedActions[targetAnnotation.UniqueID] as ActionGoTo).EnableDocumentTransaction();
+								annotationMarkup.Action.AAction = savedActions[targetAnnotation.UniqueID];
 							}
 						}
 					}
@@ -532,13 +532,13 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 					string flattenErrors;
 					ApplyFlatten.ApplyFlattenMarkups(pTargetDoc, pTargetPages, SlipSheetManager.SLIPSHEET_ID, flattenMarkupOptions, flattenLayerOptions, flattenMarkupPopup, out flattenErrors, CancellationToken.None, true);
 					if (!string.IsNullOrEmpty(flattenErrors)) {
-						MessageBoxViewModel viewModel2 = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, flattenErrors, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.OK);
-						viewModel2.DialogService.ShowModal(viewModel2, null);
+						MessageBoxViewModel flattenMessageBox = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, flattenErrors, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.OK);
+						flattenMessageBox.DialogService.ShowModal(flattenMessageBox, null);
 					}
-					foreach (int flattenPageIndex2 in extractedPages) {
-						Page page2 = pTargetDoc.DocCatalog.Pages[flattenPageIndex2];
-						page2.OnFlattenMarkups_ActionFound -= pageActionTracker.OnActionFound;
-						page2.OnFlattenMarkups_ActionConvertedToHyperlink -= pageActionTracker.OnActionConvertedToHyperlink;
+					foreach (int flattenPageIndex in extractedPages) {
+						Page page = pTargetDoc.DocCatalog.Pages[flattenPageIndex];
+						page.OnFlattenMarkups_ActionFound -= pageActionTracker.OnActionFound;
+						page.OnFlattenMarkups_ActionConvertedToHyperlink -= pageActionTracker.OnActionConvertedToHyperlink;
 					}
 				}
 				// If the target belongs to the open set, the replaced pages are flagged as new

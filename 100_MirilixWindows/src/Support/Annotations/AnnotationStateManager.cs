@@ -192,7 +192,7 @@ namespace Mirilix.Windows.Support.Annotations
             }
 
             // tag number counter
-            int num = 1;
+            int tagNumber = 1;
 
             // Walks the list in the same order and with the same skips as Populate, so a number
             // pressed here hits the same state that Populate labels Shift+that number. Example:
@@ -205,7 +205,7 @@ namespace Mirilix.Windows.Support.Annotations
 
                 foreach (string state in stateModel.States)
                 {
-                    if (num == pNum)
+                    if (tagNumber == pNum)
                     {
                         string uiText = stateModel.LookupUIText(state);
                         StateTagItem sti = new(stateModel.Key, state, uiText, profileModel);
@@ -269,9 +269,9 @@ namespace Mirilix.Windows.Support.Annotations
                     {
                         // Numbering only advances past states of visible models, because hidden
                         // models are skipped before this loop.
-                        ++num;
+                        ++tagNumber;
                         // only 9 keyboard shortcuts
-                        if (num == 10)
+                        if (tagNumber == 10)
                         {
                             return;
                         }
@@ -402,7 +402,7 @@ namespace Mirilix.Windows.Support.Annotations
                 }
             }
 
-            int num = 1;
+            int tagNumber = 1;
             foreach ((AStateModel stateModel, bool profileModel) in profileModels)
             {
                 if (!IsVisible(stateModel))
@@ -442,9 +442,9 @@ namespace Mirilix.Windows.Support.Annotations
                     tsmi.Enabled = doc.DocSecurityFlags.CanComment;
 
                     //Insert a shortcut key code, if applicable
-                    if (num < 10)
+                    if (tagNumber < 10)
                     {
-                        tsmi.ShortcutKeyDisplayString = CoreLoc.Translated.StrShift + "+" + num.ToString();
+                        tsmi.ShortcutKeyDisplayString = CoreLoc.Translated.StrShift + "+" + tagNumber.ToString();
                     }
 
                     if (menu == null)
@@ -456,7 +456,7 @@ namespace Mirilix.Windows.Support.Annotations
                         menu.DropDownItems.Add(tsmi);
                     }
 
-                    ++num;
+                    ++tagNumber;
                 }
             }
         }

@@ -135,19 +135,19 @@ namespace Mirilix.Windows.Tabs.Studio
                             // "roll N" rolls N dice clamped to 1..6, e.g. "roll 9" rolls 6 and
                             // "roll 0" rolls 1. Text that is not a number is sent unchanged.
                             string sub = strCombined.Substring(4).Trim();
-                            int num;
-                            if (int.TryParse(sub, out num))
+                            int diceCount;
+                            if (int.TryParse(sub, out diceCount))
                             {
                                 toSend = "rolled ";
-                                num = Math.Min(num, 6);
-                                num = Math.Max(num, 1);
+                                diceCount = Math.Min(diceCount, 6);
+                                diceCount = Math.Max(diceCount, 1);
 
                                 int total = 0;
-                                for (int i = 0; i < num; i++)
+                                for (int i = 0; i < diceCount; i++)
                                 {
                                     int curr = m_oRandom.Next(1, 7);
                                     toSend += curr.ToString();
-                                    if (i < num - 1)
+                                    if (i < diceCount - 1)
                                     {
                                         toSend += ",";
                                     }

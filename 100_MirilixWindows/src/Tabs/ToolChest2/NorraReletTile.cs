@@ -100,14 +100,14 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         Margin = new Thickness(0.0, 0.0, 0.0, 0.0),
         Name = "ToolSetSymbolItemGrid2"
       };
-      MouseBinding mouseBinding1 = new MouseBinding();
-      mouseBinding1.Gesture = (InputGesture) new MouseGesture(MouseAction.RightClick);
-      mouseBinding1.Command = new Binding("SelectItemRightCommand").ProvideValue((IServiceProvider) null) as ICommand;
-      this._toolSetSymbolItemGrid2.InputBindings.Add((InputBinding) mouseBinding1);
-      MouseBinding mouseBinding2 = new MouseBinding();
-      mouseBinding2.Gesture = (InputGesture) new MouseGesture(MouseAction.LeftDoubleClick);
-      mouseBinding2.Command = new Binding("ToolSetModel.EditToggleCommand").ProvideValue((IServiceProvider) null) as ICommand;
-      this._toolSetSymbolItemGrid2.InputBindings.Add((InputBinding) mouseBinding2);
+      MouseBinding rightClickBinding = new MouseBinding();
+      rightClickBinding.Gesture = (InputGesture) new MouseGesture(MouseAction.RightClick);
+      rightClickBinding.Command = new Binding("SelectItemRightCommand").ProvideValue((IServiceProvider) null) as ICommand;
+      this._toolSetSymbolItemGrid2.InputBindings.Add((InputBinding) rightClickBinding);
+      MouseBinding doubleClickBinding = new MouseBinding();
+      doubleClickBinding.Gesture = (InputGesture) new MouseGesture(MouseAction.LeftDoubleClick);
+      doubleClickBinding.Command = new Binding("ToolSetModel.EditToggleCommand").ProvideValue((IServiceProvider) null) as ICommand;
+      this._toolSetSymbolItemGrid2.InputBindings.Add((InputBinding) doubleClickBinding);
       this._toolSetSymbolItemGrid2.ColumnDefinitions.Add(new ColumnDefinition()
       {
         Width = GridLength.Auto
@@ -297,9 +297,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2
       }
       // A left double-click runs EditToggleCommand directly here, whatever UseEventsAndStyles is
       // set to.
-      if (e.LeftButton != MouseButtonState.Pressed || e.ClickCount != 2 || !(this.DataContext is AToolSetItemModel dataContext1) || !dataContext1.ToolSetModel.EditToggleCommand.CanExecute((object) null))
+      if (e.LeftButton != MouseButtonState.Pressed || e.ClickCount != 2 || !(this.DataContext is AToolSetItemModel itemModel) || !itemModel.ToolSetModel.EditToggleCommand.CanExecute((object) null))
         return;
-      dataContext1.ToolSetModel.EditToggleCommand.Execute((object) null, false);
+      itemModel.ToolSetModel.EditToggleCommand.Execute((object) null, false);
     }
 
     protected override void OnMouseUp(MouseButtonEventArgs e)
@@ -505,9 +505,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         Grid.SetRow((UIElement) this._toolSetItemImage, 0);
         Grid.SetColumnSpan((UIElement) this._toolSetItemImage, 3);
         Grid.SetRowSpan((UIElement) this._toolSetItemImage, 3);
-        double num = this.UseSmallImage ? dataContext.ToolSetModel.ImageSizeSmall : dataContext.ToolSetModel.ImageSize;
-        this._toolSetItemImage.Width = num;
-        this._toolSetItemImage.Height = num;
+        double imageSize = this.UseSmallImage ? dataContext.ToolSetModel.ImageSizeSmall : dataContext.ToolSetModel.ImageSize;
+        this._toolSetItemImage.Width = imageSize;
+        this._toolSetItemImage.Height = imageSize;
         // IsAsync reads AnnotImage off the UI thread, so Source stays empty until the value
         // arrives.
         this._toolSetItemImage.SetBinding(Image.SourceProperty, (BindingBase) new Binding("AnnotImage")
@@ -519,9 +519,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2
       }
       else
       {
-        double num = this.UseSmallImage ? dataContext.ToolSetModel.ImageSizeSmall : dataContext.ToolSetModel.ImageSize;
-        this._toolSetItemImage.Width = num;
-        this._toolSetItemImage.Height = num;
+        double imageSize = this.UseSmallImage ? dataContext.ToolSetModel.ImageSizeSmall : dataContext.ToolSetModel.ImageSize;
+        this._toolSetItemImage.Width = imageSize;
+        this._toolSetItemImage.Height = imageSize;
       }
     }
 

@@ -425,8 +425,8 @@ namespace Mirilix.Windows.User.FeatureElements
 
             // Walks down from Copies to find the highest index whose copy fits on the page. When
             // that index equals Copies, every requested copy is taken to fit.
-            uint num = CheckCopyBoundsLimit(Copies);
-			if (num == Copies)
+            uint fittingCopies = CheckCopyBoundsLimit(Copies);
+			if (fittingCopies == Copies)
             {
                 WarningMessage = string.Empty;
                 IsOffsetWarning = false;
@@ -435,7 +435,7 @@ namespace Mirilix.Windows.User.FeatureElements
             }
 			// Zero means not even the first copy fits. It is also the result when Copies is 0,
 			// because the loop never runs.
-			if (num == 0u)
+			if (fittingCopies == 0u)
 			{
                 WarningMessage = CoreLoc.Translated.StrNoOffsetFitMessage;
                 IsOffsetWarning = true;
@@ -445,7 +445,7 @@ namespace Mirilix.Windows.User.FeatureElements
 
             // A partial fit still returns true, so OK stays enabled. The message reports how many
             // copies fit against how many were asked for.
-            WarningMessage = string.Format(CoreLoc.Translated.StrOnlySomeCopiesWillFitMessage, num, Copies);
+            WarningMessage = string.Format(CoreLoc.Translated.StrOnlySomeCopiesWillFitMessage, fittingCopies, Copies);
             IsOffsetWarning = true;
             IsCopiesWarning = true;
             return true;
@@ -454,11 +454,11 @@ namespace Mirilix.Windows.User.FeatureElements
         uint CheckCopyBoundsLimit(uint pCopyIndex)
 		{
 			//called only from CheckBounds
-			for (uint num = pCopyIndex; num > 0U; num -= 1U)
+			for (uint copyIndex = pCopyIndex; copyIndex > 0U; copyIndex -= 1U)
 			{
-				if (CheckCopyBounds(num))
+				if (CheckCopyBounds(copyIndex))
 				{
-					return num;
+					return copyIndex;
 				}
 			}
 			return 0U;

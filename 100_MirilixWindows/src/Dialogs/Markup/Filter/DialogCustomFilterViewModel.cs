@@ -149,7 +149,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
     }
     public void RemoveCustomFilterConditionItem(CustomFilterCondition pItem)
     {
-        int num = Items.IndexOf(pItem);
+        int removedIndex = Items.IndexOf(pItem);
         Items.Remove(pItem);
         // With one item left there is nothing to join, so its connector is cleared and it cannot
         // be removed.
@@ -160,7 +160,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
             Items[0].IsOrChecked = null;
             UpdateFilterGrouping(Items[0]);
         }
-        else if (num == Items.Count)
+        else if (removedIndex == Items.Count)
         {
             CustomFilterCondition customFilterCondition = Items.Last();
             customFilterCondition.IsAndChecked = null;
@@ -170,7 +170,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
         {
             // Otherwise the item that moved into the removed slot is regrouped against its new
             // neighbours.
-            UpdateFilterGrouping(Items[num]);
+            UpdateFilterGrouping(Items[removedIndex]);
         }
         OkCommand.RaiseCanExecuteChanged();
     }
@@ -182,37 +182,37 @@ public class DialogCustomFilterViewModel : WindowViewModel
     /// </summary>
     public void UpdateFilterGrouping(CustomFilterCondition pItem)
     {
-        int num = Items.IndexOf(pItem);
-        CustomFilterCondition customFilterCondition = Items.ElementAtOrDefault(num - 1);
-        CustomFilterCondition customFilterCondition2 = Items.ElementAtOrDefault(num + 1);
-        if (customFilterCondition == null && customFilterCondition2 == null)
+        int itemIndex = Items.IndexOf(pItem);
+        CustomFilterCondition previousCondition = Items.ElementAtOrDefault(itemIndex - 1);
+        CustomFilterCondition nextCondition = Items.ElementAtOrDefault(itemIndex + 1);
+        if (previousCondition == null && nextCondition == null)
         {
             pItem.IsTopItem = false;
             pItem.IsBottomItem = false;
             return;
         }
-        if (num == 0 || (customFilterCondition != null && customFilterCondition.IsAndChecked == true))
+        if (itemIndex == 0 || (previousCondition != null && previousCondition.IsAndChecked == true))
         {
             pItem.IsTopItem = true;
         }
-        else if (customFilterCondition != null && customFilterCondition.IsOrChecked == true)
+        else if (previousCondition != null && previousCondition.IsOrChecked == true)
         {
             pItem.IsTopItem = false;
         }
         if (pItem.IsOrChecked == true)
         {
             pItem.IsBottomItem = false;
-            if (customFilterCondition2 != null)
+            if (nextCondition != null)
             {
-                customFilterCondition2.IsTopItem = false;
+                nextCondition.IsTopItem = false;
             }
         }
         else
         {
             pItem.IsBottomItem = true;
-            if (customFilterCondition2 != null)
+            if (nextCondition != null)
             {
-                customFilterCondition2.IsTopItem = true;
+                nextCondition.IsTopItem = true;
             }
         }
     }
@@ -273,19 +273,19 @@ public class DialogCustomFilterViewModel : WindowViewModel
     protected override void OnOkExecute(object? arg)
     {
         Filter = new MarkupFilter();
-        int num = 0;
+        int nextIndex = 0;
         // Items form a flat chain. A run of OR-checked items goes into one FilterAndCondition, and
         // each group is added to the filter, so the result is AND of ORs. For example, A(or)
         // B(and) C gives (A or B) and C. The loop stops at the first item whose AND and OR are
         // both null, so only the last item may have both unset.
         while (true)
         {
-            CustomFilterCondition customFilterCondition = Items[num++];
+            CustomFilterCondition customFilterCondition = Items[nextIndex++];
             FilterAndCondition pAndFilter = new FilterAndCondition();
             pAndFilter.AddCondition(CreateFilterCondition(customFilterCondition));
             while (customFilterCondition.IsOrChecked == true)
             {
-                customFilterCondition = Items[num++];
+                customFilterCondition = Items[nextIndex++];
                 pAndFilter.AddCondition(CreateFilterCondition(customFilterCondition));
             }
             Filter.AddCondition(pAndFilter);
@@ -307,9 +307,9 @@ public class DialogCustomFilterViewModel : WindowViewModel
             bool flag = customFilterRule.Filter != MarkupFilterTestEnum.Equals && customFilterRule.Filter != MarkupFilterTestEnum.NotEquals;
             if (flag && customFilterRule.Type == CustomFilterControl.Number)
             {
-                float pValue = float.Parse(pCondition.InputValue);
+                float numberValue = float.Parse(pCondition.InputValue);
                 // Plain numbers are stored with precision 0.
-                return new FilterCondition(customFilterRule.Filter, new DecimalValue(pValue, 0));
+                return new FilterCondition(customFilterRule.Filter, new DecimalValue(numberValue, 0));
             }
             if (flag && customFilterRule.Type == CustomFilterControl.Target)
             {
@@ -321,19 +321,19 @@ public class DialogCustomFilterViewModel : WindowViewModel
             if (flag && customFilterRule.Type == CustomFilterControl.Measurement)
             {
                 string inputValue = pCondition.InputValue;
-                float pValue2 = float.Parse(inputValue);
+                float measuredValue = float.Parse(inputValue);
                 string[] array = inputValue.Split(NumberUtil.DecimalSeparator);
                 // Precision comes from the digits typed after the culture's decimal separator.
                 // "12.50" gives 2 and "7" gives 0, so the stored value keeps the precision the
                 // user entered.
                 int precision = ((array.Length > 1) ? array[1].Length : 0);
-                return new FilterCondition(customFilterRule.Filter, new DecimalValue(pValue2, pCondition.SelectedUnit, precision));
+                return new FilterCondition(customFilterRule.Filter, new DecimalValue(measuredValue, pCondition.SelectedUnit, precision));
             }
             if (flag && customFilterRule.Type == CustomFilterControl.Slope)
             {
                 return new FilterCondition(customFilterRule.Filter, new SlopeValue((float)pCondition.InputValueSlope, (float)pCondition.InputValuePitchRun, pCondition.SelectedSlopeType.Type));
             }
-            object pValue3;
+            object filterValue;
             if (pCondition.IsValueEditable)
             {
                 object obj = pCondition.SelectedFilterValue?.FilterValue ?? ((object)pCondition.InputValue);
@@ -344,13 +344,13 @@ public class DialogCustomFilterViewModel : WindowViewModel
                 {
                     obj = string.Empty;
                 }
-                pValue3 = obj;
+                filterValue = obj;
             }
             else
             {
-                pValue3 = pCondition.SelectedFilterValue.FilterValue;
+                filterValue = pCondition.SelectedFilterValue.FilterValue;
             }
-            return new FilterCondition(customFilterRule.Filter, pValue3);
+            return new FilterCondition(customFilterRule.Filter, filterValue);
         }
         if (!(pCondition.SelectedFilterRule is CustomFilterRuleDateRange customFilterRuleDateRange))
         {
@@ -545,12 +545,12 @@ public class DialogCustomFilterViewModel : WindowViewModel
         {
             // Loading is true while the saved conditions are applied through Select* calls.
             Loading = true;
-            int count = Filter.AndConditions.Count;
-            for (int i = 0; i < count; i++)
+            int andConditionCount = Filter.AndConditions.Count;
+            for (int i = 0; i < andConditionCount; i++)
             {
                 FilterAndCondition filterAndCondition = Filter.AndConditions[i];
-                int count2 = filterAndCondition.OrConditions.Count;
-                for (int j = 0; j < count2; j++)
+                int orConditionCount = filterAndCondition.OrConditions.Count;
+                for (int j = 0; j < orConditionCount; j++)
                 {
                     FilterCondition filterCondition = filterAndCondition.OrConditions[j];
                     CustomFilterCondition customFilterCondition = new CustomFilterCondition(this, FilterRules, _filterValues);
@@ -620,9 +620,9 @@ public class DialogCustomFilterViewModel : WindowViewModel
                     // This rebuilds the chain that OnOkExecute reads. Items inside an OR group are
                     // OR-checked, the last item of each group is AND-checked, and the very last
                     // item has neither flag so the save loop stops there.
-                    if (j == count2 - 1)
+                    if (j == orConditionCount - 1)
                     {
-                        if (i == count - 1)
+                        if (i == andConditionCount - 1)
                         {
                             customFilterCondition.IsAndChecked = null;
                         }

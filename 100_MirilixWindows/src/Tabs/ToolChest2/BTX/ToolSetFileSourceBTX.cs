@@ -772,10 +772,10 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTX
             }
             tempFilePath = Path.Combine(tempFilePath, Path.GetFileName(savingPath));
 
-            int num = 0;
+            int suffixNumber = 0;
             while (File.Exists(tempFilePath))
             {
-                tempFilePath = Path.Combine(Path.GetTempPath(), @"Mirilix Software\Revu\" + UtilitiesFactory.Worker.GetBrand().ProductYear + @"\Temp", Path.GetFileNameWithoutExtension(savingPath) + " " + num++ + Path.GetExtension(savingPath));
+                tempFilePath = Path.Combine(Path.GetTempPath(), @"Mirilix Software\Revu\" + UtilitiesFactory.Worker.GetBrand().ProductYear + @"\Temp", Path.GetFileNameWithoutExtension(savingPath) + " " + suffixNumber++ + Path.GetExtension(savingPath));
             }
 
             // A hidden tool set is loaded at most as far as its title, so its items are not in

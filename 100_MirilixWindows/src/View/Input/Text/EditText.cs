@@ -1379,8 +1379,8 @@ namespace Mirilix.Windows.View.Input.Text
                   //which means we don't need the after char place cursor that would normally happen if we had processed the char locations right.
               {
                 BBRectangleF oInvalidRect;
-                var prev2 = prev = m_oEditPage.TextData.InsertCharacter(m_oCursorNode, sBuffer[i], true, out oInvalidRect);
-                if (prev2 == null)
+                var insertedChar = prev = m_oEditPage.TextData.InsertCharacter(m_oCursorNode, sBuffer[i], true, out oInvalidRect);
+                if (insertedChar == null)
                 {
                   return false;
                 }
@@ -1389,8 +1389,8 @@ namespace Mirilix.Windows.View.Input.Text
                 // return and becomes the new cursor node.
                 if (i == bufferLength - 1)
                 {
-                  prev2.SpecialType = PDFTextChar.SpecialCharTypeEnu.EndOfLine;
-                  last = prev2;
+                  insertedChar.SpecialType = PDFTextChar.SpecialCharTypeEnu.EndOfLine;
+                  last = insertedChar;
                 }
               }
             }

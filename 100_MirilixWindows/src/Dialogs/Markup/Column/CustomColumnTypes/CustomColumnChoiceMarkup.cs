@@ -359,15 +359,15 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 							var tokens = TokenizeLine(line);
 							var text = tokens[0]; // we know there's at least one (maybe empty)
 							var sub = tokens.Count > 1 ? tokens[1] : string.Empty;
-							var num = tokens.Count > 2 ? tokens[2] : string.Empty;
+							var numberText = tokens.Count > 2 ? tokens[2] : string.Empty;
 
 							decimal temp;
 							// One invalid number stops the whole import. The existing choices stay
 							// as they are, because they are replaced only after every line has
 							// been read.
-							if (!string.IsNullOrEmpty(num) && !decimal.TryParse(num, out temp))
+							if (!string.IsNullOrEmpty(numberText) && !decimal.TryParse(numberText, out temp))
 							{
-								var msg = new MessageBoxViewModel(CoreLoc.Translated.strError, string.Format(CoreLoc.Translated.ErrStrInvalidNumber, num), AlertButtons.Ok, AlertIcons.Error);
+								var msg = new MessageBoxViewModel(CoreLoc.Translated.strError, string.Format(CoreLoc.Translated.ErrStrInvalidNumber, numberText), AlertButtons.Ok, AlertIcons.Error);
 								msg.DialogService.ShowModal(msg);
 								return;
 							}
@@ -384,7 +384,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 							knownTexts.Add(text);
 
 							// false: clear the default value, i.e. none of the items from the file is the default.
-							updatedChoices.Add(new ChoiceItem(text, sub, num, false));
+							updatedChoices.Add(new ChoiceItem(text, sub, numberText, false));
 						}
 
 						fs.Close();

@@ -183,15 +183,15 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 		/// </summary>
 		public void LoadData(Dictionary<string, string> pData)
 		{
-			string str1;
+			string storedFormat;
 			// A stored format that is not among the options leaves no selected format, and the
 			// display text is then not rendered again.
-			if (pData.TryGetValue("Format", out str1))
-				this._selectedDateFormatOption = this._dateFormatOptions.FirstOrDefault<DropDownItem<string>>((Func<DropDownItem<string>, bool>)(x => x.Value == str1));
+			if (pData.TryGetValue("Format", out storedFormat))
+				this._selectedDateFormatOption = this._dateFormatOptions.FirstOrDefault<DropDownItem<string>>((Func<DropDownItem<string>, bool>)(x => x.Value == storedFormat));
 			BSIColumnItemDate.BSIColumnItemDateDefaultStyle defaultStyle = BSIColumnItemDate.BSIColumnItemDateDefaultStyle.None;
-			string str2;
-			if (pData.TryGetValue("DefaultStyle", out str2))
-				defaultStyle = BSIColumnItemDate.ParseDefaultStyle(str2);
+			string storedDefaultStyle;
+			if (pData.TryGetValue("DefaultStyle", out storedDefaultStyle))
+				defaultStyle = BSIColumnItemDate.ParseDefaultStyle(storedDefaultStyle);
 			this._selectedDefaultDateOption = this._defaultDateOptions.FirstOrDefault<DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>>((Func<DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>, bool>)(x => x.Value.Style == defaultStyle));
 			if (_selectedDefaultDateOption.Value.Style == BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Custom)
 				this._customDateEnabled = true;

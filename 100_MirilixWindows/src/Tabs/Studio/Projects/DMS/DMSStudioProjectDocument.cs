@@ -370,16 +370,16 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			{
 				return viewModel.PendingChanges.Contains(ProjectFile);
 			}
-			bool num = DMSStudioProject.Instance.CheckOut(ProjectFile);
+			bool checkedOut = DMSStudioProject.Instance.CheckOut(ProjectFile);
 			// The state is refreshed even when the checkout fails, so the cached state follows the
 			// server either way.
 			RefreshCheckOutState();
-			if (num)
+			if (checkedOut)
 			{
 				_dmsManager.DoUpdatedLocalFile(this, false);
 				IsBatchCheckout = pIsBatchOpen;
 			}
-			return num;
+			return checkedOut;
 		}
 
 		public override bool CheckIn(string pComments, int pProgressID, bool pIsMajor = false)
@@ -470,14 +470,14 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 				RefreshCheckOutState();
 				return ProjectFile.IsAvailable;
 			}
-			if (!(ProjectFile.ViewModel is StudioProjectViewModel studioProjectViewModel2))
+			if (!(ProjectFile.ViewModel is StudioProjectViewModel projectViewModel))
 			{
 				return false;
 			}
 			AddProjectFilesArgs args = new AddProjectFilesArgs(ProjectFile.Parent as ProjectFolderNode, new List<string> { LocalFileName });
 			try
 			{
-				System.Threading.Tasks.Task<IProjectFileNode> task = studioProjectViewModel2.UploadNewDocument(args);
+				System.Threading.Tasks.Task<IProjectFileNode> task = projectViewModel.UploadNewDocument(args);
 				// Blocks until the upload finishes so task.Result does not race.
 				StudioManager.WaitToFinishAsyncTask(task);
 				ProjectFile = task.Result;
@@ -516,8 +516,8 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			}
 			else
 			{
-				AddProjectFilesArgs args2 = new AddProjectFilesArgs(pProjectFile.Parent as ProjectFolderNode, new List<string> { LocalFileName });
-				System.Threading.Tasks.Task<IProjectFileNode> task = studioProjectViewModel.UploadNewDocument(args2);
+				AddProjectFilesArgs uploadArgs = new AddProjectFilesArgs(pProjectFile.Parent as ProjectFolderNode, new List<string> { LocalFileName });
+				System.Threading.Tasks.Task<IProjectFileNode> task = studioProjectViewModel.UploadNewDocument(uploadArgs);
 				StudioManager.WaitToFinishAsyncTask(task);
 				ProjectFile = task.Result;
 			}
@@ -678,10 +678,10 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 				}
 				_inputManager.SetDefaultInteraction();
 				_dmsManager.DoBeforeCheckIn(this);
-				AddProjectFilesArgs args2 = new AddProjectFilesArgs(ProjectFile.Parent as ProjectFolderNode, new List<string> { LocalFileName });
-				if (studioProjectViewModel.UploadFileCommand.CanExecute(args2))
+				AddProjectFilesArgs uploadArgs = new AddProjectFilesArgs(ProjectFile.Parent as ProjectFolderNode, new List<string> { LocalFileName });
+				if (studioProjectViewModel.UploadFileCommand.CanExecute(uploadArgs))
 				{
-					System.Threading.Tasks.Task<IProjectFileNode> task = studioProjectViewModel.UploadNewDocument(args2);
+					System.Threading.Tasks.Task<IProjectFileNode> task = studioProjectViewModel.UploadNewDocument(uploadArgs);
 					StudioManager.WaitToFinishAsyncTask(task);
 					ProjectFile = task.Result;
 				}
@@ -763,11 +763,11 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			{
 				return false;
 			}
-			int asInt = ProjectFile.ProjectFile.Info.CRC.AsInt;
-			int num = CRC32.CalculateCRC(LocalFileName);
+			int serverCrc = ProjectFile.ProjectFile.Info.CRC.AsInt;
+			int localCrc = CRC32.CalculateCRC(LocalFileName);
 			// Release only goes ahead when both size and CRC match the server record; any local
 			// change keeps the checkout held.
-			if (asInt != num)
+			if (serverCrc != localCrc)
 			{
 				return false;
 			}

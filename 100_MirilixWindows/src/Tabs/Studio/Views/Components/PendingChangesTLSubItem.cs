@@ -108,49 +108,49 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
 		{
 			try
 			{
-				RectangleF rectangleF = base.Rectangle;
-				IRectangleBuilder rectangleBuilder = new RectangleBuilder();
-				IRectangleBuilder rectangleBuilder2 = new RectangleBuilder();
-				IRectangleBuilder rectangleBuilder3 = new RectangleBuilder();
+				RectangleF rowBounds = base.Rectangle;
+				IRectangleBuilder stateCellBuilder = new RectangleBuilder();
+				IRectangleBuilder fileCellBuilder = new RectangleBuilder();
+				IRectangleBuilder textCellBuilder = new RectangleBuilder();
 				// The two icon cells are squares as wide as the row is high; the text cell gets
 				// the width that is left. Example: 300x20 gives 20, 20 and 260.
-				rectangleBuilder.ExtendRight(rectangleF.Height);
-				rectangleBuilder.ExtendBottom(rectangleF.Height);
-				rectangleBuilder2.ExtendRight(rectangleF.Height);
-				rectangleBuilder2.ExtendBottom(rectangleF.Height);
-				rectangleBuilder3.ExtendRight(rectangleF.Width);
-				rectangleBuilder3.ExtendRight(-rectangleBuilder.Width);
-				rectangleBuilder3.ExtendRight(-rectangleBuilder2.Width);
-				rectangleBuilder3.ExtendBottom(rectangleF.Height);
+				stateCellBuilder.ExtendRight(rowBounds.Height);
+				stateCellBuilder.ExtendBottom(rowBounds.Height);
+				fileCellBuilder.ExtendRight(rowBounds.Height);
+				fileCellBuilder.ExtendBottom(rowBounds.Height);
+				textCellBuilder.ExtendRight(rowBounds.Width);
+				textCellBuilder.ExtendRight(-stateCellBuilder.Width);
+				textCellBuilder.ExtendRight(-fileCellBuilder.Width);
+				textCellBuilder.ExtendBottom(rowBounds.Height);
 				// Cells are placed left to right, each starting at the top-right corner of the
 				// previous one.
-				rectangleBuilder.Offset(rectangleF.Location);
-				rectangleBuilder2.Offset(rectangleBuilder.TopRight);
-				rectangleBuilder3.Offset(rectangleBuilder2.TopRight);
-				RectangleF rectangleF2 = RectangleF.Empty;
-				RectangleF rectangleF3 = RectangleF.Empty;
-				RectangleF rectangleF4 = RectangleF.Empty;
+				stateCellBuilder.Offset(rowBounds.Location);
+				fileCellBuilder.Offset(stateCellBuilder.TopRight);
+				textCellBuilder.Offset(fileCellBuilder.TopRight);
+				RectangleF stateIconBounds = RectangleF.Empty;
+				RectangleF fileIconBounds = RectangleF.Empty;
+				RectangleF textBounds = RectangleF.Empty;
 				ISizeFFactory sizeFFactory = new ScaledSizeFFactory(FormsUtil.ScreenDPI);
 				if (FormsUtil.IsHiRes)
 				{
 					// At high DPI both icons use the scaled edge size. Otherwise only the file
 					// icon is scaled and the state icon uses the unscaled size.
-					rectangleF2 = rectangleBuilder.GetCenteredRectangleF(sizeFFactory.Create(FormsUtil.ImageScalingSizeEdge));
-					rectangleF3 = rectangleBuilder2.GetCenteredRectangleF(sizeFFactory.Create(FormsUtil.ImageScalingSizeEdge));
-					rectangleF4 = rectangleBuilder3.GetRectangleF();
+					stateIconBounds = stateCellBuilder.GetCenteredRectangleF(sizeFFactory.Create(FormsUtil.ImageScalingSizeEdge));
+					fileIconBounds = fileCellBuilder.GetCenteredRectangleF(sizeFFactory.Create(FormsUtil.ImageScalingSizeEdge));
+					textBounds = textCellBuilder.GetRectangleF();
 				}
 				else
 				{
-					rectangleF2 = rectangleBuilder.GetCenteredRectangleF(FormsUtil.ImageScalingSize);
-					rectangleF3 = rectangleBuilder2.GetCenteredRectangleF(sizeFFactory.Create(FormsUtil.ImageScalingSizeEdge));
-					rectangleF4 = rectangleBuilder3.GetRectangleF();
+					stateIconBounds = stateCellBuilder.GetCenteredRectangleF(FormsUtil.ImageScalingSize);
+					fileIconBounds = fileCellBuilder.GetCenteredRectangleF(sizeFFactory.Create(FormsUtil.ImageScalingSizeEdge));
+					textBounds = textCellBuilder.GetRectangleF();
 				}
 				var textColor = m_oParent.GetTextColor(active);
-				graphics.DrawImage(this.StateIcon, rectangleF2);
-				graphics.DrawImage(this.FileIcon, rectangleF3);
+				graphics.DrawImage(this.StateIcon, stateIconBounds);
+				graphics.DrawImage(this.FileIcon, fileIconBounds);
 				using (var font = this.Font)
 				{
-					DrawingUtil.DrawText(graphics, font, this.PendingChangeItem.Name, System.Drawing.Rectangle.Round(rectangleF4), textColor, TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter);
+					DrawingUtil.DrawText(graphics, font, this.PendingChangeItem.Name, System.Drawing.Rectangle.Round(textBounds), textColor, TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter);
 				}
 			}
 			catch (IOException ex)
