@@ -199,26 +199,26 @@ namespace Mirilix.Core.XFA.Common
                     }
                     i++;
                 }
-                string str = null;
-                string str2 = null;
+                string key = null;
+                string value = null;
                 if (equalsIndex >= 0)
                 {
-                    str = query.Substring(startIndex, equalsIndex - startIndex);
-                    str2 = query.Substring(equalsIndex + 1, (i - equalsIndex) - 1);
+                    key = query.Substring(startIndex, equalsIndex - startIndex);
+                    value = query.Substring(equalsIndex + 1, (i - equalsIndex) - 1);
                 }
                 else
                 {
                     // A segment with no '=' becomes a null key whose value is the whole segment.
-                    str2 = query.Substring(startIndex, i - startIndex);
+                    value = query.Substring(startIndex, i - startIndex);
                 }
                 if (urlencoded)
                 {
                     // UnescapeDataString does not turn '+' into a space.
-                    this.Add(str != null ? Uri.UnescapeDataString(str) : null, Uri.UnescapeDataString(str2));
+                    this.Add(key != null ? Uri.UnescapeDataString(key) : null, Uri.UnescapeDataString(value));
                 }
                 else
                 {
-                    this.Add(str, str2);
+                    this.Add(key, value);
                 }
                 // A trailing '&' adds one final (null, empty) pair, so "a=1&" gives two entries.
                 if ((i == (queryLength - 1)) && (query[i] == '&'))

@@ -227,13 +227,13 @@ namespace Mirilix.Core.XFA.DOMLayout
                     char[] delimiters = { ' ' };
                     // Widths are separated by spaces. Empty entries from repeated spaces are
                     // skipped.
-                    string[] strArray = fde.columnWidths.ToString().Split(delimiters);
+                    string[] widthTexts = fde.columnWidths.ToString().Split(delimiters);
                     _columnWidths = new List<Measurement>();
-                    for (int i = 0; i < strArray.Length; i++)
+                    for (int i = 0; i < widthTexts.Length; i++)
                     {
-                        if (!string.IsNullOrWhiteSpace(strArray[i]))
+                        if (!string.IsNullOrWhiteSpace(widthTexts[i]))
                         {
-                            _columnWidths.Add(new Measurement(strArray[i]));
+                            _columnWidths.Add(new Measurement(widthTexts[i]));
                         }
                     }
                 }
