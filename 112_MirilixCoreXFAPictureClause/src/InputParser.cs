@@ -727,8 +727,8 @@ namespace Mirilix.Core.XFA.PictureClause
 
                     return timeMatched;
                 case 2:
-                    var num = (simplePictureClause.NumericPictureClause)spc;
-                    var n = num.item;
+                    var numericPictureClause = (simplePictureClause.NumericPictureClause)spc;
+                    var n = numericPictureClause.item;
 
                     // Numeric tokens are reversed before folding. This matches the end-first
                     // trimming used for global tokens in numeric patterns (TrimEnd, reversed

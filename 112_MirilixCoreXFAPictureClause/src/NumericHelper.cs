@@ -652,15 +652,13 @@ namespace Mirilix.Core.XFA.PictureClause
             // or input not ending with the literal, throws.
             if (input.Length == 0)
             {
-                FormatException ex = new FormatException();
-                throw ex;
+                throw new FormatException();
             }
             if (input.EndsWith(literal))
             {
                 return new Tuple<string, string, a, b, c, d, bool, Tuple<e>>(input.Substring(0, input.Length - literal.Length), "", stateBuf, noRadix, needRadix, stateComma, false, new Tuple<e>(statePar));
             }
-            FormatException ex2 = new FormatException();
-            throw ex2;
+            throw new FormatException();
         }
 
         /// <summary>

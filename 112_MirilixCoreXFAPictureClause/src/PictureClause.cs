@@ -201,8 +201,7 @@ namespace Mirilix.Core.XFA.PictureClause
                     {
                         if (input.Length == 0)
                         {
-                            FormatException ex = new FormatException();
-                            throw ex;
+                            throw new FormatException();
                         }
                         return new Tuple<string, string, bool>(input.Substring(1), HelperOperations.getAlphaNumericChar(input), false);
                     }
@@ -211,8 +210,7 @@ namespace Mirilix.Core.XFA.PictureClause
                     {
                         if (input.Length == 0)
                         {
-                            FormatException ex3 = new FormatException();
-                            throw ex3;
+                            throw new FormatException();
                         }
                         return new Tuple<string, string, bool>(input.Substring(1), HelperOperations.getChar(input), false);
                     }
@@ -221,8 +219,7 @@ namespace Mirilix.Core.XFA.PictureClause
                     {
                         if (input.Length == 0)
                         {
-                            FormatException ex4 = new FormatException();
-                            throw ex4;
+                            throw new FormatException();
                         }
                         return new Tuple<string, string, bool>(input.Substring(1), HelperOperations.getAlphaNumericChar(input), false);
                     }
@@ -231,8 +228,7 @@ namespace Mirilix.Core.XFA.PictureClause
                     {
                         if (input.Length == 0)
                         {
-                            FormatException ex5 = new FormatException();
-                            throw ex5;
+                            throw new FormatException();
                         }
                         return new Tuple<string, string, bool>(input.Substring(1), HelperOperations.getAlphaNumericChar(input), false);
                     }
@@ -241,8 +237,7 @@ namespace Mirilix.Core.XFA.PictureClause
                     {
                         if (input.Length == 0)
                         {
-                            FormatException ex2 = new FormatException();
-                            throw ex2;
+                            throw new FormatException();
                         }
                         // Only this case goes through getDigit, while the other mask cases use
                         // getAlphaNumericChar or getChar.
@@ -300,12 +295,12 @@ namespace Mirilix.Core.XFA.PictureClause
             public override Tuple<string, string, int, bool> Invoke(AST.textToken item)
             {
                 Tuple<string, string, bool> tuple = TextFormatter.outputFormatTextToken(item, stateInput, comment);
-                string item2 = tuple.Item2;
-                string item3 = tuple.Item1;
-                bool item4 = tuple.Item3;
+                string tokenOutput = tuple.Item2;
+                string remainingInput = tuple.Item1;
+                bool nextComment = tuple.Item3;
                 // The remaining length is recomputed from the shortened input, so the incoming
                 // count is never read.
-                return Tuple.Create(item3, string.Format("{0}{1}", stateOutput, item2), item3.Length, item4);
+                return Tuple.Create(remainingInput, string.Format("{0}{1}", stateOutput, tokenOutput), remainingInput.Length, nextComment);
             }
         }
 
