@@ -167,20 +167,20 @@ public static partial class AST
       get
       {
         simpleLocaleSpecificCompoundPictureClause compoundPictureClause = this;
-        int num;
+        int tag;
         if (compoundPictureClause is simpleLocaleSpecificCompoundPictureClause.SimpleLocaleSpecificCompoundPictureClauseLiteral)
         {
-          num = 2;
+          tag = 2;
         }
         else if (compoundPictureClause is simpleLocaleSpecificCompoundPictureClause.SimpleLocaleSpecificCompoundPictureClauseComment)
         {
-          num = 1;
+          tag = 1;
         }
         else
         {
-          num = 0;
+          tag = 0;
         }
-        return num;
+        return tag;
       }
     }
 

@@ -201,29 +201,29 @@ namespace Mirilix.XFA.PictureClause
 			{
 				if (this != null)
 				{
-					int num;
+					int hashCode;
 					if (this is COMMENT)
 					{
 						string text = ((COMMENT)this).item;
-						num = 1;
+						hashCode = 1;
 						// The case number seeds the hash so a COMMENT and a LITERAL with the same
-						// text hash differently. For COMMENT, num = 1, so (1 << 6) + (1 >> 2) = 64
+						// text hash differently. For COMMENT, hashCode = 1, so (1 << 6) + (1 >> 2) = 64
 						// and the hash is -1640531527 + h + 64. LITERAL adds 128 and GlobalToken
 						// adds 0. A null string counts as h = 0. The sum wraps on overflow under
 						// default unchecked arithmetic.
-						num = -1640531527 + ((text != null ? text.GetHashCode() : 0) + ((num << 6) + (num >> 2)));
-						return num;
+						hashCode = -1640531527 + ((text != null ? text.GetHashCode() : 0) + ((hashCode << 6) + (hashCode >> 2)));
+						return hashCode;
 					}
 					if (this is LITERAL)
 					{
 						string text = ((LITERAL)this).item;
-						num = 2;
-						num = -1640531527 + ((text != null ? text.GetHashCode() : 0) + ((num << 6) + (num >> 2)));
-						return num;
+						hashCode = 2;
+						hashCode = -1640531527 + ((text != null ? text.GetHashCode() : 0) + ((hashCode << 6) + (hashCode >> 2)));
+						return hashCode;
 					}
-					num = 0;
-					num = -1640531527 + (((GlobalToken)this).item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-					return num;
+					hashCode = 0;
+					hashCode = -1640531527 + (((GlobalToken)this).item.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+					return hashCode;
 				}
 				return 0;
 			}

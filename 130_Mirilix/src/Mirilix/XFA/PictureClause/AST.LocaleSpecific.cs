@@ -61,19 +61,19 @@ namespace Mirilix.XFA.PictureClause
 							}
 							localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause thisPredefined = (localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause)(object)this;
 							localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause objPredefined = (localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause)(object)obj;
-							IComparer genericComparer2 = LanguagePrimitives.GenericComparer;
+							IComparer predefinedComparer = LanguagePrimitives.GenericComparer;
 							predefinedPictureClause thisPredefinedItem = thisPredefined.item1;
 							predefinedPictureClause objPredefinedItem = objPredefined.item1;
-							int result2 = thisPredefinedItem.CompareTo(objPredefinedItem, genericComparer2);
-							if (result2 < 0)
+							int predefinedResult = thisPredefinedItem.CompareTo(objPredefinedItem, predefinedComparer);
+							if (predefinedResult < 0)
 							{
-								return result2;
+								return predefinedResult;
 							}
-							if (result2 > 0)
+							if (predefinedResult > 0)
 							{
-								return result2;
+								return predefinedResult;
 							}
-							genericComparer2 = LanguagePrimitives.GenericComparer;
+							predefinedComparer = LanguagePrimitives.GenericComparer;
 							return string.CompareOrdinal(thisPredefined.item2, objPredefined.item2);
 						}
 						// Cases differ here, so the result is -1 or 1. For example, simple (0)
@@ -137,14 +137,14 @@ namespace Mirilix.XFA.PictureClause
 							localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause otherPredefined = (localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause)(object)other;
 							predefinedPictureClause thisPredefinedItem = thisPredefined.item1;
 							predefinedPictureClause otherPredefinedItem = otherPredefined.item1;
-							int result2 = thisPredefinedItem.CompareTo(otherPredefinedItem, comp);
-							if (result2 < 0)
+							int predefinedResult = thisPredefinedItem.CompareTo(otherPredefinedItem, comp);
+							if (predefinedResult < 0)
 							{
-								return result2;
+								return predefinedResult;
 							}
-							if (result2 > 0)
+							if (predefinedResult > 0)
 							{
-								return result2;
+								return predefinedResult;
 							}
 							return string.CompareOrdinal(thisPredefined.item2, otherPredefined.item2);
 						}
@@ -176,22 +176,22 @@ namespace Mirilix.XFA.PictureClause
 						// result is just the seed plus the nested clause's hash.
 						hash = 0;
 						hash = -1640531527 + (thisSimple.item2.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
-						int seed = -1640531527;
-						string str = thisSimple.item1;
-						int strHash;
+						int simpleSeed = -1640531527;
+						string simpleLocale = thisSimple.item1;
+						int simpleLocaleHash;
 						// A null locale string hashes to 0 instead of throwing. This matches
 						// string.Equals, which treats two null strings as equal.
-						if (str != null)
+						if (simpleLocale != null)
 						{
 							// String.GetHashCode matches the ordinal equality used by Equals, but
 							// it is only stable within one process. Do not persist this hash.
-							strHash = str.GetHashCode();
+							simpleLocaleHash = simpleLocale.GetHashCode();
 						}
 						else
 						{
-							strHash = 0;
+							simpleLocaleHash = 0;
 						}
-						hash = seed + (strHash + ((hash << 6) + (hash >> 2)));
+						hash = simpleSeed + (simpleLocaleHash + ((hash << 6) + (hash >> 2)));
 						return hash;
 					}
 					localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause thisPredefined = (localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause)(object)this;
@@ -199,18 +199,18 @@ namespace Mirilix.XFA.PictureClause
 					// shift term is (1 << 6) + (1 >> 2) = 64 + 0 = 64, so a predefined clause
 					// never starts from the same state as a simple one.
 					hash = 1;
-					int seed2 = -1640531527;
-					string str2 = thisPredefined.item2;
-					int strHash2;
-					if (str2 != null)
+					int predefinedSeed = -1640531527;
+					string predefinedLocale = thisPredefined.item2;
+					int predefinedLocaleHash;
+					if (predefinedLocale != null)
 					{
-						strHash2 = str2.GetHashCode();
+						predefinedLocaleHash = predefinedLocale.GetHashCode();
 					}
 					else
 					{
-						strHash2 = 0;
+						predefinedLocaleHash = 0;
 					}
-					hash = seed2 + (strHash2 + ((hash << 6) + (hash >> 2)));
+					hash = predefinedSeed + (predefinedLocaleHash + ((hash << 6) + (hash >> 2)));
 					hash = -1640531527 + (thisPredefined.item1.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
 					return hash;
 				}
@@ -651,11 +651,11 @@ namespace Mirilix.XFA.PictureClause
 				{
 					if (obj != null)
 					{
-						int tag = _tag;
-						int tag2 = obj._tag;
+						int thisTag = _tag;
+						int objTag = obj._tag;
 						// Both sides have the same tag, so casting obj to this instance's case
 						// type cannot fail.
-						if (tag == tag2)
+						if (thisTag == objTag)
 						{
 							IComparer genericComparer = LanguagePrimitives.GenericComparer;
 							switch (Tag)
@@ -706,7 +706,7 @@ namespace Mirilix.XFA.PictureClause
 						}
 						// For example, simple (0) against alternate (4) gives -4. Only the sign is
 						// meaningful.
-						return tag - tag2;
+						return thisTag - objTag;
 					}
 					return 1;
 				}

@@ -14,19 +14,19 @@ namespace Mirilix.XFA.PictureClause
         /// </summary>
         internal static Tuple<string, TDay, TMonth, int> ParseTwoDigitYear<TDay, TMonth>(int year, TMonth month, string input, TDay day, Unit unit)
         {
-            string item;
+            string yearText;
             int i = 0;
             if (input.Length < 2) throw new FormatException();
-            var tuple = new Tuple<bool, int>(int.TryParse(item = input.Substring(0, 2), System.Globalization.NumberStyles.Integer, LocaleInfo.EN_US_NUMFORMAT, out i), i);
+            var tuple = new Tuple<bool, int>(int.TryParse(yearText = input.Substring(0, 2), System.Globalization.NumberStyles.Integer, LocaleInfo.EN_US_NUMFORMAT, out i), i);
             i = tuple.Item2;
-            bool item2 = tuple.Item1;
+            bool parsed = tuple.Item1;
             // A year already set to a nonzero value means it was parsed before, so a second year
             // is rejected.
             if (year != 0)
             {
                 throw new FormatException();
             }
-            if (item2)
+            if (parsed)
             {
                 // Pivot at 30: "45" becomes 1945 and "29" becomes 2029; "30" is the first value
                 // mapped to the 1900s.
@@ -52,15 +52,15 @@ namespace Mirilix.XFA.PictureClause
             if (input.Length < 4) throw new FormatException();
 
             string substring = input.Substring(0, 4);
-            int num = 0;
-            var tuple = new Tuple<bool, int>(int.TryParse(substring, System.Globalization.NumberStyles.Integer, LocaleInfo.EN_US_NUMFORMAT, out num), num);
+            int parsedYear = 0;
+            var tuple = new Tuple<bool, int>(int.TryParse(substring, System.Globalization.NumberStyles.Integer, LocaleInfo.EN_US_NUMFORMAT, out parsedYear), parsedYear);
 
             // A nonzero year means a year was already parsed, so this one is rejected.
             if (year != 0) throw new FormatException();
             // Parsed values are returned as they are, so leading signs accepted by
             // NumberStyles.Integer can give a year outside four positive digits.
             if (tuple.Item1 && tuple.Item2 >= 0)
-                return new Tuple<string, a, b, int>(input.Substring(4), day, month, num);
+                return new Tuple<string, a, b, int>(input.Substring(4), day, month, parsedYear);
 
             throw new FormatException();
         }

@@ -703,13 +703,13 @@ namespace Mirilix.XFA.PictureClause
               return new Tuple<string, int, int>(remainingString, int.Parse(input[0].ToString(), LocaleInfo.EN_US_NUMFORMAT), 1);
             }
             Tuple<string, int, int> result = getNumChars(maxNumberOfDigits - 1, input.Substring(1));
-            int num = result.Item2;
+            int restValue = result.Item2;
             string remaining = result.Item1;
             int lenProcessed = result.Item3;
             // Each digit is weighted by the number of digits read after it, so leading zeros count
             // toward the length. A maximum of 3 on "0457x" gives ("7x", 45, 3). With ten or more
             // digits the int arithmetic can overflow.
-            return new Tuple<string, int, int>(remaining, (int.Parse((input[0]).ToString(), LocaleInfo.EN_US_NUMFORMAT) * (int)Math.Pow(10, lenProcessed)) + num, lenProcessed + 1);
+            return new Tuple<string, int, int>(remaining, (int.Parse((input[0]).ToString(), LocaleInfo.EN_US_NUMFORMAT) * (int)Math.Pow(10, lenProcessed)) + restValue, lenProcessed + 1);
           }
       }
     }
@@ -757,11 +757,11 @@ namespace Mirilix.XFA.PictureClause
               throw new FormatException();
             }
             Tuple<string, int> result = getNumCharsExact(maxNumberOfDigits - 1, input.Substring(1));
-            int num = result.Item2;
+            int restValue = result.Item2;
             string remaining = result.Item1;
             // The weight comes from the fixed count rather than from the digits read, which holds
             // because every level reads exactly one digit. A maximum of 2 on "07a" gives ("a", 7).
-            return new Tuple<string, int>(remaining, (int.Parse(input[0].ToString(), LocaleInfo.EN_US_NUMFORMAT) * (int)Math.Pow(10, (double)maxNumberOfDigits - 1)) + num);
+            return new Tuple<string, int>(remaining, (int.Parse(input[0].ToString(), LocaleInfo.EN_US_NUMFORMAT) * (int)Math.Pow(10, (double)maxNumberOfDigits - 1)) + restValue);
           }
       }
     }
