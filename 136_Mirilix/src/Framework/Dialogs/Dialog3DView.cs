@@ -172,49 +172,49 @@ namespace Mirilix.Framework.Dialogs
 			// index moves down by one. For example, None maps to index 1 normally
 			// but to 0 without that entry. Artwork then maps to -1, which leaves nothing
 			// selected.
-			int num = 0;
+			int lightingIndexOffset = 0;
 			if (this.scene.ArtWorkLights == null)
 			{
 				this.comboBoxLighting.Items.RemoveAt(0);
-				num = -1;
+				lightingIndexOffset = -1;
 			}
 			switch (this.renderState.LightingMode)
 			{
 			case Lighting3D.Lighting3DEnum.Artwork:
-				this.comboBoxLighting.SelectedIndex = num;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset;
 				break;
 			case Lighting3D.Lighting3DEnum.None:
-				this.comboBoxLighting.SelectedIndex = num + 1;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 1;
 				break;
 			case Lighting3D.Lighting3DEnum.White:
-				this.comboBoxLighting.SelectedIndex = num + 2;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 2;
 				break;
 			case Lighting3D.Lighting3DEnum.Day:
-				this.comboBoxLighting.SelectedIndex = num + 3;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 3;
 				break;
 			case Lighting3D.Lighting3DEnum.Night:
-				this.comboBoxLighting.SelectedIndex = num + 4;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 4;
 				break;
 			case Lighting3D.Lighting3DEnum.Hard:
-				this.comboBoxLighting.SelectedIndex = num + 5;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 5;
 				break;
 			case Lighting3D.Lighting3DEnum.Primary:
-				this.comboBoxLighting.SelectedIndex = num + 6;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 6;
 				break;
 			case Lighting3D.Lighting3DEnum.Blue:
-				this.comboBoxLighting.SelectedIndex = num + 7;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 7;
 				break;
 			case Lighting3D.Lighting3DEnum.Red:
-				this.comboBoxLighting.SelectedIndex = num + 8;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 8;
 				break;
 			case Lighting3D.Lighting3DEnum.Cube:
-				this.comboBoxLighting.SelectedIndex = num + 9;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 9;
 				break;
 			case Lighting3D.Lighting3DEnum.CAD:
-				this.comboBoxLighting.SelectedIndex = num + 10;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 10;
 				break;
 			case Lighting3D.Lighting3DEnum.Headlamp:
-				this.comboBoxLighting.SelectedIndex = num + 11;
+				this.comboBoxLighting.SelectedIndex = lightingIndexOffset + 11;
 				break;
 			}
 			this.checkBoxRenderMode.Checked = this.renderState.CurrentView.HasRenderMode;
@@ -356,12 +356,12 @@ namespace Mirilix.Framework.Dialogs
 			{
 				// Adds back the offset from the removed first entry, so that the switch below
 				// always uses the full-list numbering.
-				int num = this.comboBoxLighting.SelectedIndex;
+				int lightingIndex = this.comboBoxLighting.SelectedIndex;
 				if (this.scene.ArtWorkLights == null)
 				{
-					num++;
+					lightingIndex++;
 				}
-				switch (num)
+				switch (lightingIndex)
 				{
 				case 0:
 					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Artwork;

@@ -25,8 +25,8 @@ namespace Mirilix.Framework.Tabs
 			// and sized to a quarter of the list height, capped at 64; a 400 high list gives 64, a
 			// 200 high list gives 50.
 			if (spinnerTimer.Enabled) {
-				int num = 64;
-				int width = Math.Min(((Control)tlView).Height / 4, num);
+				int maxSize = 64;
+				int width = Math.Min(((Control)tlView).Height / 4, maxSize);
 				int x = ((Control)tlView).Width / 2;
 				int y = ((Control)tlView).Height / 2;
 				spinner.Draw(e.Graphics, ColorUtil.BB_COLOR_TABLE.PanelBackground, width, new Point(x, y), null);

@@ -139,64 +139,64 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 				throw new ArgumentException();
 			}
 			SharePointBrowseItem sharePointBrowseItem = obj as SharePointBrowseItem;
-			int num = 0;
+			int comparison = 0;
 			// SortBy is static, so it applies to every instance and must be set before the list is
 			// sorted.
 			switch (SharePointBrowseItem.SortBy)
 			{
 			case SharePointBrowseItem.SpSortByEnum.Name:
-				num = this.CompareName(sharePointBrowseItem);
-				if (num == 0)
+				comparison = this.CompareName(sharePointBrowseItem);
+				if (comparison == 0)
 				{
 					return this.index.CompareTo(sharePointBrowseItem.index);
 				}
 				break;
 			case SharePointBrowseItem.SpSortByEnum.ModDate:
-				num = this.CompareModDate(sharePointBrowseItem);
-				if (num == 0)
+				comparison = this.CompareModDate(sharePointBrowseItem);
+				if (comparison == 0)
 				{
-					num = this.CompareName(sharePointBrowseItem);
-					if (num == 0)
+					comparison = this.CompareName(sharePointBrowseItem);
+					if (comparison == 0)
 					{
 						return this.index.CompareTo(sharePointBrowseItem.index);
 					}
 				}
 				break;
 			case SharePointBrowseItem.SpSortByEnum.Type:
-				num = this.CompareType(sharePointBrowseItem);
-				if (num == 0)
+				comparison = this.CompareType(sharePointBrowseItem);
+				if (comparison == 0)
 				{
-					num = this.CompareName(sharePointBrowseItem);
-					if (num == 0)
+					comparison = this.CompareName(sharePointBrowseItem);
+					if (comparison == 0)
 					{
 						return this.index.CompareTo(sharePointBrowseItem.index);
 					}
 				}
 				break;
 			case SharePointBrowseItem.SpSortByEnum.Size:
-				num = this.CompareSize(sharePointBrowseItem);
-				if (num == 0)
+				comparison = this.CompareSize(sharePointBrowseItem);
+				if (comparison == 0)
 				{
-					num = this.CompareName(sharePointBrowseItem);
-					if (num == 0)
+					comparison = this.CompareName(sharePointBrowseItem);
+					if (comparison == 0)
 					{
 						return this.index.CompareTo(sharePointBrowseItem.index);
 					}
 				}
 				break;
 			case SharePointBrowseItem.SpSortByEnum.Version:
-				num = this.CompareVersion(sharePointBrowseItem);
-				if (num == 0)
+				comparison = this.CompareVersion(sharePointBrowseItem);
+				if (comparison == 0)
 				{
-					num = this.CompareName(sharePointBrowseItem);
-					if (num == 0)
+					comparison = this.CompareName(sharePointBrowseItem);
+					if (comparison == 0)
 					{
 						return this.index.CompareTo(sharePointBrowseItem.index);
 					}
 				}
 				break;
 			}
-			return num;
+			return comparison;
 		}
 
 		public bool IsFolder;

@@ -73,15 +73,15 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 				throw new ArgumentException();
 			}
 			SharePointVersionItem sharePointVersionItem = obj as SharePointVersionItem;
-			int num = 0;
+			int comparison = 0;
 			// Ordering uses only the created date; equal dates, or dates that fail to parse, fall
 			// back to creation order.
-			num = this.CompareCreated(sharePointVersionItem);
-			if (num == 0)
+			comparison = this.CompareCreated(sharePointVersionItem);
+			if (comparison == 0)
 			{
 				return this.index.CompareTo(sharePointVersionItem.index);
 			}
-			return num;
+			return comparison;
 		}
 
 		public bool IsLatestVersion = false;

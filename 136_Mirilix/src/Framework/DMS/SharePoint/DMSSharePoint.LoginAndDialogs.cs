@@ -656,14 +656,14 @@ namespace Mirilix.Framework.DMS.SharePoint
 								}
 								else if (isOpen && Redline.Core.Documents.IsInactive(document))
 								{
-									DMSSharePointDocument item2 = new DMSSharePointDocument(pDMS, checkoutState, localFile, dialogSharePointOpen.LibraryFolderPlusHiddenSegment, false);
-									tempDMSlist.Add(item2);
+									DMSSharePointDocument inactiveItem = new DMSSharePointDocument(pDMS, checkoutState, localFile, dialogSharePointOpen.LibraryFolderPlusHiddenSegment, false);
+									tempDMSlist.Add(inactiveItem);
 								}
 							}
-							catch (Exception ex2)
+							catch (Exception ex)
 							{
-								PDFUtil.Report.Err(ex2);
-								sErrorMessage = ex2.Message;
+								PDFUtil.Report.Err(ex);
+								sErrorMessage = ex.Message;
 							}
 						}
 					}), false);

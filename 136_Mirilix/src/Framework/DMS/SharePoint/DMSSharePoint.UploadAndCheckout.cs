@@ -212,9 +212,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                         DradeZa.Util.PDFUtil.Report.Err(ex);
                      }
                   }
-                  catch (System.Exception ex3)
+                  catch (System.Exception ex)
                   {
-                     DradeZa.Util.PDFUtil.Report.Err(ex3);
+                     DradeZa.Util.PDFUtil.Report.Err(ex);
                   }
                }
                , false);

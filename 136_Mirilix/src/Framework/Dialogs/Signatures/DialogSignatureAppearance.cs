@@ -141,7 +141,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
         private void UpdateState()
         {
             bool flag;
-            int num;
+            int selectedIndex;
             // The file path and the browse button are usable only when the graphic comes from a
             // file.
             this.buttonGraphicFileBrowse.Enabled = this.textBoxGraphicFile.Enabled = this.signaturePreview.Appearance.Graphic == DradeZa.Forms.Signature.SignatureAppearance.SignatureGraphicEnu.File;
@@ -154,9 +154,9 @@ namespace Mirilix.Framework.Dialogs.Signatures
                 ListViewItem selectedItem = this.listViewText.SelectedItems[0];
                 // Up is disabled on the first item and Down on the last. For example, with 4 items
                 // and index 3 selected, only Up is enabled.
-                num = this.listViewText.Items.IndexOf(selectedItem);
-                this.buttonTextUp.Enabled = num > 0;
-                this.buttonTextDown.Enabled = num < (this.listViewText.Items.Count - 1);
+                selectedIndex = this.listViewText.Items.IndexOf(selectedItem);
+                this.buttonTextUp.Enabled = selectedIndex > 0;
+                this.buttonTextDown.Enabled = selectedIndex < (this.listViewText.Items.Count - 1);
             }
             else
             {
@@ -392,20 +392,20 @@ namespace Mirilix.Framework.Dialogs.Signatures
             // that does not parse changes nothing.
             if (e.KeyCode == Keys.Return)
             {
-                float num;
-                if (!float.TryParse(this.comboBoxFontSize.Text, out num))
+                float fontSize;
+                if (!float.TryParse(this.comboBoxFontSize.Text, out fontSize))
                 {
                     return;
                 }
-                if (num < 1f)
+                if (fontSize < 1f)
                 {
-                    num = 8f;
+                    fontSize = 8f;
                 }
-                if (num > 144f)
+                if (fontSize > 144f)
                 {
-                    num = 144f;
+                    fontSize = 144f;
                 }
-                this.signaturePreview.Appearance.FontSize = num;
+                this.signaturePreview.Appearance.FontSize = fontSize;
                 this.UpdateState();
             }
         }

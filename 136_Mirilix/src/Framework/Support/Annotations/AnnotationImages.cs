@@ -203,11 +203,11 @@ namespace Mirilix.Framework.Support.Annotations
             // variants of a type can be cached side by side. For example, type value 5 gives 5
             // light and 65541 dark (5 + 65536). Enum values must fit in an Int16 for keys to stay
             // distinct.
-            Int16 index16 = (Int16)pAnnType;
+            Int16 typeValue = (Int16)pAnnType;
             Int32 darkVal = ((pDark ? 1 : 0) << 16);
-            Int32 index32 = index16 + darkVal;
+            Int32 cacheKey = typeValue + darkVal;
             Bitmap ret = null;
-            if (m_NewImages.TryGetValue(index32, out ret))
+            if (m_NewImages.TryGetValue(cacheKey, out ret))
                 return ret;
             // The same bitmap is loaded for both dark and light, so pDark only affects the cache
             // key. Callers receive a shared Bitmap instance and must not dispose it.
@@ -263,7 +263,7 @@ namespace Mirilix.Framework.Support.Annotations
             }
             // The cache is written after lookup, so each type and theme pair loads its resource
             // only once.
-            m_NewImages[index32] = ret;
+            m_NewImages[cacheKey] = ret;
             return ret;
         }
         /// <summary>

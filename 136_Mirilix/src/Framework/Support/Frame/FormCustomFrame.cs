@@ -742,8 +742,8 @@ namespace Mirilix.Framework.Support.Frame
 
                 // With the menu hidden, the content starts just under the border, and the caption
                 // buttons are hidden below.
-                int num = (showMenu ? m_oPanelMenuStrip.Bottom : offset);
-                m_oContent.Bounds = new Rectangle(offset, num, w - offset * 2, h - (num + offset));
+                int contentTop = (showMenu ? m_oPanelMenuStrip.Bottom : offset);
+                m_oContent.Bounds = new Rectangle(offset, contentTop, w - offset * 2, h - (contentTop + offset));
 
                 var captionOffset = bMaximized ? offset : CaptionButtons._captionRightOffsetY;
                 _oCaptionButtons.Location = new Point(w - (CaptionButtons.CAPTION_BUTTON_WIDTH + captionOffset), (bMaximized ? offset : 0));

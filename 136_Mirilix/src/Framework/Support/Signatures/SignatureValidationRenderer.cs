@@ -14,8 +14,8 @@ namespace Mirilix.Framework.Support.Signatures
 			if (validationImage != null)
 			{
 				// The square is scaled from 32 for the display, then drawn at the origin.
-				int num = FormsUtil.ScaleUIHiRes(32);
-				pGraphics.DrawRenderSurface(new PDFBitmapGDI(validationImage), 0f, 0f, (float)num, (float)num);
+				int iconSize = FormsUtil.ScaleUIHiRes(32);
+				pGraphics.DrawRenderSurface(new PDFBitmapGDI(validationImage), 0f, 0f, (float)iconSize, (float)iconSize);
 			}
 		}
 	}

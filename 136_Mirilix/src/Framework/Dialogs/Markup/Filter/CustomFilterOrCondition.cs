@@ -184,7 +184,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 			labelOR.Location = new System.Drawing.Point(buttonOR.Left, labelOR.Top);
 			// Space left of the OR button, less a 6-pixel gap and a 3-pixel margin, is split
 			// between the two combos with 6 pixels between them. If the button's left edge is at
-			// 209, num is 200 and each combo gets 97.
+			// 209, availableWidth is 200 and each combo gets 97.
 			int availableWidth = buttonOR.Left - 6 - 3;
 			int comboWidth = (availableWidth - 6) / 2;
 			comboBoxCondition.Location = new System.Drawing.Point(3, comboBoxCondition.Top);

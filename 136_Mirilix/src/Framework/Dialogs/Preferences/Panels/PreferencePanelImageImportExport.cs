@@ -101,63 +101,63 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             // Rounds a stored DPI up to the next listed value. For example, 110 shows as item 4
             // and is saved back as 120. Any negative value shows item 0, which saves as -1. A
             // value of 0 shows item 1 and is saved as 72.
-            int num = (int)Keg.ImportImageDPI;
+            int importDpi = (int)Keg.ImportImageDPI;
             // Each bound here must equal the value the same index writes in SaveSettings (0x48 =
             // 72, 0x60 = 96, 0x4b0 = 1200). Otherwise a load-and-save round trip changes the
             // stored value.
-            if (num < 0)
+            if (importDpi < 0)
             {
                 comboBoxImportResolution.SelectedIndex = 0;
             }
-            else if (num <= 0x48)
+            else if (importDpi <= 0x48)
             {
                 comboBoxImportResolution.SelectedIndex = 1;
             }
-            else if (num <= 0x60)
+            else if (importDpi <= 0x60)
             {
                 comboBoxImportResolution.SelectedIndex = 2;
             }
-            else if (num <= 100)
+            else if (importDpi <= 100)
             {
                 comboBoxImportResolution.SelectedIndex = 3;
             }
-            else if (num <= 120)
+            else if (importDpi <= 120)
             {
                 comboBoxImportResolution.SelectedIndex = 4;
             }
-            else if (num <= 150)
+            else if (importDpi <= 150)
             {
                 comboBoxImportResolution.SelectedIndex = 5;
             }
-            else if (num <= 200)
+            else if (importDpi <= 200)
             {
                 comboBoxImportResolution.SelectedIndex = 6;
             }
-            else if (num <= 250)
+            else if (importDpi <= 250)
             {
                 comboBoxImportResolution.SelectedIndex = 7;
             }
-            else if (num <= 300)
+            else if (importDpi <= 300)
             {
                 comboBoxImportResolution.SelectedIndex = 8;
             }
-            else if (num <= 350)
+            else if (importDpi <= 350)
             {
                 comboBoxImportResolution.SelectedIndex = 9;
             }
-            else if (num <= 400)
+            else if (importDpi <= 400)
             {
                 comboBoxImportResolution.SelectedIndex = 10;
             }
-            else if (num <= 450)
+            else if (importDpi <= 450)
             {
                 comboBoxImportResolution.SelectedIndex = 11;
             }
-            else if (num <= 600)
+            else if (importDpi <= 600)
             {
                 comboBoxImportResolution.SelectedIndex = 12;
             }
-            else if (num <= 0x4b0)
+            else if (importDpi <= 0x4b0)
             {
                 comboBoxImportResolution.SelectedIndex = 13;
             }
