@@ -889,18 +889,18 @@ namespace SelviDex
                 SystemPrinter sp = new SystemPrinter();
                 int numForms = sp.DoGetForms();
                 int id = 0;
-                for (int num = 0; num < numForms; num++)
+                for (int formIndex = 0; formIndex < numForms; formIndex++)
                 {
                     id++;
-                    uint flag = sp.GetFormFlags(num);
+                    uint flag = sp.GetFormFlags(formIndex);
                     //if it is 0 then it is an user-custom form --> user can be changed. 
                     //if it is 2 then is a built-in form and cannot be changed.
                     //The formFlags here filters out the "Printer Default" settings.
                     if (flag == 0 || flag == 2)
                     {
-                        double X = sp.GetFormSizeX(num) / 25400d;
-                        double Y = sp.GetFormSizeY(num) / 25400d;
-                        string formName = sp.GetFormName(num);
+                        double X = sp.GetFormSizeX(formIndex) / 25400d;
+                        double Y = sp.GetFormSizeY(formIndex) / 25400d;
+                        string formName = sp.GetFormName(formIndex);
                         Media media = new Media("Printer", formName, X, Y, true, MediaUnits.Inches);
                         media.ID = id;
                         bool foundMatch = false;
