@@ -227,59 +227,59 @@ namespace Mirilix.FormCalc
             switch (this.Tag)
             {
               case 0:
-                AST.expression.ExpressionDeclarationExpression index1 = (AST.expression.ExpressionDeclarationExpression) this;
+                AST.expression.ExpressionDeclarationExpression thisDeclaration = (AST.expression.ExpressionDeclarationExpression) this;
                 // This overload always uses the F# generic comparer for the payload. The overload
                 // taking an IComparer passes the caller's comparer through instead.
                 IComparer genericComparer1 = LanguagePrimitives.GenericComparer;
-                AST.declarationExpression item1 = index1.item;
+                AST.declarationExpression item1 = thisDeclaration.item;
                 AST.declarationExpression otherItem1 = ((AST.expression.ExpressionDeclarationExpression) obj).item;
                 return item1.CompareTo((object) otherItem1, genericComparer1);
               case 1:
-                AST.expression.ExpressionIfExpression index2 = (AST.expression.ExpressionIfExpression) this;
+                AST.expression.ExpressionIfExpression thisIf = (AST.expression.ExpressionIfExpression) this;
                 IComparer genericComparer2 = LanguagePrimitives.GenericComparer;
-                AST.ifExpression item2 = index2.item;
+                AST.ifExpression item2 = thisIf.item;
                 AST.ifExpression otherItem2 = ((AST.expression.ExpressionIfExpression) obj).item;
                 return item2.CompareTo((object) otherItem2, genericComparer2);
               case 2:
-                AST.expression.ExpressionWhileExpression index3 = (AST.expression.ExpressionWhileExpression) this;
+                AST.expression.ExpressionWhileExpression thisWhile = (AST.expression.ExpressionWhileExpression) this;
                 IComparer genericComparer3 = LanguagePrimitives.GenericComparer;
-                AST.whileExpression item3 = index3.item;
+                AST.whileExpression item3 = thisWhile.item;
                 AST.whileExpression otherItem3 = ((AST.expression.ExpressionWhileExpression) obj).item;
                 return item3.CompareTo((object) otherItem3, genericComparer3);
               case 3:
-                AST.expression.ExpressionAssignmentExpression index4 = (AST.expression.ExpressionAssignmentExpression) this;
+                AST.expression.ExpressionAssignmentExpression thisAssignment = (AST.expression.ExpressionAssignmentExpression) this;
                 IComparer genericComparer4 = LanguagePrimitives.GenericComparer;
-                AST.assignmentExpression item4 = index4.item;
+                AST.assignmentExpression item4 = thisAssignment.item;
                 AST.assignmentExpression otherItem4 = ((AST.expression.ExpressionAssignmentExpression) obj).item;
                 return item4.CompareTo((object) otherItem4, genericComparer4);
               case 4:
-                AST.expression.ExpressionForExpression index5 = (AST.expression.ExpressionForExpression) this;
+                AST.expression.ExpressionForExpression thisFor = (AST.expression.ExpressionForExpression) this;
                 IComparer genericComparer5 = LanguagePrimitives.GenericComparer;
-                AST.forExpression item5 = index5.item;
+                AST.forExpression item5 = thisFor.item;
                 AST.forExpression otherItem5 = ((AST.expression.ExpressionForExpression) obj).item;
                 return item5.CompareTo((object) otherItem5, genericComparer5);
               case 5:
-                AST.expression.ExpressionForEachExpression index6 = (AST.expression.ExpressionForEachExpression) this;
+                AST.expression.ExpressionForEachExpression thisForEach = (AST.expression.ExpressionForEachExpression) this;
                 IComparer genericComparer6 = LanguagePrimitives.GenericComparer;
-                AST.forEachExpression item6 = index6.item;
+                AST.forEachExpression item6 = thisForEach.item;
                 AST.forEachExpression otherItem6 = ((AST.expression.ExpressionForEachExpression) obj).item;
                 return item6.CompareTo((object) otherItem6, genericComparer6);
               case 6:
-                AST.expression.ExpressionSimpleExpression index7 = (AST.expression.ExpressionSimpleExpression) this;
+                AST.expression.ExpressionSimpleExpression thisSimple = (AST.expression.ExpressionSimpleExpression) this;
                 IComparer genericComparer7 = LanguagePrimitives.GenericComparer;
-                AST.simpleExpression item7 = index7.item;
+                AST.simpleExpression item7 = thisSimple.item;
                 AST.simpleExpression otherItem7 = ((AST.expression.ExpressionSimpleExpression) obj).item;
                 return item7.CompareTo((object) otherItem7, genericComparer7);
               case 7:
-                AST.expression.ExpressionContinueExpression index8 = (AST.expression.ExpressionContinueExpression) this;
+                AST.expression.ExpressionContinueExpression thisContinue = (AST.expression.ExpressionContinueExpression) this;
                 IComparer genericComparer8 = LanguagePrimitives.GenericComparer;
-                AST.continueExpression item8 = index8.item;
+                AST.continueExpression item8 = thisContinue.item;
                 AST.continueExpression otherItem8 = ((AST.expression.ExpressionContinueExpression) obj).item;
                 return item8.CompareTo((object) otherItem8, genericComparer8);
               case 8:
-                AST.expression.ExpressionBreakExpression index9 = (AST.expression.ExpressionBreakExpression) this;
+                AST.expression.ExpressionBreakExpression thisBreak = (AST.expression.ExpressionBreakExpression) this;
                 IComparer genericComparer9 = LanguagePrimitives.GenericComparer;
-                AST.breakExpression item9 = index9.item;
+                AST.breakExpression item9 = thisBreak.item;
                 AST.breakExpression otherItem9 = ((AST.expression.ExpressionBreakExpression) obj).item;
                 return item9.CompareTo((object) otherItem9, genericComparer9);
             }
@@ -320,58 +320,58 @@ namespace Mirilix.FormCalc
             switch (this.Tag)
             {
               case 0:
-                AST.expression.ExpressionDeclarationExpression index1 = (AST.expression.ExpressionDeclarationExpression) this;
-                AST.expression.ExpressionDeclarationExpression index2 = (AST.expression.ExpressionDeclarationExpression) expression;
-                AST.declarationExpression item1 = index1.item;
-                AST.declarationExpression otherItem1 = index2.item;
+                AST.expression.ExpressionDeclarationExpression thisDeclaration = (AST.expression.ExpressionDeclarationExpression) this;
+                AST.expression.ExpressionDeclarationExpression otherDeclaration = (AST.expression.ExpressionDeclarationExpression) expression;
+                AST.declarationExpression item1 = thisDeclaration.item;
+                AST.declarationExpression otherItem1 = otherDeclaration.item;
                 return item1.CompareTo((object) otherItem1, comp);
               case 1:
-                AST.expression.ExpressionIfExpression index3 = (AST.expression.ExpressionIfExpression) this;
-                AST.expression.ExpressionIfExpression index4 = (AST.expression.ExpressionIfExpression) expression;
-                AST.ifExpression item2 = index3.item;
-                AST.ifExpression otherItem2 = index4.item;
+                AST.expression.ExpressionIfExpression thisIf = (AST.expression.ExpressionIfExpression) this;
+                AST.expression.ExpressionIfExpression otherIf = (AST.expression.ExpressionIfExpression) expression;
+                AST.ifExpression item2 = thisIf.item;
+                AST.ifExpression otherItem2 = otherIf.item;
                 return item2.CompareTo((object) otherItem2, comp);
               case 2:
-                AST.expression.ExpressionWhileExpression index5 = (AST.expression.ExpressionWhileExpression) this;
-                AST.expression.ExpressionWhileExpression index6 = (AST.expression.ExpressionWhileExpression) expression;
-                AST.whileExpression item3 = index5.item;
-                AST.whileExpression otherItem3 = index6.item;
+                AST.expression.ExpressionWhileExpression thisWhile = (AST.expression.ExpressionWhileExpression) this;
+                AST.expression.ExpressionWhileExpression otherWhile = (AST.expression.ExpressionWhileExpression) expression;
+                AST.whileExpression item3 = thisWhile.item;
+                AST.whileExpression otherItem3 = otherWhile.item;
                 return item3.CompareTo((object) otherItem3, comp);
               case 3:
-                AST.expression.ExpressionAssignmentExpression index7 = (AST.expression.ExpressionAssignmentExpression) this;
-                AST.expression.ExpressionAssignmentExpression index8 = (AST.expression.ExpressionAssignmentExpression) expression;
-                AST.assignmentExpression item4 = index7.item;
-                AST.assignmentExpression otherItem4 = index8.item;
+                AST.expression.ExpressionAssignmentExpression thisAssignment = (AST.expression.ExpressionAssignmentExpression) this;
+                AST.expression.ExpressionAssignmentExpression otherAssignment = (AST.expression.ExpressionAssignmentExpression) expression;
+                AST.assignmentExpression item4 = thisAssignment.item;
+                AST.assignmentExpression otherItem4 = otherAssignment.item;
                 return item4.CompareTo((object) otherItem4, comp);
               case 4:
-                AST.expression.ExpressionForExpression index9 = (AST.expression.ExpressionForExpression) this;
-                AST.expression.ExpressionForExpression index10 = (AST.expression.ExpressionForExpression) expression;
-                AST.forExpression item5 = index9.item;
-                AST.forExpression otherItem5 = index10.item;
+                AST.expression.ExpressionForExpression thisFor = (AST.expression.ExpressionForExpression) this;
+                AST.expression.ExpressionForExpression otherFor = (AST.expression.ExpressionForExpression) expression;
+                AST.forExpression item5 = thisFor.item;
+                AST.forExpression otherItem5 = otherFor.item;
                 return item5.CompareTo((object) otherItem5, comp);
               case 5:
-                AST.expression.ExpressionForEachExpression index11 = (AST.expression.ExpressionForEachExpression) this;
-                AST.expression.ExpressionForEachExpression index12 = (AST.expression.ExpressionForEachExpression) expression;
-                AST.forEachExpression item6 = index11.item;
-                AST.forEachExpression otherItem6 = index12.item;
+                AST.expression.ExpressionForEachExpression thisForEach = (AST.expression.ExpressionForEachExpression) this;
+                AST.expression.ExpressionForEachExpression otherForEach = (AST.expression.ExpressionForEachExpression) expression;
+                AST.forEachExpression item6 = thisForEach.item;
+                AST.forEachExpression otherItem6 = otherForEach.item;
                 return item6.CompareTo((object) otherItem6, comp);
               case 6:
-                AST.expression.ExpressionSimpleExpression index13 = (AST.expression.ExpressionSimpleExpression) this;
-                AST.expression.ExpressionSimpleExpression index14 = (AST.expression.ExpressionSimpleExpression) expression;
-                AST.simpleExpression item7 = index13.item;
-                AST.simpleExpression otherItem7 = index14.item;
+                AST.expression.ExpressionSimpleExpression thisSimple = (AST.expression.ExpressionSimpleExpression) this;
+                AST.expression.ExpressionSimpleExpression otherSimple = (AST.expression.ExpressionSimpleExpression) expression;
+                AST.simpleExpression item7 = thisSimple.item;
+                AST.simpleExpression otherItem7 = otherSimple.item;
                 return item7.CompareTo((object) otherItem7, comp);
               case 7:
-                AST.expression.ExpressionContinueExpression index15 = (AST.expression.ExpressionContinueExpression) this;
-                AST.expression.ExpressionContinueExpression index16 = (AST.expression.ExpressionContinueExpression) expression;
-                AST.continueExpression item8 = index15.item;
-                AST.continueExpression otherItem8 = index16.item;
+                AST.expression.ExpressionContinueExpression thisContinue = (AST.expression.ExpressionContinueExpression) this;
+                AST.expression.ExpressionContinueExpression otherContinue = (AST.expression.ExpressionContinueExpression) expression;
+                AST.continueExpression item8 = thisContinue.item;
+                AST.continueExpression otherItem8 = otherContinue.item;
                 return item8.CompareTo((object) otherItem8, comp);
               case 8:
-                AST.expression.ExpressionBreakExpression index17 = (AST.expression.ExpressionBreakExpression) this;
-                AST.expression.ExpressionBreakExpression index18 = (AST.expression.ExpressionBreakExpression) expression;
-                AST.breakExpression item9 = index17.item;
-                AST.breakExpression otherItem9 = index18.item;
+                AST.expression.ExpressionBreakExpression thisBreak = (AST.expression.ExpressionBreakExpression) this;
+                AST.expression.ExpressionBreakExpression otherBreak = (AST.expression.ExpressionBreakExpression) expression;
+                AST.breakExpression item9 = thisBreak.item;
+                AST.breakExpression otherItem9 = otherBreak.item;
                 return item9.CompareTo((object) otherItem9, comp);
             }
           }

@@ -177,14 +177,14 @@ namespace Mirilix.FormCalc {
           // A null argument sorts before every value.
           if (obj == null) return 1;
           else {
-            var tag1 = this.Tag;
-            var tag2 = ((expressionList)obj).Tag;
+            var thisTag = this.Tag;
+            var otherTag = ((expressionList)obj).Tag;
             // Only nodes of the same case compare field by field. For ExpressionList, item1
             // decides unless it ties at 0, and only then item2 decides. Nodes of different cases
-            // return tag1 - tag2, so an Expression always sorts before an ExpressionList.
-            return (tag1 == tag2)
+            // return thisTag - otherTag, so an Expression always sorts before an ExpressionList.
+            return (thisTag == otherTag)
               ? this is expressionList.Expression ? ((this is expressionList.Expression thisItem && obj is expressionList.Expression objItem) ? thisItem.item.CompareTo(objItem.item, LanguagePrimitives.GenericComparer) : 0) : ((this is expressionList.ExpressionList thisList && obj is expressionList.ExpressionList objList) ? FSharpOption<int>.Some(thisList.item1.CompareTo(objList.item1, LanguagePrimitives.GenericComparer)) is var matchValue && (matchValue != null && matchValue.Value != 0) ? matchValue.Value : thisList.item2.CompareTo(objList.item2, LanguagePrimitives.GenericComparer) : 0)
-              : tag1 - tag2;
+              : thisTag - otherTag;
           }
         }
       }
@@ -203,13 +203,13 @@ namespace Mirilix.FormCalc {
         } else {
           if (other == null) return 1;
           else {
-            var tag1 = this.Tag;
-            var tag2 = other.Tag;
+            var thisTag = this.Tag;
+            var otherTag = other.Tag;
             // This follows the same order as CompareTo(expressionList), but every child comparison
             // uses the given comparer instead of the generic one.
-            return (tag1 == tag2)
+            return (thisTag == otherTag)
               ? this is expressionList.Expression ? ((this is expressionList.Expression thisItem && other is expressionList.Expression otherItem) ? thisItem.item.CompareTo(otherItem.item, comp) : 0) : ((this is expressionList.ExpressionList thisList && other is expressionList.ExpressionList otherList) ? FSharpOption<int>.Some(thisList.item1.CompareTo(otherList.item1, comp)) is var matchValue && (matchValue != null && matchValue.Value != 0) ? matchValue.Value : thisList.item2.CompareTo(otherList.item2, comp) : 0)
-              : tag1 - tag2;
+              : thisTag - otherTag;
           }
         }
       }
@@ -217,23 +217,23 @@ namespace Mirilix.FormCalc {
         if (this == null) {
           return 0;
         } else {
-          int num = 0;
+          int hashCode = 0;
           if (this is expressionList.Expression thisItem) {
-            num = 0;
+            hashCode = 0;
             // The Expression case starts from seed 0, so the shift terms add nothing and the hash
             // is -1640531527 plus the child's hash. A comparer given here is passed down to every
             // child hash.
-            num = -1640531527 + (thisItem.item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-            return num;
+            hashCode = -1640531527 + (thisItem.item.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+            return hashCode;
           } else {
             var thisList = (expressionList.ExpressionList)this;
             // The ExpressionList case starts from seed 1, so it hashes apart from Expression with
             // the same children. The seed shifts to 64 before item2's hash is added. item2 is
             // mixed in before item1, so swapping the two steps changes every hash of this case.
-            num = 1;
-            num = -1640531527 + (thisList.item2.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (thisList.item1.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-            return num;
+            hashCode = 1;
+            hashCode = -1640531527 + (thisList.item2.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+            hashCode = -1640531527 + (thisList.item1.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+            return hashCode;
           }
         }
       }
@@ -250,11 +250,11 @@ namespace Mirilix.FormCalc {
           if (other == null) {
             return false;
           } else {
-            var tag1 = this.Tag;
-            var tag2 = ((expressionList)other).Tag;
+            var thisTag = this.Tag;
+            var otherTag = ((expressionList)other).Tag;
             // The tags are checked first, so children are compared only when both nodes are the
             // same case.
-            return (tag1 == tag2)
+            return (thisTag == otherTag)
               ? this is expressionList.Expression ? this is expressionList.Expression thisItem && other is expressionList.Expression otherItem ? thisItem.item.Equals(otherItem.item, comp) : false : this is expressionList.ExpressionList thisList && other is expressionList.ExpressionList otherList ? thisList.item1.Equals(otherList.item1, comp) ? thisList.item2.Equals(otherList.item2, comp) : false : false
               : false;
           }
@@ -266,11 +266,11 @@ namespace Mirilix.FormCalc {
         } else {
           if (obj == null) return false;
           else {
-            var tag1 = this.Tag;
-            var tag2 = ((expressionList)obj).Tag;
+            var thisTag = this.Tag;
+            var otherTag = ((expressionList)obj).Tag;
             // This overload calls the children's own Equals without a comparer, unlike
             // Equals(object, IEqualityComparer).
-            return (tag1 == tag2)
+            return (thisTag == otherTag)
               ? this is expressionList.Expression ? this is expressionList.Expression thisItem && obj is expressionList.Expression objItem ? thisItem.item.Equals(objItem.item) : false : this is expressionList.ExpressionList thisList && obj is expressionList.ExpressionList objList ? thisList.item1.Equals(objList.item1) ? thisList.item2.Equals(objList.item2) : false : false
               : false;
           }

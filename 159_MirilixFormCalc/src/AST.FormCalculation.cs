@@ -79,12 +79,12 @@ namespace Mirilix.FormCalc
                 {
                     if (obj != null)
                     {
-                        formCalculation structuralEquatableClosure1 = this;
-                        formCalculation structuralEquatableClosure2 = obj;
+                        formCalculation thisCalculation = this;
+                        formCalculation otherCalculation = obj;
                         IComparer genericComparer = LanguagePrimitives.GenericComparer;
-                        expressionList expressionList = structuralEquatableClosure1.item;
-                        expressionList objB = structuralEquatableClosure2.item;
-                        return expressionList.CompareTo(objB, genericComparer);
+                        expressionList thisList = thisCalculation.item;
+                        expressionList otherList = otherCalculation.item;
+                        return thisList.CompareTo(otherList, genericComparer);
                     }
 
                     return 1;
@@ -112,16 +112,16 @@ namespace Mirilix.FormCalc
             /// </summary>
             public int CompareTo(object obj, IComparer comp)
             {
-                formCalculation structuralEquatableClosure2 = (formCalculation)obj;
+                formCalculation other = (formCalculation)obj;
                 if (this != null)
                 {
                     if ((formCalculation)obj != null)
                     {
-                        formCalculation structuralEquatableClosure3 = this;
-                        formCalculation structuralEquatableClosure4 = structuralEquatableClosure2;
-                        expressionList expressionList = structuralEquatableClosure3.item;
-                        expressionList objB = structuralEquatableClosure4.item;
-                        return expressionList.CompareTo(objB, comp);
+                        formCalculation thisCalculation = this;
+                        formCalculation otherCalculation = other;
+                        expressionList thisList = thisCalculation.item;
+                        expressionList otherList = otherCalculation.item;
+                        return thisList.CompareTo(otherList, comp);
                     }
 
                     return 1;
@@ -139,14 +139,14 @@ namespace Mirilix.FormCalc
             {
                 if (this != null)
                 {
-                    int num = 0;
-                    formCalculation structuralEquatableClosure1 = this;
-                    num = 0;
-                    // With num at 0 the shifted terms add nothing, so the result is the constant
+                    int hashCode = 0;
+                    formCalculation thisCalculation = this;
+                    hashCode = 0;
+                    // With hashCode at 0 the shifted terms add nothing, so the result is the constant
                     // plus the list's hash. For example, a list hash of 5 gives -1640531522.
                     // Overflow wraps because C# arithmetic is unchecked by default.
-                    num = -1640531527 + (structuralEquatableClosure1.item.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-                    return num;
+                    hashCode = -1640531527 + (thisCalculation.item.GetHashCode(comp) + ((hashCode << 6) + (hashCode >> 2)));
+                    return hashCode;
                 }
 
                 return 0;
@@ -166,14 +166,14 @@ namespace Mirilix.FormCalc
             {
                 if (this != null)
                 {
-                    formCalculation structuralEquatableClosure2 = obj as formCalculation;
-                    if (structuralEquatableClosure2 != null)
+                    formCalculation other = obj as formCalculation;
+                    if (other != null)
                     {
-                        formCalculation structuralEquatableClosure3 = this;
-                        formCalculation structuralEquatableClosure4 = structuralEquatableClosure2;
-                        expressionList expressionList = structuralEquatableClosure3.item;
-                        expressionList objB = structuralEquatableClosure4.item;
-                        return expressionList.Equals(objB, comp);
+                        formCalculation thisCalculation = this;
+                        formCalculation otherCalculation = other;
+                        expressionList thisList = thisCalculation.item;
+                        expressionList otherList = otherCalculation.item;
+                        return thisList.Equals(otherList, comp);
                     }
 
                     return false;
@@ -188,9 +188,9 @@ namespace Mirilix.FormCalc
                 {
                     if (obj != null)
                     {
-                        formCalculation structuralEquatableClosure1 = this;
-                        formCalculation structuralEquatableClosure2 = obj;
-                        return structuralEquatableClosure1.item.Equals(structuralEquatableClosure2.item);
+                        formCalculation thisCalculation = this;
+                        formCalculation otherCalculation = obj;
+                        return thisCalculation.item.Equals(otherCalculation.item);
                     }
 
                     return false;
@@ -204,10 +204,10 @@ namespace Mirilix.FormCalc
             /// </summary>
             public sealed override bool Equals(object obj)
             {
-                formCalculation structuralEquatableClosure2 = obj as formCalculation;
-                if (structuralEquatableClosure2 != null)
+                formCalculation other = obj as formCalculation;
+                if (other != null)
                 {
-                    return Equals(structuralEquatableClosure2);
+                    return Equals(other);
                 }
 
                 return false;

@@ -460,13 +460,13 @@ namespace Mirilix.FormCalc
                 if (literals.Length != 2)
                     throw new ArgumentException();
 
-                AST.literal lit1 = literals[0];
-                AST.literal lit2 = literals[1];
-                if (lit1.Equals(AST.literal.NullLiteral) || lit2.Equals(AST.literal.NullLiteral))
+                AST.literal dividendLiteral = literals[0];
+                AST.literal divisorLiteral = literals[1];
+                if (dividendLiteral.Equals(AST.literal.NullLiteral) || divisorLiteral.Equals(AST.literal.NullLiteral))
                     return AST.literal.NullLiteral;
 
-                double dividend = SymbolTable.PromoteToDouble(SymbolTable.symbolTable, demandCallback, lit1);
-                double divisor = SymbolTable.PromoteToDouble(SymbolTable.symbolTable, demandCallback, lit2);
+                double dividend = SymbolTable.PromoteToDouble(SymbolTable.symbolTable, demandCallback, dividendLiteral);
+                double divisor = SymbolTable.PromoteToDouble(SymbolTable.symbolTable, demandCallback, divisorLiteral);
                 // The C# remainder takes the sign of the dividend, so Mod(-7, 3) gives -1 and
                 // Mod(7, -3) gives 1. A zero divisor gives NaN, not an exception.
                 return AST.literal.NewNumberLiteral(dividend % divisor);
@@ -483,29 +483,29 @@ namespace Mirilix.FormCalc
             {
                 Func<string, SymbolTable.symbolValue> demandCallback = tupledArg.Item1;
                 FSharpList<AST.literal> literals = tupledArg.Item2;
-                AST.literal num;
+                AST.literal valueLiteral;
                 AST.literal roundTo;
                 // The switch is on the count minus one, so one argument lands in case 0. An empty
                 // list gives -1 and falls to the throwing default.
                 switch (literals.Length - 1)
                 {
                     case 0:
-                        num = literals[0];
+                        valueLiteral = literals[0];
                         // Without a second argument, Round rounds to a whole number.
                         roundTo = AST.literal.NewInteger(0);
                         break;
                     case 1:
-                        num = literals[0];
+                        valueLiteral = literals[0];
                         roundTo = literals[1];
                         break;
                     default:
                         throw new ArgumentException();
                 }
 
-                if (num.Equals(AST.literal.NullLiteral) || roundTo.Equals(AST.literal.NullLiteral))
+                if (valueLiteral.Equals(AST.literal.NullLiteral) || roundTo.Equals(AST.literal.NullLiteral))
                     return AST.literal.NullLiteral;
 
-                double value = SymbolTable.PromoteToDouble(SymbolTable.symbolTable, demandCallback, num);
+                double value = SymbolTable.PromoteToDouble(SymbolTable.symbolTable, demandCallback, valueLiteral);
                 // The digit count goes to Math.Round, which only accepts 0 to 15 and throws
                 // outside that range.
                 int digits = SymbolTable.PromoteToInteger(SymbolTable.symbolTable, demandCallback, roundTo);
@@ -1406,18 +1406,18 @@ namespace Mirilix.FormCalc
             public override AST.literal Invoke(BuiltinArguments tupledArg)
             {
                 FSharpList<AST.literal> lits = tupledArg.Item2;
-                string str;
+                string encodedText;
                 string tag;
                 // The switch is on the count minus one, so one or two arguments are accepted. With
                 // one, URL decoding is used.
                 switch (lits.Length - 1)
                 {
                     case 0:
-                        str = lits[0].ToString();
+                        encodedText = lits[0].ToString();
                         tag = "url";
                         break;
                     case 1:
-                        str = lits[0].ToString();
+                        encodedText = lits[0].ToString();
                         tag = lits[1].ToString();
                         break;
                     default:
@@ -1426,12 +1426,12 @@ namespace Mirilix.FormCalc
 
                 // Tags match case-sensitively, so "URL" is rejected. Any unknown tag throws.
                 if (string.Equals(tag, "url"))
-                    return AST.literal.NewStringLiteral(WebUtility.UrlDecode(str));
+                    return AST.literal.NewStringLiteral(WebUtility.UrlDecode(encodedText));
                 if (string.Equals(tag, "html"))
-                    return AST.literal.NewStringLiteral(WebUtility.HtmlDecode(str));
+                    return AST.literal.NewStringLiteral(WebUtility.HtmlDecode(encodedText));
                 // The xml tag uses the same HTML entity decoding as the html tag.
                 if (string.Equals(tag, "xml"))
-                    return AST.literal.NewStringLiteral(WebUtility.HtmlDecode(str));
+                    return AST.literal.NewStringLiteral(WebUtility.HtmlDecode(encodedText));
 
                 throw new ArgumentException(string.Format("FormCalc Parser is unable to decode to type {0}", tag));
             }
@@ -1590,15 +1590,15 @@ namespace Mirilix.FormCalc
                     return AST.literal.NullLiteral;
 
                 int count = SymbolTable.PromoteToInteger(SymbolTable.symbolTable, demandCallback, countLiteral);
-                string str = text.ToString();
+                string textString = text.ToString();
                 // A count beyond the length returns the original literal unchanged.
-                if (str.Length < count)
+                if (textString.Length < count)
                     return text;
                 if (count <= 0)
                     return AST.literal.NewStringLiteral(string.Empty);
 
                 // The last count characters are taken, so Right("hello", 3) gives "llo".
-                return AST.literal.NewStringLiteral(str.Substring(str.Length - count));
+                return AST.literal.NewStringLiteral(textString.Substring(textString.Length - count));
             }
         }
 
@@ -1674,19 +1674,19 @@ namespace Mirilix.FormCalc
                 if (text.IsNullLiteral || posLiteral.IsNullLiteral || lenLiteral.IsNullLiteral)
                     return AST.literal.NullLiteral;
 
-                string str = text.ToString();
+                string textString = text.ToString();
                 // Empty text gives an empty string whatever the start and length.
-                if (str.Length == 0)
+                if (textString.Length == 0)
                     return AST.literal.NewStringLiteral(string.Empty);
 
                 // A negative length is treated as zero, which gives an empty result.
                 int count = len < 0 ? 0 : len;
                 int startIndex = rw(text, pos);
                 // A length running past the end is cut at the end of the text instead of throwing.
-                if (startIndex + count > str.Length)
-                    return AST.literal.NewStringLiteral(str.Substring(startIndex));
+                if (startIndex + count > textString.Length)
+                    return AST.literal.NewStringLiteral(textString.Substring(startIndex));
 
-                return AST.literal.NewStringLiteral(str.Substring(startIndex, count));
+                return AST.literal.NewStringLiteral(textString.Substring(startIndex, count));
             }
         }
 

@@ -281,8 +281,8 @@ namespace Mirilix.FormCalc
         }
 
         /// <summary>
-        /// Two strings compare as text; any other pair compares as doubles. The names are crossed
-        /// (str1 holds literal2), but the call is still String.Compare(literal1, literal2). It uses
+        /// Two strings compare as text; any other pair compares as doubles. The string call is
+        /// String.Compare(literal1, literal2). It uses
         /// the current culture and is case-sensitive, unlike the en-US number parsing. In the
         /// numeric path a non-numeric string becomes 0.0, so "abc" equals 0 and equals "", and NaN
         /// equals nothing, not even itself.
@@ -291,13 +291,13 @@ namespace Mirilix.FormCalc
         {
             if (literal1 is AST.literal.StringLiteral)
             {
-                var lit1 = (AST.literal.StringLiteral)literal1;
+                var leftLiteral = (AST.literal.StringLiteral)literal1;
                 if (literal2 is AST.literal.StringLiteral)
                 {
-                    var lit2 = (AST.literal.StringLiteral)literal2;
-                    var str1 = lit2.item;
-                    var str2 = lit1.item;
-                    return AST.literal.NewBoolean(String.Compare(str2, str1) == 0);
+                    var rightLiteral = (AST.literal.StringLiteral)literal2;
+                    var rightText = rightLiteral.item;
+                    var leftText = leftLiteral.item;
+                    return AST.literal.NewBoolean(String.Compare(leftText, rightText) == 0);
                 }
             }
 
@@ -321,13 +321,13 @@ namespace Mirilix.FormCalc
         {
             if (literal1 is AST.literal.StringLiteral)
             {
-                var lit1 = (AST.literal.StringLiteral)literal1;
+                var leftLiteral = (AST.literal.StringLiteral)literal1;
                 if (literal2 is AST.literal.StringLiteral)
                 {
-                    var lit2 = (AST.literal.StringLiteral)literal2;
-                    var str1 = lit2.item;
-                    var str2 = lit1.item;
-                    return AST.literal.NewBoolean(String.Compare(str2, str1) != 0);
+                    var rightLiteral = (AST.literal.StringLiteral)literal2;
+                    var rightText = rightLiteral.item;
+                    var leftText = leftLiteral.item;
+                    return AST.literal.NewBoolean(String.Compare(leftText, rightText) != 0);
                 }
             }
             var secondary = literal1;
@@ -348,13 +348,13 @@ namespace Mirilix.FormCalc
         {
             if (literal1 is AST.literal.StringLiteral)
             {
-                var lit1 = (AST.literal.StringLiteral)literal1;
+                var leftLiteral = (AST.literal.StringLiteral)literal1;
                 if (literal2 is AST.literal.StringLiteral)
                 {
-                    var lit2 = (AST.literal.StringLiteral)literal2;
-                    var str1 = lit2.item;
-                    var str2 = lit1.item;
-                    return AST.literal.NewBoolean(String.Compare(str2, str1) <= 0);
+                    var rightLiteral = (AST.literal.StringLiteral)literal2;
+                    var rightText = rightLiteral.item;
+                    var leftText = leftLiteral.item;
+                    return AST.literal.NewBoolean(String.Compare(leftText, rightText) <= 0);
                 }
             }
             var secondary = literal1;
@@ -375,13 +375,13 @@ namespace Mirilix.FormCalc
         {
             if (literal1 is AST.literal.StringLiteral)
             {
-                var lit1 = (AST.literal.StringLiteral)literal1;
+                var leftLiteral = (AST.literal.StringLiteral)literal1;
                 if (literal2 is AST.literal.StringLiteral)
                 {
-                    var lit2 = (AST.literal.StringLiteral)literal2;
-                    var str1 = lit2.item;
-                    var str2 = lit1.item;
-                    return AST.literal.NewBoolean(String.Compare(str2, str1) >= 0);
+                    var rightLiteral = (AST.literal.StringLiteral)literal2;
+                    var rightText = rightLiteral.item;
+                    var leftText = leftLiteral.item;
+                    return AST.literal.NewBoolean(String.Compare(leftText, rightText) >= 0);
                 }
             }
             var secondary = literal1;
@@ -401,13 +401,13 @@ namespace Mirilix.FormCalc
         {
             if (literal1 is AST.literal.StringLiteral)
             {
-                var lit1 = (AST.literal.StringLiteral)literal1;
+                var leftLiteral = (AST.literal.StringLiteral)literal1;
                 if (literal2 is AST.literal.StringLiteral)
                 {
-                    var lit2 = (AST.literal.StringLiteral)literal2;
-                    var str1 = lit2.item;
-                    var str2 = lit1.item;
-                    return AST.literal.NewBoolean(String.Compare(str2, str1) < 0);
+                    var rightLiteral = (AST.literal.StringLiteral)literal2;
+                    var rightText = rightLiteral.item;
+                    var leftText = leftLiteral.item;
+                    return AST.literal.NewBoolean(String.Compare(leftText, rightText) < 0);
                 }
             }
             var secondary = literal1;
@@ -427,13 +427,13 @@ namespace Mirilix.FormCalc
         {
             if (literal1 is AST.literal.StringLiteral)
             {
-                var lit1 = (AST.literal.StringLiteral)literal1;
+                var leftLiteral = (AST.literal.StringLiteral)literal1;
                 if (literal2 is AST.literal.StringLiteral)
                 {
-                    var lit2 = (AST.literal.StringLiteral)literal2;
-                    var str1 = lit2.item;
-                    var str2 = lit1.item;
-                    return AST.literal.NewBoolean(String.Compare(str2, str1) > 0);
+                    var rightLiteral = (AST.literal.StringLiteral)literal2;
+                    var rightText = rightLiteral.item;
+                    var leftText = leftLiteral.item;
+                    return AST.literal.NewBoolean(String.Compare(leftText, rightText) > 0);
                 }
             }
             var secondary = literal1;
@@ -506,24 +506,24 @@ namespace Mirilix.FormCalc
         {
             if(literal is AST.literal.StringLiteral)
             {
-                var literal2 = (AST.literal.StringLiteral)literal;
-                if (double.TryParse(literal2.item, System.Globalization.NumberStyles.Float, EN_US_CULTUREINFO.NumberFormat, out var _))
-                    return AST.literal.NewNumberLiteral(double.Parse(literal2.item, EN_US_CULTUREINFO.NumberFormat) * -1.0);
+                var stringLiteral = (AST.literal.StringLiteral)literal;
+                if (double.TryParse(stringLiteral.item, System.Globalization.NumberStyles.Float, EN_US_CULTUREINFO.NumberFormat, out var _))
+                    return AST.literal.NewNumberLiteral(double.Parse(stringLiteral.item, EN_US_CULTUREINFO.NumberFormat) * -1.0);
             }
             else if (literal is AST.literal.NumberLiteral)
             {
-                var literal2 = (AST.literal.NumberLiteral)literal;
-                return AST.literal.NewNumberLiteral(-literal2.item);
+                var numberLiteral = (AST.literal.NumberLiteral)literal;
+                return AST.literal.NewNumberLiteral(-numberLiteral.item);
             }
             else if (literal is AST.literal.Integer)
             {
-                var literal2 = (AST.literal.Integer)literal;
-                return AST.literal.NewInteger(-literal2.item);
+                var integerLiteral = (AST.literal.Integer)literal;
+                return AST.literal.NewInteger(-integerLiteral.item);
             }
             else if (literal is AST.literal.Boolean)
             {
-                var literal2 = (AST.literal.Boolean)literal;
-                return literal2.item ? AST.literal.NewInteger(-1) : AST.literal.NewInteger(0);
+                var booleanLiteral = (AST.literal.Boolean)literal;
+                return booleanLiteral.item ? AST.literal.NewInteger(-1) : AST.literal.NewInteger(0);
             }
 
             return AST.literal.NewInteger(0);
