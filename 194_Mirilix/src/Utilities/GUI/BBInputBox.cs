@@ -97,13 +97,13 @@ namespace Mirilix.Utilities.GUI
 				Size size = Mirilix.Utilities.GUI.Support.DrawingUtil.MeasureText(this.Font, value, this.labelStatement.Width);
 				// Reserves lines for the wrapped text plus two. Example: a width of 450 in a
 				// 200-wide label with 13-high lines gives (2 + 2) * 13 = 52.
-				int num = (size.Width / this.labelStatement.Width + 2) * size.Height;
+				int requiredHeight = (size.Width / this.labelStatement.Width + 2) * size.Height;
 				// The form only grows here and never shrinks, so a later, shorter statement leaves
 				// the extra height in place.
-				if (this.labelStatement.Height < num)
+				if (this.labelStatement.Height < requiredHeight)
 				{
-					base.Height += num - this.labelStatement.Height;
-					this.labelStatement.Height = num;
+					base.Height += requiredHeight - this.labelStatement.Height;
+					this.labelStatement.Height = requiredHeight;
 				}
 			}
 		}

@@ -315,9 +315,9 @@ namespace Mirilix.Utilities.GUI
 
             // Only a Form owner can be checked for cross-thread access; any other IWin32Window is
             // shown directly on the calling thread.
-            Form owner2 = owner as Form;
-            if (owner2 != null)
-                return ConformDialog(dlg, owner2);
+            Form ownerForm = owner as Form;
+            if (ownerForm != null)
+                return ConformDialog(dlg, ownerForm);
 
             using (dlg)
                 return dlg.ShowDialog(owner);
@@ -615,10 +615,10 @@ namespace Mirilix.Utilities.GUI
         {
             // A zero height, as after an earlier collapse left nothing to measure, falls back to
             // 100 pixels so toggling still opens a usable pane.
-            int num = this.m_txtError.Height;
-            if (num == 0)
+            int paneHeight = this.m_txtError.Height;
+            if (paneHeight == 0)
             {
-                num = 100;
+                paneHeight = 100;
             }
 
             // Collapse and expand are exact inverses: the same height moves between the label and
@@ -627,17 +627,17 @@ namespace Mirilix.Utilities.GUI
             if (this.m_txtError.Visible)
             {
                 this.m_txtError.Hide();
-                this.m_lblText.Height += num;
+                this.m_lblText.Height += paneHeight;
                 this.m_lblText.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-                this.Size = new Size(this.Width, this.Height - num);
+                this.Size = new Size(this.Width, this.Height - paneHeight);
             }
             else
             {
                 // The form grows before the label shrinks and the pane appears, so the pane's
                 // anchored space exists when it becomes visible.
-                this.Size = new Size(this.Width, this.Height + num);
+                this.Size = new Size(this.Width, this.Height + paneHeight);
                 this.m_lblText.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-                this.m_lblText.Height -= num;
+                this.m_lblText.Height -= paneHeight;
                 this.m_txtError.Show();
             }
         }

@@ -226,10 +226,10 @@ namespace Mirilix.Utilities.MediaFoundation
             g.DrawImage(this.icon, this.buttonBounds);
             if (this.IsMuted)
             {
-                int num = FormsUtil.ScaleUIHiRes(4);
+                int crossInset = FormsUtil.ScaleUIHiRes(4);
                 using (Pen pen = new Pen(Color.Red, 2f))
                 {
-                    g.DrawLine(pen, this.buttonBounds.Left + num, this.buttonBounds.Bottom - num, this.buttonBounds.Right - num, this.buttonBounds.Top + num);
+                    g.DrawLine(pen, this.buttonBounds.Left + crossInset, this.buttonBounds.Bottom - crossInset, this.buttonBounds.Right - crossInset, this.buttonBounds.Top + crossInset);
                 }
             }
             if (this.isButtonHovered)
@@ -247,18 +247,18 @@ namespace Mirilix.Utilities.MediaFoundation
                     bar.Height = (int) (this.Level * bar.Height);
                     bar.Y = this.barBounds.Bottom - bar.Height;
                     g.FillRectangle(Brushes.White, bar);
-                    Rectangle rectangle2 = new Rectangle(this.barBounds.X - (VOLUME_THUMB_EXTRA_WIDTH / 2), bar.Top - (VOLUME_THUMB_HEIGHT / 2), this.barBounds.Width + VOLUME_THUMB_EXTRA_WIDTH, VOLUME_THUMB_HEIGHT);
-                    using (Pen pen2 = new Pen(pShadeBrush))
+                    Rectangle thumbRect = new Rectangle(this.barBounds.X - (VOLUME_THUMB_EXTRA_WIDTH / 2), bar.Top - (VOLUME_THUMB_HEIGHT / 2), this.barBounds.Width + VOLUME_THUMB_EXTRA_WIDTH, VOLUME_THUMB_HEIGHT);
+                    using (Pen shadePen = new Pen(pShadeBrush))
                     {
-                        g.DrawRectangle((this.isBarHovered || this.isDragging) ? ColorUtil.BB_BLUE10_PEN : pen2, rectangle2);
+                        g.DrawRectangle((this.isBarHovered || this.isDragging) ? ColorUtil.BB_BLUE10_PEN : shadePen, thumbRect);
                     }
                     // The fill is moved in by one pixel on the top and left so the outline drawn
                     // above stays visible along those edges.
-                    rectangle2.X++;
-                    rectangle2.Y++;
-                    rectangle2.Width--;
-                    rectangle2.Height--;
-                    g.FillRectangle(Brushes.White, rectangle2);
+                    thumbRect.X++;
+                    thumbRect.Y++;
+                    thumbRect.Width--;
+                    thumbRect.Height--;
+                    g.FillRectangle(Brushes.White, thumbRect);
                 }
                 // While muted, the label shows 0 whatever the stored level is, for example 0.456
                 // shows as 46 when unmuted.

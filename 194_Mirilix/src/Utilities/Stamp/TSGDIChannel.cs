@@ -35,8 +35,8 @@ namespace Mirilix.Utilities.Stamp
             string text = ᑝ.ᐁ("");
             float emSize = (float) pFontSize;
             FontStyle regular = FontStyle.Regular;
-            string str2 = pFontName;
-            if (str2 != null)
+            string fontName = pFontName;
+            if (fontName != null)
             {
                 // The name table is built once, on first use, and then shared by all instances
                 // through the static field.
@@ -59,10 +59,10 @@ namespace Mirilix.Utilities.Stamp
                     dictionary.Add(ᑝ.ᐁ("ᓃᓊᓙᓏᒭᓒᓗᓐᒫᓊᓝᓜ"), 13);
                     fontNameIndexes = dictionary;
                 }
-                int num;
-                if (fontNameIndexes.TryGetValue(str2, out num))
+                int fontIndex;
+                if (fontNameIndexes.TryGetValue(fontName, out fontIndex))
                 {
-                    switch (num)
+                    switch (fontIndex)
                     {
                         case 0:
                             text = ᑝ.ᐁ("ᒬᓘᓞᓛᓒᓎᓛᒉᒷᓎᓠ");
@@ -294,9 +294,9 @@ namespace Mirilix.Utilities.Stamp
             float deltaY = p1.Y - p2.Y;
             float deltaX = p1.X - p2.X;
 
-            PointF temp = PointF.Empty;
-            PointF temp2 = PointF.Empty;
-            PointF temp3 = new PointF((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2);
+            PointF gradientStart = PointF.Empty;
+            PointF gradientEnd = PointF.Empty;
+            PointF midPoint = new PointF((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2);
 
             // If the points share X, the brush spans the full box height at p1.X. The direction
             // follows the order of p1 and p2 in Y. This branch also takes p1 equal to p2, because
@@ -305,26 +305,26 @@ namespace Mirilix.Utilities.Stamp
             {
                 if (p1.Y < p2.Y)
                 {
-                    temp = new PointF(p1.X, 0);
-                    temp2 = new PointF(p1.X, pCommandState.Height);
+                    gradientStart = new PointF(p1.X, 0);
+                    gradientEnd = new PointF(p1.X, pCommandState.Height);
                 }
                 else
                 {
-                    temp = new PointF(p1.X, pCommandState.Height);
-                    temp2 = new PointF(p1.X, 0);
+                    gradientStart = new PointF(p1.X, pCommandState.Height);
+                    gradientEnd = new PointF(p1.X, 0);
                 }
             }
             else if (deltaY == 0)
             {
                 if (p1.X < p2.X)
                 {
-                    temp = new PointF(0, p1.Y);
-                    temp2 = new PointF(pCommandState.Width, p1.Y);
+                    gradientStart = new PointF(0, p1.Y);
+                    gradientEnd = new PointF(pCommandState.Width, p1.Y);
                 }
                 else
                 {
-                    temp = new PointF(pCommandState.Width, p1.Y);
-                    temp2 = new PointF(0, p1.Y);
+                    gradientStart = new PointF(pCommandState.Width, p1.Y);
+                    gradientEnd = new PointF(0, p1.Y);
                 }
             }
             else
@@ -335,17 +335,17 @@ namespace Mirilix.Utilities.Stamp
                 {
                     if (p1.Y < p2.Y)
                     {
-                        temp = new PointF(temp3.X + temp3.Y / m, pCommandState.Height);
-                        temp2 = new PointF(temp3.X - (pCommandState.Height - temp3.Y) / m, 0);
+                        gradientStart = new PointF(midPoint.X + midPoint.Y / m, pCommandState.Height);
+                        gradientEnd = new PointF(midPoint.X - (pCommandState.Height - midPoint.Y) / m, 0);
                     }
                     else
                     {
-                        temp = new PointF(temp3.X - (pCommandState.Height - temp3.Y) / m, 0);
-                        temp2 = new PointF(temp3.X + temp3.Y / m, pCommandState.Height);
+                        gradientStart = new PointF(midPoint.X - (pCommandState.Height - midPoint.Y) / m, 0);
+                        gradientEnd = new PointF(midPoint.X + midPoint.Y / m, pCommandState.Height);
                     }
 
-                    // In this branch c1 and c2 trade places, so the blend runs from c2 at temp to
-                    // c1 at temp2.
+                    // In this branch c1 and c2 trade places, so the blend runs from c2 at gradientStart to
+                    // c1 at gradientEnd.
                     Color colorTemp = c1;
                     c1 = c2;
                     c2 = colorTemp;
@@ -354,30 +354,30 @@ namespace Mirilix.Utilities.Stamp
                 {
                     if (p1.Y < p2.Y)
                     {
-                        temp = new PointF(temp3.X - (pCommandState.Height - temp3.Y) / m, 0);
-                        temp2 = new PointF(temp3.X + temp3.Y / m, pCommandState.Height);
+                        gradientStart = new PointF(midPoint.X - (pCommandState.Height - midPoint.Y) / m, 0);
+                        gradientEnd = new PointF(midPoint.X + midPoint.Y / m, pCommandState.Height);
                     }
                     else
                     {
-                        temp = new PointF(temp3.X + temp3.Y / m, pCommandState.Height);
-                        temp2 = new PointF(temp3.X - (pCommandState.Height - temp3.Y) / m, 0);
+                        gradientStart = new PointF(midPoint.X + midPoint.Y / m, pCommandState.Height);
+                        gradientEnd = new PointF(midPoint.X - (pCommandState.Height - midPoint.Y) / m, 0);
                     }
                 }
             }
 
-            // The brush runs from temp to temp2, one on the top edge (Y 0) and one on the bottom
+            // The brush runs from gradientStart to gradientEnd, one on the top edge (Y 0) and one on the bottom
             // edge (Height) of the box, or from edge to edge along the axis in the vertical and
             // horizontal cases. The blend below keeps the color flat outside p1..p2, so the area
             // beyond each end shows a solid color instead of the brush's default tiling.
-            LinearGradientBrush brush = new LinearGradientBrush(temp, temp2, c1, c2);
+            LinearGradientBrush brush = new LinearGradientBrush(gradientStart, gradientEnd, c1, c2);
 
-            float length1 = (float) (Math.Sqrt( Math.Pow(temp.X - p1.X, 2) + Math.Pow(temp.Y - p1.Y, 2) ));
+            float length1 = (float) (Math.Sqrt( Math.Pow(gradientStart.X - p1.X, 2) + Math.Pow(gradientStart.Y - p1.Y, 2) ));
             float length2 = (float) (Math.Sqrt(Math.Pow(p1.X - p2.X, 2) + Math.Pow(p1.Y - p2.Y, 2)));
-            float length3 = (float) (Math.Sqrt(Math.Pow(temp2.X - p2.X, 2) + Math.Pow(temp2.Y - p2.Y, 2)));
+            float length3 = (float) (Math.Sqrt(Math.Pow(gradientEnd.X - p2.X, 2) + Math.Pow(gradientEnd.Y - p2.Y, 2)));
 
             float totalLength = length1 + length2 + length3;
 
-            // Positions are fractions of temp→p1, p1→p2 and p2→temp2. For example, lengths 10, 30
+            // Positions are fractions of gradientStart→p1, p1→p2 and p2→gradientEnd. For example, lengths 10, 30
             // and 10 give positions 0, 0.2, 0.8 and 1: solid c1 over the first fifth, a fade over
             // the middle, and solid c2 over the last fifth. If p1 equals p2, the middle length is
             // 0 and the two inner positions coincide.
@@ -418,35 +418,35 @@ namespace Mirilix.Utilities.Stamp
         /// <include file='AllDocumentation.doc' path='//Type[@name="TSGDIChannel"]/Method[@name="DrawCurveTo"]/*'/>
         protected internal override void DrawCurveTo(CommandState pCommandState, double pX1, double pY1, double pX2, double pY2, double pX3, double pY3)
         {
-            PointF temp = new PointF((float) pX1, pCommandState.TranslateY((float) pY1));
-            PointF temp2 = new PointF((float) pX2, pCommandState.TranslateY((float) pY2));
-            PointF temp3 = new PointF((float) pX3, pCommandState.TranslateY((float) pY3));
-            pCommandState.GraphicsGraphicsPath.AddBezier(pCommandState.MoveTo, temp, temp2, temp3);
-            pCommandState.MoveTo = temp3;
+            PointF firstControl = new PointF((float) pX1, pCommandState.TranslateY((float) pY1));
+            PointF secondControl = new PointF((float) pX2, pCommandState.TranslateY((float) pY2));
+            PointF endPoint = new PointF((float) pX3, pCommandState.TranslateY((float) pY3));
+            pCommandState.GraphicsGraphicsPath.AddBezier(pCommandState.MoveTo, firstControl, secondControl, endPoint);
+            pCommandState.MoveTo = endPoint;
         }
 
 
         /// <include file='AllDocumentation.doc' path='//Type[@name="TSGDIChannel"]/Method[@name="DrawCurveToB"]/*'/>
         protected internal override void DrawCurveToB(CommandState pCommandState, double pX1, double pY1, double pX3, double pY3)
         {
-            PointF temp = new PointF((float) pX1, pCommandState.TranslateY((float) pY1));
-            PointF temp2 = new PointF((float) pX3, pCommandState.TranslateY((float) pY3));
+            PointF firstControl = new PointF((float) pX1, pCommandState.TranslateY((float) pY1));
+            PointF endPoint = new PointF((float) pX3, pCommandState.TranslateY((float) pY3));
             // Both end handles sit at the end point: the second control point equals the
             // destination.
-            pCommandState.GraphicsGraphicsPath.AddBezier(pCommandState.MoveTo, temp, temp2, temp2);
-            pCommandState.MoveTo = temp2;
+            pCommandState.GraphicsGraphicsPath.AddBezier(pCommandState.MoveTo, firstControl, endPoint, endPoint);
+            pCommandState.MoveTo = endPoint;
         }
 
 
         /// <include file='AllDocumentation.doc' path='//Type[@name="TSGDIChannel"]/Method[@name="DrawCurveToE"]/*'/>
         protected internal override void DrawCurveToE(CommandState pCommandState, double pX2, double pY2, double pX3, double pY3)
         {
-            PointF temp = new PointF((float) pX2, pCommandState.TranslateY((float) pY2));
-            PointF temp2 = new PointF((float) pX3, pCommandState.TranslateY((float) pY3));
+            PointF secondControl = new PointF((float) pX2, pCommandState.TranslateY((float) pY2));
+            PointF endPoint = new PointF((float) pX3, pCommandState.TranslateY((float) pY3));
             // The first control point equals the current point, so the curve leaves it with no
             // start handle.
-            pCommandState.GraphicsGraphicsPath.AddBezier(pCommandState.MoveTo, pCommandState.MoveTo, temp, temp2);
-            pCommandState.MoveTo = temp2;
+            pCommandState.GraphicsGraphicsPath.AddBezier(pCommandState.MoveTo, pCommandState.MoveTo, secondControl, endPoint);
+            pCommandState.MoveTo = endPoint;
         }
 
 
