@@ -282,8 +282,8 @@ namespace Mirilix.Core.XFA.PictureClause
                 return ListModule.Fold(new TranslatePredefined.NullTokenFolder(), string.Empty, pc);
             }
             AST.simplePictureClause.ZeroPictureClause zeroPictureClause = (AST.simplePictureClause.ZeroPictureClause)obj;
-            FSharpList<AST.numToken> pc3 = zeroPictureClause.item;
-            return ListModule.Fold(new TranslatePredefined.ZeroTokenFolder(), string.Empty, pc3);
+            FSharpList<AST.numToken> zeroTokens = zeroPictureClause.item;
+            return ListModule.Fold(new TranslatePredefined.ZeroTokenFolder(), string.Empty, zeroTokens);
         }
 
         /// <summary>
@@ -294,9 +294,9 @@ namespace Mirilix.Core.XFA.PictureClause
         /// </summary>
         public static string translatePredefinedClause(AST.predefinedPictureClause pdpc, string locale, Dictionary<string, Dictionary<string, string>> localeMap)
         {
-            Dictionary<string, string> locale2 = null;
-            bool flag = localeMap.TryGetValue(locale, out locale2);
-            Dictionary<string, string> localeDict = locale2;
+            Dictionary<string, string> localeTable = null;
+            bool flag = localeMap.TryGetValue(locale, out localeTable);
+            Dictionary<string, string> localeDict = localeTable;
             switch (pdpc.Tag)
             {
                 case 0:
@@ -412,48 +412,48 @@ namespace Mirilix.Core.XFA.PictureClause
         {
             AST.localeSpecificPictureClause obj = lpc;
             AST.localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause predefinedPictureClause = (AST.localeSpecificPictureClause.LocaleSpecificPredefinedPictureClause)obj;
-            string locale2 = predefinedPictureClause.item2;
-            locale = locale2;
-            AST.predefinedPictureClause predefinedPictureClause2 = predefinedPictureClause.item1;
-            switch (predefinedPictureClause2.Tag)
+            string clauseLocale = predefinedPictureClause.item2;
+            locale = clauseLocale;
+            AST.predefinedPictureClause predefinedClause = predefinedPictureClause.item1;
+            switch (predefinedClause.Tag)
             {
                 case 0:
                 case 1:
                 case 2:
                 case 3:
                 case 4:
-                    return "date(" + locale2 + "){" + translatePredefinedClause(predefinedPictureClause2, locale, localeMap) + "}";
+                    return "date(" + clauseLocale + "){" + translatePredefinedClause(predefinedClause, locale, localeMap) + "}";
                 case 5:
                 case 6:
                 case 7:
                 case 8:
                 case 9:
-                    return "time(" + locale2 + "){" + translatePredefinedClause(predefinedPictureClause2, locale, localeMap) + "}";
+                    return "time(" + clauseLocale + "){" + translatePredefinedClause(predefinedClause, locale, localeMap) + "}";
                 case 10:
                     // Combined styles emit two sections separated by one space, each tagged with
                     // the same clause locale.
-                    return "date(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateShort, locale, localeMap) + "} time(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeShort, locale, localeMap) + "}";
+                    return "date(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateShort, locale, localeMap) + "} time(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeShort, locale, localeMap) + "}";
                 case 11:
-                    return "date(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateMedium, locale, localeMap) + "} time(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeMedium, locale, localeMap) + "}";
+                    return "date(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateMedium, locale, localeMap) + "} time(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeMedium, locale, localeMap) + "}";
                 case 12:
-                    return "date(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateLong, locale, localeMap) + "} time(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeLong, locale, localeMap) + "}";
+                    return "date(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateLong, locale, localeMap) + "} time(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeLong, locale, localeMap) + "}";
                 case 13:
-                    return "date(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateFull, locale, localeMap) + "} time(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeFull, locale, localeMap) + "}";
+                    return "date(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateFull, locale, localeMap) + "} time(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeFull, locale, localeMap) + "}";
                 case 14:
                     // Tag 14 expands exactly like tag 11, to medium date and medium time.
-                    return "date(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateMedium, locale, localeMap) + "} time(" + locale2 + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeMedium, locale, localeMap) + "}";
+                    return "date(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.DateMedium, locale, localeMap) + "} time(" + clauseLocale + "){" + translatePredefinedClause(AST.predefinedPictureClause.TimeMedium, locale, localeMap) + "}";
                 case 15:
-                    return "num(" + locale2 + "){" + translatePredefinedClause(predefinedPictureClause2, locale, localeMap) + "}";
+                    return "num(" + clauseLocale + "){" + translatePredefinedClause(predefinedClause, locale, localeMap) + "}";
                 case 16:
-                    return "num(" + locale2 + "){" + translatePredefinedClause(predefinedPictureClause2, locale, localeMap) + "}";
+                    return "num(" + clauseLocale + "){" + translatePredefinedClause(predefinedClause, locale, localeMap) + "}";
                 case 17:
-                    return "num(" + locale2 + "){" + translatePredefinedClause(predefinedPictureClause2, locale, localeMap) + "}";
+                    return "num(" + clauseLocale + "){" + translatePredefinedClause(predefinedClause, locale, localeMap) + "}";
                 case 18:
-                    return "num(" + locale2 + "){" + translatePredefinedClause(predefinedPictureClause2, locale, localeMap) + "}";
+                    return "num(" + clauseLocale + "){" + translatePredefinedClause(predefinedClause, locale, localeMap) + "}";
                 // Tags outside 0 to 18 reach translatePredefinedClause, which throws
                 // NotSupportedException.
                 default:
-                    return "date(" + locale2 + "){" + translatePredefinedClause(predefinedPictureClause2, locale, localeMap) + "}";
+                    return "date(" + clauseLocale + "){" + translatePredefinedClause(predefinedClause, locale, localeMap) + "}";
             }
         }
 
@@ -468,26 +468,26 @@ namespace Mirilix.Core.XFA.PictureClause
                 return translateLocalePredefinedClause(lpc, locale, localeMap, null);
             }
             AST.localeSpecificPictureClause.LocaleSpecificSimplePictureClause simplePictureClause = (AST.localeSpecificPictureClause.LocaleSpecificSimplePictureClause)lpc;
-            string item = simplePictureClause.item1;
-            AST.simplePictureClause item2 = simplePictureClause.item2;
+            string localeName = simplePictureClause.item1;
+            AST.simplePictureClause simpleClause = simplePictureClause.item2;
             // Tags 0 to 5 of simplePictureClause are date, time, num, text, null and zero. These
             // must match the order of the type tests in translateSimplePictureClause.
-            switch (item2.Tag)
+            switch (simpleClause.Tag)
             {
                 case 0:
-                    return "date(" + item + "){" + translateSimplePictureClause(item2) + "}";
+                    return "date(" + localeName + "){" + translateSimplePictureClause(simpleClause) + "}";
                 case 1:
-                    return "time(" + item + "){" + translateSimplePictureClause(item2) + "}";
+                    return "time(" + localeName + "){" + translateSimplePictureClause(simpleClause) + "}";
                 case 2:
-                    return "num(" + item + "){" + translateSimplePictureClause(item2) + "}";
+                    return "num(" + localeName + "){" + translateSimplePictureClause(simpleClause) + "}";
                 case 3:
-                    return "text(" + item + "){" + translateSimplePictureClause(item2) + "}";
+                    return "text(" + localeName + "){" + translateSimplePictureClause(simpleClause) + "}";
                 case 4:
-                    return "null(" + item + "){" + translateSimplePictureClause(item2) + "}";
+                    return "null(" + localeName + "){" + translateSimplePictureClause(simpleClause) + "}";
                 case 5:
-                    return "zero(" + item + "){" + translateSimplePictureClause(item2) + "}";
+                    return "zero(" + localeName + "){" + translateSimplePictureClause(simpleClause) + "}";
                 default:
-                    return "date(" + item + "){" + translateSimplePictureClause(item2) + "}";
+                    return "date(" + localeName + "){" + translateSimplePictureClause(simpleClause) + "}";
             }
         }
 
@@ -529,14 +529,14 @@ namespace Mirilix.Core.XFA.PictureClause
             if (item is AST.simpleCompoundPictureClausePart.TimeCompoundPictureClause)
             {
                 AST.simpleCompoundPictureClausePart.TimeCompoundPictureClause timeCompoundPictureClause = (AST.simpleCompoundPictureClausePart.TimeCompoundPictureClause)item;
-                FSharpList<AST.timeToken> pc = timeCompoundPictureClause.item;
-                return "time{" + translateTime(pc) + "}";
+                FSharpList<AST.timeToken> timeTokens = timeCompoundPictureClause.item;
+                return "time{" + translateTime(timeTokens) + "}";
             }
             // Any part that is not a time part is cast as a date part. A new part kind would throw
             // InvalidCastException here.
             AST.simpleCompoundPictureClausePart.DateCompoundPictureClause dateCompoundPictureClause = (AST.simpleCompoundPictureClausePart.DateCompoundPictureClause)item;
-            FSharpList<AST.dateToken> pc2 = dateCompoundPictureClause.item;
-            return "date{" + translateDate(pc2) + "}";
+            FSharpList<AST.dateToken> dateTokens = dateCompoundPictureClause.item;
+            return "date{" + translateDate(dateTokens) + "}";
         }
 
         /// <summary>
@@ -669,15 +669,15 @@ namespace Mirilix.Core.XFA.PictureClause
                     return pc;
                 case 3:
                     AST.pictureClause.LocaleSpecificCompoundPictureClause compoundPictureClause = (AST.pictureClause.LocaleSpecificCompoundPictureClause)obj;
-                    FSharpList<AST.simpleLocaleSpecificCompoundPictureClause> pc2 = compoundPictureClause.item;
+                    FSharpList<AST.simpleLocaleSpecificCompoundPictureClause> compoundParts = compoundPictureClause.item;
                     // Compound parts are concatenated with no separator, so any spacing between
                     // parts has to come from literal parts in the list. The joined text is then
                     // parsed back into a clause.
-                    return Parser.test(Parser.pictureClause, ListModule.Fold(new TranslatePredefined.LocaleCompoundClauseFolder(locale, localeMap), string.Empty, pc2));
+                    return Parser.test(Parser.pictureClause, ListModule.Fold(new TranslatePredefined.LocaleCompoundClauseFolder(locale, localeMap), string.Empty, compoundParts));
                 case 4:
                     AST.pictureClause.AlternatePictureClause alternatePictureClause = (AST.pictureClause.AlternatePictureClause)obj;
-                    FSharpList<AST.simpleAlternatePictureClause> pc3 = alternatePictureClause.item;
-                    string combined = ListModule.Fold(new TranslatePredefined.AlternateClauseFolder(locale, localeMap), string.Empty, pc3);
+                    FSharpList<AST.simpleAlternatePictureClause> alternativeClauses = alternatePictureClause.item;
+                    string combined = ListModule.Fold(new TranslatePredefined.AlternateClauseFolder(locale, localeMap), string.Empty, alternativeClauses);
                     // The fold prefixes every alternative with "|", so the combined text always
                     // starts with one separator. For two alternatives A and B it yields "|A|B",
                     // and this line strips the leading "|" to give "A|B" before parsing again. An
