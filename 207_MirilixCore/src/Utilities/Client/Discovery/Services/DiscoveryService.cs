@@ -103,9 +103,9 @@ namespace Mirilix.Core.Utilities.Client.Discovery.Services
                     {
                         File.Delete(_path);
                     }
-                    catch (Exception ex2)
+                    catch (Exception deleteEx)
                     {
-                        _logger?.Err(nameof(DiscoveryService), "error deleting invalid cache", ex2);
+                        _logger?.Err(nameof(DiscoveryService), "error deleting invalid cache", deleteEx);
                     }
                 }
             }
