@@ -110,12 +110,12 @@ namespace Mirilix.WelvoDor
                 // nothing was copied.
                 result = U3DHelper.Copy3DToClipboard();
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
                 // Errors are recorded in analytics and the log, then reported as false and never
                 // rethrown.
-                _analytics?.HandledException(ex2, "Error copying 3D clipboard PDF from Revit");
-                PushbuttonPub.log.Err("ThreeD2ClipboardCommand.Copy3DToClipboard", null, ex2);
+                _analytics?.HandledException(ex, "Error copying 3D clipboard PDF from Revit");
+                PushbuttonPub.log.Err("ThreeD2ClipboardCommand.Copy3DToClipboard", null, ex);
                 result = false;
             }
 

@@ -240,11 +240,11 @@ namespace Mirilix.WelvoDor
                     return progressExport.Export();
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                _analytics?.HandledException(ex2, "Error creating 3D PDF from Revit");
+                _analytics?.HandledException(ex, "Error creating 3D PDF from Revit");
 
-                PushbuttonPub.log.Err("ThreeD2PDFCommand.GeneratePDFFile", null, ex2);
+                PushbuttonPub.log.Err("ThreeD2PDFCommand.GeneratePDFFile", null, ex);
                 result = false;
             }
 

@@ -140,10 +140,10 @@ namespace Mirilix.WelvoDor
                     return;
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                _analytics?.HandledException(ex2, "Error creating 3D U3D from Revit");
-                PushbuttonPub.log.Err("ThreeD2U3DCommand.GenerateU3DFile", null, ex2);
+                _analytics?.HandledException(ex, "Error creating 3D U3D from Revit");
+                PushbuttonPub.log.Err("ThreeD2U3DCommand.GenerateU3DFile", null, ex);
                 throw;
             }
 
