@@ -57,13 +57,13 @@ namespace Mirilix.Office.Library
             // Substring match, since the application may add text around the caption it was given;
             // returning true continues enumeration.
             if (windowTextBuilder.ToString().IndexOf(CAPTION) == -1) return true;
-            IntPtr intPtr1 = hwnd; 
+            IntPtr hwndAncestor = hwnd; 
             // GetParent returns zero at the top-level window, so the loop stops with hwnd holding
             // the outermost ancestor.
-            while (intPtr1 != IntPtr.Zero)
+            while (hwndAncestor != IntPtr.Zero)
             {
-                hwnd = intPtr1;
-                intPtr1 = User32.GetParent(intPtr1);
+                hwnd = hwndAncestor;
+                hwndAncestor = User32.GetParent(hwndAncestor);
             }
             lParam = hwnd;
             return false;
