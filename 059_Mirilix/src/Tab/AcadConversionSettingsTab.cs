@@ -181,8 +181,8 @@ namespace Mirilix.Tab
 			// "String[]" and List<string> gives "List`1", so the check splits them.
 			if (obj.GetType().Name.Contains("String"))
 			{
-				string[] array = (string[])(object)m_oPlugin.GlobalConversionSettings.Get("ImageResolutionList");
-				foreach (string text in array)
+				string[] resolutions = (string[])m_oPlugin.GlobalConversionSettings.Get("ImageResolutionList");
+				foreach (string text in resolutions)
 				{
 					comboBoxRasterImageQuality.Items.Add(text);
 					if (text.Trim() == resolution)
@@ -193,7 +193,7 @@ namespace Mirilix.Tab
 			}
 			else
 			{
-				List<string> list = (List<string>)(object)m_oPlugin.GlobalConversionSettings.Get("ImageResolutionList");
+				List<string> list = (List<string>)m_oPlugin.GlobalConversionSettings.Get("ImageResolutionList");
 				foreach (string item in list)
 				{
 					comboBoxRasterImageQuality.Items.Add(item);
@@ -212,8 +212,8 @@ namespace Mirilix.Tab
 			UpdateDisplayForUnsupportedFeatures();
 			// Keeps the logo's aspect ratio. For example, a 400x100 image in a 200-pixel-wide box
 			// gets a height of 50.
-			float num = (float)pictureBoxGraphic.Image.Height / (float)pictureBoxGraphic.Image.Width;
-			pictureBoxGraphic.Height = (int)((float)pictureBoxGraphic.Width * num);
+			float aspectRatio = (float)pictureBoxGraphic.Image.Height / (float)pictureBoxGraphic.Image.Width;
+			pictureBoxGraphic.Height = (int)((float)pictureBoxGraphic.Width * aspectRatio);
 			m_bLoadingSettings = true;
 			PushbuttonPub.log.Log("Tab.AcadConversionSettingsTab.LoadSettings()", "Loading...");
 			checkBoxHLinks.Checked = m_oPlugin.GlobalConversionSettings.GetBool(TRANS_HLINKS);
