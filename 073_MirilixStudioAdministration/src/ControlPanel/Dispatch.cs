@@ -171,9 +171,9 @@ namespace Mirilix.Studio.Administration.ControlPanel
 						// attempted before the completed ones.
 						command.UnExecute();
 					}
-					catch (Exception ex2)
+					catch (Exception undoEx)
 					{
-						TriggerOnErrorEventHandler(ex2.ToString());
+						TriggerOnErrorEventHandler(undoEx.ToString());
 					}
 
 					while (stack.Count > 0)
@@ -187,9 +187,9 @@ namespace Mirilix.Studio.Administration.ControlPanel
 							c.UnExecute();
 							TriggerOnDecrement();
 						}
-						catch (Exception ex2)
+						catch (Exception undoEx)
 						{
-							TriggerOnErrorEventHandler(ex2.ToString());
+							TriggerOnErrorEventHandler(undoEx.ToString());
 						}
 					}
 
