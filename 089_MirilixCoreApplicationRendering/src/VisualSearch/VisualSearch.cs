@@ -819,15 +819,15 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                     {
                         for (int ox = 0; keepGoing && ox < tHeight; ox++)
                         {
-                            int index1 = sx + oy;
-                            int index2 = sy + ox;
+                            int searchX = sx + oy;
+                            int searchY = sy + ox;
 
-                            byte t1 = pSearch[index1, index2];
-                            byte t2 = pTemplate[oy, ox];
+                            byte searchPixel = pSearch[searchX, searchY];
+                            byte templatePixel = pTemplate[oy, ox];
 
-                            detail += t1;
+                            detail += searchPixel;
 
-                            int dif = Math.Abs(t1 - t2);
+                            int dif = Math.Abs(searchPixel - templatePixel);
 
                             total += dif;
                             // Stops summing as soon as the running difference passes the

@@ -194,7 +194,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
             double mean = 0.0d;
 
             double denumm = 0.0d;
-            double num = 0.0d;
+            double weightedSum = 0.0d;
 
             if (minIndex > maxIndex)
             {
@@ -210,14 +210,14 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
             {
                 // Levels are weighted as i + 1 and 1 is subtracted afterwards; for counts {0:1,
                 // 2:1} this gives (1 + 3) / 2 - 1 = 1.
-                num += ((double)HistogramValues[i] * (i + 1));
+                weightedSum += ((double)HistogramValues[i] * (i + 1));
                 denumm += HistogramValues[i];
             }
 
             // An empty range gives a mean of 0 instead of dividing by zero.
             if (denumm > EPSILON)
             {
-                mean = num / denumm;
+                mean = weightedSum / denumm;
                 mean -= 1.0d;
             }
 

@@ -921,14 +921,14 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
 
                 int remaining = 0;
                 fixed (byte* pInput = Data, pOutput = outputImage.Data)
-                fixed (int* pLeft = Left, pTableX2 = tableX,  pTableY2 = tableY)
+                fixed (int* pLeft = Left, pTableX = tableX,  pTableY = tableY)
                 {
                     for (int i = 0; i < width; i++)
                     {
                         // The fractional remainder carries over to the next column so the widths
                         // add up without drift. For example, with a scale of 1.5 (384) the widths
                         // alternate 1, 2, 1, 2.
-                        int tableXValue = pTableX2[i + 1] - pTableX2[i] + remaining;
+                        int tableXValue = pTableX[i + 1] - pTableX[i] + remaining;
                         pLeft[i] = tableXValue >> 8;
                         remaining = tableXValue & 0xFF;
                     }
@@ -937,18 +937,18 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                     {
                         byte* pRow = pInput + RowsIndexes[ky];
                         byte* pOut = pOutput + outputImage.RowsIndexes[ky];
-                        int yy = *(pTableY2 + ky);
+                        int yy = *(pTableY + ky);
                         if (reversed)
                         {
                             long position = 0;
                             position = (yy >> 8) - imin;
                             for (int x = 0; x < width; x++)
                             {
-                                int num = pLeft[x];
-                                num *= -1;
+                                int repeatCount = pLeft[x];
+                                repeatCount *= -1;
                                 // With a negative scale, widths come out negative and are negated.
                                 // Writing stops at position 0.
-                                for (; num != 0 && position >= 0; num--)
+                                for (; repeatCount != 0 && position >= 0; repeatCount--)
                                 {
                                     pOut[position--] = pRow[x];
                                 }
@@ -962,7 +962,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                             {
                                 // Writing stops at Length so that shifted rows cannot run past the
                                 // output row.
-                                for (long num = pLeft[x]; num != 0 && position < Length; num--)
+                                for (long repeatCount = pLeft[x]; repeatCount != 0 && position < Length; repeatCount--)
                                 {
                                     *(pOut + position++) = pRow[x];
                                 }
