@@ -23,19 +23,19 @@ namespace Mirilix.Studio
             {
                 string email = CCommands.GetString(base.Data, "email", string.Empty).Trim();
                 string password = CCommands.GetString(base.Data, "password", string.Empty);
-                string str3 = CCommands.GetString(base.Data, "email-default-name", string.Empty);
+                string defaultName = CCommands.GetString(base.Data, "email-default-name", string.Empty);
                 bool showEmailAddress = CCommands.GetBool(base.Data, "email-show", false);
                 string language = CCommands.GetString(base.Data, "lang", "en");
                 CCommands.GetDouble(base.Data, "lat", 1.0);
                 string userAgent = CCommands.GetString(base.Data, "user-agent", "");
-                args = new string[] { "email", email, "email-default-name", str3, "email-show", showEmailAddress.ToString(), "lang", language };
+                args = new string[] { "email", email, "email-default-name", defaultName, "email-show", showEmailAddress.ToString(), "lang", language };
                 StudioOperationParams<CreateAccountRequest> p = new StudioOperationParams<CreateAccountRequest>
                 {
                     Request = new CreateAccountRequest
                     {
                         Email = email,
                         Password = password,
-                        DefaultName = str3,
+                        DefaultName = defaultName,
                         ShowEmail = showEmailAddress,
                         Language = language
                     },

@@ -28,7 +28,7 @@ namespace Mirilix.Studio
 		{
 			// Result code for the log; zero means success, and it stays zero unless the login
 			// operation or the exception handler sets it.
-			int num = 0;
+			int resultCode = 0;
 			string errorMessage = null;
 			string[] pos = null;
 
@@ -51,9 +51,9 @@ namespace Mirilix.Studio
 					},
 					UserAgent = pPlatt
 				};
-				var op = StudioUtilities.ExecuteOperationWithParams<StudioOperationLogin, StudioOperationParams<LoginRequest>>(loginRequest, out num) as BasicStudioResponse<LoginResponse>;
+				var op = StudioUtilities.ExecuteOperationWithParams<StudioOperationLogin, StudioOperationParams<LoginRequest>>(loginRequest, out resultCode) as BasicStudioResponse<LoginResponse>;
 
-				if (num == 0 && op != null)
+				if (resultCode == 0 && op != null)
 				{
 
 					//Log out any old sessions for this username
@@ -113,9 +113,9 @@ namespace Mirilix.Studio
 				}
 				else
 				{
-					errorMessage = CErrorCodes.Lookup(num);
-					errorMessage = StudioUtilities.GetErrorMessage(num, errorMessage, "Not Documented");
-					Server.Send(EndPoint, "LoginResponse", new[] { "Code", num.ToString(), "Message", errorMessage });
+					errorMessage = CErrorCodes.Lookup(resultCode);
+					errorMessage = StudioUtilities.GetErrorMessage(resultCode, errorMessage, "Not Documented");
+					Server.Send(EndPoint, "LoginResponse", new[] { "Code", resultCode.ToString(), "Message", errorMessage });
 				}
 			}
 			catch (Exception ex)
@@ -123,11 +123,11 @@ namespace Mirilix.Studio
 				errorMessage = string.Format("Login Failed. Exception={0}", ex);
 				// On an exception no reply is sent to the client; only the log records this code
 				// and the exception text.
-				num = 99998;
+				resultCode = 99998;
 			}
 			finally
 			{
-				Log("Login", num, errorMessage, pos);
+				Log("Login", resultCode, errorMessage, pos);
 			}
 		}
 	}

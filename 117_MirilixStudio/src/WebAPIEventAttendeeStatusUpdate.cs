@@ -18,9 +18,9 @@ namespace Mirilix.Studio
 
         protected override void ExecuteInternal()
         {
-            var num = -1;
+            var resultCode = -1;
             string errorMessage = null;
-            string[] strArray = null;
+            string[] logParameters = null;
             try
             {
                 var userid = CCommands.GetString(Data, StringEncryptor.ᐁ("ᒶᓎᓜᓜᓊᓐᓎ"), string.Empty);
@@ -56,11 +56,11 @@ namespace Mirilix.Studio
             catch (Exception exception)
             {
                 errorMessage = string.Format(StringEncryptor.ᐁ("ᒪᓗᒉᓞᓗᓔᓗᓘᓠᓗᒉᓎᓛᓛᓘᓛᒉᓑᓊᓜᒉᓘᓌᓌᓞᓛᓎᓍᒣᒉᓤᒙᓦ"), exception);
-                num = 99998;
+                resultCode = 99998;
             }
             finally
             {
-                this.Log(StringEncryptor.ᐁ("ᒼᓎᓝᒉᒪᓝᓝᓎᓗᓍᓎᓎᒉᒼᓝᓊᓝᓞᓜ"), num, errorMessage, strArray);
+                this.Log(StringEncryptor.ᐁ("ᒼᓎᓝᒉᒪᓝᓝᓎᓗᓍᓎᓎᒉᒼᓝᓊᓝᓞᓜ"), resultCode, errorMessage, logParameters);
             }
         }
     }

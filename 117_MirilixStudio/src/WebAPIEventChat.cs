@@ -17,7 +17,7 @@ namespace Mirilix.Studio
 
         protected override void ExecuteInternal()
         {
-            var num = -1;
+            var resultCode = -1;
             string errorMessage = null;
             var list = new List<string>();
             try
@@ -31,16 +31,16 @@ namespace Mirilix.Studio
                     var endPoint = Encoder.ParseEndPoint(user.EndPoint);
                     Server.Send(endPoint, StringEncryptor.ᐁ("ᒮᒬ"), Data);
                 }
-                num = 0;
+                resultCode = 0;
             }
             catch (Exception exception)
             {
                 errorMessage = string.Format(StringEncryptor.ᐁ("ᒪᓗᒉᓞᓗᓔᓗᓘᓠᓗᒉᓎᓛᓛᓘᓛᒉᓑᓊᓜᒉᓘᓌᓌᓞᓛᓎᓍᒣᒉᓤᒙᓦ"), exception);
-                num = 99998;
+                resultCode = 99998;
             }
             finally
             {
-                this.Log(StringEncryptor.ᐁ("ᓀᓎᓋᒬᓑᓊᓝᒮᓟᓎᓗᓝ"), num, errorMessage, list.ToArray());
+                this.Log(StringEncryptor.ᐁ("ᓀᓎᓋᒬᓑᓊᓝᒮᓟᓎᓗᓝ"), resultCode, errorMessage, list.ToArray());
             }
         }
     }

@@ -21,19 +21,19 @@ namespace Mirilix.Studio
             string errorMessage = null;
             try
             {
-                string str;
-                string str2;
+                string userIDText;
+                string sessionIDText;
                 ServerUser finalizingUser;
                 ServerSession session;
                 List<ServerUser> users;
                 int num2;
                 int sessionID;
                 int userID;
-                str = Data[StringEncryptor.ᐁ("ᒾᓜᓎᓛᒲᒭ")];
-                str2 = Data[StringEncryptor.ᐁ("ᒼᓎᓜᓜᓒᓘᓗᒲᒭ")];
-                if (!int.TryParse(str2, out sessionID) || !int.TryParse(str, out userID))
+                userIDText = Data[StringEncryptor.ᐁ("ᒾᓜᓎᓛᒲᒭ")];
+                sessionIDText = Data[StringEncryptor.ᐁ("ᒼᓎᓜᓜᓒᓘᓗᒲᒭ")];
+                if (!int.TryParse(sessionIDText, out sessionID) || !int.TryParse(userIDText, out userID))
                 {
-                    Log(string.Format(StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒣᒉᓀᓎᓋᒪᒹᒲᒮᓟᓎᓗᓝᒾᓙᓍᓊᓝᓎᒪᓝᓝᓎᓗᓍᓎᓎᒪᓌᓌᓎᓜᓜᒉᓌᓘᓞᓕᓍᒉᓗᓘᓝᒉᓙᓊᓛᓜᓎᒉᓒᓝᓜᒉᓙᓊᓛᓊᓖᓎᓝᓎᓛᓜᒣᒉᒼᓎᓜᓜᓒᓘᓗᒲᒭᒣᒉᓤᒙᓦᒕᒉᒾᓜᓎᓛᒲᒭᒣᒉᓤᒚᓦ"), str2, str));
+                    Log(string.Format(StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒣᒉᓀᓎᓋᒪᒹᒲᒮᓟᓎᓗᓝᒾᓙᓍᓊᓝᓎᒪᓝᓝᓎᓗᓍᓎᓎᒪᓌᓌᓎᓜᓜᒉᓌᓘᓞᓕᓍᒉᓗᓘᓝᒉᓙᓊᓛᓜᓎᒉᓒᓝᓜᒉᓙᓊᓛᓊᓖᓎᓝᓎᓛᓜᒣᒉᒼᓎᓜᓜᓒᓘᓗᒲᒭᒣᒉᓤᒙᓦᒕᒉᒾᓜᓎᓛᒲᒭᒣᒉᓤᒚᓦ"), sessionIDText, userIDText));
                 }
                 else
                 {
@@ -53,8 +53,8 @@ namespace Mirilix.Studio
                     }
                     if (finalizingUser != null)
                     {
-                        var endPoint2 = Encoder.ParseEndPoint(finalizingUser.EndPoint);
-                        Server.Send(endPoint2, StringEncryptor.ᐁ("ᒮᒪᒾ"), new string[0]);
+                        var finalizingUserEndPoint = Encoder.ParseEndPoint(finalizingUser.EndPoint);
+                        Server.Send(finalizingUserEndPoint, StringEncryptor.ᐁ("ᒮᒪᒾ"), new string[0]);
                     }
                 }
             }

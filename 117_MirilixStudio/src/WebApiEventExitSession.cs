@@ -17,25 +17,25 @@ namespace Mirilix.Studio
 
         protected override void ExecuteInternal()
         {
-            var num = -1;
+            var resultCode = -1;
             string errorMessage = null;
             try
             {
-                string str;
-                string str2;
+                string sessionIDText;
+                string exitingUserIDText;
                 int exitingUserID;
                 int sessionID;
-                str = Data[StringEncryptor.ᐁ("ᒼᓎᓜᓜᓒᓘᓗᒲᒭ")];
-                str2 = Data[StringEncryptor.ᐁ("ᒾᓜᓎᓛᒲᒭ")];
-                if (!int.TryParse(str2, out exitingUserID) || !int.TryParse(str, out sessionID))
+                sessionIDText = Data[StringEncryptor.ᐁ("ᒼᓎᓜᓜᓒᓘᓗᒲᒭ")];
+                exitingUserIDText = Data[StringEncryptor.ᐁ("ᒾᓜᓎᓛᒲᒭ")];
+                if (!int.TryParse(exitingUserIDText, out exitingUserID) || !int.TryParse(sessionIDText, out sessionID))
                 {
-                    this.Log(string.Format(StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒣᒉᓀᓎᓋᒪᒹᒲᒮᓟᓎᓗᓝᒮᓡᓒᓝᒼᓎᓜᓜᓒᓘᓗᒉᓌᓘᓞᓕᓍᒉᓗᓘᓝᒉᓙᓊᓛᓜᓎᒉᓘᓗᓎᒉᓒᓝᓜᒉᓙᓊᓛᓊᓖᓎᓝᓎᓛᓜᒣᒉᒮᓡᓒᓝᓒᓗᓐᒾᓜᓎᓛᒉᓤᒙᓦᒕᒉᒼᓎᓜᓜᓒᓘᓗᒲᒭᒉᓤᒚᓦ"), str2, str));
+                    this.Log(string.Format(StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒣᒉᓀᓎᓋᒪᒹᒲᒮᓟᓎᓗᓝᒮᓡᓒᓝᒼᓎᓜᓜᓒᓘᓗᒉᓌᓘᓞᓕᓍᒉᓗᓘᓝᒉᓙᓊᓛᓜᓎᒉᓘᓗᓎᒉᓒᓝᓜᒉᓙᓊᓛᓊᓖᓎᓝᓎᓛᓜᒣᒉᒮᓡᓒᓝᓒᓗᓐᒾᓜᓎᓛᒉᓤᒙᓦᒕᒉᒼᓎᓜᓜᓒᓘᓗᒲᒭᒉᓤᒚᓦ"), exitingUserIDText, sessionIDText));
                 }
                 else
                 {
                     var user = Cache.ServerUsers.FirstOrDefault(u => u.UserID == exitingUserID);
                     var session = Cache.ServerSessions.FirstOrDefault(s => s.SessionID == sessionID);
-                    ProcessExitSession(user, session, out num, out errorMessage, StringEncryptor.ᐁ("ᒵᓎᓏᓝᒉᒼᓎᓜᓜᓒᓘᓗ"));
+                    ProcessExitSession(user, session, out resultCode, out errorMessage, StringEncryptor.ᐁ("ᒵᓎᓏᓝᒉᒼᓎᓜᓜᓒᓘᓗ"));
                     var endPoint = Encoder.ParseEndPoint(user.EndPoint);
                     Server.Send(endPoint, StringEncryptor.ᐁ("ᒮᒶᒼᓂᒷᒬᒻ"), new string[0]);
                 }
@@ -43,11 +43,11 @@ namespace Mirilix.Studio
             catch (Exception exception)
             {
                 errorMessage = string.Format(StringEncryptor.ᐁ("ᒪᓗᒉᓞᓗᓔᓗᓘᓠᓗᒉᓎᓛᓛᓘᓛᒉᓑᓊᓜᒉᓘᓌᓌᓞᓛᓎᓍᒣᒉᓤᒙᓦ"), exception);
-                num = 99998;
+                resultCode = 99998;
             }
             finally
             {
-                this.Log(StringEncryptor.ᐁ("ᒮᓡᓒᓝᒉᒼᓎᓜᓜᓒᓘᓗ"), num, errorMessage, new string[0]);
+                this.Log(StringEncryptor.ᐁ("ᒮᓡᓒᓝᒉᒼᓎᓜᓜᓒᓘᓗ"), resultCode, errorMessage, new string[0]);
             }
         }
     }

@@ -12,32 +12,32 @@ namespace Mirilix.Studio.Collaboration
             pData["command"] = pCommand;
             StringBuilder builder = new StringBuilder();
             builder.Append('{');
-            foreach (string str in pData.Keys)
+            foreach (string key in pData.Keys)
             {
                 if (builder.Length > 1)
                 {
                     builder.Append(',');
                 }
-                string str2 = pData[str];
+                string value = pData[key];
                 builder.Append('"');
-                foreach (char ch in str)
+                foreach (char keyChar in key)
                 {
-                    if (ch == '"' || ch == '\\')
+                    if (keyChar == '"' || keyChar == '\\')
                     {
                         builder.Append('\\');
                     }
-                    builder.Append(ch);
+                    builder.Append(keyChar);
                 }
                 builder.Append('"');
                 builder.Append(':');
                 builder.Append('"');
-                foreach (char ch2 in str2)
+                foreach (char valueChar in value)
                 {
-                    if (ch2 == '"' || ch2 == '\\')
+                    if (valueChar == '"' || valueChar == '\\')
                     {
                         builder.Append('\\');
                     }
-                    builder.Append(ch2);
+                    builder.Append(valueChar);
                 }
                 builder.Append('"');
             }
@@ -50,7 +50,7 @@ namespace Mirilix.Studio.Collaboration
             bool inQuotes = false;
             StringBuilder builder = new StringBuilder();
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            string str = null;
+            string key = null;
             bool escaped = false;
             string pCommand = string.Empty;
             foreach (char ch in Encoding.UTF8.GetString(pBuffer, 0, pBytes))
@@ -98,9 +98,9 @@ namespace Mirilix.Studio.Collaboration
                         }
                         else
                         {
-                            string str2 = builder.ToString();
-                            dictionary[str] = str2;
-                            str = null;
+                            string value = builder.ToString();
+                            dictionary[key] = value;
+                            key = null;
                             builder.Length = 0;
                             if (!dictionary.TryGetValue("command", out pCommand))
                             {
@@ -116,9 +116,9 @@ namespace Mirilix.Studio.Collaboration
                         }
                         else
                         {
-                            string str3 = builder.ToString();
-                            dictionary[str] = str3;
-                            str = null;
+                            string value = builder.ToString();
+                            dictionary[key] = value;
+                            key = null;
                             builder.Length = 0;
                         }
                         break;
@@ -130,8 +130,8 @@ namespace Mirilix.Studio.Collaboration
                         }
                         else
                         {
-                            str = builder.ToString();
-                            if (string.IsNullOrEmpty(str))
+                            key = builder.ToString();
+                            if (string.IsNullOrEmpty(key))
                             {
                                 throw new Exception("Invalid transport JSON key");
                             }
@@ -180,10 +180,10 @@ namespace Mirilix.Studio.Collaboration
                 for (int i = 0; i < pData.Length; i += 2)
                 {
                     string key = pData[i];
-                    string str2 = pData[i + 1];
-                    if (str2 != null)
+                    string value = pData[i + 1];
+                    if (value != null)
                     {
-                        dictionary[key] = str2;
+                        dictionary[key] = value;
                     }
                 }
             }
@@ -200,13 +200,13 @@ namespace Mirilix.Studio.Collaboration
             {
                 throw new ArgumentException("s");
             }
-            string[] strArray = value.Split(new char[] { ':' });
-            if (strArray.Length != 2)
+            string[] parts = value.Split(new char[] { ':' });
+            if (parts.Length != 2)
             {
                 throw new FormatException("s");
             }
-            IPAddress address = IPAddress.Parse(strArray[0]);
-            int port = int.Parse(strArray[1]);
+            IPAddress address = IPAddress.Parse(parts[0]);
+            int port = int.Parse(parts[1]);
             return new IPEndPoint(address, port);
         }
     }
