@@ -711,10 +711,10 @@ namespace FTPClientApp
         // element 0 and is passed on with the paths. Input "«;a;b" yields three entries. The
         // handler receiving OnDownload has to cope with that leading entry and with empty entries
         // from doubled separators.
-        string[] strArray = ((string) e.Data.GetData(DataFormats.Text)).Split(';');
-        if (strArray == null || strArray.Length <= 0 || this.OnDownload == null)
+        string[] droppedPaths = ((string) e.Data.GetData(DataFormats.Text)).Split(';');
+        if (droppedPaths == null || droppedPaths.Length <= 0 || this.OnDownload == null)
           return;
-        this.OnDownload("Download", strArray);
+        this.OnDownload("Download", droppedPaths);
       }
       catch (Exception ex)
       {
@@ -728,10 +728,10 @@ namespace FTPClientApp
       {
         // This mirrors the list-view drop handler, so drops on the tree and on the list reach
         // OnDownload in the same form.
-        string[] strArray = ((string) e.Data.GetData(DataFormats.Text)).Split(';');
-        if (strArray == null || strArray.Length <= 0 || this.OnDownload == null)
+        string[] droppedPaths = ((string) e.Data.GetData(DataFormats.Text)).Split(';');
+        if (droppedPaths == null || droppedPaths.Length <= 0 || this.OnDownload == null)
           return;
-        this.OnDownload("Download", strArray);
+        this.OnDownload("Download", droppedPaths);
       }
       catch (Exception ex)
       {
@@ -772,10 +772,10 @@ namespace FTPClientApp
         // selected item. With items "a" and "b" it is "»;a;b". The marker makes the length at
         // least 1, so the length check below never stops a drag, even with no selection.
         stringBuilder.Append('»');
-        foreach (string str in selectedItemPaths)
+        foreach (string itemPath in selectedItemPaths)
         {
           stringBuilder.Append(';');
-          stringBuilder.Append(str);
+          stringBuilder.Append(itemPath);
         }
         if (stringBuilder.Length <= 0)
           return;
