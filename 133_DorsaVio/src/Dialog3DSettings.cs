@@ -39,11 +39,11 @@ namespace DorsaVio
       int y = 12;
       AddRow("Width (in):", numWidth, ref y);
       AddRow("Height (in):", numHeight, ref y);
-      foreach (NumericUpDown num in new[] { numWidth, numHeight })
+      foreach (NumericUpDown numSize in new[] { numWidth, numHeight })
       {
-        num.DecimalPlaces = 2;
-        num.Minimum = 1;
-        num.Maximum = 200;
+        numSize.DecimalPlaces = 2;
+        numSize.Minimum = 1;
+        numSize.Maximum = 200;
       }
       AddRow("Background:", btnBackground, ref y);
       btnBackground.Click += OnBackgroundClick;
