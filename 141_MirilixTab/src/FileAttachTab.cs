@@ -145,36 +145,36 @@ namespace Mirilix.Tab
             try
             {
                 ANativeDoc doc = m_oPlugin.GetActiveDoc();
-                string[] objArray;
+                string[] attachFields;
                 // An empty path reads the active document's own data; otherwise the data comes
                 // from the named file.
                 if (string.IsNullOrEmpty(pathName))
                 {
                     // With no active document this gives null, and the list stays empty.
-                    objArray = doc?.GetNativeData("Attachs");
+                    attachFields = doc?.GetNativeData("Attachs");
                 }
                 else
                 {
-                    objArray = doc?.GetNativeDataFromFile("Attachs", pathName);
+                    attachFields = doc?.GetNativeDataFromFile("Attachs", pathName);
                 }
 
-                if (null != objArray)
+                if (null != attachFields)
                 {
                     // Five strings per entry, in the order SaveSettings writes them: file name,
                     // path, X, Y, layout. A length that is not a multiple of five ends in an index
                     // exception, which is logged; entries read before it stay in the list.
-                    for (int index = 0; index < objArray.Length; index += 5)
+                    for (int index = 0; index < attachFields.Length; index += 5)
                     {
                         FileAttachment fileAttachment;
                         fileAttachment = (FileAttachment)listView.Items.Add(new FileAttachment());
                         // Slot 0 is ignored; the file name is derived from the path instead.
-                        fileAttachment.Path = (string)objArray[index + 1];
+                        fileAttachment.Path = attachFields[index + 1];
                         fileAttachment.FileName = Path.GetFileName(fileAttachment.Path);
                         // Parsed with the same NFI that SaveSettings formats with. The row's
                         // display text uses the current culture instead.
-                        fileAttachment.X = double.Parse((string)objArray[index + 2], PushbuttonPub.NFI);
-                        fileAttachment.Y = double.Parse((string)objArray[index + 3], PushbuttonPub.NFI);
-                        fileAttachment.Layout = (string)objArray[index + 4];
+                        fileAttachment.X = double.Parse(attachFields[index + 2], PushbuttonPub.NFI);
+                        fileAttachment.Y = double.Parse(attachFields[index + 3], PushbuttonPub.NFI);
+                        fileAttachment.Layout = attachFields[index + 4];
                     }
                 }
             }
