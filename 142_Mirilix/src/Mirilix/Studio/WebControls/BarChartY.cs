@@ -195,8 +195,8 @@ namespace Mirilix.Studio.WebControls
                 // while the month name comes from the current culture.
                 string dayOfWeek = Dates[i].DayOfWeek.ToString();
 
-                string str = dayOfWeek.ToString() + ", " + monthStr + " " + Dates[i].Day + ", " + Dates[i].Year;
-                writer.Write(str);
+                string dateText = dayOfWeek.ToString() + ", " + monthStr + " " + Dates[i].Day + ", " + Dates[i].Year;
+                writer.Write(dateText);
 
                 writer.RenderEndTag();
                 writer.RenderEndTag();
@@ -245,12 +245,12 @@ namespace Mirilix.Studio.WebControls
 
                 writer.RenderBeginTag(HtmlTextWriterTag.Span);
 
-                string str2 = "";
+                string valueText = "";
                 // The fraction is dropped, so 9.9 is shown as 9.
-                str2 = ((int)Values[i]).ToString();
+                valueText = ((int)Values[i]).ToString();
 
                 
-                writer.Write(str2);
+                writer.Write(valueText);
                 writer.RenderEndTag();
                 #endregion
 
