@@ -42,7 +42,7 @@ namespace Mirilix.AcadAddin
 			// default below.
 			RegistryKey key = Registry.CurrentUser.CreateSubKey(PLUGINS_AUTOCAD_SETTINGS_KEY);
 			if (key == null) return;
-			int num = 0;
+			int parsedValue = 0;
 			string value = string.Empty;
 
 			value = (string)key.GetValue("3DWidth", "11.0");
@@ -50,10 +50,10 @@ namespace Mirilix.AcadAddin
 			value = (string)key.GetValue("3DHeight", "8.5");
 			Height = (float)Convert.ToDouble(value, NumberUtil.NFI);
 			value = (string)key.GetValue("3DBackground", "0");
-			int.TryParse(value, out num);
+			int.TryParse(value, out parsedValue);
 			// A stored 0 (or text that fails to parse) means White; any other integer is read as a
 			// packed ARGB value.
-			Background = (num == 0) ? Color.White : Color.FromArgb(num);
+			Background = (parsedValue == 0) ? Color.White : Color.FromArgb(parsedValue);
 			value = (string)key.GetValue("3DRenderMode", "Solid");
 			// IsDefined is case-sensitive while Parse ignores case, so a stored name differing
 			// only in case falls back to Solid.
@@ -62,23 +62,23 @@ namespace Mirilix.AcadAddin
 			else
 				RenderMode = RenderMode3D.RenderModeEnum.Solid;
 			value = (string)key.GetValue("3DLighting", "0");
-			int.TryParse(value, out num);
+			int.TryParse(value, out parsedValue);
 			// The byte cast keeps only the low 8 bits of the stored number; values that are out of
 			// range are not rejected.
-			Lighting = (Lighting3D.Lighting3DEnum)(byte)num;
+			Lighting = (Lighting3D.Lighting3DEnum)(byte)parsedValue;
 			value = (string)key.GetValue("3DViewType", ((int)View3DAddType.StandardAxisViewsWithBothPerspAndParall).ToString());
-			int.TryParse(value, out num);
-			View3DAddType = (View3DAddType)num;
+			int.TryParse(value, out parsedValue);
+			View3DAddType = (View3DAddType)parsedValue;
 			value = (string)key.GetValue("3DLandscape", "1");
-			int.TryParse(value, out num);
+			int.TryParse(value, out parsedValue);
 			// Only exactly 1 counts as true; a missing, unparsable or other value reads as false.
-			Landscape = (num == 1);
+			Landscape = (parsedValue == 1);
 			value = (string)key.GetValue("3DExportPolyLines", "1");
-			int.TryParse(value, out num);
-			ExportPolyLines = (num == 1);
+			int.TryParse(value, out parsedValue);
+			ExportPolyLines = (parsedValue == 1);
 			value = (string)key.GetValue("3DUseAcadID", "1");
-			int.TryParse(value, out num);
-			UseAcadID = (num == 1);
+			int.TryParse(value, out parsedValue);
+			UseAcadID = (parsedValue == 1);
 			key.Close();
 		}
 
