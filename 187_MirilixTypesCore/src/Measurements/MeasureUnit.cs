@@ -573,15 +573,15 @@ namespace Mirilix.Types.Core.Measurements
         /// </summary>
         public override int GetHashCode()
         {
-            var num = 13;
+            var hash = 13;
             for (var i = 0; i < Count; i++)
             {
                 var unit = m_oMeasureUnits[i];
-                num = (num * 397) ^ unit.DisplayUnit.GetHashCode();
-                num = (num * 397) ^ unit.Conversion.GetHashCode();
-                num = (num * 397) ^ unit.Fraction.GetHashCode();
+                hash = (hash * 397) ^ unit.DisplayUnit.GetHashCode();
+                hash = (hash * 397) ^ unit.Conversion.GetHashCode();
+                hash = (hash * 397) ^ unit.Fraction.GetHashCode();
             }
-            return num;
+            return hash;
         }
     }
 }
