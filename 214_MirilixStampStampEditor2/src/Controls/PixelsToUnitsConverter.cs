@@ -21,21 +21,21 @@ namespace Mirilix.Stamp.StampEditor2.Controls
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            double num = (double)value;
+            double pixels = (double)value;
 
             // Pixels, and any other unit value, pass through unchanged.
             switch (m_eUnits)
             {
                 case UnitsEnum.cm:
                     {
-                        return (num / Dpi) * cmPerInch;
+                        return (pixels / Dpi) * cmPerInch;
                     }
                 case UnitsEnum.inches:
                     {
-                        return num / Dpi;
+                        return pixels / Dpi;
                     }
                 default:
-                    return num;
+                    return pixels;
             }
         }
 
@@ -44,19 +44,19 @@ namespace Mirilix.Stamp.StampEditor2.Controls
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            double num = (double)value;
+            double unitValue = (double)value;
             switch (m_eUnits)
             {
                 case UnitsEnum.cm:
                     {
-                        return (num / cmPerInch) * Dpi;
+                        return (unitValue / cmPerInch) * Dpi;
                     }
                 case UnitsEnum.inches:
                     {
-                        return num * Dpi;
+                        return unitValue * Dpi;
                     }
                 default:
-                    return num;
+                    return unitValue;
             }
         }
 
