@@ -1079,11 +1079,11 @@ namespace Mirilix.MireVia
         {
             get 
             {
-                List<string> strArray = new List<string>();
-                strArray.Add("*Current*");
-                strArray.Add("All Pages");
-                strArray.Add("All Pages by Name");
-                return strArray;
+                List<string> whatToPlot = new List<string>();
+                whatToPlot.Add("*Current*");
+                whatToPlot.Add("All Pages");
+                whatToPlot.Add("All Pages by Name");
+                return whatToPlot;
             }
         }
 
@@ -1144,16 +1144,16 @@ namespace Mirilix.MireVia
         {
             get
             {
-                List<string> strArray = new List<string>();
-                 strArray.Add(".doc");
-                strArray.Add(".docx");
-                strArray.Add(".docm");
-                  strArray.Add(".dot");
-                  strArray.Add(".dotx");
-                 strArray.Add(".dotm");
-                  strArray.Add(".rtf");
-                  strArray.Add(".xml");
-                return strArray;
+                List<string> extensions = new List<string>();
+                 extensions.Add(".doc");
+                extensions.Add(".docx");
+                extensions.Add(".docm");
+                  extensions.Add(".dot");
+                  extensions.Add(".dotx");
+                 extensions.Add(".dotm");
+                  extensions.Add(".rtf");
+                  extensions.Add(".xml");
+                return extensions;
                 
             }
         }
@@ -1163,13 +1163,13 @@ namespace Mirilix.MireVia
         {
 	        get 
 	        { 
-                  List<string> strArray = new List<string>();
-                  strArray.Add(CoreLoc.Translated.StrWordDocumentFilter);
-                  strArray.Add(CoreLoc.Translated.StrWordTemplateFilter);
-                  strArray.Add(CoreLoc.Translated.StrRTFFilter);
-                  strArray.Add(CoreLoc.Translated.StrXMLFilter);
-                  strArray.Add(CoreLoc.Translated.StrAllFilesFilter);
-                  return strArray;
+                  List<string> fileTypes = new List<string>();
+                  fileTypes.Add(CoreLoc.Translated.StrWordDocumentFilter);
+                  fileTypes.Add(CoreLoc.Translated.StrWordTemplateFilter);
+                  fileTypes.Add(CoreLoc.Translated.StrRTFFilter);
+                  fileTypes.Add(CoreLoc.Translated.StrXMLFilter);
+                  fileTypes.Add(CoreLoc.Translated.StrAllFilesFilter);
+                  return fileTypes;
             }
         }
         #endregion
