@@ -91,9 +91,9 @@ namespace Mirilix.Studio.Client
                 {
                     _studioWebService.AbortS3SessionDocument(_publicSessionID, DocumentID);
                 }
-                catch (Exception ex2)
+                catch (Exception abortEx)
                 {
-                    PDFUtil.Report.Err(ex2.ToString());
+                    PDFUtil.Report.Err(abortEx.ToString());
                 }
                 // Rethrowing with "throw ex" resets the stack trace to this line.
                 throw ex;
@@ -214,9 +214,9 @@ namespace Mirilix.Studio.Client
                     {
                         _studioWebService.AbortS3SessionDocument(_publicSessionID, DocumentID);
                     }
-                    catch (Exception ex2)
+                    catch (Exception abortEx)
                     {
-                        PDFUtil.Report.Err(ex2.ToString());
+                        PDFUtil.Report.Err(abortEx.ToString());
                     }
                 }
                 if (canceled || StudioManager.Client.Mode == StudioClientMode.OfflineMode)
@@ -240,9 +240,9 @@ namespace Mirilix.Studio.Client
                 {
                     _studioWebService.AbortS3SessionDocument(_publicSessionID, DocumentID);
                 }
-                catch (Exception ex2)
+                catch (Exception abortEx)
                 {
-                    PDFUtil.Report.Err(ex2.ToString());
+                    PDFUtil.Report.Err(abortEx.ToString());
                 }
 
                 throw ex;
@@ -268,9 +268,9 @@ namespace Mirilix.Studio.Client
                 {
                     _studioWebService.AbortS3SessionDocument(_publicSessionID, DocumentID);
                 }
-                catch (Exception ex2)
+                catch (Exception abortEx)
                 {
-                    PDFUtil.Report.Err(ex2.ToString());
+                    PDFUtil.Report.Err(abortEx.ToString());
                 }
 
                 // Any other failure is logged, the document is aborted, and false is returned

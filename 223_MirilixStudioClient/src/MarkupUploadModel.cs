@@ -245,8 +245,8 @@ namespace Mirilix.Studio.Client
 				{
 				}
 			}
-			string localFileName2 = StudioRemoteMarkupResource.GetLocalFileName(m_localServerURL, m_Session.SessionID, UserID.ToString(), resource.MarkupID, resource.MarkupResourceID);
-			using (FileStream fileStream = new FileStream(localFileName2, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+			string newLocalFileName = StudioRemoteMarkupResource.GetLocalFileName(m_localServerURL, m_Session.SessionID, UserID.ToString(), resource.MarkupID, resource.MarkupResourceID);
+			using (FileStream fileStream = new FileStream(newLocalFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
 			{
 				fileStream.Write(blob, 0, blob.Length);
 			}
@@ -272,8 +272,8 @@ namespace Mirilix.Studio.Client
 						}
 					}
 				}
-				string localFileName2 = StudioRemoteMarkup.GetLocalFileName(m_localServerURL, m_Session.SessionID, UserID.ToString(), transaction.MarkupID);
-				using (FileStream fileStream = new FileStream(localFileName2, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+				string newLocalFileName = StudioRemoteMarkup.GetLocalFileName(m_localServerURL, m_Session.SessionID, UserID.ToString(), transaction.MarkupID);
+				using (FileStream fileStream = new FileStream(newLocalFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
 				{
 					fileStream.Write(m_blobArray, 0, m_blobArray.Length);
 				}
@@ -370,12 +370,12 @@ namespace Mirilix.Studio.Client
 					}
 					continue;
 				}
-				Mirilix.Studio.Data.ResponseObjects.MarkupResource markupResource2 = CreateMarkupResource(pDocumentID, pSessionMarkup, pMarkup, ref markup, id);
-				if (markupResource2 != null)
+				Mirilix.Studio.Data.ResponseObjects.MarkupResource newMarkupResource = CreateMarkupResource(pDocumentID, pSessionMarkup, pMarkup, ref markup, id);
+				if (newMarkupResource != null)
 				{
-					markup.MarkupResources.Add(markupResource2);
-					m_MarkupResources.Add(markupResource2);
-					markup.ResourceSize += markupResource2.Size;
+					markup.MarkupResources.Add(newMarkupResource);
+					m_MarkupResources.Add(newMarkupResource);
+					markup.ResourceSize += newMarkupResource.Size;
 				}
 			}
 			return markup;
@@ -408,14 +408,14 @@ namespace Mirilix.Studio.Client
 			}
 			try
 			{
-				byte[] array = PDFUtil.StringToZippedByteArray(value);
-				MemoryStream stream = new MemoryStream(array);
+				byte[] resourceBytes = PDFUtil.StringToZippedByteArray(value);
+				MemoryStream stream = new MemoryStream(resourceBytes);
 				string cRC = Mirilix.Core.Utilities.IO.CRC32.CRCString(stream);
 				StudioRemoteMarkupResource studioRemoteMarkupResource = null;
 				if (pSessionMarkup != null)
 				{
 					studioRemoteMarkupResource = pSessionMarkup.FindRemoteResource(pName);
-					if (studioRemoteMarkupResource != null && studioRemoteMarkupResource.ResourceID > 0 && studioRemoteMarkupResource.CheckResourceUpToDate(array.Length, cRC))
+					if (studioRemoteMarkupResource != null && studioRemoteMarkupResource.ResourceID > 0 && studioRemoteMarkupResource.CheckResourceUpToDate(resourceBytes.Length, cRC))
 					{
 						return null;
 					}
@@ -439,10 +439,10 @@ namespace Mirilix.Studio.Client
 				markupResource.MarkupResourceID = markupResourceID;
 				markupResource.Modified = modifiedTicks;
 				markupResource.Name = pName;
-				markupResource.Size = array.Length;
+				markupResource.Size = resourceBytes.Length;
 				markupResource.UserID = UserID;
 				// Writes under ID -1 so no older file is removed.
-				commitMarkupResource(markupResource, -1, array);
+				commitMarkupResource(markupResource, -1, resourceBytes);
 				return markupResource;
 			}
 			catch (Exception ex)
@@ -455,23 +455,23 @@ namespace Mirilix.Studio.Client
 		private void UploadMarkupResource(Mirilix.Studio.Data.ResponseObjects.MarkupResource resource, Mirilix.Studio.Data.ResponseObjects.Markup transaction)
 		{
 			// Reads the cached file, which also refreshes the resource's CRC and Size.
-			byte[] array = GetResourceBlob(resource);
-			if (array == null)
+			byte[] resourceBlob = GetResourceBlob(resource);
+			if (resourceBlob == null)
 			{
 				return;
 			}
-			MemoryStream stream = new MemoryStream(array);
+			MemoryStream stream = new MemoryStream(resourceBlob);
 			string crc = Mirilix.Core.Utilities.IO.CRC32.CRCString(stream);
 			int oldID = resource.MarkupResourceID;
 			// Uploads only for a resource with no server ID yet or whose server copy does not
 			// have the cached data's size and checksum.
 			StudioRemoteMarkupResource remoteResource = m_SessionMarkup.FindRemoteResource(resource.Name);
-			if (resource.MarkupResourceID <= 0 || remoteResource == null || !remoteResource.CheckResourceUpToDate(array.Length, crc))
+			if (resource.MarkupResourceID <= 0 || remoteResource == null || !remoteResource.CheckResourceUpToDate(resourceBlob.Length, crc))
 			{
 				try
 				{
 					// A negative ID is sent as -1.
-					resource.MarkupResourceID = WebService.UploadMarkupResource(m_Session.SessionID, m_nDocumentID, transaction.MarkupID, array, array.Length, crc, resource.Name, (resource.MarkupResourceID < 0) ? (-1) : resource.MarkupResourceID);
+					resource.MarkupResourceID = WebService.UploadMarkupResource(m_Session.SessionID, m_nDocumentID, transaction.MarkupID, resourceBlob, resourceBlob.Length, crc, resource.Name, (resource.MarkupResourceID < 0) ? (-1) : resource.MarkupResourceID);
 				}
 				catch (StudioException ex)
 				{
@@ -479,8 +479,8 @@ namespace Mirilix.Studio.Client
 				}
 				finally
 				{
-					commitMarkupResource(resource, oldID, array);
-					m_SessionMarkup.AddMarkupResource(resource.MarkupResourceID, array.Length, crc, DateTime.UtcNow, resource.Name);
+					commitMarkupResource(resource, oldID, resourceBlob);
+					m_SessionMarkup.AddMarkupResource(resource.MarkupResourceID, resourceBlob.Length, crc, DateTime.UtcNow, resource.Name);
 				}
 			}
 		}
@@ -516,11 +516,11 @@ namespace Mirilix.Studio.Client
 			byte[] result;
 			try
 			{
-				byte[] array = File.ReadAllBytes(localFileName);
+				byte[] fileBytes = File.ReadAllBytes(localFileName);
 				// The CRC is formatted as eight lowercase hex digits.
 				pResource.CRC = Mirilix.Core.Utilities.IO.CRC32.CalculateCRC(localFileName).ToString("x8");
-				pResource.Size = array.Length;
-				result = array;
+				pResource.Size = fileBytes.Length;
+				result = fileBytes;
 			}
 			catch (FileNotFoundException)
 			{
@@ -544,8 +544,8 @@ namespace Mirilix.Studio.Client
 				{
 					UploadMarkupParams uploadMarkupParams = BuildUploadParams(m_blobArray, m_nDocumentID, m_Session.SessionID, markup, null);
 					double currentKey;
-					int num = WebService.UploadMarkup(uploadMarkupParams, out currentKey);
-					markup.MarkupID = num;
+					int newMarkupID = WebService.UploadMarkup(uploadMarkupParams, out currentKey);
+					markup.MarkupID = newMarkupID;
 					// The server can move the sort key, so its value replaces the local one.
 					markup.SortKey = currentKey;
 					if (markup.MarkupResources != null && markup.MarkupResources.Any())
@@ -554,7 +554,7 @@ namespace Mirilix.Studio.Client
 						{
 							// Resources follow the markup's new ID so their later uploads and
 							// cache files use it.
-							markupResource.MarkupID = num;
+							markupResource.MarkupID = newMarkupID;
 						}
 					}
 					m_SessionMarkup = m_SessionDoc.SessionMarkups.AddMyMarkupOrUpdate(m_tGenericMarkup, m_oldMarkupID);
