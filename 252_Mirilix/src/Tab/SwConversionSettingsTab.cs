@@ -386,15 +386,15 @@ namespace Mirilix.Tab
             // Read in the settings
 
             // General
-            checkBoxHyperlinks.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool("TransferHyperlinks");
-            checkBoxRelativeLinks.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool("TransferHyperlinksRelative");
-            checkBoxFileProperties.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool("TransferFileProperties");
-            checkBoxSheetNameAsPageLabel.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool(TRANSFER_SHEET_AS_PAGE_LABEL);
-            checkBoxViewResultsInPDFReader.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool(OPEN_IN_VIEWER);
+            checkBoxHyperlinks.Checked = m_oPlugin.GlobalConversionSettings.GetBool("TransferHyperlinks");
+            checkBoxRelativeLinks.Checked = m_oPlugin.GlobalConversionSettings.GetBool("TransferHyperlinksRelative");
+            checkBoxFileProperties.Checked = m_oPlugin.GlobalConversionSettings.GetBool("TransferFileProperties");
+            checkBoxSheetNameAsPageLabel.Checked = m_oPlugin.GlobalConversionSettings.GetBool(TRANSFER_SHEET_AS_PAGE_LABEL);
+            checkBoxViewResultsInPDFReader.Checked = m_oPlugin.GlobalConversionSettings.GetBool(OPEN_IN_VIEWER);
 
             // 0 checks the current-sheet button and 1 the all-sheets button; any other value
             // leaves both buttons as they were.
-            int ptoSetting = (int)m_oPlugin.GlobalConversionSettings.GetInt(WHAT_TO_PLOT);
+            int ptoSetting = m_oPlugin.GlobalConversionSettings.GetInt(WHAT_TO_PLOT);
             switch (ptoSetting)
             {
                 case 0:
@@ -407,40 +407,40 @@ namespace Mirilix.Tab
 
             // LineQuality true means draft. Both buttons come from the same value, so exactly one
             // is checked; only the draft state is saved.
-            radioButtonDraft.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool("LineQuality");
-            radioButtonPrint.Checked = !((bool)m_oPlugin.GlobalConversionSettings.GetBool("LineQuality"));
-            checkBoxConvertDraftQualityViews.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool(CONVERT_DRAWING_VIEWS_TO_HIGH_QUALITY);
-            checkBoxPromptForFileName.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool(PROMPT_FILENAME);
-            checkBoxDeleteTemporaryPostscriptFiles.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool("DeleteTargetPs");
-            checkBoxLineMerge.Checked = (bool)m_oPlugin.GlobalConversionSettings.GetBool("LineMergeOn");
+            radioButtonDraft.Checked = m_oPlugin.GlobalConversionSettings.GetBool("LineQuality");
+            radioButtonPrint.Checked = !(m_oPlugin.GlobalConversionSettings.GetBool("LineQuality"));
+            checkBoxConvertDraftQualityViews.Checked = m_oPlugin.GlobalConversionSettings.GetBool(CONVERT_DRAWING_VIEWS_TO_HIGH_QUALITY);
+            checkBoxPromptForFileName.Checked = m_oPlugin.GlobalConversionSettings.GetBool(PROMPT_FILENAME);
+            checkBoxDeleteTemporaryPostscriptFiles.Checked = m_oPlugin.GlobalConversionSettings.GetBool("DeleteTargetPs");
+            checkBoxLineMerge.Checked = m_oPlugin.GlobalConversionSettings.GetBool("LineMergeOn");
 
             // Cleared before refilling so repeated loads don't duplicate entries. The text is
             // emptied so the fallback below can tell whether any entry matched.
             comboBoxRasterImageQuality.Items.Clear();
             comboBoxRasterImageQuality.Text = "";
-            string curImgResDPI = (string)m_oPlugin.GlobalConversionSettings.GetString("ImageResDPI");
+            string curImgResDPI = m_oPlugin.GlobalConversionSettings.GetString("ImageResDPI");
             if (curImgResDPI != null)
                 curImgResDPI = curImgResDPI.Trim();
             string[] res = null;
             // The resolution list may be stored as string[] or List<string>; either one is copied
             // into an array before the combo box is filled.
-            object ob1 = m_oPlugin.GlobalConversionSettings.Get("ImageResolutionList");
-            if (ob1 is string[])
+            object resolutionList = m_oPlugin.GlobalConversionSettings.Get("ImageResolutionList");
+            if (resolutionList is string[])
             {
-                res = (string[])ob1;
+                res = (string[])resolutionList;
             }
-            else if (ob1 is List<string>)
+            else if (resolutionList is List<string>)
             {
-                res = ((List<string>)ob1).ToArray();
+                res = ((List<string>)resolutionList).ToArray();
             }
-            foreach (string str1 in res)
+            foreach (string resolution in res)
             {
-                comboBoxRasterImageQuality.Items.Add(str1);
+                comboBoxRasterImageQuality.Items.Add(resolution);
                 // Both sides are compared trimmed, so surrounding spaces don't prevent a match,
                 // but the untrimmed entry is what gets shown. If several entries match, the last
                 // one wins.
-                if (str1.Trim() == curImgResDPI)
-                    comboBoxRasterImageQuality.Text = str1;
+                if (resolution.Trim() == curImgResDPI)
+                    comboBoxRasterImageQuality.Text = resolution;
             }
             // When no entry matched the stored DPI, the last entry is selected, the same one the
             // advanced dialog picks for a stored "-1". An empty list leaves the text empty.
