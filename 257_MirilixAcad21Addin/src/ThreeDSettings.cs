@@ -111,7 +111,7 @@ namespace Mirilix.Acad21Addin
 			if (key == null)
 				return;
 
-			int num = 0;
+			int parsedValue = 0;
 			string temp = string.Empty;
 
 			temp = (string)key.GetValue("3DWidth", "11.0");
@@ -123,12 +123,12 @@ namespace Mirilix.Acad21Addin
 			this.Height = (float)System.Convert.ToDouble(temp, NumberUtil.NFI);
 
 			temp = (string)key.GetValue("3DBackground", "0");
-			int.TryParse(temp, out num);
+			int.TryParse(temp, out parsedValue);
 
 			// 0 stands for white. Colour.White's ARGB is not 0, so a saved white also loads as
 			// white.
-			this._background = (num == 0)
-				? System.Drawing.Color.White : System.Drawing.Color.FromArgb((int)num);
+			this._background = (parsedValue == 0)
+				? System.Drawing.Color.White : System.Drawing.Color.FromArgb(parsedValue);
 
 			temp = (string)key.GetValue("3DRenderMode", "Solid");
 			// An unknown or renamed mode falls back to Solid. The check is case-sensitive, so the
@@ -146,27 +146,27 @@ namespace Mirilix.Acad21Addin
 			}
 
 			temp = (string)key.GetValue("3DLighting", "0");
-			int.TryParse(temp, out num);
+			int.TryParse(temp, out parsedValue);
 			// Values outside a byte are truncated before the cast; a value that fails to parse
-			// leaves num at 0.
-			this.Lighting = (DradeZa.PDFGraphics3D.Lighting3D.Lighting3DEnum)(byte)num;
+			// leaves parsedValue at 0.
+			this.Lighting = (DradeZa.PDFGraphics3D.Lighting3D.Lighting3DEnum)(byte)parsedValue;
 
 			temp = (string)key.GetValue("3DViewType", ((int)PDFGRAPHICS.View3DAddType.CameraView).ToString());
-			int.TryParse(temp, out num);
+			int.TryParse(temp, out parsedValue);
 			// Not range-checked: any integer is cast to the enum as it stands.
-			this.View3DAddType = (DradeZa.PDFGraphics3D.View3DAddType)num;
+			this.View3DAddType = (DradeZa.PDFGraphics3D.View3DAddType)parsedValue;
 
 			temp = (string)key.GetValue("3DLandscape", "1");
-			int.TryParse(temp, out num);
-			this.Landscape = (num == 1);
+			int.TryParse(temp, out parsedValue);
+			this.Landscape = (parsedValue == 1);
 
 			temp = (string)key.GetValue("3DExportPolyLines", "1");
-			int.TryParse(temp, out num);
-			this.ExportPolyLines = (num == 1);
+			int.TryParse(temp, out parsedValue);
+			this.ExportPolyLines = (parsedValue == 1);
 
 			temp = (string)key.GetValue("3DUseAcadID", "1");
-			int.TryParse(temp, out num);
-			this.UseAcadID = (num == 1);
+			int.TryParse(temp, out parsedValue);
+			this.UseAcadID = (parsedValue == 1);
 
 			key.Close();
 		}
