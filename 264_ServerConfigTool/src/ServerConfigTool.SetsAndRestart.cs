@@ -493,14 +493,14 @@ namespace Server_Config_Tool
     {
       // Only recursive folders can contain another watched folder, so they are collected first as
       // candidate parents.
-      List<ServerConfigData.WatchedDirectoryType> tempList0 = new List<ServerConfigData.WatchedDirectoryType>();
+      List<ServerConfigData.WatchedDirectoryType> recursiveDirs = new List<ServerConfigData.WatchedDirectoryType>();
       foreach (ServerConfigData.WatchedDirectoryType dirConfig in watched.watchedDirs)
       {
         if (dirConfig.recursive)
-          tempList0.Add(dirConfig);
+          recursiveDirs.Add(dirConfig);
       }
 
-      foreach (ServerConfigData.WatchedDirectoryType dirConfigParent in tempList0)
+      foreach (ServerConfigData.WatchedDirectoryType dirConfigParent in recursiveDirs)
       {
         foreach (ServerConfigData.WatchedDirectoryType dirConfigChild in watched.watchedDirs)
         {
