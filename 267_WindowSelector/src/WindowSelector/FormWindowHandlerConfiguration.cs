@@ -1015,8 +1015,8 @@ namespace WindowSelector {
 						// underlined, expanded and becomes the selection. The search then moves
 						// one level down the path. The underline font marks the nodes whose edits
 						// must also reach the stored path.
-						for(int index2=0;index2<actuallSelectedWindow.windows.Count;index2++) {
-								WindowHandlerConfig.windowType potentialChild = actuallSelectedWindow.windows[index2];
+						for(int pathIndex=0;pathIndex<actuallSelectedWindow.windows.Count;pathIndex++) {
+								WindowHandlerConfig.windowType potentialChild = actuallSelectedWindow.windows[pathIndex];
 								if(potentialChild.title == child.title && potentialChild.className == child.className) {
 									currentlySelectedNode = easyRecursionTopLevel;
 									easyRecursionTopLevel.NodeFont = fontChangeable;
