@@ -11,15 +11,12 @@ namespace NavisworksExportBIM.Metadata
 		/// </summary>
 		public override bool Equals(Property x, Property y)
 		{
-			Property property1 = x;
-			Property property2 = y;
-			return (property1.Name.Equals(property2.Name) && property1.Value.Equals(property2.Value) && property1.Unit.Equals(property2.Unit));
+			return (x.Name.Equals(y.Name) && x.Value.Equals(y.Value) && x.Unit.Equals(y.Unit));
 		}
 
 		public override int GetHashCode(Property obj)
 		{
-			Property property = obj;
-			return property.Name.GetHashCode() ^ property.Value.GetHashCode() ^ property.Unit.GetHashCode();
+			return obj.Name.GetHashCode() ^ obj.Value.GetHashCode() ^ obj.Unit.GetHashCode();
 
 		}
 	}
