@@ -123,7 +123,7 @@ namespace DradeZa.Signature
 						foreach (var strCrlUrl in lstCrlUrls)
 						{
 							byte[] crl;
-							var status = RevocationUtil.ProcessCRL(cert, strCrlUrl, out crl);
+							var status = RevocationUtil.ProcessCRL(cert, iChainElement < chain.ChainElements.Count - 1 ? chain.ChainElements[iChainElement + 1].Certificate : cert, strCrlUrl, out crl);
 
 							switch (status)
 							{

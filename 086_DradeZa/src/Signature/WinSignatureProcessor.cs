@@ -486,7 +486,7 @@ namespace DradeZa.Signature
                         foreach (string sCRLUrl in lstCRLUrls)
                         {
                             byte[] oCRL;
-                            var status = RevocationUtil.ProcessCRL(eLeaf, sCRLUrl, out oCRL);
+                            var status = RevocationUtil.ProcessCRL(eLeaf, (nElementIndex < (cert_chain.ChainElements.Count - 1)) ? cert_chain.ChainElements[nElementIndex + 1].Certificate : eLeaf, sCRLUrl, out oCRL);
                             switch (status)
                             {
                                 case RevocationUtil.RevocationStatusEnum.Good:

@@ -74,7 +74,7 @@ namespace DradeZa.Forms.Signature
 
             return pURLs.Count > 0;
         }
-        public static RevocationStatusEnum ProcessCRL(X509Certificate2 pCert, string pURL, out byte[] pCRLData)
+        public static RevocationStatusEnum ProcessCRL(X509Certificate2 pCert, X509Certificate2 pCACert, string pURL, out byte[] pCRLData)
         {
             try
             {
@@ -93,11 +93,11 @@ namespace DradeZa.Forms.Signature
                         if (rawCRLData != null)
                         {
                             pCRLData = rawCRLData;
-                            rawCRLValidStatus = VerifyWithCRL(pCert, rawCRLData);
+                            rawCRLValidStatus = VerifyWithCRL(pCert, pCACert, rawCRLData);
                         }
                         if (deltaData != null)
                         {
-                            deltaCRLValidStatus = VerifyWithCRL(pCert, deltaData);
+                            deltaCRLValidStatus = VerifyWithCRL(pCert, pCACert, deltaData);
                         }
                         if (deltaCRLValidStatus == RevocationStatusEnum.Revoked ||
                             rawCRLValidStatus == RevocationStatusEnum.Revoked)
@@ -118,7 +118,7 @@ namespace DradeZa.Forms.Signature
                 {
                     responseData = ProcessHTTPCRLRequest(pURL);
                     pCRLData = responseData;
-                    return VerifyWithCRL(pCert, responseData);
+                    return VerifyWithCRL(pCert, pCACert, responseData);
                 }
             }
             catch(Exception ex)
@@ -130,12 +130,16 @@ namespace DradeZa.Forms.Signature
             return RevocationStatusEnum.Unknown;
         }
 
-        private static RevocationStatusEnum VerifyWithCRL(X509Certificate2 pCert, byte[] responseData)
+        private static RevocationStatusEnum VerifyWithCRL(X509Certificate2 pCert, X509Certificate2 pCACert, byte[] responseData)
         {
             X509CrlParser crlParser = new X509CrlParser();
             X509Crl crl = crlParser.ReadCrl(responseData);
             X509CertificateParser parser = new X509CertificateParser();
             Org.BouncyCastle.X509.X509Certificate bcCert = parser.ReadCertificate(pCert.RawData);
+            if (!crl.IsSignatureValid(parser.ReadCertificate(pCACert.RawData).GetPublicKey()))
+            {
+                return RevocationStatusEnum.Unknown;
+            }
             if (crl.IsRevoked(bcCert) == true)
             {
                 return RevocationStatusEnum.Revoked;
@@ -298,6 +302,11 @@ namespace DradeZa.Forms.Signature
                 httpResponse.Close();
                 //BouncyCastle OCSP Response is immutable, if we were to wish to sign the response, we would need to make our own, and have it sign ourselves.                               
                 BasicOcspResp basicResponse = new OcspResp(responseData).GetResponseObject() as BasicOcspResp;
+                if (!IsOCSPResponseSignedFor(basicResponse, new X509CertificateParser().ReadCertificate(pCACert.GetRawCertData())))
+                {
+                    PDFUtil.Report.Err("Error Processing OCSP signature");
+                    return RevocationStatusEnum.Unknown;
+                }
                 pResponse = basicResponse.GetEncoded();
                 pCerts = null;
                 var status = basicResponse.Responses[0].GetCertStatus();
@@ -327,6 +336,32 @@ namespace DradeZa.Forms.Signature
                 return RevocationStatusEnum.Unknown;
             }
 
+        }
+
+        private static bool IsOCSPResponseSignedFor(BasicOcspResp basic, Org.BouncyCastle.X509.X509Certificate issuer)
+        {
+            // Signed directly by the issuing CA
+            if (basic.Verify(issuer.GetPublicKey()))
+                return true;
+
+            // Signed by a responder certificate delegated by the issuing CA
+            foreach (var responder in basic.GetCerts())
+            {
+                try
+                {
+                    responder.Verify(issuer.GetPublicKey());
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+
+                var usages = responder.GetExtendedKeyUsage();
+                if (usages != null && usages.Any(p => p.Id == "1.3.6.1.5.5.7.3.9") && responder.IsValidNow && basic.Verify(responder.GetPublicKey()))
+                    return true;
+            }
+
+            return false;
         }
 
         private static byte[] GetOCSPPackage(X509Certificate2 pEndCert, X509Certificate2 pCACert)

@@ -155,7 +155,7 @@ namespace DradeZa.Forms.Signature
             return pURLs.Count > 0;
         }
 
-        public static RevocationStatusEnum ProcessCRL(X509Certificate2 pCert, string pURL, out byte[] pCRLData)
+        public static RevocationStatusEnum ProcessCRL(X509Certificate2 pCert, X509Certificate2 pCACert, string pURL, out byte[] pCRLData)
         {
             try
             {
@@ -178,10 +178,10 @@ namespace DradeZa.Forms.Signature
                         if (crl != null)
                         {
                             pCRLData = crl;
-                            crlVerification = VerifyWithCRL(pCert, crl);
+                            crlVerification = VerifyWithCRL(pCert, pCACert, crl);
                         }
                         if (deltaCrl != null)
-                            deltaVerification = VerifyWithCRL(pCert, deltaCrl);
+                            deltaVerification = VerifyWithCRL(pCert, pCACert, deltaCrl);
 
                         // if either is revoked, result is revoked
                         if (deltaVerification == RevocationStatusEnum.Revoked || crlVerification == RevocationStatusEnum.Revoked)
@@ -199,7 +199,7 @@ namespace DradeZa.Forms.Signature
                 {
                     lRes = ProcessHTTPCRLRequest(pURL);
                     pCRLData = lRes;
-                    return VerifyWithCRL(pCert, lRes);
+                    return VerifyWithCRL(pCert, pCACert, lRes);
                 }
 
             }
@@ -213,12 +213,14 @@ namespace DradeZa.Forms.Signature
             return RevocationStatusEnum.Unknown;
         }
 
-        private static RevocationStatusEnum VerifyWithCRL(X509Certificate2 pCert, byte[] responseData)
+        private static RevocationStatusEnum VerifyWithCRL(X509Certificate2 pCert, X509Certificate2 pCACert, byte[] responseData)
         {
             var crlParser = new X509CrlParser();
             var crl = crlParser.ReadCrl(responseData);
             var certificateParser = new X509CertificateParser();
             var org509 = certificateParser.ReadCertificate(pCert.RawData);
+            if (!crl.IsSignatureValid(certificateParser.ReadCertificate(pCACert.RawData).GetPublicKey()))
+                return RevocationStatusEnum.Unknown;
             var revoked = crl.IsRevoked(org509);
 
             if (revoked)
