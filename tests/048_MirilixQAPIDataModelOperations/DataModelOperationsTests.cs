@@ -239,6 +239,14 @@ namespace Mirilix.Tests.QAPIDataModelOperations
         }
 
         [Fact]
+        public void HeaderTextWithQuotesIsSentEscapedForTheScriptParser()
+        {
+            var o = new ApplyHeaderAndFooterOptions { HeaderTextTopLeft = "The \"Final\" Plan", BatesKey = "A|B" };
+            Assert.Equal("\"The |\"Final|\" Plan\", \"\", \"\", \"\", \"\", \"\", 72, 36, 72, 36, \"Arial\", 8, False, False, False, \"#000000\", False, 0, \"A||B\", \"-\"",
+                o.ToParamString());
+        }
+
+        [Fact]
         public void SaveRefusesToOverwriteWhenAskedToFail()
         {
             string file = Path.GetTempFileName();

@@ -164,15 +164,15 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
 
             StringBuilder options = new StringBuilder();
 
-            // Text values are wrapped in double quotes with nothing escaped, so a double quote
-            // inside a value ends the argument early.
-            options.Append("\"" + this.HeaderTextTopLeft + "\"");
-            options.Append(", \"" + this.HeaderTextTopCenter + "\"");
-            options.Append(", \"" + this.HeaderTextTopRight + "\"");
+            // Text values are wrapped in double quotes, with '|' and '"' escaped as "||" and "|\""
+            // the way the script parser reads them back.
+            options.Append("\"" + Escape(this.HeaderTextTopLeft) + "\"");
+            options.Append(", \"" + Escape(this.HeaderTextTopCenter) + "\"");
+            options.Append(", \"" + Escape(this.HeaderTextTopRight) + "\"");
 
-            options.Append(", \"" + this.FooterTextBottomLeft + "\"");
-            options.Append(", \"" + this.FooterTextBottomCenter + "\"");
-            options.Append(", \"" + this.FooterTextBottomRight + "\"");
+            options.Append(", \"" + Escape(this.FooterTextBottomLeft) + "\"");
+            options.Append(", \"" + Escape(this.FooterTextBottomCenter) + "\"");
+            options.Append(", \"" + Escape(this.FooterTextBottomRight) + "\"");
 
             // Floats are turned into text with the invariant culture, so a margin of 72.5 always
             // prints as "72.5" whatever the current culture.
@@ -181,25 +181,30 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
             options.Append(", " + this.MarginRight.ToString(CultureInfo.InvariantCulture));
             options.Append(", " + this.MarginBottom.ToString(CultureInfo.InvariantCulture));
 
-            options.Append(", \"" + this.Font + "\"");
+            options.Append(", \"" + Escape(this.Font) + "\"");
             options.Append(", " + this.FontSize.ToString(CultureInfo.InvariantCulture));
             // A bool prints as "True" or "False", capitalised, not as lowercase true or false.
             options.Append(", " + this.Bold);
             options.Append(", " + this.Italic);
             options.Append(", " + this.Underline);
-            options.Append(", \"" + this.TextColor + "\"");
+            options.Append(", \"" + Escape(this.TextColor) + "\"");
 
             options.Append(", " + this.FitToContent);
 
             // BatesOffset is an int, so it prints with no decimal point, for example "0".
             options.Append(", " + this.BatesOffset);
-            options.Append(", \"" + this.BatesKey + "\"");
+            options.Append(", \"" + Escape(this.BatesKey) + "\"");
 
-            options.Append(", \"" + this.PageRange + "\"");
+            options.Append(", \"" + Escape(this.PageRange) + "\"");
 
             parameterSettings = options.ToString();
 
             return parameterSettings;
+        }
+
+        private static string Escape(string pText)
+        {
+            return pText == null ? null : pText.Replace("|", "||").Replace("\"", "|\"");
         }
     }
 }
