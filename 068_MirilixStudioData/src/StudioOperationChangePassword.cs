@@ -42,10 +42,10 @@ namespace Mirilix.Studio.Data
                 if (_PasswordComplexity == null)
                 {
                     // The checker is picked from the portal's PasswordComplexity setting. Any
-                    // value other than "Simple" takes the default branch.
+                    // value other than "Complex" takes the default branch.
                     switch (GlobalSettings.PortalSettings.PasswordComplexity)
                     {
-                        case "Simple":
+                        case "Complex":
                             _PasswordComplexity = new ComplexPasswordChecker();
                             break;
                         default:
