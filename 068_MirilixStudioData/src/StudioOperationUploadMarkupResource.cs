@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Data
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
                 throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
-            Markup markup = DbContext.Markups.Where(m => m.MarkupID == Request.MarkupID).FirstOrDefault();
+            Markup markup = DbContext.Markups.Where(m => m.MarkupID == Request.MarkupID && m.SessionID == session.SessionID).FirstOrDefault();
 
             if (markup == null)
                 throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);

@@ -77,7 +77,7 @@ namespace Mirilix.Studio.Data
 
                 DbContext.MarkupResources.Add(markupResource);
 
-                var markup = DbContext.Markups.Where(m => m.MarkupID == metadata.MarkupID).FirstOrDefault();
+                var markup = DbContext.Markups.Where(m => m.MarkupID == metadata.MarkupID && m.SessionID == metadata.SessionID).FirstOrDefault();
 
                 if (markup == null)
                 {

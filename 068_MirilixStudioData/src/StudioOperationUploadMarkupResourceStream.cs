@@ -138,7 +138,7 @@ namespace Mirilix.Studio.Data {
                 };
 
 
-                Markup markup = DbContext.Markups.Where(x => x.MarkupID == Request.MarkupID).FirstOrDefault();
+                Markup markup = DbContext.Markups.Where(x => x.MarkupID == Request.MarkupID && x.SessionID == session.SessionID).FirstOrDefault();
                 if (markup == null) {
                     throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);
                 }

@@ -76,7 +76,7 @@ namespace Mirilix.Tests.StudioData
         private readonly User ann = new User { UserID = 1, Email = "ann@example.com", DefaultName = "Ann" };
         private readonly User bob = new User { UserID = 2, Email = "bob@example.com", DefaultName = "Bob" };
 
-        private static object Run<TOp, TRequest>(TRequest request, MemoryContext context, User user, string work) where TOp : AStudioOperation<TRequest>
+        private static object Run<TOp, TRequest>(TRequest request, MemoryContext context, User user, string work, params object[] args) where TOp : AStudioOperation<TRequest>
         {
             // A pool thread can carry an aborted ambient transaction that Mono's WCF host left behind; the operation's own scope would join it.
             Transaction.Current = null;
@@ -85,7 +85,7 @@ namespace Mirilix.Tests.StudioData
             typeof(AStudioOperation<TRequest>).GetField("_dbContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(op, context);
             try
             {
-                return typeof(TOp).GetMethod(work, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, null);
+                return typeof(TOp).GetMethod(work, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, args);
             }
             catch (TargetInvocationException e)
             {
@@ -612,6 +612,38 @@ namespace Mirilix.Tests.StudioData
 
             Run<StudioOperationMoveMarkup, MoveMarkupRequest>(new MoveMarkupRequest { MarkupID = 4, AfterMarkupID = 3 }, context, ann, "MoveMarkup");
             Assert.Equal(3.5, moved.SortKey);
+        }
+
+        [Fact]
+        public void A_resource_streamed_for_a_markup_of_another_session_is_refused_and_that_markup_keeps_its_counts()
+        {
+            var context = SessionOf(ann);
+            var foreign = MarkupOf(new Document { DocumentID = 30, Session = new Session { SessionID = 8, PublicID = "987-654-321" } }, 5);
+            context.markups.Rows.Add(foreign);
+
+            // The stream's content is read in the work behind a second client check; its new resource is made from the read bytes.
+            Assert.Equal(CErrorCodes.ERROR_C_NOMARKUP, Refusal(() => Run<StudioOperationUploadMarkupResourceStream, UploadMarkupResourceStreamRequest>(new UploadMarkupResourceStreamRequest { PublicSessionID = "123-456-789", DocumentID = 30, MarkupID = 5, MarkupResourceID = -1, Size = 3, Name = "a.png" }, context, ann, "CreateMarkupResource", new byte[] { 1, 2, 3 }, context.sessions.Rows.Single(), ann)));
+            Assert.Equal(CErrorCodes.ERROR_C_NOMARKUP, Refusal(() => Run<StudioOperationUploadMarkupResource, UploadMarkupResourceRequest>(new UploadMarkupResourceRequest { PublicSessionID = "123-456-789", DocumentID = 30, MarkupID = 5, MarkupResourceID = -1, Blob = new byte[] { 1, 2, 3 }, Size = 3, Name = "a.png" }, context, ann, "_Execute")));
+            Assert.Empty(context.resources.Rows);
+            Assert.Equal(0, foreign.ResourceCount);
+            Assert.Equal(0, foreign.ResourcesSize);
+        }
+
+        [Fact]
+        public void A_chunked_resource_upload_started_for_a_markup_of_another_session_adds_nothing_at_its_finalize()
+        {
+            var context = SessionOf(ann);
+            var foreign = MarkupOf(new Document { DocumentID = 30, Session = new Session { SessionID = 8, PublicID = "987-654-321" } }, 5);
+            context.markups.Rows.Add(foreign);
+
+            var key = (string)Run<StudioOperationUploadMarkupResourceStart, UploadMarkupResourceStartRequest>(new UploadMarkupResourceStartRequest { PublicSessionID = "123-456-789", DocumentID = 30, MarkupID = 5, MarkupResourceID = -1, Size = 3, Name = "a.png" }, context, ann, "_Execute");
+            var transfer = new Mirilix.Studio.Data.Core.UploadChunkTransfer(key);
+            var metadata = transfer.GetMetadata<UploadMarkupResourceXml>();
+            transfer.WipeCache();
+            // The finalize reads the upload's metadata and content behind a second client check, then creates the resource from them.
+            Assert.Equal(CErrorCodes.ERROR_C_NOMARKUP, Refusal(() => Run<StudioOperationUploadMarkupResourceFinalize, UploadMarkupResourceFinalizeRequest>(new UploadMarkupResourceFinalizeRequest { UploadKey = key }, context, ann, "_Create", metadata, new byte[] { 1, 2, 3 })));
+            Assert.Equal(0, context.Saves);
+            Assert.Equal(0, foreign.ResourceCount);
         }
 
         [Fact]
