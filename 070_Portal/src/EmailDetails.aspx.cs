@@ -8,9 +8,10 @@ using Mirilix.Studio.Portal;
 public partial class EmailDetails : StudioPortalPage
 {
     /// <summary>
-    /// No admin or login check is made here.
+    /// Restricted to administrators, as the e-mail list is.
     /// </summary>
     protected void Page_Load(object sender, EventArgs e)
     {
+        AdminCheck();
     }
 }
