@@ -1016,6 +1016,7 @@ namespace Mirilix.Windows.Support
                                     pInkData = new System.IO.MemoryStream((byte[])pInk.ExtendedProperties[EXTENDED_INK_GUID].Data);
                                     pInk.Dispose();
                                     BinaryFormatter bf = new BinaryFormatter();
+                                    bf.Binder = new BBCopyItemBinder();
                                     pInkData.Position = 0;
                                     BBCopyItem pBBCopyItem = bf.Deserialize(pInkData) as BBCopyItem;
 
@@ -1507,6 +1508,24 @@ namespace Mirilix.Windows.Support
         #region Ink Support
 
         static Guid EXTENDED_INK_GUID = new Guid("{80CF4490-7622-4de2-98F8-0E644989E19C}");
+
+        /// <summary>
+        /// Binds the ink's extended data only to the types a copied BBCopyItem is made of.
+        /// </summary>
+        sealed class BBCopyItemBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            static readonly Type[] s_oTypes = { typeof(BBCopyItem), typeof(BBCopyItemItem), typeof(List<BBCopyItemItem>), typeof(Dictionary<string, string>), typeof(KeyValuePair<string, string>), EqualityComparer<string>.Default.GetType(), typeof(PointF) };
+
+            public override Type BindToType(string pAssemblyName, string pTypeName)
+            {
+                foreach (Type pType in s_oTypes)
+                {
+                    if (pType.FullName == pTypeName)
+                        return pType;
+                }
+                throw new System.Runtime.Serialization.SerializationException(pTypeName);
+            }
+        }
 
         AnnotationInk PasteStrokesHelper(List<Stroke> pStrokes, Rectangle pBoundingBox, BBPointF pPoint, Color pColor, float pWidth, RasterOperation pRasterOperation)
         {

@@ -178,6 +178,22 @@ namespace Mirilix.Redline.View.Input
 		private const uint CF_ENHMETAFILE = 14;
 		private const uint CF_DIBV5 = 17;
 
+		//binds the ink's extended data only to the types a copied BBCopyItem is made of
+		private sealed class BBCopyItemBinder : System.Runtime.Serialization.SerializationBinder
+		{
+			private static readonly Type[] _types = { typeof(BBCopyItem), typeof(BBCopyItemItem), typeof(List<BBCopyItemItem>), typeof(Dictionary<string, string>), typeof(KeyValuePair<string, string>), EqualityComparer<string>.Default.GetType(), typeof(PointF) };
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				foreach (Type type in _types)
+				{
+					if (type.FullName == typeName)
+						return type;
+				}
+				throw new System.Runtime.Serialization.SerializationException(typeName);
+			}
+		}
+
 		public InputManager(Redline pRedline)
 		{
 			_app = pRedline;
@@ -2458,6 +2474,7 @@ namespace Mirilix.Redline.View.Input
 
 							ms = new MemoryStream(bits);
 							var formatter = new BinaryFormatter();
+							formatter.Binder = new BBCopyItemBinder();
 							ms.Position = 0;
 
 							var copy = formatter.Deserialize(ms) as BBCopyItem;
