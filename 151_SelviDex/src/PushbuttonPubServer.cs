@@ -62,7 +62,7 @@ namespace SelviDex
                 serverProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
                 System.Collections.Hashtable dict = new System.Collections.Hashtable();
                 dict.Add("port", 0); // use any available port on the machine
-                dict.Add("rejectRemoteRequests", true); // only processes on this machine share the pub
+                dict.Add("bindTo", "127.0.0.1"); // only processes on this machine share the pub
                 try
                 {
                     httpChannel = new HttpChannel(dict, clientProvider, serverProvider);
@@ -124,7 +124,7 @@ namespace SelviDex
                 serverProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
                 System.Collections.Hashtable dict = new System.Collections.Hashtable();
                 dict.Add("port", 0); // use any available port on the machine
-                dict.Add("rejectRemoteRequests", true); // only processes on this machine share the pub
+                dict.Add("bindTo", "127.0.0.1"); // only processes on this machine share the pub
                 httpChannel = new HttpChannel(dict, clientProvider, serverProvider);
                 try
                 {
