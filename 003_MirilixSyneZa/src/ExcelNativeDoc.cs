@@ -789,12 +789,12 @@ namespace Mirilix.SyneZa
                 else if (currentSheet is Excel.Chart)
                 {
                     Excel.Chart sheetToCopy = (Excel.Chart)currentSheet;
-                    sheetToCopy.Copy(Type.Missing, this.m_oTempWorkbook.Charts[this.m_oTempWorkbook.Charts.Count]);
+                    sheetToCopy.Copy(Type.Missing, this.m_oTempWorkbook.Sheets[this.m_oTempWorkbook.Sheets.Count]);
                 }
                 else if (currentSheet is Excel.DialogSheet)
                 {
                     Excel.DialogSheet sheetToCopy = (Excel.DialogSheet)currentSheet;
-                    sheetToCopy.Copy(Type.Missing, this.m_oTempWorkbook.DialogSheets[this.m_oTempWorkbook.DialogSheets.Count]);
+                    sheetToCopy.Copy(Type.Missing, this.m_oTempWorkbook.Sheets[this.m_oTempWorkbook.Sheets.Count]);
                 }
             }
         }

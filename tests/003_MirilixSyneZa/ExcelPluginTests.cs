@@ -1,7 +1,11 @@
 extern alias SyneZa;
 extern alias SyneZa003;
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.Win32;
@@ -23,6 +27,7 @@ using DistilleryResult = Mirilix.Distillery.DistilleryResult;
 using SheetSelection = Mirilix.Distillery.Excel.SheetSelection;
 using WhatToSave = Mirilix.Distillery.Excel.WhatToSave;
 using Workbook = DocumentFormat.OpenXml.Spreadsheet.Workbook;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace Mirilix.Tests.Part003
 {
@@ -149,6 +154,105 @@ namespace Mirilix.Tests.Part003
 			Assert.True(setup.GetPageSize(doc, out double width, out double height, out _));
 			Assert.Equal(595.3, width, 1);
 			Assert.Equal(841.9, height, 1);
+		}
+
+		// A workbook with a chart sheet, opened from a folder where Excel cannot save a copy beside it: the links are
+		// recolored on a new workbook that the selected chart sheet is copied into, and plotting goes on from there.
+		[Fact]
+		public void AChartSheetIsCopiedIntoANewWorkbookWhenNoCopyCanBeSavedBesideTheWorkbook()
+		{
+			var app = new BooksHost();
+			var book = new ChartedWorkbook { File = MakeXlsx(), Name = "Budget.xlsx", Application = app };
+			var pub = PressCreatePdf(app, book);
+			var doc = (ExcelNativeDoc)pub.Plugin.GetActiveDoc();
+
+			pub.Plugin.GlobalConversionSettings.SetString("TransferHyperlinks", "1");   // the option to transfer hyperlinks is on
+			doc.DoColorHyperlinks(new PubDoc(), new[] { "Chart1" }, false);
+
+			var added = Assert.Single(app.Added);
+			Assert.Same(added, doc.ExcelDoc);
+			var copy = Assert.IsType<ChartSheet>(Assert.Single(added.List));
+			Assert.Equal("Chart1", copy.Name);
+			Assert.NotSame(book.Chart, copy);
+		}
+
+		// Excel's sheet collections: 1-based, by number or by name; anything else is Excel's "invalid index".
+		private sealed class SheetList : Microsoft.Office.Interop.Excel.Sheets
+		{
+			readonly List<object> m_oAll;
+			readonly Func<object, bool> m_fKind;
+			public SheetList(List<object> all, Func<object, bool> kind) { m_oAll = all; m_fKind = kind; }
+			List<object> Items => m_oAll.Where(m_fKind).ToList();
+			public int Count => Items.Count;
+			[System.Runtime.CompilerServices.IndexerName("_Default")] public object this[object Index] => get_Item(Index);
+			public object get_Item(object Index)
+			{
+				object sheet = Index is int i ? (i >= 1 && i <= Count ? Items[i - 1] : null)
+					: Items.FirstOrDefault(s => (s is Excel.Worksheet w ? w.Name : ((Excel.Chart)s).Name) == (string)Index);
+				return sheet ?? throw new COMException("Invalid index.", unchecked((int)0x8002000B));
+			}
+			public void Select(object Replace) { }
+			public IEnumerator GetEnumerator() => Items.GetEnumerator();
+		}
+
+		// A chart sheet: a copy is put after the sheet given, in that sheet's workbook.
+		private sealed class ChartSheet : Excel.Chart
+		{
+			public string Name { get; set; }
+			public Excel.PageSetup PageSetup => null; public Excel.Hyperlinks Hyperlinks => null; public void Activate() { }
+			public void Copy(object Before, object After)
+			{
+				var after = (BlankSheet)After;
+				after.Owner.Insert(after.Owner.IndexOf(after) + 1, new ChartSheet { Name = Name });
+			}
+			public void PrintOut(object From, object To, object Copies, object Preview, object ActivePrinter, object PrintToFile, object Collate, object PrToFileName) { }
+		}
+
+		// The blank worksheet a new workbook starts with.
+		private sealed class BlankSheet : HostWorkbook, Excel.Worksheet
+		{
+			public List<object> Owner;
+			public new void Delete() { Owner.Remove(this); }
+		}
+
+		// A workbook made by Workbooks.Add: one blank worksheet, one window.
+		private sealed class NewWorkbook : HostWorkbook, Excel.Workbook
+		{
+			public readonly List<object> List = new List<object>();
+			public NewWorkbook() { List.Add(new BlankSheet { Name = "Sheet1", Owner = List }); }
+			public new Excel.Sheets Sheets => new SheetList(List, s => true);
+			public new Excel.Sheets Worksheets => new SheetList(List, s => s is Excel.Worksheet);
+			public new Excel.Sheets Charts => new SheetList(List, s => s is Excel.Chart);
+			public new Excel.Sheets DialogSheets => new SheetList(List, s => s is Excel.DialogSheet);
+			public new Excel.Windows Windows { get; } = new BookWindows();
+		}
+
+		private sealed class BookWindows : Excel.Windows, Excel.Window
+		{
+			public int Count => 1; public Excel.Window this[object Index] => this; public IEnumerator GetEnumerator() { yield return this; }
+			public bool Visible { get; set; } = true; public string Caption { get; set; } = "Book2";
+			public bool FreezePanes { get; set; } public int SplitColumn { get; set; } public int SplitRow { get; set; } public bool Split { get; set; }
+			public Excel.XlWindowView View { get; set; } public Excel.Sheets SelectedSheets => null; public Excel.Range RangeSelection => null;
+		}
+
+		// The open workbook: its data worksheet and a chart sheet; its folder takes no copy.
+		private sealed class ChartedWorkbook : HostWorkbook, Excel.Workbook
+		{
+			public readonly ChartSheet Chart = new ChartSheet { Name = "Chart1" };
+			public new Excel.Sheets Sheets => new SheetList(new List<object> { this, Chart }, s => true);
+			public new void SaveCopyAs(object Filename) { throw new COMException("Microsoft Excel cannot access the file.", unchecked((int)0x800A03EC)); }
+		}
+
+		// The Excel that adds new workbooks.
+		private sealed class BooksHost : ExcelHost, Excel.Application, Excel.Workbooks
+		{
+			public readonly List<NewWorkbook> Added = new List<NewWorkbook>();
+			public new Excel.Workbooks Workbooks => this;
+			public Excel.Workbook Add(object Template) { var book = new NewWorkbook { Application = this }; Added.Add(book); return book; }
+			public Excel.Workbook Open(string Filename, object UpdateLinks, object ReadOnly, object Format, object Password, object WriteResPassword,
+				object IgnoreReadOnlyRecommended, object Origin, object Delimiter, object Editable, object Notify, object Converter, object AddToMru,
+				object Local, object CorruptLoad) => throw new COMException("Not found.");
+			public IEnumerator GetEnumerator() => Added.GetEnumerator();
 		}
 	}
 }
