@@ -442,7 +442,7 @@ namespace Mirilix.Admin.Library
         {
             CopyFilesEnum pCopyFiles = CopyFilesEnum.NoCopy;
             //Copy the current files to the new folder
-            if (sNewFolder != m_sNetManagedLocation && !pSilent)
+            if (sNewFolder.TrimEnd('\\') != m_sNetManagedLocation?.TrimEnd('\\') && !pSilent)
             {
                 pCopyFiles = FormCopyFiles.ProcessShow(m_oAdminManager.ParentForm, sNewFolder);
             }
