@@ -414,6 +414,7 @@ namespace DradeZa.Signature
                 for (int nElementIndex = 0; nElementIndex < cert_chain.ChainElements.Count; nElementIndex++)
                 {
                     X509Certificate2 eLeaf = cert_chain.ChainElements[nElementIndex].Certificate;
+                    X509Certificate2 eIssuer = (nElementIndex < (cert_chain.ChainElements.Count - 1)) ? cert_chain.ChainElements[nElementIndex + 1].Certificate : null;
                     bool processRevocations = true;
                     // have to look up OCSP first because is it wasteful to get CRL and download it
                     // when OCSP will be chosen later on.
@@ -425,7 +426,6 @@ namespace DradeZa.Signature
                     string sOCSPUrl;
                     if (RevocationUtil.TryExtractOCSPUrl(eLeaf, out sOCSPUrl))
                     {
-                        X509Certificate2 eIssuer = (nElementIndex < (cert_chain.ChainElements.Count - 1)) ? cert_chain.ChainElements[nElementIndex + 1].Certificate : null;
                         if (eIssuer != null)
                         {
                             byte[] oOCSPResponse;
@@ -486,7 +486,7 @@ namespace DradeZa.Signature
                         foreach (string sCRLUrl in lstCRLUrls)
                         {
                             byte[] oCRL;
-                            var status = RevocationUtil.ProcessCRL(eLeaf, (nElementIndex < (cert_chain.ChainElements.Count - 1)) ? cert_chain.ChainElements[nElementIndex + 1].Certificate : eLeaf, sCRLUrl, out oCRL);
+                            var status = RevocationUtil.ProcessCRL(eLeaf, eIssuer ?? eLeaf, sCRLUrl, out oCRL);
                             switch (status)
                             {
                                 case RevocationUtil.RevocationStatusEnum.Good:
