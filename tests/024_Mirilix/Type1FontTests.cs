@@ -73,15 +73,18 @@ namespace Mirilix.Tests.Fonts
             // 'A' (code 65 in StandardEncoding): width 500; a right triangle 300 wide, 700 high.
             // 0 500 hsbw  100 0 rmoveto  300 0 rlineto  0 700 rlineto  closepath  endchar
             var a = Encrypt(new byte[] { 139, 248, 136, 13, 239, 139, 21, 247, 192, 139, 5, 139, 249, 80, 5, 9, 14 }, 4330);
+            // 'B': 0 500 hsbw  100 200 setcurrentpoint  300 0 rlineto  endchar
+            var bChar = Encrypt(new byte[] { 139, 248, 136, 13, 239, 247, 92, 12, 33, 247, 192, 139, 5, 14 }, 4330);
             var notdef = Encrypt(new byte[] { 139, 139, 13, 14 }, 4330);
             var priv = new MemoryStream();
             void W(string s) { var b = Ascii(s); priv.Write(b, 0, b.Length); }
             void B(byte[] b) { priv.Write(b, 0, b.Length); }
             W("dup /Private 8 dict dup begin\n/RD {string currentfile exch readstring pop} executeonly def\n");
             W("/ND {noaccess def} executeonly def\n/NP {noaccess put} executeonly def\n/lenIV 4 def\n");
-            W("/Subrs 0 array ND\n2 index /CharStrings 2 dict dup begin\n");
+            W("/Subrs 0 array ND\n2 index /CharStrings 3 dict dup begin\n");
             W("/.notdef " + notdef.Length + " RD "); B(notdef); W(" ND\n");
             W("/A " + a.Length + " RD "); B(a); W(" ND\n");
+            W("/B " + bChar.Length + " RD "); B(bChar); W(" ND\n");
             W("end\nend\nreadonly put\nnoaccess put\ndup /FontName get exch definefont pop\nmark currentfile closefile\n");
 
             var font = new MemoryStream();
@@ -107,6 +110,14 @@ namespace Mirilix.Tests.Fonts
             Assert.Equal(0.5f, font.GetWidth(65), 3);
             var glyph = font.GetGlyf(65);
             Assert.EndsWith("L100,0-400,0 L400,0-400,700 Z", glyph.SerializedPath);
+        }
+
+        [Fact]
+        public void SetCurrentPointTakesXThenY()
+        {
+            var font = new Type1Font(new Provider(), new PSInterpreter(), new MemoryStream(SmallFont()));
+
+            Assert.EndsWith("L100,200-400,200", font.GetGlyf(66).SerializedPath);
         }
 
         [Fact]

@@ -320,8 +320,8 @@ namespace Mirilix.Fonts.Type1.BuildChar
 
 		private void VisitSetCurrentPoint12()
 		{
-			m_fCurrentY = PopBottom();
 			m_fCurrentX = PopBottom();
+			m_fCurrentY = PopBottom();
 		}
 	}
 }

@@ -391,8 +391,8 @@ namespace DradeZa.Fonts.Type1.BuildChar
 								}
 								case SETCURRENTPOINT12:
 								{
-									int cy				= PopBottom();
 									int cx				= PopBottom();
+									int cy				= PopBottom();
 									m_oCurrentPoint		= new PointF(cx, cy);
 									break;
 								}
