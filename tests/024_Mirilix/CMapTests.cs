@@ -54,5 +54,33 @@ namespace Mirilix.Tests.Fonts
 
             Assert.Equal(2, ((PSArray)dict["notdefrange"]).Count);
         }
+
+        class Parent : Mirilix.Fonts.IFontServiceProvider
+        {
+            public Stream LoadCMap(string pName) { return new MemoryStream(Encoding.ASCII.GetBytes(
+                "/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n/CMapName /Parent def\n" +
+                "1 begincodespacerange\n<00> <FF>\nendcodespacerange\n1 beginbfchar\n<41> <0061>\nendbfchar\n" +
+                "endcmap\nCMapName currentdict /CMap defineresource pop\nend\nend\n")); }
+            public void CloseStream(Stream pStream) { pStream.Dispose(); }
+            public Mirilix.Fonts.IGlyphBuilder GetGlyphBuilder() { return null; }
+            public float DPI { get { return 72; } }
+            public Mirilix.Fonts.SymbolFlagEnum SourceSymbolFlag { get { return default(Mirilix.Fonts.SymbolFlagEnum); } }
+            public string FontCacheFileName { get { return null; } }
+            public IFontNameProvider FontNameProvider { get { return null; } }
+        }
+
+        [Fact]
+        public void UsecmapLeavesTheParentCMapAsItWas()
+        {
+            const string child = "%%IncludeResource: CMap (Parent)\n/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n" +
+                "/Parent usecmap\n/CMapName /Child def\n1 beginbfchar\n<42> <0062>\nendbfchar\n" +
+                "endcmap\nCMapName currentdict /CMap defineresource pop\nend\nend\n";
+            var ps = new PSInterpreter();
+            ps.CMap = true;
+            var dict = ps.LoadCmap(new Parent(), new MemoryStream(Encoding.ASCII.GetBytes(child)), "Child");
+
+            Assert.Equal(2, ((PSArray)dict["bflookupchar"]).Count);
+            Assert.Equal(1, ((PSArray)((PSDictionary)ps.CMapDictionary["Parent"])["bflookupchar"]).Count);
+        }
     }
 }

@@ -153,11 +153,11 @@ namespace Mirilix.PostScript.Resources.ProcSet
 						PSDictionary cmap = pInterpreter.LookupResource(usecmap.Name);
 						if (cmap != null)
 						{
-							m_oCodeSpaceRange = cmap[KEY_CODESPACERANGE] as PSArray;
-							m_oNotDefRange = cmap[KEY_NOTDEFRANGE] as PSArray;
-							m_oLookupCidRange = cmap[KEY_CIDLOOKUPRANGE] as PSArray;
-							m_oLookupCidChar = cmap[KEY_CIDLOOKUPCHAR] as PSArray;
-							m_oLookupBfChar = cmap[KEY_BFLOOKUPCHAR] as PSArray;
+							m_oCodeSpaceRange = cmap[KEY_CODESPACERANGE]?.Clone() as PSArray;
+							m_oNotDefRange = cmap[KEY_NOTDEFRANGE]?.Clone() as PSArray;
+							m_oLookupCidRange = cmap[KEY_CIDLOOKUPRANGE]?.Clone() as PSArray;
+							m_oLookupCidChar = cmap[KEY_CIDLOOKUPCHAR]?.Clone() as PSArray;
+							m_oLookupBfChar = cmap[KEY_BFLOOKUPCHAR]?.Clone() as PSArray;
 						}
 						break;
 					case (COMMAND_USEFONT_STR):

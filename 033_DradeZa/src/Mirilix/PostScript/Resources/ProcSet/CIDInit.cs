@@ -113,14 +113,14 @@ namespace Mirilix.PostScript.Resources.ProcSet
 					if( l5_oDict != null )
 					{
 						// Get the range arrays
-						m_oCodeSpaceRange = l5_oDict[ "codespacerange" ] as PSArray;
-						m_oNotDefRange    = l5_oDict[ "notdefrange" ] as PSArray;
-						m_oCIDLookupRange = l5_oDict[ "cidlookuprange" ] as PSArray;
+						m_oCodeSpaceRange = l5_oDict[ "codespacerange" ]?.Clone() as PSArray;
+						m_oNotDefRange    = l5_oDict[ "notdefrange" ]?.Clone() as PSArray;
+						m_oCIDLookupRange = l5_oDict[ "cidlookuprange" ]?.Clone() as PSArray;
 						// The key "cidelookupchar" must stay spelled the same as in endcmap, or
 						// the tables will not be found.
-						m_oCIDLookupChar  = l5_oDict[ "cidelookupchar" ] as PSArray;
-						m_oBFLookupRange  = l5_oDict[ "bflookuprange" ] as PSArray;
-						m_oBFLookupChar   = l5_oDict[ "bflookupchar" ] as PSArray;
+						m_oCIDLookupChar  = l5_oDict[ "cidelookupchar" ]?.Clone() as PSArray;
+						m_oBFLookupRange  = l5_oDict[ "bflookuprange" ]?.Clone() as PSArray;
+						m_oBFLookupChar   = l5_oDict[ "bflookupchar" ]?.Clone() as PSArray;
 					}
 				}
 				else if( pKey == m_oKey_UseFont )
