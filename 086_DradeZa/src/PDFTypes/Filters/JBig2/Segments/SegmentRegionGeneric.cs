@@ -105,7 +105,7 @@ using DradeZa.PDFTypes.Filters.JBIG2.Decoders.Region;
 				while (true)
 				{
 					int lByteRead = m_oJBIG2Stream.ReadByte();
-					if (lByteRead == -1)
+					if (m_oJBIG2Stream.EOF)
 					{
 						DradeZa.Util.PDFUtil.Report.Err( "JBIG2", "Unexpected EOF");
 						break;

@@ -103,7 +103,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
 				while (true)
 				{
 					int b = m_oJBIG2Stream.ReadByte();
-					if (b == -1)
+					if (m_oJBIG2Stream.EOF)
 					{
 						PDFUtil.Report.Err("JBIG2", "Unexpected EOF");
 						break;
