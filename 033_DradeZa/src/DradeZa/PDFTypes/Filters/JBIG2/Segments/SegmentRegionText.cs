@@ -101,6 +101,15 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
                 int iRefinementY = (iFlags >> 12) & 0x03;
                 int iBitmapIdentifier = (iFlags >> 14) & 0x01;
 
+                switch (iFS)
+                {
+                    case 0x00: oHuffmanFS = new HuffTable(HuffTable.HuffTableEnu.B6);
+                        break;
+                    case 0x01: oHuffmanFS = new HuffTable(HuffTable.HuffTableEnu.B7);
+                        break;
+                    case 0x03: oHuffmanFS = GetNextUserDefinedHuffmanTable();
+                        break;
+                }
                 switch (iDS)
                 {
                     case 0x00: oHuffmanDS = new HuffTable(HuffTable.HuffTableEnu.B8);
@@ -110,15 +119,6 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
                     case 0x02: oHuffmanDS = new HuffTable(HuffTable.HuffTableEnu.B10);
                         break;
                     case 0x03: oHuffmanDS = GetNextUserDefinedHuffmanTable();
-                        break;
-                }
-                switch (iFS)
-                {
-                    case 0x00: oHuffmanFS = new HuffTable(HuffTable.HuffTableEnu.B6);
-                        break;
-                    case 0x01: oHuffmanFS = new HuffTable(HuffTable.HuffTableEnu.B7);
-                        break;
-                    case 0x03: oHuffmanFS = GetNextUserDefinedHuffmanTable();
                         break;
                 }
                 switch (iDT)
