@@ -86,8 +86,8 @@ are required, all 10 parameters must be specified.");
       // parameter counts still apply. This changes m_oParameters itself, so running the same
       // instance twice would consume a second leading parameter.
       m_oParameters.RemoveAt(0);
-      // Note that with no remaining parameters Print takes its zero-parameter path, which ignores
-      // the setup and so the file settings.
+      // With no remaining parameters Print's zero-parameter path still prints through the setup,
+      // so the file settings apply.
       ProcessParams(true, fileName);
       return true;
     }
