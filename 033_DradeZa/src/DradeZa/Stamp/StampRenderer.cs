@@ -486,8 +486,11 @@ namespace DradeZa.Stamp
 
                             // Underlines are collected while the text is written and then stroked
                             // in one path, in the text color, with a width of 5% of the font size.
+                            // Paths are not allowed in a text object, so the text object is closed
+                            // around them.
                             if (haveDecorations)
                             {
+                                pPCB.EndText();
                                 pPCB.SetStrokeRGB(colFill);
                                 pPCB.SetLineWidth(fontPointSize * 0.05f);
                                 for (int pointIndex = 0; pointIndex < underlineStart.Count; pointIndex++)
@@ -496,6 +499,7 @@ namespace DradeZa.Stamp
                                     pPCB.LineTo(underlineEnd[pointIndex]);
                                 }
                                 pPCB.Stroke();
+                                pPCB.BeginText();
                             }
                         }
                         pPCB.EndText();

@@ -621,6 +621,9 @@ namespace Mirilix.Stamp
 								#region Draw underline
 								if (pPreUnderline != null)
 								{
+									// Paths are not allowed in a text object, so the text object is closed
+									// around them.
+									pPCB.EndText();
 									pPCB.SetStrokeRGB(aPDFColor);
 									// The underline thickness is 5% of the font size, and all
 									// underlines are stroked in a single pass after the text.
@@ -631,6 +634,7 @@ namespace Mirilix.Stamp
 										pPCB.LineTo(pPostUnderline[nPoint]);
 									}
 									pPCB.Stroke();
+									pPCB.BeginText();
 								}
 								#endregion Draw underline
 							}
