@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 namespace Mirilix.Interop.acad {
     /// <summary>
     /// This is a collection of menu items. DefaultMember "Item" lets late-bound callers index the
-    /// menu directly, and DispId 0 is used by both Count and Item.
+    /// menu directly, and DispId 0 belongs to Item alone.
     /// </summary>
     [ComImport]
     [DefaultMember("Item")]
@@ -16,7 +16,6 @@ namespace Mirilix.Interop.acad {
     public interface IAcadPopupMenu : IEnumerable {
         int Count
         {
-            [DispId(0)]
             [return: MarshalAs(UnmanagedType.I4)]
             get;
         }
@@ -66,13 +65,6 @@ namespace Mirilix.Interop.acad {
             get;
         }
 
-        string TagString
-        {
-            [DispId(8)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
-
         /// <summary>
         /// Index is a VARIANT, so it can hold either a zero-based position or a label string.
         /// </summary>
@@ -108,5 +100,12 @@ namespace Mirilix.Interop.acad {
 
         [DispId(1610743822)]
         void RemoveFromMenuBar();
+
+        string TagString
+        {
+            [DispId(8)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
     }
 }

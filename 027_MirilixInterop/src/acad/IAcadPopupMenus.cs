@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 
 namespace Mirilix.Interop.acad {
     /// <summary>
-    /// The collection of popup menus in a menu group. Item and Count share DispId 0, and
+    /// The collection of popup menus in a menu group. Item alone has DispId 0, and
     /// DefaultMember lets callers index the collection directly.
     /// </summary>
     [ComImport]
@@ -16,7 +16,6 @@ namespace Mirilix.Interop.acad {
     public interface IAcadPopupMenus : IEnumerable {
         int Count
         {
-            [DispId(0)]
             [return: MarshalAs(UnmanagedType.I4)]
             get;
         }
