@@ -122,6 +122,13 @@ namespace Mirilix.Interop.acad {
             set;
         }
 
+        /// <summary>
+        /// This removes the item from its parent menu. After that call the object should not be
+        /// used.
+        /// </summary>
+        [DispId(1610743826)]
+        void Delete();
+
         int EndSubMenuLevel
         {
             [DispId(13)]
@@ -131,12 +138,5 @@ namespace Mirilix.Interop.acad {
             [param: In, MarshalAs(UnmanagedType.I4)]
             set;
         }
-
-        /// <summary>
-        /// This removes the item from its parent menu. After that call the object should not be
-        /// used.
-        /// </summary>
-        [DispId(1610743826)]
-        void Delete();
     }
 }
