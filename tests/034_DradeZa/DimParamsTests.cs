@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Reflection;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
@@ -29,6 +30,16 @@ namespace Mirilix.Tests.Engine
             var dim = new DimParams { DimType = DimType.Inverted };
 
             Assert.Equal(unchecked((int)0xFF00FFFF), dim.GetColorARGB(unchecked((int)0xFFFF0000)));
+        }
+
+        // A half-transparent colour drawn at half opacity gets a quarter alpha (0x80 of 0x80 is
+        // 0x40) and keeps its RGB bytes.
+        [Fact]
+        public void HalfOpacityHalvesTheAlphaOfAHalfTransparentColour()
+        {
+            MethodInfo process = typeof(APDFGraphics).GetMethod("ProcessColorAlphaGray", BindingFlags.Static | BindingFlags.NonPublic);
+
+            Assert.Equal(0x40FF0065, (int)process.Invoke(null, new object[] { unchecked((int)0x80FF0065), 128, DimParams.None }));
         }
 
         // The GDI graphics that prints dims an image through a colour matrix. A black RGB image

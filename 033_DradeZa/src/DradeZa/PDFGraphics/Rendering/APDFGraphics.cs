@@ -1126,7 +1126,7 @@ namespace DradeZa.PDFGraphics.Rendering
                         else if (colorAlpha == 0)
                             return 0;
                         else
-                            alphaBits = (colorAlpha >> 8) * pAlpha & unchecked((int)0xff000000);
+                            alphaBits = (int)((uint)colorAlpha >> 8) * pAlpha & unchecked((int)0xff000000);
                         break;
                     }
             }
