@@ -248,10 +248,9 @@ namespace DradeZa.PDFGraphics.Search.Image
 
             if(dPixelCount > 1d)
             {
-                // Sample variance (n - 1) of the values i + 1, less 1. Shifting every level by one
-                // leaves the variance unchanged, so the -1 lowers the result by exactly 1. For
-                // levels 0 and 2 this gives 2 - 1 = 1.
-                dVariance = (double)(1 / (dPixelCount - 1)) * (double)(dSumOfSquares - (1 / dPixelCount) * dSum * dSum) - 1;
+                // Sample variance (n - 1) of the values i + 1. Shifting every level by one leaves
+                // the variance unchanged. For levels 0 and 2 this gives 2.
+                dVariance = (double)(1 / (dPixelCount - 1)) * (double)(dSumOfSquares - (1 / dPixelCount) * dSum * dSum);
             }
             else
             {
@@ -318,11 +317,10 @@ namespace DradeZa.PDFGraphics.Search.Image
                 c_sumOfSquares += (double)HistogramValues[i] * (double)(i + 1) * (i + 1);
             }
 
-            // The same formula as ComputeVariance, including the -1. A single pixel gives variance
-            // 0.
+            // The same formula as ComputeVariance. A single pixel gives variance 0.
             if (c_dPixelCount > 1d)
             {
-                c_dVariance = 1d / (c_dPixelCount - 1d) * (c_sumOfSquares - (1d / c_dPixelCount) * c_sum * c_sum) - 1d;
+                c_dVariance = 1d / (c_dPixelCount - 1d) * (c_sumOfSquares - (1d / c_dPixelCount) * c_sum * c_sum);
                 c_dVariance = c_dVariance < 0 ? 0 : c_dVariance;
             }
 
