@@ -134,5 +134,19 @@ namespace Mirilix.Tests.Ifc
                 + "#35=IFCRELDEFINESBYPROPERTIES('6YvctVUKr0kugbFTf53O9L',#5,$,$,(#24),#34);\n#25="));
             Assert.Null(One<IfcWallStandardCase>(file).GetColor());
         }
+
+        // A transformation operator's axes as IFC's IfcBaseAxis gives them: in 3D the second axis loses
+        // its part along Z, so (0,1,1) about Z = (0,0,1) gives Y = (0,1,0); in 2D a second axis against
+        // the complement of the first, (0,-1) beside (1,0), mirrors it.
+        [Fact]
+        public void Read_TransformationOperatorAxes()
+        {
+            IFCFile file = Load(SampleIfc.Wall.Replace("#25=", "#30=IFCDIRECTION((0.,1.,1.));\n#31=IFCCARTESIANTRANSFORMATIONOPERATOR3D(#10,#30,#8,$,#9);\n"
+                + "#32=IFCDIRECTION((1.,0.));\n#33=IFCDIRECTION((0.,-1.));\n#34=IFCCARTESIANTRANSFORMATIONOPERATOR2D(#32,#33,#18,$);\n#25="));
+            List<IfcDirection> u3 = One<IfcCartesianTransformationOperator3D>(file).U();
+            Assert.Equal(new double[] { 0, 1, 0 }, u3[1].DirectionRatios.Select(r => Math.Round(r, 6)).ToArray());
+            List<IfcDirection> u2 = One<IfcCartesianTransformationOperator2D>(file).U();
+            Assert.Equal(new double[] { 0, -1 }, u2[1].DirectionRatios.ToArray());
+        }
     }
 }

@@ -305,7 +305,7 @@ namespace Mirilix.IFC.Base
                 IfcDirection D2 = IfcOrthogonalComplement(D1);
                 if (Axis2 != null)
                 {
-                    double dprod = IfcDotProduct(D1, D2);
+                    double dprod = IfcDotProduct(Axis2, D2);
                     if (dprod < 0)
                     {
                         D2.DirectionRatios[0] *= -1;
@@ -510,7 +510,7 @@ namespace Mirilix.IFC.Base
         {
             IfcDirection d3 = Arg;
             if (d3 == null) { d3 = GetDefaultD2(); }
-            double dp = IfcDotProduct(d3, XAxis);
+            double dp = IfcDotProduct(d3, ZAxis);
             IfcVector sz = IfcScalarTimesVector(dp, ZAxis);
             IfcVector vectorDifference = IfcVectorDifference(d3, sz);
             sz = IfcScalarTimesVector(IfcDotProduct(d3, XAxis), XAxis);
