@@ -19,7 +19,7 @@ namespace Mirilix.IFC
     {
     
         // Members
-        public bool Value { get; set; }
+        public bool? Value { get; set; }
 
         /// <summary>
         /// Index -1 marks a value that was read inline rather than from a numbered entry.
@@ -32,8 +32,9 @@ namespace Mirilix.IFC
         {
             if (entityTokens == null) return;
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
-            // The logical value is stored as a bool, so only two states are kept.
-            Value = IFCDataTransformation.Convert2Bool(entityTokens, ref position);
+            // .T. and .F. are kept as true and false, and .U. (unknown) as null.
+            string token = IFCDataTransformation.Convert2String(entityTokens, ref position);
+            Value = token == ".U." ? (bool?)null : token == ".T.";
         }
 
         // Generate member
@@ -71,8 +72,9 @@ namespace Mirilix.IFC
         }
         public override string GetValueString()
         {
-            // XmlConvert writes lower-case "true" or "false", independent of the current culture.
-            return XmlConvert.ToString(Value);
+            // XmlConvert writes lower-case "true" or "false", independent of the current culture;
+            // an unknown value writes "unknown".
+            return Value.HasValue ? XmlConvert.ToString(Value.Value) : "unknown";
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Mirilix.IFC
     public class IfcNumericMeasure : IFCBasicObject
     {
         //Data members
-        public int Value { get; set; }
+        public double Value { get; set; }
 
         //Constructors
         public IfcNumericMeasure(
@@ -36,8 +36,8 @@ namespace Mirilix.IFC
 
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
 
-            // Convert2Int advances position itself, so no increment is done here.
-            Value = IFCDataTransformation.Convert2Int(entityTokens, ref position);
+            // Convert2Double advances position itself, so no increment is done here.
+            Value = IFCDataTransformation.Convert2Double(entityTokens, ref position);
         }
 
         public static IFCBasicObject GenerateIfcNumericMeasureFromEntityTokenList(
@@ -94,8 +94,8 @@ namespace Mirilix.IFC
         //XML file related functions
         public override string GetValueString()
         {
-            // XmlConvert gives a culture-independent integer, so 1234 writes as "1234" whatever
-            // the locale.
+            // XmlConvert gives culture-independent text, so 2.5 writes as "2.5" whatever the
+            // locale.
             return XmlConvert.ToString(Value);
         }
     }

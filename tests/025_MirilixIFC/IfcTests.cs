@@ -135,6 +135,16 @@ namespace Mirilix.Tests.Ifc
             Assert.Null(One<IfcWallStandardCase>(file).GetColor());
         }
 
+        // A logical property that is unknown (.U.) stays unknown, and a numeric measure keeps its fraction.
+        [Fact]
+        public void Read_UnknownLogicalAndFractionalNumericMeasure()
+        {
+            IFCFile file = Load(SampleIfc.Wall.Replace("#25=", "#30=IFCPROPERTYSINGLEVALUE('Ventilated',$,IFCLOGICAL(.U.),$);\n"
+                + "#31=IFCPROPERTYSINGLEVALUE('Factor',$,IFCNUMERICMEASURE(2.5),$);\n#32=IFCPROPERTYSET('5YvctVUKr0kugbFTf53O9L',#5,'Pset',$,(#30,#31));\n"
+                + "#33=IFCRELDEFINESBYPROPERTIES('6YvctVUKr0kugbFTf53O9L',#5,$,$,(#24),#32);\n#25="));
+            Assert.Equal(new[] { "unknown", "2.5" }, One<IfcPropertySet>(file).HasProperties.Select(p => p.GetValueString()).ToArray());
+        }
+
         // A transformation operator's axes as IFC's IfcBaseAxis gives them: in 3D the second axis loses
         // its part along Z, so (0,1,1) about Z = (0,0,1) gives Y = (0,1,0); in 2D a second axis against
         // the complement of the first, (0,-1) beside (1,0), mirrors it.
