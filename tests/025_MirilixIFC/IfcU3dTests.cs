@@ -89,5 +89,24 @@ namespace Mirilix.Tests.Ifc
             Assert.Equal(0, v.Min(p => p.Z), 3);
             Assert.Equal(3000, v.Max(p => p.Z), 3);
         }
+
+        // A 2D placement becomes the matrix of its axes and location: ref direction (0,1) at (5,7)
+        // gives X = (0,1), Y = (-1,0) and the translation (5,7).
+        [Fact]
+        public void Geometry_Axis2Placement2DGivesItsMatrix()
+        {
+            var placement = new IfcAxis2Placement2D { Location = new IfcCartesianPoint(5, 7), RefDirection = new IfcDirection { DirectionRatios = new List<double> { 0, 1 } } };
+            BBMatrix44 m = PlacementProbe.Convert(placement);
+            Assert.Equal(new double[] { 0, 1, -1, 0, 5, 7 }, new[] { m.M11, m.M12, m.M21, m.M22, m.M41, m.M42 });
+        }
+
+        private class PlacementProbe : Mirilix.IFC.U3D.Geometry.Builder.BoundFace
+        {
+            public static BBMatrix44 Convert(IfcAxis2Placement2D placement)
+            {
+                convertIfcAxis2Placement2D(placement, out BBMatrix44 matrix);
+                return matrix;
+            }
+        }
     }
 }

@@ -171,7 +171,7 @@ namespace Mirilix.IFC.U3D.Geometry.Builder
             BBVector3 point = new BBVector3(Math.Cos(t), Math.Sin(t), 0);
             return (point);
         }
-        protected static void convertIfcAxis2Placement2D(IfcAxis2Placement2D axis2placement2d, BBMatrix44 resulting_matrix)
+        protected static void convertIfcAxis2Placement2D(IfcAxis2Placement2D axis2placement2d, out BBMatrix44 resulting_matrix)
         {
             BBVector3 p = new BBVector3(0, 0, 0);
             BBVector3 x = new BBVector3(1, 0, 0);
