@@ -521,9 +521,9 @@ namespace DradeZa.Annotations
             }
             else if (wRoot is PDFXRefPtr)
             {
-                wRoot = m_oDoc.Obj(wRoot);
                 // A shared AP dictionary is marked as changed before it is edited.
                 m_oDoc._AddPDFObject(wRoot as PDFXRefPtr);
+                wRoot = m_oDoc.Obj(wRoot);
             }
 
             // A single appearance has no states, so any AS entry would point at nothing and is
@@ -545,8 +545,8 @@ namespace DradeZa.Annotations
             }
             else if (wRoot is PDFXRefPtr)
             {
-                wRoot = m_oDoc.Obj(wRoot);
                 m_oDoc._AddPDFObject(wRoot as PDFXRefPtr);
+                wRoot = m_oDoc.Obj(wRoot);
             }
 
             // AS is touched only when pSetActiveState is set; a null state clears it.
@@ -625,8 +625,8 @@ namespace DradeZa.Annotations
 
             if (wRoot is PDFXRefPtr)
             {
-                wRoot = m_oDoc.Obj(wRoot);
                 m_oDoc._AddPDFObject(wRoot as PDFXRefPtr);
+                wRoot = m_oDoc.Obj(wRoot);
             }
             else if (!(wRoot is PDFDictionary))
             {
@@ -651,8 +651,8 @@ namespace DradeZa.Annotations
             }
             else if (wRoot is PDFXRefPtr)
             {
-                wRoot = m_oDoc.Obj(wRoot);
                 m_oDoc._AddPDFObject(wRoot as PDFXRefPtr);
+                wRoot = m_oDoc.Obj(wRoot);
             }
 
             PDFDictionary wPDFDictionary = wRoot as PDFDictionary;
