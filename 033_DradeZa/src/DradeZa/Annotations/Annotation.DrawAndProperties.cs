@@ -281,11 +281,11 @@ namespace DradeZa.Annotations
                                 break;
 
                             case AnnotationStateEnu.Down:
-                                normalContent = AACache.Rollver;
+                                normalContent = AACache.Down;
                                 break;
 
                             case AnnotationStateEnu.Rollover:
-                                normalContent = AACache.Down;
+                                normalContent = AACache.Rollver;
                                 break;
 
                             default:
