@@ -2075,8 +2075,8 @@ namespace DradeZa
 					break;
 					case PageLayoutEnum.FacingPagesFirstPageOnRight:	// upper right
 					{
-						// Pairs start at index 0. Even indices go in the right column, starting at
-						// the biggest left width, and odd indices go in the left column,
+						// Pairs start at index 0. Odd indices go in the right column, starting at
+						// the biggest left width, and even indices go in the left column,
 						// right-aligned to it.
 						h = (i / 2 + 1) * pSpacing;
 						if (i > 0)
@@ -2094,7 +2094,7 @@ namespace DradeZa
 
 							if (m_fCachedSummedWidth != -1)
 							{
-								if (pPage.Index % 2 == 0)
+								if (pPage.Index % 2 == 1)
 								{
 									x = m_fCachedBiggestLeftWidth;
 									w = pSpacing * 1.5f;

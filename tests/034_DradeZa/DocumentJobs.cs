@@ -644,6 +644,28 @@ namespace Mirilix.Tests.Engine
             Assert.False(Directory.Exists(folder));
         }
 
+        // In facing pages from the first page on, the second page stands beside the first, right
+        // of the wider left column, and not over it.
+        [Fact]
+        public void FacingPagesPutTheSecondPageInTheRightColumn()
+        {
+            Document doc = Open(WriteFile("facing.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 100 100] >>",
+            }));
+            var layout = DradeZa.PageLayoutEnum.FacingPagesFirstPageOnRight;
+            doc.Pages.GetSummedSize(doc.Pages[0], 10f, 1f, layout, 0);
+
+            var first = doc.Pages.GetPageOffset(doc.Pages[0], 10f, 1f, layout, 0);
+            var second = doc.Pages.GetPageOffset(doc.Pages[1], 10f, 1f, layout, 0);
+
+            Assert.Equal(first.Y, second.Y);
+            Assert.True(second.X >= first.X + 200f, "second page at " + second.X);
+        }
+
         // After a rebuild the page tree's count is taken again from its kids.
         [Fact]
         public void APageDeletedAfterARebuildLeavesTheSavedTreeCountingTheOtherPage()

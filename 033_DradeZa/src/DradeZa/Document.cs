@@ -2001,7 +2001,7 @@ namespace DradeZa
 
                             if (mfSummedWidth != -1)
                             {
-                                if (pPage.Index % 2 == 0)
+                                if (pPage.Index % 2 == 1)
                                 {
                                     lHAdjust = mfLeftWidth;
                                     lWAdjust = pSpacing * 1.5f;
