@@ -53,6 +53,17 @@ namespace Mirilix.Tests.Part086
         }
 
         /// <summary>
+        /// A view node whose name is a Unicode text string is keyed by the decoded name.
+        /// </summary>
+        [Fact]
+        public void AViewNodeNamedInUnicodeIsKeyedByTheDecodedName()
+        {
+            var view = DradeZa.PDFGraphics3D.View3D.CreateFromDictString(NewAnnotation3D(), "<< /XN (Front) /NA [ << /N <FEFF0057006800650065006C> >> ] >>");
+
+            Assert.Equal(new[] { "Wheel" }, view.ViewNodeDict.Keys);
+        }
+
+        /// <summary>
         /// A point of a U3D point set that has no colour of its own is drawn in the set's colour
         /// (black without shaders), not in the colour of the point before it.
         /// </summary>

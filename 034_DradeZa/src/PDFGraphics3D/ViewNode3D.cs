@@ -89,10 +89,9 @@ namespace DradeZa.PDFGraphics3D
                 // parameterless constructor in place.
                 if ((oObject = oDocument.GetXRefItem(pDict[KEY_N]) as PDFTypes.PDFString) != null)
                 {
-                    // The PDFTextString built here is discarded, and the name is taken from the
-                    // raw string value.
-                    new DradeZa.PDFTypes.Extended.PDFTextString(oObject as PDFTypes.PDFString);
-                    m_sName = (oObject as PDFTypes.PDFString).Value;
+                    // The name is a text string, so a Unicode one is decoded here as it was
+                    // encoded when saved.
+                    m_sName = new DradeZa.PDFTypes.Extended.PDFTextString(oObject as PDFTypes.PDFString).Value;
                 }
                 if ((oObject = oDocument.GetXRefItem(pDict[KEY_O]) as PDFTypes.PDFNumber) != null)
                 {

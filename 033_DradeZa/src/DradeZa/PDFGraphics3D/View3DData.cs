@@ -244,7 +244,7 @@ namespace DradeZa.PDFGraphics3D
                 if (nameResult != null)
                 {
                     var testTextString = new PDFTypes.Extended.PDFTextString(nameResult);
-                    _Name = nameResult.Value;
+                    _Name = testTextString.Value;
                 }
 
                 var opacityResult = document.Deref(pDict[PDFObject.KEY_O]) as PDFNumber;
