@@ -14,8 +14,8 @@ namespace Mirilix.Tests.SelviDexPlugIns
 {
     // A host application opens the pub server and publishes its address in the user's registry; a
     // child of the host (Maya/Max) shares its pub at that address. The server and the child each run
-    // in an application domain of their own, as the two processes would, so their channels close with
-    // the domains.
+    // in an application domain of their own, as the two processes would. The domains are not unloaded:
+    // under Mono the test host crashed now and then in a later window's X11 calls once they had been.
     public class PushbuttonPubServerTests
     {
         [Fact]
@@ -24,28 +24,20 @@ namespace Mirilix.Tests.SelviDexPlugIns
             string appName = "TestHost" + Guid.NewGuid().ToString("N");
             AppDomain serverDomain = AppDomain.CreateDomain("pub-server", null, AppDomain.CurrentDomain.SetupInformation);
             AppDomain childDomain = AppDomain.CreateDomain("pub-child", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var server = (ServerRun)serverDomain.CreateInstanceAndUnwrap(typeof(ServerRun).Assembly.FullName, typeof(ServerRun).FullName);
-                string uri = server.CreateServer(appName);
-                Assert.NotNull(uri);
+            var server = (ServerRun)serverDomain.CreateInstanceAndUnwrap(typeof(ServerRun).Assembly.FullName, typeof(ServerRun).FullName);
+            string uri = server.CreateServer(appName);
+            Assert.NotNull(uri);
 
-                var child = (ChildRun)childDomain.CreateInstanceAndUnwrap(typeof(ChildRun).Assembly.FullName, typeof(ChildRun).FullName);
-                child.SharePub(uri, appName);
-                Assert.True(server.HasPub(appName));
+            var child = (ChildRun)childDomain.CreateInstanceAndUnwrap(typeof(ChildRun).Assembly.FullName, typeof(ChildRun).FullName);
+            child.SharePub(uri, appName);
+            Assert.True(server.HasPub(appName));
 
-                // the server's port does not answer at this machine's network address
-                IPAddress network = NetworkInterface.GetAllNetworkInterfaces()
-                    .SelectMany(n => n.GetIPProperties().UnicastAddresses).Select(a => a.Address)
-                    .FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
-                if (network != null)
-                    Assert.Throws<SocketException>(() => new TcpClient().Connect(network, new Uri(uri).Port));
-            }
-            finally
-            {
-                AppDomain.Unload(childDomain);
-                AppDomain.Unload(serverDomain);
-            }
+            // the server's port does not answer at this machine's network address
+            IPAddress network = NetworkInterface.GetAllNetworkInterfaces()
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses).Select(a => a.Address)
+                .FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
+            if (network != null)
+                Assert.Throws<SocketException>(() => new TcpClient().Connect(network, new Uri(uri).Port));
         }
 
         public class ServerRun : MarshalByRefObject
