@@ -26,7 +26,7 @@ namespace Mirilix.Framework.Tabs
 			List<ToolStripItem> modelMenuItems = new List<ToolStripItem>();
 			modelMenuItems.Add(new ToolStripMenuItem(Resources.StrShowAllParts, null, Event_ShowAllParts));
 			modelMenuItems.Add(new ToolStripMenuItem(Resources.StrResetAllParts, null, Event_ResetAllParts));
-			modelMenuItems.Add(new ToolStripMenuItem(Resources.StrFitModel, null, ToggleMarkupIndicators));
+			modelMenuItems.Add(new ToolStripMenuItem(Resources.StrFitModel, null, Event_FitModel));
 			modelMenuItems.Add(new ToolStripMenuItem(Resources.StrSetSelectionColors, null, Event_EditSelectionColors));
 			m_mnuShowMarkupIndicators = new ToolStripMenuItem(Resources.StrMarkupIndicators, null, Event_ToggleMarkupIndicator);
 			m_mnuShowMarkupIndicators.Checked = PreferenceKeg.Annotation3DShowMarkupIndicators;
@@ -197,12 +197,12 @@ namespace Mirilix.Framework.Tabs
 			}
 		}
 
-		private void ToggleMarkupIndicators(object sender, EventArgs e)
+		private void Event_FitModel(object sender, EventArgs e)
 		{
 			BB3DControl control = Get3DControl();
 			if (control != null)
 			{
-				control.ToggleShowMarkupIndicators();
+				control.FitModel();
 			}
 		}
 
