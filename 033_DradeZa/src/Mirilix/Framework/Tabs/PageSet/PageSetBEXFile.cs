@@ -1120,7 +1120,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                             if (pGetLatestRevision)
                             {
                                 int index = mPageSetItems.IndexOf(psi);
-                                while (psi.IsPreviousRevision && index < mPageSetItems.Count)
+                                while (psi.IsPreviousRevision && index < mPageSetItems.Count - 1)
                                 {
                                     psi = mPageSetItems[++index];
                                 }
