@@ -89,8 +89,6 @@ namespace Mirilix.PRC.Content.FileStructure
 
             retr.ContentPRCBase = PRCContentPRCBase.Read(prcReader, retr.IsReferenceable, retr);
 
-            // Moves the reader to the next aligned position before the tessellation count.
-            prcReader.SkipBitAlignment();
             uint tessCount = prcReader.ReadUnsignedInteger("TessellationCount");
 
             retr.Tessellations = new List<APRCTessBase>();
