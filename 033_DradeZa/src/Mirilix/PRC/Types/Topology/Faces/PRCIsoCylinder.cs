@@ -82,7 +82,8 @@ namespace Mirilix.PRC.Types.Topology.Faces
                 PRCVector3d xAxis = pMeshInfo.Points[lPoints[1]] - origin;
                 xAxis.Normalize();
                 PRCVector3d yAxis = PRCVector3d.CrossProduct_Legacy(normal, xAxis);
-                new PlaneBuilder(normal, origin, xAxis, yAxis, Shell.CyrariaData.Context.Tolerance, true, false, true);
+                PlaneBuilder PB = new PlaneBuilder(normal, origin, xAxis, yAxis, Shell.CyrariaData.Context.Tolerance, true, false, true);
+                PB.AddToMesh(pMeshInfo, llPoints2, pShaderIndex);
                 // This branch returns before CylinderBuilder runs.
                 return;
             }
