@@ -42,9 +42,9 @@ namespace Mirilix.PostScript.PSTypes
                 int nCount = this.Count;
                 if (nCount > 0)
                 {
-                    // The procedure stays on the operand stack while its items run, and is popped
+                    // The procedure stays on the execution stack while its items run, and is popped
                     // before the last item.
-                    pInterpreter.OperandStack.Push(this);
+                    pInterpreter.ExecutionStack.Push(this);
                     for (int i = 0; i < nCount; i++)
                     {
 
@@ -52,7 +52,7 @@ namespace Mirilix.PostScript.PSTypes
                         if (i == nCount - 1)
                         {
                             // Last item must be executed directly to allow tail recursion.
-                            pInterpreter.OperandStack.Pop();
+                            pInterpreter.ExecutionStack.Pop();
                         }
 
                         PSObject.ExecuteReturnEnum ret = obj.Execute(pInterpreter, true);
@@ -62,7 +62,7 @@ namespace Mirilix.PostScript.PSTypes
                             // The early-return path pops the procedure only when it is still on
                             // the stack, which is before the last item.
                             if (i != nCount - 1)
-                                pInterpreter.OperandStack.Pop();
+                                pInterpreter.ExecutionStack.Pop();
                             return ret;
                         }
                     }
