@@ -32,6 +32,19 @@ namespace Mirilix.Tests.Part086
         }
 
         /// <summary>
+        /// A field made from a page's drawn-by tag without automark leaves the known field as it
+        /// is: a new drawn-by field still extracts with automark.
+        /// </summary>
+        [Fact]
+        public void FieldFromATagLeavesTheKnownFieldsAutomark()
+        {
+            TagField field = TagField.CreateFromTag(new TextTag(TagId.DrawnBy));
+
+            Assert.False(field.ExtractWithAutomark);
+            Assert.True(new TagField(TagId.DrawnBy).ExtractWithAutomark);
+        }
+
+        /// <summary>
         /// A number too long for an int is refused and the tag keeps its value.
         /// </summary>
         [Fact]

@@ -102,11 +102,10 @@ namespace DradeZa.Tags
 
     public static TagField CreateFromTag(Tag tag, bool automark = false)
     {
-      // For a non-custom id this returns the shared registry instance itself, so the automark and
-      // dirty changes below alter the canned entry for all users. Get returns null for an
-      // unregistered id, which would throw on the next line.
+      // For a non-custom id this copies the registry entry, so the automark and dirty changes
+      // below leave the canned entry as it is. An unregistered id throws ArgumentException.
       TagField fldTag = (tag.ID != TagId.Custom) ?
-                      TagField.Get(tag.ID) :
+                      new TagField(tag.ID) :
                       new TagField(tag.FieldName, tag.Type, null, true, true);
 
       fldTag.ExtractWithAutomark = automark;
