@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Office;
 using Xunit;
@@ -48,6 +50,44 @@ namespace Mirilix.Tests.CoreUtilities
 
                 Assert.Equal(string.Empty, ExcelUtil.DeleteLink(workbook, "link-1"));
                 Assert.DoesNotContain("link-1", ExcelUtil.ReadXmlForExcel(workbook));
+            }
+            finally
+            {
+                File.Delete(xmlFile);
+            }
+        }
+
+        // A main links file that the other process holds for a moment while a link is added keeps
+        // its links: it is not written over with empty lists once the reads give up.
+        [Fact]
+        public void ALinksFileHeldForAMomentKeepsItsLinks()
+        {
+            string workbook = "g03-" + Guid.NewGuid().ToString("N") + ".xlsx";
+            string xmlFile = Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBUserData), "Excel",
+                ExcelUtil.LINKS_IDENTIFIER + "_" + Path.GetFileNameWithoutExtension(workbook) + ".xml");
+            try
+            {
+                string main = "<?xml version=\"1.0\" encoding=\"utf-8\"?><QuantityLinks Version=\"3\"><Links /><Filesets>" +
+                              "<Fileset FilesetGuid=\"fs-1\"><File PdfPath=\"plan.pdf\" /></Fileset></Filesets><Guids /></QuantityLinks>";
+                Assert.True(ExcelUtil.WriteXmlFromExcel(workbook, main));
+                Assert.Equal(string.Empty, ExcelUtil.CreateLink(workbook,
+                    new BbLiveLinkItem("Sheet1", "plan.pdf", "Area", "B2", "link-1", "fs-1", new Dictionary<string, string>())));
+
+                var held = new ManualResetEventSlim();
+                Task holder = Task.Run(() =>
+                {
+                    using (new FileStream(xmlFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                    {
+                        held.Set();
+                        Thread.Sleep(700);
+                    }
+                });
+                held.Wait();
+                ExcelUtil.CreateLink(workbook,
+                    new BbLiveLinkItem("Sheet1", "plan.pdf", "Area", "C3", "link-2", "fs-1", new Dictionary<string, string>()));
+                holder.Wait();
+
+                Assert.Contains("LinkGUID=\"link-1\"", File.ReadAllText(xmlFile));
             }
             finally
             {

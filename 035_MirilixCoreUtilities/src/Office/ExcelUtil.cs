@@ -1040,6 +1040,10 @@ namespace Mirilix.Core.Utilities.Office
 					}
 					catch
 					{ // Wait until we can access the file or timeout
+						if (i == 4)
+						{
+							xmldoc = null;
+						}
 						Thread.Sleep(100);
 						continue;
 					}
@@ -1047,10 +1051,9 @@ namespace Mirilix.Core.Utilities.Office
 				}
 			}
 
-			// This also covers a file that is missing, or that could not be read in all 5 tries.
-			// An unreadable file is overwritten with empty top-level tags, so the null return
-			// below is never reached.
-			if (!bLoadTopLevelComplete)
+			// This also covers a file that is missing, or whose version is unknown. A file that
+			// could not be read in all 5 tries is left as it is, and the caller gets null.
+			if (!bLoadTopLevelComplete && xmldoc != null)
 			{
 				GenerateTopLevelTags(xmldoc, true);
 				SaveXml(xmldoc, linksXml);
