@@ -2,10 +2,12 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
+using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
@@ -403,6 +405,19 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(27, 50).ToArgb());
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(171, 50).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(36, 50).ToArgb());
+        }
+
+        [Fact]
+        public void AnImagesCoverageIsItsShareOfThePage()
+        {
+            // The image covers the page's right half.
+            Page page = OpenImagePage("100 0 0 100 100 0");
+            page.LoadPage(-1);
+            var content = new PDFContent(new CoreImageCache());
+            Assert.True(new PDFContentParse(page.PageContentStream).ParsePage(content, null, page.CropBox, CancellationToken.None));
+            DrawOnSurface(200, 100, g => page.GetPageDrawInfo(content).Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, new DrawParams { DrawAnnotations = false }));
+
+            Assert.Equal(0.5f, PDFContentAnalytics.AnalyzeContent(content, CancellationToken.None).ImageCoverage);
         }
 
         [Fact]

@@ -60,6 +60,8 @@ namespace DradeZa.PDFGraphics
             // Every level of nesting writes into this same instance; the top-level content starts
             // at depth 0.
             CollectContentAnalyticsData(content, this, 0, cancel);
+            // The image areas were summed in page space; over the page's area they give the fraction.
+            ImageCoverage /= content.CropBox.Width * content.CropBox.Height;
         }
         private void CollectContentAnalyticsData(PDFContent content, PDFContentAnalytics data, int subformDepth, CancellationToken cancel)
         {
@@ -121,8 +123,8 @@ namespace DradeZa.PDFGraphics
                                 data.DiskCachedImageCount++;
                             }
                             var dstRect = (Mirilix.Core.Graphics.BBRectangleF)comd.CommandData[1];
-                            // This adds the raw destination width times height. A 200 by 100
-                            // rectangle adds 20000.
+                            // This adds the destination width times height, in page space. A 200
+                            // by 100 rectangle adds 20000, a fraction of the page once the walk ends.
                             data.ImageCoverage += dstRect.Width * dstRect.Height;
                             var analytics = (ImageCommandAnalytics)comd.CommandData[2];
                             data.ImageTypes.Add(analytics.ImageType);
