@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using DradeZa;
 using DradeZa.Annotations;
@@ -6,6 +7,8 @@ using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.PDFGraphics3D.U3D;
 using DradeZa.PDFTypes;
+using DradeZa.Util._3D;
+using Mirilix.Core.Graphics;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.NORTEVEX.U3D;
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
@@ -83,6 +86,26 @@ namespace Mirilix.Tests.Part086
 
             // the display colour averages the points: red and black
             Assert.Equal(0.5f, part.GetDisplayColor().Value.Red);
+        }
+
+        /// <summary>
+        /// A line strip of three points that a section plane cuts is exported as its two segments,
+        /// the cut one ending at the plane.
+        /// </summary>
+        [Fact]
+        public void ACutLineStripIsExportedSegmentBySegment()
+        {
+            var annotation = NewAnnotation3D();
+            var renderer = new NullRenderer(annotation.Scene);
+            var strip = new[] { new PositionColored(new BBVector3(0, 0, 1), BBColor.Red), new PositionColored(new BBVector3(0, 0, -1), BBColor.Red), new PositionColored(new BBVector3(1, 0, -1), BBColor.Red) };
+            SceneNode node = new Part3DLines(renderer, "Strip", strip, ModelVisible.FrontAndBack, true).CreateParentNode(BBMatrix44.Identity);
+            // the plane z = 0, keeping z <= 0
+            var plane = new SectionPlane(null, new BBVector3(0, 0, 0), 0);
+
+            U3DFile file = U3DFileBuilder.Build(new List<SceneNode> { node }, new List<SectionPlane> { plane }, null, null, out _);
+
+            var lineSet = (U3DBlockLineSet)file.ModelResourcePalette["Strip"];
+            Assert.Equal(new[] { new BBVector3(0, 0, 0), new BBVector3(0, 0, -1), new BBVector3(0, 0, -1), new BBVector3(1, 0, -1) }, lineSet.Positions);
         }
 
         /// <summary>

@@ -268,9 +268,9 @@ namespace DradeZa.PDFGraphics3D.Scene
 
             if (pBuilder.HasCrossSections && lIntersecType == PlaneIntersectionType.Intersecting)
             {
-                // Clipping reads vertices in pairs, so this path treats the data as separate
-                // segments and needs an even count; an odd count would read past the end.
-                for (int lVertIndex = 0; lVertIndex < m_oVertices.Length; lVertIndex += 2)
+                // Clipping reads vertices in pairs: a line list's segments are its pairs, and a
+                // strip's segments are each vertex with the next.
+                for (int lVertIndex = 0; lVertIndex + 1 < m_oVertices.Length; lVertIndex += m_bIsLineStrip ? 1 : 2)
                 {
                     BBVector3 lVertA = m_oVertices[lVertIndex].Position;
                     BBVector3 lVertB = m_oVertices[lVertIndex + 1].Position;
@@ -346,6 +346,14 @@ namespace DradeZa.PDFGraphics3D.Scene
 
                     Int32 lDiffuseColor = m_oVertices[lVertIndex].DiffuseColor;
                     lVertexColor.Add(new BBColor4(lDiffuseColor));
+
+                    // The line set reads positions in pairs, so a strip's inner vertices, which end
+                    // one segment and start the next, are written twice.
+                    if (m_bIsLineStrip && lVertIndex > 0 && lVertIndex < m_oVertices.Length - 1)
+                    {
+                        lNewVertices.Add(lVert);
+                        lVertexColor.Add(new BBColor4(lDiffuseColor));
+                    }
                 }
             }
 
