@@ -632,6 +632,46 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(140, 50).ToArgb());                      // no fill inside it
         }
 
+        // A page with one image markup, saved mirrored left to right and without an appearance
+        // stream: a 2x1 RGB image (red, blue) over x 40 to 80.
+        private string WriteImageMarkup()
+        {
+            string pixels = "\xFF\x00\x00\x00\x00\xFF";
+            return WriteFile("mirrored.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Annots [5 0 R] >>",
+                "<< /Length 3 >>\nstream\nq Q\nendstream",
+                "<< /Type /Annot /Subtype /Square /IT /SquareImage /Rect [40 30 80 70] /BS << /W 0 >> /MirrorHorizontal true /Image 6 0 R >>",
+                "<< /Type /XObject /Subtype /Image /Width 2 /Height 1 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Length 6 >>\nstream\n" + pixels + "\nendstream",
+            });
+        }
+
+        // The mirrored image markup is drawn mirrored without an appearance stream too, as its
+        // appearance stream draws it.
+        [Fact]
+        public void AMirroredImageMarkupIsDrawnMirroredWithoutAnAppearanceStream()
+        {
+            Page page = Open(WriteImageMarkup()).Pages[0];
+            PageDrawInfo info = LoadDrawInfo(page);
+            page.Annotations.Load(false, true);
+            IPDFGraphicsFactory factory = PDFFactory.Worker.GetActiveGraphicsFactory();
+            Annotation image = page.Annotations[0];
+            var renderer = new DradeZa.Annotations.DrawInfo.NoApStreamRender(image.GetNoApStreamRenderer(factory, new CoreImageCache(), null));
+            info.AnnotationsDrawInfo = new PageAnnotationsDrawInfo
+            {
+                AnnotationsToDraw = new System.Collections.Generic.List<DradeZa.Annotations.DrawInfo.AnnotationDrawInfo> { image.GetAnnotationDrawInfo(info, factory, renderer) },
+                PopupsToDraw = new System.Collections.Generic.List<DradeZa.Annotations.DrawInfo.AnnotationDrawInfo>(),
+            };
+
+            Bitmap bitmap = Draw(info);
+            Color left = bitmap.GetPixel(45, 50);
+            Color right = bitmap.GetPixel(75, 50);
+            Assert.True(left.B > left.R, "left " + left);
+            Assert.True(right.R > right.B, "right " + right);
+        }
+
         [Fact]
         public void ClosingADocumentDeletesItsTempFolder()
         {

@@ -1023,6 +1023,9 @@ namespace DradeZa.Annotations
             private BorderStyleEnu m_eBorderStyle;
             private float m_fOpacity;
             private float m_fOpacityFill;
+            private bool m_bMirrorHorizontal;
+            private bool m_bMirrorVertical;
+            private int m_iRotate;
 
             #endregion
 
@@ -1052,6 +1055,9 @@ namespace DradeZa.Annotations
                 this.m_eBorderStyle = ann.m_eBorderStyle;
                 this.m_fOpacity = ann.m_fOpacity;
                 this.m_fOpacityFill = ann.m_fOpacityFill;
+                this.m_bMirrorHorizontal = ann.m_bMirrorHorizontal;
+                this.m_bMirrorVertical = ann.m_bMirrorVertical;
+                this.m_iRotate = ann.m_oPage.Rotate;
                 this.Rect = ann.Rect;
             }
 
@@ -1062,9 +1068,22 @@ namespace DradeZa.Annotations
             {
                 if (this.bitmap != null)
                 {
-                    // The height is negated and Y is shifted by the original height, so the same
-                    // box is drawn with its rows flipped for the downward-growing display axis.
-                    BBRectangleF oImageLocation = this.m_rRectBox;
+                    // As in the appearance stream, the unit square is mapped onto the box and
+                    // turned with the page and mirrored about its centre before the image is
+                    // drawn into it.
+                    var matrixTransformBackup = g.Transform;
+                    var fillTransformer = BBMatrix.Identity;
+                    fillTransformer.Translate(m_rRectBox.X, m_rRectBox.Y);
+                    fillTransformer.Scale(m_rRectBox.Width, m_rRectBox.Height);
+                    fillTransformer.Translate(0.5f, 0.5f);
+                    fillTransformer.Rotate(m_iRotate);
+                    fillTransformer.Scale((m_bMirrorHorizontal ? -1 : 1), (m_bMirrorVertical ? -1 : 1));
+                    fillTransformer.Translate(-0.5f, -0.5f);
+                    g.MultiplyTransform(fillTransformer);
+
+                    // The height is negated and Y is shifted by the original height, so the unit
+                    // square is drawn with its rows flipped for the downward-growing display axis.
+                    BBRectangleF oImageLocation = new BBRectangleF(0, 0, 1, 1);
                     oImageLocation.Height = -oImageLocation.Height;               //Invert the image for display purposes
                     oImageLocation.Y -= oImageLocation.Height;                    //Move the image down to its inverted state
 
@@ -1073,6 +1092,7 @@ namespace DradeZa.Annotations
                         default(System.Threading.CancellationToken?),
                         PDFTypes.Extended.PixelSnapMode.Grow
                     );
+                    g.Transform = matrixTransformBackup;
                 }
 
                 // Create the pen
