@@ -338,7 +338,7 @@ namespace DradeZa
 				pAnnotation.ParseAppearanceStream(new PDFContentParse(appearance.BaseStream), content, appearance.FormObject, cancel);
 				return new AppearanceStreamRender(content, appearance.AAMatrix, pAnnotation.Rect);
 			}
-			return new NoApStreamRender(pAnnotation.GetNoApStreamRenderer(pFactory, null, null));
+			return new NoApStreamRender(pAnnotation.GetNoApStreamRenderer(pFactory, new CoreImageCache(), null));
 		}
 
 		/// <summary>

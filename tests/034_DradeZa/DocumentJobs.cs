@@ -672,6 +672,19 @@ namespace Mirilix.Tests.Engine
             Assert.True(right.R > right.B, "right " + right);
         }
 
+        // The page draws the image markup without an appearance stream along with its markups.
+        [Fact]
+        public void APageDrawsAnImageMarkupWithoutAnAppearanceStream()
+        {
+            Page page = Open(WriteImageMarkup()).Pages[0];
+            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
+            using (APDFGraphics g = APDFGraphics.FromImage(surface))
+            {
+                Assert.True(page.DrawAnnotations(g, BBRectangleF.Empty, 1f, 1f));
+            }
+            Assert.Equal(255, ((PDFBitmapGDI)surface).Bitmap.GetPixel(45, 50).A);
+        }
+
         [Fact]
         public void ClosingADocumentDeletesItsTempFolder()
         {
