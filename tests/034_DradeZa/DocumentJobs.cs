@@ -685,6 +685,17 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(255, ((PDFBitmapGDI)surface).Bitmap.GetPixel(45, 50).A);
         }
 
+        // The arc markup's hit tester is built without a matrix too, on the points as given.
+        [Fact]
+        public void AnArcHitTesterIsBuiltWithoutAMatrix()
+        {
+            using (IHitTester arc = WinHitTestFactory.CreateArcHitTester(new BBPointF(50, 50), 40, 40, 2, 2, 0, 90, false, null))
+            {
+                Assert.True(arc.HitTest(new BBPointF(60, 60)));
+                Assert.False(arc.HitTest(new BBPointF(40, 40)));
+            }
+        }
+
         [Fact]
         public void ClosingADocumentDeletesItsTempFolder()
         {

@@ -140,7 +140,7 @@ namespace DradeZa.Dependencies {
 										last = p4Local;
 									});
 
-					BBPointF c1 = pMatrix.TransformPoint(pCenter);
+					BBPointF c1 = TransformPoint(pCenter, pMatrix);
 					// Joining the arc end back to the center closes a pie-shaped wedge.
 					gp.AddLine(last.X, last.Y, c1.X, c1.Y);
 					gp.CloseFigure();
@@ -170,7 +170,7 @@ namespace DradeZa.Dependencies {
 										last = p4Local;
 									});
 
-					BBPointF c2 = pMatrix.TransformPoint(pCenter);
+					BBPointF c2 = TransformPoint(pCenter, pMatrix);
 					gp.AddLine(last.X, last.Y, c2.X, c2.Y);
 					gp.CloseFigure();
 
@@ -181,8 +181,7 @@ namespace DradeZa.Dependencies {
 		}
 
 		static private BBPointF TransformPoint(BBPointF pPoint, BBMatrix pMatrix) {
-			// A null matrix leaves points unchanged here, but the center is still passed to
-			// pMatrix.TransformPoint directly.
+			// A null matrix leaves points unchanged.
 			if (pMatrix == null)
 				return pPoint;
 

@@ -101,9 +101,7 @@ namespace Mirilix.Windows.PDF.Dependencies
 					startPoint = T4;
 				});
 
-				// Here pMatrix is used directly, while Transform tolerates null, so a null matrix
-				// fails at this line.
-				var center = pMatrix.TransformPoint(pCenter);
+				var center = Transform(pCenter, pMatrix);
 				gp.AddLine(startPoint.X, startPoint.Y, center.X, center.Y);
 
 				gp.CloseFigure();
@@ -129,7 +127,7 @@ namespace Mirilix.Windows.PDF.Dependencies
 						startPoint = T4;
 					});
 
-					var center = pMatrix.TransformPoint(pCenter);
+					var center = Transform(pCenter, pMatrix);
 					gp.AddLine(startPoint.X, startPoint.Y, center.X, center.Y);
 
 					gp.CloseFigure();

@@ -187,7 +187,7 @@ namespace DradeZa.Dependencies.HitTesters
                         pLast = pt4;
                     });
 
-                BBPointF pTransCenter = pMatrix.TransformPoint(pCenter);
+                BBPointF pTransCenter = TransformPoint(pCenter, pMatrix);
 
                 // Closing through the transformed centre turns the arc into a filled pie wedge.
                 gp.AddLine(pLast.X, pLast.Y, pTransCenter.X, pTransCenter.Y);
@@ -223,7 +223,7 @@ namespace DradeZa.Dependencies.HitTesters
                             pLast = pt4;
                         });
 
-                    BBPointF pTransCenter = pMatrix.TransformPoint(pCenter);
+                    BBPointF pTransCenter = TransformPoint(pCenter, pMatrix);
 
                     gp.AddLine(pLast.X, pLast.Y, pTransCenter.X, pTransCenter.Y);
                     gp.CloseFigure();
@@ -245,8 +245,7 @@ namespace DradeZa.Dependencies.HitTesters
         /// <returns>the transformed point, or the same point if there is no matrix</returns>
         private static BBPointF TransformPoint(BBPointF pPoint, BBMatrix pMatrix)
         {
-            // A null matrix means no transform. The centre lines call pMatrix.TransformPoint
-            // directly and do not get this null handling.
+            // A null matrix means no transform.
             if (pMatrix == null)
             {
                 return pPoint;
