@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Forms;
@@ -71,6 +72,29 @@ namespace Mirilix.Tests.Engine
             doc.DocCatalog.AcroForm.ResetAll();
 
             Assert.True(((AcroFormFieldButtonCheckBox)group.Kids[0]).Checked);
+        }
+
+        /// <summary>
+        /// A text group field added to a form is written as a text field: once the document is
+        /// saved and opened again, the group is a text field.
+        /// </summary>
+        [Fact]
+        public void AnAddedTextGroupIsATextFieldAfterSaving()
+        {
+            Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(m_sDir, "form.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R] >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R] >>",
+                "<< /Type /Annot /Subtype /Widget /FT /Tx /T (first) /Rect [10 10 90 30] /P 3 0 R >>",
+            }), true, out Documents.DocumentOpenResultEnu _);
+            doc.DocCatalog.AcroForm.AddTextGroupField(doc.Pages[0], "group", 0);
+            string saved = Path.Combine(m_sDir, "saved.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            Document reopened = new Documents().Open(saved, true, out Documents.DocumentOpenResultEnu _);
+
+            Assert.IsAssignableFrom<AcroFormFieldText>(reopened.DocCatalog.AcroForm.Cast<AcroFormField>().Single(field => field.NameFull == "group"));
         }
     }
 }

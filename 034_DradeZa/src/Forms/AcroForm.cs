@@ -607,7 +607,7 @@ namespace DradeZa.Forms
 
             PDFDictionary pDict = new PDFDictionary();
             pField = this.CreateAcroFormFieldText(this.m_oDoc, pDict, null, (AcroFormField.FormFieldFlagsEnum)flags);
-            pField.Dict["FT"] = new PDFName("Txt", false);
+            pField.Dict["FT"] = new PDFName("Tx", false);
             pField.Dict["Ff"] = new PDFNumberInt(flags);
             pField.Dict["T"] = new PDFTextString(groupName).Encode();
             pField.NameFull = groupName;
