@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Forms;
@@ -95,6 +96,54 @@ namespace Mirilix.Tests.Engine
             Document reopened = new Documents().Open(saved, true, out Documents.DocumentOpenResultEnu _);
 
             Assert.IsAssignableFrom<AcroFormFieldText>(reopened.DocCatalog.AcroForm.Cast<AcroFormField>().Single(field => field.NameFull == "group"));
+        }
+
+        /// <summary>
+        /// A signature that locks a field of a group, named in full as "a.b", shows the document as
+        /// changed after that field's appearance was changed in a later revision.
+        /// </summary>
+        [Fact]
+        public void ASignatureLockingAGroupedFieldSeesItsChange()
+        {
+            var latin1 = Encoding.GetEncoding("iso-8859-1");
+            string path = Path.Combine(m_sDir, "signed.pdf");
+            string[] objects =
+            {
+                "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R] /SigFlags 3 >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R 6 0 R] >>",
+                "<< /Type /Annot /Subtype /Widget /FT /Sig /T (sig) /V 8 0 R /Rect [0 0 0 0] /P 3 0 R >>",
+                "<< /T (a) /Kids [6 0 R] >>",
+                "<< /Type /Annot /Subtype /Widget /FT /Tx /T (b) /Parent 5 0 R /V (old) /Rect [10 10 90 30] /P 3 0 R /AP << /N 7 0 R >> >>",
+                "<< /Length 0 >>\nstream\n\nendstream",
+                "<< /Type /Sig /Filter /Adobe.PPKLite /SubFilter /adbe.pkcs7.detached /ByteRange [0 0 0 LENGTH] " +
+                "/Reference [<< /Type /SigRef /TransformMethod /FieldMDP /TransformParams << /Type /TransformParams /Action /Include /Fields [(a.b)] /V /1.2 >> >>] >>",
+            };
+            // The signed revision's length, written in ten digits so that writing it keeps the length.
+            objects[7] = objects[7].Replace("LENGTH", "0000000000");
+            int signedLength = File.ReadAllBytes(SamplePdf.Write(path, objects)).Length;
+            objects[7] = objects[7].Replace("0000000000", signedLength.ToString("D10"));
+            SamplePdf.Write(path, objects);
+
+            // A later revision changes the locked field's appearance.
+            var update = new StringBuilder();
+            int offset = signedLength;
+            update.Append("7 0 obj\n<< /Length 5 >>\nstream\nBT ET\nendstream\nendobj\n");
+            int xref = signedLength + update.Length;
+            update.Append("xref\n7 1\n").Append(offset.ToString("D10")).Append(" 00000 n \n");
+            int prev = latin1.GetString(File.ReadAllBytes(path)).LastIndexOf("\nxref\n") + 1;
+            update.Append("trailer\n<< /Size 9 /Root 1 0 R /Prev ").Append(prev).Append(" >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+            using (FileStream file = new FileStream(path, FileMode.Append))
+            {
+                byte[] bytes = latin1.GetBytes(update.ToString());
+                file.Write(bytes, 0, bytes.Length);
+            }
+
+            Document doc = new Documents().Open(path, true, out Documents.DocumentOpenResultEnu _);
+            AcroFormFieldSignature sig = Assert.IsAssignableFrom<AcroFormFieldSignature>(doc.DocCatalog.AcroForm[0]);
+            sig.ValidateSignature();
+
+            Assert.True(sig.Signature.DocumentUpdatedSinceSigned);
         }
     }
 }

@@ -157,11 +157,11 @@ namespace DradeZa.Forms.Signature
                     switch (m_eActionType)
                     {
                         case ActionType.Exclude:
-                            if (m_oFieldNames.Contains(pField.NamePartial))
+                            if (m_oFieldNames.Contains(pField.NameFull))
                                 continue;
                             break;
                         case ActionType.Include:
-                            if (!m_oFieldNames.Contains(pField.NamePartial))
+                            if (!m_oFieldNames.Contains(pField.NameFull))
                                 continue;
                             break;
                         case ActionType.All:

@@ -132,14 +132,14 @@ namespace DradeZa.Forms.Signature
                         switch (this.m_eAction)
                         {
                             case ActionType.Exclude:
-                                if (this.m_oFields.Contains(oField.NamePartial))
+                                if (this.m_oFields.Contains(oField.NameFull))
                                 {
                                     continue;
                                 }
 
                                 break;
                             case ActionType.Include:
-                                if (!this.m_oFields.Contains(oField.NamePartial))
+                                if (!this.m_oFields.Contains(oField.NameFull))
                                 {
                                     continue;
                                 }
