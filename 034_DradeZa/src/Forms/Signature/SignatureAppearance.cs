@@ -319,6 +319,7 @@ namespace DradeZa.Forms.Signature
             {
                 m_oTextItems.RemoveAt(lIndex);
                 m_oTextItems.Insert(lIndex - 1, pItem);
+                m_bPreviewValid = false;
                 return true;
             }
             return false;
@@ -333,6 +334,7 @@ namespace DradeZa.Forms.Signature
             {
                 m_oTextItems.RemoveAt(lIndex);
                 m_oTextItems.Insert(lIndex + 1, pItem);
+                m_bPreviewValid = false;
                 return true;
             }
             return false;
