@@ -3,6 +3,8 @@ using System.IO;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Forms;
+using DradeZa.JavaScript;
+using Mirilix.Core.XFA;
 using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
 
@@ -64,6 +66,46 @@ namespace Mirilix.Tests.Engine
             Assert.True(choice.DeleteOption(1));
 
             Assert.Equal("A", Assert.Single(choice.Options).Option);
+        }
+
+        /// <summary>
+        /// A value that the XFA form does not take (its field's calculation may not be
+        /// overridden) is reported as not set on the combo box, which keeps its selection.
+        /// </summary>
+        [Fact]
+        public void AValueTheXFAFormRefusesIsReportedAsNotSet()
+        {
+            const string xfa =
+                "<xdp:xdp xmlns:xdp=\"http://ns.adobe.com/xdp/\"><template xmlns=\"http://www.xfa.org/schema/xfa-template/3.3/\">" +
+                "<subform name=\"form1\" layout=\"tb\">" +
+                "<pageSet><pageArea name=\"Page1\"><contentArea x=\"0.25in\" y=\"0.25in\" w=\"8in\" h=\"10.5in\"/>" +
+                "<medium stock=\"letter\" short=\"8.5in\" long=\"11in\"/></pageArea></pageSet>" +
+                "<field name=\"choice\" w=\"2in\" h=\"0.3in\"><ui><choiceList open=\"onEntry\"/></ui>" +
+                "<items><text>A</text><text>B</text></items><calculate override=\"ignore\"/>" +
+                "<bind match=\"none\"/><value><text>A</text></value></field>" +
+                "</subform></template></xdp:xdp>";
+            IXFAFactory factory = XFAFactory.Factory;
+            XFAFactory.Factory = new XFAFactoryImp();
+            try
+            {
+                Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(m_sDir, "xfa.pdf"), new[]
+                {
+                    "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R] /XFA 6 0 R >> >>",
+                    "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                    "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 612 792] /Annots [5 0 R] >>",
+                    "<< /T (form1[0]) /Kids [5 0 R] >>",
+                    "<< /Type /Annot /Subtype /Widget /FT /Ch /Ff 131072 /T (choice[0]) /Parent 4 0 R /Opt [(A) (B)] /V (A) /Rect [18 700 162 722] /P 3 0 R >>",
+                    "<< /Length " + xfa.Length + " >>\nstream\n" + xfa + "\nendstream",
+                }), true, out Documents.DocumentOpenResultEnu _);
+                AcroFormFieldChoiceComboBox choice = Assert.IsAssignableFrom<AcroFormFieldChoiceComboBox>(doc.DocCatalog.AcroForm[1]);
+
+                Assert.False(choice.SetCustomText(CommitKeyEnu.CommittedEnter, "B"));
+                Assert.Equal("A", Assert.Single(choice.SelectedItems).Value);
+            }
+            finally
+            {
+                XFAFactory.Factory = factory;
+            }
         }
     }
 }

@@ -111,11 +111,15 @@ namespace DradeZa.Forms.XFA
             try
             {
                 // The base list is updated only after XFA accepts the value, so the two never
-                // disagree. A rejected value raises no Change.
+                // disagree. A rejected value raises no Change and is reported as not set.
                 if (_xfaComboBox.PassValueToXFA(pValue[0]))
                 {
                     base.SetValue(pCommitKey, pValue, pProcessIndicies, pCascaded);
                     this.TriggerFormFieldEvent(EventActivity.change);
+                }
+                else
+                {
+                    return false;
                 }
             }
             catch (ValidationFailedException vfe)

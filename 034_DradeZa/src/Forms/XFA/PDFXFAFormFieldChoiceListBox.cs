@@ -242,12 +242,16 @@ namespace DradeZa.Forms.XFA
                 strValue = strValue.TrimEnd(Environment.NewLine.ToCharArray());
 
                 // The local selections are updated and the change event fired only when the XFA
-                // field accepts the value.
+                // field accepts the value; a rejected value is reported as not set.
                 if (_xfaChoiceListBox.PassValueToXFA(strValue))
                 {
                     base.SetValue(pCommitKey, pValue, pProcessIndicies, pCascaded);
 
                     TriggerFormFieldEvent(EventActivity.change);
+                }
+                else
+                {
+                    return false;
                 }
             }
             catch (ValidationFailedException ex) // Failed Validation exception thrown from XFA
