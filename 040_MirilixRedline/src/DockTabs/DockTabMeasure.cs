@@ -117,13 +117,20 @@ namespace Mirilix.Redline.DockTabs
         {
             get
             {
-                // Base units are parsed from the combo text. The setter assigns the enum value
-                // itself as the selected item, but the combo holds only strings.
+                // Base units are parsed from the combo text, which holds only the unit strings.
                 return Measurements.ToUnit((string) comboBoxBaseUnits.SelectedItem);
             }
             set
             {
-                comboBoxBaseUnits.SelectedItem = value;
+                // Only inches, centimetres and millimetres are listed; other values leave the
+                // current selection unchanged.
+                switch (value)
+                {
+                    case MeasurementUnits.In: { comboBoxBaseUnits.SelectedItem = Measurements.StrIn; break; }
+                    case MeasurementUnits.Cm: { comboBoxBaseUnits.SelectedItem = Measurements.StrCm; break; }
+                    case MeasurementUnits.Mm: { comboBoxBaseUnits.SelectedItem = Measurements.StrMm; break; }
+                    default: { break; }
+                }
             }
         }
         /// <summary>
