@@ -152,7 +152,7 @@ namespace Mirilix.Redline.View.Input.Add
         {
             if (!(m_oRedline.CurrentAnnotation is AnnotationCircle))
             {
-                m_oRedline.CurrentAnnotation = m_oRedline.ActivePage.AddAnnotation(AnnotationTypeEnu.Ellipse);
+                m_oRedline.CurrentAnnotation = m_oRedline.getTempPage.AddAnnotation(AnnotationTypeEnu.Ellipse);
                 m_oRedline.CurrentAnnotation.Rebuild();
             }
         }
