@@ -33,5 +33,15 @@ namespace Mirilix.Tests.WindowsUtilities
         {
             Assert.True(Win32Util.ComparePaths("C:/Projects/Plans", @"c:\projects\plans"));
         }
+
+        // Job: a sink for sensor arrival handed to ISensorManager.SetEventSink is asked for as
+        // ISensorManagerEvents, under that interface's own id (sensorsapi.h), not the manager's.
+        [Fact]
+        public void SensorManagerEventsCarriesItsOwnInterfaceId()
+        {
+            var events = typeof(Win32Util).Assembly.GetType("Mirilix.Windows.Utilities.SensorAPI.ISensorManagerEvents", true);
+
+            Assert.Equal(new System.Guid("9B3B0B86-266A-4AAD-B21F-FDE5501001B7"), events.GUID);
+        }
     }
 }

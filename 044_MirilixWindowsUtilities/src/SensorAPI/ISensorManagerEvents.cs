@@ -6,7 +6,7 @@ using System.Runtime.ConstrainedExecution;
 
 namespace Mirilix.Windows.Utilities.SensorAPI
 {
-    [ComImport, Guid("BD77DB67-45A8-42DC-8D00-6DCF15F8377A"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
+    [ComImport, Guid("9B3B0B86-266A-4AAD-B21F-FDE5501001B7"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
      SuppressUnmanagedCodeSecurity]
     internal interface ISensorManagerEvents
     {
