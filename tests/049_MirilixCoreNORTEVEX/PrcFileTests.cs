@@ -257,5 +257,38 @@ namespace Mirilix.Tests.Nortevex
 
             Assert.Equal(unchecked((int)0x80FF0000), wire.LineStrips[0][0].Color.ToArgb());
         }
+
+        // Job: a B-rep's intersection curve is read with its first surface inline and that
+        // surface's three curves inline: each curve keeps its own index, the outer one first.
+        [Fact]
+        public void PtrCurve_NestedInlineCurvesEachKeepTheirIndex()
+        {
+            var stream = new MemoryStream();
+            var w = new PRCWriter(stream);
+            MethodInfo writeDouble = typeof(PRCWriter).GetMethod("WriteDouble", BindingFlags.Instance | BindingFlags.NonPublic);
+            Action<int> zeros = n => { for (int i = 0; i < n; i++) writeDouble.Invoke(w, new object[] { 0.0 }); };
+            // inline intersection curve (21): no base geometry, extend 0, 3D, no transformation,
+            // its parameterization
+            w.WriteBit(0); w.WriteUnsignedInteger(21); w.WriteBit(0); w.WriteUnsignedInteger(0); w.WriteBit(1); w.WriteBit(0); zeros(4);
+            // its first surface inline, a blend (77): no base geometry, extend 0, no transformation,
+            // its UV parameterization
+            w.WriteBit(0); w.WriteUnsignedInteger(77); w.WriteBit(0); w.WriteUnsignedInteger(0); w.WriteBit(0); w.WriteBit(0); zeros(8);
+            // the blend's centre, origin and tangent curves inline, each a line (22)
+            for (int i = 0; i < 3; i++)
+            {
+                w.WriteBit(0); w.WriteUnsignedInteger(22); w.WriteBit(0); w.WriteUnsignedInteger(0); w.WriteBit(1); w.WriteBit(0); zeros(4);
+            }
+            // the second surface refers to the first; senses, no crossings, limits, errors
+            w.WriteBit(1); w.WriteUnsignedInteger(1); w.WriteBit(0); w.WriteBit(0); w.WriteBit(0); w.WriteUnsignedInteger(0);
+            zeros(3); w.WriteUnsignedInteger(0); zeros(3); w.WriteUnsignedInteger(0); zeros(2); w.WriteBit(0);
+            w.Close();
+
+            var context = new Mirilix.Core.NORTEVEX.PRC.Types.Topology.PRCTopoContext();
+            MethodInfo read = typeof(Mirilix.Core.NORTEVEX.PRC.Types.Curve.PRCPtrCurve).GetMethod("Read", BindingFlags.Static | BindingFlags.NonPublic);
+            read.Invoke(null, new object[] { new PRCReader(stream.ToArray()), context });
+
+            Assert.Equal(new[] { "PRCCurveIntersection", "PRCCurveLine", "PRCCurveLine", "PRCCurveLine" },
+                context.CurveReferenceDictionary.OrderBy(kv => kv.Key).Select(kv => kv.Value.GetType().Name));
+        }
     }
 }

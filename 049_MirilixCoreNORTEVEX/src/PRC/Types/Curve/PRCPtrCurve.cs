@@ -27,11 +27,12 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
             if (!retVal.IsReference)
             {
                 // Indexes are one-based and assigned in read order, so the first inline curve gets
-                // 1; the index is taken before reading because nested curves may add entries
-                // first.
+                // 1; the index is taken and its slot held before reading because nested curves
+                // add entries while this one is read.
                 int index = pContext.CurveReferenceDictionary.Count + 1;
+                pContext.CurveReferenceDictionary[index] = null;
                 retVal.ActualEntity = APRCCurve.Read(prcReader, pContext);
-                // A curve that fails to read takes no slot, so later indexes shift down by one.
+                // A curve that fails to read keeps its slot, left null.
                 if (retVal.ActualEntity != null)
                 {
                     pContext.CurveReferenceDictionary[index] = retVal.ActualEntity;

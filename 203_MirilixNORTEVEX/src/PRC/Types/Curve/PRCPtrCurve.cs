@@ -34,15 +34,15 @@ namespace Mirilix.NORTEVEX.PRC.Types.Curve
       ptrCurve.IsReference = prcReader.ReadBoolean("IsReference");
       if (!ptrCurve.IsReference)
       {
-        // The index is taken before the curve is read, because reading it can add nested curves to
-        // the dictionary first.
+        // The index is taken and its slot held before the curve is read, because reading it can add
+        // nested curves to the dictionary.
         var index = pCtx.CurveReferenceDictionary.Count + 1;
+        pCtx.CurveReferenceDictionary[index] = null;
         ptrCurve.ActualEntity = APRCCurve.Read(prcReader, pCtx);
 
         if (ptrCurve.ActualEntity != null)
         {
-          // A curve that comes back null is never registered, so its number is free for the next
-          // curve that is stored.
+          // A curve that comes back null keeps its slot, left null.
           pCtx.CurveReferenceDictionary[index] = ptrCurve.ActualEntity;
         }
       }

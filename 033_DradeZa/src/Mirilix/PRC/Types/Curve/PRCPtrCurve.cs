@@ -42,11 +42,12 @@ namespace Mirilix.PRC.Types.Curve
             if (!ptrCurve.IsReference)
             {
                 // Ids are one-based and follow read order: the first inline curve gets id 1, the
-                // next id 2, and so on.
+                // next id 2, and so on; the slot is held while the curve is read, as nested curves
+                // take the ids after it.
                 int entityID = topoContext.CurveReferenceDictionary.Count + 1;
+                topoContext.CurveReferenceDictionary[entityID] = null;
                 ptrCurve.ActualEntity = APRCCurve.ReadCurve(prcReader, topoContext);
-                // A curve that returns null is not stored, so later inline curves keep the next
-                // free number instead of skipping one.
+                // A curve that returns null keeps its slot, left null.
                 if (ptrCurve.ActualEntity != null)
                 {
                     topoContext.CurveReferenceDictionary[entityID] = ptrCurve.ActualEntity;
