@@ -197,6 +197,24 @@ namespace Mirilix.Tests.Nortevex
             Assert.Equal(30f, read.ViewNodePalette["View"].FieldOFView);
         }
 
+        // Job: U3D export of a light: a light resource made by GetDefault and only named is written
+        // and read back, with no attenuation (constant 1, linear and quadratic 0).
+        [Fact]
+        public void U3d_DefaultLightResourceIsWrittenAndReadBack()
+        {
+            var scene = new U3DFile((Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
+            var light = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLightResource.GetDefault(scene);
+            light.SetName("Lamp");
+            scene.LightResourcePalette.Add("Lamp", light);
+            var ms = new MemoryStream();
+            scene.WriteToStream(ms);
+
+            bool cancel = false;
+            var read = new U3DFile(new MemoryStream(ms.ToArray()), ref cancel);
+            var attenuation = ((Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLightResource)read.LightResourcePalette["Lamp"]).Attenuation;
+            Assert.Equal(new[] { 1f, 0f, 0f }, new[] { attenuation.Constant, attenuation.LinearFactor, attenuation.QuadraticFactor });
+        }
+
         // Rule: a cancelled load reads nothing and leaves the scene without palettes.
         [Fact]
         public void U3d_CancelledLoadReadsNothing()

@@ -80,7 +80,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
                 this.m_eAttributes = LightAttributesType.LightEnabled;
                 this.m_eLightType = LightTypeEnum.Ambient;
                 this.m_oColor = U3DColor.GetDefault();
-                this.m_oAttenuation = null;
+                this.m_oAttenuation = new U3DLightAttenuation(this, 1, 0, 0);
                 this.m_fSpotAngle = 0;
                 this.m_fIntensity = 0;
             }
