@@ -60,8 +60,9 @@ namespace Mirilix.Windows.UI.WPF.Controls
         #region Methods
         private void OnKeyPress(object sender, KeyEventArgs e)
         {
-            // Any key opens the list so the filtered entries are visible while typing.
-            if (!IsDropDownOpen)
+            // Any key but Tab (and the Shift of Shift+Tab) opens the list so the filtered entries
+            // are visible while typing; opening clears the selection, which moving on must keep.
+            if (!IsDropDownOpen && e.Key != Key.Tab && e.Key != Key.LeftShift && e.Key != Key.RightShift)
             {
                 IsDropDownOpen = true;
             }
