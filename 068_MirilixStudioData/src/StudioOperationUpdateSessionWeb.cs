@@ -87,7 +87,7 @@ namespace Mirilix.Studio.Data
 
                         NotificationSubscriptionController lNotifController = new NotificationSubscriptionController(DbContext);
 
-                        lNotifController.Set(lUser.UserID, "SESSION_ID", lSession.SessionID, lNotifications);
+                        lNotifController.Set(lUser.UserID, CNST_SESSION_TYPE, lSession.SessionID, lNotifications);
                     }
 
                     //need to lock down session before we add users so we can use the restricted users table

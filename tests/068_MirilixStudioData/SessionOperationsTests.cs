@@ -462,6 +462,33 @@ namespace Mirilix.Tests.StudioData
         }
 
         [Fact]
+        public void E_mail_notifications_turned_on_and_off_from_the_web_subscribe_and_unsubscribe_the_caller()
+        {
+            var context = SessionOf(ann, ann);
+            var session = context.sessions.Rows.Single();
+            session.Name = "Review";
+            session.Owner = ann;
+            session.ContentHost = ".studio";
+            StudioContainer.Instance.WebAPIEventQueue = new RecordingQueue();
+            try
+            {
+                var on = (SessionData)Run<StudioOperationUpdateSessionWeb, UpdateSessionWebRequest>(new UpdateSessionWebRequest { PublicSessionID = "123-456-789", EmailNotifications = true }, context, ann, "UpdateSessionWeb");
+                Assert.Equal(1, on.Notification);
+                var subscription = Assert.Single(context.subscriptions.Rows);
+                Assert.Equal(UserNotificationSubscription.PROP_SESSION_ID, subscription.WatchProperty);
+                Assert.Equal(7, subscription.WatchValue);
+
+                var off = (SessionData)Run<StudioOperationUpdateSessionWeb, UpdateSessionWebRequest>(new UpdateSessionWebRequest { PublicSessionID = "123-456-789", EmailNotifications = false }, context, ann, "UpdateSessionWeb");
+                Assert.Equal(0, off.Notification);
+                Assert.Empty(context.subscriptions.Rows);
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+        }
+
+        [Fact]
         public void A_web_update_from_an_attendee_without_the_edit_permission_changes_nothing()
         {
             var context = SessionOf(ann, ann, bob);
