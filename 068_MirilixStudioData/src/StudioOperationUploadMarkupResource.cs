@@ -87,6 +87,8 @@ namespace Mirilix.Studio.Data
                     if (markupResource == null || markupResource.MarkupID != markup.MarkupID || markupResource.SessionID != session.SessionID)
                         throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);
 
+                    markup.ResourceCount--;
+                    markup.ResourcesSize -= markupResource.Size;
                     markupResource.Blob = uploadMarkupResourceRequest.Blob;
                     markupResource.CRC = CRC32.CRCString(uploadMarkupResourceRequest.Blob);
                     markupResource.DocumentID = uploadMarkupResourceRequest.DocumentID;

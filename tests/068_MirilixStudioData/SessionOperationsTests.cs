@@ -657,6 +657,31 @@ namespace Mirilix.Tests.StudioData
         }
 
         [Fact]
+        public void A_resource_uploaded_again_under_its_id_replaces_its_size_in_the_markups_totals_and_is_counted_once()
+        {
+            var context = SessionOf(ann);
+            var markup = MarkupOf(new Document { DocumentID = 20, Session = context.sessions.Rows.Single() }, 5);
+            markup.ResourceCount = 1;
+            markup.ResourcesSize = 10;
+            markup.ResourcesSizeTotal = 10;
+            context.markups.Rows.Add(markup);
+            context.resources.Rows.Add(new MarkupResource { MarkupResourceID = 3, MarkupID = 5, SessionID = 7, Markup = markup, Size = 10, Name = "a.png" });
+            StudioContainer.Instance.WebAPIEventQueue = new RecordingQueue();
+            try
+            {
+                Assert.Equal(3, Run<StudioOperationUploadMarkupResource, UploadMarkupResourceRequest>(new UploadMarkupResourceRequest { PublicSessionID = "123-456-789", DocumentID = 20, MarkupID = 5, MarkupResourceID = 3, Blob = new byte[] { 1, 2, 3, 4 }, Size = 4, Name = "a.png" }, context, ann, "_Execute"));
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+            Assert.Single(context.resources.Rows);
+            Assert.Equal(1, markup.ResourceCount);
+            Assert.Equal(4, markup.ResourcesSize);
+            Assert.Equal(14, markup.ResourcesSizeTotal);
+        }
+
+        [Fact]
         public void A_chunked_resource_upload_started_for_a_markup_of_another_session_adds_nothing_at_its_finalize()
         {
             var context = SessionOf(ann);
