@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Columns;
@@ -61,6 +62,40 @@ namespace Mirilix.Tests.CoreApplication
             Assert.Equal("Check wiring", row.Data["Comments"].Data);
             Assert.Equal("Electrical", row.Data[MarkupListUserDefinedColumnDefinition.GetSerializationKey(0)].Data);
             Assert.Equal(true, row.Data[MarkupListUserDefinedColumnDefinition.GetSerializationKey(1)].Data);
+        }
+
+        [Fact]
+        public void Two_rebuilds_at_once_list_every_markup_without_error()
+        {
+            const int count = 1000;
+            var objects = new List<string>
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [" + string.Join(" ", Enumerable.Range(4, count).Select(n => n + " 0 R")) + "] >>",
+            };
+            objects.AddRange(Enumerable.Range(0, count).Select(n => "<< /Type /Annot /Subtype /Square /Rect [10 10 60 40] /Subj (Panel " + n + ") /T (Ann) /C [1 0 0] >>"));
+            Document doc = new Documents().Open(SamplePdf.Write(Path.Combine(m_sDir, "many.pdf"), objects.ToArray()), true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+
+            var model = new MarkupListDataModel();
+            for (int round = 0; round < 30; round++)
+            {
+                Exception error = null;
+                ThreadStart rebuild = () =>
+                {
+                    try { model.RebuildMarkupList(doc, null, false, true, true, false); }
+                    catch (Exception ex) { error = ex; }
+                };
+                Thread first = new Thread(rebuild), second = new Thread(rebuild);
+                first.Start();
+                second.Start();
+                first.Join();
+                second.Join();
+
+                Assert.Null(error);
+                Assert.Equal(count, model.Items.Count(i => !i.IsGroupHeader));
+            }
         }
     }
 }

@@ -477,12 +477,12 @@ namespace Mirilix.Core.Application.MarkupList
                         }
                     }
                 }
-            }
 
-            // Filter and sort run outside both locks. ApplyFilter reads _rawListItems without
-            // _itemsListLock.
-            ApplyFilter(filter);
-            this.ApplySort();
+                // Filter and sort run outside lockObject but inside _rebuildMarkupLock. ApplyFilter
+                // reads _rawListItems without _itemsListLock.
+                ApplyFilter(filter);
+                this.ApplySort();
+            }
 
             if (notifyChanged)
             {
