@@ -1,7 +1,12 @@
 extern alias revu100;
+using System;
 using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
 using DradeZa;
 using DradeZa.Dependencies;
+using Mirilix.Framework.Support.SpellCheck;
 using revu100::Mirilix.Windows.Dialogs.PreferencePanels;
 using Xunit;
 
@@ -47,6 +52,45 @@ namespace Mirilix.Tests.Part100
                 APreferences.Keg.SpellingCheckUppercase = uppercaseBefore;
                 APreferences.Keg.SpellingSpellCheckColor = colorBefore;
             }
+        }
+
+        /// <summary>
+        /// A word added to one dictionary's list is still there after another dictionary is shown
+        /// and the first is chosen again.
+        /// </summary>
+        [Fact]
+        public void WordsAddedToADictionaryStayAfterSwitchingAwayAndBack()
+        {
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            string dir = Path.Combine(Path.GetTempPath(), "t100-spelling-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                SpellDictionary english = NewDictionary(dir, "en-US");
+                SpellDictionary german = NewDictionary(dir, "de-DE");
+                var panel = new PreferencePanelSpellingViewModel();
+
+                panel.SelectedDictionary = english;
+                panel.CustomWords.Add("redlinex");
+                panel.SelectedDictionary = german;
+                panel.SelectedDictionary = english;
+
+                Assert.Contains("redlinex", panel.CustomWords);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        internal static SpellDictionary NewDictionary(string pDir, string pCulture)
+        {
+            string path = Path.Combine(pDir, pCulture);
+            Directory.CreateDirectory(path);
+            File.WriteAllText(Path.Combine(path, pCulture + ".aff"), "SET UTF-8\n");
+            File.WriteAllText(Path.Combine(path, pCulture + ".dic"), "1\nword\n");
+            return (SpellDictionary)Activator.CreateInstance(typeof(SpellDictionary), BindingFlags.Instance | BindingFlags.NonPublic, null,
+                new object[] { new CultureInfo(pCulture), path }, null);
         }
     }
 }

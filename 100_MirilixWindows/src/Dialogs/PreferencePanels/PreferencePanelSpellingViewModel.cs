@@ -40,7 +40,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         /// <summary>
         /// Choosing another dictionary keeps the words shown under the one left and shows the
-        /// stored words of the one chosen.
+        /// words of the one chosen, as kept here or else as stored.
         /// </summary>
         public SpellDictionary SelectedDictionary
         {
@@ -54,7 +54,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                 _selectedDictionary = value;
 
                 CustomWords.Clear();
-                string[] words = value == null ? null : APreferences.Keg.GetSpellingCustomWords(value.Name);
+                string[] words = value == null ? null : _customWordDictionaries.ContainsKey(value.Name) ? _customWordDictionaries[value.Name] : APreferences.Keg.GetSpellingCustomWords(value.Name);
                 if (words != null)
                 {
                     foreach (string word in words)

@@ -178,8 +178,9 @@ namespace Mirilix.Redline.Dialogs.Preferences.Panels
 
             SpellDictionary dictionary = comboBoxDictionaries.SelectedItem as SpellDictionary;
             listViewCustomWords.Items.Clear();
-            string[] words = PreferenceKeg.GetSpellingCustomWords(dictionary.Name);
-            // Null means no custom words are stored for this dictionary.
+            // Words already edited on this page come from the cache; null means no custom words
+            // are stored for this dictionary.
+            string[] words = m_custom_words.ContainsKey(dictionary.Name) ? m_custom_words[dictionary.Name] : PreferenceKeg.GetSpellingCustomWords(dictionary.Name);
             if (words != null)
             {
                 foreach (string word in words)

@@ -177,9 +177,9 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             SpellDictionary dictionary = this.mDictionaryCombo.SelectedItem as SpellDictionary;
 
             this.mListViewCustomWords.Items.Clear();
-            // Words are read from stored preferences, not from the map, so the list shows what was
-            // last saved for this dictionary.
-            String[] words = DradeZa.APreferences.Keg.GetSpellingCustomWords(dictionary.Name);
+            // Words already edited on this page are read from the map; a dictionary not shown yet
+            // shows what was last saved for it.
+            String[] words = this.mCustomWordDictionaries.ContainsKey(dictionary.Name) ? this.mCustomWordDictionaries[dictionary.Name] : DradeZa.APreferences.Keg.GetSpellingCustomWords(dictionary.Name);
             if (words != null)
             {
                 foreach (String word in words)
