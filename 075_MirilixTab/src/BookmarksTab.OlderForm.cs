@@ -1538,6 +1538,7 @@ namespace Mirilix.Tab
 		#region Event Handlers
 		private void checkBoxEnableBookmarks_CheckedChanged(object sender, EventArgs e)
 		{
+			SaveCustomBookmarks();
 			ProcessSettings();
 		}
 		

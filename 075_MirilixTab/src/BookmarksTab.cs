@@ -1831,6 +1831,7 @@ namespace Mirilix.Tab
         /// <param name="e">EventArgs</param>
         private void checkBoxEnableBookmarks_CheckedChanged( object sender, EventArgs e )
         {
+            SaveCustomBookmarks();
             ProcessSettings();
         }
 

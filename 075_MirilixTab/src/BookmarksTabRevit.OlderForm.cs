@@ -1486,6 +1486,7 @@ namespace Mirilix.Tab
 
         private void checkBoxEnableBookmarks_CheckedChanged(object sender, EventArgs e)
         {
+            SaveCustomBookmarks();
             ProcessSettings();
         }
 
@@ -1883,6 +1884,7 @@ namespace Mirilix.Tab
 
         public void OnViewSelectionChange()
         {
+            SaveCustomBookmarks();
             GenerateBookmarkTree();
         }
     }

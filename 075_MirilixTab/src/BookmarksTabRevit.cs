@@ -1360,6 +1360,7 @@ namespace Mirilix.Tab
 
         private void checkBoxEnableBookmarks_CheckedChanged(object sender, EventArgs e)
         {
+            SaveCustomBookmarks();
             ProcessSettings();
         }
 
@@ -1772,6 +1773,7 @@ namespace Mirilix.Tab
         /// </summary>
         public void OnViewSelectionChange()
         {
+            SaveCustomBookmarks();
             GenerateBookmarkTree();
         }
     }    

@@ -50,5 +50,23 @@ namespace Mirilix.Tests.BookmarksTab
                 Assert.True(SettingsDialog.Find<RadioButton>(tab, "radioButtonUseLayout").Checked);
             });
         }
+
+        // A bookmark added in the tree is kept when the enable box is then switched (which rebuilds the
+        // preview) before OK.
+        [Fact]
+        public void ABookmarkAddedBeforeTheEnableBoxIsSwitchedIsSaved()
+        {
+            var host = SettingsHost.Make("AcadPlugin");
+            host.Doc.CurrentSheetName = "Plan";   // the layout AutoCAD shows, which the tab's preview lists
+            SettingsDialog.ShowAndOk(host, typeof(Mirilix.Tab.BookmarksTab), tab =>
+            {
+                var tree = SettingsDialog.Find<TreeView>(tab, "treeViewStructure");
+                tree.Nodes[0].Nodes.Add(new BookmarkNode("Detail", BookmarkType.JumpToPage, 1));
+                SettingsDialog.Find<CheckBox>(tab, "checkBoxEnableBookmarks").Checked = true;
+            });
+            string[] data = host.Doc.Data["Bookmarks"];
+            Assert.Equal(13, data.Length);
+            Assert.Equal("Detail", data[1]);
+        }
     }
 }

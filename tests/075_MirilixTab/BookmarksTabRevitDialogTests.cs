@@ -41,5 +41,33 @@ namespace Mirilix.Tests.BookmarksTab
                 Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(host.GlobalConversionSettings.GetString("BrewRegPath"), false);
             }
         }
+
+        // A bookmark added in the tree is kept when the enable box is then switched or the view selection
+        // changes (each rebuilds the preview) before OK.
+        [Fact]
+        public void BookmarksAddedBeforeARebuildAreSaved()
+        {
+            var host = SettingsHost.Make("RevitPlugin", "RevitBookmarks" + System.Guid.NewGuid().ToString("N"));
+            host.Doc.CurrentSheetName = "Plan";
+            try
+            {
+                SettingsDialog.ShowAndOk(host, typeof(Mirilix.Tab.BookmarksTabRevit), tab =>
+                {
+                    var tree = SettingsDialog.Find<TreeView>(tab, "treeViewStructure");
+                    tree.Nodes[0].Nodes.Add(new Mirilix.Tab.BookmarkNode("Detail", Mirilix.Tab.BookmarkType.JumpToPage, 1));
+                    SettingsDialog.Find<CheckBox>(tab, "checkBoxEnableBookmarks").Checked = true;
+                    tree.Nodes[0].Nodes.Add(new Mirilix.Tab.BookmarkNode("Notes", Mirilix.Tab.BookmarkType.JumpToPage, 1));
+                    ((Mirilix.Tab.BookmarksTabRevit)tab).OnViewSelectionChange();
+                });
+                string[] data = host.Doc.Data["Bookmarks"];
+                Assert.Equal(11 + 2 * 13, data.Length);
+                Assert.Equal("Detail", data[12]);
+                Assert.Equal("Notes", data[25]);
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(host.GlobalConversionSettings.GetString("BrewRegPath"), false);
+            }
+        }
     }
 }
