@@ -19,7 +19,7 @@ namespace Mirilix.MilaVan
         /// double.
         /// </summary>
         private const string PLUGIN_VERSION = "241";
-        private const double VERSION_NUMBER = 241.0;
+        private const double VERSION_NUMBER = 24.1;
 
         private IScaleConverter m_oScaleConverter;
 

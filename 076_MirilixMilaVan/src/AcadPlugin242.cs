@@ -18,7 +18,7 @@ namespace Mirilix.MilaVan
     public class AcadPlugin242 : AcadPlugin
     {
         private const string PLUGIN_VERSION = "242";
-        private const double VERSION_NUMBER = 242.0;
+        private const double VERSION_NUMBER = 24.2;
         private IScaleConverter m_oScaleConverter;
 
         public AcadPlugin242() : base ()

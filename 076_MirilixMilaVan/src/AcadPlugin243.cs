@@ -17,7 +17,7 @@ namespace Mirilix.MilaVan
     public class AcadPlugin243 : AcadPlugin
     {
         private const string PLUGIN_VERSION = "243";
-        private const double VERSION_NUMBER = 243.0;
+        private const double VERSION_NUMBER = 24.3;
         private IScaleConverter m_oScaleConverter;
 
         public AcadPlugin243() : base()

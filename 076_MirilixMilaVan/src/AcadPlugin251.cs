@@ -19,11 +19,11 @@ namespace Mirilix.MilaVan
 		#region Constant
 
 		/// <summary>
-		/// The string and the double both carry 251. Keep them in step, because callers may read
-		/// either form.
+		/// The string "251" and the double 25.1 name the same release. Keep them in step, because
+		/// callers may read either form.
 		/// </summary>
 		private const String PLUGIN_VERSION = "251";
-		private const double VERSION_NUMBER = 251.0;
+		private const double VERSION_NUMBER = 25.1;
 
 		#endregion
 
@@ -73,7 +73,7 @@ namespace Mirilix.MilaVan
 		/// </summary>
 		internal override double MinVersion
 		{
-			// This bound is on a 25-based scale, while VersionNumber is 251.0, so the two values
+			// This bound is 25.0, while VersionNumber is 25.1, so the two values
 			// are not interchangeable.
 			get { return 25.0; }
 		}

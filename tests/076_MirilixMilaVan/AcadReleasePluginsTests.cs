@@ -50,5 +50,17 @@ namespace Mirilix.Tests.Part076
             Assert.IsType(docType, doc);
             Assert.Equal("A101", doc.CurrentSheetName);
         }
+
+        // A point release gives its version as AutoCAD numbers it (24.1 for the 24.1 plug-in).
+        [Theory]
+        [InlineData(typeof(AcadPlugin241), "24.1")]
+        [InlineData(typeof(AcadPlugin242), "24.2")]
+        [InlineData(typeof(AcadPlugin243), "24.3")]
+        [InlineData(typeof(AcadPlugin251), "25.1")]
+        public void APointReleaseGivesItsVersionAsMajorDotMinor(Type pluginType, string version)
+        {
+            var plugin = (AcadPlugin)Activator.CreateInstance(pluginType);
+            Assert.Equal(version, plugin.PluginVersion);
+        }
     }
 }
