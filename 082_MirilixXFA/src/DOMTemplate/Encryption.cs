@@ -8,9 +8,9 @@ namespace Mirilix.XFA.DOMTemplate
     class Encryption : TemplateElement
     {
         /// <summary>
-        /// Unlike sibling types, type is mapped here as a child element rather than an attribute.
+        /// Enumerated value read from the type attribute: optional or required.
         /// </summary>
-        [XFAXMLElement("type")]
+        [XFAXMLProperty("type")]
         private OptionlRequired type;
 
         /// <summary>

@@ -5,8 +5,8 @@ using System;
 namespace Mirilix.XFA.DOMTemplate
 {
     /// <summary>
-    /// Document lock setting. The type is declared as an XML element, while the lock value comes
-    /// from the element's text content.
+    /// Document lock setting. The type is read from the element's type attribute, while the lock
+    /// value comes from the element's text content.
     /// </summary>
     [DOMXFAName("lockDocument")]
     internal class LockDocument : TemplateElement
@@ -14,7 +14,7 @@ namespace Mirilix.XFA.DOMTemplate
         /// <summary>
         /// Specifies if the lockDocument element is optional or required.
         /// </summary>
-        [XFAXMLElement("type")]
+        [XFAXMLProperty("type")]
         OptionlRequired type;
 
         /// <param name="parent"></param>
