@@ -329,7 +329,7 @@ namespace Mirilix.XFA.DOMXDocumentFactory
                                     int intVal;
                                     if (int.TryParse(prop.Value, NumberStyles.Integer, XFAUtil.NFI, out intVal))
                                     {
-                                        field.SetValue(ret, new Integer(intVal));
+                                        field.SetValue(ret, intVal);
                                     }
                                 }
                             }
